@@ -1,0 +1,13 @@
+namespace VeltaZa.Backend.FileSystem
+{
+    /// <summary>
+    /// File system version change.
+    /// </summary>
+    public interface IFileSystemVersionChange : IFileSystemChange
+    {
+        /// <summary>
+        /// Gets file version.
+        /// </summary>
+        int FileVersion { get; }
+    }
+}

@@ -1,0 +1,168 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using System.ComponentModel.DataAnnotations;
+using Lucene.Net.Index;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using NHibernate;
+using Priravio.AspNetCore;
+using VeltaZa.Backend.FileSystem.Contracts;
+using VeltaZa.Backend.FileSystem.Domain.Model.Destination;
+using VeltaZa.Backend.FileSystem.Domain.Model.Destination.LocalDisk;
+using VeltaZa.Backend.FileSystem.Internals;
+using VeltaZa.Backend.FileSystem.Internals.Models.Destination;
+using VeltaZa.Common;
+
+namespace VeltaZa.Backend.FileSystem.Controllers
+{
+	[Route("api/FileSystemSource/[action]")]
+	[ApiController]
+	internal class FileSystemSourceController : gh_eval_nb, gh_eval_a54
+	{
+		private readonly ISession _session;
+		private readonly gh_eval_a1j _scanService;
+		private readonly gh_eval_a1c _sourceRegistry;
+		private readonly gh_eval_a0p _setupQueue;
+		private readonly gh_eval_a46 _scanScheduler;
+		private readonly gh_eval_ava _dataDirectory;
+		private readonly gh_eval_g9 _featureGuard;
+
+
+		public FileSystemSourceController(IServiceProvider serviceProvider, ISession session)
+			: this(serviceProvider, session, serviceProvider.GetRequiredService<gh_eval_a0p>(),
+				   serviceProvider.GetRequiredService<gh_eval_a1j>(),
+				   serviceProvider.GetRequiredService<gh_eval_a1c>(),
+				   serviceProvider.GetRequiredService<gh_eval_a46>(),
+				   serviceProvider.GetRequiredService<gh_eval_ava>(), serviceProvider.GetRequiredService<gh_eval_g9>())
+		{ }
+		internal FileSystemSourceController(
+			IServiceProvider serviceProvider,
+			ISession session,
+			gh_eval_a0p setupQueue,
+			gh_eval_a1j scanService,
+			gh_eval_a1c sourceRegistry,
+			gh_eval_a46 scanScheduler,
+			gh_eval_ava dataDirectory,
+			gh_eval_g9 featureGuard) : base(serviceProvider)
+		{
+			this._session = session;
+
+			this._setupQueue = setupQueue;
+			this._scanService = scanService;
+			this._sourceRegistry = sourceRegistry;
+			_scanScheduler = scanScheduler;
+			_dataDirectory = dataDirectory;
+			_featureGuard = featureGuard;
+		}
+
+
+		[HttpPost, HttpGet]
+		public async Task<gh_eval_a52> GetDataDirectorySize()
+		{
+			return await _dataDirectory.eval_c();
+		}
+
+
+		[HttpPost]
+		public async Task<gh_eval_a51> CleanDataDirectory([FromBody] gh_eval_a50 model)
+		{
+			var response = await _dataDirectory.eval_b(model);
+			return response;
+		}
+
+
+		[HttpPost]
+		public string FreeMemory()
+		{
+			gh_eval_ava.eval_b();
+			return "OK";
+		}
+
+
+		public async Task<gh_eval_a56> ChangeScan(gh_eval_a55 model)
+		{
+			if (_featureGuard.eval_b8())
+			{
+				var architecture = _featureGuard.eval_b6();
+
+				if (architecture != null && !architecture.AllowChangeScan)
+				{
+					_featureGuard.eval_b7();
+				}
+			}
+
+			return await ChangeScanCore(model);
+		}
+
+
+		private async Task<gh_eval_a56> ChangeScanCore(gh_eval_a55 model)
+		{
+			await _scanService.eval_b();
+			this.eval_b.LogInformation("ChangeScan {ModelDirectory}", model.Directory);
+
+			if (_sourceRegistry.eval_c(model.Directory, false) == null)
+			{
+				throw gh_eval_yx.eval_a<InvalidOperationException>(new InvalidOperationException(this.a("此文件夹未加入索引")));
+			}
+
+			var source = (await _scanScheduler.eval_c(model.Directory)).eval_pd();
+
+			return new gh_eval_a56
+			{
+				TaskId = source.TaskId
+			};
+		}
+
+
+		[HttpPost]
+		public async Task<ApiActionResult<object>> RemoveSource([Required][FromBody] gh_eval_a0y model)
+		{
+			_featureGuard.eval_b7();
+
+			var sourceId = model?.Id;
+
+			if (sourceId == null)
+			{
+				return ((gh_eval_vp<object>)this.a(this.a("找不到 DataSource " + sourceId))).a();
+			}
+
+			var source = _sourceRegistry.eval_d(sourceId);
+
+			if (source == null)
+			{
+				return ((gh_eval_vp<object>)this.a(this.a("找不到源 " + sourceId))).a();
+			}
+
+			await _setupQueue.eval_mw(source, this.eval_b());
+
+			return ((gh_eval_vp<object>)this.b(this.a("已添加到删除队列"))).a();
+		}
+
+
+		[HttpPost]
+		public async Task<ApiActionResult<object>> RetrySetup([FromBody][Required] gh_eval_a0z model)
+		{
+			_featureGuard.eval_b7();
+
+			var sourceId = model?.Id;
+
+			if (sourceId == null)
+			{
+				return ((gh_eval_vp<object>)this.a(this.a("找不到 DataSource " + sourceId))).a();
+			}
+
+			var source = _sourceRegistry.eval_d(sourceId);
+
+			if (source == null)
+			{
+				return ((gh_eval_vp<object>)this.a(this.a("找不到源 " + sourceId))).a();
+			}
+
+			await _setupQueue.eval_mv(source, eval_b());
+
+			return ((gh_eval_vp<object>)this.b(this.a("已添加到重试队列"))).a();
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using Priravio.Ddd.Domain;
+using Priravio.Ddd.Domain.Auditing;
+
+using VeltaZa.Backend.FileSystem.Enum;
+
+namespace VeltaZa.Backend.FileSystem.Entities;
+
+public class FileCatalog : Entity<long>, IHasCreationTime
+{
+    public required string Name { get; set; }
+
+    public string? Description { get; set; }
+
+    public bool IsPublic { get; set; }
+
+    public FileCatalogClass Class { get; set; }
+
+    public string? Parameters { get; set; }
+
+    public DateTime CreationTime { get; set; }
+
+    public bool IsSynchronized { get; set; }
+
+    public string? TempId { get; set; }
+
+    public ICollection<FileRepository>? Repositories { get; set; }
+}

@@ -1,0 +1,55 @@
+namespace Azi2_Backend_v2_ExternalDependencies;
+
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+internal unsafe class MetaBlockFile : gh_eval_azl
+{
+    public static readonly uint HeaderSize = (uint)sizeof(gh_eval_azc);
+
+    public MetaBlockFile(FileInfo file, string path) : base(file, path)
+    {
+    }
+
+    public MetaBlockFile(string filename, string path, uint headerSize) : base(filename, path, headerSize)
+    {
+    }
+
+    public static bool TryOpen(FileInfo file, string path, out MetaBlockFile rst)
+    {
+        rst = null;
+        if (!file.Exists) return false;
+        rst = new MetaBlockFile(file, path);
+        return true;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public gh_eval_azc* GetHeaderPointer(in long meta_block_addr)
+    {
+        return (gh_eval_azc*)((byte*)eval_j + meta_block_addr);
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public gh_eval_azc ReadHeader(in long meta_block_addr)
+    {
+        int size = (int)HeaderSize;
+        gh_eval_azc rst = new();
+        Buffer.MemoryCopy((byte*)eval_j + meta_block_addr, &rst, size, size);
+        return rst;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public void WriteEntry(in uint headerOffset, ref gh_eval_azc head, char* start)
+    {
+        eval_d();
+        uint headSize = gh_eval_azc.eval_b;
+        byte* dest = (byte*)eval_j + headerOffset;
+        fixed (gh_eval_azc* headPtr = &head)
+        {
+            Buffer.MemoryCopy(headPtr, dest, headSize, headSize);
+        }
+        int length = head.eval_d * 2;
+        Buffer.MemoryCopy(start, dest + headSize, length, length);
+    }
+}

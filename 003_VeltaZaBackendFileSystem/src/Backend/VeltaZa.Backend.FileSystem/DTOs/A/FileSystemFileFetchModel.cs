@@ -1,0 +1,6 @@
+namespace VeltaZa.Backend.FileSystem.DTOs.A
+{
+    public class FileSystemFileFetchModel:FileSystemItemContentFetchModel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace VeltaZa.Backend.FileSystem.DTOs.A
+{
+    public class FileSystemInitializeRequest
+    {
+        public bool? CreateDrives { get; set; }
+
+    }
+}

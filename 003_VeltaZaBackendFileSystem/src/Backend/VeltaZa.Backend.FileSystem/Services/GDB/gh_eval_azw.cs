@@ -1,0 +1,896 @@
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Microsoft.Win32.SafeHandles;
+using Polly;
+using Priravio.Common;
+using VeltaZa.Backend.Core.DataModel;
+using VeltaZa.Backend.FileSystem.Contracts;
+using VeltaZa.Backend.Indexing.Contracts;
+using VeltaZa.Backend.Search.Contracts;
+using VeltaZa.ContentExtract;
+using VeltaZa.Core.Common;
+
+namespace VeltaZa.Backend.FileSystem.Services;
+
+[DebuggerDisplay("Volume={_drive.Name}")]
+internal partial class gh_eval_azw : IDisposable
+{
+   private readonly ILogger _logger;
+   private readonly gh_eval_az1 _entryStore;
+   private readonly gh_eval_oi _volume;
+   private readonly IServiceScopeFactory _scopeFactory;
+   private readonly DriveInfo _drive;
+   private readonly string _dbBaseDirectory;
+   private const double NtfsDbVersion = 5d;
+   private readonly TaskCompletionSource<gh_eval_azn> _firstDatabase = new();
+   private bool _hasVolumeAccess;
+   private volatile gh_eval_azn _previousDatabase;
+   private volatile gh_eval_azn _currentDatabase;
+   private SafeFileHandle _volumeHandle;
+   private gh_eval_azi _volumeMonitor;
+   private readonly gh_eval_a2x _options;
+   private readonly gh_eval_bhz<gh_eval_a3b> _eventBus;
+   internal static uint bah;
+   internal static long bai;
+   private const int RetryDelayMilliseconds = 1000;
+   internal bool eval_w;
+
+   public gh_eval_azw(gh_eval_oi volume, gh_eval_cc diskDbBaseDirectory, IServiceScopeFactory scopeFactory, gh_eval_az1 entryStore, gh_eval_a2x options, gh_eval_bhz<gh_eval_a3b> eventBus, ILogger logger)
+   {
+      _volume = volume;
+      _scopeFactory = scopeFactory;
+      _logger = logger;
+      _options = options;
+      _eventBus = eventBus;
+      _entryStore = entryStore;
+      _drive = volume.eval_b();
+      _dbBaseDirectory = eval_a(diskDbBaseDirectory, volume);
+   }
+
+   public static string OnlyDriveName { get; set; }
+
+   internal static string eval_a(gh_eval_cc diskDbBaseDirectory, gh_eval_oi volume)
+   {
+      return Path.Combine(diskDbBaseDirectory.eval_bm("Ntfs", NtfsDbVersion), gh_eval_oj.eval_b(volume.Name));
+   }
+
+   public Task eval_r()
+   {
+      return LoadAsync();
+   }
+
+   private Task LoadAsync()
+   {
+      if (_drive == null) throw new ArgumentNullException(nameof(_drive));
+
+      if (eval_w) throw new ObjectDisposedException(GetType().FullName);
+
+      if (OnlyDriveName != null && _drive.Name != OnlyDriveName) return Task.CompletedTask;
+
+      _hasVolumeAccess = gh_eval_oj.eval_b();
+      if (_hasVolumeAccess)
+      {
+         var handlePointer = gh_eval_oj.eval_c(eval_b);
+         var handle = new SafeFileHandle(handlePointer, true);
+         _volumeHandle = handle;
+         var monitor = new gh_eval_azi { eval_b = handlePointer, eval_a = handle };
+         monitor.eval_d(eval_b);
+         _volumeMonitor = monitor;
+
+         var debouncer = new gh_eval_mt(TimeSpan.FromSeconds(60));
+
+         ((gh_eval_bhu)_eventBus).eval_ao<gh_eval_a28>(_ => ScheduleReload(debouncer));
+         ((gh_eval_bhu)_eventBus).eval_ao<gh_eval_a29>(_ => ScheduleReload(debouncer));
+      }
+
+      var entry = eval_m();
+      var version = entry?.eval_a;
+      var database = version != null ? LoadDatabase(_logger, entry.eval_a) : null;
+      _currentDatabase = database;
+
+      if (_hasVolumeAccess)
+      {
+         if (database != null)
+         {
+            _firstDatabase.SetResult(database);
+         }
+      }
+      else if (database == null)
+      {
+         _firstDatabase.SetCanceled();
+      }
+      else
+      {
+         _firstDatabase.SetResult(database);
+      }
+
+      DeleteOldDatabases(database != null ? new[] { database.eval_c } : null);
+      return Task.CompletedTask;
+   }
+
+   public Task<gh_eval_azn> eval_p()
+   {
+      if (OnlyDriveName != null && _drive.Name != OnlyDriveName) return Task.FromResult<gh_eval_azn>(null);
+
+      return Task.Run<gh_eval_azn>(RebuildInBackgroundAsync);
+   }
+
+   private async Task<gh_eval_azn> RebuildAsync()
+   {
+      var entry = eval_m() ?? new gh_eval_azx();
+      return await CreateOrReplaceDatabaseAsync(entry);
+   }
+
+   private async Task<gh_eval_azn> CreateOrReplaceDatabaseAsync(gh_eval_azx entry)
+   {
+      var now = DateTime.UtcNow;
+      var version = CreateVersion(now);
+      var current = _currentDatabase;
+      if (current != null)
+      {
+         return await ReplaceDatabaseAsync(entry, version, current);
+      }
+
+      gh_eval_azn database;
+      try
+      {
+         database = CreateDatabase(version);
+         await SaveVersionAsync(entry, version);
+         _currentDatabase = database;
+         if (!_firstDatabase.Task.IsCompleted)
+         {
+            _firstDatabase.SetResult(database);
+         }
+      }
+      catch (Exception ex)
+      {
+         if (!_firstDatabase.Task.IsCompleted)
+         {
+            gh_eval_wr.eval_a(_firstDatabase, ex);
+         }
+
+         throw;
+      }
+
+      return database;
+   }
+
+   public Task<gh_eval_azn> eval_n()
+   {
+      if (_firstDatabase.Task.IsCompletedSuccessfully)
+      {
+         return _firstDatabase.Task;
+      }
+
+      return Task.FromResult<gh_eval_azn>(null);
+   }
+
+   public gh_eval_azx eval_m()
+   {
+      return _entryStore.eval_c(eval_d.Name);
+   }
+
+   internal async Task<gh_eval_azn> eval_a(gh_eval_abb request)
+   {
+      var now = DateTime.UtcNow;
+      var entry = eval_m();
+      var version = CreateVersion(now);
+      return await ReplaceDatabaseAsync(entry, version, _currentDatabase);
+   }
+
+   private gh_eval_azr CreateVersion(DateTime timeStamp)
+   {
+      return new gh_eval_azr(_volume.Name, gh_eval_azr.eval_d(timeStamp), timeStamp);
+   }
+
+   private async ValueTask SaveVersionAsync(gh_eval_azx entry, gh_eval_azr version)
+   {
+      entry.eval_a = version;
+      using var scope = _scopeFactory.CreateScope();
+      var store = gh_eval_aak.eval_b<gh_eval_az0>(scope);
+      var command = new gh_eval_azo();
+      command.eval_b(version);
+      await store.eval_a(command);
+   }
+
+   private async Task<gh_eval_azn> ReplaceDatabaseAsync(gh_eval_azx entry, gh_eval_azr version, gh_eval_azn oldDatabase)
+   {
+      var database = CreateDatabase(version);
+      await SaveVersionAsync(entry, version);
+      _currentDatabase = database;
+      _previousDatabase = oldDatabase;
+
+      if (oldDatabase != null)
+      {
+         for (var attempt = 0; attempt < 2; attempt++)
+         {
+            Thread.Sleep(RetryDelayMilliseconds);
+            if (TryDeleteOldDatabase(oldDatabase, entry))
+            {
+               break;
+            }
+         }
+      }
+
+      return database;
+   }
+
+   private bool TryDeleteOldDatabase(gh_eval_azn oldDatabase, gh_eval_azx entry)
+   {
+      var references = oldDatabase.eval_b?.eval_f() ?? 0;
+      if (references == 0)
+      {
+         try
+         {
+            oldDatabase.Dispose();
+         }
+         catch (Exception ex)
+         {
+            _logger.LogError(ex, "Error Dispose old database {OldDbDirectory}: {EMessage}", oldDatabase?.eval_f(), ex.Message);
+            return false;
+         }
+      }
+
+      if (!oldDatabase.eval_g())
+      {
+         return false;
+      }
+
+      try
+      {
+         return DeleteDatabaseDirectory(_dbBaseDirectory, oldDatabase.eval_c);
+      }
+      catch (Exception ex)
+      {
+         _logger.LogWarning(ex, "Error Delete old database {OldDbDirectory}: {EMessage}", oldDatabase?.eval_f(), ex.Message);
+         return false;
+      }
+   }
+
+   private void DeleteOldDatabases(gh_eval_azr[] keep)
+   {
+      try
+      {
+         var baseDirectory = new DirectoryInfo(_dbBaseDirectory);
+         if (!baseDirectory.Exists)
+         {
+            return;
+         }
+
+         var directories = baseDirectory.GetDirectories();
+         for (var i = 0; i < directories.Length; i++)
+         {
+            var directory = directories[i];
+            if (keep == null || keep.Length <= 0 || keep.All(_ => _.e != directory.Name))
+            {
+               try
+               {
+                  directory.Delete(true);
+               }
+               catch (Exception ex)
+               {
+                  _logger.LogInformation(ex, "Error delete old NTFS db: {DriveName}, {Path},{Message}", _drive.Name, directory.FullName, ex.Message);
+               }
+            }
+         }
+      }
+      catch (Exception ex)
+      {
+         _logger.LogInformation(ex, "Error delete old NTFS db: {DriveName}, {Message}", _drive.Name, ex.Message);
+      }
+   }
+
+   private gh_eval_azn CreateDatabase(gh_eval_azr version)
+   {
+      var dbDirectory = GetDatabaseDirectory(_dbBaseDirectory, version);
+      return BuildDatabase(version, dbDirectory, true);
+   }
+
+   private bool DeleteDatabaseDirectory(string baseDirectory, gh_eval_azr version)
+   {
+      var dbDirectory = GetDatabaseDirectory(baseDirectory, version);
+
+      if (!Directory.Exists(dbDirectory))
+      {
+         return false;
+      }
+
+      Directory.Delete(dbDirectory, true);
+      return true;
+   }
+
+   private gh_eval_azn LoadDatabase(ILogger logger, gh_eval_azr version)
+   {
+      var dbDirectory = GetDatabaseDirectory(_dbBaseDirectory, version);
+      if (version.eval_a == 0)
+      {
+         return null;
+      }
+
+      if (!Directory.Exists(dbDirectory))
+      {
+         return null;
+      }
+
+      var state = OpenDatabaseFiles(version, dbDirectory, null);
+      if (state == null)
+      {
+         return null;
+      }
+
+      return new gh_eval_azn(state, new gh_eval_bl<gh_eval_azb>(state), version);
+   }
+
+   private unsafe gh_eval_azb OpenDatabaseFiles(gh_eval_azr version, string dbDirectory, GdbCapacity? capacity)
+   {
+      var prefix = GetFilePrefix(version.e);
+      var opened = new List<IDisposable>();
+      gh_eval_ay6 mainDb;
+      gh_eval_azj nameDb;
+      gh_eval_azh pinyinFullDb;
+      gh_eval_azd pinyinAcronymDb;
+
+      if (capacity.HasValue)
+      {
+         var size = capacity.GetValueOrDefault();
+         var mainDirectory = GetMainDirectory(dbDirectory);
+         try
+         {
+            mainDb = gh_eval_ay6.eval_a(mainDirectory, prefix + ".main", size.RecordCount + 1u);
+            opened.Add(mainDb);
+         }
+         catch (Exception ex)
+         {
+            ReportFailure(ex, mainDirectory);
+            throw;
+         }
+
+         var nameCapacity = size.RecordCount * (sizeof(gh_eval_ay5) - 10);
+         var nameDirectory = GetNameDirectory(dbDirectory);
+         try
+         {
+            nameDb = new gh_eval_azj(nameDirectory, prefix + ".name", nameCapacity);
+            opened.Add(nameDb);
+         }
+         catch (Exception ex)
+         {
+            ReportFailure(ex, nameDirectory);
+            throw;
+         }
+
+         var pinyinFullCapacity = (uint)gh_eval_am6.eval_b(4096d);
+         var pinyinFullDirectory = GetPinyinFullDirectory(dbDirectory);
+         try
+         {
+            pinyinFullDb = new gh_eval_azh(pinyinFullDirectory, prefix + ".PinyinFull", pinyinFullCapacity);
+         }
+         catch (Exception ex)
+         {
+            ReportFailure(ex, pinyinFullDirectory);
+            throw;
+         }
+
+         var pinyinAcronymCapacity = (uint)gh_eval_am6.eval_b(2048d);
+         var pinyinAcronymDirectory = GetPinyinAcronymDirectory(dbDirectory);
+         try
+         {
+            pinyinAcronymDb = new gh_eval_azd(pinyinAcronymDirectory, prefix + ".PinyinAcronym", pinyinAcronymCapacity);
+         }
+         catch (Exception ex)
+         {
+            ReportFailure(ex, pinyinAcronymDirectory);
+            throw;
+         }
+      }
+      else
+      {
+         var mainDirectory = GetMainDirectory(dbDirectory);
+         try
+         {
+            if (!gh_eval_ay6.eval_a(new FileInfo(mainDirectory), prefix + ".main", out mainDb))
+            {
+               return null;
+            }
+
+            opened.Add(mainDb);
+         }
+         catch (Exception ex)
+         {
+            ReportFailure(ex, mainDirectory);
+            throw;
+         }
+
+         var nameDirectory = GetNameDirectory(dbDirectory);
+         try
+         {
+            nameDb = new gh_eval_azj(new FileInfo(nameDirectory), prefix + ".name");
+            opened.Add(nameDb);
+         }
+         catch (Exception ex)
+         {
+            ReportFailure(ex, nameDirectory);
+            throw;
+         }
+
+         var pinyinFullDirectory = GetPinyinFullDirectory(dbDirectory);
+         try
+         {
+            pinyinFullDb = new gh_eval_azh(new FileInfo(pinyinFullDirectory), prefix + ".PinyinFull");
+         }
+         catch (Exception ex)
+         {
+            ReportFailure(ex, pinyinFullDirectory);
+            throw;
+         }
+
+         var pinyinAcronymDirectory = GetPinyinAcronymDirectory(dbDirectory);
+         try
+         {
+            pinyinAcronymDb = new gh_eval_azd(new FileInfo(pinyinAcronymDirectory), prefix + ".PinyinAcronym");
+         }
+         catch (Exception ex)
+         {
+            ReportFailure(ex, pinyinAcronymDirectory);
+            throw;
+         }
+      }
+
+      return new gh_eval_azb(dbDirectory, mainDb, nameDb, null, pinyinFullDb, pinyinAcronymDb);
+
+      void ReportFailure(Exception exception, string path)
+      {
+         for (var i = 0; i < opened.Count; i++)
+         {
+            opened[i].Dispose();
+         }
+
+         if (capacity.HasValue)
+         {
+            _logger.LogError(exception, "Error create GDB file '{DbPath}' {ExMessage}", path, exception.Message);
+         }
+         else
+         {
+            _logger.LogError(exception, "Error open GDB file '{DbPath}' {ExMessage}", path, exception.Message);
+         }
+      }
+   }
+
+   private static string GetDatabaseDirectory(string baseDirectory, gh_eval_azr version)
+   {
+      return Path.Combine(baseDirectory, version.e);
+   }
+
+   private gh_eval_azn BuildDatabase(gh_eval_azr version, string dbDirectory, bool recreate)
+   {
+      if (recreate)
+      {
+         eval_a(_logger, GetDatabaseDirectory(dbDirectory, version));
+      }
+
+      using var volume = CreateVolumeReader();
+      var reader = volume.eval_f();
+      try
+      {
+         var recordCount = reader.eval_f;
+
+         try
+         {
+            Directory.CreateDirectory(dbDirectory);
+         }
+         catch (Exception ex)
+         {
+            _logger.LogError(ex, "Error create new GDB directory '{DbDir}'  {ExMessage}", dbDirectory, ex.Message);
+            throw;
+         }
+
+         var state = OpenDatabaseFiles(version, dbDirectory, new GdbCapacity { RecordCount = recordCount });
+         if (state == null)
+         {
+            throw new InvalidOperationException("Could not create NTFS database '" + dbDirectory + "' version: " + version.e);
+         }
+
+         try
+         {
+            var counts = eval_a(state, reader, recordCount);
+
+            if (state.b.eval_g() > 0)
+            {
+               state.b.eval_c();
+            }
+
+            var nameDb = state.c;
+            if (nameDb != null && nameDb.eval_g() > 0)
+            {
+               state.c.eval_c();
+            }
+
+            if (state.eval_d.eval_g() > 0)
+            {
+               state.eval_d.eval_c();
+            }
+
+            if (state.eval_e.eval_g() > 0)
+            {
+               state.eval_e.eval_c();
+            }
+
+            version.eval_c = counts.Item2;
+            version.eval_b = counts.Item1;
+            version.eval_a = counts.Item3;
+            return new gh_eval_azn(state, new gh_eval_bl<gh_eval_azb>(state), version);
+         }
+         catch (Exception ex)
+         {
+            _logger.LogError(ex, "Error ReBuild DB {DbDir}: {EMessage}", dbDirectory, ex.Message);
+            state?.Dispose();
+            state = null;
+            throw;
+         }
+      }
+      finally
+      {
+         reader.Dispose();
+      }
+   }
+
+   private static int RemoveSpaces(Span<char> source, Span<char> destination)
+   {
+      var firstSpace = source.IndexOf(' ');
+      if (firstSpace == -1)
+      {
+         return 0;
+      }
+
+      source.Slice(0, firstSpace).CopyTo(destination);
+      var written = firstSpace;
+      for (var i = firstSpace; i < source.Length; i++)
+      {
+         if (source[i] != ' ')
+         {
+            destination[written++] = source[i];
+         }
+      }
+
+      return written;
+   }
+
+   public static void eval_a(ILogger logger, string directory)
+   {
+      Policy.Handle<IOException>().Retry(0).Wrap(Policy.Handle<IOException>().Fallback(
+         () =>
+         {
+            var renamed = directory + "(delete fail " + DateTime.Now.ToString("yyyyMMddHHmmss") + ")";
+            try
+            {
+               Directory.Move(directory, renamed);
+               logger?.LogDebug("Rename done, renamed to {Dest}", renamed);
+            }
+            catch (Exception ex)
+            {
+               logger?.LogError(ex, "Rename failed {Dir} {ExMessage}", directory, ex.Message);
+            }
+         },
+         ex => logger?.LogError("Failed Destroy DbDirectory '{Dir}', {ObjMessage}, try rename it...", directory, ex.Message)))
+         .Execute(() =>
+         {
+            if (Directory.Exists(directory))
+            {
+               Directory.Delete(directory, true);
+            }
+         });
+   }
+
+   [MethodImpl(MethodImplOptions.AggressiveInlining)]
+   private static bool HasRules(gh_eval_a25 rules)
+   {
+      if (rules == null)
+      {
+         return false;
+      }
+
+      var pathPatterns = rules.eval_j();
+      if (pathPatterns != null && pathPatterns.Length > 0)
+      {
+         return true;
+      }
+
+      var prefixes = rules.eval_g();
+      if (prefixes != null && prefixes.Length > 0)
+      {
+         return true;
+      }
+
+      var directoryPatterns = rules.eval_l();
+      return directoryPatterns != null && directoryPatterns.Length > 0;
+   }
+
+   [MethodImpl(MethodImplOptions.AggressiveInlining)]
+   private byte MatchesPathRules(in Span<char> path, in int nameStart, gh_eval_a25 rules)
+   {
+      byte matched = 0;
+      var exactPaths = rules.eval_h();
+      var names = rules.eval_i();
+      var patterns = rules.eval_k();
+
+      if (exactPaths != null && exactPaths.Length > 0)
+      {
+         for (var i = 0; i < exactPaths.Length; i++)
+         {
+            if (exactPaths[i].eval_c.AsSpan().SequenceEqual(path))
+            {
+               matched = 1;
+               break;
+            }
+         }
+      }
+
+      if (matched == 0 && nameStart != -1 && names != null && names.Length > 0)
+      {
+         ReadOnlySpan<char> name = path.Slice(nameStart, path.Length - nameStart);
+         for (var i = 0; i < names.Length; i++)
+         {
+            if (names[i].eval_c.AsSpan().Equals(name, StringComparison.OrdinalIgnoreCase))
+            {
+               matched = 1;
+               break;
+            }
+         }
+      }
+
+      if (matched != 0)
+      {
+         return matched;
+      }
+
+      if (patterns == null || patterns.Length <= 0)
+      {
+         return matched;
+      }
+
+      var text = new string(path);
+      for (var i = 0; i < patterns.Length; i++)
+      {
+         if (patterns[i].a.IsMatch(text))
+         {
+            matched = 1;
+            break;
+         }
+      }
+
+      return matched;
+   }
+
+   [MethodImpl(MethodImplOptions.AggressiveInlining)]
+   private unsafe byte MatchesEntryRules(in gh_eval_ay5 entry, in char* path, in int length, gh_eval_a25 rules)
+   {
+      byte matched = 0;
+      var directoryPatterns = rules?.eval_l();
+      var prefixes = rules?.eval_g()?.Where(IsOnThisVolume).ToArray();
+      var pathPatterns = rules?.eval_j();
+
+      if (prefixes != null && prefixes.Length > 0)
+      {
+         var span = new ReadOnlySpan<char>(path, length);
+         for (var i = 0; i < prefixes.Length; i++)
+         {
+            if (span.StartsWith(prefixes[i].eval_c.AsSpan()))
+            {
+               matched = 1;
+               break;
+            }
+         }
+      }
+
+      if (matched == 0 && pathPatterns != null && pathPatterns.Length > 0)
+      {
+         var text = new string(path, 0, length);
+         for (var i = 0; i < pathPatterns.Length; i++)
+         {
+            if (pathPatterns[i].a.IsMatch(text))
+            {
+               matched = 1;
+               break;
+            }
+         }
+      }
+
+      if (matched != 0)
+      {
+         return matched;
+      }
+
+      if (directoryPatterns == null || directoryPatterns.Length <= 0)
+      {
+         return matched;
+      }
+
+      if (((int)entry.eval_c & 16) == 0)
+      {
+         return matched;
+      }
+
+      var directoryText = new string(path, 0, length);
+      for (var i = 0; i < directoryPatterns.Length; i++)
+      {
+         if (directoryPatterns[i].a.IsMatch(directoryText))
+         {
+            matched = 1;
+            break;
+         }
+      }
+
+      return matched;
+   }
+
+   private gh_eval_n CreateVolumeReader()
+   {
+      try
+      {
+         var volume = new gh_eval_n(_drive, 1);
+         return volume;
+      }
+      catch (Exception ex)
+      {
+         _logger.LogError(ex, "Error create r:{EMessage}", ex.Message);
+         throw;
+      }
+   }
+
+   private static unsafe void CopyChars(gh_eval_azj nameDb, int offset, char* chars, uint length)
+   {
+      Unsafe.CopyBlockUnaligned(&nameDb.eval_j[offset], chars, length * 2u);
+   }
+
+   private string GetFilePrefix(string versionName)
+   {
+      return "Volume" + gh_eval_oj.eval_b(_drive.Name) + "_" + versionName;
+   }
+
+   private static string GetMainDirectory(string dbDirectory)
+   {
+      return Path.Combine(dbDirectory, "Main.gdb");
+   }
+
+   private static string GetNameDirectory(string dbDirectory)
+   {
+      return Path.Combine(dbDirectory, "Name.gdb");
+   }
+
+   private static string GetPathDirectory(string dbDirectory)
+   {
+      return Path.Combine(dbDirectory, "Path.gdb");
+   }
+
+   private static string GetPinyinFullDirectory(string dbDirectory)
+   {
+      return Path.Combine(dbDirectory, "PinyinFull.gdb");
+   }
+
+   private static string GetPinyinAcronymDirectory(string dbDirectory)
+   {
+      return Path.Combine(dbDirectory, "PinyinAcronym.gdb");
+   }
+
+   public gh_eval_a13 eval_k()
+   {
+      return new gh_eval_a13(_volume, _currentDatabase.eval_h());
+   }
+
+   [MethodImpl(MethodImplOptions.AggressiveInlining)]
+   public gh_eval_a18 eval_a(gh_eval_a19 option)
+   {
+      if (eval_w) throw new ObjectDisposedException(GetType().FullName);
+
+      if (option == null) throw new ArgumentNullException(nameof(option));
+
+      var database = _currentDatabase;
+      if (database == null) throw new InvalidOperationException("No NTFS entry database");
+
+      if (option.eval_b().a == 0 && option.eval_b().b == 0)
+      {
+         option.eval_b(new gh_eval_a2e(0, (int)database.eval_a.a.eval_b - 1));
+      }
+
+      return new gh_eval_a18(option, _volume, database.eval_h());
+   }
+
+   public string eval_b => _drive.Name;
+
+   public DriveInfo c => _drive;
+
+   public gh_eval_oi eval_d => _volume;
+
+   public int eval_e => _currentDatabase?.eval_c?.eval_a ?? 0;
+
+   public bool eval_f => eval_w;
+
+   public void Dispose()
+   {
+      this.eval_a(true);
+   }
+
+   protected virtual void eval_a(bool disposing)
+   {
+      if (!disposing)
+      {
+         return;
+      }
+
+      if (eval_w)
+      {
+         return;
+      }
+
+      if (Volatile.Read(in eval_w))
+      {
+         return;
+      }
+
+      var handle = _volumeHandle;
+      if (handle != null && !handle.IsClosed)
+      {
+         _volumeHandle.Close();
+      }
+
+      _volumeMonitor = null;
+
+      if (!ReferenceEquals(_previousDatabase, _currentDatabase))
+      {
+         _previousDatabase?.Dispose();
+      }
+
+      _currentDatabase?.Dispose();
+
+      Volatile.Write(ref eval_w, true);
+   }
+
+   public static gh_eval_a1f eval_a(gh_eval_oi volume, gh_eval_bd6 settings = null)
+   {
+      if (!gh_eval_oj.eval_c())
+      {
+         return gh_eval_a1f.eval_c;
+      }
+
+      var driveFormat = volume?.eval_b().DriveFormat;
+      if (driveFormat != "NTFS")
+      {
+         return gh_eval_a1f.eval_c;
+      }
+
+      return gh_eval_oj.eval_b() ? gh_eval_a1f.eval_b : gh_eval_a1f.eval_c;
+   }
+
+   private void ScheduleReload(gh_eval_mt debouncer)
+   {
+      debouncer.eval_a(ReloadAsync);
+   }
+
+   private async Task ReloadAsync(CancellationToken cancellationToken)
+   {
+      await eval_p();
+   }
+
+   private async Task<gh_eval_azn> RebuildInBackgroundAsync()
+   {
+      return await RebuildAsync();
+   }
+
+   private bool IsOnThisVolume(gh_eval_a24 prefix)
+   {
+      return gh_eval_ac1.eval_g(_volume.Name, prefix.eval_c);
+   }
+
+   private struct NameCursor
+   {
+      public unsafe char* Chars;
+      public byte Flag;
+      public uint Offset;
+   }
+
+   private struct GdbCapacity
+   {
+      public uint RecordCount;
+   }
+}

@@ -1,0 +1,156 @@
+using gh_eval_e9 = gh_eval_ayz.gh_eval_gt.gh_eval_e9;
+
+
+
+using System;
+
+using System.Diagnostics;
+using gh_eval_brs = gh_eval_ayz.gh_eval_g7.gh_eval_brs;
+
+
+
+[DebuggerDisplay("Name={Name}, Path={Path}")]
+
+internal class FileSearchDocument : gh_eval_op
+
+{
+
+    private string _name;
+
+    private string _directory;
+
+    private string _content;
+
+    private gh_eval_hi _contentReadStatus;
+
+    private readonly string[] _flags;
+
+    private gh_eval_e9[] _recognitionTags;
+
+    private gh_eval_brs[] _evidences;
+
+    private string _path;
+
+
+
+    public string Name
+
+    {
+
+        get => _name;
+
+        set => _name = value;
+
+    }
+
+
+
+    public string Directory
+
+    {
+
+        get => _directory;
+
+        set => _directory = value;
+
+    }
+
+
+
+    public string Content
+
+    {
+
+        get => _content;
+
+        set => _content = value;
+
+    }
+
+
+
+    public gh_eval_hi ContentReadStatus
+
+    {
+
+        get => _contentReadStatus;
+
+        set => _contentReadStatus = value;
+
+    }
+
+
+
+    public string[] Flags => _flags;
+
+
+
+    public gh_eval_e9[] RecognitionTags
+
+    {
+
+        get => _recognitionTags;
+
+        set => _recognitionTags = value;
+
+    }
+
+
+
+    public gh_eval_brs[] Evidences
+
+    {
+
+        get => _evidences;
+
+        set => _evidences = value;
+
+    }
+
+
+
+    public string Path
+
+    {
+
+        get => _path;
+
+        set => _path = value;
+
+    }
+
+
+
+    public FileSearchDocument()
+
+    {
+
+    }
+
+
+
+    public FileSearchDocument(string name, string directory, string path, string content, gh_eval_hi contentReadStatus, string[] flags = null,
+
+        gh_eval_e9[] recognitionTags = null)
+
+    {
+
+        Name = name;
+
+        Directory = directory;
+
+        Path = path;
+
+        Content = content;
+
+        ContentReadStatus = contentReadStatus;
+
+        _flags = flags;
+
+        RecognitionTags = recognitionTags;
+
+        Evidences = gh_eval_aus.eval_a(recognitionTags);
+
+    }
+
+}

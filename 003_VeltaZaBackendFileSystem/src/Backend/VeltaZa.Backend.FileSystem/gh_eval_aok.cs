@@ -1,0 +1,9 @@
+namespace VeltaZa.Backend.FileSystem
+{
+    internal partial class gh_eval_awk
+    {
+        public const int MaximumRootFolderNameLength = 500;
+        public const int MaximumFolderNameLength = 755;
+        public const int MaximumExtensionLength = 50;
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+
+namespace VeltaZa.Backend.FileSystem
+{
+    [gh_eval_bfc]
+    [System.Diagnostics.DebuggerDisplay("Id={Id},Name={Name},Directory={Directory},Version={Version}")]
+    internal partial class gh_eval_awk : gh_eval_gl, gh_eval_oo, gh_eval_on, gh_eval_gk, gh_eval_oq, gh_eval_gj, gh_eval_om, gh_eval_ol, gh_eval_op
+    {
+        private gh_eval_awx _status;
+        /// <summary>
+        /// 文件状态
+        /// </summary>
+        public gh_eval_awx Status
+        {
+            get { return _status; }
+            set { _status = value; }
+        }
+
+        private string _sourceId;
+
+        /// <summary>
+        /// 源Id
+        /// </summary>
+        public string SourceId
+        {
+            get { return _sourceId; }
+            set { _sourceId = value; }
+        }
+
+        private string _directory;
+
+        /// <summary>
+        /// 上级文件夹
+        /// </summary>
+        public string Directory
+        {
+            get { return _directory; }
+            set { _directory = value; }
+        }
+
+        public gh_eval_awk()
+        {
+        }
+
+        public gh_eval_awk(FileSystemInfo fsi, string id, string sourceId)
+        {
+            Id = id;
+            SourceId = sourceId;
+            _fileSystemInfo = fsi ?? throw new ArgumentNullException(nameof(fsi));
+            var fileInfo = fsi as FileInfo;
+            var fileType = fileInfo == null ? gh_eval_ok.Directory : gh_eval_ok.File;
+            Name = fsi.Name;
+            Directory = gh_eval_oe.eval_a(fsi.FullName, fsi.Name);
+            _path = fsi.FullName;
+            SetupAtUtc = DateTime.UtcNow;
+            Extension = string.IsNullOrEmpty(fsi.Extension) || fsi.Extension.Length > MaximumExtensionLength ? null : fsi.Extension;
+            CreatedAtUtc = fsi.CreationTimeUtc;
+            LastWriteAtUtc = fsi.LastWriteTimeUtc;
+            LastAccessAtUtc = fsi.LastAccessTimeUtc;
+            FileType = fileType;
+            Size = fileType == gh_eval_ok.File ? fileInfo.Length : 0;
+        }
+
+        public gh_eval_awk(gh_eval_oo source, gh_eval_awx status)
+        {
+            Id = source.Id;
+            Version = source.Version;
+            RowVersion = source.RowVersion;
+            Status = status;
+            _path = source.Path;
+            Directory = source.Directory;
+            Name = source.Name;
+            Extension = source.Extension;
+            FileType = source.FileType;
+            CreatedAtUtc = source.CreatedAtUtc;
+            LastAccessAtUtc = source.LastAccessAtUtc;
+            LastWriteAtUtc = source.LastWriteAtUtc;
+            SetupAtUtc = source.SetupAtUtc;
+            Size = source.Size;
+        }
+
+        public override string ToString()
+        {
+            return $"Id = {Id}, Name={Name}, Directory={Directory}, Version={Version}, LatestVersion={LatestVersion}";
+        }
+    }
+}

@@ -1,0 +1,237 @@
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.Indexing;
+using VeltaZa.Backend.Startup;
+
+#nullable enable
+
+namespace DordeTo;
+
+internal class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
+{
+	private class VolumeEntry
+	{
+		public gh_eval_oi Volume = null!;
+
+		public gh_eval_azw Indexer = null!;
+
+		public gh_eval_a2f Accessor = null!;
+
+		public Task LoadTask = null!;
+
+		public Task? UpdateTask;
+	}
+
+	private readonly gh_eval_a1j _driveMonitor;
+
+	private readonly gh_eval_cc _store;
+
+	private readonly gh_eval_az1 _indexService;
+
+	private readonly IServiceScopeFactory _scopeFactory;
+
+	private readonly gh_eval_a2x _settings;
+
+	private readonly gh_eval_bhz<gh_eval_a3b> _eventBus;
+
+	private readonly ILogger<gh_eval_a2c> _logger;
+
+	private ConcurrentDictionary<string, VolumeEntry> _volumes = null!;
+
+	private Dictionary<string, VolumeEntry> _snapshot = null!;
+
+	private bool _isElevated;
+
+	public gh_eval_a2c(gh_eval_a1j driveMonitor, gh_eval_cc store, gh_eval_az1 indexService, IServiceScopeFactory scopeFactory, ILogger<gh_eval_a2c> logger, gh_eval_a2x settings, gh_eval_bhz<gh_eval_a3b> eventBus)
+	{
+		_logger = logger;
+		_settings = settings;
+		_eventBus = eventBus;
+		_driveMonitor = driveMonitor;
+		_store = store;
+		_indexService = indexService;
+		_scopeFactory = scopeFactory;
+	}
+
+	public Task eval_bn(gh_eval_abb context)
+	{
+		_isElevated = gh_eval_oj.eval_b();
+		IEnumerable<VolumeEntry> entries = ((gh_eval_bik<gh_eval_a1l>)_driveMonitor).eval_e<IEnumerable<gh_eval_oi>>(gh_eval_a1k.eval_a)
+			.Where(volume => volume.DriveFormat == "NTFS" && volume.DriveType != DriveType.Network)
+			.Select(CreateAndStart);
+		_snapshot = new Dictionary<string, VolumeEntry>(entries.Select(entry => new KeyValuePair<string, VolumeEntry>(GetKey(entry.Volume), entry)));
+		_volumes = new ConcurrentDictionary<string, VolumeEntry>(_snapshot);
+		((gh_eval_bik<gh_eval_a1l>)_driveMonitor).eval_e<gh_eval_a1n>(new Action<gh_eval_a1n>(OnDriveChanged));
+		return Task.CompletedTask;
+	}
+
+	private void OnDriveChanged(gh_eval_a1n change)
+	{
+		gh_eval_oi volume = change.eval_d();
+		string key = GetKey(change.eval_d());
+		if (!volume.eval_b().IsReady)
+		{
+			return;
+		}
+		if (!gh_eval_oj.eval_a(volume.eval_b()))
+		{
+			return;
+		}
+		lock (this)
+		{
+			switch (change.eval_c())
+			{
+				case gh_eval_a1o.a:
+				case gh_eval_a1o.eval_c:
+				case gh_eval_a1o.eval_d:
+					return;
+				case gh_eval_a1o.eval_b:
+				case gh_eval_a1o.e:
+					break;
+				default:
+					throw new ArgumentOutOfRangeException();
+			}
+			if (_volumes.TryGetValue(key, out VolumeEntry? existing))
+			{
+				if (!_isElevated)
+				{
+					return;
+				}
+				existing.UpdateTask = gh_eval_wr.eval_a<Task>(existing.LoadTask, async () => await existing.Indexer.eval_p(), TaskContinuationOptions.None);
+				return;
+			}
+			VolumeEntry entry = CreateEntry(volume);
+			entry.LoadTask = Task.Run(async () => await entry.Indexer.eval_r());
+			if (_isElevated)
+			{
+				entry.UpdateTask = gh_eval_wr.eval_a<Task>(entry.LoadTask, async () => await entry.Indexer.eval_p(), TaskContinuationOptions.None);
+			}
+			_volumes.TryAdd(key, entry);
+			Interlocked.Exchange(ref _snapshot, new Dictionary<string, VolumeEntry>(_volumes));
+		}
+	}
+
+	public gh_eval_azw? eval_b(string name)
+	{
+		return FindEntry(name)?.Indexer;
+	}
+
+	public gh_eval_azw? eval_f(gh_eval_oi volume)
+	{
+		return FindEntry(volume)?.Indexer;
+	}
+
+	public gh_eval_a2f? eval_e(gh_eval_oi volume)
+	{
+		return FindEntry(volume)?.Accessor;
+	}
+
+	public gh_eval_a2f[] eval_b()
+	{
+		return _snapshot.Values.Select(entry => entry.Accessor).ToArray();
+	}
+
+	public gh_eval_azw[] eval_a()
+	{
+		return _snapshot.Values.Select(entry => entry.Indexer).ToArray();
+	}
+
+	private VolumeEntry? FindEntry(string name)
+	{
+		if (_snapshot.TryGetValue(name, out VolumeEntry? entry))
+		{
+			return entry;
+		}
+		return null;
+	}
+
+	private VolumeEntry? FindEntry(gh_eval_oi volume)
+	{
+		if (_snapshot.TryGetValue(GetKey(volume), out VolumeEntry? entry))
+		{
+			return entry;
+		}
+		return null;
+	}
+
+	private static string GetKey(gh_eval_oi volume)
+	{
+		return volume.Name;
+	}
+
+	private VolumeEntry CreateEntry(gh_eval_oi volume)
+	{
+		gh_eval_azw indexer = new gh_eval_azw(volume, _store, _scopeFactory, _indexService, _settings, _eventBus, _logger);
+		gh_eval_a2f accessor = new gh_eval_a2f(indexer);
+		return new VolumeEntry
+		{
+			Volume = volume,
+			Indexer = indexer,
+			Accessor = accessor
+		};
+	}
+
+	public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
+	{
+		if (_snapshot == null)
+		{
+			throw new InvalidOperationException(GetType().Name + " not initialized!");
+		}
+		if (_isElevated)
+		{
+			yield return new gh_eval_be7<gh_eval_azn[]>("BuildNtfsFor_All_NTFS_Volume", gh_eval_bfp.eval_a("定期重新生成所有 NTFS 表"), RebuildAllAsync);
+		}
+	}
+
+	private VolumeEntry CreateAndStart(gh_eval_oi volume)
+	{
+		VolumeEntry entry = CreateEntry(volume);
+		entry.LoadTask = Task.Run(async () =>
+		{
+			await entry.Indexer.eval_r();
+			if (_isElevated && entry.Indexer.eval_m()?.eval_a == null)
+			{
+				await entry.Indexer.eval_p();
+			}
+		});
+		return entry;
+	}
+
+	private async Task<gh_eval_azn[]> RebuildAllAsync(gh_eval_bet job)
+	{
+		await Task.Delay(TimeSpan.FromSeconds(60));
+		List<gh_eval_azn> results = new List<gh_eval_azn>();
+		while (!job.eval_e().eval_o9())
+		{
+			foreach (KeyValuePair<string, VolumeEntry> pair in _volumes)
+			{
+				if (job.eval_e().eval_o9())
+				{
+					return results.ToArray();
+				}
+				try
+				{
+					gh_eval_azn? result = await pair.Value.Indexer.eval_p();
+					if (result != null)
+					{
+						results.Add(result);
+					}
+				}
+				catch (Exception e)
+				{
+					_logger.LogError(e, "Error RebuildNewAsync:{Message}", e.Message);
+				}
+			}
+			await Task.Delay(TimeSpan.FromMinutes(30));
+		}
+		return results.ToArray();
+	}
+}

@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using Collections.Pooled;
+using NHibernate;
+using NHibernate.Linq;
+
+namespace VeltaZa.Backend.FileSystem.FileCrud.Repositories;
+
+internal class FileEntryQueries
+{
+    private gh_eval_bg pathHelper;
+
+    public FileEntryQueries(gh_eval_bg helper)
+    {
+       pathHelper = helper;
+    }
+
+    public static IEnumerable<gh_eval_awk> GetFiles(gh_eval_a3u[] items, NHibernate.IStatelessSession session)
+    {
+        return SelectFiles(items);
+    }
+
+    public static async Task<IList<gh_eval_awk>> GetFilesAsync(gh_eval_a3u[] items, NHibernate.IStatelessSession session)
+    {
+        var ids = items.Select(f => f.FileId);
+        return await session.CreateQuery("from " + typeof(gh_eval_awk).FullName + " where Id in (:ids)")
+            .SetParameterList("ids", ids)
+            .ListAsync<gh_eval_awk>();
+    }
+
+    public static IEnumerable<gh_eval_awk> SelectFiles(IList<gh_eval_a3u> items)
+    {
+        return items.Where(f => f.File is not null).Select(f => f.File);
+    }
+
+    public IQueryable<gh_eval_awk> WhereUnderDirectory(IQueryable<gh_eval_awk> query, string directory)
+    {
+        var directoryLike = pathHelper.eval_bc(directory);
+        return query.Where(change => change.Path.StartsWith(directoryLike));
+    }
+
+    public static async Task<List<gh_eval_awk>> GetByIdsAsync(gh_eval_bkg session, IEnumerable<string> paths)
+    {
+        return await session.uf<gh_eval_awk>()
+            .Where(x => paths.Contains(x.Id))
+            .ToListAsync();
+    }
+
+    public static async Task<IList<gh_eval_awk>> GetByPathsAsync<T>(gh_eval_bkg session, IEnumerable<T> paths) where T : gh_eval_oo
+    {
+        return await GetByPathsAsync(session, paths.Select(p => p.Path));
+    }
+
+    public static async Task<IList<gh_eval_awk>> GetByPathsAsync(gh_eval_bkg session, IEnumerable<string> paths)
+    {
+        var query = session.eval_t2("FROM " + typeof(gh_eval_awk).FullName + " where Path IN (:paths)");
+        using (var pathList = paths.ToPooledList())
+        {
+            query.SetParameterList("paths", pathList);
+            return await query.ListAsync<gh_eval_awk>();
+        }
+    }
+
+    public static async Task<int> CountInDirectoryAsync(string directory, gh_eval_bkg session)
+    {
+        return await QueryInDirectory(directory, session, null).CountAsync().ConfigureAwait(false);
+    }
+
+    public static async Task<(IQueryable<gh_eval_awk> query, int count)> QueryWithCountAsync(string directory,
+        gh_eval_bkg session, gh_eval_bg helper, Expression<Func<gh_eval_awk, bool>> filter = null)
+    {
+        var query = QueryInDirectory(directory, session, helper, filter);
+        int count = await query.CountAsync().ConfigureAwait(false);
+        return (query, count);
+    }
+
+
+    public static IQueryable<gh_eval_awk> QueryInDirectory(string directory,
+        gh_eval_bkg session, gh_eval_bg helper, Expression<Func<gh_eval_awk, bool>> filter = null)
+    {
+        var query = session.uf<gh_eval_awk>();
+
+        if (filter != null)
+        {
+            query = query.Where(filter);
+        }
+
+        var directoryLike = helper.eval_bc(directory);
+        return query.Where(x => x.Directory.StartsWith(directoryLike));
+    }
+
+    public static IQueryable<gh_eval_awk> QueryWithoutDirectory(gh_eval_bkg session)
+    {
+        return session.uf<gh_eval_awk>().Where(x => x.Directory == null);
+    }
+
+    public static IQueryable<gh_eval_awk> QueryDirectChildren(string directory,
+        gh_eval_bkg session)
+    {
+        return session.uf<gh_eval_awk>().Where(x => x.Directory == directory);
+    }
+
+    public async ValueTask<int> CountDescendantsAsync(string directory,
+        gh_eval_bkg session)
+    {
+        try
+        {
+            return (int)await CreateQuery(directory, null, session, selectClause: "select count(a.Id)",
+                    paggingClause: true)
+                .SetTimeout(120).UniqueResultAsync<long>();
+        }
+        catch (Exception)
+        {
+            return 0;
+        }
+    }
+
+    public ValueTask<int> CountFromAsync(gh_eval_axl entry, string lastFileId,
+       NHibernate.IStatelessSession statelessSession)
+    {
+        return CountFromAsync(entry, lastFileId, gh_eval_bky.eval_a(statelessSession));
+    }
+
+    public ValueTask<int> CountFromAsync(gh_eval_axl entry, string lastFileId,
+        NHibernate.ISession nhSession)
+    {
+        return CountFromAsync(entry, lastFileId, gh_eval_bky.eval_b(nhSession));
+    }
+
+    public async ValueTask<int> CountFromAsync(gh_eval_axl entry, string lastFileId,
+        gh_eval_bkg session)
+    {
+        try
+        {
+            return (int)await CreateQuery(entry.Directory, lastFileId, session, selectClause: "select count(a.Id)",
+                    paggingClause: true)
+                .SetTimeout(120).UniqueResultAsync<long>();
+        }
+        catch (Exception)
+        {
+            return 0;
+        }
+    }
+
+    public Task<IList<gh_eval_awk>> ListPageAsync(in gh_eval_axl entry, in string lastFileId, in gh_eval_bkg session,
+        in int pageSize)
+    {
+        return CreatePageQuery(entry, lastFileId,
+                session)
+            .SetLockMode("a", LockMode.None)
+            .SetMaxResults(pageSize)
+            .ListAsync<gh_eval_awk>();
+    }
+
+    private NHibernate.IQuery CreatePageQuery(gh_eval_axl entry, string lastFileId,
+        gh_eval_bkg session)
+    {
+        return CreateQuery(entry.Directory, lastFileId, session, selectClause: null, paggingClause: false);
+    }
+
+    private NHibernate.IQuery CreateQuery(string directory, string lastFileId,
+        gh_eval_bkg session, string selectClause, bool paggingClause)
+    {
+        var hql =
+            $"from {typeof(gh_eval_awk).FullName} a where (a.Path = :directory or a.Directory like :directoryLike) ";
+
+        if (selectClause is not null)
+        {
+            hql = $"{selectClause} {hql}";
+        }
+        else
+        {
+            hql = $" select a {hql}";
+        }
+
+        var orderBy = paggingClause ? "" : "order by length(a.Id) desc,a.Id";
+        var directoryLike = pathHelper.eval_bc(directory);
+
+        if (lastFileId is null)
+        {
+            return session.eval_t2($"{hql} {orderBy}")
+                .SetParameter("directory", directory)
+                .SetParameter("directoryLike", directoryLike);
+        }
+
+        return session.eval_t2($"{hql} " +
+                               $"and (length(a.Id) > :lastFileIdLength or ( length(a.Id) = :lastFileIdLength " +
+                               $"and cast(a.Id as int) > :lastFileIdInt)) {orderBy}")
+            .SetParameter("directory", directory)
+            .SetParameter("directoryLike", directoryLike)
+            .SetParameter("lastFileIdLength", lastFileId.Length)
+            .SetParameter("lastFileIdInt", int.Parse(lastFileId));
+    }
+}

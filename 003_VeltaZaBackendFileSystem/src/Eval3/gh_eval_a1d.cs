@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading.Tasks;
+using VeltaZa.Backend.FileSystem.Contracts.Model;
+using VeltaZa.Backend.FileSystem.Contracts.Service;
+
+namespace VeltaZa.Backend.FileSystem.Service;
+
+internal class NetworkShareConnector
+{
+    public static async Task<gh_eval_zt> ConnectAsync(string sharePath, gh_eval_a0x credential)
+    {
+        List<string> list = new List<string> { "use", sharePath ?? "" };
+        if (credential != null)
+        {
+            string username = credential.Username;
+            if (username != null && username.Length > 0)
+            {
+                list.Add("/user:" + credential.Username);
+                list.Add(credential.Password ?? "");
+            }
+        }
+        ProcessStartInfo psi = new ProcessStartInfo();
+        psi.FileName = "net";
+        AddArguments(list, psi);
+        return await new gh_eval_zu(psi, true, true).eval_r();
+    }
+
+    private static void AddArguments(IEnumerable<string> arguments, ProcessStartInfo startInfo)
+    {
+        foreach (string argument in arguments)
+        {
+            startInfo.ArgumentList.Add(argument);
+        }
+    }
+}

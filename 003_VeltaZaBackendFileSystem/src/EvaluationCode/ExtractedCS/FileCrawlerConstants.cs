@@ -1,0 +1,7 @@
+namespace VeltaZa.FileSystem
+{
+    internal class FileCrawlerConstants
+    {
+        public const string RecycleBinFolderName = "$RECYCLE.BIN";
+    }
+}

@@ -1,0 +1,8 @@
+using Study.Backend.FileSystem.Contracts.Source;
+
+namespace Study.Backend.FileSystem.FileSystem.Source;
+
+[SourceModel]
+internal class FileSystemSourceSummary : SourceInfoBase
+{
+}

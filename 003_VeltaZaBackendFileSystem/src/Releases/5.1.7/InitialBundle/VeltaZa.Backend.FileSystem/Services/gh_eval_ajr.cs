@@ -1,0 +1,4 @@
+internal class TaskInput
+{
+    public string TaskId { get; set; } = null!;
+}

@@ -1,0 +1,4 @@
+internal class DirectoryInput
+{
+    public string Directory { get; set; } = null!;
+}

@@ -1,0 +1,12 @@
+namespace Study.SearchEngine.Indexing
+{
+    internal class ArrayWrapper<T>
+    {
+        public ArrayWrapper(T[] items)
+        {
+            Items = items;
+        }
+
+        public T[] Items { get; }
+    }
+}

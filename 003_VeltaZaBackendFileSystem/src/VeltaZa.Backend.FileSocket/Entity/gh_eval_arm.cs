@@ -1,0 +1,76 @@
+#pragma warning disable
+
+using System.Buffers;
+using System.Buffers.Binary;
+using System.Collections.Immutable;
+using System.ComponentModel.DataAnnotations;
+using System.Diagnostics.CodeAnalysis;
+using System.Dynamic;
+using System.IO.Compression;
+using System.Linq.Expressions;
+using System.Numerics;
+using System.Runtime;
+using System.Runtime.CompilerServices;
+using System.Runtime.Versioning;
+using System.Security;
+using System.Security.Cryptography;
+using System.Text.Encodings;
+using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
+using System.Web;
+
+namespace VeltaZa.Backend.FileSystem;
+
+internal class gh_eval_arm
+{
+    private readonly gh_eval_ark _settings;
+    private readonly gh_eval_arl[] _entries;
+    private readonly gh_eval_j1 _source;
+
+    public gh_eval_arm(gh_eval_j1 source, gh_eval_ark settings)
+    {
+        this._settings = settings;
+        this._source = source;
+        this._entries = new gh_eval_arl[source.eval_ch().Length];
+        for (int index = 0; index < this._entries.Length; index++)
+        {
+            this._entries[index] = new gh_eval_arl(source.eval_ch()[index]);
+        }
+    }
+
+    public gh_eval_arl[] eval_a
+    {
+        get => this._entries;
+    }
+
+    public gh_eval_j1 eval_b
+    {
+        get => this._source;
+    }
+
+    public gh_eval_h6 eval_c
+    {
+        get => this._settings.eval_j();
+    }
+
+    public gh_eval_it eval_d
+    {
+        get => this._settings.eval_i();
+    }
+
+    public gh_eval_axl[] eval_e
+    {
+        get => this._settings.eval_h();
+    }
+
+    public gh_eval_axl[] eval_f
+    {
+        get => this._settings.eval_g();
+    }
+
+    public gh_eval_kc eval_g
+    {
+        get => this._settings.eval_f();
+    }
+}
+#pragma warning restore

@@ -1,0 +1,15 @@
+using System;
+
+internal class FileSystemChangeTable : gh_eval_mw
+{
+    [NonSerialized]
+    private string reserved;
+    public FileSystemChangeTable(gh_eval_bg source)
+      : base(source)
+    {
+    }
+    protected override string eval_ku()
+    {
+        return "tz_FileSystemChange";
+    }
+}

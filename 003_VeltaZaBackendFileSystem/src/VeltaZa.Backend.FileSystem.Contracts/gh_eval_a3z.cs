@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+
+internal class FileSystemChangeItem
+{
+        private gh_eval_axl entry;
+        private gh_eval_a4j context;
+        private string key;
+        private string name;
+        private string tag;
+        private FileSystemInfo info;
+        [NonSerialized]
+        private string reserved;
+        public gh_eval_axl Entry
+        {
+            get { return entry; }
+            set { entry = value; }
+        }
+        public gh_eval_a4j Context
+        {
+            get { return context; }
+            set { context = value; }
+        }
+        public string Key
+        {
+            get { return key; }
+            set { key = value; }
+        }
+        public string Name
+        {
+            get { return name; }
+            set { name = value; }
+        }
+        public string Tag
+        {
+            get { return tag; }
+            set { tag = value; }
+        }
+        public FileSystemInfo Info
+        {
+            get { return info; }
+            set { info = value; }
+        }
+        public void Clear()
+        {
+            Entry = null;
+            Key = null;
+            Name = null;
+            Tag = null;
+        }
+}

@@ -1,0 +1,47 @@
+using System;
+
+namespace VeltaZa.Backend.FileSystem.Entities;
+
+internal sealed class NtfsEntryStore : IDisposable
+{
+    private readonly gh_eval_ayx<gh_eval_a2a> _buffer = new gh_eval_ayx<gh_eval_a2a>();
+
+    private bool _disposed;
+
+	public gh_eval_a2a[] Read(int count, out int total)
+	{
+        if (_disposed)
+        {
+            throw new ObjectDisposedException(GetType().FullName);
+        }
+        return _buffer.eval_a(count, out total);
+    }
+
+    public void Commit(int count)
+	{
+        if (_disposed)
+        {
+            throw new ObjectDisposedException(GetType().FullName);
+        }
+        _buffer.eval_a(count);
+    }
+
+    public void Dispose()
+    {
+        Dispose(disposing: true);
+    }
+
+    private void Dispose(bool disposing)
+    {
+        if (!disposing)
+        {
+            return;
+        }
+        if (_disposed)
+        {
+            return;
+        }
+        _buffer.Dispose();
+        _disposed = true;
+    }
+}

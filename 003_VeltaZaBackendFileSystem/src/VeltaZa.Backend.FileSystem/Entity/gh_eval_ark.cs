@@ -1,0 +1,66 @@
+#pragma warning disable
+
+using System.Buffers;
+using System.Buffers.Binary;
+using System.Collections.Immutable;
+using System.ComponentModel.DataAnnotations;
+using System.Diagnostics.CodeAnalysis;
+using System.Dynamic;
+using System.IO.Compression;
+using System.Linq.Expressions;
+using System.Numerics;
+using System.Runtime;
+using System.Runtime.CompilerServices;
+using System.Runtime.Versioning;
+using System.Security;
+using System.Security.Cryptography;
+using System.Text.Encodings;
+using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
+using System.Web;
+
+namespace VeltaZa.Backend.FileSystem;
+
+internal class gh_eval_ark
+{
+    private readonly gh_eval_h6 _mode;
+    private readonly gh_eval_it _source;
+    private readonly gh_eval_axl[] _includeFilters;
+    private readonly gh_eval_axl[] _excludeFilters;
+    private readonly gh_eval_kc _attributes;
+
+    public gh_eval_ark(gh_eval_h6 mode, gh_eval_it source, gh_eval_axl[] includeFilters = null, gh_eval_axl[] excludeFilters = null, gh_eval_kc attributes = gh_eval_kc.eval_f)
+    {
+        this._mode = mode;
+        this._source = source;
+        this._includeFilters = includeFilters;
+        this._excludeFilters = excludeFilters;
+        this._attributes = attributes;
+    }
+
+    public gh_eval_h6 eval_j()
+    {
+        return this._mode;
+    }
+
+    public gh_eval_it eval_i()
+    {
+        return this._source;
+    }
+
+    public gh_eval_axl[] eval_h()
+    {
+        return this._includeFilters;
+    }
+
+    public gh_eval_axl[] eval_g()
+    {
+        return this._excludeFilters;
+    }
+
+    public gh_eval_kc eval_f()
+    {
+        return this._attributes;
+    }
+}
+#pragma warning restore

@@ -1,0 +1,56 @@
+using System;
+using System.Diagnostics;
+
+namespace VeltaZa.Backend.FileSystem.Eval;
+
+/// <summary>FilterType|Expression|Parseflags|Default value|Ok during evaluation.</summary>
+[DebuggerDisplay(
+    "FilterType = {FilterType}, Expression = {Expression}, SourceId = {Entity.SourceId}, FilterFlags = {FilterFlags}, SupportedFileSystemSystemType = {SupportedFileSystemSystemType}, ParsedExpression = {ParsedExpression}, Entity = {Entity}")]
+internal class FilterDefinition
+{
+    public readonly gh_eval_a2w Entity;
+    public readonly string Expression;
+    public readonly string ParsedExpression;
+    public readonly object DefaultValue;
+    public readonly gh_eval_ok SupportedFileSystemSystemType;
+    public readonly gh_eval_ax9 FilterFlags;
+
+    public readonly Func<gh_eval_a2p, gh_eval_a22> Evaluator;
+
+    /// <summary>
+    ///     Creates a filter for the given entity.
+    /// </summary>
+    /// <param name="entity">The filter entity.</param>
+    /// <param name="expression">The textual filter expression.</param>
+    /// <param name="supportedFileSystemSystemType">The filesystem types the filter applies to.</param>
+    /// <param name="parsedExpression">The parsed filter expression.</param>
+    /// <param name="defaultValue">Filter default value.</param>
+    /// <param name="evaluator">Evaluates the filter for a context.</param>
+    public FilterDefinition(gh_eval_a2w entity, string expression, gh_eval_ok supportedFileSystemSystemType,
+        string parsedExpression, object defaultValue, Func<gh_eval_a2p, gh_eval_a22> evaluator)
+    {
+        Entity = entity;
+        FilterFlags = entity.FilterFlags ?? gh_eval_ax9.Exclude;
+        Expression = expression;
+        SupportedFileSystemSystemType = supportedFileSystemSystemType;
+        ParsedExpression = parsedExpression;
+        DefaultValue = defaultValue;
+
+        Evaluator = evaluator;
+    }
+
+    public gh_eval_a22 Evaluate(gh_eval_a26 context)
+    {
+        if (context.a != 0 && (SupportedFileSystemSystemType & context.a) == 0)
+        {
+            return gh_eval_a22.c;
+        }
+
+        if (Evaluator.Invoke(new(context, this)) != gh_eval_a22.b)
+        {
+            return gh_eval_a22.c;
+        }
+
+        return gh_eval_a22.b;
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace VeltaZa.FileSystem;
+
+internal abstract class ProcessorBase<TState, TResult>
+{
+	public abstract IAsyncEnumerable<TResult> Process(TState state);
+	protected abstract IAsyncEnumerable<TResult> ProcessBatch(gh_eval_ayc<TState, TResult> batch);
+}

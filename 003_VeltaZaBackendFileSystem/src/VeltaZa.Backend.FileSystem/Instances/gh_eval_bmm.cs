@@ -1,0 +1,6 @@
+using Priravio.Data;
+
+internal class gh_eval_ats : gh_eval_avk
+{
+	public int? CurrentBatchNumber { get; set; }
+}

@@ -1,0 +1,177 @@
+using System;
+using System.IO;
+using Microsoft.Extensions.Caching.Memory;
+
+namespace VeltaZa.Backend.FileSystem;
+
+internal class gh_eval_a32
+{
+	private static readonly MemoryCacheEntryOptions ChangeCounterOptions;
+
+	private static readonly MemoryCache ChangeCounters;
+
+	private readonly gh_eval_a21 _settings;
+
+	private readonly string _excludedPrefix;
+
+	private readonly string _baseDirectory;
+
+	[NonSerialized]
+	private string? _extra;
+
+	public gh_eval_a32(gh_eval_a21 settings)
+	{
+		_settings = settings;
+		_excludedPrefix = gh_eval_adk.eval_b();
+		_baseDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
+	}
+
+	public bool eval_c(gh_eval_a4j changeType, string path)
+	{
+		if (IsIgnoredChange(changeType, path))
+		{
+			return true;
+		}
+		if (path.StartsWith(_excludedPrefix, StringComparison.Ordinal))
+		{
+			return true;
+		}
+		if (path.StartsWith(_baseDirectory, StringComparison.Ordinal))
+		{
+			return true;
+		}
+		return gh_eval_a2z.eval_a(_settings, path);
+	}
+
+	public bool eval_a(gh_eval_a4j changeType, string path, FileSystemInfo info)
+	{
+		if (IsIgnoredChange(changeType, path))
+		{
+			return true;
+		}
+		if (path.StartsWith(_excludedPrefix, StringComparison.Ordinal))
+		{
+			return true;
+		}
+		if (path.StartsWith(_baseDirectory, StringComparison.Ordinal))
+		{
+			return true;
+		}
+		return gh_eval_a2z.eval_a(_settings, new gh_eval_a26(info));
+	}
+
+	private static bool IsIgnoredChange(gh_eval_a4j changeType, string path)
+	{
+		if (IsVolatileFileModification(changeType, path))
+		{
+			return true;
+		}
+		if (gh_eval_v2.eval_e() && (gh_eval_a2q.eval_a.bkh.IsMatch(path) || gh_eval_a2q.eval_a.bki.IsMatch(path)))
+		{
+			return true;
+		}
+		if (path.Contains("/FileIndex/3/"))
+		{
+			return true;
+		}
+		if (path.EndsWith("/Database/data/global/pg_control"))
+		{
+			return true;
+		}
+		if (path.EndsWith("/host/d/App/cache-data2/Database/data/global/pg_internal.init"))
+		{
+			return true;
+		}
+		if (path.Contains("/Database/data/global/pg_internal.init."))
+		{
+			return true;
+		}
+		if (path.Contains("/Database/data/pg_wal/"))
+		{
+			return true;
+		}
+		return IsChangingOften(in changeType, in path);
+	}
+
+	private static bool IsChangingOften(in gh_eval_a4j changeType, in string path)
+	{
+		gh_eval_a4p counter;
+		if (!ChangeCounters.TryGetValue(path, out var value))
+		{
+			counter = new gh_eval_a4p
+			{
+				eval_a = 1u
+			};
+			ChangeCounters.Set(path, counter, ChangeCounterOptions);
+		}
+		else
+		{
+			counter = (gh_eval_a4p)value!;
+			counter.eval_a++;
+		}
+		uint count = counter.eval_a;
+		if (count % 100u == 0u)
+		{
+			return false;
+		}
+		return count > 5u;
+	}
+
+	private static bool IsVolatileFileModification(gh_eval_a4j changeType, string path)
+	{
+		if (changeType != gh_eval_a4j.Modified)
+		{
+			return false;
+		}
+		string? extension = Path.GetExtension(path)?.ToUpperInvariant();
+		if (extension == null)
+		{
+			return false;
+		}
+		switch (extension)
+		{
+		case ".DB":
+		case ".SI":
+		case ".MDB":
+		case ".VHD":
+		case ".HDD":
+		case ".NVD":
+		case ".CFE":
+		case ".MDF":
+		case ".LDF":
+		case ".LCK":
+		case ".DEL":
+		case ".TIM":
+		case ".FNM":
+		case ".NVM":
+		case ".GEN":
+		case ".TMP":
+		case ".TIP":
+		case ".HDS":
+		case ".CFS":
+		case ".POS":
+		case ".DAT":
+		case ".FDT":
+		case ".FDX":
+		case ".VMDK":
+		case ".LOCK":
+		case ".TEMP":
+		case ".VHDX":
+		case ".AVHDX":
+		case ".DB-WAL":
+		case ".DB-JOURNAL":
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	static gh_eval_a32()
+	{
+		ChangeCounterOptions = new MemoryCacheEntryOptions().SetSize(1L).SetSlidingExpiration(TimeSpan.FromSeconds(60.0));
+		ChangeCounters = new MemoryCache(new MemoryCacheOptions
+		{
+			SizeLimit = 2000L
+		});
+	}
+}

@@ -1,0 +1,5 @@
+namespace VeltaZa.Backend.FileSystem.Pinyin;
+
+internal class PinyinExtensions
+{
+}

@@ -1,0 +1,6 @@
+namespace VeltaZa.Backend.FileSystem;
+
+public class Status
+{
+    public const int NotFound = 404;
+}

@@ -1,0 +1,23 @@
+using Newtonsoft.Json;
+
+namespace VeltaZa.Backend.FileSystem.VirtualFileSystem.MountedDrive;
+
+internal class DirectoryInfoJsonConverter : JsonConverter
+{
+    public override bool CanConvert(Type objectType) => typeof(DirectoryInfo).IsAssignableFrom(objectType);
+
+    public override object? ReadJson(JsonReader reader, Type objectType, object? existingValue, JsonSerializer serializer)
+    {
+        if (reader.TokenType == JsonToken.Null)      return null;
+        if (reader.TokenType == JsonToken.Undefined) return null;
+        if (reader.Value is null) return null;
+        if (reader.Value is not string fullPath) throw new ArgumentOutOfRangeException(nameof(reader));
+        return new DirectoryInfo(fullPath);
+    }
+
+    public override void WriteJson(JsonWriter writer, object? value, JsonSerializer serializer)
+    {
+        if (value is not DirectoryInfo directoryInfo) throw new ArgumentOutOfRangeException(nameof(value));
+        writer.WriteValue(directoryInfo.FullName);
+    }
+}

@@ -1,0 +1,29 @@
+using System.Runtime.InteropServices;
+
+namespace VeltaZa.Backend.FileSystem;
+
+[StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
+internal struct gh_eval_ay0
+{
+    public const byte
+        eval_a = 255;
+
+    public readonly gh_eval_ay2
+        eval_b;
+
+    public readonly gh_eval_j
+        eval_c;
+
+    public readonly long d;
+
+    public readonly gh_eval_ah
+        eval_e;
+
+    public gh_eval_ay0(gh_eval_ay2 reference, gh_eval_awk entry)
+    {
+        d = ((entry != null) ? entry.Size : 0L);
+        eval_b = reference;
+        eval_c = ((entry == null) ? 0 : ((entry.FileType == gh_eval_ok.eval_b) ? gh_eval_j.a : ((gh_eval_j)128)));
+        eval_e = new gh_eval_ah((ulong)((entry != null) ? entry.CreatedAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastWriteAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastAccessAtUtc.ToFileTime() : 0L));
+    }
+}

@@ -1,0 +1,249 @@
+using System.Collections.Concurrent;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+
+namespace VeltaZa.Backend.FileSystem;
+
+internal class gh_eval_ayz : gh_eval_bgr, IDisposable
+{
+    private readonly gh_eval_a1j
+        driveStore;
+
+    private readonly gh_eval_cc
+        context;
+
+    private readonly gh_eval_bhz<gh_eval_azy>
+        eventBus;
+
+    private readonly IServiceScopeFactory
+        scopeFactory;
+
+    private readonly ILoggerFactory
+        loggerFactory;
+
+    private readonly IServiceScopeFactory
+        serviceScopeFactory;
+
+    private readonly ILogger<gh_eval_ayz>
+        logger;
+
+    private ConcurrentDictionary<string, eval_a>
+        volumes;
+
+    private Dictionary<string, eval_a>
+        volumeSnapshot;
+
+    internal bool
+        eval_j;
+
+    public gh_eval_ayz(gh_eval_a1j driveStore, gh_eval_cc context, gh_eval_bhz<gh_eval_azy> eventBus,
+        IServiceScopeFactory scopeFactory, ILoggerFactory loggerFactory, ILogger<gh_eval_ayz> logger)
+    {
+        this.loggerFactory = loggerFactory;
+        this.logger = logger;
+        this.driveStore = driveStore;
+        this.context = context;
+        this.eventBus = eventBus;
+        serviceScopeFactory = scopeFactory;
+        this.scopeFactory = scopeFactory;
+    }
+
+    public Task eval_bn(gh_eval_abb startupContext)
+    {
+        if (!Environment.Is64BitOperatingSystem)
+        {
+            return Task.CompletedTask;
+        }
+
+        var entries = this.driveStore.eval_e<IEnumerable<gh_eval_oi>>(gh_eval_a1k.eval_a)
+            .Where(drive => drive.DriveFormat == "NTFS")
+            .Select(ToEntry);
+        this.volumeSnapshot = new Dictionary<string, eval_a>(entries.Select(entry => new KeyValuePair<string, eval_a>(GetVolumeKey(entry.axq), entry)));
+        this.volumes = new ConcurrentDictionary<string, eval_a>(this.volumeSnapshot);
+        this.driveStore.eval_e<gh_eval_a1n>(OnDriveChanged);
+        this.eventBus.eval_ao<gh_eval_azo>(OnChangeDbExpired);
+        return Task.CompletedTask;
+    }
+
+    private void OnDriveChanged(gh_eval_a1n change)
+    {
+        var drive = change.eval_d();
+        var key = GetVolumeKey(change.eval_d());
+        if (!drive.eval_b().IsReady)
+        {
+            return;
+        }
+
+        var lockTaken = false;
+        try
+        {
+            Monitor.Enter(this, ref lockTaken);
+            switch (change.eval_c())
+            {
+                case gh_eval_a1o.a:
+                case gh_eval_a1o.eval_c:
+                case gh_eval_a1o.eval_d: return;
+                default: throw new ArgumentOutOfRangeException();
+                case gh_eval_a1o.eval_b:
+                case gh_eval_a1o.e:
+                    if (!this.volumes.TryGetValue(key, out var entry))
+                    {
+                        entry = this.CreateEntry(drive);
+                        this.volumes.TryAdd(key, entry);
+                        Interlocked.Exchange(ref this.volumeSnapshot, new Dictionary<string, eval_a>(this.volumes));
+                    }
+
+                    return;
+            }
+        }
+        finally
+        {
+            if (lockTaken)
+            {
+                Monitor.Exit(this);
+            }
+        }
+    }
+
+    private eval_a CreateEntry(gh_eval_oi drive)
+    {
+        return new eval_a
+        {
+            axq = drive,
+            eval_b = this.CreateChangeDb(drive.Name)
+        };
+    }
+
+    private gp CreateChangeDb(string volumeName)
+    {
+        return new gp(DateTime.UtcNow, []);
+    }
+
+    public eval_a[] eval_c()
+    {
+        return this.volumeSnapshot.Values.ToArray();
+    }
+
+    internal eval_a eval_b(string volumeName)
+    {
+        if (this.volumeSnapshot.TryGetValue(volumeName, out var entry))
+        {
+            return entry;
+        }
+
+        return null;
+    }
+
+    internal eval_a eval_d(gh_eval_oi drive)
+    {
+        if (this.volumeSnapshot.TryGetValue(GetVolumeKey(drive), out var entry))
+        {
+            return entry;
+        }
+
+        return null;
+    }
+
+    private static string GetVolumeKey(gh_eval_oi drive)
+    {
+        return drive.Name;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName] public bool eval_b() => this.eval_j;
+
+    public void Dispose()
+    {
+        this.eval_b(true);
+    }
+
+    protected virtual void eval_b(bool disposing)
+    {
+        if (!disposing)
+        {
+            return;
+        }
+
+        if (this.eval_j)
+        {
+            return;
+        }
+
+        if (Volatile.Read(ref this.eval_j))
+        {
+            return;
+        }
+
+        if (this.volumes != null)
+        {
+            using (var enumerator = this.volumes.GetEnumerator())
+            {
+                while (enumerator.MoveNext())
+                {
+                    var current = enumerator.Current;
+                    if (current.Value.eval_b != null)
+                    {
+                        current.Value.eval_b.eval_a.Dispose();
+                    }
+                }
+            }
+        }
+
+        Volatile.Write(ref this.eval_j, true);
+    }
+
+    private eval_a ToEntry(gh_eval_oi drive)
+    {
+        return this.CreateEntry(drive);
+    }
+
+    private void OnChangeDbExpired(gh_eval_azo expired)
+    {
+        var volumeName = expired.eval_b().eval_f;
+        if (!this.volumes.TryGetValue(volumeName, out var entry))
+        {
+            this.logger.LogWarning("Could not find match ChangeDB for NTFS Volume {VolumeName}", volumeName);
+            return;
+        }
+
+        var changeDb = entry.eval_b;
+        if (changeDb != null)
+        {
+            try
+            {
+                changeDb.eval_a?.Dispose();
+                (changeDb.eval_a?.eval_a as IDisposable)?.Dispose();
+            }
+            catch (Exception ex)
+            {
+                this.logger.LogError(ex, "Error Dispose/Delete expired ChangeDB '{Date}', {Message}",
+                    changeDb.b, ex.Message);
+            }
+        }
+
+        entry.eval_b = this.CreateChangeDb(volumeName);
+    }
+
+    internal class eval_a
+    {
+        public gh_eval_oi
+            axq;
+
+        public gp
+            eval_b;
+    }
+
+    internal class gp
+    {
+        public readonly gh_eval_bl<List<gh_eval_ay0>>
+            eval_a;
+
+        public DateTime
+            b;
+
+        public gp(DateTime createdAtUtc, List<gh_eval_ay0> records)
+        {
+            b = createdAtUtc;
+            eval_a = new gh_eval_bl<List<gh_eval_ay0>>(records);
+        }
+    }
+}

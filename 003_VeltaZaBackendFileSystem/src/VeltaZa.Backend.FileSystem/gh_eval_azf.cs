@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Concurrent;
+using System.Runtime.CompilerServices;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// 评估上下文集合，释放时一并释放已创建的全部上下文
+/// </summary>
+internal sealed class EvaluationContextRegistry : IDisposable
+{
+    private readonly ConcurrentBag<gh_eval_azs> _contexts = new();
+    private bool _disposed = false;
+    
+    /// <summary>
+    /// 获取评估上下文
+    /// </summary>
+    /// <returns>评估上下文</returns>
+    public gh_eval_azs CreateContext()
+    {
+        if (_disposed)
+            throw new ObjectDisposedException(GetType().FullName);
+        
+        var context = new gh_eval_azs();
+        _contexts.Add(context);
+        return context;
+    }
+    
+    /// <summary>
+    /// 释放资源
+    /// </summary>
+    public void Dispose()
+    {
+        Dispose(true);
+    }
+    
+    private void Dispose(bool disposing)
+    {
+        if (!_disposed)
+        {
+            if (disposing)
+            {
+                using var enumerator = _contexts.GetEnumerator();
+                while (enumerator.MoveNext())
+                {
+                    var context = enumerator.Current;
+                    context.Dispose();
+                }
+                
+                _disposed = true;
+            }
+        }
+    }
+}

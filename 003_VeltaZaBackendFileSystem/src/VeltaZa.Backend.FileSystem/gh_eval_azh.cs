@@ -1,0 +1,70 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// 路径段匹配器，按上级节点逐级比对路径中的目录段
+/// </summary>
+internal readonly struct PathSegmentMatcher
+{
+    private readonly string[] _segments;
+    private readonly int _segmentCount;
+    
+    public PathSegmentMatcher(string path)
+    {
+        var directoryIndex = path.IndexOfAny(new char[] { '/', '\\' });
+        _segments = directoryIndex == path.Length - 1 
+            ? Array.Empty<string>() 
+            : path[(directoryIndex + 1)..].Split(new char[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
+        
+        _segmentCount = _segments.Length;
+    }
+    
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public unsafe bool IsMatch(in gh_eval_a2a node, gh_eval_a13 resolver)
+    {
+        int segmentCount = _segmentCount;
+        
+        if (segmentCount != 0)
+        {
+            var segments = _segments;
+            byte depth = (*node.a).eval_l;
+            if (depth < segmentCount)
+            {
+                return false;
+            }
+            
+            gh_eval_a2a current = node;
+            int level = depth;
+            while (level > 0)
+            {
+                if ((*current.a).eval_d <= 0u)
+                {
+                    return true;
+                }
+                
+                if ((*current.a).eval_e <= 5u)
+                {
+                    return true;
+                }
+                
+                gh_eval_a2a parent = resolver.eval_b(in current);
+                current = parent;
+                
+                if (level <= segmentCount)
+                {
+                    var segment = segments[level - 1];
+                    if (!((ReadOnlySpan<char>)parent.eval_b()).SequenceEqual(segment.AsSpan()))
+                    {
+                        return false;
+                    }
+                }
+                
+                level--;
+            }
+        }
+        
+        return true;
+    }
+}

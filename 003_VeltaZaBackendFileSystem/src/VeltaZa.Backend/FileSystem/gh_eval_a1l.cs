@@ -1,0 +1,8 @@
+using System.Collections.Immutable;
+
+namespace VeltaZa.Backend.FileSystem;
+
+internal record VolumeState
+{
+    public ImmutableArray<Volume> Volumes { get; init; } = ImmutableArray<Volume>.Empty;
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Lucene.Net.Documents;
+using NHibernate;
+
+/// <summary>
+/// Provides an asynchronous data provider that moves file records from a source directory to a target directory
+/// and refreshes their search index entries.
+/// </summary>
+/// <remarks>Each record's path and directory are rewritten to the target directory and saved. When an indexed
+/// document exists for the record, its content is extracted again and its index entry is updated. Pending session
+/// changes are flushed once all records have been enumerated. Exceptions encountered during enumeration are
+/// surfaced asynchronously as part of the returned enumerable sequence.</remarks>
+internal class gh_eval_ayg : gh_eval_axq<gh_eval_axp, gh_eval_v4>
+{
+	protected override async IAsyncEnumerable<gh_eval_v4> eval_ng(gh_eval_ayc<gh_eval_axp, gh_eval_v4> A_0)
+	{
+		string text = gh_eval_ac1.eval_a(A_0.eval_d().Directory);
+		string text2 = gh_eval_ac1.eval_a(A_0.eval_d().eval_a());
+		gh_eval_axl l = this._locationResolver.eval_a(text, false) ?? this._locationResolver.eval_a(text2, false);
+		foreach (gh_eval_awk item in A_0.eval_c())
+		{
+			item.Path = text2 + item.Path.Substring(text.Length);
+			if (item.Directory != null)
+			{
+				item.Directory = text2 + item.Directory.Substring(text.Length);
+			}
+			A_0.eval_e().s9(item);
+			gh_eval_lb? entry = this._indexStore.eval_b(item.Id);
+			if (entry.HasValue)
+			{
+				Document document = entry.GetValueOrDefault().eval_b;
+				if (document != null)
+				{
+					string text3 = (await this._contentExtractor.eval_a(new gh_eval_a5x(item, entry), this._extractOptions)).eval_c;
+					gh_eval_av9 property = gh_eval_awa.eval_a(l, item);
+					gh_eval_hp<gh_eval_oo> keywords = gh_eval_av3.a<gh_eval_oo>(item, property, text3);
+					gh_eval_kn index = this._indexProvider.eval_a(l);
+					this._indexStore.eval_a(item.Id, keywords, gh_eval_aq2.eval_b(l), index);
+				}
+			}
+			yield return default;
+		}
+		await A_0.eval_e().eval_r0(default(CancellationToken));
+	}
+
+	public gh_eval_ayg(gh_eval_a5t A_0, gh_eval_av4 A_1, IStatelessSession A_2, gh_eval_bg A_3, gh_eval_auv A_4, gh_eval_a0m A_5, gh_eval_au4 A_6) : base(A_2, A_3)
+	{
+		_indexStore = A_0;
+		_contentExtractor = A_1;
+		_service = A_4;
+		_locationResolver = A_5;
+		_indexProvider = A_6;
+	}
+
+	[NonSerialized]
+	private string _cache;
+
+	private readonly gh_eval_a5t _indexStore;
+
+	private gh_eval_av4 _contentExtractor;
+
+	private gh_eval_auv _service;
+
+	private gh_eval_a0m _locationResolver;
+
+	private gh_eval_au4 _indexProvider;
+
+	private readonly gh_eval_hm _extractOptions = new gh_eval_hm
+	{
+		UseOcr = true,
+		IgnoreCache = false,
+		StripEmptyLines = true,
+		ResolveOnlyReadableText = true
+	};
+}

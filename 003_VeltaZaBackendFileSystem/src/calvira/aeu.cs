@@ -1,0 +1,57 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using NHibernate;
+
+#nullable disable
+
+class FileSystemIdGenerator : gh_eval_bgr
+{
+	private gh_eval_bg _dialect;
+
+	internal string LastId;
+
+	internal ulong Current;
+
+	internal bool Initialized;
+
+	public FileSystemIdGenerator(gh_eval_bg dialect)
+	{
+		this._dialect = dialect;
+	}
+
+	private string GetTableName()
+	{
+		return "tz_FileSystem";
+	}
+
+	private string BuildLastIdQuery()
+	{
+		return $"select {this._dialect.eval_bg("Id")} from {this._dialect.eval_bf(this.GetTableName())} order by {this._dialect.eval_bg("SetupAtUtc")} desc LIMIT 1";
+	}
+
+	public async Task InitializeAsync(gh_eval_abb context)
+	{
+		ISession session = gh_eval_aba.eval_b<ISession>(context);
+		string lastId = await this.QueryLastIdAsync(session);
+		long last = lastId == null ? 0L : long.Parse(lastId.Substring(0, lastId.Length - 1));
+		this.LastId = lastId;
+		this.Current = (ulong)(last + 1000);
+		this.Initialized = true;
+	}
+
+	private async ValueTask<string> QueryLastIdAsync(ISession session)
+	{
+		return await ((IQuery)session.CreateSQLQuery(this.BuildLastIdQuery())).UniqueResultAsync<string>(default(CancellationToken));
+	}
+
+	public string NextId(gh_eval_ok kind)
+	{
+		if (this.Current == 0 && !this.Initialized)
+		{
+			throw new InvalidOperationException("id sequence not initialized");
+		}
+		string text = gh_eval_wi.eval_a<ulong>(Interlocked.Increment(ref this.Current)) + ((kind == gh_eval_ok.eval_b) ? "F" : "D");
+		return text;
+	}
+}

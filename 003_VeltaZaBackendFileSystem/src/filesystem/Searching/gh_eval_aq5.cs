@@ -1,0 +1,45 @@
+using VeltaZa.FileSystem.Searching;
+
+namespace VeltaZa.Backend.FileSystem.Searching;
+
+/// <summary>
+/// Represents file search parameters with pagination settings.
+/// </summary>
+[gh_eval_bfd]
+internal class FileSearchParams : FileSearchCriteria
+{
+    private gh_eval_aca _pagination;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="FileSearchParams"/> class.
+    /// </summary>
+    public FileSearchParams()
+    {
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="FileSearchParams"/> class.
+    /// </summary>
+    /// <param name="queryTextGroup">The query text group.</param>
+    public FileSearchParams(gh_eval_j3 queryTextGroup)
+        : base(queryTextGroup)
+    {
+    }
+
+    /// <summary>
+    /// Gets or sets the pagination.
+    /// </summary>
+    /// <value>The pagination.</value>
+    public gh_eval_aca Pagination
+    {
+        get
+        {
+            return _pagination;
+        }
+
+        set
+        {
+            _pagination = value;
+        }
+    }
+}

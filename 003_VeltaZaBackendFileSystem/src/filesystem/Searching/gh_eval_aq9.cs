@@ -1,0 +1,110 @@
+using VeltaZa.FileSystem.Searching;
+
+namespace VeltaZa.Backend.FileSystem.Searching;
+
+[gh_eval_bfd]
+internal class FileSearchCriteria
+{
+    private readonly gh_eval_j3 _queryTextGroup;
+    private readonly gh_eval_j3 _extraQueryGroup;
+
+    private gh_eval_ka _scope;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="FileSearchCriteria"/> class.
+    /// </summary>
+    public FileSearchCriteria()
+    {
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="FileSearchCriteria"/> class.
+    /// </summary>
+    /// <param name="queryTextGroup">The query text group.</param>
+    public FileSearchCriteria(gh_eval_j3 queryTextGroup)
+    {
+        QueryTextGroup = queryTextGroup;
+    }
+
+    /// <summary>
+    /// Gets the query text group.
+    /// </summary>
+    /// <value>The query text group.</value>
+    public required gh_eval_j3 QueryTextGroup
+    {
+        get
+        {
+            return _queryTextGroup;
+        }
+
+        init
+        {
+            _queryTextGroup = value;
+        }
+    }
+
+    public gh_eval_j3 ExtraQueryGroup
+    {
+        get
+        {
+            return _extraQueryGroup;
+        }
+
+        init
+        {
+            _extraQueryGroup = value;
+        }
+    }
+
+    public gh_eval_ka Scope
+    {
+        get
+        {
+            return _scope;
+        }
+
+        set
+        {
+            _scope = value;
+        }
+    }
+
+    public string[] AllowExtensions { get; set; }
+
+    public gh_eval_axu[] DirectoryFilters { get; set; }
+
+    /// <summary>
+    /// Gets or sets the sort.
+    /// </summary>
+    /// <value>The sort.</value>
+    public gh_eval_ix Sort { get; set; }
+
+    /// <summary>
+    /// Gets or sets the result prefer.
+    /// </summary>
+    /// <value>The result prefer.</value>
+    public gh_eval_kc ResultPrefer { get; set; }
+
+    /// <summary>
+    /// Gets the query text.
+    /// </summary>
+    /// <returns>The query text built from the query text group items.</returns>
+    public gh_eval_jr GetQueryText()
+    {
+        if (QueryTextGroup == null)
+        {
+            return gh_eval_jr.Empty;
+        }
+
+        var items = QueryTextGroup.Items;
+
+        if (items != null && items.Length > 0)
+        {
+            return gh_eval_a1w.eval_a(items);
+        }
+        else
+        {
+            return gh_eval_jr.Empty;
+        }
+    }
+}

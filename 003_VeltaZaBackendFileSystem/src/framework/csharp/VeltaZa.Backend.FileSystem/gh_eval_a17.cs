@@ -1,0 +1,358 @@
+using Collections.Pooled;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime;
+using System.Runtime.CompilerServices;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+///     Represents an in-memory file entry that may reference file metadata, a document parser node, or physical file
+///     metadata.
+/// </summary>
+[DebuggerDisplay("Name={Name},Path={Path}")]
+class gh_eval_a17 : gh_eval_o4, gh_eval_oo, gh_eval_on, gh_eval_gk, gh_eval_oq, gh_eval_gj, gh_eval_om, gh_eval_ol, gh_eval_op
+{
+    /// <summary>
+    ///     The directory where the file is located
+    /// </summary>
+    private string baseDirectory;
+
+    /// <summary>
+    ///     Document parser nodes.
+    /// </summary>
+    private IList<gh_eval_a2a> nodes;
+
+    /// <summary>
+    ///     Flags describing the file attributes.
+    /// </summary>
+    private gh_eval_j attributes;
+
+    /// <summary>
+    ///     File metadata.
+    /// </summary>
+    private gh_eval_ah metadata;
+
+    private uint creationTime;
+
+    private uint lastWriteTime;
+
+
+    private string fileType;
+
+
+    private int version;
+
+    private int rowVersion;
+
+    /// <summary>
+    ///     File name
+    /// </summary>
+    internal string l;
+
+    private string extension;
+    private long size;
+    private string path;
+    private string directoryPath;
+    private DateTime? createdAtUtc;
+    private DateTime setupAtUtc;
+    private DateTime? lastWriteAtUtc;
+    private DateTime lastAccessAtUtc;
+
+
+    [NonSerialized] private string cachedValue;
+
+
+    internal gh_eval_a17(gh_eval_a17 source)
+    {
+        baseDirectory = source.baseDirectory;
+        l = source.l;
+        path = source.path;
+        directoryPath = source.directoryPath;
+        nodes = source.nodes;
+        extension = source.extension;
+        attributes = source.attributes;
+        metadata = source.metadata;
+        creationTime = source.creationTime;
+        lastWriteTime = source.lastWriteTime;
+        size = source.size;
+        createdAtUtc = source.createdAtUtc;
+        lastWriteAtUtc = source.lastWriteAtUtc;
+    }
+
+
+    public gh_eval_a17(string directory)
+    {
+        baseDirectory = directory;
+    }
+
+
+    internal gh_eval_a17(in gh_eval_a2a node, IList<gh_eval_a2a> parentNodes, in string directory)
+    {
+        l = node.eval_a();
+        a(in node, parentNodes, in directory);
+    }
+
+
+    internal unsafe void a(in gh_eval_a2a node, IList<gh_eval_a2a> parentNodes, in string directory)
+    {
+        gh_eval_ay5* ptr;
+        baseDirectory = directory;
+        nodes = parentNodes;
+        l = node.eval_a();
+        ptr = node.a;
+        metadata = ptr->eval_g;
+        creationTime = ptr->eval_d;
+        lastWriteTime = ptr->eval_e;
+        size = (long)ptr->f;
+        attributes = ptr->eval_c;
+    }
+
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public void i()
+    {
+        l = null;
+        nodes = null;
+        createdAtUtc = null;
+        lastWriteAtUtc = null;
+        path = null;
+        directoryPath = null;
+        extension = null;
+        size = 0L;
+        creationTime = 0U;
+        lastWriteTime = 0U;
+    }
+
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    internal gh_eval_a17 h()
+    {
+        return new gh_eval_a17(this);
+    }
+
+
+    public string eval_f()
+    {
+        return fileType;
+    }
+
+
+    public void eval_f(string value)
+    {
+        fileType = value;
+    }
+
+    # region Properties
+
+    public int Version
+    {
+        get => version;
+
+        set => version = value;
+    }
+
+
+    public int RowVersion
+    {
+        get => rowVersion;
+
+        set => rowVersion = value;
+    }
+
+    /// <summary>
+    ///     File name
+    /// </summary>
+    public string Name
+    {
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+
+        get => l;
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+
+        set => l = value;
+    }
+
+    /// <summary>
+    ///     Extension
+    /// </summary>
+    public string Extension
+    {
+        get => extension ?? (extension = System.IO.Path.GetExtension(l));
+        set => extension = value;
+    }
+
+    /// <summary>
+    ///     File size
+    /// </summary>
+    public long Size
+    {
+        get => size;
+        set => throw new NotSupportedException();
+    }
+
+    /// <summary>
+    ///     File path
+    /// </summary>
+    public string Path
+    {
+        get => path ?? (path = ComputePath());
+
+        set => path = value;
+    }
+
+    /// <summary>
+    ///     Directory path.
+    /// </summary>
+    public string Directory
+    {
+        get
+        {
+            if (directoryPath != null)
+            {
+                return directoryPath;
+            }
+
+            if (nodes == null)
+            {
+                directoryPath = baseDirectory;
+                return directoryPath;
+            }
+
+            if (nodes.Count != 0)
+            {
+                directoryPath = CombinePath();
+            }
+            else
+            {
+                directoryPath = baseDirectory;
+            }
+
+            return directoryPath;
+        }
+
+        set => throw new NotSupportedException();
+    }
+
+
+    public gh_eval_ok FileType
+    {
+        get
+        {
+            if (!((Enum)attributes).HasFlag((Enum)gh_eval_j.eval_o))
+            {
+                return gh_eval_ok.eval_a;
+            }
+
+            return gh_eval_ok.eval_b;
+        }
+
+        set => throw new NotSupportedException();
+    }
+
+
+    public DateTime CreatedAtUtc
+    {
+        get => createdAtUtc ?? (createdAtUtc = DateTime.FromFileTimeUtc((long)metadata.eval_a)).Value;
+
+        set => createdAtUtc = value;
+    }
+
+
+    public DateTime SetupAtUtc
+    {
+        get => setupAtUtc;
+
+        set => setupAtUtc = value;
+    }
+
+
+    public DateTime LastWriteAtUtc
+    {
+        get
+        {
+            var dateTime = lastWriteAtUtc ?? (lastWriteAtUtc = DateTime.FromFileTimeUtc((long)metadata.eval_c)).Value;
+            return dateTime;
+        }
+
+        set => lastWriteAtUtc = value;
+    }
+
+
+    public DateTime LastAccessAtUtc
+    {
+        get => lastAccessAtUtc;
+
+        set => lastAccessAtUtc = value;
+    }
+
+    #endregion Properties
+
+    private unsafe string CombinePath(string fileName = null)
+    {
+        int length = 0;
+        for (int index = 0; index < nodes.Count; index++)
+        {
+            if ((nint)nodes[index].b != 0)
+            {
+                length += nodes[index].a->eval_i;
+            }
+        }
+
+        length += baseDirectory.Length + nodes.Count;
+
+        var builder = new gh_eval_wv(length + fileName?.Length ?? 0);
+        builder.eval_f(baseDirectory);
+
+        for (int index = nodes.Count - 1; index >= 0; index--)
+        {
+            if ((nint)nodes[index].b != 0)
+            {
+                gh_eval_a2a node = nodes[index];
+                builder.eval_c((ReadOnlySpan<char>)node.eval_b());
+                builder.eval_e(gh_eval_oe.eval_e);
+            }
+        }
+
+        if (fileName != null && fileName.Length > 0)
+        {
+            builder.eval_f(fileName);
+        }
+
+        return builder.ToString();
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    private string ComputePath()
+    {
+        try
+        {
+            string text = directoryPath;
+            if (text != null)
+            {
+                return System.IO.Path.Combine(text, l);
+            }
+
+            if (nodes != null)
+            {
+                return nodes.Count != 0 ? CombinePath(l) : baseDirectory + l;
+            }
+
+            return baseDirectory + l;
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine(ex);
+            throw;
+        }
+    }
+
+    string gh_eval_gk.Id
+    {
+        get => base.eval_d();
+        set => base.eval_d(value);
+    }
+}

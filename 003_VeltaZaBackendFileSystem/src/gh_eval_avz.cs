@@ -1,0 +1,75 @@
+using System;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Logging;
+using VeltaZa.ContentExtract;
+
+internal partial class gh_eval_avz : gh_eval_av5, gh_eval_bgr {
+    private async Task<string> ExtractTextAfterModifiedLineAsync(string text, gh_eval_av9 context)
+    {
+        if (eval_d(text))
+        {
+            return null;
+        }
+
+        int modifiedIndex = text.IndexOf("Modified:", StringComparison.Ordinal);
+        if (modifiedIndex == -1)
+        {
+            return await eval_b(text, context);
+        }
+
+        int lineEnd = text.IndexOf("\n", modifiedIndex, StringComparison.Ordinal);
+        if (lineEnd == -1)
+        {
+            return await eval_b(text, context);
+        }
+
+        string remainder = text.Substring(lineEnd);
+        if (string.IsNullOrWhiteSpace(remainder))
+        {
+            return null;
+        }
+
+        return await eval_b(remainder, context);
+    }
+
+    private async Task InitializeContentExtractHostAsync()
+    {
+        if (!gh_eval_v2.eval_e())
+        {
+            return;
+        }
+
+        if (!ContentExtractHostUtility.HasExtractHost())
+        {
+            return;
+        }
+
+        bool? isValid = ContentExtractHostUtility.IsValid;
+        if (isValid.HasValue)
+        {
+            return;
+        }
+
+        if (await eval_b())
+        {
+            alm.LogInformation("[ContentExtractHost] successfully initialized.");
+        }
+        else
+        {
+            alm.LogWarning("[ContentExtractHost] initialization failed.");
+        }
+    }
+
+    private async Task<bool> SelfTestContentExtractHostAsync()
+    {
+        string selfTestPath = gh_eval_bcu.eval_a(aln);
+        (string content, Exception error) = await ContentExtractHostUtility.CheckAsync(selfTestPath, default(ExtractorType));
+        if (string.IsNullOrEmpty(content))
+        {
+            alm.LogWarning(error, "[ContentExtractHost].[InitFail] for self-test file {Path}", selfTestPath);
+            return false;
+        }
+
+        return true;
+    }
+}

@@ -1,0 +1,96 @@
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Versioning;
+using System.Threading.Channels;
+using System.Threading.Tasks;
+using VeltaZa.Backend.Dto.FileIndex;
+using VeltaZa.Backend.FileSystem.Dto;
+
+class gh_eval_a0l: gh_eval_blg,gh_eval_a0o
+{
+   #region 成员
+
+   readonly gh_eval_b3 _indexService;
+   readonly gh_eval_a0p _nodeService;
+   readonly gh_eval_a1c _checkService;
+   readonly gh_eval_a1j _pathService;
+   ILogger<gh_eval_a0l> _logger;
+   gh_eval_bc7 _options;
+   gh_eval_g9 _context;
+
+   #endregion
+   #region 构造函数
+   public gh_eval_a0l(IServiceProvider serviceProvider,gh_eval_b3 indexService,
+           gh_eval_a0p nodeService,gh_eval_a1c checkService,gh_eval_a1j pathService,
+          ILogger<gh_eval_a0l> logger , IOptions<gh_eval_bc7> options,
+          gh_eval_g9 context)
+       : base(serviceProvider)
+   {
+      _logger=logger;
+      _options=options.Value;
+      _indexService=indexService;
+      _nodeService=nodeService;
+      _checkService=checkService;
+      _pathService=pathService;
+      _context=context;
+   }
+
+   #endregion
+
+   /// <summary>
+   /// 切换目录指针到文件夹
+   /// </summary>
+   public async Task ChangeDirectoryAsync(gh_eval_a0v dto)
+   {
+      await foreach(var node in eval_c().GetRequiredService<gh_eval_ayg>().eval_ne(new gh_eval_axp(dto.From,dto.To)))
+      {
+
+      }
+
+   }
+
+   public async Task<gh_eval_axl> eval_nj(gh_eval_a0u request)
+       => (await eval_b(request)).Source;
+
+   #region 获取指定虚拟继承路径下子项列表和原信息,分页
+   public async Task<gh_eval_a0h> eval_b(gh_eval_a0u request)
+   {
+      await _indexService.eval_b4();
+      return await LoadNodesAsync(request);
+   }
+
+   async Task<gh_eval_a0h> LoadNodesAsync(gh_eval_a0u request)
+   {
+      IEnumerable<gh_eval_v4> nodes = eval_c(request.eval_l);
+      if(nodes==null)
+         return new gh_eval_a0h { Source=new gh_eval_axl
+         {
+            Nodes=new List<gh_eval_v4>()
+         } };
+      gh_eval_axl source = new gh_eval_axl { Nodes=nodes.ToList() };
+
+      if(request.PageRequest.PageIndex>0||request.PageRequest.PageSize>0) {
+
+         var faceRecognitionEnabled = source.ContentResolveOptions.FaceRecognition is { } faceRecognition
+             && faceRecognition.Enabled;
+         var page = await _indexService.eval_bsy(source.Nodes,
+             request.PageRequest,
+             faceRecognitionEnabled);
+         return page;
+      }
+      return new gh_eval_a0h { Source=source };
+   }
+   #endregion
+   #region 名称查重
+   Task<gh_eval_zt> CheckNameAsync(string name,gh_eval_a0x options)
+   {
+      return gh_eval_a1d.eval_a(name,options);
+   }
+   #endregion
+}

@@ -1,0 +1,142 @@
+using Microsoft.Extensions.Logging;
+using NHibernate;
+using System;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+
+internal partial class gh_eval_bdb
+{
+    internal async Task<(gh_eval_zu, ISessionFactory)> eval_a(string connectionString)
+    {
+        while (true)
+        {
+            ProcessStartInfo pro = new ProcessStartInfo
+            {
+                WorkingDirectory = cl.eval_a,
+                FileName = cl.eval_h,
+                WindowStyle = ProcessWindowStyle.Hidden,
+                CreateNoWindow = true
+            };
+            eval_a(pro, cl, ce);
+
+            var process = new gh_eval_zu(pro, true, true);
+            var arguments = eval_c(cl);
+            gh_eval_abm.eval_a(process.eval_t().ArgumentList, arguments);
+
+            ce.LogInformation("DatabaseStartup Start database process ...\\r\\n{FileName} {Arguments}", process.eval_t().FileName, process.eval_t().Arguments);
+
+            var outputReader = new gh_eval_bds(process, ce);
+
+            var startResultSource = gh_eval_bds.eval_a(process);
+            var processExit = process.eval_r();
+
+            var connectCancellation = new CancellationTokenSource();
+            var firstConnect = eval_a(connectionString, connectCancellation);
+
+            var firstFinished = Task.WhenAny(firstConnect, processExit);
+            if (await gh_eval_wr.eval_a(firstFinished, TimeSpan.FromSeconds(180L)))
+            {
+                ce.LogWarning("DatabaseStartup Wait database process ready timeout..");
+                await firstFinished;
+            }
+            else
+            {
+                connectCancellation.Cancel();
+            }
+
+            if (processExit.IsFaulted)
+            {
+                var error = processExit.Exception;
+                throw eval_a("DatabaseStartup  Start database process  failed ", error?.InnerException ?? error, process, processExit);
+            }
+
+            Task<ISessionFactory> connect;
+            gh_eval_bdt startResult;
+            if (eval_a(firstConnect))
+            {
+                connect = firstConnect;
+                startResult = new gh_eval_bdt(false, false);
+            }
+            else
+            {
+                connect = gh_eval_bdf.eval_b(cl, connectionString);
+                if (startResultSource.Task.IsCompleted)
+                {
+                    startResult = await startResultSource.Task;
+                }
+                else
+                {
+                    connectCancellation.Cancel();
+                    if (await gh_eval_wr.eval_a(connect, TimeSpan.FromSeconds(10L)) || !connect.IsCompletedSuccessfully)
+                    {
+                        throw eval_a("DatabaseStartup  Start database process  failed ", connect.Exception, process, processExit);
+                    }
+                    ce.LogWarning("DatabaseStartup  Start database process  failed , but connection ok");
+                    startResult = new gh_eval_bdt(false, false);
+                }
+            }
+
+            if (startResult.eval_b)
+            {
+                ce.LogError("DatabaseStartup  Start database process  failed ");
+                if (await gh_eval_wr.eval_a(connect, TimeSpan.FromSeconds(10L)))
+                {
+                    await eval_a(cl, process, "Timeout");
+                    throw eval_a("DatabaseStartup  Start database process  failed ", null, process, processExit);
+                }
+            }
+
+            if (await gh_eval_wr.eval_a(connect, cn))
+            {
+                if (startResult.eval_a)
+                {
+                    ce.LogError("DatabaseStartup Connect database fail after a recovery --> auto shutdown & restart");
+                    await eval_a(cl, process, "Timeout.HasRecovery");
+                    continue;
+                }
+                await eval_a(cl, process, "Timeout");
+                throw eval_a("Timeout", null, process, processExit);
+            }
+
+            try
+            {
+                try
+                {
+                    ISessionFactory sessionFactory = await connect;
+                    using (IStatelessSession session = sessionFactory.OpenStatelessSession())
+                    {
+                        return (process, sessionFactory);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    if (eval_a(ex))
+                    {
+                        await eval_a(cl, process, "SchemaNotExists");
+                        ce.LogError(ex, "DatabaseStartup  Start database process  failed ,Database schema not exists --> auto shutdown & delete");
+                        throw new gh_eval_bdk(ex.Message, ex);
+                    }
+                    if (startResult.eval_a)
+                    {
+                        ce.LogError(ex, "Connect database fail after a recovery --> auto shutdown & restart");
+                        await eval_a(cl, process, "Timeout.HasRecovery");
+                        continue;
+                    }
+                    if (gh_eval_bcy.eval_a(ex))
+                    {
+                        Debugger.Break();
+                        await eval_a(cl, process, "SocketErrorAccessDenied");
+                        throw eval_a(null, ex, process, processExit);
+                    }
+                    await eval_a(cl, process, "UnknownError " + ex.Message);
+                    throw eval_a(null, ex, process, processExit);
+                }
+            }
+            finally
+            {
+                outputReader.Dispose();
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+#pragma warning disable 1591
+internal class SocketErrorHelper {
+    public const int AccessDeniedErrorCode = 10013;
+    public const string AccessDeniedErrorName = "SocketErrorAccessDenied";
+
+    public static bool IsAccessDenied(global::System.Exception exception) {
+        return gh_eval_y0.a(exception, (global::System.Predicate<global::System.Exception>)((global::System.Exception ex) => ex is global::System.Net.Sockets.SocketException socketException && socketException.ErrorCode == AccessDeniedErrorCode));
+    }
+}
+#pragma warning restore 1591

@@ -1,0 +1,67 @@
+#pragma warning disable 1591
+internal class SystemServiceManager {
+    public const int ServiceDoesNotExistErrorCode = 1060;
+    public const string ServiceControlExecutable = "sc.exe";
+
+    public static global::System.Threading.Tasks.Task<gh_eval_zt> StopServiceAsync(string serviceName) {
+        return RunAsync("sc.exe", new string[2]
+        {
+            "stop",
+            serviceName
+        });
+    }
+
+    public static global::System.Threading.Tasks.Task<gh_eval_zt> StartServiceAsync(string serviceName) {
+        return RunAsync("sc.exe", new string[2]
+        {
+            "start",
+            serviceName
+        });
+    }
+
+    public static gh_eval_zt QueryService(string profileDirectory, gh_eval_bc7 options, Microsoft.Extensions.Logging.ILogger logger) {
+        return Run("sc.exe", new string[2]
+        {
+            "query",
+            options.Backend.ServiceName
+        });
+    }
+
+    public static gh_eval_zt CreateService(string profileDirectory, gh_eval_bc7 options, Microsoft.Extensions.Logging.ILogger logger) {
+        Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(logger, "Create system service...", global::System.Array.Empty<object>());
+        Run("sc.exe", new string[2]
+        {
+            "stop",
+            options.Backend.ServiceName
+        });
+        Run("sc.exe", new string[2]
+        {
+            "delete",
+            options.Backend.ServiceName
+        });
+        gh_eval_zt result = Run("sc.exe", new string[5]
+        {
+            "create",
+            options.Backend.ServiceName,
+            $"binPath=\"{(global::System.IO.Path.Combine(global::System.AppDomain.CurrentDomain.BaseDirectory, "DrasaTec.Backend.Application.exe"))}\" --ProfileDirectory=\"{profileDirectory}\"",
+            "DisplayName=DrasaTec Data Search Service",
+            "start=delayed-auto"
+        });
+        string message = $"Create service result: ExitCode: {result.eval_i()}, Message: {result.eval_fp()}";
+        if (!result.eval_h()) {
+            Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(logger, message, global::System.Array.Empty<object>());
+        } else {
+            Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(logger, message, global::System.Array.Empty<object>());
+        }
+        return result;
+    }
+    
+    private static gh_eval_zt Run(string fileName, string[] arguments) {
+        return gh_eval_zv.b(fileName, arguments);
+    }
+
+    private static global::System.Threading.Tasks.Task<gh_eval_zt> RunAsync(string fileName, string[] arguments) {
+        return gh_eval_zv.eval_a(fileName, arguments);
+    }
+}
+#pragma warning restore 1591

@@ -1,0 +1,206 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Logging;
+
+internal class DatabaseProcessController
+{
+    private readonly gh_eval_bdh database;
+    private readonly gh_eval_bdh context;
+    private ILogger logger;
+
+    public DatabaseProcessController(gh_eval_bdh database, ILogger logger)
+    {
+        this.database = database;
+        this.logger = logger;
+        this.context = database;
+    }
+
+    public async Task StopAsync(gh_eval_zu databaseProcess)
+    {
+        if (databaseProcess != null)
+        {
+            var stopped = await this.TryShutdownAsync(databaseProcess.eval_u());
+            if (!stopped)
+            {
+                this.logger.LogInformation("Kill database process...");
+                if (!gh_eval_zv.eval_a(databaseProcess.eval_u()))
+                {
+                    databaseProcess.eval_u().Kill();
+                }
+            }
+        }
+        else
+        {
+            this.logger.LogInformation("Try gracefully shutdown database...(Not Associated with current process)");
+            try
+            {
+                var result = await this.RunStopCommandAsync();
+                if (result != null && result.eval_i() == 0)
+                {
+                    this.logger.LogInformation("Successfully gracefully shutdown database");
+                }
+                else
+                {
+                    this.logger.LogError("Failed to shutdown database, Code: {Code}\r\n{OutputAll}", result?.eval_i(), result?.eval_fm());
+                }
+            }
+            catch (Exception e)
+            {
+                this.logger.LogError(e, "Failed to shutdown database {Message}", e.Message);
+            }
+        }
+
+        if (gh_eval_beo.eval_d())
+        {
+            await this.KillExistingAsync();
+        }
+    }
+
+    public Task<bool> TryShutdownAsync(gh_eval_zu databaseProcess)
+    {
+        return this.TryShutdownAsync(databaseProcess.eval_u());
+    }
+
+    public async Task<bool> TryShutdownAsync(Process process)
+    {
+        this.logger.LogInformation("Try gracefully shutdown database... {ProcessId}", process.Id);
+        try
+        {
+            await this.RunStopCommandAsync();
+        }
+        catch (Exception e)
+        {
+            this.logger.LogError(e, "Failed to gracefully shutdown database {ProcessId}", process.Id);
+        }
+
+        if (process.HasExited)
+        {
+            this.logger.LogInformation("Successfully gracefully shutdown database {ProcessId}", process.Id);
+        }
+
+        return process.HasExited;
+    }
+
+    public async Task ShutdownExistingAsync()
+    {
+        if (gh_eval_beo.eval_d())
+        {
+            var a = this.FindInstances();
+            if (a == null || a.Length <= 0)
+            {
+                return;
+            }
+
+            await this.TryShutdownAsync(a.First().eval_a);
+            this.KillInstances(a);
+        }
+        else
+        {
+            await this.RunStopCommandAsync();
+        }
+    }
+
+    private Task KillExistingAsync()
+    {
+        var a = this.FindInstances();
+        this.KillInstances(a);
+        return Task.CompletedTask;
+    }
+
+    private void KillInstances(gh_eval_bdn[] instances)
+    {
+        if (instances != null && instances.Length > 0)
+        {
+            this.context.eval_k.LogWarning("Detected {ProcessesLength} database instance is already running", instances.Length);
+            foreach (var c in instances)
+            {
+                var d = c.b;
+                var a = c.eval_a;
+                this.context.eval_k.LogInformation("Kill database instance {Pn} {Id}", d, a.Id);
+                if (a.HasExited)
+                {
+                    continue;
+                }
+
+                try
+                {
+                    if (!gh_eval_zv.eval_a(a))
+                    {
+                        a.Kill();
+                    }
+                }
+                catch (Exception e)
+                {
+                    this.context.eval_k.LogWarning(e, "Failed kill exists database instance '{Pn}', {ExMessage}", d, e.Message);
+                }
+            }
+        }
+    }
+
+    public gh_eval_bdn[] FindInstances()
+    {
+        return Process.GetProcessesByName(gh_eval_bdh.eval_f(this.context.eval_d, this.context.eval_m()))
+            .Select(process => new gh_eval_bdn(process, DatabaseProcessController.GetProcessPath(process)))
+            .Where(this.IsOwnedInstance)
+            .ToArray();
+    }
+
+    private static string GetProcessPath(Process process)
+    {
+        string a;
+        try
+        {
+            a = gh_eval_bdq.eval_a(process);
+        }
+        catch (Exception)
+        {
+            a = null;
+        }
+
+        return a;
+    }
+
+    public async Task<gh_eval_zt> RunStopCommandAsync()
+    {
+        if (!Directory.Exists(this.context.eval_a))
+        {
+            return new gh_eval_zt(-1, new gh_eval_zs(null, "Data Directory '" + this.context.eval_b + "' not exist."));
+        }
+
+        if (!Directory.Exists(this.context.eval_b))
+        {
+            return new gh_eval_zt(-1, new gh_eval_zs(null, "Data Directory '" + this.context.eval_b + "' not exist."));
+        }
+
+        var d = this.context.eval_f("pg_ctl");
+        return await new gh_eval_zu(new ProcessStartInfo
+        {
+            WorkingDirectory = this.context.eval_a,
+            FileName = d,
+            WindowStyle = ProcessWindowStyle.Hidden,
+            CreateNoWindow = true,
+            ArgumentList =
+            {
+                "stop",
+                "-D",
+                this.context.eval_b,
+                "-p",
+                this.context.eval_i
+            }
+        }, true, true).eval_r();
+    }
+
+    private bool IsOwnedInstance(gh_eval_bdn instance)
+    {
+        var a = instance.b;
+        if (a == null)
+        {
+            return false;
+        }
+
+        return a.StartsWith(gh_eval_ac4.eval_d(this.context.eval_a));
+    }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using VeltaZa.Startup;
+using Priravio.Data;
+using Priravio.Startup;
+using Priravio.Startup.Init;
+using Npgsql;
+using Microsoft.Extensions.Logging;
+
+namespace VeltaZa.Backend.Startup;
+
+internal partial class gh_eval_bdb
+{
+    private async Task InitializeProfileAsync(gh_eval_bdh database)
+    {
+        Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(ce, "Profile initialize to '{DataDirectory}'", new object[]
+        {
+            cd.ToString()
+        });
+        var settings = new Dictionary<string, object>
+        {
+            ["Database.Port"] = database.c,
+            ["ProfileDirectory"] = cf,
+            ["UserDataDirectory"] = cd,
+            ["AutoSendLogLevel"] = gh_eval_bdb.eval_a(ch)
+        };
+        var configFiles = new[] { "db-setup.config", "db.config", "NLog.config" }.ToArray();
+
+        if (!Directory.Exists(cm))
+        {
+            var missingMessage = "Profile template directory '" + cm + "' not exists!";
+            Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, missingMessage, Array.Empty<object>());
+            throw new gh_eval_adf(missingMessage);
+        }
+
+        if (cm == gh_eval_acz.eval_e(cf))
+        {
+            var sameMessage = "Profile template directory should not same to data directory '" + cm + "'!";
+            Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, sameMessage, Array.Empty<object>());
+            throw new gh_eval_adf(sameMessage);
+        }
+
+        switch (database.eval_m())
+        {
+            case gh_eval_bdj.eval_a:
+                await eval_a(database, "ProfileInitialize");
+                if (Directory.Exists(database.eval_a) && new DirectoryInfo(database.eval_a).GetFileSystemInfos().Length != 0)
+                {
+                    Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(ce, "Main database directory already exists.", Array.Empty<object>());
+                    if (File.Exists(database.eval_h))
+                    {
+                        try
+                        {
+                            File.Delete(database.eval_h);
+                        }
+                        catch (Exception deleteException)
+                        {
+                            var deleteMessage = gh_eval_bdb.eval_a(database.eval_a, deleteException);
+                            var failure = new gh_eval_adf(deleteMessage, deleteException);
+                            Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, failure, deleteMessage, Array.Empty<object>());
+                            throw failure;
+                        }
+                    }
+
+                    gh_eval_bdb.eval_d(database);
+                }
+
+                gh_eval_bdb.eval_a(ce, cm, gh_eval_acz.eval_e(cd), eval_q);
+                gh_eval_bdb.eval_a(database, ce);
+                break;
+            case gh_eval_bdj.eval_b:
+                await eval_a(database, "ProfileInitialize");
+                if (!Directory.Exists(database.eval_a))
+                {
+                    Directory.CreateDirectory(database.eval_a);
+                }
+                else if (new DirectoryInfo(database.eval_a).GetFileSystemInfos().Length != 0)
+                {
+                    Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(ce, "Main database directory already exists.", Array.Empty<object>());
+                    gh_eval_bdb.eval_d(database);
+                    Directory.CreateDirectory(database.eval_a);
+                }
+
+                break;
+            default:
+                throw new ArgumentOutOfRangeException();
+        }
+
+        gh_eval_bdb.eval_a(configFiles, settings, cm, gh_eval_acz.eval_e(cd), true);
+        Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(ce, "Initialize database...", Array.Empty<object>());
+        await gh_eval_bdb.eval_a(database);
+    }
+
+    private async Task<gh_eval_bdd> ConnectDatabaseAsync(bool renew = false)
+    {
+        VeltaZa.Startup.PrepareStartupType prepareType;
+        if (renew)
+        {
+            prepareType = VeltaZa.Startup.PrepareStartupType.ReNew;
+        }
+        else
+        {
+            prepareType = ck.eval_b();
+        }
+
+        var databaseName = eval_a(prepareType);
+        var (databaseState, _) = await eval_c(databaseName);
+        Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(ce, "PrepareStartupDatabase.Initialize Done", Array.Empty<object>());
+        var parts = eval_f();
+        try
+        {
+            var sessionFactory = await gh_eval_bdf.eval_a(cj, cl, databaseName, eval_a(VeltaZa.Startup.PrepareStartupType.Normal));
+            return new gh_eval_bdd(
+                new gh_eval_bdm(cl, sessionFactory, gh_eval_bdl.eval_c, databaseState, parts));
+        }
+        catch (Exception connectException)
+        {
+            throw new gh_eval_adf($"Connect database fail after start (Port: {cl.c}, Database Directory: {cl.eval_a})", connectException);
+        }
+    }
+
+    private async Task<gh_eval_bdd> RenewDatabaseConnectionAsync()
+    {
+        return await ConnectDatabaseAsync(true);
+    }
+}

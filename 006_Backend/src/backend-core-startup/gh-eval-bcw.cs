@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using Priravio;
+using NHibernate;
+using VeltaZa;
+using Microsoft.Extensions.Hosting;
+
+internal class gh_eval_bcw : gh_eval_bct
+{
+    private const string AlterUserSql = "ALTER USER root WITH PASSWORD 'CHANGE_ME';";
+
+    private readonly IHostEnvironment hostEnvironment;
+    public gh_eval_bcw(IHostEnvironment env)
+        : base(env)
+    {
+        hostEnvironment = env;
+    }
+
+    public override async Task eval_oe(IStatelessSession session)
+    {
+        try
+        {
+            await SetupSchemaAsync(session);
+        }
+        catch (Exception)
+        {
+            try
+            {
+                await eval_b(session);
+            }
+            catch (Exception)
+            {
+            }
+
+            throw;
+        }
+    }
+
+    public async Task eval_b(IStatelessSession session)
+    {
+        var sql = "DROP Database drasatec;";
+        await session.CreateSQLQuery(sql).ExecuteUpdateAsync();
+    }
+
+    public override async Task eval_od(IStatelessSession session)
+    {
+        await session.CreateSQLQuery(AlterUserSql).ExecuteUpdateAsync();
+    }
+
+    public override async Task<bool> eval_og(IStatelessSession session)
+    {
+        var hasDb = await gh_eval_wr.eval_c(session.CreateSQLQuery("SELECT datname FROM pg_database where datname = ?")
+            .SetParameter(0, "drasatec")
+            .ListAsync<string>());
+
+        var result = hasDb?.FirstOrDefault();
+        return !string.IsNullOrEmpty(result);
+    }
+
+    public override async Task eval_of(IStatelessSession session)
+    {
+        var sql = "CREATE Database drasatec ENCODING = 'UTF8';";
+        await gh_eval_bct.eval_a(session, sql);
+    }
+
+    private async Task SetupSchemaAsync(IStatelessSession session)
+    {
+        var all = "SET search_path TO drasatec, public;\r\n";
+
+        var sql = all;
+        sql += "CREATE EXTENSION IF NOT EXISTS vector SCHEMA public;\r\n";
+        await gh_eval_bct.eval_a(session, sql);
+
+        var schemaPath = gh_eval_bcu.eval_a(hostEnvironment);
+        await ExecuteScriptAsync(session, schemaPath, all, "db-schema-setup");
+
+        var fullPath = Path.Combine(hostEnvironment.ContentRootPath, "App_Data", "db-schema-advanced.sql");
+        await ExecuteScriptAsync(session, fullPath, all, "db-schema-setup");
+    }
+
+    private static async Task ExecuteScriptAsync(IStatelessSession session, string path, string all, string name)
+    {
+        if (!File.Exists(path))
+        {
+            throw new FileNotFoundException($"Could not find '{name}' file '{path}'", path);
+        }
+
+        var contents = await File.ReadAllTextAsync(path, Encoding.UTF8);
+
+        using (var t = session.BeginTransaction())
+        {
+            try
+            {
+                await gh_eval_bct.eval_a(session, all + contents);
+
+                await t.CommitAsync();
+            }
+            catch (Exception t2)
+            {
+                t.Rollback();
+                throw new DatabaseSetupException("Execute '" + name + "' error: " + t2.Message, t2);
+            }
+        }
+    }
+}

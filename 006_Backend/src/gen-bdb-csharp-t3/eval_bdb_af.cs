@@ -1,0 +1,137 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Hosting;
+using NLog.Extensions.Logging;
+using VeltaZa.Frontend.Foundation.BackendStartup.AnypointOptions;
+using VeltaZa.Frontend.Foundation.BackendStartup.StartupOptions;
+using VeltaZa.Impl;
+using VeltaZa.Impl.Error;
+using VeltaZa.Core.Program;
+using VeltaZa.Core.FileSystem.FilePath;
+using VeltaZa.Core.ProgramStartup.Settings;
+using VeltaZa.Core.Base.Time;
+using VeltaZa.Core.Network;
+using System.IO;
+using VeltaZa;
+using System.Text.Json;
+using VeltaZa.Business.Data.Database;
+using VeltaZa.Core.ProgramStartup;
+using VeltaZa.Impl.Messaging.Serialization;
+using VeltaZa.Impl.Messaging;
+using VeltaZa.Impl.FileSystem.FileDirectory;
+using VeltaZa.Core.ProgramStartup.StartupStep;
+using VeltaZa.Core.Base.PriravioExtend;
+using VeltaZa.Core.ProgramStartup.PreStartup;
+using VeltaZa.Business.Definition.Database.Definition;
+using Priravio.Startup.Init;
+using VeltaZa.Backend.Framework.Core;
+using VeltaZa.Backend.Startup.WebApiStartup;
+using VeltaZa.Backend.Startup.WebApiStartup.Controller;
+
+namespace VeltaZa.Frontend.Foundation.BackendStartup.PreStartups
+{
+internal partial class gh_eval_bdb
+{
+      public static async Task<(gh_eval_bdb, gh_eval_bdd)> PrepareStartupAsync(gh_eval_bc7 userAppOption, NLogLoggerProvider loggerProvider, gh_eval_acz profileDirectory, Microsoft.Extensions.Hosting.IHostEnvironment envType, string startupTypeText, Microsoft.Extensions.Configuration.IConfiguration configuration)
+        {
+            if (userAppOption == null)
+            {
+                throw new ArgumentNullException("userAppOption");
+            }
+            var logger = loggerProvider.CreateLogger("PrepareStartup");
+            string settingJson = userAppOption != null ? gh_eval_ac8.eval_a<gh_eval_bc7>(userAppOption) : null;
+            if (userAppOption == null || userAppOption.Backend == null || userAppOption.Database == null || string.IsNullOrEmpty(userAppOption.DataDirectory))
+            {
+                throw new gh_eval_adf($"Invalid ProfileSetting '{profileDirectory}': {(string.IsNullOrEmpty(settingJson) ? "setting is null" : "\r\n" + settingJson)}");
+            }
+            if (profileDirectory == null)
+            {
+                throw new ArgumentNullException("profileDirectory");
+            }
+            string appDirectory = gh_eval_bdb.eval_a(envType);
+            gh_eval_acz dataDirectory = profileDirectory;
+            gh_eval_bdg databaseOption = gh_eval_bdb.eval_a(userAppOption.Database, System.IO.Path.Combine(gh_eval_acz.eval_e(dataDirectory), gh_eval_bdb.eval_q));
+            gh_eval_bdp startupMode = gh_eval_bdb.eval_a(startupTypeText, databaseOption, logger);
+            gh_eval_bdi startupProfile = gh_eval_bdh.eval_f(gh_eval_bdp.eval_a(startupMode), System.IO.Path.Combine(appDirectory, gh_eval_bdb.eval_q), databaseOption, gh_eval_bdb.eval_i());
+            bool isAdmin = gh_eval_beo.eval_d();
+            gh_eval_bdh startupType = new gh_eval_bdh(databaseOption, isAdmin, startupProfile, logger);
+            gh_eval_bda startupContext = new gh_eval_bda(userAppOption, startupTypeText, profileDirectory, dataDirectory, appDirectory, startupType);
+            startupType = startupContext.eval_f;
+            string version = gh_eval_bfe.eval_a();
+            logger.LogInformation("Startup Version: {Ver},StartupType: {StartupType}, startupMode: {StartupMode}, isAdmin: {IsAdmin}, ProfileDirectory: {ProfileDirectory}, DataDirectory: {DataDirectory} Config:\\r\\n{ProfileJson}", version, startupTypeText, startupMode, gh_eval_beo.eval_d(), profileDirectory.ToString(), dataDirectory.ToString(), settingJson);
+            gh_eval_bdb preStartup = new gh_eval_bdb(startupContext, logger, configuration, envType, startupMode);
+            await preStartup.ReinitializeProfileAsync();
+            gh_eval_bdd startupResult;
+            if (startupMode.eval_a())
+            {
+                preStartup.eval_b(false);
+                startupResult = await preStartup.eval_h();
+            }
+            else
+            {
+                if (startupType.eval_m() == default)
+                {
+                    gh_eval_bdb.eval_a(startupType, logger);
+                }
+                try
+                {
+                    startupResult = await preStartup.eval_b();
+                }
+                catch (gh_eval_bdk schemaException)
+                {
+                    gh_eval_yd.eval_a(logger, schemaException, null);
+                    try
+                    {
+                        startupResult = await preStartup.eval_g();
+                    }
+                    catch (Exception setupException)
+                    {
+                        logger.LogError(setupException, "DatabaseStartup  Start database process  failed , DatabaseSchemaNotExistException & ReSetupSchema fail");
+                        try
+                        {
+                            gh_eval_bdb.eval_d(startupContext.eval_f);
+                        }
+                        catch (Exception deleteException)
+                        {
+                            logger.LogError(deleteException, "DatabaseStartup  Start database process  failed , DeleteDatabase fail");
+                        }
+                        throw;
+                    }
+                }
+            }
+            logger.LogInformation("PreStartup Done");
+            return (preStartup, startupResult);
+        }
+
+      internal async Task ReinitializeProfileAsync()
+        {
+            await eval_a(cl, "ProfileInitialize");
+            string[] directories = new string[] {
+                System.IO.Path.Combine(gh_eval_acz.eval_e(cd), "Ntfs"),
+                System.IO.Path.Combine(gh_eval_acz.eval_e(cd), "FileIndex"),
+                System.IO.Path.Combine(gh_eval_acz.eval_e(cd), "FastChange"),
+                cl.eval_a
+            };
+            foreach (string directory in directories)
+            {
+                if (!System.IO.Directory.Exists(directory))
+                {
+                    continue;
+                }
+                try
+                {
+                    System.IO.Directory.Delete(directory, recursive: true);
+                }
+                catch (Exception ex)
+                {
+                    var error = new gh_eval_adf(gh_eval_bdb.eval_a(directory, ex), ex);
+                    gh_eval_yd.eval_a(ce, error, null);
+                    throw error;
+                }
+            }
+            await eval_e(cl);
+        }
+}
+}

@@ -1,0 +1,89 @@
+namespace Priravio.Data.NHibernate.Visitors
+{
+    internal partial class SessionOperationTracker
+    {
+        /// <summary>
+        /// Prepares a merge operation for an entity by alias.
+        /// </summary>
+        /// <param name="alias">The reference alias.</param>
+        /// <param name="entity">The object instance.</param>
+        /// <returns>The resulting entity.</returns>
+        public object Merge(string alias, object entity)
+        {
+            ValidateOperation(entity, gh_eval_bka.c);
+            return evaluator.s4(alias, entity);
+        }
+
+        /// <summary>
+        /// Applies an update operation to the session by alias.
+        /// </summary>
+        /// <param name="alias">The references alias.</param>
+        /// <param name="entity">The object instance.</param>
+        /// <param name="value">The reference value.</param>
+        public void Update(string alias, object entity, object value)
+        {
+            ValidateOperation(entity, gh_eval_bka.c);
+            evaluator.s5(alias, entity, value);
+        }
+
+        /// <summary>
+        /// Applies a store operation on the session.
+        /// </summary>
+        /// <param name="entity">The object instance</param>
+        public void Store(object entity)
+        {
+            ValidateOperation(entity, gh_eval_bka.eval_b);
+            evaluator.eval_td(entity);
+        }
+
+        /// <summary>
+        /// Applies a store operation on the session.
+        /// </summary>
+        /// <param name="alias">The reference alias.</param>
+        /// <param name="entity">The object instance</param>
+        public void Store(string alias, object entity)
+        {
+            ValidateOperation(entity, gh_eval_bka.eval_b);
+            evaluator.eval_te(alias, entity);
+        }
+
+        /// <summary>
+        /// Applies a save or update operation on the session.
+        /// </summary>
+        /// <param name="entity">The object instance.</param>
+        public void SaveOrUpdate(object entity)
+        {
+            ValidateOperation(entity, gh_eval_bka.eval_d);
+            evaluator.s9(entity);
+        }
+
+        /// <summary>
+        /// Applies a save or update operation on the session.
+        /// </summary>
+        /// <param name="entity">The object instance.</param>
+        /// <param name="value">The operation value.</param>
+        public void SaveOrUpdate(object entity, object value)
+        {
+            ValidateOperation(entity, gh_eval_bka.eval_d);
+            evaluator.ta(entity, value);
+        }
+
+        /// <summary>
+        /// Applies a delete operation on the session.
+        /// </summary>
+        /// <param name="entity">The object instance.</param>
+        public void Delete(object entity)
+        {
+            ValidateOperation(entity, gh_eval_bka.eval_e);
+            evaluator.tf(entity);
+        }
+
+        /// <summary>
+        /// Returns whether an entity is not transient.
+        /// </summary>
+        /// <param name="entity">The entity instance.</param>
+        /// <returns>True if the entity is persistent, otherwise false.</returns>
+        public bool IsPersistent(object entity) => 
+            evaluator.eval_s0(entity);
+    }
+}

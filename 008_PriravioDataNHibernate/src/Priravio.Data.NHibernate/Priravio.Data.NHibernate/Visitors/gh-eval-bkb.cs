@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Priravio.Data.NHibernate.Visitors
+{
+    /// <summary>
+    /// Tracks the operations applied to entities within a session.
+    /// </summary>
+    internal partial class SessionOperationTracker
+    {
+        /// <summary>
+        /// The evaluator
+        /// </summary>
+        protected readonly gh_eval_bkg evaluator;
+
+        private int queryCount;
+        private readonly Dictionary<object, OperationEntry> operations = new Dictionary<object, OperationEntry>();
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="SessionOperationTracker"/> class.
+        /// </summary>
+        /// <param name="evaluator">The evaluator.</param>
+        public SessionOperationTracker(gh_eval_bkg evaluator)
+        {
+            this.evaluator = evaluator;
+        }
+
+        /// <summary>
+        /// Gets the evaluator.
+        /// </summary>
+        public gh_eval_bkg Evaluator => evaluator;
+
+        /// <summary>
+        /// Gets the entity operations <see cref="Dictionary{TKey,TValue}"/>.
+        /// </summary>
+        public Dictionary<object, OperationEntry> Operations => operations;
+
+        /// <summary>
+        /// Applies a session entry for detached entity conflict validation.
+        /// </summary>
+        /// <param name="entity">The entity.</param>
+        /// <param name="operation">The operation type.</param>
+        protected virtual void ValidateOperation(object entity, gh_eval_bka operation)
+        {
+            OperationEntry existing;
+            if ((operation == gh_eval_bka.eval_b || operation == gh_eval_bka.c) &&
+                operations.TryGetValue(entity, out existing) &&
+                !(existing is null) &&
+                (existing.Operation == gh_eval_bka.eval_b || existing.Operation == gh_eval_bka.c))
+            {
+                var id = evaluator.eval_ue().GetContextEntityIdentifier(entity);
+                if (entity == existing.Entity)
+                    throw new InvalidOperationException($"[EntityConflict.DuplicateOperation]  {entity.GetType().FullName}#{id} already have an {existing.Operation} operation in session");
+
+                var existingId = evaluator.eval_ue().GetContextEntityIdentifier(existing.Entity);
+                if (!evaluator.eval_s0(existing.Entity))
+                    throw new InvalidOperationException($"[EntityConflict.SessionSyncError] {entity.GetType().FullName}#{id} already have an {existing.Operation} operation with id '{existingId}'");
+
+                throw new InvalidOperationException($"[EntityConflict] {entity.GetType().FullName}#{id} already have an {existing.Operation} operation in session with id '{existingId}'");
+            }
+
+            RegisterOperation(entity, operation);
+        }
+
+        /// <summary>
+        /// Records the operation applied to an entity.
+        /// </summary>
+        /// <param name="entity">The entity.</param>
+        /// <param name="operation">The operation type.</param>
+        protected void RegisterOperation(object entity, gh_eval_bka operation)
+        {
+            operations[entity] = new OperationEntry(entity, operation);
+        }
+
+        /// <summary>
+        /// Prepares a merge operation for an entity.
+        /// </summary>
+        /// <param name="entity">The detached entity.</param>
+        /// <returns>The resulting entity.</returns>
+        public object Merge(object entity)
+        {
+            ValidateOperation(entity, gh_eval_bka.c);
+            return evaluator.s2(entity);
+        }
+
+        /// <summary>
+        /// Applies an update operation to the session.
+        /// </summary>
+        /// <param name="entity">The entity.</param>
+        /// <param name="value">The operation value.</param>
+        public void Update(object entity, object value)
+        {
+            ValidateOperation(entity, gh_eval_bka.c);
+            evaluator.s3(entity, value);
+        }
+
+        /// <summary>
+        /// Creates a query over the entities of the given type.
+        /// </summary>
+        /// <returns>The queryable source.</returns>
+        public IQueryable<T> Query<T>()
+        {
+            queryCount++;
+            return evaluator.uf<T>();
+        }
+    }
+}

@@ -1,0 +1,182 @@
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+internal static class JsonHelper
+{
+    public static string SerializeCustom(object value)
+    {
+        if (value == null)
+        {
+            return null;
+        }
+        return JsonConvert.SerializeObject(value, Defaults.CustomIsoDateSettings);
+    }
+
+    public static string ToJson<T>(T value)
+    {
+        if ((object)value == null)
+        {
+            return null;
+        }
+        return JsonConvert.SerializeObject((object)value, Defaults.SerializerSettings);
+    }
+
+    public static string Serialize<T>(T value, JsonSerializerSettings settings)
+    {
+        if ((object)value == null)
+        {
+            return null;
+        }
+        return JsonConvert.SerializeObject((object)value, settings);
+    }
+
+    public static string Serialize<T>(T value, Formatting formatting)
+    {
+        if ((object)value == null)
+        {
+            return null;
+        }
+        return JsonConvert.SerializeObject((object)value, new JsonSerializerSettings
+        {
+            Formatting = formatting
+        });
+    }
+
+    public static string SerializeIndented<T>(T value)
+    {
+        if ((object)value == null)
+        {
+            return null;
+        }
+        return JsonConvert.SerializeObject((object)value, new JsonSerializerSettings
+        {
+            Formatting = Formatting.Indented
+        });
+    }
+
+    public static string ToJson(object value)
+    {
+        if (value == null)
+        {
+            return null;
+        }
+        return JsonConvert.SerializeObject(value, Defaults.SerializerSettings);
+    }
+
+    public static string Serialize(object value, JsonSerializerSettings settings)
+    {
+        if (value == null)
+        {
+            return null;
+        }
+        return JsonConvert.SerializeObject(value, settings);
+    }
+
+    public static string Serialize(object value)
+    {
+        if (value == null)
+        {
+            return null;
+        }
+        return JsonConvert.SerializeObject(value, Defaults.SerializerSettings);
+    }
+
+    public static T Deserialize<T>(string json)
+    {
+        if (json == null)
+        {
+            return default(T);
+        }
+        return JsonConvert.DeserializeObject<T>(json);
+    }
+
+    public static object Deserialize(string json)
+    {
+        if (json == null)
+        {
+            return null;
+        }
+        return JsonConvert.DeserializeObject(json);
+    }
+
+    public static object Deserialize(string json, JsonSerializerSettings settings)
+    {
+        return JsonConvert.DeserializeObject(json, (Type)null, settings);
+    }
+
+    public static object Deserialize(string json, Type type)
+    {
+        return JsonConvert.DeserializeObject(json, type, (JsonSerializerSettings)null);
+    }
+
+    public static class Defaults
+    {
+        public static readonly gh_eval_blc Resolver;
+
+        public static readonly CamelCasePropertyNamesContractResolver CamelCaseResolver;
+
+        public static readonly JsonSerializerSettings Default;
+
+        private static JsonSerializerSettings serializerSettings;
+
+        private static gh_eval_bj6 customSettings;
+
+        private static gh_eval_bj6 customIsoDateSettings;
+
+        public static JsonSerializerSettings SerializerSettings
+        {
+            get { return serializerSettings; }
+            set { serializerSettings = value; }
+        }
+
+        public static gh_eval_bj6 CustomSettings
+        {
+            get { return customSettings; }
+            set { customSettings = value; }
+        }
+
+        public static gh_eval_bj6 CustomIsoDateSettings
+        {
+            get { return customIsoDateSettings; }
+            set { customIsoDateSettings = value; }
+        }
+
+        public static gh_eval_bj6 CreateSettings()
+        {
+            return new gh_eval_bj6
+            {
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                ContractResolver = Resolver,
+                Formatting = Formatting.None,
+                DateFormatHandling = DateFormatHandling.IsoDateFormat
+            };
+        }
+
+        static Defaults()
+        {
+            Resolver = new gh_eval_blc();
+            CamelCaseResolver = new CamelCasePropertyNamesContractResolver();
+            Default = new JsonSerializerSettings
+            {
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                Formatting = Formatting.None,
+                DateFormatHandling = DateFormatHandling.IsoDateFormat,
+                ContractResolver = Resolver,
+                MissingMemberHandling = MissingMemberHandling.Ignore
+            };
+            serializerSettings = CreateSettings();
+            customSettings = new gh_eval_bj6
+            {
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                ContractResolver = new gh_eval_bla()
+            }.eval_a(gh_eval_bj7.eval_a.eval_b);
+            customIsoDateSettings = new gh_eval_bj6
+            {
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                ContractResolver = new gh_eval_bla(),
+                DateFormatHandling = DateFormatHandling.IsoDateFormat
+            }.eval_a(gh_eval_bj7.eval_a.a);
+        }
+    }
+}

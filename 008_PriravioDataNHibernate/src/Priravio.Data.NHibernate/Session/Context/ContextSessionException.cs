@@ -1,0 +1,22 @@
+using System;
+
+#nullable enable
+
+namespace Priravio.Data
+{
+    [Serializable]
+    internal class ContextSessionException : NHibernate.HibernateException
+    {
+        public ContextSessionException()
+        {
+        }
+
+        public ContextSessionException(String message) : base(message)
+        {
+        }
+
+        public ContextSessionException(String message, Exception innerException) : base(message, innerException)
+        {
+        }
+    }
+}

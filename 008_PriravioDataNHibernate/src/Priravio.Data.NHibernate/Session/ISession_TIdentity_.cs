@@ -1,0 +1,9 @@
+#nullable enable
+
+namespace Priravio.Data
+{
+    interface IHasBatchSize
+    {
+        int BatchSize { get; set; }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Castle.Windsor;
+using FluentNHibernate;
+using FluentNHibernate.Cfg;
+using Microsoft.Extensions.DependencyInjection;
+using NHibernate;
+using NHibernate.Cfg;
+using NHibernate.Mapping;
+
+namespace Priravio.Data.NHibernate;
+
+/// <summary>
+/// 动态NHibernate注册扩展类，提供在运行时注册和配置NHibernate服务的方法
+/// </summary>
+internal static class NHibernateRegistrationExtensions {
+    public static void AddNHibernate(this IServiceCollection services, string configFile) {
+        if (gh_eval_aak.eval_a<IWindsorContainer>(services) is WindsorContainer container) {
+            container.Register(Castle.MicroKernel.Registration.Component.For<ISessionFactory>().UsingFactoryMethod(kernel => {
+                var mappingProviders = kernel.ResolveAll<IMappingProvider>();
+                var configurators = kernel.ResolveAll<gh_eval_bk7>();
+                var options = new gh_eval_bkz();
+                options.eval_d(configFile);
+                options.eval_d(configurators);
+                options.eval_d(mappingProviders);
+                return BuildSessionFactory(options);
+            }).LifestyleSingleton(), gh_eval_blh.eval_a<gh_eval_bku>(Castle.MicroKernel.Registration.Component.For<gh_eval_bku>().Forward<gh_eval_bkj>()), gh_eval_blh.eval_a<gh_eval_bk2>(Castle.MicroKernel.Registration.Component.For<gh_eval_bk2>().Forward<gh_eval_bkk>()), gh_eval_blh.eval_a<ISession>(Castle.MicroKernel.Registration.Component.For<ISession>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bkj>().fc())), gh_eval_blh.eval_a<IStatelessSession>(Castle.MicroKernel.Registration.Component.For<IStatelessSession>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bk2>().eval_d())));
+            return;
+        }
+
+        services.AddSingleton<ISessionFactory>(provider => {
+            var mappingProviders = provider.GetServices<IMappingProvider>();
+            var configurators = provider.GetServices<gh_eval_bk7>();
+            var options = new gh_eval_bkz();
+            options.eval_d(configFile);
+            options.eval_d(configurators);
+            options.eval_d(mappingProviders);
+            return BuildSessionFactory(options);
+        });
+
+        services.AddScoped<gh_eval_bku>();
+        services.AddScoped<gh_eval_bkj>(provider => provider.GetRequiredService<gh_eval_bku>());
+        services.AddScoped<gh_eval_bk2>();
+        services.AddScoped<gh_eval_bkk>(provider => provider.GetRequiredService<gh_eval_bk2>());
+        services.AddScoped<ISession>(provider => provider.GetRequiredService<gh_eval_bkj>().fc());
+        services.AddScoped<IStatelessSession>(provider => provider.GetRequiredService<gh_eval_bk2>().fc());
+    }
+
+    public static ISessionFactory BuildSessionFactory(gh_eval_bkz options) {
+        var configuration = CreateConfiguration(options);
+        QuoteIdentifiers(configuration);
+        var factory = BuildSessionFactory(configuration);
+        return factory;
+    }
+
+    public static void QuoteIdentifiers(Configuration configuration) {
+        configuration.BuildMappings();
+
+        foreach (var i in configuration.ClassMappings) {
+            i.Table.IsQuoted = true;
+            QuoteColumns(i.Table.ColumnIterator);
+        }
+
+        foreach (var i in configuration.CollectionMappings) {
+            i.Table.IsQuoted = true;
+            QuoteColumns(i.Key);
+            QuoteColumns(i.Element);
+        }
+    }
+
+    static void QuoteColumns(IValue value) {
+        if (value is null) return;
+
+        QuoteColumns(value.ColumnIterator.OfType<Column>());
+    }
+
+    static void QuoteColumns(IEnumerable<Column> columns) {
+        foreach (var i in columns) {
+            i.IsQuoted = true;
+        }
+    }
+
+    public static ISessionFactory BuildSessionFactory(Configuration configuration) {
+        var a = configuration.BuildSessionFactory();
+        var b = a;
+        return b;
+    }
+
+    public static Configuration CreateConfiguration(gh_eval_bkz options) {
+        var a = new Configuration();
+        var b = AppDomain.CurrentDomain.BaseDirectory;
+        var @as = options.eval_f() ?? Path.Combine(b, "MainAppBackend.db.config");
+        var c = @as;
+        a.Configure(c);
+        var d = ConfigureMappings(options, a);
+        return d;
+    }
+
+    public static Configuration ConfigureMappings(gh_eval_bkz options, Configuration configuration) {
+        configuration.SetProperty("sql_exception_converter", typeof(gh_eval_bkd).AssemblyQualifiedName);
+
+        var b = options.eval_e() is not null;
+        var a = new MappingConfiguration();
+        if (b) {
+            foreach (var i in options.eval_e()) {
+                i.eval_b0(configuration, a);
+            }
+        }
+
+        a.Apply(configuration);
+        return configuration;
+    }
+}

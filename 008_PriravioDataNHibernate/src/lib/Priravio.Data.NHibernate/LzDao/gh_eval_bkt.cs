@@ -1,0 +1,1160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+
+using NHibernate;
+using NHibernate.Impl;
+using NHibernate.Linq;
+using NHibernate.Metadata;
+using NHibernate.Type;
+
+using Priravio.Collections.Pagination;
+
+namespace Priravio.Data.NHibernate;
+
+/// <summary>
+/// 提供基于 <typeparamref name="T0"/> 类型的 DAO 的操作的类型
+/// </summary>
+/// <typeparam name="T0"> 要操作的数据类型 </typeparam>
+internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, gh_eval_acj, gh_eval_acn, gh_eval_aco<T0> where T0 : class
+{
+    /// <summary>
+    ///     所操作的类型
+    /// </summary>
+    private static readonly System.Type s_entityType;
+
+    /// <summary>
+    ///     所操作类型的属性
+    /// </summary>
+    private static readonly System.Collections.Generic.Dictionary<string, System.Reflection.PropertyInfo> s_properties;
+
+    /// <summary>
+    ///     会话工厂接口
+    /// </summary>
+    protected readonly global::NHibernate.ISessionFactory ai;
+
+    /// <summary>
+    /// 提供 ISession 实例的接口
+    /// </summary>
+    protected readonly gh_eval_bkj aj;
+
+    /// <summary>
+    /// 实体类型的元数据
+    /// </summary>
+    protected internal readonly IClassMetadata ak;
+
+    /// <summary>
+    /// 标识列的类型
+    /// </summary>
+    protected readonly IType al;
+
+    /// <summary>
+    /// 标识列的名字
+    /// </summary>
+    protected readonly string am;
+
+    /// <summary>
+    /// 实体名称
+    /// </summary>
+    protected readonly string an;
+
+    /// <summary>
+    ///     用于查询的 HQL 语句
+    /// </summary>
+    private readonly string _fromHql;
+
+    /// <summary>
+    /// 查询所有实体的查询
+    /// </summary>
+    private readonly global::NHibernate.Impl.DetachedQuery _findAllQuery;
+
+    /// <summary>
+    /// 统计实体总数的查询
+    /// </summary>
+    private readonly global::NHibernate.Impl.DetachedQuery _countQuery;
+
+    /// <summary>
+    /// 按标识集合查询实体的查询
+    /// </summary>
+    private readonly global::NHibernate.Impl.DetachedQuery _findByIdsQuery;
+
+    /// <summary>
+    ///     “ORDER BY”关键字的正则表达式
+    /// </summary>
+    private static readonly Regex s_orderByRegex;
+
+    /// <summary>
+    ///     缓存的 Session 包装器
+    /// </summary>
+    [System.Diagnostics.CodeAnalysis.AllowNull, System.Diagnostics.CodeAnalysis.MaybeNull, System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+    private gh_eval_bkg _sessionWrapper;
+
+    /// <summary>
+    /// 初始化 <see cref="gh_eval_bkt{T0}"/> 类型的新实例
+    /// </summary>
+    /// <param name="sessionFactory">提供 NHibernate <see cref="T:NHibernate.ISession" /> 创建能力的接口</param>
+    /// <param name="sessionAccessor">提供 NHibernate <see cref="T:NHibernate.ISession" /> 实例的访问接口</param>
+    public gh_eval_bkt(global::NHibernate.ISessionFactory sessionFactory, gh_eval_bkj sessionAccessor)
+    {
+        aj = sessionAccessor ?? throw new System.ArgumentNullException(nameof(sessionAccessor));
+
+        ai = sessionFactory ??
+            throw new System.ArgumentNullException(nameof(sessionFactory), "仓储层需要根据 ISessionFactory 获取Session，但未能获取 ISessionFactory 的实例。");
+
+        global::NHibernate.Metadata.IClassMetadata meta = sessionFactory.GetClassMetadata(gh_eval_bkt<T0>.s_entityType);
+
+        if(meta is null)
+            throw new global::NHibernate.HibernateException($"未能在 NHibernate SessionFactory 中找到实体类型 \"{gh_eval_bkt<T0>.s_entityType.FullName}\" 的信息，请确认您是否为此类配置了 Mapping。");
+
+        ak = meta;
+        am = ak.IdentifierPropertyName;
+        al = ak.IdentifierType;
+        an = ak.EntityName;
+        _fromHql = $"from {an}";
+        _findAllQuery = new global::NHibernate.Impl.DetachedQuery(_fromHql);
+        _countQuery = new global::NHibernate.Impl.DetachedQuery($"select count(*) from {an}");
+        _findByIdsQuery = new global::NHibernate.Impl.DetachedQuery($"from {an} where {am} in (:identities)");
+    }
+
+    /// <summary>
+    ///     获取可被当前命名空间以下成员安全访问的属性
+    /// </summary>
+    /// <param name="type">要查看其属性的类的类型</param>
+    /// <returns>所有可以安全访问的属性</returns>
+    private static System.Collections.Generic.Dictionary<string, System.Reflection.PropertyInfo> GetAccessibleProperties(System.Type type)
+    {
+        System.Reflection.PropertyInfo[] properties = type.GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
+        Dictionary<string, PropertyInfo> props = new Dictionary<string, PropertyInfo>(properties.Length);
+
+        for(int i = 0; i < properties.Length; i++)
+        {
+            PropertyInfo prop = properties[i];
+            string propName = prop.Name;
+
+            if(!props.TryGetValue(propName, out PropertyInfo existing))
+                props.Add(propName, prop);
+            else if(prop.DeclaringType == type)
+                props[propName] = prop;
+            else if(existing.DeclaringType is not null && existing.DeclaringType.IsAssignableFrom(prop.DeclaringType))
+                props[propName] = prop;
+        }
+
+        return props;
+    }
+
+    /// <summary>
+    ///     获取一个可由当前 NHibernate.ISession 管理的 HQL 查询
+    /// </summary>
+    /// <param name="hql">
+    ///     HQL 查询语段
+    /// </param>
+    /// <returns>
+    ///     NHibernate.IQuery
+    /// </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:NHibernate.AssertionFailure" />
+    protected global::NHibernate.IQuery eval_j(string hql) => eval_ut().CreateQuery(hql);
+
+    /// <summary>
+    ///     获取一个可由当前 NHibernate.ISession 管理的 SQL 查询
+    /// </summary>
+    /// <param name="sql"> SQL 查询语段 </param>
+    /// <returns> NHibernate.ISQLQuery </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:NHibernate.AssertionFailure" />
+    protected global::NHibernate.ISQLQuery eval_i(string sql) => eval_ut().CreateSQLQuery(sql);
+
+    /// <summary>
+    ///     获取一个可由当前 NHibernate.ISession 管理的 SQL 查询
+    /// </summary>
+    /// <param name="sql"> SQL 查询语段 </param>
+    /// <param name="parameters"> 与查询相关的参数名 </param>
+    /// <param name="parameterValues"> 与查询相关的参数值 </param>
+    /// <returns> NHibernate.ISQLQuery </returns>
+    /// <exception cref="T:System.ArgumentNullException">
+    ///     当参数 parameterValues 为空引用时
+    /// </exception>
+    /// <exception cref="T:System.ArgumentException">
+    ///     当 sql 为空引用时，或 parameters.Length != parameterValues.Length
+    /// </exception>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:NHibernate.AssertionFailure" />
+    protected global::NHibernate.ISQLQuery eval_f(string sql, string[] parameters, object[] parameterValues)
+    {
+        if(sql is null) throw new ArgumentException(nameof(sql));
+
+        ISQLQuery query = eval_i(sql);
+
+        if(parameters is null || parameters.Length == 0) return query;
+        if(parameterValues is null) throw new ArgumentNullException(nameof(parameterValues));
+        if(parameters.Length != parameterValues.Length) throw new ArgumentException("parameters.Length != parameterValues.Length", nameof(parameters));
+
+        for(int i = 0; i < parameters.Length; i++)
+        {
+            if(parameters[i] is null) throw new ArgumentNullException($"parameters[{i}]");
+
+            query.SetParameter(parameters[i], parameterValues[i]);
+        }
+
+        return query;
+    }
+
+    /// <summary>
+    /// 使指定的瞬时实例持久化
+    /// </summary>
+    /// <param name="entity"> 要持久化的实体 </param>
+    public void rd(T0 entity) => eval_ut().Persist(entity);
+
+    /// <summary>
+    ///     创建一个 NHibernate.Criterion.ICriteria 查询实例
+    /// </summary>
+    /// <returns> NHibernate.Criterion.ICriteria </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    protected internal global::NHibernate.ICriteria eval_g() => eval_ut().CreateCriteria(eval_qo());
+
+    #region private
+
+    #region Paginated
+
+    /// <summary>
+    ///     获取基于 HQL 的分析查询总数的 NHibernate.IQuery
+    /// </summary>
+    /// <param name="hql"> HQL 查询语段 </param>
+    /// <returns> NHibernate.IQuery </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:NHibernate.AssertionFailure" />
+    private global::NHibernate.IQuery CreateCountQuery(string hql)
+    {
+        int num = gh_eval_bkt<T0>.IndexOfOrderBy(hql);
+
+        return num == -1
+            ? eval_ut().CreateQuery("select count(*) " + hql)
+            : eval_ut().CreateQuery("select count(*) " + hql[..num]);
+    }
+
+    /// <summary>
+    ///     获取“OREDR BY”关键字的索引值
+    /// </summary>
+    /// <param name="hql"> HQL 查询语段 </param>
+    /// <returns> “OREDR BY”关键字的索引值 </returns>
+    private static int IndexOfOrderBy(string hql)
+    {
+        int num = hql.LastIndexOf(" ORDER BY ", System.StringComparison.OrdinalIgnoreCase);
+
+        if(num != -1) return num;
+        System.Text.RegularExpressions.Match match = gh_eval_bkt<T0>.s_orderByRegex.Match(hql);
+        bool flag = match is not null && match.Success;
+
+        return flag
+            ? hql.LastIndexOf(match.Value, System.StringComparison.Ordinal)
+            : -1;
+    }
+
+    #endregion Paginated
+
+    /// <summary>
+    /// 提供 <see cref="T:NHibernate.ISession" /> 实例的接口
+    /// </summary>
+    public global::NHibernate.ISession eval_ut() => aj.fc() ??
+            throw new System.InvalidOperationException($"[{GetType().FullName}] Could not get value from {typeof(gh_eval_bkj).FullName}");
+
+    /// <summary>
+    /// 缓存的 Session 包装器
+    /// </summary>
+    public gh_eval_bkg eval_f() => _sessionWrapper ??= gh_eval_bky.eval_b(eval_ut());
+
+    /// <summary>
+    /// 提供 ISession 实例的接口
+    /// </summary>
+    public gh_eval_bkj eval_uu() => aj;
+
+    /// <summary>
+    /// 会话工厂接口
+    /// </summary>
+    public global::NHibernate.ISessionFactory eval_uv() => ai;
+
+    #endregion private
+
+    #region implement
+
+    /// <summary>
+    /// 要操作的实体类型
+    /// </summary>
+    public System.Type eval_qo() => gh_eval_bkt<T0>.s_entityType;
+
+    /// <summary>
+    ///     获取单个实体
+    /// </summary>
+    /// <param name="expression">
+    ///     表达式，用于获取该实体对象的标识及其实例内容
+    /// </param>
+    /// <returns>
+    ///     满足条件的唯一实体，实体不存在时为 null
+    /// </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:System.ArgumentNullException" />
+    public T0 q8(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).SingleOrDefault();
+
+    /// <summary>
+    ///     使用指定表达式异步获取单个实体
+    /// </summary>
+    /// <param name="expression">
+    ///     表达式，用于获取该实体对象的标识及其实例内容
+    /// </param>
+    /// <returns>
+    ///     异步操作。满足条件的唯一实体，实体不存在时为 null
+    /// </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:System.ArgumentNullException" />
+    public System.Threading.Tasks.Task<T0> eval_q9(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).SingleOrDefaultAsync();
+
+    /// <summary>
+    ///     返回具有当前映射的指定实例 ID 的持久实例，如果不存在则返回 NULL
+    /// </summary>
+    /// <param name="id">
+    ///     要查询的实体类型关联的表的标识
+    /// </param>
+    /// <returns>
+    ///     指定的实体对象，实体不存在时为 null
+    /// </returns>
+    /// <exception cref="T:NHibernate.TransientObjectException" />
+    /// <exception cref="T:NHibernate.ObjectDeletedException" />
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public T0 a(object id) => (T0)eval_ut().Get(gh_eval_bkt<T0>.s_entityType, id);
+
+    /// <summary>
+    ///     返回具有当前映射的指定实例 ID 的持久实例，如果不存在则返回 NULL
+    /// </summary>
+    /// <param name="id">
+    ///     要查询的实体类型关联的表的标识
+    /// </param>
+    /// <returns>
+    ///     指定的实体对象，实体不存在时为 null
+    /// </returns>
+    /// <exception cref="T:NHibernate.TransientObjectException" />
+    /// <exception cref="T:NHibernate.ObjectDeletedException" />
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:System.ArgumentNullException" />
+    /// <exception cref="T:System.Threading.Tasks.TaskCanceledException" />
+    public System.Threading.Tasks.Task<T0> eval_ra(object id) =>
+        id is null ? throw new System.ArgumentNullException(nameof(id)) :
+            eval_ut().GetAsync<T0>(id);
+
+    /// <summary>获取指定表达式的第一个实体</summary>
+    /// <param name="expression">提供获取该实体对象的标识及其实例内容</param>
+    /// <returns>
+    ///     异步操作。满足条件的第一个实体
+    /// </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:System.ArgumentNullException" />
+    /// <exception cref="T:System.InvalidOperationException">没有满足条件的实体时</exception>
+    public System.Threading.Tasks.Task<T0> eval_q6(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).FirstAsync();
+
+    /// <summary>获取指定标识的单个实体</summary>
+    /// <param name="id">要查询的实体类型关联的表的标识</param>
+    /// <returns>
+    ///     异步操作。指定标识的实体，实体不存在时引发异常
+    /// </returns>
+    /// <exception cref="T:NHibernate.TransientObjectException" />
+    /// <exception cref="T:NHibernate.ObjectDeletedException" />
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:System.ArgumentNullException" />
+    public System.Threading.Tasks.Task<T0> eval_q7(object id)
+    {
+        if(id is null) throw new System.ArgumentNullException(nameof(id));
+
+        return GetRequiredAsync();
+
+        async System.Threading.Tasks.Task<T0> GetRequiredAsync() =>
+            await eval_ut().GetAsync<T0>(id) ?? throw new gh_eval_ach(id, eval_qo(), null);
+    }
+
+    /// <summary>获取指定标识的单个实体</summary>
+    /// <param name="id">要查询的实体类型关联的表的标识</param>
+    /// <returns>
+    ///     指定标识的实体，实体不存在时引发异常
+    /// </returns>
+    /// <exception cref="T:NHibernate.TransientObjectException" />
+    /// <exception cref="T:NHibernate.ObjectDeletedException" />
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public T0 rp(object id) => ((T0)eval_ut().Get(gh_eval_bkt<T0>.s_entityType, id)) ?? throw new gh_eval_ach(id, eval_qo(), null);
+
+    /// <summary>
+    ///     通过清理可缓存的数据并执行挂起的 SQL 语句来同步当前底层连接的状态。它不会正常提交底层事务。
+    /// </summary>
+    public System.Threading.Tasks.Task eval_a1() => eval_ut().FlushAsync();
+
+    /// <summary>
+    ///     获取具有当前映射的指定实例 ID 的持久实例
+    /// </summary>
+    /// <param name="id">
+    ///     指定实例 ID
+    /// </param>
+    /// <returns>
+    ///     如果包含其状态加载的延迟获取代理返回的持久实例
+    /// </returns>
+    /// <exception cref="T:NHibernate.ObjectNotFoundException">
+    ///     没有找到匹配的记录
+    /// </exception>
+    /// <exception cref="T:System.ArgumentNullException">
+    ///     当参数 id 为空引用时
+    /// </exception>
+    /// <exception cref="T:NHibernate.TransientObjectException" />
+    /// <exception cref="T:NHibernate.ObjectDeletedException" />
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public T0 qv(object id) => id is null
+        ? throw new System.ArgumentNullException(nameof(id))
+        : (T0)eval_ut().Load(eval_qo(), id);
+
+    /// <summary>
+    ///     获取具有当前映射的指定实例 ID 的持久实例
+    /// </summary>
+    /// <param name="id">
+    ///     指定实例 ID
+    /// </param>
+    /// <returns>
+    ///     如果包含其状态加载的延迟获取代理返回的持久实例
+    /// </returns>
+    /// <exception cref="T:NHibernate.ObjectNotFoundException">
+    ///     没有找到匹配的记录
+    /// </exception>
+    /// <exception cref="T:System.ArgumentNullException">
+    ///     当参数 id 为空引用时
+    /// </exception>
+    /// <exception cref="T:NHibernate.TransientObjectException" />
+    /// <exception cref="T:NHibernate.ObjectDeletedException" />
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public System.Threading.Tasks.Task<T0> eval_rb(object id) =>
+        id is null
+            ? throw new System.ArgumentNullException(nameof(id))
+            : eval_ut().LoadAsync<T0>(id);
+
+    /// <summary>
+    ///     将具有指定标识的持久实例的状态加载到给定的实体中
+    /// </summary>
+    /// <param name="id">
+    ///     要查询的实体类型关联的表的标识
+    /// </param>
+    /// <param name="entity">
+    ///     要加载的实体
+    /// </param>
+    /// <returns>
+    ///     指定的实体（与作为参数传递的实例相同）
+    /// </returns>
+    /// <exception cref="T:System.ArgumentNullException">
+    ///     当 id 为 null 时
+    /// </exception>
+    /// <exception cref="T:NHibernate.ObjectNotFoundException">
+    /// </exception>
+    /// <exception cref="T:NHibernate.TransientObjectException" />
+    /// <exception cref="T:NHibernate.ObjectDeletedException" />
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public T0 qw(object id, T0 entity)
+    {
+        if(id is null) throw new System.ArgumentNullException(nameof(id));
+
+        eval_ut().Load(entity, id);
+
+        return entity;
+    }
+
+    /// <summary>
+    ///     异步将具有指定标识的持久实例的状态加载到给定的实体中
+    /// </summary>
+    /// <param name="id">
+    ///     要查询的实体类型关联的表的标识
+    /// </param>
+    /// <param name="entity">
+    ///     要加载的泛型实体
+    /// </param>
+    /// <returns>
+    ///     异步操作。该实体
+    /// </returns>
+    /// <exception cref="T:System.ArgumentNullException">
+    ///     当 id 为 null 时
+    /// </exception>
+    /// <exception cref="T:NHibernate.TransientObjectException" />
+    /// <exception cref="T:NHibernate.ObjectDeletedException" />
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public async System.Threading.Tasks.Task<T0> eval_rc(object id, T0 entity)
+    {
+        if(id is null) throw new System.ArgumentNullException(nameof(id));
+
+        await eval_ut().LoadAsync(entity, id);
+
+        return entity;
+    }
+
+    /// <summary>
+    ///     从底层数据库重新读取给定已实例化实例的状态
+    /// </summary>
+    /// <param name="entity">
+    ///     要刷新的泛型类型
+    /// </param>
+    /// <returns>
+    ///     该实体
+    /// </returns>
+    /// <exception cref="T:NHibernate.ObjectNotFoundException">
+    ///     如果没有记录被刷新
+    /// </exception>
+    /// <exception cref="T:NHibernate.TransientObjectException" />
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:System.ObjectDisposedException" />
+    public T0 eval_qx(T0 entity)
+    {
+        eval_ut().Refresh(entity, global::NHibernate.LockMode.None);
+
+        return entity;
+    }
+
+    /// <summary>
+    ///     通过query查询检索到的对象唯一性，如果没有查询到对象返回null.
+    /// </summary>
+    /// <param name="hql">
+    ///     用于查询持久对象的HQL语句
+    /// </param>
+    /// <param name="value">
+    ///     参数值
+    /// </param>
+    /// <returns>
+    ///     如果没有查询到符合条件的对象返回null.
+    /// </returns>
+    /// <exception cref="T:NHibernate.HibernateException">
+    ///     如果查询返回超过1行结果
+    /// </exception>
+    protected internal T0 a(string hql, object value) =>
+            eval_ut().CreateQuery(hql).SetParameter(0, value).UniqueResult<T0>();
+
+    /// <summary>
+    ///     通过query查询检索到的对象唯一性，如果没有查询到对象返回null.
+    /// </summary>
+    /// <param name="hql">
+    ///     用于查询持久对象的HQL语句
+    /// </param>
+    /// <param name="parameterValues">
+    ///     查询参数
+    /// </param>
+    /// <returns>
+    ///     如果没有查询到符合条件的对象返回null.
+    /// </returns>
+    /// <exception cref="T:NHibernate.HibernateException">
+    ///     如果查询返回超过1行结果
+    /// </exception>
+    protected internal T0 a(string hql, object[] parameterValues)
+    {
+        ISession session = eval_ut();
+
+        IQuery query = session.CreateQuery(hql);
+
+        if(parameterValues is not null && parameterValues.Length > 0)
+        {
+            for(int i = 0; i < parameterValues.Length; i++)
+                query.SetParameter(i, parameterValues[i]);
+        }
+
+        return query.UniqueResult<T0>();
+    }
+
+    #endregion implement
+
+    #region 数据操作
+
+    /// <summary>
+    ///  持久化指定的实例
+    /// </summary>
+    /// <param name="entities"> 将要控制的实例 </param>
+    public void q1(System.Collections.Generic.IEnumerable<T0> entities)
+    {
+        if(entities is null) return;
+
+        global::NHibernate.ISession session = eval_ut();
+
+        foreach(T0 item in entities)
+            _ = session.Save(an, item);
+    }
+
+    /// <summary>
+    ///  持久化指定的实例
+    /// </summary>
+    /// <param name="entities"> 将要控制的实例 </param>
+    /// <returns> 异步操作 </returns>
+    public async System.Threading.Tasks.Task eval_re(System.Collections.Generic.IEnumerable<T0> entities)
+    {
+        global::NHibernate.ISession session = eval_ut();
+
+        foreach(T0 item in entities)
+            _ = await session.SaveAsync(item);
+    }
+
+    /// <summary>
+    /// 持久化指定的实例
+    /// </summary>
+    /// <param name="entity">将要控制的实例</param>
+    /// <returns>如果成功则为已持久化的实例的标识</returns>
+    public object q2(T0 entity) => eval_ut().Save(an, (object)entity);
+
+    /// <summary>
+    /// 持久化指定的实例
+    /// </summary>
+    /// <param name="entity">将要控制的实例</param>
+    /// <returns>异步操作, 如果成功则为已持久化的实例的标识</returns>
+    public System.Threading.Tasks.Task<object> eval_rf(T0 entity) => eval_ut().SaveAsync(an, entity);
+
+    /// <summary>
+    ///  更新指定的实例 
+    /// </summary>
+    /// <param name="entities"> 将要控制的实例 </param>
+    public void q4(System.Collections.Generic.IEnumerable<T0> entities)
+    {
+        if(entities is null) return;
+
+        global::NHibernate.ISession session = eval_ut();
+
+        foreach(T0 item in entities)
+            session.Update(an, item);
+    }
+
+    /// <summary>
+    ///  更新指定的实例 
+    /// </summary>
+    /// <param name="entities"> 将要控制的实例 </param>
+    /// <returns> 异步操作 </returns>
+    public async System.Threading.Tasks.Task eval_rg(System.Collections.Generic.IEnumerable<T0> entities)
+    {
+        global::NHibernate.ISession session = eval_ut();
+
+        foreach(T0 item in entities)
+            await session.UpdateAsync(item);
+    }
+
+    /// <summary>
+    /// 更新指定的实例 
+    /// </summary>
+    /// <param name="entity"> 将要控制的实例 </param>
+    public void q5(T0 entity) => eval_ut().Update(an, (object)entity);
+
+    /// <summary>
+    ///  更新指定的实例 
+    /// </summary>
+    /// <param name="entity"> 将要控制的实例 </param>
+    /// <returns> 异步操作 </returns>
+    public System.Threading.Tasks.Task eval_rh(T0 entity) => eval_ut().UpdateAsync(an, entity);
+
+    /// <summary>
+    /// 保存或更新指定的实例 
+    /// </summary>
+    /// <param name="entity"> 将要控制的实例 </param>
+    public void eval_q3(T0 entity) => eval_ut().SaveOrUpdate(an, entity);
+
+    /// <summary>
+    /// 保存或更新指定的实例 
+    /// </summary>
+    /// <param name="entity"> 将要控制的实例 </param>
+    /// <returns> 异步操作 </returns>
+    public System.Threading.Tasks.Task eval_ri(T0 entity) => eval_ut().SaveOrUpdateAsync(an, entity);
+
+    /// <summary>
+    /// 从会话缓存中移除指定的实体
+    /// </summary>
+    /// <param name="entity"> 将要控制的实例 </param>
+    public void qt(T0 entity) => eval_ut().Evict(entity);
+
+    /// <summary>
+    /// 删除指定的实例 
+    /// </summary>
+    /// <param name="entity"> 将要控制的实例 </param>
+    public void qr(T0 entity) => eval_ut().Delete(an, entity);
+
+    /// <summary>
+    /// 删除指定的实例 
+    /// </summary>
+    /// <param name="entity"> 将要控制的实例 </param>
+    /// <returns> 异步操作 </returns>
+    public System.Threading.Tasks.Task eval_rj(T0 entity) => eval_ut().DeleteAsync(an, entity);
+
+    /// <summary>
+    ///  删除指定的实例 
+    /// </summary>
+    /// <param name="entities"> 将要控制的实例 </param>
+    public void qq(System.Collections.Generic.IEnumerable<T0> entities)
+    {
+        if(entities is null) return;
+
+        ISession session = eval_ut();
+
+        using IEnumerator<T0> enumerator = entities.GetEnumerator();
+
+        while(enumerator.MoveNext())
+        {
+            T0 entry = enumerator.Current;
+
+            session.Delete(an, entry);
+        }
+    }
+
+    /// <summary>
+    ///  删除指定的实例
+    /// </summary>
+    /// <param name="entities"> 将要控制的实例 </param>
+    /// <returns> 异步操作 </returns>
+    public async System.Threading.Tasks.Task eval_rk(System.Collections.Generic.IEnumerable<T0> entities)
+    {
+        if(entities is null) return;
+
+        ISession session = eval_ut();
+
+        foreach(T0 entry in entities)
+            await session.DeleteAsync(an, entry);
+    }
+
+    /// <summary>
+    ///     移除满足指定表达式的实体
+    /// </summary>
+    /// <param name="expression">
+    ///     表达式，用于获取该实体对象的标识及其实例内容
+    /// </param>
+    /// <returns>
+    ///     受影响的条数
+    /// </returns>
+    /// <exception cref="T:NHibernate.TransientObjectException" />
+    /// <exception cref="T:NHibernate.ObjectDeletedException" />
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:System.ArgumentNullException">
+    /// </exception>
+    public int eval_f(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression)
+    {
+        int result;
+        System.Collections.Generic.IList<T0> list = a(expression);
+
+        if(list is null || list.Count == 0)
+        {
+            result = 0;
+        }
+        else
+        {
+            if(list.Count == 1)
+            {
+                eval_ut().Delete(an, list[0]);
+
+                result = 1;
+            }
+            else
+            {
+                ISession session = eval_ut();
+
+                for(int i = 0; i < list.Count; ++i)
+                    session.Delete(an, list[i]);
+
+                result = list.Count;
+            }
+        }
+
+        return result;
+    }
+
+    /// <summary>
+    ///     移除指定标识的实体
+    /// </summary>
+    /// <param name="idStr">
+    ///     用于获取删除目标的标识
+    /// </param>
+    /// <returns>
+    ///     受影响的条数
+    /// </returns>
+    /// <exception cref="T:System.ArgumentNullException">
+    ///     idStr 为空引用时
+    /// </exception>
+    /// <exception cref="T:System.ArgumentException">
+    ///     idStr 无法转换 id 类型时
+    /// </exception>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public int eval_h(string idStr)
+    {
+        object id = null;
+
+        if(idStr is null) throw new System.ArgumentNullException(nameof(idStr));
+
+        if(al.ReturnedClass == gh_eval_xh<string>.a)
+        {
+            id = idStr;
+        }
+        else if(!gh_eval_v6.eval_b(al.ReturnedClass, idStr, ref id))
+        {
+            throw new System.ArgumentException(
+                $"Can not convert idStr '{idStr}' to {al.ReturnedClass.FullName}");
+        }
+
+        return eval_ut().Delete(
+            gh_eval_wi.eval_a("from {0} where {1} = ? ", new[] { an, am }),
+            id, al);
+    }
+
+    /// <summary>
+    ///     移除指定标识的实体
+    /// </summary>
+    /// <param name="id">
+    ///     用于获取删除目标的标识
+    /// </param>
+    /// <returns>
+    ///     受影响的条数
+    /// </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public int eval_ry(object id) => eval_ut().Delete(gh_eval_wi.eval_a("from {0} where {1} = ? ", new[] { an, am }), id, al);
+
+    /// <summary>
+    ///     移除指定标识的实体
+    /// </summary>
+    /// <param name="ids">
+    ///     要删除的实体的标识集合
+    /// </param>
+    /// <returns>
+    ///     受影响的行数
+    /// </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public int eval_rz(System.Collections.IEnumerable ids)
+    {
+        int result;
+
+        if(ids is null)
+        {
+            result = 0;
+        }
+        else
+        {
+            ISession session = eval_ut();
+
+            string databaseSqlL = gh_eval_wi.eval_a("from {0} where {1} = ? ", new[] { an, am });
+
+            int affectedCount = 0;
+
+            foreach(object id in ids)
+                affectedCount += session.Delete(databaseSqlL, id, al);
+
+            result = affectedCount;
+        }
+
+        return result;
+    }
+
+    #endregion 数据操作
+
+    #region Query Method
+
+    /// <summary>
+    ///     查询所有数据
+    /// </summary>
+    /// <returns>
+    ///     持久化对象列表
+    /// </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:NHibernate.AssertionFailure" />
+    /// <exception cref="T:NHibernate.QueryException" />
+    public virtual System.Collections.Generic.IList<T0> h() => _findAllQuery.GetExecutableQuery(eval_ut()).List<T0>();
+
+    /// <summary>
+    ///     使用指定的 HQL 语句，返回查询的结果列表
+    /// </summary>
+    /// <param name="hql"> HQL 语句，如 "from UserItem as o where o.name = :name" </param>
+    /// <returns> 查询结果 </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    /// <exception cref="T:NHibernate.AssertionFailure" />
+    protected internal virtual System.Collections.Generic.IList<T0> k(string hql) => eval_ut().CreateQuery(hql).List<T0>();
+
+    /// <summary>
+    /// 获取指定标识集合对应的持久化对象
+    /// </summary>
+    /// <param name="ids"> 查询标识 </param>
+    /// <returns> 持久化对象列表 </returns>
+    public System.Collections.Generic.IList<T0> eval_f(System.Collections.IEnumerable ids)
+    {
+        System.Collections.Generic.IList<T0> result;
+
+        if(ids is null)
+            result = new System.Collections.Generic.List<T0>();
+        else
+            result = _findByIdsQuery.GetExecutableQuery(eval_ut()).SetParameterList("identities", ids).List<T0>();
+
+        return result;
+    }
+
+    /// <summary>
+    /// 获取指定标识集合对应的持久化对象
+    /// </summary>
+    /// <param name="ids"> 查询标识 </param>
+    /// <returns> 异步操作。持久化对象列表 </returns>
+    public async System.Threading.Tasks.Task<System.Collections.Generic.IList<T0>> eval_rq(System.Collections.IEnumerable ids)
+    {
+        if(ids is null) return new System.Collections.Generic.List<T0>();
+
+        return await _findByIdsQuery.GetExecutableQuery(eval_ut()).SetParameterList("identities", ids).ListAsync<T0>();
+    }
+
+    /// <summary>
+    /// 查询所有数据
+    /// </summary>
+    /// <returns> 异步操作。持久化对象列表 </returns>
+    public virtual System.Threading.Tasks.Task<System.Collections.Generic.IList<T0>> eval_a0() => _findAllQuery.GetExecutableQuery(eval_ut()).ListAsync<T0>();
+
+    /// <summary>
+    /// 获取实体总数。
+    /// </summary>
+    /// <returns> 实体总数。 </returns>
+    public virtual int rl() => (int)_countQuery.GetExecutableQuery(eval_ut()).UniqueResult<long>();
+
+    /// <summary>
+    /// 获取满足给定表达式的实体总数。
+    /// </summary>
+    /// <param name="expression"> 表达式，用于获取该实体对象的标识及其实例内容 </param>
+    /// <returns> 满足条件的实体总数。 </returns>
+    public int rm(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).Count();
+
+    /// <summary>
+    /// 查询满足给定表达式的持久化对象
+    /// </summary>
+    /// <param name="expression"> 表达式，用于获取该实体对象的标识及其实例内容 </param>
+    /// <returns> 满足条件的实例列表 </returns>
+    public System.Collections.Generic.IList<T0> a(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).ToList();
+
+    /// <summary>
+    /// 异步查询满足给定表达式的持久化对象
+    /// </summary>
+    /// <param name="expression"> 表达式，用于获取该实体对象的标识及其实例内容 </param>
+    /// <returns> 异步操作。满足条件的实例列表 </returns>
+    public System.Threading.Tasks.Task<System.Collections.Generic.List<T0>> eval_rr(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).ToListAsync();
+
+    /// <summary>
+    /// 查询是否存在指定的实体
+    /// </summary>
+    /// <param name="expression"> 表达式，用于获取该实体对象的标识及其实例内容 </param>
+    /// <returns> 如果至少有一个符合给定表达式的实例则为 true </returns>
+    public bool ro(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => rm(expression) > 0;
+
+    /// <summary>
+    /// 查询是否存在指定的实体
+    /// </summary>
+    /// <param name="id">要查询的实体类型关联的表的标识</param>
+    /// <returns>如果存在具有该标识的实例则为true</returns>
+    public bool rn(object id) => a(id) is not null;
+
+    /// <summary>
+    /// 查询所有数据
+    /// </summary>
+    /// <returns>持久化对象列表</returns>
+    public virtual System.Linq.IQueryable<T0> eval_rs() => eval_ut().Query<T0>();
+
+    /// <summary>
+    /// 查询所有数据
+    /// </summary>
+    /// <returns> 持久化对象列表 </returns>
+    public virtual System.Linq.IQueryable<T0> ru() => eval_rs();
+
+    /// <summary>
+    /// 查询满足指定表达式的持久化对象
+    /// </summary>
+    /// <returns> 满足条件的实例列表 </returns>
+    public virtual System.Linq.IQueryable<T0> rv(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression);
+
+    /// <summary>
+    /// 移除满足给定表达式的实体。
+    /// </summary>
+    /// <param name="expression">
+    /// 表达式，用于获取该实体对象的标识及其实例内容
+    /// </param>
+    /// <returns>
+    /// 受影响的条数。
+    /// </returns>
+    int gh_eval_ack<T0>.qs(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_f(expression);
+
+    /// <summary>
+    /// 获取HQL分项查询的结果
+    /// </summary>
+    /// <param name="hql">HQL 查询语段</param>
+    /// <param name="firstResult">
+    /// 分项查询的起始值
+    /// </param>
+    /// <param name="maxResults">
+    /// 分项查询的结果数
+    /// </param>
+    /// <returns>持久化对象列表</returns>
+    protected internal System.Collections.Generic.IList<T0> a(string hql, int firstResult, int maxResults)
+    {
+        global::NHibernate.IQuery query = eval_ut().CreateQuery(hql);
+
+        gh_eval_bks.b(query, firstResult, maxResults);
+
+        return query.List<T0>();
+    }
+
+    /// <summary>
+    /// 获取分项查询的结果
+    /// </summary>
+    /// <param name="firstResult">范围查询的起始索引(第一个结果索引值从0开始)</param>
+    /// <param name="maxResults"> 分项查询的结果数 </param>
+    /// <returns> 持久化对象列表 </returns>
+    public virtual System.Collections.Generic.IList<T0> a(int firstResult, int maxResults)
+    {
+        global::NHibernate.IQuery query = eval_ut().CreateQuery(_fromHql);
+        gh_eval_bks.b(query, firstResult, maxResults);
+
+        return query.List<T0>();
+    }
+
+    /// <summary>
+    /// 获取所有实体的分页查询结果
+    /// </summary>
+    /// <param name="pagination">分页查询条件</param>
+    /// <returns>
+    /// Priravio.Collections.Pagination.PaginatedResult&lt;T&gt;
+    /// </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public Priravio.Collections.Pagination.PaginatedResult<T0> eval_f(Priravio.Collections.Pagination.IPagination pagination) => this.eval_f(_fromHql, pagination);
+
+    /// <summary>
+    /// 使用指定的表达式和条件，进行分页查询
+    /// </summary>
+    /// <param name="expression">表达式，用于筛选实体</param>
+    /// <param name="pagination">分页查询条件</param>
+    /// <returns>
+    /// Priravio.Collections.Pagination.PaginatedResult&lt;T&gt;
+    /// </returns>
+    /// <exception cref="T:System.ArgumentNullException">
+    /// </exception>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public Priravio.Collections.Pagination.PaginatedResult<T0> eval_f(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression, Priravio.Collections.Pagination.IPagination pagination)
+    {
+        if(expression is null) throw new System.ArgumentNullException(nameof(expression));
+
+        int pageIndex = gh_eval_acb.eval_a(pagination);
+        int pageSize = gh_eval_acb.eval_b(pagination);
+
+        System.Linq.IQueryable<T0> query = eval_ut().Query<T0>().Where(expression);
+
+        int resultCount = query.Count();
+
+        System.Collections.Generic.List<T0> pageResult = resultCount == 0
+            ? null
+            : query.Skip(pageIndex <= 1 ? 0 : (pageIndex - 1) * pageSize).Take(pageSize).ToList();
+
+        return new Priravio.Collections.Pagination.PaginatedResult<T0>(pageIndex, pageSize,
+                resultCount, pageResult);
+    }
+
+    /// <summary>
+    /// 使用指定的查询关键字和条件，进行分页查询
+    /// </summary>
+    /// <param name="queryString">HQL 查询语段</param>
+    /// <param name="pagination">分页查询条件</param>
+    /// <returns>
+    /// Priravio.Collections.Pagination.PaginatedResult&lt;T&gt;
+    /// </returns>
+    /// <exception cref="T:System.ArgumentNullException">
+    /// </exception>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    public Priravio.Collections.Pagination.PaginatedResult<T0> eval_f(string queryString, Priravio.Collections.Pagination.IPagination pagination) =>
+        queryString is null
+            ? throw new System.ArgumentNullException(nameof(queryString))
+            : QueryPaginated(queryString, pagination);
+
+    /// <summary>
+    /// 使用指定的查询关键字和条件，进行分页查询
+    /// </summary>
+    /// <param name="hql">HQL 查询语段</param>
+    /// <param name="pagination">分页查询条件 </param>
+    /// <returns>
+    /// Priravio.Collections.Pagination.PaginatedResult&lt;T&gt;
+    /// </returns>
+    /// <exception cref="T:NHibernate.HibernateException" />
+    private Priravio.Collections.Pagination.PaginatedResult<T0> QueryPaginated(string hql, Priravio.Collections.Pagination.IPagination pagination)
+    {
+        int pageIndex = gh_eval_acb.eval_a(pagination);
+        int pageSize = gh_eval_acb.eval_b(pagination);
+
+        if(pageIndex < 1) pageIndex = 1;
+
+        int firstResult = (pageIndex - 1) * pageSize;
+        global::NHibernate.IQuery count = CreateCountQuery(hql).SetFirstResult(0).SetMaxResults(1);
+        long resultCount = count.FutureValue<long>().Value;
+
+        if(resultCount == 0L)
+            return new Priravio.Collections.Pagination.PaginatedResult<T0>(pageIndex, pageSize, (int)resultCount, null);
+
+        global::NHibernate.IQuery query = eval_ut().CreateQuery(hql).SetFirstResult(firstResult).SetMaxResults(pageSize);
+        global::NHibernate.IFutureEnumerable<T0> result = query.Future<T0>();
+
+        return result is null
+            ? new Priravio.Collections.Pagination.PaginatedResult<T0>(pageIndex, pageSize, 0, null)
+            : new Priravio.Collections.Pagination.PaginatedResult<T0>(pageIndex, pageSize, (int)resultCount, result is System.Collections.Generic.IList<T0> list0
+                ? list0
+                : result.ToList());
+    }
+
+    #endregion Query Method
+
+    #region implement
+
+    /// <summary>
+    /// 无状态直接复制源对象的所有
+    /// 属性内容到目标对象
+    /// </summary>
+    /// <param name="source"> 被复制的源对象 </param>
+    /// <param name="target"> 复制的目标对象 </param>
+    public void qp(T0 source, T0 target) => ak.SetPropertyValues(target, ak.GetPropertyValues(source));
+
+    /// <summary>
+    /// 更新与指定对象具有相同标识符的持久对象。 如果指定对象是暂时的，则保存它。
+    /// </summary>
+    /// <param name="entity"> 指定的目标对象 </param>
+    /// <returns> <code>entity</code> 的持久化实例 </returns>
+    public T0 qy(T0 entity) => eval_ut().Merge(an, entity);
+
+    /// <summary>
+    /// 获取指定对象的标识
+    /// </summary>
+    /// <param name="entity"> 指定对象 </param>
+    /// <returns> 指定对象的标识 </returns>
+    public object eval_qz(T0 entity) => eval_ut().GetIdentifier(entity);
+
+    /// <summary>
+    /// 手动将指定对象分配给指定的标识对象
+    /// </summary>
+    /// <param name="obj"> 指定分配标识对象 </param>
+    /// <param name="id">
+    /// 需要新分配的标识对象，注意，如果继续指向原来已经存在的标识，则会发生标识冲突
+    /// </param>
+    /// <exception cref="T:System.ArgumentNullException">
+    ///     当参数 obj 为 null 时
+    /// </exception>
+    public void eval_q0(T0 obj, object id)
+    {
+        if(obj is null) throw new System.ArgumentNullException(nameof(obj));
+
+        eval_ut().GetSessionImplementation().GetEntityPersister(an, obj).SetIdentifier(obj, id);
+    }
+
+    /// <summary>
+    /// 强制一次将所有挂起的数据提交到持久化中心，这仅在使用显式flush模式时有效
+    /// 更多信息可查看NHibernate.FlushMode
+    /// </summary>
+    public void qu() => eval_ut().Flush();
+
+    #endregion implement
+
+    #region 构造函数
+
+    /// <summary>
+    /// 静态构造函数
+    /// </summary>
+    static gh_eval_bkt()
+    {
+        gh_eval_bkt<T0>.s_entityType = gh_eval_xh<T0>.a;
+        gh_eval_bkt<T0>.s_properties = gh_eval_bkt<T0>.GetAccessibleProperties(gh_eval_bkt<T0>.s_entityType);
+        gh_eval_bkt<T0>.s_orderByRegex =
+            new System.Text.RegularExpressions.Regex("ORDER\\s+BY",
+                System.Text.RegularExpressions.RegexOptions.Compiled |
+                System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+    }
+
+    #endregion 构造函数
+}

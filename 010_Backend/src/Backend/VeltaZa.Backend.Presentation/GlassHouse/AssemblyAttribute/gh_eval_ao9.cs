@@ -1,0 +1,12 @@
+internal class VersionInfoProvider : gh_eval_blg
+{
+    public VersionInfoProvider(global::System.IServiceProvider serviceProvider)
+      : base(serviceProvider)
+    {
+    }
+
+    public global::System.Diagnostics.FileVersionInfo GetFileVersionInfo()
+    {
+      return global::System.Diagnostics.FileVersionInfo.GetVersionInfo(typeof (VersionInfoProvider).Assembly.Location);
+    }
+}

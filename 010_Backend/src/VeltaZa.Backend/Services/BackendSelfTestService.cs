@@ -1,0 +1,68 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
+
+namespace VeltaZa.Backend.Services;
+
+internal class SelfTestAppService(IServiceProvider serviceProvider, SelfTestRunner runner) : AppServiceBase(serviceProvider)
+{
+	public IReadOnlyList<SelfTestScenario> GetScenarios()
+		=> runner.GetScenarios();
+
+	public Task<SelfTestRunResult> RunAsync(SelfTestRunRequest request)
+		=> runner.RunAsync(request);
+
+	public Task<SelfTestScenarioResult> RunScenarioAsync(string scenarioName)
+		=> runner.RunScenarioAsync(scenarioName);
+
+	public IReadOnlyList<SelfTestRunResult> GetRecentRuns()
+		=> runner.GetRecentRuns();
+}
+
+internal class SelfTestTargetFactory(
+	IOptions<HostingOptions> options,
+	IHttpContextAccessor httpContextAccessor,
+	ILogger<SelfTestTargetFactory> logger)
+{
+	public async Task<ISelfTestTarget> CreateAsync(
+		string name,
+		SelfTestMode mode,
+		Action<string> log)
+	{
+		if (mode == SelfTestMode.Live)
+		{
+			return new LiveSelfTestTarget(
+				GetCurrentBaseAddress(),
+				GetWorkDirectory(name));
+		}
+
+		return await IsolatedSelfTestTarget.StartAsync(
+			name,
+			GetWorkDirectory(name),
+			log,
+			logger);
+	}
+
+	private Uri GetCurrentBaseAddress()
+	{
+		var request = httpContextAccessor.HttpContext?.Request;
+		if (request != null)
+		{
+			return new Uri($"{request.Scheme}://{request.Host}/");
+		}
+
+		var url = options.Value.Backend?.Urls?.FirstOrDefault()
+			?? throw new InvalidOperationException("Current backend base URL is unavailable.");
+		var baseUrl = url
+			.Replace("0.0.0.0", "127.0.0.1", StringComparison.OrdinalIgnoreCase)
+			.Replace("*", "127.0.0.1", StringComparison.OrdinalIgnoreCase);
+		return new Uri(baseUrl.EndsWith('/') ? baseUrl : baseUrl + "/");
+	}
+
+	private static string GetWorkDirectory(string name)
+	{
+		var path = Path.Combine(Path.GetTempPath(), "veltaza-selftest", name);
+		Directory.CreateDirectory(path);
+		return path;
+	}
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace VeltaZa.Core.Startup
+{
+    internal partial class gh_eval_ao6 : gh_eval_aod
+    {
+        /// <summary>
+        /// 异步执行远程多模态搜索，并返回远程 API 的搜索结果。
+        /// </summary>
+        private async Task<eval_e> SearchRemoteAsync(
+            gh_eval_jr context,
+            string searchText,
+            gh_eval_aca scope,
+            gh_eval_bn paginationState)
+        {
+            gh_eval_a1z request = gh_eval_a1z.eval_b(context, searchText, default(gh_eval_jv), scope);
+            var searchOptions = (gh_eval_ara)request;
+            searchOptions.WaitAll = true;
+            searchOptions.PaginationState = paginationState;
+
+            var proxyContext = fl.eval_jv();
+            var baseAddress = proxyContext?.eval_b();
+            if (baseAddress == null)
+            {
+                throw new InvalidOperationException("Remote API proxy context is missing.");
+            }
+
+            using var client = new HttpClient();
+            var requestUri = new Uri(baseAddress, "api/Search/SearchV2");
+            using var response = await client.PostAsJsonAsync(requestUri, request, fo);
+            response.EnsureSuccessStatusCode();
+
+            if (response.Content.Headers.ContentLength == 0)
+            {
+                return null;
+            }
+
+            var content = await response.Content.ReadAsStringAsync();
+            if (string.IsNullOrWhiteSpace(content))
+            {
+                return null;
+            }
+
+            return JsonSerializer.Deserialize<eval_e>(content, fo);
+        }
+
+        /// <summary>
+        /// 反复执行远程搜索，直到结果满足条件或达到最大次数。
+        /// </summary>
+        private async Task<eval_e> PollRemoteAsync(
+            gh_eval_jr context,
+            string searchText,
+            gh_eval_aca scope,
+            gh_eval_bn paginationState,
+            Func<eval_e, bool> isDone)
+        {
+            eval_e result = null;
+            for (var attempt = 0; attempt < 60; attempt++)
+            {
+                result = await SearchRemoteAsync(context, searchText, scope, paginationState);
+                if (isDone(result))
+                {
+                    return result;
+                }
+
+                await Task.Delay(500);
+            }
+
+            return result;
+        }
+
+        private async Task WaitUntilAsync(
+            Func<Task<bool>> condition,
+            string timeoutMessage)
+        {
+            for (var attempt = 0; attempt < 40; attempt++)
+            {
+                if (await condition())
+                {
+                    return;
+                }
+
+                await Task.Delay(500);
+            }
+
+            throw new TimeoutException(timeoutMessage);
+        }
+
+        private enum Mode
+        {
+            First = 0,
+            Second = 1,
+        }
+    }
+}

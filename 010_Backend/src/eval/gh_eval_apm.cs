@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.SignalR;
+using Microsoft.Extensions.DependencyInjection;
+using VeltaZa.Backend.Search.Contracts;
+using VeltaZa.Backend.Search.Contracts.Eto;
+using VeltaZa.Backend.Search.Contracts.Vendor.Everything.Connector;
+using VeltaZa.Backend.Search.SignalR;
+using VeltaZa.Backend.Search.Vendor.VeltaZa.Connector;
+using VeltaZa.Common;
+using VeltaZa.Core;
+
+#nullable disable
+internal class SystemAppService : gh_eval_p6
+{
+  internal readonly gh_eval_a1c indexSettingProvider;
+  internal readonly gh_eval_at9 indexService;
+  internal readonly gh_eval_bhz<gh_eval_a4g> eventBus;
+  internal readonly gh_eval_cz cacheProvider;
+  internal readonly gh_eval_b3 systemInfoProvider;
+  internal readonly gh_eval_a1j volumeProvider;
+  internal gh_eval_a6n stateProvider;
+
+  public SystemAppService(IServiceProvider serviceProvider)
+    : this(serviceProvider, serviceProvider.GetRequiredService<gh_eval_b3>(), serviceProvider.GetRequiredService<gh_eval_a1j>(), serviceProvider.GetRequiredService<gh_eval_at9>(), serviceProvider.GetRequiredService<gh_eval_a1c>(), serviceProvider.GetRequiredService<gh_eval_bhz<gh_eval_a4g>>(), serviceProvider.GetRequiredService<gh_eval_cz>(), serviceProvider.GetRequiredService<gh_eval_a6n>())
+  {
+  }
+
+  internal SystemAppService(
+    IServiceProvider serviceProvider,
+    gh_eval_b3 systemInfoProvider,
+    gh_eval_a1j volumeProvider,
+    gh_eval_at9 indexService,
+    gh_eval_a1c indexSettingProvider,
+    gh_eval_bhz<gh_eval_a4g> eventBus,
+    gh_eval_cz cacheProvider,
+    gh_eval_a6n stateProvider)
+    : base(serviceProvider)
+  {
+    this.systemInfoProvider = systemInfoProvider;
+    this.volumeProvider = volumeProvider;
+    this.indexService = indexService;
+    this.indexSettingProvider = indexSettingProvider;
+    this.eventBus = eventBus;
+    this.cacheProvider = cacheProvider;
+    this.stateProvider = stateProvider;
+  }
+
+  [HttpGet]
+  [HttpPost]
+  public IActionResult Ex(string message)
+  {
+    throw new Exception(string.IsNullOrEmpty(message) ? "An Exception" : message);
+  }
+
+  [HttpGet]
+  [HttpPost]
+  public IEnumerable<gh_eval_oi> GetVolumes()
+  {
+    return ((gh_eval_bik<gh_eval_a1l>) this.volumeProvider).eval_e<IEnumerable<gh_eval_oi>>(gh_eval_a1k.eval_a);
+  }
+
+  protected static volatile bool sharedFlag;
+
+  protected async Task<gh_eval_go> GetSystemInfoAsync() => await this.systemInfoProvider.eval_b4();
+}

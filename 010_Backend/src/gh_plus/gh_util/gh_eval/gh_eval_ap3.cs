@@ -1,0 +1,31 @@
+using Priravio.Collections.Pagination;
+using System;
+using System.Threading.Tasks;
+
+class gh_eval_ap3 : gh_eval_apu, gh_eval_aam
+{
+	[NonSerialized]
+	private string _tag;
+
+	public int eval_lq()
+	{
+		return int.MaxValue;
+	}
+
+	public bool eval_lr(gh_eval_apv context)
+	{
+		return true;
+	}
+
+	public async Task<gh_eval_ab8<gh_eval_aup>> eval_ls(gh_eval_apv context)
+	{
+		gh_eval_ap5.eval_d(context.eval_q().Query);
+		gh_eval_bq3 searchResult = await context.eval_m().Invoke(context.eval_q().Query, context.eval_q().Pagination);
+		if (searchResult == null)
+		{
+			return null;
+		}
+		gh_eval_aup[] items = await context.eval_l().Invoke(searchResult.Hits);
+		return new PaginatedResult<gh_eval_aup>(new gh_eval_aca(searchResult.Pagination.SkipCount, searchResult.Pagination.TakeCount, 1000), searchResult.TotalCount, items);
+	}
+}

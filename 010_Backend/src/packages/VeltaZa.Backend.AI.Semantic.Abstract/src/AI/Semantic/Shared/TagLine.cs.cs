@@ -1,0 +1,8 @@
+using VeltaZa.AI.Semantic.Tagging.Projection;
+
+namespace VeltaZa.AI.Semantic.Shared;
+
+public interface ITagResolverAppService
+{
+    IEnumerable<IList<TagLine>> GetImageTags();
+}

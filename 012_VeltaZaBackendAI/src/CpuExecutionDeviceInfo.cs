@@ -1,0 +1,8 @@
+namespace VeltaZa.Backend.AI;
+
+class CpuExecutionDeviceInfo: ExecutionDeviceInfo<CpuInfo>
+{
+    public CpuExecutionDeviceInfo(CpuInfo cpuInfo) : base(ExecutionDeviceType.Cpu, cpuInfo)
+    {
+    }
+}

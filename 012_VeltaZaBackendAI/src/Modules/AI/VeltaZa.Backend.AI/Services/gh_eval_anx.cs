@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Priravio.ErrorHandling;
+using VeltaZa.AI;
+using VeltaZa.Backend.AI.Windows;
+using VeltaZa.Backend.AI;
+
+internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
+{
+    private readonly IPredicationTester? _predicationTester;
+    private readonly gh_eval_ann?        _settingProvider;
+    private readonly IDisposable?        _settingSubscription;
+    private gh_eval_anm? _aiPredicationTester;
+    private gh_eval_ans?   _currentTestResult;
+    private ILogger<gh_eval_anx> _logger;
+
+    public gh_eval_anx(IServiceProvider   provider,
+        gh_eval_ann? settingProvider,
+                                   ILogger<gh_eval_anx> logger)
+    {
+        _settingProvider     = settingProvider;
+        _logger              = logger;
+        _predicationTester   = provider.GetService<IPredicationTester>();
+        _settingSubscription = _settingProvider?.eval_ld(OnSettingChanged);
+    }
+
+    public GpuInfo? eval_le(int deviceId)
+    {
+        return gh_eval_anl.eval_a(deviceId);
+    }
+    
+    public async Task eval_bn(gh_eval_abb setting)
+    {
+        gh_eval_ann? settingProvider = _settingProvider;
+            
+        if (settingProvider == null)
+        {
+            return;
+        }
+            
+        AISetting? priravioSetting = settingProvider.lc();
+            
+        GpuSetting? gpu = priravioSetting?.Gpu;
+            
+        if (gpu == null)
+        {
+            return;
+        }
+
+        if (!gpu.Enabled)
+        {
+            return;
+        }
+            
+        if (!gh_eval_any.eval_a())
+        {
+            _logger.LogInformation("[ExecutionDeviceInit] Gpu {0} not exists", gpu.DeviceId);
+
+            return;
+        }
+            
+        _logger.LogInformation("[ExecutionDeviceInit] Gpu {0} enabled, check exiting...", gpu.DeviceId);
+            
+        int? gpuDeviceId = gpu.DeviceId;
+            
+        if (gpuDeviceId is not null)
+        {
+            GetRequiredGpuInfo(gpuDeviceId.Value);
+
+            _logger.LogInformation("[ExecutionDeviceInit] Gpu {0} exists", gpu.DeviceId);
+        }
+
+        await Task.CompletedTask;
+    }
+
+    public GpuInfo? eval_b()
+    {
+        var setting = eval_a();
+
+        return eval_a(setting);
+    }
+
+    public GpuInfo? eval_a(AISetting? setting)
+    {
+        GpuSetting? gpu = setting?.Gpu;
+            
+        if (gpu == null)
+        {
+            return null;
+        }
+            
+        if (!gpu.Enabled)
+        {
+            return null;
+        }
+
+        return eval_a(gpu);
+    }
+
+    public GpuInfo? eval_a(GpuSetting? gpu)
+    {
+        int? gpuDeviceId = gpu?.DeviceId;
+
+        switch (gpuDeviceId)
+        {
+            case null when _aiPredicationTester is null:
+                
+                return null;
+            
+            case null when _aiPredicationTester is not null:
+
+                gh_eval_anq? info = _aiPredicationTester.eval_e();
+                
+                return info?.eval_i().Hardware;
+            
+            default:
+                
+                return this.eval_le(gpuDeviceId.Value);
+        }
+    }
+    
+    
+    public AISetting? eval_a()
+    {
+        return _settingProvider?.lc();
+    }
+
+    public IDisposable? eval_a(Action<gh_eval_bf9<AISetting>> callback)
+    {
+        if(_settingProvider == null)
+        {
+            throw new gh_eval_aaj("Required dependency `"+ typeof(gh_eval_bga).FullName +"` is missing.");
+        }
+        return _settingProvider.eval_ld(callback);
+    }
+
+    public gh_eval_anm eval_lf(bool createIfMissing = false)
+    {
+        if (_aiPredicationTester != null)
+        {
+            return _aiPredicationTester;
+        }
+
+        if (!createIfMissing)
+        {
+            return gh_eval_any.eval_a(_logger);
+        }
+            
+        gh_eval_anm? aiPredicationTester = _aiPredicationTester;
+        if (aiPredicationTester == null)
+        {
+            _aiPredicationTester = aiPredicationTester = eval_lh();
+        }
+
+        return aiPredicationTester;
+    }
+
+    public gh_eval_anm? eval_lg()
+    {
+        return _aiPredicationTester;
+    }
+
+    public gh_eval_anm eval_lh()
+    {
+        var predicationTester = _predicationTester;
+
+        if (predicationTester == null)
+        {
+            throw new BusinessException("PredicationTesterNotFound", "未找到合适的 AI 推理性能测试器", null, null, LogLevel.Warning);
+        }
+            
+        var aiPredicationTester = gh_eval_any.eval_b(predicationTester, _logger);
+            
+        _aiPredicationTester = aiPredicationTester;
+            
+        return aiPredicationTester;
+    }
+
+    public gh_eval_anq eval_li(int deviceId)
+    {
+        GpuInfo gpuHardwareInfo = GetRequiredGpuInfo(deviceId);
+            
+        var result = gh_eval_any.eval_a(gpuHardwareInfo, _predicationTester);
+
+        gh_eval_aki abs = result.eval_h();
+
+        _logger.LogInformation("GPU {0} 测试推理耗时：{1}ms, {2}GB", deviceId, abs, gpuHardwareInfo.DedicatedVideoMemory / 1024 / 1024 / 1024);
+        
+        return result;
+    }
+
+    private GpuInfo GetRequiredGpuInfo(int deviceId)
+    {
+        GpuInfo? gpuHardwareInfo = this.eval_le(deviceId);
+
+        if (gpuHardwareInfo == null)
+        {
+            throw new BusinessException("SpecifiedGpuDeviceNotFound", "指定的GPU设备不存在", null, null, LogLevel.Warning);
+        }
+
+        return gpuHardwareInfo;
+    }
+
+    public void Dispose()
+    {
+        this._settingSubscription?.Dispose();
+    }
+
+    private void OnSettingChanged(gh_eval_bf9<AISetting> change)
+    {
+        GpuSetting? oldGpu = change.eval_d()?.Gpu;
+
+        AISetting? value = change.eval_c();
+
+        GpuSetting? gpu = value?.Gpu;
+
+        if (System.Collections.Generic.EqualityComparer<GpuSetting>.Default.Equals(oldGpu, gpu))
+        {
+            return;
+        }
+            
+        if (gpu != null && gh_eval_any.eval_a())
+        {
+            int? deviceId = gpu.DeviceId;
+
+            switch (deviceId)
+            {
+                case null:
+                    
+                    return;
+                
+                default:
+
+                    if (deviceId.Value == _aiPredicationTester?.eval_b())
+                    {
+                        return;
+                    }
+                    
+                    gh_eval_anq info = eval_li(deviceId.Value);
+
+                    if (info.eval_h().eval_a > 0)
+                    {
+                        _currentTestResult = info;
+                    }
+                    break;
+            }
+                
+            return;
+        }
+
+        _currentTestResult = _aiPredicationTester?.eval_d();
+    }
+}

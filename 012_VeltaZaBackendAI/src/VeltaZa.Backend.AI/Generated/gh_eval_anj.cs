@@ -1,0 +1,6 @@
+internal class AiFeatureFlags {
+    public const bool Enabled = true;
+
+    public AiFeatureFlags() {
+    }
+}

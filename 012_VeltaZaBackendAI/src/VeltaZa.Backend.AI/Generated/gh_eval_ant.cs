@@ -1,0 +1,22 @@
+using System;
+using VeltaZa.Backend.AI;
+
+internal class ExecutionDevice<TInfo> : gh_eval_ans where TInfo : ExecutionDeviceInfo {
+    private readonly TInfo _instance;
+
+    public ExecutionDevice(DeviceAvailability availability, TInfo info) : base(availability, info.Type) {
+        _instance = info;
+    }
+
+    public TInfo Instance {
+        get => _instance;
+    }
+
+    public new long LastFailed {
+        get => base.eval_h().LastFailed;
+    }
+
+    public new Exception? LastException {
+        get => base.eval_h().LastException;
+    }
+}

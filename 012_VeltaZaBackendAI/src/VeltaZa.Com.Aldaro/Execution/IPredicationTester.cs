@@ -1,0 +1,9 @@
+using System;
+
+namespace VeltaZa.Backend.AI
+{
+    public interface IPredicationTester
+    {
+        void Predicate(ExecutionDeviceInfo deviceInfo, int batchSize, Action? readyCallback = null);
+    }
+}

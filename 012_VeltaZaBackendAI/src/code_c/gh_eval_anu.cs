@@ -1,0 +1,38 @@
+using Microsoft.Extensions.Logging;
+using System.Runtime.Versioning;
+using VeltaZa.AI;
+using VeltaZa.Indexing.Contracts;
+
+internal class GpuDeviceInfoEnhancer : IDeviceInfoEnhancer
+{
+	private readonly gh_eval_anx _gpuInfoProvider;
+
+	public GpuDeviceInfoEnhancer(gh_eval_anx gpuInfoProvider)
+	{
+		_gpuInfoProvider = gpuInfoProvider;
+	}
+
+	public DeviceInfoSnapshot Enhance(DeviceInfoSnapshot snapshot)
+	{
+		GpuInfo gpuInfo = _gpuInfoProvider.eval_b();
+		if (gpuInfo == null)
+		{
+			return snapshot with
+			{
+				GpuEnabled = false,
+				WorkGpu = null
+			};
+		}
+
+		ulong dedicatedMemory = gpuInfo.DedicatedVideoMemory > long.MaxValue
+			? long.MaxValue
+			: gpuInfo.DedicatedVideoMemory;
+		long memoryBytes = (long)dedicatedMemory;
+
+		return snapshot with
+		{
+			GpuEnabled = true,
+			WorkGpu = new GpuResourceInfo(gpuInfo.DeviceId, MemorySize.FromByte(memoryBytes))
+		};
+	}
+}

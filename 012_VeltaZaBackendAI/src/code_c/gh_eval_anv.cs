@@ -1,0 +1,8 @@
+using System.Runtime.CompilerServices;
+
+internal class CpuDeviceComponent
+{
+	public CpuDeviceComponent()
+	{
+	}
+}

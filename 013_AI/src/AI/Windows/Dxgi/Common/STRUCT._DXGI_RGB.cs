@@ -1,0 +1,10 @@
+using Windows.Win32.Foundation;
+
+namespace Windows.Win32.Graphics.Dxgi.Common;
+[System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.205+c676a8cdc6.RR")]
+internal struct DXGI_RGB
+{
+    internal float Red;
+    internal float Green;
+    internal float Blue;
+}

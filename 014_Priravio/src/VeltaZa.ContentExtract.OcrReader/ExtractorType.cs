@@ -1,0 +1,9 @@
+namespace VeltaZa.ContentExtract
+{
+    internal enum ExtractorType
+    {
+        Default,
+        WindowsIFilter,
+        Ocr
+    }
+}

@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using Lucene.Net.Documents;
+using Lucene.Net.Index;
+using Lucene.Net.Util;
+using VeltaZa.SerializeReflection2;
+using VeltaZa.Backend;
+using VeltaZa.Backend.Schemas;
+using VeltaZa.Backend.AI.ImageRecognition.Contracts;
+
+[ComVisible(false)]
+[AttributeUsage(AttributeTargets.Assembly)]
+public sealed class DotfuscatorAttribute : Attribute
+{
+	private string text;
+	private bool flag;
+	private int number;
+	public DotfuscatorAttribute(string a, int c, bool b)
+	{
+		this.text = a;
+		this.number = c;
+		this.flag = b;
+	}
+	public string A => text;
+	public bool B => flag;
+	public int C => number;
+}
+namespace VeltaZa.Backend.AI.ImageRecognition.Contracts
+{
+	internal sealed partial class RecognitionTags : gh_eval_hs, gh_eval_ht, IDisposable
+	{
+		private readonly gh_eval_ku tfIdfExtractor;
+		public RecognitionTags(IList<gh_eval_e7> tags, IList<float> embedding = null)
+		{
+			Tags = tags;
+			Embedding = embedding;
+		}
+		public RecognitionTags()
+			: this((IList<gh_eval_e7>)null, (IList<float>)null)
+		{
+		}
+		internal RecognitionTags(IList<gh_eval_e7> tags, gh_eval_ku tfIdfExtractor, IList<float> embedding = null)
+			: this(tags, embedding)
+		{
+			this.tfIdfExtractor = tfIdfExtractor;
+		}
+		public IList<gh_eval_e7> Tags { get; set; }
+		public IList<float> Embedding { get; set; }
+		public int Size
+		{
+			get
+			{
+				IList<gh_eval_e7> tags = Tags;
+				int tagLength = tags == null ? 0 : tags.Sum(tag => tag.Tag.Length);
+				int embeddingCount = Embedding?.Count ?? 0;
+				return tagLength + embeddingCount;
+			}
+		}
+		public IEnumerable<IIndexableField> Fields
+		{
+			get
+			{
+				IList<gh_eval_e7> tags = Tags;
+				if (tags != null && tags.Count > 0)
+				{
+					if (tfIdfExtractor == null)
+					{
+						throw new InvalidOperationException("Recognition tag document fields require a TF-IDF extractor.");
+					}
+					IList<gh_eval_e7> snapshot = tags is IDisposable ? tags.ToArray() : tags;
+					yield return new Field("RecognitionTags_Raw", new gh_eval_e1(snapshot), gh_eval_io.eval_b);
+					yield return new Field("RecognitionTags_Token", new gh_eval_e4(snapshot, tfIdfExtractor), gh_eval_io.eval_b);
+				}
+				IList<float> embedding = Embedding;
+				if (embedding == null || embedding.Count <= 0)
+				{
+					yield break;
+				}
+				float[] values = embedding as float[];
+				if (values != null)
+				{
+					byte[] bytes = MemoryMarshal.Cast<float, byte>(new ReadOnlySpan<float>(values)).ToArray();
+					yield return new BinaryDocValuesField("RecognitionTags_Embedding", new BytesRef(bytes));
+				}
+				else
+				{
+					yield return new BinaryDocValuesField("RecognitionTags_Embedding", new BytesRef(eval_a(embedding)));
+				}
+			}
+		}
+		public void Dispose()
+		{
+			(Tags as IDisposable)?.Dispose();
+			(Embedding as IDisposable)?.Dispose();
+		}
+	}
+}
+namespace VeltaZa.Backend
+{
+	internal static class RecognitionTagsExtensions
+	{
+		public static RecognitionTags GetRecognitionTags(this gh_eval_hv host)
+		{
+			return host.b<RecognitionTags>();
+		}
+		public static RecognitionTags ResolveRecognitionTags(this gh_eval_hv host)
+		{
+			return host.eval_a<RecognitionTags>();
+		}
+		public static void SetRecognitionTags(this gh_eval_hv host, RecognitionTags value)
+		{
+			host.b<RecognitionTags>(value);
+		}
+	}
+	internal static class RecognitionTagsDefaults
+	{
+		public const bool IsEnabled = false;
+	}
+}

@@ -1,0 +1,352 @@
+using System;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace VeltaZa
+{
+    /// <summary>
+    /// Owns a long-running background task, provides lifecycle signaling, actor-based state management, and cooperative cancellation
+    /// </summary>
+    [DebuggerDisplay("Name={Name}, Status={Status}, LastAliveTimeUtc={_lastAliveTimeUtc}")]
+    internal sealed class BackgroundTaskOwner : IDisposable, gh_eval_bez
+    {
+        private readonly gh_eval_bfo _name;
+        private readonly gh_eval_be4 _controller;
+        private readonly gh_eval_be5 _observer;
+        private readonly CancellationTokenRegistration? _registration;
+        internal DateTime? _enteredTimeUtc;
+        internal DateTime? _exitedTimeUtc;
+        internal DateTime? _lastAliveTimeUtc;
+        internal DateTime? _cancelledTimeUtc;
+        private volatile bool _disposed;
+
+        #region ctor
+
+        public BackgroundTaskOwner()
+            : this(default(gh_eval_bfo))
+        {
+        }
+
+        /// <summary>
+        /// </summary>
+        /// <param name="name">An optional human-readable name used for diagnostics and logging.</param>
+        public BackgroundTaskOwner(gh_eval_bfo name)
+        {
+            _name = name;
+            _controller = new gh_eval_be4(this);
+            _observer = new gh_eval_be5(_controller);
+        }
+
+        /// <summary>
+        /// Linked to an external cancellation signal, the task will stop when the parent <c>CancellationToken</c> is cancelled or the task is explicitly stopped.
+        /// </summary>
+        /// <param name="name">An optional human-readable name used for diagnostics and logging.</param>
+        /// <param name="ct">The global / parent cancellation token that can cancel this task.</param>
+        public BackgroundTaskOwner(gh_eval_bfo name, CancellationToken ct)
+        {
+            _name = name;
+            _controller = new gh_eval_be4(this);
+            _observer = new gh_eval_be5(_controller);
+            _registration = ct.Register(Cancel);
+        }
+        #endregion
+
+        /// <summary>
+        /// Gets the <c>CancellationToken</c> associated with the running state source.
+        /// </summary>
+        /// <remarks>The CancellationToken is cancelled along with the external / global / parent token when one is provided.</remarks>
+        public CancellationToken Token => _cancellation.Token;
+
+        /// <summary>
+        /// Tracks the current lifecycle phase with volatile reads,
+        /// and guarded by a lock for atomic replacement.
+        /// </summary>
+        internal gh_eval_be2 _actor = new gh_eval_be2(gh_eval_be3.eval_a);
+
+        /// <summary>
+        /// Propagates cancellation signals to active work when this owner is cancelled, also when the external / global token triggers the cancellation.
+        /// </summary>
+        private readonly CancellationTokenSource _cancellation = new();
+
+        /// <summary>
+        /// Completes when the owned work exits, and is cancelled when the owner is disposed first.
+        /// </summary>
+        private readonly TaskCompletionSource _completion = new();
+
+        public event EventHandler<gh_eval_bes>? StateChanged;
+
+        private event Action<gh_eval_be3>? StatusChanged;
+
+        private event Action<string>? CancelRequested;
+
+        public void Heartbeat()
+        {
+            _lastAliveTimeUtc = gh_eval_v5.eval_b();
+            StateChanged?.Invoke(this, default);
+        }
+
+        public void LogDebug(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Debug, message, source, data, notify);
+        public void LogInformation(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Information, message, source, data, notify);
+        public void LogWarning(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Warning, message, source, data, notify);
+        public void LogError(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Error, message, source, data, notify);
+        public void LogCritical(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Critical, message, source, data, notify);
+
+        public void Log(in gh_eval_bel level, string message, string? source = null, object? data = null, bool notify = false)
+        {
+            MarkAlive();
+            StateChanged?.Invoke(this, new gh_eval_bes(level, message, source, data, notify));
+        }
+
+        public void Log(in gh_eval_bel level, Exception exception, string message, string? source = null, object? data = null, bool notify = false)
+        {
+            MarkAlive();
+            StateChanged?.Invoke(this, new gh_eval_bes(level, message, source, data, notify));
+        }
+
+        public void Log(gh_eval_bel level, Exception exception, string format, params object?[] args) => Log(in level, exception, string.Format(format, args));
+
+        /// <summary>
+        /// Refreshes the last-alive timestamp, so that diagnostics reflect the latest activity.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        public void MarkAlive() => _lastAliveTimeUtc = gh_eval_v5.eval_b();
+
+        public void Pause(TimeSpan? delay = null)
+        {
+            gh_eval_be2 pauseState;
+            lock (this)
+            {
+                ThrowIfCancelled(gh_eval_be3.eval_b);
+                if (_actor.eval_a == gh_eval_be3.eval_b)
+                {
+                    throw new InvalidOperationException("Pause fail, operation already Paused");
+                }
+
+                pauseState = new gh_eval_be2(gh_eval_be3.eval_b, delay ?? TimeSpan.FromSeconds(-1.0), new TaskCompletionSource<object?>());
+                _actor = pauseState;
+                if (pauseState.eval_c.TotalMilliseconds > 0d)
+                {
+                    Task.Delay(pauseState.eval_c).ContinueWith(_ =>
+                    {
+                        lock (this)
+                        {
+                            switch (_actor.eval_a)
+                            {
+                                case gh_eval_be3.eval_a:
+                                    pauseState.eval_d?.TrySetResult(null);
+                                    break;
+                                case gh_eval_be3.eval_b:
+                                    pauseState.eval_d?.TrySetResult(null);
+                                    break;
+                                case gh_eval_be3.eval_c:
+                                    pauseState.eval_d?.TrySetCanceled();
+                                    break;
+                            }
+                        }
+                    });
+                }
+            }
+
+            StatusChanged?.Invoke(gh_eval_be3.eval_b);
+        }
+
+        public void Resume()
+        {
+            lock (this)
+            {
+                ThrowIfCancelled(gh_eval_be3.eval_a);
+                if (_actor.eval_a == gh_eval_be3.eval_b)
+                {
+                    _actor.eval_d?.TrySetResult(null);
+                }
+
+                _actor = new gh_eval_be2(gh_eval_be3.eval_a);
+            }
+
+            StatusChanged?.Invoke(gh_eval_be3.eval_a);
+        }
+
+        public void Cancel()
+        {
+            Cancel(null);
+        }
+
+        public void Cancel(string? reason)
+        {
+            ThrowIfDisposed();
+            lock (this)
+            {
+                ThrowIfDisposed();
+                if (_actor.eval_a == gh_eval_be3.eval_c)
+                {
+                    return;
+                }
+
+                _cancelledTimeUtc = gh_eval_v5.eval_b();
+                if (_actor.eval_a == gh_eval_be3.eval_b)
+                {
+                    _actor.eval_d?.TrySetCanceled(Token);
+                }
+
+                _actor = new gh_eval_be2(gh_eval_be3.eval_c) { eval_e = reason };
+                if (!_cancellation.IsCancellationRequested)
+                {
+                    _cancellation.Cancel();
+                }
+            }
+
+            StatusChanged?.Invoke(gh_eval_be3.eval_c);
+            CancelRequested?.Invoke(reason);
+        }
+
+        /// <summary>
+        /// Asserts the operation has not been cancelled before proceeding, throwing an explicit <c>OperationCanceledException</c> with a descriptive message.
+        /// </summary>
+        /// <param name="operation"></param>
+        /// <exception cref="OperationCanceledException"></exception>
+        private void ThrowIfCancelled(gh_eval_be3 operation)
+        {
+            if (_actor.eval_a == gh_eval_be3.eval_c)
+            {
+                throw new OperationCanceledException($"{operation} fail, '{_name}' operation already cancelled, Reason: {_actor.eval_e}");
+            }
+        }
+
+        public void OnStatusChanged(Action<gh_eval_be3>? handler) => StatusChanged += handler;
+
+        public void OnCancelled(Action<string>? handler) => CancelRequested += handler;
+
+        public void LinkCancellation(BackgroundTaskOwner? child) => CancelRequested += child.Cancel;
+
+        public gh_eval_be5 Observer => _observer;
+
+        public gh_eval_be4 Controller => _controller;
+
+        public gh_eval_bfo Name => _name;
+
+        public gh_eval_bfp TaskName => _name.TaskName;
+
+        public string TaskId => _name.TaskId;
+
+        public gh_eval_be2 Actor => Volatile.Read(ref _actor);
+
+        public gh_eval_be3 Status => Actor.eval_a;
+
+        public bool IsCancelled => Actor.eval_a == gh_eval_be3.eval_c;
+
+        public Task? PauseTask => Actor.eval_d?.Task;
+
+        public bool IsRunning => Actor.eval_a == gh_eval_be3.eval_a;
+
+        public bool IsPaused => Actor.eval_a == gh_eval_be3.eval_b;
+
+        public DateTime? EnteredTimeUtc => _enteredTimeUtc;
+
+        public DateTime? ExitedTimeUtc => _exitedTimeUtc;
+
+        public DateTime? LastAliveTimeUtc => _lastAliveTimeUtc;
+
+        public DateTime? CancelledTimeUtc => _cancelledTimeUtc;
+
+        public bool IsDisposed => _disposed;
+
+        public void ThrowIfCancellationRequested()
+        {
+            if (Actor.eval_a == gh_eval_be3.eval_c)
+            {
+                throw new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}");
+            }
+        }
+
+        public void ThrowCancelled()
+        {
+            throw new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}");
+        }
+
+        public OperationCanceledException CreateCancelledException() => new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}");
+
+        public OperationCanceledException CreateCancelledException(string detail) => new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}, {detail}");
+
+        public void Dispose()
+        {
+            Dispose(disposing: true);
+        }
+
+        private void Dispose(bool disposing)
+        {
+            if (!disposing)
+            {
+                return;
+            }
+
+            if (_disposed)
+            {
+                return;
+            }
+
+            gh_eval_wd.eval_a<Action<gh_eval_be3>>(ref StatusChanged);
+            gh_eval_wd.eval_a<Action<string>>(ref CancelRequested);
+            _disposed = true;
+
+            if (!_completion.Task.IsCompleted)
+            {
+                _completion.TrySetCanceled();
+            }
+
+            _cancellation.Cancel(false);
+            _cancellation.Dispose();
+
+            if (_registration.HasValue)
+            {
+                _registration.GetValueOrDefault().Dispose();
+            }
+        }
+
+        private void ThrowIfDisposed()
+        {
+            if (_disposed)
+            {
+                ThrowDisposed();
+            }
+        }
+
+        [DoesNotReturn]
+        private static void ThrowDisposed()
+        {
+            throw new ObjectDisposedException(typeof(BackgroundTaskOwner).FullName);
+        }
+
+        public static implicit operator gh_eval_be4(BackgroundTaskOwner owner) => owner._controller;
+
+        public static implicit operator CancellationToken(BackgroundTaskOwner owner) => owner._cancellation.Token;
+
+        public static implicit operator gh_eval_bem(BackgroundTaskOwner owner) => gh_eval_bem.eval_c(owner._cancellation.Token);
+
+        public Task GetCompletionTask() => _completion.Task;
+        public Task WaitForCompletionAsync(CancellationToken cancellationToken) => _completion.Task.WaitAsync(cancellationToken);
+        public Task WaitForCompletionAsync(TimeSpan timeout) => _completion.Task.WaitAsync(timeout);
+
+        public IDisposable Enter()
+        {
+            gh_eval_be1 phase = _actor.eval_b;
+            if (phase != default)
+            {
+                throw new InvalidOperationException($"BackgroundTaskOwner already in '{phase}' status, could not enter");
+            }
+
+            _enteredTimeUtc = gh_eval_v5.eval_b();
+            _actor = new gh_eval_be2(_actor, gh_eval_be1.eval_b);
+            return new gh_eval_wa(Exit);
+        }
+
+        private void Exit()
+        {
+            _exitedTimeUtc = gh_eval_v5.eval_b();
+            _completion.SetResult();
+            _actor = new gh_eval_be2(_actor, gh_eval_be1.eval_c);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+class gh_eval_bfq
+{
+    static bool? _hasPurge;
+    public static bool? _HasPured
+    {
+        get => _hasPurge;
+        set => _hasPurge = value;
+    }
+}

@@ -1,0 +1,9 @@
+class gh_eval_bfr
+{
+    bool? _hasPurge;
+    public bool? HasPured
+    {
+        get => _hasPurge;
+        set => _hasPurge = value;
+    }
+}

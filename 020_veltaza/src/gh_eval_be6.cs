@@ -1,0 +1,4 @@
+internal class BuildFlags
+{
+	public const bool Enabled = false;
+}

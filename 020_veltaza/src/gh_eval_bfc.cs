@@ -1,0 +1,5 @@
+using System;
+
+internal class FlagAttribute : Attribute
+{
+}

@@ -1,0 +1,31 @@
+using Microsoft.Extensions.Logging;
+using System;
+
+namespace Priravio
+{
+    internal partial class TypedDiagnostics<T> : gh_eval_bd8
+    {
+        private static ILogger<T> cachedLogger;
+
+        public override gh_eval_bd6 ox()
+        {
+            return new TypedDiagnostics<T>(default, eval_e, eval_oo(), eval_a,
+                eval_h, eval_b, eval_g, (ILogger<T>)eval_i);
+        }
+
+        private static ILogger CreateLogger(in ILoggerFactory factory, in T owner)
+        {
+            Type ownerType;
+            if (owner != null)
+            {
+                ownerType = owner.GetType();
+                if (ownerType != typeof(T))
+                {
+                    return DiagnosticsExtensions.CreateLogger(ownerType, factory);
+                }
+            }
+
+            return cachedLogger ??= DiagnosticsExtensions.CreateLogger<T>(factory);
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Extensions.Logging;
+using Priravio.Diagnostics.Trace;
+
+namespace Priravio
+{
+    internal static class DiagnosticsExtensions
+    {
+        public static gh_eval_bd6 GetDiagnostics<T>(this gh_eval_abb services, T owner)
+        {
+            return gh_eval_aba.eval_b<gh_eval_bd7>(services).eval_om(owner);
+        }
+
+        public static gh_eval_bd6 GetDiagnostics<T>(this gh_eval_abb services, T owner, string name)
+        {
+            return gh_eval_aba.eval_b<gh_eval_bd7>(services).eval_on(owner, name);
+        }
+
+        public static TraceObject BuildTrace(gh_eval_bd6 diagnostics)
+        {
+            var trace = new TraceObject($"Aggregate.{diagnostics.eval_oo()}");
+            var current = diagnostics;
+            AddTraces(current, trace);
+            var children = current.eval_ov();
+            if (children is not { Count: > 0 })
+            {
+                return trace;
+            }
+            foreach (var child in current.eval_ov())
+            {
+                AddTraces(child, trace);
+            }
+            return trace;
+        }
+
+        private static void AddTraces(gh_eval_bd6 diagnostics, TraceObject trace)
+        {
+            var errorCollection = diagnostics.eval_or();
+            var errors = errorCollection?.Items;
+            var errorTarget = trace.Errors;
+            AddEntries(errors, errorTarget);
+            var warningCollection = diagnostics.eval_oq();
+            var warnings = warningCollection?.Items;
+            var warningTarget = trace.Warnings;
+            AddEntries(warnings, warningTarget);
+            var debugCollection = diagnostics.eval_op();
+            var debugs = debugCollection?.Items;
+            var debugTarget = trace.Debugs;
+            AddEntries(debugs, debugTarget);
+        }
+
+        public static List<TraceEntry> CollectEntries(gh_eval_bd6 diagnostics)
+        {
+            var entries = new List<TraceEntry>();
+            var current = diagnostics;
+            AddErrors(current, entries);
+            var children = current.eval_ov();
+            if (children != null)
+            {
+                foreach (var child in current.eval_ov())
+                {
+                    AddErrors(child, entries);
+                }
+            }
+
+            return entries;
+        }
+
+        private static void AddErrors(gh_eval_bd6 diagnostics, List<TraceEntry> entries)
+        {
+            var errors = diagnostics.eval_or()?.Items;
+            if (errors == null || errors.Count <= 0)
+            {
+                return;
+            }
+            entries.AddRange(errors);
+        }
+
+        public static TypedDiagnostics<T> CreateDiagnostics<T>(T owner, ILoggerFactory factory)
+        {
+            return CreateDiagnostics(owner, services: null, factory);
+        }
+
+        public static TypedDiagnostics<T> CreateDiagnostics<T>(T owner, gh_eval_abb services, ILoggerFactory factory)
+        {
+            var logger = CreateLogger<T>(factory);
+            return new TypedDiagnostics<T>(owner, null, null, 0, null, services, factory, logger);
+        }
+
+        public static TypedDiagnostics<T> CreateDiagnostics<T>(T owner, string name, ILoggerFactory factory)
+        {
+            var logger = CreateLogger<T>(factory, name);
+            return new TypedDiagnostics<T>(owner, name, null, 0, null, null, factory, logger);
+        }
+
+        internal static ILogger CreateLogger(Type type, ILoggerFactory factory)
+        {
+            return gh_eval_x7.eval_a(type, factory);
+        }
+
+        internal static ILogger<T> CreateLogger<T>(ILoggerFactory factory)
+        {
+            return gh_eval_x7.eval_a<T>(factory);
+        }
+
+        internal static ILogger<T> CreateLogger<T>(ILoggerFactory factory, string name)
+        {
+            var categoryName = $"{gh_eval_x7.eval_a<T>()}_{name}";
+            return gh_eval_x7.eval_a<T>(factory, categoryName);
+        }
+
+        public static string CreateUniqueName(Type type)
+        {
+            var uniqueName = $"{type.Name}.{Guid.NewGuid():N}";
+            return uniqueName;
+        }
+
+        internal static void AddEntries(IList<TraceEntry> entries, TraceCollection target)
+        {
+            if (entries == null) return;
+            for (var index = 0; index < entries.Count; ++index)
+            {
+                target.a(entries[index]);
+            }
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Threading.Tasks;
+
+internal class gh_eval_bhh<T0, T1, T2> where T0 : class, new() where T1 : class, new()
+{
+    private readonly gh_eval_bhz<T0> source;
+    private readonly gh_eval_bhx<T1> target;
+    private readonly gh_eval_bgw host;
+
+    public gh_eval_bhh(gh_eval_bhz<T0> source, gh_eval_bhx<T1> target, gh_eval_bgw host)
+    {
+        this.source = source;
+        this.target = target;
+        this.host = host;
+    }
+
+    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, gh_eval_bhn, gh_eval_bhk> handler)
+    {
+        var subscription = new gh_eval_bgz<T0>(host, async (item, context) =>
+        {
+            var reaction = handler(item, context);
+            if (reaction != null)
+                await gh_eval_bhm.eval_a(source, target, context.eval_a!, host, reaction);
+        });
+        source.eval_af(subscription);
+        return this;
+    }
+
+    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, gh_eval_bhn, ValueTask<gh_eval_bhk?>?> handler)
+    {
+        var subscription = new gh_eval_bgz<T0>(host, async (item, context) =>
+        {
+            ValueTask<gh_eval_bhk?>? pending = handler(item, context);
+            if (pending.HasValue)
+            {
+                var reaction = await pending.Value;
+                if (reaction != null)
+                    await gh_eval_bhm.eval_a(source, target, context.eval_a!, host, reaction);
+            }
+        });
+        source.eval_af(subscription);
+        return this;
+    }
+
+    public gh_eval_bhh<T0, T1, T2> eval_a(Action<T0, gh_eval_bhn> handler)
+    {
+        var subscription = new gh_eval_bgz<T0>(host, handler);
+        source.eval_af(subscription);
+        return this;
+    }
+
+    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, gh_eval_bhn, ValueTask> handler)
+    {
+        var subscription = new gh_eval_bgz<T0>(host, async (item, context) =>
+        {
+            ValueTask pending = handler(item, context);
+            await pending;
+        });
+        source.eval_af(subscription);
+        return this;
+    }
+}

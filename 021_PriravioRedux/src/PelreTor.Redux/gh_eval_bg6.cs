@@ -1,0 +1,24 @@
+namespace PelreTor.Redux;
+
+internal abstract class gh_eval_bg6
+{
+    private readonly object _first;
+
+    private readonly object _second;
+
+    public object eval_f()
+    {
+        return _first;
+    }
+
+    public object eval_e()
+    {
+        return _second;
+    }
+
+    protected gh_eval_bg6(object first, object second)
+    {
+        _first = first;
+        _second = second;
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace LCU.State.API.Priravio
+{
+	internal class Store<T> : StoreAccessor<T> where T : class, new()
+	{
+		protected gh_eval_bhx<T> Root
+		{
+			get { return this.root; }
+		}
+
+		public Store(gh_eval_bhx<T> root, gh_eval_bhw scope) : base(root, scope)
+		{
+			this.root = root;
+		}
+
+		public Task<T> Update(Func<T, T> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		{
+			return this.root.eval_p5(reducer, this.scope, mode);
+		}
+
+		public Task<T> Update(Func<T, Task<T>> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		{
+			return this.root.eval_p8(reducer, this.scope, mode);
+		}
+
+		public Task<T> Update<TPayload>(TPayload payload, Func<T, TPayload, T> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		{
+			return this.root.eval_p7<TPayload>(payload, reducer, this.scope, mode);
+		}
+
+		public Task<T> Update<TPayload>(TPayload payload, Func<T, T> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		{
+			return this.root.eval_p6<TPayload>(payload, reducer, this.scope, mode);
+		}
+
+		public Task<T> Update<TPayload>(TPayload payload, Func<T, Task<T>> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		{
+			return this.root.eval_p9<TPayload>(payload, reducer, this.scope, mode);
+		}
+
+		public Task<T> Update<TPayload>(TPayload payload, Func<T, TPayload, Task<T>> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		{
+			return this.root.eval_qa<TPayload>(payload, reducer, this.scope, mode);
+		}
+
+		public Task<T> Dispatch(object action, CancellationToken cancellationToken = default(CancellationToken))
+		{
+			return this.root.eval_p4(action, this.scope, cancellationToken);
+		}
+
+		public Task<T> Dispatch<TAction>(TAction action, CancellationToken cancellationToken = default(CancellationToken))
+		{
+			return this.root.eval_p3<TAction>(action, this.scope, cancellationToken);
+		}
+
+		private readonly gh_eval_bhx<T> root;
+	}
+}

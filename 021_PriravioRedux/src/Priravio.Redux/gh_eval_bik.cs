@@ -1,0 +1,86 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace LCU.State.API.Priravio
+{
+	internal class StoreAccessor<T> : gh_eval_bij<T>, gh_eval_bht<T> where T : class, new()
+	{
+		public StoreAccessor(gh_eval_bhz<T> source, gh_eval_bhw scope)
+		{
+			this.source = source;
+			this.scope = scope;
+		}
+
+		public void SetState(T state, gh_eval_bh3 mode = gh_eval_bh3.b)
+		{
+			this.source.ac(state, mode);
+		}
+
+		public int Version
+		{
+			get { return this.source.eval_aq(); }
+		}
+
+		public gh_eval_bil<T> GetSnapshot()
+		{
+			return this.source.eval_ar();
+		}
+
+		public IDisposable Subscribe()
+		{
+			return this.source.eval_y(this.scope);
+		}
+
+		public IDisposable Subscribe<TAction>(Action<TAction> handler)
+		{
+			return ((gh_eval_bhu)this.source).eval_ao<TAction>(handler);
+		}
+
+		public IDisposable Subscribe<TAction>(Action<TAction, T> handler)
+		{
+			return this.source.eval_z<TAction>(handler);
+		}
+
+		public TResult Select<TResult>(gh_eval_bhc<T, TResult> selector)
+		{
+			return this.source.eval_aa<TResult>(selector);
+		}
+
+		public TResult Select<TResult>(Func<T, TResult> selector)
+		{
+			return this.source.eval_ab<TResult>(selector);
+		}
+
+		public string Name
+		{
+			get { return this.source.eval_ah(); }
+		}
+
+		public T State
+		{
+			get { return this.source.eval_ap(); }
+		}
+
+		public event EventHandler<T> StateChanged
+		{
+			add { this.source.eval_ai(value); }
+			remove { this.source.eval_aj(value); }
+		}
+
+		public event EventHandler<gh_eval_bih<T>> BeforeChange
+		{
+			add { this.source.eval_ak(value); }
+			remove { this.source.eval_al(value); }
+		}
+
+		public event EventHandler<gh_eval_bih<T>> AfterChange
+		{
+			add { this.source.eval_am(value); }
+			remove { this.source.eval_an(value); }
+		}
+
+		protected readonly gh_eval_bhw scope;
+
+		private readonly gh_eval_bhz<T> source;
+	}
+}

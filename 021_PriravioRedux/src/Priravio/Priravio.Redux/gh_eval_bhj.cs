@@ -1,0 +1,26 @@
+using System;
+using System.Threading.Tasks;
+
+
+internal class Reducer<TState> : gh_eval_bho where TState : class
+{
+    public Reducer(Type actionType, Func<TState, gh_eval_bhn, object, TState> reduce) : this(new gh_eval_bgw(actionType), reduce)
+    {
+    }
+    public Reducer(Type actionType, Func<TState, gh_eval_bhn, object, ValueTask<TState>> reduceAsync) : this(new gh_eval_bgw(actionType), reduceAsync)
+    {
+    }
+    public Reducer(gh_eval_bgw actionType, Func<TState, gh_eval_bhn, object, TState> reduce)
+    {
+        ActionType = actionType;
+        Reduce = reduce;
+    }
+    public Reducer(gh_eval_bgw actionType, Func<TState, gh_eval_bhn, object, ValueTask<TState>> reduceAsync)
+    {
+        ActionType = actionType;
+        ReduceAsync = reduceAsync;
+    }
+    public Func<TState, gh_eval_bhn, object, TState> Reduce { get; }
+    public Func<TState, gh_eval_bhn, object, ValueTask<TState>> ReduceAsync { get; }
+    public gh_eval_bgw ActionType { get; }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Threading.Tasks;
+
+
+internal class Effect<TState> : gh_eval_bho where TState : class, new()
+{
+    public Effect(Type actionType, Func<TState, gh_eval_bhn, EffectResult> handle)
+    {
+        ActionType = new gh_eval_bgw(actionType);
+        Handle = handle;
+    }
+    public Effect(Type actionType, Func<TState, gh_eval_bhn, ValueTask<EffectResult>> handleAsync)
+    {
+        ActionType = new gh_eval_bgw(actionType);
+        HandleAsync = handleAsync;
+    }
+    public gh_eval_bgw ActionType { get; }
+    public Func<TState, gh_eval_bhn, EffectResult> Handle { get; }
+    public Func<TState, gh_eval_bhn, ValueTask<EffectResult>> HandleAsync { get; }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+internal class EffectDispatcher
+{
+	public static async Task<TResult> DispatchEffectAction<TOrigin, TResult>(gh_eval_bhz<TOrigin> origin, gh_eval_bhx<TResult> target, gh_eval_bhw context, gh_eval_bgw actionType, gh_eval_bg1 action) where TOrigin: class, new() where TResult: class, new()
+    {
+        TResult result;
+
+        bool c = gh_eval_bgw.eval_c(action.eval_b, actionType);
+        if (c)
+        {
+	        throw new InvalidOperationException($"[{target.eval_ah()}] Effect should not dispatch parent Action type '{actionType.eval_c()}' again");
+        }
+        try
+        {
+	        result = await target.eval_p4(action.eval_a, context, default(CancellationToken));
+        }
+        catch (Exception exception)
+        {
+	        if (ReferenceEquals(origin, target))
+	        {
+		        throw new gh_eval_bgx(action, $"DispatchEffectAction from origin [{target.eval_ah()}]@'{actionType.eval_c()}' to '{action.eval_b.eval_c()}' error: {exception.Message}", exception);
+	        }
+
+	        throw new gh_eval_bgx(action, $"Cross dispatchEffectAction from origin [{origin.eval_ah()}]@'{actionType.eval_c()}' cross to [{target.eval_ah()}]@'{action.eval_b.eval_c()}' error: {exception.Message}", exception);
+        }
+
+        return result;
+    }
+	public static async Task<TResult> DispatchEffectAction<TOrigin, TResult>(gh_eval_bhz<TOrigin> origin, gh_eval_bhx<TResult> target, gh_eval_bhw context, gh_eval_bgw actionType, gh_eval_bhk achieved) where TOrigin: class, new() where TResult: class, new()
+	{
+		if (achieved == null)
+		{
+			throw new ArgumentNullException("effectResult", $"Invalid EffectResult for {origin.eval_ah()}@{actionType.eval_b()} -> {target.eval_ah()}, EffectResult is null");
+		}
+
+		if (achieved.eval_d() != null)
+		{
+			object? nextAction = achieved.eval_d();
+			return await DispatchEffectAction<TOrigin, TResult>(origin, target, context, actionType, new gh_eval_bg1(nextAction));
+		}
+
+		if (achieved.eval_c() != null)
+		{
+			object[]? array = achieved.eval_c();
+			int i = 0;
+			while (i < array.Length)
+			{
+				object? nextAction = array[i];
+				await DispatchEffectAction<TOrigin, TResult>(origin, target, context, actionType, new gh_eval_bg1(nextAction));
+				i++;
+			}
+		}
+
+		return target.eval_ap();
+	}
+}

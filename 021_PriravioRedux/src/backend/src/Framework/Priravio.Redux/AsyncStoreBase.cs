@@ -1,0 +1,343 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using Priravio.Diagnostics;
+
+namespace Priravio.Redux;
+
+/// <summary>
+/// 异步 store 基类。
+/// action 先经 reducer（或生成器）归约出新状态，再依次调度 reactor 与 observer；
+/// reactor 返回的后续 action 以重入方式继续调度。
+/// </summary>
+/// <typeparam name="T">Store 状态类型（引用类型）</typeparam>
+internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, gh_eval_bhu, IDisposable, gh_eval_bht<T>
+    where T : class, new()
+{
+    public AsyncStoreBase() : base(new T(), gh_eval_bh3.b) { }
+
+    public AsyncStoreBase(T initialState, gh_eval_bh3 mountDiagnosticMode = gh_eval_bh3.b)
+        : base(null, initialState, mountDiagnosticMode) { }
+
+    public AsyncStoreBase(IEnumerable<gh_eval_bhj<T>>? plugins, T initialState, gh_eval_bh3 mountDiagnosticMode = gh_eval_bh3.b)
+        : base(plugins, initialState, mountDiagnosticMode) { }
+
+    /// <summary>
+    /// 不带 action 意图调度 action，等待执行完成后返回最终状态。
+    /// </summary>
+    public Task<T> eval_p2(object action, CancellationToken ct = default)
+        => eval_p4(action, null, ct);
+
+    /// <summary>
+    /// 按给定意图调度强类型 action，等待执行完成后返回最终状态。
+    /// 超时由调用方 CancellationToken 负责。
+    /// </summary>
+    public async Task<T> eval_p3<TAction>(TAction action, gh_eval_bhw actionIntent, CancellationToken ct = default)
+    {
+        if (action is null) throw new ArgumentNullException(nameof(action));
+        return await eval_p4(action, actionIntent, ct);
+    }
+
+    public async Task<T> eval_p4(object action, gh_eval_bhw? actionIntent, CancellationToken ct = default)
+    {
+        return await DispatchAsync(actionIntent, action, ct, false);
+    }
+
+    /// <summary>
+    /// 在当前调度作用域内执行 action；作用域属于其他意图时先进入、结束后退出该作用域。
+    /// </summary>
+    private async Task<T> DispatchAsync(gh_eval_bhw? actionIntent, object action, CancellationToken ct, bool isReentrant, gh_eval_bh5? generatedAction = null)
+    {
+        if (action is null)
+            throw new ArgumentNullException(nameof(action));
+
+        var scope = eval_j();
+        if (scope is null || ReferenceEquals(scope.eval_a, actionIntent))
+        {
+            return (await DispatchAsyncCore(actionIntent, action, ct, isReentrant, generatedAction)).a;
+        }
+
+        ((gh_eval_wl)scope).eval_e();
+        try
+        {
+            return (await DispatchAsyncCore(actionIntent, action, ct, isReentrant, generatedAction)).a;
+        }
+        finally
+        {
+            ((gh_eval_wl)scope).a();
+        }
+    }
+
+    /// <summary>
+    /// 基于源状态同步生成新状态并调度，等待执行完成后返回。
+    /// </summary>
+    public Task<T> eval_p5(Func<T, T> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    {
+        var generatedAction = gh_eval_bia.eval_b(generator, generatedExecutionMode);
+        return DispatchAsync(actionIntent, generatedAction, default, false, generatedAction);
+    }
+
+    /// <summary>
+    /// 以给定 action 为载荷，基于源状态同步生成新状态并调度，等待执行完成后返回。
+    /// </summary>
+    public Task<T> eval_p6<TAction>(TAction action, Func<T, T> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    {
+        if (action is null) throw new ArgumentNullException(nameof(action));
+        var generatedAction = gh_eval_bia.eval_b(generator, action, generatedExecutionMode);
+        return DispatchAsync(actionIntent, action, default, false, generatedAction);
+    }
+
+    /// <summary>
+    /// 基于源状态与 action 同步生成新状态并调度，等待执行完成后返回。
+    /// </summary>
+    public Task<T> eval_p7<TAction>(TAction action, Func<T, TAction, T> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    {
+        if (action is null) throw new ArgumentNullException(nameof(action));
+        var generatedAction = gh_eval_bia.eval_b(generator, action, generatedExecutionMode);
+        return DispatchAsync(actionIntent, action, default, false, generatedAction);
+    }
+
+    /// <summary>
+    /// 基于源状态异步生成新状态并调度，等待执行完成后返回。
+    /// </summary>
+    public Task<T> eval_p8(Func<T, Task<T>> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    {
+        var generatedAction = gh_eval_bia.eval_b(generator, generatedExecutionMode);
+        return DispatchAsync(actionIntent, generatedAction, default, false, generatedAction);
+    }
+
+    /// <summary>
+    /// 以给定 action 为载荷，基于源状态异步生成新状态并调度，等待执行完成后返回。
+    /// </summary>
+    public Task<T> eval_p9<TAction>(TAction action, Func<T, Task<T>> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    {
+        if (action is null) throw new ArgumentNullException(nameof(action));
+        var generatedAction = gh_eval_bia.eval_b(generator, action, generatedExecutionMode);
+        return DispatchAsync(actionIntent, action, default, false, generatedAction);
+    }
+
+    /// <summary>
+    /// 基于源状态与 action 异步生成新状态并调度，等待执行完成后返回。
+    /// </summary>
+    public Task<T> eval_qa<TAction>(TAction action, Func<T, TAction, Task<T>> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    {
+        if (action is null) throw new ArgumentNullException(nameof(action));
+        var generatedAction = gh_eval_bia.eval_b(generator, action, generatedExecutionMode);
+        return DispatchAsync(actionIntent, action, default, false, generatedAction);
+    }
+
+    /// <summary>
+    /// 调度主流程：归约（含版本冲突重放或串行门控）→ reactor → observer。
+    /// </summary>
+    private async Task<gh_eval_bic<T>> DispatchAsyncCore(gh_eval_bhw? actionIntent, object action, CancellationToken ct, bool isReentrant, gh_eval_bh5? generatedAction)
+    {
+        var actionType = action.GetType();
+        var rawAction = generatedAction?.eval_qc();
+        if (rawAction != null)
+        {
+            Debug.Assert(ReferenceEquals(rawAction, action));
+        }
+
+        var reducers = generatedAction != null
+            ? null
+            : eval_h<gh_eval_bhj<T>>(actionType, eval_e, eval_f);
+        var requestContext = new gh_eval_bhn(actionIntent,
+            new gh_eval_bg1(new gh_eval_bgw(actionType), action),
+            ct);
+
+        gh_eval_bhr<T> pluginContext;
+        gh_eval_bic<T> result;
+        if (reducers is { Length: > 0 } || generatedAction != null)
+        {
+            if (generatedAction != null && generatedAction.eval_qd() == gh_eval_bhv.eval_b)
+            {
+                // 版本冲突时基于最新状态重放，超过上限视为死循环
+                var retryCount = 0;
+                var stateRef = eval_d;
+                while (true)
+                {
+                    try
+                    {
+                        pluginContext = gh_eval_big<T>.eval_h(requestContext, stateRef);
+                        result = await ExecuteReduceAsync(pluginContext, reducers, generatedAction);
+                        break;
+                    }
+                    catch (gh_eval_bin ex)
+                    {
+                        Assertion.Assert(stateRef.eval_b != Volatile.Read(ref eval_d).eval_b);
+                        stateRef = Volatile.Read(ref eval_d);
+                        if (retryCount++ == 100)
+                            throw new InvalidOperationException("StateVersionConflictDeadReplay " + ex.Message, ex);
+                    }
+                }
+            }
+            else if (!isReentrant && ag)
+            {
+                var gate = eval_mi(actionIntent, action);
+                gate.WaitOne();
+                pluginContext = gh_eval_big<T>.eval_h(requestContext, eval_d);
+                try
+                {
+                    result = await ExecuteReduceAsync(pluginContext, reducers, generatedAction);
+                }
+                finally
+                {
+                    gate.Set();
+                }
+            }
+            else
+            {
+                pluginContext = gh_eval_big<T>.eval_h(requestContext, eval_d);
+                result = await ExecuteReduceAsync(pluginContext, reducers, generatedAction);
+            }
+
+            eval_i(this, pluginContext);
+        }
+        else
+        {
+            var stateRef = eval_d;
+            pluginContext = gh_eval_big<T>.eval_h(requestContext, stateRef);
+            result = new gh_eval_bic<T>(stateRef.a, 0);
+        }
+
+        var reactors = eval_h<gh_eval_bhl<T>>(actionType, ae, af);
+        if (reactors is { Length: > 0 })
+        {
+            await ReactAsync(pluginContext, reactors);
+        }
+
+        var observers = eval_h<gh_eval_bgz<T>>(actionType, eval_g, ad);
+        if (observers is { Length: > 0 })
+        {
+            await ObserveAsync(pluginContext, observers);
+        }
+
+        eval_h(this, pluginContext);
+        return result;
+    }
+
+    /// <summary>
+    /// 执行归约并发布新状态；状态有变化时通知。
+    /// </summary>
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    private async Task<gh_eval_bic<T>> ExecuteReduceAsync(gh_eval_bhr<T> pluginContext, gh_eval_bhj<T>[]? reducers, gh_eval_bh5? generatedAction)
+    {
+        var result = gh_eval_bgw.eval_c(pluginContext.eval_d, gh_eval_bh4.eval_a)
+            ? gh_eval_big<T>.eval_h(pluginContext)
+            : await ReduceAsync(pluginContext, reducers, generatedAction);
+
+        var newState = result.a;
+        Assertion.Debug(newState != null);
+        pluginContext.eval_f = newState;
+        if (result.eval_b > 0)
+        {
+            eval_h(pluginContext.eval_i, in pluginContext.eval_a, newState);
+        }
+
+        return result;
+    }
+
+    /// <summary>
+    /// 先应用生成器（若有），再依次执行同步或异步 reducer，返回新状态与应用次数。
+    /// </summary>
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    private async ValueTask<gh_eval_bic<T>> ReduceAsync(gh_eval_bhr<T> pluginContext, gh_eval_bhj<T>[]? reducers, gh_eval_bh5? generatedAction)
+    {
+        var appliedCount = 0;
+        var state = pluginContext.eval_i.a;
+        if (generatedAction is gh_eval_bh7<T> generator)
+        {
+            state = generator.qe(pluginContext.eval_i.a);
+            appliedCount++;
+        }
+        else if (generatedAction is gh_eval_bh6<T> asyncGenerator)
+        {
+            state = await asyncGenerator.eval_qf(pluginContext.eval_i.a);
+            appliedCount++;
+        }
+
+        if (reducers is not { Length: > 0 })
+        {
+            return new gh_eval_bic<T>(state, appliedCount);
+        }
+
+        if (eval_e is not { Length: > 0 })
+        {
+            return new gh_eval_bic<T>(state, 0);
+        }
+
+        foreach (var reducer in reducers)
+        {
+            if (reducer.eval_e() != null)
+            {
+                state = reducer.eval_e().Invoke(state, pluginContext.eval_g, pluginContext.eval_b);
+                appliedCount++;
+            }
+            else if (reducer.eval_d() != null)
+            {
+                state = await reducer.eval_d().Invoke(state, pluginContext.eval_g, pluginContext.eval_b);
+                appliedCount++;
+            }
+        }
+
+        return new gh_eval_bic<T>(state, appliedCount);
+    }
+
+    /// <summary>
+    /// 依次执行 reactor，并以重入方式调度其返回的后续 action。
+    /// </summary>
+    private async ValueTask ReactAsync(gh_eval_bhr<T> pluginContext, gh_eval_bhl<T>[]? reactors)
+    {
+        if (reactors is not { Length: > 0 })
+        {
+            return;
+        }
+
+        foreach (var reactor in reactors)
+        {
+            var followUp = reactor.eval_b != null
+                ? reactor.eval_b.Invoke(pluginContext.eval_f, pluginContext.eval_g)
+                : await reactor.eval_c.Invoke(pluginContext.eval_f, pluginContext.eval_g);
+
+            if (followUp != null && followUp.eval_d() != null)
+            {
+                gh_eval_big<T>.eval_h(pluginContext, followUp);
+                await DispatchAsync(pluginContext.eval_e, followUp.eval_d(), pluginContext.eval_h, true);
+            }
+            else if (followUp?.eval_c() is { Length: > 0 } followUpActions)
+            {
+                foreach (var followUpAction in followUpActions)
+                {
+                    gh_eval_big<T>.eval_h(pluginContext, followUpAction);
+                    await DispatchAsync(pluginContext.eval_e, followUpAction, pluginContext.eval_h, true);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// 依次通知 observer（同步优先，否则异步等待）。
+    /// </summary>
+    private async ValueTask ObserveAsync(gh_eval_bhr<T> pluginContext, gh_eval_bgz<T>[]? observers)
+    {
+        if (observers is not { Length: > 0 })
+        {
+            return;
+        }
+
+        foreach (var observer in observers)
+        {
+            if (observer.eval_e() != null)
+            {
+                observer.eval_e().Invoke(pluginContext.eval_f, pluginContext.eval_g);
+            }
+            else
+            {
+                await observer.eval_d().Invoke(pluginContext.eval_f, pluginContext.eval_g);
+            }
+        }
+    }
+}

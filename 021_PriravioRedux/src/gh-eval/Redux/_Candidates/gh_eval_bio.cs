@@ -1,0 +1,32 @@
+using System;
+using System.Threading;
+
+internal class StoreAccessor<TState> : gh_eval_bik<TState> where TState : class, new() {
+    private readonly gh_eval_bhy<TState> innerStore;
+
+    protected gh_eval_bhy<TState> InnerStore => innerStore;
+
+    public StoreAccessor(gh_eval_bhy<TState> store, gh_eval_bhw sender) : base(store, sender) {
+        innerStore = store;
+    }
+
+    public TState Update(Func<TState, TState> update, gh_eval_bhv mode = gh_eval_bhv.a) {
+        return innerStore.qj(update, w, mode);
+    }
+
+    public TState Update<TPayload>(TPayload payload, Func<TState, TState> update, gh_eval_bhv mode = gh_eval_bhv.a) {
+        return innerStore.qk<TPayload>(payload, update, w, mode);
+    }
+
+    public TState Update<TPayload>(TPayload payload, Func<TState, TPayload, TState> update, gh_eval_bhv mode = gh_eval_bhv.a) {
+        return innerStore.ql<TPayload>(payload, update, w, mode);
+    }
+
+    public TState Dispatch(object action, CancellationToken cancellationToken = default) {
+        return innerStore.eval_qi(action, w, cancellationToken);
+    }
+
+    public TState Dispatch<TAction>(TAction action, CancellationToken cancellationToken = default) {
+        return innerStore.eval_qh<TAction>(action, w, cancellationToken);
+    }
+}

@@ -1,0 +1,127 @@
+using System;
+using System.Diagnostics;
+using System.Threading.Tasks;
+
+#pragma warning disable CS1591
+
+internal class StateUpdate
+{
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)] 
+    private readonly Func<object, object> _callback;
+    [System.Runtime.CompilerServices.SpecialName] 
+    public Func<object, object> GetCallback()
+    {
+        return this._callback;
+    }
+    
+    /// <summary>
+    ///     Initializes an instance of <see cref = "StateUpdate" /> class.
+    /// </summary>
+    /// <param name = "callback" />
+    public StateUpdate(Func<object, object> callback)
+    {
+        this._callback = callback;
+    }
+
+    public static gh_eval_bh8<TState> Create<TState>(Func<TState, TState> callback, gh_eval_bhv mode = gh_eval_bhv.a) where TState : class
+    {
+        var handler = new Transform<TState>();
+        handler.Callback = callback;
+        var returnValue = new gh_eval_bh8<TState>(handler.Apply, mode);
+        return returnValue;
+    }
+
+    public static gh_eval_bh8<TState> Create<TState, TArgument>(Func<TState, TState> callback, TArgument argument,
+        gh_eval_bhv mode = gh_eval_bhv.a) where TState : class
+    {
+        var handler = new ArgumentIgnoringTransform<TState, TArgument>();
+        handler.Callback = callback;
+        var returnValue = new gh_eval_bh8<TState>(handler.Apply, argument, mode);
+        return returnValue;
+    }
+
+    public static gh_eval_bh8<TState> Create<TState, TArgument>(Func<TState, TArgument, TState> callback, TArgument argument,
+        gh_eval_bhv mode = gh_eval_bhv.a) where TState : class
+    {
+        var handler = new ArgumentTransform<TState, TArgument>();
+        handler.Callback = callback;
+        var returnValue = new gh_eval_bh8<TState>(handler.Apply, argument, mode);
+        return returnValue;
+    }
+
+    public static gh_eval_bh9<TState> Create<TState>(Func<TState, Task<TState>> callback, gh_eval_bhv mode = gh_eval_bhv.a)
+        where TState : class
+    {
+        var handler = new AsyncTransform<TState>();
+        handler.Callback = callback;
+        var returnValue = new gh_eval_bh9<TState>(handler.Apply, mode);
+        return returnValue;
+    }
+
+    public static gh_eval_bh9<TState> Create<TState, TArgument>(Func<TState, Task<TState>> callback, TArgument argument,
+        gh_eval_bhv mode = gh_eval_bhv.a) where TState : class
+    {
+        var handler = new ArgumentIgnoringAsyncTransform<TState, TArgument>();
+        handler.Callback = callback;
+        var returnValue = new gh_eval_bh9<TState>(handler.Apply, argument, mode);
+        return returnValue;
+    }
+
+    public static gh_eval_bh9<TState> Create<TState, TArgument>(Func<TState, TArgument, Task<TState>> callback, TArgument argument,
+        gh_eval_bhv mode = gh_eval_bhv.a) where TState : class
+    {
+        var handler = new ArgumentAsyncTransform<TState, TArgument>();
+        handler.Callback = callback;
+        var returnValue = new gh_eval_bh9<TState>(handler.Apply, argument, mode);
+        return returnValue;
+    }
+
+    private sealed class Transform<TState> where TState : class
+    {
+        public Func<TState, TState> Callback;
+        
+        internal TState Apply(TState state) => this.Callback(state);
+    }
+
+    private sealed class ArgumentIgnoringTransform<TState, TArgument> where TState : class
+    {
+        public Func<TState, TState> Callback;
+        
+        internal TState Apply(TState state, object argument) => 
+            this.Callback.Invoke(state);
+    }
+
+    private sealed class ArgumentTransform<TState, TArgument> where TState : class
+    {
+        public Func<TState, TArgument, TState> Callback;
+
+        internal TState Apply(TState state, object argument) => 
+            this.Callback.Invoke(state, (TArgument)argument);
+    }
+
+    private sealed class AsyncTransform<TState> where TState : class
+    {
+        public Func<TState, Task<TState>> Callback;
+
+        internal Task<TState> Apply(TState state) => 
+            this.Callback.Invoke(state);
+    }
+
+    private sealed class ArgumentIgnoringAsyncTransform<TState, TArgument> where TState : class
+    {
+        public Func<TState, Task<TState>> Callback;
+
+        internal Task<TState> Apply(TState state, object argument) => 
+            this.Callback.Invoke(state);
+    }
+
+    private sealed class ArgumentAsyncTransform<TState, TArgument> where TState : class
+    {
+        public Func<TState, TArgument, Task<TState>> Callback;
+
+        internal Task<TState> Apply(TState state, object argument) => 
+            this.Callback.Invoke(state, (TArgument)argument);
+    }
+}
+
+#pragma warning restore CS1591

@@ -1,0 +1,61 @@
+using System;
+using System.Threading.Tasks;
+
+#pragma warning disable CS1591
+
+internal class ReducerBuilder<TState> where TState : class, new()
+{
+    public ReducerBuilder()
+    {
+    }
+
+    public gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, gh_eval_bhn, TState> reducer) where TAction : class
+    {
+        var handler = new ContextHandler<TAction>();
+        handler.Reducer = reducer;
+        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        return returnValue;
+    }
+
+    public gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, TState> reducer) where TAction : class
+    {
+        var handler = new SimpleHandler<TAction>();
+        handler.Reducer = reducer;
+        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        return returnValue;
+    }
+
+    public gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, gh_eval_bhn, ValueTask<TState>> reducer)
+    {
+        var handler = new AsyncContextHandler<TAction>();
+        handler.Reducer = reducer;
+        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        return returnValue;
+    }
+
+    private sealed class ContextHandler<TAction> where TAction : class
+    {
+        public Func<TState, TAction, gh_eval_bhn, TState> Reducer;
+        
+        internal TState Reduce(TState state, gh_eval_bhn context, object action) => 
+            this.Reducer.Invoke(state, (TAction)action, context);
+    }
+
+    private sealed class SimpleHandler<TAction> where TAction : class
+    {
+        public Func<TState, TAction, TState> Reducer;
+
+        internal TState Reduce(TState state, gh_eval_bhn context, object action) =>
+            this.Reducer.Invoke(state, (TAction)action);
+    }
+
+    private sealed class AsyncContextHandler<TAction>
+    {
+        public Func<TState, TAction, gh_eval_bhn, ValueTask<TState>> Reducer;
+
+        internal ValueTask<TState> Reduce(TState state, gh_eval_bhn context, object action) =>
+            this.Reducer.Invoke(state, (TAction)action, context);
+    }
+}
+
+#pragma warning restore CS1591

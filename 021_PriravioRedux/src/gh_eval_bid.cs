@@ -1,0 +1,25 @@
+using System;
+
+#pragma warning disable CS1591
+
+internal static class Reducer
+{
+    public static gh_eval_bhj<TState> On<TAction, TState>(Func<TState, TAction, TState> reducer)
+        where TAction : class where TState : class
+    {
+        var handler = new Handler<TAction, TState>();
+        handler.Reducer = reducer;
+        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        return returnValue;
+    }
+
+    private sealed class Handler<TAction, TState> where TAction : class where TState : class
+    {
+        public Func<TState, TAction, TState> Reducer;
+
+        internal TState Reduce(TState state, gh_eval_bhn context, object action) =>
+            this.Reducer.Invoke(state, (TAction)action);
+    }
+}
+
+#pragma warning restore CS1591

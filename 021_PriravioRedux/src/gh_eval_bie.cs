@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+
+internal abstract class ReducerGroup<TState> : gh_eval_bhs<TState> where TState : class, new()
+{
+    public abstract IEnumerable<gh_eval_bhj<TState>> GetHandlers();
+
+    #pragma warning disable CS1591
+    public static gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, gh_eval_bhn, TState> reducer) where TAction : class
+    {
+        var handler = new ContextHandler<TAction>();
+        handler.Reducer = reducer;
+        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        return returnValue;
+    }
+
+    public static gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, gh_eval_bhn, System.Threading.Tasks.ValueTask<TState>> reducer)
+        where TAction : class
+    {
+        var handler = new AsyncContextHandler<TAction>();
+        handler.Reducer = reducer;
+        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        return returnValue;
+    }
+
+    public static gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, TState> reducer) where TAction : class
+    {
+        var handler = new SimpleHandler<TAction>();
+        handler.Reducer = reducer;
+        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        return returnValue;
+    }
+    #pragma warning restore CS1591
+
+    private sealed class ContextHandler<TAction> where TAction : class
+    {
+        public Func<TState, TAction, gh_eval_bhn, TState> Reducer;
+
+        #pragma warning disable CS1591
+        internal TState Reduce(TState state, gh_eval_bhn context, object action) => 
+            Reducer.Invoke(state, (TAction)action, context);
+        #pragma warning restore CS1591
+    }
+
+    private sealed class AsyncContextHandler<TAction> where TAction : class
+    {
+        public Func<TState, TAction, gh_eval_bhn, System.Threading.Tasks.ValueTask<TState>> Reducer;
+
+        #pragma warning disable CS1591
+        internal System.Threading.Tasks.ValueTask<TState> Reduce(TState state, gh_eval_bhn context, object action) => 
+            this.Reducer.Invoke(state, (TAction)action, context);
+        #pragma warning restore CS1591
+    }
+
+    private sealed class SimpleHandler<TAction> where TAction : class
+    {
+        public Func<TState, TAction, TState> Reducer;
+        
+        #pragma warning disable CS1591
+        internal TState Reduce(TState state, gh_eval_bhn context, object action) => 
+            this.Reducer.Invoke(state, (TAction)action);
+        #pragma warning restore CS1591
+    }
+}

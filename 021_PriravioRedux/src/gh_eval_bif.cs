@@ -1,0 +1,8 @@
+using System;
+
+internal class StoreException : Exception
+{
+    public StoreException(string message, Exception innerException = null) : base(message, innerException)
+    {
+    }
+}

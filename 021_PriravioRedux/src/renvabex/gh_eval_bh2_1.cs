@@ -1,0 +1,106 @@
+using System;
+using System.Threading.Tasks;
+internal class gh_eval_bh2<TState> where TState : class, new()
+{
+    public gh_eval_bgz<TState> a<TAction>(Action<TAction> handler)
+    {
+        var wrapper = new ActionHandler<TAction>();
+        wrapper.Handler = handler;
+        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Action<TState, gh_eval_bhn>(wrapper.Invoke));
+    }
+
+    public gh_eval_bgz<TState> a<TAction>(Action<TState, TAction> handler)
+    {
+        var wrapper = new StateActionHandler<TAction>();
+        wrapper.Handler = handler;
+        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Action<TState, gh_eval_bhn>(wrapper.Invoke));
+    }
+
+    public gh_eval_bgz<TState> a<TAction>(Action<TState, TAction, gh_eval_bhn> handler)
+    {
+        var wrapper = new StateActionContextHandler<TAction>();
+        wrapper.Handler = handler;
+        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Action<TState, gh_eval_bhn>(wrapper.Invoke));
+    }
+
+    public gh_eval_bgz<TState> a<TAction>(Func<TAction, ValueTask> handler)
+    {
+        var wrapper = new AsyncActionHandler<TAction>();
+        wrapper.Handler = handler;
+        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Func<TState, gh_eval_bhn, ValueTask>(wrapper.Invoke));
+    }
+
+    public gh_eval_bgz<TState> a<TAction>(Func<TState, TAction, ValueTask> handler)
+    {
+        var wrapper = new AsyncStateActionHandler<TAction>();
+        wrapper.Handler = handler;
+        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Func<TState, gh_eval_bhn, ValueTask>(wrapper.Invoke));
+    }
+
+    public gh_eval_bgz<TState> a<TAction>(Func<TState, TAction, gh_eval_bhn, ValueTask> handler)
+    {
+        var wrapper = new AsyncStateActionContextHandler<TAction>();
+        wrapper.Handler = handler;
+        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Func<TState, gh_eval_bhn, ValueTask>(wrapper.Invoke));
+    }
+
+    private sealed class ActionHandler<TAction>
+    {
+        public Action<TAction> Handler;
+
+        internal void Invoke(TState state, gh_eval_bhn context)
+        {
+            Handler((TAction)context.eval_b.eval_a);
+        }
+    }
+
+    private sealed class StateActionHandler<TAction>
+    {
+        public Action<TState, TAction> Handler;
+
+        internal void Invoke(TState state, gh_eval_bhn context)
+        {
+            Handler(state, (TAction)context.eval_b.eval_a);
+        }
+    }
+
+    private sealed class StateActionContextHandler<TAction>
+    {
+        public Action<TState, TAction, gh_eval_bhn> Handler;
+
+        internal void Invoke(TState state, gh_eval_bhn context)
+        {
+            Handler(state, (TAction)context.eval_b.eval_a, context);
+        }
+    }
+
+    private sealed class AsyncActionHandler<TAction>
+    {
+        public Func<TAction, ValueTask> Handler;
+
+        internal ValueTask Invoke(TState state, gh_eval_bhn context)
+        {
+            return Handler((TAction)context.eval_b.eval_a);
+        }
+    }
+
+    private sealed class AsyncStateActionHandler<TAction>
+    {
+        public Func<TState, TAction, ValueTask> Handler;
+
+        internal ValueTask Invoke(TState state, gh_eval_bhn context)
+        {
+            return Handler(state, (TAction)context.eval_b.eval_a);
+        }
+    }
+
+    private sealed class AsyncStateActionContextHandler<TAction>
+    {
+        public Func<TState, TAction, gh_eval_bhn, ValueTask> Handler;
+
+        internal ValueTask Invoke(TState state, gh_eval_bhn context)
+        {
+            return Handler(state, (TAction)context.eval_b.eval_a, context);
+        }
+    }
+}

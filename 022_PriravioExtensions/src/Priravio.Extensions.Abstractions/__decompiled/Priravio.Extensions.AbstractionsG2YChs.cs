@@ -1,0 +1,8 @@
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Priravio.Extensions;
+
+public interface IExtension
+{
+	void ConfigureServices(ExtensionServiceConfigurationContext context);
+}

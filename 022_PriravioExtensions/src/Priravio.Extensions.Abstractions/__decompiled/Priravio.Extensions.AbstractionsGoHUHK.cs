@@ -1,0 +1,6 @@
+namespace Priravio.Extensions;
+
+public interface IExtensionEnvironment
+{
+	string Directory { get; }
+}

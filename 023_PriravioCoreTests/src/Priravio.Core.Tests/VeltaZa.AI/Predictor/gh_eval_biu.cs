@@ -1,0 +1,6 @@
+namespace VeltaZa.AI.Predictor;
+
+interface IVersionedPredictor {
+  int Version { get; }
+  bool IsAlive();
+}

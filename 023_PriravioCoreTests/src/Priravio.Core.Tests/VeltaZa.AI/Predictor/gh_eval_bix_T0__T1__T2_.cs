@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using VeltaZa.AI.Predictor.API;
+
+namespace VeltaZa.AI.Predictor;
+
+abstract class PredictorPool<TProvider, TPredictor, TOptions> : gh_eval_aam where TProvider : IPredictorProvider<TProvider, TPredictor, TOptions> where TOptions : PredictorOptionsBase {
+	private ConcurrentDictionary<gh_eval_am5, IPooledPredictor<TPredictor>> pooledPredictors;
+	private readonly gh_eval_biw<TProvider, TPredictor, TOptions> factory;
+	private readonly PredictorCreationMode creationMode;
+	private readonly object syncRoot = new();
+	public PredictorPool(gh_eval_biw<TProvider, TPredictor, TOptions> factory, PredictorCreationMode creationMode = PredictorCreationMode.Shared) {
+		this.factory = factory;
+		this.creationMode = creationMode;
+		pooledPredictors = CreateStorage();
+	}
+	public gh_eval_am5[] ModelKeys {
+		get {
+			return factory.eval_l();
+		}
+	}
+	public void Clear() {
+		ConcurrentDictionary<gh_eval_am5, IPooledPredictor<TPredictor>> oldPredictors;
+		lock (syncRoot) {
+			oldPredictors = pooledPredictors;
+			pooledPredictors = CreateStorage();
+		}
+		foreach (IPooledPredictor<TPredictor> predictor in oldPredictors.Values) {
+			(predictor as IDisposable)?.Dispose();
+		}
+	}
+	public IPooledPredictor<TPredictor>? GetPredictor(string modelName) {
+		return GetPredictor(gh_eval_am5.b(modelName));
+	}
+	public IPooledPredictor<TPredictor>? GetPredictor(gh_eval_am5 key) {
+		if (Volatile.Read(ref pooledPredictors).TryGetValue(key, out var cached) && IsValid(cached)) {
+			return cached;
+		}
+		lock (syncRoot) {
+			ConcurrentDictionary<gh_eval_am5, IPooledPredictor<TPredictor>> predictors = pooledPredictors;
+			if (predictors.TryGetValue(key, out var existing)) {
+				if (IsValid(existing)) {
+					return existing;
+				}
+				predictors.TryRemove(key, out _);
+				(existing as IDisposable)?.Dispose();
+			}
+			IPooledPredictor<TPredictor>? pooledPredictor = factory.eval_f(key, creationMode);
+			if (pooledPredictor == null) {
+				return null;
+			}
+			if (pooledPredictor is IVersionedPredictor versioned && !versioned.IsAlive()) {
+				(pooledPredictor as IDisposable)?.Dispose();
+				return null;
+			}
+			predictors[key] = pooledPredictor;
+			return pooledPredictor;
+		}
+	}
+	private ConcurrentDictionary<gh_eval_am5, IPooledPredictor<TPredictor>> CreateStorage() {
+		return new ConcurrentDictionary<gh_eval_am5, IPooledPredictor<TPredictor>>(Environment.ProcessorCount, factory.eval_m().Length * 4);
+	}
+	private bool IsValid(IPooledPredictor<TPredictor> predictor) {
+		if (predictor is IVersionedPredictor versioned && versioned.Version == factory.eval_j()) {
+			return versioned.IsAlive();
+		}
+		return false;
+	}
+}

@@ -1,0 +1,6 @@
+namespace VeltaZa.AI.Predictor;
+
+enum PredictorCreationMode {
+	Shared,
+	Dedicated
+}

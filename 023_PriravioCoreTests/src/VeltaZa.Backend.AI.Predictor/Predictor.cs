@@ -1,0 +1,10 @@
+namespace VeltaZa.AI.Predictor
+{
+    internal sealed record PredictorModelDefinition(
+        string ExtensionName,
+        string ExtensionDisplayName,
+        string Name,
+        string DisplayName,
+        string Description,
+        string HelpLink);
+}

@@ -1,0 +1,52 @@
+using System;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Priravio.ErrorHandling;
+using Priravio.Globalization;
+
+internal abstract class gh_eval_blg : gh_eval_blf, gh_eval_v3, gh_eval_aar {
+   private readonly gh_eval_ah9 localizer;
+
+   private readonly IServiceProvider serviceProvider;
+
+   protected readonly gh_eval_xo h;
+
+   [NonSerialized]
+   private string cachedValue;
+
+   public gh_eval_blg(IServiceProvider serviceProvider) {
+      this.serviceProvider = serviceProvider;
+      localizer = serviceProvider.GetRequiredService<gh_eval_aie>().j2(Culture.eval_a(), GetType());
+      h = serviceProvider.GetRequiredService<gh_eval_xo>();
+   }
+
+   public IServiceProvider eval_c() {
+      return serviceProvider;
+   }
+
+   public gh_eval_ah9 a() {
+      return localizer;
+   }
+
+   protected string d(string key) {
+      return localizer.eval_jy(key);
+   }
+
+   protected string a(string key, params object[] args) {
+      return localizer.eval_jz(key, args);
+   }
+
+   protected BusinessException eval_c(string message) {
+      return gh_eval_yx.eval_a(new BusinessException(message));
+   }
+
+   protected BusinessException eval_c(string message, Exception innerException) {
+      return gh_eval_yx.eval_a(new BusinessException(message, innerException));
+   }
+
+   protected BusinessException eval_c(string code, string message, Exception innerException) {
+      string errorCode = code;
+
+      return gh_eval_yx.eval_a(new BusinessException(message, errorCode, null, innerException, LogLevel.Warning));
+   }
+}

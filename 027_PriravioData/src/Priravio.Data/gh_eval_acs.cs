@@ -1,0 +1,234 @@
+using System.Linq;
+using Priravio.Data.Query;
+
+[global::System.Diagnostics.DebuggerDisplay("WhereClause = {WhereClause}, Parameters = {_parameters}")]
+internal class WhereExpression : global::System.ICloneable
+{
+    private string _whereClause;
+    private readonly global::System.Collections.Generic.List<gh_eval_acq> _parameters;
+    private readonly global::System.Collections.Generic.List<gh_eval_acr> _filters;
+
+    /// <summary>
+    /// Create a new expression
+    /// </summary>
+    public WhereExpression()
+    {
+        _parameters = new global::System.Collections.Generic.List<gh_eval_acq>();
+        _filters = new global::System.Collections.Generic.List<gh_eval_acr>();
+    }
+    /// <summary>
+    /// Copy Constructor
+    /// </summary>
+    /// <param name="value"></param>
+    public WhereExpression(WhereExpression value)
+    {
+        _whereClause = value._whereClause;
+
+        _parameters = new global::System.Collections.Generic.List<gh_eval_acq>(value._parameters);
+        _filters = new global::System.Collections.Generic.List<gh_eval_acr>(value._filters);
+    }
+    /// <summary>
+    /// Create a copy of the WhereExpression
+    /// </summary>
+    /// <returns></returns>
+    public WhereExpression Copy()
+    {
+        return new WhereExpression(this);
+    }
+
+    /// <summary>
+    /// Create a copy of the WhereExpression
+    /// </summary>
+    object global::System.ICloneable.Clone()
+    {
+        return Copy();
+    }
+
+    /// <summary>
+    /// Expression in Where format
+    /// </summary>
+    public string WhereClause
+    {
+        get { return _whereClause; }
+    }
+    /// <summary>
+    /// The Parameter Values
+    /// </summary>
+    public global::System.Collections.Generic.IReadOnlyList<object> ParameterValues
+    {
+        get { return _parameters.Select(p => p.b).ToList(); }
+    }
+    /// <summary>
+    /// The Parameter Values
+    /// </summary>
+    public void AddParameters(global::System.Collections.Generic.IEnumerable<object> parameters)
+    {
+        foreach (var parameter in parameters)
+        {
+            _parameters.Add(new gh_eval_acq($"p{_parameters.Count}", parameter, null));
+        }
+    }
+    /// <param name="queryColumnName">The Column Name, Expression Alias, or Join Alias]This.ColumnName example</param>
+    /// <param name="queryValue">The value subtituted into the Where Clause</param>
+    /// <param name="expression">The where expression</param>
+    public void AddParameter(string queryColumnName, object queryValue, object expression = null)
+    {
+        _parameters.Add(new gh_eval_acq(queryColumnName, queryValue, expression));
+    }
+
+    /// <summary>
+    /// The List of QueryParameters
+    /// </summary>
+    public global::System.Collections.Generic.List<gh_eval_acq> Parameters
+    {
+        get { return _parameters; }
+    }
+
+    /// <summary>
+    /// How many filters in this expression
+    /// </summary>
+    public int Count
+    {
+        get { return _filters.Count; }
+    }
+
+    /// <summary>
+    /// And Where(
+    /// </summary>
+    public WhereExpression And(gh_eval_acr grp)
+    {
+        Add(grp, JunctionType.And);
+        return this;
+    }
+    /// <summary>
+    /// Or Where(
+    /// </summary>
+    public WhereExpression Or(gh_eval_acr grp)
+    {
+        Add(grp, JunctionType.Or);
+        return this;
+    }
+    /// <summary>
+    /// And Where
+    /// </summary>
+    public WhereExpression And(string whereClause)
+    {
+        Add(new gh_eval_acr(whereClause, null, null), JunctionType.And);
+        return this;
+    }
+    /// <summary>
+    /// Or Where
+    /// </summary>
+    public WhereExpression Or(string whereClause)
+    {
+        Add(new gh_eval_acr(whereClause, null, null), JunctionType.Or);
+        return this;
+    }
+    /// <summary>
+    /// A WhereClause
+    /// </summary>
+    /// <param name="whereClause"></param>
+    /// <param name="queryParam"></param>
+    public WhereExpression And(string whereClause, gh_eval_acq queryParam)
+    {
+        Add(new gh_eval_acr(whereClause, queryParam, null, null), JunctionType.And);
+        return this;
+    }
+    /// <summary>
+    /// A WhereClause
+    /// </summary>
+    /// <param name="whereClause"></param>
+    /// <param name="queryParam"></param>
+    public WhereExpression Or(string whereClause, gh_eval_acq queryParam)
+    {
+        Add(new gh_eval_acr(whereClause, queryParam, null, null), JunctionType.Or);
+        return this;
+    }
+
+    /// <summary>
+    /// Add Query
+    /// </summary>
+    public WhereExpression Add(gh_eval_acr item, JunctionType type)
+    {
+        if(item.IsWhereNull())
+        {
+            throw new global::System.ArgumentNullException("item");
+        }
+
+        if (string.IsNullOrEmpty(item.eval_h()))
+        {
+            throw new global::System.ArgumentException("item.Where");
+        }
+
+        string temp;
+        _filters.Add(item);
+        global::System.Collections.Generic.List<gh_eval_acr> items = item.eval_e();
+
+        if (items != null && items.Count != 0)
+        {// SubGroup
+            var builder = new global::System.Text.StringBuilder(items.Count * 10);
+            builder.Append(" (");
+            builder.Append(items[0].eval_h());
+            for (var i = 1; i < items.Count; i++)
+            {
+                var child = items[i];
+                builder.Append(child.eval_g().GetValueOrDefault(JunctionType.And).ToString());
+                builder.Append(child.eval_h());
+            }
+
+            builder.Append(") ");
+            temp = builder.ToString();
+        }
+        else
+        {
+            temp = item.eval_h();
+        }
+
+        if (_whereClause == null)
+        {
+            _whereClause = temp;
+        }
+        else
+        {
+            _whereClause = _whereClause + " " + type + " (" + temp + ") ";
+        }
+
+        if (item.eval_f() != null && item.eval_f().Count > 0)
+        {
+            _parameters.AddRange(item.eval_f());
+        }
+
+        return this;
+    }
+
+    /// <summary>
+    /// Add All The Filters (at root level)
+    /// </summary>
+    public WhereExpression Add(WhereExpression filters)
+    {
+        if(filters == null)
+        {
+            throw new global::System.ArgumentNullException("filters");
+        }
+
+        for (int i = 0; i < filters._filters.Count; i++)
+        {
+            var filter = filters._filters[i];
+            Add(filter, filter.eval_g().GetValueOrDefault(JunctionType.And));
+        }
+
+        return this;
+    }
+}
+namespace Priravio.Data.Query
+{
+    /// <summary>
+    /// Relationship between the queries
+    /// </summary>
+    internal enum JunctionType
+    {
+        And = 1,
+        Or = 2
+
+    }
+}

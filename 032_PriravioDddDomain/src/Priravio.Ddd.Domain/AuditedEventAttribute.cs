@@ -1,0 +1,7 @@
+using System;
+
+namespace Priravio.Ddd.Domain;
+
+internal class AuditedEventAttribute : Attribute
+{
+}

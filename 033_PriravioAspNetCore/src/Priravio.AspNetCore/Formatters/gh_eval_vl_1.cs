@@ -1,0 +1,76 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Mvc.ModelBinding;
+using Priravio.Globalization;
+
+namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> : IModelBinder where TContent : class, gh_eval_abh {public Task BindModelAsync(ModelBindingContext bindingContext)
+    {
+            return ReadContentsAsync(null, bindingContext, GetCompatibleCollection<TContent>(bindingContext));
+        }
+
+        private async Task ReadContentsAsync(string name, ModelBindingContext bindingContext, ICollection<TContent> contents)
+        {
+            var request = bindingContext.HttpContext.Request;
+
+            if (!request.HasFormContentType)
+            {
+                if (bindingContext.IsTopLevelObject)
+                {
+                    gh_eval_abi data2 = new gh_eval_abi(request.Body, null, request.ContentType, request.ContentLength, true);
+                    contents.Add(gh_eval_wg.b<TContent>((object)data2));
+                }
+
+                return;
+            }
+
+            var formCollection = await request.ReadFormAsync();
+
+            foreach (var item in formCollection.Files)
+            {
+                if (item.Length == 0 && string.IsNullOrEmpty(item.FileName))
+                {
+                    continue;
+                }
+
+                if (!item.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+
+                var data = new gh_eval_abi(item.OpenReadStream(), item.FileName, item.ContentType, item.Length, true);
+                contents.Add(gh_eval_wg.b<TContent>((object)data));
+            }
+        }
+
+        private static ICollection<TItem> GetCompatibleCollection<TItem>(ModelBindingContext bindingContext)
+        {
+            var model = bindingContext.Model;
+            var modelType = bindingContext.ModelType;
+
+            if (typeof(TItem).IsAssignableFrom(modelType))
+            {
+                return new List<TItem>();
+            }
+
+            if (modelType == typeof(TItem[]))
+            {
+                return new List<TItem>();
+            }
+
+            var collection = model as ICollection<TItem>;
+            if (collection != null && !collection.IsReadOnly)
+            {
+                collection.Clear();
+                return collection;
+            }
+
+            if (modelType.IsAssignableFrom(typeof(List<TItem>)))
+            {
+                return new List<TItem>();
+            }
+
+            return (ICollection<TItem>)Activator.CreateInstance(modelType);
+        }
+    }}

@@ -1,0 +1,23 @@
+using Priravio.Globalization;
+
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+
+using Priravio.Modularity;
+
+namespace Priravio.Utilities
+{
+	internal class AspNetCoreModule : gh_eval_bl8
+	{
+		public override void eval_nz (gh_eval_bmc A_0)
+		{
+			RegisterServices(A_0.eval_e());
+			gh_eval_aaz.eval_c<IApplicationBuilder>(A_0.eval_e());
+		}
+
+		static void RegisterServices (IServiceCollection services)
+		{
+			HttpServiceCollectionExtensions.AddHttpContextAccessor(services);
+		}
+	}
+}

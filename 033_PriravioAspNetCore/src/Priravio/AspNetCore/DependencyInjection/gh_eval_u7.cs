@@ -1,0 +1,44 @@
+using Priravio.AspNetCore.Controllers;
+using Priravio.AspNetCore.Filters;
+using Priravio.AspNetCore.Filters.ModelBinders;
+using Priravio.AspNetCore.Formatters;
+using Priravio.AspNetCore.ModelBinding;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.ModelBinding;
+using Microsoft.AspNetCore.Mvc.ModelBinding.Metadata;
+
+namespace Priravio.AspNetCore.DependencyInjection
+{
+    static class MvcOptionsExtensions
+    {
+        public static void AddDefaultConventions(this global::Microsoft.AspNetCore.Mvc.MvcOptions
+            options)
+        {
+            options.ModelBinderProviders.Insert(0, new gh_eval_vf(new gh_eval_vi(), gh_eval_vi.ag));
+            AddFileBinding(options);
+            AddFileFormatting(options);
+            AddCustomConventions(options);
+        }
+
+        static void AddFileBinding(global::Microsoft.AspNetCore.Mvc.MvcOptions options)
+        {
+            options.ModelBinderProviders.Insert(0, new gh_eval_ve());
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(gh_eval_abh), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(global::System.Collections.Generic.IEnumerable<gh_eval_abh>), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(gh_eval_abi), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(global::System.Collections.Generic.IEnumerable<gh_eval_abi>), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
+        }
+
+        static void AddFileFormatting(global::Microsoft.AspNetCore.Mvc.MvcOptions options)
+        {
+            options.OutputFormatters.Insert(0, new gh_eval_vn());
+            options.ModelBinderProviders.Insert(0, new gh_eval_vm());
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.SuppressChildValidationMetadataProvider(typeof(gh_eval_abh)));
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.SuppressChildValidationMetadataProvider(typeof(gh_eval_abi)));
+        }
+
+        static void AddCustomConventions(global::Microsoft.AspNetCore.Mvc.MvcOptions options)
+        {
+        }
+    }
+}

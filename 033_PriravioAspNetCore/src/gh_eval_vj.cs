@@ -1,0 +1,78 @@
+using System;
+using Microsoft.AspNetCore.Mvc.ModelBinding;
+using Microsoft.Extensions.Primitives;
+
+
+internal static class gh_eval_vj
+{
+
+    public static bool eval_a<T>(this IValueProvider vp, string key, out T value)
+    {
+        if (vp == null)
+        {
+            throw new ArgumentNullException("vp");
+        }
+        if (key == null)
+        {
+            throw new ArgumentNullException("key");
+        }
+        value = default(T);
+        ValueProviderResult result = vp.GetValue(key);
+        return eval_a(result, key, out value);
+    }
+
+    public static bool eval_a<T>(this ValueProviderResult result, string key, out T value)
+    {
+        value = default(T);
+        StringValues values = result.Values;
+        if (values.Count == 0)
+        {
+            return false;
+        }
+        string text = result.FirstValue;
+        if (text != null && gh_eval_v6.eval_a<T>(text, ref value))
+        {
+            return true;
+        }
+        try
+        {
+            value = (T)Convert.ChangeType(text, gh_eval_xh<T>.a);
+            return true;
+        }
+        catch
+        {
+            return false;
+        }
+    }
+
+    public static object eval_a(this IValueProvider vp, Type type, string key, out object value)
+    {
+        value = null;
+        ValueProviderResult result = vp.GetValue(key);
+        return eval_a(result, type, key, out value);
+    }
+
+    public static bool eval_a(this ValueProviderResult result, Type type, string key, out object value)
+    {
+        value = null;
+        StringValues values = result.Values;
+        if (values.Count == 0)
+        {
+            return false;
+        }
+        string text = result.FirstValue;
+        if (text != null && gh_eval_v6.eval_b(type, text, ref value))
+        {
+            return true;
+        }
+        try
+        {
+            value = Convert.ChangeType(text, type);
+            return true;
+        }
+        catch
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace VeltaZa.Backend.AI.Semantic;
+
+public class QueryPreProcessorNames
+{
+    public const string SemanticQuery = nameof(SemanticQuery);
+}

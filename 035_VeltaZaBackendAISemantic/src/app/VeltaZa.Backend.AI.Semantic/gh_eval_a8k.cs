@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Linq;
+using Priravio.Text.Split;
+using VeltaZa.FileSystem.Contracts;
+
+namespace VeltaZa.Backend.AI.Semantic;
+
+internal class FileContentSemanticSplitter : gh_eval_a8t, gh_eval_a8u {
+    public int Priority {
+        get {
+            return 1000;
+        }
+    }
+    public gh_eval_a8t? Create(FileSystemSourceDescriptor source) {
+        if (source.ContentResolveOptions.CanFileContentSemantic()) {
+            return this;
+        }
+        return null;
+    }
+    public gh_eval_a8s Split(gh_eval_a8o options, FileResolveArtifact artifact, IndexedFileItem item, FileSystemSourceDescriptor source) {
+        var content = artifact.Content;
+        if (content == null || content.Length <= 0 || string.IsNullOrWhiteSpace(content)) {
+            return gh_eval_a8s.b;
+        }
+        var fragments = TextSplitUtility.Split(content, SplitOption.Default).Select((StringFragment fragment) => new gh_eval_a8p {
+            a = fragment.Text
+        }).ToArray();
+        return new gh_eval_a8s(fragments.Length, content.Length, CreateBatches(options, fragments));
+    }
+    private static IEnumerable<SemanticChunkBatch> CreateBatches(gh_eval_a8o options, gh_eval_a8p[] fragments) {
+        for (var start = 0; start < fragments.Length; start += options.eval_b()) {
+            var batch = fragments.Skip(start).Take(options.eval_b()).ToArray();
+            if (batch.Length == 0) {
+                continue;
+            }
+            var index = 1000 + start;
+            yield return new SemanticChunkBatch {
+                Index = index,
+                Fragments = batch,
+                CreateResults = (IReadOnlyList<float[]> embeddings) => {
+                    var results = new List<gh_eval_a8q>(embeddings.Count);
+                    for (var i = 0; i < embeddings.Count; i++) {
+                        results.Add(gh_eval_a84.eval_a(index + i, batch[i].a, embeddings[i]));
+                    }
+                    return results;
+                }
+            };
+        }
+    }
+}

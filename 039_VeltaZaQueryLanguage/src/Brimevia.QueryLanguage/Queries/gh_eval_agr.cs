@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Antlr4.Runtime;
+namespace VeltaZa.QueryLanguage;
+internal class ParsedQuery : IDisposable
+{
+	private readonly AntlrInputStream inputStream;
+
+	private readonly gh_eval_agv lexer;
+
+	private readonly CommonTokenStream tokenStream;
+
+	private readonly gh_eval_agx parser;
+
+	private readonly gh_eval_age<int> lexerErrors;
+
+	private readonly gh_eval_age<IToken> parserErrors;
+
+	private readonly string queryText;
+
+	private readonly gh_eval_agf source;
+
+	private readonly IList<IToken> tokens;
+
+	private readonly gh_eval_agi[] items;
+
+	private gh_eval_agi[] itemsWithoutLast;
+
+	private readonly ILookup<int, IToken> tokensByType;
+
+	private readonly List<string> messages;
+
+	private readonly gh_eval_agq settings;
+
+	private readonly bool isSpecialQuery;
+
+	private readonly bool hasToken25;
+
+	private readonly bool hasToken24;
+
+	private readonly bool hasToken17Or18;
+
+	public List<string> Messages
+	{
+		get
+		{
+			return messages;
+		}
+	}
+
+	public gh_eval_agq Settings
+	{
+		get
+		{
+			return settings;
+		}
+	}
+
+	public ILookup<int, IToken> TokensByType
+	{
+		get
+		{
+			return tokensByType;
+		}
+	}
+
+	public ParsedQuery(string query)
+	{
+		messages = new List<string>();
+		gh_eval_agq obj = new gh_eval_agq();
+		obj.eval_b(true);
+		settings = obj;
+		bool e = gh_eval_ac4.eval_s(query);
+		queryText = query;
+		source = new gh_eval_agf(query);
+		AntlrInputStream antlrInputStream = new AntlrInputStream(source.eval_d() ?? source.eval_e());
+		gh_eval_agv queryLexer = new gh_eval_agv(antlrInputStream);
+		CommonTokenStream commonTokenStream = new CommonTokenStream(queryLexer);
+		gh_eval_agx queryParser = new gh_eval_agx(commonTokenStream);
+		gh_eval_age<int> lexerErrorListener = new gh_eval_age<int>();
+		gh_eval_age<IToken> parserErrorListener = new gh_eval_age<IToken>();
+		queryLexer.AddErrorListener(lexerErrorListener);
+		queryParser.AddErrorListener(parserErrorListener);
+		inputStream = antlrInputStream;
+		lexer = queryLexer;
+		tokenStream = commonTokenStream;
+		parser = queryParser;
+		lexerErrors = lexerErrorListener;
+		parserErrors = parserErrorListener;
+		commonTokenStream.Fill();
+		tokens = commonTokenStream.GetTokens();
+		items = tokens.Select(CreateItem).Where((gh_eval_agi a) => a != null).ToArray();
+		ILookup<int, IToken> lookup = tokens.ToLookup((IToken x) => x.Type);
+		tokensByType = lookup;
+		hasToken17Or18 = lookup[17].Any() || lookup[18].Any();
+		hasToken25 = lookup[25].Any();
+		hasToken24 = lookup[24].Any();
+		isSpecialQuery = e;
+	}
+
+	private gh_eval_agi CreateItem(IToken token)
+	{
+		if (gh_eval_agd.c(token) || !source.eval_a())
+		{
+			return new gh_eval_agi(token, null);
+		}
+		int startIndex = token.StartIndex;
+		int stopIndex = token.StopIndex;
+		gh_eval_agg range = source.b(in startIndex, in stopIndex);
+		if (range == null || range.a == null)
+		{
+			return null;
+		}
+		return new gh_eval_agi(token, range);
+	}
+
+	private bool IsAdjacentToFirstToken(IToken token)
+	{
+		if (token.TokenIndex != 1)
+		{
+			return false;
+		}
+		if (token.StartIndex != token.StopIndex)
+		{
+			return false;
+		}
+		if (!gh_eval_ac4.eval_g(token.Text))
+		{
+			return false;
+		}
+		IToken first = tokens[0];
+		if (token.StartIndex != first.StopIndex)
+		{
+			return false;
+		}
+		return gh_eval_ac4.eval_z(first.Text);
+	}
+
+	public bool IsValid
+	{
+		get
+		{
+			if (lexerErrors.eval_b())
+			{
+				return false;
+			}
+			return !parserErrors.eval_b();
+		}
+	}
+
+	public bool IsSpecialQuery
+	{
+		get
+		{
+			return isSpecialQuery;
+		}
+	}
+
+	public bool HasToken25
+	{
+		get
+		{
+			return hasToken25;
+		}
+	}
+
+	public bool HasToken24
+	{
+		get
+		{
+			return hasToken24;
+		}
+	}
+
+	public bool HasToken17Or18
+	{
+		get
+		{
+			return hasToken17Or18;
+		}
+	}
+
+	public string Text
+	{
+		get
+		{
+			return queryText;
+		}
+	}
+
+	public gh_eval_agf Source
+	{
+		get
+		{
+			return source;
+		}
+	}
+
+	public IList<IToken> GetTokens()
+	{
+		return tokens;
+	}
+
+	public IEnumerable<gh_eval_agi> GetItemsInTypeRange()
+	{
+		return items.Where((gh_eval_agi item) => item.g >= 23 && item.g <= 25);
+	}
+
+	public gh_eval_agi[] GetItems()
+	{
+		return items;
+	}
+
+	public gh_eval_agi[] GetItemsWithoutLast()
+	{
+		gh_eval_agi[] obj = itemsWithoutLast;
+		if (obj == null)
+		{
+			gh_eval_agi[] array = (itemsWithoutLast = items.Take(items.Length - 1).ToArray());
+			obj = array;
+		}
+		return obj;
+	}
+
+	public IEnumerable<IToken> GetTokensOfType(int type)
+	{
+		return tokensByType[type];
+	}
+
+	public override string ToString()
+	{
+		return queryText;
+	}
+
+	public void Dispose()
+	{
+	}
+}

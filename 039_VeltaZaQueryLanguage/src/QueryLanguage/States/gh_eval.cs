@@ -1,0 +1,92 @@
+#pragma warning disable CS0618
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
+
+using VeltaZa.Generic;
+
+internal static class gh_eval_agc
+{
+    [NonSerialized]
+    private static string lineBreak;
+    public static string eval_h(string text)
+    {
+        string result = default; string[] lines = text.Split(["\r\n", "\r", "\n"], System.StringSplitOptions.RemoveEmptyEntries); gh_eval_wv builder = new(text.Length + (lines.Length * "\r\n".Length));
+        try { foreach (var line in lines) if (!string.IsNullOrWhiteSpace(line)) builder.eval_c(line); result = builder.ToString(); } finally { builder.eval_c(); }
+        return result;
+    }
+    public static bool eval_g(string text) { for (int index = default; index < text.Length;) { if (!char.IsWhiteSpace(text[index])) { return false; } index++; } return true; }
+    public static bool eval_f(string text) { if (text.Length == 1) { return eval_c(text[0]); } return false; }
+    public static bool eval_c(in char character) => character == System.IO.Path.DirectorySeparatorChar || character == System.IO.Path.AltDirectorySeparatorChar;
+    public static bool eval_e(string text) => text.Contains(System.IO.Path.DirectorySeparatorChar) || text.Contains(System.IO.Path.AltDirectorySeparatorChar);
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static gh_eval_wv eval_b(string[] parts)
+    {
+        int length = eval_a(parts); gh_eval_wv builder = new(length); foreach (var part in parts)
+        { builder.eval_c(part == null ? default : part.AsSpan()); } return builder;
+    }
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static int eval_a(string[] parts)
+    {
+        int total = default; for (int index = default; index < parts.Length;) { total += parts[index].Length; index++; } return total;
+    }
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool eval_b(in char first, in char second) => char.IsUpper(first) ? char.IsLower(second) : char.IsUpper(second);
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool eval_a(in char first, in char second) => char.IsUpper(first) ? char.IsUpper(second) : char.IsLower(second);
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool eval_c(in string text)
+    {
+        for (int index = default; index < text.Length; index++)
+        { char current = text[index]; if (eval_a(in current) || eval_a(current)) continue; return false; }
+        return true;
+    }
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool eval_b(in char character) => character >= 'A' && character <= 'Z' || character >= 'a' && character <= 'z';
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool eval_a(in char character) => character >= 'A' && character <= 'Z' || character >= 'a' && character <= 'z' || character >= '0' && character <= '9';
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool eval_b(in string text)
+    {
+        for (int index = default; index < text.Length; index++)
+        {
+            char current = text[index];
+            if (!eval_b(in current))
+            { return false; }
+        }
+        return true;
+    }
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool eval_d(string text)
+    {
+        var hasUpper = false; var hasLower = false; for (int index = default; index < text.Length; index++)
+        {
+            var current = text[index];
+            if (current >= 'A' && current <= 'Z') { if (!hasLower) { hasUpper = true; } else return false; }
+            else if (current >= 'a' && current <= 'z') { if (!hasUpper) { hasLower = true; } else return false; }
+            else return false;
+        }
+        return true;
+    }
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool eval_a(in string text)
+    {
+        for (int index = default; index < text.Length; index++) { char current = text[index]; if (eval_b(in current)) { return true; } }
+        return false;
+    }
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static string[] eval_c(this string text) => text.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool eval_a(char character) => gh_eval_wi.eval_a(character);
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool eval_b(string text)
+    {
+        for (int index = default; index < text.Length; index++) { if (!eval_a(text[index])) { return false; } }
+        return true;
+    }
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public static bool eval_a(string text)
+    {
+        for (int index = default; index < text.Length; index++) { if (char.IsUpper(text[index])) { return true; } }
+        return false;
+    }
+}

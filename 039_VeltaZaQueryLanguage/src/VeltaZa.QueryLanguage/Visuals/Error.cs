@@ -1,0 +1,63 @@
+using Antlr4.Runtime;
+
+using Microsoft.CodeAnalysis.Scripting;
+
+using Priravio.Linq;
+
+namespace VeltaZa.QueryLanguage;
+
+internal class ScriptHelper {
+	public const string ParameterName = "p1";
+
+	public static eval_ara CreateError(eval_arf context, CompilationErrorException exception) {
+		var blocks = context.eval_c().eval_f();
+		eval_arb[] errors = exception.Diagnostics.Select(diagnostic => new {
+			diagnostic = diagnostic,
+			location = diagnostic.Location
+		}).Select(item => new {
+			item = item,
+			block = blocks.FirstOrDefault(block => block.eval_b().Begin <= item.location.SourceSpan.Start && block.eval_b().End >= item.location.SourceSpan.End)
+		}).Select(item => new eval_arb(item.item.diagnostic.GetMessage(), item.block)).ToArray();
+		IEnumerable<string> messages = errors.Select(error => error.eval_f() != null
+			? $"({error.eval_f().eval_e().Begin},{error.eval_f().eval_e().End}) '{error.eval_f().a.Text}' 语法不正确,{error.eval_d()}"
+			: error.eval_d());
+		return new eval_ara(string.Join(", ", messages), exception, errors);
+	}
+	public static void AppendCode(eval_are builder, IToken token, char code) {
+		AppendCode(builder, token, code.ToString());
+	}
+	public static void AppendCode(eval_are builder, IToken token, string code) {
+		builder.eval_e(token, code);
+	}
+	public static void AppendContains(eval_are builder, IToken token, string text) {
+		AppendCode(builder, token, Contains(token, text));
+	}
+	public static string Contains(IToken token, string text) => Contains(text);
+	public static string Contains(string text) => CallStringMethod("Contains", text);
+	public static string Contains(string text, StringComparison comparison) => CallStringMethod("Contains", text, comparison);
+	public static void AppendStartsWith(eval_are builder, IToken token, string text) {
+		AppendCode(builder, token, StartsWith(token, text));
+	}
+	public static string StartsWith(IToken token, string text) => StartsWith(text);
+	public static string StartsWith(string text) => CallStringMethod("StartsWith", text);
+	public static string StartsWith(string text, StringComparison comparison) => CallStringMethod("StartsWith", text, comparison);
+	public static string CallStringMethod(string method, string text) => CallStringMethod(method, text, eval_aq3.eval_a(text) ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+	public static string CallStringMethod(string method, string text, StringComparison comparison) {
+		string str = Escape(text);
+		if (str.Length == 1) {
+			return $@"{ParameterName}.{method}('{str}',System.StringComparison.{comparison})";
+		}
+		return $@"{ParameterName}.{method}(""{str}"",System.StringComparison.{comparison})";
+	}
+	public static string Escape(string text) => text.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
+	public static IDisposable BeginScope(eval_are builder, IToken token) => builder.eval_f(token);
+}
+
+internal class LabeledValue {
+	public LabeledValue(string label, object value) {
+		Label = label;
+		Value = value;
+	}
+	public string Label { get; }
+	public object Value { get; }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using VeltaZa.AI.ImageRecognition.Predictor.API.V2;
+
+
+
+
+internal    class ImageTagFinder : gh_eval_aq0, gh_eval_bgr {
+	private readonly VeltaZa.AI.ImageRecognition.Predictor.API.V2.IImagePredictorProvider[] providers;
+
+	private System.Collections.Generic.Dictionary<string, System.Collections.Generic.HashSet<string>> tagsByModel;
+
+    public ImageTagFinder(gh_eval_un providerSource)
+    {
+		providers=providerSource.eval_m();
+    }
+
+
+	/// <inheritdoc />
+    public Task eval_bn(gh_eval_abb context)
+	{
+		this.tagsByModel= BuildTagIndex(providers);
+        return  Task.CompletedTask;
+	}
+
+
+    static   Dictionary<string, HashSet<string>> BuildTagIndex(IImagePredictorProvider[] imagePredictorProviders)
+    {
+        var index = new Dictionary<string, HashSet<string>>(imagePredictorProviders.Length);
+        foreach (var imagePredictorProvider in imagePredictorProviders)
+		{
+            foreach (KeyValuePair<VeltaZa.AI.Predictor.API.ModelName, IList<TagLine>> tagLineItem in imagePredictorProvider.GetTagLines())
+			{
+                int count = tagLineItem.Value.Count;
+                var set = new HashSet<string>(count + (int)(count * 0.1));
+
+                foreach (var tagLine in tagLineItem.Value)
+				{
+                    if (tagLine.Translations != null && tagLine.Translations.Length > 0)
+                        foreach (var s in tagLine.Translations)
+                        {
+                            set.Add(s);
+						}
+                    else
+                        set.Add(tagLine.TagCode);
+                }
+
+                var modelName= gh_eval_am5.b(imagePredictorProvider.GetType().Assembly,(string)tagLineItem.Key);
+                index.Add(modelName.eval_a(), set);
+			}
+		}
+		return index;
+    }
+
+    static IEnumerable<gh_eval_am5> GetModelTypes(gh_eval_axl[] configs)
+    {
+		return configs.SelectMany(x => (x.ContentResolveOptions.ImageRecognition?.ModelTypes)??Array.Empty<gh_eval_am5>());
+    }
+
+
+
+    /// <inheritdoc />
+    public bool eval_e1(
+        string tag,
+        gh_eval_arm searchContext)
+    {
+        if (tagsByModel == null)
+            throw new gh_eval_bgv(this.GetType(), "TagFinder not initialized");
+
+        // 先搜索特定模型的缓存
+        if (searchContext != null)
+        {
+            var configs = searchContext.eval_i();
+            if (configs != null && configs.Length > 0)
+            {
+                var modelNames = GetModelTypes(configs)?.ToArray();
+                if (modelNames != null && modelNames.Length > 0)
+                {
+                    foreach (var modelName in modelNames)
+                    {
+                        if (tagsByModel.TryGetValue(modelName.eval_a(), out var imageRecognitionResultItems))
+                        {
+                            if (!imageRecognitionResultItems.Contains(tag))
+                                continue;
+                            return true;
+                        }
+                    }
+
+                    return false;
+                }
+            }
+        }
+
+        var values = tagsByModel.Values;
+
+        using  var enumerator = values.GetEnumerator();
+
+        while (enumerator.MoveNext())
+        {
+            if (!enumerator.Current.Contains(tag))
+                continue;
+            return true;
+        }
+
+        return false;
+    }
+
+    /// <inheritdoc />
+    public bool eval_e2(
+        IEnumerable<string> tags,
+        gh_eval_arm searchContext)
+    {
+        if (this.tagsByModel == null)
+            throw new gh_eval_bgv(this.GetType(), "TagFinder not initialized");
+        return tags.All(x => this.eval_e1(x, searchContext));
+    }
+
+    /// <inheritdoc />
+    public bool eval_e3(
+        IEnumerable<string> tags,
+        gh_eval_arm searchContext)
+    {
+        if (this.tagsByModel == null)
+            throw new gh_eval_bgv(this.GetType(), "TagFinder not initialized");
+        return tags.Any(x => this.eval_e1(x, searchContext));
+    }
+}

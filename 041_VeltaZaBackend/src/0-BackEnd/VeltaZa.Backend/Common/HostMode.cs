@@ -1,0 +1,7 @@
+namespace VeltaZa;
+
+enum HostMode
+{
+	Console = 0,
+	Service = 1
+}

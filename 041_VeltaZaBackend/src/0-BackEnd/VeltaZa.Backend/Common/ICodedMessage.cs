@@ -1,0 +1,8 @@
+namespace VeltaZa;
+
+interface ICodedMessage
+{
+	string Code { get; set; }
+
+	string Text { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace VeltaZa;
+
+interface IExclusiveLock
+{
+	bool TryAcquire();
+
+	void Release();
+}

@@ -1,0 +1,6 @@
+namespace VeltaZa;
+
+interface IHasPriority
+{
+	int Priority { get; }
+}

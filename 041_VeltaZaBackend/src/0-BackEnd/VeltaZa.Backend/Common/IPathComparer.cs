@@ -1,0 +1,6 @@
+namespace VeltaZa;
+
+interface IPathComparer
+{
+	int Compare(string x, string y);
+}

@@ -1,0 +1,8 @@
+namespace VeltaZa;
+
+interface IPluginEntry
+{
+	PluginInfo Info { get; }
+
+	PluginInstance CreateInstance();
+}

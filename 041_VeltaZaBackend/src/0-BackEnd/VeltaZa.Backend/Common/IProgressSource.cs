@@ -1,0 +1,8 @@
+namespace VeltaZa;
+
+interface IProgressSource
+{
+	ProgressState Progress { get; set; }
+
+	string Describe();
+}

@@ -1,0 +1,7 @@
+namespace VeltaZa;
+
+enum ProfileKind
+{
+	None    = 0,
+	Default = 1
+}

@@ -1,0 +1,7 @@
+namespace VeltaZa;
+
+enum ToggleState
+{
+	Off = 0,
+	On  = 1
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace VeltaZa.Data;
+
+interface IHasCreationTime
+{
+	DateTime CreatedAtUtc { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace VeltaZa.Licensing;
+
+interface IUserProfile
+{
+	string UserId { get; }
+
+	string Username { get; set; }
+
+	string Email { get; set; }
+}

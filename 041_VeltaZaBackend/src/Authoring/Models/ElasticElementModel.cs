@@ -1,0 +1,7 @@
+using System.Collections.ObjectModel;
+
+namespace VeltaZa.Backend.Authoring.Models;
+
+public class ElasticElementItem1 : Collection<ElasticElementItem1>
+{
+}

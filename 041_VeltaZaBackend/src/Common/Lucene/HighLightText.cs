@@ -1,0 +1,6 @@
+namespace VeltaZa.Backend.Common.Search;
+
+class HighLightText
+{
+    public string Text { get; set; }
+}

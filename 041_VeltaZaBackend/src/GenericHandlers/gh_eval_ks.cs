@@ -1,0 +1,7 @@
+internal class PriorityEntry {
+	public int Primary;
+	public int Secondary;
+
+	public PriorityEntry() {
+	}
+}

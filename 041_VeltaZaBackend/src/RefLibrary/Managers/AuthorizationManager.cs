@@ -1,0 +1,6 @@
+namespace VeltaZa.Managers;
+
+internal class AuthorizationManager
+{
+    public const int GraceMins = 30;
+}

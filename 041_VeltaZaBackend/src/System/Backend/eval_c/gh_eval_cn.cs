@@ -1,0 +1,46 @@
+using System;
+
+namespace VeltaZa.Backend.Redux.Eval;
+
+/// <summary>
+/// 评估业务异常
+/// 专门用于评估产品逻辑错误的异常
+/// </summary>
+class gh_eval_cn : Exception
+{
+    private readonly string _errorCode;
+    private readonly object _details;
+    private readonly object _trueMessage;
+
+    public string eval_f()
+    {
+        return _errorCode;
+    }
+
+    public gh_eval_cn(string errorCode, string message) : base(message)
+    {
+        _errorCode = errorCode;
+    }
+
+    public gh_eval_cn(string errorCode, string message, Exception innerException) : base(message, innerException)
+    {
+        _errorCode = errorCode;
+    }
+
+    public gh_eval_cn(string errorCode, string message, Exception innerException, object details, object trueMessage) : base(message, innerException)
+    {
+        _errorCode = errorCode;
+        _details = details;
+        _trueMessage = trueMessage;
+    }
+
+    public object eval_e()
+    {
+        return _details;
+    }
+
+    public object eval_d()
+    {
+        return _trueMessage;
+    }
+}

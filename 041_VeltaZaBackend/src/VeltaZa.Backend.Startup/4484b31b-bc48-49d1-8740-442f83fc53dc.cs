@@ -1,0 +1,9 @@
+namespace VeltaZa.Backend.Startup
+{
+    internal class PluginStartupMarker
+    {
+        public PluginStartupMarker()
+        {
+        }
+    }
+}

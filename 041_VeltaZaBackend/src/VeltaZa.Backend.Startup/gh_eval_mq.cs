@@ -1,0 +1,41 @@
+using Castle.MicroKernel.Registration;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Hosting;
+using Priravio.Configuration;
+using Priravio.Text;
+using System;
+using System.ComponentModel;
+
+namespace VeltaZa.Backend.Startup
+{
+    [gh_eval_xw(new Type[] { typeof(gh_eval_a6y) })]
+    class BackendServicesModule : gh_eval_bl8
+    {
+        public BackendServicesModule(IConfiguration configuration, IHostEnvironment environment)
+        {
+        }
+
+        public override void eval_nz(gh_eval_bmc context)
+        {
+            base.eval_nz(context);
+            gh_eval_blh.eval_a(context.eval_e()).Register(new IRegistration[] {
+                    BackendServicesModule.ComponentFor<VeltaZa.Backend.Startup.gh_eval_bq>()
+                    .Forward<Priravio.Startup.gh_eval_bg>().LifestyleSingleton(), ComponentFor<HumanReadableTextResolver>()
+                    .LifestyleSingleton(), ComponentFor<VeltaZa.Backend.Startup.gh_eval_ane>().LifestyleSingleton(),
+                    ComponentFor<Priravio.Configuration.gh_eval_adi>().LifestyleSingleton(), ComponentFor<VeltaZa.Backend.Startup.gh_eval_bgn>()
+                    .Forward<VeltaZa.Backend.Startup.gh_eval_ww>().Forward<VeltaZa.Backend.Startup.gh_eval_bgs>()
+                    .LifestyleSingleton() });
+        }
+
+        public override void eval_b1(gh_eval_bmw context)
+        {
+            base.eval_b1(context);
+            context.eval_vo();
+        }
+
+        public static ComponentRegistration<TService> ComponentFor<TService>() where TService : class
+        {
+            return Component.For<TService>();
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+
+namespace VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
+
+[System.Diagnostics.DebuggerDisplay("Name={Name},DriveFormat={DriveFormat}")]
+internal class VolumeInfo
+{
+	private DriveInfo drive;
+
+	public string Name { get; set; }
+
+	public gh_eval_og Status { get; set; }
+
+	public Exception StatusException { get; set; }
+
+	public string Id { get; set; }
+
+	public string DriveFormat { get; set; }
+
+	public string VolumeLabel { get; set; }
+
+	public int? FileSystemCount { get; set; }
+
+	public long TotalFreeSpace { get; set; }
+
+	public long TotalSize { get; set; }
+
+	public long AvailableFreeSpace { get; set; }
+
+	public DriveType DriveType { get; set; }
+
+	public gh_eval_oh? VolumeType => (gh_eval_oh?)DriveType;
+
+	[System.Text.Json.Serialization.JsonIgnore]
+	[Newtonsoft.Json.JsonIgnore]
+	public DriveInfo Drive
+	{
+		get
+		{
+			return drive;
+		}
+		set
+		{
+			drive = value;
+		}
+	}
+
+	public bool IsReady()
+	{
+		if (Status != gh_eval_og.Valid)
+		{
+			return false;
+		}
+		if (Drive == null)
+		{
+			return false;
+		}
+		return Drive.IsReady;
+	}
+}

@@ -1,0 +1,169 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
+using Microsoft.Extensions.Logging;
+
+namespace VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
+
+internal static class VolumeHelper
+{
+	public const string SimulatedDriveFormat = "Simulated";
+
+	public static readonly Regex DrivePathRegex = gh_eval_ac4.eval_l;
+
+	public static readonly bool IsWindows = RuntimeInformation.IsOSPlatform(OSPlatform.Windows);
+
+	private static bool? capabilitySupported;
+
+	public static bool IsSpecialPath(string path)
+	{
+		return gh_eval_ac4.eval_z(path);
+	}
+
+	public static bool IsRootedVolumePath(string path)
+	{
+		return gh_eval_ac4.eval_y(path);
+	}
+
+	public static bool IsVirtualVolumePath(string path)
+	{
+		return gh_eval_ac4.eval_v(path);
+	}
+
+	public static bool IsSimulated(this VolumeInfo drive)
+	{
+		return drive.DriveFormat == "Simulated";
+	}
+
+	public static bool IsVirtual(this VolumeInfo drive)
+	{
+		if (!drive.IsSimulated())
+		{
+			return IsVirtualVolumePath(drive.Name);
+		}
+		return true;
+	}
+
+	public static IntPtr OpenVolumeHandle(string drive)
+	{
+		IntPtr intPtr = gh_eval_qt.CreateFile($"\\\\.\\{drive.TrimEnd('\\', ':')}:", 2147483648u, 3u, IntPtr.Zero, 3u, 0u, IntPtr.Zero);
+		if (intPtr.ToInt32() == -1)
+		{
+			throw new IOException("Drive returned invalid root handle", new Win32Exception(Marshal.GetLastWin32Error()));
+		}
+		return intPtr;
+	}
+
+	public static bool IsWindowsPlatform()
+	{
+		return IsWindows;
+	}
+
+	public static bool IsCapabilitySupported()
+	{
+		if (!capabilitySupported.HasValue)
+		{
+			bool result = DetectCapability();
+			capabilitySupported = result;
+			return result;
+		}
+		return capabilitySupported.GetValueOrDefault();
+	}
+
+	private static bool DetectCapability()
+	{
+		try
+		{
+			return gh_eval_beo.eval_d();
+		}
+		catch (Exception)
+		{
+			return false;
+		}
+	}
+
+	public static bool IsNtfs(DriveInfo drive)
+	{
+		return (drive.DriveFormat ?? "").ToUpper() == "NTFS";
+	}
+
+	public static int GetChildNameOffset(string folderPath, gh_eval_nm bufferRecycler = null)
+	{
+		gh_eval_nm recycler = bufferRecycler ?? gh_eval_nm.eval_j();
+		return folderPath.Length + ((!recycler.eval_h() && !folderPath.EndsWith('/')) ? 1 : 0);
+	}
+
+	public static string CombinePath(string basePath, string name, gh_eval_nm bufferRecycler = null)
+	{
+		gh_eval_nm recycler = bufferRecycler ?? gh_eval_nm.eval_j();
+		return BuildPath(GetChildNameOffset(basePath, recycler), name, recycler);
+	}
+
+	public static string BuildPath(int extraSpaceCount, string name, gh_eval_nm bufferRecycler)
+	{
+		string text = new string(gh_eval_wh.eval_c(name, extraSpaceCount));
+		if (bufferRecycler.eval_h())
+		{
+			return text.Replace("\\", "/");
+		}
+		return text;
+	}
+
+	public static string GetDriveId(VolumeInfo drive)
+	{
+		return NormalizeDriveName(drive.Name);
+	}
+
+	public static string GetDriveId(string drive)
+	{
+		return NormalizeDriveName(drive);
+	}
+
+	public static string NormalizeDriveName(string name)
+	{
+		if (name == null)
+		{
+			throw new ArgumentNullException("name");
+		}
+		return name.Trim('/', '\\').Trim(':').Replace('/', '#')
+			.Replace('\\', '#');
+	}
+
+	public static VolumeInfo GetVolumeInfo(DirectoryInfo directory, gh_eval_bd6 logger)
+	{
+		return GetVolumeInfo(new DriveInfo(directory.Root.Name), logger);
+	}
+
+	public static VolumeInfo GetVolumeInfo(DriveInfo drive, gh_eval_bd6 logger)
+	{
+		string s = GetDriveId(drive.Name);
+		VolumeInfo volumeInfo = new VolumeInfo
+		{
+			Drive = drive,
+			Name = drive.Name,
+			Id = s
+		};
+		try
+		{
+			volumeInfo.DriveType = drive.DriveType;
+			if (drive.IsReady)
+			{
+				volumeInfo.DriveFormat = drive.DriveFormat;
+				volumeInfo.VolumeLabel = drive.VolumeLabel;
+				volumeInfo.AvailableFreeSpace = drive.AvailableFreeSpace;
+				volumeInfo.TotalFreeSpace = drive.TotalFreeSpace;
+				volumeInfo.TotalSize = drive.TotalSize;
+				volumeInfo.Status = gh_eval_og.Valid;
+			}
+		}
+		catch (Exception ex)
+		{
+			volumeInfo.Status = gh_eval_og.Invalid;
+			volumeInfo.StatusException = ex;
+			((ILogger)logger)?.LogWarning($"Error get volume DriveFormat: {ex.Message}", ex);
+		}
+		return volumeInfo;
+	}
+}

@@ -1,0 +1,52 @@
+using System;
+
+internal enum ValidationState
+{
+    None = 0,
+    Valid = 1,
+    Invalid = 2,
+}
+
+internal enum StorageDriveType
+{
+    Unknown = 0,
+    NoRootDirectory = 1,
+    Removable = 2,
+    Fixed = 3,
+    Network = 4,
+    CDRom = 5,
+    Ram = 6,
+}
+
+[Flags]
+internal enum FileEntryType
+{
+    None = 0,
+    Directory = 1,
+    File = 2,
+}
+
+internal interface IFileSystemEntry : IPathEntry, gh_eval_op
+{
+    string Name { get; set; }
+
+    string Directory { get; set; }
+
+    string Extension { get; set; }
+
+    FileEntryType FileType { get; set; }
+}
+
+internal interface IFileEntry : IFileSystemEntry, IPathEntry, gh_eval_op, gh_eval_gj
+{
+    long Size { get; set; }
+
+    DateTime LastWriteAtUtc { get; set; }
+
+    DateTime LastAccessAtUtc { get; set; }
+}
+
+internal interface IPathEntry
+{
+    string Path { get; set; }
+}

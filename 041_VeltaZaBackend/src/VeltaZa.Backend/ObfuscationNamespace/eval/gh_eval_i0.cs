@@ -1,0 +1,10 @@
+using System;
+
+namespace VeltaZa.Backend;
+
+internal class SearchSources
+{
+    public const string Semantic = "Semantic";
+
+    public const string Index = "Index";
+}

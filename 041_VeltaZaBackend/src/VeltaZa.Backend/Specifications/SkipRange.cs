@@ -1,0 +1,6 @@
+namespace VeltaZa.Backend;
+
+internal class SkipRange
+{
+    public int? SkipGreaterThan { get; set; }
+}

@@ -1,0 +1,288 @@
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+
+namespace VeltaZa.Backend.Startup;
+
+class gh_eval_bb(
+    IServiceScopeFactory serviceScopeFactory,
+    ILogger<gh_eval_bb> logger,
+    gh_eval_bc2 appManager)
+    : BackgroundService
+{
+    readonly TaskCompletionSource<object> _startupTaskCompletionSource =
+        new TaskCompletionSource<object>();
+    Task<gh_eval_go>? _initializeTask;
+    gh_eval_ba _startupContext = gh_eval_ba.nm;
+
+    readonly IServiceScope _serviceScope = serviceScopeFactory.CreateScope();
+
+    public static bool BackgroundTasksStarted
+    {
+        get;
+        set;
+    }
+
+    public override async Task StartAsync(
+        CancellationToken cancellationToken)
+    {
+        appManager.eval_c(cancellationToken);
+
+        // 获取尚未完成的前置任务
+        var pendingTasks = _startupContext.eval_d();
+        if (pendingTasks != null && pendingTasks.Count > 0)
+        {
+            // 等待前置任务完成后再执行初始化
+            _initializeTask = Task.Run(async () =>
+            {
+                await Task.WhenAll(_startupContext.eval_d());
+
+                var initializeTask = await InitializeAsync(cancellationToken);
+
+                return await initializeTask;
+            }, cancellationToken);
+        }
+        else
+        {
+            _initializeTask = await InitializeAsync(cancellationToken);
+        }
+
+        gh_eval_wr.a(_startupContext.eval_b, _initializeTask);
+
+        await base.StartAsync(cancellationToken);
+    }
+
+    async Task<Task<gh_eval_go>> InitializeAsync(
+        CancellationToken cancellationToken)
+    {
+        cancellationToken.ThrowIfCancellationRequested();
+
+        var startupContext = gh_eval_ba.nm;
+
+        try
+        {
+            var serviceScope = _serviceScope;
+            var scopeContext = gh_eval_aba.eval_a(_serviceScope);
+
+            // 监听框架启动
+            await appManager.eval_bn(scopeContext);
+
+            /* 从IoC容器中获取前后端初始化实例 */
+            var initializeManager =
+                (gh_eval_gu)serviceScope.ServiceProvider.GetRequiredService<gh_eval_b3>();
+
+            var context = new gh_eval_be0(
+                gh_eval_bfl.a("StartupInitializeManager",
+                    gh_eval_bfp.eval_a("StartupInitializeManager")));
+            appManager.eval_oi().eval_d(context);
+
+            return initializeManager.eval_b3(context, scopeContext);
+        }
+        catch (Exception ex)
+        {
+            gh_eval_wr.eval_a<gh_eval_go>(startupContext.eval_b, ex);
+            throw;
+        }
+    }
+
+    public override Task StopAsync(CancellationToken cancellationToken)
+    {
+        appManager.eval_c(cancellationToken);
+
+        return base.StopAsync(cancellationToken);
+    }
+
+    public override void Dispose()
+    {
+        // 释放IServiceScopeFactory实例化创建的容器范围
+        _serviceScope.Dispose();
+
+        base.Dispose();
+    }
+
+    protected override async Task ExecuteAsync(CancellationToken stoppingToken)
+    {
+        appManager.eval_c(stoppingToken);
+
+        try
+        {
+            // 等待初始化任务执行结束
+            await _initializeTask!;
+        }
+        catch (Exception ex)
+        {
+            logger.LogError(ex, "Error initialize application {Message}",
+                ex.Message);
+            throw;
+        }
+
+        var options = appManager.eval_oi();
+        var backgroundCancellationToken =
+            gh_eval_wr.eval_a(stoppingToken, options.eval_pf()).Token;
+
+        if (!BackgroundTasksStarted)
+            await Task.Run(() => RunBackgroundTasksAsync(backgroundCancellationToken),
+                backgroundCancellationToken);
+    }
+
+    async Task RunBackgroundTasksAsync(CancellationToken cancellationToken)
+    {
+        var backgroundTaskInfos = new List<gh_eval_b2>();
+
+        var scopeContext = gh_eval_aba.eval_a(_serviceScope);
+        // 获取所有的后台任务工厂
+        var postProcessTaskFactories =
+            gh_eval_aba.eval_a<gh_eval_ob>(
+                scopeContext);
+        var postProcessTasks = postProcessTaskFactories != null
+            ? postProcessTaskFactories.ToArray()
+            : null;
+        if (postProcessTasks == null)
+            return;
+
+        var executor = gh_eval_aba.eval_b<gh_eval_bex>(scopeContext);
+
+        try
+        {
+            foreach (var postProcessTaskFactory in postProcessTasks)
+            {
+                // 检查是否取消
+                cancellationToken.ThrowIfCancellationRequested();
+
+                var samplingTaskId =
+                    $"{postProcessTaskFactory.GetType().Name}" +
+                    $".StartProcess";
+
+                // 异步开启任务
+                var executorChannel =
+                    postProcessTaskFactory.eval_lw(
+                        scopeContext,
+                        new gh_eval_be0(gh_eval_bfl.b(
+                            samplingTaskId),
+                            cancellationToken));
+
+                await foreach (var executorTask in executorChannel
+                                   .WithCancellation(cancellationToken))
+                {
+                    // 检查是否取消
+                    cancellationToken.ThrowIfCancellationRequested();
+                    /* 执行器 */
+                    var task =
+                        executor.eval_d(
+                            executorTask,
+                            executorTask.eval_pb());
+                    backgroundTaskInfos.Add(
+                        new gh_eval_b2
+                        {
+                            eval_b = executorTask,
+                            a = task
+                        });
+                }
+            }
+
+            if (cancellationToken.IsCancellationRequested)
+            {
+                logger.LogInformation("取消全部任务：{TaskIdString}",
+                    JoinTaskIds(backgroundTaskInfos));
+                return;
+            }
+
+            try
+            {
+                await Task.WhenAll(backgroundTaskInfos.Select(x => x.a));
+                await executor.eval_h();
+            }
+            catch (Exception)
+            {
+                /* 获取执行异常的任务信息 */
+                var executorTaskInfoTaskWrappers =
+                    backgroundTaskInfos.Where(x => x.a.Exception != null)
+                        .Select(x =>
+                            new
+                            {
+                                Task = x.a,
+                                /* 后台任务 */
+                                BackgroundTask = x.eval_b,
+                                Exception = x.a.Exception,
+                                /* 基本异常 */
+                                BaseException =
+                                    gh_eval_y0.eval_a(x.a.Exception!)
+                            })
+                        .ToArray();
+
+                if (executorTaskInfoTaskWrappers.Any())
+                {
+                    if (executorTaskInfoTaskWrappers.Length == 1)
+                    {
+                        /* 获取第一个异常任务 */
+                        var firstExecutorTaskInfoTaskWrapper =
+                            executorTaskInfoTaskWrappers.First();
+                        var aggregateException = new AggregateException(
+                            $"运行后台任务 {
+                                firstExecutorTaskInfoTaskWrapper // 第一个异常任务
+                                    .BackgroundTask // 后台任务信息
+                                    .eval_pd()
+                                    .TaskId
+                            } 时发生异常",
+                            firstExecutorTaskInfoTaskWrapper // 第一个异常任务
+                                .BaseException // 基本异常
+                        );
+                        // 记录日志
+                        gh_eval_yd.eval_a(logger, aggregateException, null);
+                        // 抛出异常
+                        throw aggregateException;
+                    }
+                    else
+                    {
+                        var aggregateException = new AggregateException(
+                            // 后台任务 ID
+                            $"运行后台任务 {
+                                string.Join(
+                                    ",",
+                                    executorTaskInfoTaskWrappers.Select(c =>
+                                        c.BackgroundTask.eval_pd().TaskId)
+                                )
+                            } 时发生异常",
+                            // 基本异常
+                            executorTaskInfoTaskWrappers.Select(c =>
+                                c.BaseException)
+                        );
+
+                        // 记录日志
+                        gh_eval_yd.eval_a(logger, aggregateException, null);
+                        // 抛出异常
+                        throw aggregateException;
+                    }
+                }
+            }
+
+            logger.LogDebug("全部任务已停止：{TaskIdString}",
+                JoinTaskIds(backgroundTaskInfos));
+        }
+        catch (Exception ex)
+            when (gh_eval_bfj.eval_a(ex))
+        {
+            _startupTaskCompletionSource
+                .SetCanceled(
+                    cancellationToken);
+            throw;
+        }
+        catch (Exception ex)
+        {
+            _startupTaskCompletionSource
+                .SetException(ex);
+            throw;
+        }
+
+        _startupTaskCompletionSource
+            .SetResult(null!);
+        logger.LogInformation(
+            "Application background service stopped...");
+    }
+
+    static string JoinTaskIds(List<gh_eval_b2> backgroundTaskInfos)
+    {
+        return string.Join(",",
+            backgroundTaskInfos.Select(c => c.eval_b.eval_pd().TaskId));
+    }
+}

@@ -1,0 +1,206 @@
+using Lucene.Net.Index;
+using Lucene.Net.Store;
+using System;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+namespace VeltaZa.eval
+{
+    internal class IndexWriterHost : IDisposable
+    {
+        public IndexWriterHost(gh_eval_ky provider, Directory directory = null)
+        {
+            this.provider = provider;
+            this.directory = directory;
+        }
+        public void Open(IndexWriterConfig config)
+        {
+            if (this.disposed)
+            {
+                throw new ObjectDisposedException(this.GetType().FullName);
+            }
+            bool created = false;
+            if (this.directory == null)
+            {
+                this.directory = this.provider.eval_c2(out created);
+            }
+            config.OpenMode = created ? OpenMode.CREATE_OR_APPEND : OpenMode.APPEND;
+            this.writer = IndexWriterHost.CreateWriter(this.directory, config);
+        }
+        #region 属性
+        public string Location
+        {
+            get
+            {
+                return this.provider.eval_c0();
+            }
+        }
+        public DirectoryReader Reader
+        {
+            get
+            {
+                var value = this.reader;
+                if (value == null)
+                {
+                    value = this.reader = IndexWriterHost.OpenReader(this.Writer);
+                }
+                return value;
+            }
+        }
+        public IndexWriter Writer
+        {
+            get
+            {
+                return (this.writer ?? throw new InvalidOperationException("Not initialized"));
+            }
+        }
+        public gh_eval_pb CurrentOperation
+        {
+            get
+            {
+                return this.current;
+            }
+        }
+        public bool IsRunning
+        {
+            get
+            {
+                return this.current?.eval_d ?? false;
+            }
+        }
+        public int PendingCount
+        {
+            get
+            {
+                return this.pendingCount;
+            }
+        }
+        public DateTime? LastFinished
+        {
+            get
+            {
+                return this.current?.eval_i();
+            }
+        }
+        #endregion 属性
+        public event EventHandler<gh_eval_pb> OperationCompleted;
+        #region 方法
+        private static IndexWriter CreateWriter(Directory directory, IndexWriterConfig config)
+        {
+            return new IndexWriter(directory, config);
+        }
+        private static DirectoryReader OpenReader(IndexWriter writer)
+        {
+            if (writer == null)
+            {
+                throw new ArgumentNullException(nameof(writer));
+            }
+            return DirectoryReader.Open(writer, false);
+        }
+        public DirectoryReader OpenNewReader()
+        {
+            if (this.disposed)
+            {
+                throw new ObjectDisposedException(this.GetType().FullName);
+            }
+            return IndexWriterHost.OpenReader(this.Writer);
+        }
+        public Task RunAsync(gh_eval_pd request, gh_eval_pc options)
+        {
+            this.ThrowIfDisposed();
+            Interlocked.Increment(ref this.pendingCount);
+            var operation = new gh_eval_pb(DateTime.Now, options, request);
+            IndexWriter writer = this.Writer;
+            try
+            {
+                lock (this.syncRoot)
+                {
+                    this.current = operation;
+                    operation.eval_d = true;
+                    operation.eval_g(DateTime.Now);
+                    if (options.eval_c)
+                    {
+                        writer.ForceMergeDeletes(true);
+                    }
+                    else
+                    {
+                        writer.Flush(options.eval_a, options.eval_b);
+                    }
+                    if (options.eval_d)
+                    {
+                        writer.ForceMerge(1, true);
+                    }
+                    if (options.eval_e)
+                    {
+                        writer.Commit();
+                    }
+                    operation.eval_h(DateTime.Now);
+                    operation.eval_d = false;
+                }
+                Interlocked.Decrement(ref this.pendingCount);
+                return Task.Run(() => this.OperationCompleted?.Invoke(this, operation));
+            }
+            catch (Exception ex)
+            {
+                Interlocked.Decrement(ref this.pendingCount);
+                operation.eval_g(ex);
+                throw;
+            }
+        }
+        public void CopyTo(string path)
+        {
+            Directory source = this.directory;
+            using (FSDirectory target = FSDirectory.Open(path))
+            {
+                string[] files = source.ListAll();
+                for (int i = 0; i < files.Length; i++)
+                {
+                    string file = files[i];
+                    if (file == "write.lock")
+                    {
+                        continue;
+                    }
+                    source.Copy(target, file, file, IOContext.DEFAULT);
+                }
+            }
+        }
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        private void ThrowIfDisposed()
+        {
+            if (this.disposed)
+            {
+                throw new ObjectDisposedException(this.GetType().FullName);
+            }
+        }
+        public void Dispose()
+        {
+            this.Dispose(true);
+        }
+        protected virtual void Dispose(bool disposing)
+        {
+            if (Volatile.Read(ref this.disposed))
+            {
+                return;
+            }
+            this.reader?.Dispose();
+            this.reader = null;
+            this.writer?.Dispose();
+            this.writer = null;
+            this.directory?.Dispose();
+            this.directory = null;
+            this.OperationCompleted = null;
+            Volatile.Write(ref this.disposed, true);
+        }
+        #endregion 方法
+        #region 字段
+        private readonly gh_eval_ky provider;
+        private readonly object syncRoot = new object();
+        private Directory directory;
+        private IndexWriter writer;
+        private DirectoryReader reader;
+        private volatile gh_eval_pb current;
+        private int pendingCount;
+        private bool disposed;
+        #endregion
+    }
+}

@@ -1,0 +1,6 @@
+namespace VeltaZa.Backend.asset.lucene_n;
+
+internal class CounterSlot
+{
+    public int Value;
+}

@@ -1,0 +1,142 @@
+using System;
+using Microsoft.Extensions.Logging;
+
+namespace VeltaZa.Common;
+
+internal static class LoggerExtension
+{
+    [ThreadStatic] private static int Progress;
+
+    public static void LogTaskNotify(
+        this ILogger logger, gh_eval_be0 disruptorType, gh_eval_bel logType,
+        string message)
+    {
+        var taskNotifyId = disruptorType.ah();
+        var taskNotifyGroupTag = disruptorType.eval_ai();
+
+        switch (logType)
+        {
+            case gh_eval_bel.Information:
+            case gh_eval_bel.Warning:
+                LogTask(logger, LogLevel.Information, taskNotifyId,
+                    gh_eval_bfp.eval_a(taskNotifyGroupTag), message);
+                break;
+            case gh_eval_bel.Error:
+                LogTask(logger, LogLevel.Error, taskNotifyId,
+                    gh_eval_bfp.eval_a(taskNotifyGroupTag), message);
+                break;
+            case gh_eval_bel.Critical:
+                LogTask(logger, LogLevel.Critical, taskNotifyId,
+                    gh_eval_bfp.eval_a(taskNotifyGroupTag), message);
+                break;
+        }
+    }
+
+    private static void LogTask(
+        ILogger logger, LogLevel level, string taskNotifyId, string taskName,
+        string message)
+    {
+        logger.Log(level, "Task: {TaskId}({TaskName}), {Message}",
+            taskNotifyId, taskName, message);
+    }
+
+    [Obsolete]
+    public static void LogAndNotify(
+        this gh_eval_bet logType, ILogger
+            logger, LogLevel logLevel, Exception? exception, string? message,
+        params object?[] args)
+    {
+        logType.eval_e().LogAndNotify(logger, logLevel, exception, message, args);
+    }
+
+    [Obsolete]
+    public static void LogAndNotify(
+        this gh_eval_be0 disruptorType, ILogger logger,
+        LogLevel logLevel, Exception? exception, string? message,
+        params object?[] args)
+    {
+        logger.Log(logLevel, exception, message, args);
+        var formatted = string.Format(message!, args);
+
+        switch (logLevel)
+        {
+            case LogLevel.Trace:
+                disruptorType.NotifyTrace(formatted);
+
+                break;
+            case LogLevel.Debug:
+                disruptorType.eval_s(formatted, null, null, false);
+
+                break;
+            case LogLevel.Information:
+                disruptorType.eval_r(formatted, null, null, false);
+
+                break;
+            case LogLevel.Warning:
+                disruptorType.eval_f(formatted, null, null, false);
+
+                break;
+            case LogLevel.Error:
+                disruptorType.eval_e(formatted, null, null, false);
+
+                break;
+            case LogLevel.Critical:
+                disruptorType.eval_d(formatted, null, null, false);
+
+                break;
+            case LogLevel.None:
+                break;
+            default:
+                throw new ArgumentOutOfRangeException(nameof(logLevel), logLevel, null);
+        }
+    }
+
+    public static void CheckProgress(this gh_eval_be0 disruptorType)
+    {
+        if (Progress != 100)
+            return;
+
+        Progress = 0;
+        disruptorType.eval_ap();
+    }
+
+    public static void NotifyTrace(
+        this gh_eval_be0 disruptorType,
+        string message)
+    {
+        var logType = gh_eval_bel.Trace;
+        disruptorType.eval_d(ref logType, message, null, null, false);
+    }
+
+    public static void NotifyDebug(
+        this gh_eval_be0 disruptorType,
+        string message)
+    {
+        disruptorType.eval_s(message, null, null, false);
+    }
+
+    public static void NotifyInformation(
+        this gh_eval_be0 disruptorType,
+        string message)
+    {
+        var logType = gh_eval_bel.Information;
+        disruptorType.eval_d(ref logType, message, null, null, false);
+    }
+
+    public static void NotifyWarning(
+        this gh_eval_be0 disruptorType,
+        string message)
+    {
+        disruptorType.eval_f(message, null, null, false);
+    }
+
+    public static void NotifyError(this gh_eval_be0 disruptorType, string message)
+    {
+        disruptorType.eval_e(message, null, null, false);
+    }
+
+    public static void NotifyCritical(this gh_eval_be0 disruptorType, string message)
+    {
+        disruptorType.eval_d(message, null, null, false);
+    }
+}

@@ -1,0 +1,72 @@
+using System.Runtime.CompilerServices;
+using Disruptor;
+
+namespace VeltaZa.Common;
+
+internal class BackgroundTaskNotifyEvent
+{
+    private readonly gh_eval_g1 logMessage = new();
+    private readonly gh_eval_gz aliveMessage = new();
+    internal readonly object?[] Arguments = new object[1];
+    internal object SyncRoot = new();
+    private string method = "";
+
+    internal string Method
+    {
+        get
+        {
+            return method;
+        }
+        set
+        {
+            method = value;
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public void SetAlive(
+        gh_eval_bfo notifyType,
+        in gh_eval_bes notifyState,
+        string? taskId = null)
+    {
+        aliveMessage.a(notifyType, notifyState);
+        Set(taskId ?? BackgroundTaskNotifyMethods.BackgroundTaskNotifyAlive, aliveMessage);
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public void Set(
+        string tag,
+        in gh_eval_bes notifyState)
+    {
+        Method = tag;
+        gh_eval_g1 message = logMessage;
+        logMessage.a(notifyState);
+        Arguments[0] = message;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public void Set(
+        string tag,
+        in gh_eval_bel logType,
+        string? message = null,
+        string? extra = null,
+        object? state = null)
+    {
+        logMessage.a(logType, message, extra, state);
+        Set(tag, logMessage);
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public void Set(string tag, gh_eval_g1 message)
+    {
+        Method = tag;
+        Arguments[0] = message;
+    }
+
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    public void Set(string tag, object? logData)
+    {
+        Method = tag;
+        Arguments[0] = logData;
+    }
+}

@@ -1,0 +1,7 @@
+namespace VeltaZa.QueryLanguage
+{
+    internal class gh_eval_ca
+    {
+        public const int eval_a = 200000;
+    }
+}

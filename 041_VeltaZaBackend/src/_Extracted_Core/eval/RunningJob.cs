@@ -1,0 +1,6 @@
+internal class RunningJob
+{
+    public Task Task { get; set; }
+
+    public JobDescriptor Descriptor { get; set; }
+}

@@ -1,0 +1,85 @@
+using Priravio.Collections.Pagination;
+using System.Diagnostics;
+
+namespace VeltaZa.Backend;
+
+[System.Diagnostics.DebuggerDisplay("Query = {GetQueryText()}, Fields = {QueryAggregated.GetFieldNames()}")]
+internal class SearchQuery(gh_eval_j0 qlAst, IPagination pagingOptions, gh_eval_it sortOptions, gh_eval_kc qualityMode = gh_eval_kc.Precision)
+{
+    private gh_eval_j0 queryAggregated = qlAst;
+    private gh_eval_it sorting = sortOptions;
+    private readonly gh_eval_kc quality = qualityMode;
+    private bool isPrepared;
+    private IPagination pagination = pagingOptions;
+    private gh_eval_bn context;
+    private Stopwatch stopwatch = new Stopwatch();
+    private gh_eval_ix result;
+    private int hitCount;
+    private bool isExecuted;
+
+    public gh_eval_j0 QueryAggregated
+    {
+        get => queryAggregated;
+        set => queryAggregated = value;
+    }
+
+    public gh_eval_it SortOptions
+    {
+        get => sorting;
+        set => sorting = value;
+    }
+
+    public gh_eval_kc QualityMode => quality;
+
+    public bool IsPrepared
+    {
+        get => isPrepared;
+        set => isPrepared = value;
+    }
+
+    public IPagination Pagination
+    {
+        get => pagination;
+        set => pagination = value;
+    }
+
+    public gh_eval_bn Context
+    {
+        get => context;
+        set => context = value;
+    }
+
+    public Stopwatch Stopwatch
+    {
+        get => stopwatch;
+        set => stopwatch = value;
+    }
+
+    public gh_eval_ix Result
+    {
+        get => result;
+        set => result = value;
+    }
+
+    public int HitCount
+    {
+        get => hitCount;
+        set => hitCount = value;
+    }
+
+    public bool IsExecuted
+    {
+        get => isExecuted;
+        set => isExecuted = value;
+    }
+
+    public string GetQueryText()
+    {
+        return QueryAggregated.eval_k();
+    }
+
+    public string GetQueryString()
+    {
+        return QueryAggregated.eval_l();
+    }
+}

@@ -1,0 +1,33 @@
+using System.Diagnostics;
+using Antlr4.Runtime;
+using Token = Antlr4.Runtime.IToken;
+
+
+[DebuggerDisplay("Text = {Text}, Slop = {Slop}, Token = {Token}")]
+readonly struct SlopToken
+{
+    public readonly Token Token;
+
+
+    public readonly int Slop;
+
+    public readonly string Text;
+
+    public SlopToken(Token token, int slop)
+    {
+        Token = token;
+        Slop = slop;
+        ref SlopToken local = ref this;
+        string text;
+        if (!gh_eval_agd.eval_b(token))
+        {
+            text = token.Text;
+        }
+        else
+        {
+            text = gh_eval_agd.eval_d(token);
+        }
+
+        Text = text;
+    }
+}

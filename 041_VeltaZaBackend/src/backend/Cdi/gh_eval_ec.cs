@@ -1,0 +1,8 @@
+using System;
+
+internal class HttpClientException : Exception
+{
+    public HttpClientException()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace API.Query.DataModels
+{
+    public class ORMapPingOfSubscriptionNode
+    {
+    }
+}

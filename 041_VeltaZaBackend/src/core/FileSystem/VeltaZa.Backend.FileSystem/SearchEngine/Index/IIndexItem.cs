@@ -1,0 +1,6 @@
+namespace VeltaZa.FileSystem.SearchEngine.Index;
+
+interface IIndexItem
+{
+	IndexMetadata Metadata { get; }
+}

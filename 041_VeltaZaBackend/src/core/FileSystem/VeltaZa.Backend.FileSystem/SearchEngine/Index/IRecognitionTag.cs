@@ -1,0 +1,8 @@
+namespace VeltaZa.FileSystem.SearchEngine.Index;
+
+interface IRecognitionTag
+{
+	string Tag { get; }
+
+	float Ratio { get; }
+}

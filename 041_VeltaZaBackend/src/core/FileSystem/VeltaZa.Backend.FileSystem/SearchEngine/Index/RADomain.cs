@@ -1,0 +1,11 @@
+using VeltaZa.FileSystem.SearchEngine.Lexical;
+
+namespace VeltaZa.FileSystem.SearchEngine.Index;
+
+/// <summary>
+/// 索引提供者
+/// </summary>
+interface IIndexProvider
+{
+	IIndex GetIndex(string indexName);
+}

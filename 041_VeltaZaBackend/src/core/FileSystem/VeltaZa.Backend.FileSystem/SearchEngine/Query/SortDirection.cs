@@ -1,0 +1,8 @@
+namespace VeltaZa.FileSystem.SearchEngine.Query;
+
+enum SortDirection
+{
+	Asc,
+
+	Desc
+}

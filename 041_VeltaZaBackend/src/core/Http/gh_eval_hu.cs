@@ -1,0 +1,15 @@
+using System.Linq;
+using Lucene.Net.Documents;
+using Lucene.Net.Index;
+
+internal static class MetadataFieldWriter
+{
+    public static void AddFields(gh_eval_hv metadata, Document document)
+    {
+        foreach (gh_eval_ht entry in metadata.eval_d().OfType<gh_eval_ht>())
+        {
+            foreach (IIndexableField field in entry.eval_vy())
+                document.Add(field);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using ZalmeVan;
+using NHibernate;
+using System.Threading.Tasks;
+using System;
+using System.Linq;
+
+internal abstract class gh_eval_m2
+{
+private gh_eval_bg dialect;
+protected gh_eval_m2(gh_eval_bg dialect)
+{
+this.dialect = dialect;
+}
+protected abstract string eval_ku();
+protected async ValueTask<int> eval_c(ISession session)
+{
+object? result = await this.eval_m4(session);
+var value = result;
+if (value is int)
+		{
+			var intId = (int)value;
+			return intId;
+		}
+		else if (value is long)
+		{
+			var longId = (long)value;
+			return (int)longId;
+		}
+		else if (value is string)
+		{
+			var text = value as string;
+			return int.Parse(text);
+		}
+		else if (result != null)
+		{
+			throw new InvalidOperationException($"id type not supported: {result.GetType()}");
+		}
+		else
+		{
+			return 0;
+		}
+}
+protected virtual async Task<object?> eval_m4(ISession session)
+{
+return await session.CreateSQLQuery(this.eval_m3()).UniqueResultAsync();
+}
+protected virtual string eval_m3()
+{
+return "select " + this.dialect.eval_bg("Id") + " from " + this.dialect.eval_bf(this.eval_ku()) + " order by " + this.dialect.eval_bg("Id") + " desc LIMIT 1";
+}
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+
+namespace Lucene.Net.QueryParsers.Classic;
+
+[DebuggerDisplay("Words = {Words}, Items = {Items}")]
+internal class SearchClauseList
+{
+	public const bool IsEnabled = false;
+
+	public readonly gh_eval_iq Words;
+
+	public readonly SearchClause[] Items;
+
+	public readonly List<SearchClause> Patterns;
+
+	public SearchClauseList(SearchClause[] items)
+	{
+		Items = items;
+		Patterns = items.Where((SearchClause t) => t.Pattern != null).ToList();
+		Words = CollectWords(items.Where((SearchClause t) => t.Pattern == null));
+	}
+
+	private static gh_eval_iq CollectWords(IEnumerable<SearchClause> clauses)
+	{
+		return new gh_eval_iq(clauses.SelectMany<SearchClause, gh_eval_h8>((SearchClause t) =>
+		{
+			if (!t.MatchWhole)
+			{
+				return t.Terms;
+			}
+			return new gh_eval_h8[1] { gh_eval_h8.eval_c(t.Text, t.Terms.Max((gh_eval_h8 w) => w.e)) };
+		}).ToArray());
+	}
+
+	public SearchClause this[int index] => Items[index];
+
+	public int Count => Items.Length;
+}

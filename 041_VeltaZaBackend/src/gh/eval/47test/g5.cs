@@ -1,0 +1,128 @@
+using Microsoft.Extensions.Logging;
+using Disruptor.Dsl;
+using Disruptor;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Mvc;
+using System;
+using Refit;
+
+internal class gh_eval_g5 : gh_eval_bgp, IDisposable
+{
+    private readonly Disruptor<gh_eval_g3> _disruptor;
+    private readonly ILogger<gh_eval_g5> _logger;
+
+    public gh_eval_g5(ILogger<gh_eval_g5> logger, gh_eval_nd eventPublisher)
+    {
+        _logger = logger;
+
+        // 使用默认TaskScheduler（兼容所有环境）
+        _disruptor = new Disruptor<gh_eval_g3>(
+            () => new gh_eval_g3(),
+            256,
+            TaskScheduler.Default,
+            ProducerType.Multi,  // 多生产者模式
+            new BlockingWaitStrategy()
+        );
+
+        // 添加主处理器
+        _disruptor.HandleEventsWith(new gh_eval_g4(eventPublisher, logger));
+    }
+
+    public void b5(gh_eval_abb agent)
+    {
+        _disruptor.Start();
+    }
+
+    /// <summary>
+    /// 发布消息（简化方式，支持字符串日志）
+    /// </summary>
+    public void eval_a(gh_eval_be0 actionMsg, gh_eval_bes logContent, string suid = null)
+    {
+        var ringBuffer = _disruptor.RingBuffer;
+        long sequence = ringBuffer.Next();
+
+        gh_eval_g3 log = ringBuffer[sequence];
+        log.eval_a(actionMsg.eval_aj(), in logContent, suid);
+
+        ringBuffer.Publish(sequence);
+    }
+
+    /// <summary>
+    /// 发布消息（简化方式，支持字符串日志）
+    /// </summary>
+    public void eval_a(string logContent)
+    {
+        eval_a(gh_eval_bel.CommonMessage, logContent);
+    }
+
+    /// <summary>
+    /// 发布消息（简化方式，支持字符串日志）
+    /// </summary>
+    public void eval_a(gh_eval_bel module, string logContent)
+    {
+        var content = new gh_eval_bes(ref module, logContent, null, null, false);
+        eval_a(in content);
+    }
+
+    /// <summary>
+    /// 发布消息（简化方式，支持字符串日志）
+    /// </summary>
+    public void eval_a(in gh_eval_bes logContent)
+    {
+        var ringBuffer = _disruptor.RingBuffer;
+        long sequence = ringBuffer.Next();
+
+        gh_eval_g3 log = ringBuffer[sequence];
+        log.a("CommonMessage", in logContent);
+
+        ringBuffer.Publish(sequence);
+    }
+
+    public void eval_a(string processName, in gh_eval_bes logContent)
+    {
+        var ringBuffer = _disruptor.RingBuffer;
+        long sequence = ringBuffer.Next();
+
+        gh_eval_g3 log = ringBuffer[sequence];
+        log.a(processName, in logContent);
+
+        ringBuffer.Publish(sequence);
+    }
+
+    public void eval_a(string processName, in gh_eval_bel module, string login = null, string postData = null, object result = null)
+    {
+        var ringBuffer = _disruptor.RingBuffer;
+        long sequence = ringBuffer.Next();
+
+        gh_eval_g3 log = ringBuffer[sequence];
+        log.a(processName, in module, login, postData, result);
+
+        ringBuffer.Publish(sequence);
+    }
+
+    public void eval_a(string processName, gh_eval_g1 curUser)
+    {
+        var ringBuffer = _disruptor.RingBuffer;
+        long sequence = ringBuffer.Next();
+
+        gh_eval_g3 log = ringBuffer[sequence];
+        log.a(processName, curUser);
+
+        ringBuffer.Publish(sequence);
+    }
+
+    public void eval_a(string processName, object result)
+    {
+        var ringBuffer = _disruptor.RingBuffer;
+        long sequence = ringBuffer.Next();
+
+        gh_eval_g3 log = ringBuffer[sequence];
+        log.a(processName, result);
+
+        ringBuffer.Publish(sequence);
+    }
+
+    public void Dispose()
+    {
+    }
+}

@@ -1,0 +1,82 @@
+using Microsoft.Extensions.Options;
+using Priravio.AspNetCore.Service;
+using Priravio.ErrorHandling;
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+
+/// <summary>
+/// 演示模式服务
+/// </summary>
+internal class gh_eval_g9 : gh_eval_bgr, gh_eval_g8
+{
+    private readonly gh_eval_ah9 _L;
+    /// <summary>
+    /// 演示模式（宪法：通过 IOptions 注入）
+    /// </summary>
+    private gh_eval_g7 _demoOptions;
+
+    public gh_eval_g9(
+        IOptions<gh_eval_g7> options,
+        gh_eval_aia<gh_eval_g9> localizer)
+    {
+        _L = localizer;
+        _demoOptions = options.Value ?? new gh_eval_g7();
+    }
+
+    /// <inheritdoc />
+    public gh_eval_g7 eval_b6()
+    {
+        return _demoOptions;
+    }
+
+    public Task eval_bn(gh_eval_abb agent)
+    {
+        return Task.CompletedTask;
+    }
+
+    /// <inheritdoc />
+    public void eval_b7()
+    {
+        if (eval_b8()) throw new BusinessException(_L.eval_jy("演示模式，无法执行此操作"));
+    }
+
+    /// <inheritdoc />
+    public bool eval_b8()
+    {
+        return _demoOptions?.Mode == gh_eval_g6.Default;
+    }
+
+    /// <inheritdoc />
+    public bool eval_b9()
+    {
+        return eval_b8();
+    }
+
+    /// <inheritdoc />
+    public bool eval_ca()
+    {
+        return eval_b8();
+    }
+
+    /// <inheritdoc />
+    public bool eval_cb()
+    {
+        return eval_b8();
+    }
+
+    /// <inheritdoc />
+    public bool eval_cc(string assemblyName)
+    {
+        if (assemblyName.StartsWith(AppDomain.CurrentDomain.BaseDirectory)) return false;
+        if (assemblyName.StartsWith(AppContext.BaseDirectory)) return false;
+
+        var ass = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
+
+        if (!ass.GetReferencedAssemblies().Where(q => q.Name != null && q.Name.StartsWith("VeltaZa")).ToList().Any(m => m.Name != null && assemblyName.Contains(m.Name)))
+            return true;
+
+        return false;
+    }
+}

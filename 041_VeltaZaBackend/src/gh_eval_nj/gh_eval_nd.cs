@@ -1,0 +1,98 @@
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.SignalR;
+
+internal class HubMessenger
+{
+	private readonly IHubContext<gh_eval_a9> _hubContext;
+
+	public IHubContext<gh_eval_a9> HubContext
+	{
+		get
+		{
+			return _hubContext;
+		}
+	}
+
+	public IHubClients Clients
+	{
+		get
+		{
+			return _hubContext.Clients;
+		}
+	}
+
+	public HubMessenger(IHubContext<gh_eval_a9> hubContext)
+	{
+		_hubContext = hubContext;
+	}
+
+	public Task SendDebugAsync(string message)
+	{
+		return SendMessageAsync(new gh_eval_nc
+		{
+			Message = message,
+			Type = "Debug"
+		});
+	}
+
+	public Task SendAlertAsync(string message)
+	{
+		return SendMessageAsync(new gh_eval_nc
+		{
+			Message = message,
+			Type = "Alert"
+		});
+	}
+
+	public Task SendErrorAsync(string message)
+	{
+		return SendMessageAsync(new gh_eval_nc
+		{
+			Message = message,
+			Level = "Error"
+		});
+	}
+
+	public Task SendWarningAsync(string message)
+	{
+		return SendMessageAsync(new gh_eval_nc
+		{
+			Message = message,
+			Level = "Warning"
+		});
+	}
+
+	public Task SendSuccessAsync(string message)
+	{
+		return SendMessageAsync(new gh_eval_nc
+		{
+			Message = message,
+			Level = "Success"
+		});
+	}
+
+	public Task SendInformationAsync(string message)
+	{
+		return SendMessageAsync(new gh_eval_nc
+		{
+			Message = message,
+			Level = "Information"
+		});
+	}
+
+	public Task SendMessageAsync(gh_eval_nc message)
+	{
+		return ClientProxyExtensions.SendAsync(Clients.All, "Message", message, default(CancellationToken));
+	}
+
+	public Task SendAsync(string method, object arg, CancellationToken cancellationToken = default(CancellationToken))
+	{
+		return ClientProxyExtensions.SendAsync(Clients.All, method, arg, cancellationToken);
+	}
+
+	public Task SendCoreAsync(string method, object?[] args, CancellationToken cancellationToken = default(CancellationToken))
+	{
+		return Clients.All.SendCoreAsync(method, args, cancellationToken);
+	}
+}

@@ -1,0 +1,6 @@
+internal class PinyinResult : PinyinText
+{
+	public string[][] Variant { get; set; }
+
+	public int VariantLength { get; set; }
+}

@@ -1,0 +1,6 @@
+internal class PinyinConstants
+{
+	public const char Separator = '|';
+
+	public const bool DefaultFlag = false;
+}

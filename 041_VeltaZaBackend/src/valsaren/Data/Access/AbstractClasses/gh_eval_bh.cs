@@ -1,0 +1,44 @@
+using System;
+
+internal class gh_eval_bh
+{
+    public static bool eval_c(Exception exception)
+    {
+        return gh_eval_y0.eval_b(exception, ex =>
+        {
+            if (!(ex.InnerException is TimeoutException) && !(ex.Message == "The Command Timeout expired before the operation completed."))
+            {
+                return false;
+            }
+
+            return true;
+        }) != null;
+    }
+
+    public static bool eval_b(Exception exception)
+    {
+        return gh_eval_y0.eval_b(exception, ex =>
+        {
+            string text = ex.Message;
+            if (!text.StartsWith("Duplicate entry ", StringComparison.Ordinal))
+            {
+                return text.StartsWith("constraint failed", StringComparison.Ordinal);
+            }
+
+            return true;
+        }) != null;
+    }
+
+    public static bool eval_a(Exception exception)
+    {
+        return gh_eval_y0.eval_b(exception, ex =>
+        {
+            if (ex.Message.StartsWith("Duplicate entry ", StringComparison.Ordinal) && ex.Message.EndsWith("idx_tz_FileSystem_Path'", StringComparison.Ordinal))
+            {
+                return true;
+            }
+
+            return false;
+        }) != null;
+    }
+}

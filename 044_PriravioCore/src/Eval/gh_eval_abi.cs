@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+
+internal class gh_eval_abi(Stream stream, string fileName = null, string contentType = null, long? length = null, bool disposeStream = true) : gh_eval_abh, IDisposable
+{
+    private readonly System.IO.Stream stream = stream;
+    private readonly bool disposeStream = disposeStream;
+    private bool disposed;
+    private readonly string fileName = fileName;
+    private readonly string contentType = contentType ?? "application/octet-stream";
+    private readonly long? length = length ?? (stream.CanSeek ? new long?(stream.Length - stream.Position) : default(long?));
+
+    public virtual string eval_gk() => fileName;
+
+    public virtual string eval_gl() => contentType;
+
+    public virtual long? eval_gm() => length;
+
+    public virtual Stream eval_gn() => stream;
+
+    public virtual void Dispose()
+    {
+        if (!disposed)
+        {
+            if (disposeStream)
+            {
+                stream.Dispose();
+            }
+
+            this.disposed = true;
+        }
+    }
+}

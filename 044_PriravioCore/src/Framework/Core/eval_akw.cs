@@ -1,0 +1,14 @@
+using Microsoft.Extensions.DependencyInjection;
+
+internal static class ServiceScopeExtensions
+{
+    public static T Resolve<T>(this IServiceScope scope)
+    {
+        return scope.ServiceProvider.GetService<T>();
+    }
+
+    public static T ResolveRequired<T>(this IServiceScope scope)
+    {
+        return scope.ServiceProvider.GetRequiredService<T>();
+    }
+}

@@ -1,0 +1,5 @@
+namespace Priravio.Base.Attributes;
+
+internal class TransientAttribute : Attribute
+{
+}

@@ -1,0 +1,14 @@
+internal class gh_eval_z0
+{
+	[System.Diagnostics.Conditional("DEBUG")]
+	[System.Diagnostics.DebuggerStepThrough]
+	public static void b(string message = null)
+	{
+	}
+
+	[System.Diagnostics.Conditional("DEBUG")]
+	[System.Diagnostics.DebuggerStepThrough]
+	public static void eval_a(string message = null)
+	{
+	}
+}

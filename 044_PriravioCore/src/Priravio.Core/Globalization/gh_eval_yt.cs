@@ -1,0 +1,26 @@
+#nullable disable
+
+using System;
+
+namespace Priravio.Globalization
+{
+	internal class gh_eval_yt
+	{
+		public static Culture GetFirstAvailable(params string[] cultureNames)
+		{
+			if (cultureNames == null)
+			{
+				throw new ArgumentNullException("cultureNames");
+			}
+			for (int num = 0; num < cultureNames.Length; num++)
+			{
+				Culture culture = Culture.eval_a(cultureNames[num]);
+				if (culture != null)
+				{
+					return culture;
+				}
+			}
+			return null;
+		}
+	}
+}

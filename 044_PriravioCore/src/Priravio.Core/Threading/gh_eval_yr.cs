@@ -1,0 +1,70 @@
+using System;
+
+namespace Priravio
+{
+	internal abstract class gh_eval_yr<T> : gh_eval_yo<T>, gh_eval_yp, IDisposable
+	{
+		private gh_eval_yl<T> valueHolder;
+		private bool isDisposed;
+
+		public void Dispose()
+		{
+			Dispose(false);
+		}
+		private void Dispose(bool disposing)
+		{
+			if (valueHolder.f is IDisposable result)
+			{
+				result.Dispose();
+			}
+			valueHolder = default(gh_eval_yl<T>);
+			isDisposed = true;
+		}
+		public T GetValue()
+		{
+			if (isDisposed)
+			{
+				throw new ObjectDisposedException(typeof(T).FullName);
+			}
+			if (valueHolder.eval_d)
+			{
+				return valueHolder.f;
+			}
+			try
+			{
+				T val;
+				if (TryCreateValue(out val))
+				{
+					IsValueCreated = true;
+					valueHolder = new gh_eval_yl<T>(val);
+					return val;
+				}
+				return default(T);
+			}
+			catch (Exception ex)
+			{
+				CreationException = ex;
+				throw;
+			}
+		}
+		public bool IsValueCreated { get; private set; }
+		public Exception CreationException { get; private set; }
+		protected gh_eval_yr()
+		{
+		}
+		protected abstract bool TryCreateValue(out T value);
+		protected abstract void HandleValue(T value);
+		public virtual void SetValue(T value)
+		{
+			valueHolder = new gh_eval_yl<T>(value);
+		}
+		object gh_eval_yp.a()
+		{
+			return GetValue();
+		}
+		void gh_eval_yp.a(object value)
+		{
+			SetValue((T)value);
+		}
+	}
+}

@@ -1,0 +1,37 @@
+internal class gh_eval_z1 : gh_eval_aaa
+{
+	public gh_eval_z1(string name = null, int? indentLevel = default)
+	: base(name, indentLevel)
+	{
+	}
+
+	public override void eval_fq(int indent, string text)
+	{
+		if (text == null)
+		{
+			return;
+		}
+
+		System.Console.Write(gh_eval_aaa.eval_a(indent) + text);
+	}
+
+	public override void eval_fr(int indent, string format, params object[] args)
+	{
+		System.Console.Write(gh_eval_aaa.eval_a(indent) + string.Format(format, args));
+	}
+
+	public override void eval_fs(int indent, string text)
+	{
+		if (text == null)
+		{
+			return;
+		}
+
+		System.Console.WriteLine(gh_eval_aaa.eval_a(indent) + text);
+	}
+
+	public override void eval_ft(int indent, string format, params object[] args)
+	{
+		System.Console.WriteLine(gh_eval_aaa.eval_a(indent) + string.Format(format, args));
+	}
+}

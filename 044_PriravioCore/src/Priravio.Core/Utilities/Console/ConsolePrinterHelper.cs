@@ -1,0 +1,51 @@
+internal abstract partial class gh_eval_aaa
+{
+	protected static string eval_a(int indent)
+	{
+		return gh_eval_aab.eval_a(indent);
+	}
+
+	public System.IDisposable eval_f5(gh_eval_aae context = null)
+	{
+		indentLevel++;
+
+		return new gh_eval_wa(Unindent);
+	}
+
+	private void Unindent()
+	{
+		indentLevel--;
+	}
+
+	public System.IDisposable eval_f6()
+	{
+		return this.eval_f7(gh_eval_z8.eval_a);
+	}
+
+	public System.IDisposable eval_f7(gh_eval_z7 redirect)
+	{
+		var scope = new RedirectScope();
+		scope.Owner = this;
+
+		if (redirect == null)
+		{
+			throw new System.ArgumentNullException("redirect");
+		}
+
+		scope.Previous = target;
+		target = redirect;
+
+		return new gh_eval_wa(scope.Restore);
+	}
+
+	sealed class RedirectScope
+	{
+		public gh_eval_aaa Owner;
+		public gh_eval_z7 Previous;
+
+		internal void Restore()
+		{
+			Owner.target = Previous;
+		}
+	}
+}

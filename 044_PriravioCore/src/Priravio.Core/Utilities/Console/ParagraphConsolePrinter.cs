@@ -1,0 +1,57 @@
+internal abstract partial class gh_eval_aaa
+{
+	public gh_eval_z9 eval_f8()
+	{
+		var state = new ParagraphState();
+		state.Owner = this;
+
+		if (target != null)
+		{
+			throw new System.InvalidOperationException("Invalid state");
+		}
+
+		state.IndentLevel = indentLevel;
+		var paragraph = new gh_eval_z9(state.IndentLevel, state.OnClosed);
+		target = paragraph;
+		return paragraph;
+	}
+
+	[System.Obsolete]
+	public gh_eval_z9 eval_a(gh_eval_aae context = null)
+	{
+		if (target != null)
+		{
+			throw new System.InvalidOperationException("Invalid state");
+		}
+
+		var paragraph = new gh_eval_z9(indentLevel, OnParagraphClosed);
+		target = paragraph;
+		return paragraph;
+	}
+
+	private void OnParagraphClosed(bool flush, System.Text.StringBuilder buffer)
+	{
+		target = null;
+
+		if (flush)
+		{
+			fw(buffer.ToString());
+		}
+	}
+
+	sealed class ParagraphState
+	{
+		public gh_eval_aaa Owner;
+		public int IndentLevel;
+
+		internal void OnClosed(bool flush, System.Text.StringBuilder buffer)
+		{
+			Owner.target = null;
+
+			if (flush)
+			{
+				Owner.eval_f1(IndentLevel, buffer.ToString());
+			}
+		}
+	}
+}

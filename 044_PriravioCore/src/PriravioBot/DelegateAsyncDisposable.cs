@@ -1,0 +1,15 @@
+using System;
+using System.Threading.Tasks;
+
+internal class DelegateAsyncDisposable : IAsyncDisposable {
+  private readonly Func<Task> _func;
+
+  public DelegateAsyncDisposable(Func<Task> func) {
+    gh_eval_zi.eval_a(func, "func");
+    _func = func;
+  }
+
+  public async ValueTask DisposeAsync() {
+    await _func();
+  }
+}

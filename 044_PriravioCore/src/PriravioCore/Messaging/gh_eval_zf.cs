@@ -1,0 +1,3 @@
+internal interface IMessageHandler {
+    public Task HandleAsync(MessageEnvelope message);
+}

@@ -1,0 +1,4 @@
+internal interface IEventHandler {
+    public Task HandleEventAsync(MessageEnvelope message);
+
+}

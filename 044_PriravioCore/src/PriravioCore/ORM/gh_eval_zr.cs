@@ -1,0 +1,9 @@
+using System.ComponentModel;
+
+internal interface IEnumDescriptor
+{
+    public string Name { get; }
+    public string DisplayName { get; }
+    public string Description { get; }
+    public string ToXmlString();
+}

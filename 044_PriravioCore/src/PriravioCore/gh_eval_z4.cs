@@ -1,0 +1,4 @@
+internal interface ILogContextAccessor
+{
+    public ILogContext Context { get; }
+}

@@ -1,0 +1,8 @@
+internal interface ILogContext : ILogWriter
+{
+    public LogSettings GetSettings();
+
+    public IDisposable CreateScope();
+
+    public IDisposable PushWriter(ILogWriter writer);
+}

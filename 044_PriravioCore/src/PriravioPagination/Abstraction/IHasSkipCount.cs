@@ -1,0 +1,6 @@
+namespace Priravio.Collections.Pagination;
+
+public interface IHasSkipCount
+{
+    public int SkipCount { get; set; }
+}

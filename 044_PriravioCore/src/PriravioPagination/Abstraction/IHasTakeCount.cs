@@ -1,0 +1,6 @@
+namespace Priravio.Collections.Pagination;
+
+public interface IHasTakeCount
+{
+    public int TakeCount { get; set; }
+}

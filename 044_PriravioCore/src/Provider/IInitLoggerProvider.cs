@@ -1,0 +1,8 @@
+using Microsoft.Extensions.Logging;
+
+namespace Priravio.Logging
+{
+    public interface IInitLoggerProvider : ILoggerProvider
+    {
+    }
+}

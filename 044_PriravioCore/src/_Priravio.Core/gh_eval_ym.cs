@@ -1,0 +1,53 @@
+using System;
+
+namespace Priravio.Core
+{
+    #region  class gh_eval_ym<T>
+    internal sealed class gh_eval_ym<T> : gh_eval_yo<T>, gh_eval_yp, IDisposable
+    {
+        private T value;
+        private readonly bool canWrite;
+
+        public void Dispose() => DisposeCore(false);
+
+        private void DisposeCore(bool disposing)
+        {
+            value = default(T);
+            disposed = true;
+        }
+
+        private bool disposed;
+
+        [NonSerialized]
+        private string label;
+
+        public gh_eval_ym(T initialValue, bool writable = true)
+        {
+            value = initialValue;
+            canWrite = writable;
+        }
+
+        public T fc() => value;
+
+        public void fd(T newValue)
+        {
+            if (!canWrite)
+            {
+                throw new System.NotSupportedException();
+            }
+
+            value = newValue;
+        }
+
+        object gh_eval_yp.a() => value;
+
+        void gh_eval_yp.a(object newValue) => value = (T)newValue;
+
+        [System.Runtime.CompilerServices.SpecialName]
+        public bool eval_fe() => true;
+
+        [System.Runtime.CompilerServices.SpecialName]
+        public Exception eval_ff() => null;
+    }
+    #endregion
+}

@@ -1,0 +1,112 @@
+using System;
+
+namespace Priravio.Core
+{
+    #region  class gh_eval_yn<T>
+    internal sealed class gh_eval_yn<T> : gh_eval_yo<T>, gh_eval_yp, IDisposable
+    {
+        public class eval_a
+        {
+            private T value;
+            [System.Runtime.CompilerServices.SpecialName]
+            public T eval_b() => value;
+            [System.Runtime.CompilerServices.SpecialName]
+            public void eval_b(T newValue) => value = newValue;
+
+            [NonSerialized]
+            internal string label;
+        }
+
+        private readonly Func<eval_a, bool> factory;
+        private readonly Action<T> onSet;
+
+        public void Dispose() => DisposeCore(false);
+        private void DisposeCore(bool disposing)
+        {
+            var disposableValue = cached.f as IDisposable;
+            if (disposableValue != null)
+            {
+                disposableValue.Dispose();
+            }
+
+            cached = default(gh_eval_yl<T>);
+            disposed = true;
+        }
+
+        private gh_eval_yl<T> cached;
+        private bool disposed;
+
+        [System.Runtime.CompilerServices.SpecialName]
+        public bool eval_fe() => isCreated;
+
+        private bool isCreated;
+        [System.Runtime.CompilerServices.SpecialName]
+        private void SetCreated(bool created)
+        {
+            isCreated = created;
+        }
+
+        private Exception fault;
+        [System.Runtime.CompilerServices.SpecialName]
+        public Exception eval_ff() => fault;
+        [System.Runtime.CompilerServices.SpecialName]
+        private void SetFault(Exception exception)
+        {
+            fault = exception;
+        }
+
+        [NonSerialized]
+        private string label;
+
+        public gh_eval_yn(Func<eval_a, bool> valueFactory, Action<T> setCallback = null)
+        {
+            factory = valueFactory;
+            onSet = setCallback;
+        }
+
+
+        public T fc()
+        {
+            if (disposed)
+            {
+                throw new ObjectDisposedException(typeof(T).FullName);
+            }
+
+            if (cached.eval_d)
+            {
+                return cached.f;
+            }
+
+            var holder = new eval_a();
+            try
+            {
+                if (factory(holder))
+                {
+                    SetCreated(true);
+                    cached = new gh_eval_yl<T>(holder.eval_b());
+                }
+            }
+            catch (Exception e)
+            {
+                SetFault(e);
+                throw;
+            }
+
+            return holder.eval_b();
+        }
+
+        public void fd(T newValue)
+        {
+            cached = new gh_eval_yl<T>(newValue);
+            if (onSet != null)
+            {
+                onSet(newValue);
+            }
+        }
+
+        object gh_eval_yp.a() => fc();
+
+        void gh_eval_yp.a(object newValue) => fd((T)newValue);
+    }
+    #endregion
+}

@@ -1,0 +1,44 @@
+internal class TypeMetadataRegistry
+{
+    public static readonly System.Type ShortType = gh_eval_xh<short>.a;
+    public static readonly System.Type IntType = gh_eval_xh<int>.a;
+    public static readonly System.Type LongType = gh_eval_xh<long>.a;
+    public static readonly System.Type StringType = gh_eval_xh<string>.a;
+    public static readonly System.Type BoolType = gh_eval_xh<bool>.a;
+    public static readonly System.Type ObjectType = gh_eval_xh<object>.a;
+
+    static TypeMetadataRegistry()
+    {
+        gh_eval_xi.eval_a = new System.Collections.Concurrent.ConcurrentDictionary<System.Type, gh_eval_xg>(new System.Collections.Generic.Dictionary<System.Type, gh_eval_xg>
+        {
+            { gh_eval_xh<int>.a, gh_eval_xh<int>.eval_g },
+            { gh_eval_xh<long>.a, gh_eval_xh<long>.eval_g },
+            { gh_eval_xh<string>.a, gh_eval_xh<string>.eval_g },
+            { gh_eval_xh<bool>.a, gh_eval_xh<bool>.eval_g },
+            { gh_eval_xh<System.DateTime>.a, gh_eval_xh<System.DateTime>.eval_g },
+        });
+    }
+
+    public static gh_eval_xg Get<T>()
+    {
+        return gh_eval_xh<T>.eval_g;
+    }
+
+    public static gh_eval_xg Get(System.Type type)
+    {
+        gh_eval_xg result;
+        
+        if (type == null)
+        {
+            throw new System.ArgumentNullException(nameof(type));
+        }
+        
+        if (gh_eval_xi.eval_a.TryGetValue(type, out result))
+        {
+            return result;
+        }
+        
+        result = (gh_eval_xg)typeof(gh_eval_xh<>).MakeGenericType(type).GetField("Metadata", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
+        return result;
+    }
+}

@@ -1,0 +1,34 @@
+using Microsoft.Extensions.DependencyInjection;
+using System;
+
+internal static class ConfigurationActionServiceCollectionExtensions
+{
+    public static IServiceCollection Configure<T>(this IServiceCollection services, Action<T> configure)
+    {
+        services.GetConfigurationActions<T>().Add(configure);
+        return services;
+    }
+
+    public static T CreateConfigured<T>(this IServiceCollection services) where T : new()
+    {
+        return services.ApplyConfiguration(new T());
+    }
+
+    public static T ApplyConfiguration<T>(this IServiceCollection services, T instance)
+    {
+        services.GetConfigurationActions<T>().Apply(instance);
+        return instance;
+    }
+
+    public static ConfigurationActions<T> GetConfigurationActions<T>(this IServiceCollection services)
+    {
+        var accessor = gh_eval_aay.eval_b<gh_eval_aal<ConfigurationActions<T>>>(services);
+        ConfigurationActions<T> result = accessor == null ? null : accessor.eval_ga();
+        if (result == null)
+        {
+            result = new ConfigurationActions<T>();
+            gh_eval_aaz.eval_a<ConfigurationActions<T>>(services, result);
+        }
+        return result;
+    }
+}

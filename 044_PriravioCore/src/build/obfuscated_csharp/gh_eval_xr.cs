@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+
+internal class MappingSource<TSource>
+{
+    private readonly gh_eval_xo mapper;
+
+    private readonly TSource source;
+
+    public TSource Source
+    {
+        get
+        {
+            return this.source;
+        }
+    }
+
+    public gh_eval_xo Mapper
+    {
+        get
+        {
+            return this.mapper;
+        }
+    }
+
+    public MappingSource(gh_eval_xo mapper, TSource source)
+    {
+        this.mapper = mapper;
+        this.source = source;
+    }
+
+    public TDestination To<TDestination>()
+    {
+        return this.mapper.nw<TSource, TDestination>(this.Source);
+    }
+
+    public List<TDestination> ToList<TDestination>()
+    {
+        return this.mapper.nw<TSource, List<TDestination>>(this.Source);
+    }
+
+    public TDestination[] ToArray<TDestination>()
+    {
+        return this.mapper.nw<TSource, TDestination[]>(this.Source);
+    }
+
+    public TDestination Into<TDestination>(TDestination destination)
+    {
+        return this.mapper.nx<TSource, TDestination>(this.Source, destination);
+    }
+}

@@ -1,0 +1,51 @@
+using eval_b;
+using eval_c;
+using eval_e;
+using System;
+using System.Threading.Tasks;
+using System.Diagnostics;
+
+#nullable disable
+namespace Priravio.Core.Base.Internal.Eval
+{
+  internal class ShellRunner
+  {
+    public static async Task<gh_eval_zt> RunBatchAsync(ScriptBatch batch, TimeSpan timeout = default (TimeSpan))
+    {
+      string workingDirectory = batch.WorkingDirectory;
+      string separator = " >> " + batch.LogFile + ";";
+      return await ShellRunner.RunBashAsync(workingDirectory, string.Join(separator, batch.Commands) + separator, timeout);
+    }
+
+    public static async Task<gh_eval_zt> RunCmdAsync(string workingDirectory, string command, TimeSpan timeout)
+    {
+      return await gh_eval_zv.eval_a(ShellRunner.CreateCmdStartInfo(workingDirectory, command), timeout);
+    }
+
+    public static ProcessStartInfo CreateCmdStartInfo(string workingDirectory, string command)
+    {
+      return gh_eval_zv.eval_a(workingDirectory, "cmd.exe", "/c \"" + command + "\"");
+    }
+
+    public static async Task<gh_eval_zt> RunBashAsync(
+      string workingDirectory,
+      string command,
+      TimeSpan timeout)
+    {
+      ProcessStartInfo startInfo = gh_eval_zv.eval_a(workingDirectory, "bash", "-c \"" + command + "\"");
+      return await gh_eval_zv.eval_a(startInfo, timeout);
+    }
+
+    public static async Task<gh_eval_zt> RunAsync(
+      string workingDirectory,
+      string fileName,
+      string arguments)
+    {
+      ProcessStartInfo startInfo = new ProcessStartInfo(fileName, arguments)
+      {
+        WorkingDirectory = workingDirectory
+      };
+      return await gh_eval_zv.eval_a(startInfo, System.TimeSpan.Zero);
+    }
+  }
+}

@@ -1,0 +1,24 @@
+using System;
+
+internal class gh_eval_aa8
+	: Attribute
+{
+	string[] names;
+
+	public string[] eval_b
+	{
+		get
+		{
+			return this.names;
+		}
+		set
+		{
+			this.names = value;
+		}
+	}
+
+	public gh_eval_aa8(params string[] values)
+	{
+		this.names = values;
+	}
+}

@@ -1,0 +1,3 @@
+internal class gh_eval_aa9
+{
+}

@@ -1,0 +1,6 @@
+namespace Priravio.Core;
+
+internal class MethodMakerConstants
+{
+	public const string Value = "";
+}

@@ -1,0 +1,60 @@
+using System;
+
+namespace Priravio.Scripting.Runtime;
+
+class gh_eval_aac : gh_eval_z7, IDisposable {
+    Action _onDispose;
+    readonly gh_eval_z7[] _targets;
+    public gh_eval_aac( gh_eval_z7[] targets,  Action onDispose) {
+        _onDispose = onDispose;
+        _targets = targets ?? Array.Empty<gh_eval_z7>();
+    }
+    public  void fv(object value) {
+        foreach (var s in _targets)
+            s.fv(value);
+    }
+    public  void fw(string message) {
+        foreach (var s in _targets)
+            s.fw(message);
+    }
+    public  void fx(string format,  params object[] args) {
+        foreach (var s in _targets)
+            s.fx(format, args);
+    }
+    public void eval_fy(object value) {
+        foreach (var s in _targets)
+            s.eval_fy(value);
+    }
+    public void eval_fz(string message) {
+        foreach (var s in _targets)
+            s.eval_fz(message);
+    }
+    public void eval_f0(string format, params object[] args) {
+        foreach (var s in _targets)
+            s.eval_f0(format, args);
+    }
+    public void eval_f1(int code, string message) {
+        foreach (var s in _targets)
+            s.eval_f1(code, message);
+    }
+    public void eval_f2(int code, string format,  params object[] args) {
+        foreach (var s in _targets)
+            s.eval_f2(code, format, args);
+    }
+    public void eval_f3(int code, string message) {
+        foreach (var s in _targets)
+            s.eval_f3(code, message);
+    }
+    public void eval_f4(int code, string format,  params object[] args) {
+        foreach (var s in _targets)
+            s.eval_f4(code, format, args);
+    }
+    public IDisposable eval_f5(gh_eval_aae options = null) {
+        var disposables = new IDisposable[_targets.Length];
+        for (var i = 0; i < _targets.Length; i++)
+            disposables[i] = _targets[i].eval_f5(options);
+        return new gh_eval_vv(disposables);
+    }
+    public  void Dispose()
+        => _onDispose?.Invoke();
+}

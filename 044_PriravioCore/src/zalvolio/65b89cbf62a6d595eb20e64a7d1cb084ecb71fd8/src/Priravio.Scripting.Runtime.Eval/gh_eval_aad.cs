@@ -1,0 +1,18 @@
+using System.Text.Json;
+
+namespace Priravio.Scripting.Runtime;
+
+static class gh_eval_aad {
+    public static string eval_b(this gh_eval_z7 output, object value) {
+        return eval_a(output, value);
+    }
+    public static string eval_a(this gh_eval_z7 output, object value) {
+        string json; {
+            json = eval_a(value);
+            output.eval_fz(json);
+            return json;
+        }
+    }
+    public static string eval_a(object value)
+         => JsonSerializer.Serialize(value, new JsonSerializerOptions { WriteIndented = true });
+}

@@ -1,0 +1,8 @@
+using System;
+internal class WarmupMarker
+{
+	public const string Key = "!warmup";
+
+	[NonSerialized]
+	private string text;
+}

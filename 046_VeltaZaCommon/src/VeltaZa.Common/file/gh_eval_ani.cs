@@ -1,0 +1,7 @@
+static class StringExtensions
+{
+    public static string AsIs(this string value)
+    {
+        return value;
+    }
+}

@@ -1,0 +1,138 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Threading.Tasks;
+using OpenCvSharp;
+using Sdcb.OpenVINO.PaddleOCR;
+using Sdcb.OpenVINO.PaddleOCR.Models;
+
+class gh_eval_am2 : gh_eval_am1, gh_eval_bgt<gh_eval_anb>, IDisposable
+{
+    private readonly int lowLimit = gh_eval_am6.eval_a(1.0);
+    private readonly int highLimit = gh_eval_am6.eval_a(128.0);
+    private Exception initException;
+
+    private PaddleOcrAll ocr;
+
+    private Task initTask;
+    private bool flag;
+
+
+    [NonSerialized]
+    private string tag;
+
+    public gh_eval_am2()
+    {
+    }
+
+    public Task eval_bz(gh_eval_anb options)
+    {
+        var task = Task.Run(async delegate
+        {
+            try
+            {
+                ocr = await CreateOcrAsync(options.eval_b());
+                initException = null;
+            }
+            catch (Exception ex)
+            {
+                initException = ex;
+                throw;
+            }
+        });
+        Volatile.Write(ref initTask, task);
+        return Task.CompletedTask;
+    }
+
+    private async Task<PaddleOcrAll> CreateOcrAsync(string modelSource)
+    {
+        FullOcrModel fullOcrModel = await gh_eval_amv.eval_a(gh_eval_amu.eval_e, modelSource, default(CancellationToken));
+        return new PaddleOcrAll(fullOcrModel)
+        {
+            AllowRotateDetection = true,
+            Enable180Classification = true
+        };
+    }
+
+    public static bool eval_d()
+    {
+        return IsSupportedPlatform();
+    }
+
+    private static bool IsSupportedPlatform()
+    {
+        if (RuntimeInformation.OSArchitecture != Architecture.X64)
+        {
+            return false;
+        }
+        if (!Environment.Is64BitProcess)
+        {
+            return false;
+        }
+        if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+        {
+            return true;
+        }
+        return RuntimeInformation.IsOSPlatform(OSPlatform.Linux);
+    }
+
+    public static bool eval_b()
+    {
+        return System.Runtime.Intrinsics.X86.Avx.IsSupported;
+    }
+
+    public async Task<string> eval_bx(string path, CancellationToken cancellationToken = default(CancellationToken))
+    {
+        using FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read);
+        return await eval_by(stream, cancellationToken);
+    }
+
+    public async Task<string> eval_by(Stream stream, CancellationToken cancellationToken = default(CancellationToken))
+    {
+        await Task.CompletedTask;
+        byte[] bytes = new byte[stream.Length];
+        await stream.ReadExactlyAsync(bytes, 0, (int)stream.Length, cancellationToken);
+        return Recognize(GetOcr(), bytes)?.Text;
+    }
+
+    private PaddleOcrAll GetOcr()
+    {
+        if (initException != null)
+        {
+            throw initException;
+        }
+        if (ocr == null)
+        {
+            throw new InvalidOperationException("OCR not initialized!");
+        }
+        return ocr;
+    }
+
+    private PaddleOcrResult Recognize(FullOcrModel model, ReadOnlySpan<byte> imageData)
+    {
+        using PaddleOcrAll paddleOcrAll = new PaddleOcrAll(model)
+        {
+            AllowRotateDetection = true,
+            Enable180Classification = false
+        };
+        return Recognize(paddleOcrAll, imageData);
+    }
+
+    private static PaddleOcrResult Recognize(PaddleOcrAll engine, ReadOnlySpan<byte> imageData)
+    {
+        using Mat mat = Cv2.ImDecode(imageData, ImreadModes.Color);
+        if (mat.Width == 0 || mat.Height == 0)
+        {
+            return null;
+        }
+        return engine.Run(mat);
+    }
+
+    public void Dispose()
+    {
+        ocr?.Dispose();
+        ocr = null;
+        initException = null;
+    }
+}

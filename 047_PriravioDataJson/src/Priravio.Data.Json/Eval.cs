@@ -1,0 +1,66 @@
+internal static class ObjectCopyExtensions
+{
+    public static T DeepClone<T>(T source)
+    {
+        if ((object)source == null)
+        {
+            return default(T);
+        }
+
+        System.ICloneable cloneable = (object)source as System.ICloneable;
+        if (cloneable != null)
+        {
+            return (T)cloneable.Clone();
+        }
+
+        return eval_am5.eval_a<T>(eval_am5.eval_a((object)source));
+    }
+
+    public static object CloneObject(object source)
+    {
+        if (source == null)
+        {
+            return null;
+        }
+
+        System.ICloneable cloneable = source as System.ICloneable;
+        if (cloneable != null)
+        {
+            return cloneable.Clone();
+        }
+
+        System.Type type = source.GetType();
+        return eval_am5.eval_a(eval_am5.eval_a(source), type);
+    }
+
+    public static object Map(object source)
+    {
+        return eval_ajh.a(source);
+    }
+
+    public static object Map(object source, object target)
+    {
+        return eval_ajh.eval_a(source, target);
+    }
+
+    public static TTarget MapTo<TSource, TTarget>(this TSource source, TTarget target)
+    {
+        return eval_ajh.eval_b<TSource, TTarget>(source, target);
+    }
+
+    public static T Populate<T>(this T source, T target)
+    {
+        return eval_ajh.eval_b<T>(source, target);
+    }
+
+    public static TTarget CopyTo<TSource, TTarget>(this TSource source, TTarget target)
+    {
+        return eval_ajh.eval_a<TSource, TTarget>(source, target);
+    }
+}
+
+internal class VersionConstants
+{
+    internal const string Primary = "6.6.0.0";
+    internal const string Secondary = "3.3.1.0";
+}

@@ -1,0 +1,174 @@
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+internal static class JsonExtensions
+{
+    public static string ToResolverJson(this object value)
+    {
+        if (value == null)
+        {
+            return null;
+        }
+
+        return JsonConvert.SerializeObject(value, JsonExtensions.Settings.IsoDateResolverSettings);
+    }
+
+    public static string ToJson<T>(this T value)
+    {
+        if ((object)value == null)
+        {
+            return null;
+        }
+
+        return JsonConvert.SerializeObject((object)value, JsonExtensions.Settings.DefaultSettings);
+    }
+
+    public static string ToJson<T>(this T value, JsonSerializerSettings settings)
+    {
+        if ((object)value == null)
+        {
+            return null;
+        }
+
+        return JsonConvert.SerializeObject((object)value, settings);
+    }
+
+    public static string ToJson<T>(this T value, Formatting formatting)
+    {
+        if ((object)value == null)
+        {
+            return null;
+        }
+
+        return JsonConvert.SerializeObject((object)value, new JsonSerializerSettings()
+        {
+            Formatting = formatting
+        });
+    }
+
+    public static string ToIndentedJson<T>(this T value)
+    {
+        if ((object)value == null)
+        {
+            return null;
+        }
+
+        return JsonConvert.SerializeObject((object)value, new JsonSerializerSettings()
+        {
+            Formatting = Formatting.Indented
+        });
+    }
+
+    public static string ObjectToJson(this object value)
+    {
+        if (value == null)
+        {
+            return null;
+        }
+
+        return JsonConvert.SerializeObject(value, JsonExtensions.Settings.DefaultSettings);
+    }
+
+    public static string ObjectToJson(this object value, JsonSerializerSettings settings)
+    {
+        if (value == null)
+        {
+            return null;
+        }
+
+        return JsonConvert.SerializeObject(value, settings);
+    }
+
+    public static string Serialize(object value)
+    {
+        if (value == null)
+        {
+            return null;
+        }
+
+        return JsonConvert.SerializeObject(value, JsonExtensions.Settings.DefaultSettings);
+    }
+
+    public static T Deserialize<T>(string json)
+    {
+        if (json == null)
+        {
+            return default(T);
+        }
+
+        return JsonConvert.DeserializeObject<T>(json);
+    }
+
+    public static object Deserialize(string json)
+    {
+        if (json == null)
+        {
+            return null;
+        }
+
+        return JsonConvert.DeserializeObject(json);
+    }
+
+    public static object Deserialize(string json, JsonSerializerSettings settings)
+    {
+        return JsonConvert.DeserializeObject(json, (Type)null, settings);
+    }
+
+    public static object Deserialize(string json, Type type)
+    {
+        return JsonConvert.DeserializeObject(json, type, (JsonSerializerSettings)null);
+    }
+
+    public static class Settings
+    {
+        public static readonly eval_am7 Resolver;
+        public static readonly CamelCasePropertyNamesContractResolver CamelCaseResolver;
+        public static readonly JsonSerializerSettings StandardSettings;
+
+        public static JsonSerializerSettings DefaultSettings { get; set; }
+
+        public static eval_anh ResolverSettings { get; set; }
+
+        public static eval_anh IsoDateResolverSettings { get; set; }
+
+        public static eval_anh CreateDefaultSettings()
+        {
+            return new eval_anh()
+            {
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                ContractResolver = Resolver,
+                Formatting = Formatting.None,
+                DateFormatHandling = DateFormatHandling.IsoDateFormat
+            };
+        }
+
+        static Settings()
+        {
+            Resolver = new eval_am7();
+            CamelCaseResolver = new CamelCasePropertyNamesContractResolver();
+            StandardSettings = new JsonSerializerSettings()
+            {
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                Formatting = Formatting.None,
+                DateFormatHandling = DateFormatHandling.IsoDateFormat,
+                ContractResolver = Resolver,
+                MissingMemberHandling = MissingMemberHandling.Ignore
+            };
+            DefaultSettings = CreateDefaultSettings();
+            ResolverSettings = new eval_anh()
+            {
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                ContractResolver = new eval_am4()
+            }
+            .eval_a((JsonConverter)eval_ani.eval_a.eval_b);
+            IsoDateResolverSettings = new eval_anh()
+            {
+                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                ContractResolver = new eval_am4(),
+                DateFormatHandling = DateFormatHandling.IsoDateFormat
+            }
+            .eval_a((JsonConverter)eval_ani.eval_a.a);
+        }
+    }
+}
