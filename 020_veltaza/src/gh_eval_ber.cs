@@ -13,6 +13,13 @@ internal class ContainerDetector
         return result;
     }
 
+    public static bool GetIsContainerEnv() => IsRunningInContainer();
+
+    public static int? GetPortSetting()
+    {
+        return int.TryParse(System.Environment.GetEnvironmentVariable("PORT"), out var port) ? port : null;
+    }
+
     private static bool HasContainerEnvironmentVariable()
     {
         return System.Environment.GetEnvironmentVariable("DOTNET_RUNNING_IN_CONTAINER") == "true";

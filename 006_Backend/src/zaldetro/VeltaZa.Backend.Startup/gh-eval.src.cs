@@ -50,7 +50,7 @@ internal class StartupOption
 	}
 }
 
-internal class OptionFacade<T>(T value) : IOptions<T> where T : class
+internal class SimpleOptions<T>(T value) : IOptions<T> where T : class
 {
 	private readonly T _value = value;
 

@@ -14,4 +14,5 @@ internal enum PerformanceMode
     BelowNormal = 4,
     Low = 2,
     Lowest = 1,
+    Unset = -1,
 }

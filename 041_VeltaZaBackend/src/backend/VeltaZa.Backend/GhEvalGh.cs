@@ -72,7 +72,7 @@ internal static class CpuLimitHelper
     /// </summary>
     /// <param name="allowedCpuPercentage">CPU 限制级别（百分比）</param>
     /// <param name="logger">日志记录器</param>
-    public static void Configure(float allowedCpuPercentage, ILogger logger = null)
+    public static void SetCpuLimitPercent(float allowedCpuPercentage, ILogger logger = null)
     {
         CurrentPercentage = new float?(allowedCpuPercentage);
         Apply(allowedCpuPercentage, logger);

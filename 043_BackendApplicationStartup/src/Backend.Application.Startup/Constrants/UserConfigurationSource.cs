@@ -14,6 +14,10 @@ namespace VeltaZa.Backend.Application.Startup
     {
         public string Path { get; init; }
 
+        public string FilePath { get => Path; init => Path = value; }
+
+        public bool Optional { get; init; }
+
         public bool ReloadOnChange { get; init; } = true;
 
         public IConfigurationProvider Build(IConfigurationBuilder builder)
@@ -67,6 +71,8 @@ namespace VeltaZa.Backend.Application.Startup
 
         private void LoadAppSetting()
         {
+            if (!_source.Optional && !File.Exists(_source.Path))
+                throw new FileNotFoundException($"The configuration file '{_source.Path}' was not found and is not optional.", _source.Path);
             var fileContent = _source.Path.ReadFileAsString();
             Data = string.IsNullOrWhiteSpace(fileContent)
                 ? new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)

@@ -5,23 +5,26 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace VeltaZa.Backend.Application.Startup
 {
-    internal class WindsorServiceProviderFactory : IServiceProviderFactory<IServiceCollection>
+    internal class WindsorServiceProviderFactory : IServiceProviderFactory<IWindsorContainer>
     {
-        public IServiceCollection CreateBuilder(IServiceCollection services)
-        {
-            return services;
-        }
+        private IServiceCollection _services;
 
-        public IServiceProvider CreateServiceProvider(IServiceCollection services)
+        public IWindsorContainer CreateBuilder(IServiceCollection services)
         {
+            _services = services;
             IWindsorContainer container = services.GetSingletonServiceOrNull<IWindsorContainer>();
             if (container == null)
             {
                 container = new WindsorContainer();
                 services.AddSingleton<IWindsorContainer>(container);
             }
+            return container;
+        }
+
+        public IServiceProvider CreateServiceProvider(IWindsorContainer container)
+        {
             return WindsorRegistrationHelper
-                    .CreateServiceProvider(container, services);
+                    .CreateServiceProvider(container, _services);
         }
     }
 }

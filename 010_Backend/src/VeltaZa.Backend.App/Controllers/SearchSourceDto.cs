@@ -1,0 +1,9 @@
+/// <summary>
+/// A search source: a folder the program indexes.
+/// </summary>
+internal class SearchSourceDto
+{
+    public string Id { get; set; }
+
+    public string Path { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace Priravio.Diagnostics.Trace
+{
+    enum TraceLevel
+    {
+        Debug,
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,5 @@
+namespace VeltaZa.Configuration;
+
+internal class FileSystemConfiguration
+{
+}

@@ -1,0 +1,17 @@
+/// <summary>
+/// CPU 使用限制：允许的百分比与处理器数量
+/// </summary>
+internal readonly struct gh_eval_v0
+{
+    public gh_eval_v0(float percentage, int processorCount)
+    {
+        Percentage = percentage;
+        ProcessorCount = processorCount;
+    }
+
+    public float Percentage { get; }
+
+    public int ProcessorCount { get; }
+
+    public int eval_c() => ProcessorCount;
+}

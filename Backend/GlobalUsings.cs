@@ -1,0 +1,2 @@
+// Build-wide aliases: names that stand for one type in several parts.
+

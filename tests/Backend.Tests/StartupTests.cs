@@ -1,0 +1,68 @@
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.Extensions.Hosting;
+using Priravio.Startup;
+using VeltaZa.Backend.Application.Startup;
+using Xunit;
+
+namespace Backend.Tests;
+
+public class StartupTests
+{
+    internal static string NewProfileDirectory()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "backend-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    internal static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    [Fact]
+    public async Task Host_writes_the_profile_and_listens_on_the_url()
+    {
+        var profile = NewProfileDirectory();
+        var port = FreePort();
+        var args = new[] { $"--ProfileDirectory={profile}", $"--url=http://127.0.0.1:{port}" };
+
+        using var host = ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            Assert.True(File.Exists(Path.Combine(profile, "setting.json")));
+            var nlogConfig = File.ReadAllText(Path.Combine(profile, "NLog.config"));
+            Assert.DoesNotContain("@(ProfileDirectory)", nlogConfig);
+            Assert.Contains(profile, nlogConfig);
+
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            var response = await client.GetAsync("/web-app/index.html");
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        }
+        finally
+        {
+            await host.StopAsync();
+        }
+
+        var setting = File.ReadAllText(Path.Combine(profile, "setting.json"));
+        Assert.Contains($"http://127.0.0.1:{port}", setting);
+
+        // A second start reuses the profile: the setting written on the first start stays as it is.
+        using var again = ProgramRunner.CreateHostBuilder(new[] { $"--ProfileDirectory={profile}", $"--url=http://127.0.0.1:{FreePort()}" }).Build();
+        Assert.Equal(setting, File.ReadAllText(Path.Combine(profile, "setting.json")));
+    }
+
+    [Fact]
+    public async Task An_invalid_cpu_limit_ends_the_start_with_the_code_s_error()
+    {
+        var profile = NewProfileDirectory();
+        var error = await Assert.ThrowsAsync<StartupException>(() => ProgramRunner.Main(new[] { $"--ProfileDirectory={profile}", "--cpu-limit=abc" }));
+        Assert.Contains("Invalid cpu-limit argument: abc", error.Message);
+    }
+}
