@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 #nullable enable
-internal static class ExceptionExtensions
+internal static class eval_ake
 {
     public static TException? FindInner<TException>(Exception exception) where TException : Exception
     {

@@ -310,7 +310,7 @@ internal static class ExceptionExtensions
     if (rtnInfo != null)
       return rtnInfo;
 
-    var business = ExceptionFinder.Find<BusinessException>(ex);
+    var business = ExceptionFinder.FindMatching<BusinessException>(ex);
     if (business == null)
       return null;
 
@@ -368,13 +368,13 @@ internal static class ExceptionExtensions
   /// <param name="create">create</param>
   /// <returns>包装对象</returns>
   /// <exception cref="ArgumentNullException">当 ex 参数为 null 时抛出</exception>
-  public static ExceptionWrapper<T> WithEx<T>(this T ex, bool create = false) where T : Exception
+  public static ExceptionBuilder<T> WithEx<T>(this T ex, bool create = false) where T : Exception
   {
 #pragma warning disable CS0618
     if (ex == null)
 #pragma warning restore CS0618
       throw new ArgumentNullException(nameof(ex));
 
-    return new ExceptionWrapper<T>(ex);
+    return new ExceptionBuilder<T>(ex);
   }
 }

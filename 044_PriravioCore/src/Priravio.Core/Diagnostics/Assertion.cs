@@ -8,7 +8,6 @@ namespace Priravio.Diagnostics;
 public class Assertion
 {
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    [return: DoesNotReturnIf(false)]
     public static bool Is([DoesNotReturnIf(false)] bool condition, string? message = null, [CallerArgumentExpression(nameof(condition))] string? expression = null,
         [CallerMemberName] string? memberName = null, [CallerFilePath] string? sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
     {

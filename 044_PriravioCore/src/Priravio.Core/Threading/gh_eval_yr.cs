@@ -1,4 +1,5 @@
 using System;
+using Priravio.Core;
 
 namespace Priravio
 {

@@ -30,21 +30,21 @@ internal class MappingSource<TSource>
 
     public TDestination To<TDestination>()
     {
-        return this.mapper.nw<TSource, TDestination>(this.Source);
+        return this.mapper.Map<TSource, TDestination>(this.Source);
     }
 
     public List<TDestination> ToList<TDestination>()
     {
-        return this.mapper.nw<TSource, List<TDestination>>(this.Source);
+        return this.mapper.Map<TSource, List<TDestination>>(this.Source);
     }
 
     public TDestination[] ToArray<TDestination>()
     {
-        return this.mapper.nw<TSource, TDestination[]>(this.Source);
+        return this.mapper.Map<TSource, TDestination[]>(this.Source);
     }
 
     public TDestination Into<TDestination>(TDestination destination)
     {
-        return this.mapper.nx<TSource, TDestination>(this.Source, destination);
+        return this.mapper.Map<TSource, TDestination>(this.Source, destination);
     }
 }

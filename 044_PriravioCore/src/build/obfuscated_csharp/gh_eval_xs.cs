@@ -5,11 +5,11 @@ internal static class PaginationMappingExtensions
 {
     public static PaginatedResult<TDestination> MapPage<TSource, TDestination>(this gh_eval_xo mapper, gh_eval_ab8<TSource> page)
     {
-        return new PaginatedResult<TDestination>(page.Pagination, mapper.nw<IList<TSource>, List<TDestination>>(page.Items));
+        return new PaginatedResult<TDestination>(page.Pagination, mapper.Map<IList<TSource>, List<TDestination>>(page.Items));
     }
 
     public static PaginatedResult<TDestination> MapPage<TSource, TDestination>(this gh_eval_ab8<TSource> page, gh_eval_xo mapper)
     {
-        return new PaginatedResult<TDestination>(page.Pagination, mapper.nw<IList<TSource>, List<TDestination>>(page.Items));
+        return new PaginatedResult<TDestination>(page.Pagination, mapper.Map<IList<TSource>, List<TDestination>>(page.Items));
     }
 }

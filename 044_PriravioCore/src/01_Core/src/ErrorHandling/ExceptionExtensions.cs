@@ -5,7 +5,7 @@ namespace Priravio.ErrorHandling;
 /// <summary>
 /// Extension functions to exceptions.
 /// </summary>
-public static class ExceptionExtensions
+internal static class ExceptionExtensions
 {
     private const string ExtraDataKey = "__ExceptionExtraInfo";
 

@@ -5,7 +5,7 @@ using System.Linq;
 /// <summary>
 /// Full outer join extensions for sequences.
 /// </summary>
-internal static class JoinExtensions
+internal static class eval_aj9
 {
     /// <summary>
     /// Full Outer Group Join.

@@ -24,7 +24,7 @@ public interface IPaginatedResult<T> : IPaginatedResult
     new IList<T> Items { get; }
 }
 
-public class PaginatedResult<T> : IList<T>, IPaginatedResult<T>
+public class PaginatedResult<T> : IList<T>, gh_eval_ab8<T>
 {
     private readonly IList<T> _items;
 
@@ -79,6 +79,7 @@ public class PaginatedResult<T> : IList<T>, IPaginatedResult<T>
     public void CopyTo(T[] array, int arrayIndex) => _items.CopyTo(array, arrayIndex);
     public bool Remove(T item) => _items.Remove(item);
     [JsonIgnore] public bool IsReadOnly => _items.IsReadOnly;
+    public int Count => _items.Count;
     public IEnumerator<T> GetEnumerator() => (_items ?? Enumerable.Empty<T>()).GetEnumerator();
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 

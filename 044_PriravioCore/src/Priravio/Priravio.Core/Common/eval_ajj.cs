@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-internal static class TypeNameFormatter {
+internal static class eval_ajj {
     const char DefaultNestedDelimiter = '+';
     static readonly Dictionary<Type, string> BuiltInTypeNames = new Dictionary<Type, string>() {
     { typeof( void ), "void" },

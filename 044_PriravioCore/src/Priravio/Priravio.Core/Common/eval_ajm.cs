@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-internal class TypeMetadataRegistry {
+internal class eval_ajm {
     internal static IDictionary<Type, TypeMetadata> Entries;
 }

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
-using Priravio.Common.Extensions.System;
 
 namespace Priravio.Common.Extensions
 {

@@ -9,7 +9,7 @@ namespace Priravio.ErrorHandling
         public ExceptionBuilder(T exception)
         {
             _Exception = exception;
-            _Info = ExceptionInfoFactory.Create<T>(exception, false);
+            _Info = ExceptionInfoFactory.GetOrCreateExtraInfo<T>(exception, false);
         }
 
         /// <summary>异常的扩展信息</summary>
@@ -103,14 +103,14 @@ namespace Priravio.ErrorHandling
             var inner = _Exception.InnerException;
             while (inner != null)
             {
-                var info = ExceptionInfoFactory.TryCreate(inner, false);
+                var info = ExceptionInfoFactory.GetExtraInfo(inner, false);
                 innerInfos.Add((inner, info, info == null));
                 inner = inner.InnerException;
             }
 
             if (_Info.ExceptionId == null)
             {
-                _Info.ExceptionId = ExceptionIdGenerator.NewId();
+                _Info.ExceptionId = ExceptionIdGenerator.GenerateId();
             }
             return _Exception;
         }

@@ -1,4 +1,4 @@
-internal static class StringExtensions
+internal static class gh_eval_wi
 {
 	public static readonly System.Globalization.CultureInfo Culture = System.Globalization.CultureInfo.InvariantCulture;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Priravio.Common.Events.Models;
-using Priravio.Common.Extensions.System;
 
 namespace Priravio.Common.Extensions
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Priravio.Common.Extensions.System;
 
 namespace Priravio.Common.Random
 {

@@ -2,7 +2,7 @@
 
 namespace Priravio.Collections.Pagination;
 
-public static class IPaginationExtensions
+internal static class IPaginationExtensions
 {
     public static PagingPagination ToPagingPagination(this IPagination source)
     {

@@ -1,0 +1,11 @@
+using System;
+
+namespace Priravio.Ddd.Domain;
+
+/// <summary>
+/// The domain context: creates the ids of new domain objects.
+/// </summary>
+internal interface gh_eval_ami
+{
+	Guid eval_ky();
+}

@@ -1,0 +1,28 @@
+namespace Priravio.Components.ModelBinding;
+
+/// <summary>
+/// Model validation errors, grouped by the key (property name) they belong to.
+/// </summary>
+[Serializable]
+internal class ModelStateDictionary : Dictionary<string, ModelErrorCollection>
+{
+    public void AddModelError(string key, Exception exception)
+    {
+        GetOrAddErrors(key).Add(exception);
+    }
+
+    public void AddModelError(string key, string errorMessage)
+    {
+        GetOrAddErrors(key).Add(errorMessage);
+    }
+
+    private ModelErrorCollection GetOrAddErrors(string key)
+    {
+        if (!TryGetValue(key, out var errors))
+        {
+            errors = new ModelErrorCollection();
+            this[key] = errors;
+        }
+        return errors;
+    }
+}

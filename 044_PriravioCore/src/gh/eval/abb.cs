@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// The context of a request: the service provider of its scope.
+/// </summary>
+internal interface gh_eval_abb
+{
+	IServiceProvider eval_gg();
+}

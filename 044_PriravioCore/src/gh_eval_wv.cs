@@ -1,0 +1,74 @@
+using System;
+using System.Buffers;
+
+/// <summary>
+/// A string builder on a pooled char buffer, for building short strings without extra allocations.
+/// Dispose it to give the buffer back to the pool.
+/// </summary>
+internal struct gh_eval_wv : IDisposable
+{
+    private char[] buffer;
+    private int length;
+
+    public gh_eval_wv(int capacity)
+    {
+        buffer = ArrayPool<char>.Shared.Rent(Math.Max(capacity, 16));
+        length = 0;
+    }
+
+    /// <summary>The number of characters appended so far.</summary>
+    public int eval_i() => length;
+
+    /// <summary>Appends a character.</summary>
+    public void eval_e(char c)
+    {
+        EnsureCapacity(1);
+        buffer[length++] = c;
+    }
+
+    /// <summary>Appends a string.</summary>
+    public void eval_f(string s)
+    {
+        if (string.IsNullOrEmpty(s))
+            return;
+        eval_c(s.AsSpan());
+    }
+
+    /// <summary>Appends a character <paramref name="count"/> times.</summary>
+    public void eval_c(char c, int count)
+    {
+        EnsureCapacity(count);
+        buffer.AsSpan(length, count).Fill(c);
+        length += count;
+    }
+
+    /// <summary>Appends characters.</summary>
+    public void eval_c(ReadOnlySpan<char> value)
+    {
+        EnsureCapacity(value.Length);
+        value.CopyTo(buffer.AsSpan(length));
+        length += value.Length;
+    }
+
+    public override string ToString() => buffer == null ? string.Empty : new string(buffer, 0, length);
+
+    public void Dispose()
+    {
+        var toReturn = buffer;
+        buffer = null;
+        length = 0;
+        if (toReturn != null)
+            ArrayPool<char>.Shared.Return(toReturn);
+    }
+
+    private void EnsureCapacity(int additional)
+    {
+        buffer ??= ArrayPool<char>.Shared.Rent(Math.Max(additional, 16));
+        if (length + additional <= buffer.Length)
+            return;
+        var larger = ArrayPool<char>.Shared.Rent(Math.Max(buffer.Length * 2, length + additional));
+        buffer.AsSpan(0, length).CopyTo(larger);
+        ArrayPool<char>.Shared.Return(buffer);
+        buffer = larger;
+    }
+}
