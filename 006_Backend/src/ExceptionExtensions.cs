@@ -4,7 +4,7 @@ internal class SocketErrorHelper {
     public const string AccessDeniedErrorName = "SocketErrorAccessDenied";
 
     public static bool IsAccessDenied(global::System.Exception exception) {
-        return gh_eval_y0.a(exception, (global::System.Predicate<global::System.Exception>)((global::System.Exception ex) => ex is global::System.Net.Sockets.SocketException socketException && socketException.ErrorCode == AccessDeniedErrorCode));
+        return gh_eval_y0.Has(exception, (global::System.Predicate<global::System.Exception>)((global::System.Exception ex) => ex is global::System.Net.Sockets.SocketException socketException && socketException.ErrorCode == AccessDeniedErrorCode));
     }
 }
 #pragma warning restore 1591

@@ -6,7 +6,8 @@ using Priravio.Logging.NLog;
 namespace VeltaZa.Backend.Application.Startup;
 
 /// <summary>
-///     The logger provider of the start, handed to the modules as <see cref="IInitLoggerProvider" />.
+///     The logger provider of the start, handed to the modules as <see cref="IInitLoggerProvider" />: it logs through NLog
+///     and keeps what the start logged, by category.
 /// </summary>
 internal class InitLoggerProviderWrapper : IInitLoggerProvider
 {
@@ -17,9 +18,21 @@ internal class InitLoggerProviderWrapper : IInitLoggerProvider
         _provider = provider;
     }
 
-    public ILogger CreateLogger(string categoryName) => new NLogLoggerWrapper(_provider.CreateLogger(categoryName));
+    public List<KeyValuePair<string, List<LogEntry>>> Entries { get; } = new();
+
+    public ILogger CreateLogger(string categoryName)
+    {
+        var entries = new List<LogEntry>();
+        lock (Entries)
+        {
+            Entries.Add(new KeyValuePair<string, List<LogEntry>>(categoryName, entries));
+        }
+
+        return new NLogLoggerWrapper(_provider.CreateLogger(categoryName), entries);
+    }
 
     public void Dispose()
     {
+        Entries.Clear();
     }
 }
