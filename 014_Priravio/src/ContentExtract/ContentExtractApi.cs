@@ -1,5 +1,4 @@
 using PuppeteerSharp;
-using VeltaZa.ContentExtract.Extractors.GumboNet;
 using VeltaZa.ContentExtract.IFilter;
 using VeltaZa.ContentExtract.Ocr;
 
@@ -18,7 +17,8 @@ public static class ContentExtractApi
         string? s = null;
         switch (type)
         {
-            case ExtractorTypeConst.Default or "" or ExtractorTypeConst.WindowsIFilter when OperatingSystem.IsWindows():
+            case ExtractorTypeConst.Default or "":
+            case ExtractorTypeConst.WindowsIFilter when OperatingSystem.IsWindows():
                 s = IFilterExtractor.GetContentFromGumbo(file);
                 break;
             case ExtractorTypeConst.Ocr:
