@@ -1,0 +1,8 @@
+// Stand-in for PDFiumSharp.Enums.RenderingFlags (PDFiumSharp package, not served).
+namespace PDFiumSharp.Enums;
+
+[Flags]
+public enum RenderingFlags
+{
+    None = 0
+}
