@@ -72,7 +72,7 @@ sealed class QueryTransformException : Exception
 [DebuggerDisplay("Token = {RawToken}, Message = {Message}, TransformToken = {TransformToken}")]
 class QueryTransformError
 {
-    public QueryTransformError(string message, QueryTransformer.TransformToken transformToken)
+    public QueryTransformError(string message, VeltaZa.QueryLanguage.CodeBuilder.Block transformToken)
     {
         this.Message = message;
         this.TransformToken = transformToken;
@@ -85,7 +85,7 @@ class QueryTransformError
     /// <summary>
     /// Gets the query transform token that this error references
     /// </summary>
-    public QueryTransformer.TransformToken TransformToken { get; init; }
+    public VeltaZa.QueryLanguage.CodeBuilder.Block TransformToken { get; init; }
 
     /// <summary>
     /// Gets the token that this error references

@@ -69,12 +69,12 @@ internal class ParsedQuery : IDisposable
 	{
 		messages = new List<string>();
 		gh_eval_agq obj = new gh_eval_agq();
-		obj.eval_b(true);
+		obj.Value = true;
 		settings = obj;
 		bool e = gh_eval_ac4.eval_s(query);
 		queryText = query;
 		source = new gh_eval_agf(query);
-		AntlrInputStream antlrInputStream = new AntlrInputStream(source.eval_d() ?? source.eval_e());
+		AntlrInputStream antlrInputStream = new AntlrInputStream(source.GetFormattedText() ?? source.GetText());
 		gh_eval_agv queryLexer = new gh_eval_agv(antlrInputStream);
 		CommonTokenStream commonTokenStream = new CommonTokenStream(queryLexer);
 		gh_eval_agx queryParser = new gh_eval_agx(commonTokenStream);
@@ -101,14 +101,14 @@ internal class ParsedQuery : IDisposable
 
 	private gh_eval_agi CreateItem(IToken token)
 	{
-		if (gh_eval_agd.c(token) || !source.eval_a())
+		if (gh_eval_agd.IsEof(token) || !source.HasMappings())
 		{
 			return new gh_eval_agi(token, null);
 		}
 		int startIndex = token.StartIndex;
 		int stopIndex = token.StopIndex;
-		gh_eval_agg range = source.b(in startIndex, in stopIndex);
-		if (range == null || range.a == null)
+		gh_eval_agg range = source.FindMapping(in startIndex, in stopIndex);
+		if (range == null || range.Text == null)
 		{
 			return null;
 		}
@@ -141,11 +141,11 @@ internal class ParsedQuery : IDisposable
 	{
 		get
 		{
-			if (lexerErrors.eval_b())
+			if (lexerErrors.FoundAtLeastOneSyntaxError)
 			{
 				return false;
 			}
-			return !parserErrors.eval_b();
+			return !parserErrors.FoundAtLeastOneSyntaxError;
 		}
 	}
 
@@ -204,7 +204,7 @@ internal class ParsedQuery : IDisposable
 
 	public IEnumerable<gh_eval_agi> GetItemsInTypeRange()
 	{
-		return items.Where((gh_eval_agi item) => item.g >= 23 && item.g <= 25);
+		return items.Where((gh_eval_agi item) => item.Type >= 23 && item.Type <= 25);
 	}
 
 	public gh_eval_agi[] GetItems()

@@ -2,7 +2,6 @@
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 
-using VeltaZa.Generic;
 
 internal static class gh_eval_agc
 {

@@ -1,4 +1,5 @@
 using Antlr4.Runtime;
+using Microsoft.CodeAnalysis;
 using System.Diagnostics;
 using System.Text;
 

@@ -10,24 +10,24 @@ internal class ScriptHelper {
 	public const string ParameterName = "p1";
 
 	public static eval_ara CreateError(eval_arf context, CompilationErrorException exception) {
-		var blocks = context.eval_c().eval_f();
+		var blocks = context.Writer.Blocks;
 		eval_arb[] errors = exception.Diagnostics.Select(diagnostic => new {
 			diagnostic = diagnostic,
 			location = diagnostic.Location
 		}).Select(item => new {
 			item = item,
-			block = blocks.FirstOrDefault(block => block.eval_b().Begin <= item.location.SourceSpan.Start && block.eval_b().End >= item.location.SourceSpan.End)
+			block = blocks.FirstOrDefault(block => block.OutputRange.Begin <= item.location.SourceSpan.Start && block.OutputRange.End >= item.location.SourceSpan.End)
 		}).Select(item => new eval_arb(item.item.diagnostic.GetMessage(), item.block)).ToArray();
-		IEnumerable<string> messages = errors.Select(error => error.eval_f() != null
-			? $"({error.eval_f().eval_e().Begin},{error.eval_f().eval_e().End}) '{error.eval_f().a.Text}' 语法不正确,{error.eval_d()}"
-			: error.eval_d());
+		IEnumerable<string> messages = errors.Select(error => error.TransformToken != null
+			? $"({error.TransformToken.SourceRange.Begin},{error.TransformToken.SourceRange.End}) '{error.TransformToken.Token.Text}' 语法不正确,{error.Message}"
+			: error.Message);
 		return new eval_ara(string.Join(", ", messages), exception, errors);
 	}
 	public static void AppendCode(eval_are builder, IToken token, char code) {
 		AppendCode(builder, token, code.ToString());
 	}
 	public static void AppendCode(eval_are builder, IToken token, string code) {
-		builder.eval_e(token, code);
+		builder.Append(token, code);
 	}
 	public static void AppendContains(eval_are builder, IToken token, string text) {
 		AppendCode(builder, token, Contains(token, text));
@@ -41,7 +41,7 @@ internal class ScriptHelper {
 	public static string StartsWith(IToken token, string text) => StartsWith(text);
 	public static string StartsWith(string text) => CallStringMethod("StartsWith", text);
 	public static string StartsWith(string text, StringComparison comparison) => CallStringMethod("StartsWith", text, comparison);
-	public static string CallStringMethod(string method, string text) => CallStringMethod(method, text, eval_aq3.eval_a(text) ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+	public static string CallStringMethod(string method, string text) => CallStringMethod(method, text, gh_eval_agc.eval_a(in text) ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
 	public static string CallStringMethod(string method, string text, StringComparison comparison) {
 		string str = Escape(text);
 		if (str.Length == 1) {
@@ -50,7 +50,7 @@ internal class ScriptHelper {
 		return $@"{ParameterName}.{method}(""{str}"",System.StringComparison.{comparison})";
 	}
 	public static string Escape(string text) => text.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
-	public static IDisposable BeginScope(eval_are builder, IToken token) => builder.eval_f(token);
+	public static IDisposable BeginScope(eval_are builder, IToken token) => builder.BeginBlock(token);
 }
 
 internal class LabeledValue {

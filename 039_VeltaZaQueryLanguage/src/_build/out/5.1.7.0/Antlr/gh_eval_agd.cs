@@ -16,10 +16,7 @@ using global::System.Runtime.Serialization;
 using async = global::System.Threading.Tasks;
 using threading = global::System.Threading;
 using Microsoft.CodeAnalysis.Scripting;
-using global::Priravio.Core.TPL;
-using global::VeltaZa.QueryLanguage.CSharp;
 using global::System.Collections.Immutable;
-using global::VeltaZa.QueryLanguage.Components;
 using global::System.Reflection;
 
 static class TokenExtensions

@@ -3,7 +3,6 @@ using global::System.Collections.Generic;
 using global::System.Linq;
 using global::System.Text;
 using global::System.Threading.Tasks;
-using global::Priravio.IO;
 using global::VeltaZa.QueryLanguage;
 using global::Antlr4.Runtime;
 using global::System.Collections;
@@ -15,13 +14,10 @@ using global::System.Runtime.Serialization;
 using async = global::System.Threading.Tasks;
 using threading = global::System.Threading;
 using Microsoft.CodeAnalysis.Scripting;
-using global::Priravio.Core.IO;
-using global::VeltaZa.QueryLanguage.CSharp;
 using global::System.Collections.Immutable;
-using global::VeltaZa.QueryLanguage.Components;
 using global::System.Reflection;
 
-class SyntaxErrorFlagListener<TSymbol> : ConsoleErrorListener<TSymbol>
+class gh_eval_age<TSymbol> : ConsoleErrorListener<TSymbol>
 {
     bool _FoundAtLeastOneSyntaxError;
 
