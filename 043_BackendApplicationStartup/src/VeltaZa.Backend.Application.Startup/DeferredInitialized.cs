@@ -15,7 +15,5 @@ internal class DeferredInitialized<T> where T : class
         set => _instance = value;
     }
 
-    public bool IsInitialized => _instance != null;
-
     public DeferredInitialized<T> Create() => this;
 }

@@ -15,6 +15,4 @@ internal class HostInitializationTracker
     }
 
     public Task<BootStartupResult> BootTask => _bootTaskSource.Task;
-
-    public bool IsCompleted => _bootTaskSource.Task.IsCompleted;
 }

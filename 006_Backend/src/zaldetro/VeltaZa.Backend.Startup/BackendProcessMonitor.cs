@@ -10,6 +10,4 @@ internal class BackendProcessMonitor(Process process)
 	public Process Process { get; } = process;
 
 	public bool HasExited => Process.HasExited;
-
-	public Task WaitForExitAsync(CancellationToken cancellationToken = default) => Process.WaitForExitAsync(cancellationToken);
 }
