@@ -4,6 +4,7 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using VeltaZa.WebApp;
 using VeltaZa.WebApp.AsarSharp;
+using Priravio.Globalization;
 
 // ReSharper disable once CheckNamespace
 internal class WebAppConstants
@@ -13,7 +14,7 @@ internal class WebAppConstants
     public const string Index2FileName = "index2.html";
 }
 
-internal class WebAppManager : gh_eval_bgr
+internal class WebAppManager : gh_eval_bgr, IWebAppManager
 {
     private readonly gh_eval_ah9 webAppFileStorage;
     private readonly IWebHostEnvironment webHostEnvironment;
@@ -22,7 +23,7 @@ internal class WebAppManager : gh_eval_bgr
 
     public WebAppManager(
         IWebHostEnvironment webHostEnvironment,
-        gh_eval_aia<WebAppManager> webAppFileStorageProvider,
+        ILocalize<WebAppManager> webAppFileStorageProvider,
         ILogger<WebAppManager> logger,
         IOptions<gh_eval_bc7> startupConfiguration
     )
@@ -93,7 +94,7 @@ internal class WebAppManager : gh_eval_bgr
         var tempIndexPath = Path.Combine(tempFrontendDir, WebAppConstants.IndexFileName);
         if (File.Exists(tempIndexPath))
         {
-            await InjectBackendAppAsync(tempIndexPath, tempIndexPath);
+            await TryPatchAsync(tempIndexPath, tempIndexPath);
         }
 
         if (!Directory.Exists(tempFrontendDir))
@@ -121,7 +122,7 @@ internal class WebAppManager : gh_eval_bgr
         logger.LogInformation("[WebAppManager] successfully init web-app form asar");
     }
 
-    public async Task<bool> InjectBackendAppAsync(string sourceIndexPath, string targetIndexPath)
+    public async Task<bool> TryPatchAsync(string sourceIndexPath, string targetIndexPath)
     {
         var content = await File.ReadAllTextAsync(sourceIndexPath);
         if (content.Contains("global.productDef.backendApp"))

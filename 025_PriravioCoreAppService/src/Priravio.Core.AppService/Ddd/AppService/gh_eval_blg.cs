@@ -4,7 +4,7 @@ using Microsoft.Extensions.Logging;
 using Priravio.ErrorHandling;
 using Priravio.Globalization;
 
-internal abstract class gh_eval_blg : gh_eval_blf, gh_eval_v3, gh_eval_aar {
+internal abstract class ApplicationServiceBase : gh_eval_blf, gh_eval_v3, gh_eval_aar {
    private readonly gh_eval_ah9 localizer;
 
    private readonly IServiceProvider serviceProvider;
@@ -14,9 +14,9 @@ internal abstract class gh_eval_blg : gh_eval_blf, gh_eval_v3, gh_eval_aar {
    [NonSerialized]
    private string cachedValue;
 
-   public gh_eval_blg(IServiceProvider serviceProvider) {
+   public ApplicationServiceBase(IServiceProvider serviceProvider) {
       this.serviceProvider = serviceProvider;
-      localizer = serviceProvider.GetRequiredService<gh_eval_aie>().j2(Culture.eval_a(), GetType());
+      localizer = serviceProvider.GetRequiredService<gh_eval_aie>().CreateLocalizer(Culture.eval_a(), GetType());
       h = serviceProvider.GetRequiredService<gh_eval_xo>();
    }
 
@@ -29,24 +29,24 @@ internal abstract class gh_eval_blg : gh_eval_blf, gh_eval_v3, gh_eval_aar {
    }
 
    protected string d(string key) {
-      return localizer.eval_jy(key);
+      return localizer.GetString(key);
    }
 
    protected string a(string key, params object[] args) {
-      return localizer.eval_jz(key, args);
+      return localizer.GetString(key, args);
    }
 
    protected BusinessException eval_c(string message) {
-      return gh_eval_yx.eval_a(new BusinessException(message));
+      return gh_eval_yx.MarkWarning(new BusinessException(message));
    }
 
    protected BusinessException eval_c(string message, Exception innerException) {
-      return gh_eval_yx.eval_a(new BusinessException(message, innerException));
+      return gh_eval_yx.MarkWarning(new BusinessException(message, innerException));
    }
 
    protected BusinessException eval_c(string code, string message, Exception innerException) {
       string errorCode = code;
 
-      return gh_eval_yx.eval_a(new BusinessException(message, errorCode, null, innerException, LogLevel.Warning));
+      return gh_eval_yx.MarkWarning(new BusinessException(errorCode, message, null, innerException, LogLevel.Warning));
    }
 }

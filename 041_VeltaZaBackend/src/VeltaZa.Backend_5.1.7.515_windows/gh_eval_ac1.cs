@@ -1,0 +1,24 @@
+using System.IO;
+
+/// <summary>
+/// 路径与目录操作
+/// </summary>
+internal static class gh_eval_ac1
+{
+    /// <summary>
+    /// 将目录及其内容复制到目标目录
+    /// </summary>
+    public static void eval_c(string sourceDirectory, string targetDirectory)
+    {
+        Directory.CreateDirectory(targetDirectory);
+        foreach (var file in Directory.GetFiles(sourceDirectory))
+        {
+            File.Copy(file, Path.Combine(targetDirectory, Path.GetFileName(file)), true);
+        }
+
+        foreach (var directory in Directory.GetDirectories(sourceDirectory))
+        {
+            eval_c(directory, Path.Combine(targetDirectory, Path.GetFileName(directory)));
+        }
+    }
+}
