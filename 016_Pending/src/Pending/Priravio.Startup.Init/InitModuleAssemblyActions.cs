@@ -1,12 +1,14 @@
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Mvc.ApplicationParts;
 using Microsoft.Extensions.DependencyInjection;
+using Priravio.Startup;
 using VeltaZa.Backend.Application.Startup;
 
 namespace Priravio.Startup.Init
 {
 	/// <summary>
-	/// Joins the module assemblies loaded at the start (the profile's UserExtensions) to the HTTP application.
+	/// Joins the module assemblies loaded at the start (the profile's UserExtensions) to the HTTP application, and
+	/// initializes the program's modules before the routes.
 	/// </summary>
 	internal static class InitModuleAssemblyActions {
 		public static void PreProcessServices(IServiceCollection services) {
@@ -24,6 +26,8 @@ namespace Priravio.Startup.Init
 				if (Directory.Exists(staticFiles))
 					app.UseStaticFiles(new StaticFileOptions { FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(staticFiles) });
 			}
+
+			app.ApplicationServices.GetService<AppStartup>()?.Initialize(app.ApplicationServices);
 		}
 	}
 }

@@ -1,14 +1,16 @@
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Priravio.Startup.Mvc
 {
     /// <summary>
-    /// The last step of the HTTP pipeline: maps the endpoints of the controllers.
+    /// The last step of the HTTP pipeline: the modules' part of the pipeline, then the endpoints of the controllers.
     /// </summary>
     internal static class StartupPostProcessor
     {
         public static void PostProcess(IApplicationBuilder app)
         {
+            app.ApplicationServices.GetService<AppStartup>()?.ConfigurePipeline(app.ApplicationServices);
             app.UseEndpoints(endpoints => endpoints.MapControllers());
         }
     }

@@ -1,0 +1,16 @@
+namespace Priravio.Modularity;
+
+/// <summary>
+///     Handed to each module once the program's service provider is built.
+/// </summary>
+public class ApplicationInitializationContext
+{
+    public ApplicationInitializationContext(IServiceProvider serviceProvider)
+    {
+        ServiceProvider = serviceProvider;
+    }
+
+    public IServiceProvider ServiceProvider { get; }
+
+    public IServiceProvider eval_vo() => ServiceProvider;
+}
