@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Priravio.Core.Algorithm;
 
 internal class Partitioner
 {
@@ -132,9 +133,9 @@ internal class Partitioner
             TItem item = items[index];
 
             Task<TResult> task = currentTask == null ? bodyFactory(item, index, partitionIndex) :
-                eval_aje.eval_a<TResult, TResult>(
+                eval_aje.ContinueWith<TResult, TResult>(
                     currentTask, () => bodyFactory(item, index, partitionIndex), TaskContinuationOptions.None);
-            eval_aje.a<TResult>(tasks[index], task);
+            eval_aje.Link<TResult>(tasks[index], task);
 
             currentTask = task;
         }

@@ -4,7 +4,7 @@ internal static class ProcessHelper {
     [System.Runtime.InteropServices.DllImport("kernel32.dll", SetLastError = true)]
     private static extern bool GenerateConsoleCtrlEvent(ProcessHelper.ConsoleCtrlEvent ctrlEvent, int processGroupId);
 
-    public static bool SendInterrupt(System.Diagnostics.Process process) {
+    public static bool eval_a(System.Diagnostics.Process process) {
         if (process == null) {
             throw new System.ArgumentNullException("process");
         }
@@ -49,29 +49,29 @@ internal static class ProcessHelper {
         e.Cancel = SuppressCancelKeyPress;
     }
 
-    public static gh_eval_zt Run(string fileName, string[] arguments) {
+    public static gh_eval_zt eval_a(string fileName, string[] arguments) {
         gh_eval_zu runner = new gh_eval_zu(new System.Diagnostics.ProcessStartInfo {
             FileName = fileName
-        }, runOnce: true, passthru: true);
-        gh_eval_abm.eval_a(runner.eval_t().ArgumentList, arguments);
-        return runner.eval_r().GetAwaiter().GetResult();
+        }, redirectOutput: true, redirectError: true);
+        gh_eval_abm.eval_a(runner.StartInfo.ArgumentList, arguments);
+        return runner.RunAsync().GetAwaiter().GetResult();
     }
 
-    public static async System.Threading.Tasks.Task<gh_eval_zt> RunAsync(string fileName, string[] arguments) {
+    public static async System.Threading.Tasks.Task<gh_eval_zt> b(string fileName, string[] arguments) {
         gh_eval_zu runner = new gh_eval_zu(new System.Diagnostics.ProcessStartInfo {
             FileName = fileName
-        }, runOnce: true, passthru: true);
-        gh_eval_abm.eval_a(runner.eval_t().ArgumentList, arguments);
-        return await runner.eval_r();
+        }, redirectOutput: true, redirectError: true);
+        gh_eval_abm.eval_a(runner.StartInfo.ArgumentList, arguments);
+        return await runner.RunAsync();
     }
 
-    public static System.Threading.Tasks.Task<gh_eval_zt> RunAsync(System.Diagnostics.ProcessStartInfo startInfo, System.TimeSpan timeout = default(System.TimeSpan)) {
-        gh_eval_zu runner = new gh_eval_zu(startInfo, runOnce: true, passthru: true);
-        runner.eval_j(timeout);
-        return runner.eval_r();
+    public static System.Threading.Tasks.Task<gh_eval_zt> eval_a(System.Diagnostics.ProcessStartInfo startInfo, System.TimeSpan timeout = default(System.TimeSpan)) {
+        gh_eval_zu runner = new gh_eval_zu(startInfo, redirectOutput: true, redirectError: true);
+        runner.TimeoutInMilliSeconds = timeout;
+        return runner.RunAsync();
     }
 
-    public static System.Diagnostics.ProcessStartInfo CreateStartInfo(string workingDirectory, string fileName, string arguments) {
+    public static System.Diagnostics.ProcessStartInfo eval_a(string workingDirectory, string fileName, string arguments) {
         return new System.Diagnostics.ProcessStartInfo(fileName, arguments) {
             WorkingDirectory = workingDirectory
         };
@@ -151,7 +151,7 @@ internal static class ProcessHelper {
       ref ProcessHelper.ArgumentsScope argumentsScope) {
         if (argumentsScope.Arguments != null && argumentsScope.Arguments.Count > 0) {
             foreach (string argument in argumentsScope.Arguments) {
-                gh_eval_zq.eval_a(ref builder, argument);
+                gh_eval_zq.AppendArgument(ref builder, argument);
             }
 
             return;

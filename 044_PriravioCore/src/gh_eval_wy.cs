@@ -151,6 +151,6 @@ internal static class DisplayAttributeExtensions
         {
             return type.Name;
         }
-        return attribute.eval_a(type);
+        return attribute.GetTypeName(type);
     }
 }

@@ -4,11 +4,11 @@ using System.Reflection;
 
 struct TypeInfoEntry
 {
-    public readonly Type TargetType;
+    public readonly Type a;
     public readonly Type[] GenericArguments;
-    public readonly PropertyInfo[] AllProperties;
+    public readonly PropertyInfo[] eval_c;
     public readonly PropertyInfo[] Properties;
-    public readonly FieldInfo[] Fields;
+    public readonly FieldInfo[] eval_e;
     public readonly TypeCode Code;
     public readonly object DefaultValue;
 
@@ -22,17 +22,17 @@ struct TypeInfoEntry
         object defaultValue
     )
     {
-        TargetType = targetType;
+        a = targetType;
         GenericArguments = genericArguments;
         Properties = properties;
-        AllProperties = allProperties;
-        Fields = fields;
+        eval_c = allProperties;
+        eval_e = fields;
         Code = code;
         DefaultValue = defaultValue;
     }
 
     public object CreateInstance()
     {
-        return Activator.CreateInstance(TargetType);
+        return Activator.CreateInstance(a);
     }
 }

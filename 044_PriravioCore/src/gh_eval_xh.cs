@@ -2,41 +2,41 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 
-class TypeInfoCache<T>
+class gh_eval_xh<T>
 {
-    public static readonly Type TargetType;
+    public static readonly Type a;
     public static readonly Type[] GenericArguments;
     public static readonly PropertyInfo[] AllProperties;
     public static readonly PropertyInfo[] Properties;
     public static readonly FieldInfo[] Fields;
     public static readonly TypeCode Code;
-    public static readonly TypeInfoEntry Info;
+    public static readonly TypeInfoEntry eval_g;
 
     [NonSerialized]
     private string label;
 
-    static TypeInfoCache()
+    static gh_eval_xh()
     {
-        TargetType = typeof(T);
-        GenericArguments = TargetType.GetGenericArguments();
+        a = typeof(T);
+        GenericArguments = a.GetGenericArguments();
 
-        var properties = TargetType.GetProperties();
+        var properties = a.GetProperties();
         if (properties == null)
         {
             properties = new PropertyInfo[0];
         }
         Properties = properties;
 
-        var fields = TargetType.GetFields();
+        var fields = a.GetFields();
         if (fields == null)
         {
             fields = new FieldInfo[0];
         }
         Fields = fields;
-        Code = Type.GetTypeCode(TargetType);
+        Code = Type.GetTypeCode(a);
 
         var allProperties = new List<PropertyInfo>(Properties);
-        var baseType = TargetType.BaseType;
+        var baseType = a.BaseType;
         while (baseType != null)
         {
             var baseProperties = baseType.GetProperties();
@@ -49,8 +49,8 @@ class TypeInfoCache<T>
 
         AllProperties = allProperties.ToArray();
 
-        Info = new TypeInfoEntry(
-            TargetType,
+        eval_g = new TypeInfoEntry(
+            a,
             GenericArguments,
             Properties,
             AllProperties,
@@ -61,7 +61,7 @@ class TypeInfoCache<T>
 
         if (TypeInfoRegistry.Entries != null)
         {
-            TypeInfoRegistry.Entries[TargetType] = Info;
+            TypeInfoRegistry.Entries[a] = eval_g;
         }
     }
 }

@@ -10,26 +10,26 @@ internal static class gh_eval_abj
         if (options == null)
             options = new gh_eval_abk();
 
-        if (gh_eval_ws.eval_h(options.eval_j()))
-            options.eval_i(Directory.GetCurrentDirectory());
+        if (gh_eval_ws.eval_h(options.BasePath))
+            options.BasePath = Directory.GetCurrentDirectory();
 
-        configurationBuilder = new ConfigurationBuilder().SetBasePath(options.eval_j()).AddJsonFile(options.eval_l() + ".json", true, true);
+        configurationBuilder = new ConfigurationBuilder().SetBasePath(options.BasePath).AddJsonFile(options.FileName + ".json", true, true);
 
-        if (!gh_eval_ws.eval_h(options.eval_k()))
-            configurationBuilder = configurationBuilder.AddJsonFile(options.eval_l() + "." + options.eval_k() + ".json", true, true);
+        if (!gh_eval_ws.eval_h(options.EnvironmentName))
+            configurationBuilder = configurationBuilder.AddJsonFile(options.FileName + "." + options.EnvironmentName + ".json", true, true);
 
-        if (options.eval_k() == "Development")
+        if (options.EnvironmentName == "Development")
         {
-            if (options.eval_m() != null)
-                configurationBuilder.AddUserSecrets(options.eval_m());
-            else if (options.eval_n() != null)
-                configurationBuilder.AddUserSecrets(options.eval_n(), true);
+            if (options.UserSecretsId != null)
+                configurationBuilder.AddUserSecrets(options.UserSecretsId);
+            else if (options.Assembly != null)
+                configurationBuilder.AddUserSecrets(options.Assembly, true);
         }
 
-        configurationBuilder = configurationBuilder.AddEnvironmentVariables(options.eval_i());
+        configurationBuilder = configurationBuilder.AddEnvironmentVariables(options.EnvironmentVariablesPrefix);
 
-        if (options.eval_h() != null)
-            configurationBuilder = configurationBuilder.AddCommandLine(options.eval_h());
+        if (options.Arguments != null)
+            configurationBuilder = configurationBuilder.AddCommandLine(options.Arguments);
 
         if (configure != null)
             configure(configurationBuilder);

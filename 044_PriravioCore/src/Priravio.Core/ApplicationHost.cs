@@ -9,13 +9,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
-using Priravio.Abstractions;
-using Priravio.Abstractions.Applications;
-using Priravio.Abstractions.Extensions.Logging;
-using Priravio.Abstractions.Runtime;
 using Priravio.Core.Diagnostics;
-using Priravio.Core.Pipeline;
-using IPathProvider = Priravio.Abstractions.Native.IPathProvider;
 
 namespace Priravio.Core;
 

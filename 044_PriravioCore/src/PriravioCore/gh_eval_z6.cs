@@ -1,8 +1,8 @@
 internal interface ILogContext : ILogWriter
 {
-    public LogSettings GetSettings();
+    public gh_eval_z9 eval_f8();
 
-    public IDisposable CreateScope();
+    public IDisposable eval_f6();
 
-    public IDisposable PushWriter(ILogWriter writer);
+    public IDisposable eval_f7(ILogWriter writer);
 }

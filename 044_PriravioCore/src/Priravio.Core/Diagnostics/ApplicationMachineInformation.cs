@@ -1,5 +1,3 @@
-using Priravio.Build;
-
 namespace Priravio.Core.Diagnostics;
 
 internal struct ApplicationMachineInformation

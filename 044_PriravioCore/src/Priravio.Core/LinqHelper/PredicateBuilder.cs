@@ -1,11 +1,12 @@
 using System.Linq.Expressions;
+using Exceptionless.Core;
 
 namespace Priravio.Core.LinqHelper;
 
-public static class PredicateBuilder
+internal static class PredicateBuilder
 {
-    public static ExpressionQuery<T> Create<T>(Expression<Func<T, bool>> expression = null) { return new ExpressionQuery<T>(expression); }
-    public static ExpressionQuery<T> Create<T>(bool defaultValue) { return new ExpressionQuery<T>(defaultValue); }
+    public static ExpressionStarter<T> Create<T>(Expression<Func<T, bool>> expression = null) { return new ExpressionStarter<T>(expression); }
+    public static ExpressionStarter<T> Create<T>(bool defaultValue) { return new ExpressionStarter<T>(defaultValue); }
 
 
     public static Expression<Func<T, bool>> Or<T>(this Expression<Func<T, bool>> expr1,
@@ -35,7 +36,7 @@ public static class PredicateBuilder
         }
     }
 
-    public static Expression<Func<T, bool>> AppendAndOr<T>(this ExpressionQuery<T> target, Expression<Func<T, bool>> expressionOrRelation, AndOrExpressionRelationEnum andOrRelation= AndOrExpressionRelationEnum.Or)
+    public static Expression<Func<T, bool>> AppendAndOr<T>(this ExpressionStarter<T> target, Expression<Func<T, bool>> expressionOrRelation, AndOrExpressionRelationEnum andOrRelation= AndOrExpressionRelationEnum.Or)
     {
         switch (andOrRelation)
         {

@@ -401,7 +401,7 @@ internal static class ReflectionExtensions
     /// <param name="inherit"></param>
     /// <returns>特性 or Null</returns>
     /// <date>2018-10-16 14:35:40</date>
-    public static TAttribute GetAttribute<TAttribute>(this MemberInfo memberInfo, bool inherit = true) where TAttribute : Attribute
+    public static TAttribute eval_b<TAttribute>(this MemberInfo memberInfo, bool inherit = true) where TAttribute : Attribute
     {
         if (memberInfo == null)
         {

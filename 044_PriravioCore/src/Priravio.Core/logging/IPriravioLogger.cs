@@ -3,10 +3,10 @@ namespace Priravio.Core.logging;
 internal static class PriravioLoggerExtensions
 {
     public static void LogLine(this IHasPriravioLogger logger, string message)
-        => logger.Logger.WriteLine(message);
+        => logger.Logger.eval_fz(message);
 
     public static void Log(this IHasPriravioLogger logger, string message)
-        => logger.Logger.Write(message);
+        => logger.Logger.fw(message);
 }
 
 internal class DefaultLoggerHolder : IHasPriravioLogger

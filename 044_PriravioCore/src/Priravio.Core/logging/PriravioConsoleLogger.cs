@@ -1,25 +1,23 @@
 using System;
 using System.Text;
 using Microsoft.Extensions.Logging;
-using Priravio.Core.constants;
-using Priravio.Core.hooks;
 
 namespace Priravio.Core.logging;
 
 internal class NullPriravioLogger : IIndentedPriravioLogger
 {
     public static readonly NullPriravioLogger Instance = new();
-    public void Write(object? data) { }
-    public void Write(string message) { }
-    public void Write(string message, params object[] data) { }
-    public void WriteLine(object? data) { }
-    public void WriteLine(string message) { }
-    public void WriteLine(string message, params object[] data) { }
-    public void Write(int indent, string? message) { }
-    public void Write(int indent, string? message, params object[] data) { }
-    public void WriteLine(int indent, string? message) { }
-    public void WriteLine(int indent, string message, params object[] data) { }
-    public IDisposable Indent(IPriravioHook? hook = null) => new AnonymousDisposable(() => { });
+    public void fv(object? data) { }
+    public void fw(string message) { }
+    public void fx(string message, params object[] data) { }
+    public void eval_fy(object? data) { }
+    public void eval_fz(string message) { }
+    public void eval_f0(string message, params object[] data) { }
+    public void eval_f1(int indent, string? message) { }
+    public void eval_f2(int indent, string? message, params object[] data) { }
+    public void eval_f3(int indent, string? message) { }
+    public void eval_f4(int indent, string message, params object[] data) { }
+    public IDisposable eval_f5(IPriravioHook? hook = null) => new AnonymousDisposable(() => { });
 }
 
 internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
@@ -29,39 +27,39 @@ internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
     readonly Action<Boolean, StringBuilder> emit;
     Boolean emitted = false;
     
-    public virtual void Write(Object? data)
+    public virtual void fv(Object? data)
     {
         if (data != null)
-            Write(indent, data.ToString());
+            eval_f1(indent, data.ToString());
     }
     
-    public virtual void Write(String message)
+    public virtual void fw(String message)
     {
-        Write(indent, message);
+        eval_f1(indent, message);
     }
     
-    public virtual void Write(String message, params Object[] data)
+    public virtual void fx(String message, params Object[] data)
     {
-        Write(indent, message, data);
+        eval_f2(indent, message, data);
     }
     
-    public virtual void WriteLine(Object? data)
+    public virtual void eval_fy(Object? data)
     {
         if (data != null)
-            WriteLine(indent, data.ToString());
+            eval_f3(indent, data.ToString());
     }
     
-    public virtual void WriteLine(String message)
+    public virtual void eval_fz(String message)
     {
-        WriteLine(indent, message);
+        eval_f3(indent, message);
     }
     
-    public virtual void WriteLine(String message, params Object[] data)
+    public virtual void eval_f0(String message, params Object[] data)
     {
-        WriteLine(indent, message, data);
+        eval_f4(indent, message, data);
     }
 
-    public virtual void Write(Int32 indent, String? message)
+    public virtual void eval_f1(Int32 indent, String? message)
     {
         if (message == null)
             return;
@@ -69,7 +67,7 @@ internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
         buffer.Append(Indentation.Prefix(indent) + message);
     }
     
-    public virtual void Write(Int32 indent, String? message, params Object[] data)
+    public virtual void eval_f2(Int32 indent, String? message, params Object[] data)
     {
         buffer.Append(Indentation.Prefix(indent));
 
@@ -79,7 +77,7 @@ internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
             buffer.Append(message);
     }
     
-    public virtual void WriteLine(Int32 indent, String? message)
+    public virtual void eval_f3(Int32 indent, String? message)
     {
         if (message == null)
             return;
@@ -87,7 +85,7 @@ internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
         buffer.AppendLine(Indentation.Prefix(indent) + message);
     }
     
-    public virtual void WriteLine(Int32 indent, String message, params Object[] data)
+    public virtual void eval_f4(Int32 indent, String message, params Object[] data)
     {
         buffer.Append(Indentation.Prefix(indent));
 
@@ -96,7 +94,7 @@ internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
             : message);
     }
     
-    public IDisposable Indent(IPriravioHook? hook = null)
+    public IDisposable eval_f5(IPriravioHook? hook = null)
     {
         indent++;
         return new DisposableAction(Unindent);

@@ -7,46 +7,46 @@ internal interface ILogWriter
     ///     Writes an information log message.
     /// </summary>
     /// <param name="message">The message to log.</param>
-    public void Info(object message);
+    public void fv(object message);
 
     /// <summary>
     ///     Writes an information log message.
     /// </summary>
     /// <param name="message">The message template to log.</param>
-    public void Info(string message);
+    public void fw(string message);
 
     /// <summary>
     ///     Writes a formatted information log message.
     /// </summary>
     /// <param name="format">The message template/format.</param>
     /// <param name="args">The arguments to format into the message.</param>
-    public void InfoFormat(string format, params object[] args);
+    public void fx(string format, params object[] args);
 
     /// <summary>
     ///     Writes a debug log message.
     /// </summary>
     /// <param name="message">The message to log.</param>
-    public void Debug(object message);
+    public void eval_fy(object message);
 
     /// <summary>
     ///     Writes a debug log message.
     /// </summary>
     /// <param name="message">The message template to log.</param>
-    public void Debug(string message);
+    public void eval_fz(string message);
 
     /// <summary>
     ///     Writes a formatted debug log message.
     /// </summary>
     /// <param name="format">The message template/format.</param>
     /// <param name="args">The arguments to format into the message.</param>
-    public void DebugFormat(string format, params object[] args);
+    public void eval_f0(string format, params object[] args);
 
     /// <summary>
     ///     Writes a debug log message when the specified log level is enabled.
     /// </summary>
     /// <param name="level">The log level to check.</param>
     /// <param name="message">The message to log.</param>
-    public void DebugIf(int level, string message);
+    public void eval_f1(int level, string message);
 
     /// <summary>
     ///     Writes a formatted debug log message when the specified log level is enabled.
@@ -54,14 +54,14 @@ internal interface ILogWriter
     /// <param name="level">The log level to check.</param>
     /// <param name="format">The message template/format.</param>
     /// <param name="args">The arguments to format into the message.</param>
-    public void DebugFormatIf(int level, string format, params object[] args);
+    public void eval_f2(int level, string format, params object[] args);
 
     /// <summary>
     ///     Writes a warning log message when the specified log level is enabled.
     /// </summary>
     /// <param name="level">The log level to check.</param>
     /// <param name="message">The message to log.</param>
-    public void WarnIf(int level, string message);
+    public void eval_f3(int level, string message);
 
     /// <summary>
     ///     Writes a formatted warning log message when the specified log level is enabled.
@@ -69,7 +69,7 @@ internal interface ILogWriter
     /// <param name="level">The log level to check.</param>
     /// <param name="format">The message template/format.</param>
     /// <param name="args">The arguments to format into the message.</param>
-    public void WarnFormatIf(int level, string format, params object[] args);
+    public void eval_f4(int level, string format, params object[] args);
 
     /// <summary>
     ///     Begins a logical logging scope.
@@ -79,5 +79,5 @@ internal interface ILogWriter
     ///     An <see cref="System.IDisposable" /> token that should be disposed to end the scope,
     ///     or <c>null</c> if scope creation is not supported.
     /// </returns>
-    public IDisposable BeginScope(LogScope scopeData = null);
+    public IDisposable eval_f5(gh_eval_aae scopeData = null);
 }

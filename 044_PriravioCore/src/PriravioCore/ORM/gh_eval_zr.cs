@@ -2,8 +2,8 @@ using System.ComponentModel;
 
 internal interface IEnumDescriptor
 {
-    public string Name { get; }
-    public string DisplayName { get; }
-    public string Description { get; }
-    public string ToXmlString();
+    public string FunctionName { get; }
+    public string PatternTemplate { get; }
+    public string StatementTemplate { get; }
+    public string GetAlgorithm();
 }

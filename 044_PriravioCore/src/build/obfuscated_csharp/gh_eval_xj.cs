@@ -9,7 +9,7 @@ internal class TypeMetadataRegistry
 
     static TypeMetadataRegistry()
     {
-        gh_eval_xi.eval_a = new System.Collections.Concurrent.ConcurrentDictionary<System.Type, gh_eval_xg>(new System.Collections.Generic.Dictionary<System.Type, gh_eval_xg>
+        gh_eval_xi.Entries = new System.Collections.Concurrent.ConcurrentDictionary<System.Type, gh_eval_xg>(new System.Collections.Generic.Dictionary<System.Type, gh_eval_xg>
         {
             { gh_eval_xh<int>.a, gh_eval_xh<int>.eval_g },
             { gh_eval_xh<long>.a, gh_eval_xh<long>.eval_g },
@@ -33,7 +33,7 @@ internal class TypeMetadataRegistry
             throw new System.ArgumentNullException(nameof(type));
         }
         
-        if (gh_eval_xi.eval_a.TryGetValue(type, out result))
+        if (gh_eval_xi.Entries.TryGetValue(type, out result))
         {
             return result;
         }

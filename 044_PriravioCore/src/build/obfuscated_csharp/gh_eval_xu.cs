@@ -4,11 +4,11 @@ using System.Collections.Generic;
 
 internal static class AttributeTypeResolver
 {
-    public static IReadOnlyList<Type> GetDeclaredTypes(Type type)
+    public static IReadOnlyList<Type> eval_a(Type type)
     {
         return type.GetCustomAttributes(inherit: true)
             .OfType<gh_eval_xx>()
-            .SelectMany(attr => attr.eval_fb())
+            .SelectMany(attr => attr.GetDependedTypes())
             .Distinct()
             .ToList();
     }

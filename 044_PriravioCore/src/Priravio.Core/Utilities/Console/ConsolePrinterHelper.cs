@@ -2,7 +2,7 @@ internal abstract partial class gh_eval_aaa
 {
 	protected static string eval_a(int indent)
 	{
-		return gh_eval_aab.eval_a(indent);
+		return gh_eval_aab.Prefix(indent);
 	}
 
 	public System.IDisposable eval_f5(gh_eval_aae context = null)
@@ -19,7 +19,7 @@ internal abstract partial class gh_eval_aaa
 
 	public System.IDisposable eval_f6()
 	{
-		return this.eval_f7(gh_eval_z8.eval_a);
+		return this.eval_f7(gh_eval_z8.Instance);
 	}
 
 	public System.IDisposable eval_f7(gh_eval_z7 redirect)

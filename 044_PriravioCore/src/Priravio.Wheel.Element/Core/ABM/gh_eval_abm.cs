@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Priravio.Core;
+using Priravio.Core.Miscellaneous.Buckets;
 
 internal static class SequenceExtensions
 {
@@ -26,7 +28,7 @@ internal static class SequenceExtensions
         return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(source, converter));
     }
 
-    public static bool HasAtMost<T>(this IEnumerable<T> source, int maximum)
+    public static bool eval_a<T>(this IEnumerable<T> source, int maximum)
     {
         int seen = 0;
         using (IEnumerator<T> enumerator = source.GetEnumerator())
@@ -57,7 +59,7 @@ internal static class SequenceExtensions
         }
     }
 
-    public static void CopyRange<T>(IList<T> source, int sourceIndex, IList<T> destination, int destinationIndex, int length)
+    public static void eval_a<T>(IList<T> source, int sourceIndex, IList<T> destination, int destinationIndex, int length)
     {
         int count = source.Count;
         T[] destinationArray = GetUnderlyingArray(destination);
@@ -125,7 +127,7 @@ internal static class SequenceExtensions
         return new ArraySegment<T>(array, offset, count);
     }
 
-    public static async Task<List<T>> CollectAsync<T>(this IAsyncEnumerable<T> source)
+    public static async Task<List<T>> eval_a<T>(this IAsyncEnumerable<T> source)
     {
         List<T> list = new List<T>();
         await foreach (T item in source)
@@ -135,7 +137,7 @@ internal static class SequenceExtensions
         return list;
     }
 
-    public static int FindIndex<T>(this IEnumerable<T> source, Predicate<T> match)
+    public static int eval_a<T>(this IEnumerable<T> source, Predicate<T> match)
     {
         int index = 0;
         using (IEnumerator<T> enumerator = source.GetEnumerator())
@@ -197,7 +199,7 @@ internal static class SequenceExtensions
         }
     }
 
-    public static void AddRange<T>(this IList<T> list, IEnumerable<T> collection)
+    public static void eval_a<T>(this IList<T> list, IEnumerable<T> collection)
     {
         if (list == null)
         {

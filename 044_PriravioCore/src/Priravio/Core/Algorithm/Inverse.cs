@@ -2,10 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using Priravio.Core.Miscellaneous.Buckets;
+using Priravio.Core.Miscellaneous.Buckets.func;
 
 namespace Priravio.Core.Algorithm
 {
-    internal class SelectListSegment<TSource, TResult> : IList<TResult>, ICollection<TResult>, IEnumerable<TResult>, IEnumerable
+    internal class eval_alt<TSource, TResult> : IList<TResult>, ICollection<TResult>, IEnumerable<TResult>, IEnumerable
     {
         private readonly int startIndex;
         private readonly int takeCount;
@@ -15,7 +17,7 @@ namespace Priravio.Core.Algorithm
         {
             return list;
         }
-        public SelectListSegment(IList<TSource> list, Func<TSource, TResult> selector, int startIndex, int takeCount)
+        public eval_alt(IList<TSource> list, Func<TSource, TResult> selector, int startIndex, int takeCount)
         {
             if (takeCount == 0)
             {

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Priravio.Core
 {
-    internal class ArraySegment<T> : IList<T>, IList
+    internal class gh_eval_aby<T> : IList<T>, IList
     {
         private readonly int _offset;
         private readonly int _count;
@@ -13,7 +13,7 @@ namespace Priravio.Core
 
         private readonly IList<T> _bucket;
 
-        public ArraySegment(IList<T> bucket, int startIndex, int count)
+        public gh_eval_aby(IList<T> bucket, int startIndex, int count)
         {
             if (bucket == null) { throw new ArgumentNullException("bucket"); }
             if (startIndex >= bucket.Count)
@@ -31,7 +31,7 @@ namespace Priravio.Core
 
         public IEnumerator<T> GetEnumerator()
         {
-            return new ArraySegmentEnumerator<T>(_bucket, _offset, _count);
+            return new gh_eval_abx<T>(_bucket, _offset, _count);
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -85,7 +85,7 @@ namespace Priravio.Core
         private void CopyToArray(T[] array, int arrayIndex)
         {
             int count = Math.Min(array.Length, _count);
-            Bottleneck.CopyTo(_bucket, _offset, array, arrayIndex, count);
+            Bottleneck.eval_a(_bucket, _offset, array, arrayIndex, count);
         }
 
         public bool Remove(T item)
@@ -142,7 +142,7 @@ namespace Priravio.Core
         {
             if (_offset != 0 || _length != _bucket.Count)
             {
-                return Bottleneck.IndexOf(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(_bucket, _offset), _count), e => { return Equals(e, item); });
+                return Bottleneck.eval_a(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(_bucket, _offset), _count), e => { return Equals(e, item); });
             }
 
             return this._bucket.IndexOf(item);
@@ -152,7 +152,7 @@ namespace Priravio.Core
         {
             if (_offset != 0 || _length != _bucket.Count)
             {
-                return Bottleneck.IndexOf(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(_bucket, _offset), _count), e => { return Equals(e, value); });
+                return Bottleneck.eval_a(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(_bucket, _offset), _count), e => { return Equals(e, value); });
             }
 
             return this._bucket.IndexOf((T)value);

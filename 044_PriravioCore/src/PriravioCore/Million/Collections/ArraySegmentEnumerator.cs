@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Priravio.Core
 {
-    internal class ArraySegmentEnumerator<T> : IEnumerator<T>, IEnumerator
+    internal class gh_eval_abx<T> : IEnumerator<T>, IEnumerator
     {
         private IList<T> _bucket;
         private readonly int _startAt;
@@ -12,7 +12,7 @@ namespace Priravio.Core
         private int _offset;
         private T _current;
 
-        public ArraySegmentEnumerator(IList<T> bucket, int startIndex, int count)
+        public gh_eval_abx(IList<T> bucket, int startIndex, int count)
         {
             this._bucket = bucket;
             _startAt = startIndex;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Bee.Core.Utils;
 
 namespace Priravio.Utilities;
 

@@ -1,4 +1,4 @@
-internal static class gh_eval_wi
+internal static class StringExtensions
 {
 	public static readonly System.Globalization.CultureInfo Culture = System.Globalization.CultureInfo.InvariantCulture;
 
@@ -127,7 +127,7 @@ internal static class gh_eval_wi
 			return value;
 		}
 
-		return new System.String(gh_eval_wh.eval_c(value, maxLength));
+		return new System.String(gh_eval_wh.SliceSpan(value, 0, maxLength));
 	}
 
 	public static System.String PadToLength(this System.String str, System.Int32 length)
@@ -285,10 +285,10 @@ internal static class gh_eval_wi
 		System.Reflection.PropertyInfo[] properties;
 		System.Reflection.FieldInfo[] fields;
 		gh_eval_xg typeInfo = gh_eval_xh<T>.eval_g;
-		if (typeInfo.a == gh_eval_xj.eval_f)
+		if (typeInfo.a == gh_eval_xj.ObjectType)
 		{
 			System.Type type = source.GetType();
-			properties = gh_eval_w5.eval_d(type);
+			properties = gh_eval_w5.GetAllProperties(type);
 			fields = type.GetFields();
 		}
 		else

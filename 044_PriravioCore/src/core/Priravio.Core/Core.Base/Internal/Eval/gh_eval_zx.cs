@@ -1,6 +1,3 @@
-using eval_b;
-using eval_c;
-using eval_e;
 using System;
 using System.Threading.Tasks;
 using System.Diagnostics;

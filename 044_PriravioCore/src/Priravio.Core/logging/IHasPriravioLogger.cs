@@ -1,0 +1,6 @@
+namespace Priravio.Core.logging;
+
+internal interface IHasPriravioLogger
+{
+    IPriravioLogger Logger { get; }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// List helpers.
+/// </summary>
+internal static class gh_eval_ab2
+{
+    /// <summary>The index of the first item of <paramref name="list"/> that matches, or -1.</summary>
+    public static int eval_a<T>(IList<T> list, Predicate<T> match)
+    {
+        ArgumentNullException.ThrowIfNull(list, "list");
+        ArgumentNullException.ThrowIfNull(match, "match");
+        for (int i = 0; i < list.Count; i++)
+        {
+            if (match(list[i]))
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// One registered supertype implementation.
+/// </summary>
+internal interface ISupertypeRegistration
+{
+    System.Type GetImplementationType();
+}

@@ -1,0 +1,36 @@
+using System;
+using Microsoft.Extensions.Logging;
+
+/// <summary>
+/// Creates loggers whose category is a type's display name (as <see cref="Logger{T}"/> names them), optionally with an own category,
+/// and writes debug messages.
+/// </summary>
+static class gh_eval_x7
+{
+    /// <summary>The logger category of <typeparamref name="T"/>: its full name, generic arguments left out, nested types joined by '.'.</summary>
+    public static string eval_a<T>()
+    {
+        return TypeNameFormatter.GetTypeDisplayName(typeof(T), includeGenericParameters: false, nestedTypeDelimiter: '.');
+    }
+
+    public static ILogger eval_a(Type type, ILoggerFactory factory)
+    {
+        return factory.CreateLogger(type);
+    }
+
+    public static ILogger<T> eval_a<T>(ILoggerFactory factory)
+    {
+        return new TypedLogger<T>(factory);
+    }
+
+    public static ILogger<T> eval_a<T>(ILoggerFactory factory, string name)
+    {
+        return new TypedLogger<T>(factory, name);
+    }
+
+    /// <summary>Writes a debug message.</summary>
+    public static void b(ILogger logger, string message, params object[] args)
+    {
+        logger.LogDebug(message, args);
+    }
+}
