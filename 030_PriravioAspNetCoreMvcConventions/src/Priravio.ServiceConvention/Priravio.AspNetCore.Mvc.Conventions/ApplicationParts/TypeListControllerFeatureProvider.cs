@@ -9,6 +9,6 @@ internal class TypeListControllerFeatureProvider(params Type[] controllers) : IA
 {
     public void PopulateFeature(IEnumerable<ApplicationPart> parts, ControllerFeature feature)
     {
-        feature.Controllers.AddRange(controllers.Select(type => type.GetTypeInfo()));
+        feature.Controllers.eval_a(controllers.Select(type => type.GetTypeInfo()));
     }
 }
