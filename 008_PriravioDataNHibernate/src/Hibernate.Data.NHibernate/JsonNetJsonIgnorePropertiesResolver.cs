@@ -16,6 +16,7 @@ using NHibernate.Type;
 using IProxy = NHibernate.Proxy.DynamicProxy.IProxy;
 
 namespace Priravio.Data.NHibernate;
+using ISession = global::NHibernate.ISession;
 
 internal class JsonNetJsonIgnorePropertiesResolver : gh_eval_blb
 {
@@ -34,14 +35,14 @@ internal class JsonNetJsonIgnorePropertiesResolver : gh_eval_blb
 
     public JsonNetJsonIgnorePropertiesResolver()
     {
-        ch.Add(type => IsInfrastructureType(type) ? null : IsProxyType(type) ? type.BaseType : type);
+        TypeMappers.Add(type => IsInfrastructureType(type) ? null : IsProxyType(type) ? type.BaseType : type);
 
-        ci.Add(type => IsProxyType(type) || IsNHibernateAssemblyType(type));
+        TypeExclusions.Add(type => IsProxyType(type) || IsNHibernateAssemblyType(type));
 
-        eval_f(typeof(Assembly), true, "DefinedTypes");
-        eval_f(typeof(Assembly), true, "ExportedTypes");
+        Ignore(typeof(Assembly), true, "DefinedTypes");
+        Ignore(typeof(Assembly), true, "ExportedTypes");
 
-        eval_f(typeof(Exception), true, "Assembly");
+        Ignore(typeof(Exception), true, "Assembly");
     }
 
     #endregion Constructors

@@ -11,9 +11,9 @@ using System.Threading.Tasks;
 /// </summary>
 [AttributeUsage(AttributeTargets.Assembly)]
 [ComVisible(false)]
-public sealed class DotfuscatorAttribute : Attribute
+public sealed class eval_a : Attribute
 {
-	public string A { get => startDate; } string startDate; public bool B { get => mixed; } bool mixed; public int C { get => total; } int total; public DotfuscatorAttribute(string startdate,int total,bool mixed) { startDate = startdate;this.total = total;this.mixed = mixed;}
+	public string A { get => startDate; } string startDate; public bool B { get => mixed; } bool mixed; public int C { get => total; } int total; public eval_a(string startdate,int total,bool mixed) { startDate = startdate;this.total = total;this.mixed = mixed;}
 }
 
 internal class RepositoryException : Exception
@@ -48,25 +48,25 @@ internal class RepositoryOperationException : RepositoryException
 
 internal static class RepositoryExtensions
 {
-	public static async Task LoadCollectionAsync<TEntity, TProperty>(this gh_eval_ack<TEntity> repository, TEntity entity, Expression<Func<TEntity, IEnumerable<TProperty>>> selection) where TEntity : class where TProperty : class
+	public static async Task LoadCollectionAsync<TEntity, TProperty>(this IRepository<TEntity> repository, TEntity entity, Expression<Func<TEntity, IEnumerable<TProperty>>> selection) where TEntity : class where TProperty : class
 	{
-		gh_eval_acm<TEntity> loader = repository as gh_eval_acm<TEntity>;
+		IGraphRepository<TEntity> loader = repository as IGraphRepository<TEntity>;
 		if (loader != null)
 		{
-			await loader.eval_rw<TProperty>(entity, selection);
+			await loader.SaveChildrenAsync<TProperty>(entity, selection);
 		}
 	}
 
-	public static async Task LoadReferenceAsync<TEntity, TProperty>(this gh_eval_ack<TEntity> repository, TEntity entity, Expression<Func<TEntity, TProperty>> selection) where TEntity : class where TProperty : class
+	public static async Task LoadReferenceAsync<TEntity, TProperty>(this IRepository<TEntity> repository, TEntity entity, Expression<Func<TEntity, TProperty>> selection) where TEntity : class where TProperty : class
 	{
-		gh_eval_acm<TEntity> loader = repository as gh_eval_acm<TEntity>;
+		IGraphRepository<TEntity> loader = repository as IGraphRepository<TEntity>;
 		if (loader != null)
 		{
-			await loader.eval_rx<TProperty>(entity, selection);
+			await loader.SaveChildAsync<TProperty>(entity, selection);
 		}
 	}
 
-	public static void AddRange<T>(this gh_eval_ack<T> repository, IEnumerable<T> items) where T : class
+	public static void AddRange<T>(this IRepository<T> repository, IEnumerable<T> items) where T : class
 	{
 		if (items == null)
 		{
@@ -74,11 +74,11 @@ internal static class RepositoryExtensions
 		}
 		foreach (T item in items)
 		{
-			repository.qt(item);
+			repository.Insert(item);
 		}
 	}
 
-	public static void AddRange<T>(this gh_eval_ack<T> repository, IList<T> items) where T : class
+	public static void AddRange<T>(this IRepository<T> repository, IList<T> items) where T : class
 	{
 		List<T> list = items as List<T>;
 		if (list != null)
@@ -92,11 +92,11 @@ internal static class RepositoryExtensions
 		}
 		for (int i = 0; i < items.Count; i++)
 		{
-			repository.qt(items[i]);
+			repository.Insert(items[i]);
 		}
 	}
 
-	public static void AddRange<T>(this gh_eval_ack<T> repository, List<T> items) where T : class
+	public static void AddRange<T>(this IRepository<T> repository, List<T> items) where T : class
 	{
 		if (items == null || items.Count == 0)
 		{
@@ -104,11 +104,11 @@ internal static class RepositoryExtensions
 		}
 		for (int i = 0; i < items.Count; i++)
 		{
-			repository.qt(items[i]);
+			repository.Insert(items[i]);
 		}
 	}
 
-	public static void AddRange<T>(this gh_eval_ack<T> repository, T[] items) where T : class
+	public static void AddRange<T>(this IRepository<T> repository, T[] items) where T : class
 	{
 		if (items == null || items.Length == 0)
 		{
@@ -116,7 +116,7 @@ internal static class RepositoryExtensions
 		}
 		for (int i = 0; i < items.Length; i++)
 		{
-			repository.qt(items[i]);
+			repository.Insert(items[i]);
 		}
 	}
 }

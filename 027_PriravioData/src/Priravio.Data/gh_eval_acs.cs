@@ -56,7 +56,7 @@ internal class WhereExpression : global::System.ICloneable
     /// </summary>
     public global::System.Collections.Generic.IReadOnlyList<object> ParameterValues
     {
-        get { return _parameters.Select(p => p.b).ToList(); }
+        get { return _parameters.Select(p => p.Value).ToList(); }
     }
     /// <summary>
     /// The Parameter Values
@@ -155,25 +155,25 @@ internal class WhereExpression : global::System.ICloneable
             throw new global::System.ArgumentNullException("item");
         }
 
-        if (string.IsNullOrEmpty(item.eval_h()))
+        if (string.IsNullOrEmpty(item.WhereClause))
         {
             throw new global::System.ArgumentException("item.Where");
         }
 
         string temp;
         _filters.Add(item);
-        global::System.Collections.Generic.List<gh_eval_acr> items = item.eval_e();
+        global::System.Collections.Generic.List<gh_eval_acr> items = item.Children;
 
         if (items != null && items.Count != 0)
         {// SubGroup
             var builder = new global::System.Text.StringBuilder(items.Count * 10);
             builder.Append(" (");
-            builder.Append(items[0].eval_h());
+            builder.Append(items[0].WhereClause);
             for (var i = 1; i < items.Count; i++)
             {
                 var child = items[i];
-                builder.Append(child.eval_g().GetValueOrDefault(JunctionType.And).ToString());
-                builder.Append(child.eval_h());
+                builder.Append(child.JunctionType.GetValueOrDefault(JunctionType.And).ToString());
+                builder.Append(child.WhereClause);
             }
 
             builder.Append(") ");
@@ -181,7 +181,7 @@ internal class WhereExpression : global::System.ICloneable
         }
         else
         {
-            temp = item.eval_h();
+            temp = item.WhereClause;
         }
 
         if (_whereClause == null)
@@ -193,9 +193,9 @@ internal class WhereExpression : global::System.ICloneable
             _whereClause = _whereClause + " " + type + " (" + temp + ") ";
         }
 
-        if (item.eval_f() != null && item.eval_f().Count > 0)
+        if (item.Parameters != null && item.Parameters.Count > 0)
         {
-            _parameters.AddRange(item.eval_f());
+            _parameters.AddRange(item.Parameters);
         }
 
         return this;
@@ -214,7 +214,7 @@ internal class WhereExpression : global::System.ICloneable
         for (int i = 0; i < filters._filters.Count; i++)
         {
             var filter = filters._filters[i];
-            Add(filter, filter.eval_g().GetValueOrDefault(JunctionType.And));
+            Add(filter, filter.JunctionType.GetValueOrDefault(JunctionType.And));
         }
 
         return this;

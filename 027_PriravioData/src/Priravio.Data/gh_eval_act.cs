@@ -5,6 +5,6 @@ internal static class WhereItemExtensions
     /// </summary>
     public static bool IsWhereNull(this gh_eval_acr item)
     {
-        return item.eval_h() == null;
+        return item.WhereClause == null;
     }
 }

@@ -18,7 +18,7 @@ namespace Priravio.Data
         static readonly MemberInfo[] proxyMembers = typeof(INHibernateProxy).GetMembers();
         public JsonProxyContractResolver()
         {
-            BaseTypeSelectors.Add(type =>
+            TypeMappings.Add(type =>
             {
                 if (IsSessionType(type))
                 {
@@ -30,7 +30,7 @@ namespace Priravio.Data
                 }
                 return type;
             });
-            IgnoreTypeConditions.Add(type => IsProxyType(type) || IsProxyAssembly(type));
+            TypeExclusions.Add(type => IsProxyType(type) || IsProxyAssembly(type));
             this.IgnoreMember(typeof(Assembly), true, "DefinedTypes");
             this.IgnoreMember(typeof(Assembly), true, "ExportedTypes");
             this.IgnoreMember(typeof(System.Exception), true, "Assembly");
@@ -56,8 +56,8 @@ namespace Priravio.Data
             return typeof(ISession).IsAssignableFrom(type)
                 || typeof(ISessionImplementor).IsAssignableFrom(type)
                 || typeof(ISessionFactory).IsAssignableFrom(type)
-                || typeof(NHibernate.Context.ICurrentSessionContext).IsAssignableFrom(type)
-                || typeof(NHibernate.Type.DateTimeOffsetType).IsAssignableFrom(type)
+                || typeof(global::NHibernate.Context.ICurrentSessionContext).IsAssignableFrom(type)
+                || typeof(global::NHibernate.Type.DateTimeOffsetType).IsAssignableFrom(type)
                 || typeof(Configuration).IsAssignableFrom(type);
         }
 

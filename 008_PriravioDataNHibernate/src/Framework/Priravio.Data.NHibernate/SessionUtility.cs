@@ -11,7 +11,7 @@ using NHibernate.Persister.Entity;
 using Priravio.Diagnostics;
 using Priravio.Enterprise.Data.Contexts;
 using Priravio.Enterprise.Data.Contexts.SessionContext;
-using Priravio.Persistence.Data;
+using Priravio.Data;
 
 namespace Priravio.Enterprise.Data
 {

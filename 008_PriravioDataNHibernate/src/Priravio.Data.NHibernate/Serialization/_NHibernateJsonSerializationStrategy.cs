@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.Text;
 using Newtonsoft.Json.Serialization;
-using Priravio.Core.Serialization;
 
 namespace Priravio.Data.NHibernate.Serialization;
 

@@ -26,9 +26,9 @@ namespace Priravio.Data
         void Flush();
         Task FlushAsync(CancellationToken cancellationToken = default(CancellationToken));
         Task<bool> IsDirtyAsync(CancellationToken cancellationToken = default(CancellationToken));
-        NHibernate.FlushMode FlushMode { get; set; }
-        NHibernate.CacheMode CacheMode { get; set; }
-        NHibernate.ISessionFactory SessionFactory { get; }
+        global::NHibernate.FlushMode FlushMode { get; set; }
+        global::NHibernate.CacheMode CacheMode { get; set; }
+        global::NHibernate.ISessionFactory SessionFactory { get; }
         DbConnection Connection { get; }
         DbConnection Close();
         void Reconnect();
@@ -74,10 +74,10 @@ namespace Priravio.Data
         Task DeleteAsync(string entityName, object entity, CancellationToken cancellationToken = default(CancellationToken));
         int Delete(string query);
         Task<int> DeleteAsync(string query, CancellationToken cancellationToken = default(CancellationToken));
-        int Delete(string query, object value, NHibernate.Type.IType type);
-        Task<int> DeleteAsync(string query, object value, NHibernate.Type.IType type, CancellationToken cancellationToken = default(CancellationToken));
-        int Delete(string query, object[] values, NHibernate.Type.IType[] types);
-        Task<int> DeleteAsync(string query, object[] values, NHibernate.Type.IType[] types, CancellationToken cancellationToken = default(CancellationToken));
+        int Delete(string query, object value, global::NHibernate.Type.IType type);
+        Task<int> DeleteAsync(string query, object value, global::NHibernate.Type.IType type, CancellationToken cancellationToken = default(CancellationToken));
+        int Delete(string query, object[] values, global::NHibernate.Type.IType[] types);
+        Task<int> DeleteAsync(string query, object[] values, global::NHibernate.Type.IType[] types, CancellationToken cancellationToken = default(CancellationToken));
         void Lock(object obj, LockMode lockMode);
         void Lock(string entityName, object obj, LockMode lockMode);
         void Refresh(object obj);

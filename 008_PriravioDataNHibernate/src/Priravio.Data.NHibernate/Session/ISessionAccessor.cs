@@ -4,10 +4,10 @@ namespace Priravio.Data
 {
     internal interface ISessionAccessor
     {
-        NHibernate.ISession Session { get; }
+        global::NHibernate.ISession Session { get; }
 
         gh_eval_bkj Context { get; }
 
-        NHibernate.ISessionFactory SessionFactory { get; }
+        global::NHibernate.ISessionFactory SessionFactory { get; }
     }
 }

@@ -4,6 +4,7 @@ using System;
 
 
 namespace Priravio.Data.NHibernate;
+using ISession = global::NHibernate.ISession;
 
 /// <summary>
 /// NHibernate parallel to <see cref="EntityFramework.EntityFrameworkPersistDataContext" />.

@@ -4,6 +4,7 @@ using System;
 
 
 namespace Priravio.Data.NHibernate;
+using ISession = global::NHibernate.ISession;
 
 /// <summary>Provides access to Priravio services for NHibernate.</summary>
 static class PriravioNHibernateExtensions

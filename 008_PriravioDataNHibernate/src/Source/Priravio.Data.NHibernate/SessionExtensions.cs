@@ -3,6 +3,7 @@ using System;
 
 
 namespace Priravio.Data.NHibernate;
+using ISession = global::NHibernate.ISession;
 
 /// <summary>
 /// Extension methods for <see cref="ISession" />.

@@ -11,6 +11,7 @@ using NHibernate.Cfg;
 using NHibernate.Mapping;
 
 namespace Priravio.Data.NHibernate;
+using ISession = global::NHibernate.ISession;
 
 /// <summary>
 /// 动态NHibernate注册扩展类，提供在运行时注册和配置NHibernate服务的方法
@@ -22,11 +23,12 @@ internal static class NHibernateRegistrationExtensions {
                 var mappingProviders = kernel.ResolveAll<IMappingProvider>();
                 var configurators = kernel.ResolveAll<gh_eval_bk7>();
                 var options = new gh_eval_bkz();
-                options.eval_d(configFile);
-                options.eval_d(configurators);
-                options.eval_d(mappingProviders);
+                options.ConnectionString = configFile;
+                options.Registrations = configurators;
+                options.MappingProviders = mappingProviders;
                 return BuildSessionFactory(options);
-            }).LifestyleSingleton(), gh_eval_blh.eval_a<gh_eval_bku>(Castle.MicroKernel.Registration.Component.For<gh_eval_bku>().Forward<gh_eval_bkj>()), gh_eval_blh.eval_a<gh_eval_bk2>(Castle.MicroKernel.Registration.Component.For<gh_eval_bk2>().Forward<gh_eval_bkk>()), gh_eval_blh.eval_a<ISession>(Castle.MicroKernel.Registration.Component.For<ISession>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bkj>().fc())), gh_eval_blh.eval_a<IStatelessSession>(Castle.MicroKernel.Registration.Component.For<IStatelessSession>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bk2>().eval_d())));
+            }).LifestyleSingleton(), gh_eval_blh.eval_a<IDataContext>(Castle.MicroKernel.Registration.Component.For<IDataContext>().ImplementedBy<DataContext>()),
+                gh_eval_blh.eval_a<gh_eval_bku>(Castle.MicroKernel.Registration.Component.For<gh_eval_bku>().Forward<gh_eval_bkj>()), gh_eval_blh.eval_a<gh_eval_bk2>(Castle.MicroKernel.Registration.Component.For<gh_eval_bk2>().Forward<gh_eval_bkk>()), gh_eval_blh.eval_a<ISession>(Castle.MicroKernel.Registration.Component.For<ISession>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bkj>().GetSession())), gh_eval_blh.eval_a<IStatelessSession>(Castle.MicroKernel.Registration.Component.For<IStatelessSession>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bk2>().CreateOrGetSession())));
             return;
         }
 
@@ -34,18 +36,19 @@ internal static class NHibernateRegistrationExtensions {
             var mappingProviders = provider.GetServices<IMappingProvider>();
             var configurators = provider.GetServices<gh_eval_bk7>();
             var options = new gh_eval_bkz();
-            options.eval_d(configFile);
-            options.eval_d(configurators);
-            options.eval_d(mappingProviders);
+            options.ConnectionString = configFile;
+            options.Registrations = configurators;
+            options.MappingProviders = mappingProviders;
             return BuildSessionFactory(options);
         });
 
+        services.AddScoped<IDataContext, DataContext>();
         services.AddScoped<gh_eval_bku>();
         services.AddScoped<gh_eval_bkj>(provider => provider.GetRequiredService<gh_eval_bku>());
         services.AddScoped<gh_eval_bk2>();
         services.AddScoped<gh_eval_bkk>(provider => provider.GetRequiredService<gh_eval_bk2>());
-        services.AddScoped<ISession>(provider => provider.GetRequiredService<gh_eval_bkj>().fc());
-        services.AddScoped<IStatelessSession>(provider => provider.GetRequiredService<gh_eval_bk2>().fc());
+        services.AddScoped<ISession>(provider => provider.GetRequiredService<gh_eval_bkj>().GetSession());
+        services.AddScoped<IStatelessSession>(provider => provider.GetRequiredService<gh_eval_bk2>().CreateOrGetSession());
     }
 
     public static ISessionFactory BuildSessionFactory(gh_eval_bkz options) {
@@ -91,7 +94,7 @@ internal static class NHibernateRegistrationExtensions {
     public static Configuration CreateConfiguration(gh_eval_bkz options) {
         var a = new Configuration();
         var b = AppDomain.CurrentDomain.BaseDirectory;
-        var @as = options.eval_f() ?? Path.Combine(b, "MainAppBackend.db.config");
+        var @as = options.ConnectionString ?? Path.Combine(b, "MainAppBackend.db.config");
         var c = @as;
         a.Configure(c);
         var d = ConfigureMappings(options, a);
@@ -101,10 +104,10 @@ internal static class NHibernateRegistrationExtensions {
     public static Configuration ConfigureMappings(gh_eval_bkz options, Configuration configuration) {
         configuration.SetProperty("sql_exception_converter", typeof(gh_eval_bkd).AssemblyQualifiedName);
 
-        var b = options.eval_e() is not null;
+        var b = options.Registrations is not null;
         var a = new MappingConfiguration();
         if (b) {
-            foreach (var i in options.eval_e()) {
+            foreach (var i in options.Registrations) {
                 i.eval_b0(configuration, a);
             }
         }

@@ -1,23 +1,23 @@
 using NHibernate;
 
 internal static class RepositorySessionExtensions{
-    public static ISession GetSession<TEntity>(this gh_eval_ack<TEntity> repository) where TEntity : class{
+    public static ISession GetSession<TEntity>(this IRepository<TEntity> repository) where TEntity : class{
         ISession session=default;
         if(repository == null){
             throw new System.ArgumentNullException("repository");
         }
-        session=((gh_eval_bkh) repository).eval_ut();
+        session=((gh_eval_bkh) repository).Session;
         return session;
     }
-    public static ISessionFactory GetSessionFactory<TEntity>(this gh_eval_ack<TEntity> repository) where TEntity : class{
+    public static ISessionFactory GetSessionFactory<TEntity>(this IRepository<TEntity> repository) where TEntity : class{
         ISessionFactory sessionFactory=default;
         if(repository == null){
             throw new System.ArgumentNullException("repository");
         }
-        sessionFactory=((gh_eval_bkh) repository).eval_uv();
+        sessionFactory=((gh_eval_bkh) repository).SessionFactory;
         return sessionFactory;
     }
-    public static TEntity AttachOrUpdate<TEntity>(this gh_eval_ack<TEntity> repository,object id,TEntity entity) where TEntity : class{
+    public static TEntity AttachOrUpdate<TEntity>(this IRepository<TEntity> repository,object id,TEntity entity) where TEntity : class{
         TEntity result=default;
         gh_eval_bkh source;
         ISession session;
@@ -28,19 +28,19 @@ internal static class RepositorySessionExtensions{
             throw new System.ArgumentNullException("id");
         }
         source=(gh_eval_bkh) repository;
-        session=source.eval_ut();
+        session=source.Session;
         if(session.Contains(entity)){
             result=entity;
         }else{
             try{
-                result=repository.qw(id,entity);
+                result=repository.Save(entity);
             }catch(NonUniqueObjectException){
                 // An exception will be thrown if the value of the
                 // Id differs from a value already associated with
                 // the Session-- NHibernate does not allow changes
                 // to Id values.  Therefore, we will return the
                 // currently cached object.
-                result=((gh_eval_aco<TEntity>) repository).rp(id);
+                result=((IReadRepository<TEntity>) repository).Find(id);
             }
         }
         return result;

@@ -13,9 +13,9 @@ namespace Priravio.Data.Internal;
 
 class Session : ISession, IDisposable
 {
-	private readonly NHibernate.ISession target;
+	private readonly global::NHibernate.ISession target;
 
-	public Session(NHibernate.ISession target)
+	public Session(global::NHibernate.ISession target)
 	{
 		this.target = target;
 	}
@@ -348,7 +348,7 @@ class Session : ISession, IDisposable
 	public Task<int> DeleteAsync(
 		string query,
 		object value,
-		NHibernate.Type.IType type,
+		global::NHibernate.Type.IType type,
 		CancellationToken cancellationToken = default
 	)
 	{
@@ -358,7 +358,7 @@ class Session : ISession, IDisposable
 	public Task<int> DeleteAsync(
 		string query,
 		object[] values,
-		NHibernate.Type.IType[] types,
+		global::NHibernate.Type.IType[] types,
 		CancellationToken cancellationToken = default
 	)
 	{
@@ -546,9 +546,9 @@ class Session : ISession, IDisposable
 		target.Reconnect(connection);
 	}
 
-	public void Close()
+	public DbConnection Close()
 	{
-		target.Close();
+		return target.Close();
 	}	    
 
 	public object Save(object obj)
@@ -754,7 +754,7 @@ class Session : ISession, IDisposable
 	}
 
 	/// <inheritdoc cref="ISession.Delete(string,object,IType)"/>
-	public int Delete(string query, object value, NHibernate.Type.IType type)
+	public int Delete(string query, object value, global::NHibernate.Type.IType type)
 	{
 		return target.Delete(query, value, type);
 	}
@@ -762,7 +762,7 @@ class Session : ISession, IDisposable
 	public int Delete(
 		string query,
 		object[] values,
-		NHibernate.Type.IType[] types
+		global::NHibernate.Type.IType[] types
 	)
 	{
 		return target.Delete(query, values, types);

@@ -49,7 +49,7 @@ internal class VectorType : MutableType, IComparer
 
     public override string Name { get; } = "float[]";
 
-    public override Type ReturnedClass { get; } = typeof(float[]);
+    public override System.Type ReturnedClass { get; } = typeof(float[]);
 
     protected internal object ToExternal(float[] value)
     {

@@ -69,5 +69,5 @@ public sealed class CustomPostgreSqlDriver : NpgsqlDriver, IEmbeddedBatcherFacto
         return new BasicResultSetsCommand(session);
     }
 
-    public Type BatcherFactoryClass => typeof(GenericBatchingBatcherFactory);
+    public System.Type BatcherFactoryClass => typeof(GenericBatchingBatcherFactory);
 }

@@ -16,7 +16,7 @@ internal class VectorUserType : IUserType
     public SqlType[] SqlTypes =>
         (new SqlType[] { CreateVectorSql() });
 
-    public Type ReturnedType => typeof(float[]);
+    public System.Type ReturnedType => typeof(float[]);
 
     public bool IsMutable => true;
 

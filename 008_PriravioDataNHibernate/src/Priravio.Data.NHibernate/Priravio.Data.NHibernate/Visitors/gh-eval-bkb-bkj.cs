@@ -11,7 +11,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public object Merge(string alias, object entity)
         {
             ValidateOperation(entity, gh_eval_bka.c);
-            return evaluator.s4(alias, entity);
+            return evaluator.Save(alias, entity);
         }
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public void Update(string alias, object entity, object value)
         {
             ValidateOperation(entity, gh_eval_bka.c);
-            evaluator.s5(alias, entity, value);
+            evaluator.Save(alias, entity, value);
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public void Store(object entity)
         {
             ValidateOperation(entity, gh_eval_bka.eval_b);
-            evaluator.eval_td(entity);
+            evaluator.Persist(entity);
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public void Store(string alias, object entity)
         {
             ValidateOperation(entity, gh_eval_bka.eval_b);
-            evaluator.eval_te(alias, entity);
+            evaluator.Persist(alias, entity);
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public void SaveOrUpdate(object entity)
         {
             ValidateOperation(entity, gh_eval_bka.eval_d);
-            evaluator.s9(entity);
+            evaluator.Update(entity);
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public void SaveOrUpdate(object entity, object value)
         {
             ValidateOperation(entity, gh_eval_bka.eval_d);
-            evaluator.ta(entity, value);
+            evaluator.Update(entity, value);
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public void Delete(object entity)
         {
             ValidateOperation(entity, gh_eval_bka.eval_e);
-            evaluator.tf(entity);
+            evaluator.Delete(entity);
         }
 
         /// <summary>
@@ -84,6 +84,6 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <param name="entity">The entity instance.</param>
         /// <returns>True if the entity is persistent, otherwise false.</returns>
         public bool IsPersistent(object entity) => 
-            evaluator.eval_s0(entity);
+            evaluator.Contains(entity);
     }
 }

@@ -13,7 +13,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public void Evict(object entity)
         {
             operations.Remove(entity);
-            evaluator.s1(entity);
+            evaluator.Evict(entity);
         }
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public Task EvictAsync(object entity)
         {
             operations.Remove(entity);
-            return evaluator.eval_r2(entity, default(CancellationToken));
+            return evaluator.EvictAsync(entity, default(CancellationToken));
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace Priravio.Data.NHibernate.Visitors
         {
             queryCount = 0;
             operations.Clear();
-            evaluator.sv();
+            evaluator.Clear();
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace Priravio.Data.NHibernate.Visitors
         {
             queryCount = 0;
             operations.Clear();
-            return evaluator.eval_r0(default(CancellationToken));
+            return evaluator.FlushAsync(default(CancellationToken));
         }
     }
 }

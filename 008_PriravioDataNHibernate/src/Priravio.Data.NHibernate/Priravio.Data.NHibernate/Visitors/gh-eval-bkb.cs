@@ -49,12 +49,12 @@ namespace Priravio.Data.NHibernate.Visitors
                 !(existing is null) &&
                 (existing.Operation == gh_eval_bka.eval_b || existing.Operation == gh_eval_bka.c))
             {
-                var id = evaluator.eval_ue().GetContextEntityIdentifier(entity);
+                var id = evaluator.GetSessionImplementation().GetContextEntityIdentifier(entity);
                 if (entity == existing.Entity)
                     throw new InvalidOperationException($"[EntityConflict.DuplicateOperation]  {entity.GetType().FullName}#{id} already have an {existing.Operation} operation in session");
 
-                var existingId = evaluator.eval_ue().GetContextEntityIdentifier(existing.Entity);
-                if (!evaluator.eval_s0(existing.Entity))
+                var existingId = evaluator.GetSessionImplementation().GetContextEntityIdentifier(existing.Entity);
+                if (!evaluator.Contains(existing.Entity))
                     throw new InvalidOperationException($"[EntityConflict.SessionSyncError] {entity.GetType().FullName}#{id} already have an {existing.Operation} operation with id '{existingId}'");
 
                 throw new InvalidOperationException($"[EntityConflict] {entity.GetType().FullName}#{id} already have an {existing.Operation} operation in session with id '{existingId}'");
@@ -81,7 +81,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public object Merge(object entity)
         {
             ValidateOperation(entity, gh_eval_bka.c);
-            return evaluator.s2(entity);
+            return evaluator.Save(entity);
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public void Update(object entity, object value)
         {
             ValidateOperation(entity, gh_eval_bka.c);
-            evaluator.s3(entity, value);
+            evaluator.Save(entity, value);
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace Priravio.Data.NHibernate.Visitors
         public IQueryable<T> Query<T>()
         {
             queryCount++;
-            return evaluator.uf<T>();
+            return evaluator.Query<T>();
         }
     }
 }

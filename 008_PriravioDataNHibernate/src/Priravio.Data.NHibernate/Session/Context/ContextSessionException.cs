@@ -5,7 +5,7 @@ using System;
 namespace Priravio.Data
 {
     [Serializable]
-    internal class ContextSessionException : NHibernate.HibernateException
+    internal class ContextSessionException : global::NHibernate.HibernateException
     {
         public ContextSessionException()
         {

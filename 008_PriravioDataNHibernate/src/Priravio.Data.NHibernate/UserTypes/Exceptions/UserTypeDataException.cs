@@ -5,7 +5,7 @@ using System;
 namespace Priravio.Data
 {
     [Serializable]
-    internal class UserTypeDataException : NHibernate.HibernateException
+    internal class UserTypeDataException : global::NHibernate.HibernateException
     {
         public UserTypeDataException()
         {
@@ -16,6 +16,11 @@ namespace Priravio.Data
         }
 
         public UserTypeDataException(String message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+        public UserTypeDataException(String columnName, String value, String message, Exception innerException)
+            : base($"{message} (column {columnName}, value {value})", innerException)
         {
         }
     }

@@ -13,12 +13,13 @@ using NHibernate.Type;
 using Priravio.Collections.Pagination;
 
 namespace Priravio.Data.NHibernate;
+using ISession = global::NHibernate.ISession;
 
 /// <summary>
 /// 提供基于 <typeparamref name="T0"/> 类型的 DAO 的操作的类型
 /// </summary>
 /// <typeparam name="T0"> 要操作的数据类型 </typeparam>
-internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, gh_eval_acj, gh_eval_acn, gh_eval_aco<T0> where T0 : class
+internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IRepository<T0>, gh_eval_acj, gh_eval_acn, IReadRepository<T0> where T0 : class
 {
     /// <summary>
     ///     所操作的类型
@@ -257,7 +258,7 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
     /// <summary>
     /// 提供 <see cref="T:NHibernate.ISession" /> 实例的接口
     /// </summary>
-    public global::NHibernate.ISession eval_ut() => aj.fc() ??
+    public global::NHibernate.ISession eval_ut() => aj.GetSession() ??
             throw new System.InvalidOperationException($"[{GetType().FullName}] Could not get value from {typeof(gh_eval_bkj).FullName}");
 
     /// <summary>
@@ -572,7 +573,7 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
         global::NHibernate.ISession session = eval_ut();
 
         foreach(T0 item in entities)
-            _ = session.Save(an, item);
+            session.Save(an, item);
     }
 
     /// <summary>
@@ -585,7 +586,7 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
         global::NHibernate.ISession session = eval_ut();
 
         foreach(T0 item in entities)
-            _ = await session.SaveAsync(item);
+            await session.SaveAsync(item);
     }
 
     /// <summary>
@@ -776,18 +777,18 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
 
         if(idStr is null) throw new System.ArgumentNullException(nameof(idStr));
 
-        if(al.ReturnedClass == gh_eval_xh<string>.a)
+        if(al.ReturnedClass == TypeInfoCache<string>.TargetType)
         {
             id = idStr;
         }
-        else if(!gh_eval_v6.eval_b(al.ReturnedClass, idStr, ref id))
+        else if(!TryConvertId(al.ReturnedClass, idStr, ref id))
         {
             throw new System.ArgumentException(
                 $"Can not convert idStr '{idStr}' to {al.ReturnedClass.FullName}");
         }
 
         return eval_ut().Delete(
-            gh_eval_wi.eval_a("from {0} where {1} = ? ", new[] { an, am }),
+            string.Format("from {0} where {1} = ? ", an, am),
             id, al);
     }
 
@@ -801,7 +802,7 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
     ///     受影响的条数
     /// </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
-    public int eval_ry(object id) => eval_ut().Delete(gh_eval_wi.eval_a("from {0} where {1} = ? ", new[] { an, am }), id, al);
+    public int eval_ry(object id) => eval_ut().Delete(string.Format("from {0} where {1} = ? ", an, am), id, al);
 
     /// <summary>
     ///     移除指定标识的实体
@@ -825,7 +826,7 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
         {
             ISession session = eval_ut();
 
-            string databaseSqlL = gh_eval_wi.eval_a("from {0} where {1} = ? ", new[] { an, am });
+            string databaseSqlL = string.Format("from {0} where {1} = ? ", an, am);
 
             int affectedCount = 0;
 
@@ -965,7 +966,7 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
     /// <returns>
     /// 受影响的条数。
     /// </returns>
-    int gh_eval_ack<T0>.qs(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_f(expression);
+    int IRepository<T0>.Delete(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_f(expression);
 
     /// <summary>
     /// 获取HQL分项查询的结果
@@ -982,7 +983,7 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
     {
         global::NHibernate.IQuery query = eval_ut().CreateQuery(hql);
 
-        gh_eval_bks.b(query, firstResult, maxResults);
+        gh_eval_bks.Range(query, firstResult, maxResults);
 
         return query.List<T0>();
     }
@@ -996,7 +997,7 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
     public virtual System.Collections.Generic.IList<T0> a(int firstResult, int maxResults)
     {
         global::NHibernate.IQuery query = eval_ut().CreateQuery(_fromHql);
-        gh_eval_bks.b(query, firstResult, maxResults);
+        gh_eval_bks.Range(query, firstResult, maxResults);
 
         return query.List<T0>();
     }
@@ -1026,8 +1027,8 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
     {
         if(expression is null) throw new System.ArgumentNullException(nameof(expression));
 
-        int pageIndex = gh_eval_acb.eval_a(pagination);
-        int pageSize = gh_eval_acb.eval_b(pagination);
+        int pageIndex = new PagingPagination(pagination).PageNumber;
+        int pageSize = new PagingPagination(pagination).PageSize;
 
         System.Linq.IQueryable<T0> query = eval_ut().Query<T0>().Where(expression);
 
@@ -1068,8 +1069,8 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
     /// <exception cref="T:NHibernate.HibernateException" />
     private Priravio.Collections.Pagination.PaginatedResult<T0> QueryPaginated(string hql, Priravio.Collections.Pagination.IPagination pagination)
     {
-        int pageIndex = gh_eval_acb.eval_a(pagination);
-        int pageSize = gh_eval_acb.eval_b(pagination);
+        int pageIndex = new PagingPagination(pagination).PageNumber;
+        int pageSize = new PagingPagination(pagination).PageSize;
 
         if(pageIndex < 1) pageIndex = 1;
 
@@ -1148,7 +1149,7 @@ internal class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, gh_eval_ack<T0>, 
     /// </summary>
     static gh_eval_bkt()
     {
-        gh_eval_bkt<T0>.s_entityType = gh_eval_xh<T0>.a;
+        gh_eval_bkt<T0>.s_entityType = TypeInfoCache<T0>.TargetType;
         gh_eval_bkt<T0>.s_properties = gh_eval_bkt<T0>.GetAccessibleProperties(gh_eval_bkt<T0>.s_entityType);
         gh_eval_bkt<T0>.s_orderByRegex =
             new System.Text.RegularExpressions.Regex("ORDER\\s+BY",

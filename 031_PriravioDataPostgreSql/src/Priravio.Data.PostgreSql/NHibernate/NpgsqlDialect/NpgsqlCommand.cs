@@ -19,8 +19,8 @@ internal class NpgsqlCommand : global::Npgsql.NpgsqlCommand
         get => base.DbConnection;
         set
         {
-            if (value is NpgsqlConnection connection)
-                base.DbConnection = NpgsqlConnection.UnwrapConnection(connection);
+            if (value is Priravio.Data.PostgreSql.pgsql_impl.VectorDbConnection connection)
+                base.DbConnection = Priravio.Data.PostgreSql.pgsql_impl.VectorDbConnection.GetInnerConnection(connection);
             else
                 base.DbConnection = value;
         }

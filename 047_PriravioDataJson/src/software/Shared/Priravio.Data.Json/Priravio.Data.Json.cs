@@ -11,7 +11,7 @@ using Newtonsoft.Json.Serialization;
 
 [System.AttributeUsageAttribute(System.AttributeTargets.Assembly)]
 [System.Runtime.InteropServices.ComVisible(false)]
-public sealed class DotfuscatorAttribute : System.Attribute
+public sealed class Priravio_Data_Json : System.Attribute
 {
     string text;
 
@@ -19,7 +19,7 @@ public sealed class DotfuscatorAttribute : System.Attribute
 
     int number;
 
-    public DotfuscatorAttribute(string a, int c, bool b)
+    public Priravio_Data_Json(string a, int c, bool b)
     {
         this.text = a;
         this.number = c;
@@ -136,7 +136,7 @@ internal sealed class JsonCollectionUserType<T> : IUserType where T : ICollectio
             json = "[" + ((text[text.Length - 1] == ',') ? text.Substring(0, text.Length - 2) : text) + "]";
         }
 
-        return eval_am5.eval_a<T>(json);
+        return eval_am5.Deserialize<T>(json);
     }
 
     public void NullSafeSet(DbCommand cmd, object value, int index, ISessionImplementor session)
@@ -147,7 +147,7 @@ internal sealed class JsonCollectionUserType<T> : IUserType where T : ICollectio
             return;
         }
 
-        string text = eval_am5.eval_a(value);
+        string text = eval_am5.Serialize(value);
         if (text == null || text.Length == 0)
         {
             return;

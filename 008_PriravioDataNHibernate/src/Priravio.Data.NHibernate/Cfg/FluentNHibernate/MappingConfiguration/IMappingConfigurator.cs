@@ -15,6 +15,6 @@ namespace Priravio.Data
         /// </summary>
         /// <param name="nhibernateConfiguration">The NHibernate configuration</param>
         /// <param name="mappingConfiguration">The Fluent mapping configuration</param>
-        void ConfigureMapping(NHibernate.Cfg.Configuration nhibernateConfiguration, FluentNHibernate.Cfg.MappingConfiguration mappingConfiguration);
+        void ConfigureMapping(global::NHibernate.Cfg.Configuration nhibernateConfiguration, FluentNHibernate.Cfg.MappingConfiguration mappingConfiguration);
     }
 }

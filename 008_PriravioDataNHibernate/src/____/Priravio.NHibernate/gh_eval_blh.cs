@@ -1,0 +1,16 @@
+using Castle.MicroKernel.Registration;
+
+/// <summary>
+/// Defaults for Windsor registrations of the framework.
+/// </summary>
+internal static class gh_eval_blh
+{
+    /// <summary>
+    /// Gives the registration the lifestyle of the Microsoft DI scope: one instance per scope (request, job), released
+    /// with the scope.
+    /// </summary>
+    public static ComponentRegistration<T> eval_a<T>(ComponentRegistration<T> registration) where T : class
+    {
+        return registration.LifestyleMsScoped();
+    }
+}

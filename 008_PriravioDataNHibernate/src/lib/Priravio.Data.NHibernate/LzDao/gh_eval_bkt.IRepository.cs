@@ -1,0 +1,224 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+using NHibernate;
+using NHibernate.Linq;
+
+namespace Priravio.Data.NHibernate;
+using ISession = global::NHibernate.ISession;
+
+/// <summary>
+/// <see cref="IRepository{T}"/>、<see cref="IReadRepository{T}"/> 与 <see cref="ISessionAccessor"/> 的实现：
+/// 交给本类型中已有的 DAO 操作，没有对应操作的直接在当前会话上完成
+/// </summary>
+internal partial class gh_eval_bkt<T0>
+{
+    #region ISessionAccessor
+
+    /// <summary>当前作用域的 NHibernate 会话</summary>
+    public ISession Session => eval_ut();
+
+    /// <summary>提供会话的接口</summary>
+    public gh_eval_bkj Context => eval_uu();
+
+    /// <summary>会话工厂</summary>
+    public ISessionFactory SessionFactory => eval_uv();
+
+    #endregion ISessionAccessor
+
+    #region IRepository
+
+    /// <summary>所操作的实体类型</summary>
+    public System.Type EntityType => eval_qo();
+
+    /// <summary>将数据库返回的标量值转换为整数（空值为 0）</summary>
+    public int GetInt(object scalarObject) =>
+        scalarObject is null || scalarObject is System.DBNull ? 0 : System.Convert.ToInt32(scalarObject, System.Globalization.CultureInfo.InvariantCulture);
+
+    /// <summary>依次执行 HQL 更新/删除语句，返回受影响的总行数</summary>
+    public int Execute(IEnumerable items)
+    {
+        if(items is null) return 0;
+
+        ISession session = eval_ut();
+        int affected = 0;
+
+        foreach(object item in items)
+        {
+            if(item is string hql && hql.Length > 0)
+                affected += session.CreateQuery(hql).ExecuteUpdate();
+        }
+
+        return affected;
+    }
+
+    /// <summary>丢弃缓存的会话包装器，下次使用时按当前会话重新创建；返回被丢弃的数量</summary>
+    public int Reset()
+    {
+        int count = _sessionWrapper is null ? 0 : 1;
+        _sessionWrapper = null;
+        return count;
+    }
+
+    #endregion IRepository
+
+    #region IReadRepository<T0>
+
+    public bool Exists(object scalarKeyValue) => rn(scalarKeyValue);
+
+    public int Count(Expression<System.Func<T0, bool>> whereClause) => rm(whereClause);
+
+    public bool Exists(Expression<System.Func<T0, bool>> whereClause) => ro(whereClause);
+
+    public T0 FirstOrDefault(Expression<System.Func<T0, bool>> whereClause) => eval_ut().Query<T0>().Where(whereClause).FirstOrDefault();
+
+    public Task<T0> FirstOrDefaultAsync(Expression<System.Func<T0, bool>> whereClause) => eval_ut().Query<T0>().Where(whereClause).FirstOrDefaultAsync();
+
+    public Task<T0> GetAsync(object key) => eval_ra(key);
+
+    public Task<T0> SingleOrDefaultAsync(Expression<System.Func<T0, bool>> whereClause) => eval_q9(whereClause);
+
+    public Task<T0> FindAsync(object key) => eval_ra(key);
+
+    public T0 Find(object key) => a(key);
+
+    public Task<List<T0>> ReadAllAsync(Expression<System.Func<T0, bool>> whereClause) => eval_rr(whereClause);
+
+    public Task<IList<T0>> ReadAllAsync(IEnumerable scalarKeyValues) => eval_rq(scalarKeyValues);
+
+    public Task<IList<T0>> ReadAllAsync() => eval_a0();
+
+    public IQueryable<T0> All() => eval_rs();
+
+    public IQueryable<T0> Query() => ru();
+
+    public IQueryable<T0> Where(Expression<System.Func<T0, bool>> whereClause) => rv(whereClause);
+
+    #endregion IReadRepository<T0>
+
+    #region IRepository<T0>
+
+    /// <summary>将 <paramref name="item"/> 的属性值写入 <paramref name="original"/> 并保存</summary>
+    public void Update(T0 item, T0 original)
+    {
+        qp(item, original);
+        eval_q3(original);
+    }
+
+    public void DeleteRange(IEnumerable<T0> items) => qq(items);
+
+    public void Delete(T0 item) => qr(item);
+
+    /// <summary>将游离的实例重新关联到当前会话（不更新）</summary>
+    public void Attach(T0 item) => eval_ut().Lock(an, item, LockMode.None);
+
+    /// <summary>删除该类型的全部实体</summary>
+    public void DeleteAll() => eval_ut().Delete(_fromHql);
+
+    public T0 DeleteByKey(object key)
+    {
+        T0 entity = a(key);
+        if(entity is not null)
+            qr(entity);
+        return entity;
+    }
+
+    public T0 UpdateByKey(object key, T0 values)
+    {
+        T0 entity = a(key);
+        if(entity is not null)
+            qp(values, entity);
+        return entity;
+    }
+
+    public T0 Save(T0 item)
+    {
+        eval_q3(item);
+        return item;
+    }
+
+    public T0 Refresh(T0 item) => eval_qx(item);
+
+    public object Insert(T0 item) => q2(item);
+
+    public void SetKey(T0 item, object key) => eval_q0(item, key);
+
+    public void InsertRange(IEnumerable<T0> items) => q1(items);
+
+    /// <summary>保存或更新，返回实例的标识</summary>
+    public object Upsert(T0 item)
+    {
+        eval_q3(item);
+        return eval_qz(item);
+    }
+
+    public void Update(T0 item) => q5(item);
+
+    public void UpdateRange(IEnumerable<T0> items) => q4(items);
+
+    /// <summary>让当前会话跟踪该实例：游离的实例重新关联并在刷新时更新</summary>
+    public void Track(T0 item)
+    {
+        ISession session = eval_ut();
+        if(!session.Contains(item))
+            session.Update(an, item);
+    }
+
+    public Task DeleteAllAsync() => eval_ut().DeleteAsync(_fromHql);
+
+    public async Task<T0> DeleteByKeyAsync(object key)
+    {
+        T0 entity = await eval_ra(key);
+        if(entity is not null)
+            await eval_rj(entity);
+        return entity;
+    }
+
+    public async Task<T0> UpdateByKeyAsync(object key, T0 values)
+    {
+        T0 entity = await eval_ra(key);
+        if(entity is not null)
+            qp(values, entity);
+        return entity;
+    }
+
+    /// <summary>标记删除：在会话刷新时删除</summary>
+    public void MarkDeleted(T0 item) => qr(item);
+
+    public Task DeleteRangeAsync(IEnumerable<T0> items) => eval_rk(items);
+
+    public Task<object> InsertAsync(T0 item) => eval_rf(item);
+
+    public Task InsertRangeAsync(IEnumerable<T0> items) => eval_re(items);
+
+    public Task UpdateAsync(T0 item) => eval_rh(item);
+
+    public Task DeleteAsync(T0 item) => eval_rj(item);
+
+    public Task SaveAsync(T0 item) => eval_ri(item);
+
+    public Task UpdateRangeAsync(IEnumerable<T0> items) => eval_rg(items);
+
+    #endregion IRepository<T0>
+
+    /// <summary>把文本形式的标识转换为标识列的类型（用于按文本标识删除）</summary>
+    private static bool TryConvertId(System.Type idType, string text, ref object id)
+    {
+        System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(idType);
+        if(!converter.CanConvertFrom(typeof(string)))
+            return false;
+
+        try
+        {
+            id = converter.ConvertFromInvariantString(text);
+            return id is not null;
+        }
+        catch(System.Exception ex) when(ex is System.FormatException || ex is System.NotSupportedException || ex is System.ArgumentException)
+        {
+            return false;
+        }
+    }
+}
