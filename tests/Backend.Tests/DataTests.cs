@@ -165,10 +165,12 @@ public class DataTests
         services.AddSingleton<IWindsorContainer>(container);
         services.AddLogging();
         services.AddSingleton<IDataAccessConfigurationContributor, SettingsDataAccessContributor>();
+        services.AddTransient<ISettingsRepository, SettingsRepository>();
         services.AddNHibernate(configFile);
         var provider = WindsorRegistrationHelper.CreateServiceProvider(container, services);
 
         var factory = provider.GetRequiredService<ISessionFactory>();
+        Assert.IsType<SettingsRepository>(provider.GetRequiredService<ISettingsRepository>());
         Assert.Equal("tz_SettingItem", ((NHibernate.Persister.Entity.AbstractEntityPersister)factory.GetClassMetadata(typeof(SettingItemEntity))).TableName.Trim('"'));
 
         ISession first;

@@ -27,7 +27,8 @@ internal static class NHibernateRegistrationExtensions {
                 options.Registrations = configurators;
                 options.MappingProviders = mappingProviders;
                 return BuildSessionFactory(options);
-            }).LifestyleSingleton(), gh_eval_blh.eval_a<IDataContext>(Castle.MicroKernel.Registration.Component.For<IDataContext>().ImplementedBy<DataContext>()),
+            }).LifestyleSingleton(), Castle.MicroKernel.Registration.Component.For<DataAccessBehavior>().LifestyleSingleton(),
+                gh_eval_blh.eval_a<IDataContext>(Castle.MicroKernel.Registration.Component.For<IDataContext>().ImplementedBy<DataContext>()),
                 gh_eval_blh.eval_a<gh_eval_bku>(Castle.MicroKernel.Registration.Component.For<gh_eval_bku>().Forward<gh_eval_bkj>()), gh_eval_blh.eval_a<gh_eval_bk2>(Castle.MicroKernel.Registration.Component.For<gh_eval_bk2>().Forward<gh_eval_bkk>()), gh_eval_blh.eval_a<ISession>(Castle.MicroKernel.Registration.Component.For<ISession>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bkj>().GetSession())), gh_eval_blh.eval_a<IStatelessSession>(Castle.MicroKernel.Registration.Component.For<IStatelessSession>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bk2>().CreateOrGetSession())));
             return;
         }
@@ -42,6 +43,7 @@ internal static class NHibernateRegistrationExtensions {
             return BuildSessionFactory(options);
         });
 
+        services.AddSingleton<DataAccessBehavior>();
         services.AddScoped<IDataContext, DataContext>();
         services.AddScoped<gh_eval_bku>();
         services.AddScoped<gh_eval_bkj>(provider => provider.GetRequiredService<gh_eval_bku>());
