@@ -777,7 +777,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IReposito
 
         if(idStr is null) throw new System.ArgumentNullException(nameof(idStr));
 
-        if(al.ReturnedClass == TypeInfoCache<string>.TargetType)
+        if(al.ReturnedClass == gh_eval_xh<string>.a)
         {
             id = idStr;
         }
@@ -1149,7 +1149,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IReposito
     /// </summary>
     static gh_eval_bkt()
     {
-        gh_eval_bkt<T0>.s_entityType = TypeInfoCache<T0>.TargetType;
+        gh_eval_bkt<T0>.s_entityType = gh_eval_xh<T0>.a;
         gh_eval_bkt<T0>.s_properties = gh_eval_bkt<T0>.GetAccessibleProperties(gh_eval_bkt<T0>.s_entityType);
         gh_eval_bkt<T0>.s_orderByRegex =
             new System.Text.RegularExpressions.Regex("ORDER\\s+BY",
