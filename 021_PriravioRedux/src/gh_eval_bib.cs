@@ -3,9 +3,9 @@ using System.Threading.Tasks;
 
 #pragma warning disable CS1591
 
-internal class ReducerBuilder<TState> where TState : class, new()
+internal class gh_eval_bib<TState> where TState : class, new()
 {
-    public ReducerBuilder()
+    public gh_eval_bib()
     {
     }
 

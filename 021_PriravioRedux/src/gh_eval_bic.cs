@@ -1,12 +1,12 @@
-internal struct IndexedValue<T>
+internal struct gh_eval_bic<T>
 {
-    public readonly T Value;
+    public readonly T a;
 
-    public readonly int Index;
+    public readonly int eval_b;
 
-    public IndexedValue(T value, int index)
+    public gh_eval_bic(T value, int index)
     {
-        this.Value = value;
-        this.Index = index;
+        this.a = value;
+        this.eval_b = index;
     }
 }

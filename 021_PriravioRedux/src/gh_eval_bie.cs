@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal abstract class ReducerGroup<TState> : gh_eval_bhs<TState> where TState : class, new()
 {
-    public abstract IEnumerable<gh_eval_bhj<TState>> GetHandlers();
+    public abstract IEnumerable<gh_eval_bhj<TState>> eval_dp();
 
     #pragma warning disable CS1591
     public static gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, gh_eval_bhn, TState> reducer) where TAction : class

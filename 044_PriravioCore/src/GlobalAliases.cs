@@ -13,4 +13,5 @@ global using ExceptionFinder = Priravio.Internal.ExceptionUtil;
 global using ExceptionInfoFactory = global::ExceptionExtensions;
 global using gh_eval_yx = global::ExceptionExtensions;
 global using gh_eval_y0 = Priravio.Internal.ExceptionUtil;
+global using gh_eval_wa = global::DelegateDisposable;
 global using ExceptionIdGenerator = Priravio.StringUtils.IdGenerator;

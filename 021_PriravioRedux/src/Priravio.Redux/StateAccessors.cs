@@ -11,7 +11,7 @@ internal interface IStateView<T>
 
 	int Revision { get; }
 
-	StateSnapshot<T> CreateSnapshot();
+	gh_eval_bil<T> CreateSnapshot();
 }
 
 internal interface IMessageSubscriber : IDisposable
@@ -35,19 +35,19 @@ internal interface IStateAccessor<T> : IMessageSubscriber, IStateView<T> where T
 
 	void AddFeature( IStoreFeature<T> feature );
 
-	void AddReducers( IEnumerable<IReducer<T>> reducers );
+	void AddReducers( IEnumerable<gh_eval_bhj<T>> reducers );
 
-	void AddEffects( IEnumerable<IEffect<T>> effects );
+	void AddEffects( IEnumerable<gh_eval_bgz<T>> effects );
 
-	void AddMiddlewares( IEnumerable<IMiddleware<T>> middlewares );
+	void AddMiddlewares( IEnumerable<gh_eval_bhl<T>> middlewares );
 
 	string Name { get; }
 
 	event EventHandler<T> StateChanged;
 
-	event EventHandler<StateChangedEventArgs<T>> StateChanging;
+	event EventHandler<gh_eval_bih<T>> StateChanging;
 
-	event EventHandler<StateChangedEventArgs<T>> StateCommitted;
+	event EventHandler<gh_eval_bih<T>> StateCommitted;
 }
 
 internal interface IAsyncStateStore<T> : IStateAccessor<T> where T : class, new()

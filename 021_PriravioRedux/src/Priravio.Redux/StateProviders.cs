@@ -4,24 +4,24 @@ namespace Priravio.Redux;
 
 internal interface IEffectProvider<T> where T : class, new()
 {
-	IEnumerable<IEffect<T>> GetEffects();
+	IEnumerable<gh_eval_bgz<T>> GetEffects();
 }
 
 internal interface IMiddlewareProvider<T> where T : class, new()
 {
-	IEnumerable<IMiddleware<T>> GetMiddlewares();
+	IEnumerable<gh_eval_bhl<T>> GetMiddlewares();
 }
 
 internal interface IReducerProvider<T> where T : class
 {
-	IEnumerable<IReducer<T>> GetReducers();
+	IEnumerable<gh_eval_bhj<T>> GetReducers();
 }
 
 internal interface IStoreFeature<T> where T : class, new()
 {
-	IEnumerable<IReducer<T>> CreateReducers( ReducerContext<T> context );
+	IEnumerable<gh_eval_bhj<T>> CreateReducers( gh_eval_bib<T> context );
 
-	IEnumerable<IMiddleware<T>> CreateMiddlewares( MiddlewareContext<T> context );
+	IEnumerable<gh_eval_bhl<T>> CreateMiddlewares( gh_eval_bhi<T> context );
 
-	IEnumerable<IEffect<T>> CreateEffects( EffectContext<T> context );
+	IEnumerable<gh_eval_bgz<T>> CreateEffects( gh_eval_bh2<T> context );
 }

@@ -1,27 +1,30 @@
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Diagnostics.CodeAnalysis;
+using PelreTor.Redux;
+using Priravio;
+using Priravio.Redux;
 
 namespace LCU.State.API.Priravio
 {
-	internal class StoreFeature<T> : gh_eval_bhp<T> where T : class, new()
+	internal class gh_eval_bg2<T> : gh_eval_bhp<T> where T : class, new()
 	{
-		public StoreFeature(gh_eval_bhx<T> store)
+		public gh_eval_bg2(gh_eval_bhx<T> store)
 		{
 			this.store = store;
 		}
 
-		public virtual IEnumerable<gh_eval_bhj<T>> GetHandlers(gh_eval_bib<T> context)
+		public virtual IEnumerable<gh_eval_bhj<T>> eval_p0(gh_eval_bib<T> context)
 		{
 			return null;
 		}
 
-		public virtual IEnumerable<gh_eval_bhl<T>> GetListeners(gh_eval_bhi<T> context)
+		public virtual IEnumerable<gh_eval_bhl<T>> eval_p1(gh_eval_bhi<T> context)
 		{
 			return null;
 		}
 
-		public virtual IEnumerable<gh_eval_bgz<T>> GetInterceptors(gh_eval_bh2<T> context)
+		public virtual IEnumerable<gh_eval_bgz<T>> eval_md(gh_eval_bh2<T> context)
 		{
 			return null;
 		}

@@ -5,14 +5,14 @@ using System.Threading.Tasks;
 
 namespace LCU.State.API.Priravio
 {
-	internal class Store<T> : StoreAccessor<T> where T : class, new()
+	internal class gh_eval_bg4<T> : gh_eval_bik<T> where T : class, new()
 	{
 		protected gh_eval_bhx<T> Root
 		{
 			get { return this.root; }
 		}
 
-		public Store(gh_eval_bhx<T> root, gh_eval_bhw scope) : base(root, scope)
+		public gh_eval_bg4(gh_eval_bhx<T> root, gh_eval_bhw scope) : base(root, scope)
 		{
 			this.root = root;
 		}

@@ -3,9 +3,9 @@ using System.Runtime.CompilerServices;
 
 namespace LCU.State.API.Priravio
 {
-	internal class StoreAccessor<T> : gh_eval_bij<T>, gh_eval_bht<T> where T : class, new()
+	internal class gh_eval_bik<T> : gh_eval_bij<T>, gh_eval_bht<T> where T : class, new()
 	{
-		public StoreAccessor(gh_eval_bhz<T> source, gh_eval_bhw scope)
+		public gh_eval_bik(gh_eval_bhz<T> source, gh_eval_bhw scope)
 		{
 			this.source = source;
 			this.scope = scope;
@@ -56,9 +56,9 @@ namespace LCU.State.API.Priravio
 			get { return this.source.eval_ah(); }
 		}
 
-		public T State
+		public T eval_ap()
 		{
-			get { return this.source.eval_ap(); }
+			return this.source.eval_ap();
 		}
 
 		public event EventHandler<T> StateChanged

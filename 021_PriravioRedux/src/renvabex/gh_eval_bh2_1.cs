@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Priravio;
 internal class gh_eval_bh2<TState> where TState : class, new()
 {
     public gh_eval_bgz<TState> a<TAction>(Action<TAction> handler)

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Priravio;
 
 internal class gh_eval_bhh<T0, T1, T2> where T0 : class, new() where T1 : class, new()
 {
@@ -20,9 +21,9 @@ internal class gh_eval_bhh<T0, T1, T2> where T0 : class, new() where T1 : class,
         {
             var reaction = handler(item, context);
             if (reaction != null)
-                await gh_eval_bhm.eval_a(source, target, context.eval_a!, host, reaction);
+                await gh_eval_bhm.DispatchEffectAction(source, target, context.eval_a!, host, reaction);
         });
-        source.eval_af(subscription);
+        source.eval_af(new[] { subscription });
         return this;
     }
 
@@ -35,17 +36,17 @@ internal class gh_eval_bhh<T0, T1, T2> where T0 : class, new() where T1 : class,
             {
                 var reaction = await pending.Value;
                 if (reaction != null)
-                    await gh_eval_bhm.eval_a(source, target, context.eval_a!, host, reaction);
+                    await gh_eval_bhm.DispatchEffectAction(source, target, context.eval_a!, host, reaction);
             }
         });
-        source.eval_af(subscription);
+        source.eval_af(new[] { subscription });
         return this;
     }
 
     public gh_eval_bhh<T0, T1, T2> eval_a(Action<T0, gh_eval_bhn> handler)
     {
         var subscription = new gh_eval_bgz<T0>(host, handler);
-        source.eval_af(subscription);
+        source.eval_af(new[] { subscription });
         return this;
     }
 
@@ -56,7 +57,7 @@ internal class gh_eval_bhh<T0, T1, T2> where T0 : class, new() where T1 : class,
             ValueTask pending = handler(item, context);
             await pending;
         });
-        source.eval_af(subscription);
+        source.eval_af(new[] { subscription });
         return this;
     }
 }

@@ -7,14 +7,14 @@ using Priravio.Diagnostics;
 
 namespace Priravio.Redux;
 
-internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore<TState>, IStore, IDisposable, IReadOnlyStore<TState>
+internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_eval_bhz<TState>, gh_eval_bhu, IDisposable, gh_eval_bht<TState>
     where TState : class, new()
 {
-    public SyncStore():base(new TState(), DispatchScheduling.Direct) { }
+    public SyncStore():base(new TState(), gh_eval_bh3.eval_a) { }
     
-    public SyncStore(TState defaultState, DispatchScheduling scheduling = DispatchScheduling.Direct) : this(null, defaultState, scheduling){}
+    public SyncStore(TState defaultState, gh_eval_bh3 scheduling = gh_eval_bh3.eval_a) : this(null, defaultState, scheduling){}
     
-    public SyncStore(IEnumerable<IReducer<TState>>? reducers, TState defaultState, DispatchScheduling scheduling = DispatchScheduling.Direct) : base(reducers, defaultState, scheduling)
+    public SyncStore(IEnumerable<gh_eval_bhj<TState>>? reducers, TState defaultState, gh_eval_bh3 scheduling = gh_eval_bh3.eval_a) : base(reducers, defaultState, scheduling)
     {
     }
 
@@ -47,7 +47,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
         return DispatchScoped(action, dispatcher, ct, false, null);
     }
 
-    private TState DispatchScoped(object action, IDispatcher? dispatcher, CancellationToken ct, bool nested, ILambdaAction? lambdaAction = null)
+    private TState DispatchScoped(object action, IDispatcher? dispatcher, CancellationToken ct, bool nested, gh_eval_bh5? lambdaAction = null)
     {
         if (action == null)
         {
@@ -55,60 +55,60 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
         }
 
         TState newState;
-        var scope = GetCurrentScope();
-        if (scope != null && !ReferenceEquals(scope.Dispatcher, dispatcher))
+        var scope = eval_j();
+        if (scope != null && !ReferenceEquals(scope.eval_a, dispatcher))
         {
-            ((IDispatchScope)scope).Suspend();
+            ((gh_eval_wl)scope).eval_e();
             try
             {
-                newState = DispatchCore(dispatcher, action, ct, nested, lambdaAction).State;
+                newState = DispatchCore(dispatcher, action, ct, nested, lambdaAction).a;
             }
             finally
             {
-                ((IDispatchScope)scope).Resume();
+                ((gh_eval_wl)scope).a();
             }
         }
         else
         {
-            newState = DispatchCore(dispatcher, action, ct, nested, lambdaAction).State;
+            newState = DispatchCore(dispatcher, action, ct, nested, lambdaAction).a;
         }
 
         return newState;
     }
 
-    private ReducerResult<TState> DispatchCore(IDispatcher? dispatcher, object action, CancellationToken ct, bool nested, ILambdaAction? lambdaAction)
+    private gh_eval_bic<TState> DispatchCore(IDispatcher? dispatcher, object action, CancellationToken ct, bool nested, gh_eval_bh5? lambdaAction)
     {
         var actionType = action.GetType();
-        var rawAction = lambdaAction?.GetRawAction();
+        var rawAction = lambdaAction?.eval_qc();
         if (rawAction != null)
         {
             Debug.Assert(ReferenceEquals(rawAction, action));
         }
 
-        var reducers = lambdaAction != null ? null : GetHandlers<IReducer<TState>>(actionType, _reducers, _reducerLookup);
-        var context = new DispatchContext(dispatcher, new ActionDescriptor(new ActionKey(actionType), action), ct);
+        var reducers = lambdaAction != null ? null : eval_h<gh_eval_bhj<TState>>(actionType, eval_e, eval_f);
+        var context = new gh_eval_bhn(dispatcher, new gh_eval_bg1(new gh_eval_bgw(actionType), action), ct);
 
-        DispatchState<TState> dispatchState;
-        ReducerResult<TState> result;
+        gh_eval_bhr<TState> dispatchState;
+        gh_eval_bic<TState> result;
         if ((reducers != null && reducers.Length > 0) || lambdaAction != null)
         {
-            if (lambdaAction != null && lambdaAction.GetConcurrency() == LambdaConcurrency.Optimistic)
+            if (lambdaAction != null && lambdaAction.eval_qd() == gh_eval_bhv.eval_b)
             {
                 var attempts = 0;
-                var stateRef = _stateRef;
+                var stateRef = eval_d;
                 while (true)
                 {
                     try
                     {
-                        dispatchState = CreateDispatchState(context, stateRef);
+                        dispatchState = eval_h(context, stateRef);
                         result = ExecuteReduceSync(dispatchState, reducers, lambdaAction);
                         break;
                     }
                     // 状态版本冲突时重放
-                    catch (ReaderWriterConflictException ex)
+                    catch (gh_eval_bin ex)
                     {
-                        Assertion.Assert(stateRef.Version != Volatile.Read(ref _stateRef).Version);
-                        stateRef = Volatile.Read(ref _stateRef);
+                        Assertion.Assert(stateRef.eval_b != Volatile.Read(ref eval_d).eval_b);
+                        stateRef = Volatile.Read(ref eval_d);
                         if (attempts++ == 100)
                         {
                             throw new InvalidOperationException("StateVersionConflictDeadReplay " + ex.Message, ex);
@@ -116,11 +116,11 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
                     }
                 }
             }
-            else if (!nested && _serializeDispatch)
+            else if (!nested && ag)
             {
-                var gate = AcquireGate(dispatcher, action);
+                var gate = eval_mi(dispatcher, action);
                 gate.WaitOne();
-                dispatchState = CreateDispatchState(context, _stateRef);
+                dispatchState = eval_h(context, eval_d);
                 try
                 {
                     result = ExecuteReduceSync(dispatchState, reducers, lambdaAction);
@@ -132,86 +132,86 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
             }
             else
             {
-                var stateRef = _stateRef;
-                dispatchState = CreateDispatchState(context, stateRef);
+                var stateRef = eval_d;
+                dispatchState = eval_h(context, stateRef);
                 result = ExecuteReduceSync(dispatchState, reducers, lambdaAction);
             }
 
-            OnReduced(this, dispatchState);
+            eval_i(this, dispatchState);
         }
         else
         {
-            var stateRef = _stateRef;
-            dispatchState = CreateDispatchState(context, stateRef);
-            result = new ReducerResult<TState>(stateRef.State, 0);
+            var stateRef = eval_d;
+            dispatchState = eval_h(context, stateRef);
+            result = new gh_eval_bic<TState>(stateRef.a, 0);
         }
 
-        var effects = GetHandlers<IEffect<TState>>(actionType, _effects, _effectLookup);
+        var effects = eval_h<gh_eval_bhl<TState>>(actionType, ae, af);
         if (effects != null && effects.Length > 0)
         {
             RunEffects(dispatchState, effects);
         }
 
-        var listeners = GetHandlers<IActionListener<TState>>(actionType, _listeners, _listenerLookup);
+        var listeners = eval_h<gh_eval_bgz<TState>>(actionType, eval_g, ad);
         if (listeners != null && listeners.Length > 0)
         {
             NotifyListeners(dispatchState, listeners);
         }
 
-        OnDispatched(this, dispatchState);
+        eval_h(this, dispatchState);
         return result;
     }
 
     /// <summary>
     /// 调度一个动作
     /// </summary>
-    public TState Dispatch(Func<TState, TState> reducer, IDispatcher? dispatcher = null, LambdaConcurrency concurrency = LambdaConcurrency.Optimistic)
+    public TState Dispatch(Func<TState, TState> reducer, IDispatcher? dispatcher = null, gh_eval_bhv concurrency = gh_eval_bhv.eval_b)
     {
-        var lambdaAction = LambdaActions.Create<TState>(reducer, concurrency);
+        var lambdaAction = StateUpdate.Create<TState>(reducer, concurrency);
         return DispatchScoped(lambdaAction, dispatcher, default, false, lambdaAction);
     }
 
     /// <summary>
     /// 调度一个动作
     /// </summary>
-    public TState Dispatch<TAction>(TAction action, Func<TState, TState> reducer, IDispatcher? dispatcher = null, LambdaConcurrency concurrency = LambdaConcurrency.Optimistic)
+    public TState Dispatch<TAction>(TAction action, Func<TState, TState> reducer, IDispatcher? dispatcher = null, gh_eval_bhv concurrency = gh_eval_bhv.eval_b)
     {
         if (action == null)
         {
             throw new ArgumentNullException(nameof(action));
         }
 
-        var lambdaAction = LambdaActions.Create<TState, TAction>(reducer, action, concurrency);
+        var lambdaAction = StateUpdate.Create<TState, TAction>(reducer, action, concurrency);
         return DispatchScoped(action, dispatcher, default, false, lambdaAction);
     }
 
     /// <summary>
     /// 调度一个动作
     /// </summary>
-    public TState Dispatch<TAction>(TAction action, Func<TState, TAction, TState> reducer, IDispatcher? dispatcher = null, LambdaConcurrency concurrency = LambdaConcurrency.Optimistic)
+    public TState Dispatch<TAction>(TAction action, Func<TState, TAction, TState> reducer, IDispatcher? dispatcher = null, gh_eval_bhv concurrency = gh_eval_bhv.eval_b)
     {
         if (action == null)
         {
             throw new ArgumentNullException(nameof(action));
         }
 
-        var lambdaAction = LambdaActions.Create<TState, TAction>(reducer, action, concurrency);
+        var lambdaAction = StateUpdate.Create<TState, TAction>(reducer, action, concurrency);
         return DispatchScoped(action, dispatcher, default, false, lambdaAction);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    private ReducerResult<TState> ExecuteReduceSync(DispatchState<TState> dispatchState, IReducer<TState>[]? reducers, ILambdaAction? lambdaAction)
+    private gh_eval_bic<TState> ExecuteReduceSync(gh_eval_bhr<TState> dispatchState, gh_eval_bhj<TState>[]? reducers, gh_eval_bh5? lambdaAction)
     {
-        var result = ActionKey.AreEqual(dispatchState.ActionKey, BuiltInActionKeys.SetState)
-            ? ApplySetState(dispatchState)
+        var result = dispatchState.eval_d == gh_eval_bh4.eval_a
+            ? eval_h(dispatchState)
             : Reduce(dispatchState, reducers, lambdaAction);
 
-        var newState = result.State;
+        var newState = result.a;
         Assertion.Debug(newState != null);
-        dispatchState.NewState = newState;
-        if (result.ReducedCount > 0)
+        dispatchState.eval_f = newState;
+        if (result.eval_b > 0)
         {
-            CommitState(dispatchState.StateRef, in dispatchState.Context, newState);
+            eval_h(dispatchState.eval_i, in dispatchState.eval_a, newState);
         }
 
         return result;
@@ -221,53 +221,53 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
     /// 发起Reduce的结果
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    private ReducerResult<TState> Reduce(DispatchState<TState> dispatchState, IReducer<TState>[]? reducers, ILambdaAction? lambdaAction)
+    private gh_eval_bic<TState> Reduce(gh_eval_bhr<TState> dispatchState, gh_eval_bhj<TState>[]? reducers, gh_eval_bh5? lambdaAction)
     {
         var count = 0;
-        var state = dispatchState.StateRef.State;
-        if (lambdaAction is ISyncLambdaAction<TState> syncLambda)
+        var state = dispatchState.eval_i.a;
+        if (lambdaAction is gh_eval_bh7<TState> syncLambda)
         {
-            state = syncLambda.Reduce(dispatchState.StateRef.State);
+            state = syncLambda.qe(dispatchState.eval_i.a);
             count++;
         }
-        else if (lambdaAction is IAsyncLambdaAction<TState>)
+        else if (lambdaAction is gh_eval_bh6<TState>)
         {
             throw CreateAsyncNotSupportedException();
         }
 
         if (reducers == null || reducers.Length == 0)
         {
-            return new ReducerResult<TState>(state, count);
+            return new gh_eval_bic<TState>(state, count);
         }
 
-        if (_reducers == null || _reducers.Length == 0)
+        if (eval_e == null || eval_e.Length == 0)
         {
-            return new ReducerResult<TState>(state, 0);
+            return new gh_eval_bic<TState>(state, 0);
         }
 
         foreach (var reducer in reducers)
         {
-            if (reducer.GetReducer() != null)
+            if (reducer.Reduce != null)
             {
-                state = reducer.GetReducer()!(state, dispatchState.Action, dispatchState.ReducerContext);
+                state = reducer.Reduce(state, dispatchState.eval_g, dispatchState.eval_b);
                 count++;
             }
-            else if (reducer.GetAsyncReducer() != null)
+            else if (reducer.ReduceAsync != null)
             {
                 throw CreateAsyncNotSupportedException();
             }
         }
 
-        return new ReducerResult<TState>(state, count);
+        return new gh_eval_bic<TState>(state, count);
     }
 
     private static StoreException CreateAsyncNotSupportedException()
     {
-        var exception = new StoreException("Async Reduce actions are not supported in Sync mode", null);
+        var exception = new StoreException(default, "Async Reduce actions are not supported in Sync mode", null);
         return exception;
     }
 
-    private void NotifyListeners(DispatchState<TState> dispatchState, IActionListener<TState>[]? listeners)
+    private void NotifyListeners(gh_eval_bhr<TState> dispatchState, gh_eval_bgz<TState>[]? listeners)
     {
         if (listeners == null || listeners.Length == 0)
         {
@@ -276,16 +276,16 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
 
         foreach (var listener in listeners)
         {
-            if (listener.GetHandler() == null)
+            if (listener.Handler == null)
             {
                 throw CreateAsyncNotSupportedException();
             }
 
-            listener.GetHandler()!(dispatchState.NewState, dispatchState.Action);
+            listener.Handler(dispatchState.eval_f, dispatchState.eval_g);
         }
     }
 
-    private void RunEffects(DispatchState<TState> dispatchState, IEffect<TState>[]? effects)
+    private void RunEffects(gh_eval_bhr<TState> dispatchState, gh_eval_bhl<TState>[]? effects)
     {
         if (effects == null || effects.Length == 0)
         {
@@ -294,26 +294,26 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
 
         foreach (var effect in effects)
         {
-            if (effect.AsyncHandler != null)
+            if (effect.HandleAsync != null)
             {
                 throw CreateAsyncNotSupportedException();
             }
 
-            var result = effect.Handler!(dispatchState.NewState, dispatchState.Action);
-            if (result != null && result.GetAction() != null)
+            var result = effect.Handle!(dispatchState.eval_f, dispatchState.eval_g);
+            if (result != null && result.Action != null)
             {
-                OnFollowUpDispatch(dispatchState, result);
-                DispatchScoped(result.GetAction()!, dispatchState.Dispatcher, dispatchState.CancellationToken, true, null);
+                eval_h(dispatchState, result.Action);
+                DispatchScoped(result.Action!, dispatchState.eval_e, dispatchState.eval_h, true, null);
             }
             else
             {
-                var actions = result?.GetActions();
+                var actions = result?.Actions;
                 if (actions != null && actions.Length > 0)
                 {
                     foreach (var followUp in actions)
                     {
-                        OnFollowUpDispatch(dispatchState, followUp);
-                        DispatchScoped(followUp, dispatchState.Dispatcher, dispatchState.CancellationToken, true, null);
+                        eval_h(dispatchState, followUp);
+                        DispatchScoped(followUp, dispatchState.eval_e, dispatchState.eval_h, true, null);
                     }
                 }
             }

@@ -6,19 +6,19 @@ namespace Priravio;
 [DebuggerDisplay("Metadata = {Metadata}, Payload = {Payload}")]
 internal struct ActionEnvelope
 {
-	public readonly object Payload;
+	public readonly object eval_a;
 
-	public readonly ActionType Metadata;
+	public readonly ActionType eval_b;
 
 	public ActionEnvelope(ActionType metadata, object payload)
 	{
-		this.Payload = payload ?? throw new ArgumentNullException("payload");
-		this.Metadata = metadata;
+		this.eval_a = payload ?? throw new ArgumentNullException("payload");
+		this.eval_b = metadata;
 	}
 
 	public ActionEnvelope(object payload)
 	{
-		this.Payload = payload ?? throw new ArgumentNullException("payload");
-		this.Metadata = new ActionType(payload.GetType());
+		this.eval_a = payload ?? throw new ArgumentNullException("payload");
+		this.eval_b = new ActionType(payload.GetType());
 	}
 }

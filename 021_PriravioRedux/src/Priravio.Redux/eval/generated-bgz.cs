@@ -1,10 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
+using ActionContext = global::EffectDispatchContext;
 
 namespace Priravio;
 
-internal class ActionHandler<TState>(ActionType actionType, Action<TState, ActionContext> handler) : ActionHandlerBase where TState : class, new()
+internal class gh_eval_bgz<TState>(ActionType actionType, Action<TState, ActionContext> handler) : ActionHandlerBase where TState : class, new()
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private readonly ActionType _actionType = actionType;
@@ -15,7 +16,7 @@ internal class ActionHandler<TState>(ActionType actionType, Action<TState, Actio
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private readonly Func<TState, ActionContext, ValueTask>? _asyncHandler;
 
-	public ActionHandler(ActionType actionType, Func<TState, ActionContext, ValueTask> asyncHandler) : this(actionType, (Action<TState, ActionContext>)null!)
+	public gh_eval_bgz(ActionType actionType, Func<TState, ActionContext, ValueTask> asyncHandler) : this(actionType, (Action<TState, ActionContext>)null!)
 	{
 		this._asyncHandler = asyncHandler;
 	}

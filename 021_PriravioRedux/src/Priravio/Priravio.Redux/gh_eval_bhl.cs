@@ -2,14 +2,14 @@ using System;
 using System.Threading.Tasks;
 
 
-internal class Effect<TState> : gh_eval_bho where TState : class, new()
+internal class gh_eval_bhl<TState> : gh_eval_bho where TState : class, new()
 {
-    public Effect(Type actionType, Func<TState, gh_eval_bhn, EffectResult> handle)
+    public gh_eval_bhl(Type actionType, Func<TState, gh_eval_bhn, EffectResult> handle)
     {
         ActionType = new gh_eval_bgw(actionType);
         Handle = handle;
     }
-    public Effect(Type actionType, Func<TState, gh_eval_bhn, ValueTask<EffectResult>> handleAsync)
+    public gh_eval_bhl(Type actionType, Func<TState, gh_eval_bhn, ValueTask<EffectResult>> handleAsync)
     {
         ActionType = new gh_eval_bgw(actionType);
         HandleAsync = handleAsync;

@@ -8,10 +8,10 @@ internal class EffectDispatcher
     {
         TResult result;
 
-        bool c = gh_eval_bgw.eval_c(action.eval_b, actionType);
+        bool c = action.eval_b == actionType;
         if (c)
         {
-	        throw new InvalidOperationException($"[{target.eval_ah()}] Effect should not dispatch parent Action type '{actionType.eval_c()}' again");
+	        throw new InvalidOperationException($"[{target.eval_ah()}] Effect should not dispatch parent Action type '{actionType.Type}' again");
         }
         try
         {
@@ -21,10 +21,10 @@ internal class EffectDispatcher
         {
 	        if (ReferenceEquals(origin, target))
 	        {
-		        throw new gh_eval_bgx(action, $"DispatchEffectAction from origin [{target.eval_ah()}]@'{actionType.eval_c()}' to '{action.eval_b.eval_c()}' error: {exception.Message}", exception);
+		        throw new gh_eval_bgx(action, $"DispatchEffectAction from origin [{target.eval_ah()}]@'{actionType.Type}' to '{action.eval_b.Type}' error: {exception.Message}", exception);
 	        }
 
-	        throw new gh_eval_bgx(action, $"Cross dispatchEffectAction from origin [{origin.eval_ah()}]@'{actionType.eval_c()}' cross to [{target.eval_ah()}]@'{action.eval_b.eval_c()}' error: {exception.Message}", exception);
+	        throw new gh_eval_bgx(action, $"Cross dispatchEffectAction from origin [{origin.eval_ah()}]@'{actionType.Type}' cross to [{target.eval_ah()}]@'{action.eval_b.Type}' error: {exception.Message}", exception);
         }
 
         return result;
@@ -33,18 +33,18 @@ internal class EffectDispatcher
 	{
 		if (achieved == null)
 		{
-			throw new ArgumentNullException("effectResult", $"Invalid EffectResult for {origin.eval_ah()}@{actionType.eval_b()} -> {target.eval_ah()}, EffectResult is null");
+			throw new ArgumentNullException("effectResult", $"Invalid EffectResult for {origin.eval_ah()}@{actionType.Name} -> {target.eval_ah()}, EffectResult is null");
 		}
 
-		if (achieved.eval_d() != null)
+		if (achieved.Action != null)
 		{
-			object? nextAction = achieved.eval_d();
+			object? nextAction = achieved.Action;
 			return await DispatchEffectAction<TOrigin, TResult>(origin, target, context, actionType, new gh_eval_bg1(nextAction));
 		}
 
-		if (achieved.eval_c() != null)
+		if (achieved.Actions != null)
 		{
-			object[]? array = achieved.eval_c();
+			object[]? array = achieved.Actions;
 			int i = 0;
 			while (i < array.Length)
 			{

@@ -1,23 +1,23 @@
 using System;
 using System.Threading;
 
-internal class EffectDispatchState<T0>
+internal class gh_eval_bhr<T0>
 {
-	public gh_eval_bg1 Action;
+	public gh_eval_bg1 eval_a;
 
-	public object Payload;
+	public object eval_b;
 
-	public Type PayloadType;
+	public Type eval_c;
 
-	public gh_eval_bgw ActionType;
+	public gh_eval_bgw eval_d;
 
-	public gh_eval_bhw Context;
+	public gh_eval_bhw eval_e;
 
-	public T0 State;
+	public T0 eval_f;
 
-	public EffectDispatchContext DispatchContext;
+	public EffectDispatchContext eval_g;
 
-	public CancellationToken CancellationToken;
+	public CancellationToken eval_h;
 
-	public gh_eval_bil<T0> Handler;
+	public gh_eval_bil<T0> eval_i;
 }

@@ -1,16 +1,16 @@
-internal class StateChange<TState> {
-    public StateChange(gh_eval_bgw source, object action, TState state, TState previousState) {
+internal class gh_eval_bih<TState> {
+    public gh_eval_bih(gh_eval_bgw source, object action, TState state, TState previousState) {
         Source = source;
         Action = action;
         State = state;
         PreviousState = previousState;
     }
 
-    public StateChange(gh_eval_bhr<TState> context) {
+    public gh_eval_bih(gh_eval_bhr<TState> context) {
         Source = context.eval_d;
         Action = context.eval_b;
-        State = context.eval_i.State;
-        PreviousState = context.eval_f;
+        State = context.eval_f;
+        PreviousState = context.eval_i.a;
     }
 
     public object Action { get; init; }

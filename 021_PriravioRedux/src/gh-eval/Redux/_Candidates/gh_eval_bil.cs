@@ -1,13 +1,13 @@
 using System.Diagnostics;
 
 [DebuggerDisplay("Version = {Version}, State = {State}")]
-internal class VersionedState<TState> {
-    public readonly TState State;
+internal class gh_eval_bil<TState> {
+    public readonly TState a;
 
-    public readonly int Version;
+    public readonly int eval_b;
 
-    public VersionedState(TState state, int version) {
-        State = state;
-        Version = version;
+    public gh_eval_bil(TState state, int version) {
+        a = state;
+        eval_b = version;
     }
 }

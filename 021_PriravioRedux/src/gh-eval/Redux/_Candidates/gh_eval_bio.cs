@@ -11,22 +11,22 @@ internal class StoreAccessor<TState> : gh_eval_bik<TState> where TState : class,
     }
 
     public TState Update(Func<TState, TState> update, gh_eval_bhv mode = gh_eval_bhv.a) {
-        return innerStore.qj(update, w, mode);
+        return innerStore.Dispatch(update, scope, mode);
     }
 
     public TState Update<TPayload>(TPayload payload, Func<TState, TState> update, gh_eval_bhv mode = gh_eval_bhv.a) {
-        return innerStore.qk<TPayload>(payload, update, w, mode);
+        return innerStore.Dispatch<TPayload>(payload, update, scope, mode);
     }
 
     public TState Update<TPayload>(TPayload payload, Func<TState, TPayload, TState> update, gh_eval_bhv mode = gh_eval_bhv.a) {
-        return innerStore.ql<TPayload>(payload, update, w, mode);
+        return innerStore.Dispatch<TPayload>(payload, update, scope, mode);
     }
 
     public TState Dispatch(object action, CancellationToken cancellationToken = default) {
-        return innerStore.eval_qi(action, w, cancellationToken);
+        return innerStore.Dispatch(action, scope, cancellationToken);
     }
 
     public TState Dispatch<TAction>(TAction action, CancellationToken cancellationToken = default) {
-        return innerStore.eval_qh<TAction>(action, w, cancellationToken);
+        return innerStore.Dispatch<TAction>(action, scope, cancellationToken);
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Runtime.CompilerServices;
 using System.Diagnostics;
+using Priravio;
 
 class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState>, gh_eval_bhp<TState>, IDisposable where TState : class, new()
 {
@@ -144,6 +145,11 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         return eval_j();
     }
 
+    public IDisposable eval_y(gh_eval_bhw dispatcher)
+    {
+        return eval_j();
+    }
+
     protected gh_eval_wk eval_j()
     {
         return null;
@@ -157,7 +163,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
             eval_a = dispatch.eval_b,
             eval_h = dispatch.eval_c,
             eval_b = dispatch.eval_b.eval_a,
-            eval_c = dispatch.eval_b.eval_b.eval_c(),
+            eval_c = dispatch.eval_b.eval_b.Type,
             eval_d = dispatch.eval_b.eval_b,
             eval_e = dispatch.eval_a,
             eval_g = dispatch,
@@ -168,21 +174,21 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
     protected THandler[] eval_h<THandler>(Type actionType, THandler[] handlers, gh_eval_abn<Type, THandler[]> cache) where THandler : gh_eval_bho
     {
         THandler[] cached = default(THandler[]);
-        if (cache.eval_b(actionType, ref cached))
+        if (cache.TryGetValue(actionType, out cached))
         {
             return cached;
         }
         THandler[] matching = (handlers == null || handlers.Length <= 0)
             ? null
-            : handlers.Where(handler => Matches(handler.eval_pz(), actionType)).ToArray();
-        cache.eval_b(actionType, matching);
+            : handlers.Where(handler => Matches(handler.ActionType, actionType)).ToArray();
+        cache.TryAdd(actionType, matching);
         return matching;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private static bool Matches(gh_eval_bgw filter, Type actionType)
     {
-        return filter.eval_c(actionType);
+        return filter.IsAssignableFrom(actionType);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -201,7 +207,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
 
     protected static gh_eval_bic<TState> eval_h(gh_eval_bhr<TState> context)
     {
-        return new gh_eval_bic<TState>((TState)((gh_eval_bia)context.eval_a.eval_a).eval_b().Invoke(context.eval_i.a), 1);
+        return new gh_eval_bic<TState>((TState)((gh_eval_bia)context.eval_a.eval_a).GetCallback().Invoke(context.eval_i.a), 1);
     }
 
     protected gh_eval_bil<TState> eval_h(gh_eval_bhw action, Func<TState, TState> update)
@@ -218,7 +224,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         gh_eval_bil<TState> actual = Interlocked.CompareExchange(ref eval_d, next, expected);
         if (!ReferenceEquals(actual, expected))
         {
-            string message = $"[{y}] Update state for Action '{check.eval_b.eval_c()?.FullName}' fail with concurrent conflict check, excepted version:{expected.eval_b}, actual version:{actual.eval_b}";
+            string message = $"[{y}] Update state for Action '{check.eval_b.Type?.FullName}' fail with concurrent conflict check, excepted version:{expected.eval_b}, actual version:{actual.eval_b}";
             throw new gh_eval_bin(check, message, null);
         }
         return next;
@@ -230,12 +236,12 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         int expectedVersion = expected.eval_b;
         if (actualVersion != expectedVersion)
         {
-            string message = $"[{y}] Update state for Action '{check.eval_b.eval_c()?.FullName}' fail with concurrent conflict check, excepted version:{expectedVersion}, actual version:{actualVersion}";
+            string message = $"[{y}] Update state for Action '{check.eval_b.Type?.FullName}' fail with concurrent conflict check, excepted version:{expectedVersion}, actual version:{actualVersion}";
             throw new gh_eval_bin(check, message, null);
         }
         if (!ReferenceEquals(actual, expected))
         {
-            string message = $"[{y}] Update state for Action '{check.eval_b.eval_c()?.FullName}' fail with concurrent conflict check, reference invalid";
+            string message = $"[{y}] Update state for Action '{check.eval_b.Type?.FullName}' fail with concurrent conflict check, reference invalid";
             throw new gh_eval_bin(check, message, null);
         }
         return expectedVersion;
@@ -353,9 +359,9 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
     {
         void OnDispatched(object sender, gh_eval_bih<TState> e)
         {
-            if (e.eval_g().eval_c(typeof(TAction)))
+            if (e.Source.IsAssignableFrom(typeof(TAction)))
             {
-                callback((TAction)e.eval_h());
+                callback((TAction)e.Action);
             }
         }
 
@@ -367,9 +373,9 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
     {
         void OnDispatched(object sender, gh_eval_bih<TState> e)
         {
-            if (e.eval_g().eval_c(typeof(TAction)))
+            if (e.Source.IsAssignableFrom(typeof(TAction)))
             {
-                callback((TAction)e.eval_h(), e.eval_e());
+                callback((TAction)e.Action, e.State);
             }
         }
 

@@ -14,15 +14,15 @@ namespace Priravio.Redux;
 /// reactor 返回的后续 action 以重入方式继续调度。
 /// </summary>
 /// <typeparam name="T">Store 状态类型（引用类型）</typeparam>
-internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, gh_eval_bhu, IDisposable, gh_eval_bht<T>
+internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, gh_eval_bhu, IDisposable, gh_eval_bht<T>
     where T : class, new()
 {
-    public AsyncStoreBase() : base(new T(), gh_eval_bh3.b) { }
+    public gh_eval_bg5() : base(new T(), gh_eval_bh3.b) { }
 
-    public AsyncStoreBase(T initialState, gh_eval_bh3 mountDiagnosticMode = gh_eval_bh3.b)
+    public gh_eval_bg5(T initialState, gh_eval_bh3 mountDiagnosticMode = gh_eval_bh3.b)
         : base(null, initialState, mountDiagnosticMode) { }
 
-    public AsyncStoreBase(IEnumerable<gh_eval_bhj<T>>? plugins, T initialState, gh_eval_bh3 mountDiagnosticMode = gh_eval_bh3.b)
+    public gh_eval_bg5(IEnumerable<gh_eval_bhj<T>>? plugins, T initialState, gh_eval_bh3 mountDiagnosticMode = gh_eval_bh3.b)
         : base(plugins, initialState, mountDiagnosticMode) { }
 
     /// <summary>
@@ -76,7 +76,7 @@ internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T
     /// </summary>
     public Task<T> eval_p5(Func<T, T> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
-        var generatedAction = gh_eval_bia.eval_b(generator, generatedExecutionMode);
+        var generatedAction = gh_eval_bia.Create(generator, generatedExecutionMode);
         return DispatchAsync(actionIntent, generatedAction, default, false, generatedAction);
     }
 
@@ -86,7 +86,7 @@ internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T
     public Task<T> eval_p6<TAction>(TAction action, Func<T, T> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
-        var generatedAction = gh_eval_bia.eval_b(generator, action, generatedExecutionMode);
+        var generatedAction = gh_eval_bia.Create(generator, action, generatedExecutionMode);
         return DispatchAsync(actionIntent, action, default, false, generatedAction);
     }
 
@@ -96,7 +96,7 @@ internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T
     public Task<T> eval_p7<TAction>(TAction action, Func<T, TAction, T> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
-        var generatedAction = gh_eval_bia.eval_b(generator, action, generatedExecutionMode);
+        var generatedAction = gh_eval_bia.Create(generator, action, generatedExecutionMode);
         return DispatchAsync(actionIntent, action, default, false, generatedAction);
     }
 
@@ -105,7 +105,7 @@ internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T
     /// </summary>
     public Task<T> eval_p8(Func<T, Task<T>> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
-        var generatedAction = gh_eval_bia.eval_b(generator, generatedExecutionMode);
+        var generatedAction = gh_eval_bia.Create(generator, generatedExecutionMode);
         return DispatchAsync(actionIntent, generatedAction, default, false, generatedAction);
     }
 
@@ -115,7 +115,7 @@ internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T
     public Task<T> eval_p9<TAction>(TAction action, Func<T, Task<T>> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
-        var generatedAction = gh_eval_bia.eval_b(generator, action, generatedExecutionMode);
+        var generatedAction = gh_eval_bia.Create(generator, action, generatedExecutionMode);
         return DispatchAsync(actionIntent, action, default, false, generatedAction);
     }
 
@@ -125,7 +125,7 @@ internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T
     public Task<T> eval_qa<TAction>(TAction action, Func<T, TAction, Task<T>> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
-        var generatedAction = gh_eval_bia.eval_b(generator, action, generatedExecutionMode);
+        var generatedAction = gh_eval_bia.Create(generator, action, generatedExecutionMode);
         return DispatchAsync(actionIntent, action, default, false, generatedAction);
     }
 
@@ -225,7 +225,7 @@ internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private async Task<gh_eval_bic<T>> ExecuteReduceAsync(gh_eval_bhr<T> pluginContext, gh_eval_bhj<T>[]? reducers, gh_eval_bh5? generatedAction)
     {
-        var result = gh_eval_bgw.eval_c(pluginContext.eval_d, gh_eval_bh4.eval_a)
+        var result = pluginContext.eval_d == gh_eval_bh4.eval_a
             ? gh_eval_big<T>.eval_h(pluginContext)
             : await ReduceAsync(pluginContext, reducers, generatedAction);
 
@@ -271,14 +271,14 @@ internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T
 
         foreach (var reducer in reducers)
         {
-            if (reducer.eval_e() != null)
+            if (reducer.Reduce != null)
             {
-                state = reducer.eval_e().Invoke(state, pluginContext.eval_g, pluginContext.eval_b);
+                state = reducer.Reduce.Invoke(state, pluginContext.eval_g, pluginContext.eval_b);
                 appliedCount++;
             }
-            else if (reducer.eval_d() != null)
+            else if (reducer.ReduceAsync != null)
             {
-                state = await reducer.eval_d().Invoke(state, pluginContext.eval_g, pluginContext.eval_b);
+                state = await reducer.ReduceAsync.Invoke(state, pluginContext.eval_g, pluginContext.eval_b);
                 appliedCount++;
             }
         }
@@ -298,16 +298,16 @@ internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T
 
         foreach (var reactor in reactors)
         {
-            var followUp = reactor.eval_b != null
-                ? reactor.eval_b.Invoke(pluginContext.eval_f, pluginContext.eval_g)
-                : await reactor.eval_c.Invoke(pluginContext.eval_f, pluginContext.eval_g);
+            var followUp = reactor.Handle != null
+                ? reactor.Handle.Invoke(pluginContext.eval_f, pluginContext.eval_g)
+                : await reactor.HandleAsync.Invoke(pluginContext.eval_f, pluginContext.eval_g);
 
-            if (followUp != null && followUp.eval_d() != null)
+            if (followUp != null && followUp.Action != null)
             {
                 gh_eval_big<T>.eval_h(pluginContext, followUp);
-                await DispatchAsync(pluginContext.eval_e, followUp.eval_d(), pluginContext.eval_h, true);
+                await DispatchAsync(pluginContext.eval_e, followUp.Action, pluginContext.eval_h, true);
             }
-            else if (followUp?.eval_c() is { Length: > 0 } followUpActions)
+            else if (followUp?.Actions is { Length: > 0 } followUpActions)
             {
                 foreach (var followUpAction in followUpActions)
                 {
@@ -330,13 +330,13 @@ internal class AsyncStoreBase<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T
 
         foreach (var observer in observers)
         {
-            if (observer.eval_e() != null)
+            if (observer.Handler != null)
             {
-                observer.eval_e().Invoke(pluginContext.eval_f, pluginContext.eval_g);
+                observer.Handler.Invoke(pluginContext.eval_f, pluginContext.eval_g);
             }
             else
             {
-                await observer.eval_d().Invoke(pluginContext.eval_f, pluginContext.eval_g);
+                await observer.AsyncHandler.Invoke(pluginContext.eval_f, pluginContext.eval_g);
             }
         }
     }

@@ -1,0 +1,9 @@
+/// <summary>
+/// Suspends (<c>eval_e</c>) and resumes (<c>a</c>) a dispatch scope while another dispatcher dispatches.
+/// </summary>
+internal interface gh_eval_wl
+{
+    void eval_e();
+
+    void a();
+}

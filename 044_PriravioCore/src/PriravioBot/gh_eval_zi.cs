@@ -1,0 +1,18 @@
+using System;
+
+/// <summary>
+/// Argument checks.
+/// </summary>
+internal static class gh_eval_zi
+{
+    /// <summary>
+    /// Throws <see cref="ArgumentNullException"/> when <paramref name="value"/> is null.
+    /// </summary>
+    public static void eval_a<T>(T value, string parameterName)
+    {
+        if (value == null)
+        {
+            throw new ArgumentNullException(parameterName);
+        }
+    }
+}
