@@ -5,7 +5,7 @@ namespace Priravio.Text.Split
         /// <summary>
         /// Split string to reach the shortest possible part length.
         /// </summary>
-        Shortest = 0,
+        MaxLengthMixed = 0,
         /// <summary>
         /// Split string to get maximum length per part.
         /// </summary>
