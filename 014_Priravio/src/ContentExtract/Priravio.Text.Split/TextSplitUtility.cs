@@ -332,7 +332,7 @@ internal class TextSplitUtility
             return new SplitInfo(num, c);
         }
 
-        return default(SplitInfo);
+        return new SplitInfo(-1, default(char));
     }
         
     /// <summary>

@@ -304,7 +304,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
 
             if (followUp != null && followUp.Action != null)
             {
-                gh_eval_big<T>.eval_h(pluginContext, followUp);
+                gh_eval_big<T>.eval_h(pluginContext, followUp.Action);
                 await DispatchAsync(pluginContext.eval_e, followUp.Action, pluginContext.eval_h, true);
             }
             else if (followUp?.Actions is { Length: > 0 } followUpActions)
