@@ -3,34 +3,34 @@ using System.Threading.Tasks;
 
 internal class StatusChangeRequest
 {
-	internal readonly gh_eval_be3 TargetStatus;
+	internal readonly gh_eval_be3 eval_a;
 
-	internal readonly gh_eval_be1 Trigger;
+	internal readonly gh_eval_be1 eval_b;
 
-	internal readonly TimeSpan Timeout;
+	internal readonly TimeSpan eval_c;
 
-	internal readonly TaskCompletionSource<object> Completion;
+	internal readonly TaskCompletionSource<object> eval_d;
 
-	internal string Message;
+	internal string eval_e;
 
 	public StatusChangeRequest(StatusChangeRequest source, gh_eval_be1 trigger)
 	{
-		TargetStatus = source.TargetStatus;
-		Timeout = source.Timeout;
-		Completion = source.Completion;
-		Trigger = trigger;
+		eval_a = source.eval_a;
+		eval_c = source.eval_c;
+		eval_d = source.eval_d;
+		eval_b = trigger;
 	}
 
 	public StatusChangeRequest(gh_eval_be3 targetStatus, TimeSpan timeout, TaskCompletionSource<object> completion)
 	{
-		TargetStatus = targetStatus;
-		Timeout = timeout;
-		Completion = completion;
+		eval_a = targetStatus;
+		eval_c = timeout;
+		eval_d = completion;
 	}
 
 	public StatusChangeRequest(gh_eval_be3 targetStatus)
 	{
-		TargetStatus = targetStatus;
-		Timeout = default(TimeSpan);
+		eval_a = targetStatus;
+		eval_c = default(TimeSpan);
 	}
 }

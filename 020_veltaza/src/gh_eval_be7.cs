@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 
 [DebuggerDisplay("TaskDescriptor = {TaskDescriptor}, ResultType = {ResultType}")]
-internal class TaskRegistration<TResult> : gh_eval_be9<TResult>, gh_eval_be8
+internal class gh_eval_be7<TResult> : gh_eval_be9<TResult>, gh_eval_be8
 {
 	private readonly gh_eval_bfo _descriptor;
 
@@ -11,7 +11,7 @@ internal class TaskRegistration<TResult> : gh_eval_be9<TResult>, gh_eval_be8
 
 	private gh_eval_bfo[] _dependencies;
 
-	public TaskRegistration(gh_eval_bfo descriptor, Func<gh_eval_bet, Task<TResult>> handler)
+	public gh_eval_be7(gh_eval_bfo descriptor, Func<gh_eval_bet, Task<TResult>> handler)
 	{
 		if (string.IsNullOrEmpty(descriptor.TaskId))
 		{
@@ -21,7 +21,7 @@ internal class TaskRegistration<TResult> : gh_eval_be9<TResult>, gh_eval_be8
 		_handler = handler ?? throw new ArgumentNullException("handler");
 	}
 
-	public TaskRegistration(string taskId, gh_eval_bfp taskName, Func<gh_eval_bet, Task<TResult>> handler)
+	public gh_eval_be7(string taskId, gh_eval_bfp taskName, Func<gh_eval_bet, Task<TResult>> handler)
 	{
 		if (string.IsNullOrEmpty(taskId))
 		{

@@ -2,3 +2,5 @@
 global using CpuLimit = CpuLimitHelper;
 global using gh_eval_go = DrasaTec.Backend.Application.Host.TaskErrorAuditLog;
 global using gh_eval_cj = WebAppManager;
+global using gh_eval_vz = VeltaZa.Backend.Startup.HomeDirectoryProvider;
+global using gh_eval_abo = global::DictionaryExtensions;

@@ -4,9 +4,9 @@ namespace VeltaZa.Common
 {
     internal class ModulePaths
     {
-        public string BasePath => gh_eval_ang.eval_b;
+        public string BasePath => gh_eval_ang.ResourceRoot;
 
-        public gh_eval_anb CreateRoot() => new(BasePath);
+        public gh_eval_anb eval_b() => new(BasePath);
 
         public bool IsModuleAvailable(string name) => name switch
         {

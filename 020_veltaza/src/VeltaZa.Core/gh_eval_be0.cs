@@ -50,7 +50,7 @@ namespace VeltaZa
             _name = name;
             _controller = new gh_eval_be4(this);
             _observer = new gh_eval_be5(_controller);
-            _registration = ct.Register(Cancel);
+            _registration = ct.Register(eval_v);
         }
         #endregion
 
@@ -58,7 +58,7 @@ namespace VeltaZa
         /// Gets the <c>CancellationToken</c> associated with the running state source.
         /// </summary>
         /// <remarks>The CancellationToken is cancelled along with the external / global / parent token when one is provided.</remarks>
-        public CancellationToken Token => _cancellation.Token;
+        public CancellationToken eval_ae() => _cancellation.Token;
 
         /// <summary>
         /// Tracks the current lifecycle phase with volatile reads,
@@ -169,7 +169,7 @@ namespace VeltaZa
             StatusChanged?.Invoke(gh_eval_be3.eval_a);
         }
 
-        public void Cancel()
+        public void eval_v()
         {
             Cancel(null);
         }
@@ -188,7 +188,7 @@ namespace VeltaZa
                 _cancelledTimeUtc = gh_eval_v5.eval_b();
                 if (_actor.eval_a == gh_eval_be3.eval_b)
                 {
-                    _actor.eval_d?.TrySetCanceled(Token);
+                    _actor.eval_d?.TrySetCanceled(eval_ae());
                 }
 
                 _actor = new gh_eval_be2(gh_eval_be3.eval_c) { eval_e = reason };
@@ -215,7 +215,7 @@ namespace VeltaZa
             }
         }
 
-        public void OnStatusChanged(Action<gh_eval_be3>? handler) => StatusChanged += handler;
+        public void eval_d(Action<gh_eval_be3>? handler) => StatusChanged += handler;
 
         public void OnCancelled(Action<string>? handler) => CancelRequested += handler;
 
@@ -225,29 +225,29 @@ namespace VeltaZa
 
         public gh_eval_be4 Controller => _controller;
 
-        public gh_eval_bfo Name => _name;
+        public gh_eval_bfo eval_aj() => _name;
 
-        public gh_eval_bfp TaskName => _name.TaskName;
+        public gh_eval_bfp eval_ai() => _name.TaskName;
 
-        public string TaskId => _name.TaskId;
+        public string ah() => _name.TaskId;
 
         public gh_eval_be2 Actor => Volatile.Read(ref _actor);
 
-        public gh_eval_be3 Status => Actor.eval_a;
+        public gh_eval_be3 eval_af() => Actor.eval_a;
 
-        public bool IsCancelled => Actor.eval_a == gh_eval_be3.eval_c;
+        public bool eval_o9() => Actor.eval_a == gh_eval_be3.eval_c;
 
         public Task? PauseTask => Actor.eval_d?.Task;
 
-        public bool IsRunning => Actor.eval_a == gh_eval_be3.eval_a;
+        public bool eval_ac() => Actor.eval_a == gh_eval_be3.eval_a;
 
-        public bool IsPaused => Actor.eval_a == gh_eval_be3.eval_b;
+        public bool eval_ab() => Actor.eval_a == gh_eval_be3.eval_b;
 
         public DateTime? EnteredTimeUtc => _enteredTimeUtc;
 
         public DateTime? ExitedTimeUtc => _exitedTimeUtc;
 
-        public DateTime? LastAliveTimeUtc => _lastAliveTimeUtc;
+        public DateTime? eval_i => _lastAliveTimeUtc;
 
         public DateTime? CancelledTimeUtc => _cancelledTimeUtc;
 
@@ -261,12 +261,12 @@ namespace VeltaZa
             }
         }
 
-        public void ThrowCancelled()
+        public void eval_pa()
         {
             throw new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}");
         }
 
-        public OperationCanceledException CreateCancelledException() => new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}");
+        public OperationCanceledException eval_u() => new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}");
 
         public OperationCanceledException CreateCancelledException(string detail) => new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}, {detail}");
 
@@ -323,13 +323,13 @@ namespace VeltaZa
 
         public static implicit operator CancellationToken(BackgroundTaskOwner owner) => owner._cancellation.Token;
 
-        public static implicit operator gh_eval_bem(BackgroundTaskOwner owner) => gh_eval_bem.eval_c(owner._cancellation.Token);
+        public static implicit operator gh_eval_bem(BackgroundTaskOwner owner) => new gh_eval_bem(owner._cancellation.Token);
 
-        public Task GetCompletionTask() => _completion.Task;
+        public Task eval_ad() => _completion.Task;
         public Task WaitForCompletionAsync(CancellationToken cancellationToken) => _completion.Task.WaitAsync(cancellationToken);
         public Task WaitForCompletionAsync(TimeSpan timeout) => _completion.Task.WaitAsync(timeout);
 
-        public IDisposable Enter()
+        public IDisposable g()
         {
             gh_eval_be1 phase = _actor.eval_b;
             if (phase != default)

@@ -11,7 +11,7 @@ class ResourcePaths
 
     static ResourcePaths()
     {
-        var root = gh_eval_vz.eval_g()?.eval_f()
+        var root = gh_eval_vz.GetInstance()?.HomeDirectory
             ?? AppDomain.CurrentDomain?.BaseDirectory
             ?? AppContext.BaseDirectory;
 
@@ -28,12 +28,12 @@ class ResourcePaths
     /// <summary>
     /// 统一构建资源路径（拼接目录名）
     /// </summary>
-    public static string Combine(string fileRelativePath)
+    public static string eval_a(string fileRelativePath)
         => Path.Combine(ResourceRoot, fileRelativePath);
 
     /// <summary>
     /// 统一构建资源路径（父目录 + 文件名）
     /// </summary>
-    public static string Combine(params string[] parts)
+    public static string eval_a(params string[] parts)
         => Path.Combine(new[] { ResourceRoot }.Concat(parts).ToArray());
 }

@@ -23,6 +23,10 @@ namespace Priravio.Diagnostics.Trace
 
         #region .ctor
 
+        public TraceObject(string traceId) : this(traceId, null, 0, null)
+        {
+        }
+
         public TraceObject(string traceId, string category, int depth, TraceObject parent, ILogger logger = null, object target = null)
         {
             _parent = parent;

@@ -24,7 +24,7 @@ internal static class ExceptionEx
     public static T SetCanRetry<T>(this T ex, bool canRetry) where T : Exception
     {
         var canRetryFlag = new gh_eval_bff();
-        canRetryFlag.eval_b(canRetry);
+        canRetryFlag.SetEnabled(canRetry);
         ex.Data[CanRetryKey] = canRetryFlag;
         return ex;
     }

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using Priravio;
 
 class gh_eval_b7
 {
@@ -25,7 +26,7 @@ class gh_eval_b7
         if (serviceProvider == null) throw new ArgumentNullException("serviceProvider");
 
         Func<Type, Func<gh_eval_b7, IServiceProvider, Type, Task>> factory = gh_eval_b7.CreateInitializer;
-        var func = gh_eval_abo.eval_a(initializers, stateType, factory);
+        var func = gh_eval_abo.GetOrAdd(initializers, stateType, factory);
 
         return func(this, serviceProvider, requester);
     }

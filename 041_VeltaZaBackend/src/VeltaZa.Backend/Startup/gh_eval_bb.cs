@@ -72,11 +72,11 @@ class gh_eval_bb(
                 (gh_eval_gu)serviceScope.ServiceProvider.GetRequiredService<gh_eval_b3>();
 
             var context = new gh_eval_be0(
-                gh_eval_bfl.a("StartupInitializeManager",
+                gh_eval_bfl.Create("StartupInitializeManager",
                     gh_eval_bfp.eval_a("StartupInitializeManager")));
             appManager.eval_oi().eval_d(context);
 
-            return initializeManager.eval_b3(context, scopeContext);
+            return initializeManager.StartupAsync(context, scopeContext);
         }
         catch (Exception ex)
         {
@@ -157,7 +157,7 @@ class gh_eval_bb(
                 var executorChannel =
                     postProcessTaskFactory.eval_lw(
                         scopeContext,
-                        new gh_eval_be0(gh_eval_bfl.b(
+                        new gh_eval_be0(gh_eval_bfl.Create(
                             samplingTaskId),
                             cancellationToken));
 
@@ -206,7 +206,7 @@ class gh_eval_bb(
                                 Exception = x.a.Exception,
                                 /* 基本异常 */
                                 BaseException =
-                                    gh_eval_y0.eval_a(x.a.Exception!)
+                                    gh_eval_y0.GetTrueException(x.a.Exception!)
                             })
                         .ToArray();
 
@@ -260,7 +260,7 @@ class gh_eval_bb(
                 JoinTaskIds(backgroundTaskInfos));
         }
         catch (Exception ex)
-            when (gh_eval_bfj.eval_a(ex))
+            when (gh_eval_bfj.IsCanceled(ex))
         {
             _startupTaskCompletionSource
                 .SetCanceled(

@@ -1,6 +1,6 @@
 internal static partial class gh_eval_v5
 {
-    public static DateTime GetAccurateDateTime() => DateTime.UtcNow;
+    public static DateTime eval_b() => DateTime.UtcNow;
 
     public static DateTimeOffset GetAccurateDateTimeOffset() => DateTimeOffset.UtcNow;
 }

@@ -74,10 +74,10 @@ internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICl
 
         eval_f = name == null ? eval_f : $"{eval_f}@{name}";
 
-        eval_m(new TraceCollection(level, name, serviceName, gh_eval_bec.b, eval_f, logger, 20));
-        eval_n(new TraceCollection(level, name, serviceName, gh_eval_bec.a, eval_f, logger, 20));
-        eval_k(new TraceCollection(level, name, serviceName, gh_eval_bec.d, eval_f, logger, 20));
-        eval_l(new TraceCollection(level, name, serviceName, gh_eval_bec.eval_c, eval_f, logger, 20));
+        eval_m(new TraceCollection(level, name, serviceName, TraceLevel.Info, eval_f, logger, 20));
+        eval_n(new TraceCollection(level, name, serviceName, TraceLevel.Debug, eval_f, logger, 20));
+        eval_k(new TraceCollection(level, name, serviceName, TraceLevel.Error, eval_f, logger, 20));
+        eval_l(new TraceCollection(level, name, serviceName, TraceLevel.Warning, eval_f, logger, 20));
     }
 
     /// <summary>
@@ -90,7 +90,7 @@ internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICl
 
     public gh_eval_bd6 eval_on<T>(T value, string? name)
     {
-        var result = new gh_eval_bd9<T>(value, name, eval_oo(), eval_a + 1, this, eval_b, eval_g, null);
+        var result = new Priravio.TypedDiagnostics<T>(value, name, eval_oo(), eval_a + 1, this, eval_b, eval_g, null);
 
         if (eval_c == null)
         {
@@ -134,7 +134,7 @@ internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICl
     public Exception eval_k(gh_eval_beb entry)
     {
         eval_or().a(entry);
-        return entry.eval_c;
+        return entry.Exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -4,7 +4,7 @@ internal static class ExceptionCancellationEx
 {
     public static bool IsCanceled(this Exception ex)
     {
-        return gh_eval_y0.a(ex, (Exception exception) =>
+        return gh_eval_y0.Has(ex, (Exception exception) =>
             exception is ThreadAbortException or OperationCanceledException);
     }
 }

@@ -7,7 +7,7 @@ namespace Priravio
 {
     internal static class DiagnosticsExtensions
     {
-        public static gh_eval_bd6 GetDiagnostics<T>(this gh_eval_abb services, T owner)
+        public static gh_eval_bd6 eval_a<T>(this gh_eval_abb services, T owner)
         {
             return gh_eval_aba.eval_b<gh_eval_bd7>(services).eval_om(owner);
         }
@@ -17,7 +17,7 @@ namespace Priravio
             return gh_eval_aba.eval_b<gh_eval_bd7>(services).eval_on(owner, name);
         }
 
-        public static TraceObject BuildTrace(gh_eval_bd6 diagnostics)
+        public static TraceObject eval_b(gh_eval_bd6 diagnostics)
         {
             var trace = new TraceObject($"Aggregate.{diagnostics.eval_oo()}");
             var current = diagnostics;
@@ -50,9 +50,9 @@ namespace Priravio
             AddEntries(debugs, debugTarget);
         }
 
-        public static List<TraceEntry> CollectEntries(gh_eval_bd6 diagnostics)
+        public static List<TraceItem> CollectEntries(gh_eval_bd6 diagnostics)
         {
-            var entries = new List<TraceEntry>();
+            var entries = new List<TraceItem>();
             var current = diagnostics;
             AddErrors(current, entries);
             var children = current.eval_ov();
@@ -67,7 +67,7 @@ namespace Priravio
             return entries;
         }
 
-        private static void AddErrors(gh_eval_bd6 diagnostics, List<TraceEntry> entries)
+        private static void AddErrors(gh_eval_bd6 diagnostics, List<TraceItem> entries)
         {
             var errors = diagnostics.eval_or()?.Items;
             if (errors == null || errors.Count <= 0)
@@ -116,12 +116,12 @@ namespace Priravio
             return uniqueName;
         }
 
-        internal static void AddEntries(IList<TraceEntry> entries, TraceCollection target)
+        internal static void AddEntries(IList<TraceItem> entries, TraceCollection target)
         {
             if (entries == null) return;
             for (var index = 0; index < entries.Count; ++index)
             {
-                target.a(entries[index]);
+                target.Add(entries[index]);
             }
         }
     }

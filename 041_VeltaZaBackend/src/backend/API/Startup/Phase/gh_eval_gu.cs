@@ -46,7 +46,7 @@ internal class gh_eval_gu : gh_eval_b3
 		this.TransientEntityFactory = transientEntityFactory;
 	}
 
-	public Task<gh_eval_go> StartupTask => mInitTask ?? mStartupSource.Task;
+	public Task<gh_eval_go> eval_b4() => mInitTask ?? mStartupSource.Task;
 
 	public gh_eval_go Global { get; set; }
 
@@ -137,7 +137,7 @@ internal class gh_eval_gu : gh_eval_b3
 		{
 			span = ((gh_eval_bd7)trace).eval_on<gh_eval_bgp>(service, "InitAsync");
 			scope = ScopeFactory.CreateScope();
-			context = gh_eval_aba.eval_a(scope);
+			context = (IDisposable)gh_eval_aba.eval_a(scope);
 			service.b5((gh_eval_abb)context);
 		}
 		catch (Exception ex)

@@ -117,6 +117,12 @@ namespace Priravio.Diagnostics.Trace
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        public void a(TraceEntry entry)
+        {
+            this.Add(new TraceItem(entry.Message, entry.Exception, entry.Details));
+        }
+
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Add(TraceItem item)
         {
             var exception = item.exception;

@@ -1,0 +1,14 @@
+using global::System;
+
+namespace VeltaZa.WebApp
+{
+    /// <summary>
+    /// 运行环境的内存信息（GB）
+    /// </summary>
+    internal static class RuntimeEnvironment
+    {
+        public static float GetTotalMemorySizeGb() => gh_eval_bek.eval_q();
+
+        public static float GetAvailableMemorySizeGb() => gh_eval_bek.eval_s();
+    }
+}

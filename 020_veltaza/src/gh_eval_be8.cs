@@ -1,0 +1,16 @@
+using System;
+using System.Threading.Tasks;
+
+/// <summary>
+/// 可执行的后台任务：结果类型、前置任务、任务标识和执行入口
+/// </summary>
+internal interface gh_eval_be8
+{
+    Type eval_pb();
+
+    gh_eval_bfo[] eval_pc();
+
+    gh_eval_bfo eval_pd();
+
+    Task eval_pe(gh_eval_bet context);
+}

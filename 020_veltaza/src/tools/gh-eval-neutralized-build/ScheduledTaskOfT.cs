@@ -1,0 +1,3 @@
+internal partial class ScheduledTask<TResult> {
+    private readonly System.Threading.Tasks.TaskCompletionSource<TResult> resultSource;
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// 后台任务执行时的上下文：任务范围内的服务、日志和任务所有者
+/// </summary>
+internal class TaskContext {
+    private readonly TaskTracker tracker;
+    public TaskContext(System.IServiceProvider services, Microsoft.Extensions.Logging.ILogger logger, TaskTracker tracker) {
+        Services = services;
+        Logger = logger;
+        this.tracker = tracker;
+    }
+    public System.IServiceProvider Services { get; }
+    public Microsoft.Extensions.Logging.ILogger Logger { get; }
+    public gh_eval_be0 eval_e() => tracker.Owner;
+}

@@ -1,0 +1,149 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Extensions.Logging;
+
+/// <summary>
+/// 后台任务管理器：登记并运行后台任务（等待其前置任务），记录任务的状态消息和结束
+/// </summary>
+internal partial class TaskRunner : System.IDisposable {
+    private static readonly MethodInfo ScheduleMethod =
+        typeof(TaskRunner).GetMethod(nameof(Schedule), BindingFlags.Instance | BindingFlags.NonPublic);
+
+    private readonly Dictionary<string, RunningEntry> running = new Dictionary<string, RunningEntry>();
+    private readonly System.Threading.CancellationTokenSource stopping = new System.Threading.CancellationTokenSource();
+
+    public TaskRunner(System.IServiceProvider services, ILogger<TaskRunner> logger) {
+        Services = services;
+        Logger = logger;
+        TaskFinished += OnTaskFinished;
+    }
+
+    public System.IServiceProvider Services { get; }
+
+    public ILogger Logger { get; }
+
+    public event System.EventHandler<TaskFinishedEventArgs> TaskFinished;
+
+    /// <summary>
+    /// 运行一个后台任务，返回任务结束时完成的 Task
+    /// </summary>
+    public System.Threading.Tasks.Task eval_d(gh_eval_be8 task, System.Type resultType) {
+        try {
+            return (System.Threading.Tasks.Task)ScheduleMethod.MakeGenericMethod(resultType).Invoke(this, new object[] { task });
+        } catch (TargetInvocationException ex) when (ex.InnerException != null) {
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+            throw;
+        }
+    }
+
+    /// <summary>
+    /// 等待所有正在运行的任务结束
+    /// </summary>
+    public System.Threading.Tasks.Task eval_h() {
+        System.Threading.Tasks.Task[] completions;
+        lock (running) {
+            completions = running.Values.Select(x => x.Completion).ToArray();
+        }
+        return System.Threading.Tasks.Task.WhenAll(completions);
+    }
+
+    private System.Threading.Tasks.Task<TResult> Schedule<TResult>(gh_eval_be8 task) {
+        var scheduled = new ScheduledTask<TResult>(task.eval_pd(),
+            context => (System.Threading.Tasks.Task<TResult>)task.eval_pe(context),
+            new TaskOptions(), task.eval_pc());
+        return Run(scheduled);
+    }
+
+    private System.Threading.Tasks.Task<TResult> Run<TResult>(ScheduledTask<TResult> task) {
+        var taskId = task.Key.TaskId;
+        var entry = new RunningEntry(task);
+        lock (running) {
+            if (running.ContainsKey(taskId)) {
+                throw new System.InvalidOperationException($"Background task '{taskId}' is already running");
+            }
+            running[taskId] = entry;
+        }
+        var owner = task.Tracker.Owner;
+        owner.StateChanged += OnTaskStateChanged;
+        var registration = stopping.Token.Register(() => CancelOwner(owner));
+        Logger.LogInformation("Background task {TaskId} ({TaskName}) started", taskId, task.Key.GetDisplayName());
+        var execution = ExecuteAsync(task);
+        entry.Execution = execution;
+        execution.ContinueWith(_ => registration.Dispose(), System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously);
+        return execution;
+    }
+
+    internal bool TryGetRunning(string taskId, out RunningEntry entry) {
+        lock (running) {
+            return running.TryGetValue(taskId, out entry);
+        }
+    }
+
+    private void Release(ScheduledTask task) {
+        lock (running) {
+            if (running.TryGetValue(task.Key.TaskId, out var entry) && entry.Task == task) {
+                running.Remove(task.Key.TaskId);
+            }
+        }
+    }
+
+    private static void CancelOwner(gh_eval_be0 owner) {
+        if (owner.IsDisposed) {
+            return;
+        }
+        try {
+            owner.Cancel("Background task manager stopped");
+        } catch (System.ObjectDisposedException) {
+        }
+    }
+
+    private void OnTaskStateChanged(object sender, gh_eval_bes state) {
+        if (state.Name == null) {
+            return;
+        }
+        var owner = (gh_eval_be0)sender;
+        Logger.Log(ToLogLevel(state.Kind), "Background task {TaskId}: {Message}", owner.ah(), state.Name);
+    }
+
+    private void OnTaskFinished(object sender, TaskFinishedEventArgs e) {
+        if (e.Exception == null) {
+            Logger.LogInformation("Background task {TaskId} completed", e.Task.Key.TaskId);
+        } else if (gh_eval_bfj.IsCanceled(e.Exception)) {
+            Logger.LogInformation("Background task {TaskId} cancelled", e.Task.Key.TaskId);
+        } else {
+            Logger.LogError(e.Exception, "Background task {TaskId} failed: {Message}", e.Task.Key.TaskId, e.Exception.Message);
+        }
+    }
+
+    private static LogLevel ToLogLevel(gh_eval_bel level) {
+        switch (level) {
+            case gh_eval_bel.Trace: return LogLevel.Trace;
+            case gh_eval_bel.Debug: return LogLevel.Debug;
+            case gh_eval_bel.Warning: return LogLevel.Warning;
+            case gh_eval_bel.Error: return LogLevel.Error;
+            case gh_eval_bel.Critical: return LogLevel.Critical;
+            default: return LogLevel.Information;
+        }
+    }
+
+    public void Dispose() {
+        stopping.Cancel();
+        stopping.Dispose();
+    }
+
+    /// <summary>
+    /// 一个正在运行的任务
+    /// </summary>
+    internal sealed class RunningEntry {
+        public RunningEntry(ScheduledTask task) {
+            Task = task;
+        }
+        public ScheduledTask Task { get; }
+        /// <summary>
+        /// 任务的执行（结束时任务已登记结束并释放）
+        /// </summary>
+        public System.Threading.Tasks.Task Execution { get; set; }
+        public System.Threading.Tasks.Task Completion => Execution ?? Task.Completion;
+    }
+}

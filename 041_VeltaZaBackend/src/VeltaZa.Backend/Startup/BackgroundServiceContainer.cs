@@ -1,0 +1,35 @@
+using System.Threading;
+
+namespace VeltaZa.Backend.Startup;
+
+/// <summary>
+/// 应用的后台服务：登记的后台任务所有者随应用停止而取消
+/// </summary>
+internal class BackgroundServiceContainer
+{
+    private readonly CancellationTokenSource stopping = new CancellationTokenSource();
+
+    /// <summary>
+    /// 登记后台任务所有者：应用停止时取消它
+    /// </summary>
+    public void eval_d(gh_eval_be0 owner)
+    {
+        stopping.Token.Register(owner.eval_v);
+    }
+
+    /// <summary>
+    /// 应用停止时取消的令牌
+    /// </summary>
+    public CancellationToken eval_pf() => stopping.Token;
+
+    /// <summary>
+    /// 停止：取消全部后台任务
+    /// </summary>
+    public void Stop()
+    {
+        if (!stopping.IsCancellationRequested)
+        {
+            stopping.Cancel();
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+/// <summary>
+/// 应用启动的全局上下文：启动前需等待的前置任务，以及启动初始化完成时结束的任务
+/// </summary>
+internal class gh_eval_ba
+{
+    public static readonly gh_eval_ba nm = new gh_eval_ba();
+
+    private readonly List<Task> pendingTasks = new List<Task>();
+
+    /// <summary>
+    /// 启动初始化的结果
+    /// </summary>
+    public readonly TaskCompletionSource<gh_eval_go> eval_b = new TaskCompletionSource<gh_eval_go>();
+
+    /// <summary>
+    /// 获取尚未完成的前置任务
+    /// </summary>
+    public List<Task> eval_d()
+    {
+        lock (pendingTasks)
+        {
+            return pendingTasks.Where(x => !x.IsCompleted).ToList();
+        }
+    }
+}

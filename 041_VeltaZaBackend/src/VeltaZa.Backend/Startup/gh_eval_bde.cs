@@ -1,0 +1,28 @@
+using System;
+using System.Threading.Tasks;
+using VeltaZa.Backend.Application.Startup;
+
+/// <summary>
+/// 应用启动引导：等待数据存储的引导结束
+/// </summary>
+internal class gh_eval_bde
+{
+    private readonly HostInitializationTracker tracker;
+
+    public gh_eval_bde(HostInitializationTracker tracker)
+    {
+        this.tracker = tracker;
+    }
+
+    /// <summary>
+    /// 等待引导结束；引导失败时抛出异常
+    /// </summary>
+    public async Task eval_a()
+    {
+        var result = await tracker.BootTask;
+        if (!result.IsSuccess)
+        {
+            throw new InvalidOperationException($"Boot failed: {result}");
+        }
+    }
+}

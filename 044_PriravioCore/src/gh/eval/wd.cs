@@ -1,0 +1,15 @@
+using System.Threading;
+
+/// <summary>
+/// Helpers for event fields.
+/// </summary>
+internal static class gh_eval_wd
+{
+	/// <summary>
+	/// Removes every handler of an event field, atomically.
+	/// </summary>
+	public static void eval_a<T>(ref T handlers) where T : class
+	{
+		Interlocked.Exchange(ref handlers, null);
+	}
+}
