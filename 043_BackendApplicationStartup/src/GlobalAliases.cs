@@ -6,3 +6,7 @@ global using AppException = Priravio.Startup.StartupException;
 global using BootStartupManager = VeltaZa.Startup.BootStartupManager;
 global using DbConfigurationSource = VeltaZa.Backend.Application.Startup.UserConfigurationSource;
 global using ContainerEnvironment = ContainerDetector;
+global using gh_eval_aii = global::LocalizerFactoryServiceExtension;
+global using gh_eval_bb = VeltaZa.Backend.Startup.gh_eval_bb;
+global using VeltaZaServiceCollectionBuilder = VeltaZa.Backend.Application.Startup.BootstrapApplication;
+global using ApplicationModule = VeltaZa.Backend.App.ApplicationModule;

@@ -40,6 +40,8 @@ internal static class AppModuleSystemStartup
         var sorted = Eval.TopologicalSort(moduleTypes);
         var modules = sorted.Select(type => CreateModule(type, services, configuration, environment)).ToList();
 
+        services.AddTransient(typeof(AutoRegisterInjection<>));
+
         var context = new ServiceConfigurationContext(services, configuration, environment);
         foreach (var module in modules.OfType<PriravioModule>())
         {

@@ -5,7 +5,7 @@ namespace VeltaZa.Backend.Application.Startup
 {
     internal class BootstrapApplication
     {
-        public static void ConfigureServices(
+        public static void Setup(
             IServiceCollection services,
             Microsoft.Extensions.Configuration.IConfiguration configuration,
             Microsoft.Extensions.Hosting.IHostEnvironment hostEnvironment

@@ -3,7 +3,7 @@ using System;
 
 internal static class ConfigurationActionServiceCollectionExtensions
 {
-    public static IServiceCollection Configure<T>(this IServiceCollection services, Action<T> configure)
+    public static IServiceCollection Configure<T>(IServiceCollection services, Action<T> configure)
     {
         services.GetConfigurationActions<T>().Add(configure);
         return services;

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Options;
-using Priravio.AspNetCore.Service;
 using Priravio.ErrorHandling;
 using System;
 using System.Linq;
@@ -19,7 +18,7 @@ internal class gh_eval_g9 : gh_eval_bgr, gh_eval_g8
 
     public gh_eval_g9(
         IOptions<gh_eval_g7> options,
-        gh_eval_aia<gh_eval_g9> localizer)
+        Priravio.Globalization.ILocalize<gh_eval_g9> localizer)
     {
         _L = localizer;
         _demoOptions = options.Value ?? new gh_eval_g7();
@@ -39,7 +38,7 @@ internal class gh_eval_g9 : gh_eval_bgr, gh_eval_g8
     /// <inheritdoc />
     public void eval_b7()
     {
-        if (eval_b8()) throw new BusinessException(_L.eval_jy("演示模式，无法执行此操作"));
+        if (eval_b8()) throw new BusinessException(_L.GetString("演示模式，无法执行此操作"));
     }
 
     /// <inheritdoc />
