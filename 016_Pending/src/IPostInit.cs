@@ -7,5 +7,5 @@ namespace Priravio.Startup.Init;
 /// </summary>
 internal interface IPostInit {
 	/// <summary>Initialization method.</summary>
-	Task PostInitAsync(UnhandledAsyncException context);
+	Task eval_py(UnhandledAsyncException context);
 }

@@ -7,5 +7,5 @@ namespace Priravio.Startup.Init;
 /// </summary>
 [UsedImplicitly(ImplicitUseKindFlags.Access)]
 internal interface IInit { /// <summary>Component initialization</summary>
-	void Init(UnhandledAsyncException context);
+	void b5(UnhandledAsyncException context);
 }

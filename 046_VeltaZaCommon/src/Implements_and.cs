@@ -29,7 +29,7 @@ namespace VeltaZa.Common
             return text.ToString();
         }
 
-        public static double EstimateCost(FileInfo file) => gh_eval_am6.eval_a((ulong)file.Length) * 100d;
+        public static double EstimateCost(FileInfo file) => gh_eval_am6.BytesToMegabytes((ulong)file.Length) * 100d;
 
         public static async Task<string> ReadTextByOcrAsync(string path, gh_eval_am1 recognizer, CancellationToken cancellationToken = default)
         {
@@ -52,7 +52,7 @@ namespace VeltaZa.Common
                         {
                             bitmap.Save(stream, 72d, 72d);
                             stream.Seek(0L, SeekOrigin.Begin);
-                            var pageText = await recognizer.eval_by(stream, default(CancellationToken));
+                            var pageText = await recognizer.RecognizeStreamAsync(stream, default(CancellationToken));
                             if (!string.IsNullOrEmpty(pageText))
                                 text.AppendLine(pageText);
 

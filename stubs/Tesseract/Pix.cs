@@ -15,6 +15,13 @@ public sealed class Pix : IDisposable
         return new Pix();
     }
 
+    public static Pix LoadFromMemory(byte[] bytes)
+    {
+        if (bytes == null || bytes.Length == 0)
+            throw new IOException("Failed to load image from memory.");
+        return new Pix();
+    }
+
     public void Dispose()
     {
     }

@@ -6,7 +6,7 @@ namespace VeltaZa;
 /// </summary>
 public interface IOcrEngine<TOptions>
 {
-    Task InitializeAsync(TOptions options);
+    Task eval_bz(TOptions options);
 
     /// <summary>
     /// 根据文件路径识别文本
@@ -29,7 +29,7 @@ public interface IOcrEngine<TOptions>
 /// <summary> TesseractOcr  OCR调用 </summary>
 internal class TesseractOcr : gh_eval_am1, IOcrEngine<gh_eval_anb>, IDisposable
 {
-    public Task InitializeAsync(gh_eval_anb options) => Task.CompletedTask;
+    public Task eval_bz(gh_eval_anb options) => Task.CompletedTask;
 
     public Task<string> RecognizeFileAsync(string imagePath, CancellationToken cancellationToken = default) => Task.FromResult(RecognizeFile(imagePath, "chi_sim", cancellationToken));
 

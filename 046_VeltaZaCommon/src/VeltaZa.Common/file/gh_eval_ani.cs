@@ -1,4 +1,4 @@
-static class StringExtensions
+static class gh_eval_ani
 {
     public static string AsIs(this string value)
     {
