@@ -92,7 +92,7 @@ public class BackgroundTaskTests
         var messages = new List<gh_eval_bes>();
         owner.StateChanged += (_, state) => messages.Add(state);
 
-        owner.LogWarning("disk is slow");
+        owner.eval_f("disk is slow");
 
         var message = Assert.Single(messages);
         Assert.Equal(gh_eval_bel.Warning, message.Kind);

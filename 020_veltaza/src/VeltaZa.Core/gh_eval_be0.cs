@@ -82,17 +82,17 @@ namespace VeltaZa
 
         private event Action<string>? CancelRequested;
 
-        public void Heartbeat()
+        public void eval_ap()
         {
             _lastAliveTimeUtc = gh_eval_v5.eval_b();
             StateChanged?.Invoke(this, default);
         }
 
-        public void LogDebug(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Debug, message, source, data, notify);
-        public void LogInformation(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Information, message, source, data, notify);
-        public void LogWarning(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Warning, message, source, data, notify);
-        public void LogError(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Error, message, source, data, notify);
-        public void LogCritical(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Critical, message, source, data, notify);
+        public void eval_s(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Debug, message, source, data, notify);
+        public void eval_r(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Information, message, source, data, notify);
+        public void eval_f(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Warning, message, source, data, notify);
+        public void eval_e(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Error, message, source, data, notify);
+        public void eval_d(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Critical, message, source, data, notify);
 
         public void Log(in gh_eval_bel level, string message, string? source = null, object? data = null, bool notify = false)
         {

@@ -105,7 +105,7 @@ internal static class LoggerExtension
         string message)
     {
         var logType = gh_eval_bel.Trace;
-        disruptorType.eval_d(ref logType, message, null, null, false);
+        disruptorType.Log(in logType, message, null, null, false);
     }
 
     public static void NotifyDebug(
@@ -120,7 +120,7 @@ internal static class LoggerExtension
         string message)
     {
         var logType = gh_eval_bel.Information;
-        disruptorType.eval_d(ref logType, message, null, null, false);
+        disruptorType.Log(in logType, message, null, null, false);
     }
 
     public static void NotifyWarning(

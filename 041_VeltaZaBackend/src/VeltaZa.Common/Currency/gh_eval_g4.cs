@@ -17,6 +17,6 @@ internal class BackgroundTaskNotifyEventHandler : IEventHandler<BackgroundTaskNo
 
     public void OnEvent(BackgroundTaskNotifyEvent data, long sequence, bool endOfBatch)
     {
-        notifier.eval_c(data.Method, data.Arguments!, CancellationToken.None);
+        notifier.SendCoreAsync(data.Method, data.Arguments!, CancellationToken.None);
     }
 }

@@ -42,7 +42,7 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
         long sequence = ringBuffer.Next();
 
         gh_eval_g3 log = ringBuffer[sequence];
-        log.eval_a(actionMsg.eval_aj(), in logContent, suid);
+        log.SetAlive(actionMsg.eval_aj(), in logContent, suid);
 
         ringBuffer.Publish(sequence);
     }
@@ -73,7 +73,7 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
         long sequence = ringBuffer.Next();
 
         gh_eval_g3 log = ringBuffer[sequence];
-        log.a("CommonMessage", in logContent);
+        log.Set("CommonMessage", in logContent);
 
         ringBuffer.Publish(sequence);
     }
@@ -84,7 +84,7 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
         long sequence = ringBuffer.Next();
 
         gh_eval_g3 log = ringBuffer[sequence];
-        log.a(processName, in logContent);
+        log.Set(processName, in logContent);
 
         ringBuffer.Publish(sequence);
     }
@@ -95,7 +95,7 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
         long sequence = ringBuffer.Next();
 
         gh_eval_g3 log = ringBuffer[sequence];
-        log.a(processName, in module, login, postData, result);
+        log.Set(processName, in module, login, postData, result);
 
         ringBuffer.Publish(sequence);
     }
@@ -106,7 +106,7 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
         long sequence = ringBuffer.Next();
 
         gh_eval_g3 log = ringBuffer[sequence];
-        log.a(processName, curUser);
+        log.Set(processName, curUser);
 
         ringBuffer.Publish(sequence);
     }
@@ -117,7 +117,7 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
         long sequence = ringBuffer.Next();
 
         gh_eval_g3 log = ringBuffer[sequence];
-        log.a(processName, result);
+        log.Set(processName, result);
 
         ringBuffer.Publish(sequence);
     }

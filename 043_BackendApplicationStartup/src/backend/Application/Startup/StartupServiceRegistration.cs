@@ -53,9 +53,7 @@ internal class StartupServiceRegistration
 #if PENDING_PARTS
             gh_eval_gr.eval_b<gh_eval_ct>(),
 #endif
-#if PENDING_PARTS
             a<gh_eval_nd>().LifestyleSingleton(),
-#endif
 #if PENDING_PARTS
             gh_eval_gr.eval_d<gh_eval_ow>(),
 #endif
@@ -94,9 +92,7 @@ internal class StartupServiceRegistration
 #if PENDING_PARTS
             a<gh_eval_ku>().Forward<gh_eval_km>().Forward<gh_eval_bgr>().LifestyleSingleton(),
 #endif
-#if PENDING_PARTS
             a<gh_eval_g5>().Forward<gh_eval_bgp>().LifestyleSingleton(),
-#endif
 #if PENDING_PARTS
             a<gh_eval_gy>().Forward<gh_eval_bgr>().LifestyleSingleton(),
 #endif
