@@ -255,7 +255,7 @@ internal static class EnumerableInvokeExtensions
         {
             LoggerExtensions.LogError(logger, exception, "{Type} thrown from {Method} by {Exception}", typeName, methodName, exception.GetType().Name);
         }
-        if (gh_eval_y0.eval_c(exception))
+        if (gh_eval_y0.IsCritical(exception))
         {
             throw exception;
         }
@@ -263,6 +263,6 @@ internal static class EnumerableInvokeExtensions
 
     private static bool ShouldLog(Exception exception)
     {
-        return !gh_eval_y0.eval_c(exception);
+        return !gh_eval_y0.IsCritical(exception);
     }
 }

@@ -9,7 +9,7 @@ namespace Priravio.ErrorHandling;
 /// and the level it is logged at (a warning by default).
 /// </summary>
 [Serializable]
-internal class BusinessException : Exception
+internal class BusinessException : Exception, Priravio.Exceptions.LogLevelException
 {
     public string? Code { get; set; }
 

@@ -16,8 +16,8 @@ namespace Priravio.Linq
 			#endregion
 
 			return new PaginatedResult<TEntity>(pagination,
-				total: total,
-				items: query.Paged(pagination).ToList()
+				totalRecord: total,
+				results: query.Paged(pagination).ToList()
 			);
 		}
 

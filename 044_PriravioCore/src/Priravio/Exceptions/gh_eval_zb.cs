@@ -32,7 +32,7 @@ internal class SignalException
     /// <param name="rethrow">Whether to rethrow exception. Defaults to true</param>
     public SignalException(Exception exception, LogLevel? logLevel = null, bool rethrow = true)
     {
-        Exception = exception.ThrowBadArg(nameof(exception));
+        Exception = exception.NotNull(nameof(exception));
         LogLevel = logLevel ?? exception.GetLogLevel();
         Rethrow = rethrow;
     }

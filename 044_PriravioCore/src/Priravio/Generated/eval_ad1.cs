@@ -86,7 +86,7 @@ internal class ExpressionStarter<T>
 			return Start(expression);
 		}
 
-		return _predicate = eval_ad0.b<T>(Predicate, expression);
+		return _predicate = eval_ad0.Or<T>(Predicate, expression);
 	}
 
 	public Expression<Func<T, bool>> And(Expression<Func<T, bool>> expression)
@@ -96,7 +96,7 @@ internal class ExpressionStarter<T>
 			return Start(expression);
 		}
 
-		return _predicate = eval_ad0.a<T>(Predicate, expression);
+		return _predicate = eval_ad0.And<T>(Predicate, expression);
 	}
 
 	public override string ToString()

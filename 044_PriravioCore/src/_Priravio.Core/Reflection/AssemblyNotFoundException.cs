@@ -17,4 +17,9 @@ internal class AssemblyNotFoundException : AssemblyLoadException
         : base(assemblyString, message ?? "Error load assembly " + assemblyString + ", assembly file not exists")
     {
     }
+
+    public AssemblyNotFoundException(string assemblyString, string message, Exception inner)
+        : base(assemblyString, message ?? "Error load assembly " + assemblyString + ", assembly file not exists," + inner?.Message, inner)
+    {
+    }
 }

@@ -28,14 +28,14 @@ namespace Priravio.Common.Extensions
             string key =
                 $"{source.GetType().FullName}-{expression}-{(types == null ? "" : "-" + string.Join("-", types.Select(type => type.FullName)))}";
 
-            PropertyInfo property = cache.LazyAdd(key, () =>
+            PropertyInfo property = cache.GetOrAdd(key, _ =>
             {
                 if (expression.Body.NodeType != ExpressionType.MemberAccess)
                 {
                     return null;
                 }
 
-                MemberExpression member = expression.Body.Convert<MemberExpression>();
+                MemberExpression member = expression.Body.As<MemberExpression>();
 
                 var info = source.GetType().GetProperties().FirstOrDefault(x =>
                 {

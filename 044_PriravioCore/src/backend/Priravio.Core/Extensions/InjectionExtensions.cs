@@ -207,7 +207,7 @@ internal static class InjectionExtensions
 			if (registration == null)
 				throw new ArgumentException("Registration entries cannot be null.", nameof(registrations));
 
-			registration.Invoke(services);
+			registration.Apply(services);
 		}
 
 		return services;
@@ -217,10 +217,10 @@ internal static class InjectionExtensions
 	///     创建用于注册服务用途的帮助类对象
 	/// </summary>
 	/// <typeparam name="TService">泛型参数</typeparam>
-    public static RegisteredServicesExtForRegisteredParser<TService> Create<TService>()
+    public static RegisteredServicesExtForRegisteredParser Create<TService>()
 		where TService : class
 	{
-		return RegisteredServicesExtForRegisteredParser.Create<TService>();
+		return RegisteredServicesExtForRegisteredParser.For<TService>();
 	}
 }
 #endregion

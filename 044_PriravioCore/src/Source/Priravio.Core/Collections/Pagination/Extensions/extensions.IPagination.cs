@@ -21,10 +21,10 @@ internal static class IPaginationExtensions
 
     public static int TotalOfPages(this IPaginatedResult result)
     {
-        if (result.Total <= 0)
+        if (result.Pagination.Total <= 0)
             return 0;
 
-        return (int)Math.Ceiling((double)result.Total / result.TakeCount);
+        return (int)Math.Ceiling((double)result.Pagination.Total / result.Pagination.TakeCount);
     }
 
     public static int ToPageIndex(this ISortablePagination pagination)
