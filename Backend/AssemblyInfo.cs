@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Backend.Tests")]
+[assembly: InternalsVisibleTo("QueryLanguage.Tests")]

@@ -52,6 +52,9 @@ internal struct gh_eval_wv : IDisposable
 
     public override string ToString() => buffer == null ? string.Empty : new string(buffer, 0, length);
 
+    /// <summary>Gives the buffer back to the pool (as <see cref="Dispose"/>).</summary>
+    public void eval_c() => Dispose();
+
     public void Dispose()
     {
         var toReturn = buffer;

@@ -42,6 +42,19 @@ public class QueryLanguageTests
         Assert.Equal("“年度 预算”", items[3].Text);
     }
 
+    [Theory]
+    [InlineData(@"C:\Users\report.docx", true)]
+    [InlineData(@"\\server\share\plans", true)]
+    [InlineData("/home/user/report.docx", true)]
+    [InlineData("report AND invoice", false)]
+    [InlineData("C: report", false)]
+    public void A_query_that_is_a_rooted_path_is_a_special_query(string text, bool special)
+    {
+        using var query = new ParsedQuery(text);
+
+        Assert.Equal(special, query.IsSpecialQuery);
+    }
+
     private static (gh_eval_agx.MainQContext tree, gh_eval_age<IToken> errors) Parse(string text)
     {
         var parser = new gh_eval_agx(new CommonTokenStream(new gh_eval_agv(new AntlrInputStream(text))));
