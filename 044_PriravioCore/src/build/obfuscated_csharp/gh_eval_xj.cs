@@ -38,7 +38,7 @@ internal class TypeMetadataRegistry
             return result;
         }
         
-        result = (gh_eval_xg)typeof(gh_eval_xh<>).MakeGenericType(type).GetField("Metadata", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
+        result = (gh_eval_xg)typeof(gh_eval_xh<>).MakeGenericType(type).GetField(nameof(gh_eval_xh<object>.eval_g), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
         return result;
     }
 }
