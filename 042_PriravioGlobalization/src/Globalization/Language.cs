@@ -75,7 +75,7 @@ namespace Priravio.Globalization
             return name;
         }
 
-        public string Format(string pattern, params object[] args)
+        public string Get(string pattern, params object[] args)
         {
             string pattern1;
             if (this._items != null && this._items.TryGetValue(pattern, out pattern1))
@@ -94,7 +94,7 @@ namespace Priravio.Globalization
 
         public string this[string name] => this.Get(name);
 
-        public string this[string pattern, params object[] args] => this.Format(pattern, args);
+        public string this[string pattern, params object[] args] => this.Get(pattern, args);
 
         private static KeyNotFoundException CreateKeyNotFoundException(string name)
         {

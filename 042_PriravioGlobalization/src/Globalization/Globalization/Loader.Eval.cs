@@ -48,7 +48,7 @@ namespace Priravio.Globalization
 
 				try
 				{
-					culture = Culture.EvaluateGlobalLocalizationType(current);
+					culture = Culture.Get(current);
 				}
 				catch (Exception)
 				{
@@ -105,7 +105,7 @@ namespace Priravio.Globalization
 				throw new ArgumentNullException("globalLocalizationType");
 			}
 
-			return lm.IsMatch(culture, globalLocalizationType);
+			return lm.Contains(culture, globalLocalizationType);
 		}
 
 		/// <summary>

@@ -47,7 +47,7 @@ namespace Priravio.Globalization
 
                     foreach (var item in resource.Item2)
                     {
-                        culture.Add(item.Culture, new Localization(item.Culture, item.Assembly, null, null));
+                        culture.Add(item.Culture, new Localization(item.Culture, item.Localization, null, null));
                     }
 
                     _cultures.Add(resource.Item1, culture);
@@ -134,7 +134,7 @@ namespace Priravio.Globalization
         /// <returns>True if a localization exists, otherwise false</returns>
         public bool Contains(Culture culture, System.Type type)
         {
-            return TryGet(culture, type, out _);
+            return TryGet(culture, type, out var _);
         }
 
         /// <summary>
@@ -192,8 +192,8 @@ namespace Priravio.Globalization
             for (var j = 0; j < applications.Length; j++)
             {
                 var application = applications[j];
-                var owner = application.GetAssembly();
-                var localizationRoot = new DirectoryInfo(Path.Combine(application.GetLocation().FullName, "App_Data", "Resource", "Localization"));
+                var owner = application.Assembly;
+                var localizationRoot = new DirectoryInfo(Path.Combine(application.Directory.FullName, "App_Data", "Resource", "Localization"));
 
                 if (!localizationRoot.Exists)
                 {
