@@ -47,8 +47,8 @@ internal class SystemServiceManager {
             "DisplayName=DrasaTec Data Search Service",
             "start=delayed-auto"
         });
-        string message = $"Create service result: ExitCode: {result.eval_i()}, Message: {result.eval_fp()}";
-        if (!result.eval_h()) {
+        string message = $"Create service result: ExitCode: {result.ExitCode}, Message: {result.GetOutputText()}";
+        if (!result.IsSuccess) {
             Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(logger, message, global::System.Array.Empty<object>());
         } else {
             Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(logger, message, global::System.Array.Empty<object>());

@@ -49,7 +49,7 @@ internal static class ProcessHelper {
         e.Cancel = SuppressCancelKeyPress;
     }
 
-    public static gh_eval_zt eval_a(string fileName, string[] arguments) {
+    public static gh_eval_zt b(string fileName, string[] arguments) {
         gh_eval_zu runner = new gh_eval_zu(new System.Diagnostics.ProcessStartInfo {
             FileName = fileName
         }, redirectOutput: true, redirectError: true);
@@ -57,7 +57,7 @@ internal static class ProcessHelper {
         return runner.RunAsync().GetAwaiter().GetResult();
     }
 
-    public static async System.Threading.Tasks.Task<gh_eval_zt> b(string fileName, string[] arguments) {
+    public static async System.Threading.Tasks.Task<gh_eval_zt> eval_a(string fileName, string[] arguments) {
         gh_eval_zu runner = new gh_eval_zu(new System.Diagnostics.ProcessStartInfo {
             FileName = fileName
         }, redirectOutput: true, redirectError: true);

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Backend.Tests;
 
+[Collection(nameof(ProcessStateCollection))]
 public class StartupTests
 {
     internal static string NewProfileDirectory()

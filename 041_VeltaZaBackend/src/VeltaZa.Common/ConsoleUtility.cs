@@ -21,6 +21,7 @@ namespace VeltaZa.Common
             }
 
             _hasHidden = true;
+            if (!OperatingSystem.IsWindows()) return; // no console window to hide (user32 is Windows only)
 
             var hwnd = FindWindow(null, Console.Title);
             if (hwnd != IntPtr.Zero)

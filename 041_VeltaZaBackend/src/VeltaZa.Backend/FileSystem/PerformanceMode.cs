@@ -2,7 +2,7 @@ using System;
 
 namespace VeltaZa.FileSystem;
 
-internal enum PerformanceMode
+public enum PerformanceMode
 {
     [Obsolete]
     Auto = 0,

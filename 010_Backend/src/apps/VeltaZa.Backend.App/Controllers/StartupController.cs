@@ -10,13 +10,13 @@ namespace VeltaZa.Backend.App.Controllers;
 /// </summary>
 [Route("api/startup")]
 [ApiController]
-public class StartupController : ControllerBase
+public class StartupApiController : ControllerBase
 {
     private readonly IHostApplicationLifetime _hostApplicationLifetime;
     private readonly IShutdownHandler _shutdownHandler;
     private readonly IPerformanceModeManager _performanceModeManager;
 
-    public StartupController(IHostApplicationLifetime hostApplicationLifetime, IShutdownHandler shutdownHandler, IPerformanceModeManager performanceModeManager)
+    public StartupApiController(IHostApplicationLifetime hostApplicationLifetime, IShutdownHandler shutdownHandler, IPerformanceModeManager performanceModeManager)
     {
         _hostApplicationLifetime = hostApplicationLifetime;
         _shutdownHandler = shutdownHandler;
