@@ -1,3 +1,5 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Backend.Tests")]
+// Castle DynamicProxy makes the remote proxies of the app-service contracts (030 ServiceProxyFactory), which are internal.
+[assembly: InternalsVisibleTo("DynamicProxyGenAssembly2")]

@@ -6,7 +6,7 @@ using Microsoft.Extensions.Primitives;
 internal static class gh_eval_vj
 {
 
-    public static bool eval_a<T>(this IValueProvider vp, string key, out T value)
+    public static bool TryGet<T>(this IValueProvider vp, string key, out T value)
     {
         if (vp == null)
         {
@@ -30,7 +30,7 @@ internal static class gh_eval_vj
             return false;
         }
         string text = result.FirstValue;
-        if (text != null && gh_eval_v6.eval_a<T>(text, ref value))
+        if (text != null && DefaultConverter.TryConvert<T>(text, out value))
         {
             return true;
         }
@@ -61,7 +61,7 @@ internal static class gh_eval_vj
             return false;
         }
         string text = result.FirstValue;
-        if (text != null && gh_eval_v6.eval_b(type, text, ref value))
+        if (text != null && DefaultConverter.TryConvert(type, text, out value))
         {
             return true;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 using System.Net;
 using System.Net.Http;
 using Microsoft.AspNetCore.Http;
@@ -24,24 +25,24 @@ internal class gh_eval_vk : ExceptionFilterAttribute
         _logger.LogError(exception, "Request exception. TraceId: {TraceId}, Path: {Path}", httpContext.TraceIdentifier, httpContext.Request.Path);
         bool isApi = httpContext.Request.Path.Value.StartsWith("/api/");
         bool isAppApi = httpContext.Request.Path.Value.StartsWith("/api/app/");
-        if (!(gh_eval_vo.eval_c(httpContext.Request) || isApi || isAppApi))
+        if (!(gh_eval_vo.IsAjaxRequest(httpContext.Request) || isApi || isAppApi))
         {
             base.OnException(context);
             return;
         }
-        ExceptionExtraInfo extraInfo = gh_eval_yx.eval_a(exception, false);
-        HttpRequestException requestException = gh_eval_y0.eval_a<HttpRequestException>(exception);
+        ExceptionExtraInfo extraInfo = gh_eval_yx.GetExtraInfo(exception, false);
+        HttpRequestException requestException = gh_eval_y0.FindMatching<HttpRequestException>(exception);
         int statusCode;
-        if (extraInfo != null && extraInfo.eval_f() == gh_eval_yz.UserFriendlyException)
+        if (IsUserFriendly(exception))
         {
             statusCode = 400;
         }
         else
         {
-            HttpStatusCode? status = (extraInfo != null ? gh_eval_u9.eval_a(extraInfo) : null) ?? requestException?.StatusCode;
+            HttpStatusCode? status = (extraInfo != null ? gh_eval_u9.GetHttpStatusCode(extraInfo) : null) ?? requestException?.StatusCode;
             statusCode = status.HasValue ? (int)status.Value : 500;
         }
-        if (!gh_eval_vo.eval_b(httpContext.Request) && !gh_eval_vo.eval_a(httpContext.Request))
+        if (!gh_eval_vo.IsAjaxFormRequest(httpContext.Request) && !gh_eval_vo.IsLegacyAjaxFormRequest(httpContext.Request))
         {
             context.Result = new ObjectResult(new ApiErrorObject(exception, extraInfo))
             {
@@ -49,15 +50,21 @@ internal class gh_eval_vk : ExceptionFilterAttribute
             };
             return;
         }
-        if (extraInfo != null && extraInfo.eval_f() == gh_eval_yz.UserFriendlyException)
+        if (IsUserFriendly(exception))
         {
-            gh_eval_vq<object> result = default(gh_eval_vq<object>);
-            result.eval_g(extraInfo?.eval_i());
-            result.eval_j(extraInfo?.eval_g() ?? exception.Message);
-            result.eval_g(exception);
-            result.eval_i(statusCode);
-            result.eval_g(-1);
+            ApiActionResultValues<object> result = default(ApiActionResultValues<object>);
+            result.ErrorCode = extraInfo?.ErrorCode;
+            result.ActionMessage = extraInfo?.CustomErrorMessage ?? exception.Message;
+            result.Exception = exception;
+            result.HttpStatusCode = statusCode;
+            result.ActionStatusCode = -1;
             context.Result = new ApiActionResult<object>(in result);
         }
+    }
+
+    // Errors of the request itself (a user-friendly message, a failed validation) answer 400.
+    private static bool IsUserFriendly(Exception exception)
+    {
+        return gh_eval_y0.FindMatching<UserFriendlyException>(exception) != null || gh_eval_y0.FindMatching<ValidationException>(exception) != null;
     }
 }

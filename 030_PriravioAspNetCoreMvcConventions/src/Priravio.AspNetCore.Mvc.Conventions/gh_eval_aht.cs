@@ -73,6 +73,6 @@ internal class ServiceProxyFactory
 
 	public TService CreateProxy<TService>() where TService : class
 	{
-		return ServiceProxyFactory._proxyGenerator.CreateInterfaceProxyWithoutTarget<TService>(new gh_eval_ahu<TService>(this._settings, this._httpClientFactory, this._context));
+		return ServiceProxyFactory._proxyGenerator.CreateInterfaceProxyWithoutTarget<TService>(new Priravio.AspNetCore.Mvc.Conventions.Remote.RemoteApiProxy<TService>(this._settings, this._httpClientFactory, this._context));
 	}
 }

@@ -59,7 +59,7 @@ internal static class HttpRequestExtensions
     {
       if (values[index].Length == 0)
         continue;
-      if (gh_eval_v6.eval_a<T>(values[index], ref value))
+      if (DefaultConverter.TryConvert<T>(values[index], out value))
         return true;
     }
     value = default (T);
@@ -106,7 +106,7 @@ internal static class HttpRequestExtensions
     {
       if (values[index].Length == 0)
         continue;
-      if (gh_eval_v6.eval_a<T>(values[index], ref value))
+      if (DefaultConverter.TryConvert<T>(values[index], out value))
         return value;
     }
     return default (T);

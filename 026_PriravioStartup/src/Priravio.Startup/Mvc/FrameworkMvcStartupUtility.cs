@@ -4,11 +4,13 @@ using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Priravio.Extension.Service;
 
 namespace Priravio.Startup.Mvc
 {
     /// <summary>
-    /// MVC for the HTTP host: the controllers and background jobs the host names, and the framework's MVC options.
+    /// MVC for the HTTP host: the controllers and background jobs the host names, the app services as controllers (the
+    /// service convention of the MVC conventions, 030), and the framework's MVC options.
     /// </summary>
     internal static class FrameworkMvcStartupUtility
     {
@@ -21,13 +23,13 @@ namespace Priravio.Startup.Mvc
             }
 
             var controllers = types.Where(t => typeof(ControllerBase).IsAssignableFrom(t)).ToArray();
+            var serviceConvention = services.AddMvcConventions();
             return services.AddControllers(options =>
                 {
                     ConfigureMvcOptions(options);
                     configureOptions?.Invoke(options);
                 })
-                .ConfigureApplicationPartManager(manager =>
-                    manager.FeatureProviders.Add(new TypeListControllerFeatureProvider(controllers)));
+                .AddControllers(serviceConvention, controllers);
         }
 
         public static void ConfigureMvcOptions(MvcOptions options)

@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Mvc.ApplicationParts;
 using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.AspNetCore.Mvc;
 using System.Reflection;
-using static Priravio.Modularity.ModuleStaticman;
+using static ControllerTypeHelper;
 
 namespace Priravio.AspNetCore.Mvc.Conventions;
 
@@ -12,13 +12,13 @@ internal class EndpointsControllerFeatureProvider<TController>(ITypeFinder typeF
     public void PopulateFeature(IEnumerable<ApplicationPart> parts, ControllerFeature feature)
     {
         if (types?.Any() == true)
-            feature.Controllers.AddRange(types.Select(e => e.GetTypeInfo()));
+            feature.Controllers.eval_a(types.Select(e => e.GetTypeInfo()));
 
         if (typeFinder != null)
         {
             var foundTypes = typeFinder.FindTypes();
             if (foundTypes?.Count > 0)
-                feature.Controllers.AddRange(foundTypes.Select(e => e.GetTypeInfo()));
+                feature.Controllers.eval_a(foundTypes.Select(e => e.GetTypeInfo()));
         }
 
         var assemblyTypes = parts.OfType<IApplicationPartTypeProvider>().GetEnumerator();

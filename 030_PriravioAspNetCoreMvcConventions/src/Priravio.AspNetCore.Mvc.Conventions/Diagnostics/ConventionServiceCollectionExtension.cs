@@ -10,7 +10,7 @@ using Priravio.ServiceConvention;
 
 namespace Priravio.AspNetCore.Mvc.Conventions
 {
-    internal class ConventionDescriptorDiagnosticService
+    internal class ConventionDescriptorDiagnosticService : IConventionActionDiagnosticProvider
     {
         private readonly IActionDescriptorCollectionProvider _actionDescriptorCollectionProvider;
         private readonly ConventionDescriptorDiagnosticBuilder _conventionDescriptorDiagnosticBuilder;
@@ -22,6 +22,8 @@ namespace Priravio.AspNetCore.Mvc.Conventions
             _actionDescriptorCollectionProvider = actionDescriptorCollectionProvider;
             _conventionDescriptorDiagnosticBuilder = conventionDescriptorDiagnosticBuilder;
         }
+
+        ConventionAppServiceActionDescriptorDiagnosticDto[] IConventionActionDiagnosticProvider.GetActionDiagnostics() => BuildActionDescriptors();
 
         public ConventionAppServiceActionDescriptorDiagnosticDto[] BuildActionDescriptors()
         {

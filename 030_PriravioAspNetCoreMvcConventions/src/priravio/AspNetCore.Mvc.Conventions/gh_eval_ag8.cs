@@ -21,7 +21,7 @@ internal class ServiceControllerFeatureProvider : IApplicationFeatureProvider<Co
 		ICollection<Type> types = null;
 		if (_typeSource != null)
 		{
-			types = _typeSource.eval_a();
+			types = _typeSource.FindTypes();
 		}
 		if (types != null && types.Count > 0)
 		{

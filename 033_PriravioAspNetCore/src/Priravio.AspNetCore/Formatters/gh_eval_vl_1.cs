@@ -19,7 +19,7 @@ namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> 
                 if (bindingContext.IsTopLevelObject)
                 {
                     gh_eval_abi data2 = new gh_eval_abi(request.Body, null, request.ContentType, request.ContentLength, true);
-                    contents.Add(gh_eval_wg.b<TContent>((object)data2));
+                    contents.Add(gh_eval_wg.As<TContent>((object)data2));
                 }
 
                 return;
@@ -40,7 +40,7 @@ namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> 
                 }
 
                 var data = new gh_eval_abi(item.OpenReadStream(), item.FileName, item.ContentType, item.Length, true);
-                contents.Add(gh_eval_wg.b<TContent>((object)data));
+                contents.Add(gh_eval_wg.As<TContent>((object)data));
             }
         }
 

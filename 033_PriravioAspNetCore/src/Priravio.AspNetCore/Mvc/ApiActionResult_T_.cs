@@ -41,6 +41,19 @@ namespace Microsoft.AspNetCore.Mvc
 			_result = temp;
 		}
 
+		public ApiActionResult(in ApiActionResultState<T> state)
+		{
+			var temp = new ApiActionResultValues<T>();
+			temp.ActionStatusCode = state.ErrorCode;
+			temp.ActionMessage = state.Message;
+			temp.ErrorCode = state.Key;
+			temp.Exception = state.Exception;
+			temp.HttpStatusCode = state.StatusCode;
+			temp.ModelState = state.ModelState;
+			temp.Data = state.Entity;
+			_result = temp;
+		}
+
 		public async Task ExecuteResultAsync(ActionContext context)
 		{
 			var response = context.HttpContext.Response;

@@ -8,7 +8,7 @@ using Priravio.AspNetCore.Mvc.Conventions.ApplicationModels;
 using Priravio.AspNetCore.Mvc.Conventions.Handling;
 using Priravio.AspNetCore.Mvc.Conventions.Http;
 
-public static class ServiceCollectionExtensions
+internal static class ServiceCollectionExtensions
 {
     private static readonly bool UseInternalControllerProvider = true;
 
@@ -23,7 +23,7 @@ public static class ServiceCollectionExtensions
         services.TryAddTransient<ResponseWrapper>();
         services.TryAddTransient(typeof(IResponseContent<>), typeof(ResponseContent<>));
         services.AddHttpClient();
-        services.Configure<MvcOptions>(opt => opt.Conventions.Add(new ServiceConvention(
+        OptionsServiceCollectionExtensions.Configure<MvcOptions>(services, opt => opt.Conventions.Add(new ServiceConvention(
                 Options.Create(new ServiceConventionOptions()),
                 new RemoteServiceActionVisitor(Options.Create(new RemoteServiceActionVisitorOptions())),
                 facade)));
@@ -38,12 +38,11 @@ public static class ServiceCollectionExtensions
         {
             if (UseInternalControllerProvider)
             {
-                manager.FeatureProviders.Add(new InternalControllerFeatureProvider<TController>(facade, controllers));
+                manager.FeatureProviders.Add(new EndpointsControllerFeatureProvider<TController>(facade, controllers));
                 return;
             }
 
             manager.FeatureProviders.Add(new ServiceConventionControllerFeatureProvider(facade));
-            manager.FeatureProviders.Add(new ServiceConventionTypedClientFeatureProvider());
 
             if (controllers is not null && controllers.Length > 0)
                 manager.FeatureProviders.Add(new TypeListControllerFeatureProvider(controllers));

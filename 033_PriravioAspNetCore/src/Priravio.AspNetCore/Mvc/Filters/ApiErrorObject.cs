@@ -13,7 +13,7 @@ namespace Priravio.AspNetCore.Mvc.Filters
 	/// more context and human readable / helpful error data to the client.
 	/// </summary>
 	[Serializable]
-	public class ApiErrorObject
+	internal class ApiErrorObject
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="ApiErrorObject" /> class.
@@ -33,13 +33,13 @@ namespace Priravio.AspNetCore.Mvc.Filters
 			var error = Error = actionError;
 			if (extraInfo != null)
 			{
-				error.Severity = extraInfo.SeverityValue;
-				if (!String.IsNullOrEmpty(extraInfo.ExceptionMessage))
-					error.Message = extraInfo.ExceptionMessage;
+				error.Severity = extraInfo.Severity;
+				if (!String.IsNullOrEmpty(extraInfo.CustomErrorMessage))
+					error.Message = extraInfo.CustomErrorMessage;
 				if (!String.IsNullOrEmpty(extraInfo.ErrorCode))
 					error.Code = extraInfo.ErrorCode;
-				if (!String.IsNullOrEmpty(extraInfo.ExceptionID))
-					error.ExceptionId = extraInfo.ExceptionID;
+				if (!String.IsNullOrEmpty(extraInfo.ExceptionId))
+					error.ExceptionId = extraInfo.ExceptionId;
 				error.Items = extraInfo.Items;
 				error.CustomData = extraInfo.CustomData;
 				var modelState = extraInfo.ModelState;
@@ -75,7 +75,7 @@ namespace Priravio.AspNetCore.Mvc.Filters
 	/// The core error data for the <see cref="ApiErrorObject" />.
 	/// </summary>
 	[Serializable]
-	public class ApiError
+	internal class ApiError
 	{
 		/// <summary>
 		/// Gets or sets the error message that exists on the exception or the overridden version

@@ -1,7 +1,3 @@
-using Priravio.AspNetCore.Controllers;
-using Priravio.AspNetCore.Filters;
-using Priravio.AspNetCore.Filters.ModelBinders;
-using Priravio.AspNetCore.Formatters;
 using Priravio.AspNetCore.ModelBinding;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
@@ -14,7 +10,7 @@ namespace Priravio.AspNetCore.DependencyInjection
         public static void AddDefaultConventions(this global::Microsoft.AspNetCore.Mvc.MvcOptions
             options)
         {
-            options.ModelBinderProviders.Insert(0, new gh_eval_vf(new gh_eval_vi(), gh_eval_vi.ag));
+            options.ModelBinderProviders.Insert(0, new gh_eval_vf(new gh_eval_vi(), gh_eval_vi.PaginationType));
             AddFileBinding(options);
             AddFileFormatting(options);
             AddCustomConventions(options);

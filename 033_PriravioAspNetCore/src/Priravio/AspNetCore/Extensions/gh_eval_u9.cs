@@ -12,7 +12,7 @@ namespace Priravio.AspNetCore.Extensions
         public static global::System.Nullable<global::System.Net.HttpStatusCode> GetHttpStatusCode(this ExceptionExtraInfo
             info)
         {
-            global::System.Collections.Generic.IDictionary<object, object> extra = info.eval_b();
+            global::System.Collections.Generic.IDictionary<object, object> extra = info.Items;
             if (extra != null && extra.TryGetValue(HttpStatusCodeKey, out object value))
             {
                 return (global::System.Net.HttpStatusCode)value;
@@ -20,21 +20,21 @@ namespace Priravio.AspNetCore.Extensions
             return default(global::System.Nullable<global::System.Net.HttpStatusCode>);
         }
 
-        public static gh_eval_yw<TException> WithHttpStatusCode<TException>(this gh_eval_yw<TException> info,
+        public static ExceptionBuilder<TException> WithHttpStatusCode<TException>(this ExceptionBuilder<TException> info,
             HttpStatusCode statusCode) where TException : global::System.Exception
         {
-            info.eval_c(HttpStatusCodeKey, statusCode);
+            info.WithItem(HttpStatusCodeKey, statusCode);
             return info;
         }
 
         public static ExceptionExtraInfo WithHttpStatusCode(this ExceptionExtraInfo info,
             HttpStatusCode statusCode)
         {
-            if (info.eval_b() == null)
+            if (info.Items == null)
             {
-                info.eval_a(new global::System.Collections.Generic.Dictionary<object, object>());
+                info.Items = new global::System.Collections.Generic.Dictionary<object, object>();
             }
-            ((global::System.Collections.Generic.IDictionary<object, object>)(info.eval_b()))[HttpStatusCodeKey] = statusCode;
+            ((global::System.Collections.Generic.IDictionary<object, object>)(info.Items))[HttpStatusCodeKey] = statusCode;
             return info;
         }
     }

@@ -1,8 +1,8 @@
 namespace Microsoft.AspNetCore.Builder
 {
     using System;
-    using Extensions.DependencyInjection;
-    using Extensions.Options;
+    using Microsoft.Extensions.DependencyInjection;
+    using Microsoft.Extensions.Options;
 
     internal static class VirtualFileExtensions
     {

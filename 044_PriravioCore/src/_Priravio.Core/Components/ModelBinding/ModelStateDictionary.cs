@@ -6,6 +6,9 @@ namespace Priravio.Components.ModelBinding;
 [Serializable]
 internal class ModelStateDictionary : Dictionary<string, ModelErrorCollection>
 {
+    /// <summary>No key has an error.</summary>
+    public bool IsValid => Values.All(errors => errors.Count == 0);
+
     public void AddModelError(string key, Exception exception)
     {
         GetOrAddErrors(key).Add(exception);

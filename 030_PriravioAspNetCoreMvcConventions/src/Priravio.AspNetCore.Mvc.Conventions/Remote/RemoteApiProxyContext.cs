@@ -1,0 +1,13 @@
+namespace Priravio.AspNetCore.Mvc.Conventions.Remote;
+
+/// <summary>The server the remote proxies of a scope call.</summary>
+internal class RemoteApiProxyContext
+{
+    public Uri BaseAddress { get; private set; }
+
+    /// <summary>Sets the server's base address.</summary>
+    public void eval_b(Uri baseAddress)
+    {
+        BaseAddress = baseAddress;
+    }
+}

@@ -1,0 +1,13 @@
+namespace Priravio.AspNetCore.Mvc.Conventions.Remote;
+
+/// <summary>The remote proxy context of a scope: set once, read by the proxies made in the scope.</summary>
+internal class RemoteApiProxyContextAccessor : IRemoteApiProxyContextAccessor
+{
+    public RemoteApiProxyContext? Current { get; private set; }
+
+    /// <summary>Makes <paramref name="context"/> the context of the scope.</summary>
+    public void eval_jw(RemoteApiProxyContext context)
+    {
+        Current = context;
+    }
+}
