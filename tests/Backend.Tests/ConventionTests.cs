@@ -7,12 +7,19 @@ using Microsoft.AspNetCore.Mvc.ActionConstraints;
 using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Hosting.Internal;
+using Microsoft.Extensions.Options;
 using Priravio.AspNetCore.Mvc.Conventions;
+using Priravio.AspNetCore.Mvc.Conventions.ApplicationModels;
 using Priravio.AspNetCore.Mvc.Conventions.Remote;
 using Priravio.ErrorHandling;
+using Priravio.Collections.Pagination;
 using Priravio.Extension.Service;
+using Priravio.Startup;
+using Priravio.Utilities;
 using VeltaZa.Backend.Application.Startup;
 using Xunit;
 
@@ -82,6 +89,16 @@ internal class ConventionTestAppService(IServiceProvider serviceProvider) : Appl
 
     [HttpGet]
     public int Compute(int a, int b) => a + b;
+
+    public int[] GetPage(IPagination pagination) => new[] { pagination.SkipCount, pagination.TakeCount };
+
+    public async Task<string> Upload(gh_eval_abh file)
+    {
+        using var reader = new StreamReader(file.eval_gn());
+        return file.eval_gk() + ":" + await reader.ReadToEndAsync();
+    }
+
+    public gh_eval_abh GetFile() => new gh_eval_abi(new MemoryStream("hello"u8.ToArray()), "hello.txt", "text/plain");
 
     private static ConventionItem Item(int id) => new() { Id = id, Name = "item " + id, Count = id * 10 };
 }
@@ -240,6 +257,27 @@ public class ConventionTests(ConventionHostFixture fixture) : IClassFixture<Conv
     }
 
     [Fact]
+    public async Task Paginations_are_bound_from_skip_and_take_or_from_page_and_page_size()
+    {
+        Assert.Equal(new[] { 10, 5 }, await fixture.Client.GetFromJsonAsync<int[]>("api/app/convention-test/page?skipCount=10&takeCount=5"));
+        Assert.Equal(new[] { 40, 20 }, await fixture.Client.GetFromJsonAsync<int[]>("api/app/convention-test/page?page=3&pageSize=20"));
+    }
+
+    [Fact]
+    public async Task Streams_are_bound_from_form_files_and_answered_as_files()
+    {
+        using var form = new MultipartFormDataContent();
+        form.Add(new StringContent("file text"), "file", "upload.txt");
+        var upload = await fixture.Client.PostAsync("api/app/convention-test/upload", form);
+        Assert.Equal("upload.txt:file text", await upload.Content.ReadAsStringAsync());
+
+        var download = await fixture.Client.GetAsync("api/app/convention-test/file");
+        Assert.Equal("text/plain", download.Content.Headers.ContentType?.MediaType);
+        Assert.Equal("hello.txt", download.Content.Headers.ContentDisposition?.FileName);
+        Assert.Equal("hello", await download.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
     public async Task The_diagnostics_action_lists_the_routes_of_the_app_services()
     {
         var actions = await fixture.Client.GetFromJsonAsync<ConventionAppServiceActionDescriptorDiagnosticDto[]>(
@@ -277,5 +315,24 @@ public class ConventionTests(ConventionHostFixture fixture) : IClassFixture<Conv
         // The lazy proxy makes the same proxy when it is first used.
         var lazy = scope.ServiceProvider.GetRequiredService<gh_eval_ahl<IConventionTestAppService>>();
         Assert.Equal(6, (await lazy.eval_ju().GetItemAsync(6)).Id);
+    }
+}
+
+public class ConventionModuleTests
+{
+    [Fact]
+    public void The_mvc_conventions_module_runs_after_the_asp_net_core_module_and_registers_the_convention()
+    {
+        var services = new ServiceCollection();
+        var startup = AppModuleSystemStartup.Setup<MvcConventionsModule>(services, new ConfigurationBuilder().Build(),
+            new HostingEnvironment { EnvironmentName = "Test" }, null);
+        Assert.Equal(new[] { typeof(AspNetCoreModule), typeof(MvcConventionsModule) }, startup.Modules.Select(m => m.GetType()));
+
+        services.AddLogging();
+        services.AddControllers();
+        using var provider = services.BuildServiceProvider();
+        Assert.Contains(provider.GetRequiredService<IOptions<MvcOptions>>().Value.Conventions, c => c is ServiceConvention);
+        Assert.IsType<ServiceConventionFacade>(provider.GetRequiredService<Priravio.ServiceConvention.IServiceConventionRegistry>());
+        Assert.NotNull(provider.GetService<Microsoft.AspNetCore.Http.IHttpContextAccessor>());
     }
 }

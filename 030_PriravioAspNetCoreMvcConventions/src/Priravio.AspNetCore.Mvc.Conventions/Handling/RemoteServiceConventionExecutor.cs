@@ -6,8 +6,8 @@ namespace Priravio.AspNetCore.Mvc.Conventions.Handling;
 
 /// <summary>
 /// An app-service action called over HTTP: executed by the <see cref="ILocalServiceConventionExecutor"/>, its data
-/// answered as <see cref="ApiActionResult{T}"/> (<see cref="ResponseWrapper"/>). Results the action makes itself, and
-/// text (answered as text), are left as they are; failures go to the exception filter.
+/// answered as <see cref="ApiActionResult{T}"/> (<see cref="ResponseWrapper"/>). Results the action makes itself, text
+/// (answered as text) and streams (answered as files) are left as they are; failures go to the exception filter.
 /// </summary>
 internal class RemoteServiceConventionExecutor : ServiceConventionExecutor
 {
@@ -27,7 +27,7 @@ internal class RemoteServiceConventionExecutor : ServiceConventionExecutor
     {
         switch (context.Result)
         {
-            case ObjectResult result when result.Value is not IActionResult && (result.DeclaredType ?? result.Value?.GetType()) != typeof(string):
+            case ObjectResult result when result.Value is not (IActionResult or IRemoteStreamContent) && (result.DeclaredType ?? result.Value?.GetType()) != typeof(string):
                 context.Result = responseWrapper.Wrap(result.Value, result.DeclaredType ?? result.Value?.GetType() ?? typeof(object), result.StatusCode);
                 break;
             case EmptyResult:

@@ -5,9 +5,14 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Priravio.Globalization;
 
-namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> : IModelBinder where TContent : class, gh_eval_abh {public Task BindModelAsync(ModelBindingContext bindingContext)
+namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> : IModelBinder where TContent : class, gh_eval_abh {public async Task BindModelAsync(ModelBindingContext bindingContext)
     {
-            return ReadContentsAsync(null, bindingContext, GetCompatibleCollection<TContent>(bindingContext));
+            var contents = GetCompatibleCollection<TContent>(bindingContext);
+            await ReadContentsAsync(string.IsNullOrEmpty(bindingContext.ModelName) ? bindingContext.FieldName : bindingContext.ModelName, bindingContext, contents);
+            // One content for a single-content model, else the collection (an array for an array model).
+            object model = typeof(TContent).IsAssignableFrom(bindingContext.ModelType) ? contents.FirstOrDefault()
+                : bindingContext.ModelType.IsArray ? contents.ToArray() : contents;
+            bindingContext.Result = ModelBindingResult.Success(model);
         }
 
         private async Task ReadContentsAsync(string name, ModelBindingContext bindingContext, ICollection<TContent> contents)
