@@ -247,6 +247,19 @@ public class ConventionTests(ConventionHostFixture fixture) : IClassFixture<Conv
     }
 
     [Fact]
+    public async Task An_ajax_form_request_gets_a_user_friendly_error_as_an_api_action_result()
+    {
+        var request = new HttpRequestMessage(HttpMethod.Post, "api/app/convention-test/fail?kind=friendly");
+        request.Headers.Add("X-Requested-With-Priravio-Ajax-Form", "PriravioAjaxForm");
+        var response = await fixture.Client.SendAsync(request);
+        Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+        using var result = JsonDocument.Parse(await response.Content.ReadAsStringAsync());
+        Assert.Equal(-1, result.RootElement.GetProperty("actionStatusCode").GetInt32());
+        Assert.Equal("The item is locked.", result.RootElement.GetProperty("message").GetString());
+        Assert.Equal("The item is locked.", result.RootElement.GetProperty("exception").GetProperty("message").GetString());
+    }
+
+    [Fact]
     public async Task Arguments_that_cannot_be_bound_answer_400_with_the_model_errors()
     {
         var response = await fixture.Client.GetAsync("api/app/convention-test/item/abc");

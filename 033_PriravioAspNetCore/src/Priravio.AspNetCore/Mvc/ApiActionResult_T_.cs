@@ -135,7 +135,7 @@ namespace Microsoft.AspNetCore.Mvc
 		/// <summary>
 		/// The serializer settings.
 		/// </summary>
-		public static JsonSerializerOptions DefaultSerializerSettings { get; set; } = new JsonSerializerOptions { PropertyNamingPolicy = JsonNamingPolicy.CamelCase, ReferenceHandler = ReferenceHandler.IgnoreCycles };
+		public static JsonSerializerOptions DefaultSerializerSettings { get; set; } = new JsonSerializerOptions { PropertyNamingPolicy = JsonNamingPolicy.CamelCase, ReferenceHandler = ReferenceHandler.IgnoreCycles, Converters = { new ApiExceptionJsonConverter() } };
 
 		static readonly CultureInfo invariantCulture = CultureInfo.InvariantCulture;
 		internal static readonly UTF8Encoding encodingUTF8 = new UTF8Encoding(false);
