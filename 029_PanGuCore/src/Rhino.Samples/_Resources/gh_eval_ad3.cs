@@ -1,4 +1,4 @@
-internal class ReflectionHelper
+internal class gh_eval_ad3
 {
     public static object CreateInstance(string typeName)
     {
