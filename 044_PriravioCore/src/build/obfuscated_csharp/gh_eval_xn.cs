@@ -1,6 +1,8 @@
 using Microsoft.Extensions.DependencyInjection;
 using System;
 
+namespace Priravio.DependencyInjection;
+
 internal static class ConfigurationActionServiceCollectionExtensions
 {
     public static IServiceCollection Configure<T>(this IServiceCollection services, Action<T> configure)
