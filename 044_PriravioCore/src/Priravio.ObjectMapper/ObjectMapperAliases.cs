@@ -1,0 +1,2 @@
+// The module names the modules depend on for the object mapper.
+global using AutoMapperModule = Priravio.ObjectMapper.ObjectMapperModule;
