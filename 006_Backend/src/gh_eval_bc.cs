@@ -103,8 +103,8 @@ internal class PostgreSqlOutputLogger : System.IDisposable
     {
         this.process = process;
         this.logger = logger;
-        process.eval_u().OutputDataReceived += new System.Diagnostics.DataReceivedEventHandler(this.OnOutputDataReceived);
-        process.eval_u().ErrorDataReceived += new System.Diagnostics.DataReceivedEventHandler(this.OnErrorDataReceived);
+        process.Process.OutputDataReceived += new System.Diagnostics.DataReceivedEventHandler(this.OnOutputDataReceived);
+        process.Process.ErrorDataReceived += new System.Diagnostics.DataReceivedEventHandler(this.OnErrorDataReceived);
     }
 
     public static System.Threading.Tasks.TaskCompletionSource<StartupResult> WaitForStartup(gh_eval_zu process)
@@ -113,7 +113,7 @@ internal class PostgreSqlOutputLogger : System.IDisposable
         watcher.Process = process;
         watcher.Completion = new System.Threading.Tasks.TaskCompletionSource<StartupResult>();
         watcher.Recovering = false;
-        watcher.Process.eval_k(new System.EventHandler<string>(watcher.OnOutputLine));
+        watcher.Process.DataReceived += new System.EventHandler<string>(watcher.OnOutputLine);
         return watcher.Completion;
     }
 
@@ -144,8 +144,8 @@ internal class PostgreSqlOutputLogger : System.IDisposable
 
     public void Dispose()
     {
-        process.eval_u().OutputDataReceived -= new System.Diagnostics.DataReceivedEventHandler(this.OnOutputDataReceived);
-        process.eval_u().ErrorDataReceived -= new System.Diagnostics.DataReceivedEventHandler(this.OnErrorDataReceived);
+        process.Process.OutputDataReceived -= new System.Diagnostics.DataReceivedEventHandler(this.OnOutputDataReceived);
+        process.Process.ErrorDataReceived -= new System.Diagnostics.DataReceivedEventHandler(this.OnErrorDataReceived);
     }
 
     private sealed class StartupWatcher
@@ -164,7 +164,7 @@ internal class PostgreSqlOutputLogger : System.IDisposable
             }
             if (line.Contains("database system is ready to accept connections", System.StringComparison.OrdinalIgnoreCase))
             {
-                Process.eval_j(new System.EventHandler<string>(OnOutputLine));
+                Process.DataReceived -= new System.EventHandler<string>(OnOutputLine);
                 Completion.SetResult(new StartupResult(Recovering, false));
                 return;
             }
@@ -205,6 +205,8 @@ internal class StartupModeNames
 
     public const string UseExists = "UseExists";
 }
+// VeltaZa.Properties.Resources is built from 010's GeneratedHelpers_..._k1.g.cs (the fuller copy); this duplicate stays out.
+#if DUPLICATE_RESOURCES
 namespace VeltaZa.Properties
 {
     [System.Diagnostics.DebuggerNonUserCode]
@@ -254,6 +256,7 @@ namespace VeltaZa.Properties
         }
     }
 }
+#endif
 internal interface IStartupPreparation : gh_eval_bfw
 {
     System.Threading.Tasks.Task PrepareAsync();

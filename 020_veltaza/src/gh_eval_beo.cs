@@ -6,7 +6,7 @@ internal static class ElevationDetector
     [System.Runtime.InteropServices.DllImport("libc", EntryPoint = "geteuid")]
     private static extern uint geteuid();
 
-    public static bool IsElevated()
+    public static bool eval_d()
     {
         if (cachedIsElevated.HasValue)
         {

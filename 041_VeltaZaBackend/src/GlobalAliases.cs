@@ -2,3 +2,4 @@
 global using CpuLimit = CpuLimitHelper;
 global using gh_eval_go = DrasaTec.Backend.Application.Host.TaskErrorAuditLog;
 global using gh_eval_cj = WebAppManager;
+global using DatabaseMigrationEntity = MigrationModel;

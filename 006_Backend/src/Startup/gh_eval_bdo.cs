@@ -22,13 +22,13 @@ internal class DatabaseProcessController
     {
         if (databaseProcess != null)
         {
-            var stopped = await this.TryShutdownAsync(databaseProcess.eval_u());
+            var stopped = await this.TryShutdownAsync(databaseProcess.Process);
             if (!stopped)
             {
                 this.logger.LogInformation("Kill database process...");
-                if (!gh_eval_zv.eval_a(databaseProcess.eval_u()))
+                if (!gh_eval_zv.eval_a(databaseProcess.Process))
                 {
-                    databaseProcess.eval_u().Kill();
+                    databaseProcess.Process.Kill();
                 }
             }
         }
@@ -38,13 +38,13 @@ internal class DatabaseProcessController
             try
             {
                 var result = await this.RunStopCommandAsync();
-                if (result != null && result.eval_i() == 0)
+                if (result != null && result.ExitCode == 0)
                 {
                     this.logger.LogInformation("Successfully gracefully shutdown database");
                 }
                 else
                 {
-                    this.logger.LogError("Failed to shutdown database, Code: {Code}\r\n{OutputAll}", result?.eval_i(), result?.eval_fm());
+                    this.logger.LogError("Failed to shutdown database, Code: {Code}\r\n{OutputAll}", result?.ExitCode, result?.OutputAll);
                 }
             }
             catch (Exception e)
@@ -61,7 +61,7 @@ internal class DatabaseProcessController
 
     public Task<bool> TryShutdownAsync(gh_eval_zu databaseProcess)
     {
-        return this.TryShutdownAsync(databaseProcess.eval_u());
+        return this.TryShutdownAsync(databaseProcess.Process);
     }
 
     public async Task<bool> TryShutdownAsync(Process process)
@@ -142,7 +142,7 @@ internal class DatabaseProcessController
 
     public gh_eval_bdn[] FindInstances()
     {
-        return Process.GetProcessesByName(gh_eval_bdh.eval_f(this.context.eval_d, this.context.eval_m()))
+        return Process.GetProcessesByName(gh_eval_bdh.GetServerName(this.context.Type, this.context.RunMode))
             .Select(process => new gh_eval_bdn(process, DatabaseProcessController.GetProcessPath(process)))
             .Where(this.IsOwnedInstance)
             .ToArray();
@@ -153,7 +153,7 @@ internal class DatabaseProcessController
         string a;
         try
         {
-            a = gh_eval_bdq.eval_a(process);
+            a = gh_eval_bdq.GetMainModuleFileName(process);
         }
         catch (Exception)
         {
@@ -175,8 +175,8 @@ internal class DatabaseProcessController
             return new gh_eval_zt(-1, new gh_eval_zs(null, "Data Directory '" + this.context.eval_b + "' not exist."));
         }
 
-        var d = this.context.eval_f("pg_ctl");
-        return await new gh_eval_zu(new ProcessStartInfo
+        var d = this.context.GetExecutablePath("pg_ctl");
+        return await new gh_eval_zu(VeltaZa.Backend.Startup.Database.DatabaseProcessUser.Apply(new ProcessStartInfo
         {
             WorkingDirectory = this.context.eval_a,
             FileName = d,
@@ -188,9 +188,9 @@ internal class DatabaseProcessController
                 "-D",
                 this.context.eval_b,
                 "-p",
-                this.context.eval_i
+                this.context.DatabaseServerQual
             }
-        }, true, true).eval_r();
+        }), true, true).RunAsync();
     }
 
     private bool IsOwnedInstance(gh_eval_bdn instance)

@@ -74,7 +74,7 @@ internal class gh_eval_bcw : gh_eval_bct
         sql += "CREATE EXTENSION IF NOT EXISTS vector SCHEMA public;\r\n";
         await gh_eval_bct.eval_a(session, sql);
 
-        var schemaPath = gh_eval_bcu.eval_a(hostEnvironment);
+        var schemaPath = gh_eval_bcu.GetSchemaScriptPath(hostEnvironment);
         await ExecuteScriptAsync(session, schemaPath, all, "db-schema-setup");
 
         var fullPath = Path.Combine(hostEnvironment.ContentRootPath, "App_Data", "db-schema-advanced.sql");

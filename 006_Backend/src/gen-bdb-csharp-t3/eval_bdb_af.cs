@@ -4,33 +4,12 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Hosting;
 using NLog.Extensions.Logging;
-using VeltaZa.Frontend.Foundation.BackendStartup.AnypointOptions;
-using VeltaZa.Frontend.Foundation.BackendStartup.StartupOptions;
-using VeltaZa.Impl;
-using VeltaZa.Impl.Error;
-using VeltaZa.Core.Program;
-using VeltaZa.Core.FileSystem.FilePath;
-using VeltaZa.Core.ProgramStartup.Settings;
-using VeltaZa.Core.Base.Time;
-using VeltaZa.Core.Network;
 using System.IO;
 using VeltaZa;
 using System.Text.Json;
-using VeltaZa.Business.Data.Database;
-using VeltaZa.Core.ProgramStartup;
-using VeltaZa.Impl.Messaging.Serialization;
-using VeltaZa.Impl.Messaging;
-using VeltaZa.Impl.FileSystem.FileDirectory;
-using VeltaZa.Core.ProgramStartup.StartupStep;
-using VeltaZa.Core.Base.PriravioExtend;
-using VeltaZa.Core.ProgramStartup.PreStartup;
-using VeltaZa.Business.Definition.Database.Definition;
 using Priravio.Startup.Init;
-using VeltaZa.Backend.Framework.Core;
-using VeltaZa.Backend.Startup.WebApiStartup;
-using VeltaZa.Backend.Startup.WebApiStartup.Controller;
 
-namespace VeltaZa.Frontend.Foundation.BackendStartup.PreStartups
+namespace VeltaZa.Backend.Startup
 {
 internal partial class gh_eval_bdb
 {
@@ -52,26 +31,26 @@ internal partial class gh_eval_bdb
             }
             string appDirectory = gh_eval_bdb.eval_a(envType);
             gh_eval_acz dataDirectory = profileDirectory;
-            gh_eval_bdg databaseOption = gh_eval_bdb.eval_a(userAppOption.Database, System.IO.Path.Combine(gh_eval_acz.eval_e(dataDirectory), gh_eval_bdb.eval_q));
+            gh_eval_bdg databaseOption = gh_eval_bdb.eval_a(userAppOption.Database, System.IO.Path.Combine(dataDirectory.Path, gh_eval_bdb.eval_q));
             gh_eval_bdp startupMode = gh_eval_bdb.eval_a(startupTypeText, databaseOption, logger);
-            gh_eval_bdi startupProfile = gh_eval_bdh.eval_f(gh_eval_bdp.eval_a(startupMode), System.IO.Path.Combine(appDirectory, gh_eval_bdb.eval_q), databaseOption, gh_eval_bdb.eval_i());
+            gh_eval_bdi startupProfile = gh_eval_bdh.GetRunInfo(startupMode.Type, System.IO.Path.Combine(appDirectory, gh_eval_bdb.eval_q), databaseOption, gh_eval_bdb.eval_i());
             bool isAdmin = gh_eval_beo.eval_d();
             gh_eval_bdh startupType = new gh_eval_bdh(databaseOption, isAdmin, startupProfile, logger);
             gh_eval_bda startupContext = new gh_eval_bda(userAppOption, startupTypeText, profileDirectory, dataDirectory, appDirectory, startupType);
             startupType = startupContext.eval_f;
-            string version = gh_eval_bfe.eval_a();
+            string version = gh_eval_bfe.GetFileVersion();
             logger.LogInformation("Startup Version: {Ver},StartupType: {StartupType}, startupMode: {StartupMode}, isAdmin: {IsAdmin}, ProfileDirectory: {ProfileDirectory}, DataDirectory: {DataDirectory} Config:\\r\\n{ProfileJson}", version, startupTypeText, startupMode, gh_eval_beo.eval_d(), profileDirectory.ToString(), dataDirectory.ToString(), settingJson);
             gh_eval_bdb preStartup = new gh_eval_bdb(startupContext, logger, configuration, envType, startupMode);
-            await preStartup.ReinitializeProfileAsync();
+            if (startupMode.IsNew()) await preStartup.ReinitializeProfileAsync();
             gh_eval_bdd startupResult;
-            if (startupMode.eval_a())
+            if (startupMode.IsNew())
             {
                 preStartup.eval_b(false);
                 startupResult = await preStartup.eval_h();
             }
             else
             {
-                if (startupType.eval_m() == default)
+                if (startupType.RunMode == default)
                 {
                     gh_eval_bdb.eval_a(startupType, logger);
                 }
@@ -109,9 +88,9 @@ internal partial class gh_eval_bdb
         {
             await eval_a(cl, "ProfileInitialize");
             string[] directories = new string[] {
-                System.IO.Path.Combine(gh_eval_acz.eval_e(cd), "Ntfs"),
-                System.IO.Path.Combine(gh_eval_acz.eval_e(cd), "FileIndex"),
-                System.IO.Path.Combine(gh_eval_acz.eval_e(cd), "FastChange"),
+                System.IO.Path.Combine(cd.Path, "Ntfs"),
+                System.IO.Path.Combine(cd.Path, "FileIndex"),
+                System.IO.Path.Combine(cd.Path, "FastChange"),
                 cl.eval_a
             };
             foreach (string directory in directories)
@@ -131,7 +110,7 @@ internal partial class gh_eval_bdb
                     throw error;
                 }
             }
-            await eval_e(cl);
+            await InitializeProfileAsync(cl);
         }
 }
 }

@@ -11,15 +11,15 @@ internal abstract class DatabaseInitializer(IHostEnvironment context)
 
     private readonly IHostEnvironment environment = context;
 
-    public abstract Task<bool> IsInitializedAsync(IStatelessSession session);
+    public abstract Task<bool> eval_og(IStatelessSession session);
 
-    public abstract Task CreateDatabaseAsync(IStatelessSession session);
+    public abstract Task eval_of(IStatelessSession session);
 
-    public abstract Task CreateSchemaAsync(IStatelessSession session);
+    public abstract Task eval_oe(IStatelessSession session);
 
-    public abstract Task SeedDataAsync(IStatelessSession session);
+    public abstract Task eval_od(IStatelessSession session);
 
-    protected static async Task<int> ExecuteNonQueryAsync(IStatelessSession session, string sql)
+    protected static async Task<int> eval_a(IStatelessSession session, string sql)
     {
         using var command = session.Connection.CreateCommand();
         command.CommandText = sql;

@@ -4,6 +4,9 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using VeltaZa.Backend.Startup.Database;
+
+namespace VeltaZa.Backend.Startup;
 
 internal partial class gh_eval_bdb
 {
@@ -22,14 +25,15 @@ internal partial class gh_eval_bdb
 
             var process = new gh_eval_zu(pro, true, true);
             var arguments = eval_c(cl);
-            gh_eval_abm.eval_a(process.eval_t().ArgumentList, arguments);
+            gh_eval_abm.eval_a(process.StartInfo.ArgumentList, arguments);
+            DatabaseProcessUser.Apply(process.StartInfo);
 
-            ce.LogInformation("DatabaseStartup Start database process ...\\r\\n{FileName} {Arguments}", process.eval_t().FileName, process.eval_t().Arguments);
+            ce.LogInformation("DatabaseStartup Start database process ...\\r\\n{FileName} {Arguments}", process.StartInfo.FileName, process.StartInfo.Arguments);
 
             var outputReader = new gh_eval_bds(process, ce);
 
-            var startResultSource = gh_eval_bds.eval_a(process);
-            var processExit = process.eval_r();
+            var startResultSource = gh_eval_bds.WaitForStartup(process);
+            var processExit = process.RunAsync();
 
             var connectCancellation = new CancellationTokenSource();
             var firstConnect = eval_a(connectionString, connectCancellation);
@@ -77,7 +81,7 @@ internal partial class gh_eval_bdb
                 }
             }
 
-            if (startResult.eval_b)
+            if (startResult.ShutDown)
             {
                 ce.LogError("DatabaseStartup  Start database process  failed ");
                 if (await gh_eval_wr.eval_a(connect, TimeSpan.FromSeconds(10L)))
@@ -89,7 +93,7 @@ internal partial class gh_eval_bdb
 
             if (await gh_eval_wr.eval_a(connect, cn))
             {
-                if (startResult.eval_a)
+                if (startResult.Recovered)
                 {
                     ce.LogError("DatabaseStartup Connect database fail after a recovery --> auto shutdown & restart");
                     await eval_a(cl, process, "Timeout.HasRecovery");
@@ -117,13 +121,13 @@ internal partial class gh_eval_bdb
                         ce.LogError(ex, "DatabaseStartup  Start database process  failed ,Database schema not exists --> auto shutdown & delete");
                         throw new gh_eval_bdk(ex.Message, ex);
                     }
-                    if (startResult.eval_a)
+                    if (startResult.Recovered)
                     {
                         ce.LogError(ex, "Connect database fail after a recovery --> auto shutdown & restart");
                         await eval_a(cl, process, "Timeout.HasRecovery");
                         continue;
                     }
-                    if (gh_eval_bcy.eval_a(ex))
+                    if (gh_eval_bcy.IsAccessDenied(ex))
                     {
                         Debugger.Break();
                         await eval_a(cl, process, "SocketErrorAccessDenied");

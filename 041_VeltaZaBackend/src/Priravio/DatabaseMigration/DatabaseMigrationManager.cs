@@ -31,7 +31,7 @@ class DatabaseMigrationManager
 
         using (var tran = session.BeginTransaction())
         {
-            var migrateds = iocResolver.ResolveAll<DatabaseMigration>();
+            var migrateds = iocResolver.ResolveAll<IDatabaseMigration>();
             await Execute(migrateds, entities, session);
 
             await tran.CommitAsync();
@@ -39,7 +39,7 @@ class DatabaseMigrationManager
     }
 
     private async Task Execute(
-        IEnumerable<DatabaseMigration> migrateds, Dictionary<string, DatabaseMigrationEntity> entities,
+        IEnumerable<IDatabaseMigration> migrateds, Dictionary<string, DatabaseMigrationEntity> entities,
         ISession session)
     {
         foreach (var migrated in migrateds.OrderBy(c => c.Order))
@@ -60,7 +60,7 @@ class DatabaseMigrationManager
     }
 
     public static bool GetEntity(
-        Dictionary<string, DatabaseMigrationEntity> entities, DatabaseMigration migration,
+        Dictionary<string, DatabaseMigrationEntity> entities, IDatabaseMigration migration,
         out DatabaseMigrationEntity entity)
     {
         var migrationName = ((DatabaseMigrationAttribute?)Attribute.GetCustomAttribute(
@@ -85,7 +85,7 @@ class DatabaseMigrationManager
     }
 
     private async Task<int?> Execute(
-        DatabaseMigration migration, DatabaseMigrationEntity entity, ISession session, bool exists)
+        IDatabaseMigration migration, DatabaseMigrationEntity entity, ISession session, bool exists)
     {
         var latest = migration.Latest;
         Assertion.Assert(migration.Latest > entity.Version);

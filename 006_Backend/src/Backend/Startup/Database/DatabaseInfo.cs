@@ -10,9 +10,9 @@ using VeltaZa.Startup;
 internal class DatabaseBaseInfo(string databaseBaseDir, string databaseName, int port, DatabaseType type) {
    public const DatabaseType DefaultDatabaseType = DatabaseType.PostgresDb;
 
-   public readonly string       DatabaseBaseDir = databaseBaseDir;
-   public readonly string       DatabaseName    = databaseName;
-   public readonly int          Port            = port;
+   public readonly string       eval_a = databaseBaseDir;
+   public readonly string       eval_b    = databaseName;
+   public readonly int          c            = port;
    public readonly DatabaseType Type            = type;
 
    public static DatabaseType GetDatabaseType() {
@@ -40,10 +40,10 @@ internal class DatabaseInfo : DatabaseBaseInfo {
    readonly DatabaseRunMode      databaseRunMode;
 
    public readonly string DatabaseBinDir;
-   public readonly string DatabaseControlQual;
+   public readonly string eval_h;
    public readonly string DatabaseServerQual;
    public readonly string RunBaseDir;
-   public readonly ILogger Logger;
+   public readonly ILogger eval_k;
    public readonly DatabaseEvaluator Evaluator;
 
    public bool UseControlTool {
@@ -60,9 +60,9 @@ internal class DatabaseInfo : DatabaseBaseInfo {
 
    public static DatabaseRunInfo GetRunInfo(PrepareStartupType startupType, string devDir, DatabaseBaseInfo info,
       string? systemDir) {
-      var integratedBin = Path.Combine(info.DatabaseBaseDir, "bin");
+      var integratedBin = Path.Combine(info.eval_a, "bin");
       if (Directory.Exists(integratedBin) || Directory.Exists(Path.Combine(devDir, "bin"))) {
-         return new DatabaseRunInfo(DatabaseRunMode.Integrated, info.DatabaseBaseDir, integratedBin);
+         return new DatabaseRunInfo(DatabaseRunMode.Integrated, info.eval_a, integratedBin);
       }
 
       if (systemDir != null) {
@@ -75,7 +75,7 @@ internal class DatabaseInfo : DatabaseBaseInfo {
    }
 
    public DatabaseInfo(DatabaseBaseInfo info, bool useControlTool, DatabaseRunInfo databaseRunInfo, ILogger logger) :
-         base(info.DatabaseBaseDir, info.DatabaseName, info.Port, info.Type) {
+         base(info.eval_a, info.eval_b, info.c, info.Type) {
       var databaseServerQual  = GetExecutablePath(databaseRunInfo.BinDir,
          GetServerName(info.Type, databaseRunInfo.RunMode));
       var databaseControlQual = useControlTool
@@ -88,19 +88,19 @@ internal class DatabaseInfo : DatabaseBaseInfo {
 
       switch (databaseRunInfo.RunMode) {
          case DatabaseRunMode.Integrated:
-            Assertion.Assert(info.DatabaseBaseDir == databaseRunInfo.RunBaseDir);
+            Assertion.Assert(info.eval_a == databaseRunInfo.RunBaseDir);
             break;
          case DatabaseRunMode.System:
-            Assertion.Assert(info.DatabaseBaseDir != databaseRunInfo.RunBaseDir);
+            Assertion.Assert(info.eval_a != databaseRunInfo.RunBaseDir);
             break;
          default:
             throw new ArgumentOutOfRangeException(nameof(RunMode), databaseRunInfo.RunMode, null);
       }
 
-      DatabaseControlQual = databaseControlQual;
+      eval_h = databaseControlQual;
       DatabaseServerQual  = databaseServerQual;
       DatabaseBinDir      = databaseRunInfo.BinDir;
-      Logger              = logger;
+      eval_k              = logger;
       RunBaseDir          = databaseRunInfo.RunBaseDir;
       Evaluator           = new DatabaseEvaluator(this, logger);
    }

@@ -36,16 +36,16 @@ internal partial class gh_eval_bdb
             throw new gh_eval_adf(missingMessage);
         }
 
-        if (cm == gh_eval_acz.eval_e(cf))
+        if (cm == cf.Path)
         {
             var sameMessage = "Profile template directory should not same to data directory '" + cm + "'!";
             Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, sameMessage, Array.Empty<object>());
             throw new gh_eval_adf(sameMessage);
         }
 
-        switch (database.eval_m())
+        switch (database.RunMode)
         {
-            case gh_eval_bdj.eval_a:
+            case gh_eval_bdj.Integrated:
                 await eval_a(database, "ProfileInitialize");
                 if (Directory.Exists(database.eval_a) && new DirectoryInfo(database.eval_a).GetFileSystemInfos().Length != 0)
                 {
@@ -68,10 +68,10 @@ internal partial class gh_eval_bdb
                     gh_eval_bdb.eval_d(database);
                 }
 
-                gh_eval_bdb.eval_a(ce, cm, gh_eval_acz.eval_e(cd), eval_q);
+                gh_eval_bdb.eval_a(ce, cm, cd.Path, eval_q);
                 gh_eval_bdb.eval_a(database, ce);
                 break;
-            case gh_eval_bdj.eval_b:
+            case gh_eval_bdj.System:
                 await eval_a(database, "ProfileInitialize");
                 if (!Directory.Exists(database.eval_a))
                 {
@@ -89,7 +89,7 @@ internal partial class gh_eval_bdb
                 throw new ArgumentOutOfRangeException();
         }
 
-        gh_eval_bdb.eval_a(configFiles, settings, cm, gh_eval_acz.eval_e(cd), true);
+        gh_eval_bdb.eval_a(configFiles, settings, cm, cd.Path, true);
         Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(ce, "Initialize database...", Array.Empty<object>());
         await gh_eval_bdb.eval_a(database);
     }
@@ -103,7 +103,7 @@ internal partial class gh_eval_bdb
         }
         else
         {
-            prepareType = ck.eval_b();
+            prepareType = ck.Type;
         }
 
         var databaseName = eval_a(prepareType);

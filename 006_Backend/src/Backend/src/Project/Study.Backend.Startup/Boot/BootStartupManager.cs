@@ -1,33 +1,70 @@
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
+using NHibernate;
 using NLog.Extensions.Logging;
 using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.Startup;
 
 namespace VeltaZa.Startup;
 
+/// <summary>
+///     The boot of the program's data store, started beside the host: runs the profile's database boot (006's gh_eval_bdb
+///     flow: config files from the profile template, the profile's own PostgreSQL, database, schema and migrations) and
+///     turns its outcome into the <see cref="BootStartupResult" /> that the start chain hands to what waits on it.
+/// </summary>
 internal partial class BootStartupManager
 {
-    /// <summary>
-    ///     The boot of the program's data store, started beside the host: checks the profile's startup setting, then prepares
-    ///     the database as the setting says.
-    /// </summary>
-    public static Task<(BootStartupManager, BootStartupResult)> Create(DirectoryPath profileDirectory, string startupType,
+    /// <summary>The setting that names the folder of the system's PostgreSQL programs (initdb, pg_ctl, postgres).</summary>
+    public const string BinDirectoryKey = "Database:BinDirectory";
+
+    private readonly gh_eval_bdb _boot;
+    private readonly gh_eval_bdd _result;
+
+    private BootStartupManager(gh_eval_bdb boot, gh_eval_bdd result)
+    {
+        _boot = boot;
+        _result = result;
+    }
+
+    /// <summary>The session factory of the program's database, set up and migrated.</summary>
+    public ISessionFactory SessionFactory => _result.Database.Factory;
+
+    /// <summary>The profile's database: directories, port, programs.</summary>
+    public gh_eval_bdh Database => _result.Database.Info;
+
+    /// <summary>The server the boot started, and the configuration it first connected with.</summary>
+    public VeltaZa.Backend.Startup.Database.DatabaseInterface Server => _result.Database.Interface;
+
+    public static async Task<(BootStartupManager, BootStartupResult)> Create(DirectoryPath profileDirectory, string startupType,
         StartupOption startupOption, IConfiguration configuration, IHostEnvironment hostEnvironment,
         NLogLoggerProvider loggerProvider)
     {
         var logger = loggerProvider.CreateLogger("DatabaseStartup");
-        logger.LogInformation("Boot {ProfileDirectory}, startup type {StartupType}", profileDirectory.Path, startupType);
+        gh_eval_bdb.SystemBinDirectory = configuration[BinDirectoryKey];
 
-        if (startupOption.Backend == null || startupOption.Database == null || string.IsNullOrEmpty(startupOption.DataDirectory))
+        BootStartupResult result;
+        BootStartupManager manager = null;
+        try
         {
-            return Task.FromResult<(BootStartupManager, BootStartupResult)>(
-                (null, BootStartupResult.Failure(50001, "启动配置不完整: Backend, Database, DataDirectory")));
+            var (boot, bootResult) = await gh_eval_bdb.PrepareStartupAsync(startupOption, loggerProvider, profileDirectory,
+                hostEnvironment, startupType, configuration);
+            manager = new BootStartupManager(boot, bootResult);
+            result = new BootStartupResult(BootStartupResult.Success(), "连接成功");
+        }
+        catch (Exception e)
+        {
+            logger.LogError(e, "prepare database start up fail, {Err}", e.Message);
+            result = BootStartupResult.Failure(50016, $"数据存储环境配置失败, {e.Message}");
         }
 
-        logger.LogWarning("Database boot is not part of this build yet; the data store is not started");
-        return Task.FromResult<(BootStartupManager, BootStartupResult)>(
-            (null, BootStartupResult.Failure(50002, "数据存储未启动")));
+        logger.Log(result.IsSuccess ? LogLevel.Information : LogLevel.Error, "Boot result {Result}", result);
+        return (manager, result);
+    }
+
+    /// <summary>Stops the database server the boot started.</summary>
+    public Task StopAsync()
+    {
+        return Database.Evaluator.StopAsync(Server.Process);
     }
 }

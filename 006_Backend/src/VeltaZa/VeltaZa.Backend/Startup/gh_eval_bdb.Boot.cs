@@ -1,0 +1,367 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+using NHibernate;
+using Npgsql;
+using VeltaZa.Backend.Startup.Database;
+using VeltaZa.Startup;
+
+namespace VeltaZa.Backend.Startup;
+
+/// <summary>
+/// The database boot's state and steps that its other parts call: the profile's directories and settings, the database
+/// (<see cref="cl"/>), its start mode, the server's arguments, initdb, and stopping the server.
+/// </summary>
+internal partial class gh_eval_bdb
+{
+    /// <summary>The name of the database directory in the profile (and of the prepared one in the profile template).</summary>
+    internal const string eval_q = PostgreSqlConstants.DataDirectoryName;
+
+    private const string co = "DatabaseStartup";
+
+    private const string ProfileTemplateDirectory = "Profile-Template";
+
+    /// <summary>How long the server may take to accept connections before the boot gives up on it.</summary>
+    private static readonly TimeSpan ConnectTimeout = TimeSpan.FromSeconds(180);
+
+    /// <summary>How long a connection may fail before each failure is logged.</summary>
+    private static readonly TimeSpan cn;
+
+    /// <summary>The folder of the system's PostgreSQL programs (setting Database:BinDirectory); null: the default one.</summary>
+    internal static string SystemBinDirectory { get; set; }
+
+    private readonly ILogger ce;
+    private readonly gh_eval_acz cd;
+    private readonly gh_eval_acz cf;
+    private readonly gh_eval_bc7 ch;
+    private readonly IHostEnvironment cj;
+    private readonly gh_eval_bdp ck;
+    private readonly gh_eval_bdh cl;
+    private readonly string cm;
+
+    public gh_eval_bdb(gh_eval_bda context, ILogger logger, IConfiguration configuration, IHostEnvironment environment,
+        gh_eval_bdp startupMode)
+    {
+        ce = logger;
+        ch = context.Option;
+        cf = context.ProfileDirectory;
+        cd = context.DataDirectory;
+        cl = context.eval_f;
+        cj = environment;
+        ck = startupMode;
+        cm = Path.Combine(context.AppDirectory, "App_Data", ProfileTemplateDirectory);
+    }
+
+    /// <summary>The profile's database.</summary>
+    internal gh_eval_bdh Database => cl;
+
+    /// <summary>The program's directory: where App_Data (profile template, schema SQL) is.</summary>
+    private static string eval_a(IHostEnvironment environment)
+    {
+        return environment.ContentRootPath;
+    }
+
+    /// <summary>The profile's database: its directory, the server's data directory in it, the port of the settings.</summary>
+    private static gh_eval_bdg eval_a(DatabaseStartupOption option, string databaseDirectory)
+    {
+        return new gh_eval_bdg(databaseDirectory, Path.Combine(databaseDirectory, "data"), option.Port,
+            DatabaseBaseInfo.GetDatabaseType());
+    }
+
+    /// <summary>
+    /// The start mode: "fresh" and "reset" set the profile up anew; a profile without its database is set up again;
+    /// "auto" and any other mode start the database that is there.
+    /// </summary>
+    private static gh_eval_bdp eval_a(string startupType, gh_eval_bdg database, ILogger logger)
+    {
+        if (StartupModeNames.Fresh.Equals(startupType, StringComparison.OrdinalIgnoreCase) ||
+            StartupModeNames.Reset.Equals(startupType, StringComparison.OrdinalIgnoreCase))
+        {
+            return new gh_eval_bdp(PrepareStartupType.New);
+        }
+
+        if (!File.Exists(Path.Combine(database.eval_b, "PG_VERSION")))
+        {
+            logger.LogWarning("Database work directory '{DatabaseBaseDir}' not exists, re-create!", database.eval_a);
+            return new gh_eval_bdp(PrepareStartupType.ReNew);
+        }
+
+        if (StartupModeNames.Auto.Equals(startupType, StringComparison.OrdinalIgnoreCase))
+        {
+            return new gh_eval_bdp(PrepareStartupType.Auto);
+        }
+
+        return new gh_eval_bdp(PrepareStartupType.Normal);
+    }
+
+    /// <summary>
+    /// The system's PostgreSQL folder (the parent of its bin folder): the one the setting names, else the default one.
+    /// </summary>
+    private static string eval_i()
+    {
+        if (!string.IsNullOrEmpty(SystemBinDirectory))
+        {
+            return Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(Path.GetFullPath(SystemBinDirectory)));
+        }
+
+        return OperatingSystem.IsLinux() ? DatabaseRunInfo.SystemPostgresDir : null;
+    }
+
+    /// <summary>Integrated database: copies the shipped server program to the name the profile's server runs under.</summary>
+    private static void eval_a(gh_eval_bdh database, ILogger logger)
+    {
+        Priravio.Diagnostics.Assertion.Assert(database.RunMode == DatabaseRunMode.Integrated);
+        if (!File.Exists(database.DatabaseServerQual))
+        {
+            var source = database.GetExecutablePath(PostgreSqlConstants.Postgres);
+            logger.LogInformation("Copy Database app {From} To {To}", source, database.DatabaseServerQual);
+            File.Copy(source, database.DatabaseServerQual);
+        }
+    }
+
+    /// <summary>Copies the folder <paramref name="name"/> of <paramref name="sourceRoot"/> into <paramref name="targetRoot"/>.</summary>
+    private static void eval_a(ILogger logger, string sourceRoot, string targetRoot, string name)
+    {
+        try
+        {
+            CopyDirectory(Path.Combine(sourceRoot, name), Path.Combine(targetRoot, name));
+        }
+        catch (Exception e)
+        {
+            logger.LogError(e, "Initialize copy data directory fail: {Message}", e.Message);
+            throw new gh_eval_adf("Initialize copy data directory fail: " + e.Message, e);
+        }
+    }
+
+    private static void CopyDirectory(string source, string target)
+    {
+        Directory.CreateDirectory(target);
+        foreach (var file in Directory.GetFiles(source))
+        {
+            File.Copy(file, Path.Combine(target, Path.GetFileName(file)), true);
+        }
+
+        foreach (var directory in Directory.GetDirectories(source))
+        {
+            CopyDirectory(directory, Path.Combine(target, Path.GetFileName(directory)));
+        }
+    }
+
+    private static string eval_a(string path, Exception e)
+    {
+        return "Delete existing database directory '" + path + "' fail " + e.Message;
+    }
+
+    /// <summary>Deletes the profile's database directory.</summary>
+    private static void eval_d(gh_eval_bdh database)
+    {
+        Directory.Delete(database.eval_a, true);
+    }
+
+    /// <summary>The NLog level name of the settings' automatic log sending (NLog.config's @(AutoSendLogLevel)).</summary>
+    private static string eval_a(gh_eval_bc7 option)
+    {
+        return (option.DiagnosticOption?.AutoSendLogLevel ?? (option.IsPreview ? LogLevel.Warning : LogLevel.Error)) switch
+        {
+            LogLevel.Trace => "Trace",
+            LogLevel.Debug => "Debug",
+            LogLevel.Information => "Info",
+            LogLevel.Warning => "Warn",
+            LogLevel.Error => "Error",
+            LogLevel.Critical => "Critical",
+            LogLevel.None => "None",
+            _ => "Warn",
+        };
+    }
+
+    /// <summary>
+    /// Initializes the server's data directory with initdb (superuser root, UTF-8), unless it holds a database already
+    /// (the integrated database comes prepared from the profile template).
+    /// </summary>
+    private static async Task eval_a(gh_eval_bdh database)
+    {
+        var logger = database.eval_k;
+        if (File.Exists(Path.Combine(database.eval_b, "PG_VERSION")))
+        {
+            logger.LogInformation("DatabaseStartup database directory '{DataDirectory}' is initialized", database.eval_b);
+            return;
+        }
+
+        Directory.CreateDirectory(database.eval_a);
+        await DatabaseProcessUser.GrantDirectoryAsync(database.eval_a);
+        var startInfo = new ProcessStartInfo
+        {
+            WorkingDirectory = database.eval_a,
+            FileName = database.GetExecutablePath(PostgreSqlConstants.InitDb),
+            CreateNoWindow = true,
+            ArgumentList = { "-D", database.eval_b, "-U", "root", "-E", "UTF8", "--locale=C", "-A", "trust" }
+        };
+        DatabaseProcessUser.Apply(startInfo);
+        logger.LogInformation("DatabaseStartup initdb {FileName} {Arguments}", startInfo.FileName, string.Join(" ", startInfo.ArgumentList));
+        var result = await gh_eval_zv.eval_a(startInfo);
+        if (result.ExitCode != 0)
+        {
+            throw new gh_eval_adf($"Initialize database directory '{database.eval_b}' fail, ExitCode: {result.ExitCode}\r\n{result.OutputAll}");
+        }
+    }
+
+    /// <summary>Whether <paramref name="exception"/> (or one inside it) says that the program's database does not exist.</summary>
+    private static bool eval_a(Exception exception)
+    {
+        for (var e = exception; e != null; e = e.InnerException)
+        {
+            if (e is PostgresException { SqlState: PostgresErrorCodes.InvalidCatalogName })
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>Stops a server of <paramref name="database"/> that runs (one of an earlier start) before its files change.</summary>
+    private async Task eval_a(gh_eval_bdh database, string reason)
+    {
+        ce.LogInformation(co + " ShutdownOrFindKillByFind {reason}", reason);
+        if (File.Exists(database.eval_h))
+        {
+            await database.Evaluator.ShutdownExistingAsync();
+        }
+    }
+
+    /// <summary>Stops the server process this boot started.</summary>
+    private async Task eval_a(gh_eval_bdh database, gh_eval_zu process, string reason)
+    {
+        ce.LogInformation(co + " Shutdown database process {reason}", reason);
+        await database.Evaluator.StopAsync(process);
+    }
+
+    /// <summary>
+    /// The arguments of the server's start: through the control tool (pg_ctl start, waiting until the server is ready),
+    /// or to the server itself; on the profile's port, on the loopback address only, without a Unix socket.
+    /// </summary>
+    private static IEnumerable<string> eval_c(gh_eval_bdh database)
+    {
+        if (database.UseControlTool)
+        {
+            return new[]
+            {
+                "start", "-w", "-D", database.eval_b, "-o",
+                $"-p {database.c} -c listen_addresses=127.0.0.1 -c unix_socket_directories=''",
+                "-p", database.DatabaseServerQual
+            };
+        }
+
+        return new[]
+        {
+            "-D", database.eval_b, "-p", $"{database.c}", "-c", "listen_addresses=127.0.0.1", "-c",
+            "unix_socket_directories="
+        };
+    }
+
+    /// <summary>
+    /// Connects with <paramref name="configFile"/> until the server accepts the connection, the program's database turns
+    /// out missing, or <paramref name="cancellation"/> (at the latest after the connect timeout) ends the wait.
+    /// </summary>
+    private Task<ISessionFactory> eval_a(string configFile, CancellationTokenSource cancellation)
+    {
+        cancellation.CancelAfter(ConnectTimeout);
+        return Task.Run(new ae { a = cancellation, eval_b = this, eval_c = configFile }.eval_a);
+    }
+
+    private static bool eval_a(Task<ISessionFactory> connect)
+    {
+        return connect.IsCompletedSuccessfully;
+    }
+
+    /// <summary>The boot's error for a server that did not start or could not be connected to.</summary>
+    private Exception eval_a(string message, Exception error, gh_eval_zu process, Task<gh_eval_zt> processExit)
+    {
+        var reason = $"Connect/Setup main database (Port: {cl.c}, Database Directory: {cl.eval_a}) fail: " +
+                     (message ?? error?.Message ?? "Unknown error");
+        var startInfo = process.StartInfo;
+        var arguments = string.Join(" ", startInfo.ArgumentList);
+        if (processExit.IsCompletedSuccessfully)
+        {
+            var result = processExit.Result;
+            return new gh_eval_adf($"{reason}\r\nStart database fail: ExitCode:{result.ExitCode}\r\n{result.OutputAll}\r\n" +
+                                   $"StartInfo:FileName={startInfo.FileName}, Arguments={arguments}", error);
+        }
+
+        return new gh_eval_adf($"{reason}\r\nStartInfo:FileName={startInfo.FileName}, Arguments={arguments}", error);
+    }
+
+    /// <summary>The configuration file to connect with: the server's (db-setup.config) for a new database, else db.config.</summary>
+    private string eval_a(PrepareStartupType type)
+    {
+        var name = type is PrepareStartupType.New or PrepareStartupType.ReNew ? "db-setup.config" : "db.config";
+        return Path.Combine(cd.Path, name);
+    }
+
+    /// <summary>Starts the server and connects to it with <paramref name="configFile"/>.</summary>
+    private async Task<(DatabaseInterface, ISessionFactory)> eval_c(string configFile)
+    {
+        var (process, sessionFactory) = await eval_a(configFile);
+        return (new DatabaseInterface(process, configFile), sessionFactory);
+    }
+
+    /// <summary>The server processes of the profile that run now.</summary>
+    private DBEvaluatorInfo[] eval_f()
+    {
+        return cl.Evaluator.FindInstances().Select(i => new DBEvaluatorInfo(i.eval_a, i.b)).ToArray();
+    }
+
+    /// <summary>Starts the profile's database.</summary>
+    private Task<gh_eval_bdd> eval_b()
+    {
+        return ConnectDatabaseAsync();
+    }
+
+    /// <summary>Sets the program's database up again (after <see cref="DatabaseSchemaNotExistException"/>).</summary>
+    private Task<gh_eval_bdd> eval_g()
+    {
+        ce.LogWarning(co + " ReSetupSchema");
+        return RenewDatabaseConnectionAsync();
+    }
+
+    /// <summary>Starts the database of a new profile: creates the program's database and its schema.</summary>
+    private Task<gh_eval_bdd> eval_h()
+    {
+        return ConnectDatabaseAsync(true);
+    }
+
+    /// <summary>
+    /// Windows: registers the database server as a service when the settings say the program runs as one.
+    /// </summary>
+    private void eval_b(bool queryStatus)
+    {
+        if (ch.Backend == null || !ch.Backend.InstallAsService || !OperatingSystem.IsWindows())
+        {
+            return;
+        }
+
+        var serviceName = (ch.Backend.ServiceName ?? "DrasaTec_Backend") + "_Database";
+        if (queryStatus)
+        {
+            var query = gh_eval_zv.eval_a(new ProcessStartInfo("sc.exe") { ArgumentList = { "query", serviceName } })
+                .GetAwaiter().GetResult();
+            if (query.ExitCode == 0)
+            {
+                return;
+            }
+        }
+
+        var register = gh_eval_zv.eval_a(new ProcessStartInfo(cl.GetExecutablePath(PostgreSqlConstants.PgCtl))
+        {
+            ArgumentList = { "register", "-N", serviceName, "-D", cl.eval_b, "-o", $"-p {cl.c}" }
+        }).GetAwaiter().GetResult();
+        ce.LogInformation("CreateService, exitCode {ExitCode}, {Output}", register.ExitCode, register.OutputAll);
+    }
+}

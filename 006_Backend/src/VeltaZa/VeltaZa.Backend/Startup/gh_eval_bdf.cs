@@ -1,0 +1,134 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+using NHibernate;
+using Npgsql;
+using NLog.Extensions.Logging;
+using Priravio.Data.NHibernate;
+using Priravio.Diagnostics;
+using VeltaZa.DatabaseMigration;
+
+namespace VeltaZa.Backend.Startup;
+
+/// <summary>
+/// Session factories of the profile's database: built from an NHibernate configuration file of the profile (db.config,
+/// db-setup.config) with 008's registration, connected, and for the program's database set up (database, schema) and
+/// migrated.
+/// </summary>
+internal static class gh_eval_bdf
+{
+    /// <summary>
+    /// Builds the session factory of <paramref name="configFile"/> and opens a connection with it; throws what the
+    /// connection throws (the server not ready yet, the database missing).
+    /// </summary>
+    public static ISessionFactory eval_a(gh_eval_bdh database, string configFile)
+    {
+        var factory = NHibernateRegistrationExtensions.BuildSessionFactory(new gh_eval_bkz
+        {
+            ConnectionString = configFile,
+            Registrations = new gh_eval_bk7[] { new DatabaseMigrationDataAccessContributor() }
+        });
+        try
+        {
+            using (var session = factory.OpenStatelessSession())
+            {
+                Assertion.Assert(session.Connection.State is ConnectionState.Open, "Database connection is not open");
+            }
+
+            return factory;
+        }
+        catch (Exception)
+        {
+            factory.Dispose();
+            throw;
+        }
+    }
+
+    /// <summary>
+    /// <see cref="eval_a(gh_eval_bdh, string)"/> on the thread pool.
+    /// </summary>
+    public static Task<ISessionFactory> eval_b(gh_eval_bdh database, string configFile)
+    {
+        return Task.Run(() => eval_a(database, configFile));
+    }
+
+    /// <summary>
+    /// Connects with <paramref name="setupConfigFile"/>; creates the program's database when it is missing (with the
+    /// server's initializer, <see cref="gh_eval_bcw"/>); connects to it with <paramref name="configFile"/>, sets up its
+    /// schema when it was just created, runs the database migrations and returns that session factory.
+    /// </summary>
+    public static async Task<ISessionFactory> eval_a(IHostEnvironment environment, gh_eval_bdh database,
+        string setupConfigFile, string configFile)
+    {
+        var logger = database.eval_k;
+        var initializer = new gh_eval_bcw(environment);
+        var factory = await eval_b(database, setupConfigFile);
+        bool created;
+        using (var session = factory.OpenStatelessSession())
+        {
+            created = !await initializer.eval_og(session);
+            if (created)
+            {
+                logger.LogInformation("DatabaseStartup create database ({ConfigFile})", setupConfigFile);
+                await initializer.eval_of(session);
+                await initializer.eval_od(session);
+            }
+        }
+
+        if (!string.Equals(setupConfigFile, configFile, StringComparison.Ordinal))
+        {
+            factory.Dispose();
+            NpgsqlConnection.ClearAllPools();
+            factory = await eval_b(database, configFile);
+        }
+
+        try
+        {
+            if (created)
+            {
+                logger.LogInformation("DatabaseStartup setup database schema ({ConfigFile})", configFile);
+                using (var session = factory.OpenStatelessSession())
+                {
+                    await initializer.eval_oe(session);
+                }
+            }
+
+            await MigrateAsync(factory, logger);
+            return factory;
+        }
+        catch (Exception)
+        {
+            factory.Dispose();
+            throw;
+        }
+    }
+
+    /// <summary>
+    /// Runs every database migration of the program (<see cref="IDatabaseMigration"/>) with 041's migration manager, in
+    /// one session and transaction.
+    /// </summary>
+    private static async Task MigrateAsync(ISessionFactory factory, ILogger logger)
+    {
+        var services = new ServiceCollection();
+        services.AddLogging(builder => builder.AddNLog());
+        services.AddSingleton(factory);
+        services.AddScoped<ISession>(_ => factory.OpenSession());
+        services.AddSingleton<DatabaseMigrationManagerOptions>();
+        services.AddTransient<DatabaseMigrationManager>();
+        foreach (var type in typeof(IDatabaseMigration).Assembly.GetTypes()
+                     .Where(t => t.IsClass && !t.IsAbstract && typeof(IDatabaseMigration).IsAssignableFrom(t)))
+        {
+            services.AddScoped(typeof(IDatabaseMigration), type);
+        }
+
+        await using var provider = services.BuildServiceProvider();
+        await using var scope = provider.CreateAsyncScope();
+        logger.LogInformation("DatabaseStartup migrate database");
+        await scope.ServiceProvider.GetRequiredService<DatabaseMigrationManager>()
+            .Execute(new ServiceProviderIocResolver(scope.ServiceProvider));
+    }
+}
