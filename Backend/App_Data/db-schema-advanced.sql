@@ -1,18 +1,21 @@
 -- The program's database schema (PostgreSQL), part 2: the AI tables with pgvector columns and their indexes.
 -- Run by the database boot after db-schema-setup.sql (006 gh_eval_bcw); the vector extension is created before.
 
--- Text spans of indexed files and their embeddings (035 TextSpan).
+-- Text spans of indexed files and their embeddings (035 TextSpanEmbeddingMap).
 create table "tz_AI_TextSpanEmbedding"
 (
-    "Id"                   varchar(45),
+    "Id"                   varchar(45) not null
+        constraint tz_ai_textspanembedding_pkey primary key,
     "Path"                 varchar(755),
     "Sequence"             integer,
     "KnowledgeId"          varchar(40),
     "SourceId"             varchar(45),
-    "Text"                 varchar(256),
+    "Text"                 varchar(520),
     "FileSystem_Extension" varchar(50),
     "Vector"               vector(768)
 );
+create index "KnowledgeId" on "tz_AI_TextSpanEmbedding" ("KnowledgeId");
+create index "Collection" on "tz_AI_TextSpanEmbedding" ("SourceId");
 create index "tz_AI_TextSpanEmbedding_Vector_cosine_idx"
     on "tz_AI_TextSpanEmbedding" using ivfflat ("Vector" vector_cosine_ops) with (lists = 100);
 

@@ -241,6 +241,7 @@ internal partial class gh_eval_bdb
     {
         ce.LogInformation(co + " Shutdown database process {reason}", reason);
         await database.Evaluator.StopAsync(process);
+        gh_eval_bdf.ClearConnectionPools();
     }
 
     /// <summary>

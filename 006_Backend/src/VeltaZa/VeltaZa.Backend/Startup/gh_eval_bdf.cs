@@ -9,6 +9,7 @@ using NHibernate;
 using Npgsql;
 using NLog.Extensions.Logging;
 using Priravio.Data.NHibernate;
+using Priravio.Data.PostgreSql.pgsql_impl;
 using Priravio.Diagnostics;
 using VeltaZa.DatabaseMigration;
 
@@ -82,7 +83,7 @@ internal static class gh_eval_bdf
         if (!string.Equals(setupConfigFile, configFile, StringComparison.Ordinal))
         {
             factory.Dispose();
-            NpgsqlConnection.ClearAllPools();
+            ClearConnectionPools();
             factory = await eval_b(database, configFile);
         }
 
@@ -105,6 +106,16 @@ internal static class gh_eval_bdf
             factory.Dispose();
             throw;
         }
+    }
+
+    /// <summary>
+    /// Drops the pooled connections (Npgsql's and the vector-aware data sources of 031's connection): after a server stopped,
+    /// or a database was created, new connections are opened.
+    /// </summary>
+    public static void ClearConnectionPools()
+    {
+        VectorDbConnection.ClearDataSources();
+        NpgsqlConnection.ClearAllPools();
     }
 
     /// <summary>

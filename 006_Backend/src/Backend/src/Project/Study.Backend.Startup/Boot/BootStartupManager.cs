@@ -21,10 +21,13 @@ internal partial class BootStartupManager
     private readonly gh_eval_bdb _boot;
     private readonly gh_eval_bdd _result;
 
-    private BootStartupManager(gh_eval_bdb boot, gh_eval_bdd result)
+    private readonly ILogger _logger;
+
+    private BootStartupManager(gh_eval_bdb boot, gh_eval_bdd result, ILogger logger)
     {
         _boot = boot;
         _result = result;
+        _logger = logger;
     }
 
     /// <summary>The session factory of the program's database, set up and migrated.</summary>
@@ -49,7 +52,8 @@ internal partial class BootStartupManager
         {
             var (boot, bootResult) = await gh_eval_bdb.PrepareStartupAsync(startupOption, loggerProvider, profileDirectory,
                 hostEnvironment, startupType, configuration);
-            manager = new BootStartupManager(boot, bootResult);
+            manager = new BootStartupManager(boot, bootResult, logger);
+            AppDomain.CurrentDomain.ProcessExit += manager.OnProcessExit;
             result = new BootStartupResult(BootStartupResult.Success(), "连接成功");
         }
         catch (Exception e)
@@ -62,9 +66,24 @@ internal partial class BootStartupManager
         return (manager, result);
     }
 
-    /// <summary>Stops the database server the boot started.</summary>
-    public Task StopAsync()
+    /// <summary>Stops the database server the boot started (also done when the program exits).</summary>
+    public async Task StopAsync()
     {
-        return Database.Evaluator.StopAsync(Server.Process);
+        AppDomain.CurrentDomain.ProcessExit -= OnProcessExit;
+        await Database.Evaluator.StopAsync(Server.Process);
+        gh_eval_bdf.ClearConnectionPools();
+    }
+
+    private void OnProcessExit(object sender, EventArgs e)
+    {
+        try
+        {
+            _logger.LogInformation("DatabaseStartup stop the database server, the program exits");
+            StopAsync().GetAwaiter().GetResult();
+        }
+        catch (Exception exception)
+        {
+            _logger.LogError(exception, "DatabaseStartup stop the database server failed, {Message}", exception.Message);
+        }
     }
 }
