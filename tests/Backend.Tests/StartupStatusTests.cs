@@ -190,11 +190,10 @@ public class StartupStatusTests
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
             await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
 
-            // The boot of this build ends with 50002 (no data store yet): the status says so.
+            // The boot started the profile's database: the status says the start is complete.
             using var detail = JsonDocument.Parse(await Post(client, "api/Startup/GetStartupStatusDetail"));
             var state = detail.RootElement.GetProperty("startupState");
-            Assert.Equal("Failed", state.GetProperty("status").GetString());
-            Assert.Equal(50002, state.GetProperty("code").GetInt32());
+            Assert.Equal("Completed", state.GetProperty("status").GetString());
             Assert.Equal(args[0].Split('=')[1], detail.RootElement.GetProperty("startupOptionInfo").GetProperty("profileDirectory").GetString());
 
             using var diagnostic = JsonDocument.Parse(await Post(client, "api/Startup/GetStartupDiagnosticDetail"));
