@@ -1,8 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Windows：当前进程的令牌是否已提升（管理员权限）
+/// Windows: whether the current process runs with an elevated token (UAC), read from the process token.
 /// </summary>
 internal static class gh_eval_bd5
 {
@@ -10,33 +11,34 @@ internal static class gh_eval_bd5
     private const int TokenElevation = 20;
 
     [DllImport("advapi32.dll", SetLastError = true)]
-    [return: MarshalAs(UnmanagedType.Bool)]
     private static extern bool OpenProcessToken(IntPtr processHandle, uint desiredAccess, out IntPtr tokenHandle);
 
     [DllImport("advapi32.dll", SetLastError = true)]
-    [return: MarshalAs(UnmanagedType.Bool)]
-    private static extern bool GetTokenInformation(IntPtr tokenHandle, int tokenInformationClass, out int tokenInformation, int tokenInformationLength, out int returnLength);
-
-    [DllImport("kernel32.dll")]
-    private static extern IntPtr GetCurrentProcess();
+    private static extern bool GetTokenInformation(IntPtr tokenHandle, int tokenInformationClass, out int tokenInformation,
+        int tokenInformationLength, out int returnLength);
 
     [DllImport("kernel32.dll", SetLastError = true)]
-    [return: MarshalAs(UnmanagedType.Bool)]
     private static extern bool CloseHandle(IntPtr handle);
 
+    /// <summary>
+    /// True when the process token is elevated; throws when the token cannot be read.
+    /// </summary>
     public static bool eval_b()
     {
-        if (!OpenProcessToken(GetCurrentProcess(), TokenQuery, out var token))
+        using var process = Process.GetCurrentProcess();
+        if (!OpenProcessToken(process.Handle, TokenQuery, out var token))
         {
             throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
         }
+
         try
         {
-            if (!GetTokenInformation(token, TokenElevation, out var elevated, sizeof(int), out _))
+            if (!GetTokenInformation(token, TokenElevation, out var elevation, sizeof(int), out _))
             {
                 throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
             }
-            return elevated != 0;
+
+            return elevation != 0;
         }
         finally
         {

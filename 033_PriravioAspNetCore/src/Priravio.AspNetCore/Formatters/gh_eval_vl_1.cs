@@ -5,9 +5,14 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Priravio.Globalization;
 
-namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> : IModelBinder where TContent : class, gh_eval_abh {public Task BindModelAsync(ModelBindingContext bindingContext)
+namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> : IModelBinder where TContent : class, gh_eval_abh {public async Task BindModelAsync(ModelBindingContext bindingContext)
     {
-            return ReadContentsAsync(null, bindingContext, GetCompatibleCollection<TContent>(bindingContext));
+            var contents = GetCompatibleCollection<TContent>(bindingContext);
+            await ReadContentsAsync(string.IsNullOrEmpty(bindingContext.ModelName) ? bindingContext.FieldName : bindingContext.ModelName, bindingContext, contents);
+            // One content for a single-content model, else the collection (an array for an array model).
+            object model = typeof(TContent).IsAssignableFrom(bindingContext.ModelType) ? contents.FirstOrDefault()
+                : bindingContext.ModelType.IsArray ? contents.ToArray() : contents;
+            bindingContext.Result = ModelBindingResult.Success(model);
         }
 
         private async Task ReadContentsAsync(string name, ModelBindingContext bindingContext, ICollection<TContent> contents)
@@ -19,7 +24,7 @@ namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> 
                 if (bindingContext.IsTopLevelObject)
                 {
                     gh_eval_abi data2 = new gh_eval_abi(request.Body, null, request.ContentType, request.ContentLength, true);
-                    contents.Add(gh_eval_wg.b<TContent>((object)data2));
+                    contents.Add(gh_eval_wg.As<TContent>((object)data2));
                 }
 
                 return;
@@ -40,7 +45,7 @@ namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> 
                 }
 
                 var data = new gh_eval_abi(item.OpenReadStream(), item.FileName, item.ContentType, item.Length, true);
-                contents.Add(gh_eval_wg.b<TContent>((object)data));
+                contents.Add(gh_eval_wg.As<TContent>((object)data));
             }
         }
 

@@ -41,6 +41,19 @@ namespace Microsoft.AspNetCore.Mvc
 			_result = temp;
 		}
 
+		public ApiActionResult(in ApiActionResultState<T> state)
+		{
+			var temp = new ApiActionResultValues<T>();
+			temp.ActionStatusCode = state.ErrorCode;
+			temp.ActionMessage = state.Message;
+			temp.ErrorCode = state.Key;
+			temp.Exception = state.Exception;
+			temp.HttpStatusCode = state.StatusCode;
+			temp.ModelState = state.ModelState;
+			temp.Data = state.Entity;
+			_result = temp;
+		}
+
 		public async Task ExecuteResultAsync(ActionContext context)
 		{
 			var response = context.HttpContext.Response;
@@ -122,7 +135,7 @@ namespace Microsoft.AspNetCore.Mvc
 		/// <summary>
 		/// The serializer settings.
 		/// </summary>
-		public static JsonSerializerOptions DefaultSerializerSettings { get; set; } = new JsonSerializerOptions { PropertyNamingPolicy = JsonNamingPolicy.CamelCase, ReferenceHandler = ReferenceHandler.IgnoreCycles };
+		public static JsonSerializerOptions DefaultSerializerSettings { get; set; } = new JsonSerializerOptions { PropertyNamingPolicy = JsonNamingPolicy.CamelCase, ReferenceHandler = ReferenceHandler.IgnoreCycles, Converters = { new ApiExceptionJsonConverter() } };
 
 		static readonly CultureInfo invariantCulture = CultureInfo.InvariantCulture;
 		internal static readonly UTF8Encoding encodingUTF8 = new UTF8Encoding(false);

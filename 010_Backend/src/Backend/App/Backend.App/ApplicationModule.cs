@@ -1,13 +1,21 @@
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
+using Priravio.Data.NHibernate;
 using Priravio.Modularity;
+using VeltaZa.Backend.Application.Startup;
+using VeltaZa.Backend.Startup;
+using VeltaZa.Backend.Startup.Abstractions;
+using VeltaZa.Backend.Startup.Runtime;
 
 namespace VeltaZa.Backend.App;
 
 /// <summary>
-/// The program's root module while 010's StartupModule (StartupPart1.cs) and the modules it depends on do not compile yet: it
-/// registers what the startup initialization resolves that no compiled module registers, the module folders
-/// (gh_eval_ane, as 041's BackendServicesModule does) and the wait for the data store's boot (gh_eval_bde).
+/// The program's root module while 010's StartupModule (StartupPart1.cs) and the modules it depends on do not compile yet.
+/// It registers the app's services that StartupModule registers and that no compiled module registers yet: the startup
+/// status, performance mode, shutdown and runtime statistics behind api/startup, api/Startup and api/runtime; the data
+/// access of the profile's database (NHibernate over the profile's db.config, which the boot writes; StartupModule has it
+/// from NHibernateDataModule); and what the startup initialization resolves: the module folders (gh_eval_ane, as 041's
+/// BackendServicesModule does) and the wait for the data store's boot (gh_eval_bde).
 /// </summary>
 internal class ApplicationModule : PriravioModule
 {
@@ -16,7 +24,15 @@ internal class ApplicationModule : PriravioModule
         base.ConfigureServices(context);
         var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
         container.Register(
+            Component.For<IPerformanceModeManager>().ImplementedBy<PerformanceModeManager>().LifestyleSingleton(),
+            Component.For<IShutdownHandler>().ImplementedBy<ShutdownHandler>().LifestyleSingleton(),
+            Component.For<IRuntimeStatisticsProvider>().ImplementedBy<RuntimeStatisticsProvider>().LifestyleSingleton(),
+            Component.For<IStartupService>().ImplementedBy<StartupService>().LifestyleSingleton(),
             Component.For<gh_eval_ane>().LifestyleSingleton(),
             Component.For<gh_eval_bde>().LifestyleSingleton());
+        AppOptions.Instance = new AppOptions(container);
+
+        var profileDirectory = EnvironmentInfo.GetProfileDirectory(context.Configuration);
+        context.Services.AddNHibernate(Path.Combine(profileDirectory.Path, "db.config"));
     }
 }

@@ -1,0 +1,38 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+/// <summary>
+/// JSON text of objects, for logs and setting files.
+/// </summary>
+internal static class gh_eval_ac8
+{
+    private static readonly JsonSerializerOptions IndentedOptions = new JsonSerializerOptions
+    {
+        WriteIndented = true,
+        Converters = { new JsonStringEnumConverter() }
+    };
+
+    /// <summary>
+    /// The indented JSON text of <paramref name="value"/> (enum values by name).
+    /// </summary>
+    public static string eval_a<T>(T value)
+    {
+        return JsonSerializer.Serialize(value, IndentedOptions);
+    }
+
+    /// <summary>
+    /// The JSON text of <paramref name="value"/>, as <see cref="eval_a{T}(T)"/> writes it.
+    /// </summary>
+    public static string eval_b<T>(T value)
+    {
+        return JsonSerializer.Serialize(value, IndentedOptions);
+    }
+
+    /// <summary>
+    /// The object that <paramref name="json"/> describes.
+    /// </summary>
+    public static T eval_a<T>(string json)
+    {
+        return JsonSerializer.Deserialize<T>(json, IndentedOptions);
+    }
+}
