@@ -177,11 +177,7 @@ public class StartupStatusTests
     {
         var port = StartupTests.FreePort();
         var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
-        // The old startup controller is internal: MVC finds it once the controller convention lists it; here the test lists it.
-        using var host = ProgramRunner.CreateHostBuilder(args)
-            .ConfigureServices(services => services.AddMvcCore().ConfigureApplicationPartManager(manager =>
-                manager.FeatureProviders.Add(new TypeListControllerFeatureProvider(typeof(StartupController)))))
-            .Build();
+        using var host = ProgramRunner.CreateHostBuilder(args).Build();
         await host.StartAsync();
         var stopped = new TaskCompletionSource();
         host.Services.GetRequiredService<IHostApplicationLifetime>().ApplicationStopping.Register(() => stopped.TrySetResult());

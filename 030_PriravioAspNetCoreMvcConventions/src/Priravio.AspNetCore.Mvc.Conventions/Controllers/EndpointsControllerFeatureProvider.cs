@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Mvc.ApplicationParts;
 using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.AspNetCore.Mvc;
 using System.Reflection;
-using static ControllerTypeHelper;
+using static Priravio.Modularity.ModuleStaticman;
 
 namespace Priravio.AspNetCore.Mvc.Conventions;
 

@@ -1,7 +1,9 @@
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
+using Priravio.AspNetCore.Mvc.Conventions;
 using Priravio.Data.NHibernate;
 using Priravio.Modularity;
+using Priravio.Utilities;
 using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.Startup;
 using VeltaZa.Backend.Startup.Abstractions;
@@ -17,6 +19,7 @@ namespace VeltaZa.Backend.App;
 /// from NHibernateDataModule); and what the startup initialization resolves: the module folders (gh_eval_ane, as 041's
 /// BackendServicesModule does) and the wait for the data store's boot (gh_eval_bde).
 /// </summary>
+[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule))]
 internal class ApplicationModule : PriravioModule
 {
     public override void ConfigureServices(ServiceConfigurationContext context)
