@@ -1,3 +1,4 @@
+using Castle.MicroKernel.Registration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using VeltaZa.Core;
@@ -271,5 +272,186 @@ public class BackgroundTaskTests
         Assert.Equal("d", list[0]);
         list.Dispose();
         Assert.Empty(list);
+    }
+}
+
+public class StartupFlowTests
+{
+    private sealed class Journal
+    {
+        private readonly List<string> _entries = new();
+
+        public void Add(string entry)
+        {
+            lock (_entries) _entries.Add(entry);
+        }
+
+        public string[] Entries
+        {
+            get { lock (_entries) return _entries.ToArray(); }
+        }
+    }
+
+    private sealed class PreInit(Journal journal) : Priravio.Startup.Init.IPreInit
+    {
+        public Task eval_pi(gh_eval_abb context)
+        {
+            journal.Add("pre-init");
+            return Task.CompletedTask;
+        }
+    }
+
+    private sealed class Init(Journal journal) : Priravio.Startup.Init.IInit
+    {
+        public void b5(gh_eval_abb context) => journal.Add("init");
+    }
+
+    private sealed class InitAsync(Journal journal) : gh_eval_bgr
+    {
+        public async Task eval_bn(gh_eval_abb context)
+        {
+            await Task.Yield();
+            Assert.NotNull(context.eval_gg());
+            journal.Add("async-init");
+        }
+    }
+
+    private sealed class ResourceInit(Journal journal) : gh_eval_bgt<NamedValue>
+    {
+        public Task eval_bz(NamedValue context)
+        {
+            journal.Add("resource-init " + Path.GetFileName(context.GetValue().TrimEnd('/')));
+            return Task.CompletedTask;
+        }
+    }
+
+    private sealed class AfterInit(Journal journal) : Priravio.Startup.Init.IPostInit
+    {
+        public Task eval_py(gh_eval_abb context)
+        {
+            journal.Add("after-init");
+            return Task.CompletedTask;
+        }
+    }
+
+    private sealed class TaskSource(Journal journal) : gh_eval_ob
+    {
+        public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
+        {
+            await Task.Yield();
+            yield return new gh_eval_be7<int>("Index", "Index", async task =>
+            {
+                await Task.Delay(20);
+                journal.Add("task Index by " + task.eval_e().ah());
+                return 1;
+            });
+            var report = new gh_eval_be7<int>("Report", "Report", task =>
+            {
+                journal.Add("task Report");
+                return Task.FromResult(2);
+            });
+            report.SetDependencies(new[] { TaskIdFactory.Create("Index") });
+            yield return report;
+        }
+    }
+
+    [Fact]
+    public async Task Hosted_service_runs_the_startup_phases_in_order_then_the_background_tasks_of_each_source()
+    {
+        var journal = new Journal();
+        var services = new ServiceCollection();
+        var container = new Castle.Windsor.WindsorContainer();
+        services.AddSingleton<Castle.Windsor.IWindsorContainer>(container);
+        services.AddLogging();
+        services.AddSingleton<Microsoft.Extensions.Logging.ILoggerProvider>(NullLoggerProvider.Instance);
+        var boot = new TaskCompletionSource<VeltaZa.Backend.Application.Startup.BootStartupResult>();
+        boot.SetResult(VeltaZa.Backend.Application.Startup.BootStartupResult.Success());
+        services.AddSingleton(new VeltaZa.Backend.Application.Startup.HostInitializationTracker(boot));
+        var lifetime = new Microsoft.Extensions.Hosting.Internal.ApplicationLifetime(NullLogger<Microsoft.Extensions.Hosting.Internal.ApplicationLifetime>.Instance);
+        services.AddSingleton<Microsoft.Extensions.Hosting.IHostApplicationLifetime>(lifetime);
+        var session = new Castle.DynamicProxy.ProxyGenerator().CreateInterfaceProxyWithoutTarget<NHibernate.IStatelessSession>();
+
+        container.Register(
+            Component.For<gh_eval_abb>().ImplementedBy<gh_eval_abg>().LifestyleMsScoped(),
+            Component.For<gh_eval_bd7>().ImplementedBy<Priravio.DiagnosticsProvider>(),
+            Component.For<gh_eval_bc2>().LifestyleSingleton(),
+            Component.For<gh_eval_bnl>().ImplementedBy<gh_eval_bnm>().LifestyleSingleton(),
+            Component.For<gh_eval_b7>().LifestyleSingleton(),
+            Component.For<gh_eval_b1>().LifestyleSingleton(),
+            Component.For<gh_eval_bde>().LifestyleSingleton(),
+            Component.For<VeltaZa.Common.ModulePaths>().LifestyleSingleton(),
+            Component.For<TaskRunner>().LifestyleSingleton(),
+            Component.For<gh_eval_b3>().ImplementedBy<gh_eval_gu>().LifestyleSingleton(),
+            Component.For<NHibernate.IStatelessSession>().Instance(session),
+            Component.For<Journal>().Instance(journal),
+            Component.For<Priravio.Startup.Init.IPreInit>().ImplementedBy<PreInit>(),
+            Component.For<Priravio.Startup.Init.IInit>().ImplementedBy<Init>(),
+            Component.For<gh_eval_bgr>().ImplementedBy<InitAsync>(),
+            Component.For<gh_eval_bgt<NamedValue>>().ImplementedBy<ResourceInit>(),
+            Component.For<Priravio.Startup.Init.IPostInit>().ImplementedBy<AfterInit>(),
+            Component.For<gh_eval_ob>().ImplementedBy<TaskSource>());
+        var provider = Castle.Windsor.MsDependencyInjection.WindsorRegistrationHelper.CreateServiceProvider(container, services);
+
+        var hosted = new VeltaZa.Backend.Startup.gh_eval_bb(provider.GetRequiredService<IServiceScopeFactory>(),
+            NullLogger<VeltaZa.Backend.Startup.gh_eval_bb>.Instance, provider.GetRequiredService<gh_eval_bc2>());
+        await hosted.StartAsync(CancellationToken.None);
+        await hosted.ExecuteTask!.WaitAsync(TimeSpan.FromSeconds(10));
+
+        var startup = await provider.GetRequiredService<gh_eval_b3>().eval_b4();
+        Assert.Null(startup.Exception);
+        Assert.NotNull(startup.TraceObject);
+        Assert.Equal(new[]
+        {
+            "pre-init", "init", "async-init", "resource-init Resource", "after-init", "task Index by Index", "task Report"
+        }, journal.Entries);
+        Assert.False(provider.GetRequiredService<TaskRunner>().TryGetRunning("Index", out _));
+
+        await hosted.StopAsync(CancellationToken.None);
+        hosted.Dispose();
+        container.Dispose();
+    }
+}
+
+public class CommonHelperTests
+{
+    private sealed class Marker
+    {
+        public bool? HasPured { get; set; }
+
+        public VeltaZa.FileSystem.PerformanceMode Mode { get; set; }
+    }
+
+    [Fact]
+    public void Json_text_round_trips_and_writes_enums_by_name()
+    {
+        var json = gh_eval_ac8.eval_b(new Marker { HasPured = true, Mode = VeltaZa.FileSystem.PerformanceMode.Normal });
+        Assert.Contains("\"Normal\"", json);
+
+        var back = gh_eval_ac8.eval_a<Marker>(json);
+        Assert.True(back.HasPured);
+        Assert.Equal(VeltaZa.FileSystem.PerformanceMode.Normal, back.Mode);
+    }
+
+    [Fact]
+    public void Base64_text_round_trips_and_is_recognised()
+    {
+        var encoded = VeltaZa.Backend.Common.Base64Helper.Encode("后台任务 background task");
+        Assert.Equal("后台任务 background task", VeltaZa.Backend.Common.Base64Helper.Decode(encoded));
+        Assert.True(VeltaZa.Base64Text.IsLikelyBase64(encoded));
+        Assert.False(VeltaZa.Base64Text.IsLikelyBase64("not base64 at all!"));
+        Assert.False(VeltaZa.Base64Text.IsLikelyBase64("c2hvcnQ="));
+    }
+
+    [Fact]
+    public void Task_names_and_ids_format_as_the_log_shows_them()
+    {
+        var name = TaskIdFactory.CreateTaskName("Scan", "daily");
+        Assert.Equal("Scan（daily）", name.GetDisplayName());
+        var id = TaskIdFactory.Create("Scan.1", name);
+        Assert.Equal("Scan.1", (string)id);
+        Assert.Equal("Scan.1.Scan（daily）", id.ToString());
+        var built = (TaskIdentifier)TaskIdFactory.CreateBuilder("Job").WithTaskName("Job", "x").Full().Build();
+        Assert.True(built.Options.Level.IsFull);
+        Assert.Equal("Scan", (string)TaskName.eval_a("Scan"));
     }
 }
