@@ -5,7 +5,7 @@ namespace Priravio.DependencyInjection;
 
 internal static class ConfigurationActionServiceCollectionExtensions
 {
-    public static IServiceCollection Configure<T>(IServiceCollection services, Action<T> configure)
+    public static IServiceCollection Configure<T>(this IServiceCollection services, Action<T> configure)
     {
         services.GetConfigurationActions<T>().Add(configure);
         return services;
