@@ -43,8 +43,11 @@ public class StartupTests
             Assert.Contains(profile, nlogConfig);
 
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
-            var response = await client.GetAsync("/web-app/index.html");
+            // "/" is the home controller: it patches the web app's index page and redirects to it.
+            var response = await client.GetAsync("/");
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.EndsWith("/web-app/index.html", response.RequestMessage!.RequestUri!.AbsolutePath);
+            Assert.Contains("global.productDef.backendApp", await response.Content.ReadAsStringAsync());
         }
         finally
         {
