@@ -27,6 +27,8 @@ namespace VeltaZa.Backend.Application.Startup
             BootstrapApplicationMvc.AddMvcWithAssemblyParts<ApplicationMvcPart>(services);
             BootstrapApplicationMvc.AddMvcWithAssemblyParts(services);
 
+            services.AddSingleton(new ExtensionActivator());
+
             BootstrapApplicationModule.RegisterModules<ApplicationModule>(services, configuration, hostEnvironment, null);
 
             services.AddScoped<IStartupContext, StartupContext>();

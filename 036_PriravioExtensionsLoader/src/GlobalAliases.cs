@@ -1,0 +1,2 @@
+// Names 036 uses for classes that stand elsewhere under their readable names.
+global using WrappedInitLoggerProvider = VeltaZa.Backend.Application.Startup.InitLoggerProviderWrapper;
