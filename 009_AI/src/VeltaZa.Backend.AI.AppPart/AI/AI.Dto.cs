@@ -1,7 +1,7 @@
 using System;
 
 namespace VeltaZa.Backend.AI;
-class DeviceEvalInfo2
+partial class DeviceEvalInfo2
 {
     public DeviceEvalInfo2(CpuEvalInfo cpu, GpuEvalInfo? gpu, EvalInfo best, GpuEvalInfo[] gpus)
     {

@@ -13,10 +13,10 @@ internal class ExecutionDevice<TInfo> : gh_eval_ans where TInfo : ExecutionDevic
     }
 
     public new long LastFailed {
-        get => base.eval_h().LastFailed;
+        get => base.Source.LastFailed;
     }
 
     public new Exception? LastException {
-        get => base.eval_h().LastException;
+        get => base.Source.LastException;
     }
 }

@@ -6,12 +6,7 @@ using Priravio.Redux;
 using Priravio.ServiceConvention;
 using VeltaZa.AI.ImageRecognition.Predictor.API;
 using VeltaZa.AI.ImageRecognition.Predictor.API.V2;
-using VeltaZa.AI.ImageRecognition.Predictor.Kernel;
-using VeltaZa.AI.Semantic;
-using VeltaZa.Backend.AI.Semantic.Contracts;
 using VeltaZa.Common;
-using VeltaZa.Backend.FileSystem.Contracts;
-using VeltaZa.Core.Environment;
 using IServiceProvider = System.IServiceProvider;
 
 namespace VeltaZa.AI.ImageRecognition;
@@ -47,14 +42,14 @@ internal class ImageRecognitionAppService(IServiceProvider serviceProvider, Imag
         stream.Position = 0;
         
         using ImagePredictResult result = predictor.Predict(stream, threshold ?? .2f);
-        return MapperObjects.Map<ImagePredictResult>(result);
+        return h.Map<ImagePredictResult, ImagePredictResult>(result);
     }
     
     public async Task<ImagePredictResult> GenerateTags(EmbeddingModel model)
     {
         IImageTagPredictor predictor = GetPredictor(model.Type);
         using ImagePredictResult result = predictor.Predict(model.Path, model.Threshold ?? .2f);
-        return MapperObjects.Map<ImagePredictResult>(result);
+        return h.Map<ImagePredictResult, ImagePredictResult>(result);
     }
     
     private IImageTagPredictor GetPredictor(string? type)

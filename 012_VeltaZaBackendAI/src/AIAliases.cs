@@ -1,0 +1,9 @@
+// Obfuscated names of the AI device layer (012) for the readable classes declared in the files of the same name.
+global using gh_eval_anp = DeviceAvailability;
+global using gh_eval_ans = ExecutionDeviceDescriptor;
+global using gh_eval_anr = CpuExecutionDevice;
+global using gh_eval_anq = GpuExecutionDevice;
+global using gh_eval_anm = GpuAllocationResult;
+global using gh_eval_anl = GpuDeviceQuery;
+// ONNX Runtime's session options (the web SDK's implicit usings also bring ASP.NET Core's SessionOptions).
+global using SessionOptions = Microsoft.ML.OnnxRuntime.SessionOptions;

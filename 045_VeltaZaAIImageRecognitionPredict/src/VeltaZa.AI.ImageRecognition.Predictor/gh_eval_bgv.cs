@@ -1,0 +1,13 @@
+/// <summary>
+/// A component was used before it was initialized (e.g. a predictor provider before its Init).
+/// </summary>
+internal class gh_eval_bgv : InvalidOperationException
+{
+    public gh_eval_bgv(Type componentType, string message)
+        : base($"{componentType.FullName}: {message}")
+    {
+        ComponentType = componentType;
+    }
+
+    public Type ComponentType { get; }
+}
