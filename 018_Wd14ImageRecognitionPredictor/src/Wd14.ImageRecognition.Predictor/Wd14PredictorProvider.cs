@@ -1,5 +1,4 @@
 using Priravio.Extensions;
-using VeltaZa.AI.ImageRecognition.Predictor.API;
 using VeltaZa.AI.ImageRecognition.Predictor.API.V2;
 using VeltaZa.AI.Predictor.API;
 

@@ -1,5 +1,4 @@
 using System.Threading;
-using VeltaZa.AI.ImageRecognition.Predictor.API;
 using VeltaZa.AI.ImageRecognition.Predictor.API.V2;
 using VeltaZa.Backend.AI;
 using VeltaZa.Backend.AI.Windows;

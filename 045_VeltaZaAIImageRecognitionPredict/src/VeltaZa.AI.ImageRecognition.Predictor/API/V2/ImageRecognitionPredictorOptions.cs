@@ -1,7 +1,7 @@
 using System.Reflection;
 using VeltaZa.AI.Predictor.API;
 
-namespace VeltaZa.AI.ImageRecognition.Predictor.API;
+namespace VeltaZa.AI.ImageRecognition.Predictor.API.V2;
 
 /// <summary>
 /// Image recognition predictor options: the GPU the predictors run on (none: the CPU).
