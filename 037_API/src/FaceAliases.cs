@@ -2,3 +2,10 @@
 
 // The "not initialized" exception of the face predictor providers is 016's NotInitializedException.
 global using NotInitException = Priravio.Startup.Init.NotInitializedException;
+
+// 035 semantic chunking (ITextEmbeddingService): the chunk records.
+global using gh_eval_a7o = VeltaZa.Backend.AI.Semantic.EncodedChunk;
+global using gh_eval_a7p = VeltaZa.Backend.AI.Semantic.EncodedChunkWithHeader;
+global using gh_eval_a7q = VeltaZa.Backend.AI.Semantic.ChunkWithHeader;
+// ONNX Runtime's session options: Sdk.Web's implicit usings also bring Microsoft.AspNetCore.Builder.SessionOptions.
+global using SessionOptions = Microsoft.ML.OnnxRuntime.SessionOptions;

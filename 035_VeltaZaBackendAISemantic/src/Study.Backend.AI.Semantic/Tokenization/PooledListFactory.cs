@@ -1,0 +1,8 @@
+using Collections.Pooled;
+
+namespace VeltaZa.AI.Tokenization;
+
+internal static class PooledListFactory
+{
+    public static PooledList<T> Create<T>(int capacity) => new(capacity);
+}
