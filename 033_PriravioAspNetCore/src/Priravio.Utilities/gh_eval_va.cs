@@ -26,7 +26,7 @@ namespace Priravio.Utilities
 				throw new ArgumentNullException(nameof(globalLocalizationType));
 			}
 			string[] languages = GetRequestedLanguages(request);
-			return gh_eval_aij.eval_a(lm, globalLocalizationType, languages);
+			return gh_eval_aij.EvaluateGlobalLocalizationType(lm, globalLocalizationType, languages);
 		}
 
 		public static string[] GetRequestedLanguages (HttpRequest request)
@@ -48,7 +48,7 @@ namespace Priravio.Utilities
 					language
 				};
 			}
-			return gh_eval_aij.a(acceptLanguage.ToArray(), language);
+			return gh_eval_aij.Prepend(acceptLanguage.ToArray(), language);
 		}
 	}
 }

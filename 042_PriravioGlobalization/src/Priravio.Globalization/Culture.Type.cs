@@ -33,6 +33,19 @@ internal sealed class Culture : IEquatable<Culture>
 
     public static Culture GetCulture(string name) => Get(name);
 
+    /// <summary>The culture of that name, or null when there is none (gh_eval_yt.GetFirstAvailable tries names in turn).</summary>
+    public static Culture eval_a(string name)
+    {
+        try
+        {
+            return Get(name);
+        }
+        catch (CultureNotFoundException)
+        {
+            return null;
+        }
+    }
+
     public bool Equals(Culture other) => other != null && string.Equals(Name, other.Name, StringComparison.OrdinalIgnoreCase);
 
     public override bool Equals(object obj) => Equals(obj as Culture);

@@ -10,7 +10,7 @@ namespace Priravio.Startup.Mvc
     {
         public static void PostProcess(IApplicationBuilder app)
         {
-            app.ApplicationServices.GetService<AppStartup>()?.ConfigurePipeline(app.ApplicationServices);
+            app.ApplicationServices.GetService<AppStartup>()?.ConfigurePipeline(new PipelineServiceProvider(app));
             app.UseEndpoints(endpoints => endpoints.MapControllers());
         }
     }

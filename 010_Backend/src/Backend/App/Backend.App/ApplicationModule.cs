@@ -1,5 +1,7 @@
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Priravio.AspNetCore.Mvc.Conventions;
 using Priravio.Data.NHibernate;
 using Priravio.Modularity;
@@ -37,5 +39,20 @@ internal class ApplicationModule : PriravioModule
 
         var profileDirectory = EnvironmentInfo.GetProfileDirectory(context.Configuration);
         context.Services.AddNHibernate(Path.Combine(profileDirectory.Path, "db.config"));
+
+        // IHealthCheck (as StartupModule registers it)
+        HealthCheckServiceCollectionExtensions.AddHealthChecks(context.Services);
+    }
+
+    public override void ConfigurePipeline(ApplicationInitializationContext context)
+    {
+        base.ConfigurePipeline(context);
+
+        // StartupModule's endpoints that compile so far (the controllers are mapped after the modules, by the start chain).
+        var applicationContext = context.GetApplicationBuilder();
+        EndpointRoutingApplicationBuilderExtensions.UseEndpoints(applicationContext, endpoints =>
+        {
+            HealthCheckEndpointRouteBuilderExtensions.MapHealthChecks(endpoints, "/healthz");
+        });
     }
 }
