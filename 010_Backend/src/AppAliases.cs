@@ -2,3 +2,36 @@
 // 033 RequestLanguageResolver: the localization matcher and culture evaluator of 042 (Globalization/Loader.Eval.cs).
 global using gh_eval_aim = Priravio.Globalization.LocalizationManager;
 global using gh_eval_aij = Priravio.Globalization.CultureEvaluator;
+// Self-test (J8): the runner gh_eval_ao2, its run/scenario/step records and states, the hub's publisher, the target factory.
+global using gh_eval_ao0 = VeltaZa.Backend.App.AppHost.Api.Eval.EvalRunDetail;
+global using gh_eval_ao1 = VeltaZa.Backend.App.AppHost.Api.Eval.EvalRunEvent;
+global using gh_eval_aoy = VeltaZa.Backend.App.AppHost.Api.Eval.EvalLogEntry;
+global using gh_eval_aoz = VeltaZa.Backend.App.AppHost.Api.Eval.EvalRunSummary;
+global using gh_eval_aov = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfo;
+global using gh_eval_aow = VeltaZa.Backend.App.Modules.SelfTest.SelfTestStepInfo;
+global using gh_eval_aox = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfoProgressUpdate;
+global using gh_eval_aou = VeltaZa.Backend.App.Modules.SelfTest.SelfTestRunRequest;
+global using gh_eval_aop = VeltaZa.Backend.App.Modules.SelfTest.SelfTestProgressPublisher;
+global using gh_eval_aoq = VeltaZa.Backend.App.Modules.SelfTest.SelfTestRunMode;
+global using gh_eval_aor = VeltaZa.Backend.App.Modules.SelfTest.SelfTestRunStatus;
+global using gh_eval_aos = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioStatus;
+global using gh_eval_aot = VeltaZa.Backend.App.Modules.SelfTest.SelfTestStepStatus;
+global using gh_eval_aod = VeltaZa.Backend.App.Modules.SelfTest.Runtime.ISelfTestScenarioSuite;
+global using gh_eval_ao3 = VeltaZaSelfTest.SelfTestPaths;
+global using gh_eval_ao4 = VeltaZaSelfTest.SelfTestScenarioContext;
+global using gh_eval_ao5 = VeltaZaSelfTest.SelfTestFailedException;
+global using gh_eval_aog = VeltaZa.Backend.Services.ISelfTestTarget;
+global using gh_eval_aoh = VeltaZa.Backend.Services.SelfTestTargetFactory;
+// The readable copies (VeltaZaSelfTest context, VeltaZa.Backend.Services app service) name the same classes otherwise.
+global using SelfTestRunner = VeltaZa.Backend.App.gh_eval_ao2;
+global using SelfTestScenario = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfo;
+global using SelfTestStepProgress = VeltaZa.Backend.App.Modules.SelfTest.SelfTestStepInfo;
+global using SelfTestStepStatus = VeltaZa.Backend.App.Modules.SelfTest.SelfTestStepStatus;
+global using SelfTestPhaseStatus = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioStatus;
+global using SelfTestProgressEvent = VeltaZa.Backend.App.AppHost.Api.Eval.EvalRunEvent;
+global using SelfTestRunRequest = VeltaZa.Backend.App.Modules.SelfTest.SelfTestRunRequest;
+global using SelfTestRunResult = VeltaZa.Backend.App.AppHost.Api.Eval.EvalRunSummary;
+global using SelfTestScenarioResult = VeltaZa.Backend.App.AppHost.Api.Eval.EvalRunDetail;
+global using SelfTestMode = VeltaZa.Backend.App.Modules.SelfTest.SelfTestRunMode;
+// The self-test target factory reads the back end's URLs from the profile's startup setting (Startup:Backend:Urls).
+global using HostingOptions = VeltaZa.Backend.Startup.StartupOption;

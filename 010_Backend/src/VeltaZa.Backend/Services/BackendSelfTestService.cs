@@ -7,16 +7,16 @@ namespace VeltaZa.Backend.Services;
 internal class SelfTestAppService(IServiceProvider serviceProvider, SelfTestRunner runner) : AppServiceBase(serviceProvider)
 {
 	public IReadOnlyList<SelfTestScenario> GetScenarios()
-		=> runner.GetScenarios();
+		=> runner.eval_b();
 
 	public Task<SelfTestRunResult> RunAsync(SelfTestRunRequest request)
-		=> runner.RunAsync(request);
+		=> runner.eval_b(request);
 
 	public Task<SelfTestScenarioResult> RunScenarioAsync(string scenarioName)
-		=> runner.RunScenarioAsync(scenarioName);
+		=> runner.eval_a(scenarioName);
 
 	public IReadOnlyList<SelfTestRunResult> GetRecentRuns()
-		=> runner.GetRecentRuns();
+		=> runner.eval_a();
 }
 
 internal class SelfTestTargetFactory(

@@ -6,6 +6,7 @@ using Priravio.AspNetCore.Mvc.Conventions;
 using Priravio.Data.NHibernate;
 using Priravio.Modularity;
 using Priravio.Utilities;
+using VeltaZa.Backend.App.Modules.SelfTest;
 using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.Startup;
 using VeltaZa.Backend.Startup.Abstractions;
@@ -34,7 +35,10 @@ internal class ApplicationModule : PriravioModule
             Component.For<IRuntimeStatisticsProvider>().ImplementedBy<RuntimeStatisticsProvider>().LifestyleSingleton(),
             Component.For<IStartupService>().ImplementedBy<StartupService>().LifestyleSingleton(),
             Component.For<gh_eval_ane>().LifestyleSingleton(),
-            Component.For<gh_eval_bde>().LifestyleSingleton());
+            Component.For<gh_eval_bde>().LifestyleSingleton(),
+            Component.For<SelfTestRunner>().LifestyleSingleton(),
+            Component.For<gh_eval_aop>().LifestyleSingleton(),
+            Component.For<gh_eval_aoh>().LifestyleSingleton());
         AppOptions.Instance = new AppOptions(container);
 
         var profileDirectory = EnvironmentInfo.GetProfileDirectory(context.Configuration);
@@ -52,6 +56,8 @@ internal class ApplicationModule : PriravioModule
         var applicationContext = context.GetApplicationBuilder();
         EndpointRoutingApplicationBuilderExtensions.UseEndpoints(applicationContext, endpoints =>
         {
+            HubEndpointRouteBuilderExtensions.MapHub<SelfTestHub>(endpoints, "/signalr/self-test");
+
             HealthCheckEndpointRouteBuilderExtensions.MapHealthChecks(endpoints, "/healthz");
         });
     }

@@ -98,13 +98,13 @@ internal class gh_eval_ao2(
         {
             this.UpdateRun(runId, current => current.Status = gh_eval_aor.Running);
             await this.PublishRunEventAsync("RunStatusChanged", run, "SelfTest run started.");
-            await using (gh_eval_aog host = await this.hostProvider.eval_a(run.RunId, run.Mode, message => this.AppendLog(runId, "Host", message)))
+            await using (gh_eval_aog host = await this.hostProvider.CreateAsync(run.RunId, run.Mode, message => this.AppendLog(runId, "Host", message)))
             {
                 this.UpdateRun(runId, current => current.BaseUrl = host.eval_lk().ToString());
                 this.AppendLog(runId, "Information", $"Target base URL: {host.eval_lk()}");
                 foreach (gh_eval_aov scenario in scenarios)
                 {
-                    string artifactDirectory = gh_eval_ao3.eval_a(runId, scenario.Id);
+                    string artifactDirectory = gh_eval_ao3.Resolve(runId, scenario.Id);
                     Directory.CreateDirectory(artifactDirectory);
                     await this.RunScenarioAsync(runId, scenario, artifactDirectory, host.eval_lk());
                 }
