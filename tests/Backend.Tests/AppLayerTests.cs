@@ -1,0 +1,194 @@
+using System.Net;
+using System.Text.Json;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.SignalR;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
+using Priravio.AspNetCore.Mvc.Conventions.Remote;
+using Priravio.Globalization;
+using Priravio.Utilities;
+using VeltaZa.Backend.App;
+using VeltaZa.Backend.App.AppHost.Api.Eval;
+using VeltaZa.Backend.App.Modules.SelfTest;
+using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
+using VeltaZa.Backend.Application.Startup;
+using VeltaZa.Backend.Services;
+using VeltaZa.Backend.Startup;
+using VeltaZaSelfTest;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// The app layer: /healthz and the self-test (runner, app service, hub) of the running program, the runner's rules
+/// (scenario selection, step and scenario outcomes, the target's base URL), and the request-language resolution.
+/// </summary>
+[Collection(nameof(ProcessStateCollection))]
+public class AppLayerTests
+{
+    [Fact]
+    public async Task Running_program_answers_healthz_and_runs_a_self_test()
+    {
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            using (var health = await client.GetAsync("healthz"))
+            {
+                Assert.Equal(HttpStatusCode.OK, health.StatusCode);
+                Assert.Equal("Healthy", await health.Content.ReadAsStringAsync());
+            }
+
+            Assert.Equal("[]", await client.GetStringAsync("api/app/self-test/scenarios"));
+
+            using var started = await client.PostAsync("api/app/self-test/run",
+                new StringContent("""{"mode":0}""", System.Text.Encoding.UTF8, "application/json"));
+            var startedBody = await started.Content.ReadAsStringAsync();
+            Assert.True(started.IsSuccessStatusCode, startedBody);
+            var runId = JsonDocument.Parse(startedBody).RootElement.GetProperty("runId").GetString();
+
+            JsonElement run = default;
+            for (var i = 0; i < 50; i++)
+            {
+                using var detail = await client.PostAsync($"api/app/self-test/run-scenario?scenarioName={runId}", null);
+                run = JsonDocument.Parse(await detail.Content.ReadAsStringAsync()).RootElement;
+                if (run.GetProperty("status").GetInt32() == (int)SelfTestRunStatus.Succeeded)
+                {
+                    break;
+                }
+
+                await Task.Delay(100);
+            }
+
+            Assert.Equal((int)SelfTestRunStatus.Succeeded, run.GetProperty("status").GetInt32());
+            Assert.Equal($"http://127.0.0.1:{port}/", run.GetProperty("baseUrl").GetString());
+            Assert.Contains(runId, await client.GetStringAsync("api/app/self-test/recent-runs"));
+
+            using var negotiate = await client.PostAsync("signalr/self-test/negotiate?negotiateVersion=1", null);
+            Assert.Equal(HttpStatusCode.OK, negotiate.StatusCode);
+        }
+        finally
+        {
+            await host.StopAsync();
+        }
+    }
+
+    [Fact]
+    public async Task Runner_runs_the_selected_scenarios_and_reports_each_outcome()
+    {
+        using var services = Services();
+        var runner = services.GetRequiredService<gh_eval_ao2>();
+
+        var scenarios = runner.eval_b();
+        Assert.Equal(new[] { "bad", "ok", "skip" }, scenarios.Select(s => s.Id).ToArray());
+
+        var summary = await runner.eval_b(new SelfTestRunRequest { ScenarioIds = new[] { "ok", "bad", "skip" } });
+        var run = await WaitForEnd(runner, summary.RunId);
+
+        Assert.Equal(SelfTestRunStatus.Failed, run.Status);
+        Assert.Equal("http://127.0.0.1:5000/", run.BaseUrl);
+        var ok = run.Scenarios.Single(s => s.ScenarioId == "ok");
+        Assert.Equal(SelfTestScenarioStatus.Succeeded, ok.Status);
+        Assert.Equal(SelfTestStepStatus.Succeeded, Assert.Single(ok.Steps).Status);
+        var bad = run.Scenarios.Single(s => s.ScenarioId == "bad");
+        Assert.Equal(SelfTestScenarioStatus.Failed, bad.Status);
+        Assert.Equal("broken", bad.Message);
+        Assert.Equal(SelfTestStepStatus.Failed, Assert.Single(bad.Steps).Status);
+        Assert.Equal(SelfTestScenarioStatus.Skipped, run.Scenarios.Single(s => s.ScenarioId == "skip").Status);
+        Assert.Contains(run.Logs, l => l.Message.Contains("[skip] skipped: not here"));
+
+        // Only the good scenario: the run succeeds; "all" selects every scenario.
+        var good = await WaitForEnd(runner, (await runner.eval_b(new SelfTestRunRequest { ScenarioIds = new[] { "OK" } })).RunId);
+        Assert.Equal(SelfTestRunStatus.Succeeded, good.Status);
+        Assert.Equal(new[] { "ok" }, good.ScenarioIds);
+        var all = await runner.eval_b(new SelfTestRunRequest { ScenarioIds = new[] { "all" } });
+        Assert.Equal(3, all.ScenarioIds.Length);
+        await WaitForEnd(runner, all.RunId);
+
+        Assert.Equal(3, runner.eval_a().Count);
+        Assert.Null(await runner.eval_a("no-such-run"));
+    }
+
+    [Fact]
+    public async Task Runner_refuses_unknown_scenarios()
+    {
+        using var services = Services();
+        var runner = services.GetRequiredService<gh_eval_ao2>();
+        var error = await Assert.ThrowsAsync<InvalidOperationException>(() =>
+            runner.eval_b(new SelfTestRunRequest { ScenarioIds = new[] { "ok", "missing" } }));
+        Assert.Equal("Unknown self-test scenario: missing", error.Message);
+        Assert.Empty(runner.eval_a());
+    }
+
+    [Fact]
+    public void Request_language_comes_from_the_lang_query_or_cookie_before_accept_language()
+    {
+        var plain = new DefaultHttpContext().Request;
+        plain.Headers["Accept-Language"] = "en-US";
+        Assert.Equal(new[] { "en-US" }, RequestLanguageResolver.GetRequestedLanguages(plain));
+
+        var query = new DefaultHttpContext().Request;
+        query.QueryString = new QueryString("?!lang=zh-CN");
+        Assert.Equal(new[] { "zh-CN" }, RequestLanguageResolver.GetRequestedLanguages(query));
+
+        Assert.Null(Culture.eval_a("%%"));
+        Assert.Equal("en-US", gh_eval_yt.GetFirstAvailable("%%", "en-US").Name);
+    }
+
+    private static async Task<EvalRunDetail> WaitForEnd(gh_eval_ao2 runner, string runId)
+    {
+        for (var i = 0; i < 100; i++)
+        {
+            var run = await runner.eval_a(runId);
+            if (run.CompletedAtUtc != null && run.Status is SelfTestRunStatus.Succeeded or SelfTestRunStatus.Failed)
+            {
+                return run;
+            }
+
+            await Task.Delay(50);
+        }
+
+        throw new TimeoutException(runId);
+    }
+
+    private static ServiceProvider Services()
+    {
+        var services = new ServiceCollection();
+        services.AddLogging();
+        services.AddSignalR();
+        services.AddHttpContextAccessor();
+        services.AddScoped<RemoteApiProxyContextAccessor>();
+        services.AddSingleton<IOptions<StartupOption>>(Options.Create(new StartupOption
+        {
+            Backend = new BackendStartupOption { Urls = new[] { "http://0.0.0.0:5000" } },
+        }));
+        services.AddSingleton<SelfTestTargetFactory>();
+        services.AddSingleton<SelfTestProgressPublisher>();
+        services.AddSingleton<gh_eval_ao2>();
+        services.AddSingleton<ISelfTestScenarioSuite, TestSuite>();
+        return services.BuildServiceProvider();
+    }
+
+    private sealed class TestSuite : ISelfTestScenarioSuite
+    {
+        public string eval_a => "test";
+
+        public IEnumerable<SelfTestScenarioInfo> eval_ln() => new[] { "ok", "bad", "skip" }.Select(id => new SelfTestScenarioInfo
+        {
+            Id = id, Category = "test", DisplayName = id, Description = id,
+        });
+
+        public Task eval_lo(string scenarioId, SelfTestScenarioContext context) => scenarioId switch
+        {
+            "ok" => context.RunStepAsync("s1", "step one", () => Task.CompletedTask),
+            "bad" => context.RunStepAsync("s1", "step one", () => throw new InvalidOperationException("broken")),
+            _ => Task.Run(() => context.Fail("not here")),
+        };
+    }
+}
