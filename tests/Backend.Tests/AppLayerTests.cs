@@ -72,6 +72,23 @@ public class AppLayerTests
 
             using var negotiate = await client.PostAsync("signalr/self-test/negotiate?negotiateVersion=1", null);
             Assert.Equal(HttpStatusCode.OK, negotiate.StatusCode);
+
+            // Crash reports and application entries go into the profile's log as they were sent.
+            using (var crash = await client.PostAsync("api/crash/store",
+                       new StringContent("""{"message":"boom-7","stack":"at x"}""", System.Text.Encoding.UTF8, "application/json")))
+            {
+                Assert.True(crash.IsSuccessStatusCode);
+            }
+            using (var report = await client.PostAsync("api/report/send",
+                       new StringContent("""{"event":"opened-7"}""", System.Text.Encoding.UTF8, "application/json")))
+            {
+                Assert.True(report.IsSuccessStatusCode);
+            }
+            NLog.LogManager.Flush();
+            var log = string.Join("\n", Directory.GetFiles(Path.Combine(args[0].Split('=')[1], "logs"), "*.log")
+                .Select(f => { using var r = new StreamReader(new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)); return r.ReadToEnd(); }));
+            Assert.Contains("""Crash report: {"message":"boom-7","stack":"at x"}""", log);
+            Assert.Contains("""Application report: {"event":"opened-7"}""", log);
         }
         finally
         {
@@ -139,6 +156,28 @@ public class AppLayerTests
 
         Assert.Null(Culture.eval_a("%%"));
         Assert.Equal("en-US", gh_eval_yt.GetFirstAvailable("%%", "en-US").Name);
+    }
+
+    [Fact]
+    public async Task Redux_module_gives_one_dispatcher_per_scope_and_one_store_per_state_type()
+    {
+        var container = new Castle.Windsor.WindsorContainer();
+        var services = new ServiceCollection();
+        services.AddSingleton<Castle.Windsor.IWindsorContainer>(container);
+        Priravio.Startup.AppModuleSystemStartup.Setup<Priravio.Redux.ReduxModule>(services, new Microsoft.Extensions.Configuration.ConfigurationBuilder().Build(),
+            new Microsoft.Extensions.Hosting.Internal.HostingEnvironment(), null);
+        var provider = Castle.Windsor.MsDependencyInjection.WindsorRegistrationHelper.CreateServiceProvider(container, services);
+
+        using var first = provider.CreateScope();
+        using var second = provider.CreateScope();
+        var dispatcher = first.ServiceProvider.GetRequiredService<Priravio.Redux.IDispatcher>();
+        Assert.Same(dispatcher, first.ServiceProvider.GetRequiredService<Priravio.Redux.IDispatcher>());
+        Assert.NotSame(dispatcher, second.ServiceProvider.GetRequiredService<Priravio.Redux.IDispatcher>());
+
+        var store = provider.GetRequiredService<gh_eval_bhx<ReduxTests.Counter>>();
+        Assert.Same(store, provider.GetRequiredService<gh_eval_bhz<ReduxTests.Counter>>());
+        await store.eval_p5(state => new ReduxTests.Counter { Count = state.Count + 4 }, dispatcher);
+        Assert.Equal(4, provider.GetRequiredService<gh_eval_bhz<ReduxTests.Counter>>().eval_ap().Count);
     }
 
     private static async Task<EvalRunDetail> WaitForEnd(gh_eval_ao2 runner, string runId)

@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Priravio.AspNetCore.Mvc.Conventions;
 using Priravio.Data.NHibernate;
 using Priravio.Modularity;
+using Priravio.Redux;
 using Priravio.Utilities;
 using VeltaZa.Backend.App.Modules.SelfTest;
 using VeltaZa.Backend.Application.Startup;
@@ -22,7 +23,7 @@ namespace VeltaZa.Backend.App;
 /// from NHibernateDataModule); and what the startup initialization resolves: the module folders (gh_eval_ane, as 041's
 /// BackendServicesModule does) and the wait for the data store's boot (gh_eval_bde).
 /// </summary>
-[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule))]
+[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(ReduxModule))]
 internal class ApplicationModule : PriravioModule
 {
     public override void ConfigureServices(ServiceConfigurationContext context)
