@@ -45,6 +45,11 @@ public class AppLayerTests
                 Assert.Equal("Healthy", await health.Content.ReadAsStringAsync());
             }
 
+            using (var version = JsonDocument.Parse(await client.GetStringAsync("api/app/version-info-provider/file-version-info")))
+            {
+                Assert.EndsWith("Backend.dll", version.RootElement.GetProperty("fileName").GetString());
+            }
+
             Assert.Equal("[]", await client.GetStringAsync("api/app/self-test/scenarios"));
 
             using var started = await client.PostAsync("api/app/self-test/run",
