@@ -21,7 +21,9 @@ namespace VeltaZa.Backend.App;
 /// status, performance mode, shutdown and runtime statistics behind api/startup, api/Startup and api/runtime; the data
 /// access of the profile's database (NHibernate over the profile's db.config, which the boot writes; StartupModule has it
 /// from NHibernateDataModule); and what the startup initialization resolves: the module folders (gh_eval_ane, as 041's
-/// BackendServicesModule does) and the wait for the data store's boot (gh_eval_bde).
+/// BackendServicesModule does) and the wait for the data store's boot (gh_eval_bde); the self-test runner, its hub
+/// publisher and target factory. Its part of the pipeline maps StartupModule's endpoints that compile so far: the self-test
+/// hub (/signalr/self-test) and the health checks (/healthz).
 /// </summary>
 [DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(ReduxModule))]
 internal class ApplicationModule : PriravioModule
@@ -47,6 +49,18 @@ internal class ApplicationModule : PriravioModule
 
         // IHealthCheck (as StartupModule registers it)
         HealthCheckServiceCollectionExtensions.AddHealthChecks(context.Services);
+    }
+
+    public override void OnApplicationInitialization(ApplicationInitializationContext context)
+    {
+        base.OnApplicationInitialization(context);
+#if PENDING_PARTS
+        // 010's explicit lists of app services and of contracts for the service convention: they name app services of the
+        // file system, search and AI parts (TextSpanAppService, FileSystemSourceAppService, ExternalSearchAppService, ...),
+        // and come in with them.
+        AppServiceConventionRegistration.Register(context.ServiceProvider);
+        AppServiceContractRegistration.Register(context.ServiceProvider.GetRequiredService<IAppServiceContractRegistry>());
+#endif
     }
 
     public override void ConfigurePipeline(ApplicationInitializationContext context)
