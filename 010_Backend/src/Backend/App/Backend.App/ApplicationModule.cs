@@ -1,9 +1,13 @@
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Priravio.AspNetCore.Mvc.Conventions;
 using Priravio.Data.NHibernate;
 using Priravio.Modularity;
+using Priravio.Redux;
 using Priravio.Utilities;
+using VeltaZa.Backend.App.Modules.SelfTest;
 using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.Startup;
 using VeltaZa.Backend.Startup.Abstractions;
@@ -17,9 +21,11 @@ namespace VeltaZa.Backend.App;
 /// status, performance mode, shutdown and runtime statistics behind api/startup, api/Startup and api/runtime; the data
 /// access of the profile's database (NHibernate over the profile's db.config, which the boot writes; StartupModule has it
 /// from NHibernateDataModule); and what the startup initialization resolves: the module folders (gh_eval_ane, as 041's
-/// BackendServicesModule does) and the wait for the data store's boot (gh_eval_bde).
+/// BackendServicesModule does) and the wait for the data store's boot (gh_eval_bde); the self-test runner, its hub
+/// publisher and target factory. Its part of the pipeline maps StartupModule's endpoints that compile so far: the self-test
+/// hub (/signalr/self-test) and the health checks (/healthz).
 /// </summary>
-[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(VeltaZa.AI.ImageRecognition.ImageRecognitionModule), typeof(FaceRecognitionStartupModule))]
+[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(VeltaZa.AI.ImageRecognition.ImageRecognitionModule), typeof(FaceRecognitionStartupModule), typeof(ReduxModule))]
 internal class ApplicationModule : PriravioModule
 {
     public override void ConfigureServices(ServiceConfigurationContext context)
@@ -32,10 +38,42 @@ internal class ApplicationModule : PriravioModule
             Component.For<IRuntimeStatisticsProvider>().ImplementedBy<RuntimeStatisticsProvider>().LifestyleSingleton(),
             Component.For<IStartupService>().ImplementedBy<StartupService>().LifestyleSingleton(),
             Component.For<gh_eval_ane>().LifestyleSingleton(),
-            Component.For<gh_eval_bde>().LifestyleSingleton());
+            Component.For<gh_eval_bde>().LifestyleSingleton(),
+            Component.For<SelfTestRunner>().LifestyleSingleton(),
+            Component.For<gh_eval_aop>().LifestyleSingleton(),
+            Component.For<gh_eval_aoh>().LifestyleSingleton());
         AppOptions.Instance = new AppOptions(container);
 
         var profileDirectory = EnvironmentInfo.GetProfileDirectory(context.Configuration);
         context.Services.AddNHibernate(Path.Combine(profileDirectory.Path, "db.config"));
+
+        // IHealthCheck (as StartupModule registers it)
+        HealthCheckServiceCollectionExtensions.AddHealthChecks(context.Services);
+    }
+
+    public override void OnApplicationInitialization(ApplicationInitializationContext context)
+    {
+        base.OnApplicationInitialization(context);
+#if PENDING_PARTS
+        // 010's explicit lists of app services and of contracts for the service convention: they name app services of the
+        // file system, search and AI parts (TextSpanAppService, FileSystemSourceAppService, ExternalSearchAppService, ...),
+        // and come in with them.
+        AppServiceConventionRegistration.Register(context.ServiceProvider);
+        AppServiceContractRegistration.Register(context.ServiceProvider.GetRequiredService<IAppServiceContractRegistry>());
+#endif
+    }
+
+    public override void ConfigurePipeline(ApplicationInitializationContext context)
+    {
+        base.ConfigurePipeline(context);
+
+        // StartupModule's endpoints that compile so far (the controllers are mapped after the modules, by the start chain).
+        var applicationContext = context.GetApplicationBuilder();
+        EndpointRoutingApplicationBuilderExtensions.UseEndpoints(applicationContext, endpoints =>
+        {
+            HubEndpointRouteBuilderExtensions.MapHub<SelfTestHub>(endpoints, "/signalr/self-test");
+
+            HealthCheckEndpointRouteBuilderExtensions.MapHealthChecks(endpoints, "/healthz");
+        });
     }
 }
