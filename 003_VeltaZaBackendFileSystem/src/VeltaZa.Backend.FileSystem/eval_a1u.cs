@@ -22,7 +22,7 @@ internal class gh_eval_a1u : gh_eval_p6
 
     public IActionResult GetVolumes()
     {
-        ImmutableArray<gh_eval_oi> volumes = _volumeService.eval_ap().eval_a();
+        ImmutableArray<gh_eval_oi> volumes = _volumeService.eval_ap().Volumes;
 
         return base.a(volumes).a();
     }

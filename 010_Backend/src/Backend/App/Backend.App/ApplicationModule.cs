@@ -19,7 +19,7 @@ namespace VeltaZa.Backend.App;
 /// from NHibernateDataModule); and what the startup initialization resolves: the module folders (gh_eval_ane, as 041's
 /// BackendServicesModule does) and the wait for the data store's boot (gh_eval_bde).
 /// </summary>
-[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule))]
+[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(VeltaZa.Backend.FileSystem.FileSystemServicesModule))]
 internal class ApplicationModule : PriravioModule
 {
     public override void ConfigureServices(ServiceConfigurationContext context)

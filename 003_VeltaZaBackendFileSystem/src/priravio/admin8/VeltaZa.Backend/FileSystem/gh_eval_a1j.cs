@@ -18,30 +18,29 @@ internal partial class gh_eval_a1j(gh_eval_a1m A_0, gh_eval_bhw A_1, Microsoft.E
     {
     }
 
-    public Task<gh_eval_a1l> eval_a(gh_eval_a1n A_0) => base.eval_b(A_0, state => {
+    public Task<gh_eval_a1l> eval_a(gh_eval_a1n A_0) => base.Update(A_0, state => {
         hubContext.Clients.All.SendAsync("Volume/VolumeChanged", (object)A_0);
 
-        var volume = A_0.eval_d();
-        var existing = state?.eval_a().FirstOrDefault(i => i.Name == volume.Name);
+        var volume = A_0.Volume;
+        var existing = state?.Volumes.FirstOrDefault(i => i.Name == volume.Name);
 
         if (existing is not null && !ReferenceEquals(existing, volume))
         {
             existing.Status = volume.Status;
         }
 
-        switch (A_0.eval_c())
+        switch (A_0.Change)
         {
-            case gh_eval_a1o.a:
+            case gh_eval_a1o.Updated:
                 return state;
 
-            case gh_eval_a1o.eval_b:
-            case gh_eval_a1o.eval_c:
-            case gh_eval_a1o.eval_d:
+            case gh_eval_a1o.Added:
+            case gh_eval_a1o.Mounted:
+            case gh_eval_a1o.Ready:
             {
                 if (existing is not null) return state;
 
-                var updated = new gh_eval_a1l();
-                updated.eval_a(state.eval_a().Add(volume));
+                var updated = new gh_eval_a1l { Volumes = state.Volumes.Add(volume) };
                 return updated;
             }
 
@@ -61,13 +60,13 @@ internal partial class gh_eval_a1j(gh_eval_a1m A_0, gh_eval_bhw A_1, Microsoft.E
     {
         var root = Path.GetPathRoot(A_0);
         return eval_ap()
-            .eval_a()
+            .Volumes
             .FirstOrDefault(new Func<gh_eval_oi, bool>((item) => gh_eval_ac4.eval_b(item.Name, root) == 0));
     }
 
-    public gh_eval_oi[] a() => eval_ap().eval_a().Where(item => item.eval_a() && item.DriveFormat.ToUpper() == "NTFS").ToArray();
+    public gh_eval_oi[] a() => eval_ap().Volumes.Where(item => item.IsReady() && item.DriveFormat.ToUpper() == "NTFS").ToArray();
 
-    private Task<gh_eval_v4> RunDetectionAsync(gh_eval_bet A_0) => Task.Run(async () => await eval_b(A_0), gh_eval_be0.eval_e(A_0.eval_e()));
+    private Task<gh_eval_v4> RunDetectionAsync(gh_eval_bet A_0) => Task.Run(async () => await eval_b(A_0), A_0.eval_e().eval_ae());
 
     internal static void eval_a(gh_eval_oi[] A_0)
     {

@@ -1,0 +1,23 @@
+using Castle.MicroKernel.Registration;
+using Castle.Windsor;
+using Priravio.Modularity;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// The file system's services: the volumes (the OS volume store, the volume service and its change detection task).
+/// </summary>
+internal class FileSystemServicesModule : PriravioModule
+{
+    public override void ConfigureServices(ServiceConfigurationContext context)
+    {
+        base.ConfigureServices(context);
+        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        container.Register(
+            Component.For<FileSystemDispatcher>().LifestyleSingleton(),
+            Component.For<gh_eval_a1m>().LifestyleSingleton(),
+            Component.For<gh_eval_a1j>().Forward<gh_eval_a1g>().Forward<gh_eval_bgp>().Forward<gh_eval_ob>()
+                .DependsOn(Dependency.OnComponent(typeof(gh_eval_bhw), typeof(FileSystemDispatcher)))
+                .LifestyleSingleton());
+    }
+}
