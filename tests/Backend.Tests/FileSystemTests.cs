@@ -1,0 +1,104 @@
+using System.Collections.Immutable;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.SignalR;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.Actions;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// The file system (003): the volume store behind api/Volume/GetVolumes, the volume changes it takes and its change
+/// detection.
+/// </summary>
+public class FileSystemTests
+{
+    private static ServiceProvider Services()
+    {
+        var services = new ServiceCollection();
+        services.AddLogging();
+        services.AddSignalR();
+        return services.BuildServiceProvider();
+    }
+
+    private static gh_eval_a1j VolumeService(IServiceProvider services) =>
+        new(new OsVolumeStore(NullLogger<OsVolumeStore>.Instance, services.GetRequiredService<IServiceScopeFactory>()),
+            new FileSystemDispatcher(),
+            NullLogger<gh_eval_a1j>.Instance,
+            services.GetRequiredService<IServiceScopeFactory>(),
+            services.GetRequiredService<IHubContext<gh_eval_a9>>());
+
+    private static VolumeInfo Find(gh_eval_a1j service, string name) =>
+        service.eval_ap().Volumes.FirstOrDefault(v => v.Name == name);
+
+    [Fact]
+    public void GetVolumes_answers_the_mounted_volumes_with_the_root_volume()
+    {
+        using var services = Services();
+        var controller = new gh_eval_a1u(services, VolumeService(services));
+
+        var result = Assert.IsType<OkObjectResult>(controller.GetVolumes());
+
+        var volumes = Assert.IsType<ImmutableArray<VolumeInfo>>(result.Value);
+        var root = Assert.Single(volumes, v => v.Name == "/");
+        Assert.Equal(VolumeStatus.Valid, root.Status);
+        Assert.True(root.TotalSize > 0);
+    }
+
+    [Fact]
+    public void The_volume_of_a_path_is_the_volume_of_its_root()
+    {
+        using var services = Services();
+        var service = VolumeService(services);
+
+        Assert.Equal("/", service.eval_a(Path.GetTempPath())?.Name);
+        Assert.Equal("/", service.eval_a(new DirectoryInfo(Path.GetTempPath()))?.Name);
+    }
+
+    [Fact]
+    public async Task An_added_volume_comes_in_once_and_an_update_only_changes_its_status()
+    {
+        using var services = Services();
+        var service = VolumeService(services);
+        var count = service.eval_ap().Volumes.Length;
+        var added = new VolumeInfo { Name = "/mnt/fs-test", Id = "mnt#fs-test", Status = VolumeStatus.Valid };
+
+        await service.eval_a(new VolumeChanged { Volume = added, Change = VolumeChangeKind.Added });
+        await service.eval_a(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/fs-test", Status = VolumeStatus.Valid }, Change = VolumeChangeKind.Mounted });
+        Assert.Equal(count + 1, service.eval_ap().Volumes.Length);
+
+        await service.eval_a(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/fs-test", Status = VolumeStatus.Invalid }, Change = VolumeChangeKind.Updated });
+        Assert.Equal(count + 1, service.eval_ap().Volumes.Length);
+        Assert.Equal(VolumeStatus.Invalid, Find(service, "/mnt/fs-test").Status);
+
+        await service.eval_a(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/other", Status = VolumeStatus.Valid }, Change = VolumeChangeKind.Updated });
+        Assert.Null(Find(service, "/mnt/other"));
+    }
+
+    [Fact]
+    public async Task Change_detection_marks_a_volume_that_is_gone_invalid_and_keeps_the_present_ones()
+    {
+        using var services = Services();
+        var service = VolumeService(services);
+        await service.eval_a(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/fs-gone", Status = VolumeStatus.Valid }, Change = VolumeChangeKind.Added });
+
+        await service.eval_c();
+
+        Assert.Equal(VolumeStatus.Invalid, Find(service, "/mnt/fs-gone").Status);
+        Assert.Equal(VolumeStatus.Valid, Find(service, "/").Status);
+    }
+
+    [Fact]
+    public void Only_ready_NTFS_volumes_are_NTFS_volumes()
+    {
+        using var services = Services();
+        var service = VolumeService(services);
+
+        Assert.All(service.a(), v => Assert.Equal("NTFS", v.DriveFormat, ignoreCase: true));
+        Assert.DoesNotContain(service.a(), v => v.Name == "/");
+    }
+}
