@@ -7,6 +7,9 @@ using Microsoft.Extensions.Logging.Abstractions;
 using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Actions;
+using System.Text.RegularExpressions;
+using FluentNHibernate.Cfg;
+using NHibernate.Mapping;
 using Xunit;
 
 namespace Backend.Tests;
@@ -100,5 +103,33 @@ public class FileSystemTests
 
         Assert.All(service.a(), v => Assert.Equal("NTFS", v.DriveFormat, ignoreCase: true));
         Assert.DoesNotContain(service.a(), v => v.Name == "/");
+    }
+
+    [Fact]
+    public void The_file_system_maps_build_a_session_factory_on_the_tables_of_the_schema_sql()
+    {
+        var configuration = new NHibernate.Cfg.Configuration();
+        configuration.SetProperty(NHibernate.Cfg.Environment.Dialect, typeof(NHibernate.Dialect.PostgreSQL83Dialect).AssemblyQualifiedName);
+        configuration.SetProperty(NHibernate.Cfg.Environment.ConnectionDriver, typeof(NHibernate.Driver.NpgsqlDriver).AssemblyQualifiedName);
+        configuration.SetProperty(NHibernate.Cfg.Environment.ConnectionString, "Host=127.0.0.1;Port=1;Database=none");
+        configuration.SetProperty(NHibernate.Cfg.Environment.Hbm2ddlKeyWords, "none");
+        Fluently.Configure(configuration)
+            .Mappings(m => new FileSystemDataAccessContributor().eval_b0(configuration, m))
+            .BuildConfiguration();
+        using var factory = configuration.BuildSessionFactory();
+
+        var schema = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "App_Data", "db-schema-setup.sql"));
+        var tables = configuration.ClassMappings.Select(c => c.Table).ToList();
+        Assert.Equal(new[] { "tz_NtfsDatabaseInfo", "tz_Volume" }, tables.Select(t => t.Name.Trim('`', '"')).OrderBy(n => n, StringComparer.Ordinal));
+        foreach (var table in tables)
+        {
+            var name = table.Name.Trim('`', '"');
+            var block = Regex.Match(schema, "create table \"" + name + "\"\\s*\\((.*?)\\);", RegexOptions.Singleline);
+            Assert.True(block.Success, name + " is not in the schema SQL");
+            foreach (Column column in table.ColumnIterator)
+            {
+                Assert.Contains("\"" + column.Name.Trim('`', '"') + "\"", block.Groups[1].Value);
+            }
+        }
     }
 }

@@ -1,0 +1,17 @@
+using DalleLor.Backend.FileSystem;
+using FluentNHibernate.Cfg;
+using VeltaZa.Backend.FileSystem.Entities;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// The file system's tables in the session factory: the volumes (tz_Volume) and their NTFS databases (tz_NtfsDatabaseInfo).
+/// </summary>
+internal class FileSystemDataAccessContributor : gh_eval_bk7
+{
+    public void eval_b0(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings)
+    {
+        mappings.FluentMappings.Add<StorageDeviceMap>();
+        mappings.FluentMappings.Add<NtfsDatabaseInfoMap>();
+    }
+}
