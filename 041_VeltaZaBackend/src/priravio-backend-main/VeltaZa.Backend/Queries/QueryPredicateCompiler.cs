@@ -2,6 +2,14 @@ using System.Text;
 using Antlr4.Runtime;
 using Microsoft.CodeAnalysis.CSharp.Scripting;
 using Microsoft.CodeAnalysis.Scripting;
+using VeltaZa.Backend.Analysis.Syntax;
+using VeltaZa.QueryLanguage;
+using CodeBuilderContext = VeltaZa.QueryLanguage.CodeBuilder;
+using QueryTranslation = VeltaZa.QueryLanguage.CodeUnit;
+using QueryCodeWriter = VeltaZa.QueryLanguage.ScriptHelper;
+using QueryParameter = VeltaZa.QueryLanguage.LabeledValue;
+using QueryRegex = VeltaZa.QueryLanguage.WildcardPattern;
+using QuotedText = TokenExtensions;
 
 namespace VeltaZa.Backend.Queries;
 
@@ -19,38 +27,38 @@ internal class QueryPredicateCompiler
     private const int QuotedToken = 25;
     private const int TermToken = 26;
 
-    public static Task<CompiledQuery<Func<string, bool>>?> CompileAsync(string query, QueryCompileOptions options)
+    public static Task<LabeledValue<Func<string, bool>>?> CompileAsync(string query, QueryCompileOptions options)
     {
         var parsed = new ParsedQuery(query);
         if (!CanTranslate(parsed))
-            return Task.FromResult<CompiledQuery<Func<string, bool>>?>(null);
+            return Task.FromResult<LabeledValue<Func<string, bool>>?>(null);
 
         return CompileAsync(parsed, options);
     }
 
-    public static async Task<CompiledQuery<Func<string, bool>>?> CompileAsync(ParsedQuery query, QueryCompileOptions options)
+    public static async Task<LabeledValue<Func<string, bool>>?> CompileAsync(ParsedQuery query, QueryCompileOptions options)
     {
         var translation = Translate(query, options);
-        if (translation?.GetCode() is null)
+        if (translation?.Name is null)
             return null;
 
         try
         {
-            var parameters = translation.GetContext().GetParameters();
+            var parameters = translation.Writer.Symbols;
             if (parameters is { Count: > 0 })
             {
-                var predicate = await CSharpScript.EvaluateAsync<Func<string, object[], bool>>(translation.GetCode());
-                var values = translation.GetContext().GetParameters().Select(p => p.GetValue()).ToArray();
-                return new CompiledQuery<Func<string, bool>>(text => predicate(text, values),
-                    translation.GetCode(), translation.GetBody());
+                var predicate = await CSharpScript.EvaluateAsync<Func<string, object[], bool>>(translation.Name);
+                var values = translation.Writer.Symbols.Select(p => p.Value).ToArray();
+                return new LabeledValue<Func<string, bool>>(text => predicate(text, values),
+                    translation.Name, translation.Text);
             }
 
-            var compiled = await CSharpScript.EvaluateAsync<Func<string, bool>>(translation.GetCode());
-            return new CompiledQuery<Func<string, bool>>(compiled, translation.GetCode(), translation.GetBody());
+            var compiled = await CSharpScript.EvaluateAsync<Func<string, bool>>(translation.Name);
+            return new LabeledValue<Func<string, bool>>(compiled, translation.Name, translation.Text);
         }
         catch (CompilationErrorException ex)
         {
-            throw QueryCodeWriter.CreateCompileException(translation, ex);
+            throw QueryCodeWriter.CreateError(translation, ex);
         }
     }
 
@@ -69,18 +77,18 @@ internal class QueryPredicateCompiler
             throw new ArgumentException("query not valid", "query");
 
         var tokens = query.GetTokens();
-        var code = new StringBuilder(query.GetText().Length);
+        var code = new StringBuilder(query.Text.Length);
         var context = new CodeBuilderContext(code);
         IToken? previous = null;
 
-        for (var index = 0; index < tokens.Length - 1; index++)
+        for (var index = 0; index < tokens.Count - 1; index++)
         {
-            var afterOperator = previous is not null && previous.Type is AndToken or OrToken;
+            var afterOperator = previous is not null && previous.Type is AndToken or OrToken or NotToken; // no " && " after "!"
             var afterOpenParen = previous is not null && previous.Type == OpenParenToken;
-            var needsAnd = index > 0 && context.GetMappings().Count > 0 && !afterOperator && !afterOpenParen;
+            var needsAnd = index > 0 && context.Blocks.Count > 0 && !afterOperator && !afterOpenParen;
 
             var token = tokens[index];
-            if (token.IsHidden())
+            if (token.Channel == TokenConstants.HiddenChannel)
                 continue;
 
             var isStopWord = StopWords.IsStopWord(token.Text);
@@ -92,7 +100,7 @@ internal class QueryPredicateCompiler
                 case OpenParenToken:
                     using (BeginToken(context, token))
                     {
-                        var joinWithOr = context.GetMappings().Count > 0 && !afterOperator && !afterOpenParen;
+                        var joinWithOr = context.Blocks.Count > 1 && !afterOperator && !afterOpenParen; // the '(' block itself is the last one
                         AppendOperator(context, token, joinWithOr ? " || (" : "(");
                     }
                     break;
@@ -106,7 +114,7 @@ internal class QueryPredicateCompiler
                     break;
 
                 case AndToken:
-                    if (context.GetMappings().Count > 0 && !afterOperator && !afterOpenParen)
+                    if (context.Blocks.Count > 0 && !afterOperator && !afterOpenParen)
                     {
                         using (BeginToken(context, token))
                             AppendOperator(context, token, " && ");
@@ -114,7 +122,7 @@ internal class QueryPredicateCompiler
                     break;
 
                 case OrToken:
-                    if (context.GetMappings().Count > 0 && !afterOperator && !afterOpenParen)
+                    if (context.Blocks.Count > 0 && !afterOperator && !afterOpenParen)
                     {
                         using (BeginToken(context, token))
                             AppendOperator(context, token, " || ");
@@ -145,7 +153,7 @@ internal class QueryPredicateCompiler
                         if (synonyms is { Count: > 0 })
                         {
                             AppendChar(context, token, '(');
-                            var separator = query.GetOptions().JoinSynonymsWithOr() ? " || " : " && ";
+                            var separator = query.Settings.Value ? " || " : " && ";
                             AppendOperator(context, token,
                                 string.Join(separator, synonyms.Select(synonym => MatchExpression(token, synonym.Text))));
                             AppendChar(context, token, ')');
@@ -163,9 +171,9 @@ internal class QueryPredicateCompiler
                         if (needsAnd)
                             AppendOperator(context, token, " && ");
 
-                        var regex = QueryRegex.Create(text);
-                        var parameterName = $"parameters[{context.GetParameters().Count}]";
-                        context.AddParameterExpression(token,
+                        var regex = QueryRegex.ToRegex(text);
+                        var parameterName = $"parameters[{context.Symbols.Count}]";
+                        context.Append(token,
                             $"((System.Text.RegularExpressions.Regex){parameterName}).IsMatch(p1)",
                             [new QueryParameter(parameterName, regex)]);
                     }
@@ -198,18 +206,18 @@ internal class QueryPredicateCompiler
                 previous = token;
         }
 
-        if (context.GetMappings().Count == 0)
+        if (context.Blocks.Count == 0)
             return null;
 
         var body = code.ToString();
-        var parameters = context.GetParameters();
+        var parameters = context.Symbols;
         var prefix = parameters is { Count: 0 } ? "p1 => " : "(string p1,object[] parameters) => ";
 
         code.Insert(0, prefix);
-        foreach (var mapping in context.GetMappings())
+        foreach (var mapping in context.Blocks)
         {
-            mapping.GetRange().Begin += prefix.Length;
-            mapping.GetRange().End += prefix.Length;
+            mapping.OutputRange.Begin += prefix.Length;
+            mapping.OutputRange.End += prefix.Length;
         }
 
         return new QueryTranslation(context, code.ToString(), body);
@@ -220,36 +228,36 @@ internal class QueryPredicateCompiler
         if (query is null)
             return false;
 
-        return query.IsValid();
+        return query.IsValid;
     }
 
     private static void AppendChar(CodeBuilderContext context, IToken token, char value)
     {
-        QueryCodeWriter.AppendChar(context, token, value);
+        QueryCodeWriter.AppendCode(context, token, value);
     }
 
     private static void AppendOperator(CodeBuilderContext context, IToken token, string value)
     {
-        QueryCodeWriter.AppendOperator(context, token, value);
+        QueryCodeWriter.AppendCode(context, token, value);
     }
 
     private static void AppendMatch(CodeBuilderContext context, IToken token, string value)
     {
-        QueryCodeWriter.AppendMatch(context, token, value);
+        QueryCodeWriter.AppendContains(context, token, value);
     }
 
     private static string MatchExpression(IToken token, string value)
     {
-        return QueryCodeWriter.MatchExpression(token, value);
+        return QueryCodeWriter.Contains(token, value);
     }
 
     private static void AppendRaw(CodeBuilderContext context, IToken token, string value)
     {
-        QueryCodeWriter.AppendRaw(context, token, value);
+        QueryCodeWriter.AppendCode(context, token, value);
     }
 
     private static IDisposable BeginToken(CodeBuilderContext context, IToken token)
     {
-        return QueryCodeWriter.BeginToken(context, token);
+        return QueryCodeWriter.BeginScope(context, token);
     }
 }

@@ -19,13 +19,13 @@ readonly struct SlopToken
         Slop = slop;
         ref SlopToken local = ref this;
         string text;
-        if (!gh_eval_agd.eval_b(token))
+        if (!gh_eval_agd.IsQuoted(token))
         {
             text = token.Text;
         }
         else
         {
-            text = gh_eval_agd.eval_d(token);
+            text = gh_eval_agd.GetUnquotedText(token);
         }
 
         Text = text;

@@ -27,16 +27,16 @@ class QueryCompiler
         }
         catch (gh_eval_agj ex)
         {
-            gh_eval_yx.a(ex, false).eval_c().eval_c("QueryStringCompilationError").eval_c(ex.eval_b().
+            gh_eval_yx.WithEx(ex, false).AsWarning().WithErrorCode("QueryStringCompilationError").WithCustomData(ex.Errors.
                 Select(a => new TransformTokenDto
                 {
-                    TextOffset = a.eval_f()?.eval_e(),
-                    CodeOffset = a.eval_f()?.eval_b(),
-                    Index = a.eval_f()?.eval_f() ?? -1,
-                    Text = a.eval_f()?.a?.Text,
-                    Code = a.eval_f()?.eval_a(),
-                    Message = a.eval_d()
-                }).ToArray()).a();
+                    TextOffset = a.TransformToken?.SourceRange,
+                    CodeOffset = a.TransformToken?.OutputRange,
+                    Index = a.TransformToken?.Index ?? -1,
+                    Text = a.TransformToken?.Token?.Text,
+                    Code = a.TransformToken?.Code,
+                    Message = a.Message
+                }).ToArray()).Build();
 
             throw;
         }
@@ -51,13 +51,13 @@ class QueryCompiler
 
     public async Task<QueryMatcher> BuildMatcherAsync(gh_eval_agr query, gh_eval_km context)
     {
-        if (query == null || !query.eval_u())
+        if (query == null || !query.IsValid)
             throw new ArgumentException("query not valid", nameof(query));
 
-        var fv = await gh_eval_fw.eval_b(query, context);
+        var fv = await gh_eval_fw.CompileAsync(query, context);
         if (fv == null)
             return null;
 
-        return new QueryMatcher(fv.eval_d(), fv.eval_e(), fv.eval_a());
+        return new QueryMatcher(fv.Value, fv.Name, fv.Label);
     }
 }

@@ -28,31 +28,31 @@ class CompiledQuery : IDisposable
 
     public bool IsSimple
     {
-        get { return gh_eval_f1.eval_b(Query); }
+        get { return Query.IsValid && !Query.IsSpecialQuery; } // QueryTokenExtensions.IsPlainSearchable (gh_c22_f1.cs)
     }
 
 
     public bool HasPrefix
     {
-        get { return Query.eval_s(); }
+        get { return Query.HasToken25; }
     }
 
 
     public bool HasWildcard
     {
-        get { return Query.eval_r(); }
+        get { return Query.HasToken24; }
     }
 
 
     public bool HasPhrase
     {
-        get { return Query.eval_q(); }
+        get { return Query.HasToken17Or18; }
     }
 
 
     public string NormalizedText
     {
-        get { return Query.eval_p(); }
+        get { return Query.Text; }
     }
 
     public void Dispose()

@@ -1,0 +1,121 @@
+using VeltaZa.Backend.Queries;
+using VeltaZa.QueryLanguage;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// The search engine: query strings compiled into predicates (QueryCompiler, QueryPredicateCompiler over the query language's
+/// lexer and Roslyn scripting), Chinese segmentation, and a Lucene index written and searched through the project's classes.
+/// </summary>
+public class SearchEngineTests
+{
+    private sealed class SynonymTable : QueryCompileOptions
+    {
+        public string[]? GetSynonyms(string word) => word == "invoice" ? ["invoice", "bill"] : null;
+    }
+
+    private static async Task<CompiledQuery> Compile(string text, QueryCompileOptions? options = null)
+        => await new QueryCompiler(options).CompileAsync(text);
+
+    [Fact]
+    public async Task Query_with_and_or_not_and_parentheses_compiles_to_a_predicate()
+    {
+        using var query = await Compile("(report OR invoice) AND NOT draft");
+
+        Assert.True(query.Matcher.IsMatch("the monthly report"));
+        Assert.True(query.Matcher.IsMatch("INVOICE 42"));
+        Assert.False(query.Matcher.IsMatch("report draft"));
+        Assert.False(query.Matcher.IsMatch("memo"));
+        Assert.True(query.HasWildcard == false && query.IsSimple);
+        Assert.Contains("||", query.Matcher.SourceText);
+        Assert.Contains("&&", query.Matcher.SourceText);
+        Assert.Contains("!", query.Matcher.SourceText);
+    }
+
+    [Fact]
+    public async Task Words_side_by_side_must_all_match()
+    {
+        using var query = await Compile("annual budget");
+
+        Assert.True(query.Matcher.IsMatch("budget for the annual plan"));
+        Assert.False(query.Matcher.IsMatch("annual plan"));
+    }
+
+    [Fact]
+    public async Task Quoted_phrase_is_matched_as_a_whole_and_its_modifier_is_dropped()
+    {
+        using var query = await Compile("\"annual budget\"~2");
+
+        Assert.True(query.HasPhrase == false && query.Query.HasToken25);
+        Assert.True(query.Matcher.IsMatch("the Annual Budget of 2025"));
+        Assert.False(query.Matcher.IsMatch("budget annual"));
+    }
+
+    [Fact]
+    public async Task Wildcard_term_is_matched_as_a_regex_parameter()
+    {
+        using var query = await Compile("rep?rt");
+
+        Assert.True(query.HasWildcard);
+        Assert.Contains("parameters[0]", query.Matcher.SourceText);
+        Assert.True(query.Matcher.IsMatch("REPORT.docx"));
+        Assert.True(query.Matcher.IsMatch("repart"));
+        Assert.False(query.Matcher.IsMatch("reprt"));
+    }
+
+    [Fact]
+    public async Task Group_after_a_word_is_joined_with_or()
+    {
+        using var query = await Compile("memo (report invoice)");
+
+        Assert.True(query.Matcher.IsMatch("memo"));
+        Assert.True(query.Matcher.IsMatch("report and invoice"));
+        Assert.False(query.Matcher.IsMatch("report"));
+    }
+
+    [Fact]
+    public async Task Word_with_synonyms_matches_any_of_them()
+    {
+        using var query = await Compile("invoice", new SynonymTable());
+
+        Assert.True(query.Matcher.IsMatch("a bill of sale"));
+        Assert.True(query.Matcher.IsMatch("invoice"));
+        Assert.False(query.Matcher.IsMatch("receipt"));
+    }
+
+    [Fact]
+    public async Task Query_the_lexer_refuses_is_not_compiled()
+    {
+        var error = await Assert.ThrowsAsync<ArgumentException>(() => Compile("report\\"));
+        Assert.Equal("query", error.ParamName);
+    }
+
+    [Fact]
+    public async Task Query_that_makes_no_expression_gives_the_transform_error_with_the_token()
+    {
+        var error = await Assert.ThrowsAsync<QueryTransformException>(() => Compile("(report OR"));
+
+        Assert.Contains(error.Errors, e => e.RawToken?.Text == "OR");
+        Assert.Contains("'OR' 语法不正确", error.Message);
+    }
+
+    [Fact]
+    public void Translation_maps_each_token_to_its_code()
+    {
+        using var parsed = new ParsedQuery("report OR invoice");
+        var translation = QueryPredicateCompiler.Translate(parsed, null);
+
+        Assert.NotNull(translation);
+        Assert.StartsWith("p1 => ", translation.Name);
+        var blocks = translation.Writer.Blocks;
+        Assert.Equal(new[] { "report", "OR", "invoice" }, blocks.Select(b => b.Token.Text));
+        Assert.All(blocks, b => Assert.Equal(b.Code, translation.Name.Substring(b.OutputRange.Begin, b.OutputRange.End - b.OutputRange.Begin)));
+    }
+
+    [Fact]
+    public void Query_of_operators_only_translates_to_nothing()
+    {
+        Assert.Null(QueryPredicateCompiler.Translate("AND", null));
+    }
+}
