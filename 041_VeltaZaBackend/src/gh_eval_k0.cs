@@ -1,4 +1,5 @@
 using Lucene.Net.Store;
+using Directory = Lucene.Net.Store.Directory;
 
 namespace VeltaZa.Backend.Searching.Domain
 {

@@ -1,4 +1,11 @@
+using Lucene.Net.Analysis.Standard;
+using Lucene.Net.Documents;
+using Lucene.Net.Index;
+using Lucene.Net.Search;
+using Lucene.Net.Util;
 using VeltaZa.Backend.Queries;
+using VeltaZa.Backend.Searching.Domain;
+using VeltaZa.eval;
 using VeltaZa.QueryLanguage;
 using Xunit;
 
@@ -117,5 +124,104 @@ public class SearchEngineTests
     public void Query_of_operators_only_translates_to_nothing()
     {
         Assert.Null(QueryPredicateCompiler.Translate("AND", null));
+    }
+
+    private static IndexWriterHost OpenIndex(DirectoryInfo folder)
+    {
+        var host = new IndexWriterHost(new FileSystemIndexDirectory(folder));
+        host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new StandardAnalyzer(LuceneVersion.LUCENE_48)));
+        return host;
+    }
+
+    private static Document FileDocument(string path, string content) => new()
+    {
+        new StringField("path", path, Field.Store.YES),
+        new TextField("content", content, Field.Store.YES),
+    };
+
+    [Fact]
+    public async Task Index_written_by_the_writer_host_is_searched_and_filtered_with_a_compiled_query()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            using (var host = OpenIndex(folder))
+            {
+                Assert.Equal(folder.FullName, host.Location);
+                host.Writer.AddDocument(FileDocument("/docs/report.txt", "annual budget report for 2025"));
+                host.Writer.AddDocument(FileDocument("/docs/draft.txt", "draft report, not final"));
+                host.Writer.AddDocument(FileDocument("/docs/invoice.txt", "invoice 42 for the budget"));
+                IndexWriteOperation done = null;
+                host.OperationCompleted += (_, operation) => done = operation;
+                await host.RunAsync(new IndexWriteRequest("Commit", "test"), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true });
+                Assert.Equal(0, host.PendingCount);
+                Assert.False(host.IsRunning);
+                Assert.NotNull(host.LastFinished);
+            }
+
+            using (var host = OpenIndex(folder))
+            {
+                var searcher = new IndexSearcher(host.Reader);
+                var hits = searcher.Search(new TermQuery(new Term("content", "report")), 10).ScoreDocs;
+                var paths = hits.Select(h => searcher.Doc(h.Doc).Get("path")).OrderBy(p => p).ToArray();
+                Assert.Equal(new[] { "/docs/draft.txt", "/docs/report.txt" }, paths);
+
+                using var query = await Compile("report AND NOT draft");
+                var matching = hits.Select(h => searcher.Doc(h.Doc)).Where(d => query.Matcher.IsMatch(d.Get("content"))).Select(d => d.Get("path"));
+                Assert.Equal(new[] { "/docs/report.txt" }, matching);
+            }
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
+
+    [Fact]
+    public async Task Optimize_merges_the_index_and_drops_deleted_documents()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            using var host = OpenIndex(folder);
+            for (var i = 0; i < 3; i++)
+            {
+                host.Writer.AddDocument(FileDocument($"/docs/{i}.txt", $"file {i}"));
+                host.Writer.Commit();
+            }
+            host.Writer.DeleteDocuments(new Term("path", "/docs/1.txt"));
+            host.Writer.Commit();
+
+            IndexOptimizer.Optimize(host.Writer, onlyExpungeDeletes: false, maxSegmentCount: 1);
+            host.Writer.Commit();
+
+            using var reader = host.OpenNewReader();
+            Assert.Single(reader.Leaves);
+            Assert.Equal(2, reader.NumDocs);
+            Assert.Equal(2, reader.MaxDoc);
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
+
+    [Fact]
+    public void Directory_for_writing_clears_a_folder_that_holds_no_index()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            File.WriteAllText(Path.Combine(folder.FullName, "leftover.tmp"), "x");
+
+            using var directory = new FileSystemIndexDirectory(folder).eval_c2(out var created);
+
+            Assert.True(created);
+            Assert.False(File.Exists(Path.Combine(folder.FullName, "leftover.tmp")));
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using VeltaZa.Common;
-using VeltaZa.Common.Collections;
+// using VeltaZa.Common.Collections; (a namespace declared nowhere; nothing of it is used)
 
 internal class IndexOptimizer {
 

@@ -1,5 +1,6 @@
 using Lucene.Net.Index;
 using Lucene.Net.Store;
+using Directory = Lucene.Net.Store.Directory;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading;

@@ -1,0 +1,20 @@
+namespace VeltaZa.eval
+{
+    /// <summary>
+    /// A named write operation on the index (gh_eval_pd), with what caused it.
+    /// </summary>
+    internal class IndexWriteRequest
+    {
+        public IndexWriteRequest(string name, string detail = null)
+        {
+            Name = name;
+            Detail = detail;
+        }
+
+        public string Name { get; }
+
+        public string Detail { get; }
+
+        public override string ToString() => Detail == null ? Name : $"{Name}: {Detail}";
+    }
+}
