@@ -2,6 +2,8 @@ using Lucene.Net.Analysis.Standard;
 using Lucene.Net.Documents;
 using Lucene.Net.Index;
 using Lucene.Net.Search;
+using Lucene.Net.Search.Highlight;
+using VeltaZa.Backend.Common.Search;
 using Lucene.Net.Util;
 using VeltaZa.Backend.Queries;
 using VeltaZa.Backend.Searching.Domain;
@@ -223,5 +225,19 @@ public class SearchEngineTests
         {
             folder.Delete(true);
         }
+    }
+
+    [Fact]
+    public void Search_hit_is_highlighted_with_the_html_formatter()
+    {
+        const string text = "The annual budget report, and the budget plan.";
+        var analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_48);
+        var formatter = new HtmlFormatter2("<em>", "</em>", text);
+        var highlighter = new Highlighter(formatter, new QueryScorer(new TermQuery(new Term("content", "budget")))) { TextFragmenter = new NullFragmenter() };
+
+        var fragment = highlighter.GetBestFragment(analyzer, "content", text);
+
+        Assert.Equal("The annual <em>budget</em> report, and the <em>budget</em> plan.", fragment);
+        Assert.Equal("The annual <em>budget</em> report, and the <em>budget</em> plan", formatter.builder.ToString()); // up to the last token
     }
 }
