@@ -84,6 +84,17 @@ public class SearchEngineTests
     }
 
     [Fact]
+    public async Task Chinese_query_in_full_width_is_compiled()
+    {
+        using var query = await Compile("（报告 ＯＲ “年度 预算”） ＮＯＴ 草稿");
+
+        Assert.True(query.Matcher.IsMatch("二〇二五年度 预算报告"));
+        Assert.True(query.Matcher.IsMatch("季度报告"));
+        Assert.False(query.Matcher.IsMatch("报告草稿"));
+        Assert.False(query.Matcher.IsMatch("年度预算"));
+    }
+
+    [Fact]
     public async Task Word_with_synonyms_matches_any_of_them()
     {
         using var query = await Compile("invoice", new SynonymTable());

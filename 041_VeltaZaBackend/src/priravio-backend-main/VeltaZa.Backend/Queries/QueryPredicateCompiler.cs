@@ -131,7 +131,12 @@ internal class QueryPredicateCompiler
 
                 case NotToken:
                     using (BeginToken(context, token))
+                    {
+                        if (needsAnd) // "a NOT b" is "a && !b", as the other terms join
+                            AppendOperator(context, token, " && ");
+
                         AppendOperator(context, token, "!");
+                    }
                     break;
 
                 case WhitespaceToken:
