@@ -1,0 +1,254 @@
+using Lucene.Net.Analysis.Standard;
+using Lucene.Net.Documents;
+using Lucene.Net.Index;
+using Lucene.Net.Search;
+using Lucene.Net.Search.Highlight;
+using VeltaZa.Backend.Common.Search;
+using Lucene.Net.Util;
+using VeltaZa.Backend.Queries;
+using VeltaZa.Backend.Searching.Domain;
+using VeltaZa.eval;
+using VeltaZa.QueryLanguage;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// The search engine: query strings compiled into predicates (QueryCompiler, QueryPredicateCompiler over the query language's
+/// lexer and Roslyn scripting), Chinese segmentation, and a Lucene index written and searched through the project's classes.
+/// </summary>
+public class SearchEngineTests
+{
+    private sealed class SynonymTable : QueryCompileOptions
+    {
+        public string[]? GetSynonyms(string word) => word == "invoice" ? ["invoice", "bill"] : null;
+    }
+
+    private static async Task<CompiledQuery> Compile(string text, QueryCompileOptions? options = null)
+        => await new QueryCompiler(options).CompileAsync(text);
+
+    [Fact]
+    public async Task Query_with_and_or_not_and_parentheses_compiles_to_a_predicate()
+    {
+        using var query = await Compile("(report OR invoice) AND NOT draft");
+
+        Assert.True(query.Matcher.IsMatch("the monthly report"));
+        Assert.True(query.Matcher.IsMatch("INVOICE 42"));
+        Assert.False(query.Matcher.IsMatch("report draft"));
+        Assert.False(query.Matcher.IsMatch("memo"));
+        Assert.True(query.HasWildcard == false && query.IsSimple);
+        Assert.Contains("||", query.Matcher.SourceText);
+        Assert.Contains("&&", query.Matcher.SourceText);
+        Assert.Contains("!", query.Matcher.SourceText);
+    }
+
+    [Fact]
+    public async Task Words_side_by_side_must_all_match()
+    {
+        using var query = await Compile("annual budget");
+
+        Assert.True(query.Matcher.IsMatch("budget for the annual plan"));
+        Assert.False(query.Matcher.IsMatch("annual plan"));
+    }
+
+    [Fact]
+    public async Task Quoted_phrase_is_matched_as_a_whole_and_its_modifier_is_dropped()
+    {
+        using var query = await Compile("\"annual budget\"~2");
+
+        Assert.True(query.HasPhrase == false && query.Query.HasToken25);
+        Assert.True(query.Matcher.IsMatch("the Annual Budget of 2025"));
+        Assert.False(query.Matcher.IsMatch("budget annual"));
+    }
+
+    [Fact]
+    public async Task Wildcard_term_is_matched_as_a_regex_parameter()
+    {
+        using var query = await Compile("rep?rt");
+
+        Assert.True(query.HasWildcard);
+        Assert.Contains("parameters[0]", query.Matcher.SourceText);
+        Assert.True(query.Matcher.IsMatch("REPORT.docx"));
+        Assert.True(query.Matcher.IsMatch("repart"));
+        Assert.False(query.Matcher.IsMatch("reprt"));
+    }
+
+    [Fact]
+    public async Task Group_after_a_word_is_joined_with_or()
+    {
+        using var query = await Compile("memo (report invoice)");
+
+        Assert.True(query.Matcher.IsMatch("memo"));
+        Assert.True(query.Matcher.IsMatch("report and invoice"));
+        Assert.False(query.Matcher.IsMatch("report"));
+    }
+
+    [Fact]
+    public async Task Chinese_query_in_full_width_is_compiled()
+    {
+        using var query = await Compile("（报告 ＯＲ “年度 预算”） ＮＯＴ 草稿");
+
+        Assert.True(query.Matcher.IsMatch("二〇二五年度 预算报告"));
+        Assert.True(query.Matcher.IsMatch("季度报告"));
+        Assert.False(query.Matcher.IsMatch("报告草稿"));
+        Assert.False(query.Matcher.IsMatch("年度预算"));
+    }
+
+    [Fact]
+    public async Task Word_with_synonyms_matches_any_of_them()
+    {
+        using var query = await Compile("invoice", new SynonymTable());
+
+        Assert.True(query.Matcher.IsMatch("a bill of sale"));
+        Assert.True(query.Matcher.IsMatch("invoice"));
+        Assert.False(query.Matcher.IsMatch("receipt"));
+    }
+
+    [Fact]
+    public async Task Query_the_lexer_refuses_is_not_compiled()
+    {
+        var error = await Assert.ThrowsAsync<ArgumentException>(() => Compile("report\\"));
+        Assert.Equal("query", error.ParamName);
+    }
+
+    [Fact]
+    public async Task Query_that_makes_no_expression_gives_the_transform_error_with_the_token()
+    {
+        var error = await Assert.ThrowsAsync<QueryTransformException>(() => Compile("(report OR"));
+
+        Assert.Contains(error.Errors, e => e.RawToken?.Text == "OR");
+        Assert.Contains("'OR' 语法不正确", error.Message);
+    }
+
+    [Fact]
+    public void Translation_maps_each_token_to_its_code()
+    {
+        using var parsed = new ParsedQuery("report OR invoice");
+        var translation = QueryPredicateCompiler.Translate(parsed, null);
+
+        Assert.NotNull(translation);
+        Assert.StartsWith("p1 => ", translation.Name);
+        var blocks = translation.Writer.Blocks;
+        Assert.Equal(new[] { "report", "OR", "invoice" }, blocks.Select(b => b.Token.Text));
+        Assert.All(blocks, b => Assert.Equal(b.Code, translation.Name.Substring(b.OutputRange.Begin, b.OutputRange.End - b.OutputRange.Begin)));
+    }
+
+    [Fact]
+    public void Query_of_operators_only_translates_to_nothing()
+    {
+        Assert.Null(QueryPredicateCompiler.Translate("AND", null));
+    }
+
+    private static IndexWriterHost OpenIndex(DirectoryInfo folder)
+    {
+        var host = new IndexWriterHost(new FileSystemIndexDirectory(folder));
+        host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new StandardAnalyzer(LuceneVersion.LUCENE_48)));
+        return host;
+    }
+
+    private static Document FileDocument(string path, string content) => new()
+    {
+        new StringField("path", path, Field.Store.YES),
+        new TextField("content", content, Field.Store.YES),
+    };
+
+    [Fact]
+    public async Task Index_written_by_the_writer_host_is_searched_and_filtered_with_a_compiled_query()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            using (var host = OpenIndex(folder))
+            {
+                Assert.Equal(folder.FullName, host.Location);
+                host.Writer.AddDocument(FileDocument("/docs/report.txt", "annual budget report for 2025"));
+                host.Writer.AddDocument(FileDocument("/docs/draft.txt", "draft report, not final"));
+                host.Writer.AddDocument(FileDocument("/docs/invoice.txt", "invoice 42 for the budget"));
+                IndexWriteOperation done = null;
+                host.OperationCompleted += (_, operation) => done = operation;
+                await host.RunAsync(new IndexWriteRequest("Commit", "test"), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true });
+                Assert.Equal(0, host.PendingCount);
+                Assert.False(host.IsRunning);
+                Assert.NotNull(host.LastFinished);
+            }
+
+            using (var host = OpenIndex(folder))
+            {
+                var searcher = new IndexSearcher(host.Reader);
+                var hits = searcher.Search(new TermQuery(new Term("content", "report")), 10).ScoreDocs;
+                var paths = hits.Select(h => searcher.Doc(h.Doc).Get("path")).OrderBy(p => p).ToArray();
+                Assert.Equal(new[] { "/docs/draft.txt", "/docs/report.txt" }, paths);
+
+                using var query = await Compile("report AND NOT draft");
+                var matching = hits.Select(h => searcher.Doc(h.Doc)).Where(d => query.Matcher.IsMatch(d.Get("content"))).Select(d => d.Get("path"));
+                Assert.Equal(new[] { "/docs/report.txt" }, matching);
+            }
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
+
+    [Fact]
+    public async Task Optimize_merges_the_index_and_drops_deleted_documents()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            using var host = OpenIndex(folder);
+            for (var i = 0; i < 3; i++)
+            {
+                host.Writer.AddDocument(FileDocument($"/docs/{i}.txt", $"file {i}"));
+                host.Writer.Commit();
+            }
+            host.Writer.DeleteDocuments(new Term("path", "/docs/1.txt"));
+            host.Writer.Commit();
+
+            IndexOptimizer.Optimize(host.Writer, onlyExpungeDeletes: false, maxSegmentCount: 1);
+            host.Writer.Commit();
+
+            using var reader = host.OpenNewReader();
+            Assert.Single(reader.Leaves);
+            Assert.Equal(2, reader.NumDocs);
+            Assert.Equal(2, reader.MaxDoc);
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
+
+    [Fact]
+    public void Directory_for_writing_clears_a_folder_that_holds_no_index()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            File.WriteAllText(Path.Combine(folder.FullName, "leftover.tmp"), "x");
+
+            using var directory = new FileSystemIndexDirectory(folder).eval_c2(out var created);
+
+            Assert.True(created);
+            Assert.False(File.Exists(Path.Combine(folder.FullName, "leftover.tmp")));
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
+
+    [Fact]
+    public void Search_hit_is_highlighted_with_the_html_formatter()
+    {
+        const string text = "The annual budget report, and the budget plan.";
+        var analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_48);
+        var formatter = new HtmlFormatter2("<em>", "</em>", text);
+        var highlighter = new Highlighter(formatter, new QueryScorer(new TermQuery(new Term("content", "budget")))) { TextFragmenter = new NullFragmenter() };
+
+        var fragment = highlighter.GetBestFragment(analyzer, "content", text);
+
+        Assert.Equal("The annual <em>budget</em> report, and the <em>budget</em> plan.", fragment);
+        Assert.Equal("The annual <em>budget</em> report, and the <em>budget</em> plan", formatter.builder.ToString()); // up to the last token
+    }
+}
