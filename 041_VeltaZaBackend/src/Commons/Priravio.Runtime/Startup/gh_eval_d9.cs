@@ -4,16 +4,16 @@ namespace VeltaZa;
 
 internal class StartupPair
 {
-    public gh_eval_cl Primary;
+    public gh_eval_cl a;
 
-    public gh_eval_dl Secondary;
+    public gh_eval_dl b;
 
     [NonSerialized]
     private string _reserved;
 
     public StartupPair(gh_eval_cl primary, gh_eval_dl secondary)
     {
-        Primary = primary;
-        Secondary = secondary;
+        a = primary;
+        b = secondary;
     }
 }

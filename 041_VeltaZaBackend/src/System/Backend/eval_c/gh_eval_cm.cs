@@ -10,15 +10,15 @@ using VeltaZa.Backend.Redux.Eval;
 /// <summary>
 /// 课堂评估实时计算API控制器
 /// </summary>
-class gh_eval_cm : gh_eval_blg
+class AccountAppService : gh_eval_blg
 {
     private readonly gh_eval_cz _evalAppService;
 
-    public gh_eval_cm(gh_eval_cz evalAppService, IServiceProvider serviceProvider) : base(serviceProvider)
+    public AccountAppService(gh_eval_cz evalAppService, IServiceProvider serviceProvider) : base(serviceProvider)
     {
         _evalAppService = evalAppService;
     }
-    public string eval_c(string value)
+    public string GetTest(string value)
     {
         return value;
     }
@@ -27,7 +27,7 @@ class gh_eval_cm : gh_eval_blg
     /// </summary>
     /// <param name="request">实时评估查询请求，可包含时间戳用于获取历史截面数据</param>
     /// <returns>当前评估数据</returns>
-    public async Task<gh_eval_dl> eval_a(gh_eval_dn request)
+    public async Task<gh_eval_dl> SignUpAsync(gh_eval_dn request)
     {
         return await _evalAppService.eval_a(request);
     }
@@ -37,7 +37,7 @@ class gh_eval_cm : gh_eval_blg
     /// </summary>
     /// <param name="request">任务完成率查询请求，可包含时间戳用于获取历史截面数据</param>
     /// <returns>任务完成率列表</returns>
-    public async Task<gh_eval_d9> eval_a(gh_eval_d8 request)
+    public async Task<gh_eval_d9> SignInAsync(gh_eval_d8 request)
     {
         return await _evalAppService.eval_a(request);
     }
@@ -47,7 +47,7 @@ class gh_eval_cm : gh_eval_blg
     /// </summary>
     /// <param name="value">传递给评估服务的标志</param>
     /// <returns>当前评估数据</returns>
-    public async Task<gh_eval_dl> eval_a(bool value = false)
+    public async Task<gh_eval_dl> GetCurrentUserAsync(bool value = false)
     {
         return await _evalAppService.eval_a(value);
     }
@@ -56,7 +56,7 @@ class gh_eval_cm : gh_eval_blg
     /// 获取所有任务的平均答题时间
     /// </summary>
     /// <returns>平均答题时间结果</returns>
-    public Task<gh_eval_d7> eval_c()
+    public Task<gh_eval_d7> RefreshTokenAsync()
     {
         return _evalAppService.eval_h();
     }
@@ -65,7 +65,7 @@ class gh_eval_cm : gh_eval_blg
     /// 获取所有任务的完成率列表
     /// </summary>
     /// <returns>任务完成率列表</returns>
-    public async Task<gh_eval_d9> a()
+    public async Task<gh_eval_d9> SignOut()
     {
         return await _evalAppService.eval_g();
     }

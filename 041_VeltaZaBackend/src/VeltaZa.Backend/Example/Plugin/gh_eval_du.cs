@@ -44,7 +44,7 @@ internal sealed class SubscriptionStore : ISubscriptionStore
         {
             string json = await File.ReadAllTextAsync(path);
             SubscriptionData data = JsonSerializer.Deserialize<SubscriptionData>(json);
-            this._subscription = this._mapper.Map<Subscription>(data);
+            this._subscription = this._mapper.Map<SubscriptionData, Subscription>(data);
         }
         else
         {
@@ -56,7 +56,7 @@ internal sealed class SubscriptionStore : ISubscriptionStore
     }
     public void SetSubscription(Subscription subscription)
     {
-        string text = JsonSerializer.Serialize(this._mapper.Map<SubscriptionData>(subscription));
+        string text = JsonSerializer.Serialize(this._mapper.Map<Subscription, SubscriptionData>(subscription));
         string path = this.GetSubscriptionFilePath();
         if (File.Exists(path))
         {

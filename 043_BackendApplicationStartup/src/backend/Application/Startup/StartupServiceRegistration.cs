@@ -121,9 +121,7 @@ internal class StartupServiceRegistration
         services.AddSingleton<gh_eval_cq, gh_eval_cr>();
 #endif
 
-#if PENDING_PARTS
-        gh_eval_eb.eval_a(services);
-#endif
+        gh_eval_eb.AddHttpClients(services);
         gh_eval_aii.AddGlobalization(services, environment.ContentRootPath, typeof(StartupServiceRegistration).Assembly);
     }
 

@@ -9,6 +9,19 @@ namespace API.Query.DataModels
     /// </summary>
     public class Subscription : ServerConnection
     {
+        public Subscription()
+        {
+        }
+
+        public Subscription(string id, string cloudSubscriptionId, string subscriptionType, DateTime startDateUtc, DateTime endDateUtc, string userId)
+        {
+            Id = id;
+            CloudSubscriptionId = cloudSubscriptionId;
+            SubscriptionType = subscriptionType;
+            StartDateUtc = startDateUtc;
+            EndDateUtc = endDateUtc;
+            UserId = userId;
+        }
 
         /// <summary>
         /// 订阅标识

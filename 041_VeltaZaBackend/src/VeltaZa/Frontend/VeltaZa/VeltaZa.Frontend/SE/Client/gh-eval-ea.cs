@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Priravio.Globalization;
 
 internal class gh_eval_ea
 {
@@ -9,7 +10,7 @@ internal class gh_eval_ea
 
     private const string OfficialHost = "userportal-v2.desk-search.example";
 
-    private readonly gh_eval_aia<gh_eval_ea> _localizer;
+    private readonly ILocalize<gh_eval_ea> _localizer;
     private gh_eval_c1 _userApi;
     private gh_eval_c3 _tokenApi;
     private gh_eval_c2 _authApi;
@@ -20,7 +21,7 @@ internal class gh_eval_ea
     internal bool usesOtherHost;
 
     public gh_eval_ea(
-        gh_eval_aia<gh_eval_ea> aia,
+        ILocalize<gh_eval_ea> aia,
         gh_eval_c1 userApi,
         gh_eval_c3 tokenApi,
         gh_eval_c2 authApi,
@@ -33,8 +34,8 @@ internal class gh_eval_ea
         _workApi = workApi;
         _executor = new gh_eval_c5(NullLogger<gh_eval_c5>.Instance);
 
-        if (workApi is gh_eval_d.eval_d httpService &&
-            httpService.eval_b().BaseAddress is { } uri)
+        if (workApi.GetType().GetProperty("Client")?.GetValue(workApi) is System.Net.Http.HttpClient httpService &&
+            httpService.BaseAddress is { } uri)
         {
             var host = uri.Host;
             usesOtherHost = IsOtherHost(host);
@@ -48,7 +49,7 @@ internal class gh_eval_ea
 
     public async Task<gh_eval_dl> eval_a(gh_eval_dn request)
     {
-        var result = await Execute(request, () => _userApi.a(request, default));
+        var result = await Execute(request, () => _userApi.SignUpAsync(request, default));
 
         return result;
     }
@@ -59,14 +60,14 @@ internal class gh_eval_ea
         if (string.IsNullOrEmpty(request.clientId))
             request.clientId = ClientId;
 
-        var token = await Execute(request, () => _userApi.a(request));
+        var token = await Execute(request, () => _userApi.LoginAsync(request));
         _session = await BuildSession(token);
         return _session;
     }
 
     private async Task<gh_eval_d9> BuildSession(gh_eval_d7 dto)
     {
-        var models = await Execute(dto, () => _userApi.a("Bearer " + dto.access_token, default));
+        var models = await Execute(dto, () => _userApi.GetCurrentUserAsync("Bearer " + dto.access_token, default));
         var result = new gh_eval_d9(CreateToken(dto), models);
 
         return result;
@@ -101,7 +102,7 @@ internal class gh_eval_ea
             return null;
 
         var session = _session;
-        var refresh = await _executor.eval_a(() => eval_a(CreateRefreshRequest(session.a.RefreshToken)), true);
+        var refresh = await _executor.ExecuteAsync(() => eval_a(CreateRefreshRequest(session.a.RefreshToken)), true);
         _session = new gh_eval_d9(CreateToken(refresh), session.b);
 
         return _session;
@@ -142,7 +143,7 @@ internal class gh_eval_ea
         if (dto.refresh_token == null)
             throw new InvalidOperationException("refresh_token is null");
 
-        var models = await Execute(dto, () => _userApi.a(dto));
+        var models = await Execute(dto, () => _userApi.RefreshTokenAsync(dto));
         var result = models;
         return result;
     }
@@ -151,21 +152,21 @@ internal class gh_eval_ea
     {
         var form = CreateHeaders(includeAuth: true);
 
-        return Execute(() => _authApi.eval_a(form, default));
+        return Execute(() => _authApi.GetMyInfoAsync(form, default));
     }
 
     public Task<int> eval_b(gh_eval_c8 dto)
     {
         var form = CreateHeaders(includeAuth: false);
 
-        return Execute(dto, () => _authApi.eval_a(form, dto, default));
+        return Execute(dto, () => _authApi.SaveClientAsync(form, dto, default));
     }
 
     public Task<string> eval_a(gh_eval_dh model)
     {
         var form = CreateHeaders(includeAuth: true);
 
-        return Execute(model, () => _tokenApi.eval_a(form, model, default));
+        return Execute(model, () => _tokenApi.SetFromInvitationCodeAsync(form, model, default));
     }
 
     public async Task eval_a(string refreshToken, string clientId)
@@ -173,7 +174,7 @@ internal class gh_eval_ea
         var form = CreateHeaders(includeAuth: false);
 
         await Execute(new gh_eval_b<string, string>(refreshToken, clientId),
-            () => _authApi.eval_a(form, refreshToken, clientId, default));
+            () => _authApi.AppAsync(form, refreshToken, clientId, default));
     }
 
 
@@ -182,7 +183,7 @@ internal class gh_eval_ea
         var form = CreateHeaders(includeAuth: true);
 
         var result = Execute(primaryFactor,
-            () => _workApi.eval_a(form, primaryFactor, default));
+            () => _workApi.ApplyLicenseAsync(form, primaryFactor, default));
 
         return result;
     }
@@ -192,7 +193,7 @@ internal class gh_eval_ea
         var form = CreateHeaders(includeAuth: true);
 
         return Execute(extra,
-            () => _workApi.eval_a(form, extra, default));
+            () => _workApi.StatusAsync(form, extra, default));
     }
 
     private Dictionary<string, string> CreateHeaders(bool includeAuth = false)
@@ -208,7 +209,7 @@ internal class gh_eval_ea
                     break;
                 }
 
-                throw gh_eval_yx.eval_a<InvalidOperationException>(new InvalidOperationException(gh_eval_aih.a(_localizer, "User not logged in")));
+                throw gh_eval_yx.MarkWarning(new InvalidOperationException(_localizer.Localize("User not logged in")));
         }
 
         return CreateAuthHeaders(_session);
@@ -228,7 +229,7 @@ internal class gh_eval_ea
     }
 
     private Task<TResult> Execute<TState, TResult>(TState obj, Func<Task<TResult>> func, bool ensureAuth = true) =>
-        _executor.eval_a(obj, func, ensureAuth);
+        _executor.ExecuteAsync(obj, func, ensureAuth);
 
     public void eval_a(gh_eval_dc ticket, gh_eval_cl token)
     {
@@ -257,5 +258,5 @@ internal class gh_eval_ea
 
     public void eval_a(gh_eval_d9 result) => _session = result ?? throw new ArgumentNullException("result");
 
-    private Task<gh_eval_dl> FetchCurrentUser() => _userApi.a(_session.a.AccessToken, default);
+    private Task<gh_eval_dl> FetchCurrentUser() => _userApi.GetCurrentUserAsync(_session.a.AccessToken, default);
 }

@@ -1,0 +1,6 @@
+/// <summary>
+/// The base of response payloads (ValueResponse).
+/// </summary>
+internal abstract class ResponseBase
+{
+}

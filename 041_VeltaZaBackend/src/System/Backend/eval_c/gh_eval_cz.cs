@@ -1,0 +1,40 @@
+using System.Threading.Tasks;
+
+/// <summary>
+/// The account of this installation on the user portal: sign-up, sign-in, the current user, token refresh and sign-out,
+/// through the cloud client (<see cref="gh_eval_ea"/>), which keeps the signed-in session.
+/// </summary>
+internal class gh_eval_cz
+{
+    private readonly gh_eval_ea _cloudClient;
+
+    public gh_eval_cz(gh_eval_ea cloudClient)
+    {
+        _cloudClient = cloudClient;
+    }
+
+    public Task<gh_eval_dl> eval_a(gh_eval_dn request)
+    {
+        return _cloudClient.eval_a(request);
+    }
+
+    public Task<gh_eval_d9> eval_a(gh_eval_d8 request)
+    {
+        return _cloudClient.eval_a(request);
+    }
+
+    public Task<gh_eval_dl> eval_a(bool refresh)
+    {
+        return _cloudClient.eval_b(refresh);
+    }
+
+    public Task<gh_eval_d7> eval_h()
+    {
+        return _cloudClient.eval_c();
+    }
+
+    public Task<gh_eval_d9> eval_g()
+    {
+        return _cloudClient.eval_e();
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The service context a store runs in (set by its owner).
+/// </summary>
+internal interface IServiceContext
+{
+}
