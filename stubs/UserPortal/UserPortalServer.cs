@@ -88,13 +88,12 @@ public static class UserPortalServer
             return Results.Json(state.Clients.Count);
         });
 
-        app.MapPost("/api/ClientApp/App", (HttpRequest request, string? name, string? value) =>
+        // The client sends its app name and version here without signing in.
+        app.MapPost("/api/ClientApp/App", (string? name, string? value) =>
         {
-            if (Authorize(state, request) is not { } account)
-                return Unauthorized();
             if (string.IsNullOrEmpty(name))
                 return Error(400, "InvalidInput", "name is required.");
-            state.Apps[(account.Username, name)] = value ?? "";
+            state.Apps[name] = value ?? "";
             return Results.Json(value ?? "");
         });
 
@@ -168,7 +167,7 @@ public static class UserPortalServer
         public readonly ConcurrentDictionary<string, string> AccessTokens = new();
         public readonly ConcurrentDictionary<string, string> RefreshTokens = new();
         public readonly ConcurrentDictionary<string, DateTime> Clients = new();
-        public readonly ConcurrentDictionary<(string, string), string> Apps = new();
+        public readonly ConcurrentDictionary<string, string> Apps = new();
 
         // The installation's trial starts at its install date when it sends one, else when the portal first sees it.
         public DateTime FirstSeen(Client client) =>

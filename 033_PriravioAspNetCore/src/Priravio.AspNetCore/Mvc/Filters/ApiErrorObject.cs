@@ -16,6 +16,11 @@ namespace Priravio.AspNetCore.Mvc.Filters
 	internal class ApiErrorObject
 	{
 		/// <summary>
+		/// An empty error object, to read one back from an answer (ApiRequestExecutor).
+		/// </summary>
+		public ApiErrorObject() { }
+
+		/// <summary>
 		/// Initializes a new instance of the <see cref="ApiErrorObject" /> class.
 		/// </summary>
 		/// <param name="exception">The exception.</param>

@@ -11,11 +11,11 @@ class ClientInfo
 
 	public DateTime InstallDateUtc { get; set; }
 
-	public string Version { get; set; }
+	public string? Version { get; set; }
 
-	public string OSPlatformName { get; set; }
+	public string? OSPlatformName { get; set; }
 
-	public string UserId { get; set; }
+	public string? UserId { get; set; }
 
-	public string Ip { get; set; }
+	public string? Ip { get; set; }
 }

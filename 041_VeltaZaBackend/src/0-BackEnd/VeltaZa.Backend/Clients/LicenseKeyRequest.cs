@@ -7,5 +7,5 @@ class LicenseKeyRequest
 {
 	public string Key { get; set; }
 
-	public string ClientId { get; set; }
+	public string? ClientId { get; set; }
 }

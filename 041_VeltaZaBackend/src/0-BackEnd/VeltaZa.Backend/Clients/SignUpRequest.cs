@@ -7,7 +7,7 @@ class SignUpRequest
 {
 	public string Username { get; set; }
 
-	public string Email { get; set; }
+	public string? Email { get; set; }
 
 	public string Password { get; set; }
 }
