@@ -7,5 +7,3 @@ global using NotInitException = Priravio.Startup.Init.NotInitializedException;
 global using gh_eval_a7o = VeltaZa.Backend.AI.Semantic.EncodedChunk;
 global using gh_eval_a7p = VeltaZa.Backend.AI.Semantic.EncodedChunkWithHeader;
 global using gh_eval_a7q = VeltaZa.Backend.AI.Semantic.ChunkWithHeader;
-// ONNX Runtime's session options: Sdk.Web's implicit usings also bring Microsoft.AspNetCore.Builder.SessionOptions.
-global using SessionOptions = Microsoft.ML.OnnxRuntime.SessionOptions;
