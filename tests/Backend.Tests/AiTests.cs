@@ -25,7 +25,7 @@ namespace Backend.Tests;
 /// Writes tiny ONNX models (protobuf by hand: ModelProto, GraphProto, NodeProto, TensorProto, ValueInfoProto) and the
 /// WD14 tagger folder (model.onnx + selected_tags-CN.csv) the WD14 predictor reads.
 /// </summary>
-internal static class TinyOnnx
+internal static class TinyWd14Onnx
 {
     /// <summary>
     /// A WD14-shaped tagger: input "input" [N,448,448,3] (BGR, 0..255), output "output" [N,tags] =
@@ -170,7 +170,7 @@ public class AiHostTests
         var port = StartupTests.FreePort();
         var modelDirectory = Path.Combine(AppContext.BaseDirectory, "App_Data", "Resource", "Extensions",
             ImageRecognitionPredictorConst.DefaultPredictorName, "backend", "models", ModelName);
-        TinyOnnx.WriteWd14Model(modelDirectory, TinyTagger.Weights, TinyTagger.Csv);
+        TinyWd14Onnx.WriteWd14Model(modelDirectory, TinyTagger.Weights, TinyTagger.Csv);
         using var host = ProgramRunner.CreateHostBuilder(new[] { $"--ProfileDirectory={profile}", $"--url=http://127.0.0.1:{port}" }).Build();
         await host.StartAsync();
         try
@@ -202,7 +202,7 @@ public class AiHostTests
             Assert.Contains(ModelName, defs);
 
             using var form = new MultipartFormDataContent();
-            var image = new ByteArrayContent(TinyOnnx.Png(0, 0, 255));
+            var image = new ByteArrayContent(TinyWd14Onnx.Png(0, 0, 255));
             image.Headers.ContentType = new MediaTypeHeaderValue("image/png");
             form.Add(image, "file", "blue.png");
             var tagged = await client.PostAsync($"api/app/image-recognition/generate-tags-by-file?type={ModelName}", form);
@@ -224,7 +224,7 @@ public class AiTests
 {
     private static WdPredictor NewPredictor(out string directory)
     {
-        directory = TinyOnnx.WriteWd14Model(Path.Combine(TinyTagger.NewExtensionDirectory(), "models", "tiny"), TinyTagger.Weights, TinyTagger.Csv);
+        directory = TinyWd14Onnx.WriteWd14Model(Path.Combine(TinyTagger.NewExtensionDirectory(), "models", "tiny"), TinyTagger.Weights, TinyTagger.Csv);
         return new WdPredictor(directory);
     }
 
@@ -232,7 +232,7 @@ public class AiTests
     public void Wd14_predictor_keeps_the_tags_over_the_threshold_with_their_translations_and_skips_people_counts()
     {
         using var predictor = NewPredictor(out _);
-        using var blue = new MemoryStream(TinyOnnx.Png(0, 0, 255));
+        using var blue = new MemoryStream(TinyWd14Onnx.Png(0, 0, 255));
 
         using var result = predictor.Predict(blue, 0.2f);
 
@@ -248,17 +248,17 @@ public class AiTests
     {
         using var predictor = NewPredictor(out _);
 
-        using var blueStrict = predictor.Predict(new MemoryStream(TinyOnnx.Png(0, 0, 255)), 0.95f);
+        using var blueStrict = predictor.Predict(new MemoryStream(TinyWd14Onnx.Png(0, 0, 255)), 0.95f);
         Assert.Equal(new[] { "蓝天", "天空" }, blueStrict.Tags.Select(tag => tag.Tag));
 
-        using var red = predictor.Predict(new MemoryStream(TinyOnnx.Png(255, 0, 0)), 0.6f);
+        using var red = predictor.Predict(new MemoryStream(TinyWd14Onnx.Png(255, 0, 0)), 0.6f);
         Assert.Equal(new[] { "一般", "红花" }, red.Tags.Select(tag => tag.Tag));
     }
 
     [Fact]
     public void Wd14_vocab_sorts_the_label_file_by_category()
     {
-        var directory = TinyOnnx.WriteWd14Model(Path.Combine(TinyTagger.NewExtensionDirectory(), "models", "tiny"), TinyTagger.Weights, TinyTagger.Csv);
+        var directory = TinyWd14Onnx.WriteWd14Model(Path.Combine(TinyTagger.NewExtensionDirectory(), "models", "tiny"), TinyTagger.Weights, TinyTagger.Csv);
 
         var vocab = new WdPredictorVocab(Path.Combine(directory, WdPredictorVocab.LABEL_FILENAME));
 
@@ -273,7 +273,7 @@ public class AiTests
     public void Wd14_provider_lists_the_model_folders_that_hold_a_model_and_refuses_before_init()
     {
         var extensionDirectory = TinyTagger.NewExtensionDirectory();
-        TinyOnnx.WriteWd14Model(Path.Combine(extensionDirectory, "models", "wd-tiny"), TinyTagger.Weights, TinyTagger.Csv);
+        TinyWd14Onnx.WriteWd14Model(Path.Combine(extensionDirectory, "models", "wd-tiny"), TinyTagger.Weights, TinyTagger.Csv);
         Directory.CreateDirectory(Path.Combine(extensionDirectory, "models", "empty"));
         var provider = new Wd14PredictorProvider(new ExtensionEnvironment<Wd14Extension>(extensionDirectory));
 
@@ -290,7 +290,7 @@ public class AiTests
     public void Tagger_manager_takes_the_model_asked_for_and_answers_none_for_an_unknown_one()
     {
         var extensionDirectory = TinyTagger.NewExtensionDirectory();
-        TinyOnnx.WriteWd14Model(Path.Combine(extensionDirectory, "models", "wd-tiny"), TinyTagger.Weights, TinyTagger.Csv);
+        TinyWd14Onnx.WriteWd14Model(Path.Combine(extensionDirectory, "models", "wd-tiny"), TinyTagger.Weights, TinyTagger.Csv);
         var provider = new Wd14PredictorProvider(new ExtensionEnvironment<Wd14Extension>(extensionDirectory));
         var settings = new AiSettingRepository(Path.Combine(Path.GetTempPath(), "backend-tests", "ai-" + Guid.NewGuid().ToString("N")));
         var manager = new VeltaZa.AI.ImageRecognition.ImageTaggerPluginManager(new IImagePredictorProvider[] { provider }, settings);
@@ -306,7 +306,7 @@ public class AiTests
     [Fact]
     public void Onnx_session_asked_for_a_gpu_without_directml_runs_on_the_cpu_and_keeps_the_gpu_error()
     {
-        var directory = TinyOnnx.WriteWd14Model(Path.Combine(TinyTagger.NewExtensionDirectory(), "models", "tiny"), TinyTagger.Weights, TinyTagger.Csv);
+        var directory = TinyWd14Onnx.WriteWd14Model(Path.Combine(TinyTagger.NewExtensionDirectory(), "models", "tiny"), TinyTagger.Weights, TinyTagger.Csv);
 
         var result = OnnxModelUtility.CreateSession(Path.Combine(directory, WdModelUtility.ModelFileName), 0);
 

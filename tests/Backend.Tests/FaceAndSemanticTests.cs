@@ -166,7 +166,7 @@ public class FaceAndSemanticTests
         // One predictor per model, until the options change.
         var first = provider.CreatePredictor("good");
         Assert.Same(first, provider.CreatePredictor("good"));
-        Assert.NotSame(first, provider.Rebuild(new FaceRecognitionPredictorOptions(new VeltaZa.AI.GpuInfo { DeviceId = 0 })).CreatePredictor("good"));
+        Assert.NotSame(first, provider.Rebuild(new FaceRecognitionPredictorOptions(new VeltaZa.AI.GpuInfo(0, 0))).CreatePredictor("good"));
     }
 
     [Fact]
