@@ -164,14 +164,14 @@ public class AppLayerTests
     }
 
     [Fact]
-    public async Task Redux_module_gives_one_dispatcher_per_scope_and_one_store_per_state_type()
+    public void Modules_register_a_dispatcher_per_scope_and_the_settings_services()
     {
-        var container = new Castle.Windsor.WindsorContainer();
         var services = new ServiceCollection();
-        services.AddSingleton<Castle.Windsor.IWindsorContainer>(container);
         Priravio.Startup.AppModuleSystemStartup.Setup<Priravio.Redux.ReduxModule>(services, new Microsoft.Extensions.Configuration.ConfigurationBuilder().Build(),
             new Microsoft.Extensions.Hosting.Internal.HostingEnvironment(), null);
-        var provider = Castle.Windsor.MsDependencyInjection.WindsorRegistrationHelper.CreateServiceProvider(container, services);
+        Priravio.Startup.AppModuleSystemStartup.Setup<Priravio.Module.Settings.NHibernate.SettingsNHibernateModule>(services,
+            new Microsoft.Extensions.Configuration.ConfigurationBuilder().Build(), new Microsoft.Extensions.Hosting.Internal.HostingEnvironment(), null);
+        using var provider = services.BuildServiceProvider();
 
         using var first = provider.CreateScope();
         using var second = provider.CreateScope();
@@ -179,10 +179,17 @@ public class AppLayerTests
         Assert.Same(dispatcher, first.ServiceProvider.GetRequiredService<Priravio.Redux.IDispatcher>());
         Assert.NotSame(dispatcher, second.ServiceProvider.GetRequiredService<Priravio.Redux.IDispatcher>());
 
-        var store = provider.GetRequiredService<gh_eval_bhx<ReduxTests.Counter>>();
-        Assert.Same(store, provider.GetRequiredService<gh_eval_bhz<ReduxTests.Counter>>());
-        await store.eval_p5(state => new ReduxTests.Counter { Count = state.Count + 4 }, dispatcher);
-        Assert.Equal(4, provider.GetRequiredService<gh_eval_bhz<ReduxTests.Counter>>().eval_ap().Count);
+        Assert.Contains(services, d => d.ServiceType == typeof(Priravio.Module.Settings.ISettingsRepository)
+                                       && d.ImplementationType == typeof(Priravio.Module.Settings.NHibernate.SettingsRepository));
+        Assert.IsType<Priravio.Module.Settings.NHibernate.SettingsDataAccessContributor>(
+            Assert.Single(provider.GetServices<Priravio.Modular.Base.IDataAccessConfigurationContributor>()));
+    }
+
+    [Fact]
+    public void Service_definitions_need_an_implementation_of_their_service()
+    {
+        Assert.Throws<ArgumentException>(() => Priravio.Modular.Base.ServiceRegistration.For<Priravio.Redux.IDispatcher>().ImplementedBy<string>());
+        Assert.Throws<InvalidOperationException>(() => Priravio.Modular.Base.ServiceRegistration.For<Priravio.Redux.IDispatcher>().Build());
     }
 
     private static async Task<EvalRunDetail> WaitForEnd(gh_eval_ao2 runner, string runId)

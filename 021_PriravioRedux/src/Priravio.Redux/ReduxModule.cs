@@ -1,5 +1,3 @@
-using Castle.MicroKernel.Registration;
-using Castle.Windsor;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Priravio.Modularity;
@@ -7,9 +5,9 @@ using Priravio.Modularity;
 namespace Priravio.Redux;
 
 /// <summary>
-/// The module of the state stores: one dispatcher per service scope (<see cref="IDispatcher"/>), and a store of each
-/// state type that no module registers a store of its own for (the async store gh_eval_bg5, one instance per state
-/// type, as gh_eval_bhx and gh_eval_bhz).
+/// The module of the state stores: one dispatcher per service scope (<see cref="IDispatcher"/>). The stores themselves
+/// are registered by the modules that own their state (as gh_eval_bhz&lt;TState&gt; of a closed state type), and the
+/// startup's store initializer (gh_eval_b1) sets each of them up from its state, handler and listener providers.
 /// </summary>
 internal class ReduxModule : PriravioModule
 {
@@ -17,12 +15,5 @@ internal class ReduxModule : PriravioModule
     {
         base.ConfigureServices(context);
         context.Services.TryAddScoped<IDispatcher, ScopedDispatcher>();
-
-        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
-        container?.Register(
-            Component.For(typeof(gh_eval_bhx<>), typeof(gh_eval_bhz<>))
-                .ImplementedBy(typeof(gh_eval_bg5<>))
-                .LifestyleSingleton()
-                .IsFallback());
     }
 }

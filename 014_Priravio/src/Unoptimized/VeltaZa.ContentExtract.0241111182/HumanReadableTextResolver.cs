@@ -14,7 +14,7 @@ namespace Priravio.Text
         public HumanReadableTextResolver(gh_eval_ane resourceDirectory)
         {
             _resourceDirectory = resourceDirectory;
-            _chromePath = resourceDirectory.eval_b(["chrome-win", "chrome.exe"]);
+            _chromePath = resourceDirectory.GetPath(["chrome-win", "chrome.exe"]);
             _chromeAvailable = File.Exists(_chromePath);
         }
         private gh_eval_ane _resourceDirectory;
@@ -76,7 +76,7 @@ namespace Priravio.Text
         {
             IBrowser address = await Puppeteer.LaunchAsync(new LaunchOptions
             {
-                Product = Product.Chrome,
+                Browser = SupportedBrowser.Chrome,
                 Headless = true,
                 ExecutablePath = _chromePath
             });

@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Priravio.AspNetCore.Mvc.Conventions;
 using Priravio.Data.NHibernate;
 using Priravio.Modularity;
+using Priravio.Module.Settings.NHibernate;
 using Priravio.Redux;
 using Priravio.Utilities;
 using VeltaZa.Backend.App.Modules.SelfTest;
@@ -25,7 +26,7 @@ namespace VeltaZa.Backend.App;
 /// publisher and target factory. Its part of the pipeline maps StartupModule's endpoints that compile so far: the self-test
 /// hub (/signalr/self-test) and the health checks (/healthz).
 /// </summary>
-[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(ReduxModule))]
+[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(ReduxModule), typeof(SettingsNHibernateModule))]
 internal class ApplicationModule : PriravioModule
 {
     public override void ConfigureServices(ServiceConfigurationContext context)
