@@ -197,7 +197,12 @@ public class AiHostTests
                 Assert.Equal(0, json.RootElement.GetProperty("gpus").GetArrayLength());
             }
 
-            // Image tagging: the model in the WD14 extension's models folder, an uploaded blue image.
+            // Image tagging: its endpoint registered at the start (Plugin), the model in the WD14 extension's models folder,
+            // an uploaded blue image.
+            var conventions = (Priravio.AspNetCore.Mvc.Conventions.ServiceConventionFacade)host.Services
+                .GetRequiredService<Priravio.ServiceConvention.IServiceConventionRegistry>();
+            Assert.Equal("ImageRecognitionAppService",
+                conventions.FindDescription(typeof(VeltaZa.AI.ImageRecognition.ImageRecognitionAppService))?.ServiceName);
             var defs = await client.GetStringAsync("api/app/image-recognition/model-defs");
             Assert.Contains(ModelName, defs);
 

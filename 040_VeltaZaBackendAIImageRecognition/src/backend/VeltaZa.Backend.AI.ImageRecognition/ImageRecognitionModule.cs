@@ -11,7 +11,7 @@ namespace VeltaZa.AI.ImageRecognition;
 /// <summary>
 /// Image recognition (tagging): the tagger manager behind ImageRecognitionAppService, and the integrated WD14 tagger
 /// extension, whose folder is <c>App_Data/Resource/Extensions/Wd14.ImageRecognition.Predictor/backend</c> under the
-/// program (its models in <c>models/&lt;modelName&gt;/</c>).
+/// program (its models in <c>models/&lt;modelName&gt;/</c>); at the start it registers the app service's endpoints (Plugin).
 /// </summary>
 [DependsOn(typeof(AIModule))]
 internal class ImageRecognitionModule : PriravioModule
@@ -26,5 +26,12 @@ internal class ImageRecognitionModule : PriravioModule
         new Wd14Extension().ConfigureServices(
             new ExtensionServiceConfigurationContext(services, services, new Dictionary<object, object>(), directory));
         services.AddSingleton<ImageTaggerPluginManager>();
+        services.AddSingleton<ISystemRegistry, SystemRegistry>();
+    }
+
+    public override void OnApplicationInitialization(ApplicationInitializationContext context)
+    {
+        base.OnApplicationInitialization(context);
+        Plugin.Register(context.ServiceProvider);
     }
 }
