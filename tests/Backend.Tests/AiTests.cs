@@ -219,6 +219,9 @@ public class AiHostTests
         }
         finally
         {
+            // The boot (the profile's database) runs beside the host: it ends before the host stops, as it does for the
+            // other tests of the running program.
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(120));
             await host.StopAsync();
             Directory.Delete(modelDirectory, true);
         }
