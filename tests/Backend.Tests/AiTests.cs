@@ -187,6 +187,12 @@ public class AiHostTests
 
             Assert.True(File.Exists(Path.Combine(profile, AIModule.SettingsFolderName, "AI.Default.json")));
 
+            // A GPU asked for where there is none (no DXGI off Windows): refused, the stored setting stays.
+            var refused = await client.PostAsJsonAsync("api/app/ai/setting/set-device-automatically", new { gpu = new { enabled = true } });
+            Assert.NotEqual(HttpStatusCode.OK, refused.StatusCode);
+            Assert.Contains("未找到合适的GPU设备", await refused.Content.ReadAsStringAsync());
+            Assert.Contains("\"enabled\":false", await client.GetStringAsync("api/app/ai/setting/device"));
+
             // AI devices: the CPU; no GPU off Windows.
             var devices = await client.PostAsync("api/app/ai/device/gpu-device-eval?runTest=false", null);
             Assert.Equal(HttpStatusCode.OK, devices.StatusCode);
