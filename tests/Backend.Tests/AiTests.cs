@@ -187,6 +187,12 @@ public class AiHostTests
 
             Assert.True(File.Exists(Path.Combine(profile, AIModule.SettingsFolderName, "AI.Default.json")));
 
+            // A GPU asked for where there is none (no DXGI off Windows): refused, the stored setting stays.
+            var refused = await client.PostAsJsonAsync("api/app/ai/setting/set-device-automatically", new { gpu = new { enabled = true } });
+            Assert.NotEqual(HttpStatusCode.OK, refused.StatusCode);
+            Assert.Contains("未找到合适的GPU设备", await refused.Content.ReadAsStringAsync());
+            Assert.Contains("\"enabled\":false", await client.GetStringAsync("api/app/ai/setting/device"));
+
             // AI devices: the CPU; no GPU off Windows.
             var devices = await client.PostAsync("api/app/ai/device/gpu-device-eval?runTest=false", null);
             Assert.Equal(HttpStatusCode.OK, devices.StatusCode);
@@ -197,7 +203,12 @@ public class AiHostTests
                 Assert.Equal(0, json.RootElement.GetProperty("gpus").GetArrayLength());
             }
 
-            // Image tagging: the model in the WD14 extension's models folder, an uploaded blue image.
+            // Image tagging: its endpoint registered at the start (Plugin), the model in the WD14 extension's models folder,
+            // an uploaded blue image.
+            var conventions = (Priravio.AspNetCore.Mvc.Conventions.ServiceConventionFacade)host.Services
+                .GetRequiredService<Priravio.ServiceConvention.IServiceConventionRegistry>();
+            Assert.Equal("ImageRecognitionAppService",
+                conventions.FindDescription(typeof(VeltaZa.AI.ImageRecognition.ImageRecognitionAppService))?.ServiceName);
             var defs = await client.GetStringAsync("api/app/image-recognition/model-defs");
             Assert.Contains(ModelName, defs);
 
@@ -214,6 +225,9 @@ public class AiHostTests
         }
         finally
         {
+            // The boot (the profile's database) runs beside the host: it ends before the host stops, as it does for the
+            // other tests of the running program.
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(120));
             await host.StopAsync();
             Directory.Delete(modelDirectory, true);
         }
