@@ -9,3 +9,5 @@ global using gh_eval_a7p = VeltaZa.Backend.AI.Semantic.EncodedChunkWithHeader;
 global using gh_eval_a7q = VeltaZa.Backend.AI.Semantic.ChunkWithHeader;
 // ONNX Runtime's session options: Sdk.Web's implicit usings also bring Microsoft.AspNetCore.Builder.SessionOptions.
 global using SessionOptions = Microsoft.ML.OnnxRuntime.SessionOptions;
+// 035's pgvector column type of the text span map (gh_eval_a8y) is 031's float[] <-> vector user type.
+global using ExternalEmbeddingVectorType = NHibernate.Dialect.VectorUserType;

@@ -9,6 +9,9 @@ using Microsoft.Extensions.Logging.Abstractions;
 using Npgsql;
 using Priravio.Data.NHibernate;
 using Priravio.Extensions;
+using Priravio.Modular.Base;
+using FluentNHibernate.Cfg;
+using NHibernate;
 using Priravio.Startup.Init;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
@@ -275,10 +278,53 @@ public class FaceAndSemanticTests
 }
 
 /// <summary>
-/// The face app service against a migrated database, and its routes from the program's start.
+/// The face app service and the text span store against a migrated database.
 /// </summary>
 public class FaceRecognitionAppServiceTests(BootedProfile profile) : IClassFixture<BootedProfile>
 {
+    private sealed class TextSpanMappingContributor : IDataAccessConfigurationContributor
+    {
+        public void eval_b0(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings) => mappings.FluentMappings.Add<TextSpanEmbeddingMap>();
+    }
+
+    [Fact]
+    public async Task A_text_span_and_its_embedding_are_stored_and_read_back_through_the_text_span_map()
+    {
+        Assert.True(profile.Result.IsSuccess, profile.Result.ToString());
+        var dir = Path.Combine(Path.GetTempPath(), "face-semantic-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        float[] vector;
+        using (var encoder = new SentenceEncoder(new PreTrainedTokenizer(FaceAndSemanticTests.WriteTextModel(dir).GetVocabPath()), new EmbeddingModelLocation(dir)))
+        {
+            vector = encoder.GetEmbedding(["search files"])[0];
+        }
+
+        var services = new ServiceCollection();
+        var container = new WindsorContainer();
+        services.AddSingleton<IWindsorContainer>(container);
+        services.AddLogging();
+        services.AddSingleton<IDataAccessConfigurationContributor, TextSpanMappingContributor>();
+        services.AddNHibernate(profile.DbConfig);
+        using var _ = container;
+        var factory = WindsorRegistrationHelper.CreateServiceProvider(container, services).GetRequiredService<ISessionFactory>();
+        using (var session = factory.OpenSession())
+        using (var transaction = session.BeginTransaction())
+        {
+            await session.SaveAsync(new VeltaZa.Backend.TextSpanEmbedding("file-9_sp_1", "/docs/readme.txt", 1, "file-9", "source-1", "search files", vector, ".txt"));
+            await transaction.CommitAsync();
+        }
+
+        using (var session = factory.OpenSession())
+        {
+            // The boot created the vector extension after the process's data source of this database had read its types.
+            await Priravio.Data.PostgreSql.pgsql_impl.VectorDbConnection.GetInnerConnection((Priravio.Data.PostgreSql.pgsql_impl.VectorDbConnection)session.Connection).ReloadTypesAsync();
+            var span = await session.GetAsync<VeltaZa.Backend.TextSpanEmbedding>("file-9_sp_1");
+            Assert.Equal(("/docs/readme.txt", 1, "file-9", "source-1", "search files", ".txt"),
+                (span.Path, span.Sequence, span.KnowledgeId, span.SourceId, span.Text, span.FileSystemExtension));
+            Assert.Equal(vector, span.Vector);
+        }
+    }
+
     [Fact]
     public async Task Faces_and_the_faces_of_a_file_are_read_from_the_face_tables()
     {
