@@ -47,4 +47,6 @@ internal class PositionTermScorer : Scorer
     public override int DocID => _inner.DocID;
 
     public override int Freq => _inner.Freq;
+
+    public override float GetScore() => _inner.GetScore(); // the score of the term's own scorer, as the other members hand on
 }
