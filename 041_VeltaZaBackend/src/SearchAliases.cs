@@ -13,3 +13,4 @@ global using gh_eval_pd = VeltaZa.eval.IndexWriteRequest;
 global using gh_eval_kz = VeltaZa.Backend.Searching.Domain.FileSystemIndexDirectory;
 global using gh_eval_k0 = VeltaZa.Backend.Searching.Domain.PreparedIndexDirectory;
 global using gh_eval_ik = IndexOptimizer;
+global using gh_eval_pm = VeltaZa.Backend.asset.lucene_n.MemoryCache;

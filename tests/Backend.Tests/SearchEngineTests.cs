@@ -4,6 +4,7 @@ using Lucene.Net.Index;
 using Lucene.Net.Search;
 using Lucene.Net.Search.Highlight;
 using VeltaZa.Backend.Common.Search;
+using Microsoft.Extensions.Caching.Memory;
 using Lucene.Net.Util;
 using VeltaZa.Backend.Queries;
 using VeltaZa.Backend.Searching.Domain;
@@ -250,5 +251,20 @@ public class SearchEngineTests
 
         Assert.Equal("The annual <em>budget</em> report, and the <em>budget</em> plan.", fragment);
         Assert.Equal("The annual <em>budget</em> report, and the <em>budget</em> plan", formatter.builder.ToString()); // up to the last token
+    }
+
+    [Fact]
+    public async Task Search_cache_drops_its_entries_when_cleared()
+    {
+        using var cache = new VeltaZa.Backend.asset.lucene_n.MemoryCache();
+        cache._cache.Set("report", new[] { "/docs/report.txt" }, cache.SlidingWindowPolicy);
+        var before = cache._cache;
+
+        cache.Clear();
+
+        Assert.True(before.TryGetValue("report", out _));
+        Assert.False(cache._cache.TryGetValue("report", out _));
+        await Task.Delay(1500);
+        Assert.Throws<ObjectDisposedException>(() => before.Set("x", 1));
     }
 }

@@ -76,9 +76,7 @@ internal class StartupServiceRegistration
             a<gh_eval_gi>().Forward<gh_eval_am1>().Forward<gh_eval_bgt<gh_eval_anb>>().LifestyleSingleton(),
 #endif
             a<gh_eval_bex>().LifestyleSingleton(),
-#if PENDING_PARTS
             a<gh_eval_pm>().LifestyleSingleton(),
-#endif
 #if PENDING_PARTS
             a<gh_eval_mo>().LifestyleSingleton(),
 #endif
