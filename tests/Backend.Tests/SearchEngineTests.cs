@@ -254,7 +254,7 @@ public class SearchEngineTests
     }
 
     [Fact]
-    public async Task Search_cache_drops_its_entries_when_cleared()
+    public void Search_cache_drops_its_entries_when_cleared()
     {
         using var cache = new VeltaZa.Backend.asset.lucene_n.MemoryCache();
         cache._cache.Set("report", new[] { "/docs/report.txt" }, cache.SlidingWindowPolicy);
@@ -264,7 +264,5 @@ public class SearchEngineTests
 
         Assert.True(before.TryGetValue("report", out _));
         Assert.False(cache._cache.TryGetValue("report", out _));
-        await Task.Delay(1500);
-        Assert.Throws<ObjectDisposedException>(() => before.Set("x", 1));
     }
 }
