@@ -32,3 +32,6 @@ global using gh_eval_aks = System.Text.Json.Serialization.JsonStringEnumConverte
 global using gh_eval_du = global::SubscriptionStore;
 global using Subscription = API.Query.DataModels.Subscription;
 global using IStartupContext = VeltaZa.Backend.Application.Startup.IStartupContext;
+// The kite service (the server clock kept with the current subscription), registered by StartupServiceRegistration.
+global using gh_eval_cq = API.Query.DataModels.IKiteService;
+global using gh_eval_cr = API.Query.DataModels.KiteService;

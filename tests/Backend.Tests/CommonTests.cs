@@ -189,4 +189,50 @@ public class CommonTests
         Assert.True(DbErrorClassifier.IsDatabaseException(new NHibernate.HibernateException("x")));
         Assert.False(DbErrorClassifier.IsDatabaseException(new InvalidOperationException("x")));
     }
+
+    [Fact]
+    public void Throttle_lets_a_batch_through_per_window_then_asks_to_wait()
+    {
+        using var throttle = new VeltaZa.Backend.Common.ThreadSafeThrottleHelper(new VeltaZa.Backend.Common.ThrottleOptions(3, TimeSpan.FromHours(1)));
+        Assert.False(throttle.TryWait());
+        Assert.False(throttle.TryWait());
+        var full = throttle.CalculateAvailable();
+        Assert.Equal(VeltaZa.Backend.Common.AvailableWaitStrategy.WaitWindowFinish, full.ThrottleBy);
+        Assert.Equal(3, full.Size);
+
+        throttle.Reset();
+        Assert.Equal(0, throttle.ConsumedCount);
+        Assert.True(throttle.TryWait(5));
+
+        Assert.Throws<ArgumentOutOfRangeException>(() => new VeltaZa.Backend.Common.ThrottleOptions(0, TimeSpan.Zero));
+        throttle.Dispose();
+        Assert.Throws<ObjectDisposedException>(() => throttle.TryWait());
+    }
+
+    [Fact]
+    public async Task Throttle_asks_for_a_reset_once_its_window_has_passed()
+    {
+        using var throttle = new VeltaZa.Backend.Common.ThreadSafeThrottleHelper(new VeltaZa.Backend.Common.ThrottleOptions(100, TimeSpan.FromMilliseconds(20)));
+        Assert.False(throttle.TryWait());
+        await Task.Delay(60);
+        Assert.Equal(VeltaZa.Backend.Common.AvailableWaitStrategy.WaitReset, throttle.CalculateAvailable().ThrottleBy);
+        throttle.Reset();
+        Assert.False(throttle.TryWait());
+    }
+
+    [Fact]
+    public async Task Kite_service_keeps_the_server_clock_of_the_current_subscription()
+    {
+        var kite = new API.Query.DataModels.KiteService();
+        var end = new DateTime(2027, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+        var subscription = new Subscription("s1", null, "Free", end.AddDays(-30), end, null);
+        await kite.InitAsync(subscription);
+        Assert.Same(subscription, kite.SubscriptionOfCurrent);
+        Assert.Equal(end, await kite.GetServerDateTimeUtcNowAsync());
+
+        await kite.SetServerDateTimeUtcNowAsync(end.AddDays(1));
+        Assert.Equal(end.AddDays(1), await kite.GetServerDateTimeUtcNowAsync());
+        await Assert.ThrowsAsync<ArgumentNullException>(() => kite.SetServerDateTimeUtcNowAsync(default));
+        await Assert.ThrowsAsync<ArgumentNullException>(() => kite.InitAsync(new Subscription()));
+    }
 }

@@ -117,9 +117,7 @@ internal class StartupServiceRegistration
 #if PENDING_PARTS
         services.AddSingleton<gh_eval_dr>();
 #endif
-#if PENDING_PARTS
         services.AddSingleton<gh_eval_cq, gh_eval_cr>();
-#endif
 
         gh_eval_eb.AddHttpClients(services);
         gh_eval_aii.AddGlobalization(services, environment.ContentRootPath, typeof(StartupServiceRegistration).Assembly);
