@@ -27,7 +27,7 @@ internal static class gh_eval_wh
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public static string SliceString(this string value, int start, int length)
+	public static string eval_a(this string value, int start, int length)
 	{
 		ReadOnlySpan<char> span = value.AsSpan();
 		return new string(span.Slice(start, length));
