@@ -235,4 +235,23 @@ public class CommonTests
         await Assert.ThrowsAsync<ArgumentNullException>(() => kite.SetServerDateTimeUtcNowAsync(default));
         await Assert.ThrowsAsync<ArgumentNullException>(() => kite.InitAsync(new Subscription()));
     }
+
+    [Fact]
+    public void Text_readers_split_lines_on_cr_lf_and_crlf_and_count_the_newline_characters()
+    {
+        var reader = new StringReader("ab\r\ncd\nef");
+        Assert.Equal("ab", reader.ReadLine(out var n1));
+        Assert.Equal(2, n1);
+        Assert.Equal("cd", reader.ReadLine(out var n2));
+        Assert.Equal(1, n2);
+        Assert.Equal("ef", reader.ReadLine(out var n3));
+        Assert.Equal(0, n3);
+        Assert.Null(reader.ReadLine(out _));
+
+        using var lines = new LineStringReader("a\r\nb\rc\n", TextReader.Null);
+        Assert.Equal(new[] { "a", "b", "c" }, new[] { lines.ReadLine(), lines.ReadLine(), lines.ReadLine() });
+        Assert.Null(lines.ReadLine());
+        lines.Reset();
+        Assert.Equal("a", lines.ReadLine());
+    }
 }
