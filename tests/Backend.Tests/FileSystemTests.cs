@@ -9,6 +9,7 @@ using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Actions;
 using System.Text.RegularExpressions;
 using FluentNHibernate.Cfg;
+using NHibernate;
 using NHibernate.Mapping;
 using Xunit;
 
@@ -120,7 +121,7 @@ public class FileSystemTests
 
         var schema = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "App_Data", "db-schema-setup.sql"));
         var tables = configuration.ClassMappings.Select(c => c.Table).ToList();
-        Assert.Equal(new[] { "tz_NtfsDatabaseInfo", "tz_Volume" }, tables.Select(t => t.Name.Trim('`', '"')).OrderBy(n => n, StringComparer.Ordinal));
+        Assert.Equal(new[] { "tz_FileSystemIgnore", "tz_NtfsDatabaseInfo", "tz_Volume" }, tables.Select(t => t.Name.Trim('`', '"')).OrderBy(n => n, StringComparer.Ordinal));
         foreach (var table in tables)
         {
             var name = table.Name.Trim('`', '"');
@@ -131,5 +132,76 @@ public class FileSystemTests
                 Assert.Contains("\"" + column.Name.Trim('`', '"') + "\"", block.Groups[1].Value);
             }
         }
+    }
+}
+
+/// <summary>
+/// The file system's ignore rules: the object maps of the API model and the rows of tz_FileSystemIgnore in the
+/// database the program's boot sets up.
+/// </summary>
+public class FileSystemIgnoreTests : IClassFixture<BootedProfile>
+{
+    private readonly BootedProfile _profile;
+
+    public FileSystemIgnoreTests(BootedProfile profile)
+    {
+        _profile = profile;
+    }
+
+    private ISessionFactory SessionFactory()
+    {
+        var services = new ServiceCollection();
+        var container = new Castle.Windsor.WindsorContainer();
+        services.AddSingleton<Castle.Windsor.IWindsorContainer>(container);
+        services.AddLogging();
+        services.AddSingleton<Priravio.Modular.Base.IDataAccessConfigurationContributor, FileSystemDataAccessContributor>();
+        Priravio.Data.NHibernate.NHibernateRegistrationExtensions.AddNHibernate(services, _profile.DbConfig);
+        return Castle.Windsor.MsDependencyInjection.WindsorRegistrationHelper.CreateServiceProvider(container, services)
+            .GetRequiredService<ISessionFactory>();
+    }
+
+    [Fact]
+    public async Task An_added_ignore_rule_is_stored_in_tz_FileSystemIgnore_with_its_flags_and_time()
+    {
+        var factory = SessionFactory();
+        var id = Guid.NewGuid().ToString("N");
+        var changes = new VeltaZa.Backend.FileSystem.Services.FileSystemIgnoreChanges();
+        changes.Add(new FileSystemIgnore("*.tmp", "ExtensionName")
+        {
+            Id = id, SourceId = "source-1", FilterFlags = FilterFlags.Exclude, CreatedAt = DomainClock.UtcNow()
+        });
+
+        await new VeltaZa.Backend.FileSystem.Services.FileSystemIgnoreRepository(factory).AddImmediateAsync(changes);
+
+        using var session = factory.OpenSession();
+        var stored = await session.GetAsync<FileSystemIgnore>(id);
+        Assert.Equal("*.tmp", stored.Expression);
+        Assert.Equal("ExtensionName", stored.FilterType);
+        Assert.Equal(FilterFlags.Exclude, stored.FilterFlags);
+        Assert.Equal("source-1", stored.SourceId);
+        Assert.Equal(DateTimeKind.Utc, stored.CreatedAt.Kind);
+    }
+
+    [Fact]
+    public void The_API_model_maps_into_the_rule_and_back()
+    {
+        var mapper = new AutoMapper.MapperConfiguration(cfg => cfg.AddProfile<MapFromProfile>()).CreateMapper();
+        var model = new CustomFilterModel { Expression = "node_modules", FilterType = "Folder", FilterFlags = FilterFlags.Exclude, SourceId = "s" };
+
+        var ignore = mapper.Map<FileSystemIgnore>(model);
+        var back = mapper.Map<CustomFilterModel>(ignore);
+
+        Assert.Equal("node_modules", ignore.Expression);
+        Assert.Equal(FilterFlags.Exclude, ignore.FilterFlags);
+        Assert.Equal("Folder", back.FilterType);
+        Assert.Equal("s", back.SourceId);
+    }
+
+    [Fact]
+    public void An_unset_time_is_refused()
+    {
+        Assert.Throws<ArgumentException>(() => DateTimeCheck.Require(default, "CreatedAt"));
+        var now = DomainClock.UtcNow();
+        Assert.Equal(now, DateTimeCheck.Require(now, "CreatedAt"));
     }
 }

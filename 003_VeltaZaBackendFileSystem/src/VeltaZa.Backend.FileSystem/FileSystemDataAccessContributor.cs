@@ -5,7 +5,8 @@ using VeltaZa.Backend.FileSystem.Entities;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The file system's tables in the session factory: the volumes (tz_Volume) and their NTFS databases (tz_NtfsDatabaseInfo).
+/// The file system's tables in the session factory: the volumes (tz_Volume), their NTFS databases (tz_NtfsDatabaseInfo)
+/// and the ignore rules (tz_FileSystemIgnore).
 /// </summary>
 internal class FileSystemDataAccessContributor : gh_eval_bk7
 {
@@ -13,5 +14,6 @@ internal class FileSystemDataAccessContributor : gh_eval_bk7
     {
         mappings.FluentMappings.Add<StorageDeviceMap>();
         mappings.FluentMappings.Add<NtfsDatabaseInfoMap>();
+        mappings.FluentMappings.Add<VeltaZa.Backend.FileSystem.Mappings.FileSystemIgnoreMap>();
     }
 }

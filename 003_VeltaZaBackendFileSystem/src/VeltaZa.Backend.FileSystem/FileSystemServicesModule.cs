@@ -5,7 +5,7 @@ using Priravio.Modularity;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The file system's services: its tables (the data access contributor), the volumes (the OS volume store, the volume service and its change detection task).
+/// The file system's services: its tables (the data access contributor), the ignore rules, the volumes (the OS volume store, the volume service and its change detection task).
 /// </summary>
 internal class FileSystemServicesModule : PriravioModule
 {
@@ -15,6 +15,7 @@ internal class FileSystemServicesModule : PriravioModule
         var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
         container.Register(
             Component.For<gh_eval_bk7>().ImplementedBy<FileSystemDataAccessContributor>(),
+            Component.For<VeltaZa.Backend.FileSystem.Services.IFileSystemIgnoreRepository>().ImplementedBy<VeltaZa.Backend.FileSystem.Services.FileSystemIgnoreRepository>().LifestyleSingleton(),
             Component.For<FileSystemDispatcher>().LifestyleSingleton(),
             Component.For<gh_eval_a1m>().LifestyleSingleton(),
             Component.For<gh_eval_a1j>().Forward<gh_eval_a1g>().Forward<gh_eval_bgp>().Forward<gh_eval_ob>()

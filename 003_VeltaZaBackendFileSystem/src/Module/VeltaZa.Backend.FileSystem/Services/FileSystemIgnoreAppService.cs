@@ -17,15 +17,15 @@ internal class FileSystemIgnoreAppService : RemoteApplicationService
     {
         if (string.IsNullOrWhiteSpace(input.Expression))
         {
-            throw UserFriendly(L("非法提交"));
+            throw eval_c(d("非法提交"));
         }
 
-        var fileSystemIgnore = ObjectMapper.Map(input).To<FileSystemIgnore>();
+        var fileSystemIgnore = h.Map<CustomFilterModel, FileSystemIgnore>(input);
         fileSystemIgnore.Id = Guid.NewGuid().ToString("N");
         fileSystemIgnore.CreatedAt = DateTimeCheck.Require(DomainClock.UtcNow(), "CreatedAt");
         var changes = new FileSystemIgnoreChanges();
         changes.Add(fileSystemIgnore);
         await _repository.AddImmediateAsync(changes);
-        return ObjectMapper.Map(fileSystemIgnore).To<CustomFilterModel>();
+        return h.Map<FileSystemIgnore, CustomFilterModel>(fileSystemIgnore);
     }
 }
