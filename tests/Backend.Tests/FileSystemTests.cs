@@ -97,6 +97,20 @@ public class FileSystemTests
     }
 
     [Fact]
+    public async Task The_volume_service_offers_the_volume_change_detection_as_a_background_task()
+    {
+        using var services = Services();
+        var tasks = new List<gh_eval_be8>();
+        await foreach (var task in ((gh_eval_ob)VolumeService(services)).eval_lw(null, null))
+        {
+            tasks.Add(task);
+        }
+
+        var detection = Assert.Single(tasks);
+        Assert.Equal("VolumeChangeDetect", detection.eval_pd().TaskId);
+    }
+
+    [Fact]
     public void Only_ready_NTFS_volumes_are_NTFS_volumes()
     {
         using var services = Services();
