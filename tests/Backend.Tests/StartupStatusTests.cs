@@ -186,8 +186,15 @@ public class StartupStatusTests
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
             await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
 
-            // The boot started the profile's database: the status says the start is complete.
-            using var detail = JsonDocument.Parse(await Post(client, "api/Startup/GetStartupStatusDetail"));
+            // The boot started the profile's database; once the startup initializers have run, the status says the start is complete.
+            var detail = JsonDocument.Parse(await Post(client, "api/Startup/GetStartupStatusDetail"));
+            for (var i = 0; i < 120 && detail.RootElement.GetProperty("startupState").GetProperty("status").GetString() == "Starting"; i++)
+            {
+                await Task.Delay(500);
+                detail.Dispose();
+                detail = JsonDocument.Parse(await Post(client, "api/Startup/GetStartupStatusDetail"));
+            }
+            using var _ = detail;
             var state = detail.RootElement.GetProperty("startupState");
             Assert.Equal("Completed", state.GetProperty("status").GetString());
             Assert.Equal(args[0].Split('=')[1], detail.RootElement.GetProperty("startupOptionInfo").GetProperty("profileDirectory").GetString());
