@@ -194,7 +194,7 @@ public class StartupStatusTests
                 detail.Dispose();
                 detail = JsonDocument.Parse(await Post(client, "api/Startup/GetStartupStatusDetail"));
             }
-            using var _ = detail;
+            using var finalDetail = detail;
             var state = detail.RootElement.GetProperty("startupState");
             Assert.Equal("Completed", state.GetProperty("status").GetString());
             Assert.Equal(args[0].Split('=')[1], detail.RootElement.GetProperty("startupOptionInfo").GetProperty("profileDirectory").GetString());
