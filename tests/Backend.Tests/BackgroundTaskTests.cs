@@ -455,3 +455,150 @@ public class CommonHelperTests
         Assert.Equal("Scan", (string)TaskName.eval_a("Scan"));
     }
 }
+
+/// <summary>
+/// The background-task notification queue (gh_eval_g5 over a Disruptor ring with the handler gh_eval_g4 that hands each
+/// event to the hub), the task manager's state messages, and the background tasks of the running program.
+/// </summary>
+[Collection(nameof(ProcessStateCollection))]
+public class BackgroundTaskQueueTests
+{
+    private sealed record Sent(string Method, string TaskId, string TaskName, gh_eval_bel Level, string Message);
+
+    private sealed class RecordingClients : Microsoft.AspNetCore.SignalR.IHubClients, Microsoft.AspNetCore.SignalR.IClientProxy
+    {
+        public readonly System.Collections.Concurrent.BlockingCollection<Sent> Sent = new();
+
+        public Task SendCoreAsync(string method, object[] args, CancellationToken cancellationToken = default)
+        {
+            // The ring reuses its event objects: read the message when it is handed over.
+            switch (args[0])
+            {
+                case VeltaZa.Common.gh_eval_gz alive:
+                    Sent.Add(new Sent(method, alive.TaskId, alive.TaskName, alive.Level, alive.Message));
+                    break;
+                case VeltaZa.Common.gh_eval_g1 log:
+                    Sent.Add(new Sent(method, null, null, log.Level, log.Message));
+                    break;
+            }
+            return Task.CompletedTask;
+        }
+
+        public Microsoft.AspNetCore.SignalR.IClientProxy All => this;
+        public Microsoft.AspNetCore.SignalR.IClientProxy AllExcept(IReadOnlyList<string> excludedConnectionIds) => this;
+        public Microsoft.AspNetCore.SignalR.IClientProxy Client(string connectionId) => this;
+        public Microsoft.AspNetCore.SignalR.IClientProxy Clients(IReadOnlyList<string> connectionIds) => this;
+        public Microsoft.AspNetCore.SignalR.IClientProxy Group(string groupName) => this;
+        public Microsoft.AspNetCore.SignalR.IClientProxy GroupExcept(string groupName, IReadOnlyList<string> excludedConnectionIds) => this;
+        public Microsoft.AspNetCore.SignalR.IClientProxy Groups(IReadOnlyList<string> groupNames) => this;
+        public Microsoft.AspNetCore.SignalR.IClientProxy User(string userId) => this;
+        public Microsoft.AspNetCore.SignalR.IClientProxy Users(IReadOnlyList<string> userIds) => this;
+    }
+
+    private sealed class RecordingHub(RecordingClients clients) : Microsoft.AspNetCore.SignalR.IHubContext<gh_eval_a9>
+    {
+        public Microsoft.AspNetCore.SignalR.IHubClients Clients => clients;
+        public Microsoft.AspNetCore.SignalR.IGroupManager Groups => null;
+    }
+
+    private static Sent Next(RecordingClients clients)
+    {
+        Assert.True(clients.Sent.TryTake(out var sent, TimeSpan.FromSeconds(5)), "nothing reached the hub");
+        return sent;
+    }
+
+    [Fact]
+    public void Notifier_queues_task_states_and_messages_and_hands_them_to_the_hub_in_order()
+    {
+        var clients = new RecordingClients();
+        var notifier = new gh_eval_g5(NullLogger<gh_eval_g5>.Instance, new HubMessenger(new RecordingHub(clients)));
+        notifier.b5(null);
+        using var owner = new gh_eval_be0(TaskIdFactory.Create("Scan", TaskIdFactory.CreateTaskName("Scan", "daily")));
+
+        notifier.eval_a(owner, new gh_eval_bes(gh_eval_bel.Warning, "disk is slow", null, null, false));
+        notifier.eval_a(owner, new gh_eval_bes(gh_eval_bel.Information, "done", null, null, false), "Scan/Alive");
+        notifier.eval_a("plain text");
+        notifier.eval_a("Progress", gh_eval_bel.Error, "x");
+
+        Assert.Equal(new Sent("BackgroundTaskNotifyAlive", "Scan", "Scan（daily）", gh_eval_bel.Warning, "disk is slow"), Next(clients));
+        Assert.Equal(new Sent("Scan/Alive", "Scan", "Scan（daily）", gh_eval_bel.Information, "done"), Next(clients));
+        Assert.Equal(new Sent("CommonMessage", null, null, gh_eval_bel.CommonMessage, "plain text"), Next(clients));
+        var error = Next(clients);
+        Assert.Equal("Progress", error.Method);
+        Assert.Equal(gh_eval_bel.Error, error.Level);
+    }
+
+    private sealed class RecordingLogger : Microsoft.Extensions.Logging.ILogger<TaskRunner>
+    {
+        public readonly List<(Microsoft.Extensions.Logging.LogLevel Level, string Text)> Entries = new();
+
+        public IDisposable BeginScope<TState>(TState state) where TState : notnull => null;
+
+        public bool IsEnabled(Microsoft.Extensions.Logging.LogLevel logLevel) => true;
+
+        public void Log<TState>(Microsoft.Extensions.Logging.LogLevel logLevel, Microsoft.Extensions.Logging.EventId eventId, TState state,
+            Exception exception, Func<TState, Exception, string> formatter)
+        {
+            lock (Entries) Entries.Add((logLevel, formatter(state, exception)));
+        }
+    }
+
+    [Fact]
+    public async Task Runner_logs_the_state_messages_of_its_tasks_at_their_level_and_their_end()
+    {
+        var logger = new RecordingLogger();
+        using var runner = new TaskRunner(new ServiceCollection().AddLogging().BuildServiceProvider(), logger);
+        var task = new gh_eval_be7<int>("Index", (gh_eval_bfp)"Index", context =>
+        {
+            var owner = context.eval_e();
+            owner.eval_f("slow disk");
+            owner.eval_e("bad file");
+            owner.eval_ap();
+            owner.Pause();
+            Assert.True(owner.eval_ab());
+            owner.Resume();
+            Assert.True(owner.eval_ac());
+            return Task.FromResult(1);
+        });
+
+        await runner.eval_d(task, task.eval_pb()).WaitAsync(TimeSpan.FromSeconds(5));
+
+        lock (logger.Entries)
+        {
+            Assert.Contains((Microsoft.Extensions.Logging.LogLevel.Warning, "Background task Index: slow disk"), logger.Entries);
+            Assert.Contains((Microsoft.Extensions.Logging.LogLevel.Error, "Background task Index: bad file"), logger.Entries);
+            Assert.DoesNotContain(logger.Entries, e => e.Text == "Background task Index: ");
+            Assert.Equal("Background task Index completed", logger.Entries[^1].Text);
+        }
+    }
+
+    [Fact]
+    public async Task Running_program_runs_the_background_tasks_of_its_task_sources()
+    {
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = VeltaZa.Backend.Application.Startup.ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            var runner = host.Services.GetRequiredService<TaskRunner>();
+            TaskRunner.RunningEntry entry = null;
+            // The task is listed as soon as the manager takes it, and marked started once it runs.
+            for (var i = 0; i < 240 && !(runner.TryGetRunning("VolumeChangeDetect", out entry) && entry.Task.Tracker.StartedAtUtc != null); i++)
+            {
+                await Task.Delay(250);
+            }
+
+            Assert.NotNull(entry);
+            Assert.Equal("磁盘挂载变更检测", entry.Task.Key.GetDisplayName());
+            Assert.NotNull(entry.Task.Tracker.StartedAtUtc);
+            Assert.Null(entry.Task.Tracker.CompletedAtUtc);
+            Assert.True(entry.Task.Tracker.Owner.eval_ac());
+            Assert.False(entry.Completion.IsCompleted);
+        }
+        finally
+        {
+            await host.StopAsync();
+        }
+    }
+}
