@@ -528,6 +528,79 @@ public class BackgroundTaskQueueTests
         Assert.Equal(gh_eval_bel.Error, error.Level);
     }
 
+    private sealed class Slot : VeltaZa.Backend.Utils.IFlushable
+    {
+        public int Value;
+
+        public void Reset() => Value = 0;
+
+        public void Flush()
+        {
+        }
+    }
+
+    private sealed class CountingHandler : Disruptor.IWorkHandler<Slot>, VeltaZa.Backend.Utils.IFlushable, IDisposable
+    {
+        public int Sum;
+        public int Count;
+        public int Flushed;
+        public bool Disposed;
+
+        public void OnEvent(Slot evt)
+        {
+            Interlocked.Add(ref Sum, evt.Value);
+            Interlocked.Increment(ref Count);
+        }
+
+        public void Reset()
+        {
+        }
+
+        public void Flush() => Flushed++;
+
+        public void Dispose() => Disposed = true;
+    }
+
+    [Fact]
+    public async Task Worker_pool_sizes_its_ring_from_the_worker_count_and_its_workers_take_every_event()
+    {
+        Assert.True(VeltaZa.Backend.Utils.DisruptorExtensions.IsPowerOfTwo(16));
+        Assert.False(VeltaZa.Backend.Utils.DisruptorExtensions.IsPowerOfTwo(36));
+        Assert.False(VeltaZa.Backend.Utils.DisruptorExtensions.IsPowerOfTwo(0));
+        Assert.Equal(16, VeltaZa.Backend.Utils.DisruptorExtensions.CreateWorkerPool(() => new Slot(), 3, new CountingHandler()).RingBuffer.BufferSize);
+
+        var handler = new CountingHandler();
+        var disruptor = VeltaZa.Backend.Utils.DisruptorExtensions.CreateWorkerPool(() => new Slot(), 5, handler);
+        Assert.Equal(64, disruptor.RingBuffer.BufferSize);
+        var pool = new VeltaZa.Backend.Utils.DisruptorWorkerPool<Slot>(disruptor, new Disruptor.IWorkHandler<Slot>[] { handler, new CountingHandler() });
+        pool.Start();
+        try
+        {
+            for (var i = 1; i <= 200; i++)
+            {
+                var sequence = i % 2 == 0 ? pool.Next(TimeSpan.FromSeconds(1)) : VeltaZa.Backend.Utils.DisruptorExtensions.NextOrFlush(disruptor, TimeSpan.FromSeconds(1));
+                pool.EventRingBuffer[sequence].Value = i;
+                pool.EventRingBuffer.Publish(sequence);
+            }
+            for (var i = 0; i < 100 && Volatile.Read(ref handler.Count) < 200; i++)
+            {
+                await Task.Delay(50);
+            }
+            Assert.Equal(200, handler.Count);
+            Assert.Equal(200 * 201 / 2, handler.Sum);
+            Assert.Equal(disruptor.RingBuffer.Cursor + 1, VeltaZa.Backend.Utils.DisruptorExtensions.NextWithTimeout(disruptor.RingBuffer, TimeSpan.FromSeconds(1)));
+        }
+        finally
+        {
+            ((Disruptor.Dsl.Disruptor<Slot>)pool).Halt();
+        }
+
+        pool.Flush();
+        pool.Dispose();
+        Assert.Equal(1, handler.Flushed);
+        Assert.True(handler.Disposed);
+    }
+
     private sealed class RecordingLogger : Microsoft.Extensions.Logging.ILogger<TaskRunner>
     {
         public readonly List<(Microsoft.Extensions.Logging.LogLevel Level, string Text)> Entries = new();

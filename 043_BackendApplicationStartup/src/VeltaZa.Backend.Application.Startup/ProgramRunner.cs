@@ -86,7 +86,7 @@ public class ProgramRunner
         {
             ErrorExitCode? errorExitCode = null;
 
-            if (Utils.IsSocketError(e)) // port already used
+            if (global::Priravio.Utils.Utils.IsSocketError(e)) // port already used
             {
                 errorExitCode = new ErrorExitCode("SocketErrorAccessDenied", 10013);
             }
