@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The file system's tables in the session factory: the volumes (tz_Volume), their NTFS databases (tz_NtfsDatabaseInfo)
-/// and the ignore rules (tz_FileSystemIgnore).
+/// the ignore rules (tz_FileSystemIgnore) and the sources (tz_FileSystemSource).
 /// </summary>
 internal class FileSystemDataAccessContributor : gh_eval_bk7
 {
@@ -15,5 +15,6 @@ internal class FileSystemDataAccessContributor : gh_eval_bk7
         mappings.FluentMappings.Add<StorageDeviceMap>();
         mappings.FluentMappings.Add<NtfsDatabaseInfoMap>();
         mappings.FluentMappings.Add<VeltaZa.Backend.FileSystem.Mappings.FileSystemIgnoreMap>();
+        mappings.FluentMappings.Add<FileSystemSourceMap>();
     }
 }

@@ -5,9 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Json.Serialization;
-using Priravio.Ddd.Domain.Entities;
-using Priravio.Ddd.Domain.Entities.Auditing;
-using Priravio.EventBusTds;
 using Priravio.Exceptions;
 
 

@@ -1,0 +1,14 @@
+// Aliases of part 003 (file system) for the sources (indexed folders): obfuscated and renamed names their callers use.
+global using gh_eval_axl = VeltaZa.Backend.FileSystem.FileSystemSource;
+global using gh_eval_a1a = FileSystemSourceState;
+global using gh_eval_a0w = VeltaZa.Backend.FileSystem.SyncState;
+global using IHasCreationTime = VeltaZa.Data.IHasCreationTime;
+global using VolumeKind = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeType;
+global using DocumentConfiguration = Priravio.Ddd.AppService.ContentResolveOptions;
+global using TextLengthFilter = VeltaZa.Backend.SkipTruncateRange;
+global using FileSizeFilter = VeltaZa.Backend.SkipRange;
+global using FaceRecognition = VeltaZa.Backend.Startup.Options.FaceRecognitionOptions;
+global using FileSemantic = VeltaZa.Backend.Startup.Options.FileSemanticOptions;
+global using FaceModelType = Priravio.Ddd.AppService.ImageClassificationType;
+global using ImageClassificationType = Priravio.Ddd.AppService.ImageClassificationType;
+global using ImageClassificationTypeJsonConverter = Priravio.Ddd.AppService.ImageClassificationTypeJsonConverter;
