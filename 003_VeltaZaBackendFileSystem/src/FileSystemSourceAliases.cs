@@ -12,3 +12,4 @@ global using FileSemantic = VeltaZa.Backend.Startup.Options.FileSemanticOptions;
 global using FaceModelType = Priravio.Ddd.AppService.ImageClassificationType;
 global using ImageClassificationType = Priravio.Ddd.AppService.ImageClassificationType;
 global using ImageClassificationTypeJsonConverter = Priravio.Ddd.AppService.ImageClassificationTypeJsonConverter;
+global using gh_eval_a1c = VeltaZa.Backend.FileSystem.Contracts.IFileSystemSourceRegistry;

@@ -117,4 +117,40 @@ public class FileSystemSourceTests : IClassFixture<BootedProfile>
         Assert.NotEqual(state, changed);
         Assert.Equal(changed, changed.Clone());
     }
+
+    [Fact]
+    public async Task The_registry_loads_the_sources_and_finds_them_by_folder_and_id_leaving_out_those_being_removed()
+    {
+        var factory = SessionFactory();
+        var prefix = "/tmp/fs2-registry-" + Guid.NewGuid().ToString("N");
+        var kept = NewSource(prefix + "/docs", SyncState.Completed);
+        var removing = NewSource(prefix + "/old", SyncState.Removing);
+        using (var session = factory.OpenSession())
+        {
+            await session.SaveAsync(kept);
+            await session.SaveAsync(removing);
+            await session.FlushAsync();
+        }
+
+        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, Microsoft.Extensions.Logging.Abstractions.NullLogger<FileSystemSourceRegistry>.Instance);
+        Assert.Empty(registry.eval_h());
+        await registry.LoadAsync();
+
+        Assert.Contains(registry.eval_h(), x => x.Id == kept.Id);
+        Assert.DoesNotContain(registry.eval_h(), x => x.Id == removing.Id);
+        Assert.Contains(registry.eval_ap().AllSources, x => x.Id == removing.Id);
+        Assert.Equal(kept.Id, registry.eval_c(prefix + "/docs/", false).Id);
+        Assert.Null(registry.eval_c(prefix + "/old", false));
+        Assert.Equal(removing.Id, registry.eval_c(prefix + "/old", true).Id);
+        Assert.Null(registry.eval_c(prefix + "/docs/sub", false));
+        Assert.Equal(kept.Id, registry.eval_d(kept.Id).Id);
+        Assert.Null(registry.eval_d(removing.Id));
+    }
+
+    private static FileSystemSource NewSource(string directory, SyncState status)
+    {
+        var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "/", Directory = directory, Status = status };
+        source.SetCreationTime(DateTime.UtcNow);
+        return source;
+    }
 }

@@ -5,7 +5,7 @@ using Priravio.Modularity;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The file system's services: its tables (the data access contributor), the ignore rules, the volumes (the OS volume store, the volume service and its change detection task).
+/// The file system's services: its tables (the data access contributor), the ignore rules, the volumes (the OS volume store, the volume service and its change detection task), the sources (the source registry and its load task).
 /// </summary>
 internal class FileSystemServicesModule : PriravioModule
 {
@@ -19,6 +19,9 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<FileSystemDispatcher>().LifestyleSingleton(),
             Component.For<gh_eval_a1m>().LifestyleSingleton(),
             Component.For<gh_eval_a1j>().Forward<gh_eval_a1g>().Forward<gh_eval_bgp>().Forward<gh_eval_ob>()
+                .DependsOn(Dependency.OnComponent(typeof(gh_eval_bhw), typeof(FileSystemDispatcher)))
+                .LifestyleSingleton(),
+            Component.For<FileSystemSourceRegistry>().Forward<gh_eval_a1c>().Forward<gh_eval_ob>()
                 .DependsOn(Dependency.OnComponent(typeof(gh_eval_bhw), typeof(FileSystemDispatcher)))
                 .LifestyleSingleton());
     }

@@ -1,0 +1,16 @@
+namespace VeltaZa.Backend.FileSystem.Contracts;
+
+/// <summary>
+/// The sources (indexed folders) the file system knows: all sources being indexed, a source by its folder, a source by its id.
+/// </summary>
+internal interface IFileSystemSourceRegistry
+{
+    /// <summary>The sources that are not being removed.</summary>
+    gh_eval_axl[] eval_h();
+
+    /// <summary>The source of a folder; with <paramref name="includeRemoving"/> also a source being removed; null when none.</summary>
+    gh_eval_axl eval_c(string directory, bool includeRemoving);
+
+    /// <summary>The source of an id that is not being removed; null when none.</summary>
+    gh_eval_axl eval_d(string id);
+}
