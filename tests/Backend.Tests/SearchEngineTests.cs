@@ -265,4 +265,103 @@ public class SearchEngineTests
         Assert.True(before.TryGetValue("report", out _));
         Assert.False(cache._cache.TryGetValue("report", out _));
     }
+    private static List<string> Analyze(Lucene.Net.Analysis.Analyzer analyzer, string text)
+    {
+        var terms = new List<string>();
+        using var stream = analyzer.GetTokenStream("content", new StringReader(text));
+        var term = stream.AddAttribute<Lucene.Net.Analysis.TokenAttributes.ICharTermAttribute>();
+        stream.Reset();
+        while (stream.IncrementToken())
+            terms.Add(term.ToString());
+        stream.End();
+        return terms;
+    }
+
+    [Fact]
+    public void Chinese_text_is_segmented_into_words_by_the_dictionary_analyzer()
+    {
+        using var analyzer = new DictionaryAnalyzer(new WordSegmenter());
+
+        var terms = Analyze(analyzer, "我们在北京大学学习 Lucene Search");
+
+        Assert.Contains("北京大学", terms);
+        Assert.Contains("学习", terms);
+        Assert.Contains("lucene", terms); // lower-cased
+        Assert.DoesNotContain(terms, t => string.IsNullOrWhiteSpace(t));
+        Assert.Equal(terms, Analyze(analyzer, "我们在北京大学学习 Lucene Search")); // the analyzer's tokenizer is reused
+    }
+
+    [Fact]
+    public void Tokenizer_skips_separators_and_reports_the_words_offsets()
+    {
+        using var analyzer = new DictionaryAnalyzer(new WordSegmenter());
+        using var stream = analyzer.GetTokenStream("content", new StringReader("文档/报告|数据"));
+        var term = stream.AddAttribute<Lucene.Net.Analysis.TokenAttributes.ICharTermAttribute>();
+        var offset = stream.AddAttribute<Lucene.Net.Analysis.TokenAttributes.IOffsetAttribute>();
+        var found = new List<(string, int, int)>();
+        stream.Reset();
+        while (stream.IncrementToken())
+            found.Add((term.ToString(), offset.StartOffset, offset.EndOffset));
+        stream.End();
+
+        Assert.Equal(new[] { ("文档", 0, 2), ("报告", 3, 5), ("数据", 6, 8) }, found);
+    }
+
+    [Fact]
+    public async Task Search_engine_gives_the_query_compiler_its_synonyms()
+    {
+        var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data/Resource/PanGu/Dictionaries");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "Synonym.txt"), "电脑,计算机\ninvoice,bill\n");
+        try
+        {
+            var synonyms = new gh_eval_o0();
+            var engine = new SearchEngineCore(synonyms);
+            await synonyms.eval_bn(null!);
+            await engine.eval_bn(null!);
+
+            using var query = await new QueryCompiler(engine).CompileAsync("电脑");
+
+            Assert.Equal(new[] { "电脑", "计算机" }, engine.GetSynonyms("计算机"));
+            Assert.Null(engine.GetSynonyms("报告"));
+            Assert.True(query.Matcher.IsMatch("一台计算机"));
+            Assert.True(query.Matcher.IsMatch("新电脑"));
+            Assert.False(query.Matcher.IsMatch("手机"));
+        }
+        finally
+        {
+            File.Delete(Path.Combine(folder, "Synonym.txt"));
+        }
+    }
+
+    [Fact]
+    public void Chinese_index_written_with_the_dictionary_analyzer_is_searched_by_word()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            var analyzer = new DictionaryAnalyzer(new WordSegmenter());
+            using (var host = new IndexWriterHost(new FileSystemIndexDirectory(folder)))
+            {
+                host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, analyzer));
+                host.Writer.AddDocument(FileDocument("/docs/a.txt", "北京大学的年度预算报告"));
+                host.Writer.AddDocument(FileDocument("/docs/b.txt", "上海的天气很好"));
+                host.Writer.Commit();
+
+                using var reader = host.OpenNewReader();
+                var searcher = new IndexSearcher(reader);
+                var parser = new Lucene.Net.QueryParsers.Classic.QueryParser(LuceneVersion.LUCENE_48, "content", analyzer);
+                string[] Find(string text) => searcher.Search(parser.Parse(text), 10).ScoreDocs.Select(h => searcher.Doc(h.Doc).Get("path")).ToArray();
+
+                Assert.Equal(new[] { "/docs/a.txt" }, Find("报告"));
+                Assert.Equal(new[] { "/docs/a.txt" }, Find("北京大学 深圳"));
+                Assert.Equal(new[] { "/docs/b.txt" }, Find("天气"));
+                Assert.Empty(Find("深圳"));
+            }
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
 }

@@ -80,16 +80,12 @@ internal class StartupServiceRegistration
 #if PENDING_PARTS
             a<gh_eval_mo>().LifestyleSingleton(),
 #endif
-#if PENDING_PARTS
             a<gh_eval_fx>().LifestyleSingleton(),
-#endif
 #if PENDING_PARTS
             a<gh_eval_pk>().LifestyleSingleton(),
 #endif
             a<gh_eval_o0>().Forward<gh_eval_bgr>().LifestyleSingleton(),
-#if PENDING_PARTS
             a<gh_eval_ku>().Forward<gh_eval_km>().Forward<gh_eval_bgr>().LifestyleSingleton(),
-#endif
             a<gh_eval_g5>().Forward<gh_eval_bgp>().LifestyleSingleton(),
 #if PENDING_PARTS
             a<gh_eval_gy>().Forward<gh_eval_bgr>().LifestyleSingleton(),

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+/*
+* 模塊名：文本分詞器（取詞）
+* 說明：SegmentTokenizer 從當前文本取下一個詞；文本在第一次取詞時整段交給分詞器切分，
+* 之後按序輸出，分隔符不作為詞輸出。切完時返回 SegmentWord.Empty。
+* */
+internal sealed partial class SegmentTokenizer {
+	private List<SegmentWord>? words; //當前文本的分詞結果
+
+	private gh_eval_h8 a(in string? text, in int offset) {
+		if (text == null) return gh_eval_h8.Empty;
+
+		if (startPosition == 0 || words == null) {
+			words = segmenter.Split(text, offset);
+		}
+
+		while (startPosition < words.Count) {
+			gh_eval_h8 word = words[startPosition++];
+			if (word.c!.Length == 1 && IsSeparator(word.c[0])) continue;
+			return word;
+		}
+		return gh_eval_h8.Empty;
+	}
+}

@@ -1,0 +1,22 @@
+/*
+* 模塊名：分詞結果
+* 說明：分詞器切出的一個詞，及其在文本中的開始、結束位置 (gh_eval_h8)。
+* c 為空時表示文本已切完。
+* */
+internal sealed class SegmentWord {
+	public static readonly SegmentWord Empty = new SegmentWord(null, 0, 0);
+
+	public readonly string? c; //詞
+	public readonly int eval_a; //開始位置
+	public readonly int eval_b; //結束位置
+
+	public SegmentWord(string? word, int start, int end) {
+		c = word;
+		eval_a = start;
+		eval_b = end;
+	}
+
+	public override string ToString() {
+		return c + "(" + eval_a + "," + eval_b + ")";
+	}
+}
