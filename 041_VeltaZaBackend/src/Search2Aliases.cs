@@ -2,3 +2,4 @@
 global using gh_eval_h8 = SegmentWord;
 global using gh_eval_afl = WordSegmenter;
 global using gh_eval_ku = SearchEngineCore;
+global using gh_eval_pk = VeltaZa.Backend.asset.lucene_n.LexicalSearchService;

@@ -364,4 +364,80 @@ public class SearchEngineTests
             folder.Delete(true);
         }
     }
+    [Fact]
+    public async Task Lexical_search_service_finds_files_of_a_small_index_by_chinese_and_english_words()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            var engine = new SearchEngineCore(new gh_eval_o0());
+            using var host = new IndexWriterHost(new FileSystemIndexDirectory(folder));
+            host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
+            foreach (var (id, path, content) in new[]
+            {
+                ("1", "/docs/预算报告.txt", "北京大学的年度预算"),
+                ("2", "/docs/weather.txt", "上海的天气很好 weather report"),
+                ("3", "/docs/notes.txt", "meeting notes"),
+            })
+            {
+                host.Writer.AddDocument(new Document
+                {
+                    new StringField("Id", id, Field.Store.YES),
+                    new TextField("Name", Path.GetFileName(path), Field.Store.NO),
+                    new TextField("Path", path, Field.Store.YES),
+                    new TextField("Content", content, Field.Store.NO),
+                });
+            }
+            host.Writer.Commit();
+            var service = new VeltaZa.Backend.asset.lucene_n.LexicalSearchService(new VeltaZa.Backend.asset.lucene_n.LocalSearchService(host, engine));
+
+            var response = await service.Search(new VeltaZa.Backend.asset.lucene_n.LexicalSearchRequest(["报告", "北京大学", "report", "meeting AND weather", "深圳"]));
+
+            string[] Paths(int i) => response.Domains[i].Domain.Hits.Select(h => h.Path!).OrderBy(p => p).ToArray();
+            Assert.Null(response.Error);
+            Assert.Equal("报告", response.Domains[0].Query.Query);
+            Assert.Equal(new[] { "/docs/预算报告.txt" }, Paths(0)); // the file name, segmented
+            Assert.Equal(new[] { "/docs/预算报告.txt" }, Paths(1));
+            Assert.Equal(new[] { "/docs/weather.txt" }, Paths(2));
+            Assert.Empty(Paths(3));
+            Assert.Equal(0, response.Domains[4].Domain.TotalHits);
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
+
+    [Fact]
+    public void Local_search_pages_its_hits_with_a_cursor_and_reads_a_broken_query_as_words()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            var engine = new SearchEngineCore(new gh_eval_o0());
+            using var host = new IndexWriterHost(new FileSystemIndexDirectory(folder));
+            host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
+            for (var i = 0; i < 3; i++)
+                host.Writer.AddDocument(new Document { new StringField("Id", $"{i}", Field.Store.YES), new TextField("Content", "北京大学的报告 (draft", Field.Store.NO) });
+            host.Writer.Commit();
+            var local = new VeltaZa.Backend.asset.lucene_n.LocalSearchService(host, engine);
+            var context = new VeltaZa.Backend.asset.lucene_n.SearchRequestContext(2);
+
+            var first = local.SearchDomain("北京大学", context, null);
+            var second = local.SearchDomain("北京大学", context, first.Next);
+            var broken = local.SearchDomain("(draft", context, null);
+
+            Assert.Equal(3, first.TotalHits);
+            Assert.Equal(2, first.Hits.Count);
+            Assert.NotNull(first.Next);
+            Assert.Single(second.Hits);
+            Assert.Null(second.Next);
+            Assert.Equal(3, first.Hits.Concat(second.Hits).Select(h => h.Id).Distinct().Count());
+            Assert.Equal(3, broken.TotalHits);
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
 }

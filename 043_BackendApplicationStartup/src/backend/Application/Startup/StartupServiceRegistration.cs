@@ -81,9 +81,8 @@ internal class StartupServiceRegistration
             a<gh_eval_mo>().LifestyleSingleton(),
 #endif
             a<gh_eval_fx>().LifestyleSingleton(),
-#if PENDING_PARTS
             a<gh_eval_pk>().LifestyleSingleton(),
-#endif
+            a<VeltaZa.Backend.asset.lucene_n.LocalSearchService>().LifestyleSingleton(),
             a<gh_eval_o0>().Forward<gh_eval_bgr>().LifestyleSingleton(),
             a<gh_eval_ku>().Forward<gh_eval_km>().Forward<gh_eval_bgr>().LifestyleSingleton(),
             a<gh_eval_g5>().Forward<gh_eval_bgp>().LifestyleSingleton(),
