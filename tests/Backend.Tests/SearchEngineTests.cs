@@ -440,4 +440,21 @@ public class SearchEngineTests
             folder.Delete(true);
         }
     }
+    [Fact]
+    public async Task Program_registrations_give_the_query_compiler_the_search_engine()
+    {
+        var services = new Microsoft.Extensions.DependencyInjection.ServiceCollection();
+        var container = new Castle.Windsor.WindsorContainer();
+        Microsoft.Extensions.DependencyInjection.ServiceCollectionServiceExtensions.AddSingleton<Castle.Windsor.IWindsorContainer>(services, container);
+        var environment = new Microsoft.Extensions.Hosting.Internal.HostingEnvironment { ContentRootPath = AppContext.BaseDirectory, EnvironmentName = "Production" };
+
+        VeltaZa.Backend.Application.Startup.StartupServiceRegistration.Registrar(services, new Microsoft.Extensions.Configuration.ConfigurationBuilder().Build(), environment);
+        var compiler = container.Resolve<QueryCompiler>();
+        using var query = await compiler.CompileAsync("report AND NOT draft");
+
+        Assert.Same(container.Resolve<SearchEngineCore>(), container.Resolve<QueryCompileOptions>());
+        Assert.Contains(typeof(gh_eval_bgr), container.Kernel.GetHandler(typeof(SearchEngineCore)).ComponentModel.Services); // started with the startup services
+        Assert.True(query.Matcher.IsMatch("the report"));
+        Assert.False(query.Matcher.IsMatch("the draft report"));
+    }
 }
