@@ -265,4 +265,196 @@ public class SearchEngineTests
         Assert.True(before.TryGetValue("report", out _));
         Assert.False(cache._cache.TryGetValue("report", out _));
     }
+    private static List<string> Analyze(Lucene.Net.Analysis.Analyzer analyzer, string text)
+    {
+        var terms = new List<string>();
+        using var stream = analyzer.GetTokenStream("content", new StringReader(text));
+        var term = stream.AddAttribute<Lucene.Net.Analysis.TokenAttributes.ICharTermAttribute>();
+        stream.Reset();
+        while (stream.IncrementToken())
+            terms.Add(term.ToString());
+        stream.End();
+        return terms;
+    }
+
+    [Fact]
+    public void Chinese_text_is_segmented_into_words_by_the_dictionary_analyzer()
+    {
+        using var analyzer = new DictionaryAnalyzer(new WordSegmenter());
+
+        var terms = Analyze(analyzer, "我们在北京大学学习 Lucene Search");
+
+        Assert.Contains("北京大学", terms);
+        Assert.Contains("学习", terms);
+        Assert.Contains("lucene", terms); // lower-cased
+        Assert.DoesNotContain(terms, t => string.IsNullOrWhiteSpace(t));
+        Assert.Equal(terms, Analyze(analyzer, "我们在北京大学学习 Lucene Search")); // the analyzer's tokenizer is reused
+    }
+
+    [Fact]
+    public void Tokenizer_skips_separators_and_reports_the_words_offsets()
+    {
+        using var analyzer = new DictionaryAnalyzer(new WordSegmenter());
+        using var stream = analyzer.GetTokenStream("content", new StringReader("文档/报告|数据"));
+        var term = stream.AddAttribute<Lucene.Net.Analysis.TokenAttributes.ICharTermAttribute>();
+        var offset = stream.AddAttribute<Lucene.Net.Analysis.TokenAttributes.IOffsetAttribute>();
+        var found = new List<(string, int, int)>();
+        stream.Reset();
+        while (stream.IncrementToken())
+            found.Add((term.ToString(), offset.StartOffset, offset.EndOffset));
+        stream.End();
+
+        Assert.Equal(new[] { ("文档", 0, 2), ("报告", 3, 5), ("数据", 6, 8) }, found);
+    }
+
+    [Fact]
+    public async Task Search_engine_gives_the_query_compiler_its_synonyms()
+    {
+        var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data/Resource/PanGu/Dictionaries");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "Synonym.txt"), "电脑,计算机\ninvoice,bill\n");
+        try
+        {
+            var synonyms = new gh_eval_o0();
+            var engine = new SearchEngineCore(synonyms);
+            await synonyms.eval_bn(null!);
+            await engine.eval_bn(null!);
+
+            using var query = await new QueryCompiler(engine).CompileAsync("电脑");
+
+            Assert.Equal(new[] { "电脑", "计算机" }, engine.GetSynonyms("计算机"));
+            Assert.Null(engine.GetSynonyms("报告"));
+            Assert.True(query.Matcher.IsMatch("一台计算机"));
+            Assert.True(query.Matcher.IsMatch("新电脑"));
+            Assert.False(query.Matcher.IsMatch("手机"));
+        }
+        finally
+        {
+            File.Delete(Path.Combine(folder, "Synonym.txt"));
+        }
+    }
+
+    [Fact]
+    public void Chinese_index_written_with_the_dictionary_analyzer_is_searched_by_word()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            var analyzer = new DictionaryAnalyzer(new WordSegmenter());
+            using (var host = new IndexWriterHost(new FileSystemIndexDirectory(folder)))
+            {
+                host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, analyzer));
+                host.Writer.AddDocument(FileDocument("/docs/a.txt", "北京大学的年度预算报告"));
+                host.Writer.AddDocument(FileDocument("/docs/b.txt", "上海的天气很好"));
+                host.Writer.Commit();
+
+                using var reader = host.OpenNewReader();
+                var searcher = new IndexSearcher(reader);
+                var parser = new Lucene.Net.QueryParsers.Classic.QueryParser(LuceneVersion.LUCENE_48, "content", analyzer);
+                string[] Find(string text) => searcher.Search(parser.Parse(text), 10).ScoreDocs.Select(h => searcher.Doc(h.Doc).Get("path")).ToArray();
+
+                Assert.Equal(new[] { "/docs/a.txt" }, Find("报告"));
+                Assert.Equal(new[] { "/docs/a.txt" }, Find("北京大学 深圳"));
+                Assert.Equal(new[] { "/docs/b.txt" }, Find("天气"));
+                Assert.Empty(Find("深圳"));
+            }
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
+    [Fact]
+    public async Task Lexical_search_service_finds_files_of_a_small_index_by_chinese_and_english_words()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            var engine = new SearchEngineCore(new gh_eval_o0());
+            using var host = new IndexWriterHost(new FileSystemIndexDirectory(folder));
+            host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
+            foreach (var (id, path, content) in new[]
+            {
+                ("1", "/docs/预算报告.txt", "北京大学的年度预算"),
+                ("2", "/docs/weather.txt", "上海的天气很好 weather report"),
+                ("3", "/docs/notes.txt", "meeting notes"),
+            })
+            {
+                host.Writer.AddDocument(new Document
+                {
+                    new StringField("Id", id, Field.Store.YES),
+                    new TextField("Name", Path.GetFileName(path), Field.Store.NO),
+                    new TextField("Path", path, Field.Store.YES),
+                    new TextField("Content", content, Field.Store.NO),
+                });
+            }
+            host.Writer.Commit();
+            var service = new VeltaZa.Backend.asset.lucene_n.LexicalSearchService(new VeltaZa.Backend.asset.lucene_n.LocalSearchService(host, engine));
+
+            var response = await service.Search(new VeltaZa.Backend.asset.lucene_n.LexicalSearchRequest(["报告", "北京大学", "report", "meeting AND weather", "深圳"]));
+
+            string[] Paths(int i) => response.Domains[i].Domain.Hits.Select(h => h.Path!).OrderBy(p => p).ToArray();
+            Assert.Null(response.Error);
+            Assert.Equal("报告", response.Domains[0].Query.Query);
+            Assert.Equal(new[] { "/docs/预算报告.txt" }, Paths(0)); // the file name, segmented
+            Assert.Equal(new[] { "/docs/预算报告.txt" }, Paths(1));
+            Assert.Equal(new[] { "/docs/weather.txt" }, Paths(2));
+            Assert.Empty(Paths(3));
+            Assert.Equal(0, response.Domains[4].Domain.TotalHits);
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
+
+    [Fact]
+    public void Local_search_pages_its_hits_with_a_cursor_and_reads_a_broken_query_as_words()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            var engine = new SearchEngineCore(new gh_eval_o0());
+            using var host = new IndexWriterHost(new FileSystemIndexDirectory(folder));
+            host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
+            for (var i = 0; i < 3; i++)
+                host.Writer.AddDocument(new Document { new StringField("Id", $"{i}", Field.Store.YES), new TextField("Content", "北京大学的报告 (draft", Field.Store.NO) });
+            host.Writer.Commit();
+            var local = new VeltaZa.Backend.asset.lucene_n.LocalSearchService(host, engine);
+            var context = new VeltaZa.Backend.asset.lucene_n.SearchRequestContext(2);
+
+            var first = local.SearchDomain("北京大学", context, null);
+            var second = local.SearchDomain("北京大学", context, first.Next);
+            var broken = local.SearchDomain("(draft", context, null);
+
+            Assert.Equal(3, first.TotalHits);
+            Assert.Equal(2, first.Hits.Count);
+            Assert.NotNull(first.Next);
+            Assert.Single(second.Hits);
+            Assert.Null(second.Next);
+            Assert.Equal(3, first.Hits.Concat(second.Hits).Select(h => h.Id).Distinct().Count());
+            Assert.Equal(3, broken.TotalHits);
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
+    [Fact]
+    public async Task Program_registrations_give_the_query_compiler_the_search_engine()
+    {
+        var services = new Microsoft.Extensions.DependencyInjection.ServiceCollection();
+        var container = new Castle.Windsor.WindsorContainer();
+        Microsoft.Extensions.DependencyInjection.ServiceCollectionServiceExtensions.AddSingleton<Castle.Windsor.IWindsorContainer>(services, container);
+        var environment = new Microsoft.Extensions.Hosting.Internal.HostingEnvironment { ContentRootPath = AppContext.BaseDirectory, EnvironmentName = "Production" };
+
+        VeltaZa.Backend.Application.Startup.StartupServiceRegistration.Registrar(services, new Microsoft.Extensions.Configuration.ConfigurationBuilder().Build(), environment);
+        var compiler = container.Resolve<QueryCompiler>();
+        using var query = await compiler.CompileAsync("report AND NOT draft");
+
+        Assert.Same(container.Resolve<SearchEngineCore>(), container.Resolve<QueryCompileOptions>());
+        Assert.Contains(typeof(gh_eval_bgr), container.Kernel.GetHandler(typeof(SearchEngineCore)).ComponentModel.Services); // started with the startup services
+        Assert.True(query.Matcher.IsMatch("the report"));
+        Assert.False(query.Matcher.IsMatch("the draft report"));
+    }
 }
