@@ -1,6 +1,7 @@
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging.Abstractions;
 using VeltaZa.Backend.FileSystem;
 using Xunit;
@@ -98,5 +99,89 @@ public class FileContentTests
         await File.WriteAllTextAsync(path, "unicode text", System.Text.Encoding.Unicode);
 
         Assert.Equal("unicode text", await DefaultFileContentProvider.ExtractAsync(path));
+    }
+}
+
+/// <summary>
+/// File preview and download (003 FilePreviewController, api/FilePreview/*): only inside the allowed paths.
+/// </summary>
+public class FilePreviewTests
+{
+    private static FileSystemSettingService Settings(params string[] allowed)
+    {
+        var values = allowed.Select((p, i) => new KeyValuePair<string, string?>($"FileSystem:AllowedPaths:{i}", p));
+        return new FileSystemSettingService(new Microsoft.Extensions.Configuration.ConfigurationBuilder().AddInMemoryCollection(values).Build());
+    }
+
+    private static FilePreviewController Controller(FileSystemSettingService settings)
+    {
+        var services = new Microsoft.Extensions.DependencyInjection.ServiceCollection();
+        Microsoft.Extensions.DependencyInjection.LoggingServiceCollectionExtensions.AddLogging(services);
+        var provider = Microsoft.Extensions.DependencyInjection.ServiceCollectionContainerBuilderExtensions.BuildServiceProvider(services);
+        var cache = new VeltaZa.Backend.FileSystem.Checksum.FileChecksumCacheManager();
+        return new FilePreviewController(provider, null, new DefaultFileContentProvider(NullLogger<DefaultFileContentProvider>.Instance),
+            settings, cache, new VeltaZa.Backend.FileSystem.Checksum.FileChecksumService(cache));
+    }
+
+    private static string Folder()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "preview-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    [Fact]
+    public void FileByPath_sends_a_file_inside_the_allowed_paths()
+    {
+        var dir = Folder();
+        var path = Path.Combine(dir, "a.txt");
+        File.WriteAllText(path, "x");
+
+        var result = Assert.IsType<Microsoft.AspNetCore.Mvc.PhysicalFileResult>(Controller(Settings(dir)).FileByPath(path, null));
+
+        Assert.Equal(path, result.FileName);
+        Assert.Equal("text/plain", result.ContentType);
+        Assert.Equal("a.txt", result.FileDownloadName);
+    }
+
+    [Fact]
+    public void FileByPath_and_FileStreamByPath_refuse_a_path_outside_the_allowed_paths()
+    {
+        var controller = Controller(Settings(Folder()));
+
+        Assert.Equal("非法路径", Assert.IsType<Microsoft.AspNetCore.Mvc.ContentResult>(controller.FileByPath("/etc/passwd", null)).Content);
+        Assert.Equal("非法路径", Assert.IsType<Microsoft.AspNetCore.Mvc.ContentResult>(controller.FileStreamByPath("/etc/passwd")).Content);
+    }
+
+    [Fact]
+    public void Allowed_paths_are_whole_folders_and_parent_steps_do_not_leave_them()
+    {
+        var dir = Folder();
+        var settings = Settings(dir);
+
+        Assert.True(settings.IsValidPath);
+        Assert.True(settings.IsValidPathValue(Path.Combine(dir, "sub", "b.docx")));
+        Assert.False(settings.IsValidPathValue(dir + "-other/b.docx"));
+        Assert.False(settings.IsValidPathValue(Path.Combine(dir, "..", "b.docx")));
+        Assert.False(settings.IsValidPathValue(""));
+    }
+
+    [Fact]
+    public void Content_type_comes_from_the_extension()
+    {
+        Assert.Equal("application/pdf", FilePreviewController.GetFileContentType("a.pdf"));
+        Assert.Equal("application/vnd.openxmlformats-officedocument.wordprocessingml.document", FilePreviewController.GetFileContentType("a.docx"));
+    }
+
+    [Fact]
+    public async Task File_summary_gives_the_sha256_of_the_file()
+    {
+        var path = Path.Combine(Folder(), "a.txt");
+        File.WriteAllText(path, "abc");
+        var service = new VeltaZa.Backend.FileSystem.Checksum.FileChecksumService(new VeltaZa.Backend.FileSystem.Checksum.FileChecksumCacheManager());
+
+        var hash = await new GetFileSummaryInfoOperation(service, new VeltaZa.Backend.FileSystem.Contracts.Dtos.FileChecksumRequest(path)).GetDesiredHashAsync();
+
+        Assert.Equal("ba7816bf8f01cfea414140de5dae2223b00361a396177a9cb410ff61f20015ad", hash);
     }
 }

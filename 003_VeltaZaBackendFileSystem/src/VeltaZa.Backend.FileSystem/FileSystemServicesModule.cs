@@ -5,7 +5,8 @@ using Priravio.Modularity;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The file system's services: its tables (the data access contributor), the ignore rules, the volumes (the OS volume store, the volume service and its change detection task).
+/// The file system's services: its tables (the data access contributor), the ignore rules, the volumes (the OS volume store, the volume service and its change detection task),
+/// the file content provider and the file preview's path settings and checksums.
 /// </summary>
 internal class FileSystemServicesModule : PriravioModule
 {
@@ -18,6 +19,11 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<VeltaZa.Backend.FileSystem.Services.IFileSystemIgnoreRepository>().ImplementedBy<VeltaZa.Backend.FileSystem.Services.FileSystemIgnoreRepository>().LifestyleSingleton(),
             Component.For<FileSystemDispatcher>().LifestyleSingleton(),
             Component.For<gh_eval_a1m>().LifestyleSingleton(),
+            Component.For<DefaultFileContentProvider>().LifestyleSingleton(),
+            Component.For<FileSystemSettingService>().LifestyleSingleton(),
+            Component.For<VeltaZa.Backend.FileSystem.Providers.FileSystemProvider>().LifestyleSingleton(),
+            Component.For<VeltaZa.Backend.FileSystem.Checksum.FileChecksumCacheManager>().LifestyleSingleton(),
+            Component.For<VeltaZa.Backend.FileSystem.Checksum.FileChecksumService>().LifestyleSingleton(),
             Component.For<gh_eval_a1j>().Forward<gh_eval_a1g>().Forward<gh_eval_bgp>().Forward<gh_eval_ob>()
                 .DependsOn(Dependency.OnComponent(typeof(gh_eval_bhw), typeof(FileSystemDispatcher)))
                 .LifestyleSingleton());

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
 using MimeKit;
 using NHibernate;
-using Priravio.Ddd.AppService;
 using VeltaZa.Backend.FileSystem.Checksum;
 using VeltaZa.Backend.FileSystem.Contracts.Dtos;
 using VeltaZa.Backend.FileSystem.Providers;
@@ -14,7 +13,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 [ApiController]
 [Route("api/FilePreview/[action]")]
-class FilePreviewController : AppServiceBase {
+class FilePreviewController : AppControllerBase {
     private readonly ISession session;
     private readonly FileSystemService fileSystemService;
     private readonly FileSystemSettingService fileSystemSettingService;

@@ -1,0 +1,8 @@
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// 异步操作基类
+/// </summary>
+internal abstract class AsyncOperation
+{
+}
