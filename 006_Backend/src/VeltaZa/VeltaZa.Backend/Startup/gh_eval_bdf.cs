@@ -99,6 +99,8 @@ internal static class gh_eval_bdf
             }
 
             await MigrateAsync(factory, logger);
+            // The setup and the migrations create the vector extension: connections opened from now on read the types anew.
+            ClearConnectionPools();
             return factory;
         }
         catch (Exception)

@@ -1,0 +1,10 @@
+namespace VeltaZa.AI.Semantic;
+
+/// <summary>
+/// Base of the semantic app services: an app service (published at <c>api/app/&lt;service&gt;/&lt;action&gt;</c>) with the
+/// program's object mapper.
+/// </summary>
+internal abstract class VeltaZaAppService(IServiceProvider serviceProvider) : gh_eval_blg(serviceProvider)
+{
+    protected IObjectMapper ObjectMapper => h;
+}
