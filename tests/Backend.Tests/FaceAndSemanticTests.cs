@@ -316,8 +316,6 @@ public class FaceRecognitionAppServiceTests(BootedProfile profile) : IClassFixtu
 
         using (var session = factory.OpenSession())
         {
-            // The boot created the vector extension after the process's data source of this database had read its types.
-            await Priravio.Data.PostgreSql.pgsql_impl.VectorDbConnection.GetInnerConnection((Priravio.Data.PostgreSql.pgsql_impl.VectorDbConnection)session.Connection).ReloadTypesAsync();
             var span = await session.GetAsync<VeltaZa.Backend.TextSpanEmbedding>("file-9_sp_1");
             Assert.Equal(("/docs/readme.txt", 1, "file-9", "source-1", "search files", ".txt"),
                 (span.Path, span.Sequence, span.KnowledgeId, span.SourceId, span.Text, span.FileSystemExtension));
