@@ -19,6 +19,8 @@ using VeltaZa.Backend.Indexing.Core;
 using VeltaZa.Backend.Search.Contracts;
 using VeltaZa.Backend.Search.Highlight;
 using VeltaZa.Backend.Search.Query;
+using Priravio.ErrorHandling;
+using VeltaZa.Backend.AI;
 using Xunit;
 
 namespace Backend.Tests;
@@ -32,7 +34,7 @@ public class SemanticTests
     private static float[] Embed(TextEmbeddingGenerator generator, string text) => generator.GenerateAsync([text]).Result[0];
 
     private static TextEmbeddingGenerator Generator() =>
-        new(FaceAndSemanticTests.WriteTextModel(Directory.CreateTempSubdirectory("semantic-tests").FullName));
+        new(new SemanticModelFiles(FaceAndSemanticTests.WriteTextModel(Directory.CreateTempSubdirectory("semantic-tests").FullName).Directory), new SemanticModelCache());
 
     [Fact]
     public void A_query_text_is_cut_into_words_and_quoted_phrases_each_once()
@@ -135,6 +137,25 @@ public class SemanticTests
         Assert.Equal(Embed(generator, "search files"), spans[1].Vector);
         Assert.All(spans, s => Assert.Equal(("f1", "s1", "/docs/notes.txt", ".txt"), (s.KnowledgeId, s.SourceId, s.Path, s.FileSystemExtension)));
     }
+
+    [Fact]
+    public void Incomplete_model_files_are_restored_from_the_archive_beside_them_or_refused_without_one()
+    {
+        var root = Directory.CreateTempSubdirectory("semantic-model").FullName;
+        var source = FaceAndSemanticTests.WriteTextModel(Directory.CreateDirectory(Path.Combine(root, "source")).FullName);
+        var files = new SemanticModelFiles(Path.Combine(root, "v1"));
+        Assert.False(files.IsComplete());
+        Assert.Equal("SemanticModelNotFound", Assert.Throws<BusinessException>(() => files.Restore(null)).Code);
+
+        System.IO.Compression.ZipFile.CreateFromDirectory(source.Directory, files.ArchivePath);
+        var progress = new List<double>();
+        files.Restore(progress.Add);
+        Assert.True(files.IsComplete());
+        Assert.Equal(new[] { 0.5, 1.0 }, progress);
+
+        // The device test's trial run: one text through the restored model.
+        new PredicationTester(files, new SemanticModelCache()).Predicate(new CpuExecutionDeviceInfo(new CpuInfo(1)), 1);
+    }
 }
 
 [Collection(nameof(ProcessStateCollection))]
@@ -156,7 +177,7 @@ public class SemanticSearchRouteTests
         FaceAndSemanticTests.WriteTextModel(modelDirectory);
         float[] Vector(string text)
         {
-            using var generator = new TextEmbeddingGenerator(new VeltaZa.Backend.AI.Semantic.Embedding.EmbeddingModelLocation(modelDirectory));
+            using var generator = new TextEmbeddingGenerator(new SemanticModelFiles(modelDirectory), new SemanticModelCache());
             return generator.GenerateAsync([text]).Result[0];
         }
 
@@ -216,6 +237,17 @@ public class SemanticSearchRouteTests
             Assert.Equal("<em>search</em> <em>files</em>", spans[0].HighlightedText);
             Assert.Null(spans[1].HighlightedText);
             Assert.Equal("/docs/b.txt", result.Items[1].Entity.Path);
+
+            // The AI device test runs the semantic model once (035 PredicationTester) on the CPU.
+            var eval = await client.PostAsync("api/app/ai/device/eval", null);
+            var evalBody = await eval.Content.ReadAsStringAsync();
+            Assert.True(eval.IsSuccessStatusCode, evalBody);
+            using (var evalJson = JsonDocument.Parse(evalBody))
+            {
+                var cpuResult = evalJson.RootElement.GetProperty("cpu").GetProperty("result");
+                Assert.Equal(JsonValueKind.Null, cpuResult.GetProperty("exception").ValueKind);
+                Assert.True(cpuResult.GetProperty("executionTime").GetInt64() >= 0);
+            }
 
             var hybrid = await Post("query", new { queryText = "search", queryMode = 1 });
             Assert.Equal("file-1", Assert.Single(hybrid.Items).Entity.Id);

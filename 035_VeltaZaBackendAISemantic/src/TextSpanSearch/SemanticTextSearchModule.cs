@@ -1,5 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using Priravio.Modularity;
+using VeltaZa.Backend.AI;
+using VeltaZa.Backend.AI.Semantic;
 using VeltaZa.Backend.AI.Semantic.Search;
 using VeltaZa.Backend.FileSearch.Semantic.Embedding;
 using VeltaZa.Backend.FileSearch.Semantic.Embedding.Pooled;
@@ -15,7 +17,8 @@ namespace VeltaZa.AI.Semantic;
 
 /// <summary>
 /// Semantic text search (TextSpanAppService, <c>api/app/text-span/*</c>): the query over the text span embeddings stored
-/// in the database (pgvector), the text encoder of the semantic model folder and what the forced query embeds files with.
+/// in the database (pgvector), the text encoder of the semantic model folder and what the forced query embeds files with;
+/// the semantic model's trial run of the AI device test (035 PredicationTester).
 /// </summary>
 internal class SemanticTextSearchModule : PriravioModule
 {
@@ -23,7 +26,10 @@ internal class SemanticTextSearchModule : PriravioModule
     {
         base.ConfigureServices(context);
         var services = context.Services;
-        services.AddSingleton<ITextEmbeddingGenerator, TextEmbeddingGenerator>(_ => new TextEmbeddingGenerator());
+        services.AddSingleton(_ => new SemanticModelFiles());
+        services.AddSingleton<SemanticModelCache>();
+        services.AddSingleton<IPredicationTester, PredicationTester>();
+        services.AddSingleton<ITextEmbeddingGenerator, TextEmbeddingGenerator>();
         services.AddSingleton<IEmbeddingStore<ISemanticElement>, TextSpanEmbeddingStore>();
         services.AddSingleton<ISemanticElementContributorFactory, TextSpanContributorFactory>();
         services.AddSingleton(provider => provider.GetServices<ISemanticElementContributorFactory>().ToArray());

@@ -32,6 +32,14 @@ namespace VeltaZa.Backend.AI.Semantic.Embedding.SentenceTransformers.MiniLM
             run_input_tensor_names = ["input_ids", "attention_mask"];
         }
 
+        /// <summary>The encoder of the semantic model's files, with the cached tokenizer of their vocabulary.</summary>
+        public SentenceEncoder(SemanticModelFiles modelFiles, SemanticModelCache modelCache, GpuInfo gpu = null)
+            : this(modelCache.GetTokenizer(modelFiles), modelFiles.Location, gpu)
+        {
+        }
+
+        public float[][] Encode(string[] sentences, CancellationToken cancellationToken) => GetEmbedding(sentences, cancellationToken);
+
         private void ConfigureSessionHeaderLogging(SessionOptions sessionOptions)
         {
         }
