@@ -5,7 +5,7 @@ using Priravio.Modularity;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The file system's services: its tables (the data access contributor), the ignore rules, the volumes (the OS volume store, the volume service and its change detection task), the sources (the source registry and its load task).
+/// The file system's services: its tables (the data access contributor), the ignore rules, the volumes (the OS volume store, the volume service and its change detection task), the sources (the source registry and its load task; the search sources over HTTP).
 /// </summary>
 internal class FileSystemServicesModule : PriravioModule
 {
@@ -23,6 +23,9 @@ internal class FileSystemServicesModule : PriravioModule
                 .LifestyleSingleton(),
             Component.For<FileSystemSourceRegistry>().Forward<gh_eval_a1c>().Forward<gh_eval_ob>()
                 .DependsOn(Dependency.OnComponent(typeof(gh_eval_bhw), typeof(FileSystemDispatcher)))
-                .LifestyleSingleton());
+                .LifestyleSingleton(),
+            Component.For<ISearchSourceService>().ImplementedBy<SearchSourceService>().LifestyleSingleton(),
+            Component.For<IBleManageService>().ImplementedBy<BleManageService>().LifestyleSingleton(),
+            Component.For<INetworkShareManageService>().ImplementedBy<NetworkShareManageService>().LifestyleSingleton());
     }
 }

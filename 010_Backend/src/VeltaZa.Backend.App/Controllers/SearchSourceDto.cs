@@ -1,7 +1,7 @@
 /// <summary>
 /// A search source: a folder the program indexes.
 /// </summary>
-internal class SearchSourceDto
+public class SearchSourceDto
 {
     public string Id { get; set; }
 

@@ -24,7 +24,7 @@ namespace Microsoft.AspNetCore.Mvc
 		/// <summary>
 		/// The action was refused (bad request), with the reason.
 		/// </summary>
-		public static ApiActionResult<object> Failed(string message)
+		public static ApiActionResult<object> Failed(string message = null)
 		{
 			return new ApiActionResult<object>(new ApiActionResultValues<object>
 			{

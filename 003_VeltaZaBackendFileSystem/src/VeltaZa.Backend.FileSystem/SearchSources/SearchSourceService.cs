@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Logging;
+using NHibernate;
+using Priravio.ErrorHandling;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// The search sources over the rows of tz_FileSystemSource: adds a folder as a source, lists and gets the sources, marks a
+/// source removing; after each change the source registry reloads, so the rest of the file system sees it.
+/// </summary>
+internal class SearchSourceService : ISearchSourceService
+{
+    private readonly ISessionFactory _sessionFactory;
+    private readonly FileSystemSourceRegistry _registry;
+    private readonly gh_eval_a1g _volumes;
+    private readonly ILogger<SearchSourceService> _logger;
+
+    public SearchSourceService(ISessionFactory sessionFactory, FileSystemSourceRegistry registry, gh_eval_a1g volumes, ILogger<SearchSourceService> logger)
+    {
+        _sessionFactory = sessionFactory;
+        _registry = registry;
+        _volumes = volumes;
+        _logger = logger;
+    }
+
+    public Task<IList<SearchSourceDto>> GetAllAsync()
+    {
+        IList<SearchSourceDto> list = _registry.eval_h().Select(ToDto).ToList();
+        return Task.FromResult(list);
+    }
+
+    public Task<SearchSourceDto?> GetAsync(GetSearchSourceInput input)
+    {
+        var source = string.IsNullOrEmpty(input?.Id) ? null : _registry.eval_d(input.Id);
+        return Task.FromResult(source == null ? null : ToDto(source));
+    }
+
+    public async Task<bool> AddAsync(AddSearchSourceInput input)
+    {
+        if (string.IsNullOrWhiteSpace(input?.Path))
+        {
+            throw new UserFriendlyException("文件夹路径不能为空");
+        }
+
+        var directory = Path.GetFullPath(input.Path);
+        if (!Directory.Exists(directory))
+        {
+            throw new UserFriendlyException(string.Format("文件夹 '{0}' 不存在", directory));
+        }
+
+        var existing = _registry.eval_c(directory, true);
+        if (existing != null)
+        {
+            throw new UserFriendlyException(IsRemoving(existing)
+                ? string.Format("文件夹 '{0}' 正在移除", existing.Directory)
+                : string.Format("文件夹 '{0}' 已存在", existing.Directory));
+        }
+
+        var volume = _volumes.eval_a(directory);
+        var source = new FileSystemSource
+        {
+            Id = Guid.NewGuid().ToString("N"),
+            VolumeId = volume?.Id ?? string.Empty,
+            VolumeType = (VolumeKind?)volume?.VolumeType,
+            Directory = directory,
+            Status = SyncState.None,
+            StatusText = string.Empty
+        };
+        source.SetCreationTime(DateTime.UtcNow);
+
+        using (var session = _sessionFactory.OpenSession())
+        using (var transaction = session.BeginTransaction())
+        {
+            await session.SaveAsync(source);
+            await transaction.CommitAsync();
+        }
+
+        _logger.LogInformation("Added source {SourceId}: {Directory}", source.Id, directory);
+        await _registry.LoadAsync();
+        return true;
+    }
+
+    public Task<bool> AddAsync(AddSearchSourceInput input, Stream stream)
+    {
+        throw new UserFriendlyException("不支持通过文件流添加搜索库，请使用文件夹路径添加");
+    }
+
+    public async Task<bool> RemoveAsync(RemoveSearchSourceInput input)
+    {
+        var source = string.IsNullOrEmpty(input?.Id) ? null : _registry.eval_d(input.Id);
+        if (source == null)
+        {
+            throw new UserFriendlyException(string.Format("搜索库 '{0}' 不存在", input?.Id));
+        }
+
+        using (var session = _sessionFactory.OpenSession())
+        using (var transaction = session.BeginTransaction())
+        {
+            var row = await session.GetAsync<FileSystemSource>(source.Id);
+            if (row == null)
+            {
+                return false;
+            }
+
+            row.Status = SyncState.Removing;
+            row.StatusText = "正在移除";
+            row.ModifiedAtUtc = DateTime.UtcNow;
+            await session.UpdateAsync(row);
+            await transaction.CommitAsync();
+        }
+
+        _logger.LogInformation("Marked source {SourceId} removing: {Directory}", source.Id, source.Directory);
+        await _registry.LoadAsync();
+        return true;
+    }
+
+    private static bool IsRemoving(FileSystemSource source)
+    {
+        return source.Status == SyncState.Removing || source.Status == SyncState.Removed;
+    }
+
+    private static SearchSourceDto ToDto(FileSystemSource source)
+    {
+        return new SearchSourceDto { Id = source.Id, Path = source.Directory };
+    }
+}

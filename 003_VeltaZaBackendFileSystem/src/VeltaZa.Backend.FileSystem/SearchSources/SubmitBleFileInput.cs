@@ -1,0 +1,8 @@
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// A file to register from a BLE device.
+/// </summary>
+public class SubmitBleFileInput
+{
+}
