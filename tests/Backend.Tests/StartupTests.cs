@@ -10,11 +10,27 @@ namespace Backend.Tests;
 [Collection(nameof(ProcessStateCollection))]
 public class StartupTests
 {
+    private static readonly List<string> Profiles = StopDatabasesOnExit();
+
     internal static string NewProfileDirectory()
     {
         var dir = Path.Combine(Path.GetTempPath(), "backend-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
+        lock (Profiles) Profiles.Add(dir);
         return dir;
+    }
+
+    // The database servers the profiles' boots started outlive the test host: stop them (fast shutdown) when the tests end.
+    private static List<string> StopDatabasesOnExit()
+    {
+        var profiles = new List<string>();
+        AppDomain.CurrentDomain.ProcessExit += (_, _) =>
+        {
+            lock (profiles)
+                foreach (var pidFile in profiles.Select(p => Path.Combine(p, "drasatec.database", "data", "postmaster.pid")).Where(File.Exists))
+                    using (System.Diagnostics.Process.Start("kill", ["-INT", File.ReadLines(pidFile).First()])) { }
+        };
+        return profiles;
     }
 
     internal static int FreePort()
