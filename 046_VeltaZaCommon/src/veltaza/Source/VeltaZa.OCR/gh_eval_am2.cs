@@ -9,8 +9,8 @@ using Sdcb.OpenVINO.PaddleOCR.Models;
 
 class gh_eval_am2 : gh_eval_am1, gh_eval_bgt<gh_eval_anb>, IDisposable
 {
-    private readonly int lowLimit = gh_eval_am6.eval_a(1.0);
-    private readonly int highLimit = gh_eval_am6.eval_a(128.0);
+    private readonly int lowLimit = gh_eval_am6.KilobytesToBytes(1.0);
+    private readonly int highLimit = gh_eval_am6.KilobytesToBytes(128.0);
     private Exception initException;
 
     private PaddleOcrAll ocr;
@@ -32,7 +32,7 @@ class gh_eval_am2 : gh_eval_am1, gh_eval_bgt<gh_eval_anb>, IDisposable
         {
             try
             {
-                ocr = await CreateOcrAsync(options.eval_b());
+                ocr = await CreateOcrAsync(options.GetValue());
                 initException = null;
             }
             catch (Exception ex)
@@ -47,7 +47,7 @@ class gh_eval_am2 : gh_eval_am1, gh_eval_bgt<gh_eval_anb>, IDisposable
 
     private async Task<PaddleOcrAll> CreateOcrAsync(string modelSource)
     {
-        FullOcrModel fullOcrModel = await gh_eval_amv.eval_a(gh_eval_amu.eval_e, modelSource, default(CancellationToken));
+        FullOcrModel fullOcrModel = await gh_eval_amv.LoadAsync(gh_eval_amu.ChineseV4, modelSource, default(CancellationToken));
         return new PaddleOcrAll(fullOcrModel)
         {
             AllowRotateDetection = true,
@@ -82,13 +82,13 @@ class gh_eval_am2 : gh_eval_am1, gh_eval_bgt<gh_eval_anb>, IDisposable
         return System.Runtime.Intrinsics.X86.Avx.IsSupported;
     }
 
-    public async Task<string> eval_bx(string path, CancellationToken cancellationToken = default(CancellationToken))
+    public async Task<string> RecognizeFileAsync(string path, CancellationToken cancellationToken = default(CancellationToken))
     {
         using FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read);
-        return await eval_by(stream, cancellationToken);
+        return await RecognizeStreamAsync(stream, cancellationToken);
     }
 
-    public async Task<string> eval_by(Stream stream, CancellationToken cancellationToken = default(CancellationToken))
+    public async Task<string> RecognizeStreamAsync(Stream stream, CancellationToken cancellationToken = default(CancellationToken))
     {
         await Task.CompletedTask;
         byte[] bytes = new byte[stream.Length];

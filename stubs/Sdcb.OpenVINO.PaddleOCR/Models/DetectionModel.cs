@@ -1,0 +1,11 @@
+// Stand-in for Sdcb.OpenVINO.PaddleOCR.Models.DetectionModel (Sdcb.OpenVINO.PaddleOCR package, not served).
+using Sdcb.OpenVINO;
+
+namespace Sdcb.OpenVINO.PaddleOCR.Models;
+
+public abstract class DetectionModel(ModelVersion version)
+{
+    public ModelVersion Version { get; } = version;
+
+    public abstract Model CreateOVModel(OVCore core);
+}
