@@ -1,0 +1,62 @@
+using OpenCvSharp;
+using Sdcb.OpenVINO.PaddleOCR;
+using VeltaZa;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// The PaddleOCR recognizer (046 gh_eval_am2) and its model loader: the label dictionary loads for real, the engine is the
+/// stand-in (no OCR engine ships), and the recognizer answers with its NotSupported message.
+/// </summary>
+public class OcrTests
+{
+    private static string WriteDictionary()
+    {
+        // LoadDicts reads the model's dictionary (ppocr_keys_v1.txt) from dicts/ beside the program.
+        string dicts = Path.Combine(AppContext.BaseDirectory, "dicts");
+        Directory.CreateDirectory(dicts);
+        string path = Path.Combine(dicts, LocalDictOnlineRecognizationModel.ChineseV4.DictName);
+        File.WriteAllLines(path, ["a", "b", "c"]);
+        return path;
+    }
+
+    [Fact]
+    public async Task Loader_builds_the_model_paths_and_reads_the_dictionary()
+    {
+        WriteDictionary();
+        string root = Path.Combine(Path.GetTempPath(), "ocr-" + Guid.NewGuid().ToString("N"));
+
+        var model = await LocalModelLoader.LoadAsync(LocalModelDef.ChineseV4, root);
+
+        var recognition = Assert.IsType<DirectoryRecognizationModel>(model.RecognizationModel);
+        Assert.Equal(Path.Combine(root, "PaddleOCR", "chinese-v4", "ch_PP-OCRv4_rec_infer"), recognition.GetDirectoryPath());
+        Assert.Equal("#", recognition.GetLabelByIndex(0));
+        Assert.Equal("a", recognition.GetLabelByIndex(1));
+        Assert.Equal("c", recognition.GetLabelByIndex(3));
+        Assert.Equal(" ", recognition.GetLabelByIndex(4));
+        Assert.ThrowsAny<Exception>(() => recognition.GetLabelByIndex(5));
+    }
+
+    [Fact]
+    public async Task Recognizer_says_no_ocr_engine_ships()
+    {
+        WriteDictionary();
+        using var recognizer = new gh_eval_am2();
+        await recognizer.eval_bz(new NamedValue(Path.GetTempPath()));
+
+        using var image = new Mat(8, 8, MatType.CV_8UC3, Scalar.White);
+        byte[] png = image.ImEncode(".png");
+
+        Exception? error = null;
+        for (int i = 0; i < 100; i++)
+        {
+            error = await Record.ExceptionAsync(() => recognizer.RecognizeStreamAsync(new MemoryStream(png)));
+            if (error is not InvalidOperationException { Message: "OCR not initialized!" }) break;
+            await Task.Delay(50);
+        }
+
+        var notSupported = Assert.IsType<NotSupportedException>(error);
+        Assert.Equal(PaddleOcrAll.NoEngineMessage, notSupported.Message);
+    }
+}
