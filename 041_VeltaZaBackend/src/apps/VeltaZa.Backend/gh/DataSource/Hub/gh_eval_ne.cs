@@ -1,0 +1,20 @@
+namespace gh;
+
+internal interface gh_eval_ne
+{
+    string Id { get; }
+
+    int? TotalCount { get; }
+
+    int? RemainCount { get; }
+
+    int DoneCount { get; }
+
+    int FailCount { get; }
+
+    int IgnoreCount { get; }
+
+    int ProcessingDoneCount { get; }
+
+    int ProcessingFailCount { get; }
+}
