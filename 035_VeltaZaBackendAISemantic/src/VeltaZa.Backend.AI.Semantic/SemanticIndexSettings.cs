@@ -3,7 +3,7 @@ namespace VeltaZa.Backend.AI.Semantic;
 /// <summary>
 ///     语义索引设置
 /// </summary>
-public class SemanticIndexSettings
+internal class SemanticIndexSettings
 {
     public IndexingOptions Options;
     public int MaxChunkLength = 3500;
