@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Onnx = VeltaZa.Backend.AI.Onnx.Contract;
 
 namespace VeltaZa.Backend.AI.Semantic.Hybrid;
+using Onnx = VeltaZa.Backend.AI.Onnx.Contract;
 
 /// <summary>
 ///     混合搜索结果
