@@ -1,0 +1,17 @@
+namespace VeltaZa.Backend.AI.Semantic;
+
+/// <summary>
+/// A text and its embedding vector (eval_b), as the embedding service returns them and EmbeddingCache.Set keeps them.
+/// </summary>
+internal sealed class gh_eval_a7x
+{
+    public gh_eval_a7x(string text, float[] vector)
+    {
+        Text = text;
+        eval_b = vector;
+    }
+
+    public string Text { get; }
+
+    public float[] eval_b { get; }
+}
