@@ -1,0 +1,9 @@
+namespace VeltaZa.Backend.FileSystem.Models;
+
+/// <summary>
+/// State of an indexing outcome.
+/// </summary>
+public enum IndexingState
+{
+    Error
+}
