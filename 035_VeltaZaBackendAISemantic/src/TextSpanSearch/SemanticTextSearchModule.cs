@@ -18,7 +18,8 @@ namespace VeltaZa.AI.Semantic;
 /// <summary>
 /// Semantic text search (TextSpanAppService, <c>api/app/text-span/*</c>): the query over the text span embeddings stored
 /// in the database (pgvector), the text encoder of the semantic model folder and what the forced query embeds files with;
-/// the semantic model's trial run of the AI device test (035 PredicationTester).
+/// the semantic model's trial run of the AI device test (035 PredicationTester); the text span map in the program's
+/// NHibernate configuration (SemanticMappingContributor).
 /// </summary>
 internal class SemanticTextSearchModule : PriravioModule
 {
@@ -41,5 +42,6 @@ internal class SemanticTextSearchModule : PriravioModule
         services.AddSingleton<IFileSystemRepository, FileSystemRepository>();
         services.AddSingleton<ISourceStore, SourceStore>();
         services.AddSingleton<IContentExtractHelper, ContentExtractHelper>();
+        services.AddSingleton<gh_eval_bk7, SemanticMappingContributor>();
     }
 }

@@ -1,3 +1,4 @@
+using VeltaZa.AI.Predictor;
 using VeltaZa.AI.ImageRecognition.Predictor.API.V2;
 
 

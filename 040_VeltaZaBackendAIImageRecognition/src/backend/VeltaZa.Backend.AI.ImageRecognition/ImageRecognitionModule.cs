@@ -26,6 +26,8 @@ internal class ImageRecognitionModule : PriravioModule
         new Wd14Extension().ConfigureServices(
             new ExtensionServiceConfigurationContext(services, services, new Dictionary<object, object>(), directory));
         services.AddSingleton<ImageTaggerPluginManager>();
+        services.AddSingleton<gh_eval_un>();
+        services.AddSingleton<ImageRecognitionPredictorHost>();
         services.AddSingleton<ISystemRegistry, SystemRegistry>();
     }
 

@@ -1,0 +1,119 @@
+using Microsoft.Extensions.DependencyInjection;
+using NHibernate;
+using Priravio.Extensions;
+using Priravio.Modular.Base;
+using VeltaZa.AI;
+using VeltaZa.AI.ImageRecognition.Predictor;
+using VeltaZa.AI.ImageRecognition.Predictor.API.V2;
+using VeltaZa.AI.Predictor;
+using VeltaZa.Backend.AI;
+using VeltaZa.Backend.Application.Startup;
+using Wd14.ImageRecognition;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// The image tagger pool (040 ImageRecognitionPredictorHost over 023's pool gh_eval_bix and its factory) and the text span
+/// map in the program's NHibernate configuration (035 SemanticMappingContributor).
+/// </summary>
+[Collection(nameof(ProcessStateCollection))]
+public class AIPartsTests3
+{
+    private const string ModelName = "wd-ai3-tests";
+
+    [Fact]
+    public async Task Program_pools_the_installed_image_taggers_and_maps_the_text_spans()
+    {
+        var profile = StartupTests.NewProfileDirectory();
+        var port = StartupTests.FreePort();
+        var modelDirectory = Path.Combine(AppContext.BaseDirectory, "App_Data", "Resource", "Extensions",
+            ImageRecognitionPredictorConst.DefaultPredictorName, "backend", "models", ModelName);
+        TinyWd14Onnx.WriteWd14Model(modelDirectory, TinyTagger.Weights, TinyTagger.Csv);
+        using var host = ProgramRunner.CreateHostBuilder(new[] { $"--ProfileDirectory={profile}", $"--url=http://127.0.0.1:{port}" }).Build();
+        await host.StartAsync();
+        try
+        {
+            var pool = host.Services.GetRequiredService<ImageRecognitionPredictorHost>();
+            Assert.Contains(gh_eval_am5.b(typeof(Wd14PredictorProvider).Assembly, ModelName), pool.ModelKeys);
+            var pooled = pool.GetPredictor(ModelName);
+            Assert.NotNull(pooled);
+            Assert.Same(pooled, pool.GetPredictor(ModelName));
+            Assert.Equal(5, pooled.Predictor.GetTagLines().Count);
+            Assert.Null(pool.GetPredictor("no-such-model"));
+
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(120));
+            Assert.Contains(host.Services.GetServices<IDataAccessConfigurationContributor>(), c => c is SemanticMappingContributor);
+            Assert.NotNull(host.Services.GetRequiredService<ISessionFactory>().GetClassMetadata(typeof(VeltaZa.Backend.TextSpanEmbedding)));
+        }
+        finally
+        {
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(120));
+            await host.StopAsync();
+            Directory.Delete(modelDirectory, true);
+        }
+    }
+
+    /// <summary>A factory whose options the test sets (the GPU of the AI setting, on Windows).</summary>
+    private sealed class SwitchableFactory(IEnumerable<IImagePredictorProvider> providers)
+        : gh_eval_biw<IImagePredictorProvider, IImageTagPredictor, ImageRecognitionPredictorOptions>(providers)
+    {
+        public ImageRecognitionPredictorOptions? Options { get; set; }
+
+        protected override ImageRecognitionPredictorOptions? CreateOptions() => Options;
+    }
+
+    private sealed class Pool(gh_eval_biw<IImagePredictorProvider, IImageTagPredictor, ImageRecognitionPredictorOptions> factory, PredictorCreationMode mode = PredictorCreationMode.Shared)
+        : gh_eval_bix<IImagePredictorProvider, IImageTagPredictor, ImageRecognitionPredictorOptions>(factory, mode);
+
+    private static Wd14PredictorProvider TinyProvider()
+    {
+        var extensionDirectory = TinyTagger.NewExtensionDirectory();
+        TinyWd14Onnx.WriteWd14Model(Path.Combine(extensionDirectory, "models", "wd-tiny"), TinyTagger.Weights, TinyTagger.Csv);
+        return new Wd14PredictorProvider(new ExtensionEnvironment<Wd14Extension>(extensionDirectory));
+    }
+
+    [Fact]
+    public void Changed_options_rebuild_the_providers_and_the_pool_hands_out_a_new_predictor()
+    {
+        var factory = new SwitchableFactory([TinyProvider()]);
+        var pool = new Pool(factory);
+
+        var first = pool.GetPredictor("wd-tiny")!;
+        Assert.Same(first, pool.GetPredictor("wd-tiny"));
+        Assert.Equal(0, factory.eval_j());
+
+        factory.Options = new ImageRecognitionPredictorOptions(new GpuInfo(1, 0));
+        Assert.Equal(1, factory.eval_j());
+        Assert.False(((IVersionedPredictor)first).IsAlive());
+        var second = pool.GetPredictor("wd-tiny")!;
+        Assert.NotSame(first, second);
+        Assert.NotSame(first.Predictor, second.Predictor);
+
+        // The same options again: nothing changes.
+        factory.Options = new ImageRecognitionPredictorOptions(new GpuInfo(1, 0));
+        Assert.Equal(1, factory.eval_j());
+        Assert.Same(second, pool.GetPredictor("wd-tiny"));
+
+        pool.Clear();
+        Assert.NotSame(second, pool.GetPredictor("wd-tiny"));
+    }
+
+    [Fact]
+    public void A_model_key_names_its_predictors_assembly_and_a_dedicated_pool_has_its_own_predictor()
+    {
+        var provider = TinyProvider();
+        var factory = new SwitchableFactory([provider]);
+        var assembly = typeof(Wd14PredictorProvider).Assembly;
+
+        Assert.Equal(assembly.GetName().Name + "/wd-tiny", gh_eval_am5.b(assembly, "wd-tiny").eval_a());
+        Assert.Equal("wd-tiny", gh_eval_am5.b("wd-tiny").eval_a());
+        Assert.NotNull(factory.eval_f(gh_eval_am5.b(assembly, "wd-tiny"), PredictorCreationMode.Shared));
+        Assert.Null(factory.eval_f(new gh_eval_am5("Other.Extension", "wd-tiny"), PredictorCreationMode.Shared));
+
+        var shared = new Pool(factory).GetPredictor("wd-tiny")!;
+        var dedicated = new Pool(factory, PredictorCreationMode.Dedicated).GetPredictor("wd-tiny")!;
+        Assert.Same(provider.CreatePredictor("wd-tiny"), shared.Predictor);
+        Assert.NotSame(shared.Predictor, dedicated.Predictor);
+    }
+}
