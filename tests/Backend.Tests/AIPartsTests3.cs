@@ -35,7 +35,7 @@ public class AIPartsTests3
         try
         {
             var pool = host.Services.GetRequiredService<ImageRecognitionPredictorHost>();
-            Assert.Contains(gh_eval_am5.b(typeof(Wd14PredictorProvider).Assembly, ModelName), pool.ModelKeys);
+            Assert.Contains(TagModel.b(typeof(Wd14PredictorProvider).Assembly, ModelName), pool.ModelKeys);
             var pooled = pool.GetPredictor(ModelName);
             Assert.NotNull(pooled);
             Assert.Same(pooled, pool.GetPredictor(ModelName));
@@ -106,14 +106,33 @@ public class AIPartsTests3
         var factory = new SwitchableFactory([provider]);
         var assembly = typeof(Wd14PredictorProvider).Assembly;
 
-        Assert.Equal(assembly.GetName().Name + "/wd-tiny", gh_eval_am5.b(assembly, "wd-tiny").eval_a());
-        Assert.Equal("wd-tiny", gh_eval_am5.b("wd-tiny").eval_a());
-        Assert.NotNull(factory.eval_f(gh_eval_am5.b(assembly, "wd-tiny"), PredictorCreationMode.Shared));
-        Assert.Null(factory.eval_f(new gh_eval_am5("Other.Extension", "wd-tiny"), PredictorCreationMode.Shared));
+        Assert.Equal(assembly.GetName().Name + "/wd-tiny", TagModel.b(assembly, "wd-tiny").eval_a());
+        Assert.Equal("wd-tiny", TagModel.b("wd-tiny").eval_a());
+        Assert.NotNull(factory.eval_f(TagModel.b(assembly, "wd-tiny"), PredictorCreationMode.Shared));
+        Assert.Null(factory.eval_f(new TagModel("Other.Extension", "wd-tiny"), PredictorCreationMode.Shared));
 
         var shared = new Pool(factory).GetPredictor("wd-tiny")!;
         var dedicated = new Pool(factory, PredictorCreationMode.Dedicated).GetPredictor("wd-tiny")!;
         Assert.Same(provider.CreatePredictor("wd-tiny"), shared.Predictor);
         Assert.NotSame(shared.Predictor, dedicated.Predictor);
+    }
+
+    [Fact]
+    public void A_sources_image_recognition_names_its_tag_models_and_turns_on_file_name_semantics()
+    {
+        var model = TagModel.b(typeof(Wd14PredictorProvider).Assembly, "wd-tiny");
+        var options = new VeltaZa.FileSystem.Contracts.FileResolveContentOptions
+        {
+            ImageRecognition = new VeltaZa.FileSystem.Contracts.ImageRecognitionResolveOptions { Enabled = true, ModelTypes = [model] },
+            FaceRecognition = new VeltaZa.FileSystem.Contracts.FaceRecognitionResolveOptions { Enabled = false },
+        };
+
+        Assert.True(options.CanImageRecognition());
+        Assert.False(options.CanFaceRecognition());
+        Assert.True(options.CanAnyImageAnalysis());
+        Assert.True(options.CanFileNameSemantic());
+        Assert.False(options.CanFileContentSemantic());
+        Assert.False(new VeltaZa.FileSystem.Contracts.FileResolveContentOptions().CanAnyFileSemantic());
+        Assert.Equal(model, options.ImageRecognition.ModelTypes.Single());
     }
 }

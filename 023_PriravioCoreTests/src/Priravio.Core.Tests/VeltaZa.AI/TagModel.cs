@@ -1,0 +1,34 @@
+using System.Reflection;
+
+namespace VeltaZa.AI;
+
+/// <summary>
+/// A tagging model (gh_eval_am5): one of the models a search source tags its images or faces with (ModelTypes), and the
+/// key of a predictor model in a predictor pool: the name of the predictor's assembly (its extension), when known, and
+/// the model's name.
+/// <see cref="eval_a"/> is its text: <c>&lt;assembly&gt;/&lt;model&gt;</c>, or the model's name alone.
+/// </summary>
+public readonly record struct TagModel(string? Assembly, string Model)
+{
+    /// <summary>The key of a model named without its assembly.</summary>
+    public static TagModel b(string modelName)
+    {
+        return new TagModel(null, modelName);
+    }
+
+    /// <summary>The key of a model of the predictors in <paramref name="assembly"/>.</summary>
+    public static TagModel b(Assembly assembly, string modelName)
+    {
+        return new TagModel(assembly.GetName().Name, modelName);
+    }
+
+    public string eval_a()
+    {
+        return Assembly == null ? Model : Assembly + "/" + Model;
+    }
+
+    public override string ToString()
+    {
+        return eval_a();
+    }
+}
