@@ -2,16 +2,20 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Extensions.Logging;
+using Priravio.CoApp.BackgroundTask;
+using VeltaZa.CoApp.BackgroundTask;
 
 /// <summary>
-/// 后台任务管理器：登记并运行后台任务（等待其前置任务），记录任务的状态消息和结束
+/// 后台任务管理器：登记并运行后台任务（等待其前置任务），记录任务的状态消息和结束；列出任务及其状态
 /// </summary>
-internal partial class TaskRunner : System.IDisposable {
+internal partial class TaskRunner : System.IDisposable, IBackgroundTaskManager {
     private static readonly MethodInfo ScheduleMethod =
         typeof(TaskRunner).GetMethod(nameof(Schedule), BindingFlags.Instance | BindingFlags.NonPublic);
 
     private readonly Dictionary<string, RunningEntry> running = new Dictionary<string, RunningEntry>();
     private readonly System.Threading.CancellationTokenSource stopping = new System.Threading.CancellationTokenSource();
+    // 任务列表（按登记顺序）：运行中和已结束的任务；同一任务再次运行时替换旧的一项
+    private readonly List<BackgroundTaskCreatedEventArgs> tasks = new List<BackgroundTaskCreatedEventArgs>();
 
     public TaskRunner(System.IServiceProvider services, ILogger<TaskRunner> logger) {
         Services = services;
@@ -24,6 +28,19 @@ internal partial class TaskRunner : System.IDisposable {
     public ILogger Logger { get; }
 
     public event System.EventHandler<TaskFinishedEventArgs> TaskFinished;
+
+    public event System.EventHandler<BackgroundTaskCreatedEventArgs> TaskCreated;
+
+    public event System.EventHandler<BackgroundTaskRemovedEventArgs> TaskRemoved;
+
+    /// <summary>
+    /// 列出任务（运行中的和已结束的）及其状态
+    /// </summary>
+    public IReadOnlyList<BackgroundTaskItem> GetTasks() {
+        lock (tasks) {
+            return tasks.Select(x => x.TaskItem).ToArray();
+        }
+    }
 
     /// <summary>
     /// 运行一个后台任务，返回任务结束时完成的 Task
@@ -66,12 +83,30 @@ internal partial class TaskRunner : System.IDisposable {
         }
         var owner = task.Tracker.Owner;
         owner.StateChanged += OnTaskStateChanged;
+        entry.Item = new BackgroundTaskItem(owner);
+        AddItem(new BackgroundTaskCreatedEventArgs(entry.Item));
         var registration = stopping.Token.Register(() => CancelOwner(owner));
         Logger.LogInformation("Background task {TaskId} ({TaskName}) started", taskId, task.Key.GetDisplayName());
         var execution = ExecuteAsync(task);
         entry.Execution = execution;
         execution.ContinueWith(_ => registration.Dispose(), System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously);
         return execution;
+    }
+
+    private void AddItem(BackgroundTaskCreatedEventArgs created) {
+        BackgroundTaskCreatedEventArgs replaced = null;
+        lock (tasks) {
+            var index = tasks.FindIndex(x => x.TaskItem.TaskId == created.TaskItem.TaskId);
+            if (index >= 0) {
+                replaced = tasks[index];
+                tasks.RemoveAt(index);
+            }
+            tasks.Add(created);
+        }
+        if (replaced != null) {
+            TaskRemoved?.Invoke(this, new BackgroundTaskRemovedEventArgs(replaced));
+        }
+        TaskCreated?.Invoke(this, created);
     }
 
     internal bool TryGetRunning(string taskId, out RunningEntry entry) {
@@ -107,6 +142,9 @@ internal partial class TaskRunner : System.IDisposable {
     }
 
     private void OnTaskFinished(object sender, TaskFinishedEventArgs e) {
+        if (TryGetRunning(e.Task.Key.TaskId, out var entry) && entry.Task == e.Task) {
+            entry.Item?.End(e.Exception);
+        }
         if (e.Exception == null) {
             Logger.LogInformation("Background task {TaskId} completed", e.Task.Key.TaskId);
         } else if (gh_eval_bfj.IsCanceled(e.Exception)) {
@@ -140,6 +178,10 @@ internal partial class TaskRunner : System.IDisposable {
             Task = task;
         }
         public ScheduledTask Task { get; }
+        /// <summary>
+        /// 任务在任务列表中的一项（状态和消息）
+        /// </summary>
+        public BackgroundTaskItem Item { get; set; }
         /// <summary>
         /// 任务的执行（结束时任务已登记结束并释放）
         /// </summary>

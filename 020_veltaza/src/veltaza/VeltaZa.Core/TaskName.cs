@@ -68,6 +68,7 @@ internal readonly struct TaskName
 
     public static TaskName eval_a(string shortName) => shortName;
     public static string eval_a(TaskName taskName) => taskName;
+    public static string Format(TaskName taskName) => taskName;
 
     public string GetDisplayName()  => DetailName ?? ShortName;
     public override string ToString() => DetailName ?? ShortName;

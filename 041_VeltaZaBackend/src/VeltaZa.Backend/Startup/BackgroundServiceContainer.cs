@@ -1,4 +1,5 @@
 using System.Threading;
+using VeltaZa.CoApp.BackgroundTask;
 
 namespace VeltaZa.Backend.Startup;
 
@@ -8,6 +9,7 @@ namespace VeltaZa.Backend.Startup;
 internal class BackgroundServiceContainer
 {
     private readonly CancellationTokenSource stopping = new CancellationTokenSource();
+    private readonly List<BackgroundTaskItem> tasks = new List<BackgroundTaskItem>();
 
     /// <summary>
     /// 登记后台任务所有者：应用停止时取消它
@@ -15,6 +17,21 @@ internal class BackgroundServiceContainer
     public void eval_d(gh_eval_be0 owner)
     {
         stopping.Token.Register(owner.eval_v);
+        lock (tasks)
+        {
+            tasks.Add(new BackgroundTaskItem(owner));
+        }
+    }
+
+    /// <summary>
+    /// 登记的后台任务（如启动初始化）及其状态
+    /// </summary>
+    public IReadOnlyList<BackgroundTaskItem> GetTasks()
+    {
+        lock (tasks)
+        {
+            return tasks.ToArray();
+        }
     }
 
     /// <summary>
