@@ -23,7 +23,7 @@ internal class BackgroundTaskAppServiceModule : PriravioModule
         base.ConfigureServices(context);
         var container = _container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
         container.Register(
-            Component.For<IBackgroundTaskManager>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bex>()).LifestyleSingleton(),
+            Component.For<IBackgroundTaskManager>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bex>(), managedExternally: true).LifestyleSingleton(),
             Component.For<IEventBus>().ImplementedBy<EventBus>().LifestyleSingleton(),
             Component.For<BackgroundTaskExecuteItemHandler>().LifestyleSingleton(),
             Component.For<IApplicationInitializer>().ImplementedBy<BackgroundTaskAppServiceOperateHandler>().LifestyleSingleton());
