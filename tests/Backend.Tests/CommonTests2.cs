@@ -198,3 +198,45 @@ public class BackgroundTaskListTests
         }
     }
 }
+
+/// <summary>
+/// 041's SQL dialect (gh_eval_bg as gh_eval_bi): LIKE patterns, quoting and the exceptions it recognises.
+/// </summary>
+public class SqlDialectTests
+{
+    private static readonly gh_eval_bg Dialect = new gh_eval_bi();
+
+    [Fact]
+    public void Like_patterns_escape_backslashes_and_match_under_a_directory()
+    {
+        var sep = System.IO.Path.DirectorySeparatorChar;
+        Assert.Equal("%abc%", Dialect.eval_a7("abc"));
+        Assert.Equal(@"a\\b", Dialect.eval_bb(@"a\b"));
+        Assert.Equal($"docs{sep}%", Dialect.eval_bc("docs"));
+        Assert.Equal($"docs{sep}%", Dialect.eval_bc($"docs{sep}"));
+        Assert.Equal($"%docs{sep}%", Dialect.eval_bd("docs"));
+    }
+
+    [Fact]
+    public void Names_are_quoted_once()
+    {
+        Assert.Equal("`tz_File`", Dialect.eval_bf("tz_File"));
+        Assert.Equal("`tz_File`", Dialect.eval_bf("`tz_File`"));
+        Assert.Equal("`a``b`", Dialect.eval_bg("a`b"));
+    }
+
+    [Fact]
+    public void Timeouts_unique_violations_and_duplicate_paths_are_recognised_through_inner_exceptions()
+    {
+        Assert.True(Dialect.eval_a8(new Exception("outer", new Exception("x", new TimeoutException()))));
+        Assert.True(Dialect.eval_a8(new Exception("The Command Timeout expired before the operation completed.")));
+        Assert.False(Dialect.eval_a8(new InvalidOperationException("other")));
+
+        Assert.True(Dialect.eval_a9(new Exception("outer", new Exception("Duplicate entry 'x' for key 'PRIMARY'"))));
+        Assert.True(Dialect.eval_a9(new Exception("constraint failed: UNIQUE")));
+        Assert.False(Dialect.eval_a9(new Exception("deadlock")));
+
+        Assert.True(Dialect.eval_ba(new Exception("Duplicate entry '/a' for key 'idx_tz_FileSystem_Path'")));
+        Assert.False(Dialect.eval_ba(new Exception("Duplicate entry '1' for key 'PRIMARY'")));
+    }
+}

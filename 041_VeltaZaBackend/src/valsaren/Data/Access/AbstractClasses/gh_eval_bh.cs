@@ -4,7 +4,7 @@ internal class gh_eval_bh
 {
     public static bool eval_c(Exception exception)
     {
-        return gh_eval_y0.eval_b(exception, ex =>
+        return gh_eval_y0.FindMatching(exception, ex =>
         {
             if (!(ex.InnerException is TimeoutException) && !(ex.Message == "The Command Timeout expired before the operation completed."))
             {
@@ -17,7 +17,7 @@ internal class gh_eval_bh
 
     public static bool eval_b(Exception exception)
     {
-        return gh_eval_y0.eval_b(exception, ex =>
+        return gh_eval_y0.FindMatching(exception, ex =>
         {
             string text = ex.Message;
             if (!text.StartsWith("Duplicate entry ", StringComparison.Ordinal))
@@ -31,7 +31,7 @@ internal class gh_eval_bh
 
     public static bool eval_a(Exception exception)
     {
-        return gh_eval_y0.eval_b(exception, ex =>
+        return gh_eval_y0.FindMatching(exception, ex =>
         {
             if (ex.Message.StartsWith("Duplicate entry ", StringComparison.Ordinal) && ex.Message.EndsWith("idx_tz_FileSystem_Path'", StringComparison.Ordinal))
             {
