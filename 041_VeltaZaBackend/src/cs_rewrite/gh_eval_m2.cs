@@ -1,4 +1,3 @@
-using ZalmeVan;
 using NHibernate;
 using System.Threading.Tasks;
 using System;
