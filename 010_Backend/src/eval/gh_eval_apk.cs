@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.SignalR;
 using VeltaZa.Backend.Search.Contracts;
+using Priravio.Collections.Pagination;
 
 #nullable disable
 internal class SearchAppService : gh_eval_blg
@@ -30,7 +31,7 @@ internal class SearchAppService : gh_eval_blg
 	  WaitAll = true,
 	  SearchEngineSources = new gh_eval_it[1]
 	  {
-		gh_eval_it.gh_eval_xk
+		gh_eval_it.Lexical
 	  }
 	});
   }
@@ -42,13 +43,13 @@ internal class SearchAppService : gh_eval_blg
     IEnumerable<gh_eval_axl> unindexedVolumes = volumes.Where(volume => indexSettings.All(smartIndexSetting => !gh_eval_ac1.eval_e(smartIndexSetting.Directory, volume.Name))).Select(volume => new gh_eval_axl()
     {
       Directory = volume.Name,
-      IndexType = gh_eval_a0k.gh_eval_ak,
+      IndexType = gh_eval_a0k.Index,
       IndexingOptions = new gh_eval_jb()
       {
-        AnalyzeLevel = gh_eval_ih.eval_e
+        AnalyzeLevel = default
       },
       ContentResolveOptions = new gh_eval_hm(),
-      Status = gh_eval_a0w.eval_b,
+      Status = gh_eval_a0w.None,
       Volume = volume
     });
     return Enumerable.Concat<gh_eval_axl>(indexSettings, unindexedVolumes);

@@ -66,6 +66,11 @@ internal class FileSystemSource : IEntity, IHasCreationTime
     public VolumeKind? VolumeType { get; set; }
 
     /// <summary>
+    ///     所在卷（未建索引的卷列出时带上，不入库）
+    /// </summary>
+    public gh_eval_oi Volume { get; set; }
+
+    /// <summary>
     ///     最近的状态文本
     /// </summary>
     public string StatusText { get; set; }

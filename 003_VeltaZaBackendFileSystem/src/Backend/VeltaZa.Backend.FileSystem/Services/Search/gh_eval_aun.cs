@@ -1,11 +1,11 @@
-using gh_eval_e9 = gh_eval_ayz.gh_eval_gt.gh_eval_e9;
+// gh_eval_e9 (gh_eval_ayz.gh_eval_gt.gh_eval_e9): a global alias in SearchFilesAliases.cs
 
 
 
 using System;
 
 using System.Diagnostics;
-using gh_eval_brs = gh_eval_ayz.gh_eval_g7.gh_eval_brs;
+// gh_eval_brs (gh_eval_ayz.gh_eval_g7.gh_eval_brs): a global alias in SearchFilesAliases.cs
 
 
 

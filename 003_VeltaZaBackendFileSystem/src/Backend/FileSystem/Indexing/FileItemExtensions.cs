@@ -1,0 +1,49 @@
+using System.IO;
+
+namespace VeltaZa;
+
+/// <summary>
+/// Reads files and folders into file items and gives their id and path (gh_eval_awo).
+/// </summary>
+internal static class FileItemExtensions
+{
+    /// <summary>
+    /// The file item of a file or folder on the disk.
+    /// </summary>
+    public static gh_eval_oo eval_a(FileSystemInfo info, string id, string directory)
+    {
+        return new gh_eval_oo
+        {
+            Id = id,
+            Name = info.Name,
+            Extension = info is FileInfo ? info.Extension : null,
+            Directory = directory ?? System.IO.Path.GetDirectoryName(info.FullName),
+            FileType = info is DirectoryInfo ? gh_eval_ok.Directory : gh_eval_ok.File,
+            Size = info is FileInfo file ? file.Length : 0,
+            CreatedAtUtc = info.CreationTimeUtc,
+            LastWriteAtUtc = info.LastWriteTimeUtc,
+            LastAccessAtUtc = info.LastAccessTimeUtc
+        };
+    }
+
+    /// <summary>
+    /// The id of the item's entry, or null when it has none.
+    /// </summary>
+    public static string b<T>(T item) where T : gh_eval_ol
+    {
+        return (item as gh_eval_oo)?.Id;
+    }
+
+    /// <summary>
+    /// The full path of the item: its folder and name.
+    /// </summary>
+    public static string eval_a<T>(T item) where T : gh_eval_ol
+    {
+        if (item is gh_eval_oq withPath && !string.IsNullOrEmpty(withPath.Path))
+        {
+            return withPath.Path;
+        }
+
+        return string.IsNullOrEmpty(item.Directory) ? item.Name : System.IO.Path.Combine(item.Directory, item.Name);
+    }
+}

@@ -1,0 +1,13 @@
+namespace VeltaZa;
+
+/// <summary>
+/// A searched document: its name, folder and path (gh_eval_op).
+/// </summary>
+internal interface IFileDocument
+{
+    string Name { get; }
+
+    string Directory { get; }
+
+    string Path { get; }
+}

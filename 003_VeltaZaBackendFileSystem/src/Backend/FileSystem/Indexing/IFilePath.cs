@@ -1,0 +1,9 @@
+namespace VeltaZa;
+
+/// <summary>
+/// An item with a full path (gh_eval_oq).
+/// </summary>
+internal interface IFilePath
+{
+    string Path { get; }
+}

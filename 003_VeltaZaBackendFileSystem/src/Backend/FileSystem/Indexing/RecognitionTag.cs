@@ -1,0 +1,11 @@
+namespace VeltaZa;
+
+/// <summary>
+/// A tag recognized in a file, with how sure the recognition is (gh_eval_e9).
+/// </summary>
+internal class RecognitionTag
+{
+    public string Tag { get; set; }
+
+    public float Ratio { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace VeltaZa;
+
+/// <summary>
+/// How strong the evidence for a search result is (gh_eval_brr).
+/// </summary>
+internal enum SearchEvidenceKind
+{
+    HighConfidence = 0
+}

@@ -1,0 +1,11 @@
+namespace VeltaZa;
+
+/// <summary>
+/// A recognized tag given as evidence for a search result (gh_eval_brt).
+/// </summary>
+internal class SearchEvidenceTag
+{
+    public string Tag { get; set; }
+
+    public float Ratio { get; set; }
+}

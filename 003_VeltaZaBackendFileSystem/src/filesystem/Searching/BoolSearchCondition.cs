@@ -1,0 +1,70 @@
+using System.Diagnostics.CodeAnalysis;
+using VeltaZa.Backend.FileSystem.Searching;
+
+namespace VeltaZa.FileSystem.Searching;
+
+/// <summary>
+/// What a search asks for (gh_eval_ara): its texts, the folders and extensions it is kept to, and the engines it asks.
+/// </summary>
+internal class BoolSearchCondition
+{
+    public BoolSearchCondition()
+    {
+    }
+
+    [SetsRequiredMembers]
+    public BoolSearchCondition(BoolSearchCondition other)
+    {
+        QueryTextGroup = other.QueryTextGroup;
+        ExtraQueryGroup = other.ExtraQueryGroup;
+        Scope = other.Scope;
+        AllowExtensions = other.AllowExtensions;
+        DirectoryFilters = other.DirectoryFilters;
+        Sort = other.Sort;
+        ResultPrefer = other.ResultPrefer;
+        SearchEngineSources = other.SearchEngineSources;
+        WaitAll = other.WaitAll;
+    }
+
+    [SetsRequiredMembers]
+    public BoolSearchCondition(FileSearchCriteria criteria)
+    {
+        QueryTextGroup = criteria.QueryTextGroup;
+        ExtraQueryGroup = criteria.ExtraQueryGroup;
+        Scope = criteria.Scope;
+        AllowExtensions = criteria.AllowExtensions;
+        DirectoryFilters = criteria.DirectoryFilters;
+        Sort = criteria.Sort;
+        ResultPrefer = criteria.ResultPrefer;
+    }
+
+    [SetsRequiredMembers]
+    public BoolSearchCondition(gh_eval_j3 queryTextGroup)
+    {
+        QueryTextGroup = queryTextGroup;
+    }
+
+    public required gh_eval_j3 QueryTextGroup { get; init; }
+
+    public gh_eval_j3 ExtraQueryGroup { get; init; }
+
+    public gh_eval_ka Scope { get; set; }
+
+    public string[] AllowExtensions { get; set; }
+
+    public gh_eval_axu[] DirectoryFilters { get; set; }
+
+    public gh_eval_ix Sort { get; set; }
+
+    public gh_eval_kc ResultPrefer { get; set; }
+
+    /// <summary>
+    /// Gets or sets the engines asked.
+    /// </summary>
+    public gh_eval_it[] SearchEngineSources { get; set; }
+
+    /// <summary>
+    /// Gets or sets whether the search waits for all the engines asked.
+    /// </summary>
+    public bool WaitAll { get; set; }
+}

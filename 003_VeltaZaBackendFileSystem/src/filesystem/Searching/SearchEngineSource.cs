@@ -1,0 +1,13 @@
+using System;
+
+namespace VeltaZa.FileSystem.Searching;
+
+/// <summary>
+/// The engines a search asks (gh_eval_it).
+/// </summary>
+[Flags]
+internal enum SearchEngineSource
+{
+    Default = 0,
+    Lexical = 1
+}

@@ -1,0 +1,21 @@
+namespace VeltaZa.FileSystem.Searching;
+
+/// <summary>
+/// The texts of one search (gh_eval_j3).
+/// </summary>
+internal class SearchTextGroup
+{
+    public SearchTextGroup()
+    {
+    }
+
+    public SearchTextGroup(SearchTextItem[] items)
+    {
+        Items = items;
+    }
+
+    /// <summary>
+    /// Gets or sets the texts.
+    /// </summary>
+    public SearchTextItem[] Items { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace VeltaZa.FileSystem.Searching;
+
+/// <summary>
+/// The time range a search asks for (gh_eval_jr).
+/// </summary>
+internal enum SearchTimeRange
+{
+    Empty = 0,
+    Day = 1
+}
