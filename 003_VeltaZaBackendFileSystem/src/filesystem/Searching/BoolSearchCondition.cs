@@ -1,3 +1,5 @@
+#nullable disable
+
 using System.Diagnostics.CodeAnalysis;
 using VeltaZa.Backend.FileSystem.Searching;
 

@@ -1,3 +1,5 @@
+#nullable disable
+
 namespace VeltaZa.FileSystem.Searching;
 
 /// <summary>

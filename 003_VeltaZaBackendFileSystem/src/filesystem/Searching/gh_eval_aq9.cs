@@ -1,3 +1,4 @@
+#nullable disable
 using VeltaZa.FileSystem.Searching;
 
 namespace VeltaZa.Backend.FileSystem.Searching;

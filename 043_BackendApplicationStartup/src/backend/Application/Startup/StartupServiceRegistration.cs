@@ -83,6 +83,15 @@ internal class StartupServiceRegistration
             a<gh_eval_fx>().LifestyleSingleton(),
             a<gh_eval_pk>().LifestyleSingleton(),
             a<VeltaZa.Backend.asset.lucene_n.LocalSearchService>().LifestyleSingleton(),
+            a<gh_eval_pa>().UsingFactoryMethod(kernel =>
+            {
+                // the local file index under the profile (FileIndex), opened for writing; LocalSearchService reads it
+                var host = new gh_eval_pa(new VeltaZa.Backend.Searching.Domain.FileSystemIndexDirectory(
+                    new System.IO.DirectoryInfo(System.IO.Path.Combine(EnvironmentInfo.ProfileDirectory.Path, "FileIndex"))));
+                host.Open(new Lucene.Net.Index.IndexWriterConfig(Lucene.Net.Util.LuceneVersion.LUCENE_48,
+                    new DictionaryAnalyzer(kernel.Resolve<gh_eval_ku>().Segmenter)));
+                return host;
+            }).LifestyleSingleton(),
             a<gh_eval_o0>().Forward<gh_eval_bgr>().LifestyleSingleton(),
             a<gh_eval_ku>().Forward<gh_eval_km>().Forward<gh_eval_bgr>().LifestyleSingleton(),
             a<gh_eval_g5>().Forward<gh_eval_bgp>().LifestyleSingleton(),
