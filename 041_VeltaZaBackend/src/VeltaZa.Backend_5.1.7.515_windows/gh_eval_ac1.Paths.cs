@@ -25,10 +25,10 @@ internal static partial class gh_eval_ac1
             return true;
         }
 
-        if (root.Length == 0)
+        if (Path.EndsInDirectorySeparator(root))
         {
-            // the file system root ("/")
-            return target.StartsWith(directory, comparison);
+            // a root ("/", "C:\\") keeps its separator
+            return target.StartsWith(root, comparison);
         }
 
         return target.Length > root.Length && target.StartsWith(root, comparison) &&
