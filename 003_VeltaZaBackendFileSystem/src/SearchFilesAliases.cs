@@ -31,3 +31,6 @@ global using gh_eval_jb = VeltaZa.Backend.FileSystem.IndexingContext;
 global using gh_eval_hm = Priravio.Ddd.AppService.ContentResolveOptions;
 global using gh_eval_aup = VeltaZa.gh_eval_aup;
 global using gh_eval_aus = VeltaZa.gh_eval_aus;
+global using gh_eval_o6 = VeltaZa.Backend.FileSystem.Search.Argument.SearchArgument;
+global using gh_eval_pi = VeltaZa.Backend.asset.lucene_n.ScoredFileHighlightResult;
+global using gh_eval_pl = VeltaZa.Backend.asset.lucene_n.HighlighterSettings;

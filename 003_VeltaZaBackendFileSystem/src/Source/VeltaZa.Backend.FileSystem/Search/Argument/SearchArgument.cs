@@ -1,0 +1,9 @@
+namespace VeltaZa.Backend.FileSystem.Search.Argument
+{
+	/// <summary>
+	/// The base of the search arguments that name a file by its path (gh_eval_o6).
+	/// </summary>
+	internal abstract class SearchArgument
+	{
+	}
+}
