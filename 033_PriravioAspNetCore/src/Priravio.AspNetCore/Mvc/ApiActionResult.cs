@@ -33,5 +33,19 @@ namespace Microsoft.AspNetCore.Mvc
 				HttpStatusCode = 400
 			});
 		}
+
+		/// <summary>
+		/// The action was refused (bad request), with the reason; answers with <paramref name="data"/>.
+		/// </summary>
+		public static ApiActionResult<T> Failed<T>(T data, string message = null)
+		{
+			return new ApiActionResult<T>(new ApiActionResultValues<T>
+			{
+				Data = data,
+				ActionStatusCode = 1,
+				ActionMessage = message,
+				HttpStatusCode = 400
+			});
+		}
 	}
 }

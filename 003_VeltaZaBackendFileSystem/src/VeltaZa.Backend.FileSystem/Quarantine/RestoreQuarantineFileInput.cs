@@ -1,0 +1,6 @@
+namespace VeltaZa.Backend.FileSystem;
+
+public class RestoreQuarantineFileInput
+{
+    public string Id { get; set; }
+}

@@ -1,0 +1,26 @@
+using Castle.MicroKernel.Registration;
+using Castle.Windsor;
+using Priravio.Modularity;
+using Priravio.Utilities;
+using VeltaZa.Backend.FileSystem;
+
+namespace VeltaZa.Backend.AppService;
+
+/// <summary>
+/// The app layer's services behind the controllers of VeltaZa.Backend.App (apps/.../Controllers): the quarantine and the
+/// version management (api/quarantine).
+/// </summary>
+[DependsOn(typeof(FileSystemServicesModule))]
+internal class AppServiceModule : PriravioModule
+{
+    public override void ConfigureServices(ServiceConfigurationContext context)
+    {
+        base.ConfigureServices(context);
+        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        container.Register(
+            Component.For<QuarantineFileStore>().LifestyleSingleton(),
+            Component.For<QuarantineAuditLog>().Forward<IQuarantineAuditLogQueryService>().LifestyleSingleton(),
+            Component.For<IQuarantineAppService>().ImplementedBy<QuarantineAppService>().LifestyleSingleton(),
+            Component.For<IVersionManageService>().ImplementedBy<VersionManageService>().LifestyleSingleton());
+    }
+}
