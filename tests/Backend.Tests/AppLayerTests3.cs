@@ -1,5 +1,9 @@
 using System.Net;
+using System.Text;
 using System.Text.Json;
+using Lucene.Net.Documents;
+using Lucene.Net.Index;
+using Lucene.Net.Util;
 using DrasaTec.Backend.Application.Host;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -9,13 +13,16 @@ using Priravio.ErrorHandling;
 using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.Startup;
+using VeltaZa.Backend.Searching.Domain;
+using VeltaZa.eval;
 using Xunit;
 
 namespace Backend.Tests;
 
 /// <summary>
 /// The quarantine and the version management (api/quarantine): versions of a file found and moved aside, restored, purged
-/// when expired, the log of it; removed search sources restored from the quarantine.
+/// when expired, the log of it; removed search sources restored from the quarantine. The search quality evaluation
+/// (api/search-quality-evaluation): a labelled CSV's queries run with each method over a local index, and measured.
 /// </summary>
 public class AppLayerTests3 : IClassFixture<BootedProfile>
 {
@@ -161,6 +168,107 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
         {
             Directory.Delete(folder, true);
         }
+    }
+
+    [Fact]
+    public async Task Running_program_lists_the_evaluation_methods_and_refuses_a_missing_data_file()
+    {
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+
+            using var methods = await client.PostAsync("api/search-quality-evaluation/methods", null);
+            var body = await methods.Content.ReadAsStringAsync();
+            Assert.True(methods.StatusCode == HttpStatusCode.OK, body);
+            Assert.Contains("\"id\":\"content\"", body);
+
+            using var form = new MultipartFormDataContent { { new StringContent("5"), "data.TopK" } };
+            using var refused = await client.PostAsync("api/search-quality-evaluation/evaluate-with-form-file", form);
+            Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
+            using var answer = JsonDocument.Parse(await refused.Content.ReadAsStringAsync());
+            Assert.Equal("无效的评估数据文件", answer.RootElement.GetProperty("message").GetString());
+        }
+        finally
+        {
+            await host.StopAsync();
+        }
+    }
+
+    [Fact]
+    public async Task Evaluation_runs_each_method_over_the_index_and_measures_the_expected_files()
+    {
+        var folder = Directory.CreateTempSubdirectory("app3-eval-");
+        try
+        {
+            var engine = new SearchEngineCore(new gh_eval_o0());
+            using var index = new IndexWriterHost(new FileSystemIndexDirectory(folder));
+            index.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
+            foreach (var (id, path, text) in new[]
+            {
+                ("1", "/docs/budget.txt", "the yearly plan"),
+                ("2", "/docs/plan.txt", "budget of the year"),
+                ("3", "/docs/notes.txt", "meeting notes"),
+            })
+            {
+                index.Writer.AddDocument(new Document
+                {
+                    new StringField("Id", id, Field.Store.YES),
+                    new TextField("Name", Path.GetFileName(path), Field.Store.NO),
+                    new TextField("Path", path, Field.Store.YES),
+                    new TextField("Content", text, Field.Store.NO),
+                });
+            }
+            index.Writer.Commit();
+            var services = new ServiceCollection().AddSingleton(new VeltaZa.Backend.asset.lucene_n.LocalSearchService(index, engine)).BuildServiceProvider();
+            var service = new SearchQualityEvaluationService(services, NullLogger<SearchQualityEvaluationService>.Instance);
+            var csv = "query,expected\nbudget,/docs/budget.txt\nmeeting,notes.txt|/docs/missing.txt\n";
+
+            var result = await service.EvaluateFromCsvAsync(new EvaluateSearchQualityInput { TopK = 2, Methods = ["name", "content", "all"] },
+                new MemoryStream(Encoding.UTF8.GetBytes(csv)));
+
+            Assert.Equal(2, result.QueryCount);
+            var name = result.Methods.Single(x => x.MethodId == "name");
+            Assert.Equal(0.5, name.HitRate); // budget.txt by its name; notes.txt's name has no "meeting"
+            Assert.Equal(1.0, name.Queries[0].FirstRelevantRank);
+            var content = result.Methods.Single(x => x.MethodId == "content");
+            Assert.Equal(0.5, content.HitRate); // plan.txt holds "budget", not the expected file; notes.txt holds "meeting"
+            Assert.Equal(0.25, content.Recall); // 0 of 1, then 1 of 2
+            var all = result.Methods.Single(x => x.MethodId == "all");
+            Assert.Equal(1.0, all.HitRate);
+            Assert.Equal(0.75, all.Recall);
+
+            await Assert.ThrowsAsync<UserFriendlyException>(() => service.EvaluateFromCsvAsync(new EvaluateSearchQualityInput { Methods = ["bm25"] },
+                new MemoryStream(Encoding.UTF8.GetBytes(csv))));
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
+
+    [Fact]
+    public async Task The_data_set_is_csv_with_a_header_quotes_and_several_expected_files_merged_per_query()
+    {
+        var csv = "Query,Expected\r\n\"a, b\",\"/x/\"\"q\"\".txt\"|y.txt\r\na,z.txt,w.txt\r\n\"a, b\",y.txt\r\n,ignored.txt\r\nc";
+        var cases = await SearchQualityCsvReader.ReadAsync(new MemoryStream(Encoding.UTF8.GetBytes(csv)));
+
+        Assert.Equal(new[] { "a, b", "a", "c" }, cases.Select(x => x.Query));
+        Assert.Equal(new[] { "/x/\"q\".txt", "y.txt" }, cases[0].Expected);
+        Assert.Equal(new[] { "z.txt", "w.txt" }, cases[1].Expected);
+        Assert.Empty(cases[2].Expected);
+        await Assert.ThrowsAsync<UserFriendlyException>(() => SearchQualityCsvReader.ReadAsync(new MemoryStream(Encoding.UTF8.GetBytes("query,expected\n"))));
+
+        var scored = SearchQualityEvaluationService.Score(new SearchQualityCase { Query = "q", Expected = ["b.txt", "/d/a.txt"] },
+            ["/d/c.txt", "/d/a.txt", "/e/a.txt", "/f/b.txt"]);
+        Assert.Equal(2, scored.FirstRelevantRank);
+        Assert.Equal(2, scored.RelevantCount);
+        Assert.Equal("Name:(a\\/b) OR Content:(a\\/b)", SearchQualityEvaluationService.BuildQuery(
+            new SearchQualityMethodDescriptor { Fields = ["Name", "Content"] }, "a/b"));
     }
 
     private static string NewFolder()
