@@ -34,7 +34,7 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
     }
 
     [Fact]
-    public async Task Running_program_moves_other_versions_into_the_quarantine_and_restores_one()
+    public async Task Running_program_moves_other_versions_into_the_quarantine_and_restores_one_and_reloads_the_sources()
     {
         var folder = NewFolder();
         File.WriteAllText(Path.Combine(folder, "report.txt"), "current");
@@ -75,6 +75,17 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
             Assert.Contains("QuarantineFile", body);
 
             (status, body) = await Post(client, "versionmanage/start", new { path = Path.Combine(folder, "missing.txt") });
+            Assert.Equal(HttpStatusCode.BadRequest, status);
+
+            // the sources' reload (the database may still be starting)
+            (status, body) = await Post(client, "reload", new { }, "api/search-sources/internal/");
+            for (var i = 0; i < 60 && status != HttpStatusCode.OK; i++)
+            {
+                await Task.Delay(500);
+                (status, body) = await Post(client, "reload", new { }, "api/search-sources/internal/");
+            }
+            Assert.True(status == HttpStatusCode.OK, body);
+            (status, body) = await Post(client, "reload", new { sourceId = "unknown" }, "api/search-sources/internal/");
             Assert.Equal(HttpStatusCode.BadRequest, status);
         }
         finally
@@ -271,6 +282,28 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
             new SearchQualityMethodDescriptor { Fields = ["Name", "Content"] }, "a/b"));
     }
 
+    [Fact]
+    public async Task A_reload_brings_a_source_row_changed_outside_into_the_registry_and_refuses_an_unknown_source()
+    {
+        var factory = SessionFactory();
+        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, NullLogger<FileSystemSourceRegistry>.Instance);
+        await registry.LoadAsync();
+        var service = new SearchSourceInternalService(factory, registry, NullLogger<SearchSourceInternalService>.Instance);
+        var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = "/reload-" + Guid.NewGuid().ToString("N"), StatusText = "" };
+        source.SetCreationTime(DateTime.UtcNow);
+        using (var session = factory.OpenSession())
+        using (var transaction = session.BeginTransaction())
+        {
+            await session.SaveAsync(source);
+            await transaction.CommitAsync();
+        }
+
+        Assert.Null(registry.eval_d(source.Id));
+        service.Reload(source.Id);
+        Assert.Equal(source.Directory, registry.eval_d(source.Id).Directory);
+        Assert.Throws<UserFriendlyException>(() => service.Reload("unknown"));
+    }
+
     private static string NewFolder()
     {
         return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "app3-test-" + Guid.NewGuid().ToString("N"))).FullName;
@@ -288,10 +321,10 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
             .GetRequiredService<ISessionFactory>();
     }
 
-    private static async Task<(HttpStatusCode, string)> Post(HttpClient client, string action, object input = null)
+    private static async Task<(HttpStatusCode, string)> Post(HttpClient client, string action, object input = null, string route = "api/quarantine/")
     {
         using var content = new StringContent(input == null ? "{}" : JsonSerializer.Serialize(input), System.Text.Encoding.UTF8, "application/json");
-        using var response = await client.PostAsync("api/quarantine/" + action, content);
+        using var response = await client.PostAsync(route + action, content);
         return (response.StatusCode, await response.Content.ReadAsStringAsync());
     }
 

@@ -8,7 +8,7 @@ namespace VeltaZa.Backend.AppService;
 
 /// <summary>
 /// The app layer's services behind the controllers of VeltaZa.Backend.App (apps/.../Controllers): the quarantine and the
-/// version management (api/quarantine), the search quality evaluation (api/search-quality-evaluation).
+/// version management (api/quarantine), the search quality evaluation (api/search-quality-evaluation), the sources' reload (api/search-sources/internal).
 /// </summary>
 [DependsOn(typeof(FileSystemServicesModule))]
 internal class AppServiceModule : PriravioModule
@@ -22,6 +22,7 @@ internal class AppServiceModule : PriravioModule
             Component.For<QuarantineAuditLog>().Forward<IQuarantineAuditLogQueryService>().LifestyleSingleton(),
             Component.For<IQuarantineAppService>().ImplementedBy<QuarantineAppService>().LifestyleSingleton(),
             Component.For<IVersionManageService>().ImplementedBy<VersionManageService>().LifestyleSingleton(),
-            Component.For<ISearchQualityEvaluationService>().ImplementedBy<SearchQualityEvaluationService>().LifestyleSingleton());
+            Component.For<ISearchQualityEvaluationService>().ImplementedBy<SearchQualityEvaluationService>().LifestyleSingleton(),
+            Component.For<ISearchSourceInternalService>().ImplementedBy<SearchSourceInternalService>().LifestyleSingleton());
     }
 }
