@@ -1,0 +1,28 @@
+using Castle.MicroKernel.Registration;
+using Castle.Windsor;
+using Priravio.Modularity;
+using Priravio.Utilities;
+using VeltaZa.Backend.FileSystem;
+
+namespace VeltaZa.Backend.AppService;
+
+/// <summary>
+/// The app layer's services behind the controllers of VeltaZa.Backend.App (apps/.../Controllers): the quarantine and the
+/// version management (api/quarantine), the search quality evaluation (api/search-quality-evaluation), the sources' reload (api/search-sources/internal).
+/// </summary>
+[DependsOn(typeof(FileSystemServicesModule))]
+internal class AppServiceModule : PriravioModule
+{
+    public override void ConfigureServices(ServiceConfigurationContext context)
+    {
+        base.ConfigureServices(context);
+        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        container.Register(
+            Component.For<QuarantineFileStore>().LifestyleSingleton(),
+            Component.For<QuarantineAuditLog>().Forward<IQuarantineAuditLogQueryService>().LifestyleSingleton(),
+            Component.For<IQuarantineAppService>().ImplementedBy<QuarantineAppService>().LifestyleSingleton(),
+            Component.For<IVersionManageService>().ImplementedBy<VersionManageService>().LifestyleSingleton(),
+            Component.For<ISearchQualityEvaluationService>().ImplementedBy<SearchQualityEvaluationService>().LifestyleSingleton(),
+            Component.For<ISearchSourceInternalService>().ImplementedBy<SearchSourceInternalService>().LifestyleSingleton());
+    }
+}
