@@ -11,7 +11,7 @@ internal static class FilterExtensions
     /// <param name="filterer"></param>
     /// <param name="context"></param>
     /// <returns></returns>
-    public static bool IsPositive(this gh_eval_a21 filterer, gh_eval_a26 context) =>
+    public static bool eval_a(this gh_eval_a21 filterer, gh_eval_a26 context) =>
         filterer.a(in context) == gh_eval_a23.eval_c;
 
 
@@ -22,7 +22,7 @@ internal static class FilterExtensions
     /// <param name="filterer"></param>
     /// <param name="path"></param>
     /// <returns></returns>
-    public static bool IsPositive(this gh_eval_a21 filterer, string path) =>
+    public static bool eval_a(this gh_eval_a21 filterer, string path) =>
         filterer.nk(path) == gh_eval_a23.eval_c;
 
     /// <summary>
@@ -51,15 +51,15 @@ internal static class FilterExtensions
     /// </summary>
     /// <param name="context">Flagged mask.</param>
     /// <param name="filters">Collection of filter expressions.</param>
-    internal static gh_eval_a23 Evaluate<TFilter>(gh_eval_a26 context, TFilter[] filters)
+    internal static gh_eval_a23 b<TFilter>(gh_eval_a26 context, TFilter[] filters)
         where TFilter : FilterDefinition
     {
-        var result = FindMatch(context, filters);
+        var result = eval_a(context, filters);
 
         return result.Result;
     }
 
-    internal static FilterMatch<TFilter> FindMatch<TFilter>(gh_eval_a26 context, TFilter[] filters)
+    internal static FilterMatch<TFilter> eval_a<TFilter>(gh_eval_a26 context, TFilter[] filters)
         where TFilter : FilterDefinition
     {
         if (filters == null)

@@ -33,5 +33,22 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<ISearchSourceService>().ImplementedBy<SearchSourceService>().LifestyleSingleton(),
             Component.For<IBleManageService>().ImplementedBy<BleManageService>().LifestyleSingleton(),
             Component.For<INetworkShareManageService>().ImplementedBy<NetworkShareManageService>().LifestyleSingleton());
+        // Change detection: the filter rules, the watchers of the sources' folders and the change queue.
+        container.Register(
+            Component.For<gh_eval_a3d>().Forward<gh_eval_a21>().LifestyleSingleton(),
+            Component.For<FileSystemFilterRuleLoader>().Forward<gh_eval_ob>().LifestyleSingleton(),
+            Component.For<gh_eval_a32>().LifestyleSingleton(),
+            Component.For<gh_eval_qc>().ImplementedBy<gh_eval_aqc>().LifestyleSingleton(),
+            Component.For<gh_eval_a1e>().LifestyleSingleton(),
+            Component.For<gh_eval_a31>().LifestyleSingleton(),
+            Component.For<gh_eval_a0m>().LifestyleSingleton(),
+            Component.For<gh_eval_a39>().Forward<gh_eval_ob>().UsingFactoryMethod(kernel => new gh_eval_a39(
+                () => kernel.ResolveAll<VeltaZa.FileSystem.FileChange.IFileSystemChangeBatchProcessor>(),
+                kernel.Resolve<Microsoft.Extensions.Logging.ILogger<gh_eval_a39>>())).LifestyleSingleton(),
+            Component.For<FileSystemChangeWatchService>().Forward<gh_eval_ob>().UsingFactoryMethod(kernel => new FileSystemChangeWatchService(
+                kernel.Resolve<gh_eval_a1c>(), kernel.Resolve<gh_eval_a32>(), kernel.Resolve<gh_eval_a39>(), kernel.Resolve<gh_eval_qc>(),
+                kernel.Resolve<gh_eval_a1e>(), kernel.Resolve<gh_eval_a31>(), kernel.Resolve<gh_eval_a0m>(),
+                () => kernel.ResolveAll<gh_eval_a4r>(), kernel.Resolve<NHibernate.ISessionFactory>(),
+                kernel.Resolve<Microsoft.Extensions.Logging.ILoggerFactory>())).LifestyleSingleton());
     }
 }

@@ -1,3 +1,4 @@
+using Priravio.Redux;
 using System.Text.Json;
 using System.Linq;
 using Microsoft.Extensions.Logging;
@@ -13,7 +14,7 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 
 	private System.Collections.Generic.Dictionary<string, gh_eval_a24[]> sourceFilters;
 
-	public gh_eval_a3d(Microsoft.Extensions.Logging.ILogger<gh_eval_a3d> logger, gh_eval_aia<gh_eval_a3d> localizer) : base(new gh_eval_a3b(), (gh_eval_bh3)1)
+	public gh_eval_a3d(Microsoft.Extensions.Logging.ILogger<gh_eval_a3d> logger, Priravio.Globalization.ILocalize<gh_eval_a3d> localizer) : base(new gh_eval_a3b(), (gh_eval_bh3)1)
 	{
 		this.logger = logger;
 		this.localizer = localizer;
@@ -31,7 +32,7 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 
 	private void OnStateChanged(object sender, gh_eval_bih<gh_eval_a3b> e)
 	{
-		System.Collections.Immutable.ImmutableArray<gh_eval_a2w> rules = e.eval_e().eval_d();
+		System.Collections.Immutable.ImmutableArray<gh_eval_a2w> rules = e.State.eval_d();
 		this.eval_c(rules);
 	}
 
@@ -79,7 +80,7 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 			throw new System.ArgumentNullException("Expression");
 		}
 		string[] segments = SplitPath(expression);
-		string joinedPath = string.Join(gh_eval_ac1.eval_d.ToString(), segments);
+		string joinedPath = string.Join(System.IO.Path.DirectorySeparatorChar.ToString(), segments);
 		string filterType = entity.FilterType;
 		switch (filterType)
 		{
@@ -106,7 +107,7 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 					gh_eval_h4 range = System.Text.Json.JsonSerializer.Deserialize<gh_eval_h4>(expression);
 					if (range is null)
 					{
-						throw new System.InvalidOperationException(gh_eval_aih.a(localizer, "表达式非法：{0}", new object[]
+						throw new System.InvalidOperationException(gh_eval_aih.Localize(localizer, "表达式非法：{0}", new object[]
 						{
 							expression
 						}));
@@ -115,7 +116,7 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 				}
 				catch (System.Exception exception)
 				{
-					throw new System.InvalidOperationException(gh_eval_aih.a(localizer, "表达式 '{0}' 非法：{1}", new object[]
+					throw new System.InvalidOperationException(gh_eval_aih.Localize(localizer, "表达式 '{0}' 非法：{1}", new object[]
 					{
 						expression,
 						exception.Message
@@ -152,14 +153,14 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 				{
 					return null;
 				}
-				throw new System.NotSupportedException(gh_eval_aih.a(localizer, "FilterType {0} not supported", new object[]
+				throw new System.NotSupportedException(gh_eval_aih.Localize(localizer, "FilterType {0} not supported", new object[]
 				{
 					entity.FilterType
 				}));
 		}
 	}
 
-	private static System.InvalidOperationException CreateRegexException(string expression, System.Exception exception, gh_eval_ah9 localizer) => new System.InvalidOperationException(gh_eval_aih.a(localizer, "正则表达式 '{0}' 非法：{1}", new object[]
+	private static System.InvalidOperationException CreateRegexException(string expression, System.Exception exception, gh_eval_ah9 localizer) => new System.InvalidOperationException(gh_eval_aih.Localize(localizer, "正则表达式 '{0}' 非法：{1}", new object[]
 	{
 		expression,
 		exception.Message
@@ -222,7 +223,7 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 		int start = 0;
 		while (true)
 		{
-			int index = str.IndexOf(word, start, gh_eval_ac4.eval_d);
+			int index = str.IndexOf(word, start, System.StringComparison.OrdinalIgnoreCase);
 			if (index == -1)
 			{
 				return gh_eval_a22.c;
@@ -283,12 +284,12 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 		gh_eval_a24[] filters = this.eval_j();
 		if (filters == null || filters.Length == 0)
 		{
-			return gh_eval_a23.a;
+			return gh_eval_a23.eval_a;
 		}
 		return gh_eval_a2z.b<gh_eval_a24>(entry, filters);
 	}
 
-	public gh_eval_a2y<gh_eval_a24> eval_d(string path)
+	public VeltaZa.Backend.FileSystem.Eval.FilterMatch<gh_eval_a24> eval_d(string path)
 	{
 		if (path == null)
 		{
@@ -297,12 +298,12 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 		return this.eval_c(new gh_eval_a26(default(gh_eval_ok), path));
 	}
 
-	public gh_eval_a2y<gh_eval_a24> eval_c(gh_eval_a26 entry)
+	public VeltaZa.Backend.FileSystem.Eval.FilterMatch<gh_eval_a24> eval_c(gh_eval_a26 entry)
 	{
 		gh_eval_a24[] filters = this.eval_j();
 		if (filters == null || filters.Length == 0)
 		{
-			return new gh_eval_a2y<gh_eval_a24>(default(gh_eval_a23));
+			return new VeltaZa.Backend.FileSystem.Eval.FilterMatch<gh_eval_a24>(default(gh_eval_a23));
 		}
 		return gh_eval_a2z.eval_a<gh_eval_a24>(entry, filters);
 	}

@@ -66,7 +66,7 @@ internal interface IFileSystemChange
 
 internal interface IFileSystemChangeListener
 {
-    void OnChanged(FileSystemChange change);
+    void lx(FileSystemChange change);
 }
 
 [Obsolete]

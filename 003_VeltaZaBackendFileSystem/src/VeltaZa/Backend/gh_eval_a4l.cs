@@ -9,7 +9,6 @@ using Microsoft.Extensions.Logging;
 using VeltaZa.Backend.FileSystem.Contracts;
 using VeltaZa.Backend.Search.Contracts;
 using VeltaZa.Backend.Startup;
-using VeltaZa.Common.Messages;
 using VeltaZa.ContentExtract;
 using Priravio.Redux;
 
@@ -151,7 +150,7 @@ class gh_eval_a4l :
                 _activity.lv();
             }
             _logger.LogDebug("Detected modified: {FullPath}", (object)e.FullPath);
-            gh_eval_a3n change = gh_eval_a3n.eval_a(_changeIdSource.b(), source, gh_eval_a3t.eval_b, fileSystemInfo, null, null);
+            gh_eval_a3n change = gh_eval_a3n.ForModified(_changeIdSource.b(), source, gh_eval_a3t.eval_b, fileSystemInfo, null, null);
             _changeQueue.a(change);
             gh_eval_a4r[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
@@ -187,7 +186,7 @@ class gh_eval_a4l :
                 _activity.lv();
             }
             _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
-            gh_eval_a3n change = gh_eval_a3n.eval_h(_changeIdSource.b(), source, gh_eval_a3t.eval_b, fileSystemInfo, null, null);
+            gh_eval_a3n change = gh_eval_a3n.ForCreated(_changeIdSource.b(), source, gh_eval_a3t.eval_b, fileSystemInfo, null, null);
             _changeQueue.a(change);
             gh_eval_a4r[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
@@ -218,7 +217,7 @@ class gh_eval_a4l :
                 _activity.lv();
             }
             _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
-            gh_eval_a3n change = gh_eval_a3n.eval_a(_changeIdSource.b(), source, gh_eval_a3t.eval_b, e.FullPath, (gh_eval_awk)null, null, null);
+            gh_eval_a3n change = gh_eval_a3n.ForDeleted(_changeIdSource.b(), source, gh_eval_a3t.eval_b, e.FullPath, (IFileSystemIndexData?)null, null, null);
             _changeQueue.a(change);
             gh_eval_a4r[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
@@ -255,7 +254,7 @@ class gh_eval_a4l :
             }
             _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
             gh_eval_ayf renameKind = _renameResolver.eval_a(e.OldFullPath, e.FullPath);
-            gh_eval_a3n change = gh_eval_a3n.eval_a(_changeIdSource.b(), source, renameKind, gh_eval_a3t.eval_b, e.OldFullPath, (gh_eval_awk)null, e.FullPath, fileSystemInfo, null, null);
+            gh_eval_a3n change = gh_eval_a3n.ForRenamed(_changeIdSource.b(), source, renameKind, gh_eval_a3t.eval_b, e.OldFullPath, (IFileSystemIndexData?)null, e.FullPath, fileSystemInfo, null, null);
             _changeQueue.a(change);
             gh_eval_a4r[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)

@@ -1,0 +1,42 @@
+using System.IO;
+
+/// <summary>
+/// A file or folder as the filter rules see it (<c>gh_eval_a26</c>): its kind <see cref="a"/>, path, name, folder and size.
+/// </summary>
+internal readonly struct FilterEntry
+{
+    public readonly gh_eval_ok a;
+
+    private readonly string _path;
+
+    private readonly long? _size;
+
+    public FilterEntry(FileSystemInfo info)
+    {
+        a = info is DirectoryInfo ? gh_eval_ok.Directory : gh_eval_ok.File;
+        _path = info.FullName;
+        _size = info is FileInfo file && file.Exists ? file.Length : null;
+    }
+
+    public FilterEntry(gh_eval_ok kind, string path)
+    {
+        a = kind;
+        _path = path;
+        _size = null;
+    }
+
+    /// <summary>The size of a file, when known.</summary>
+    public long? eval_a() => _size;
+
+    /// <summary>The name (last path segment).</summary>
+    public string eval_b() => Path.GetFileName(_path.TrimEnd('/', '\\'));
+
+    /// <summary>The name (last path segment), as the name rules match it.</summary>
+    public string eval_d() => eval_b();
+
+    /// <summary>The folder the entry is in.</summary>
+    public string eval_f() => Path.GetDirectoryName(_path.TrimEnd('/', '\\'));
+
+    /// <summary>The full path.</summary>
+    public string eval_g() => _path;
+}

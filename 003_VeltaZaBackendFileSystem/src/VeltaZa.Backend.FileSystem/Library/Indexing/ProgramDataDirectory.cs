@@ -1,0 +1,23 @@
+using System;
+using System.IO;
+using VeltaZa.Backend.Application.Startup;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// The folder of the program's own data (<c>gh_eval_adk</c>): the profile directory (index, database, logs). The watcher's
+/// ignore check <see cref="gh_eval_a32"/> leaves out the changes under it.
+/// </summary>
+internal static class ProgramDataDirectory
+{
+    public static string eval_b()
+    {
+        var profile = EnvironmentInfo.ProfileDirectory?.Path;
+        if (string.IsNullOrEmpty(profile))
+        {
+            profile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data", "Profile-Default");
+        }
+
+        return Path.TrimEndingDirectorySeparator(Path.GetFullPath(profile)) + Path.DirectorySeparatorChar;
+    }
+}

@@ -1,0 +1,16 @@
+using System.Text.RegularExpressions;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// Paths of Windows' own folders whose changes the watcher's ignore check (<see cref="gh_eval_a32"/>) leaves out on Windows
+/// (<c>gh_eval_a2q</c>): <see cref="bkh"/> the Windows folder, <see cref="bki"/> the recycle bin and the volume information.
+/// </summary>
+internal sealed class WindowsSystemPaths
+{
+    public static readonly WindowsSystemPaths eval_a = new WindowsSystemPaths();
+
+    public readonly Regex bkh = new Regex(@"^[A-Za-z]:\\Windows\\", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+
+    public readonly Regex bki = new Regex(@"^[A-Za-z]:\\(\$Recycle\.Bin|System Volume Information)\\", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+}

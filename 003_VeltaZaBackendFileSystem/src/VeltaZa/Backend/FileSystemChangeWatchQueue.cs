@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Logging;
+using VeltaZa.FileSystem.FileChange;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// The queue of the changes the watchers and scans see (<c>gh_eval_a39</c>). Its background task "FileSystemChangeProcess"
+/// takes them in batches and hands each batch, as <see cref="FileSystemChangeItem"/>s, to the change processors of the
+/// program (<see cref="IFileSystemChangeBatchProcessor"/>: the index side applies them).
+/// </summary>
+internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
+{
+    public const int BufferCapacity = 10000;
+
+    public const int BatchSize = 100;
+
+    public const string ProcessTaskId = "FileSystemChangeProcess";
+
+    private readonly BlockingCollection<gh_eval_a3n> _changes = new(BufferCapacity);
+
+    private readonly Func<IReadOnlyList<IFileSystemChangeBatchProcessor>> _processors;
+
+    private readonly ILogger<FileSystemChangeWatchQueue> _logger;
+
+    private long _processedCount;
+
+    public FileSystemChangeWatchQueue(Func<IReadOnlyList<IFileSystemChangeBatchProcessor>> processors, ILogger<FileSystemChangeWatchQueue> logger)
+    {
+        _processors = processors;
+        _logger = logger;
+    }
+
+    /// <summary>How many changes wait.</summary>
+    public int RemainCount => _changes.Count;
+
+    /// <summary>How many changes were handed on.</summary>
+    public long ProcessedCount => Interlocked.Read(ref _processedCount);
+
+    /// <summary>Queues a change.</summary>
+    public void a(gh_eval_a3n change)
+    {
+        if (change == null)
+        {
+            throw new ArgumentNullException(nameof(change));
+        }
+
+        if (!_changes.TryAdd(change))
+        {
+            _logger.LogError("[ChangeQueueBusy] {Count} changes wait, change dropped: {Change}", _changes.Count, change);
+            return;
+        }
+
+        var backlog = _changes.Count;
+        if (backlog > 3000 && backlog % 1000 == 0)
+        {
+            _logger.LogWarning("[ChangeQueueBusy] {Count} changes wait, the last one is {Path}", backlog, change.Path);
+        }
+    }
+
+    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
+    {
+        yield return new gh_eval_be7<gh_eval_v4>(ProcessTaskId, gh_eval_bfp.eval_a("处理文件变更"), async taskContext =>
+        {
+            await RunAsync(taskContext.eval_e().eval_ae());
+            return default;
+        });
+        await Task.CompletedTask;
+    }
+
+    /// <summary>Takes the changes in batches and hands them on until <paramref name="cancellationToken"/> ends it.</summary>
+    public async Task RunAsync(CancellationToken cancellationToken)
+    {
+        _logger.LogInformation("ChangeProcessStart");
+        while (!cancellationToken.IsCancellationRequested)
+        {
+            gh_eval_a3n first;
+            try
+            {
+                first = _changes.Take(cancellationToken);
+            }
+            catch (OperationCanceledException)
+            {
+                break;
+            }
+            catch (InvalidOperationException)
+            {
+                break;
+            }
+
+            var batch = new List<gh_eval_a3n>(BatchSize) { first };
+            while (batch.Count < BatchSize && _changes.TryTake(out var next))
+            {
+                batch.Add(next);
+            }
+
+            await HandleAsync(batch);
+        }
+
+        _logger.LogInformation("ChangeProcessEnd");
+    }
+
+    /// <summary>Hands the changes that wait now to the processors; returns how many there were.</summary>
+    public async Task<int> ProcessPendingAsync()
+    {
+        var batch = new List<gh_eval_a3n>();
+        while (_changes.TryTake(out var next))
+        {
+            batch.Add(next);
+        }
+
+        if (batch.Count > 0)
+        {
+            await HandleAsync(batch);
+        }
+
+        return batch.Count;
+    }
+
+    private async Task HandleAsync(IReadOnlyList<gh_eval_a3n> changes)
+    {
+        var items = changes.Select(ToItem).ToList();
+        var processors = _processors();
+        if (processors.Count == 0)
+        {
+            _logger.LogWarning("NoChangeProcessor, {Count} changes not applied, the first: {Change}", items.Count, changes[0]);
+        }
+
+        foreach (var processor in processors)
+        {
+            try
+            {
+                await processor.Process(items);
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "ChangeProcessError {Processor}, {Count} changes", processor.GetType().Name, items.Count);
+            }
+        }
+
+        Interlocked.Add(ref _processedCount, changes.Count);
+        if (_logger.IsEnabled(LogLevel.Debug))
+        {
+            _logger.LogDebug("ChangesProcessed {Count}: {Changes}", changes.Count, string.Join(" | ", changes));
+        }
+    }
+
+    /// <summary>A change as the change processors take it: its source, kind, path (Key), new path (Name) and file.</summary>
+    internal static FileSystemChangeItem ToItem(gh_eval_a3n change)
+    {
+        return new FileSystemChangeItem
+        {
+            Entry = change.FileId,
+            Context = change.ChangeType,
+            Key = change.Path,
+            Name = change.NewPath,
+            Info = change.FileSystemInfo ?? change.NewFileSystemInfo,
+        };
+    }
+
+    public void Dispose()
+    {
+        _changes.CompleteAdding();
+    }
+}

@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Logging;
+using NHibernate;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// Watches the sources' folders from the program's start: its background task "FileSystemChangeWatch" starts one
+/// <see cref="gh_eval_a4l"/> per source of the registry (those loaded by "FileSystemSourceLoad" and those added later)
+/// and stops the watcher of a source that is removed. The watchers hand their changes to the change queue
+/// (<see cref="FileSystemChangeWatchQueue"/>).
+/// </summary>
+internal sealed class FileSystemChangeWatchService : gh_eval_ob, IDisposable
+{
+    public const string WatchTaskId = "FileSystemChangeWatch";
+
+    public static readonly TimeSpan SourceCheckInterval = TimeSpan.FromSeconds(10);
+
+    private readonly gh_eval_a1c _sources;
+    private readonly gh_eval_a32 _ignoreRules;
+    private readonly gh_eval_a39 _changeQueue;
+    private readonly gh_eval_qc _activity;
+    private readonly gh_eval_a1e _suspension;
+    private readonly gh_eval_a31 _changeIds;
+    private readonly gh_eval_a0m _sourceResolver;
+    private readonly Func<IEnumerable<gh_eval_a4r>> _listeners;
+    private readonly ISessionFactory _sessionFactory;
+    private readonly ILoggerFactory _loggerFactory;
+    private readonly ILogger<FileSystemChangeWatchService> _logger;
+    private readonly Dictionary<string, Watch> _watches = new();
+
+    public FileSystemChangeWatchService(
+        gh_eval_a1c sources,
+        gh_eval_a32 ignoreRules,
+        gh_eval_a39 changeQueue,
+        gh_eval_qc activity,
+        gh_eval_a1e suspension,
+        gh_eval_a31 changeIds,
+        gh_eval_a0m sourceResolver,
+        Func<IEnumerable<gh_eval_a4r>> listeners,
+        ISessionFactory sessionFactory,
+        ILoggerFactory loggerFactory)
+    {
+        _sources = sources;
+        _ignoreRules = ignoreRules;
+        _changeQueue = changeQueue;
+        _activity = activity;
+        _suspension = suspension;
+        _changeIds = changeIds;
+        _sourceResolver = sourceResolver;
+        _listeners = listeners;
+        _sessionFactory = sessionFactory;
+        _loggerFactory = loggerFactory;
+        _logger = loggerFactory.CreateLogger<FileSystemChangeWatchService>();
+    }
+
+    /// <summary>The folders watched now.</summary>
+    public string[] WatchedDirectories
+    {
+        get
+        {
+            lock (_watches)
+            {
+                return _watches.Values.Select(x => x.Directory).ToArray();
+            }
+        }
+    }
+
+    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
+    {
+        yield return new gh_eval_be7<gh_eval_v4>(WatchTaskId, gh_eval_bfp.eval_a("监视源文件夹的变更"), async taskContext =>
+        {
+            await RunAsync(taskContext.eval_e());
+            return default;
+        });
+        await Task.CompletedTask;
+    }
+
+    /// <summary>Watches the sources until <paramref name="lifetime"/> is cancelled.</summary>
+    public async Task RunAsync(gh_eval_be0 lifetime)
+    {
+        await _changeIds.InitializeAsync(_sessionFactory);
+        var cancellation = lifetime.eval_ae();
+        while (!cancellation.IsCancellationRequested)
+        {
+            eval_a(lifetime);
+            try
+            {
+                await Task.Delay(SourceCheckInterval, cancellation);
+            }
+            catch (OperationCanceledException)
+            {
+                break;
+            }
+        }
+
+        StopAll();
+    }
+
+    /// <summary>Starts a watcher for each source not watched yet and stops those of sources no longer there.</summary>
+    public void eval_a(gh_eval_be0 lifetime)
+    {
+        var sources = _sources.eval_h().Where(x => !string.IsNullOrEmpty(x.Directory)).ToArray();
+        lock (_watches)
+        {
+            foreach (var removed in _watches.Keys.Where(id => sources.All(x => x.Id != id)).ToArray())
+            {
+                _logger.LogInformation("ChangeWatchStop {Directory}", _watches[removed].Directory);
+                _watches[removed].Watcher.Dispose();
+                _watches.Remove(removed);
+            }
+
+            foreach (var source in sources)
+            {
+                if (_watches.ContainsKey(source.Id))
+                {
+                    continue;
+                }
+
+                var watcher = new gh_eval_a4l(_ignoreRules, _loggerFactory.CreateLogger<gh_eval_a4l>(), _listeners(), _activity,
+                    _changeQueue, _suspension, _changeIds, _sourceResolver);
+                try
+                {
+                    watcher.b(source.Directory, source, lifetime);
+                }
+                catch (Exception ex)
+                {
+                    _logger.LogError(ex, "ChangeWatchStartFail {Directory}: {Message}", source.Directory, ex.Message);
+                    watcher.Dispose();
+                    continue;
+                }
+
+                _watches[source.Id] = new Watch(source.Directory, watcher);
+            }
+        }
+    }
+
+    private void StopAll()
+    {
+        lock (_watches)
+        {
+            foreach (var watch in _watches.Values)
+            {
+                watch.Watcher.Dispose();
+            }
+
+            _watches.Clear();
+        }
+    }
+
+    public void Dispose() => StopAll();
+
+    private sealed record Watch(string Directory, gh_eval_a4l Watcher);
+}

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// The file system watcher of one source's folder (<c>gh_eval_an</c>), over <see cref="FileSystemWatcher"/> (inotify on
+/// Linux, ReadDirectoryChangesW on Windows). <see cref="gh_eval_a4l"/> sets it up: filters, sub-folders, the handlers of
+/// changed/created/deleted/renamed; <see cref="r"/> starts (or resumes) raising events, <see cref="q"/> pauses them.
+/// </summary>
+internal sealed class FileSystemChangeWatcher : IDisposable
+{
+    private readonly FileSystemWatcher _watcher;
+
+    public FileSystemChangeWatcher(string directory, string? filter)
+    {
+        _watcher = string.IsNullOrEmpty(filter) ? new FileSystemWatcher(directory) : new FileSystemWatcher(directory, filter);
+    }
+
+    public string Directory => _watcher.Path;
+
+    public bool IsWatching => _watcher.EnableRaisingEvents;
+
+    /// <summary>The kinds of change to report.</summary>
+    public void eval_j(NotifyFilters filters) => _watcher.NotifyFilter = filters;
+
+    /// <summary>Whether the sub-folders are watched too.</summary>
+    public void eval_l(bool includeSubdirectories) => _watcher.IncludeSubdirectories = includeSubdirectories;
+
+    /// <summary>Whether events are raised.</summary>
+    public void eval_m(bool enableRaisingEvents) => _watcher.EnableRaisingEvents = enableRaisingEvents;
+
+    /// <summary>The handler of changed files and folders.</summary>
+    public void eval_p(FileSystemEventHandler handler) => _watcher.Changed += handler;
+
+    /// <summary>The handler of created files and folders.</summary>
+    public void eval_n(FileSystemEventHandler handler) => _watcher.Created += handler;
+
+    /// <summary>The handler of deleted files and folders.</summary>
+    public void eval_l(FileSystemEventHandler handler) => _watcher.Deleted += handler;
+
+    /// <summary>The handler of renamed (or moved within the folder) files and folders.</summary>
+    public void eval_l(RenamedEventHandler handler) => _watcher.Renamed += handler;
+
+    /// <summary>Starts or resumes raising events.</summary>
+    public void r() => _watcher.EnableRaisingEvents = true;
+
+    /// <summary>Pauses raising events.</summary>
+    public void q() => _watcher.EnableRaisingEvents = false;
+
+    public void Dispose() => _watcher.Dispose();
+}

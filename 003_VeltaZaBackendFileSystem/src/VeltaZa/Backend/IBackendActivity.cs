@@ -1,0 +1,12 @@
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// The back end's activity (<c>gh_eval_qc</c>): whether it idles (<see cref="eval_lt"/>), and <see cref="lv"/> to wake it
+/// when work comes in (e.g. a change the watcher saw).
+/// </summary>
+internal interface IBackendActivity
+{
+    bool eval_lt();
+
+    void lv();
+}
