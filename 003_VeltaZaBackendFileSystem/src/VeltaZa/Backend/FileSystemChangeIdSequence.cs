@@ -21,8 +21,13 @@ internal sealed class FileSystemChangeIdSequence
     {
         using var session = sessionFactory.OpenSession();
         var max = await session.CreateSQLQuery($"select \"Id\" from \"{TableName}\" order by \"Id\" desc LIMIT 1").UniqueResultAsync();
-        var maxId = max == null ? 0L : Convert.ToInt64(max);
-        Interlocked.Exchange(ref _currentId, maxId + 1000);
+        Start(max == null ? 0L : Convert.ToInt64(max));
+    }
+
+    /// <summary>Goes on 1000 above <paramref name="lastStoredId"/>, the largest stored id.</summary>
+    public void Start(long lastStoredId)
+    {
+        Interlocked.Exchange(ref _currentId, lastStoredId + 1000);
         _initialized = true;
     }
 

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Concurrent;
+using System.Threading.Channels;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -22,7 +22,11 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
 
     public const string ProcessTaskId = "FileSystemChangeProcess";
 
-    private readonly BlockingCollection<gh_eval_a3n> _changes = new(BufferCapacity);
+    private readonly Channel<gh_eval_a3n> _changes = Channel.CreateBounded<gh_eval_a3n>(new BoundedChannelOptions(BufferCapacity)
+    {
+        FullMode = BoundedChannelFullMode.Wait,
+        SingleReader = true,
+    });
 
     private readonly Func<IReadOnlyList<IFileSystemChangeBatchProcessor>> _processors;
 
@@ -37,7 +41,7 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
     }
 
     /// <summary>How many changes wait.</summary>
-    public int RemainCount => _changes.Count;
+    public int RemainCount => _changes.Reader.Count;
 
     /// <summary>How many changes were handed on.</summary>
     public long ProcessedCount => Interlocked.Read(ref _processedCount);
@@ -50,13 +54,13 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
             throw new ArgumentNullException(nameof(change));
         }
 
-        if (!_changes.TryAdd(change))
+        if (!_changes.Writer.TryWrite(change))
         {
-            _logger.LogError("[ChangeQueueBusy] {Count} changes wait, change dropped: {Change}", _changes.Count, change);
+            _logger.LogError("[ChangeQueueBusy] {Count} changes wait, change dropped: {Change}", _changes.Reader.Count, change);
             return;
         }
 
-        var backlog = _changes.Count;
+        var backlog = _changes.Reader.Count;
         if (backlog > 3000 && backlog % 1000 == 0)
         {
             _logger.LogWarning("[ChangeQueueBusy] {Count} changes wait, the last one is {Path}", backlog, change.Path);
@@ -82,19 +86,19 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
             gh_eval_a3n first;
             try
             {
-                first = _changes.Take(cancellationToken);
+                first = await _changes.Reader.ReadAsync(cancellationToken);
             }
             catch (OperationCanceledException)
             {
                 break;
             }
-            catch (InvalidOperationException)
+            catch (ChannelClosedException)
             {
                 break;
             }
 
             var batch = new List<gh_eval_a3n>(BatchSize) { first };
-            while (batch.Count < BatchSize && _changes.TryTake(out var next))
+            while (batch.Count < BatchSize && _changes.Reader.TryRead(out var next))
             {
                 batch.Add(next);
             }
@@ -109,7 +113,7 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
     public async Task<int> ProcessPendingAsync()
     {
         var batch = new List<gh_eval_a3n>();
-        while (_changes.TryTake(out var next))
+        while (_changes.Reader.TryRead(out var next))
         {
             batch.Add(next);
         }
@@ -165,6 +169,6 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
 
     public void Dispose()
     {
-        _changes.CompleteAdding();
+        _changes.Writer.TryComplete();
     }
 }

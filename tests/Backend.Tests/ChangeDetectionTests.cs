@@ -1,0 +1,215 @@
+using System.Collections.Immutable;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+using Priravio.Globalization;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.FileSystem.FileChange;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// Change detection (003): the watcher of a source's folder (gh_eval_a4l, started by FileSystemChangeWatchService), its
+/// ignore rules (gh_eval_a32 over the filter rule store gh_eval_a3d) and the change queue that hands the changes to the
+/// change processors.
+/// </summary>
+public class ChangeDetectionTests : IDisposable
+{
+    private readonly string _root = Directory.CreateTempSubdirectory("watch-test-").FullName;
+    private readonly ServiceProvider _services;
+    private readonly RecordingProcessor _processor = new();
+
+    public ChangeDetectionTests()
+    {
+        var services = new ServiceCollection();
+        services.AddLogging();
+        services.AddGlobalization(Directory.CreateTempSubdirectory("watch-l10n-").FullName, typeof(ChangeDetectionTests).Assembly);
+        _services = services.BuildServiceProvider();
+    }
+
+    public void Dispose()
+    {
+        _services.Dispose();
+        try { Directory.Delete(_root, true); } catch (IOException) { }
+    }
+
+    private gh_eval_a3d FilterStore(params FileSystemIgnore[] rules)
+    {
+        var scope = _services.CreateScope();
+        var store = new gh_eval_a3d(NullLogger<gh_eval_a3d>.Instance, scope.ServiceProvider.GetRequiredService<ILocalize<gh_eval_a3d>>());
+        store.ac(new FileSystemFilterState { Rules = rules.ToImmutableArray() });
+        return store;
+    }
+
+    private (FileSystemChangeWatchService Service, FileSystemChangeWatchQueue Queue, ChangeWatchSuspension Suspension, FileSystemSource Source, FileSystemSourceRegistry Registry) Watching(gh_eval_a3d filters)
+    {
+        var source = new FileSystemSource { Id = "src1", Directory = _root };
+        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), null!, NullLogger<FileSystemSourceRegistry>.Instance);
+        registry.SetState(new FileSystemSourceState { AllSources = [source], Sources = [source] });
+        var queue = new FileSystemChangeWatchQueue(() => [_processor], NullLogger<FileSystemChangeWatchQueue>.Instance);
+        var ids = new FileSystemChangeIdSequence();
+        ids.Start(0);
+        var suspension = new ChangeWatchSuspension();
+        var service = new FileSystemChangeWatchService(registry, new gh_eval_a32(filters), queue, new BackendActivity(), suspension, ids,
+            new PathSourceResolver(registry), () => [], null!, _services.GetRequiredService<ILoggerFactory>());
+        return (service, queue, suspension, source, registry);
+    }
+
+    private async Task<List<FileSystemChangeItem>> WaitForChanges(FileSystemChangeWatchQueue queue, Func<List<FileSystemChangeItem>, bool> done)
+    {
+        for (var i = 0; i < 100 && !done(_processor.Items); i++)
+        {
+            await Task.Delay(100);
+            await queue.ProcessPendingAsync();
+        }
+
+        return _processor.Items;
+    }
+
+    [Fact]
+    public async Task A_file_created_in_a_watched_source_reaches_the_change_processors_as_a_created_change()
+    {
+        var (service, queue, _, source, _) = Watching(FilterStore());
+        using var lifetime = new VeltaZa.BackgroundTaskOwner();
+        service.eval_a(lifetime);
+        Assert.Equal([_root], service.WatchedDirectories);
+
+        var path = Path.Combine(_root, "note.txt");
+        await File.WriteAllTextAsync(path, "hello");
+
+        var items = await WaitForChanges(queue, x => x.Any(c => c.Key == path && c.Context == FileChangeType.Created));
+        var created = Assert.Single(items, c => c.Key == path && c.Context == FileChangeType.Created);
+        Assert.Same(source, created.Entry);
+        Assert.Equal(path, created.Info.FullName);
+        service.Dispose();
+    }
+
+    [Fact]
+    public async Task Renamed_and_deleted_files_come_as_renamed_and_deleted_changes()
+    {
+        var path = Path.Combine(_root, "a.txt");
+        await File.WriteAllTextAsync(path, "a");
+        var (service, queue, _, _, _) = Watching(FilterStore());
+        using var lifetime = new VeltaZa.BackgroundTaskOwner();
+        service.eval_a(lifetime);
+
+        var renamed = Path.Combine(_root, "b.txt");
+        File.Move(path, renamed);
+        await WaitForChanges(queue, x => x.Any(c => c.Context == FileChangeType.Renamed));
+        File.Delete(renamed);
+
+        var items = await WaitForChanges(queue, x => x.Any(c => c.Context == FileChangeType.Deleted));
+        var rename = Assert.Single(items, c => c.Context == FileChangeType.Renamed);
+        Assert.Equal(path, rename.Key);
+        Assert.Equal(renamed, rename.Name);
+        Assert.Contains(items, c => c.Context == FileChangeType.Deleted && c.Key == renamed);
+        service.Dispose();
+    }
+
+    [Fact]
+    public async Task No_change_comes_while_the_changes_are_suspended_or_the_rules_exclude_the_file()
+    {
+        var rule = new FileSystemIgnore { Id = "r1", FilterType = "ExtensionName", Expression = ".log", FilterFlags = FilterFlags.Exclude };
+        var (service, queue, suspension, _, _) = Watching(FilterStore(rule));
+        using var lifetime = new VeltaZa.BackgroundTaskOwner();
+        service.eval_a(lifetime);
+
+        using (suspension.Suspend())
+        {
+            await File.WriteAllTextAsync(Path.Combine(_root, "while-suspended.txt"), "x");
+            await Task.Delay(500);
+        }
+
+        await File.WriteAllTextAsync(Path.Combine(_root, "app.log"), "x");
+        var after = Path.Combine(_root, "after.txt");
+        await File.WriteAllTextAsync(after, "x");
+
+        var items = await WaitForChanges(queue, x => x.Any(c => c.Key == after));
+        Assert.DoesNotContain(items, c => c.Key.EndsWith("while-suspended.txt"));
+        Assert.DoesNotContain(items, c => c.Key.EndsWith("app.log"));
+        service.Dispose();
+    }
+
+    [Fact]
+    public void The_ignore_rules_leave_out_volatile_files_the_program_data_and_paths_that_change_too_often()
+    {
+        var rules = new gh_eval_a32(FilterStore());
+
+        // Modifications of database/lock/temp files are left out, their creation is not.
+        Assert.True(rules.eval_c(FileChangeType.Modified, Path.Combine(_root, "cache.db")));
+        Assert.False(rules.eval_c(FileChangeType.Created, Path.Combine(_root, "cache.db")));
+        // The program's own data: its profile directory, its folder, a database's WAL.
+        Assert.True(rules.eval_c(FileChangeType.Created, Path.Combine(ProgramDataDirectory.eval_b(), "logs", "x.log")));
+        Assert.True(rules.eval_c(FileChangeType.Created, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "x.dll")));
+        Assert.True(rules.eval_c(FileChangeType.Created, "/srv/Database/data/pg_wal/000001"));
+
+        // A path that changes more than 5 times a minute is left out, but every 100th change still comes.
+        var busy = Path.Combine(_root, "busy-" + Guid.NewGuid().ToString("N") + ".txt");
+        var results = Enumerable.Range(1, 100).Select(_ => rules.eval_c(FileChangeType.Created, busy)).ToArray();
+        Assert.All(results.Take(5), Assert.False);
+        Assert.All(results.Skip(5).Take(94), Assert.True);
+        Assert.False(results[99]);
+    }
+
+    [Fact]
+    public void The_filter_rules_of_tz_FileSystemIgnore_exclude_by_name_extension_path_regex_and_size()
+    {
+        var store = FilterStore(
+            new FileSystemIgnore { FilterType = "Name", Expression = "keep", FilterFlags = FilterFlags.Include },
+            new FileSystemIgnore { FilterType = "Name", Expression = "node_modules" },
+            new FileSystemIgnore { FilterType = "ExtensionName", Expression = ".bak" },
+            new FileSystemIgnore { FilterType = "AbsolutePath", Expression = "/srv/private" },
+            new FileSystemIgnore { FilterType = "RegexName", Expression = "^~\\$" },
+            new FileSystemIgnore { FilterType = "FileSize", Expression = "{\"GreaterThan\":1000}" },
+            new FileSystemIgnore { FilterType = "Regex", Expression = "([" });
+        var rules = new gh_eval_a32(store);
+
+        // The broken regex is left out; the others are in.
+        Assert.Equal(6, store.eval_j().Length);
+        Assert.True(rules.eval_c(FileChangeType.Created, "/data/web/node_modules/lib/a.js"));
+        Assert.False(rules.eval_c(FileChangeType.Created, "/data/web/my_node_modules_notes.txt"));
+        Assert.True(rules.eval_c(FileChangeType.Created, "/data/report.bak"));
+        Assert.True(rules.eval_c(FileChangeType.Created, "/srv/private/a.txt"));
+        Assert.True(rules.eval_c(FileChangeType.Created, "/data/~$draft.docx"));
+        Assert.False(rules.eval_c(FileChangeType.Created, "/data/draft.docx"));
+        // An include rule that matches before an exclude rule keeps the entry.
+        Assert.False(rules.eval_c(FileChangeType.Created, "/data/keep/node_modules/a.js"));
+
+        var big = Path.Combine(_root, "big.bin");
+        File.WriteAllBytes(big, new byte[2000]);
+        var small = Path.Combine(_root, "small.bin");
+        File.WriteAllBytes(small, new byte[10]);
+        Assert.True(rules.eval_a(FileChangeType.Created, big, new FileInfo(big)));
+        Assert.False(rules.eval_a(FileChangeType.Created, small, new FileInfo(small)));
+    }
+
+    [Fact]
+    public void A_source_removed_from_the_registry_is_no_longer_watched()
+    {
+        var (service, _, _, _, registry) = Watching(FilterStore());
+        using var lifetime = new VeltaZa.BackgroundTaskOwner();
+        service.eval_a(lifetime);
+        Assert.Single(service.WatchedDirectories);
+
+        registry.SetState(new FileSystemSourceState { AllSources = [], Sources = [] });
+        service.eval_a(lifetime);
+
+        Assert.Empty(service.WatchedDirectories);
+    }
+
+    private sealed class RecordingProcessor : IFileSystemChangeBatchProcessor
+    {
+        public List<FileSystemChangeItem> Items { get; } = new();
+
+        public Task Process(IReadOnlyList<FileSystemChangeItem> changes)
+        {
+            lock (Items)
+            {
+                Items.AddRange(changes);
+            }
+
+            return Task.CompletedTask;
+        }
+    }
+}
