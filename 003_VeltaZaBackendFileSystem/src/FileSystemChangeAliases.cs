@@ -15,6 +15,7 @@ global using gh_eval_qc = VeltaZa.Backend.FileSystem.IBackendActivity;
 global using gh_eval_aqc = VeltaZa.Backend.FileSystem.BackendActivity;
 global using gh_eval_a31 = VeltaZa.Backend.FileSystem.FileSystemChangeIdSequence;
 global using gh_eval_a39 = VeltaZa.Backend.FileSystem.FileSystemChangeWatchQueue;
+global using gh_eval_a46 = VeltaZa.Backend.FileSystem.IFileSystemChangeScanScheduler;
 global using gh_eval_a2q = VeltaZa.Backend.FileSystem.WindowsSystemPaths;
 global using gh_eval_a4p = VeltaZa.Backend.FileSystem.ChangeCounter;
 global using gh_eval_adk = VeltaZa.Backend.FileSystem.ProgramDataDirectory;

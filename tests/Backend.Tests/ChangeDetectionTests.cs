@@ -198,6 +198,51 @@ public class ChangeDetectionTests : IDisposable
         Assert.Empty(service.WatchedDirectories);
     }
 
+    private FileSystemChangeScanScheduler Scanner(FileSystemSourceRegistry registry, FileSystemChangeWatchQueue queue)
+    {
+        var ids = new FileSystemChangeIdSequence();
+        ids.Start(0);
+        return new FileSystemChangeScanScheduler(registry, new gh_eval_a32(FilterStore()), queue, ids,
+            new TaskRunner(_services, NullLogger<TaskRunner>.Instance), null!, NullLogger<FileSystemChangeScanScheduler>.Instance);
+    }
+
+    [Fact]
+    public void A_change_scan_finds_the_files_created_modified_and_deleted_since_they_were_stored()
+    {
+        var (_, queue, _, source, registry) = Watching(FilterStore());
+        var same = new FileInfo(Path.Combine(_root, "same.txt"));
+        File.WriteAllText(same.FullName, "a");
+        var changed = new FileInfo(Path.Combine(_root, "changed.txt"));
+        File.WriteAllText(changed.FullName, "b");
+        var created = new FileInfo(Path.Combine(_root, "created.txt"));
+        File.WriteAllText(created.FullName, "c");
+        var gone = Path.Combine(_root, "gone.txt");
+        var stored = new Dictionary<string, DateTime?>
+        {
+            [same.FullName] = File.GetLastWriteTimeUtc(same.FullName),
+            [changed.FullName] = File.GetLastWriteTimeUtc(changed.FullName).AddMinutes(-5),
+            [gone] = DateTime.UtcNow,
+        };
+
+        var changes = Scanner(registry, queue).Compare(source, stored, new DirectoryInfo(_root).EnumerateFileSystemInfos());
+
+        Assert.Equal(3, changes.Count);
+        Assert.Contains(changes, c => c.ChangeType == FileChangeType.Created && c.Path == created.FullName);
+        Assert.Contains(changes, c => c.ChangeType == FileChangeType.Modified && c.Path == changed.FullName);
+        Assert.Contains(changes, c => c.ChangeType == FileChangeType.Deleted && c.Path == gone);
+        Assert.All(changes, c => Assert.Same(source, c.FileId));
+        Assert.Equal(3, changes.Select(c => c.Id).Distinct().Count());
+    }
+
+    [Fact]
+    public async Task A_change_scan_of_a_folder_that_is_no_source_is_refused()
+    {
+        var (_, queue, _, _, registry) = Watching(FilterStore());
+
+        var error = await Assert.ThrowsAsync<InvalidOperationException>(() => Scanner(registry, queue).eval_c("/no/such/source"));
+        Assert.Contains("/no/such/source", error.Message);
+    }
+
     private sealed class RecordingProcessor : IFileSystemChangeBatchProcessor
     {
         public List<FileSystemChangeItem> Items { get; } = new();

@@ -45,6 +45,7 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<gh_eval_a39>().Forward<gh_eval_ob>().UsingFactoryMethod(kernel => new gh_eval_a39(
                 () => kernel.ResolveAll<VeltaZa.FileSystem.FileChange.IFileSystemChangeBatchProcessor>(),
                 kernel.Resolve<Microsoft.Extensions.Logging.ILogger<gh_eval_a39>>())).LifestyleSingleton(),
+            Component.For<gh_eval_a46>().ImplementedBy<FileSystemChangeScanScheduler>().LifestyleSingleton(),
             Component.For<FileSystemChangeWatchService>().Forward<gh_eval_ob>().UsingFactoryMethod(kernel => new FileSystemChangeWatchService(
                 kernel.Resolve<gh_eval_a1c>(), kernel.Resolve<gh_eval_a32>(), kernel.Resolve<gh_eval_a39>(), kernel.Resolve<gh_eval_qc>(),
                 kernel.Resolve<gh_eval_a1e>(), kernel.Resolve<gh_eval_a31>(), kernel.Resolve<gh_eval_a0m>(),

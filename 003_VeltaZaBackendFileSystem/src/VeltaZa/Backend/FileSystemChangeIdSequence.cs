@@ -31,6 +31,8 @@ internal sealed class FileSystemChangeIdSequence
         _initialized = true;
     }
 
+    public bool IsStarted => _initialized;
+
     public long b()
     {
         if (!_initialized)
