@@ -243,6 +243,24 @@ public class ChangeDetectionTests : IDisposable
         Assert.Contains("/no/such/source", error.Message);
     }
 
+    [Fact]
+    public async Task The_watch_service_and_the_change_queue_offer_their_background_tasks()
+    {
+        var (service, queue, _, _, _) = Watching(FilterStore());
+        var ids = new List<string>();
+        await foreach (var task in ((gh_eval_ob)service).eval_lw(null!, null!))
+        {
+            ids.Add(task.eval_pd().TaskId);
+        }
+
+        await foreach (var task in ((gh_eval_ob)queue).eval_lw(null!, null!))
+        {
+            ids.Add(task.eval_pd().TaskId);
+        }
+
+        Assert.Equal(["FileSystemChangeWatch", "FileSystemChangeProcess"], ids);
+    }
+
     private sealed class RecordingProcessor : IFileSystemChangeBatchProcessor
     {
         public List<FileSystemChangeItem> Items { get; } = new();
