@@ -14,7 +14,6 @@ global using gh_eval_aq5 = VeltaZa.Backend.FileSystem.Searching.FileSearchParams
 global using gh_eval_a1z = VeltaZa.Backend.FileSystem.Search.Argument.PagedQuery;
 global using gh_eval_ix = global::SortField;
 global using gh_eval_aca = Priravio.Collections.Pagination.Pagination;
-global using gh_eval_ok = VeltaZa.FileSystemType;
 global using gh_eval_ol = VeltaZa.IFileItem;
 global using gh_eval_oq = VeltaZa.IFilePath;
 global using gh_eval_op = VeltaZa.IFileDocument;
