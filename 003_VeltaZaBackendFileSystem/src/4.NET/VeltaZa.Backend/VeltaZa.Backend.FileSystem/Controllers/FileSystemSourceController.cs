@@ -61,14 +61,14 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 		[HttpPost, HttpGet]
 		public async Task<gh_eval_a52> GetDataDirectorySize()
 		{
-			return await _dataDirectory.eval_c();
+			return await _dataDirectory.GetDataDirectorySize();
 		}
 
 
 		[HttpPost]
 		public async Task<gh_eval_a51> CleanDataDirectory([FromBody] gh_eval_a50 model)
 		{
-			var response = await _dataDirectory.eval_b(model);
+			var response = await _dataDirectory.CleanDataDirectory(model);
 			return response;
 		}
 
@@ -76,7 +76,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 		[HttpPost]
 		public string FreeMemory()
 		{
-			gh_eval_ava.eval_b();
+			gh_eval_ava.ForceGC();
 			return "OK";
 		}
 
@@ -100,11 +100,11 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 		private async Task<gh_eval_a56> ChangeScanCore(gh_eval_a55 model)
 		{
 			await _scanService.eval_b();
-			this.eval_b.LogInformation("ChangeScan {ModelDirectory}", model.Directory);
+			this.Logger.LogInformation("ChangeScan {ModelDirectory}", model.Directory);
 
 			if (_sourceRegistry.eval_c(model.Directory, false) == null)
 			{
-				throw gh_eval_yx.eval_a<InvalidOperationException>(new InvalidOperationException(this.a("此文件夹未加入索引")));
+				throw gh_eval_yx.MarkWarning<InvalidOperationException>(new InvalidOperationException(this.a("此文件夹未加入索引")));
 			}
 
 			var source = (await _scanScheduler.eval_c(model.Directory)).eval_pd();
@@ -125,19 +125,19 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 
 			if (sourceId == null)
 			{
-				return ((gh_eval_vp<object>)this.a(this.a("找不到 DataSource " + sourceId))).a();
+				return ((ApiActionResultBuilder<object>)this.a(this.a("找不到 DataSource " + sourceId))).Build();
 			}
 
 			var source = _sourceRegistry.eval_d(sourceId);
 
 			if (source == null)
 			{
-				return ((gh_eval_vp<object>)this.a(this.a("找不到源 " + sourceId))).a();
+				return ((ApiActionResultBuilder<object>)this.a(this.a("找不到源 " + sourceId))).Build();
 			}
 
 			await _setupQueue.eval_mw(source, this.eval_b());
 
-			return ((gh_eval_vp<object>)this.b(this.a("已添加到删除队列"))).a();
+			return ((ApiActionResultBuilder<object>)this.b(this.a("已添加到删除队列"))).Build();
 		}
 
 
@@ -150,19 +150,19 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 
 			if (sourceId == null)
 			{
-				return ((gh_eval_vp<object>)this.a(this.a("找不到 DataSource " + sourceId))).a();
+				return ((ApiActionResultBuilder<object>)this.a(this.a("找不到 DataSource " + sourceId))).Build();
 			}
 
 			var source = _sourceRegistry.eval_d(sourceId);
 
 			if (source == null)
 			{
-				return ((gh_eval_vp<object>)this.a(this.a("找不到源 " + sourceId))).a();
+				return ((ApiActionResultBuilder<object>)this.a(this.a("找不到源 " + sourceId))).Build();
 			}
 
 			await _setupQueue.eval_mv(source, eval_b());
 
-			return ((gh_eval_vp<object>)this.b(this.a("已添加到重试队列"))).a();
+			return ((ApiActionResultBuilder<object>)this.b(this.a("已添加到重试队列"))).Build();
 		}
 	}
 }

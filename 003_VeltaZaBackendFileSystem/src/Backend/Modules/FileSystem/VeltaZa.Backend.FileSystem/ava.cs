@@ -19,7 +19,7 @@ internal partial class DataDirectoryCleanAppService
     private readonly Microsoft.Extensions.Logging.ILogger _logger;
     private static readonly System.Threading.SemaphoreSlim _cleanDataDirectoryLock = new System.Threading.SemaphoreSlim(1);
 
-    public DataDirectoryCleanAppService(
+    public DataDirectoryCleanAppService(IServiceProvider serviceProvider,
         NHibernate.ISession session,
         ISourceRepository sourceRepository,
         IIndexMetadataRepository indexMetadataRepository,
@@ -27,7 +27,7 @@ internal partial class DataDirectoryCleanAppService
         IDataFileCleanAppService dataFileCleanAppService,
         IDataFileSourceManager dataFileSourceManager,
         IClock clock,
-        Microsoft.Extensions.Logging.ILogger<DataDirectoryCleanAppService> logger)
+        Microsoft.Extensions.Logging.ILogger<DataDirectoryCleanAppService> logger) : base(serviceProvider)
     {
         _session = session;
         _sourceRepository = sourceRepository;

@@ -41,6 +41,9 @@ internal partial class gh_eval_a1j
         return default;
     }
 
+    /// <summary>Reads the drives again now (a change scan does so first).</summary>
+    public Task eval_b() => eval_c();
+
     internal async Task eval_c()
     {
         var current = gh_eval_a1m.CreateVolumes(gh_eval_a1m.GetDrives(), null).ToArray();

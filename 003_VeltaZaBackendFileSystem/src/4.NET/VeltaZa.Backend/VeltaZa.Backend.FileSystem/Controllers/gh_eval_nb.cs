@@ -1,0 +1,41 @@
+using System;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Localization;
+using Priravio.Globalization;
+
+/// <summary>
+/// Base of the file system's API controllers that answer with <see cref="ApiActionResult{T}"/>: <c>a(text)</c> localizes a
+/// message, <c>a(message)</c> starts a failed result and <c>b(message)</c> a succeeded one; <c>eval_b()</c> is the
+/// request's service context.
+/// </summary>
+internal abstract class gh_eval_nb : AppControllerBase
+{
+    private gh_eval_ah9 localizer;
+
+    protected gh_eval_nb(IServiceProvider serviceProvider) : base(serviceProvider)
+    {
+    }
+
+    protected LocalizedString a(string text)
+    {
+        localizer ??= Services.GetRequiredService<gh_eval_aie>().CreateLocalizer(Culture.eval_a(), GetType());
+        var value = localizer.GetString(text);
+        return new LocalizedString(text, value ?? text, value == null);
+    }
+
+    protected ApiActionResultBuilder<object> a(LocalizedString message)
+    {
+        return new ApiActionResultBuilder<object>(ControllerContext).WithErrorCode(message.Value);
+    }
+
+    protected ApiActionResultBuilder<object> b(LocalizedString message)
+    {
+        return new ApiActionResultBuilder<object>(ControllerContext).WithMessage(message.Value);
+    }
+
+    protected gh_eval_abb eval_b()
+    {
+        return (HttpContext?.RequestServices ?? Services).eval_a();
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The time.
+/// </summary>
+internal interface IClock
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The cleaning of single data files.
+/// </summary>
+internal interface IDataFileCleanAppService
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The sources (indexed folders) as a state store.
+/// </summary>
+internal interface ISourceRepository : IStateStore<SourceState>
+{
+}

@@ -1,0 +1,23 @@
+using Castle.MicroKernel.Registration;
+using Castle.Windsor;
+using Priravio.Modularity;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// The file system's API services: the data directory's size and clean (DataDirectoryCleanAppService, also the
+/// FileSystemSource controller's) with what it reads: the data files' place, the sources' state, services got when needed.
+/// </summary>
+internal class FileSystemApiModule : PriravioModule
+{
+    public override void ConfigureServices(ServiceConfigurationContext context)
+    {
+        base.ConfigureServices(context);
+        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        container.Register(
+            Component.For(typeof(IServiceAccessor<>)).ImplementedBy(typeof(ServiceAccessor<>)).LifestyleTransient(),
+            Component.For<DataFileManager>().LifestyleSingleton(),
+            Component.For<ISourceRepository>().ImplementedBy<SourceRepository>().LifestyleSingleton(),
+            Component.For<DataDirectoryCleanAppService>().LifestyleTransient());
+    }
+}
