@@ -4,3 +4,4 @@ global using gh_eval_a50 = CleanDataDirectoryInput;
 global using gh_eval_a51 = CleanDataDirectoryOutput;
 global using gh_eval_a52 = DataDirectorySize;
 global using IndexOperation = VeltaZa.eval.IndexWriteRequest;
+global using IMetadataSession = NHibernate.ISession;

@@ -1,10 +1,10 @@
 /// <summary>
-/// The session under a session wrapper: the NHibernate session's own implementation.
+/// The NHibernate session under a session the program hands out (its own sessions are NHibernate's: they come back as they are).
 /// </summary>
 internal static class SessionUnwrapper
 {
-    public static object Unwrap(NHibernate.ISession session)
+    public static NHibernate.ISession Unwrap(NHibernate.ISession session)
     {
-        return session.GetSessionImplementation();
+        return session;
     }
 }

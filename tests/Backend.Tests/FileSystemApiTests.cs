@@ -1,0 +1,257 @@
+using Lucene.Net.Util;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.SignalR;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
+using Priravio.ErrorHandling;
+using Priravio.Globalization;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.Controllers;
+using VeltaZa.Backend.FileSystem.Domain.Model.Destination;
+using VeltaZa.Backend.FileSystem.Domain.Model.Destination.LocalDisk;
+using VeltaZa.Backend.Startup;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// The file system's API (003): the data directory's size and clean (DataDirectoryCleanAppService) and the
+/// FileSystemSource controller (api/FileSystemSource/*: size, clean, change scan, remove a source, retry its setup).
+/// </summary>
+public class FileSystemApiTests : IDisposable
+{
+    private readonly string dataDirectory = Directory.CreateTempSubdirectory("fsapi-data-").FullName;
+
+    public void Dispose()
+    {
+        try { Directory.Delete(dataDirectory, true); } catch (IOException) { }
+    }
+
+    private ServiceProvider Services(bool demoMode = false)
+    {
+        var services = new ServiceCollection();
+        services.AddLogging();
+        services.AddSignalR();
+        services.AddGlobalization(dataDirectory, typeof(ApplicationServiceBase).Assembly);
+        services.AddSingleton<IObjectMapper, UnusedObjectMapper>();
+        services.AddSingleton<IOptions<StartupOption>>(Options.Create(new StartupOption { DataDirectory = dataDirectory }));
+        services.AddSingleton<DataFileManager>();
+        services.AddSingleton(typeof(IServiceAccessor<>), typeof(ServiceAccessor<>));
+        services.AddSingleton<gh_eval_abb>(sp => new gh_eval_abg(sp.GetRequiredService<IServiceScopeFactory>()));
+        services.AddSingleton(Options.Create(new gh_eval_g7 { Mode = demoMode ? gh_eval_g6.Default : gh_eval_g6.None }));
+        return services.BuildServiceProvider();
+    }
+
+    private static DataDirectoryCleanAppService CleanService(IServiceProvider services, FakeIndex index, FakeSources sources) =>
+        new(services, null, new SourceRepository(sources), index, services.GetRequiredService<IServiceAccessor<DataFileManager>>(),
+            null, index, null, NullLogger<DataDirectoryCleanAppService>.Instance);
+
+    private static FileSystemSourceController Controller(IServiceProvider services, FakeSources sources, FakeQueue queue, FakeIndex index = null)
+    {
+        var volumes = new gh_eval_a1j(new OsVolumeStore(NullLogger<OsVolumeStore>.Instance, services.GetRequiredService<IServiceScopeFactory>()),
+            new FileSystemDispatcher(), NullLogger<gh_eval_a1j>.Instance, services.GetRequiredService<IServiceScopeFactory>(),
+            services.GetRequiredService<IHubContext<gh_eval_a9>>());
+        var guard = new gh_eval_g9(services.GetRequiredService<IOptions<gh_eval_g7>>(),
+            services.CreateScope().ServiceProvider.GetRequiredService<ILocalize<gh_eval_g9>>());
+        return new FileSystemSourceController(services, null, queue, volumes, sources, queue,
+            CleanService(services, index ?? new FakeIndex(), sources), guard);
+    }
+
+    private void WriteFile(string relativePath, int length)
+    {
+        var path = Path.Combine(dataDirectory, relativePath);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllBytes(path, new byte[length]);
+    }
+
+    [Fact]
+    public async Task GetDataDirectorySize_answers_the_bytes_of_all_files_under_the_data_directory()
+    {
+        WriteFile("a.bin", 100);
+        WriteFile("Index/b.bin", 250);
+        WriteFile("Log/c/d.log", 50);
+        using var services = Services();
+        var controller = Controller(services, new FakeSources(), new FakeQueue());
+
+        var size = await controller.GetDataDirectorySize();
+
+        Assert.Equal(400, size.TotalSize);
+    }
+
+    [Fact]
+    public async Task CleanDataDirectory_optimizes_the_index_and_deletes_FastChange_and_the_log_files()
+    {
+        WriteFile("FastChange/x.bin", 300);
+        WriteFile("Log/old.log", 200);
+        WriteFile("Index/seg.bin", 100);
+        using var services = Services();
+        var index = new FakeIndex();
+        var controller = Controller(services, new FakeSources(), new FakeQueue(), index);
+
+        var result = await controller.CleanDataDirectory(new CleanDataDirectoryInput());
+
+        Assert.Equal(600, result.BeforeSize.TotalSize);
+        Assert.Equal(100, result.AfterSize.TotalSize);
+        Assert.False(Directory.Exists(Path.Combine(dataDirectory, "FastChange")));
+        Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(dataDirectory, "Log")));
+        Assert.Equal(["CleanDataDirectory"], index.Optimized);
+        Assert.True(index.Released);
+    }
+
+    [Fact]
+    public async Task CleanDataDirectory_keeps_the_log_when_asked_and_index_documents_of_known_sources()
+    {
+        WriteFile("Log/today.log", 10);
+        using var services = Services();
+        var index = new FakeIndex { SourceIds = ["s1"] };
+        var service = CleanService(services, index, new FakeSources(Source("s1", dataDirectory)));
+
+        await service.CleanDataDirectory(new CleanDataDirectoryInput { ClearLog = false });
+
+        Assert.True(File.Exists(Path.Combine(dataDirectory, "Log", "today.log")));
+        Assert.Empty(index.DeletedSources);
+    }
+
+    [Fact]
+    public void A_clean_is_busy_while_the_index_has_entries_to_write()
+    {
+        using var services = Services();
+        Assert.False(CleanService(services, new FakeIndex(), new FakeSources()).IsBusy());
+        Assert.True(CleanService(services, new FakeIndex { Pending = 3 }, new FakeSources()).IsBusy());
+    }
+
+    [Fact]
+    public async Task RemoveSource_queues_a_known_source_for_removal()
+    {
+        using var services = Services();
+        var source = Source("s1", dataDirectory);
+        var queue = new FakeQueue();
+        var controller = Controller(services, new FakeSources(source), queue);
+
+        var result = await controller.RemoveSource(new gh_eval_a0y { Id = "s1" });
+
+        Assert.Equal(0, result.ActionStatusCode);
+        Assert.Equal("已添加到删除队列", result.ActionMessage);
+        Assert.Same(source, Assert.Single(queue.Removed));
+    }
+
+    [Fact]
+    public async Task RemoveSource_and_RetrySetup_of_an_unknown_source_fail_and_queue_nothing()
+    {
+        using var services = Services();
+        var queue = new FakeQueue();
+        var controller = Controller(services, new FakeSources(), queue);
+
+        var removed = await controller.RemoveSource(new gh_eval_a0y { Id = "nope" });
+        var retried = await controller.RetrySetup(new gh_eval_a0z { Id = "nope" });
+        var noId = await controller.RetrySetup(new gh_eval_a0z());
+
+        Assert.Equal(1, removed.ActionStatusCode);
+        Assert.Equal("找不到源 nope", removed.ActionMessage);
+        Assert.Equal(400, retried.HttpStatusCode);
+        Assert.Equal("找不到 DataSource ", noId.ActionMessage);
+        Assert.Empty(queue.Removed);
+        Assert.Empty(queue.Retried);
+    }
+
+    [Fact]
+    public async Task RetrySetup_queues_the_source_setup_again()
+    {
+        using var services = Services();
+        var source = Source("s2", dataDirectory);
+        var queue = new FakeQueue();
+        var controller = Controller(services, new FakeSources(source), queue);
+
+        var result = await controller.RetrySetup(new gh_eval_a0z { Id = "s2" });
+
+        Assert.Equal("已添加到重试队列", result.ActionMessage);
+        Assert.Same(source, Assert.Single(queue.Retried));
+    }
+
+    [Fact]
+    public async Task In_demo_mode_sources_can_be_neither_removed_nor_set_up_again()
+    {
+        using var services = Services(demoMode: true);
+        var queue = new FakeQueue();
+        var controller = Controller(services, new FakeSources(Source("s1", dataDirectory)), queue);
+
+        await Assert.ThrowsAsync<BusinessException>(() => controller.RemoveSource(new gh_eval_a0y { Id = "s1" }));
+        await Assert.ThrowsAsync<BusinessException>(() => controller.RetrySetup(new gh_eval_a0z { Id = "s1" }));
+        await Assert.ThrowsAsync<BusinessException>(() => controller.ChangeScan(new gh_eval_a55 { Directory = dataDirectory }));
+        Assert.Empty(queue.Removed);
+    }
+
+    [Fact]
+    public async Task ChangeScan_starts_the_scan_of_an_indexed_folder_and_answers_its_task()
+    {
+        using var services = Services();
+        var queue = new FakeQueue();
+        var controller = Controller(services, new FakeSources(Source("s1", dataDirectory)), queue);
+
+        var result = await controller.ChangeScan(new gh_eval_a55 { Directory = dataDirectory });
+
+        Assert.Equal("ChangeScan_" + dataDirectory, result.TaskId);
+        Assert.Equal([dataDirectory], queue.Scanned);
+    }
+
+    [Fact]
+    public async Task ChangeScan_of_a_folder_that_is_not_indexed_fails()
+    {
+        using var services = Services();
+        var queue = new FakeQueue();
+        var controller = Controller(services, new FakeSources(), queue);
+
+        var error = await Assert.ThrowsAsync<InvalidOperationException>(() => controller.ChangeScan(new gh_eval_a55 { Directory = dataDirectory }));
+
+        Assert.Equal("此文件夹未加入索引", error.Message);
+        Assert.Empty(queue.Scanned);
+    }
+
+    private static FileSystemSource Source(string id, string directory) => new() { Id = id, Directory = directory, Status = SyncState.Completed };
+
+    private sealed class FakeSources(params FileSystemSource[] sources) : VeltaZa.Backend.FileSystem.Contracts.IFileSystemSourceRegistry
+    {
+        public FileSystemSource[] eval_h() => sources;
+
+        public FileSystemSource eval_c(string directory, bool includeRemoving) => sources.FirstOrDefault(s => s.Directory == directory);
+
+        public FileSystemSource eval_d(string id) => sources.FirstOrDefault(s => s.Id == id);
+    }
+
+    private sealed class FakeQueue : gh_eval_a0p, gh_eval_a46
+    {
+        public List<FileSystemSource> Removed { get; } = [];
+        public List<FileSystemSource> Retried { get; } = [];
+        public List<string> Scanned { get; } = [];
+
+        public Task eval_mw(FileSystemSource source, gh_eval_abb context) { Removed.Add(source); return Task.CompletedTask; }
+
+        public Task eval_mv(FileSystemSource source, gh_eval_abb context) { Retried.Add(source); return Task.CompletedTask; }
+
+        public Task<gh_eval_be8> eval_c(string directory)
+        {
+            Scanned.Add(directory);
+            return Task.FromResult<gh_eval_be8>(new gh_eval_be7<int>("ChangeScan_" + directory, VeltaZa.Core.TaskName.eval_a("scan"), _ => Task.FromResult(0)));
+        }
+    }
+
+    private sealed class FakeIndex : IIndexMetadataRepository, IDataFileSourceManager
+    {
+        public string[] SourceIds { get; set; } = [];
+        public int Pending { get; set; }
+        public List<string> Optimized { get; } = [];
+        public List<string> DeletedSources { get; } = [];
+        public bool Released { get; private set; }
+
+        public int Count() => Pending;
+
+        public IEnumerable<IndexTerm> GetTerms(string field, int maxCount) => SourceIds.Select(id => new IndexTerm(id));
+
+        public Task DeleteBySourceAsync(string sourceId) { DeletedSources.Add(sourceId); return Task.CompletedTask; }
+
+        public Task OptimizeAsync(VeltaZa.eval.IndexWriteRequest operation, InfoStream infoStream) { Optimized.Add(operation.Name); return Task.CompletedTask; }
+
+        public void ReleaseResources() => Released = true;
+    }
+}
