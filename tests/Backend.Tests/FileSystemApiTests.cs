@@ -208,6 +208,31 @@ public class FileSystemApiTests : IDisposable
         Assert.Empty(queue.Scanned);
     }
 
+    [Fact]
+    public async Task The_OCR_test_reads_the_image_and_says_that_no_Tesseract_engine_ships()
+    {
+        WriteFile("scan.png", 16);
+        using var services = Services();
+#pragma warning disable CS0618
+        var service = new VeltaZa.FileSystem.OcrTestAppService(services, new VeltaZa.FileSystem.FileAnalysis.Operations.TesseractOcrEngine());
+
+        var error = await Assert.ThrowsAnyAsync<Exception>(() => service.OcrByTesseractPath(Path.Combine(dataDirectory, "scan.png")));
+#pragma warning restore CS0618
+
+        Assert.Contains("no OCR engine", error.Message);
+    }
+
+    [Fact]
+    public async Task The_PaddleOCR_test_needs_the_models_in_the_resource_folder()
+    {
+        WriteFile("scan.png", 16);
+        using var services = Services();
+        var service = new VeltaZa.FileSystem.OcrTestAppService(services, new VeltaZa.FileSystem.FileAnalysis.Operations.TesseractOcrEngine());
+
+        await Assert.ThrowsAsync<FileNotFoundException>(() => service.OcrByPaddleByPath(Path.Combine(dataDirectory, "scan.png")));
+        await Assert.ThrowsAsync<ArgumentNullException>(() => service.OcrByPaddleByStream(null));
+    }
+
     private static FileSystemSource Source(string id, string directory) => new() { Id = id, Directory = directory, Status = SyncState.Completed };
 
     private sealed class FakeSources(params FileSystemSource[] sources) : VeltaZa.Backend.FileSystem.Contracts.IFileSystemSourceRegistry
