@@ -223,14 +223,21 @@ public class FileSystemApiTests : IDisposable
     }
 
     [Fact]
-    public async Task The_PaddleOCR_test_needs_the_models_in_the_resource_folder()
+    public async Task The_PaddleOCR_test_loads_the_model_decodes_the_image_and_says_that_no_OCR_engine_ships()
     {
-        WriteFile("scan.png", 16);
+        string dicts = Path.Combine(AppContext.BaseDirectory, "dicts");
+        Directory.CreateDirectory(dicts);
+        File.WriteAllLines(Path.Combine(dicts, "ppocr_keys_v1.txt"), ["a", "b", "c"]);
+        using var image = new OpenCvSharp.Mat(8, 8, OpenCvSharp.MatType.CV_8UC3, OpenCvSharp.Scalar.White);
+        var png = Path.Combine(dataDirectory, "scan.png");
+        File.WriteAllBytes(png, image.ImEncode(".png"));
         using var services = Services();
         var service = new VeltaZa.FileSystem.OcrTestAppService(services, new VeltaZa.FileSystem.FileAnalysis.Operations.TesseractOcrEngine());
 
-        await Assert.ThrowsAsync<FileNotFoundException>(() => service.OcrByPaddleByPath(Path.Combine(dataDirectory, "scan.png")));
+        var byPath = await Assert.ThrowsAsync<NotSupportedException>(() => service.OcrByPaddleByPath(png));
         await Assert.ThrowsAsync<ArgumentNullException>(() => service.OcrByPaddleByStream(null));
+
+        Assert.Equal(Sdcb.OpenVINO.PaddleOCR.PaddleOcrAll.NoEngineMessage, byPath.Message);
     }
 
     private static FileSystemSource Source(string id, string directory) => new() { Id = id, Directory = directory, Status = SyncState.Completed };
