@@ -8,6 +8,7 @@ using Priravio.ErrorHandling;
 using Priravio.Globalization;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Controllers;
+using VeltaZa.Backend.FileSystem.Indexing.Lucene;
 using VeltaZa.Backend.FileSystem.Domain.Model.Destination;
 using VeltaZa.Backend.FileSystem.Domain.Model.Destination.LocalDisk;
 using VeltaZa.Backend.Startup;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Lucene.Net.Util;
+using VeltaZa.Backend.FileSystem.Indexing.Lucene;
 
 /// <summary>
 /// The index's metadata (the documents of the file index): the terms of a field, deleting a source's documents,
