@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
 using Priravio.ErrorHandling;
+using Priravio.Data.NHibernate;
 using Priravio.Globalization;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Controllers;
@@ -287,4 +288,78 @@ public class FileSystemApiTests : IDisposable
 
         public void ReleaseResources() => Released = true;
     }
+}
+
+/// <summary>
+/// The data directory clean against the program's database (PostgreSQL started by the program's own boot): the index
+/// documents of a source the program no longer knows are deleted and the source's metadata version (its row's modification
+/// time) is raised; the database is vacuumed.
+/// </summary>
+public class FileSystemApiDatabaseTests(BootedProfile profile) : IClassFixture<BootedProfile>
+{
+    [Fact]
+    public async Task CleanDataDirectory_deletes_the_index_documents_of_a_lost_source_and_raises_its_metadata_version()
+    {
+        Assert.True(profile.Result.IsSuccess, profile.Result.ToString());
+        var services = new ServiceCollection();
+        var container = new Castle.Windsor.WindsorContainer();
+        services.AddSingleton<Castle.Windsor.IWindsorContainer>(container);
+        services.AddLogging();
+        services.AddGlobalization(profile.ProfileDirectory, typeof(ApplicationServiceBase).Assembly);
+        services.AddSingleton<IObjectMapper, UnusedObjectMapper>();
+        services.AddSingleton<Priravio.Modular.Base.IDataAccessConfigurationContributor, FileSystemDataAccessContributor>();
+        services.AddSingleton<IOptions<StartupOption>>(Options.Create(new StartupOption { DataDirectory = Directory.CreateTempSubdirectory("fsapi-db-").FullName }));
+        services.AddSingleton<DataFileManager>();
+        services.AddSingleton(typeof(IServiceAccessor<>), typeof(ServiceAccessor<>));
+        services.AddNHibernate(profile.DbConfig);
+        using var _ = container;
+        var provider = Castle.Windsor.MsDependencyInjection.WindsorRegistrationHelper.CreateServiceProvider(container, services);
+        var factory = provider.GetRequiredService<NHibernate.ISessionFactory>();
+        var before = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        using (var setup = factory.OpenSession())
+        using (var transaction = setup.BeginTransaction())
+        {
+            var row = new FileSystemSource { Id = "lost", VolumeId = string.Empty, Directory = "/gone", Status = SyncState.Removing, StatusText = string.Empty, ModifiedAtUtc = before };
+            row.SetCreationTime(before);
+            await setup.SaveAsync(row);
+            await transaction.CommitAsync();
+        }
+
+        var index = new FileSystemApiIndex { SourceIds = ["kept", "lost"] };
+        using (var session = factory.OpenSession())
+        {
+            var service = new DataDirectoryCleanAppService(provider, session, new SourceRepository(new KnownSources(new FileSystemSource { Id = "kept", Directory = "/kept" })),
+                index, provider.GetRequiredService<IServiceAccessor<DataFileManager>>(), null, index, null, NullLogger<DataDirectoryCleanAppService>.Instance);
+            await service.CleanDataDirectory(new CleanDataDirectoryInput());
+        }
+
+        Assert.Equal(["lost"], index.DeletedSources);
+        using var check = factory.OpenSession();
+        Assert.True((await check.GetAsync<FileSystemSource>("lost")).ModifiedAtUtc > before);
+    }
+
+    private sealed class KnownSources(params FileSystemSource[] sources) : VeltaZa.Backend.FileSystem.Contracts.IFileSystemSourceRegistry
+    {
+        public FileSystemSource[] eval_h() => sources;
+
+        public FileSystemSource eval_c(string directory, bool includeRemoving) => null;
+
+        public FileSystemSource eval_d(string id) => null;
+    }
+}
+
+internal sealed class FileSystemApiIndex : IIndexMetadataRepository, IDataFileSourceManager
+{
+    public string[] SourceIds { get; set; } = [];
+    public List<string> DeletedSources { get; } = [];
+
+    public int Count() => 0;
+
+    public IEnumerable<IndexTerm> GetTerms(string field, int maxCount) => SourceIds.Select(id => new IndexTerm(id));
+
+    public Task DeleteBySourceAsync(string sourceId) { DeletedSources.Add(sourceId); return Task.CompletedTask; }
+
+    public Task OptimizeAsync(VeltaZa.eval.IndexWriteRequest operation, InfoStream infoStream) => Task.CompletedTask;
+
+    public void ReleaseResources() { }
 }
