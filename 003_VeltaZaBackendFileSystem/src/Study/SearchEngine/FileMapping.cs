@@ -76,9 +76,9 @@ namespace Study.SearchEngine
             }
             else
             {
-                doc.Add(new TextField(nameof(ILuceneRecord.CreatedAtUtc), DateTools.DateToString(file.CreatedAtUtc, DateTools.Resolution.MINUTE), fieldStore));
-                doc.Add(new TextField(nameof(ILuceneRecord.LastWriteAtUtc), DateTools.DateToString(file.LastWriteAtUtc, DateTools.Resolution.MINUTE), fieldStore));
-                doc.Add(new TextField(nameof(ILuceneRecord.LastAccessAtUtc), DateTools.DateToString(file.LastAccessAtUtc, DateTools.Resolution.MINUTE), fieldStore));
+                doc.Add(new TextField(nameof(ILuceneRecord.CreatedAtUtc), DateTools.DateToString(file.CreatedAtUtc, DateResolution.MINUTE), fieldStore));
+                doc.Add(new TextField(nameof(ILuceneRecord.LastWriteAtUtc), DateTools.DateToString(file.LastWriteAtUtc, DateResolution.MINUTE), fieldStore));
+                doc.Add(new TextField(nameof(ILuceneRecord.LastAccessAtUtc), DateTools.DateToString(file.LastAccessAtUtc, DateResolution.MINUTE), fieldStore));
             }
 
             string content = record.Content;

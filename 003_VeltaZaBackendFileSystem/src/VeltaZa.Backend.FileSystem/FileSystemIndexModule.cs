@@ -1,0 +1,44 @@
+using System.IO;
+using Castle.MicroKernel.Registration;
+using Castle.Windsor;
+using Lucene.Net.Index;
+using Lucene.Net.Util;
+using Priravio.Modularity;
+using Priravio.Utilities;
+using VeltaZa.Backend.Application.Startup;
+using VeltaZa.Backend.FileSystem.Setup;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// The file index and its setup: the index writer host (gh_eval_pa) over the profile's "Index" folder, written and read
+/// with the search engine's analyzer (gh_eval_ku's segmenter), the indexer that writes a source folder into it, and the
+/// sources' setup queue (gh_eval_a0p) that indexes each added source and removes a removed one.
+/// </summary>
+[DependsOn(typeof(FileSystemServicesModule))]
+internal class FileSystemIndexModule : PriravioModule
+{
+    public const string IndexFolderName = "Index";
+
+    public override void ConfigureServices(ServiceConfigurationContext context)
+    {
+        base.ConfigureServices(context);
+        var profileDirectory = EnvironmentInfo.GetProfileDirectory(context.Configuration);
+        var indexDirectory = Path.Combine(profileDirectory.Path, IndexFolderName);
+        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        container.Register(
+            Component.For<gh_eval_pa>()
+                .UsingFactoryMethod(kernel => OpenIndex(indexDirectory, kernel.Resolve<gh_eval_ku>()))
+                .LifestyleSingleton(),
+            Component.For<FileSystemSourceIndexer>().LifestyleSingleton(),
+            Component.For<FileSystemSourceSetupQueue>().Forward<gh_eval_a0p>().Forward<gh_eval_ob>().LifestyleSingleton());
+    }
+
+    /// <summary>Opens the index writer host over the folder, creating the index when it has none.</summary>
+    public static gh_eval_pa OpenIndex(string directory, gh_eval_ku engine)
+    {
+        var host = new gh_eval_pa(new gh_eval_kz(new DirectoryInfo(directory)));
+        host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
+        return host;
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using Lucene.Net.Index;
+using Microsoft.Extensions.Logging;
+using Study.SearchEngine;
+using Study.SearchEngine.Indexing;
+
+namespace VeltaZa.Backend.FileSystem.Setup;
+
+/// <summary>
+/// Writes a source folder into the file index (the writer host gh_eval_pa): every file under the folder becomes one
+/// document (<see cref="FileMapping"/>: Id, SourceId, Name, Directory, Path, Extension, dates, size) with the text the
+/// content provider reads from it; the source's earlier documents are replaced. Removing a source deletes its documents.
+/// </summary>
+internal class FileSystemSourceIndexer
+{
+    private const int CommitBatchSize = 1000;
+
+    private readonly gh_eval_pa _index;
+    private readonly DefaultFileContentProvider _contentProvider;
+    private readonly ILogger<FileSystemSourceIndexer> _logger;
+
+    public FileSystemSourceIndexer(gh_eval_pa index, DefaultFileContentProvider contentProvider, ILogger<FileSystemSourceIndexer> logger)
+    {
+        _index = index;
+        _contentProvider = contentProvider;
+        _logger = logger;
+    }
+
+    /// <summary>Indexes the files of the source's folder; returns how many files were written.</summary>
+    public async Task<int> IndexAsync(FileSystemSource source, CancellationToken cancellationToken = default)
+    {
+        if (!Directory.Exists(source.Directory))
+        {
+            throw new DirectoryNotFoundException(string.Format("文件夹 '{0}' 不存在", source.Directory));
+        }
+
+        var writer = _index.Writer;
+        var options = IndexingFieldOptions.Default;
+        var version = new IndexVersion(source.IndexVersion);
+        writer.DeleteDocuments(new Term("SourceId", source.Id));
+
+        var count = 0;
+        foreach (var info in EnumerateFiles(source.Directory))
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            var file = new SourceFile(info);
+            var content = await ReadContentAsync(file);
+            var mapped = FileMapping.Map(new FileSystemRecord<SourceFile>(file, source.Id, options, content), version, source.IndexingOptions);
+            writer.UpdateDocument(new Term("Id", FileRecordUtility.GetId(file)), mapped.Document);
+            count++;
+            if (count % CommitBatchSize == 0)
+            {
+                await CommitAsync("SetupBatch", source.Directory);
+            }
+        }
+
+        await CommitAsync("SetupDone", source.Directory);
+        _logger.LogInformation("Indexed {FileCount} files of source {SourceId}: {Directory}", count, source.Id, source.Directory);
+        return count;
+    }
+
+    /// <summary>Deletes the documents of the source from the index.</summary>
+    public async Task RemoveAsync(FileSystemSource source)
+    {
+        _index.Writer.DeleteDocuments(new Term("SourceId", source.Id));
+        await CommitAsync("DeleteBySourceId", source.Id);
+    }
+
+    private Task CommitAsync(string name, string detail)
+    {
+        return _index.RunAsync(new gh_eval_pd(name, detail), new gh_eval_pc { eval_a = true, eval_b = true, eval_e = true });
+    }
+
+    private async Task<string> ReadContentAsync(SourceFile file)
+    {
+        if (file.FileType == FileType.Other)
+        {
+            return null;
+        }
+
+        try
+        {
+            return await _contentProvider.ReadTextAsync(new FileContentRequately(file));
+        }
+        catch (Exception ex)
+        {
+            _logger.LogWarning(ex, "Failed to read the content of '{Path}': {Message}", file.GetFullName(), ex.Message);
+            return null;
+        }
+    }
+
+    private static IEnumerable<FileInfo> EnumerateFiles(string directory)
+    {
+        var options = new EnumerationOptions
+        {
+            RecurseSubdirectories = true,
+            IgnoreInaccessible = true,
+            AttributesToSkip = FileAttributes.Hidden | FileAttributes.System | FileAttributes.ReparsePoint
+        };
+        return new DirectoryInfo(directory).EnumerateFiles("*", options);
+    }
+}

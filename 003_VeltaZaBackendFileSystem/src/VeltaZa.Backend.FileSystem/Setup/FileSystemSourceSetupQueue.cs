@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Extensions.Logging;
+using NHibernate;
+
+namespace VeltaZa.Backend.FileSystem.Setup;
+
+/// <summary>
+/// The sources' setup queue: a source that is new (None) or whose setup was cut short (Setup, Upgrade) gets its folder
+/// indexed; a source marked Removing has its documents deleted from the index and its row removed. It follows the source
+/// registry (the sources loaded at start by "FileSystemSourceLoad", and every add or remove after), runs each job as a
+/// background task, one at a time, and keeps the source's status in tz_FileSystemSource (Setup → Completed or SetupFail;
+/// RemoveFail).
+/// </summary>
+internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
+{
+    private readonly FileSystemSourceRegistry _registry;
+    private readonly ISessionFactory _sessionFactory;
+    private readonly FileSystemSourceIndexer _indexer;
+    private readonly gh_eval_bex _runner;
+    private readonly ILogger<FileSystemSourceSetupQueue> _logger;
+    private readonly ConcurrentDictionary<string, Task<int>> _queued = new ConcurrentDictionary<string, Task<int>>();
+    private readonly SemaphoreSlim _gate = new SemaphoreSlim(1, 1);
+    private int _sequence;
+
+    public FileSystemSourceSetupQueue(FileSystemSourceRegistry registry, ISessionFactory sessionFactory, FileSystemSourceIndexer indexer,
+        gh_eval_bex runner, ILogger<FileSystemSourceSetupQueue> logger)
+    {
+        _registry = registry;
+        _sessionFactory = sessionFactory;
+        _indexer = indexer;
+        _runner = runner;
+        _logger = logger;
+        _registry.AfterChange += OnSourcesChanged;
+    }
+
+    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
+    {
+        yield return new gh_eval_be7<gh_eval_v4>("FileSystemSourceSetup", gh_eval_bfp.eval_a("建立源文件夹索引"), _ =>
+        {
+            QueuePending(_registry.eval_ap());
+            return Task.FromResult<gh_eval_v4>(default);
+        });
+    }
+
+    public Task eval_mv(gh_eval_axl source, gh_eval_abb context)
+    {
+        if (source.Status == SyncState.Removing || source.Status == SyncState.Removed)
+        {
+            throw new InvalidOperationException("源文件夹正在删除或已删除，不能重试索引");
+        }
+
+        Setup(source);
+        return Task.CompletedTask;
+    }
+
+    public async Task eval_mw(gh_eval_axl source, gh_eval_abb context)
+    {
+        if (source.Status == SyncState.Removing)
+        {
+            throw new InvalidOperationException("源文件夹已在删除中，如遇卡住，尝试重启引擎");
+        }
+
+        if (source.Status == SyncState.Removed)
+        {
+            throw new InvalidOperationException("源文件夹已删除");
+        }
+
+        // the registry's reload with the source Removing queues the removal
+        await SetStatusAsync(source.Id, SyncState.Removing, "正在移除");
+    }
+
+    /// <summary>Queues the index setup of the source; the task ends with the number of files indexed.</summary>
+    public Task<int> Setup(FileSystemSource source)
+    {
+        return Queue("Setup", source, "建立索引", SetupAsync);
+    }
+
+    /// <summary>Queues the removal of the source from the index and from tz_FileSystemSource.</summary>
+    public Task<int> Remove(FileSystemSource source)
+    {
+        return Queue("Remove", source, "删除索引", RemoveAsync);
+    }
+
+    private void OnSourcesChanged(object sender, gh_eval_bih<FileSystemSourceState> change)
+    {
+        QueuePending(_registry.eval_ap());
+    }
+
+    private void QueuePending(FileSystemSourceState state)
+    {
+        if (state?.AllSources == null)
+        {
+            return;
+        }
+
+        foreach (var source in state.AllSources)
+        {
+            switch (source.Status)
+            {
+                case SyncState.None:
+                case SyncState.Setup:
+                case SyncState.Upgrade:
+                    Setup(source);
+                    break;
+                case SyncState.Removing:
+                    Remove(source);
+                    break;
+            }
+        }
+    }
+
+    private Task<int> Queue(string kind, FileSystemSource source, string name, Func<FileSystemSource, Task<int>> job)
+    {
+        var key = kind + "_" + source.Id;
+        if (_queued.TryGetValue(key, out var queued))
+        {
+            return queued;
+        }
+
+        var taskId = "FileSystemSource" + key + "_" + Interlocked.Increment(ref _sequence);
+        var task = new gh_eval_be7<int>(taskId, gh_eval_bfp.eval_a(name + " " + source.Directory), _ => Task.Run(async () =>
+        {
+            await _gate.WaitAsync();
+            try
+            {
+                return await job(source);
+            }
+            finally
+            {
+                _queued.TryRemove(key, out var _);
+                _gate.Release();
+            }
+        }));
+
+        var completion = new TaskCompletionSource<int>(TaskCreationOptions.RunContinuationsAsynchronously);
+        if (!_queued.TryAdd(key, completion.Task))
+        {
+            return _queued.TryGetValue(key, out queued) ? queued : completion.Task;
+        }
+
+        ((Task<int>)_runner.eval_d(task, typeof(int))).ContinueWith(run =>
+        {
+            if (run.IsCanceled)
+            {
+                completion.TrySetCanceled();
+            }
+            else if (run.IsFaulted)
+            {
+                completion.TrySetException(run.Exception.InnerExceptions);
+            }
+            else
+            {
+                completion.TrySetResult(run.Result);
+            }
+        }, TaskScheduler.Default);
+        return completion.Task;
+    }
+
+    private async Task<int> SetupAsync(FileSystemSource queued)
+    {
+        var source = _registry.eval_d(queued.Id);
+        if (source == null)
+        {
+            return 0;
+        }
+
+        await SetStatusAsync(source.Id, SyncState.Setup, "正在建立索引");
+        try
+        {
+            var count = await _indexer.IndexAsync(source);
+            await SetStatusAsync(source.Id, SyncState.Completed, null);
+            return count;
+        }
+        catch (Exception ex)
+        {
+            _logger.LogError(ex, "Index setup of source {SourceId} failed: {Directory}", source.Id, source.Directory);
+            await SetStatusAsync(source.Id, SyncState.SetupFail, ex.Message);
+            throw;
+        }
+    }
+
+    private async Task<int> RemoveAsync(FileSystemSource source)
+    {
+        try
+        {
+            await _indexer.RemoveAsync(source);
+            using (var session = _sessionFactory.OpenSession())
+            using (var transaction = session.BeginTransaction())
+            {
+                var row = await session.GetAsync<FileSystemSource>(source.Id);
+                if (row != null)
+                {
+                    await session.DeleteAsync(row);
+                }
+
+                await transaction.CommitAsync();
+            }
+
+            _logger.LogInformation("Removed source {SourceId}: {Directory}", source.Id, source.Directory);
+            await _registry.LoadAsync();
+            return 1;
+        }
+        catch (Exception ex)
+        {
+            _logger.LogError(ex, "Removal of source {SourceId} failed: {Directory}", source.Id, source.Directory);
+            await SetStatusAsync(source.Id, SyncState.RemoveFail, ex.Message);
+            throw;
+        }
+    }
+
+    private async Task SetStatusAsync(string sourceId, SyncState status, string statusText)
+    {
+        using (var session = _sessionFactory.OpenSession())
+        using (var transaction = session.BeginTransaction())
+        {
+            var row = await session.GetAsync<FileSystemSource>(sourceId);
+            if (row == null)
+            {
+                return;
+            }
+
+            row.Status = status;
+            row.StatusText = statusText;
+            row.ModifiedAtUtc = DateTime.UtcNow;
+            await session.UpdateAsync(row);
+            await transaction.CommitAsync();
+        }
+
+        await _registry.LoadAsync();
+    }
+
+    public void Dispose()
+    {
+        _registry.AfterChange -= OnSourcesChanged;
+    }
+}
