@@ -1,0 +1,248 @@
+using System.Net;
+using System.Text.Json;
+using DrasaTec.Backend.Application.Host;
+using Lucene.Net.Documents;
+using Lucene.Net.Index;
+using Lucene.Net.Search;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging.Abstractions;
+using NHibernate;
+using Study.SearchEngine;
+using Study.SearchEngine.Indexing;
+using VeltaZa.Backend.Application.Startup;
+using VeltaZa.Backend.asset.lucene_n;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.Setup;
+using VeltaZa.eval;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// Index setup (003): a folder added as a source is written into the file index (the writer host over the profile's
+/// Index folder) by the setup queue, and leaves it when the source is removed; the indexer's and the document mapping's rules.
+/// </summary>
+public class IndexSetupTests : IClassFixture<BootedProfile>
+{
+    private readonly BootedProfile _profile;
+
+    public IndexSetupTests(BootedProfile profile)
+    {
+        _profile = profile;
+    }
+
+    private static string NewFolder(string prefix) =>
+        Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N"))).FullName;
+
+    private static SearchEngineCore Engine() => new(new gh_eval_o0());
+
+    [Fact]
+    public async Task Running_program_indexes_an_added_folder_and_drops_it_when_the_source_is_removed()
+    {
+        var folder = NewFolder("idx-run-");
+        File.WriteAllText(Path.Combine(folder, "budget.txt"), "zanzibarquartz annual budget");
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+            var (status, body) = await Post(client, "add", new { path = folder });
+            for (var i = 0; i < 60 && status != HttpStatusCode.OK; i++)
+            {
+                await Task.Delay(500); // the database may still be starting
+                (status, body) = await Post(client, "add", new { path = folder });
+            }
+            Assert.True(status == HttpStatusCode.OK, body);
+
+            var search = host.Services.GetRequiredService<LocalSearchService>();
+            var context = new SearchRequestContext(10);
+            var domain = await Until(() => search.SearchDomain("zanzibarquartz", context, null), d => d.TotalHits > 0);
+            Assert.Equal(Path.Combine(folder, "budget.txt"), Assert.Single(domain.Hits).Path);
+            var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
+            var source = await Until(() => registry.eval_c(folder, false), s => s.Status == SyncState.Completed);
+
+            (status, _) = await Post(client, "remove", new { id = source.Id });
+            Assert.Equal(HttpStatusCode.OK, status);
+            await Until(() => search.SearchDomain("zanzibarquartz", context, null), d => d.TotalHits == 0);
+            await Until(() => registry.eval_c(folder, true), s => s == null);
+        }
+        finally
+        {
+            await host.StopAsync();
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public async Task Indexer_writes_every_visible_file_with_its_text_replaces_the_source_and_removes_only_its_documents()
+    {
+        var folder = NewFolder("idx-files-");
+        var other = NewFolder("idx-other-");
+        var index = Directory.CreateTempSubdirectory("idx-index-");
+        try
+        {
+            Directory.CreateDirectory(Path.Combine(folder, "sub"));
+            File.WriteAllText(Path.Combine(folder, "a.txt"), "alpha words");
+            File.WriteAllText(Path.Combine(folder, "sub", "b.txt"), "beta words");
+            File.WriteAllText(Path.Combine(folder, "sub", "image.bin"), "gamma words");
+            File.WriteAllText(Path.Combine(folder, ".hidden.txt"), "hidden words");
+            FileContentTests.WriteDocx(folder, "docx delta words");
+            File.WriteAllText(Path.Combine(other, "c.txt"), "other words");
+            using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
+            var indexer = new FileSystemSourceIndexer(host, new DefaultFileContentProvider(NullLogger<DefaultFileContentProvider>.Instance), NullLogger<FileSystemSourceIndexer>.Instance);
+            var source = new FileSystemSource { Id = "s1", Directory = folder };
+
+            Assert.Equal(4, await indexer.IndexAsync(source));
+            Assert.Equal(1, await indexer.IndexAsync(new FileSystemSource { Id = "s2", Directory = other }));
+
+            var search = new LocalSearchService(host, Engine());
+            var context = new SearchRequestContext(20);
+            Assert.Equal(Path.Combine(folder, "sub", "b.txt"), Assert.Single(search.SearchDomain("beta", context, null).Hits).Path);
+            Assert.Equal(Path.Combine(folder, "note.docx"), Assert.Single(search.SearchDomain("delta", context, null).Hits).Path);
+            Assert.Empty(search.SearchDomain("gamma", context, null).Hits); // no text read from an unknown type
+            Assert.Single(search.SearchDomain("image", context, null).Hits); // but its name is indexed
+            Assert.Empty(search.SearchDomain("hidden", context, null).Hits);
+
+            using (var reader = host.OpenNewReader())
+            {
+                var document = new IndexSearcher(reader).Doc(new IndexSearcher(reader).Search(new TermQuery(new Term("Id", Path.Combine(folder, "a.txt"))), 1).ScoreDocs[0].Doc);
+                Assert.Equal("a.txt", document.Get("Name"));
+                Assert.Equal(folder, document.Get("Directory"));
+                Assert.Equal(".txt", document.Get("Extension"));
+                Assert.Equal("alpha words", document.Get("Content"));
+                Assert.Equal(4, new IndexSearcher(reader).Search(new TermQuery(new Term("SourceId", "s1")), 10).TotalHits);
+            }
+
+            File.Delete(Path.Combine(folder, "a.txt"));
+            Assert.Equal(3, await indexer.IndexAsync(source));
+            Assert.Empty(search.SearchDomain("alpha", context, null).Hits);
+            Assert.Single(search.SearchDomain("beta", context, null).Hits);
+
+            await indexer.RemoveAsync(source);
+            Assert.DoesNotContain(search.SearchDomain("words", context, null).Hits, h => h.Path.StartsWith(folder));
+            Assert.Single(search.SearchDomain("other", context, null).Hits);
+
+            await Assert.ThrowsAsync<DirectoryNotFoundException>(() => indexer.IndexAsync(new FileSystemSource { Id = "s3", Directory = folder + "-missing" }));
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+            Directory.Delete(other, true);
+            index.Delete(true);
+        }
+    }
+
+    [Fact]
+    public void Mapping_keeps_dates_as_numbers_from_version_4_and_as_text_before_and_writes_the_recognition_flags()
+    {
+        var file = new FileInfo(Path.GetTempFileName());
+        try
+        {
+            var record = new SourceFile(file);
+            var recognition = new FileRecognition { Flags = RecognitionFlags.Ocr };
+
+            var current = FileMapping.Map(new FileSystemRecord<SourceFile>(record, "s1", IndexingFieldOptions.Default, "text", recognition), new IndexVersion(0), null).Document;
+            var old = FileMapping.Map(new FileSystemRecord<SourceFile>(record, "s1", IndexingFieldOptions.Default), new IndexVersion(3), null).Document;
+
+            Assert.NotNull(current.GetField("Size").GetNumericValue());
+            Assert.Null(current.GetField("LastAccessAtUtc"));
+            Assert.Equal(new[] { "Ocr" }, current.GetValues("Flags"));
+            Assert.Equal(file.FullName, current.Get("Id"));
+            Assert.Null(old.GetField("Size"));
+            Assert.Equal(DateTools.DateToString(file.LastWriteTimeUtc, DateResolution.MINUTE), old.Get("LastWriteAtUtc"));
+            Assert.Null(old.GetField("Content"));
+            Assert.Empty(old.GetValues("Flags"));
+        }
+        finally
+        {
+            file.Delete();
+        }
+    }
+
+    [Fact]
+    public void File_type_of_an_extension_decides_which_reader_the_content_provider_uses()
+    {
+        Assert.Equal(FileType.Txt, SourceFile.GetFileType(".TXT"));
+        Assert.Equal(FileType.Htm, SourceFile.GetFileType(".html"));
+        Assert.Equal(FileType.Docx, SourceFile.GetFileType(".docx"));
+        Assert.Equal(FileType.Pptx, SourceFile.GetFileType(".pptx"));
+        Assert.Equal(FileType.Other, SourceFile.GetFileType(".pdf"));
+        Assert.Equal(FileType.Other, SourceFile.GetFileType(null));
+    }
+
+    [Fact]
+    public async Task Setup_queue_marks_a_source_whose_folder_is_gone_as_failed_and_refuses_retry_or_removal_while_removing()
+    {
+        var factory = SessionFactory();
+        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, NullLogger<FileSystemSourceRegistry>.Instance);
+        await registry.LoadAsync();
+        var index = Directory.CreateTempSubdirectory("idx-queue-");
+        using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
+        var indexer = new FileSystemSourceIndexer(host, new DefaultFileContentProvider(NullLogger<DefaultFileContentProvider>.Instance), NullLogger<FileSystemSourceIndexer>.Instance);
+        using var runner = new TaskRunner(new ServiceCollection().BuildServiceProvider(), NullLogger<TaskRunner>.Instance);
+        using var queue = new FileSystemSourceSetupQueue(registry, factory, indexer, runner, NullLogger<FileSystemSourceSetupQueue>.Instance);
+        var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = NewFolder("idx-gone-"), Status = SyncState.Completed, StatusText = "" };
+        source.SetCreationTime(DateTime.UtcNow);
+        try
+        {
+            using (var session = factory.OpenSession())
+            using (var transaction = session.BeginTransaction())
+            {
+                await session.SaveAsync(source);
+                await transaction.CommitAsync();
+            }
+            await registry.LoadAsync();
+            Directory.Delete(source.Directory);
+
+            await queue.eval_mv(registry.eval_d(source.Id), null);
+            var failed = await Until(() => registry.eval_d(source.Id), s => s.Status == SyncState.SetupFail);
+            Assert.Contains("不存在", failed.StatusText);
+
+            var removing = new FileSystemSource { Id = source.Id, Directory = source.Directory, Status = SyncState.Removing };
+            await Assert.ThrowsAsync<InvalidOperationException>(() => queue.eval_mv(removing, null));
+            await Assert.ThrowsAsync<InvalidOperationException>(() => queue.eval_mw(removing, null));
+
+            await queue.eval_mw(failed, null);
+            await Until(() => registry.eval_c(source.Directory, true), s => s == null);
+        }
+        finally
+        {
+            index.Delete(true);
+        }
+    }
+
+    private static async Task<T> Until<T>(Func<T> read, Func<T, bool> done)
+    {
+        var value = read();
+        for (var i = 0; i < 100 && !done(value); i++)
+        {
+            await Task.Delay(200);
+            value = read();
+        }
+        Assert.True(done(value), "condition not reached");
+        return value;
+    }
+
+    private ISessionFactory SessionFactory()
+    {
+        var services = new ServiceCollection();
+        var container = new Castle.Windsor.WindsorContainer();
+        services.AddSingleton<Castle.Windsor.IWindsorContainer>(container);
+        services.AddLogging();
+        services.AddSingleton<Priravio.Modular.Base.IDataAccessConfigurationContributor, FileSystemDataAccessContributor>();
+        Priravio.Data.NHibernate.NHibernateRegistrationExtensions.AddNHibernate(services, _profile.DbConfig);
+        return Castle.Windsor.MsDependencyInjection.WindsorRegistrationHelper.CreateServiceProvider(container, services)
+            .GetRequiredService<ISessionFactory>();
+    }
+
+    private static async Task<(HttpStatusCode, string)> Post(HttpClient client, string action, object input = null)
+    {
+        using var content = new StringContent(input == null ? "{}" : JsonSerializer.Serialize(input), System.Text.Encoding.UTF8, "application/json");
+        using var response = await client.PostAsync("api/search-sources/" + action, content);
+        return (response.StatusCode, await response.Content.ReadAsStringAsync());
+    }
+}
