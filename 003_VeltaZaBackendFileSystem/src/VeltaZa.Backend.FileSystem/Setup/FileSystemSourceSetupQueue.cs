@@ -172,13 +172,13 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         try
         {
             var count = await _indexer.IndexAsync(source);
-            await SetStatusAsync(source.Id, SyncState.Completed, null);
+            await SetStatusAsync(source.Id, SyncState.Completed, null, true);
             return count;
         }
         catch (Exception ex)
         {
             _logger.LogError(ex, "Index setup of source {SourceId} failed: {Directory}", source.Id, source.Directory);
-            await SetStatusAsync(source.Id, SyncState.SetupFail, ex.Message);
+            await SetStatusAsync(source.Id, SyncState.SetupFail, ex.Message, true);
             throw;
         }
     }
@@ -212,13 +212,22 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         }
     }
 
-    private async Task SetStatusAsync(string sourceId, SyncState status, string statusText)
+    /// <summary>
+    /// Writes the source's status and reloads the registry; <paramref name="keepRemoving"/>: a source marked for removal
+    /// meanwhile (its setup ending) keeps its removal status.
+    /// </summary>
+    private async Task SetStatusAsync(string sourceId, SyncState status, string statusText, bool keepRemoving = false)
     {
         using (var session = _sessionFactory.OpenSession())
         using (var transaction = session.BeginTransaction())
         {
             var row = await session.GetAsync<FileSystemSource>(sourceId);
             if (row == null)
+            {
+                return;
+            }
+
+            if (keepRemoving && (row.Status == SyncState.Removing || row.Status == SyncState.RemoveFail || row.Status == SyncState.Removed))
             {
                 return;
             }
