@@ -113,7 +113,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         }
     }
 
-    private Task<int> Queue(string kind, FileSystemSource source, string name, Func<FileSystemSource, Task<int>> job)
+    private Task<int> Queue(string kind, FileSystemSource source, string name, Func<FileSystemSource, CancellationToken, Task<int>> job)
     {
         var key = kind + "_" + source.Id;
         if (_queued.TryGetValue(key, out var queued))
@@ -122,12 +122,13 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         }
 
         var taskId = "FileSystemSource" + key + "_" + Interlocked.Increment(ref _sequence);
-        var task = new gh_eval_be7<int>(taskId, gh_eval_bfp.eval_a(name + " " + source.Directory), _ => Task.Run(async () =>
+        var task = new gh_eval_be7<int>(taskId, gh_eval_bfp.eval_a(name + " " + source.Directory), context => Task.Run(async () =>
         {
-            await _gate.WaitAsync();
+            var cancellationToken = context.eval_e().eval_ae();
+            await _gate.WaitAsync(cancellationToken);
             try
             {
-                return await job(source);
+                return await job(source, cancellationToken);
             }
             finally
             {
@@ -160,7 +161,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         return completion.Task;
     }
 
-    private async Task<int> SetupAsync(FileSystemSource queued)
+    private async Task<int> SetupAsync(FileSystemSource queued, CancellationToken cancellationToken)
     {
         var source = _registry.eval_d(queued.Id);
         if (source == null)
@@ -171,9 +172,14 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         await SetStatusAsync(source.Id, SyncState.Setup, "正在建立索引");
         try
         {
-            var count = await _indexer.IndexAsync(source);
+            var count = await _indexer.IndexAsync(source, cancellationToken);
             await SetStatusAsync(source.Id, SyncState.Completed, null, true);
             return count;
+        }
+        catch (OperationCanceledException)
+        {
+            // stopped (the program ends): the source stays in Setup and its setup runs again at the next start
+            throw;
         }
         catch (Exception ex)
         {
@@ -183,7 +189,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         }
     }
 
-    private async Task<int> RemoveAsync(FileSystemSource source)
+    private async Task<int> RemoveAsync(FileSystemSource source, CancellationToken cancellationToken)
     {
         try
         {
