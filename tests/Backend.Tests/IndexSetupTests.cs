@@ -137,6 +137,29 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     }
 
     [Fact]
+    public async Task Indexer_stops_when_its_task_is_cancelled_and_commits_nothing_of_the_source()
+    {
+        var folder = NewFolder("idx-cancel-");
+        var index = Directory.CreateTempSubdirectory("idx-index-");
+        try
+        {
+            File.WriteAllText(Path.Combine(folder, "a.txt"), "cancelled words");
+            using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
+            var indexer = new FileSystemSourceIndexer(host, new DefaultFileContentProvider(NullLogger<DefaultFileContentProvider>.Instance), NullLogger<FileSystemSourceIndexer>.Instance);
+
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => indexer.IndexAsync(new FileSystemSource { Id = "s1", Directory = folder }, new CancellationToken(true)));
+
+            Assert.False(DirectoryReader.IndexExists(host.Writer.Directory));
+            Assert.Equal(0, host.Writer.NumDocs);
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+            index.Delete(true);
+        }
+    }
+
+    [Fact]
     public void Mapping_keeps_dates_as_numbers_from_version_4_and_as_text_before_and_writes_the_recognition_flags()
     {
         var file = new FileInfo(Path.GetTempFileName());
