@@ -30,6 +30,13 @@ global using gh_eval_akr = Refit.SystemTextJsonContentSerializer;
 global using gh_eval_aks = System.Text.Json.Serialization.JsonStringEnumConverter;
 // The trial subscription kept on this machine (SubscriptionStore, gh_eval_du) and the subscription model it keeps.
 global using gh_eval_du = global::SubscriptionStore;
+// The installation and its current subscription (gh_eval_cp, gh_eval_ct); the licence manager that hands it out is the
+// account (gh_eval_cz), and LicenseExtensions (gh_eval_dw) tell whether it has expired.
+global using gh_eval_cp = API.Query.DataModels.Install;
+global using gh_eval_ct = API.Query.DataModels.Subscription;
+global using ISubscription = API.Query.DataModels.Subscription;
+global using ILicenseManager = global::gh_eval_cz;
+global using gh_eval_dw = global::LicenseExtensions;
 global using Subscription = API.Query.DataModels.Subscription;
 global using IStartupContext = VeltaZa.Backend.Application.Startup.IStartupContext;
 // The kite service (the server clock kept with the current subscription), registered by StartupServiceRegistration.

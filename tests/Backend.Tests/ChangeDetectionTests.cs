@@ -42,7 +42,7 @@ public class ChangeDetectionTests : IDisposable
         return store;
     }
 
-    private (FileSystemChangeWatchService Service, FileSystemChangeWatchQueue Queue, ChangeWatchSuspension Suspension, FileSystemSource Source, FileSystemSourceRegistry Registry) Watching(gh_eval_a3d filters)
+    private (FileSystemChangeWatchService Service, FileSystemChangeWatchQueue Queue, TestSubscriptions Subscriptions, FileSystemSource Source, FileSystemSourceRegistry Registry) Watching(gh_eval_a3d filters)
     {
         var source = new FileSystemSource { Id = "src1", Directory = _root };
         var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), null!, NullLogger<FileSystemSourceRegistry>.Instance);
@@ -50,10 +50,10 @@ public class ChangeDetectionTests : IDisposable
         var queue = new FileSystemChangeWatchQueue(() => [_processor], NullLogger<FileSystemChangeWatchQueue>.Instance);
         var ids = new FileSystemChangeIdSequence();
         ids.Start(0);
-        var suspension = new ChangeWatchSuspension();
-        var service = new FileSystemChangeWatchService(registry, new gh_eval_a32(filters), queue, new BackendActivity(), suspension, ids,
+        var subscriptions = new TestSubscriptions();
+        var service = new FileSystemChangeWatchService(registry, new gh_eval_a32(filters), queue, new BackendActivity(), Gate(subscriptions), ids,
             new PathSourceResolver(registry), () => [], null!, _services.GetRequiredService<ILoggerFactory>());
-        return (service, queue, suspension, source, registry);
+        return (service, queue, subscriptions, source, registry);
     }
 
     private async Task<List<FileSystemChangeItem>> WaitForChanges(FileSystemChangeWatchQueue queue, Func<List<FileSystemChangeItem>, bool> done)
@@ -108,18 +108,17 @@ public class ChangeDetectionTests : IDisposable
     }
 
     [Fact]
-    public async Task No_change_comes_while_the_changes_are_suspended_or_the_rules_exclude_the_file()
+    public async Task No_change_comes_while_the_subscription_has_expired_or_the_rules_exclude_the_file()
     {
         var rule = new FileSystemIgnore { Id = "r1", FilterType = "ExtensionName", Expression = ".log", FilterFlags = FilterFlags.Exclude };
-        var (service, queue, suspension, _, _) = Watching(FilterStore(rule));
+        var (service, queue, subscriptions, _, _) = Watching(FilterStore(rule));
         using var lifetime = new VeltaZa.BackgroundTaskOwner();
         service.eval_a(lifetime);
 
-        using (suspension.Suspend())
-        {
-            await File.WriteAllTextAsync(Path.Combine(_root, "while-suspended.txt"), "x");
-            await Task.Delay(500);
-        }
+        subscriptions.EndDateUtc = DateTime.UtcNow.AddDays(-1);
+        await File.WriteAllTextAsync(Path.Combine(_root, "while-suspended.txt"), "x");
+        await Task.Delay(500);
+        subscriptions.EndDateUtc = DateTime.UtcNow.AddDays(1);
 
         await File.WriteAllTextAsync(Path.Combine(_root, "app.log"), "x");
         var after = Path.Combine(_root, "after.txt");
@@ -198,12 +197,33 @@ public class ChangeDetectionTests : IDisposable
         Assert.Empty(service.WatchedDirectories);
     }
 
-    private FileSystemChangeScanScheduler Scanner(FileSystemSourceRegistry registry, FileSystemChangeWatchQueue queue)
+    private FileSystemChangeScanScheduler Scanner(FileSystemSourceRegistry registry, FileSystemChangeWatchQueue queue, TestSubscriptions? subscriptions = null)
     {
         var ids = new FileSystemChangeIdSequence();
         ids.Start(0);
         return new FileSystemChangeScanScheduler(registry, new gh_eval_a32(FilterStore()), queue, ids,
-            new TaskRunner(_services, NullLogger<TaskRunner>.Instance), null!, NullLogger<FileSystemChangeScanScheduler>.Instance);
+            new TaskRunner(_services, NullLogger<TaskRunner>.Instance), null!, NullLogger<FileSystemChangeScanScheduler>.Instance, Gate(subscriptions ?? new TestSubscriptions()));
+    }
+
+    private static VeltaZa.Backend.FileSystem.Manager.SubscriptionFeatureGate Gate(TestSubscriptions subscriptions) => new(new gh_eval_cz(null!, subscriptions));
+
+    [Fact]
+    public async Task A_change_scan_is_refused_once_the_subscription_has_expired()
+    {
+        var (_, queue, _, source, registry) = Watching(FilterStore());
+        var expired = new TestSubscriptions { EndDateUtc = DateTime.UtcNow.AddMinutes(-1) };
+        var error = await Assert.ThrowsAsync<OperationCanceledException>(() => Scanner(registry, queue, expired).ScanAsync(source, default));
+        Assert.Equal(SubscriptionMessages.ChangeScanExpired, error.Message);
+    }
+
+    /// <summary>The subscription kept on this machine, in memory (the store keeps it in the user's data folder).</summary>
+    internal sealed class TestSubscriptions : ISubscriptionStore
+    {
+        public DateTime EndDateUtc { get; set; } = DateTime.UtcNow.AddDays(30);
+        public API.Query.DataModels.Subscription GetSubscription() => new("t", null, "Free", DateTime.UtcNow.AddDays(-1), EndDateUtc, null);
+        public bool IsExpired() => EndDateUtc <= DateTime.UtcNow;
+        public Task InitializeAsync(VeltaZa.Backend.Application.Startup.IStartupContext context) => Task.CompletedTask;
+        public void SetSubscription(API.Query.DataModels.Subscription subscription) => EndDateUtc = subscription.EndDateUtc;
     }
 
     [Fact]

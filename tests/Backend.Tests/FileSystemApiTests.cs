@@ -253,7 +253,7 @@ public class FileSystemApiTests : IDisposable
         public FileSystemSource eval_d(string id) => sources.FirstOrDefault(s => s.Id == id);
     }
 
-    private sealed class FakeQueue : gh_eval_a0p, gh_eval_a46
+    private sealed class FakeQueue : gh_eval_a0p, VeltaZa.Backend.FileSystem.IFileSystemChangeScanScheduler
     {
         public List<FileSystemSource> Removed { get; } = [];
         public List<FileSystemSource> Retried { get; } = [];

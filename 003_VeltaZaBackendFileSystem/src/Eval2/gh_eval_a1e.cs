@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using VeltaZa.Backend.SubscriptionContract;
 
 namespace VeltaZa.Backend.FileSystem.Manager;
 
@@ -15,16 +14,16 @@ internal class SubscriptionFeatureGate
 
     public async Task<bool> IsAllowedAsync()
     {
-        gh_eval_ct? currentSubscription = subscriptionSource.eval_c().CurrentSubscription;
-        return currentSubscription == null || await gh_eval_dw.eval_b(currentSubscription);
+        gh_eval_ct? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
+        return currentSubscription == null || await gh_eval_dw.IsSubscriptionExpiredAsync(currentSubscription);
     }
 
     public bool IsAllowed()
     {
-        gh_eval_ct? currentSubscription = subscriptionSource.eval_c().CurrentSubscription;
+        gh_eval_ct? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
         if (currentSubscription != null)
         {
-            return gh_eval_dw.a(currentSubscription);
+            return gh_eval_dw.IsSubscriptionExpired(currentSubscription);
         }
         return true;
     }

@@ -26,10 +26,12 @@ internal sealed class FileSystemChangeScanScheduler : gh_eval_a46
     private readonly gh_eval_bex _runner;
     private readonly ISessionFactory _sessionFactory;
     private readonly ILogger<FileSystemChangeScanScheduler> _logger;
+    private readonly gh_eval_a1e _subscriptionGate;
 
     public FileSystemChangeScanScheduler(gh_eval_a1c sources, gh_eval_a32 ignoreRules, gh_eval_a39 changeQueue, gh_eval_a31 changeIds,
-        gh_eval_bex runner, ISessionFactory sessionFactory, ILogger<FileSystemChangeScanScheduler> logger)
+        gh_eval_bex runner, ISessionFactory sessionFactory, ILogger<FileSystemChangeScanScheduler> logger, gh_eval_a1e subscriptionGate)
     {
+        _subscriptionGate = subscriptionGate;
         _sources = sources;
         _ignoreRules = ignoreRules;
         _changeQueue = changeQueue;
@@ -52,6 +54,12 @@ internal sealed class FileSystemChangeScanScheduler : gh_eval_a46
     /// <summary>Scans the source's folder; returns how many changes it queued.</summary>
     public async Task<int> ScanAsync(gh_eval_axl source, CancellationToken cancellationToken)
     {
+        // as the code's scanner does: no change scan once the subscription has expired
+        if (await _subscriptionGate.IsAllowedAsync())
+        {
+            throw new OperationCanceledException(SubscriptionMessages.ChangeScanExpired);
+        }
+
         _logger.LogInformation("ChangeScanStart {Directory}", source.Directory);
         if (!_changeIds.IsStarted)
         {

@@ -277,7 +277,7 @@ class gh_eval_a4l :
     }
     private bool IsSuspended()
     {
-        return _suspension.eval_a();
+        return _suspension.IsAllowed();
     }
 
     private FileSystemInfo? TryReadFileSystemInfo(string path)

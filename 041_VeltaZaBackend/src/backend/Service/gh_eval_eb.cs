@@ -52,6 +52,7 @@ internal static class HttpClientServiceExtensions
         services.AddSingleton<gh_eval_ea>();
         services.AddScoped<gh_eval_cz>();
         services.AddScoped<gh_eval_du>();
+        services.AddScoped<ISubscriptionStore>(serviceProvider => serviceProvider.GetRequiredService<gh_eval_du>());
 
         return services;
     }

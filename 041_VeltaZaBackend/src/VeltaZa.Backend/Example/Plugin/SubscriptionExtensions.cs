@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 /// <summary>
 /// When a subscription ends.
@@ -8,5 +9,10 @@ internal static class SubscriptionExtensions
     public static DateTime GetExpiryDate(this Subscription subscription)
     {
         return subscription.EndDateUtc;
+    }
+
+    public static Task<DateTime> GetExpiryDateAsync(this Subscription subscription)
+    {
+        return Task.FromResult(subscription.EndDateUtc);
     }
 }
