@@ -78,6 +78,47 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     }
 
     [Fact]
+    public async Task Changes_of_a_source_folder_reach_the_index_created_renamed_and_deleted()
+    {
+        var folder = NewFolder("idx-change-");
+        var index = Directory.CreateTempSubdirectory("idx-index-");
+        try
+        {
+            using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
+            var indexer = new FileSystemSourceIndexer(host, new DefaultFileContentProvider(NullLogger<DefaultFileContentProvider>.Instance), NullLogger<FileSystemSourceIndexer>.Instance);
+            var processor = new FileSystemChangeIndexProcessor(indexer);
+            var source = new FileSystemSource { Id = "s1", Directory = folder };
+            var search = new LocalSearchService(host, Engine());
+            var context = new SearchRequestContext(20);
+            var a = Path.Combine(folder, "a.txt");
+            var sub = Directory.CreateDirectory(Path.Combine(folder, "sub")).FullName;
+            File.WriteAllText(a, "quokka words");
+            File.WriteAllText(Path.Combine(sub, "b.txt"), "wombat words");
+
+            await processor.Process([Change(source, FileChangeType.Created, a), Change(source, FileChangeType.Created, sub)]);
+            Assert.Equal(a, Assert.Single(search.SearchDomain("quokka", context, null).Hits).Path);
+            Assert.Single(search.SearchDomain("wombat", context, null).Hits); // a created folder brings its files
+
+            var renamed = Path.Combine(folder, "c.txt");
+            File.Move(a, renamed);
+            await processor.Process([Change(source, FileChangeType.Renamed, a, renamed)]);
+            Assert.Equal(renamed, Assert.Single(search.SearchDomain("quokka", context, null).Hits).Path);
+
+            Directory.Delete(sub, true);
+            await processor.Process([Change(source, FileChangeType.Deleted, sub)]);
+            Assert.Empty(search.SearchDomain("wombat", context, null).Hits); // a deleted folder takes its files along
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+            index.Delete(true);
+        }
+    }
+
+    private static FileSystemChangeItem Change(FileSystemSource source, FileChangeType type, string path, string? newPath = null)
+        => new() { Entry = source, Context = type, Key = path, Name = newPath };
+
+    [Fact]
     public async Task Indexer_writes_every_visible_file_with_its_text_replaces_the_source_and_removes_only_its_documents()
     {
         var folder = NewFolder("idx-files-");

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The file system's API services: the data directory's size and clean (DataDirectoryCleanAppService, also the
-/// FileSystemSource controller's) with what it reads: the data files' place, the sources' state, services got when needed; the OCR test's Tesseract engine.
+/// FileSystemSource controller's) with what it reads: the data files' place, the sources' state, the file index's metadata, services got when needed; the OCR test's Tesseract engine.
 /// </summary>
 internal class FileSystemApiModule : PriravioModule
 {
@@ -18,6 +18,10 @@ internal class FileSystemApiModule : PriravioModule
             Component.For(typeof(IServiceAccessor<>)).ImplementedBy(typeof(ServiceAccessor<>)).LifestyleTransient(),
             Component.For<DataFileManager>().LifestyleSingleton(),
             Component.For<ISourceRepository>().ImplementedBy<SourceRepository>().LifestyleSingleton(),
+            Component.For<IIndexMetadataRepository>().ImplementedBy<IndexMetadataRepository>().LifestyleSingleton(),
+            Component.For<IDataFileSourceManager>().ImplementedBy<DataFileSourceManager>().LifestyleSingleton(),
+            Component.For<IDataFileCleanAppService>().ImplementedBy<DataFileCleanAppService>().LifestyleSingleton(),
+            Component.For<IClock>().ImplementedBy<Clock>().LifestyleSingleton(),
             Component.For<DataDirectoryCleanAppService>().LifestyleTransient(),
             Component.For<VeltaZa.FileSystem.FileAnalysis.Operations.TesseractOcrEngine>().LifestyleSingleton());
     }

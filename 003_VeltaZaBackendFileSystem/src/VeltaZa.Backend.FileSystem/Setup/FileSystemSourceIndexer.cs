@@ -4,6 +4,8 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Lucene.Net.Index;
+using Lucene.Net.Search;
+using VeltaZa.FileSystem.FileChange;
 using Microsoft.Extensions.Logging;
 using Study.SearchEngine;
 using Study.SearchEngine.Indexing;
@@ -61,6 +63,40 @@ internal class FileSystemSourceIndexer
         await CommitAsync("SetupDone", source.Directory);
         _logger.LogInformation("Indexed {FileCount} files of source {SourceId}: {Directory}", count, source.Id, source.Directory);
         return count;
+    }
+
+    /// <summary>
+    /// Applies changes of the sources' folders to the index: a created or modified file is written again, a deleted path
+    /// (a file or a folder with its files) leaves the index, a renamed one leaves it under its old path and comes in under
+    /// its new one.
+    /// </summary>
+    public async Task ApplyAsync(IReadOnlyList<FileSystemChangeItem> changes)
+    {
+        var writer = _index.Writer;
+        foreach (var change in changes)
+        {
+            if (change.Context is gh_eval_a4j.Deleted or gh_eval_a4j.Renamed)
+            {
+                writer.DeleteDocuments(new Term("Id", change.Key));
+                writer.DeleteDocuments(new PrefixQuery(new Term("Id", change.Key.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar)));
+            }
+
+            var path = change.Context == gh_eval_a4j.Renamed ? change.Name : change.Context == gh_eval_a4j.Deleted ? null : change.Key;
+            if (path != null && change.Entry != null)
+            {
+                var files = Directory.Exists(path) ? EnumerateFiles(path) : File.Exists(path) ? new[] { new FileInfo(path) } : Array.Empty<FileInfo>();
+                foreach (var info in files)
+                {
+                    var file = new SourceFile(info);
+                    var content = await ReadContentAsync(file);
+                    var mapped = FileMapping.Map(new FileSystemRecord<SourceFile>(file, change.Entry.Id, IndexingFieldOptions.Default, content),
+                        new IndexVersion(change.Entry.IndexVersion), change.Entry.IndexingOptions);
+                    writer.UpdateDocument(new Term("Id", FileRecordUtility.GetId(file)), mapped.Document);
+                }
+            }
+        }
+
+        await CommitAsync("ApplyChanges", changes.Count.ToString());
     }
 
     /// <summary>Deletes the documents of the source from the index.</summary>

@@ -1,0 +1,6 @@
+/// <summary>
+/// The time (its callers read nothing of it yet).
+/// </summary>
+internal class Clock : IClock
+{
+}

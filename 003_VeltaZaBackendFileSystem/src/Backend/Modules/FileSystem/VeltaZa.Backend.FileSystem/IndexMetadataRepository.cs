@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Lucene.Net.Index;
+using Lucene.Net.Util;
+using VeltaZa.Backend.FileSystem.Indexing.Lucene;
+
+/// <summary>
+/// The index's metadata over the file index (<see cref="gh_eval_pa"/>): the terms of a field, deleting a source's
+/// documents, optimizing (merging into one segment); <see cref="Count"/> is how many index writes are pending.
+/// </summary>
+internal class IndexMetadataRepository : IIndexMetadataRepository
+{
+    private readonly gh_eval_pa _index;
+
+    public IndexMetadataRepository(gh_eval_pa index)
+    {
+        _index = index;
+    }
+
+    public int Count()
+    {
+        return _index.PendingCount;
+    }
+
+    public IEnumerable<IndexTerm> GetTerms(string field, int maxCount)
+    {
+        var result = new List<IndexTerm>();
+        using var reader = _index.OpenNewReader();
+        var terms = MultiFields.GetTerms(reader, field);
+        if (terms == null)
+        {
+            return result;
+        }
+
+        var termsEnum = terms.GetEnumerator();
+        while (result.Count < maxCount && termsEnum.MoveNext())
+        {
+            result.Add(new IndexTerm(termsEnum.Term.Utf8ToString()));
+        }
+
+        return result;
+    }
+
+    public Task DeleteBySourceAsync(string sourceId)
+    {
+        _index.Writer.DeleteDocuments(new Term("SourceId", sourceId));
+        return _index.RunAsync(new IndexOperation("DeleteBySourceId", sourceId), new gh_eval_pc { eval_a = true, eval_b = true, eval_e = true });
+    }
+
+    public Task OptimizeAsync(IndexOperation operation, InfoStream infoStream)
+    {
+        return _index.RunAsync(operation, new gh_eval_pc { eval_a = true, eval_b = true, eval_d = true, eval_e = true });
+    }
+}
