@@ -38,7 +38,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     private static SearchEngineCore Engine() => new(new gh_eval_o0());
 
     [Fact]
-    public async Task Running_program_indexes_an_added_folder_and_drops_it_when_the_source_is_removed()
+    public async Task Running_program_indexes_an_added_folder_keeps_it_fresh_and_drops_it_when_the_source_is_removed()
     {
         var folder = NewFolder("idx-run-");
         File.WriteAllText(Path.Combine(folder, "budget.txt"), "zanzibarquartz annual budget");
@@ -64,6 +64,15 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             Assert.Equal(Path.Combine(folder, "budget.txt"), Assert.Single(domain.Hits).Path);
             var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
             var source = await Until(() => registry.eval_c(folder, false), s => s.Status == SyncState.Completed);
+
+            // a file created later comes in through the folder's watcher and the change processor
+            var later = Path.Combine(folder, "later.txt");
+            for (var i = 0; i < 20 && search.SearchDomain("xylophonequokka", context, null).TotalHits == 0; i++)
+            {
+                File.WriteAllText(later, "xylophonequokka " + i); // again, in case the watcher was not started yet
+                await Task.Delay(1000);
+            }
+            Assert.Equal(later, Assert.Single(search.SearchDomain("xylophonequokka", context, null).Hits).Path);
 
             (status, _) = await Post(client, "remove", new { id = source.Id });
             Assert.Equal(HttpStatusCode.OK, status);
