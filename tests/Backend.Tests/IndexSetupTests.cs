@@ -74,6 +74,13 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             }
             Assert.Equal(later, Assert.Single(search.SearchDomain("xylophonequokka", context, null).Hits).Path);
 
+            // the FileSystemSource routes: a change scan of the folder, the data directory's size
+            (status, body) = await Post(client, "../FileSystemSource/ChangeScan", new { directory = folder });
+            Assert.True(status == HttpStatusCode.OK, body);
+            Assert.Contains("ChangeScan." + source.Id, body);
+            (status, body) = await Post(client, "../FileSystemSource/GetDataDirectorySize");
+            Assert.True(status == HttpStatusCode.OK && JsonDocument.Parse(body).RootElement.GetProperty("totalSize").GetInt64() > 0, body);
+
             (status, _) = await Post(client, "remove", new { id = source.Id });
             Assert.Equal(HttpStatusCode.OK, status);
             await Until(() => search.SearchDomain("zanzibarquartz", context, null), d => d.TotalHits == 0);
