@@ -61,7 +61,7 @@ internal class FileTextAppService : gh_eval_blg, gh_eval_avp
 
     public async Task<string> GetFileTextByPath([FromQuery] string path)
     {
-        var result = await fileTextReader.eval_a(path, gh_eval_hm.eval_q);
+        var result = await fileTextReader.eval_a(path, gh_eval_hm.Default);
         return result.eval_c;
     }
 
@@ -72,7 +72,7 @@ internal class FileTextAppService : gh_eval_blg, gh_eval_avp
 
     public Task<string> SearchFileText(gh_eval_a0f request)
     {
-        return textSearcher.eval_c(new gh_eval_a0g((gh_eval_a0d)request, gh_eval_a1z.eval_b(request.SearchArgument)));
+        return textSearcher.eval_c(new gh_eval_a0g((gh_eval_a0d)request, gh_eval_a1z.From(request.SearchArgument)));
     }
 
     public Task<string> SearchFileTextByQuery(gh_eval_a0g query)

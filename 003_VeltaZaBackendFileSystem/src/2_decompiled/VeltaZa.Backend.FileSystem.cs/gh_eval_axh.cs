@@ -1,0 +1,6 @@
+/// <summary>
+/// Where an item record (ValuePairItem) comes from.
+/// </summary>
+internal class gh_eval_axh
+{
+}
