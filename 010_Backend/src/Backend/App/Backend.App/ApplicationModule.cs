@@ -44,6 +44,8 @@ internal class ApplicationModule : PriravioModule
             Component.For<gh_eval_aop>().LifestyleSingleton(),
             Component.For<gh_eval_aoh>().LifestyleSingleton());
         AppOptions.Instance = new AppOptions(container);
+        // the parts are compiled with nullable annotations on; a request's fields are not required for that alone (as in the decompiled program)
+        context.Services.Configure<Microsoft.AspNetCore.Mvc.MvcOptions>(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true);
 
         var profileDirectory = EnvironmentInfo.GetProfileDirectory(context.Configuration);
         context.Services.AddNHibernate(Path.Combine(profileDirectory.Path, "db.config"));
