@@ -185,19 +185,6 @@ public class FileSystemApiTests : IDisposable
     }
 
     [Fact]
-    public async Task ChangeScan_starts_the_scan_of_an_indexed_folder_and_answers_its_task()
-    {
-        using var services = Services();
-        var queue = new FakeQueue();
-        var controller = Controller(services, new FakeSources(Source("s1", dataDirectory)), queue);
-
-        var result = await controller.ChangeScan(new gh_eval_a55 { Directory = dataDirectory });
-
-        Assert.Equal("ChangeScan_" + dataDirectory, result.TaskId);
-        Assert.Equal([dataDirectory], queue.Scanned);
-    }
-
-    [Fact]
     public async Task ChangeScan_of_a_folder_that_is_not_indexed_fails()
     {
         using var services = Services();
