@@ -12,6 +12,14 @@ public class StartupTests
 {
     private static readonly List<string> Profiles = StopDatabasesOnExit();
 
+    // The programs the tests start are fresh installations: their user data (where the subscription kept on this machine
+    // lives, 041 SubscriptionStore) is a folder of this test run, not the machine's.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void UseFreshUserData()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("backend-tests-data-").FullName);
+    }
+
     internal static string NewProfileDirectory()
     {
         var dir = Path.Combine(Path.GetTempPath(), "backend-tests", Guid.NewGuid().ToString("N"));
