@@ -19,6 +19,7 @@ public class ChangeDetectionTests : IDisposable
     private readonly string _root = Directory.CreateTempSubdirectory("watch-test-").FullName;
     private readonly ServiceProvider _services;
     private readonly RecordingProcessor _processor = new();
+    private readonly CancellationTokenSource _stop = new();
 
     public ChangeDetectionTests()
     {
@@ -30,6 +31,7 @@ public class ChangeDetectionTests : IDisposable
 
     public void Dispose()
     {
+        _stop.Cancel();
         _services.Dispose();
         try { Directory.Delete(_root, true); } catch (IOException) { }
     }
@@ -53,18 +55,18 @@ public class ChangeDetectionTests : IDisposable
         var subscriptions = new TestSubscriptions();
         var service = new FileSystemChangeWatchService(registry, new gh_eval_a32(filters), queue, new BackendActivity(), Gate(subscriptions), ids,
             new PathSourceResolver(registry), () => [], null!, _services.GetRequiredService<ILoggerFactory>());
+        _ = queue.RunAsync(_stop.Token); // the queue's task (FileSystemChangeProcess)
         return (service, queue, subscriptions, source, registry);
     }
 
     private async Task<List<FileSystemChangeItem>> WaitForChanges(FileSystemChangeWatchQueue queue, Func<List<FileSystemChangeItem>, bool> done)
     {
-        for (var i = 0; i < 100 && !done(_processor.Items); i++)
+        for (var i = 0; i < 100 && !done(_processor.Snapshot()); i++)
         {
             await Task.Delay(100);
-            await queue.ProcessPendingAsync();
         }
 
-        return _processor.Items;
+        return _processor.Snapshot();
     }
 
     [Fact]
@@ -73,7 +75,6 @@ public class ChangeDetectionTests : IDisposable
         var (service, queue, _, source, _) = Watching(FilterStore());
         using var lifetime = new VeltaZa.BackgroundTaskOwner();
         service.eval_a(lifetime);
-        Assert.Equal([_root], service.WatchedDirectories);
 
         var path = Path.Combine(_root, "note.txt");
         await File.WriteAllTextAsync(path, "hello");
@@ -184,17 +185,18 @@ public class ChangeDetectionTests : IDisposable
     }
 
     [Fact]
-    public void A_source_removed_from_the_registry_is_no_longer_watched()
+    public async Task A_source_removed_from_the_registry_is_no_longer_watched()
     {
-        var (service, _, _, _, registry) = Watching(FilterStore());
+        var (service, queue, _, _, registry) = Watching(FilterStore());
         using var lifetime = new VeltaZa.BackgroundTaskOwner();
         service.eval_a(lifetime);
-        Assert.Single(service.WatchedDirectories);
 
         registry.SetState(new FileSystemSourceState { AllSources = [], Sources = [] });
         service.eval_a(lifetime);
 
-        Assert.Empty(service.WatchedDirectories);
+        await File.WriteAllTextAsync(Path.Combine(_root, "after-removal.txt"), "x");
+        await Task.Delay(1000);
+        Assert.Empty(_processor.Snapshot());
     }
 
     private FileSystemChangeScanScheduler Scanner(FileSystemSourceRegistry registry, FileSystemChangeWatchQueue queue, TestSubscriptions? subscriptions = null)
@@ -284,6 +286,14 @@ public class ChangeDetectionTests : IDisposable
     private sealed class RecordingProcessor : IFileSystemChangeBatchProcessor
     {
         public List<FileSystemChangeItem> Items { get; } = new();
+
+        public List<FileSystemChangeItem> Snapshot()
+        {
+            lock (Items)
+            {
+                return Items.ToList();
+            }
+        }
 
         public Task Process(IReadOnlyList<FileSystemChangeItem> changes)
         {

@@ -32,19 +32,11 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
 
     private readonly ILogger<FileSystemChangeWatchQueue> _logger;
 
-    private long _processedCount;
-
     public FileSystemChangeWatchQueue(Func<IReadOnlyList<IFileSystemChangeBatchProcessor>> processors, ILogger<FileSystemChangeWatchQueue> logger)
     {
         _processors = processors;
         _logger = logger;
     }
-
-    /// <summary>How many changes wait.</summary>
-    public int RemainCount => _changes.Reader.Count;
-
-    /// <summary>How many changes were handed on.</summary>
-    public long ProcessedCount => Interlocked.Read(ref _processedCount);
 
     /// <summary>Queues a change.</summary>
     public void a(gh_eval_a3n change)
@@ -109,23 +101,6 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
         _logger.LogInformation("ChangeProcessEnd");
     }
 
-    /// <summary>Hands the changes that wait now to the processors; returns how many there were.</summary>
-    public async Task<int> ProcessPendingAsync()
-    {
-        var batch = new List<gh_eval_a3n>();
-        while (_changes.Reader.TryRead(out var next))
-        {
-            batch.Add(next);
-        }
-
-        if (batch.Count > 0)
-        {
-            await HandleAsync(batch);
-        }
-
-        return batch.Count;
-    }
-
     private async Task HandleAsync(IReadOnlyList<gh_eval_a3n> changes)
     {
         var items = changes.Select(ToItem).ToList();
@@ -147,7 +122,6 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
             }
         }
 
-        Interlocked.Add(ref _processedCount, changes.Count);
         if (_logger.IsEnabled(LogLevel.Debug))
         {
             _logger.LogDebug("ChangesProcessed {Count}: {Changes}", changes.Count, string.Join(" | ", changes));

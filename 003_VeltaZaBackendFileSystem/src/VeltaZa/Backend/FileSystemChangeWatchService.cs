@@ -58,18 +58,6 @@ internal sealed class FileSystemChangeWatchService : gh_eval_ob, IDisposable
         _logger = loggerFactory.CreateLogger<FileSystemChangeWatchService>();
     }
 
-    /// <summary>The folders watched now.</summary>
-    public string[] WatchedDirectories
-    {
-        get
-        {
-            lock (_watches)
-            {
-                return _watches.Values.Select(x => x.Directory).ToArray();
-            }
-        }
-    }
-
     public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
     {
         yield return new gh_eval_be7<gh_eval_v4>(WatchTaskId, gh_eval_bfp.eval_a("监视源文件夹的变更"), async taskContext =>
