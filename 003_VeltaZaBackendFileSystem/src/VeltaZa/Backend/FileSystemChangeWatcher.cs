@@ -17,10 +17,6 @@ internal sealed class FileSystemChangeWatcher : IDisposable
         _watcher = string.IsNullOrEmpty(filter) ? new FileSystemWatcher(directory) : new FileSystemWatcher(directory, filter);
     }
 
-    public string Directory => _watcher.Path;
-
-    public bool IsWatching => _watcher.EnableRaisingEvents;
-
     /// <summary>The kinds of change to report.</summary>
     public void eval_j(NotifyFilters filters) => _watcher.NotifyFilter = filters;
 
