@@ -196,7 +196,7 @@ public class StartupStatusTests
             }
             using var finalDetail = detail;
             var state = detail.RootElement.GetProperty("startupState");
-            Assert.Equal("Completed", state.GetProperty("status").GetString());
+            Assert.True(state.GetProperty("status").GetString() == "Completed", state.GetRawText());
             Assert.Equal(args[0].Split('=')[1], detail.RootElement.GetProperty("startupOptionInfo").GetProperty("profileDirectory").GetString());
 
             using var diagnostic = JsonDocument.Parse(await Post(client, "api/Startup/GetStartupDiagnosticDetail"));

@@ -41,13 +41,35 @@ public class StartupTests
         return profiles;
     }
 
+    private static int lastPort = 20000 + Environment.ProcessId % 1000 * 8;
+
+    // A port for a program's URL whose next port (the profile's database) is free too. Taken below the ephemeral range
+    // and never handed out twice, so that no other program of the run or client connection holds the database's port.
     internal static int FreePort()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
+        while (true)
+        {
+            var port = Interlocked.Add(ref lastPort, 2);
+            if (IsFree(port) && IsFree(port + 1))
+            {
+                return port;
+            }
+        }
+    }
+
+    private static bool IsFree(int port)
+    {
+        try
+        {
+            var listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            listener.Stop();
+            return true;
+        }
+        catch (SocketException)
+        {
+            return false;
+        }
     }
 
     [Fact]
