@@ -21,6 +21,7 @@ namespace Backend.Tests;
 /// The file system's API (003): the data directory's size and clean (DataDirectoryCleanAppService) and the
 /// FileSystemSource controller (api/FileSystemSource/*: size, clean, change scan, remove a source, retry its setup).
 /// </summary>
+[Collection("DataDirectoryClean")] // the app service's clean lock is one for the process: its tests run one at a time
 public class FileSystemApiTests : IDisposable
 {
     private readonly string dataDirectory = Directory.CreateTempSubdirectory("fsapi-data-").FullName;
@@ -282,6 +283,7 @@ public class FileSystemApiTests : IDisposable
 /// documents of a source the program no longer knows are deleted and the source's metadata version (its row's modification
 /// time) is raised; the database is vacuumed.
 /// </summary>
+[Collection("DataDirectoryClean")]
 public class FileSystemApiDatabaseTests(BootedProfile profile) : IClassFixture<BootedProfile>
 {
     [Fact]

@@ -64,6 +64,9 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             Assert.Equal(Path.Combine(folder, "budget.txt"), Assert.Single(domain.Hits).Path);
             var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
             var source = await Until(() => registry.eval_c(folder, false), s => s.Status == SyncState.Completed);
+            // the setup recorded the folder's files: a change scan of the unchanged folder finds nothing
+            var scanner = (FileSystemChangeScanScheduler)host.Services.GetRequiredService<IFileSystemChangeScanScheduler>();
+            Assert.Equal(0, await scanner.ScanAsync(source, CancellationToken.None));
 
             // a file created later comes in through the folder's watcher and the change processor
             var later = Path.Combine(folder, "later.txt");
@@ -94,7 +97,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     }
 
     [Fact]
-    public async Task Changes_of_a_source_folder_reach_the_index_created_renamed_and_deleted()
+    public async Task Changes_of_a_source_folder_reach_the_index_and_the_stored_files_created_renamed_and_deleted()
     {
         var folder = NewFolder("idx-change-");
         var index = Directory.CreateTempSubdirectory("idx-index-");
@@ -102,8 +105,9 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         {
             using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
             var indexer = new FileSystemSourceIndexer(host, new DefaultFileContentProvider(NullLogger<DefaultFileContentProvider>.Instance), NullLogger<FileSystemSourceIndexer>.Instance);
-            var processor = new FileSystemChangeIndexProcessor(indexer);
-            var source = new FileSystemSource { Id = "s1", Directory = folder };
+            var factory = SessionFactory();
+            var processor = new FileSystemChangeIndexProcessor(indexer, new FileSystemEntryStore(factory));
+            var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), Directory = folder };
             var search = new LocalSearchService(host, Engine());
             var context = new SearchRequestContext(20);
             var a = Path.Combine(folder, "a.txt");
@@ -114,21 +118,31 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             await processor.Process([Change(source, FileChangeType.Created, a), Change(source, FileChangeType.Created, sub)]);
             Assert.Equal(a, Assert.Single(search.SearchDomain("quokka", context, null).Hits).Path);
             Assert.Single(search.SearchDomain("wombat", context, null).Hits); // a created folder brings its files
+            Assert.Equal([a, sub, Path.Combine(sub, "b.txt")], StoredPaths(factory, source.Id));
 
             var renamed = Path.Combine(folder, "c.txt");
             File.Move(a, renamed);
             await processor.Process([Change(source, FileChangeType.Renamed, a, renamed)]);
             Assert.Equal(renamed, Assert.Single(search.SearchDomain("quokka", context, null).Hits).Path);
+            Assert.Equal([renamed, sub, Path.Combine(sub, "b.txt")], StoredPaths(factory, source.Id));
 
             Directory.Delete(sub, true);
             await processor.Process([Change(source, FileChangeType.Deleted, sub)]);
             Assert.Empty(search.SearchDomain("wombat", context, null).Hits); // a deleted folder takes its files along
+            Assert.Equal([renamed], StoredPaths(factory, source.Id));
         }
         finally
         {
             Directory.Delete(folder, true);
             index.Delete(true);
         }
+    }
+
+    private static List<string> StoredPaths(ISessionFactory factory, string sourceId)
+    {
+        using var session = factory.OpenSession();
+        return session.CreateSQLQuery("select \"Path\" from \"tz_FileSystem\" where \"SourceId\" = :id order by \"Path\"")
+            .SetParameter("id", sourceId).List<string>().ToList();
     }
 
     private static FileSystemChangeItem Change(FileSystemSource source, FileChangeType type, string path, string? newPath = null)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Lucene.Net.Index;
@@ -129,7 +130,10 @@ internal class FileSystemSourceIndexer
         }
     }
 
-    private static IEnumerable<FileInfo> EnumerateFiles(string directory)
+    private static IEnumerable<FileInfo> EnumerateFiles(string directory) => Enumerate(directory).OfType<FileInfo>();
+
+    /// <summary>The files and folders under the folder that the index takes (hidden, system and linked ones are left out).</summary>
+    internal static IEnumerable<FileSystemInfo> Enumerate(string directory)
     {
         var options = new EnumerationOptions
         {
@@ -137,6 +141,6 @@ internal class FileSystemSourceIndexer
             IgnoreInaccessible = true,
             AttributesToSkip = FileAttributes.Hidden | FileAttributes.System | FileAttributes.ReparsePoint
         };
-        return new DirectoryInfo(directory).EnumerateFiles("*", options);
+        return new DirectoryInfo(directory).EnumerateFileSystemInfos("*", options);
     }
 }

@@ -20,6 +20,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
     private readonly FileSystemSourceRegistry _registry;
     private readonly ISessionFactory _sessionFactory;
     private readonly FileSystemSourceIndexer _indexer;
+    private readonly FileSystemEntryStore _entries;
     private readonly gh_eval_bex _runner;
     private readonly ILogger<FileSystemSourceSetupQueue> _logger;
     private readonly ConcurrentDictionary<string, Task<int>> _queued = new ConcurrentDictionary<string, Task<int>>();
@@ -32,6 +33,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         _registry = registry;
         _sessionFactory = sessionFactory;
         _indexer = indexer;
+        _entries = new FileSystemEntryStore(sessionFactory);
         _runner = runner;
         _logger = logger;
         _registry.AfterChange += OnSourcesChanged;
@@ -173,6 +175,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         try
         {
             var count = await _indexer.IndexAsync(source, cancellationToken);
+            await _entries.ReplaceAsync(source);
             await SetStatusAsync(source.Id, SyncState.Completed, null, true);
             return count;
         }
@@ -194,6 +197,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         try
         {
             await _indexer.RemoveAsync(source);
+            await _entries.RemoveAsync(source.Id);
             using (var session = _sessionFactory.OpenSession())
             using (var transaction = session.BeginTransaction())
             {

@@ -11,7 +11,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// Runs the change scan of one source (<see cref="gh_eval_a46"/>) as the background task "ChangeScan.&lt;source id&gt;":
-/// it walks the source's folder and compares it with the source's files of tz_FileSystem (as the scanners of the code do:
+/// it walks the source's folder as the index setup does and compares it with the source's files of tz_FileSystem (as the scanners of the code do:
 /// a path not stored is created, a file whose last write time differs is modified, a stored path no longer there is
 /// deleted). The changes go to the change queue, like the watchers' changes; the ignore rules leave out what they exclude.
 /// </summary>
@@ -146,8 +146,7 @@ internal sealed class FileSystemChangeScanScheduler : gh_eval_a46
             yield break;
         }
 
-        var options = new EnumerationOptions { RecurseSubdirectories = true, IgnoreInaccessible = true, AttributesToSkip = 0 };
-        foreach (var info in root.EnumerateFileSystemInfos("*", options))
+        foreach (var info in Setup.FileSystemSourceIndexer.Enumerate(directory))
         {
             cancellationToken.ThrowIfCancellationRequested();
             yield return info;

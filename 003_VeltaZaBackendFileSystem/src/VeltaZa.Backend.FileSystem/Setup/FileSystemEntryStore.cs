@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using NHibernate;
+using VeltaZa.FileSystem.FileChange;
+
+namespace VeltaZa.Backend.FileSystem.Setup;
+
+/// <summary>
+/// The sources' files and folders as the index has them, in tz_FileSystem (path, times, size): written by the index setup,
+/// kept by the change processor, and compared with the folder by the change scan (<see cref="FileSystemChangeScanScheduler"/>).
+/// </summary>
+internal class FileSystemEntryStore
+{
+    private readonly ISessionFactory _sessionFactory;
+
+    public FileSystemEntryStore(ISessionFactory sessionFactory)
+    {
+        _sessionFactory = sessionFactory;
+    }
+
+    /// <summary>Replaces the source's rows by the files and folders under its folder.</summary>
+    public Task ReplaceAsync(FileSystemSource source) => WriteAsync(source.Id, null, FileSystemSourceIndexer.Enumerate(source.Directory));
+
+    /// <summary>Deletes the source's rows.</summary>
+    public Task RemoveAsync(string sourceId) => WriteAsync(sourceId, null, Array.Empty<FileSystemInfo>());
+
+    /// <summary>
+    /// Applies changes: the rows of a changed path and of what lies under it go, and what is there now comes in (under its
+    /// new path for a rename; nothing for a deletion).
+    /// </summary>
+    public async Task ApplyAsync(IReadOnlyList<FileSystemChangeItem> changes)
+    {
+        foreach (var change in changes.Where(x => x.Entry != null))
+        {
+            var path = change.Context == gh_eval_a4j.Renamed ? change.Name : change.Context == gh_eval_a4j.Deleted ? null : change.Key;
+            var now = path == null ? Enumerable.Empty<FileSystemInfo>()
+                : Directory.Exists(path) ? FileSystemSourceIndexer.Enumerate(path).Prepend(new DirectoryInfo(path))
+                : File.Exists(path) ? new[] { new FileInfo(path) } : Enumerable.Empty<FileSystemInfo>();
+            if (change.Context == gh_eval_a4j.Renamed)
+            {
+                await WriteAsync(change.Entry.Id, change.Key, Enumerable.Empty<FileSystemInfo>());
+            }
+
+            await WriteAsync(change.Entry.Id, path ?? change.Key, now);
+        }
+    }
+
+    // deletes the source's rows (those of the path and under it when one is given), then inserts the entries
+    private async Task WriteAsync(string sourceId, string path, IEnumerable<FileSystemInfo> entries)
+    {
+        using var session = _sessionFactory.OpenStatelessSession();
+        using var transaction = session.BeginTransaction();
+        var delete = session.CreateSQLQuery("delete from \"tz_FileSystem\" where \"SourceId\" = :sourceId"
+                                            + (path == null ? "" : " and (\"Path\" = :path or starts_with(\"Path\", :prefix))"))
+            .SetParameter("sourceId", sourceId);
+        if (path != null)
+        {
+            delete.SetParameter("path", path).SetParameter("prefix", path.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar);
+        }
+
+        await delete.ExecuteUpdateAsync();
+        var setupAt = DateTime.UtcNow;
+        foreach (var info in entries)
+        {
+            await session.CreateSQLQuery("insert into \"tz_FileSystem\" (\"Id\", \"Path\", \"Directory\", \"Name\", \"Extension\", \"Size\", \"SourceId\", "
+                                         + "\"CreatedAtUtc\", \"LastWriteAtUtc\", \"SetupAtUtc\") values (:id, :path, :directory, :name, :extension, :size, :sourceId, :createdAt, :lastWriteAt, :setupAt)")
+                .SetParameter("id", Guid.NewGuid().ToString("N"))
+                .SetParameter("path", info.FullName)
+                .SetParameter("directory", Path.GetDirectoryName(info.FullName))
+                .SetParameter("name", info.Name)
+                .SetParameter("extension", info is FileInfo ? info.Extension : null, NHibernateUtil.String)
+                .SetParameter("size", info is FileInfo file ? file.Length : (long?)null, NHibernateUtil.Int64)
+                .SetParameter("sourceId", sourceId)
+                .SetParameter("createdAt", info.CreationTimeUtc, NHibernateUtil.UtcDateTime)
+                .SetParameter("lastWriteAt", info.LastWriteTimeUtc, NHibernateUtil.UtcDateTime)
+                .SetParameter("setupAt", setupAt, NHibernateUtil.UtcDateTime)
+                .ExecuteUpdateAsync();
+        }
+
+        await transaction.CommitAsync();
+    }
+}
