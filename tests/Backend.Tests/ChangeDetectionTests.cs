@@ -26,6 +26,7 @@ public class ChangeDetectionTests : IDisposable
         var services = new ServiceCollection();
         services.AddLogging();
         services.AddGlobalization(Directory.CreateTempSubdirectory("watch-l10n-").FullName, typeof(ChangeDetectionTests).Assembly);
+        services.AddScoped(_ => System.Reflection.DispatchProxy.Create<NHibernate.ISession, NoSession>());
         _services = services.BuildServiceProvider();
     }
 
@@ -50,11 +51,10 @@ public class ChangeDetectionTests : IDisposable
         var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), null!, NullLogger<FileSystemSourceRegistry>.Instance);
         registry.SetState(new FileSystemSourceState { AllSources = [source], Sources = [source] });
         var queue = new FileSystemChangeWatchQueue(() => [_processor], NullLogger<FileSystemChangeWatchQueue>.Instance);
-        var ids = new FileSystemChangeIdSequence();
-        ids.Start(0);
+        var ids = ChangeIds();
         var subscriptions = new TestSubscriptions();
         var service = new FileSystemChangeWatchService(registry, new gh_eval_a32(filters), queue, new BackendActivity(), Gate(subscriptions), ids,
-            new PathSourceResolver(registry), () => [], null!, _services.GetRequiredService<ILoggerFactory>());
+            new PathSourceResolver(registry), () => [], _services.GetRequiredService<ILoggerFactory>());
         _ = queue.RunAsync(_stop.Token); // the queue's task (FileSystemChangeProcess)
         return (service, queue, subscriptions, source, registry);
     }
@@ -201,9 +201,7 @@ public class ChangeDetectionTests : IDisposable
 
     private FileSystemChangeScanScheduler Scanner(FileSystemSourceRegistry registry, FileSystemChangeWatchQueue queue, TestSubscriptions? subscriptions = null)
     {
-        var ids = new FileSystemChangeIdSequence();
-        ids.Start(0);
-        return new FileSystemChangeScanScheduler(registry, new gh_eval_a32(FilterStore()), queue, ids,
+        return new FileSystemChangeScanScheduler(registry, new gh_eval_a32(FilterStore()), queue, ChangeIds(),
             new TaskRunner(_services, NullLogger<TaskRunner>.Instance), null!, NullLogger<FileSystemChangeScanScheduler>.Instance, Gate(subscriptions ?? new TestSubscriptions()));
     }
 
@@ -281,6 +279,25 @@ public class ChangeDetectionTests : IDisposable
         }
 
         Assert.Equal(["FileSystemChangeWatch", "FileSystemChangeProcess"], ids);
+    }
+
+    // the change ids (FileSystemChangeTable) as the start initialization starts them, over an empty tz_FileSystemChange
+    private FileSystemChangeTable ChangeIds()
+    {
+        var ids = new EmptyChangeTable();
+        using var context = new gh_eval_abg(_services.GetRequiredService<IServiceScopeFactory>());
+        ids.eval_bn(context).GetAwaiter().GetResult();
+        return ids;
+    }
+
+    private sealed class EmptyChangeTable() : FileSystemChangeTable(new gh_eval_bi())
+    {
+        protected override Task<object?> eval_m4(NHibernate.ISession session) => Task.FromResult<object?>(null);
+    }
+
+    public class NoSession : System.Reflection.DispatchProxy
+    {
+        protected override object? Invoke(System.Reflection.MethodInfo? targetMethod, object?[]? args) => null; // no database: the table above does not query
     }
 
     private sealed class RecordingProcessor : IFileSystemChangeBatchProcessor

@@ -40,7 +40,8 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<gh_eval_a32>().LifestyleSingleton(),
             Component.For<gh_eval_qc>().ImplementedBy<gh_eval_aqc>().LifestyleSingleton(),
             Component.For<gh_eval_a1e>().LifestyleSingleton(),
-            Component.For<gh_eval_a31>().LifestyleSingleton(),
+            Component.For<gh_eval_bg>().ImplementedBy<PostgreSqlDialect>().LifestyleSingleton(),
+            Component.For<gh_eval_a31>().Forward<gh_eval_bgr>().LifestyleSingleton(),
             Component.For<gh_eval_a0m>().LifestyleSingleton(),
             Component.For<gh_eval_a39>().Forward<gh_eval_ob>().UsingFactoryMethod(kernel => new gh_eval_a39(
                 () => kernel.ResolveAll<VeltaZa.FileSystem.FileChange.IFileSystemChangeBatchProcessor>(),
@@ -49,7 +50,6 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<FileSystemChangeWatchService>().Forward<gh_eval_ob>().UsingFactoryMethod(kernel => new FileSystemChangeWatchService(
                 kernel.Resolve<gh_eval_a1c>(), kernel.Resolve<gh_eval_a32>(), kernel.Resolve<gh_eval_a39>(), kernel.Resolve<gh_eval_qc>(),
                 kernel.Resolve<gh_eval_a1e>(), kernel.Resolve<gh_eval_a31>(), kernel.Resolve<gh_eval_a0m>(),
-                () => kernel.ResolveAll<gh_eval_a4r>(), kernel.Resolve<NHibernate.ISessionFactory>(),
-                kernel.Resolve<Microsoft.Extensions.Logging.ILoggerFactory>())).LifestyleSingleton());
+                () => kernel.ResolveAll<gh_eval_a4r>(), kernel.Resolve<Microsoft.Extensions.Logging.ILoggerFactory>())).LifestyleSingleton());
     }
 }

@@ -61,11 +61,6 @@ internal sealed class FileSystemChangeScanScheduler : gh_eval_a46
         }
 
         _logger.LogInformation("ChangeScanStart {Directory}", source.Directory);
-        if (!_changeIds.IsStarted)
-        {
-            await _changeIds.InitializeAsync(_sessionFactory);
-        }
-
         var stored = await LoadStoredAsync(source, cancellationToken);
         var onDisk = Enumerate(source.Directory, cancellationToken);
         var changes = Compare(source, stored, onDisk);

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using NHibernate;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -28,7 +27,6 @@ internal sealed class FileSystemChangeWatchService : gh_eval_ob, IDisposable
     private readonly gh_eval_a31 _changeIds;
     private readonly gh_eval_a0m _sourceResolver;
     private readonly Func<IEnumerable<gh_eval_a4r>> _listeners;
-    private readonly ISessionFactory _sessionFactory;
     private readonly ILoggerFactory _loggerFactory;
     private readonly ILogger<FileSystemChangeWatchService> _logger;
     private readonly Dictionary<string, Watch> _watches = new();
@@ -42,7 +40,6 @@ internal sealed class FileSystemChangeWatchService : gh_eval_ob, IDisposable
         gh_eval_a31 changeIds,
         gh_eval_a0m sourceResolver,
         Func<IEnumerable<gh_eval_a4r>> listeners,
-        ISessionFactory sessionFactory,
         ILoggerFactory loggerFactory)
     {
         _sources = sources;
@@ -53,7 +50,6 @@ internal sealed class FileSystemChangeWatchService : gh_eval_ob, IDisposable
         _changeIds = changeIds;
         _sourceResolver = sourceResolver;
         _listeners = listeners;
-        _sessionFactory = sessionFactory;
         _loggerFactory = loggerFactory;
         _logger = loggerFactory.CreateLogger<FileSystemChangeWatchService>();
     }
@@ -71,7 +67,6 @@ internal sealed class FileSystemChangeWatchService : gh_eval_ob, IDisposable
     /// <summary>Watches the sources until <paramref name="lifetime"/> is cancelled.</summary>
     public async Task RunAsync(gh_eval_be0 lifetime)
     {
-        await _changeIds.InitializeAsync(_sessionFactory);
         var cancellation = lifetime.eval_ae();
         while (!cancellation.IsCancellationRequested)
         {

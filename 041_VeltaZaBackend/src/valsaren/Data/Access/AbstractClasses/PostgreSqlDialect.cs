@@ -1,0 +1,12 @@
+/// <summary>
+/// The SQL dialect (gh_eval_bg) of the program's database, PostgreSQL: 041's gh_eval_bi with table and column names quoted
+/// by double quotes (gh_eval_bi quotes them with backticks, which PostgreSQL does not take).
+/// </summary>
+internal class PostgreSqlDialect : gh_eval_bi, gh_eval_bg
+{
+    string gh_eval_bg.eval_bf(string value) => Quote(value);
+
+    string gh_eval_bg.eval_bg(string value) => Quote(value);
+
+    private static string Quote(string value) => value.StartsWith('"') ? value : $"\"{value.Replace("\"", "\"\"")}\"";
+}
