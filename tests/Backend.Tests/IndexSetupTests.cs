@@ -264,7 +264,8 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         Assert.Equal(FileType.Htm, SourceFile.GetFileType(".html"));
         Assert.Equal(FileType.Docx, SourceFile.GetFileType(".docx"));
         Assert.Equal(FileType.Pptx, SourceFile.GetFileType(".pptx"));
-        Assert.Equal(FileType.Other, SourceFile.GetFileType(".pdf"));
+        Assert.Equal(FileType.Pdf, SourceFile.GetFileType(".pdf"));
+        Assert.Equal(FileType.Text, SourceFile.GetFileType(".md"));
         Assert.Equal(FileType.Other, SourceFile.GetFileType(null));
     }
 

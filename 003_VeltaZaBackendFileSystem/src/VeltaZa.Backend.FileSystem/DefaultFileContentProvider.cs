@@ -1,16 +1,66 @@
+using System.Diagnostics;
+using System.Text;
 using Microsoft.Extensions.Logging;
 
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// 默认文件内容提供者：日志与构造
+/// 默认文件内容提供者：日志与构造；PDF 文本由 App_Data/Resource/xpdf 下的 pdftotext 读取（存在时）
 /// </summary>
 internal partial class DefaultFileContentProvider
 {
+	private static readonly TimeSpan ame = TimeSpan.FromSeconds(60L);
+
 	private readonly ILogger alm;
+
+	private readonly string alt;
+
+	private readonly string als;
+
+	private readonly bool alu;
 
 	public DefaultFileContentProvider(ILogger<DefaultFileContentProvider> logger)
 	{
 		alm = logger;
+
+		alt = Path.Combine(AppContext.BaseDirectory, @"App_Data/Resource/xpdf");
+
+		als = Path.Combine(alt, OperatingSystem.IsWindows() ? "pdftotext.exe" : "pdftotext");
+
+		alu = File.Exists(als);
+	}
+
+	/// <summary>The text pdftotext writes for a PDF (UTF-8, to standard output); its error message when it fails.</summary>
+	private string ExtractByPdfToText(FileInfo fileInfo)
+	{
+		var startInfo = new ProcessStartInfo(als)
+		{
+			WorkingDirectory = alt,
+			UseShellExecute = false,
+			CreateNoWindow = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			StandardOutputEncoding = Encoding.UTF8
+		};
+		startInfo.ArgumentList.Add("-enc");
+		startInfo.ArgumentList.Add("UTF-8");
+		startInfo.ArgumentList.Add(fileInfo.FullName);
+		startInfo.ArgumentList.Add("-");
+
+		using var process = Process.Start(startInfo)!;
+		var error = process.StandardError.ReadToEndAsync();
+		var text = process.StandardOutput.ReadToEnd();
+		if (!process.WaitForExit(ame))
+		{
+			process.Kill(true);
+			throw new TimeoutException("pdftotext did not finish in " + ame);
+		}
+
+		if (process.ExitCode != 0)
+		{
+			throw new InvalidOperationException(error.Result.Trim());
+		}
+
+		return text;
 	}
 }

@@ -13,5 +13,8 @@ internal enum FileType
 	Docx,
 	Wps,
 	Ppt,
-	Pptx
+	Pptx,
+	Pdf,
+	Text,
+	Document
 }

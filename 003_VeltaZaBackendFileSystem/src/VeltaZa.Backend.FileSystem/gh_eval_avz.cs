@@ -227,6 +227,40 @@ internal partial class DefaultFileContentProvider
 		return content;
 	}
 
+	private string ReadPdfContent(FileContentRequately fileContentRequately)
+	{
+		var fileInfo = GetPhysicalFile(fileContentRequately.FileStore);
+		return ReadPdfContentInternal(fileInfo);
+	}
+
+	private string ReadPdfContentInternal(FileInfo fileInfo)
+	{
+		if (alu)
+		{
+			try
+			{
+				return ExtractByPdfToText(fileInfo);
+			}
+			catch (Exception ex)
+			{
+				alm.LogInformation(ex, "Failed extract '{Path}' pdf by pdftotext, fallback to PdfSharp", fileInfo.FullName);
+			}
+		}
+
+		string content;
+		try
+		{
+			content = PdfTextExtractor.ExtractText(fileInfo.FullName, 0);
+		}
+		catch (Exception ex)
+		{
+			alm.LogInformation(ex, "Failed extract '{Path}' pdf by PdfSharp, fallback to Spire", fileInfo.FullName);
+			content = DocumentTextExtractor.ReadPdfText(fileInfo.FullName);
+		}
+
+		return content;
+	}
+
 	private string ReadSpireContent(FileContentRequately fileContentRequately)
 	{
 		var fileInfo = GetPhysicalFile(fileContentRequately.FileStore);
@@ -268,6 +302,8 @@ internal partial class DefaultFileContentProvider
 			FileType.Doc => ReadDocContent(fileContentRequately),
 			FileType.Wps => ReadWpsService(fileContentRequately),
 			FileType.Docx => ReadDocxContent(fileContentRequately),
+			FileType.Pdf => ReadPdfContent(fileContentRequately),
+			FileType.Text => ReadTxtContent(fileContentRequately),
 			_ => ReadSpireContent(fileContentRequately)
 		};
 		return Task.FromResult(ret);

@@ -62,6 +62,10 @@ internal class SourceFile : ILuceneRecord, IFileInfo
                 return FileType.Ppt;
             case ".pptx":
                 return FileType.Pptx;
+            case ".pdf":
+                return FileType.Pdf;
+            case ".md":
+                return FileType.Text;
             default:
                 return FileType.Other;
         }

@@ -14,7 +14,7 @@ class DocumentTextExtractor
             var sb = new StringBuilder(1024);
             for (int i = 0; i < x.Pages.Count; i++)
             {
-                var c = new PdfTextExtractor(x.Pages[i]).ExtractText(new PdfTextExtractOptions { IsExtractAllText = true });
+                var c = new Spire.Pdf.Texts.PdfTextExtractor(x.Pages[i]).ExtractText(new PdfTextExtractOptions { IsExtractAllText = true });
                 if (c == null || c.Length <= 0)
                     continue;
                 sb.AppendLine(c);
