@@ -174,4 +174,15 @@ internal struct StandardInformation
     public uint SecurityId;
     public ulong QuotaCharged;
     public ulong UpdateSequenceNumber;
+
+    public StandardInformation(ulong creationTime, ulong modificationTime, ulong accessTime) : this()
+    {
+        CreationTime = creationTime;
+        LastWriteTime = modificationTime;
+        LastAccessTime = accessTime;
+    }
+
+    public readonly ulong ModificationTime => LastWriteTime;
+
+    public readonly ulong AccessTime => LastAccessTime;
 }
