@@ -9,5 +9,8 @@ namespace VeltaZa.FileSystem.Searching;
 internal enum SearchEngineSource
 {
     Default = 0,
-    Lexical = 1
+    Lexical = 1,
+
+    /// <summary>The file-name search: names and paths, not the content.</summary>
+    FileName = 2
 }

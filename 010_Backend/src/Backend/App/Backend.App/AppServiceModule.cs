@@ -8,7 +8,7 @@ namespace VeltaZa.Backend.AppService;
 
 /// <summary>
 /// The app layer's services behind the controllers of VeltaZa.Backend.App (apps/.../Controllers): the quarantine and the
-/// version management (api/quarantine), the search quality evaluation (api/search-quality-evaluation), the sources' reload (api/search-sources/internal).
+/// version management (api/quarantine), the search quality evaluation (api/search-quality-evaluation), the sources' reload (api/search-sources/internal), the file search (api/search).
 /// </summary>
 [DependsOn(typeof(FileSystemServicesModule))]
 internal class AppServiceModule : PriravioModule
@@ -23,6 +23,7 @@ internal class AppServiceModule : PriravioModule
             Component.For<IQuarantineAppService>().ImplementedBy<QuarantineAppService>().LifestyleSingleton(),
             Component.For<IVersionManageService>().ImplementedBy<VersionManageService>().LifestyleSingleton(),
             Component.For<ISearchQualityEvaluationService>().ImplementedBy<SearchQualityEvaluationService>().LifestyleSingleton(),
-            Component.For<ISearchSourceInternalService>().ImplementedBy<SearchSourceInternalService>().LifestyleSingleton());
+            Component.For<ISearchSourceInternalService>().ImplementedBy<SearchSourceInternalService>().LifestyleSingleton(),
+            Component.For<ISearchResourceService>().ImplementedBy<SearchResourceService>().LifestyleTransient());
     }
 }

@@ -27,7 +27,7 @@ internal class LocalSearchService
         if (string.IsNullOrWhiteSpace(searchText))
             return new LocalSearchDomain(searchText, 0, Array.Empty<LocalSearchHit>(), null);
 
-        var parser = new MultiFieldQueryParser(LuceneVersion.LUCENE_48, Fields, _analyzer) { DefaultOperator = Operator.AND };
+        var parser = new MultiFieldQueryParser(LuceneVersion.LUCENE_48, context.Fields ?? Fields, _analyzer) { DefaultOperator = Operator.AND };
         Query query;
         try
         {
