@@ -220,7 +220,8 @@ public class ChangeDetectionTests : IDisposable
     internal sealed class TestSubscriptions : ISubscriptionStore
     {
         public DateTime EndDateUtc { get; set; } = DateTime.UtcNow.AddDays(30);
-        public API.Query.DataModels.Subscription GetSubscription() => new("t", null, "Free", DateTime.UtcNow.AddDays(-1), EndDateUtc, null);
+        public string Type { get; set; } = "Free";
+        public API.Query.DataModels.Subscription GetSubscription() => new("t", null, Type, DateTime.UtcNow.AddDays(-1), EndDateUtc, null);
         public bool IsExpired() => EndDateUtc <= DateTime.UtcNow;
         public Task InitializeAsync(VeltaZa.Backend.Application.Startup.IStartupContext context) => Task.CompletedTask;
         public void SetSubscription(API.Query.DataModels.Subscription subscription) => EndDateUtc = subscription.EndDateUtc;

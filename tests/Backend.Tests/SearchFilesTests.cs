@@ -117,6 +117,7 @@ public class SearchFilesTests
         var files = WriteFolder(Path.Combine(folder.FullName, "docs"), index);
         var services = new ServiceCollection()
             .AddSingleton(new VeltaZa.Backend.asset.lucene_n.LexicalSearchService(new VeltaZa.Backend.asset.lucene_n.LocalSearchService(index, engine)))
+            .AddSingleton(new gh_eval_cz(null!, new ChangeDetectionTests.TestSubscriptions { Type = "Pro" }))
             .BuildServiceProvider();
         await Task.CompletedTask;
         return (new SearchV2Service(services), files, index, folder);
@@ -173,7 +174,7 @@ public class SearchFilesTests
 
             Assert.Empty((await searcher.SearchV2Async(Query("  "))).Items);
             var otherEngine = Query("budget");
-            otherEngine.SearchEngineSources = [(SearchEngineSource)2];
+            otherEngine.SearchEngineSources = [(SearchEngineSource)4];
             Assert.Empty((await searcher.SearchV2Async(otherEngine)).Items);
             otherEngine.SearchEngineSources = [SearchEngineSource.Default];
             Assert.Equal(3, (await searcher.SearchV2Async(otherEngine)).Items.Count);

@@ -191,10 +191,16 @@ internal class SearchV2Service
             return text;
         }
 
+        var file = new SourceFile(info);
+        if (file.FileType == FileType.Other)
+        {
+            return text; // as the index, which takes no text of these
+        }
+
         try
         {
             var provider = _serviceProvider.GetRequiredService<DefaultFileContentProvider>();
-            return text + "\n" + await provider.ReadTextAsync(new FileContentRequately(new SourceFile(info)));
+            return text + "\n" + await provider.ReadTextAsync(new FileContentRequately(file));
         }
         catch (Exception)
         {
