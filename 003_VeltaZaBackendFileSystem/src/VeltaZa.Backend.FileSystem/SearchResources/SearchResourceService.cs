@@ -59,8 +59,9 @@ internal class SearchResourceService : ISearchResourceService
             var page = await new gh_eval_apq(_serviceProvider).SearchV2Async(query).WaitAsync(cancellation.Token);
             return ApiActionResult.Success<IReadOnlyList<SearchResultDto>>(page.Items.Select(ToDto).ToArray());
         }
-        catch (InvalidOperationException ex)
+        catch (Exception ex) when (ex is InvalidOperationException or ArgumentException or gh_eval_agj)
         {
+            // refused by the search's checks, or a query (regex, query language) that does not compile
             return ApiActionResult.Failed<IReadOnlyList<SearchResultDto>>(null, ex.Message);
         }
         catch (OperationCanceledException)
