@@ -8,6 +8,7 @@ global using gh_eval_axu = VeltaZa.FileSystem.Searching.DirectoryFilter;
 global using gh_eval_kc = VeltaZa.FileSystem.Searching.ResultPrefer;
 global using gh_eval_it = VeltaZa.FileSystem.Searching.SearchEngineSource;
 global using gh_eval_ara = VeltaZa.FileSystem.Searching.BoolSearchCondition;
+global using gh_eval_bn = VeltaZa.FileSystem.Searching.SearchPagingState;
 global using gh_eval_a1x = VeltaZa.FileSystem.Searching.CustomSearchCondition;
 global using gh_eval_aq9 = VeltaZa.Backend.FileSystem.Searching.FileSearchCriteria;
 global using gh_eval_aq5 = VeltaZa.Backend.FileSystem.Searching.FileSearchParams;

@@ -22,6 +22,11 @@ global using gh_eval_ao4 = VeltaZaSelfTest.SelfTestScenarioContext;
 global using gh_eval_ao5 = VeltaZaSelfTest.SelfTestFailedException;
 global using gh_eval_aog = VeltaZa.Backend.Services.ISelfTestTarget;
 global using gh_eval_aoh = VeltaZa.Backend.Services.SelfTestTargetFactory;
+// The source/search suite gh_eval_ao6: its search result's paging (Pagination, as PaginatedResult takes it with the total)
+// the file items its predicates take and the source it removes (003 FileSystemSourceController).
+global using gh_eval_acc = Priravio.Collections.Pagination.Pagination;
+global using gh_eval_awl = VeltaZa.FileItem;
+global using gh_eval_a0y = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0y;
 // The readable copies (VeltaZaSelfTest context, VeltaZa.Backend.Services app service) name the same classes otherwise.
 global using SelfTestRunner = VeltaZa.Backend.App.gh_eval_ao2;
 global using SelfTestScenario = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfo;

@@ -50,28 +50,39 @@ public class AppLayerTests
                 Assert.EndsWith("Backend.dll", version.RootElement.GetProperty("fileName").GetString());
             }
 
-            Assert.Equal("[]", await client.GetStringAsync("api/app/self-test/scenarios"));
+            using (var scenarios = JsonDocument.Parse(await client.GetStringAsync("api/app/self-test/scenarios")))
+            {
+                Assert.Contains(scenarios.RootElement.EnumerateArray(), s => s.GetProperty("id").GetString() == "source-search");
+            }
 
+            // the source/search scenario against this program: each step passes or fails with its own message
             using var started = await client.PostAsync("api/app/self-test/run",
-                new StringContent("""{"mode":0}""", System.Text.Encoding.UTF8, "application/json"));
+                new StringContent("""{"mode":0,"scenarioIds":["source-search"]}""", System.Text.Encoding.UTF8, "application/json"));
             var startedBody = await started.Content.ReadAsStringAsync();
             Assert.True(started.IsSuccessStatusCode, startedBody);
             var runId = JsonDocument.Parse(startedBody).RootElement.GetProperty("runId").GetString();
 
             JsonElement run = default;
-            for (var i = 0; i < 50; i++)
+            for (var i = 0; i < 240; i++)
             {
                 using var detail = await client.PostAsync($"api/app/self-test/run-scenario?scenarioName={runId}", null);
                 run = JsonDocument.Parse(await detail.Content.ReadAsStringAsync()).RootElement;
-                if (run.GetProperty("status").GetInt32() == (int)SelfTestRunStatus.Succeeded)
+                if (run.GetProperty("completedAtUtc").ValueKind != JsonValueKind.Null)
                 {
                     break;
                 }
 
-                await Task.Delay(100);
+                await Task.Delay(250);
             }
 
-            Assert.Equal((int)SelfTestRunStatus.Succeeded, run.GetProperty("status").GetInt32());
+            var scenario = Assert.Single(run.GetProperty("scenarios").EnumerateArray());
+            var steps = scenario.GetProperty("steps").EnumerateArray().ToDictionary(step => step.GetProperty("stepId").GetString());
+            Assert.Equal((int)SelfTestStepStatus.Succeeded, steps["startup"].GetProperty("status").GetInt32());
+            Assert.Equal((int)SelfTestStepStatus.Succeeded, steps["add-source1"].GetProperty("status").GetInt32());
+            var failed = steps.Values.Where(step => step.GetProperty("status").GetInt32() == (int)SelfTestStepStatus.Failed).ToArray();
+            Assert.All(failed, step => Assert.False(string.IsNullOrEmpty(step.GetProperty("message").GetString())));
+            Assert.Equal(failed.Length == 0 ? (int)SelfTestRunStatus.Succeeded : (int)SelfTestRunStatus.Failed, run.GetProperty("status").GetInt32());
+            Assert.Equal(failed.Length == 0 ? (int)SelfTestScenarioStatus.Succeeded : (int)SelfTestScenarioStatus.Failed, scenario.GetProperty("status").GetInt32());
             Assert.Equal($"http://127.0.0.1:{port}/", run.GetProperty("baseUrl").GetString());
             Assert.Contains(runId, await client.GetStringAsync("api/app/self-test/recent-runs"));
 

@@ -4,8 +4,6 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
 
-namespace VeltaZa.Core.Startup
-{
     internal partial class gh_eval_ao6 : gh_eval_aod
     {
         /// <summary>
@@ -17,7 +15,7 @@ namespace VeltaZa.Core.Startup
             gh_eval_aca scope,
             gh_eval_bn paginationState)
         {
-            gh_eval_a1z request = gh_eval_a1z.eval_b(context, searchText, default(gh_eval_jv), scope);
+            gh_eval_a1z request = gh_eval_a1z.Create(context, searchText, default(gh_eval_jv), scope);
             var searchOptions = (gh_eval_ara)request;
             searchOptions.WaitAll = true;
             searchOptions.PaginationState = paginationState;
@@ -96,4 +94,3 @@ namespace VeltaZa.Core.Startup
             Second = 1,
         }
     }
-}

@@ -26,6 +26,7 @@ internal class BoolSearchCondition
         ResultPrefer = other.ResultPrefer;
         SearchEngineSources = other.SearchEngineSources;
         WaitAll = other.WaitAll;
+        PaginationState = other.PaginationState;
     }
 
     [SetsRequiredMembers]
@@ -69,4 +70,9 @@ internal class BoolSearchCondition
     /// Gets or sets whether the search waits for all the engines asked.
     /// </summary>
     public bool WaitAll { get; set; }
+
+    /// <summary>
+    /// Gets or sets where the paging of an earlier search stopped (the search continues from there).
+    /// </summary>
+    public gh_eval_bn PaginationState { get; set; }
 }

@@ -7,7 +7,8 @@ namespace VeltaZa.Backend.Services;
 
 /// <summary>
 /// A back end started for one self-test run: this program again, with a profile of its own in the run's work directory,
-/// on a free port (and the port after it for its database, see <see cref="SelfTestHttpPortAllocator"/>). Disposing it
+/// on a free port (and the port after it for its database, see <see cref="SelfTestHttpPortAllocator"/>), ready once its
+/// startup status says the start is complete. Disposing it
 /// asks it to shut down (api/startup/shutdown), ends it if it does not, and deletes the work directory.
 /// </summary>
 internal sealed class IsolatedSelfTestTarget : ISelfTestTarget
@@ -71,11 +72,23 @@ internal sealed class IsolatedSelfTestTarget : ISelfTestTarget
 
 			try
 			{
-				using var response = await client.GetAsync("healthz");
+				// it answers once the host runs; its start is complete once the boot and the startup initializers are done
+				using var response = await client.PostAsync("api/Startup/GetStartupStatusDetail", null);
 				if (response.IsSuccessStatusCode)
 				{
-					log($"Isolated back end '{name}' answers at {baseAddress}");
-					return target;
+					using var detail = System.Text.Json.JsonDocument.Parse(await response.Content.ReadAsStringAsync());
+					var state = detail.RootElement.GetProperty("startupState");
+					var status = state.GetProperty("status").GetString();
+					if (status == "Completed")
+					{
+						log($"Isolated back end '{name}' started at {baseAddress}");
+						return target;
+					}
+					if (status == "Failed")
+					{
+						await target.DisposeAsync();
+						throw new InvalidOperationException($"The isolated back end's start failed: {state.GetRawText()}");
+					}
 				}
 			}
 			catch (HttpRequestException)

@@ -5,6 +5,9 @@ internal class RemoteApiProxyContext
 {
     public Uri BaseAddress { get; private set; }
 
+    /// <summary>The server's base address.</summary>
+    public Uri eval_b() => BaseAddress;
+
     /// <summary>Sets the server's base address.</summary>
     public void eval_b(Uri baseAddress)
     {

@@ -6,6 +6,9 @@ internal class RemoteApiProxyContextAccessor : IRemoteApiProxyContextAccessor
     public RemoteApiProxyContext? Current { get; private set; }
 
     /// <summary>Makes <paramref name="context"/> the context of the scope.</summary>
+    /// <summary>The context of the scope (the name the self-test suites call).</summary>
+    public RemoteApiProxyContext? eval_jv() => Current;
+
     public void eval_jw(RemoteApiProxyContext context)
     {
         Current = context;

@@ -43,6 +43,8 @@ internal class ApplicationModule : PriravioModule
             Component.For<SelfTestRunner>().LifestyleSingleton(),
             Component.For<gh_eval_aop>().LifestyleSingleton(),
             Component.For<gh_eval_aoh>().LifestyleSingleton());
+        // the self-test suites (each scenario runs in a scope whose remote proxy context the runner sets)
+        context.Services.AddTransient<gh_eval_aod, gh_eval_ao6>();
         AppOptions.Instance = new AppOptions(container);
         // the parts are compiled with nullable annotations on; a request's fields are not required for that alone (as in the decompiled program)
         context.Services.Configure<Microsoft.AspNetCore.Mvc.MvcOptions>(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true);
@@ -57,6 +59,9 @@ internal class ApplicationModule : PriravioModule
     public override void OnApplicationInitialization(ApplicationInitializationContext context)
     {
         base.OnApplicationInitialization(context);
+        // the source/search self-test suite removes its sources through the FileSystemSource controller's contract
+        context.ServiceProvider.GetRequiredService<Priravio.ServiceConvention.IAppServiceContractRegistry>()
+            .AddContract<VeltaZa.Backend.FileSystem.Internals.gh_eval_a54, VeltaZa.Backend.FileSystem.Controllers.FileSystemSourceController>();
 #if PENDING_PARTS
         // 010's explicit lists of app services and of contracts for the service convention: they name app services of the
         // file system, search and AI parts (TextSpanAppService, FileSystemSourceAppService, ExternalSearchAppService, ...),

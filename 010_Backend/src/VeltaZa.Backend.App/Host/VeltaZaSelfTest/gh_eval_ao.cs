@@ -95,6 +95,23 @@ internal sealed class SelfTestScenarioContext : IDisposable
         }
     }
 
+    // The names the source/search suite (gh_eval_ao6) and the face suite call.
+    public string WorkDirectory => _rootDirectory;
+
+    public string eval_a() => _rootDirectory;
+
+    public Task eval_a(string stepId, string title, Func<Task> step) => RunStepAsync(stepId, title, step);
+
+    public void eval_d(string message) => Log(message);
+
+    public void Warn(string message) => Log(message);
+
+    public void Skip(string message) => throw new SelfTestFailedException(message);
+
+    public static void eval_a(bool condition, string message) => Ensure(condition, message);
+
+    public static void Assert(bool condition, string message) => Ensure(condition, message);
+
     public static void Ensure(bool condition, string message)
     {
         if (!condition)

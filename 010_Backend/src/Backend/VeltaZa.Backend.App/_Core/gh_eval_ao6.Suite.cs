@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Threading.Tasks;
+using VeltaZa.Backend.FileSystem.Internals;
+
+/// <summary>
+/// The source and search self-test suite (the part its other partials share): each scenario writes a few source folders
+/// under the scenario's directory, adds them as sources of the back end under test, searches their words over
+/// api/Search/SearchV2 and removes the sources again; every call goes to the run's back end (the scope's remote proxy
+/// context, set by the runner).
+/// </summary>
+internal partial class gh_eval_ao6 : gh_eval_aod
+{
+    private readonly gh_eval_ahl<gh_eval_a54> fk;
+
+    private readonly gh_eval_ahw fl;
+
+    private static readonly JsonSerializerOptions fo = new JsonSerializerOptions(JsonSerializerDefaults.Web);
+
+    private static readonly IReadOnlyList<x> fp =
+    [
+        new x
+        {
+            a = "source-search",
+            eval_b = "Source and search",
+            eval_c = "Adds a source folder, finds its words with SearchV2 and removes the source.",
+            eval_d = 1,
+            eval_f = eval_a.a,
+            eval_g = TimeSpan.Zero,
+            eval_j = "rankingtoken",
+        },
+        new x
+        {
+            a = "source-search-multi",
+            eval_b = "Several sources and search",
+            eval_c = "Adds three source folders (with files of an excluded kind), finds each one's words with SearchV2 and removes them.",
+            eval_d = 3,
+            eval_f = eval_a.eval_b,
+            eval_g = TimeSpan.FromSeconds(1),
+            eval_j = "rankingtoken",
+            eval_k = true,
+        },
+    ];
+
+    public gh_eval_ao6(gh_eval_ahl<gh_eval_a54> sourceController, gh_eval_ahw proxyContextAccessor)
+    {
+        fk = sourceController;
+        fl = proxyContextAccessor;
+    }
+
+    string gh_eval_aod.eval_a => "source-search";
+
+    public IEnumerable<gh_eval_aov> eval_ln()
+    {
+        return fp.Select(scenario => new gh_eval_aov
+        {
+            Id = scenario.a,
+            Category = "source-search",
+            DisplayName = scenario.eval_b,
+            Description = scenario.eval_c,
+            IsRecommended = !scenario.eval_k,
+            IsExtended = scenario.eval_k
+        });
+    }
+
+    public Task eval_lo(string scenarioId, gh_eval_ao4 context)
+    {
+        return RunSourceScenarioAsync(scenarioId, context);
+    }
+
+    /// <summary>A word of a scenario's source: unique to the scenario, the source and what it marks.</summary>
+    private static string a(string sourceKey, string kind, string scenarioKey)
+    {
+        return (kind + sourceKey + scenarioKey).Replace("-", string.Empty).ToLowerInvariant();
+    }
+
+    private Task eval_b(Func<Task<bool>> condition, string timeoutMessage)
+    {
+        return WaitUntilAsync(condition, timeoutMessage);
+    }
+
+    private async Task<JsonElement> PostAsync(string route, object body)
+    {
+        var baseAddress = fl.eval_jv()?.eval_b() ?? throw new InvalidOperationException("Remote API proxy context is missing.");
+        using var client = new HttpClient();
+        using var response = await client.PostAsJsonAsync(new Uri(baseAddress, route), body, fo);
+        var content = await response.Content.ReadAsStringAsync();
+        gh_eval_ao4.eval_a(response.IsSuccessStatusCode, route + " answered " + (int)response.StatusCode + ": " + content);
+        return string.IsNullOrWhiteSpace(content) ? default : JsonDocument.Parse(content).RootElement;
+    }
+
+    private async Task<gh_eval_axl> FindSourceAsync(string directory)
+    {
+        var sources = await PostAsync("api/search-sources/get", new { });
+        return sources.EnumerateArray()
+            .Where(source => string.Equals(source.GetProperty("path").GetString(), directory, StringComparison.Ordinal))
+            .Select(source => new gh_eval_axl { Id = source.GetProperty("id").GetString(), Directory = directory })
+            .FirstOrDefault();
+    }
+
+    /// <summary>How a scenario's sources are written.</summary>
+    private enum eval_a
+    {
+        a = 0,
+        /// <summary>Each source also holds a file of a kind the index leaves out.</summary>
+        eval_b = 1,
+    }
+
+    /// <summary>A scenario: its key, name, description, number of sources, kind, pause between sources, ranking word.</summary>
+    private sealed class x
+    {
+        public required string a { get; init; }
+
+        public required string eval_b { get; init; }
+
+        public required string eval_c { get; init; }
+
+        public required int eval_d { get; init; }
+
+        public eval_a eval_f { get; init; }
+
+        public TimeSpan eval_g { get; init; }
+
+        public required string eval_j { get; init; }
+
+        public bool eval_k { get; init; }
+    }
+
+    /// <summary>A source folder written for a scenario and the words of its files.</summary>
+    private sealed partial class y
+    {
+        private string gk;
+
+        private int gl;
+
+        private string gm;
+
+        private string gn;
+
+        public required string a { get; init; }
+
+        public required string eval_b { get; init; }
+
+        public required string eval_c { get; init; }
+
+        public required string eval_d { get; init; }
+
+        public required string eval_e { get; init; }
+
+        public required string eval_f { get; init; }
+
+        public required string eval_g { get; init; }
+
+        public required string eval_h { get; init; }
+
+        public required string eval_i { get; init; }
+    }
+
+    /// <summary>A scenario's run: its key, the suite and the reporter.</summary>
+    private sealed class eval_h
+    {
+        public string gz;
+
+        public gh_eval_ao6 eval_b;
+
+        public gh_eval_ao4 eval_c;
+
+        public bool eval_d(x scenario)
+        {
+            return scenario.a == gz;
+        }
+
+        /// <summary>The back end's start is complete (its startup status).</summary>
+        public async Task eval_d()
+        {
+            JsonElement state = default;
+            await eval_b.eval_b(async () =>
+            {
+                state = (await eval_b.PostAsync("api/Startup/GetStartupStatusDetail", new { })).GetProperty("startupState");
+                return state.GetProperty("status").GetString() != "Starting";
+            }, "The back end is still starting.");
+            gh_eval_ao4.eval_a(state.GetProperty("status").GetString() == "Completed", "The back end's start did not complete: " + state.GetRawText());
+        }
+    }
+
+    /// <summary>A scenario's sources and what their searches find.</summary>
+    private sealed class eval_i
+    {
+        public eval_h eval_c;
+
+        public x hc;
+
+        public z eval_b;
+
+        public async Task eval_d()
+        {
+            foreach (var source in eval_b.eval_h())
+            {
+                foreach (var word in new[] { source.eval_e, source.eval_g })
+                {
+                    var result = await eval_c.eval_b.PollRemoteAsync(default, word, null, null, found => found != null);
+                    gh_eval_ao4.eval_a(result != null, "SearchV2 found nothing for '" + word + "' (source " + source.a + ").");
+                }
+            }
+        }
+    }
+
+    private sealed class eval_j
+    {
+        public eval_i eval_b;
+
+        public int eval_a;
+    }
+
+    /// <summary>Adds one source folder to the back end.</summary>
+    private sealed class eval_k
+    {
+        public eval_j eval_b;
+
+        public y hf;
+
+        public async Task eval_c()
+        {
+            var suite = eval_b.eval_b.eval_c.eval_b;
+            await suite.PostAsync("api/search-sources/add", new { path = hf.eval_b });
+            var source = await suite.FindSourceAsync(hf.eval_b);
+            gh_eval_ao4.eval_a(source != null, "Source '" + hf.eval_b + "' is not listed after it was added.");
+            eval_b.eval_b.eval_b.eval_g().Add(source);
+            eval_b.eval_a++;
+        }
+    }
+
+    /// <summary>Whether a removed source is gone from the back end's list.</summary>
+    private sealed class eval_n
+    {
+        public gh_eval_ao6 eval_b;
+
+        public gh_eval_axl hk;
+
+        public async Task<bool> eval_c()
+        {
+            return await eval_b.FindSourceAsync(hk.Directory) == null;
+        }
+    }
+}
