@@ -27,6 +27,17 @@ global using gh_eval_aoh = VeltaZa.Backend.Services.SelfTestTargetFactory;
 global using gh_eval_acc = Priravio.Collections.Pagination.Pagination;
 global using gh_eval_awl = VeltaZa.FileItem;
 global using gh_eval_a0y = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0y;
+// The face suite (SelfTests/FaceRecognitionSelfTestSuite.cs, another generation): its test, context, the source controller
+// and what it removes, the content options of its source, its search's subject kind and page.
+global using SelfTestDefinition = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfo;
+global using SelfTestContext = VeltaZaSelfTest.SelfTestScenarioContext;
+global using ISourceController = VeltaZa.Backend.FileSystem.Internals.gh_eval_a54;
+global using RemoveSourceInput = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0y;
+global using ContentResolveOptions = Priravio.Ddd.AppService.ContentResolveOptions;
+global using FaceRecognitionOptions = VeltaZa.Backend.Startup.Options.FaceRecognitionOptions;
+global using ModelTypeReference = Priravio.Ddd.AppService.ImageClassificationType;
+global using VisualSubjectKind = VeltaZa.Backend.Search.Contracts.Models.VisualSubjectKind;
+global using PaginationInput = Priravio.Collections.Pagination.PaginationBase;
 // The readable copies (VeltaZaSelfTest context, VeltaZa.Backend.Services app service) name the same classes otherwise.
 global using SelfTestRunner = VeltaZa.Backend.App.gh_eval_ao2;
 global using SelfTestScenario = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfo;

@@ -51,7 +51,7 @@ using global::Microsoft.AspNetCore.Http.Features;
 
 using Priravio.ServiceConvention;
 using Priravio.ServiceConvention.Infrastructure;
-internal class LazyServiceProxy<TService> : gh_eval_ahl<TService> where TService : class
+internal class LazyServiceProxy<TService> : ILazyService<TService> where TService : class
 {
 	private readonly System.Lazy<TService> _lazyProxy;
 

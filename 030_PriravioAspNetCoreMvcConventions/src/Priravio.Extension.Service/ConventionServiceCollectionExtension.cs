@@ -45,6 +45,7 @@ internal static class ConventionServiceCollectionExtension
         services.TryAddScoped<IRemoteApiProxyContextAccessor>(provider => provider.GetRequiredService<RemoteApiProxyContextAccessor>());
         services.TryAddTransient<ServiceProxyFactory>();
         services.TryAddTransient(typeof(gh_eval_ahl<>), typeof(LazyServiceProxy<>));
+        services.TryAddTransient(typeof(ILazyService<>), typeof(LazyServiceProxy<>));
 
         services.TryAddSingleton<ConventionDescriptorDiagnosticBuilder>();
         services.TryAddSingleton<IConventionActionDiagnosticProvider, ConventionDescriptorDiagnosticService>();

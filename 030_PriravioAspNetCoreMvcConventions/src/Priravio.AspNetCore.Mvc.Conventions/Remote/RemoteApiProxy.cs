@@ -14,6 +14,9 @@ internal sealed class RemoteApiProxy<TService> : Castle.DynamicProxy.IIntercepto
         PropertyNameCaseInsensitive = true
     };
 
+    private static readonly MethodInfo ReadActionResultMethod =
+        typeof(RemoteApiProxy<TService>).GetMethod(nameof(ReadActionResultAsync), BindingFlags.Static | BindingFlags.NonPublic)!;
+
     private static readonly MethodInfo InvokeTaskOfTMethod =
         typeof(RemoteApiProxy<TService>).GetMethod(nameof(InvokeTaskOfTAsync), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!;
 
@@ -113,6 +116,12 @@ internal sealed class RemoteApiProxy<TService> : Castle.DynamicProxy.IIntercepto
             return await response.Content.ReadAsStringAsync();
         }
 
+        if (contentType.IsGenericType && contentType.GetGenericTypeDefinition() == typeof(Microsoft.AspNetCore.Mvc.ApiActionResult<>))
+        {
+            var read = ReadActionResultMethod.MakeGenericMethod(contentType.GenericTypeArguments[0]);
+            return await (Task<object?>)read.Invoke(null, [await response.Content.ReadAsStringAsync()])!;
+        }
+
         if (response.Content.Headers.ContentLength == 0)
         {
             return null;
@@ -120,6 +129,28 @@ internal sealed class RemoteApiProxy<TService> : Castle.DynamicProxy.IIntercepto
 
         await using var stream = await response.Content.ReadAsStreamAsync();
         return await JsonSerializer.DeserializeAsync(stream, contentType, SerializerOptions);
+    }
+
+    /// <summary>
+    /// An action's ApiActionResult from its answer: the action's outcome (its status code and message) when it did not
+    /// succeed, else its data.
+    /// </summary>
+    private static Task<object?> ReadActionResultAsync<T>(string text)
+    {
+        using var json = JsonDocument.Parse(string.IsNullOrWhiteSpace(text) ? "null" : text);
+        var root = json.RootElement;
+        var values = new Microsoft.AspNetCore.Mvc.ApiActionResultValues<T>();
+        if (root.ValueKind == JsonValueKind.Object && root.TryGetProperty("actionStatusCode", out var code))
+        {
+            values.ActionStatusCode = code.GetInt32();
+            values.ActionMessage = root.TryGetProperty("message", out var message) ? message.GetString() : null;
+        }
+        else
+        {
+            values.Data = root.Deserialize<T>(SerializerOptions)!;
+        }
+
+        return Task.FromResult<object?>(new Microsoft.AspNetCore.Mvc.ApiActionResult<T>(values));
     }
 
     private async Task<HttpResponseMessage> SendAsync(MethodInfo method, object?[] args)

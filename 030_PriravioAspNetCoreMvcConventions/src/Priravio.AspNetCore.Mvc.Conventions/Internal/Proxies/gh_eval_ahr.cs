@@ -200,7 +200,7 @@ internal class ProxyActionMetadataResolver : IProxyActionMetadataResolver
             return "Only APIs with zero or one body parameter are supported by IProxy<T>.";
         }
         var returnType = UnwrapTaskType(actionMethod.ReturnType);
-        if (typeof(IActionResult).IsAssignableFrom(returnType) || typeof(ActionResult).IsAssignableFrom(returnType))
+        if ((typeof(IActionResult).IsAssignableFrom(returnType) && !typeof(IApiActionResult).IsAssignableFrom(returnType)) || typeof(ActionResult).IsAssignableFrom(returnType))
         {
             return "IActionResult and ActionResult return types are not supported by IProxy<T>.";
         }

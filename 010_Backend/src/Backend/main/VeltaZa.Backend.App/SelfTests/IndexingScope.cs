@@ -1,0 +1,10 @@
+namespace VeltaZa.Backend.App.SelfTests
+{
+    /// <summary>
+    /// What a source's indexing covers.
+    /// </summary>
+    internal enum IndexingScope
+    {
+        Visual,
+    }
+}

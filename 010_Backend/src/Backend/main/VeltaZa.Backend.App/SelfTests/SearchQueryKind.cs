@@ -1,0 +1,10 @@
+namespace VeltaZa.Backend.App.SelfTests
+{
+    /// <summary>
+    /// The kind of a tree search.
+    /// </summary>
+    internal enum SearchQueryKind
+    {
+        VisualSubject,
+    }
+}

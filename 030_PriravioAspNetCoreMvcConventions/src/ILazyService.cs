@@ -1,0 +1,8 @@
+/// <summary>
+/// A service made when it is first used, under the name other callers give it (<see cref="gh_eval_ahl{TService}"/>, with
+/// its value as <see cref="Value"/>).
+/// </summary>
+internal interface ILazyService<TService> : gh_eval_ahl<TService> where TService : class
+{
+    TService Value => eval_ju();
+}
