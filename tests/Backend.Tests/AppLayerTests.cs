@@ -52,7 +52,10 @@ public class AppLayerTests
 
             using (var scenarios = JsonDocument.Parse(await client.GetStringAsync("api/app/self-test/scenarios")))
             {
-                Assert.Contains(scenarios.RootElement.EnumerateArray(), s => s.GetProperty("id").GetString() == "source-search");
+                var ids = scenarios.RootElement.EnumerateArray().Select(s => s.GetProperty("id").GetString()).ToArray();
+                Assert.Contains("source-search", ids);
+                Assert.Contains("face-recognition-pipeline", ids);
+                Assert.Contains("ai-device-workflow", ids);
             }
 
             // the source/search scenario against this program: each step passes or fails with its own message

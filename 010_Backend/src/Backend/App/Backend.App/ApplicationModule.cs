@@ -46,6 +46,7 @@ internal class ApplicationModule : PriravioModule
         // the self-test suites (each scenario runs in a scope whose remote proxy context the runner sets)
         context.Services.AddTransient<gh_eval_aod, gh_eval_ao6>();
         context.Services.AddTransient<gh_eval_aod, VeltaZa.Backend.App.SelfTests.FaceRecognitionSelfTestSuite>();
+        context.Services.AddTransient<gh_eval_aod, AICube.Services.Workflow.Ai.WorkflowAiCatalog>();
         AppOptions.Instance = new AppOptions(container);
         // the parts are compiled with nullable annotations on; a request's fields are not required for that alone (as in the decompiled program)
         context.Services.Configure<Microsoft.AspNetCore.Mvc.MvcOptions>(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true);
