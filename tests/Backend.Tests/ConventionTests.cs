@@ -59,6 +59,8 @@ public interface IConventionTestAppService
     string Rename(string name);
 
     void Fail(string kind);
+
+    Task<ApiActionResult<ConventionItem>> Check(int id);
 }
 
 internal class ConventionTestAppService(IServiceProvider serviceProvider) : ApplicationServiceBase(serviceProvider), IConventionTestAppService
@@ -86,6 +88,10 @@ internal class ConventionTestAppService(IServiceProvider serviceProvider) : Appl
             default: throw new InvalidOperationException("The store broke.");
         }
     }
+
+    public Task<ApiActionResult<ConventionItem>> Check(int id) => Task.FromResult(id >= 0
+        ? ApiActionResult.Success(Item(id))
+        : new ApiActionResult<ConventionItem>(new ApiActionResultValues<ConventionItem> { ActionStatusCode = 2, ActionMessage = "negative" }));
 
     [HttpGet]
     public int Compute(int a, int b) => a + b;
@@ -321,6 +327,12 @@ public class ConventionTests(ConventionHostFixture fixture) : IClassFixture<Conv
         await proxy.DeleteItem(8);
         Assert.Equal(new[] { "a1", "a2", "a3" }, proxy.Search("a", 3));
         Assert.Equal("renamed r", proxy.Rename("r"));
+
+        // An action's ApiActionResult comes back as its data or, when the action did not succeed, its outcome.
+        var checkedItem = await proxy.Check(4);
+        Assert.Equal((0, 4), (checkedItem.ActionStatusCode, checkedItem.Data.Id));
+        var refused = await proxy.Check(-1);
+        Assert.Equal((2, "negative"), (refused.ActionStatusCode, refused.ActionMessage));
 
         var failure = Assert.Throws<HttpRequestException>(() => proxy.Fail("friendly"));
         Assert.Contains("400", failure.Message);
