@@ -86,6 +86,11 @@ public class AppLayerTests
             Assert.All(failed, step => Assert.False(string.IsNullOrEmpty(step.GetProperty("message").GetString())));
             Assert.Equal(failed.Length == 0 ? (int)SelfTestRunStatus.Succeeded : (int)SelfTestRunStatus.Failed, run.GetProperty("status").GetInt32());
             Assert.Equal(failed.Length == 0 ? (int)SelfTestScenarioStatus.Succeeded : (int)SelfTestScenarioStatus.Failed, scenario.GetProperty("status").GetInt32());
+            // the scenario removed the source it added (through the FileSystemSource controller's remote proxy)
+            using (var sources = await client.PostAsync("api/search-sources/get", new StringContent("{}", System.Text.Encoding.UTF8, "application/json")))
+            {
+                Assert.Equal("[]", await sources.Content.ReadAsStringAsync());
+            }
             Assert.Equal($"http://127.0.0.1:{port}/", run.GetProperty("baseUrl").GetString());
             Assert.Contains(runId, await client.GetStringAsync("api/app/self-test/recent-runs"));
 
