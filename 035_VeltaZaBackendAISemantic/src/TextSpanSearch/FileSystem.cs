@@ -3,7 +3,7 @@ namespace VeltaZa.AI.Semantic;
 /// <summary>
 /// A file of the file table (<c>tz_FileSystem</c>) that a semantic search result points to.
 /// </summary>
-internal class FileSystem
+internal class FileSystem : VeltaZa.Backend.AI.Semantic.IKnowledge
 {
     public string Id { get; set; }
 

@@ -9,4 +9,10 @@ internal interface ISemanticQueryManager
 {
     /// <summary>The spans of the page's files, each file's spans best first; and how many files match in all.</summary>
     Task<(List<ScoredElement> Spans, int TotalCount)> QueryAsync(SemanticSearchQuery query);
+
+    /// <summary>
+    /// The other files nearest to a file (its id or path): each one's span nearest to one of the file's spans, best first;
+    /// a file's text spans are compared with text spans, and a file without any by its name.
+    /// </summary>
+    Task<List<ScoredElement>> QuerySimilarAsync(string file, int maxResultCount);
 }

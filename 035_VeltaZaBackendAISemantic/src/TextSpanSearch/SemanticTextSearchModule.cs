@@ -19,7 +19,8 @@ namespace VeltaZa.AI.Semantic;
 /// Semantic text search (TextSpanAppService, <c>api/app/text-span/*</c>): the query over the text span embeddings stored
 /// in the database (pgvector), the text encoder of the semantic model folder and what the forced query embeds files with;
 /// the semantic model's trial run of the AI device test (035 PredicationTester); the text span map in the program's
-/// NHibernate configuration (SemanticMappingContributor).
+/// NHibernate configuration (SemanticMappingContributor); the indexing side (SemanticIndexingProcessor, which the index setup
+/// and the change processor hand the indexed files to): the file name and content splitters and the text span indexer.
 /// </summary>
 internal class SemanticTextSearchModule : PriravioModule
 {
@@ -43,5 +44,11 @@ internal class SemanticTextSearchModule : PriravioModule
         services.AddSingleton<ISourceStore, SourceStore>();
         services.AddSingleton<IContentExtractHelper, ContentExtractHelper>();
         services.AddSingleton<gh_eval_bk7, SemanticMappingContributor>();
+        services.AddSingleton(typeof(TextSpanEmbeddingStore<>));
+        services.AddSingleton(typeof(ITextSpanIndexer<>), typeof(TextSpanEmbeddingIndexer<>));
+        services.AddSingleton<gh_eval_a8u, FileNameSemanticSplitter>();
+        services.AddSingleton<gh_eval_a8u, FileContentSemanticSplitter>();
+        services.AddSingleton(provider => provider.GetServices<gh_eval_a8u>().ToArray());
+        services.AddSingleton<SemanticIndexingProcessor>();
     }
 }

@@ -81,6 +81,54 @@ internal class TextSpanQueryManager(ISessionFactory sessionFactory) : ISemanticQ
         return (spans, total);
     }
 
+    public async Task<List<ScoredElement>> QuerySimilarAsync(string file, int maxResultCount)
+    {
+        var spans = new List<ScoredElement>();
+        using var session = sessionFactory.OpenStatelessSession();
+        await using var command = session.Connection.CreateCommand();
+        Add(command, "file", file);
+        Add(command, "take", maxResultCount);
+        command.CommandText = """
+            select bool_or("Sequence" >= 1000) from "tz_AI_TextSpanEmbedding"
+            where ("KnowledgeId" = @file or "Path" = @file) and "Vector" is not null
+            """;
+        if (await command.ExecuteScalarAsync() is not bool content)
+        {
+            return spans;
+        }
+
+        Add(command, "content", content);
+        command.CommandText = """
+            with own as (
+                select "KnowledgeId", "Vector" from "tz_AI_TextSpanEmbedding"
+                where ("KnowledgeId" = @file or "Path" = @file) and "Vector" is not null and ("Sequence" >= 1000) = @content),
+            scored as (
+                select o."Id", o."Path", o."Sequence", o."KnowledgeId", o."SourceId", o."Text", o."FileSystem_Extension",
+                       1 - (o."Vector" <=> s."Vector") as "Score"
+                from "tz_AI_TextSpanEmbedding" o cross join own s
+                where o."Vector" is not null and (o."Sequence" >= 1000) = @content
+                  and o."KnowledgeId" not in (select "KnowledgeId" from own)),
+            best as (select distinct on ("KnowledgeId") * from scored order by "KnowledgeId", "Score" desc)
+            select * from best order by "Score" desc, "KnowledgeId" limit @take
+            """;
+        await using var reader = await command.ExecuteReaderAsync();
+        while (await reader.ReadAsync())
+        {
+            spans.Add(new ScoredElement(new ElementEmbedding
+            {
+                Id = reader.GetString(0),
+                Path = reader.IsDBNull(1) ? null : reader.GetString(1),
+                Sequence = reader.IsDBNull(2) ? 0 : reader.GetInt32(2),
+                KnowledgeId = reader.IsDBNull(3) ? null : reader.GetString(3),
+                SourceId = reader.IsDBNull(4) ? null : reader.GetString(4),
+                Text = reader.IsDBNull(5) ? null : reader.GetString(5),
+                FileSystemExtension = reader.IsDBNull(6) ? null : reader.GetString(6)
+            }, reader.GetDouble(7)));
+        }
+
+        return spans;
+    }
+
     /// <summary>A LIKE pattern finding <paramref name="text"/> anywhere (its wildcards taken literally).</summary>
     internal static string ToLikePattern(string text) =>
         "%" + text.Replace("\\", "\\\\").Replace("%", "\\%").Replace("_", "\\_") + "%";

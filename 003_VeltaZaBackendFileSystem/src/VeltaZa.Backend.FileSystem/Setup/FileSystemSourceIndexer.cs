@@ -112,7 +112,7 @@ internal class FileSystemSourceIndexer
         return _index.RunAsync(new gh_eval_pd(name, detail), new gh_eval_pc { eval_a = true, eval_b = true, eval_e = true });
     }
 
-    private async Task<string> ReadContentAsync(SourceFile file)
+    internal async Task<string> ReadContentAsync(SourceFile file)
     {
         if (file.FileType == FileType.Other)
         {

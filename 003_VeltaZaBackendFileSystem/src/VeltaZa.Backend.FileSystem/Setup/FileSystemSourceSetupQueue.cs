@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using NHibernate;
+using VeltaZa.Backend.AI.Semantic;
 
 namespace VeltaZa.Backend.FileSystem.Setup;
 
@@ -21,6 +22,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
     private readonly ISessionFactory _sessionFactory;
     private readonly FileSystemSourceIndexer _indexer;
     private readonly FileSystemEntryStore _entries;
+    private readonly SemanticIndexingProcessor _semantic;
     private readonly gh_eval_bex _runner;
     private readonly ILogger<FileSystemSourceSetupQueue> _logger;
     private readonly ConcurrentDictionary<string, Task<int>> _queued = new ConcurrentDictionary<string, Task<int>>();
@@ -28,7 +30,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
     private int _sequence;
 
     public FileSystemSourceSetupQueue(FileSystemSourceRegistry registry, ISessionFactory sessionFactory, FileSystemSourceIndexer indexer,
-        gh_eval_bex runner, ILogger<FileSystemSourceSetupQueue> logger)
+        gh_eval_bex runner, ILogger<FileSystemSourceSetupQueue> logger, SemanticIndexingProcessor semantic = null)
     {
         _registry = registry;
         _sessionFactory = sessionFactory;
@@ -36,6 +38,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         _entries = new FileSystemEntryStore(sessionFactory);
         _runner = runner;
         _logger = logger;
+        _semantic = semantic;
         _registry.AfterChange += OnSourcesChanged;
     }
 
@@ -176,6 +179,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         {
             var count = await _indexer.IndexAsync(source, cancellationToken);
             await _entries.ReplaceAsync(source);
+            await (_semantic?.IndexSourceAsync(source, cancellationToken) ?? Task.CompletedTask);
             await SetStatusAsync(source.Id, SyncState.Completed, null, true);
             return count;
         }
@@ -198,6 +202,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         {
             await _indexer.RemoveAsync(source);
             await _entries.RemoveAsync(source.Id);
+            await (_semantic?.RemoveSourceAsync(source.Id) ?? Task.CompletedTask);
             using (var session = _sessionFactory.OpenSession())
             using (var transaction = session.BeginTransaction())
             {

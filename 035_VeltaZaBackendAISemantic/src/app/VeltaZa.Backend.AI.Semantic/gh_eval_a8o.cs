@@ -1,0 +1,9 @@
+namespace VeltaZa.Backend.AI.Semantic;
+
+/// <summary>
+/// Options of a split: how many fragments one batch (one call of the encoder) holds at most (eval_b).
+/// </summary>
+internal sealed class gh_eval_a8o(int batchSize)
+{
+    public int eval_b() => batchSize;
+}

@@ -1,0 +1,11 @@
+using VeltaZa.FileSystem.Contracts;
+
+namespace VeltaZa.Backend.AI.Semantic;
+
+/// <summary>
+/// Makes the splitter of a source, or null when the source's options leave its kind of semantics off.
+/// </summary>
+internal interface gh_eval_a8u
+{
+    gh_eval_a8t? Create(FileSystemSourceDescriptor source);
+}
