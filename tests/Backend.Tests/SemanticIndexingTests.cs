@@ -1,0 +1,99 @@
+using System.Net.Http.Json;
+using System.Text.Json;
+using Microsoft.Extensions.DependencyInjection;
+using Npgsql;
+using VeltaZa.AI.Semantic;
+using VeltaZa.Backend.AI.Semantic;
+using VeltaZa.Backend.AI.Semantic.Search;
+using VeltaZa.Backend.Application.Startup;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// Semantic indexing: a folder added as a source has its files' name and text embedded into the span table by the index
+/// setup, kept by the change processor, and the spans answer the semantic query and the similar-files query.
+/// </summary>
+[Collection(nameof(ProcessStateCollection))]
+public class SemanticIndexingTests
+{
+    private sealed record Entity(string Id, string Path);
+    private sealed record Item(Entity Entity, double Score);
+    private sealed record Result(int TotalCount, Item[] Items);
+
+    [Fact]
+    public async Task The_started_program_embeds_an_added_folders_files_keeps_them_fresh_and_finds_them_by_meaning()
+    {
+        var modelDirectory = Path.Combine(Path.GetDirectoryName(typeof(SemanticTextSearchModule).Assembly.Location)!, "models", SemanticConstants.Property, "v1");
+        Directory.CreateDirectory(modelDirectory);
+        FaceAndSemanticTests.WriteTextModel(modelDirectory);
+        var folder = Directory.CreateTempSubdirectory("semantic-index").FullName;
+        var (a, b, c) = (Path.Combine(folder, "a.txt"), Path.Combine(folder, "b.txt"), Path.Combine(folder, "c.txt"));
+        File.WriteAllText(a, "hello world");
+        File.WriteAllText(b, "search files");
+        File.WriteAllText(c, "photo");
+        var profile = StartupTests.NewProfileDirectory();
+        var port = StartupTests.FreePort();
+        using var host = ProgramRunner.CreateHostBuilder(new[] { $"--ProfileDirectory={profile}", $"--url=http://127.0.0.1:{port}" }).Build();
+        await host.StartAsync();
+        try
+        {
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(60));
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") };
+            var added = await client.PostAsJsonAsync("api/search-sources/add", new { path = folder });
+            for (var i = 0; i < 60 && !added.IsSuccessStatusCode; i++)
+            {
+                await Task.Delay(500); // the database may still be starting
+                added = await client.PostAsJsonAsync("api/search-sources/add", new { path = folder });
+            }
+            Assert.True(added.IsSuccessStatusCode, await added.Content.ReadAsStringAsync());
+
+            await using var dataSource = NpgsqlDataSource.Create(BootedProfile.ReadConnectionString(Path.Combine(profile, "db.config")));
+            async Task<string> Spans(string path)
+            {
+                await using var command = dataSource.CreateCommand(
+                    "select string_agg(\"Sequence\" || ':' || \"Text\", '|' order by \"Sequence\") from \"tz_AI_TextSpanEmbedding\" where \"Path\" = $1");
+                command.Parameters.AddWithValue(path);
+                return await command.ExecuteScalarAsync() as string;
+            }
+
+            async Task<string> Until(string path, string expected, Action touch = null)
+            {
+                var spans = await Spans(path);
+                for (var i = 0; i < 60 && spans != expected; i++)
+                {
+                    touch?.Invoke(); // again, in case the folder's watcher was not started yet
+                    await Task.Delay(500);
+                    spans = await Spans(path);
+                }
+                return spans;
+            }
+
+            // the setup embeds each file's name (sequence 1) and text (1000 on)
+            Assert.Equal("1:b.txt|1000:search files", await Until(b, "1:b.txt|1000:search files"));
+            Assert.Equal("1:a.txt|1000:hello world", await Spans(a));
+
+            var response = await client.PostAsJsonAsync("api/app/text-span/query", new { queryText = "search files" });
+            Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
+            var result = await response.Content.ReadFromJsonAsync<Result>(new JsonSerializerOptions(JsonSerializerDefaults.Web));
+            Assert.Equal(b, result!.Items[0].Entity.Path);
+            Assert.Equal(1.0, Math.Round(result.Items[0].Score, 4));
+
+            // the similar-files query: the closest other file by text ("photo" shares more with "search files" than "hello world")
+            var similar = await host.Services.GetRequiredService<ISemanticQueryManager>().QuerySimilarAsync(b, 10);
+            Assert.Equal(new[] { c, a }, similar.Select(s => s.Element.Path));
+
+            // a file changed while running is embedded again; a deleted one leaves
+            Assert.Equal("1:a.txt|1000:search files photo", await Until(a, "1:a.txt|1000:search files photo", () => File.WriteAllText(a, "search files photo")));
+            File.Delete(c);
+            Assert.Null(await Until(c, null));
+            Assert.Equal(a, (await host.Services.GetRequiredService<ISemanticQueryManager>().QuerySimilarAsync(b, 10)).Single().Element.Path);
+        }
+        finally
+        {
+            await host.StopAsync();
+            Directory.Delete(modelDirectory, true);
+            Directory.Delete(folder, true);
+        }
+    }
+}
