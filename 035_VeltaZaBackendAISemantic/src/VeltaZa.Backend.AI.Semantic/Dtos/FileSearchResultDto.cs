@@ -1,4 +1,3 @@
-using VeltaZa.Backend.Indexing.Contracts;
 using Onnx = VeltaZa.Backend.AI.Onnx;
 
 namespace VeltaZa.Backend.AI.Semantic.Dtos

@@ -5,7 +5,6 @@ using VeltaZa.Backend.AI.Semantic.Models;
 namespace VeltaZa.Backend.AI.Semantic.Handlers.Dtos;
 
 [DebuggerDisplay("Start = {Start}, End = {End}")]
-[Range(typeof(TextRange))]
 public class TextRangeDto : IEquatable<TextRangeDto>
 {
     public int Start { get; init; }

@@ -118,11 +118,11 @@ internal class SemanticIndexingProcessor(
         await indexer.IndexAsync(new TextSpanBatch([file.Id], spans));
     }
 
-    // the file rows of the source (at the path and under it when one is given)
+    // the rows of the source's files (at the path and under it when one is given)
     private List<VeltaZa.AI.Semantic.FileSystem> ReadFiles(string sourceId, string path)
     {
         using var session = sessionFactory.OpenStatelessSession();
-        var query = session.CreateSQLQuery("select \"Id\", \"Path\", \"Name\", \"Extension\" from \"tz_FileSystem\" where \"SourceId\" = :sourceId and \"Size\" is not null"
+        var query = session.CreateSQLQuery("select \"Id\", \"Path\", \"Name\", \"Extension\" from \"tz_FileSystem\" where \"SourceId\" = :sourceId"
                                            + (path == null ? "" : " and (\"Path\" = :path or starts_with(\"Path\", :prefix))"))
             .SetParameter("sourceId", sourceId);
         if (path != null)
@@ -133,7 +133,7 @@ internal class SemanticIndexingProcessor(
         return query.List<object[]>().Select(row => new VeltaZa.AI.Semantic.FileSystem
         {
             Id = (string)row[0], Path = (string)row[1], Name = (string)row[2], Extension = (string)row[3], SourceId = sourceId
-        }).ToList();
+        }).Where(file => File.Exists(file.Path)).ToList();
     }
 
     // what the splitters ask of the source's options; file semantics left unset are on for the name and the text

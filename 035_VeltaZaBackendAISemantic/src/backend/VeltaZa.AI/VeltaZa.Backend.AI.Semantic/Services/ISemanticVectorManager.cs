@@ -2,7 +2,6 @@ using VeltaZa.Backend.AI.Semantic.Dtos;
 using VeltaZa.Backend.AI.Semantic.Models;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Contracts;
-using VeltaZa.Backend.Indexing.Contracts;
 
 namespace VeltaZa.Backend.AI.Semantic.Services;
 
