@@ -7,3 +7,7 @@ global using IndexingOptions = VeltaZa.FileSystem.SearchEngine.Index.IndexingOpt
 // SemanticEmbedPayloadFactory makes.
 global using gh_eval_a8q = VeltaZa.Backend.AI.Semantic.SemanticEmbedPayload;
 global using gh_eval_a84 = VeltaZa.Backend.AI.Semantic.SemanticEmbedPayloadFactory;
+
+// A file's text span with its embedding (tz_AI_TextSpanEmbedding) stands under two names: TextSpanAppService's
+// ElementEmbedding is the TextSpanEmbedding of the span map (gh_eval_a8y) and indexer (gh_eval_a8x).
+global using ElementEmbedding = VeltaZa.Backend.TextSpanEmbedding;

@@ -22,6 +22,7 @@ using VeltaZa.Backend.Search.Query;
 using Priravio.ErrorHandling;
 using VeltaZa.Backend.AI;
 using Xunit;
+using ElementEmbedding = VeltaZa.Backend.TextSpanEmbedding;
 
 namespace Backend.Tests;
 
