@@ -96,4 +96,39 @@ public class SemanticIndexingTests
             Directory.Delete(folder, true);
         }
     }
+    [Fact]
+    public void A_files_text_is_cut_into_fragments_in_batches_from_sequence_1000_and_its_name_is_sequence_1_as_the_source_chooses()
+    {
+        var nameOnly = new VeltaZa.FileSystem.Contracts.FileSystemSourceDescriptor
+        {
+            Id = "s1", Directory = "/docs",
+            ContentResolveOptions = new() { FileSemantic = new() { Enabled = true, Name = true, Content = false } }
+        };
+        var both = new VeltaZa.FileSystem.Contracts.FileSystemSourceDescriptor
+        {
+            Id = "s1", Directory = "/docs",
+            ContentResolveOptions = new() { FileSemantic = new() { Enabled = true, Name = true, Content = true } }
+        };
+        var content = new FileContentSemanticSplitter();
+        var name = new FileNameSemanticSplitter();
+        Assert.Null(content.Create(nameOnly));
+        Assert.Same(name, name.Create(nameOnly));
+        Assert.Same(content, content.Create(both));
+
+        var item = new VeltaZa.FileSystem.Contracts.IndexedFileItem { Id = "f1", Name = "notes.txt", Path = "/docs/notes.txt" };
+        using var metadata = new VeltaZa.Backend.FileResolveMetadata();
+        var text = string.Join(" ", Enumerable.Repeat("hello world.", 60));
+        var split = content.Split(new gh_eval_a8o(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = text, Metadata = metadata }, item, both);
+        var batches = split.Batches.ToList();
+        Assert.Equal(text.Length, split.Length);
+        Assert.Equal(split.FragmentCount, batches.Sum(b => b.Fragments.Count));
+        Assert.True(split.FragmentCount > 2);
+        Assert.Equal(Enumerable.Range(0, batches.Count).Select(i => 1000 + 2 * i), batches.Select(b => b.Index));
+        Assert.All(batches, b => Assert.InRange(b.Fragments.Count, 1, 2));
+        Assert.Equal(text.Replace(" ", ""), string.Concat(batches.SelectMany(b => b.Fragments).Select(f => f.a)).Replace(" ", ""));
+        Assert.Same(gh_eval_a8s.b, content.Split(new gh_eval_a8o(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = " ", Metadata = metadata }, item, both));
+
+        var named = Assert.Single(name.Split(new gh_eval_a8o(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = text, Metadata = metadata }, item, both).Batches);
+        Assert.Equal((1, "notes.txt"), (named.Index, Assert.Single(named.Fragments).a));
+    }
 }
