@@ -4,5 +4,10 @@
 global using IndexingOptions = VeltaZa.FileSystem.SearchEngine.Index.IndexingOptions;
 
 // A semantic chunk batch's results (gh_eval_a8q), made by gh_eval_a84.eval_a(index, text, embedding), are the embed payloads
-// SemanticEmbedPayloadFactory.Create(index, text, embedding) makes.
+// SemanticEmbedPayloadFactory makes.
 global using gh_eval_a8q = VeltaZa.Backend.AI.Semantic.SemanticEmbedPayload;
+global using gh_eval_a84 = VeltaZa.Backend.AI.Semantic.SemanticEmbedPayloadFactory;
+
+// A file's text span with its embedding (tz_AI_TextSpanEmbedding) stands under two names: TextSpanAppService's
+// ElementEmbedding is the TextSpanEmbedding of the span map (gh_eval_a8y) and indexer (gh_eval_a8x).
+global using ElementEmbedding = VeltaZa.Backend.TextSpanEmbedding;
