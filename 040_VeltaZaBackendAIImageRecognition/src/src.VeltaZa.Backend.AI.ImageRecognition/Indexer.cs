@@ -73,7 +73,7 @@ internal class Indexer(Lazy<IImageTagPredictorManager> manager) : ISourceOperate
                 {
                     try
                     {
-                        using ImagePredictResult? _ = await p.Predict(t, 0.1f);
+                        using ImagePredictResult? _ = await p.PredictAsync(t, 0.1f);
                     }
                     catch (Exception ex)
                     {

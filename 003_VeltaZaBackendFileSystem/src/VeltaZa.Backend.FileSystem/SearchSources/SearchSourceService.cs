@@ -6,11 +6,13 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using NHibernate;
 using Priravio.ErrorHandling;
+using VeltaZa.FileSystem.Contracts;
 
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The search sources over the rows of tz_FileSystemSource: adds a folder as a source, lists and gets the sources, marks a
+/// The search sources over the rows of tz_FileSystemSource: adds a folder as a source (after the features' checks of its
+/// options, ISourceOperateChecker), lists and gets the sources, marks a
 /// source removing; after each change the source registry reloads, so the rest of the file system sees it.
 /// </summary>
 internal class SearchSourceService : ISearchSourceService
@@ -19,9 +21,12 @@ internal class SearchSourceService : ISearchSourceService
     private readonly FileSystemSourceRegistry _registry;
     private readonly gh_eval_a1g _volumes;
     private readonly ILogger<SearchSourceService> _logger;
+    private readonly IEnumerable<ISourceOperateChecker> _checkers;
 
-    public SearchSourceService(ISessionFactory sessionFactory, FileSystemSourceRegistry registry, gh_eval_a1g volumes, ILogger<SearchSourceService> logger)
+    public SearchSourceService(ISessionFactory sessionFactory, FileSystemSourceRegistry registry, gh_eval_a1g volumes, ILogger<SearchSourceService> logger,
+        IEnumerable<ISourceOperateChecker> checkers = null)
     {
+        _checkers = checkers ?? Array.Empty<ISourceOperateChecker>();
         _sessionFactory = sessionFactory;
         _registry = registry;
         _volumes = volumes;
@@ -68,10 +73,15 @@ internal class SearchSourceService : ISearchSourceService
             VolumeId = volume?.Id ?? string.Empty,
             VolumeType = (VolumeKind?)volume?.VolumeType,
             Directory = directory,
+            ContentResolveOptions = input.ContentResolveOptions,
             Status = SyncState.None,
             StatusText = string.Empty
         };
         source.SetCreationTime(DateTime.UtcNow);
+        foreach (var checker in _checkers)
+        {
+            await checker.CheckAdd(new SourceOperateCheckContext { Source = Setup.SourceResolveProviders.ToDescriptor(source) });
+        }
 
         using (var session = _sessionFactory.OpenSession())
         using (var transaction = session.BeginTransaction())

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Lucene.Net.Index;
 using Lucene.Net.Search;
+using VeltaZa.FileSystem.Contracts;
 using VeltaZa.FileSystem.FileChange;
 using Microsoft.Extensions.Logging;
 using Study.SearchEngine;
@@ -16,7 +17,8 @@ namespace VeltaZa.Backend.FileSystem.Setup;
 /// <summary>
 /// Writes a source folder into the file index (the writer host gh_eval_pa): every file under the folder becomes one
 /// document (<see cref="FileMapping"/>: Id, SourceId, Name, Directory, Path, Extension, dates, size) with the text the
-/// content provider reads from it; the source's earlier documents are replaced. Removing a source deletes its documents.
+/// content provider reads from it, and the fields the source's resolve providers add (e.g. the image tags); the source's
+/// earlier documents are replaced. Removing a source deletes its documents.
 /// </summary>
 internal class FileSystemSourceIndexer
 {
@@ -25,12 +27,15 @@ internal class FileSystemSourceIndexer
     private readonly gh_eval_pa _index;
     private readonly DefaultFileContentProvider _contentProvider;
     private readonly ILogger<FileSystemSourceIndexer> _logger;
+    private readonly IEnumerable<IResolveProviderFactory> _providerFactories;
 
-    public FileSystemSourceIndexer(gh_eval_pa index, DefaultFileContentProvider contentProvider, ILogger<FileSystemSourceIndexer> logger)
+    public FileSystemSourceIndexer(gh_eval_pa index, DefaultFileContentProvider contentProvider, ILogger<FileSystemSourceIndexer> logger,
+        IEnumerable<IResolveProviderFactory> providerFactories = null)
     {
         _index = index;
         _contentProvider = contentProvider;
         _logger = logger;
+        _providerFactories = providerFactories ?? Array.Empty<IResolveProviderFactory>();
     }
 
     /// <summary>Indexes the files of the source's folder; returns how many files were written.</summary>
@@ -47,12 +52,14 @@ internal class FileSystemSourceIndexer
         writer.DeleteDocuments(new Term("SourceId", source.Id));
 
         var count = 0;
+        var providers = new SourceResolveProviders(_providerFactories, source);
         foreach (var info in EnumerateFiles(source.Directory))
         {
             cancellationToken.ThrowIfCancellationRequested();
             var file = new SourceFile(info);
             var content = await ReadContentAsync(file);
             var mapped = FileMapping.Map(new FileSystemRecord<SourceFile>(file, source.Id, options, content), version, source.IndexingOptions);
+            await providers.ResolveAsync(file, mapped.Document);
             writer.UpdateDocument(new Term("Id", FileRecordUtility.GetId(file)), mapped.Document);
             count++;
             if (count % CommitBatchSize == 0)
@@ -86,12 +93,14 @@ internal class FileSystemSourceIndexer
             if (path != null && change.Entry != null)
             {
                 var files = Directory.Exists(path) ? EnumerateFiles(path) : File.Exists(path) ? new[] { new FileInfo(path) } : Array.Empty<FileInfo>();
+                var providers = new SourceResolveProviders(_providerFactories, change.Entry);
                 foreach (var info in files)
                 {
                     var file = new SourceFile(info);
                     var content = await ReadContentAsync(file);
                     var mapped = FileMapping.Map(new FileSystemRecord<SourceFile>(file, change.Entry.Id, IndexingFieldOptions.Default, content),
                         new IndexVersion(change.Entry.IndexVersion), change.Entry.IndexingOptions);
+                    await providers.ResolveAsync(file, mapped.Document);
                     writer.UpdateDocument(new Term("Id", FileRecordUtility.GetId(file)), mapped.Document);
                 }
             }

@@ -3,7 +3,9 @@ using Priravio.Extensions;
 using Priravio.Modularity;
 using Priravio.Utilities;
 using VeltaZa.AI.ImageRecognition.Predictor;
+using VeltaZa.AI.ImageRecognition.Predictor.API.V2;
 using VeltaZa.Backend.AI;
+using VeltaZa.FileSystem.Contracts;
 using Wd14.ImageRecognition;
 
 namespace VeltaZa.AI.ImageRecognition;
@@ -11,7 +13,9 @@ namespace VeltaZa.AI.ImageRecognition;
 /// <summary>
 /// Image recognition (tagging): the tagger manager behind ImageRecognitionAppService, and the integrated WD14 tagger
 /// extension, whose folder is <c>App_Data/Resource/Extensions/Wd14.ImageRecognition.Predictor/backend</c> under the
-/// program (its models in <c>models/&lt;modelName&gt;/</c>); at the start it registers the app service's endpoints (Plugin).
+/// program (its models in <c>models/&lt;modelName&gt;/</c>); at the start it registers the app service's endpoints (Plugin);
+/// the models' tag lists are TagResolverAppService's (<c>api/app/tag-resolver/image-tags</c>). A source added with image
+/// recognition on has its models loaded and tried (Indexer) and its images tagged while it is indexed (the resolve provider).
 /// </summary>
 [DependsOn(typeof(AIModule))]
 internal class ImageRecognitionModule : PriravioModule
@@ -29,6 +33,12 @@ internal class ImageRecognitionModule : PriravioModule
         services.AddSingleton<gh_eval_un>();
         services.AddSingleton<ImageRecognitionPredictorHost>();
         services.AddSingleton<ISystemRegistry, SystemRegistry>();
+        services.AddTransient(provider => provider.GetServices<IImagePredictorProvider>().ToArray());
+        services.AddSingleton<IImageTagPredictorManager>(provider => provider.GetRequiredService<ImageTaggerPluginManager>());
+        services.AddTransient(provider => new Lazy<IImageTagPredictorManager>(provider.GetRequiredService<IImageTagPredictorManager>));
+        services.AddSingleton<ISourceOperateChecker, VeltaZa.Backend.AI.ImageRecognition.Indexer>();
+        services.AddSingleton<VeltaZa.Backend.AI.Semantic.Tagging.ISemanticTagPredictor>(provider => provider.GetRequiredService<ImageRecognitionPredictorHost>());
+        services.AddSingleton<IResolveProviderFactory, VeltaZa.Backend.AI.ImageRecognition.ImageRecognitionResolveProviderFactory>();
     }
 
     public override void OnApplicationInitialization(ApplicationInitializationContext context)

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace VeltaZa.Backend;
 
-internal sealed class FileResolveMetadata : IDisposable
+public sealed class FileResolveMetadata : IDisposable
 {
     private readonly Dictionary<Type, IFileResolveMetadataPayload> _payloads = new Dictionary<Type, IFileResolveMetadataPayload>();
 

@@ -39,6 +39,8 @@ internal interface IFileSystemEntry : IPathEntry, gh_eval_op
 
 internal interface IFileEntry : IFileSystemEntry, IPathEntry, gh_eval_op, gh_eval_gj
 {
+    new string Path { get; set; }
+
     long Size { get; set; }
 
     DateTime LastWriteAtUtc { get; set; }

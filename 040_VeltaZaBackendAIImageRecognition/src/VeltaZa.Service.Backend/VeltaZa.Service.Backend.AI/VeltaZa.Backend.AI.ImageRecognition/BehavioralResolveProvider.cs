@@ -38,6 +38,17 @@ namespace VeltaZa.Backend.AI.ImageRecognition
 
         private int _partitionerReset;
 
+        public BehavioralResolveProvider(FileSystemSourceDescriptor source, ISemanticTagPredictor semanticTagPredictor, ILogger logger)
+            : base(source)
+        {
+            _imageRecognitionOptions = source.ContentResolveOptions.ImageRecognition;
+            _semanticTagPredictor = semanticTagPredictor;
+            _logger = logger;
+            _predictorPool = new ObjectPool<BehavioralPredictorDescriptor>(() => new BehavioralPredictorDescriptor(semanticTagPredictor, _batchStrategy));
+            _supportedExtensions = new HashSet<string>(new[] { ".jpg", ".jpeg", ".png", ".bmp", ".gif", ".webp", ".tiff" }, StringComparer.OrdinalIgnoreCase);
+            _defaultModelTypes = new[] { ImageModelType.b(VeltaZa.AI.ImageRecognition.ImageRecognitionConstants.DefaultModelName) };
+        }
+
         public override async Task ResolveProviderRunAsync(IPreparedFileBatch<IndexedFile, TPath> preparedFileBatch)
         {
             var workerCount = Math.Max(1, preparedFileBatch.Options.MaxDegreeOfParallelism);

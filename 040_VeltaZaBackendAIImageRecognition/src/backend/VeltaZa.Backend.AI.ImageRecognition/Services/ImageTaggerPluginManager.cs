@@ -9,7 +9,7 @@ namespace VeltaZa.AI.ImageRecognition;
 /// The image taggers of the installed predictor extensions: their models (definitions), and a model's predictor. The
 /// providers run on the GPU the AI setting names (DirectML, Windows only), else on the CPU; a changed setting rebuilds them.
 /// </summary>
-internal class ImageTaggerPluginManager
+internal class ImageTaggerPluginManager : Predictor.IImageTagPredictorManager
 {
     private readonly IImagePredictorProvider[] _providers;
     private readonly IAiSettingRepository _settingRepository;
@@ -44,6 +44,11 @@ internal class ImageTaggerPluginManager
         }
 
         return Prepare(provider).CreatePredictor(type);
+    }
+
+    public IImageTagPredictor? Load(TagModel modelType)
+    {
+        return GetImageTagPredictor(modelType.Model);
     }
 
     /// <summary>The predictor of the default model (<see cref="ImageRecognitionConstants.DefaultModel"/>), else of the first model there is.</summary>

@@ -1,11 +1,7 @@
 using VeltaZa.AI.Semantic.Tagging.Projection;
 using VeltaZa.AI.ImageRecognition.Predictor.API.V2;
-using VeltaZa.FileSystem.Application.Shared.Navigation;
-using VeltaZa.AI.Semantic.AiApi.TagResolver;
 using VeltaZa.AI.Semantic.Shared;
-using VeltaZa.AI.Semantic.Impl.TagResolver;
 using VeltaZa.AI.Semantic.Tagging;
-using Priravio.Data.NHibernate.Utils;
 using Priravio.Json;
 using System.Collections.Concurrent;
 using AutoMapper;
@@ -13,7 +9,7 @@ using TagLine = VeltaZa.AI.Semantic.Tagging.Projection.TagLine;
 
 namespace VeltaZa.AI.Semantic;
 
-internal class TagResolverAppService : ITagResolverAppService
+internal class TagResolverAppService : ITagResolverAppService, gh_eval_v3
 {
     private readonly IImagePredictorProvider[] _imagePredictorProviders;
 

@@ -1,0 +1,120 @@
+using System.Net;
+using System.Net.Http.Json;
+using System.Text.Json;
+using DrasaTec.Backend.Application.Host;
+using Microsoft.Extensions.DependencyInjection;
+using VeltaZa.AI.ImageRecognition.Predictor;
+using VeltaZa.Backend.Application.Startup;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// Image tagging while indexing: a folder added as a source with image recognition on has its pictures tagged by the
+/// source's WD14 models, and a picture's tags find it through the search; the tag list answers the models' tags.
+/// </summary>
+[Collection(nameof(ProcessStateCollection))]
+public class ImageTaggingTests
+{
+    /// <summary>A second tiny tagger: the same scores as <see cref="TinyTagger"/>, other tags.</summary>
+    private const string OceanCsv = """
+        tag_id,name,category,count,cn
+        0,general,9,100,总体
+        1,ocean,0,50,海洋
+        2,1girl,0,40,
+        3,rose,0,30,玫瑰
+        4,some_character,4,20,
+
+        """;
+
+    [Fact]
+    public async Task Running_program_tags_the_pictures_of_a_source_with_image_recognition_and_finds_them_by_tag()
+    {
+        var id = Guid.NewGuid().ToString("N")[..8];
+        var (sky, ocean) = ("wd-sky-" + id, "wd-ocean-" + id);
+        var models = Path.Combine(AppContext.BaseDirectory, "App_Data", "Resource", "Extensions",
+            ImageRecognitionPredictorConst.DefaultPredictorName, "backend", "models");
+        TinyWd14Onnx.WriteWd14Model(Path.Combine(models, sky), TinyTagger.Weights, TinyTagger.Csv);
+        TinyWd14Onnx.WriteWd14Model(Path.Combine(models, ocean), TinyTagger.Weights, OceanCsv);
+        var tagged = Directory.CreateTempSubdirectory("tagged-").FullName;
+        var plain = Directory.CreateTempSubdirectory("plain-").FullName;
+        File.WriteAllBytes(Path.Combine(tagged, "blue.png"), TinyWd14Onnx.Png(0, 0, 255));
+        File.WriteAllBytes(Path.Combine(tagged, "red.png"), TinyWd14Onnx.Png(255, 0, 0));
+        File.WriteAllBytes(Path.Combine(plain, "blue.png"), TinyWd14Onnx.Png(0, 0, 255));
+
+        var port = StartupTests.FreePort();
+        using var host = ProgramRunner.CreateHostBuilder(new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" }).Build();
+        await host.StartAsync();
+        try
+        {
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") };
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(60));
+            var imageRecognition = new
+            {
+                enabled = true,
+                threshold = 0.6f,
+                modelTypes = new[] { new { extension = ImageRecognitionPredictorConst.DefaultPredictorName, modelType = sky }, new { extension = ImageRecognitionPredictorConst.DefaultPredictorName, modelType = ocean } }
+            };
+            var added = await client.PostAsJsonAsync("api/search-sources/add", new { path = tagged, contentResolveOptions = new { imageRecognition } });
+            for (var i = 0; i < 60 && added.StatusCode != HttpStatusCode.OK; i++)
+            {
+                await Task.Delay(500); // the database may still be starting
+                added = await client.PostAsJsonAsync("api/search-sources/add", new { path = tagged, contentResolveOptions = new { imageRecognition } });
+            }
+            Assert.True(added.StatusCode == HttpStatusCode.OK, await added.Content.ReadAsStringAsync());
+            added = await client.PostAsJsonAsync("api/search-sources/add", new { path = plain });
+            Assert.True(added.StatusCode == HttpStatusCode.OK, await added.Content.ReadAsStringAsync());
+
+            // both sources are indexed (their file names are found); each tag finds the pictures of the tagged source that got
+            // it (blue: 天空 of the one model, 海洋 of the other; red: 红花, 玫瑰), not the others
+            await Until(() => Search(client, "blue"), paths => paths.Length == 2);
+            Assert.Equal([Path.Combine(tagged, "blue.png")], await Search(client, "天空"));
+            Assert.Equal([Path.Combine(tagged, "blue.png")], await Search(client, "海洋"));
+            Assert.Equal([Path.Combine(tagged, "red.png")], await Search(client, "红花"));
+            Assert.Equal([Path.Combine(tagged, "red.png")], await Search(client, "玫瑰"));
+
+            // the tag list: one list a model, each tag with its translations
+            var list = await client.GetAsync("api/app/tag-resolver/image-tags");
+            Assert.True(list.StatusCode == HttpStatusCode.OK, await list.Content.ReadAsStringAsync());
+            using var tags = JsonDocument.Parse(await list.Content.ReadAsStringAsync());
+            var lists = tags.RootElement.EnumerateArray().Select(list => list.EnumerateArray()
+                .SelectMany(line => line.GetProperty("translations") is { ValueKind: JsonValueKind.Array } translations
+                    ? translations.EnumerateArray().Select(x => x.GetString()) : []).ToList()).ToList();
+            Assert.Contains(lists, list => list.SequenceEqual(["一般", "蓝天", "天空", "红花"]));
+            Assert.Contains(lists, list => list.SequenceEqual(["总体", "海洋", "玫瑰"]));
+        }
+        finally
+        {
+            await host.StopAsync();
+            Directory.Delete(Path.Combine(models, sky), true);
+            Directory.Delete(Path.Combine(models, ocean), true);
+            Directory.Delete(tagged, true);
+            Directory.Delete(plain, true);
+        }
+    }
+
+    private static async Task<string[]> Search(HttpClient client, string text)
+    {
+        var response = await client.PostAsJsonAsync("api/app/search/search", new
+        {
+            queryTextGroup = new { items = new[] { new { text } } },
+            pagination = new { skipCount = 0, takeCount = 10 },
+        });
+        var body = await response.Content.ReadAsStringAsync();
+        Assert.True(response.StatusCode == HttpStatusCode.OK, body);
+        using var result = JsonDocument.Parse(body);
+        return result.RootElement.GetProperty("items").EnumerateArray().Select(hit => hit.GetProperty("path").GetString()!).Order().ToArray();
+    }
+
+    private static async Task<T> Until<T>(Func<Task<T>> read, Func<T, bool> done)
+    {
+        var value = await read();
+        for (var i = 0; i < 150 && !done(value); i++)
+        {
+            await Task.Delay(200);
+            value = await read();
+        }
+        Assert.True(done(value), "condition not reached");
+        return value;
+    }
+}
