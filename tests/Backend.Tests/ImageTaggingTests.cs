@@ -11,7 +11,8 @@ namespace Backend.Tests;
 
 /// <summary>
 /// Image tagging while indexing: a folder added as a source with image recognition on has its pictures tagged by the
-/// source's WD14 models, and a picture's tags find it through the search; the tag list answers the models' tags.
+/// source's WD14 models (at the setup and by the change processor), and a picture's tags find it through the search; a
+/// source's model that no extension has refuses the add; the tag list answers the models' tags.
 /// </summary>
 [Collection(nameof(ProcessStateCollection))]
 public class ImageTaggingTests
@@ -38,6 +39,7 @@ public class ImageTaggingTests
         TinyWd14Onnx.WriteWd14Model(Path.Combine(models, ocean), TinyTagger.Weights, OceanCsv);
         var tagged = Directory.CreateTempSubdirectory("tagged-").FullName;
         var plain = Directory.CreateTempSubdirectory("plain-").FullName;
+        var refusedFolder = Directory.CreateTempSubdirectory("refused-").FullName;
         File.WriteAllBytes(Path.Combine(tagged, "blue.png"), TinyWd14Onnx.Png(0, 0, 255));
         File.WriteAllBytes(Path.Combine(tagged, "red.png"), TinyWd14Onnx.Png(255, 0, 0));
         File.WriteAllBytes(Path.Combine(plain, "blue.png"), TinyWd14Onnx.Png(0, 0, 255));
@@ -73,6 +75,17 @@ public class ImageTaggingTests
             Assert.Equal([Path.Combine(tagged, "red.png")], await Search(client, "红花"));
             Assert.Equal([Path.Combine(tagged, "red.png")], await Search(client, "玫瑰"));
 
+            // a picture added later is tagged by the change processor (the folder's watcher)
+            var later = Path.Combine(tagged, "later.png");
+            File.WriteAllBytes(later, TinyWd14Onnx.Png(0, 0, 255));
+            await Until(() => Search(client, "天空"), paths => paths.Contains(later));
+
+            // a model no extension has: the add is refused
+            var missing = new { enabled = true, modelTypes = new[] { new { extension = ImageRecognitionPredictorConst.DefaultPredictorName, modelType = "wd-missing-" + id } } };
+            var refused = await client.PostAsJsonAsync("api/search-sources/add", new { path = refusedFolder, contentResolveOptions = new { imageRecognition = missing } });
+            Assert.NotEqual(HttpStatusCode.OK, refused.StatusCode);
+            Assert.Contains("wd-missing-" + id, await refused.Content.ReadAsStringAsync());
+
             // the tag list: one list a model, each tag with its translations
             var list = await client.GetAsync("api/app/tag-resolver/image-tags");
             Assert.True(list.StatusCode == HttpStatusCode.OK, await list.Content.ReadAsStringAsync());
@@ -90,6 +103,7 @@ public class ImageTaggingTests
             Directory.Delete(Path.Combine(models, ocean), true);
             Directory.Delete(tagged, true);
             Directory.Delete(plain, true);
+            Directory.Delete(refusedFolder, true);
         }
     }
 
