@@ -31,6 +31,8 @@ public class ImageTaggingTests
     [Fact]
     public async Task Running_program_tags_the_pictures_of_a_source_with_image_recognition_and_finds_them_by_tag()
     {
+        // The trial's search count is process-wide and every program these tests start is on the trial: start from none.
+        typeof(VeltaZa.Backend.Search.Engine2.SearchV2Service).GetField("s_searchCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.SetValue(null, 0);
         var id = Guid.NewGuid().ToString("N")[..8];
         var (sky, ocean) = ("wd-sky-" + id, "wd-ocean-" + id);
         var models = Path.Combine(AppContext.BaseDirectory, "App_Data", "Resource", "Extensions",
