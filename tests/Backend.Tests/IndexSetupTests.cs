@@ -67,6 +67,16 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             // the setup recorded the folder's files: a change scan of the unchanged folder finds nothing
             var scanner = (FileSystemChangeScanScheduler)host.Services.GetRequiredService<IFileSystemChangeScanScheduler>();
             Assert.Equal(0, await scanner.ScanAsync(source, CancellationToken.None));
+            // the folder browse lists the folder's entries with the ids of their rows, the drives when no folder is given
+            using (var listed = JsonDocument.Parse(await client.GetStringAsync("api/app/file-system-browse/by-directory?Directory=" + Uri.EscapeDataString(folder))))
+            {
+                var budget = Assert.Single(listed.RootElement.EnumerateArray());
+                Assert.Equal("budget.txt", budget.GetProperty("name").GetString());
+                Assert.Equal(source.Id, budget.GetProperty("sourceId").GetString());
+                Assert.False(string.IsNullOrEmpty(budget.GetProperty("id").GetString()));
+            }
+
+            Assert.Contains("\"fileType\":1", await client.GetStringAsync("api/app/file-system-browse/by-directory"));
 
             // a file created later comes in through the folder's watcher and the change processor
             var later = Path.Combine(folder, "later.txt");
@@ -87,7 +97,10 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             (status, _) = await Post(client, "remove", new { id = source.Id });
             Assert.Equal(HttpStatusCode.OK, status);
             await Until(() => search.SearchDomain("zanzibarquartz", context, null), d => d.TotalHits == 0);
-            await Until(() => registry.eval_c(folder, true), s => s == null);
+            await Until(() => registry.eval_c(folder, true), s => s.Status == SyncState.Removed);
+            // the removed source is kept for the quarantine's search sources
+            (status, body) = await Post(client, "../quarantine/searchsource/list");
+            Assert.True(status == HttpStatusCode.OK && body.Contains(source.Id), body);
         }
         finally
         {
@@ -301,7 +314,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             await Assert.ThrowsAsync<InvalidOperationException>(() => queue.eval_mw(removing, null));
 
             await queue.eval_mw(failed, null);
-            await Until(() => registry.eval_c(source.Directory, true), s => s == null);
+            await Until(() => registry.eval_c(source.Directory, true), s => s.Status == SyncState.Removed);
         }
         finally
         {

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The file system's API services: the data directory's size and clean (DataDirectoryCleanAppService, also the
-/// FileSystemSource controller's) with what it reads: the data files' place, the sources' state, the file index's metadata, services got when needed; the OCR test's Tesseract engine; the file text service with its reader and searcher.
+/// FileSystemSource controller's) with what it reads: the data files' place, the sources' state, the file index's metadata, services got when needed; the OCR test's Tesseract engine; the file text service with its reader and searcher; the folder browse.
 /// </summary>
 internal class FileSystemApiModule : PriravioModule
 {
@@ -26,6 +26,8 @@ internal class FileSystemApiModule : PriravioModule
             Component.For<FileTextReader>().LifestyleSingleton(),
             Component.For<FileTextSearcher>().LifestyleSingleton(),
             Component.For<FileTextAppService>().LifestyleTransient(),
+            Component.For<PathHasher>().LifestyleSingleton(),
+            Component.For<FileSystemBrowseAppService>().LifestyleTransient(),
             Component.For<VeltaZa.FileSystem.FileAnalysis.Operations.TesseractOcrEngine>().LifestyleSingleton());
     }
 }

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The file system's tables in the session factory: the volumes (tz_Volume), their NTFS databases (tz_NtfsDatabaseInfo)
-/// the ignore rules (tz_FileSystemIgnore) and the sources (tz_FileSystemSource).
+/// the ignore rules (tz_FileSystemIgnore), the sources (tz_FileSystemSource) and their files and folders (tz_FileSystem).
 /// </summary>
 internal class FileSystemDataAccessContributor : gh_eval_bk7
 {
@@ -16,5 +16,6 @@ internal class FileSystemDataAccessContributor : gh_eval_bk7
         mappings.FluentMappings.Add<NtfsDatabaseInfoMap>();
         mappings.FluentMappings.Add<VeltaZa.Backend.FileSystem.Mappings.FileSystemIgnoreMap>();
         mappings.FluentMappings.Add<FileSystemSourceMap>();
+        mappings.FluentMappings.Add<VeltaZa.Backend.FileSystem.Hibernate.FileSystemSubclassMap>();
     }
 }

@@ -6,7 +6,7 @@ using NHibernate;
 
 namespace VeltaZa.Backend.FileSystem;
 
-class gh_eval_ax4(
+class FileSystemBrowseAppService(
     IServiceProvider serviceProvider,
     gh_eval_a1j uowMgr,
     gh_eval_a3c pathHasher,
@@ -23,13 +23,13 @@ class gh_eval_ax4(
     private gh_eval_bkg session = gh_eval_bky.eval_a(session);
     private gh_eval_xo suggestionsQueryHandler = suggestionsQueryHandler;
 
-    public IEnumerable<gh_eval_awl> eval_nf(gh_eval_ax3 query)
+    public IEnumerable<gh_eval_awl> GetByDirectory(gh_eval_ax3 query)
     {
         var directory = query?.Directory;
 
         if (directory == null)
         {
-            var sessions = gh_eval_awn.eval_a(session).ToDictionary(x => x.Path, gh_eval_ac4.eval_e);
+            var sessions = gh_eval_awn.QueryWithoutDirectory(session).ToDictionary(x => x.Path, gh_eval_ac4.eval_e);
             var drives = DriveInfo.GetDrives().Select(x => new DirectoryInfo(x.Name));
             return Enumerate(drives, sessions);
         }

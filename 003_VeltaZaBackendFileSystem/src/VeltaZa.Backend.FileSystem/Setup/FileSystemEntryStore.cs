@@ -10,7 +10,8 @@ namespace VeltaZa.Backend.FileSystem.Setup;
 
 /// <summary>
 /// The sources' files and folders as the index has them, in tz_FileSystem (path, times, size): written by the index setup,
-/// kept by the change processor, and compared with the folder by the change scan (<see cref="FileSystemChangeScanScheduler"/>).
+/// kept by the change processor, and compared with the folder by the change scan (<see cref="FileSystemChangeScanScheduler"/>);
+/// the folder browse reads the rows of the paths it lists (<c>gh_eval_aww</c>).
 /// </summary>
 internal class FileSystemEntryStore
 {
@@ -23,6 +24,19 @@ internal class FileSystemEntryStore
 
     /// <summary>Replaces the source's rows by the files and folders under its folder.</summary>
     public Task ReplaceAsync(FileSystemSource source) => WriteAsync(source.Id, null, FileSystemSourceIndexer.Enumerate(source.Directory));
+
+    /// <summary>The rows of the given paths.</summary>
+    public async Task<IList<gh_eval_awk>> eval_a(IEnumerable<string> paths)
+    {
+        var list = paths.ToList();
+        if (list.Count == 0)
+        {
+            return new List<gh_eval_awk>();
+        }
+
+        using var session = _sessionFactory.OpenStatelessSession();
+        return await gh_eval_awn.GetByPathsAsync(gh_eval_bky.eval_a(session), list);
+    }
 
     /// <summary>Deletes the source's rows.</summary>
     public Task RemoveAsync(string sourceId) => WriteAsync(sourceId, null, Array.Empty<FileSystemInfo>());
@@ -65,17 +79,20 @@ internal class FileSystemEntryStore
         var setupAt = DateTime.UtcNow;
         foreach (var info in entries)
         {
-            await session.CreateSQLQuery("insert into \"tz_FileSystem\" (\"Id\", \"Path\", \"Directory\", \"Name\", \"Extension\", \"Size\", \"SourceId\", "
-                                         + "\"CreatedAtUtc\", \"LastWriteAtUtc\", \"SetupAtUtc\") values (:id, :path, :directory, :name, :extension, :size, :sourceId, :createdAt, :lastWriteAt, :setupAt)")
+            await session.CreateSQLQuery("insert into \"tz_FileSystem\" (\"Id\", \"Version\", \"LatestVersion\", \"Path\", \"Directory\", \"Name\", \"Extension\", \"Size\", \"Status\", \"FileType\", \"SourceId\", "
+                                         + "\"CreatedAtUtc\", \"LastWriteAtUtc\", \"LastAccessAtUtc\", \"SetupAtUtc\") values (:id, 0, 0, :path, :directory, :name, :extension, :size, :status, :fileType, :sourceId, :createdAt, :lastWriteAt, :lastAccessAt, :setupAt)")
                 .SetParameter("id", Guid.NewGuid().ToString("N"))
                 .SetParameter("path", info.FullName)
                 .SetParameter("directory", Path.GetDirectoryName(info.FullName))
                 .SetParameter("name", info.Name)
                 .SetParameter("extension", info is FileInfo ? info.Extension : null, NHibernateUtil.String)
-                .SetParameter("size", info is FileInfo file ? file.Length : (long?)null, NHibernateUtil.Int64)
+                .SetParameter("size", info is FileInfo file ? file.Length : 0L, NHibernateUtil.Int64)
+                .SetParameter("status", nameof(gh_eval_awx.Indexed))
+                .SetParameter("fileType", (int)(info is FileInfo ? gh_eval_ok.File : gh_eval_ok.Directory))
                 .SetParameter("sourceId", sourceId)
                 .SetParameter("createdAt", info.CreationTimeUtc, NHibernateUtil.UtcDateTime)
                 .SetParameter("lastWriteAt", info.LastWriteTimeUtc, NHibernateUtil.UtcDateTime)
+                .SetParameter("lastAccessAt", info.LastAccessTimeUtc, NHibernateUtil.UtcDateTime)
                 .SetParameter("setupAt", setupAt, NHibernateUtil.UtcDateTime)
                 .ExecuteUpdateAsync();
         }

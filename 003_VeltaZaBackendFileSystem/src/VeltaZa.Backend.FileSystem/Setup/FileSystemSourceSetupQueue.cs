@@ -10,10 +10,11 @@ namespace VeltaZa.Backend.FileSystem.Setup;
 
 /// <summary>
 /// The sources' setup queue: a source that is new (None) or whose setup was cut short (Setup, Upgrade) gets its folder
-/// indexed; a source marked Removing has its documents deleted from the index and its row removed. It follows the source
+/// indexed; a source marked Removing has its documents deleted from the index and its row kept as Removed (the quarantine's
+/// search sources). It follows the source
 /// registry (the sources loaded at start by "FileSystemSourceLoad", and every add or remove after), runs each job as a
 /// background task, one at a time, and keeps the source's status in tz_FileSystemSource (Setup → Completed or SetupFail;
-/// RemoveFail).
+/// Removing → Removed or RemoveFail).
 /// </summary>
 internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
 {
@@ -81,7 +82,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         return Queue("Setup", source, "建立索引", SetupAsync);
     }
 
-    /// <summary>Queues the removal of the source from the index and from tz_FileSystemSource.</summary>
+    /// <summary>Queues the removal of the source from the index; its row in tz_FileSystemSource is left Removed.</summary>
     public Task<int> Remove(FileSystemSource source)
     {
         return Queue("Remove", source, "删除索引", RemoveAsync);
@@ -198,20 +199,9 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         {
             await _indexer.RemoveAsync(source);
             await _entries.RemoveAsync(source.Id);
-            using (var session = _sessionFactory.OpenSession())
-            using (var transaction = session.BeginTransaction())
-            {
-                var row = await session.GetAsync<FileSystemSource>(source.Id);
-                if (row != null)
-                {
-                    await session.DeleteAsync(row);
-                }
-
-                await transaction.CommitAsync();
-            }
-
+            // the row stays, Removed: the quarantine lists it, restores it or purges it when old enough
+            await SetStatusAsync(source.Id, SyncState.Removed, "已删除");
             _logger.LogInformation("Removed source {SourceId}: {Directory}", source.Id, source.Directory);
-            await _registry.LoadAsync();
             return 1;
         }
         catch (Exception ex)

@@ -4,6 +4,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// Reads a path as a file or a folder (<c>gh_eval_oe</c>); null when nothing is there (any more). <c>asz</c>: the directory separator.
+/// <c>eval_a</c> splits a path into its folder (null for a root) and name.
 /// </summary>
 internal static class FileSystemInfoReader
 {
@@ -24,5 +25,16 @@ internal static class FileSystemInfoReader
 
         var directory = new DirectoryInfo(path);
         return directory.Exists ? directory : null;
+    }
+
+    public static string? eval_a(string fullName, string name)
+    {
+        return Path.GetDirectoryName(fullName);
+    }
+
+    public static void eval_a(string path, out string? directory, out string name)
+    {
+        directory = Path.GetDirectoryName(path);
+        name = directory == null ? path : Path.GetFileName(path);
     }
 }

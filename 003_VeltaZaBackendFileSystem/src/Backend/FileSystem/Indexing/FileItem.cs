@@ -3,14 +3,19 @@ using System;
 namespace VeltaZa;
 
 /// <summary>
-/// A file or folder read from the disk, with its times and size (gh_eval_oo).
+/// A file or folder read from the disk, with its times and size (gh_eval_awl).
 /// </summary>
-internal class FileItem : gh_eval_ol
+internal class FileItem : gh_eval_oo
 {
     /// <summary>
     /// Gets or sets the id of the item's entry, or null when it has none.
     /// </summary>
     public string Id { get; set; }
+
+    /// <summary>
+    /// Gets or sets the id of the source whose entry the item is, or null.
+    /// </summary>
+    public string SourceId { get; set; }
 
     public string Name { get; set; }
 
@@ -27,4 +32,12 @@ internal class FileItem : gh_eval_ol
     public DateTime LastWriteAtUtc { get; set; }
 
     public DateTime LastAccessAtUtc { get; set; }
+
+    public DateTime SetupAtUtc { get; set; }
+
+    public int Version { get; set; }
+
+    public int RowVersion { get; set; }
+
+    public string Path => string.IsNullOrEmpty(Directory) ? Name : System.IO.Path.Combine(Directory, Name);
 }

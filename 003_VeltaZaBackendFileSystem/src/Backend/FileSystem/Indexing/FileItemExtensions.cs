@@ -8,16 +8,17 @@ namespace VeltaZa;
 internal static class FileItemExtensions
 {
     /// <summary>
-    /// The file item of a file or folder on the disk.
+    /// The file item of a file or folder on the disk, with the id and source of its entry.
     /// </summary>
-    public static gh_eval_oo eval_a(FileSystemInfo info, string id, string directory)
+    public static gh_eval_awl eval_a(FileSystemInfo info, string id, string sourceId)
     {
-        return new gh_eval_oo
+        return new gh_eval_awl
         {
             Id = id,
+            SourceId = sourceId,
             Name = info.Name,
             Extension = info is FileInfo ? info.Extension : null,
-            Directory = directory ?? System.IO.Path.GetDirectoryName(info.FullName),
+            Directory = System.IO.Path.GetDirectoryName(info.FullName),
             FileType = info is DirectoryInfo ? gh_eval_ok.Directory : gh_eval_ok.File,
             Size = info is FileInfo file ? file.Length : 0,
             CreatedAtUtc = info.CreationTimeUtc,

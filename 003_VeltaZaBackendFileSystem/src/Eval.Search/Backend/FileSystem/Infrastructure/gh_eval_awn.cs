@@ -44,7 +44,7 @@ internal class FileEntryQueries
 
     public static async Task<List<gh_eval_awk>> GetByIdsAsync(gh_eval_bkg session, IEnumerable<string> paths)
     {
-        return await session.uf<gh_eval_awk>()
+        return await session.Query<gh_eval_awk>()
             .Where(x => paths.Contains(x.Id))
             .ToListAsync();
     }
@@ -56,7 +56,7 @@ internal class FileEntryQueries
 
     public static async Task<IList<gh_eval_awk>> GetByPathsAsync(gh_eval_bkg session, IEnumerable<string> paths)
     {
-        var query = session.eval_t2("FROM " + typeof(gh_eval_awk).FullName + " where Path IN (:paths)");
+        var query = session.CreateQuery("FROM " + typeof(gh_eval_awk).FullName + " where Path IN (:paths)");
         using (var pathList = paths.ToPooledList())
         {
             query.SetParameterList("paths", pathList);
@@ -81,7 +81,7 @@ internal class FileEntryQueries
     public static IQueryable<gh_eval_awk> QueryInDirectory(string directory,
         gh_eval_bkg session, gh_eval_bg helper, Expression<Func<gh_eval_awk, bool>> filter = null)
     {
-        var query = session.uf<gh_eval_awk>();
+        var query = session.Query<gh_eval_awk>();
 
         if (filter != null)
         {
@@ -94,13 +94,13 @@ internal class FileEntryQueries
 
     public static IQueryable<gh_eval_awk> QueryWithoutDirectory(gh_eval_bkg session)
     {
-        return session.uf<gh_eval_awk>().Where(x => x.Directory == null);
+        return session.Query<gh_eval_awk>().Where(x => x.Directory == null);
     }
 
     public static IQueryable<gh_eval_awk> QueryDirectChildren(string directory,
         gh_eval_bkg session)
     {
-        return session.uf<gh_eval_awk>().Where(x => x.Directory == directory);
+        return session.Query<gh_eval_awk>().Where(x => x.Directory == directory);
     }
 
     public async ValueTask<int> CountDescendantsAsync(string directory,
@@ -181,12 +181,12 @@ internal class FileEntryQueries
 
         if (lastFileId is null)
         {
-            return session.eval_t2($"{hql} {orderBy}")
+            return session.CreateQuery($"{hql} {orderBy}")
                 .SetParameter("directory", directory)
                 .SetParameter("directoryLike", directoryLike);
         }
 
-        return session.eval_t2($"{hql} " +
+        return session.CreateQuery($"{hql} " +
                                $"and (length(a.Id) > :lastFileIdLength or ( length(a.Id) = :lastFileIdLength " +
                                $"and cast(a.Id as int) > :lastFileIdInt)) {orderBy}")
             .SetParameter("directory", directory)

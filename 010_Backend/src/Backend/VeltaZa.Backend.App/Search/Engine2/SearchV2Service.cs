@@ -91,7 +91,7 @@ internal class SearchV2Service
             return gh_eval_awo.eval_a(info, hit.Id, null);
         }
 
-        return new gh_eval_oo
+        return new gh_eval_awl
         {
             Id = hit.Id,
             Name = Path.GetFileName(hit.Path),

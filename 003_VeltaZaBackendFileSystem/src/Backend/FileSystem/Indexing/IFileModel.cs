@@ -1,0 +1,8 @@
+namespace VeltaZa;
+
+/// <summary>
+/// A file a search result can be made of (gh_eval_om).
+/// </summary>
+internal interface IFileModel : gh_eval_ol
+{
+}

@@ -1,0 +1,11 @@
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// A file named by its id, with its row of tz_FileSystem when it is loaded (<c>gh_eval_a3u</c>).
+/// </summary>
+internal class FileEntryReference
+{
+    public string FileId { get; set; }
+
+    public gh_eval_awk File { get; set; }
+}
