@@ -135,7 +135,7 @@ public class FileSystemTests
 
         var schema = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "App_Data", "db-schema-setup.sql"));
         var tables = configuration.ClassMappings.Select(c => c.Table).ToList();
-        Assert.Equal(new[] { "tz_FileSystemIgnore", "tz_FileSystemSource", "tz_NtfsDatabaseInfo", "tz_Volume" }, tables.Select(t => t.Name.Trim('`', '"')).OrderBy(n => n, StringComparer.Ordinal));
+        Assert.Equal(new[] { "tz_FileSystem", "tz_FileSystemIgnore", "tz_FileSystemSource", "tz_NtfsDatabaseInfo", "tz_Volume" }, tables.Select(t => t.Name.Trim('`', '"')).OrderBy(n => n, StringComparer.Ordinal));
         foreach (var table in tables)
         {
             var name = table.Name.Trim('`', '"');

@@ -110,6 +110,40 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     }
 
     [Fact]
+    public async Task Ignore_rules_seeded_at_start_and_added_while_running_keep_files_out_of_a_new_source_setup()
+    {
+        var folder = NewFolder("idx-ignore-");
+        File.WriteAllText(Path.Combine(folder, "keep.txt"), "quillwombat kept");
+        File.WriteAllText(Path.Combine(folder, "notes.skipme"), "quillwombat skipped by the added rule");
+        Directory.CreateDirectory(Path.Combine(folder, "node_modules", "pkg"));
+        File.WriteAllText(Path.Combine(folder, "node_modules", "pkg", "readme.txt"), "quillwombat skipped by a seeded rule");
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+            using var rule = new StringContent(JsonSerializer.Serialize(new { expression = ".skipme", filterType = "ExtensionName" }), System.Text.Encoding.UTF8, "application/json");
+            var added = await client.PostAsync("api/app/file-system-ignore", rule);
+            Assert.True(added.StatusCode == HttpStatusCode.OK, await added.Content.ReadAsStringAsync());
+            var (status, body) = await Post(client, "add", new { path = folder });
+            Assert.True(status == HttpStatusCode.OK, body);
+
+            var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
+            await Until(() => registry.eval_c(folder, false), s => s?.Status == SyncState.Completed);
+            var hits = host.Services.GetRequiredService<LocalSearchService>().SearchDomain("quillwombat", new SearchRequestContext(10), null);
+            Assert.Equal(Path.Combine(folder, "keep.txt"), Assert.Single(hits.Hits).Path);
+        }
+        finally
+        {
+            await host.StopAsync();
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
     public async Task Changes_of_a_source_folder_reach_the_index_and_the_stored_files_created_renamed_and_deleted()
     {
         var folder = NewFolder("idx-change-");

@@ -35,8 +35,9 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<INetworkShareManageService>().ImplementedBy<NetworkShareManageService>().LifestyleSingleton());
         // Change detection: the filter rules, the watchers of the sources' folders and the change queue.
         container.Register(
-            Component.For<gh_eval_a3d>().Forward<gh_eval_a21>().LifestyleSingleton(),
-            Component.For<FileSystemFilterRuleLoader>().Forward<gh_eval_ob>().LifestyleSingleton(),
+            Component.For<gh_eval_a3d>().Forward<gh_eval_a21>().Forward<gh_eval_bhz<gh_eval_a3b>>().LifestyleSingleton(),
+            Component.For<gh_eval_bh0<gh_eval_a3b>>().UsingFactoryMethod(kernel => new gh_eval_a3a(kernel.Resolve<NHibernate.ISessionFactory>().OpenSession()))
+                .LifestyleTransient(),
             Component.For<gh_eval_a32>().LifestyleSingleton(),
             Component.For<gh_eval_qc>().ImplementedBy<gh_eval_aqc>().LifestyleSingleton(),
             Component.For<gh_eval_a1e>().LifestyleSingleton(),

@@ -37,7 +37,7 @@ internal class gh_eval_a3a : Object, gh_eval_bh0<gh_eval_a3b>
                 filter.Id = Guid.NewGuid().ToString();
                 filter.CreatedAt = filter.CreatedAt == default(DateTime)
                     ? gh_eval_v5.eval_b()
-                    : gh_eval_v7.eval_c(filter.CreatedAt, "CreatedAt");
+                    : gh_eval_v7.Require(filter.CreatedAt, "CreatedAt");
                 await session.SaveAsync(filter);
                 await session.FlushAsync();
             }

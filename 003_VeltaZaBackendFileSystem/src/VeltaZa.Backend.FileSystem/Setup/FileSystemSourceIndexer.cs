@@ -25,12 +25,14 @@ internal class FileSystemSourceIndexer
     private readonly gh_eval_pa _index;
     private readonly DefaultFileContentProvider _contentProvider;
     private readonly ILogger<FileSystemSourceIndexer> _logger;
+    private readonly gh_eval_a32 _ignore;
 
-    public FileSystemSourceIndexer(gh_eval_pa index, DefaultFileContentProvider contentProvider, ILogger<FileSystemSourceIndexer> logger)
+    public FileSystemSourceIndexer(gh_eval_pa index, DefaultFileContentProvider contentProvider, ILogger<FileSystemSourceIndexer> logger, gh_eval_a32 ignore = null)
     {
         _index = index;
         _contentProvider = contentProvider;
         _logger = logger;
+        _ignore = ignore;
     }
 
     /// <summary>Indexes the files of the source's folder; returns how many files were written.</summary>
@@ -130,10 +132,11 @@ internal class FileSystemSourceIndexer
         }
     }
 
-    private static IEnumerable<FileInfo> EnumerateFiles(string directory) => Enumerate(directory).OfType<FileInfo>();
+    // the files the index takes: what the watchers' ignore rules (gh_eval_a32) leave out, a folder with all under it, stays out
+    private IEnumerable<FileInfo> EnumerateFiles(string directory) => Enumerate(directory, _ignore).OfType<FileInfo>();
 
     /// <summary>The files and folders under the folder that the index takes (hidden, system and linked ones are left out).</summary>
-    internal static IEnumerable<FileSystemInfo> Enumerate(string directory)
+    internal static IEnumerable<FileSystemInfo> Enumerate(string directory, gh_eval_a32 ignore = null)
     {
         var options = new EnumerationOptions
         {
@@ -141,6 +144,15 @@ internal class FileSystemSourceIndexer
             IgnoreInaccessible = true,
             AttributesToSkip = FileAttributes.Hidden | FileAttributes.System | FileAttributes.ReparsePoint
         };
-        return new DirectoryInfo(directory).EnumerateFileSystemInfos("*", options);
+        if (ignore == null)
+        {
+            return new DirectoryInfo(directory).EnumerateFileSystemInfos("*", options);
+        }
+
+        return new System.IO.Enumeration.FileSystemEnumerable<FileSystemInfo>(directory, (ref System.IO.Enumeration.FileSystemEntry entry) => entry.ToFileSystemInfo(), options)
+        {
+            ShouldIncludePredicate = (ref System.IO.Enumeration.FileSystemEntry entry) => !ignore.eval_a(gh_eval_a4j.Created, entry.ToFullPath(), entry.ToFileSystemInfo()),
+            ShouldRecursePredicate = (ref System.IO.Enumeration.FileSystemEntry entry) => !ignore.eval_a(gh_eval_a4j.Created, entry.ToFullPath(), entry.ToFileSystemInfo())
+        };
     }
 }

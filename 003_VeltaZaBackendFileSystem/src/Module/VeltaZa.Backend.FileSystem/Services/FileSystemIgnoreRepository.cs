@@ -4,9 +4,10 @@ using NHibernate;
 namespace VeltaZa.Backend.FileSystem.Services;
 
 /// <summary>
-/// The ignore rules in the database (NHibernate, map <c>FileSystemIgnoreMap</c>).
+/// The ignore rules in the database (NHibernate, map <c>FileSystemIgnoreMap</c>); rules added go into the filter rule store
+/// <see cref="gh_eval_a3d"/> too, so the watchers and the index setup leave out what they exclude at once.
 /// </summary>
-internal class FileSystemIgnoreRepository(ISessionFactory sessionFactory) : IFileSystemIgnoreRepository
+internal class FileSystemIgnoreRepository(ISessionFactory sessionFactory, gh_eval_a3d filters = null) : IFileSystemIgnoreRepository
 {
     public async Task AddImmediateAsync(FileSystemIgnoreChanges changes)
     {
@@ -17,5 +18,6 @@ internal class FileSystemIgnoreRepository(ISessionFactory sessionFactory) : IFil
             await session.InsertAsync(ignore);
         }
         await transaction.CommitAsync();
+        filters?.ac(new gh_eval_a3b { Rules = filters.eval_ap().Rules.AddRange(changes.Added) });
     }
 }
