@@ -33,6 +33,9 @@ internal class FileSystemSourceState : System.IEquatable<FileSystemSourceState> 
         }
     }
 
+    // the sources in use (not being removed), as the selectors read them (gh_eval_a09)
+    public System.Collections.Immutable.ImmutableArray<gh_eval_axl> eval_a() => Sources;
+
     public override string ToString() {
         System.Text.StringBuilder builder = new System.Text.StringBuilder();
         builder.Append("FileSystemSourceState");

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 
-using VeltaZa.Common.IO;
 
 namespace VeltaZa.Backend.FileSystem;
 

@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// 内容提取按文件类型分派
+/// 内容提取按文件类型分派; the kinds a search takes (<c>FileTypeExtensions.IsSearchable</c>): Text, Document, Pdf.
 /// </summary>
 internal enum FileType
 {
@@ -13,5 +13,8 @@ internal enum FileType
 	Docx,
 	Wps,
 	Ppt,
-	Pptx
+	Pptx,
+	Text,
+	Document,
+	Pdf
 }

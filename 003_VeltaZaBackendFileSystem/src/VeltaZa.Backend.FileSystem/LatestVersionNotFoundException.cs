@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 
 using VeltaZa.Backend.FileSystem.IO;
-using VeltaZa.Common.IO;
 
 namespace VeltaZa.Backend.FileSystem;
 

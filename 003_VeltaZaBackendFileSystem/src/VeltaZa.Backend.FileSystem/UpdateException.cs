@@ -1,5 +1,4 @@
 using VeltaZa.Backend.FileSystem.IO;
-using VeltaZa.Common.IO;
 
 namespace VeltaZa.Backend.FileSystem;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using PelreTor.Redux;
 
 namespace gh_eval_a0x;
 

@@ -1,12 +1,8 @@
 namespace VeltaZa.FileSystem.Directory.Service;
 
-using VeltaZa.FileSystem.Block;
 using VeltaZa.FileSystem.FileChange;
 using VeltaZa.FileSystem.FileChange.ChangeDetect;
-using VeltaZa.FileSystem.FileChange.ChangeDetect.Task;
-using VeltaZa.FileSystem.FileWatch;
 using VeltaZa.FileSystem.Contracts;
-using VeltaZa.FileSystem.Contracts.Directory.Convention;
 
 
 internal enum FileSystemDirectoryCheckDeletedBy
