@@ -10,6 +10,7 @@ using Priravio.Globalization;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Controllers;
 using VeltaZa.Backend.FileSystem.Indexing.Lucene;
+using VeltaZa.Backend.FileSystem.Models;
 using VeltaZa.Backend.FileSystem.Domain.Model.Destination;
 using VeltaZa.Backend.FileSystem.Domain.Model.Destination.LocalDisk;
 using VeltaZa.Backend.Startup;
@@ -92,7 +93,7 @@ public class FileSystemApiTests : IDisposable
         var index = new FakeIndex();
         var controller = Controller(services, new FakeSources(), new FakeQueue(), index);
 
-        var result = await controller.CleanDataDirectory(new CleanDataDirectoryInput());
+        var result = await controller.CleanDataDirectory(new OptimizeCleanInput { ClearLog = true });
 
         Assert.Equal(600, result.BeforeSize.TotalSize);
         Assert.Equal(100, result.AfterSize.TotalSize);
@@ -110,7 +111,7 @@ public class FileSystemApiTests : IDisposable
         var index = new FakeIndex { SourceIds = ["s1"] };
         var service = CleanService(services, index, new FakeSources(Source("s1", dataDirectory)));
 
-        await service.CleanDataDirectory(new CleanDataDirectoryInput { ClearLog = false });
+        await service.CleanDataDirectory(new OptimizeCleanInput { ClearLog = false });
 
         Assert.True(File.Exists(Path.Combine(dataDirectory, "Log", "today.log")));
         Assert.Empty(index.DeletedSources);
@@ -319,7 +320,7 @@ public class FileSystemApiDatabaseTests(BootedProfile profile) : IClassFixture<B
         {
             var service = new DataDirectoryCleanAppService(provider, session, new SourceRepository(new KnownSources(new FileSystemSource { Id = "kept", Directory = "/kept" })),
                 index, provider.GetRequiredService<IServiceAccessor<DataFileManager>>(), null, index, null, NullLogger<DataDirectoryCleanAppService>.Instance);
-            await service.CleanDataDirectory(new CleanDataDirectoryInput());
+            await service.CleanDataDirectory(new OptimizeCleanInput());
         }
 
         Assert.Equal(["lost"], index.DeletedSources);
