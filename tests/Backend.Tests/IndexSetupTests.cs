@@ -67,6 +67,16 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             // the setup recorded the folder's files: a change scan of the unchanged folder finds nothing
             var scanner = (FileSystemChangeScanScheduler)host.Services.GetRequiredService<IFileSystemChangeScanScheduler>();
             Assert.Equal(0, await scanner.ScanAsync(source, CancellationToken.None));
+            // the folder browse lists the folder's entries with the ids of their rows, the drives when no folder is given
+            using (var listed = JsonDocument.Parse(await client.GetStringAsync("api/app/file-system-browse/by-directory?Directory=" + Uri.EscapeDataString(folder))))
+            {
+                var budget = Assert.Single(listed.RootElement.EnumerateArray());
+                Assert.Equal("budget.txt", budget.GetProperty("name").GetString());
+                Assert.Equal(source.Id, budget.GetProperty("sourceId").GetString());
+                Assert.False(string.IsNullOrEmpty(budget.GetProperty("id").GetString()));
+            }
+
+            Assert.Contains("\"fileType\":1", await client.GetStringAsync("api/app/file-system-browse/by-directory"));
 
             // a file created later comes in through the folder's watcher and the change processor
             var later = Path.Combine(folder, "later.txt");
@@ -87,7 +97,44 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             (status, _) = await Post(client, "remove", new { id = source.Id });
             Assert.Equal(HttpStatusCode.OK, status);
             await Until(() => search.SearchDomain("zanzibarquartz", context, null), d => d.TotalHits == 0);
-            await Until(() => registry.eval_c(folder, true), s => s == null);
+            await Until(() => registry.eval_c(folder, true), s => s.Status == SyncState.Removed);
+            // the removed source is kept for the quarantine's search sources
+            (status, body) = await Post(client, "../quarantine/searchsource/list");
+            Assert.True(status == HttpStatusCode.OK && body.Contains(source.Id), body);
+        }
+        finally
+        {
+            await host.StopAsync();
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public async Task Ignore_rules_seeded_at_start_and_added_while_running_keep_files_out_of_a_new_source_setup()
+    {
+        var folder = NewFolder("idx-ignore-");
+        File.WriteAllText(Path.Combine(folder, "keep.txt"), "quillwombat kept");
+        File.WriteAllText(Path.Combine(folder, "notes.skipme"), "quillwombat skipped by the added rule");
+        Directory.CreateDirectory(Path.Combine(folder, "node_modules", "pkg"));
+        File.WriteAllText(Path.Combine(folder, "node_modules", "pkg", "readme.txt"), "quillwombat skipped by a seeded rule");
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+            using var rule = new StringContent(JsonSerializer.Serialize(new { expression = ".skipme", filterType = "ExtensionName" }), System.Text.Encoding.UTF8, "application/json");
+            var added = await client.PostAsync("api/app/file-system-ignore", rule);
+            Assert.True(added.StatusCode == HttpStatusCode.OK, await added.Content.ReadAsStringAsync());
+            var (status, body) = await Post(client, "add", new { path = folder });
+            Assert.True(status == HttpStatusCode.OK, body);
+
+            var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
+            await Until(() => registry.eval_c(folder, false), s => s?.Status == SyncState.Completed);
+            var hits = host.Services.GetRequiredService<LocalSearchService>().SearchDomain("quillwombat", new SearchRequestContext(10), null);
+            Assert.Equal(Path.Combine(folder, "keep.txt"), Assert.Single(hits.Hits).Path);
         }
         finally
         {
@@ -302,7 +349,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             await Assert.ThrowsAsync<InvalidOperationException>(() => queue.eval_mw(removing, null));
 
             await queue.eval_mw(failed, null);
-            await Until(() => registry.eval_c(source.Directory, true), s => s == null);
+            await Until(() => registry.eval_c(source.Directory, true), s => s.Status == SyncState.Removed);
         }
         finally
         {
