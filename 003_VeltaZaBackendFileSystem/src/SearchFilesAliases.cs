@@ -21,7 +21,6 @@ global using gh_eval_op = VeltaZa.IFileDocument;
 global using gh_eval_oo = VeltaZa.IFileObject;
 global using gh_eval_awl = VeltaZa.FileItem;
 global using gh_eval_om = VeltaZa.IFileModel;
-global using gh_eval_gj = VeltaZa.IVersionedFile;
 global using gh_eval_awo = VeltaZa.FileItemExtensions;
 global using gh_eval_aun = FileSearchDocument;
 global using gh_eval_hi = ContentReadStatus;

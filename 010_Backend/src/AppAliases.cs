@@ -25,7 +25,6 @@ global using gh_eval_aoh = VeltaZa.Backend.Services.SelfTestTargetFactory;
 // The source/search suite gh_eval_ao6: its search result's paging (Pagination, as PaginatedResult takes it with the total)
 // the file items its predicates take and the source it removes (003 FileSystemSourceController).
 global using gh_eval_acc = Priravio.Collections.Pagination.Pagination;
-global using gh_eval_awl = VeltaZa.FileItem;
 global using gh_eval_a0y = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0y;
 // The face suite (SelfTests/FaceRecognitionSelfTestSuite.cs, another generation): its test, context, the source controller
 // and what it removes, the content options of its source, its search's subject kind and page.
