@@ -25,7 +25,6 @@ internal class StartupService : IStartupService
     private readonly HostInitializationTracker _tracker;
     private readonly DeferredInitialized<BootStartupResultAccessor> _bootResult;
     private readonly DeferredInitialized<ApplicationStartupOptionInfo> _optionInfo;
-    private readonly IPerformanceModeManager _performanceModeManager;
     private readonly IShutdownHandler _shutdownHandler;
     private readonly IHostApplicationLifetime _lifetime;
     private readonly IServiceProvider _serviceProvider;
@@ -34,7 +33,6 @@ internal class StartupService : IStartupService
     public StartupService(HostInitializationTracker tracker,
         DeferredInitialized<BootStartupResultAccessor> bootResult,
         DeferredInitialized<ApplicationStartupOptionInfo> optionInfo,
-        IPerformanceModeManager performanceModeManager,
         IShutdownHandler shutdownHandler,
         IHostApplicationLifetime lifetime,
         IServiceProvider serviceProvider,
@@ -43,7 +41,6 @@ internal class StartupService : IStartupService
         _tracker = tracker;
         _bootResult = bootResult;
         _optionInfo = optionInfo;
-        _performanceModeManager = performanceModeManager;
         _shutdownHandler = shutdownHandler;
         _lifetime = lifetime;
         _serviceProvider = serviceProvider;
@@ -193,12 +190,15 @@ internal class StartupService : IStartupService
 
     public async Task<PerformanceMode> GetPerformanceMode()
     {
-        return new PerformanceMode(new PerformanceModeModel { Mode = await _performanceModeManager.GetPerformanceModeAsync() });
+        // the performance mode is kept by a state handler of the request scope (gh_eval_gg)
+        using var scope = _serviceProvider.CreateScope();
+        return new PerformanceMode(new PerformanceModeModel { Mode = await scope.ServiceProvider.GetRequiredService<IPerformanceModeManager>().GetPerformanceModeAsync() });
     }
 
     public async Task ChangePerformanceMode(PerformanceMode mode)
     {
-        var result = await _performanceModeManager.ChangePerformanceModeAsync(mode.Mode);
+        using var scope = _serviceProvider.CreateScope();
+        var result = await scope.ServiceProvider.GetRequiredService<IPerformanceModeManager>().ChangePerformanceModeAsync(mode.Mode);
         if (result.ActionStatusCode != 0)
         {
             throw new ArgumentOutOfRangeException(nameof(mode), mode.Mode, result.ActionMessage);

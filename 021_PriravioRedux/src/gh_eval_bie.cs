@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal abstract class ReducerGroup<TState> : gh_eval_bhs<TState> where TState : class, new()
+internal abstract class gh_eval_bie<TState> : gh_eval_bhs<TState> where TState : class, new()
 {
     public abstract IEnumerable<gh_eval_bhj<TState>> eval_dp();
 

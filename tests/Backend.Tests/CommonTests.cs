@@ -61,7 +61,10 @@ public class CommonTests
             var wrong = await client.PostAsJsonAsync("account/sign-in", new { Username = "alice", Password = "wrong", client_id = "test" });
             Assert.False(wrong.IsSuccessStatusCode);
 
-            await ReadAsync(await client.PostAsJsonAsync("account/sign-in", new { Username = "alice", Password = "secret", client_id = "test" }));
+            // The answer carries the token and the user.
+            var signedIn = await ReadAsync(await client.PostAsJsonAsync("account/sign-in", new { Username = "alice", Password = "secret", client_id = "test" }));
+            Assert.False(string.IsNullOrEmpty(Get(Get(signedIn, "a"), "AccessToken").GetString()));
+            Assert.Equal("alice", Get(Get(signedIn, "b"), "Username").GetString());
             var current = await ReadAsync(await client.GetAsync("account/current-user?value=true"));
             Assert.Equal("alice@example.org", Get(current, "Email").GetString());
 

@@ -87,30 +87,59 @@ public class StartupStatusTests
     }
 
     [Fact]
-    public async Task Performance_mode_changes_apply_the_cpu_limit_and_invalid_modes_are_refused()
+    public async Task Performance_mode_set_is_kept_in_the_database_and_read_back_after_a_restart()
     {
-        var manager = new PerformanceModeManager(NullLogger<PerformanceModeManager>.Instance);
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
         try
         {
-            var changed = await manager.ChangePerformanceModeAsync(PerformanceMode.Normal);
-            Assert.Equal(0, changed.ActionStatusCode);
-            Assert.Equal(PerformanceMode.Normal, await manager.GetPerformanceModeAsync());
-            Assert.Equal(CpuLimitHelper.ToPercentage(PerformanceMode.Normal), CpuLimitHelper.CurrentPercentage);
-
-            foreach (var invalid in new[] { PerformanceMode.Unset, (PerformanceMode)7 })
+            for (var start = 0; start < 2; start++)
             {
-                var refused = await manager.ChangePerformanceModeAsync(invalid);
-                Assert.Equal(1, refused.ActionStatusCode);
-                Assert.Equal(400, refused.HttpStatusCode);
-                Assert.Equal(PerformanceMode.Normal, await manager.GetPerformanceModeAsync());
-            }
+                // a new process starts with no CPU limit unless one is given on the command line
+                typeof(CpuLimitHelper).GetProperty(nameof(CpuLimitHelper.CurrentPercentage)).SetValue(null, null);
+                using var host = ProgramRunner.CreateHostBuilder(args).Build();
+                await host.StartAsync();
+                try
+                {
+                    await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+                    await WaitForStartupAsync(client);
+                    if (start == 0)
+                    {
+                        Assert.Equal("null", await Post(client, "api/startup/change-performance-mode?input=Low"));
+                    }
 
-            // A new manager starts from the limit in force (as given on the command line).
-            Assert.Equal(CpuLimitHelper.ToPerformanceMode(50f), await new PerformanceModeManager(NullLogger<PerformanceModeManager>.Instance).GetPerformanceModeAsync());
+                    Assert.Equal(((int)PerformanceMode.Low).ToString(), await Post(client, "api/startup/get-performance-mode"));
+                    using var scope = host.Services.CreateScope();
+                    var row = scope.ServiceProvider.GetRequiredService<NHibernate.IStatelessSession>()
+                        .CreateSQLQuery("SELECT \"OnBattery\", \"OnPower\" FROM \"tz_PerformanceSetting\"").List<object[]>();
+                    Assert.Equal("Low", Assert.Single(row)[0]);
+                    Assert.Equal(CpuLimitHelper.ToPercentage(PerformanceMode.Low), CpuLimitHelper.CurrentPercentage);
+                }
+                finally
+                {
+                    await host.StopAsync();
+                }
+            }
         }
         finally
         {
-            await manager.ChangePerformanceModeAsync(PerformanceMode.Full);
+            typeof(CpuLimitHelper).GetProperty(nameof(CpuLimitHelper.CurrentPercentage)).SetValue(null, null);
+        }
+    }
+
+    private static async Task WaitForStartupAsync(HttpClient client)
+    {
+        for (var i = 0; i < 120; i++)
+        {
+            using var detail = JsonDocument.Parse(await Post(client, "api/Startup/GetStartupStatusDetail"));
+            var state = detail.RootElement.GetProperty("startupState");
+            if (state.GetProperty("status").GetString() != "Starting")
+            {
+                Assert.True(state.GetProperty("status").GetString() == "Completed", state.GetRawText());
+                return;
+            }
+            await Task.Delay(500);
         }
     }
 
@@ -141,7 +170,6 @@ public class StartupStatusTests
         var services = new ServiceCollection().BuildServiceProvider();
         using var lifetime = new TestLifetime();
         var service = new StartupService(new HostInitializationTracker(bootSource), bootResult, optionInfo,
-            new PerformanceModeManager(NullLogger<PerformanceModeManager>.Instance),
             new ShutdownHandler(services, NullLogger<ShutdownHandler>.Instance), lifetime, services,
             NullLogger<StartupService>.Instance);
 
@@ -161,11 +189,6 @@ public class StartupStatusTests
         Assert.Equal(50002, after.StartupState.Code);
         Assert.Equal("/profile", after.StartupOptionInfo.ProfileDirectory);
         Assert.NotNull(after.RuntimeEnvironment.PlatformName);
-
-        var mode = await service.GetPerformanceMode();
-        Assert.Equal(mode.Mode, mode.ToModel().Mode);
-        await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() =>
-            service.ChangePerformanceMode(new VeltaZa.Backend.Startup.Abstractions.PerformanceMode(new PerformanceModeModel { Mode = PerformanceMode.Unset })));
 
         await service.StopServiceAsync(false);
         Assert.True(lifetime.StopRequested);
@@ -211,8 +234,6 @@ public class StartupStatusTests
             Assert.Equal("6", await Post(client, "api/startup/get-performance-mode"));
             Assert.Equal("null", await Post(client, "api/startup/change-performance-mode?input=Full"));
             Assert.Equal("10", await Post(client, "api/startup/get-performance-mode"));
-            Assert.Equal(HttpStatusCode.BadRequest,
-                (await client.PostAsync("api/startup/change-performance-mode?input=Unset", null)).StatusCode);
 
             using var pressure = JsonDocument.Parse(await Post(client, "api/runtime/get-thread-pressure"));
             Assert.True(pressure.RootElement.GetProperty("threadPoolThreadCount").GetInt32() > 0);

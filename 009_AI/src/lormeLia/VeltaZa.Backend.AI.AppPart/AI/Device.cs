@@ -5,7 +5,7 @@ using System;
 
 namespace VeltaZa.Backend.AI;
 [RemoteService(Name = "ai/device")]
-internal class Device: Service
+internal class Device: Priravio.Ddd.AppServices.Service
 {
     private readonly IAiSettingRepository _deviceRepository;
     private readonly IDeviceEval _deviceEval;

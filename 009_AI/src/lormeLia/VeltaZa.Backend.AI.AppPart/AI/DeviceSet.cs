@@ -11,7 +11,7 @@ namespace VeltaZa.Backend.AI;
 /// ai设备配置管理
 /// </summary>
 [RemoteService(Name = "ai/setting")]
-internal class DeviceSet: Service
+internal class DeviceSet: Priravio.Ddd.AppServices.Service
 {
     private readonly IAiSettingRepository _deviceRepository;
     private readonly IDeviceEval _deviceEval;

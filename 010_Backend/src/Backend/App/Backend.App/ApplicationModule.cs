@@ -34,7 +34,6 @@ internal class ApplicationModule : PriravioModule
         base.ConfigureServices(context);
         var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
         container.Register(
-            Component.For<IPerformanceModeManager>().ImplementedBy<PerformanceModeManager>().LifestyleSingleton(),
             Component.For<IShutdownHandler>().ImplementedBy<ShutdownHandler>().LifestyleSingleton(),
             Component.For<IRuntimeStatisticsProvider>().ImplementedBy<RuntimeStatisticsProvider>().LifestyleSingleton(),
             Component.For<IStartupService>().ImplementedBy<StartupService>().LifestyleSingleton(),

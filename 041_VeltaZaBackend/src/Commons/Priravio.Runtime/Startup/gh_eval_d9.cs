@@ -4,8 +4,10 @@ namespace VeltaZa;
 
 internal class StartupPair
 {
+    [System.Text.Json.Serialization.JsonInclude]
     public gh_eval_cl a;
 
+    [System.Text.Json.Serialization.JsonInclude]
     public gh_eval_dl b;
 
     [NonSerialized]

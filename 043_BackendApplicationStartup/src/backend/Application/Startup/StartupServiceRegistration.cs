@@ -31,9 +31,7 @@ internal class StartupServiceRegistration
 #if PENDING_PARTS
             gh_eval_gr.eval_g<gh_eval_gd, gh_eval_ge>(),
 #endif
-#if PENDING_PARTS
             a<gh_eval_bk7>().ImplementedBy<gh_eval_gn>(),
-#endif
 #if PENDING_PARTS
             a<gh_eval_cc>().UsingFactoryMethod<gh_eval_cb>(kernel => new gh_eval_cb(gh_eval_adk.eval_b())).LifestyleSingleton(),
 #endif
@@ -54,15 +52,9 @@ internal class StartupServiceRegistration
             gh_eval_gr.eval_b<gh_eval_ct>(),
 #endif
             a<gh_eval_nd>().LifestyleSingleton(),
-#if PENDING_PARTS
             gh_eval_gr.eval_d<gh_eval_ow>(),
-#endif
-#if PENDING_PARTS
             gh_eval_gr.eval_b<gh_eval_ow, gh_eval_ox>(),
-#endif
-#if PENDING_PARTS
             gh_eval_blh.eval_a<gh_eval_gg>(gh_eval_gr.eval_e<gh_eval_ow, gh_eval_gg>().Forward<gh_eval_b8>()),
-#endif
 #if PENDING_PARTS
             gh_eval_gr.eval_f<gh_eval_b6, gh_eval_oc>(),
 #endif

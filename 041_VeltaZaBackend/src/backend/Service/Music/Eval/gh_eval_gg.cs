@@ -11,7 +11,7 @@ using VeltaZa.Ddd.BasicLibrary.Vmd.Setting;
 
 namespace VeltaZa.Backend.Service.Music.Eval
 {
-    class gh_eval_gg : gh_eval_bg4<gh_eval_ow>, gh_eval_b8
+    partial class gh_eval_gg : gh_eval_bg4<gh_eval_ow>, gh_eval_b8
     {
         private readonly gh_eval_ox _msst;
         private ILogger _logger;
@@ -49,7 +49,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// <returns></returns>
         public async Task eval_bw(gh_eval_ou setting)
         {
-            await this.eval_b<gh_eval_or>(new gh_eval_or(setting), state =>
+            await this.Update<gh_eval_or>(new gh_eval_or(setting), state =>
             {
                 gh_eval_gg.eval_a(setting, _logger);
                 gh_eval_ow newState = state.eval_h();
@@ -65,8 +65,8 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// </summary>
         public static void eval_a(gh_eval_ou profile, Microsoft.Extensions.Logging.ILogger logger)
         {
-            var duration = gh_eval_gh.eval_b(profile);
-            gh_eval_gh.eval_a(duration, logger);
+            var duration = gh_eval_gh.ToPercentage(profile);
+            gh_eval_gh.SetCpuLimitPercent(duration, logger);
         }
         /// <summary>
         /// 立体跳跃。
@@ -78,7 +78,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// <returns></returns>
         private async Task<gh_eval_ow> JumpAsync(int deltaX, int deltaY, gh_eval_gf element, bool isAdded)
         {
-            return await this.eval_b(state =>
+            return await this.Update(state =>
             {
                 return Jump(state, deltaX, deltaY, element, isAdded);
             }, default(gh_eval_bhv));

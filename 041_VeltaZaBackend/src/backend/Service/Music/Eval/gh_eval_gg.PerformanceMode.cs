@@ -1,0 +1,22 @@
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Mvc;
+
+namespace VeltaZa.Backend.Service.Music.Eval
+{
+    /// <summary>
+    /// 性能模式（<see cref="gh_eval_b8"/>）：读取当前生效的模式；切换时应用并保存到 tz_PerformanceSetting。
+    /// </summary>
+    partial class gh_eval_gg
+    {
+        public Task<PerformanceModes> GetPerformanceModeAsync()
+        {
+            return Task.FromResult(a().Mode);
+        }
+
+        public async Task<ApiActionResult<object>> ChangePerformanceModeAsync(PerformanceModes mode)
+        {
+            await eval_bw(new gh_eval_ou(mode));
+            return ApiActionResult.Success();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using FluentNHibernate.Cfg;
+
+/// <summary>
+/// The back end's own tables in the session factory: the performance setting (tz_PerformanceSetting).
+/// </summary>
+internal class gh_eval_gn : gh_eval_bk7
+{
+    public void eval_b0(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings)
+    {
+        mappings.FluentMappings.Add<VeltaZa.FileSystem.gh_eval_ov>();
+    }
+}

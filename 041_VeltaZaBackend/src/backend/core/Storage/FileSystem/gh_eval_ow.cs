@@ -1,0 +1,37 @@
+using System.Collections.Immutable;
+using VeltaZa.Ddd.BasicLibrary.Vmd.Eval;
+using VeltaZa.FileSystem;
+
+namespace VeltaZa.Ddd.BasicLibrary.Vmd.Setting
+{
+    /// <summary>
+    /// 性能设置状态：保存的设置、当前生效的性能配置，以及并行度矩阵（CPU 列数、IO 行数与其中的素材）。
+    /// </summary>
+    internal class gh_eval_ow
+    {
+        private int cpuCount;
+        private int ioCount;
+        private ImmutableArray<gh_eval_gf> fragments = ImmutableArray<gh_eval_gf>.Empty;
+
+        public gh_eval_ou Setting { get; set; }
+
+        public gh_eval_oy Current { get; set; }
+
+        public int eval_a() => cpuCount;
+
+        public void eval_a(int value) => cpuCount = value;
+
+        public int eval_e() => ioCount;
+
+        public void eval_e(int value) => ioCount = value;
+
+        public ImmutableArray<gh_eval_gf> eval_f() => fragments;
+
+        public void eval_a(ImmutableArray<gh_eval_gf> value) => fragments = value;
+
+        /// <summary>
+        /// 复制当前状态。
+        /// </summary>
+        public gh_eval_ow eval_h() => (gh_eval_ow)MemberwiseClone();
+    }
+}

@@ -1,0 +1,54 @@
+using Castle.MicroKernel;
+using Castle.MicroKernel.Registration;
+using Priravio.Redux;
+
+/// <summary>
+/// Registrations of the state stores: a store of a state, the provider of its initial state, and its state handler.
+/// </summary>
+internal static class gh_eval_gr
+{
+    /// <summary>
+    /// The store of <typeparamref name="TState"/> (one for the program) with the reducer groups of the state's assembly.
+    /// </summary>
+    public static IRegistration eval_d<TState>() where TState : class, new()
+    {
+        return new Registrations(
+            Component.For<gh_eval_bhz<TState>, gh_eval_bhx<TState>>().ImplementedBy<gh_eval_bg5<TState>>().LifestyleSingleton(),
+            Classes.FromAssemblyContaining<TState>().BasedOn<gh_eval_bhs<TState>>().WithServiceBase().LifestyleTransient());
+    }
+
+    /// <summary>
+    /// The provider that loads (and saves) the state of the store, in the scope of its caller.
+    /// </summary>
+    public static ComponentRegistration<gh_eval_bh0<TState>> eval_b<TState, TProvider>() where TProvider : class, gh_eval_bh0<TState>
+    {
+        return Component.For<gh_eval_bh0<TState>, TProvider>().ImplementedBy<TProvider>().LifestyleMsScoped();
+    }
+
+    /// <summary>
+    /// A component the startup hands on as it is.
+    /// </summary>
+    public static ComponentRegistration<T> eval_b<T>() where T : class
+    {
+        return Component.For<T>().LifestyleTransient();
+    }
+
+    /// <summary>
+    /// The state handler of the store of <typeparamref name="TState"/>.
+    /// </summary>
+    public static ComponentRegistration<THandler> eval_e<TState, THandler>() where TState : class, new() where THandler : gh_eval_bg4<TState>
+    {
+        return Component.For<THandler>();
+    }
+
+    private sealed class Registrations(params IRegistration[] registrations) : IRegistration
+    {
+        public void Register(IKernelInternal kernel)
+        {
+            foreach (var registration in registrations)
+            {
+                registration.Register(kernel);
+            }
+        }
+    }
+}
