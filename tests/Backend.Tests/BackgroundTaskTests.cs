@@ -1,4 +1,5 @@
 using Castle.MicroKernel.Registration;
+using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using VeltaZa.Core;
@@ -672,6 +673,50 @@ public class BackgroundTaskQueueTests
         finally
         {
             await host.StopAsync();
+        }
+    }
+}
+
+/// <summary>
+/// The clients' hub of the running program (/signalr): a client receives the background tasks' messages.
+/// </summary>
+public class ClientHubTests
+{
+    [Fact]
+    public async Task Hub_client_receives_BackgroundTaskNotifyAlive_while_a_source_is_indexed()
+    {
+        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hub-" + Guid.NewGuid().ToString("N"))).FullName;
+        File.WriteAllText(Path.Combine(folder, "note.txt"), "hub notification text");
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = VeltaZa.Backend.Application.Startup.ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            var received = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+            await using var connection = new HubConnectionBuilder()
+                .WithUrl($"http://127.0.0.1:{port}/signalr").Build();
+            connection.On<System.Text.Json.JsonElement>("BackgroundTaskNotifyAlive", message => received.TrySetResult(message.GetRawText()));
+            await connection.StartAsync();
+
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            var added = false;
+            for (var i = 0; i < 60 && !added; i++)
+            {
+                using var content = new StringContent(System.Text.Json.JsonSerializer.Serialize(new { path = folder }), System.Text.Encoding.UTF8, "application/json");
+                added = (await client.PostAsync("api/search-sources/add", content)).IsSuccessStatusCode;
+                if (!added)
+                {
+                    await Task.Delay(500); // the database may still be starting
+                }
+            }
+            Assert.True(added);
+            Assert.False(string.IsNullOrEmpty(await received.Task.WaitAsync(TimeSpan.FromSeconds(60))));
+        }
+        finally
+        {
+            await host.StopAsync();
+            Directory.Delete(folder, true);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace VeltaZa.Backend.App;
 /// from NHibernateDataModule); and what the startup initialization resolves: the module folders (gh_eval_ane, as 041's
 /// BackendServicesModule does) and the wait for the data store's boot (gh_eval_bde); the self-test runner, its hub
 /// publisher and target factory. Its part of the pipeline maps StartupModule's endpoints that compile so far: the self-test
-/// hub (/signalr/self-test) and the health checks (/healthz).
+/// hub (/signalr/self-test), the clients' hub (/signalr) and the health checks (/healthz).
 /// </summary>
 [DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(VeltaZa.AI.ImageRecognition.ImageRecognitionModule), typeof(FaceRecognitionStartupModule), typeof(ReduxModule), typeof(VeltaZa.Backend.FileSystem.FileSystemServicesModule), typeof(VeltaZa.Backend.FileSystem.FileSystemApiModule), typeof(SettingsNHibernateModule), typeof(VeltaZa.AI.Semantic.SemanticTextSearchModule), typeof(VeltaZa.CoApp.BackgroundTask.BackgroundTaskAppServiceModule), typeof(VeltaZa.Backend.AppService.AppServiceModule), typeof(VeltaZa.Backend.FileSystem.FileSystemIndexModule))]
 internal class ApplicationModule : PriravioModule
@@ -73,6 +73,8 @@ internal class ApplicationModule : PriravioModule
         var applicationContext = context.GetApplicationBuilder();
         EndpointRoutingApplicationBuilderExtensions.UseEndpoints(applicationContext, endpoints =>
         {
+            // the clients' hub: background-task and source notifications (HubMessenger)
+            HubEndpointRouteBuilderExtensions.MapHub<gh_eval_a9>(endpoints, "/signalr");
             HubEndpointRouteBuilderExtensions.MapHub<SelfTestHub>(endpoints, "/signalr/self-test");
 
             HealthCheckEndpointRouteBuilderExtensions.MapHealthChecks(endpoints, "/healthz");
