@@ -8,6 +8,11 @@ global using gh_eval_ow = VeltaZa.Ddd.BasicLibrary.Vmd.Setting.gh_eval_ow;
 global using gh_eval_gg = VeltaZa.Backend.Service.Music.Eval.gh_eval_gg;
 global using gh_eval_b8 = VeltaZa.Backend.Startup.IPerformanceModeManager;
 global using gh_eval_or = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeSourceReference;
+// The queued PaddleOCR engine (OCR/QueuedPaddleOcrEngine.cs): the engine the test controller releases (IPaddleOcrEngine),
+// initialized with the resource folder (gh_eval_anb), its concurrency from the current performance profile (gh_eval_oy).
+global using IOcrEngine = global::IPaddleOcrEngine;
+global using ResourceDirectory = global::NamedValue;
+global using PerformanceSettings = global::gh_eval_oy;
 global using gh_eval_go = DrasaTec.Backend.Application.Host.TaskErrorAuditLog;
 global using gh_eval_cj = WebAppManager;
 global using DatabaseMigrationEntity = MigrationModel;

@@ -59,4 +59,40 @@ public class OcrTests
         var notSupported = Assert.IsType<NotSupportedException>(error);
         Assert.Equal(PaddleOcrAll.NoEngineMessage, notSupported.Message);
     }
+
+    [Fact]
+    public async Task Running_program_hands_the_queued_engine_the_resource_folder_and_the_test_controller_releases_it()
+    {
+        WriteDictionary();
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = VeltaZa.Backend.Application.Startup.ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            var engine = Assert.IsType<VeltaZa.Backend.OCR.QueuedPaddleOcrEngine>(
+                Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<IPaddleOcrEngine>(host.Services));
+            using var image = new Mat(8, 8, MatType.CV_8UC3, Scalar.White);
+            byte[] png = image.ImEncode(".png");
+
+            // once the startup has handed it the resource folder, the queued engine recognizes through PaddleOCR (the stand-in)
+            Exception? error = null;
+            for (int i = 0; i < 240; i++)
+            {
+                error = await Record.ExceptionAsync(() => engine.RecognizeAsync(new MemoryStream(png)));
+                if (error is NotSupportedException) break;
+                await Task.Delay(250);
+            }
+            Assert.Equal(PaddleOcrAll.NoEngineMessage, Assert.IsType<NotSupportedException>(error).Message);
+
+            using var content = new StringContent("{}", System.Text.Encoding.UTF8, "application/json");
+            using var response = await client.PostAsync("api/test/DisposeQueuedPaddleOcrEngine", content);
+            Assert.Equal("OK", await response.Content.ReadAsStringAsync());
+        }
+        finally
+        {
+            await host.StopAsync();
+        }
+    }
 }

@@ -38,7 +38,6 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<gh_eval_a3d>().Forward<gh_eval_a21>().LifestyleSingleton(),
             Component.For<FileSystemFilterRuleLoader>().Forward<gh_eval_ob>().LifestyleSingleton(),
             Component.For<gh_eval_a32>().LifestyleSingleton(),
-            Component.For<gh_eval_qc>().ImplementedBy<gh_eval_aqc>().LifestyleSingleton(),
             Component.For<gh_eval_a1e>().LifestyleSingleton(),
             Component.For<gh_eval_bg>().ImplementedBy<PostgreSqlDialect>().LifestyleSingleton(),
             Component.For<gh_eval_a31>().Forward<gh_eval_bgr>().LifestyleSingleton(),

@@ -10,7 +10,7 @@ using Priravio.Data;
 
 namespace VeltaZa.Backend.OCR
 {
-    class QueuedPaddleOcrEngine : IOcrEngine, IResourceInitializable<ResourceDirectory>, IDisposable
+    class QueuedPaddleOcrEngine : IOcrEngine, gh_eval_bgt<ResourceDirectory>, IDisposable
     {
         private readonly StorageManager _storageManager;
         private PaddleOcrEngine? _engine;
@@ -114,7 +114,7 @@ namespace VeltaZa.Backend.OCR
             return paddleOcrEngine;
         }
 
-        public Task InitializeAsync(ResourceDirectory resourceDirectory)
+        public Task eval_bz(ResourceDirectory resourceDirectory)
         {
             _resourceDirectoryInfo = resourceDirectory;
             return Task.CompletedTask;

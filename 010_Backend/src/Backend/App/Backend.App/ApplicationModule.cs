@@ -34,6 +34,9 @@ internal class ApplicationModule : PriravioModule
         base.ConfigureServices(context);
         var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
         container.Register(
+            // the queued PaddleOCR engine the test controller (api/test) releases; the startup hands it the resource folder
+            Component.For<IPaddleOcrEngine>().Forward<gh_eval_bgt<gh_eval_anb>>().ImplementedBy<VeltaZa.Backend.OCR.QueuedPaddleOcrEngine>().LifestyleSingleton(),
+            Component.For<VeltaZa.Backend.OCR.StorageManager>().LifestyleSingleton(),
             Component.For<IShutdownHandler>().ImplementedBy<ShutdownHandler>().LifestyleSingleton(),
             Component.For<IRuntimeStatisticsProvider>().ImplementedBy<RuntimeStatisticsProvider>().LifestyleSingleton(),
             Component.For<IStartupService>().ImplementedBy<StartupService>().LifestyleSingleton(),

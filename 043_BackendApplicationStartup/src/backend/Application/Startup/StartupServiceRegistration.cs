@@ -45,12 +45,8 @@ internal class StartupServiceRegistration
 #if PENDING_PARTS
             gh_eval_gr.c<gh_eval_bgm, gh_eval_bb1>().LifestyleSingleton(),
 #endif
-#if PENDING_PARTS
             gh_eval_gr.eval_b<gh_eval_cp>(),
-#endif
-#if PENDING_PARTS
             gh_eval_gr.eval_b<gh_eval_ct>(),
-#endif
             a<gh_eval_nd>().LifestyleSingleton(),
             gh_eval_gr.eval_d<gh_eval_ow>(),
             gh_eval_gr.eval_b<gh_eval_ow, gh_eval_ox>(),
@@ -86,13 +82,11 @@ internal class StartupServiceRegistration
 #endif
             a<gh_eval_cj>().Forward<gh_eval_bgr>().Forward<VeltaZa.WebApp.IWebAppManager>(),
             a<gh_eval_g9>().Forward<gh_eval_g8>().Forward<gh_eval_bgr>(),
-#if PENDING_PARTS
             a<gh_eval_b3>().Forward<gh_eval_gu>().LifestyleSingleton(),
+#if PENDING_PARTS
             gh_eval_gr.eval_d<gh_eval_qa>(),
-            a<gh_eval_aqc>().Forward<gh_eval_qc>().LifestyleSingleton());
-#else
-            a<gh_eval_b3>().Forward<gh_eval_gu>().LifestyleSingleton());
 #endif
+            a<gh_eval_aqc>().Forward<gh_eval_qc>().LifestyleSingleton());
 
         services.Configure<HostOptions>(p =>
         {

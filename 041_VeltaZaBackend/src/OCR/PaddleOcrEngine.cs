@@ -1,0 +1,35 @@
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace VeltaZa.Backend.OCR
+{
+    /// <summary>
+    /// PaddleOCR engine the queued engine runs: the PaddleOCR recognizer (gh_eval_am2) under the names the queue calls.
+    /// </summary>
+    class PaddleOcrEngine : gh_eval_am2
+    {
+        /// <summary>
+        /// 识别在 OpenVINO 的 CPU 设备上运行，不使用 GPU。
+        /// </summary>
+        public static bool IsGpuAvailable()
+        {
+            return false;
+        }
+
+        public Task InitializeAsync(ResourceDirectory resourceDirectory)
+        {
+            return eval_bz(resourceDirectory);
+        }
+
+        public Task<string> RecognizeAsync(string imagePath, CancellationToken cancellationToken = default)
+        {
+            return RecognizeFileAsync(imagePath, cancellationToken);
+        }
+
+        public Task<string> RecognizeAsync(Stream stream, CancellationToken cancellationToken = default)
+        {
+            return RecognizeStreamAsync(stream, cancellationToken);
+        }
+    }
+}
