@@ -1,4 +1,5 @@
 using System;
+using VeltaZa.Backend.FileSystem;
 
 namespace VeltaZa.Data;
 
