@@ -1,9 +1,8 @@
 // Names 041's callers use for classes that stand elsewhere under their readable names.
 global using CpuLimit = CpuLimitHelper;
-// The performance mode: its state (gh_eval_ow) kept by the store gh_eval_ox in tz_PerformanceSetting (gh_eval_ou), the state
+// The performance mode: its state (gh_eval_ow) kept by the store gh_eval_ox in tz_PerformanceSetting (VeltaZa.FileSystem.gh_eval_ou), the state
 // handler gh_eval_gg (the IPerformanceModeManager the startup routes take) and the action it dispatches (gh_eval_or).
 global using gh_eval_gh = CpuLimitHelper;
-global using gh_eval_ou = VeltaZa.FileSystem.gh_eval_ou;
 global using gh_eval_ow = VeltaZa.Ddd.BasicLibrary.Vmd.Setting.gh_eval_ow;
 global using gh_eval_gg = VeltaZa.Backend.Service.Music.Eval.gh_eval_gg;
 global using gh_eval_b8 = VeltaZa.Backend.Startup.IPerformanceModeManager;

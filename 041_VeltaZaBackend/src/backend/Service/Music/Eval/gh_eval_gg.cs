@@ -1,4 +1,5 @@
 using System;
+using VeltaZa.FileSystem;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Threading.Tasks;

@@ -1,3 +1,4 @@
+using VeltaZa.FileSystem;
 namespace VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
 internal class VolumeSourceReference
