@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
+using VeltaZa.FileSystem;
 
 namespace VeltaZa.Backend.Service.Music.Eval
 {
