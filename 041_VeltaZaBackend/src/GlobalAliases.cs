@@ -1,5 +1,17 @@
 // Names 041's callers use for classes that stand elsewhere under their readable names.
 global using CpuLimit = CpuLimitHelper;
+// The performance mode: its state (gh_eval_ow) kept by the store gh_eval_ox in tz_PerformanceSetting (VeltaZa.FileSystem.gh_eval_ou), the state
+// handler gh_eval_gg (the IPerformanceModeManager the startup routes take) and the action it dispatches (gh_eval_or).
+global using gh_eval_gh = CpuLimitHelper;
+global using gh_eval_ow = VeltaZa.Ddd.BasicLibrary.Vmd.Setting.gh_eval_ow;
+global using gh_eval_gg = VeltaZa.Backend.Service.Music.Eval.gh_eval_gg;
+global using gh_eval_b8 = VeltaZa.Backend.Startup.IPerformanceModeManager;
+global using gh_eval_or = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeSourceReference;
+// The queued PaddleOCR engine (OCR/QueuedPaddleOcrEngine.cs): the engine the test controller releases (IPaddleOcrEngine),
+// initialized with the resource folder (gh_eval_anb), its concurrency from the current performance profile (gh_eval_oy).
+global using IOcrEngine = global::IPaddleOcrEngine;
+global using ResourceDirectory = global::NamedValue;
+global using PerformanceSettings = global::gh_eval_oy;
 global using gh_eval_go = DrasaTec.Backend.Application.Host.TaskErrorAuditLog;
 global using gh_eval_cj = WebAppManager;
 global using DatabaseMigrationEntity = MigrationModel;

@@ -39,7 +39,6 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<gh_eval_bh0<gh_eval_a3b>>().UsingFactoryMethod(kernel => new gh_eval_a3a(kernel.Resolve<NHibernate.ISessionFactory>().OpenSession()))
                 .LifestyleTransient(),
             Component.For<gh_eval_a32>().LifestyleSingleton(),
-            Component.For<gh_eval_qc>().ImplementedBy<gh_eval_aqc>().LifestyleSingleton(),
             Component.For<gh_eval_a1e>().LifestyleSingleton(),
             Component.For<gh_eval_bg>().ImplementedBy<PostgreSqlDialect>().LifestyleSingleton(),
             Component.For<gh_eval_a31>().Forward<gh_eval_bgr>().LifestyleSingleton(),
