@@ -10,23 +10,6 @@ using VeltaZa.Backend;
 using VeltaZa.Backend.Schemas;
 using VeltaZa.Backend.AI.ImageRecognition.Contracts;
 
-[ComVisible(false)]
-[AttributeUsage(AttributeTargets.Assembly)]
-public sealed class DotfuscatorAttribute : Attribute
-{
-	private string text;
-	private bool flag;
-	private int number;
-	public DotfuscatorAttribute(string a, int c, bool b)
-	{
-		this.text = a;
-		this.number = c;
-		this.flag = b;
-	}
-	public string A => text;
-	public bool B => flag;
-	public int C => number;
-}
 namespace VeltaZa.Backend.AI.ImageRecognition.Contracts
 {
 	internal sealed partial class RecognitionTags : gh_eval_hs, gh_eval_ht, IDisposable
@@ -103,15 +86,15 @@ namespace VeltaZa.Backend
 	{
 		public static RecognitionTags GetRecognitionTags(this gh_eval_hv host)
 		{
-			return host.b<RecognitionTags>();
+			return host.Get<RecognitionTags>();
 		}
 		public static RecognitionTags ResolveRecognitionTags(this gh_eval_hv host)
 		{
-			return host.eval_a<RecognitionTags>();
+			return host.Add<RecognitionTags>();
 		}
 		public static void SetRecognitionTags(this gh_eval_hv host, RecognitionTags value)
 		{
-			host.b<RecognitionTags>(value);
+			host.Set<RecognitionTags>(value);
 		}
 	}
 	internal static class RecognitionTagsDefaults

@@ -6,3 +6,6 @@ global using IOFormFile = Microsoft.AspNetCore.Http.IFormFile;
 global using ImageModelType = VeltaZa.AI.TagModel;
 global using ImageTag = VeltaZa.AI.ImageRecognition.ImageTag;
 global using IMetadataOwner = VeltaZa.FileSystem.Contracts.IHasMetadata;
+// A file's predicted tags in its resolve metadata are 017's recognition tags document part, whose words the search engine core cuts.
+global using BehaviorTagData = VeltaZa.Backend.AI.ImageRecognition.Contracts.RecognitionTags;
+global using IBehaviorService = SearchEngineCore;

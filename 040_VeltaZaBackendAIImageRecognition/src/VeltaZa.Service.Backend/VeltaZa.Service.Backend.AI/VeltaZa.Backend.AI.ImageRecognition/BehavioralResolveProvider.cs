@@ -38,9 +38,10 @@ namespace VeltaZa.Backend.AI.ImageRecognition
 
         private int _partitionerReset;
 
-        public BehavioralResolveProvider(FileSystemSourceDescriptor source, ISemanticTagPredictor semanticTagPredictor, ILogger logger)
+        public BehavioralResolveProvider(FileSystemSourceDescriptor source, ISemanticTagPredictor semanticTagPredictor, IBehaviorService behaviorService, ILogger logger)
             : base(source)
         {
+            _behaviorService = behaviorService;
             _imageRecognitionOptions = source.ContentResolveOptions.ImageRecognition;
             _semanticTagPredictor = semanticTagPredictor;
             _logger = logger;

@@ -11,10 +11,12 @@ namespace VeltaZa.Backend.AI.ImageRecognition
     internal class ImageRecognitionResolveProviderFactory : IResolveProviderFactory
     {
         private readonly ISemanticTagPredictor _semanticTagPredictor;
+        private readonly IBehaviorService _behaviorService;
         private readonly ILoggerFactory _loggerFactory;
 
-        public ImageRecognitionResolveProviderFactory(ISemanticTagPredictor semanticTagPredictor, ILoggerFactory loggerFactory)
+        public ImageRecognitionResolveProviderFactory(ISemanticTagPredictor semanticTagPredictor, IBehaviorService behaviorService, ILoggerFactory loggerFactory)
         {
+            _behaviorService = behaviorService;
             _semanticTagPredictor = semanticTagPredictor;
             _loggerFactory = loggerFactory;
         }
@@ -22,7 +24,7 @@ namespace VeltaZa.Backend.AI.ImageRecognition
         public ResolveProviderBase<IndexedFile, string>? Create(FileSystemSourceDescriptor source)
         {
             return source.SupportsImageRecognition()
-                ? new BehavioralResolveProvider<string>(source, _semanticTagPredictor, _loggerFactory.CreateLogger<BehavioralResolveProvider<string>>())
+                ? new BehavioralResolveProvider<string>(source, _semanticTagPredictor, _behaviorService, _loggerFactory.CreateLogger<BehavioralResolveProvider<string>>())
                 : null;
         }
     }

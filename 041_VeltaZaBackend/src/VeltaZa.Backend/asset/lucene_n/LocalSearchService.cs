@@ -7,11 +7,11 @@ namespace VeltaZa.Backend.asset.lucene_n;
 
 /// <summary>
 /// Searches the local file index (the writer host's near-real-time reader) for one query text: the text is parsed over the
-/// file's name, path, content and image tag (RecognitionTags) fields with the search engine's Chinese analyzer, and one page of hits is returned.
+/// file's name, path, content and image tag (RecognitionTags_Token) fields with the search engine's Chinese analyzer, and one page of hits is returned.
 /// </summary>
 internal class LocalSearchService
 {
-    private static readonly string[] Fields = { "Name", "Path", "Content", "RecognitionTags" };
+    private static readonly string[] Fields = { "Name", "Path", "Content", "RecognitionTags_Token" };
 
     private readonly gh_eval_pa _index;
     private readonly DictionaryAnalyzer _analyzer;

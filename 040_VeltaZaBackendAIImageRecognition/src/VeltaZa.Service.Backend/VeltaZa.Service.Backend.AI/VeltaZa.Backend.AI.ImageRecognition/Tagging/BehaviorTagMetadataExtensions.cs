@@ -1,11 +1,14 @@
 namespace VeltaZa.Backend.AI.Semantic.Tagging;
 
-/// <summary>The image tags in a file's resolve metadata.</summary>
+/// <summary>The image tags in a file's resolve metadata (its <see cref="BehaviorTagData"/>: the recognition tags part).</summary>
 internal static class BehaviorTagMetadataExtensions
 {
     public static void ApplyBehaviorTags(FileResolveMetadata metadata, BehaviorTagData data)
     {
-        var existing = metadata.Get<BehaviorTagData>();
-        metadata.Set(existing == null ? data : new BehaviorTagData(existing.Tags.Concat(data.Tags).ToList(), data.BehaviorService, data.Embedding));
+        var existing = metadata.GetRecognitionTags();
+        if (existing == null)
+            metadata.SetRecognitionTags(data);
+        else
+            existing.Tags = existing.Tags.Concat(data.Tags).ToList();
     }
 }

@@ -1,0 +1,36 @@
+using Lucene.Net.Analysis;
+using Lucene.Net.Analysis.TokenAttributes;
+
+namespace VeltaZa.SerializeReflection2
+{
+	/// <summary>The raw tags of a file as tokens: each tag one token, as it is (RecognitionTags_Raw).</summary>
+	internal sealed class gh_eval_e1 : TokenStream
+	{
+		private readonly IList<gh_eval_e7> tags;
+		private readonly ICharTermAttribute term;
+		private int index;
+
+		public gh_eval_e1(IList<gh_eval_e7> tags)
+		{
+			this.tags = tags;
+			term = AddAttribute<ICharTermAttribute>();
+		}
+
+		public override bool IncrementToken()
+		{
+			ClearAttributes();
+			if (index >= tags.Count)
+			{
+				return false;
+			}
+			term.SetEmpty().Append(tags[index++].Tag);
+			return true;
+		}
+
+		public override void Reset()
+		{
+			base.Reset();
+			index = 0;
+		}
+	}
+}
