@@ -68,6 +68,7 @@ internal class SearchSourceService : ISearchSourceService
             VolumeId = volume?.Id ?? string.Empty,
             VolumeType = (VolumeKind?)volume?.VolumeType,
             Directory = directory,
+            ContentResolveOptions = input.ContentResolveOptions,
             Status = SyncState.None,
             StatusText = string.Empty
         };

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using NHibernate;
+using VeltaZa.Backend.AI.FaceRecognition;
 using VeltaZa.Backend.AI.Semantic;
 
 namespace VeltaZa.Backend.FileSystem.Setup;
@@ -23,6 +24,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
     private readonly FileSystemSourceIndexer _indexer;
     private readonly FileSystemEntryStore _entries;
     private readonly SemanticIndexingProcessor _semantic;
+    private readonly FaceIndexingProcessor _faces;
     private readonly gh_eval_bex _runner;
     private readonly ILogger<FileSystemSourceSetupQueue> _logger;
     private readonly ConcurrentDictionary<string, Task<int>> _queued = new ConcurrentDictionary<string, Task<int>>();
@@ -30,7 +32,8 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
     private int _sequence;
 
     public FileSystemSourceSetupQueue(FileSystemSourceRegistry registry, ISessionFactory sessionFactory, FileSystemSourceIndexer indexer,
-        gh_eval_bex runner, ILogger<FileSystemSourceSetupQueue> logger, SemanticIndexingProcessor semantic = null)
+        gh_eval_bex runner, ILogger<FileSystemSourceSetupQueue> logger, SemanticIndexingProcessor semantic = null,
+        FaceIndexingProcessor faces = null)
     {
         _registry = registry;
         _sessionFactory = sessionFactory;
@@ -39,6 +42,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         _runner = runner;
         _logger = logger;
         _semantic = semantic;
+        _faces = faces;
         _registry.AfterChange += OnSourcesChanged;
     }
 
@@ -180,6 +184,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
             var count = await _indexer.IndexAsync(source, cancellationToken);
             await _entries.ReplaceAsync(source);
             await (_semantic?.IndexSourceAsync(source, cancellationToken) ?? Task.CompletedTask);
+            await (_faces?.IndexSourceAsync(source, cancellationToken) ?? Task.CompletedTask);
             await SetStatusAsync(source.Id, SyncState.Completed, null, true);
             return count;
         }
@@ -203,6 +208,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
             await _indexer.RemoveAsync(source);
             await _entries.RemoveAsync(source.Id);
             await (_semantic?.RemoveSourceAsync(source.Id) ?? Task.CompletedTask);
+            await (_faces?.RemoveSourceAsync(source.Id) ?? Task.CompletedTask);
             using (var session = _sessionFactory.OpenSession())
             using (var transaction = session.BeginTransaction())
             {

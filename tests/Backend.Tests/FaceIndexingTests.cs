@@ -1,0 +1,140 @@
+using System.Net.Http.Json;
+using System.Text.Json;
+using InsightFace.FaceRecognition;
+using Microsoft.Extensions.DependencyInjection;
+using Npgsql;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
+using VeltaZa.Backend.AI.FaceRecognition;
+using VeltaZa.Backend.Application.Startup;
+using VeltaZa.Backend.FileSystem;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// Face recognition while indexing: the pictures of a source added with face recognition on go through the face predictor
+/// (the tiny InsightFace-shaped model of <see cref="FaceAndSemanticTests.WriteFaceModel" />, its recognizer widened to the
+/// 512 floats of the observation table); the faces are grouped, listed and answered per file.
+/// </summary>
+[Collection(nameof(ProcessStateCollection))]
+public class FaceIndexingTests
+{
+    private static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
+
+    // 128x64: the tiny detector finds a face at the left (x 10..40) and one at the right (x 80..120)
+    private static void WriteImage(string path, Rgb24 left, Rgb24 right)
+    {
+        using var image = new Image<Rgb24>(128, 64);
+        for (var y = 0; y < 64; y++)
+        for (var x = 0; x < 128; x++)
+            image[x, y] = x < 64 ? left : right;
+        image.SaveAsPng(path);
+    }
+
+    [Fact]
+    public async Task The_started_program_finds_groups_and_answers_the_faces_of_a_sources_pictures_when_the_source_asks_for_them()
+    {
+        var extensionDirectory = Path.GetDirectoryName(typeof(InsightFaceExtension).Assembly.Location)!;
+        var model = "tiny-face-" + Guid.NewGuid().ToString("N")[..8];
+        FaceAndSemanticTests.WriteFaceModel(extensionDirectory, model);
+        // the recognizer embeds a crop's mean colour into 512 floats: red, green and blue each on every third one
+        new TinyOnnx()
+            .Input("data", TinyOnnx.Float, 1, 3, 112, 112)
+            .Initializer("w", [3, 512], Enumerable.Range(0, 3 * 512).Select(i => i / 512 == i % 512 % 3 ? 1f : 0f).ToArray())
+            .Node("GlobalAveragePool", ["data"], ["pooled"])
+            .Node("Flatten", ["pooled"], ["flat"], ("axis", 1))
+            .Node("MatMul", ["flat", "w"], ["embedding"])
+            .Output("embedding", TinyOnnx.Float, 1, 512)
+            .Save(Path.Combine(extensionDirectory, "models", model, "recognizer.onnx"));
+        var folder = Directory.CreateTempSubdirectory("face-index").FullName;
+        var (a1, a2, b) = (Path.Combine(folder, "a1.png"), Path.Combine(folder, "a2.png"), Path.Combine(folder, "b.png"));
+        WriteImage(a1, new Rgb24(255, 0, 0), new Rgb24(0, 0, 255));
+        File.Copy(a1, a2);
+        WriteImage(b, new Rgb24(0, 255, 0), new Rgb24(0, 255, 0));
+        var plain = Directory.CreateTempSubdirectory("face-index-plain").FullName;
+        var p = Path.Combine(plain, "p.png");
+        WriteImage(p, new Rgb24(255, 255, 0), new Rgb24(255, 0, 255));
+        var profile = StartupTests.NewProfileDirectory();
+        var port = StartupTests.FreePort();
+        using var host = ProgramRunner.CreateHostBuilder(new[] { $"--ProfileDirectory={profile}", $"--url=http://127.0.0.1:{port}" }).Build();
+        await host.StartAsync();
+        try
+        {
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(60));
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") };
+            async Task Add(object input)
+            {
+                var added = await client.PostAsJsonAsync("api/search-sources/add", input);
+                for (var i = 0; i < 60 && !added.IsSuccessStatusCode; i++)
+                {
+                    await Task.Delay(500); // the database may still be starting
+                    added = await client.PostAsJsonAsync("api/search-sources/add", input);
+                }
+                Assert.True(added.IsSuccessStatusCode, await added.Content.ReadAsStringAsync());
+            }
+
+            await Add(new { path = plain });
+            await Add(new
+            {
+                path = folder,
+                contentResolveOptions = new
+                {
+                    faceRecognition = new { enabled = true, detectionThreshold = 0.5, modelTypes = new[] { new { extension = "InsightFace.FaceRecognition", modelType = model } } }
+                }
+            });
+            var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
+            for (var i = 0; i < 150 && new[] { folder, plain }.Any(f => registry.eval_c(f, false)?.Status != SyncState.Completed); i++)
+            {
+                await Task.Delay(200);
+            }
+
+            await using var dataSource = NpgsqlDataSource.Create(BootedProfile.ReadConnectionString(Path.Combine(profile, "db.config")));
+            async Task<string> FileId(string path)
+            {
+                await using var command = dataSource.CreateCommand("select \"Id\" from \"tz_FileSystem\" where \"Path\" = $1");
+                command.Parameters.AddWithValue(path);
+                return (string)await command.ExecuteScalarAsync();
+            }
+
+            async Task<FaceObservationDto[]> Subjects(string path) =>
+                (await client.GetFromJsonAsync<FileVisualSubjectsDto>("api/app/face-recognition/file-visual-subjects/" + await FileId(path), Json))!.Faces;
+
+            // the two copies: the red face and the blue one, the same two faces; the green picture: one face seen twice
+            var (s1, s2, sb) = (await Subjects(a1), await Subjects(a2), await Subjects(b));
+            Assert.Equal(2, s1.Length);
+            Assert.Equal(s1.Select(f => f.FaceId), s2.Select(f => f.FaceId));
+            Assert.NotEqual(s1[0].FaceId, s1[1].FaceId);
+            Assert.Equal((10f, 5f, 30f, 25f, 0.9f), (s1[0].BoxX, s1[0].BoxY, s1[0].BoxWidth, s1[0].BoxHeight, s1[0].DetectionScore));
+            Assert.Equal(2, sb.Length);
+            Assert.Equal(sb[0].FaceId, sb[1].FaceId);
+            Assert.DoesNotContain(sb[0].FaceId, s1.Select(f => f.FaceId));
+
+            var faces = await client.GetFromJsonAsync<FaceDto[]>("api/app/face-recognition/faces", Json);
+            Assert.Equal(new[] { 2, 2, 2 }, faces!.Select(f => f.ObservationCount));
+            Assert.Equal(new[] { s1[0].FaceId, s1[1].FaceId, sb[0].FaceId }.OrderBy(x => x), faces.Select(f => f.Id).OrderBy(x => x));
+
+            // the source added without the option: no face
+            Assert.Empty(await Subjects(p));
+
+            // a deleted picture's observations leave: the red and blue faces keep one observation each
+            File.Delete(a2);
+            for (var i = 0; i < 100 && (await client.GetFromJsonAsync<FaceDto[]>("api/app/face-recognition/faces", Json))!.Sum(f => f.ObservationCount) != 5; i++)
+            {
+                File.SetLastWriteTimeUtc(a1, DateTime.UtcNow); // in case the folder's watcher was not started yet
+                await Task.Delay(300);
+            }
+
+            faces = await client.GetFromJsonAsync<FaceDto[]>("api/app/face-recognition/faces", Json);
+            Assert.Equal(new[] { 2, 1, 1 }, faces!.Select(f => f.ObservationCount));
+            Assert.Equal(s1.Select(f => f.FaceId), (await Subjects(a1)).Select(f => f.FaceId));
+        }
+        finally
+        {
+            await host.StopAsync();
+            Directory.Delete(Path.Combine(extensionDirectory, "models", model), true);
+            Directory.Delete(folder, true);
+            Directory.Delete(plain, true);
+        }
+    }
+}
