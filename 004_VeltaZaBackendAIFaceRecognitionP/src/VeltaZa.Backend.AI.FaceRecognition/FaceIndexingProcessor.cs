@@ -37,9 +37,10 @@ internal class FaceIndexingProcessor(IEnumerable<IFacePredictorProvider> provide
     /// <summary>Applies changes (after tz_FileSystem took them): observations of files no longer there go, what is there now is read.</summary>
     public async Task ApplyAsync(IReadOnlyList<FileSystemChangeItem> changes)
     {
+        var removed = 0;
         foreach (var change in changes.Where(x => x.Entry != null))
         {
-            await ExecuteAsync("""
+            removed += await ExecuteAsync("""
                 delete from "tz_AI_FaceObservation" o
                 where o."SourceId" = :sourceId and not exists (select 1 from "tz_FileSystem" f where f."Id" = o."FileId")
                 """, change.Entry.Id);
@@ -50,14 +51,19 @@ internal class FaceIndexingProcessor(IEnumerable<IFacePredictorProvider> provide
             }
         }
 
-        await RecountFacesAsync();
+        if (removed > 0)
+        {
+            await RecountFacesAsync();
+        }
     }
 
     /// <summary>The observations of a removed source go.</summary>
     public async Task RemoveSourceAsync(string sourceId)
     {
-        await ExecuteAsync("delete from \"tz_AI_FaceObservation\" where \"SourceId\" = :sourceId", sourceId);
-        await RecountFacesAsync();
+        if (await ExecuteAsync("delete from \"tz_AI_FaceObservation\" where \"SourceId\" = :sourceId", sourceId) > 0)
+        {
+            await RecountFacesAsync();
+        }
     }
 
     private async Task IndexFilesAsync(FileSystemSource source, string path, CancellationToken cancellationToken)
@@ -185,7 +191,7 @@ internal class FaceIndexingProcessor(IEnumerable<IFacePredictorProvider> provide
             """, null);
     }
 
-    private async Task ExecuteAsync(string sql, string sourceId, string fileId = null)
+    private async Task<int> ExecuteAsync(string sql, string sourceId, string fileId = null)
     {
         using var session = sessionFactory.OpenStatelessSession();
         var query = session.CreateSQLQuery(sql);
@@ -199,7 +205,7 @@ internal class FaceIndexingProcessor(IEnumerable<IFacePredictorProvider> provide
             query.SetParameter("fileId", fileId);
         }
 
-        await query.ExecuteUpdateAsync();
+        return await query.ExecuteUpdateAsync();
     }
 
     // the picture rows of the source's files (at the path and under it when one is given)
