@@ -7,7 +7,10 @@ public class AddSearchSourceInput
 {
     public string Path { get; set; }
 
-    /// <summary>How the source's files are read, e.g. its images tagged (ImageRecognition: Enabled, Threshold, ModelTypes).</summary>
+    /// <summary>
+    /// How the source's files are read, e.g. its images tagged (ImageRecognition: Enabled, Threshold, ModelTypes), its pictures'
+    /// faces found (FaceRecognition: Enabled, DetectionThreshold, ModelTypes).
+    /// </summary>
     [System.Text.Json.Serialization.JsonInclude]
     internal DocumentConfiguration ContentResolveOptions { get; set; }
 }
