@@ -5,7 +5,7 @@ using VeltaZa.Backend.FileSystem.Enum;
 
 namespace VeltaZa.Backend.FileSystem.Entities;
 
-public class FileCatalog : Entity<long>, IHasCreationTime
+public class FileCatalog : Entity<long>, Priravio.Ddd.Domain.Auditing.IHasCreationTime
 {
     public required string Name { get; set; }
 

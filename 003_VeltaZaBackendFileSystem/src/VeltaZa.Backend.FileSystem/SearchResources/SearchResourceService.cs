@@ -121,7 +121,7 @@ internal class SearchResourceService : ISearchResourceService
     private static bool TryGetMode(string? text, out gh_eval_jv mode)
     {
         mode = default;
-        return string.IsNullOrEmpty(text) || Enum.TryParse(text, true, out mode);
+        return string.IsNullOrEmpty(text) || System.Enum.TryParse(text, true, out mode);
     }
 
     private static SearchResultDto ToDto(gh_eval_aup file) => new()

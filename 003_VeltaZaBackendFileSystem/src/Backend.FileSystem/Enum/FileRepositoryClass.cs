@@ -1,0 +1,8 @@
+namespace VeltaZa.Backend.FileSystem.Enum;
+
+/// <summary>
+/// The kind of a file repository (its values are named nowhere in the sources).
+/// </summary>
+public enum FileRepositoryClass
+{
+}
