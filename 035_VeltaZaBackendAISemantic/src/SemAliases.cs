@@ -11,3 +11,10 @@ global using gh_eval_a84 = VeltaZa.Backend.AI.Semantic.SemanticEmbedPayloadFacto
 // A file's text span with its embedding (tz_AI_TextSpanEmbedding) stands under two names: TextSpanAppService's
 // ElementEmbedding is the TextSpanEmbedding of the span map (gh_eval_a8y) and indexer (gh_eval_a8x).
 global using ElementEmbedding = VeltaZa.Backend.TextSpanEmbedding;
+
+// The file records SemanticIndexingModule's vector searcher and indexer are of: 003's entity.
+global using FileRecord = VeltaZa.Backend.FileSystem.Entities.FileRecord;
+
+// The text embedding generator SemanticIndexingModule registers is the one of the semantic model folder.
+global using TextEmbeddingGenerator = VeltaZa.Backend.FileSearch.Semantic.Embedding.Pooled.TextEmbeddingGenerator;
+global using ITextEmbeddingGenerator = VeltaZa.Backend.FileSearch.Semantic.Embedding.ITextEmbeddingGenerator;

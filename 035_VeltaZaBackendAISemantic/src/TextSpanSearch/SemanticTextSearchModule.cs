@@ -31,7 +31,6 @@ internal class SemanticTextSearchModule : PriravioModule
         services.AddSingleton(_ => new SemanticModelFiles());
         services.AddSingleton<SemanticModelCache>();
         services.AddSingleton<IPredicationTester, PredicationTester>();
-        services.AddSingleton<ITextEmbeddingGenerator, TextEmbeddingGenerator>();
         services.AddSingleton<IEmbeddingStore<ISemanticElement>, TextSpanEmbeddingStore>();
         services.AddSingleton<ISemanticElementContributorFactory, TextSpanContributorFactory>();
         services.AddSingleton(provider => provider.GetServices<ISemanticElementContributorFactory>().ToArray());
@@ -49,6 +48,5 @@ internal class SemanticTextSearchModule : PriravioModule
         services.AddSingleton<gh_eval_a8u, FileNameSemanticSplitter>();
         services.AddSingleton<gh_eval_a8u, FileContentSemanticSplitter>();
         services.AddSingleton(provider => provider.GetServices<gh_eval_a8u>().ToArray());
-        services.AddSingleton<SemanticIndexingProcessor>();
     }
 }

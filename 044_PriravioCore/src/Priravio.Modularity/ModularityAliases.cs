@@ -7,3 +7,6 @@ global using ApplicationLifecycleModule = Priravio.Modularity.PriravioModule;
 global using gh_eval_bmc = Priravio.Modularity.ServiceConfigurationContext;
 global using ModuleConfigurationContext = Priravio.Modularity.ServiceConfigurationContext;
 global using gh_eval_bmw = Priravio.Modularity.ApplicationInitializationContext;
+global using ApplicationInitializationContext = Priravio.Modularity.ApplicationInitializationContext;
+global using HostContext = Priravio.Modularity.ServiceConfigurationContext;
+global using DependOn = Priravio.Utilities.DependsOnAttribute;

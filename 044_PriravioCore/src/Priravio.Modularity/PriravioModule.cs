@@ -14,7 +14,15 @@ public abstract class PriravioModule : IModule
     {
     }
 
-    public virtual void eval_nz(ServiceConfigurationContext context) => ConfigureServices(context);
+    public virtual void eval_nz(ServiceConfigurationContext context)
+    {
+        ConfigureServices(context);
+        Initialize(context);
+    }
+
+    public virtual void Initialize(ServiceConfigurationContext context)
+    {
+    }
 
     public virtual void ConfigureServices(ServiceConfigurationContext context) => ConfigureServices((IModuleContext)context);
 

@@ -3,7 +3,6 @@ using Castle.Windsor;
 using Priravio.DependencyInjection;
 using Priravio.DependencyInjection.Castle;
 using Priravio.Ddd.AppService;
-using Priravio.Module.ObjectMapper;
 using Priravio.Startup.Init;
 using Priravio.Data.NHibernate;
 using VeltaZa.AI;

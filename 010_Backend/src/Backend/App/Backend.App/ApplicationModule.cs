@@ -26,7 +26,7 @@ namespace VeltaZa.Backend.App;
 /// publisher and target factory. Its part of the pipeline maps StartupModule's endpoints that compile so far: the self-test
 /// hub (/signalr/self-test) and the health checks (/healthz).
 /// </summary>
-[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(VeltaZa.AI.ImageRecognition.ImageRecognitionModule), typeof(FaceRecognitionStartupModule), typeof(ReduxModule), typeof(VeltaZa.Backend.FileSystem.FileSystemServicesModule), typeof(VeltaZa.Backend.FileSystem.FileSystemApiModule), typeof(SettingsNHibernateModule), typeof(VeltaZa.AI.Semantic.SemanticTextSearchModule), typeof(VeltaZa.CoApp.BackgroundTask.BackgroundTaskAppServiceModule), typeof(VeltaZa.Backend.AppService.AppServiceModule), typeof(VeltaZa.Backend.FileSystem.FileSystemIndexModule))]
+[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(VeltaZa.AI.ImageRecognition.ImageRecognitionModule), typeof(FaceRecognitionStartupModule), typeof(ReduxModule), typeof(VeltaZa.Backend.FileSystem.FileSystemServicesModule), typeof(VeltaZa.Backend.FileSystem.FileSystemApiModule), typeof(SettingsNHibernateModule), typeof(VeltaZa.AI.Semantic.SemanticTextSearchModule), typeof(VeltaZa.Backend.AI.Indexing.SemanticIndexingModule), typeof(VeltaZa.CoApp.BackgroundTask.BackgroundTaskAppServiceModule), typeof(VeltaZa.Backend.AppService.AppServiceModule), typeof(VeltaZa.Backend.FileSystem.FileSystemIndexModule))]
 internal class ApplicationModule : PriravioModule
 {
     public override void ConfigureServices(ServiceConfigurationContext context)

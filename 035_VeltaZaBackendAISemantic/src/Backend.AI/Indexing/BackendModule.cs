@@ -1,0 +1,19 @@
+using Castle.MicroKernel.Registration;
+using Priravio.DependencyInjection.Castle;
+using Priravio.Modularity;
+using VeltaZa.Core;
+
+namespace VeltaZa.Backend;
+
+/// <summary>
+/// The back end's base module: the program's settings (<see cref="AppSettings"/>) in the container for the modules that
+/// depend on it.
+/// </summary>
+internal class BackendModule : PriravioModule
+{
+    public override void ConfigureServices(ServiceConfigurationContext context)
+    {
+        base.ConfigureServices(context);
+        CastleWindsorExtensions.GetWindsorContainer(context.Services).Register(Component.For<AppSettings>().LifestyleSingleton());
+    }
+}

@@ -1,0 +1,8 @@
+namespace VeltaZa.AI.Semantic.Search;
+
+/// <summary>
+/// The semantic searcher (registered by the semantic indexing module).
+/// </summary>
+internal interface ISemanticSearcher
+{
+}

@@ -1,0 +1,8 @@
+namespace VeltaZa.Backend.AI.Indexing;
+
+/// <summary>
+/// Writes the sources' embeddings (registered by the semantic indexing module).
+/// </summary>
+internal interface ISourceEmbeddingWriter
+{
+}
