@@ -5,10 +5,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.DependencyInjection;
 using VeltaZa.Backend.Search.Contracts;
-using VeltaZa.Backend.Search.Contracts.Eto;
-using VeltaZa.Backend.Search.Contracts.Vendor.Everything.Connector;
-using VeltaZa.Backend.Search.SignalR;
-using VeltaZa.Backend.Search.Vendor.VeltaZa.Connector;
 using VeltaZa.Common;
 using VeltaZa.Core;
 
@@ -59,7 +55,7 @@ internal class SystemAppService : gh_eval_p6
   [HttpPost]
   public IEnumerable<gh_eval_oi> GetVolumes()
   {
-    return ((gh_eval_bik<gh_eval_a1l>) this.volumeProvider).eval_e<IEnumerable<gh_eval_oi>>(gh_eval_a1k.eval_a);
+    return System.Linq.Enumerable.Where(this.volumeProvider.eval_ap().Volumes, v => v.IsReady()); // as ListMountedVolumes (gh_eval_a1k, which does not compile)
   }
 
   protected static volatile bool sharedFlag;

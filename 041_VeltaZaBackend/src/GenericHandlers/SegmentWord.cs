@@ -19,4 +19,14 @@ internal sealed class SegmentWord {
 	public override string ToString() {
 		return c + "(" + eval_a + "," + eval_b + ")";
 	}
+
+	/// <summary>
+	/// The words found in a text, each where it first stands (the keyword query's terms).
+	/// </summary>
+	public static System.Collections.Generic.IEnumerable<SegmentWord> eval_c(string text, System.Collections.Generic.IEnumerable<string> words) {
+		foreach(var word in words) {
+			var start = text.IndexOf(word, System.StringComparison.OrdinalIgnoreCase);
+			yield return new SegmentWord(word, System.Math.Max(0, start), System.Math.Max(0, start) + word.Length);
+		}
+	}
 }

@@ -8,7 +8,7 @@ namespace VeltaZa.Backend.AppService;
 
 /// <summary>
 /// The app layer's services behind the controllers of VeltaZa.Backend.App (apps/.../Controllers): the quarantine and the
-/// version management (api/quarantine), the search quality evaluation (api/search-quality-evaluation), the sources' reload (api/search-sources/internal), the file search (api/search).
+/// version management (api/quarantine), the search quality evaluation (api/search-quality-evaluation), the sources' reload (api/search-sources/internal), the file search (api/search, api/Search/[action]).
 /// </summary>
 [DependsOn(typeof(FileSystemServicesModule))]
 internal class AppServiceModule : PriravioModule
@@ -24,6 +24,19 @@ internal class AppServiceModule : PriravioModule
             Component.For<IVersionManageService>().ImplementedBy<VersionManageService>().LifestyleSingleton(),
             Component.For<ISearchQualityEvaluationService>().ImplementedBy<SearchQualityEvaluationService>().LifestyleSingleton(),
             Component.For<ISearchSourceInternalService>().ImplementedBy<SearchSourceInternalService>().LifestyleSingleton(),
-            Component.For<ISearchResourceService>().ImplementedBy<SearchResourceService>().LifestyleTransient());
+            Component.For<ISearchResourceService>().ImplementedBy<SearchResourceService>().LifestyleTransient(),
+            // the api/Search/[action] controller's collaborators (gh_eval.cs) and its base SystemAppService's
+            Component.For<gh_eval_ay1>().LifestyleSingleton(),
+            Component.For<gh_eval_aq8>().LifestyleSingleton(),
+            Component.For<gh_eval_au1>().LifestyleSingleton(),
+            Component.For<gh_eval_aww>().LifestyleSingleton(),
+            Component.For<gh_eval_apo>().LifestyleSingleton(),
+            Component.For<gh_eval_app>().LifestyleSingleton(),
+            Component.For<gh_eval_apn>().LifestyleSingleton(),
+            Component.For<gh_eval_aaw>().LifestyleSingleton(),
+            Component.For<gh_eval_avq>().LifestyleSingleton(),
+            Component.For<gh_eval_avr>().LifestyleSingleton(),
+            Component.For<gh_eval_at9>().LifestyleSingleton(),
+            Component.For<gh_eval_a6n>().LifestyleSingleton());
     }
 }

@@ -11,6 +11,8 @@ internal class MemoryCache : IDisposable
 
     internal IMemoryCache _cache = CreateCache();
 
+    public IMemoryCache eval_a => _cache;
+
     public readonly MemoryCacheEntryOptions SlidingWindowPolicy =
         new MemoryCacheEntryOptions().SetSlidingExpiration(TimeSpan.FromMinutes(3));
 

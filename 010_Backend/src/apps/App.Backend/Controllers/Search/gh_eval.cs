@@ -1,3 +1,5 @@
+using Priravio.Collections.Pagination;
+
 [Microsoft.AspNetCore.Mvc.ApiControllerAttribute]
 [Microsoft.AspNetCore.Mvc.Route("api/Search/[action]")]
 internal partial class SearchController : gh_eval_apm
@@ -14,9 +16,9 @@ internal partial class SearchController : gh_eval_apm
     
     private readonly gh_eval_pm _searchCache;
     
-    private gh_eval_a5t _predictor;
+    private ILexicalDocumentIndex _predictor;
     
-    private readonly gh_eval_a2c _semanticSearch;
+    private readonly IVolumeSearchService _semanticSearch;
     
     private readonly gh_eval_ay1 _semanticTagging;
     
@@ -30,7 +32,7 @@ internal partial class SearchController : gh_eval_apm
     
     private readonly gh_eval_aww _faceRecognition;
     
-    private readonly gh_eval_awm _faceSearch;
+    private readonly IIndexEvaluator _faceSearch;
     
     private gh_eval_g8 _indexSearcher;
     
@@ -42,9 +44,9 @@ internal partial class SearchController : gh_eval_apm
     
     private readonly gh_eval_app _resultMapper;
     
-    private readonly gh_eval_apw _groupMapper;
+    private readonly IOrderedSourceSearcher _groupMapper;
     
-    private readonly gh_eval_ap7 _similarSearch;
+    private readonly ISearchTreeSearcher _similarSearch;
     
     private readonly gh_eval_apn _conditionEvaluator;
     
@@ -72,11 +74,11 @@ internal partial class SearchController : gh_eval_apm
     }
 
     public SearchController(System.IServiceProvider serviceProvider) : 
-            this(serviceProvider, Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<Microsoft.Extensions.DependencyInjection.IServiceScopeFactory>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a2c>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ku>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_pm>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ay1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_bex>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a3d>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aq8>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_av4>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_au1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aww>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apo>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_app>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apw>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ap7>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apn>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aaw>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_awm>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avq>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avr>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_g8>(serviceProvider))
+            this(serviceProvider, Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<Microsoft.Extensions.DependencyInjection.IServiceScopeFactory>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetService<IVolumeSearchService>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ku>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_pm>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ay1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_bex>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a3d>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aq8>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_av4>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_au1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aww>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apo>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_app>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetService<IOrderedSourceSearcher>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetService<ISearchTreeSearcher>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apn>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aaw>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetService<IIndexEvaluator>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avq>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avr>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_g8>(serviceProvider))
     {
     }
 
-    internal SearchController(System.IServiceProvider serviceProvider, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory, gh_eval_a2c semanticSearch, gh_eval_ku searchEngine, gh_eval_pm searchCache, gh_eval_ay1 semanticTagging, gh_eval_bex searchTasks, gh_eval_a3d fileSearch, gh_eval_aq8 queryBuilder, gh_eval_av4 imageRecognition, gh_eval_au1 resultStore, gh_eval_aww faceRecognition, gh_eval_apo searchOptions, gh_eval_app resultMapper, gh_eval_apw groupMapper, gh_eval_ap7 similarSearch, gh_eval_apn conditionEvaluator, gh_eval_aaw keywordExtractor, gh_eval_awm faceSearch, gh_eval_avq vectorSearch, gh_eval_avr vectorStore, gh_eval_g8 indexSearcher) : base(serviceProvider)
+    internal SearchController(System.IServiceProvider serviceProvider, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory, IVolumeSearchService semanticSearch, gh_eval_ku searchEngine, gh_eval_pm searchCache, gh_eval_ay1 semanticTagging, gh_eval_bex searchTasks, gh_eval_a3d fileSearch, gh_eval_aq8 queryBuilder, gh_eval_av4 imageRecognition, gh_eval_au1 resultStore, gh_eval_aww faceRecognition, gh_eval_apo searchOptions, gh_eval_app resultMapper, IOrderedSourceSearcher groupMapper, ISearchTreeSearcher similarSearch, gh_eval_apn conditionEvaluator, gh_eval_aaw keywordExtractor, IIndexEvaluator faceSearch, gh_eval_avq vectorSearch, gh_eval_avr vectorStore, gh_eval_g8 indexSearcher) : base(serviceProvider)
     {
         _serviceProvider = serviceProvider;
         _scopeFactory = scopeFactory;
@@ -100,7 +102,7 @@ internal partial class SearchController : gh_eval_apm
         SearchEngine = searchEngine;
         _searchCache = searchCache;
         _memoryCache = searchCache.eval_a;
-        _predictor = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a5t>(serviceProvider);
+        _predictor = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetService<ILexicalDocumentIndex>(serviceProvider);
         _imageRecognition = imageRecognition;
     }
 

@@ -1,0 +1,15 @@
+using VeltaZa.Backend.Search.Contracts.Models;
+
+/// <summary>
+/// A node of a search tree (the api/Search/SearchTree query): a group of nodes joined by its operator, or a keyword.
+/// </summary>
+internal class SearchTreeNode
+{
+    public SearchTreeNodeKind Kind { get; set; }
+
+    public SearchLogicOperator Operator { get; set; }
+
+    public SearchTreeNode[] Items { get; set; }
+
+    public SearchTreeKeyword Keyword { get; set; }
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// The semantic tagging of files (the search controller's gh_eval_ay1): its search source's name, under which the controller
+/// answers semantic results. No tagging model is built in this program (the semantic indexing is 035's).
+/// </summary>
+internal class gh_eval_ay1
+{
+    public static string eval_a()
+    {
+        return "Semantic";
+    }
+}

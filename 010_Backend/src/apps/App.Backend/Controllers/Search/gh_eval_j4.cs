@@ -1,0 +1,21 @@
+/// <summary>
+/// A text searched in fields (gh_eval_j4, SearchFieldExpr of the Study generation).
+/// </summary>
+internal class gh_eval_j4
+{
+    public gh_eval_j4(string text, string[] fieldNames, gh_eval_jv searchMode, gh_eval_j8 pattern, bool fuzzy, bool caseSensitive, bool exact)
+    {
+        Text = text;
+        FieldNames = fieldNames;
+        SearchMode = searchMode;
+        Pattern = pattern;
+    }
+
+    public string Text { get; }
+
+    public string[] FieldNames { get; }
+
+    public gh_eval_jv SearchMode { get; }
+
+    public gh_eval_j8 Pattern { get; }
+}
