@@ -38,6 +38,6 @@ internal class AppServiceModule : PriravioModule
             Component.For<gh_eval_avr>().LifestyleSingleton(),
             Component.For<gh_eval_at9>().LifestyleSingleton(),
             Component.For<gh_eval_a6n>().LifestyleSingleton(),
-            Component.For<gh_eval_bhz<gh_eval_a4g>>().UsingFactoryMethod(() => new gh_eval_bg5<gh_eval_a4g>(default, new gh_eval_a4g(), gh_eval_bh3.b)).LifestyleSingleton());
+            Component.For<gh_eval_bhz<gh_eval_a4g>>().UsingFactoryMethod(() => new Priravio.Redux.gh_eval_bg5<gh_eval_a4g>(default, new gh_eval_a4g(), gh_eval_bh3.b)).LifestyleSingleton());
     }
 }
