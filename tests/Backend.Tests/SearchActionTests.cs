@@ -30,13 +30,13 @@ public class SearchActionTests
 
             var query = new { queryTextGroup = new { items = new[] { new { text = "walrus or giraffe" } } } };
             (status, body) = await Post(client, "api/Search/SearchV2", query);
-            for (var i = 0; i < 60 && (status != HttpStatusCode.OK || body.GetProperty("items").GetArrayLength() < 2); i++)
+            for (var i = 0; i < 60 && (status != HttpStatusCode.OK || body.ValueKind != System.Text.Json.JsonValueKind.Array || body.GetArrayLength() < 2); i++)
             {
                 await Task.Delay(500); // the folder's setup writes the index
                 (status, body) = await Post(client, "api/Search/SearchV2", query);
             }
             Assert.True(status == HttpStatusCode.OK, body.ToString());
-            Assert.Equal(["giraffe.txt", "walrus.txt"], Names(body.GetProperty("items")));
+            Assert.Equal(["giraffe.txt", "walrus.txt"], Names(body));
 
             // a tree: arctic AND (clams OR fish)
             (status, body) = await Post(client, "api/Search/SearchTree", new
@@ -52,13 +52,13 @@ public class SearchActionTests
             });
             Assert.True(status == HttpStatusCode.OK, body.ToString());
             Assert.Equal([Path.Combine(folder, "seal.txt"), Path.Combine(folder, "walrus.txt")],
-                body.GetProperty("items").EnumerateArray().Select(item => item.GetProperty("fullPath").GetString()).Order());
+                body.EnumerateArray().Select(item => item.GetProperty("fullPath").GetString()).Order());
 
             // like the walrus notes: the seal's (arctic, ice, swims), not the giraffe's; the walrus file itself is left out
             (status, body) = await Post(client, "api/Search/MoreSimilarPrivate", new { filePath = Path.Combine(folder, "walrus.txt") });
             Assert.True(status == HttpStatusCode.OK, body.ToString());
-            Assert.Equal("seal.txt", Names(body.GetProperty("items").GetProperty("items")).First());
-            Assert.DoesNotContain("walrus.txt", Names(body.GetProperty("items").GetProperty("items")));
+            Assert.Equal("seal.txt", Names(body.GetProperty("items")).First());
+            Assert.DoesNotContain("walrus.txt", Names(body.GetProperty("items")));
             Assert.Contains("walrus", body.GetProperty("fieldWords").GetProperty("Content").EnumerateArray().Select(word => word.GetString()));
         }
         finally
