@@ -31,8 +31,6 @@ public class ImageTaggingTests
     [Fact]
     public async Task Running_program_tags_the_pictures_of_a_source_with_image_recognition_and_finds_them_by_tag()
     {
-        // The trial's search count is process-wide and every program these tests start is on the trial: start from none.
-        typeof(VeltaZa.Backend.Search.Engine2.SearchV2Service).GetField("s_searchCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.SetValue(null, 0);
         var id = Guid.NewGuid().ToString("N")[..8];
         var (sky, ocean) = ("wd-sky-" + id, "wd-ocean-" + id);
         var models = Path.Combine(AppContext.BaseDirectory, "App_Data", "Resource", "Extensions",
@@ -49,10 +47,16 @@ public class ImageTaggingTests
         var port = StartupTests.FreePort();
         using var host = ProgramRunner.CreateHostBuilder(new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" }).Build();
         await host.StartAsync();
+        API.Query.DataModels.Subscription kept = null;
         try
         {
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") };
             await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(60));
+            // the test polls the search more often than the trial's 50 searches allow: a paid subscription for this test only
+            var subscriptions = host.Services.GetRequiredService<ISubscriptionStore>();
+            await subscriptions.InitializeAsync(null!);
+            kept = subscriptions.GetSubscription();
+            subscriptions.SetSubscription(new API.Query.DataModels.Subscription(kept.Id, null, "Pro", kept.StartDateUtc, DateTime.UtcNow.AddDays(1), null));
             var imageRecognition = new
             {
                 enabled = true,
@@ -80,7 +84,11 @@ public class ImageTaggingTests
             // a picture added later is tagged by the change processor (the folder's watcher)
             var later = Path.Combine(tagged, "later.png");
             File.WriteAllBytes(later, TinyWd14Onnx.Png(0, 0, 255));
-            await Until(() => Search(client, "天空"), paths => paths.Contains(later));
+            await Until(() =>
+            {
+                File.SetLastWriteTimeUtc(later, DateTime.UtcNow); // in case the folder's watcher was not started yet
+                return Search(client, "天空");
+            }, paths => paths.Contains(later));
 
             // a model no extension has: the add is refused
             var missing = new { enabled = true, modelTypes = new[] { new { extension = ImageRecognitionPredictorConst.DefaultPredictorName, modelType = "wd-missing-" + id } } };
@@ -100,6 +108,7 @@ public class ImageTaggingTests
         }
         finally
         {
+            if (kept != null) host.Services.GetRequiredService<ISubscriptionStore>().SetSubscription(kept);
             await host.StopAsync();
             Directory.Delete(Path.Combine(models, sky), true);
             Directory.Delete(Path.Combine(models, ocean), true);

@@ -57,8 +57,8 @@ public class SearchActionTests
             // like the walrus notes: the seal's (arctic, ice, swims), not the giraffe's; the walrus file itself is left out
             (status, body) = await Post(client, "api/Search/MoreSimilarPrivate", new { filePath = Path.Combine(folder, "walrus.txt") });
             Assert.True(status == HttpStatusCode.OK, body.ToString());
-            Assert.Equal("seal.txt", Names(body.GetProperty("items")).First());
-            Assert.DoesNotContain("walrus.txt", Names(body.GetProperty("items")));
+            Assert.Equal("seal.txt", body.GetProperty("items").GetProperty("items")[0].GetProperty("name").GetString());
+            Assert.DoesNotContain("walrus.txt", Names(body.GetProperty("items").GetProperty("items")));
             Assert.Contains("walrus", body.GetProperty("fieldWords").GetProperty("Content").EnumerateArray().Select(word => word.GetString()));
         }
         finally

@@ -29,7 +29,6 @@ internal class AppServiceModule : PriravioModule
             Component.For<gh_eval_ay1>().LifestyleSingleton(),
             Component.For<gh_eval_aq8>().LifestyleSingleton(),
             Component.For<gh_eval_au1>().LifestyleSingleton(),
-            Component.For<gh_eval_aww>().LifestyleSingleton(),
             Component.For<gh_eval_apo>().LifestyleSingleton(),
             Component.For<gh_eval_app>().LifestyleSingleton(),
             Component.For<gh_eval_apn>().LifestyleSingleton(),

@@ -126,6 +126,6 @@ internal partial class SearchController
         var info = new FileInfo(path);
         return info.Exists
             ? gh_eval_awo.eval_a(info, id, null)
-            : new gh_eval_oo { Id = id, Name = Path.GetFileName(path), Extension = Path.GetExtension(path), Directory = Path.GetDirectoryName(path), FileType = gh_eval_ok.File };
+            : new gh_eval_awl { Id = id, Name = Path.GetFileName(path), Extension = Path.GetExtension(path), Directory = Path.GetDirectoryName(path), FileType = gh_eval_ok.File };
     }
 }
