@@ -1,0 +1,11 @@
+#nullable enable
+
+namespace Indexing.Engine.QueryEngine.Fuzzy;
+
+/// <summary>
+/// Score comparison of the fuzzy scorer.
+/// </summary>
+internal static class gh_eval_ig
+{
+    public static int eval_a(float x, float y) => x.CompareTo(y);
+}

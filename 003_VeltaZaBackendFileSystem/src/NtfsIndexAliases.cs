@@ -1,0 +1,2 @@
+// Aliases of part 003 (file system) for the NTFS volume index: the obfuscated names of its files.
+global using gh_eval_azd = Azi2_Backend_v2_ExternalDependencies.MetaBlockFile;

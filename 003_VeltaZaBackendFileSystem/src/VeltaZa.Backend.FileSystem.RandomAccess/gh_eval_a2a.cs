@@ -1,0 +1,17 @@
+#nullable enable
+
+/// <summary>
+/// A node of the volume index: its record in the main file and its name in the name file.
+/// </summary>
+internal readonly unsafe struct gh_eval_a2a
+{
+    public readonly gh_eval_ay5* a;
+
+    public readonly char* b;
+
+    public gh_eval_a2a(gh_eval_ay5* node, in char* name)
+    {
+        a = node;
+        b = name;
+    }
+}

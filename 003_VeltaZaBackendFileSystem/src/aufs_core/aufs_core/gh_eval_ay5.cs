@@ -1,0 +1,21 @@
+#nullable enable
+
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// A record of the volume index's main file: the MFT record number, its parent's, the attributes, and where its name
+/// stands in the name file (byte offset, length in chars).
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Pack = 1)]
+struct gh_eval_ay5
+{
+    public uint eval_d;
+
+    public uint eval_e;
+
+    public uint eval_c;
+
+    public uint eval_i;
+
+    public long eval_j;
+}

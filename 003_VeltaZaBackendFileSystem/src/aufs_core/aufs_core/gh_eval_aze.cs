@@ -1,0 +1,30 @@
+#nullable enable
+
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Header of a line entry: the lengths (in chars) of its leading text, its line and its compact (space-free) form,
+/// which follow the header in that order.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Pack = 1)]
+struct gh_eval_aze
+{
+    public uint eval_a;
+
+    public int eval_d;
+
+    public int ayu;
+
+    public int ayv;
+
+    public gh_eval_aze(uint id, ushort primary, ushort secondary, ushort compact)
+    {
+        eval_a = id;
+        eval_d = primary;
+        ayu = secondary;
+        ayv = compact;
+    }
+
+    /// <summary>Size in bytes of the entry: the header and its three texts.</summary>
+    public unsafe uint eval_h() => (uint)(sizeof(gh_eval_aze) + (eval_d + ayu + ayv) * sizeof(char));
+}
