@@ -1,2 +1,5 @@
 // Aliases of part 003 (file system) for the NTFS volume index: the obfuscated names of its files.
 global using gh_eval_azd = Azi2_Backend_v2_ExternalDependencies.MetaBlockFile;
+global using gh_eval_azn = VeltaZa.Backend.FileSystem.Entities.NtfsVolumeHandle;
+global using gh_eval_azs = VeltaZa.Backend.FileSystem.Entities.NtfsEntryStore;
+global using gh_eval_azr = VeltaZa.Backend.FileSystem.Entities.NtfsDatabaseState;

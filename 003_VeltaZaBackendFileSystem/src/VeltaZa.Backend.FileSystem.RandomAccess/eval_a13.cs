@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using Priravio.Core;
 using VeltaZa.FileSystem;
 
 internal class gh_eval_a13 : IDisposable
@@ -35,7 +36,7 @@ internal class gh_eval_a13 : IDisposable
         int added = 0;
         gh_eval_a2a current = entry;
         int capacity = 20;
-        gh_eval_a2a[] buffer = pool.eval_a(capacity, out int offset);
+        gh_eval_a2a[] buffer = pool.Read(capacity, out int offset);
 
         while (true)
         {
@@ -51,9 +52,9 @@ internal class gh_eval_a13 : IDisposable
 
             if (added == capacity)
             {
-                pool.eval_a(capacity);
+                pool.Commit(capacity);
                 int newCapacity = capacity * 2;
-                gh_eval_a2a[] newBuffer = pool.eval_a(newCapacity, out int newOffset);
+                gh_eval_a2a[] newBuffer = pool.Read(newCapacity, out int newOffset);
                 if (newBuffer != buffer)
                 {
                     for (int i = 0; i < capacity; i++)
@@ -77,7 +78,7 @@ internal class gh_eval_a13 : IDisposable
 
         if (count < capacity)
         {
-            pool.eval_a(capacity - count);
+            pool.Commit(capacity - count);
         }
 
         if (count != 0)
@@ -163,7 +164,7 @@ internal class gh_eval_a13 : IDisposable
 
         if ((*node).eval_e == nodeIndex)
         {
-            throw gh_eval_yx.eval_a(new VeltaZaException("NTFS Database incorrect, ParentNodeIndex reference loop"), "NtfsDatabase.ParentNodeIndex_Loop_Reference");
+            throw gh_eval_yx.WithExceptionId(new VeltaZaException("NTFS Database incorrect, ParentNodeIndex reference loop"), "NtfsDatabase.ParentNodeIndex_Loop_Reference");
         }
     }
 

@@ -14,4 +14,10 @@ internal readonly unsafe struct gh_eval_a2a
         a = node;
         b = name;
     }
+
+    /// <summary>No node (the default value).</summary>
+    public bool eval_c() => a == null;
+
+    /// <summary>The node's name.</summary>
+    public System.ReadOnlySpan<char> eval_b() => new System.ReadOnlySpan<char>(b, (int)a->eval_i);
 }

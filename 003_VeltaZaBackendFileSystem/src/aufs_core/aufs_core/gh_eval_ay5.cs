@@ -3,8 +3,8 @@
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// A record of the volume index's main file: the MFT record number, its parent's, the attributes, and where its name
-/// stands in the name file (byte offset, length in chars).
+/// A record of the volume index's main file: the MFT record number, its parent's, the attributes, where its name
+/// stands in the name file (byte offset, length in chars), and its depth under the root.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 struct gh_eval_ay5
@@ -18,4 +18,6 @@ struct gh_eval_ay5
     public uint eval_i;
 
     public long eval_j;
+
+    public byte eval_l;
 }

@@ -1,0 +1,37 @@
+using System;
+using System.Threading;
+
+/// <summary>
+/// Shares a value among readers: each <see cref="eval_e"/> hands out a handle and counts it until the handle is disposed.
+/// </summary>
+internal sealed class gh_eval_bl<T> : IDisposable where T : class
+{
+    private readonly T _value;
+    private int _references;
+    private bool _disposed;
+
+    public gh_eval_bl(T value)
+    {
+        _value = value;
+    }
+
+    public gh_eval_bk<T> eval_e()
+    {
+        ObjectDisposedException.ThrowIf(_disposed, this);
+        Interlocked.Increment(ref _references);
+        return new gh_eval_bk<T>(_value, this);
+    }
+
+    /// <summary>The number of handles not yet disposed.</summary>
+    public int eval_f() => Volatile.Read(ref _references);
+
+    internal void Release()
+    {
+        Interlocked.Decrement(ref _references);
+    }
+
+    public void Dispose()
+    {
+        _disposed = true;
+    }
+}
