@@ -58,7 +58,7 @@ public class NtfsRecordTests
         }
     }
 
-    private static void Run(string tool, string arguments)
+    internal static void Run(string tool, string arguments)
     {
         var path = File.Exists("/usr/sbin/" + tool) ? "/usr/sbin/" + tool : tool;
         using var process = Process.Start(new ProcessStartInfo(path, arguments) { RedirectStandardError = true, RedirectStandardOutput = true })!;

@@ -1,0 +1,55 @@
+using System.Runtime.CompilerServices;
+using VeltaZa.Backend.FileSystem.Implementations.Ntfs;
+
+namespace VeltaZa.Backend.FileSystem.Services;
+
+internal partial class gh_eval_azw
+{
+   /// <summary>
+   /// Fills a new index version from the volume's master file table: each in-use record's node in the main file at its
+   /// record number, its name in the name file, then each node's depth under the root.
+   /// </summary>
+   /// <returns>The numbers of files, of directories and of all records.</returns>
+   internal static unsafe (int, int, int) eval_a(gh_eval_azb state, MasterFileTableReader reader, uint recordCount)
+   {
+      int files = 0, directories = 0, entries = 0;
+      long nameOffset = 0;
+      var main = state.a;
+      var names = state.b;
+      reader.Read((in RawFileRecord record) =>
+      {
+         if (record.NodeIndex >= recordCount) return;
+         var name = record.Name;
+         var node = main.eval_a(record.NodeIndex);
+         node->eval_d = record.NodeIndex;
+         node->eval_e = record.ParentNodeIndex;
+         node->eval_c = (uint)record.Attributes;
+         node->eval_i = (uint)name.Length;
+         node->eval_j = nameOffset;
+         fixed (char* chars = name)
+         {
+            Unsafe.CopyBlockUnaligned(names.eval_j + nameOffset, chars, (uint)name.Length * 2u);
+         }
+         nameOffset += name.Length * 2;
+         entries++;
+         if (record.Attributes.HasFlag(RecordAttributes.Directory)) directories++;
+         else files++;
+      });
+
+      for (uint index = 0; index < recordCount; index++)
+      {
+         var node = main.eval_a(index);
+         if (node->eval_d != index || index <= gh_eval_a13.bhr) continue;
+         byte depth = 1;
+         var parent = node->eval_e;
+         while (parent > gh_eval_a13.bhr && depth < byte.MaxValue && main.eval_a(parent)->eval_d == parent)
+         {
+            depth++;
+            parent = main.eval_a(parent)->eval_e;
+         }
+         node->eval_l = depth;
+      }
+
+      return (files, directories, entries);
+   }
+}
