@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using Priravio.Core;
 using VeltaZa.FileSystem;
 
-internal class gh_eval_a13 : IDisposable
+internal partial class gh_eval_a13 : IDisposable
 {
     public const int bhr = 5;
     private readonly gh_eval_azb _storage;

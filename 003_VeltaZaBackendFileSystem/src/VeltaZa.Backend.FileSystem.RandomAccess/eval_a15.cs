@@ -1,4 +1,4 @@
-internal struct gh_eval_a15
+internal partial struct gh_eval_a15
 {
     public int eval_a;
 

@@ -1,4 +1,4 @@
-using Priravio.Redux;
+using PelreTor.Redux;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 internal class ListMountedVolumes
 {
-    public static readonly Reducer<VolumeState, IEnumerable<Volume>> Reducer = Reducers.CreateReducer<VolumeState, IEnumerable<Volume>>(
-        state => state.Volumes.Where(v => v.IsMounted)
+    public static readonly gh_eval_bhc<VolumeState, IEnumerable<Volume>> Reducer = gh_eval_bhf.eval_a<VolumeState, IEnumerable<Volume>>(
+        state => state.Volumes.Where(v => v.IsReady())
     );
 }
