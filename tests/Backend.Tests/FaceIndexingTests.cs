@@ -121,7 +121,11 @@ public class FaceIndexingTests
             File.Delete(a2);
             for (var i = 0; i < 100 && (await client.GetFromJsonAsync<FaceDto[]>("api/app/face-recognition/faces", Json))!.Sum(f => f.ObservationCount) != 5; i++)
             {
-                File.SetLastWriteTimeUtc(a1, DateTime.UtcNow); // in case the folder's watcher was not started yet
+                if (i % 20 == 0) // in case the folder's watcher was not started yet when the picture went: a change scan finds it
+                {
+                    (await client.PostAsJsonAsync("api/FileSystemSource/ChangeScan", new { directory = folder })).EnsureSuccessStatusCode();
+                }
+
                 await Task.Delay(300);
             }
 
