@@ -153,7 +153,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
             var indexer = new FileSystemSourceIndexer(host, new DefaultFileContentProvider(NullLogger<DefaultFileContentProvider>.Instance), NullLogger<FileSystemSourceIndexer>.Instance);
             var factory = SessionFactory();
-            var processor = new FileSystemChangeIndexProcessor(indexer, new FileSystemEntryStore(factory));
+            var processor = new FileSystemChangeIndexProcessor(indexer, new FileSystemEntryStore(factory, Ids(factory)));
             var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), Directory = folder };
             var search = new LocalSearchService(host, Engine());
             var context = new SearchRequestContext(20);
@@ -185,11 +185,46 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         }
     }
 
+    [Fact]
+    public async Task Stored_ids_are_numbers_ending_in_F_or_D_and_a_new_start_hands_them_1000_above_the_last_set_up()
+    {
+        var folder = NewFolder("idx-ids-");
+        File.WriteAllText(Path.Combine(folder, "a.txt"), "text");
+        Directory.CreateDirectory(Path.Combine(folder, "sub"));
+        var factory = SessionFactory();
+        var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), Directory = folder };
+        try
+        {
+            await new FileSystemEntryStore(factory, Ids(factory)).ReplaceAsync(source);
+            using var session = factory.OpenSession();
+            var rows = session.CreateSQLQuery("select \"Id\", \"Name\" from \"tz_FileSystem\" where \"SourceId\" = :id order by \"Name\"")
+                .SetParameter("id", source.Id).List<object[]>();
+            Assert.Equal(["a.txt:F", "sub:D"], rows.Select(x => x[1] + ":" + ((string)x[0])[^1..]));
+            var last = rows.Max(x => long.Parse(((string)x[0])[..^1]));
+            var next = Ids(factory).NextId(FileSystemEntryKind.Directory);
+            Assert.EndsWith("D", next);
+            Assert.True(long.Parse(next[..^1]) > last + 1000, next);
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
     private static List<string> StoredPaths(ISessionFactory factory, string sourceId)
     {
         using var session = factory.OpenSession();
         return session.CreateSQLQuery("select \"Path\" from \"tz_FileSystem\" where \"SourceId\" = :id order by \"Path\"")
             .SetParameter("id", sourceId).List<string>().ToList();
+    }
+
+    // the tz_FileSystem ids as the program's start hands them (FileSystemIdGenerator, a start initializer)
+    private static FileSystemIdGenerator Ids(ISessionFactory factory)
+    {
+        var ids = new FileSystemIdGenerator(new PostgreSqlDialect());
+        var services = new ServiceCollection().AddScoped(_ => factory.OpenSession()).BuildServiceProvider();
+        ids.eval_bn(new gh_eval_abg(services.GetRequiredService<IServiceScopeFactory>())).GetAwaiter().GetResult();
+        return ids;
     }
 
     private static FileSystemChangeItem Change(FileSystemSource source, FileChangeType type, string path, string? newPath = null)
@@ -326,7 +361,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
         var indexer = new FileSystemSourceIndexer(host, new DefaultFileContentProvider(NullLogger<DefaultFileContentProvider>.Instance), NullLogger<FileSystemSourceIndexer>.Instance);
         using var runner = new TaskRunner(new ServiceCollection().BuildServiceProvider(), NullLogger<TaskRunner>.Instance);
-        using var queue = new FileSystemSourceSetupQueue(registry, factory, indexer, runner, NullLogger<FileSystemSourceSetupQueue>.Instance);
+        using var queue = new FileSystemSourceSetupQueue(registry, factory, indexer, new FileSystemEntryStore(factory, Ids(factory)), runner, NullLogger<FileSystemSourceSetupQueue>.Instance);
         var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = NewFolder("idx-gone-"), Status = SyncState.Completed, StatusText = "" };
         source.SetCreationTime(DateTime.UtcNow);
         try

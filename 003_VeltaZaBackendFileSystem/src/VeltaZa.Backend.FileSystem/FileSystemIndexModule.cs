@@ -32,6 +32,7 @@ internal class FileSystemIndexModule : PriravioModule
                 .UsingFactoryMethod(kernel => OpenIndex(indexDirectory, kernel.Resolve<gh_eval_ku>()))
                 .LifestyleSingleton(),
             Component.For<FileSystemSourceIndexer>().LifestyleSingleton(),
+            Component.For<FileSystemIdGenerator>().Forward<gh_eval_bgr>().LifestyleSingleton(),
             Component.For<FileSystemEntryStore>().LifestyleSingleton(),
             Component.For<IFileSystemChangeBatchProcessor>().ImplementedBy<FileSystemChangeIndexProcessor>().LifestyleSingleton(),
             Component.For<FileSystemSourceSetupQueue>().Forward<gh_eval_a0p>().Forward<gh_eval_ob>().LifestyleSingleton());

@@ -30,7 +30,7 @@ class FileSystemIdGenerator : gh_eval_bgr
 		return $"select {this._dialect.eval_bg("Id")} from {this._dialect.eval_bf(this.GetTableName())} order by {this._dialect.eval_bg("SetupAtUtc")} desc LIMIT 1";
 	}
 
-	public async Task InitializeAsync(gh_eval_abb context)
+	public async Task eval_bn(gh_eval_abb context)
 	{
 		ISession session = gh_eval_aba.eval_b<ISession>(context);
 		string lastId = await this.QueryLastIdAsync(session);
@@ -51,7 +51,7 @@ class FileSystemIdGenerator : gh_eval_bgr
 		{
 			throw new InvalidOperationException("id sequence not initialized");
 		}
-		string text = gh_eval_wi.eval_a<ulong>(Interlocked.Increment(ref this.Current)) + ((kind == gh_eval_ok.eval_b) ? "F" : "D");
+		string text = gh_eval_wi.ToInvariantString<ulong>(Interlocked.Increment(ref this.Current)) + ((kind == gh_eval_ok.File) ? "F" : "D");
 		return text;
 	}
 }

@@ -9,17 +9,20 @@ using VeltaZa.FileSystem.FileChange;
 namespace VeltaZa.Backend.FileSystem.Setup;
 
 /// <summary>
-/// The sources' files and folders as the index has them, in tz_FileSystem (path, times, size): written by the index setup,
+/// The sources' files and folders as the index has them, in tz_FileSystem (the file entity <c>gh_eval_awk</c>: path, times,
+/// size; ids from <see cref="FileSystemIdGenerator"/>): written by the index setup,
 /// kept by the change processor, and compared with the folder by the change scan (<see cref="FileSystemChangeScanScheduler"/>);
 /// the folder browse reads the rows of the paths it lists (<c>gh_eval_aww</c>).
 /// </summary>
 internal class FileSystemEntryStore
 {
     private readonly ISessionFactory _sessionFactory;
+    private readonly FileSystemIdGenerator _ids;
 
-    public FileSystemEntryStore(ISessionFactory sessionFactory)
+    public FileSystemEntryStore(ISessionFactory sessionFactory, FileSystemIdGenerator ids)
     {
         _sessionFactory = sessionFactory;
+        _ids = ids;
     }
 
     /// <summary>Replaces the source's rows by the files and folders under its folder.</summary>
@@ -76,25 +79,9 @@ internal class FileSystemEntryStore
         }
 
         await delete.ExecuteUpdateAsync();
-        var setupAt = DateTime.UtcNow;
         foreach (var info in entries)
         {
-            await session.CreateSQLQuery("insert into \"tz_FileSystem\" (\"Id\", \"Version\", \"LatestVersion\", \"Path\", \"Directory\", \"Name\", \"Extension\", \"Size\", \"Status\", \"FileType\", \"SourceId\", "
-                                         + "\"CreatedAtUtc\", \"LastWriteAtUtc\", \"LastAccessAtUtc\", \"SetupAtUtc\") values (:id, 0, 0, :path, :directory, :name, :extension, :size, :status, :fileType, :sourceId, :createdAt, :lastWriteAt, :lastAccessAt, :setupAt)")
-                .SetParameter("id", Guid.NewGuid().ToString("N"))
-                .SetParameter("path", info.FullName)
-                .SetParameter("directory", Path.GetDirectoryName(info.FullName))
-                .SetParameter("name", info.Name)
-                .SetParameter("extension", info is FileInfo ? info.Extension : null, NHibernateUtil.String)
-                .SetParameter("size", info is FileInfo file ? file.Length : 0L, NHibernateUtil.Int64)
-                .SetParameter("status", nameof(gh_eval_awx.Indexed))
-                .SetParameter("fileType", (int)(info is FileInfo ? gh_eval_ok.File : gh_eval_ok.Directory))
-                .SetParameter("sourceId", sourceId)
-                .SetParameter("createdAt", info.CreationTimeUtc, NHibernateUtil.UtcDateTime)
-                .SetParameter("lastWriteAt", info.LastWriteTimeUtc, NHibernateUtil.UtcDateTime)
-                .SetParameter("lastAccessAt", info.LastAccessTimeUtc, NHibernateUtil.UtcDateTime)
-                .SetParameter("setupAt", setupAt, NHibernateUtil.UtcDateTime)
-                .ExecuteUpdateAsync();
+            await session.InsertAsync(new gh_eval_awk(info, _ids.NextId(info is FileInfo ? gh_eval_ok.File : gh_eval_ok.Directory), sourceId));
         }
 
         await transaction.CommitAsync();

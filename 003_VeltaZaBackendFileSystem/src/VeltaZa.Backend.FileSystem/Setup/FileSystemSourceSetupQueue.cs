@@ -33,13 +33,13 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
     private int _sequence;
 
     public FileSystemSourceSetupQueue(FileSystemSourceRegistry registry, ISessionFactory sessionFactory, FileSystemSourceIndexer indexer,
-        gh_eval_bex runner, ILogger<FileSystemSourceSetupQueue> logger, SemanticIndexingProcessor semantic = null,
+        FileSystemEntryStore entries, gh_eval_bex runner, ILogger<FileSystemSourceSetupQueue> logger, SemanticIndexingProcessor semantic = null,
         FaceIndexingProcessor faces = null)
     {
         _registry = registry;
         _sessionFactory = sessionFactory;
         _indexer = indexer;
-        _entries = new FileSystemEntryStore(sessionFactory);
+        _entries = entries;
         _runner = runner;
         _logger = logger;
         _semantic = semantic;
