@@ -10,6 +10,11 @@ global using gh_eval_v4 = VeltaZa.Backend.FileSystem.Unit;
 global using gh_eval_p6 = VeltaZa.Backend.FileSystem.ResultControllerBase;
 global using gh_eval_og = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeStatus;
 global using gh_eval_oh = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeType;
+// The index maintenance tasks (IndexMaintenanceJobs): a task source of the program's task runner.
+global using JobProviderBase = gh_eval_ob;
+global using JobHost = gh_eval_abb;
+global using JobOptions = VeltaZa.BackgroundTaskOwner;
+global using JobDefinition = gh_eval_be8;
 // Rows of tz_FileSystem and the folder browse (gh_eval_ax4 = FileSystemBrowseAppService).
 global using gh_eval_gl = VeltaZa.Backend.FileSystem.Entity;
 global using EntityFileSystem = VeltaZa.Backend.FileSystem.gh_eval_awk;

@@ -211,6 +211,56 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         }
     }
 
+    [Fact]
+    public async Task Index_maintenance_deletes_the_earlier_documents_of_a_duplicated_id_and_the_earlier_rows_of_a_duplicated_path()
+    {
+        var index = Directory.CreateTempSubdirectory("idx-dup-");
+        using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
+        foreach (var (id, text) in new[] { ("/d/a.txt", "old"), ("/d/b.txt", "only"), ("/d/a.txt", "new") })
+        {
+            host.Writer.AddDocument(new Document { new StringField("Id", id, Field.Store.YES), new StringField("Text", text, Field.Store.YES) });
+        }
+        host.Writer.Commit();
+
+        Assert.Equal((1, 1), new VeltaZa.Backend.FileSystem.Services.LuceneIndexService(host).DeleteDuplicateDocuments());
+        using (var reader = host.OpenNewReader())
+        {
+            var searcher = new IndexSearcher(reader);
+            var hits = searcher.Search(new TermQuery(new Term("Id", "/d/a.txt")), 10).ScoreDocs;
+            Assert.Equal("new", searcher.Doc(Assert.Single(hits).Doc).Get("Text"));
+            Assert.Equal(2, reader.NumDocs);
+        }
+
+        // the once-run job of the same task source, as the task runner runs it
+        var factory = SessionFactory();
+        var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), Directory = NewFolder("idx-dup-") };
+        File.WriteAllText(Path.Combine(source.Directory, "a.txt"), "text");
+        var store = new FileSystemEntryStore(factory, Ids(factory));
+        await store.ReplaceAsync(source);
+        using (var session = factory.OpenSession())
+        {
+            session.CreateSQLQuery("insert into \"tz_FileSystem\" (\"Id\", \"Path\", \"SourceId\", \"SetupAtUtc\") select 'old' || \"Id\", \"Path\", \"SourceId\", \"SetupAtUtc\" - interval '1 day' from \"tz_FileSystem\" where \"SourceId\" = :id")
+                .SetParameter("id", source.Id).ExecuteUpdate();
+        }
+        var services = new ServiceCollection().AddSingleton(new VeltaZa.Backend.FileSystem.Services.FileRecordService(factory)).BuildServiceProvider();
+        var jobs = new List<gh_eval_be8>();
+        await foreach (var job in new VeltaZa.Backend.FileSystem.Services.IndexMaintenanceJobs().eval_lw(null, null))
+        {
+            jobs.Add(job);
+        }
+        Assert.Equal(["DeleteDuplicateRecord", "DeleteDuplicateIndexDocument"], jobs.Select(x => x.eval_pd().TaskId));
+        using var tracker = new TaskTracker(jobs[0].eval_pd());
+        await jobs[0].eval_pe(new TaskContext(services, NullLogger.Instance, tracker));
+        using (var session = factory.OpenSession())
+        {
+            var ids = session.CreateSQLQuery("select \"Id\" from \"tz_FileSystem\" where \"SourceId\" = :id").SetParameter("id", source.Id).List<string>();
+            Assert.DoesNotContain(ids, x => x.StartsWith("old"));
+            Assert.Single(ids);
+        }
+        Directory.Delete(source.Directory, true);
+        index.Delete(true);
+    }
+
     private static List<string> StoredPaths(ISessionFactory factory, string sourceId)
     {
         using var session = factory.OpenSession();

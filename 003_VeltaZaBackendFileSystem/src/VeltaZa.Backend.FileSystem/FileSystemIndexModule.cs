@@ -34,6 +34,9 @@ internal class FileSystemIndexModule : PriravioModule
             Component.For<FileSystemSourceIndexer>().LifestyleSingleton(),
             Component.For<FileSystemIdGenerator>().Forward<gh_eval_bgr>().LifestyleSingleton(),
             Component.For<FileSystemEntryStore>().LifestyleSingleton(),
+            Component.For<Services.LuceneIndexService>().LifestyleSingleton(),
+            Component.For<Services.FileRecordService>().LifestyleSingleton(),
+            Component.For<gh_eval_ob>().ImplementedBy<Services.IndexMaintenanceJobs>().LifestyleSingleton(),
             Component.For<IFileSystemChangeBatchProcessor>().ImplementedBy<FileSystemChangeIndexProcessor>().LifestyleSingleton(),
             Component.For<FileSystemSourceSetupQueue>().Forward<gh_eval_a0p>().Forward<gh_eval_ob>().LifestyleSingleton());
     }

@@ -60,6 +60,11 @@ namespace VeltaZa
         /// <remarks>The CancellationToken is cancelled along with the external / global / parent token when one is provided.</remarks>
         public CancellationToken eval_ae() => _cancellation.Token;
 
+        public CancellationToken CancellationToken => _cancellation.Token;
+
+        /// <summary>The task is asked to stop (cancelled).</summary>
+        public bool IsStopping => _cancellation.IsCancellationRequested;
+
         /// <summary>
         /// Tracks the current lifecycle phase with volatile reads,
         /// and guarded by a lock for atomic replacement.
@@ -88,6 +93,7 @@ namespace VeltaZa
             StateChanged?.Invoke(this, default);
         }
 
+        public void Log(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Information, message, source, data, notify);
         public void eval_s(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Debug, message, source, data, notify);
         public void eval_r(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Information, message, source, data, notify);
         public void eval_f(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Warning, message, source, data, notify);

@@ -11,4 +11,7 @@ internal class TaskContext {
     public System.IServiceProvider Services { get; }
     public Microsoft.Extensions.Logging.ILogger Logger { get; }
     public gh_eval_be0 eval_e() => tracker.Owner;
+    /// <summary>The task's owner: its cancellation, stop state and log.</summary>
+    public gh_eval_be0 Job => tracker.Owner;
+    public System.Threading.CancellationToken StoppingToken => tracker.Owner.eval_ae();
 }
