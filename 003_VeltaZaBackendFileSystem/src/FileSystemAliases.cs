@@ -15,6 +15,9 @@ global using JobProviderBase = gh_eval_ob;
 global using JobHost = gh_eval_abb;
 global using JobOptions = VeltaZa.BackgroundTaskOwner;
 global using JobDefinition = gh_eval_be8;
+// The startup check of the index (FileSystemStartup): its items are the startup-check results, the index versions those of the sources.
+global using StartupCheckItem = gh_eval_bgo;
+global using IndexInfoDto = VeltaZa.Backend.FileSystem.FileSystemSource;
 // Rows of tz_FileSystem and the folder browse (gh_eval_ax4 = FileSystemBrowseAppService).
 global using gh_eval_gl = VeltaZa.Backend.FileSystem.Entity;
 global using EntityFileSystem = VeltaZa.Backend.FileSystem.gh_eval_awk;

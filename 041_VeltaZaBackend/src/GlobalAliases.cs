@@ -24,3 +24,5 @@ global using gh_eval_g2 = VeltaZa.Common.BackgroundTaskNotifyMethods;
 global using gh_eval_g3 = VeltaZa.Common.BackgroundTaskNotifyEvent;
 global using gh_eval_g4 = VeltaZa.Common.BackgroundTaskNotifyEventHandler;
 global using gh_eval_gz = VeltaZa.Common.gh_eval_gz;
+// The modules' dependency attribute as BackendServicesModule and BackendStartupModule name it.
+global using gh_eval_xw = Priravio.Utilities.DependsOnAttribute;

@@ -64,6 +64,8 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             Assert.Equal(Path.Combine(folder, "budget.txt"), Assert.Single(domain.Hits).Path);
             var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
             var source = await Until(() => registry.eval_c(folder, false), s => s.Status == SyncState.Completed);
+            // the startup checks ran after the start (BackendServicesModule's runner): no source then, nothing to report
+            Assert.Empty(host.Services.GetRequiredService<gh_eval_bgn>().eval_c());
             // the setup recorded the folder's files: a change scan of the unchanged folder finds nothing
             var scanner = (FileSystemChangeScanScheduler)host.Services.GetRequiredService<IFileSystemChangeScanScheduler>();
             Assert.Equal(0, await scanner.ScanAsync(source, CancellationToken.None));
@@ -259,6 +261,33 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         }
         Directory.Delete(source.Directory, true);
         index.Delete(true);
+    }
+
+    [Fact]
+    public async Task Startup_check_reports_an_index_older_than_version_4_and_nothing_when_all_are_newer()
+    {
+        var factory = SessionFactory();
+        var services = new ServiceCollection().AddScoped(_ => factory.OpenSession()).BuildServiceProvider();
+        var context = new gh_eval_abg(services.GetRequiredService<IServiceScopeFactory>());
+        using (var session = factory.OpenSession())
+        {
+            session.CreateSQLQuery("update \"tz_FileSystemSource\" set \"IndexVersion\" = 5").ExecuteUpdate();
+        }
+        var runner = new gh_eval_bgn([new FileSystemStartup()]);
+        await runner.eval_py(context);
+        Assert.Empty(runner.eval_b());
+
+        var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = NewFolder("idx-old-"), Status = SyncState.Completed, StatusText = "", IndexVersion = 3 };
+        source.SetCreationTime(DateTime.UtcNow);
+        using (var session = factory.OpenSession())
+        using (var transaction = session.BeginTransaction())
+        {
+            await session.SaveAsync(source);
+            await transaction.CommitAsync();
+        }
+        await runner.eval_py(context);
+        Assert.Equal("旧索引需要升级以支持排序搜索", Assert.Single(runner.eval_b()).Message);
+        Directory.Delete(source.Directory);
     }
 
     private static List<string> StoredPaths(ISessionFactory factory, string sourceId)

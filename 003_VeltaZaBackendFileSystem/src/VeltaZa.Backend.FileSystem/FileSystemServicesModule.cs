@@ -41,6 +41,7 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<gh_eval_a32>().LifestyleSingleton(),
             Component.For<gh_eval_a1e>().LifestyleSingleton(),
             Component.For<gh_eval_bg>().ImplementedBy<PostgreSqlDialect>().LifestyleSingleton(),
+            Component.For<gh_eval_bgl>().ImplementedBy<FileSystemStartup>().LifestyleSingleton(),
             Component.For<gh_eval_a31>().Forward<gh_eval_bgr>().LifestyleSingleton(),
             Component.For<gh_eval_a0m>().LifestyleSingleton(),
             Component.For<gh_eval_a39>().Forward<gh_eval_ob>().UsingFactoryMethod(kernel => new gh_eval_a39(

@@ -1,10 +1,8 @@
 using Castle.MicroKernel.Registration;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
-using Priravio.Configuration;
 using Priravio.Text;
 using System;
-using System.ComponentModel;
 
 namespace VeltaZa.Backend.Startup
 {
@@ -19,11 +17,11 @@ namespace VeltaZa.Backend.Startup
         {
             base.eval_nz(context);
             gh_eval_blh.eval_a(context.eval_e()).Register(new IRegistration[] {
-                    BackendServicesModule.ComponentFor<VeltaZa.Backend.Startup.gh_eval_bq>()
+                    BackendServicesModule.ComponentFor<gh_eval_bq>()
                     .Forward<Priravio.Startup.gh_eval_bg>().LifestyleSingleton(), ComponentFor<HumanReadableTextResolver>()
-                    .LifestyleSingleton(), ComponentFor<VeltaZa.Backend.Startup.gh_eval_ane>().LifestyleSingleton(),
-                    ComponentFor<Priravio.Configuration.gh_eval_adi>().LifestyleSingleton(), ComponentFor<VeltaZa.Backend.Startup.gh_eval_bgn>()
-                    .Forward<VeltaZa.Backend.Startup.gh_eval_ww>().Forward<VeltaZa.Backend.Startup.gh_eval_bgs>()
+                    .LifestyleSingleton(), ComponentFor<gh_eval_ane>().LifestyleSingleton(),
+                    ComponentFor<gh_eval_adi>().LifestyleSingleton(), ComponentFor<gh_eval_bgn>()
+                    .Forward<gh_eval_ww>().Forward<gh_eval_bgs>()
                     .LifestyleSingleton() });
         }
 

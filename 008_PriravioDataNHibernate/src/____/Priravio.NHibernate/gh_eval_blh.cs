@@ -13,4 +13,10 @@ internal static class gh_eval_blh
     {
         return registration.LifestyleMsScoped();
     }
+
+    /// <summary>The Windsor container behind the service collection (as modules register into it).</summary>
+    public static Castle.Windsor.IWindsorContainer eval_a(Microsoft.Extensions.DependencyInjection.IServiceCollection services)
+    {
+        return gh_eval_aak.eval_a<Castle.Windsor.IWindsorContainer>(services);
+    }
 }

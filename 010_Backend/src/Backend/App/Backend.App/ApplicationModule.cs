@@ -26,7 +26,7 @@ namespace VeltaZa.Backend.App;
 /// publisher and target factory. Its part of the pipeline maps StartupModule's endpoints that compile so far: the self-test
 /// hub (/signalr/self-test), the clients' hub (/signalr) and the health checks (/healthz).
 /// </summary>
-[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(VeltaZa.AI.ImageRecognition.ImageRecognitionModule), typeof(FaceRecognitionStartupModule), typeof(ReduxModule), typeof(VeltaZa.Backend.FileSystem.FileSystemServicesModule), typeof(VeltaZa.Backend.FileSystem.FileSystemApiModule), typeof(SettingsNHibernateModule), typeof(VeltaZa.AI.Semantic.SemanticTextSearchModule), typeof(VeltaZa.Backend.AI.Indexing.SemanticIndexingModule), typeof(VeltaZa.CoApp.BackgroundTask.BackgroundTaskAppServiceModule), typeof(VeltaZa.Backend.AppService.AppServiceModule), typeof(VeltaZa.Backend.FileSystem.FileSystemIndexModule))]
+[DependsOn(typeof(AutoMapperModule), typeof(MvcConventionsModule), typeof(ExtensionActivatorModule), typeof(VeltaZa.AI.ImageRecognition.ImageRecognitionModule), typeof(FaceRecognitionStartupModule), typeof(ReduxModule), typeof(VeltaZa.Backend.FileSystem.FileSystemServicesModule), typeof(VeltaZa.Backend.FileSystem.FileSystemApiModule), typeof(SettingsNHibernateModule), typeof(VeltaZa.AI.Semantic.SemanticTextSearchModule), typeof(VeltaZa.Backend.AI.Indexing.SemanticIndexingModule), typeof(VeltaZa.CoApp.BackgroundTask.BackgroundTaskAppServiceModule), typeof(VeltaZa.Backend.AppService.AppServiceModule), typeof(VeltaZa.Backend.FileSystem.FileSystemIndexModule), typeof(BackendServicesModule))]
 internal class ApplicationModule : PriravioModule
 {
     public override void ConfigureServices(ServiceConfigurationContext context)
@@ -40,7 +40,6 @@ internal class ApplicationModule : PriravioModule
             Component.For<IShutdownHandler>().ImplementedBy<ShutdownHandler>().LifestyleSingleton(),
             Component.For<IRuntimeStatisticsProvider>().ImplementedBy<RuntimeStatisticsProvider>().LifestyleSingleton(),
             Component.For<IStartupService>().ImplementedBy<StartupService>().LifestyleSingleton(),
-            Component.For<gh_eval_ane>().LifestyleSingleton(),
             Component.For<gh_eval_bde>().LifestyleSingleton(),
             Component.For<SelfTestRunner>().LifestyleSingleton(),
             Component.For<gh_eval_aop>().LifestyleSingleton(),
