@@ -4,6 +4,9 @@ using System.Text.Json;
 using DrasaTec.Backend.Application.Host;
 using Microsoft.Extensions.DependencyInjection;
 using VeltaZa.AI.ImageRecognition.Predictor;
+using VeltaZa.Backend.AI.ImageRecognition;
+using VeltaZa.Backend.AI.ImageRecognition.Predictor;
+using VeltaZa.Backend.Search.Contracts;
 using VeltaZa.Backend.Application.Startup;
 using Xunit;
 
@@ -12,7 +15,8 @@ namespace Backend.Tests;
 /// <summary>
 /// Image tagging while indexing: a folder added as a source with image recognition on has its pictures tagged by the
 /// source's WD14 models (at the setup and by the change processor), and a picture's tags find it through the search; a
-/// source's model that no extension has refuses the add; the tag list answers the models' tags.
+/// source's model that no extension has refuses the add; the search by image tag finds a picture by a whole tag it got;
+/// the tag list answers the models' tags.
 /// </summary>
 [Collection(nameof(ProcessStateCollection))]
 public class ImageTaggingTests
@@ -81,6 +85,15 @@ public class ImageTaggingTests
             Assert.Equal([Path.Combine(tagged, "red.png")], await Search(client, "红花"));
             Assert.Equal([Path.Combine(tagged, "red.png")], await Search(client, "玫瑰"));
 
+            // the search by image tag (040 ImageRecognitionSearch): a tag asked for as a whole finds the pictures that got it,
+            // not a tag no picture got, nor a picture in a folder the search leaves out
+            var tagSearch = host.Services.GetRequiredService<IImageRecognitionSearch>();
+            var blueId = await SearchId(client, "天空");
+            Assert.Equal([blueId], await SearchTag(tagSearch, "天空"));
+            Assert.Empty(await SearchTag(tagSearch, "海豚"));
+            Assert.Empty(await SearchTag(tagSearch, "天空", new PathFilter { Directory = tagged, Behavior = PathFilterBehavior.Deny }));
+            Assert.False(tagSearch.Match(new QueryMatchContext { Kind = QueryKind.FileName, Keyword = new SemanticTaggingMatchSet { Text = "天空", FieldNames = ["RecognitionTags"], SearchMode = RecognitionTagSearchMode.Standard } }));
+
             // a picture added later is tagged by the change processor (the folder's watcher)
             var later = Path.Combine(tagged, "later.png");
             File.WriteAllBytes(later, TinyWd14Onnx.Png(0, 0, 255));
@@ -130,6 +143,27 @@ public class ImageTaggingTests
         using var result = JsonDocument.Parse(body);
         return result.RootElement.GetProperty("items").EnumerateArray().Select(hit => hit.GetProperty("path").GetString()!).Order().ToArray();
     }
+
+    private static async Task<string> SearchId(HttpClient client, string text)
+    {
+        var response = await client.PostAsJsonAsync("api/app/search/search", new
+        {
+            queryTextGroup = new { items = new[] { new { text } } },
+            pagination = new { skipCount = 0, takeCount = 10 },
+        });
+        using var result = JsonDocument.Parse(await response.Content.ReadAsStringAsync());
+        return Assert.Single(result.RootElement.GetProperty("items").EnumerateArray()).GetProperty("id").GetString()!;
+    }
+
+    private static async Task<string[]> SearchTag(IImageRecognitionSearch search, string tag, params PathFilter[] filters)
+    {
+        var match = new QueryMatchContext { Kind = QueryKind.FileName, Keyword = new SemanticTaggingMatchSet { Text = tag, FieldNames = ["RecognitionTags"] } };
+        Assert.True(search.Match(match));
+        var result = await search.SearchAsync(match, new TagSearchRequest(new SearchRequestOptions { DirectoryFilters = filters }, 10));
+        return result.Hits.Keys.ToArray();
+    }
+
+    private sealed record TagSearchRequest(SearchRequestOptions Request, int MaxLeafTakeCount) : ISearchRequest;
 
     private static async Task<T> Until<T>(Func<Task<T>> read, Func<T, bool> done)
     {

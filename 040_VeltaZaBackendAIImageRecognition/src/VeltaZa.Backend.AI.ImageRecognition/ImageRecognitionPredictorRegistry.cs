@@ -5,7 +5,7 @@ namespace VeltaZa.AI.ImageRecognition;
 /// <summary>
 /// Registry of the available image-tag predictor providers.
 /// </summary>
-internal class ImageRecognitionPredictorRegistry
+internal partial class ImageRecognitionPredictorRegistry
     : PredictorProviderRegistry<IImagePredictorProvider, IImageTagPredictor, ImageRecognitionPredictorOptions>
 {
     public ImageRecognitionPredictorRegistry(

@@ -26,6 +26,7 @@ internal class BoolSearchCondition
         ResultPrefer = other.ResultPrefer;
         SearchEngineSources = other.SearchEngineSources;
         WaitAll = other.WaitAll;
+        IgnoreTrashBin = other.IgnoreTrashBin;
         PaginationState = other.PaginationState;
     }
 
@@ -70,6 +71,11 @@ internal class BoolSearchCondition
     /// Gets or sets whether the search waits for all the engines asked.
     /// </summary>
     public bool WaitAll { get; set; }
+
+    /// <summary>
+    /// Gets or sets whether the files in the trash are left out.
+    /// </summary>
+    public bool IgnoreTrashBin { get; set; }
 
     /// <summary>
     /// Gets or sets where the paging of an earlier search stopped (the search continues from there).

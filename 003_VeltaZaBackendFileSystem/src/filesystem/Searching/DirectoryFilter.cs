@@ -11,4 +11,14 @@ internal class DirectoryFilter
     /// Gets or sets the folder.
     /// </summary>
     public string Directory { get; set; }
+
+    /// <summary>
+    /// Gets or sets whether the search is kept to the folder or leaves it out.
+    /// </summary>
+    public DirectoryFilterType FilterType { get; set; }
+
+    /// <summary>
+    /// Gets or sets the source of the folder.
+    /// </summary>
+    public string SourceId { get; set; }
 }

@@ -12,5 +12,8 @@ internal enum SearchEngineSource
     Lexical = 1,
 
     /// <summary>The file-name search: names and paths, not the content.</summary>
-    FileName = 2
+    FileName = 2,
+
+    /// <summary>The image tags of the pictures (RecognitionTags).</summary>
+    RecognitionTag = 4
 }

@@ -19,6 +19,18 @@ internal class SearchTextItem
     }
 
     /// <summary>
+    /// A tag searched in the tag fields <paramref name="fieldNames"/>: as the whole tag, or word by word in the standard mode.
+    /// </summary>
+    public SearchTextItem(string text, string[] fieldNames, VeltaZa.Backend.AI.ImageRecognition.Predictor.RecognitionTagSearchMode searchMode,
+        VeltaZa.Backend.Search.Contracts.Models.SearchOccurrence occur)
+    {
+        Text = text;
+        FieldNames = fieldNames;
+        SearchMode = searchMode.HasFlag(VeltaZa.Backend.AI.ImageRecognition.Predictor.RecognitionTagSearchMode.Standard) ? gh_eval_jv.Default : gh_eval_jv.FullMatch;
+        Occur = occur;
+    }
+
+    /// <summary>
     /// Gets or sets the text searched for.
     /// </summary>
     public string Text { get; set; }
@@ -32,4 +44,14 @@ internal class SearchTextItem
     /// Gets or sets the time range the text asks for.
     /// </summary>
     public gh_eval_jr TimeRange { get; set; }
+
+    /// <summary>
+    /// Gets or sets the fields the text is searched in (none: the search's own).
+    /// </summary>
+    public string[] FieldNames { get; set; }
+
+    /// <summary>
+    /// Gets or sets how the text joins the other texts.
+    /// </summary>
+    public VeltaZa.Backend.Search.Contracts.Models.SearchOccurrence Occur { get; set; }
 }

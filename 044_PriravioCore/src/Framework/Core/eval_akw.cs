@@ -1,6 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 
-internal static class ServiceScopeExtensions
+internal static partial class ServiceScopeExtensions
 {
     public static T Resolve<T>(this IServiceScope scope)
     {

@@ -5,5 +5,8 @@ namespace VeltaZa;
 /// </summary>
 internal enum SearchEvidenceKind
 {
-    HighConfidence = 0
+    HighConfidence = 0,
+
+    /// <summary>The file has the tag searched for.</summary>
+    RecognitionTag = 1
 }

@@ -1,0 +1,8 @@
+namespace Priravio.DependencyInjection;
+
+/// <summary>
+/// Marks a component made anew each time it is asked for.
+/// </summary>
+internal interface ITransientDependency
+{
+}
