@@ -41,8 +41,8 @@ internal class ImageRecognitionResourceProfileResolver : IIndexingResourceProfil
             logger.LogError(
                 "Can not use image recognition resource profile resolver when tagging file system: " +
                 "{FileSystemName} ({FileSystemId}) does not support image recognition.",
-                fileSystemSource.DisplayName,
-                fileSystemSource.FileSystemId);
+                fileSystemSource.Directory,
+                fileSystemSource.Id);
             return null;
         }
 

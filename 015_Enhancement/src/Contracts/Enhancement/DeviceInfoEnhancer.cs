@@ -59,6 +59,10 @@ namespace VeltaZa.Indexing.Contracts {
 		/// 启用 GPU 时独占会话 AI Predictor。
 		/// </summary>
 		DedicatedPredictorWhenGpu = 1,
+		/// <summary>
+		/// One task at a time, which changes the files it indexes (image recognition tagging).
+		/// </summary>
+		SequentialMutatingTask = 2,
 	}
 	/// <summary>
 	/// 表示对设备信息快照进行增强处理。
