@@ -16,6 +16,7 @@ namespace Backend.Tests;
 /// Image tagging while indexing: a folder added as a source with image recognition on has its pictures tagged by the
 /// source's WD14 models (at the setup and by the change processor), and a picture's tags find it through the search; a
 /// source's model that no extension has refuses the add; the search by image tag finds a picture by a whole tag it got;
+/// the tags the models give are known from the start;
 /// the tag list answers the models' tags.
 /// </summary>
 [Collection(nameof(ProcessStateCollection))]
@@ -93,6 +94,11 @@ public class ImageTaggingTests
             Assert.Empty(await SearchTag(tagSearch, "海豚"));
             Assert.Empty(await SearchTag(tagSearch, "天空", new PathFilter { Directory = tagged, Behavior = PathFilterBehavior.Deny }));
             Assert.False(tagSearch.Match(new QueryMatchContext { Kind = QueryKind.FileName, Keyword = new SemanticTaggingMatchSet { Text = "天空", FieldNames = ["RecognitionTags"], SearchMode = RecognitionTagSearchMode.Standard } }));
+
+            // at the start ImageTagFinder gathered the tags the models give (a tag's translations where it has them)
+            var tagFinder = host.Services.GetRequiredService<IRecognitionTagFinder>();
+            Assert.True(tagFinder.eval_e1("海洋", null));
+            Assert.False(tagFinder.eval_e1("海豚", null));
 
             // a picture added later is tagged by the change processor (the folder's watcher)
             var later = Path.Combine(tagged, "later.png");

@@ -5,5 +5,8 @@ namespace VeltaZa.FileSystem.Searching;
 /// </summary>
 internal enum ResultPrefer : byte
 {
-    Precision = 0
+    Precision = 0,
+
+    /// <summary>No preference: the default of a search context (gh_eval_ark).</summary>
+    eval_f = 1
 }

@@ -56,7 +56,7 @@ internal    class ImageTagFinder : gh_eval_aq0, gh_eval_bgr {
 
     static IEnumerable<gh_eval_am5> GetModelTypes(gh_eval_axl[] configs)
     {
-		return configs.SelectMany(x => (x.ContentResolveOptions.ImageRecognition?.ModelTypes)??Array.Empty<gh_eval_am5>());
+		return configs.SelectMany(x => (x.ContentResolveOptions.ImageRecognition?.ModelTypes?.Select(m => new gh_eval_am5(m.Extension, m.ModelType)))??Array.Empty<gh_eval_am5>());
     }
 
 
@@ -72,7 +72,7 @@ internal    class ImageTagFinder : gh_eval_aq0, gh_eval_bgr {
         // 先搜索特定模型的缓存
         if (searchContext != null)
         {
-            var configs = searchContext.eval_i();
+            var configs = searchContext.eval_e;
             if (configs != null && configs.Length > 0)
             {
                 var modelNames = GetModelTypes(configs)?.ToArray();

@@ -16,7 +16,8 @@ namespace VeltaZa.AI.ImageRecognition;
 /// program (its models in <c>models/&lt;modelName&gt;/</c>); at the start it registers the app service's endpoints (Plugin);
 /// the models' tag lists are TagResolverAppService's (<c>api/app/tag-resolver/image-tags</c>). A source added with image
 /// recognition on has its models loaded and tried (Indexer) and its images tagged while it is indexed (the resolve provider);
-/// the search by image tag (IImageRecognitionSearch) answers a query's tag part over the local index.
+/// the search by image tag (IImageRecognitionSearch) answers a query's tag part over the local index; at the start
+/// ImageTagFinder gathers the tags each model gives.
 /// </summary>
 [DependsOn(typeof(AIModule))]
 internal class ImageRecognitionModule : PriravioModule
@@ -33,6 +34,9 @@ internal class ImageRecognitionModule : PriravioModule
         services.AddSingleton<IGpuInfoProvider, AiSettingGpuInfoProvider>();
         services.AddSingleton<ImageRecognitionPredictorRegistry>();
         services.AddSingleton<ImageRecognitionPredictorHost>();
+        services.AddSingleton<ImageTagFinder>();
+        services.AddSingleton<gh_eval_aq0>(provider => provider.GetRequiredService<ImageTagFinder>());
+        services.AddSingleton<gh_eval_bgr>(provider => provider.GetRequiredService<ImageTagFinder>());
         services.AddSingleton<ISystemRegistry, SystemRegistry>();
         services.AddTransient(provider => provider.GetServices<IImagePredictorProvider>().ToArray());
         services.AddSingleton<IImageTagPredictorManager>(provider => provider.GetRequiredService<ImageRecognitionPredictorRegistry>());

@@ -1,0 +1,12 @@
+/// <summary>
+/// Knows the tags the image taggers give (gh_eval_aq0): whether a word is one of them, all or any of some words, among the
+/// models of a search's sources, or of all models when the search names none.
+/// </summary>
+internal interface IRecognitionTagFinder
+{
+    bool eval_e1(string tag, gh_eval_arm searchContext);
+
+    bool eval_e2(IEnumerable<string> tags, gh_eval_arm searchContext);
+
+    bool eval_e3(IEnumerable<string> tags, gh_eval_arm searchContext);
+}
