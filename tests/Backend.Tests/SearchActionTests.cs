@@ -30,13 +30,14 @@ public class SearchActionTests
 
             var query = new { queryTextGroup = new { items = new[] { new { text = "walrus or giraffe" } } } };
             (status, body) = await Post(client, "api/Search/SearchV2", query);
-            for (var i = 0; i < 60 && (status != HttpStatusCode.OK || body.ValueKind != System.Text.Json.JsonValueKind.Array || body.GetArrayLength() < 2); i++)
+            for (var i = 0; i < 60 && (status != HttpStatusCode.OK || !body.TryGetProperty("items", out var found) || found.GetArrayLength() < 2); i++)
             {
                 await Task.Delay(500); // the folder's setup writes the index
                 (status, body) = await Post(client, "api/Search/SearchV2", query);
             }
             Assert.True(status == HttpStatusCode.OK, body.ToString());
-            Assert.Equal(["giraffe.txt", "walrus.txt"], Names(body));
+            Assert.Equal(["giraffe.txt", "walrus.txt"], Names(body.GetProperty("items")));
+            Assert.Equal(2, body.GetProperty("pagination").GetProperty("total").GetInt32());
 
             // a tree: arctic AND (clams OR fish)
             (status, body) = await Post(client, "api/Search/SearchTree", new
@@ -52,7 +53,7 @@ public class SearchActionTests
             });
             Assert.True(status == HttpStatusCode.OK, body.ToString());
             Assert.Equal([Path.Combine(folder, "seal.txt"), Path.Combine(folder, "walrus.txt")],
-                body.EnumerateArray().Select(item => item.GetProperty("fullPath").GetString()).Order());
+                body.GetProperty("items").EnumerateArray().Select(item => item.GetProperty("fullPath").GetString()).Order());
 
             // like the walrus notes: the seal's (arctic, ice, swims), not the giraffe's; the walrus file itself is left out
             (status, body) = await Post(client, "api/Search/MoreSimilarPrivate", new { filePath = Path.Combine(folder, "walrus.txt") });

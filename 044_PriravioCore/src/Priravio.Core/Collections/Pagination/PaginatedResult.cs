@@ -24,6 +24,7 @@ public interface IPaginatedResult<T> : IPaginatedResult
     new IList<T> Items { get; }
 }
 
+[JsonConverter(typeof(PaginatedResultJsonConverter))]
 public class PaginatedResult<T> : IList<T>, gh_eval_ab8<T>
 {
     private readonly IList<T> _items;
