@@ -59,6 +59,7 @@ public class FaceIndexingTests
         var port = StartupTests.FreePort();
         using var host = ProgramRunner.CreateHostBuilder(new[] { $"--ProfileDirectory={profile}", $"--url=http://127.0.0.1:{port}" }).Build();
         await host.StartAsync();
+        API.Query.DataModels.Subscription kept = null;
         try
         {
             await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(60));
@@ -114,6 +115,23 @@ public class FaceIndexingTests
             Assert.Equal(new[] { 2, 2, 2 }, faces!.Select(f => f.ObservationCount));
             Assert.Equal(new[] { s1[0].FaceId, s1[1].FaceId, sb[0].FaceId }.OrderBy(x => x), faces.Select(f => f.Id).OrderBy(x => x));
 
+            // api/Search/SearchTree by the red face (a VisualSubject leaf of kind Face, as the face self-test suite asks):
+            // the two copies, not the green picture (a paid subscription for this search: the test run's programs share
+            // the trial's 50 searches)
+            var subscriptions = host.Services.GetRequiredService<ISubscriptionStore>();
+            await subscriptions.InitializeAsync(null!);
+            kept = subscriptions.GetSubscription();
+            subscriptions.SetSubscription(new API.Query.DataModels.Subscription(kept.Id, null, "Pro", kept.StartDateUtc, DateTime.UtcNow.AddDays(1), null));
+            var search = await client.PostAsJsonAsync("api/Search/SearchTree", new
+            {
+                query = new { kind = 20, visualSubject = new { id = s1[0].FaceId, kind = 0 } },
+                pagination = new { skipCount = 0, takeCount = 10 },
+            });
+            Assert.True(search.IsSuccessStatusCode, await search.Content.ReadAsStringAsync());
+            var found = JsonDocument.Parse(await search.Content.ReadAsStringAsync()).RootElement.GetProperty("items").EnumerateArray()
+                .Select(item => (item.GetProperty("fullPath").GetString(), item.GetProperty("id").GetString())).ToArray();
+            Assert.Equal(new[] { (a1, await FileId(a1)), (a2, await FileId(a2)) }, found);
+
             // the source added without the option: no face
             Assert.Empty(await Subjects(p));
 
@@ -135,6 +153,7 @@ public class FaceIndexingTests
         }
         finally
         {
+            if (kept != null) host.Services.GetRequiredService<ISubscriptionStore>().SetSubscription(kept);
             await host.StopAsync();
             Directory.Delete(Path.Combine(extensionDirectory, "models", model), true);
             Directory.Delete(folder, true);

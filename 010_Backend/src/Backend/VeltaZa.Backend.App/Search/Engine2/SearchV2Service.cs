@@ -95,6 +95,15 @@ internal class SearchV2Service
     }
 
     /// <summary>
+    /// The checks of a search that has no text (the search tree's visual subjects), as a content search's.
+    /// </summary>
+    internal async Task CheckContentSearchAsync()
+    {
+        await CheckSubscriptionAsync(true);
+        CheckTrial();
+    }
+
+    /// <summary>
     /// Content search needs a subscription that has not expired (search by name still answers).
     /// </summary>
     private async Task CheckSubscriptionAsync(bool content)

@@ -1,10 +1,10 @@
 namespace VeltaZa.Backend.App.SelfTests
 {
     /// <summary>
-    /// The kind of a tree search.
+    /// The kind of a tree search (a node kind of the search tree: a visual subject leaf is 20).
     /// </summary>
     internal enum SearchQueryKind
     {
-        VisualSubject,
+        VisualSubject = 20,
     }
 }

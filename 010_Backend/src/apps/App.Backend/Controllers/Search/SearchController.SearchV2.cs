@@ -48,6 +48,11 @@ internal partial class SearchController
     [HttpPost]
     public async Task<ActionResult<gh_eval_ab8<SearchTreeResultItem>>> SearchTree(SearchTreeQueryInput input)
     {
+        if (input?.Query != null && HasVisualSubject(input.Query))
+        {
+            return Ok(await SearchVisualSubjectsAsync(input));
+        }
+
         var text = input?.Query == null ? null : ToQueryText(input.Query);
         if (string.IsNullOrWhiteSpace(text))
         {
@@ -64,6 +69,98 @@ internal partial class SearchController
         return Ok(new PaginatedResult<SearchTreeResultItem>(new gh_eval_aca(page.Pagination, page.Pagination.Total), items));
     }
 
+    private static bool HasVisualSubject(SearchTreeNode node)
+    {
+        return node.Kind == SearchTreeNodeKind.VisualSubjectLeaf || node.Items?.Any(HasVisualSubject) == true;
+    }
+
+    /// <summary>
+    /// A tree with visual subjects: each leaf is the set of files it finds (a face: the files it was observed in,
+    /// tz_AI_FaceObservation; a keyword: the files the searcher answers for it), joined by the groups' operators; the
+    /// files are answered by path, with the id file-visual-subjects takes (the tz_FileSystem row).
+    /// </summary>
+    private async Task<gh_eval_ab8<SearchTreeResultItem>> SearchVisualSubjectsAsync(SearchTreeQueryInput input)
+    {
+        var searcher = new gh_eval_apq(_serviceProvider);
+        await searcher.CheckContentSearchAsync();
+        var files = await FindFilesAsync(input.Query, searcher) ?? new Dictionary<string, string>();
+        var pagination = input.Pagination ?? new gh_eval_aca(0, 20);
+        var found = files
+            .Where(file => input.AllowExtensions == null || input.AllowExtensions.Length == 0
+                || new VeltaZa.Backend.FileSystem.Searching.AllowedExtensionSet(input.AllowExtensions).IsMatch(Path.GetExtension(file.Key)))
+            .OrderBy(file => file.Key, StringComparer.Ordinal)
+            .ToArray();
+        var items = found.Skip(pagination.SkipCount).Take(pagination.TakeCount > 0 ? pagination.TakeCount : 20)
+            .Select(file => new SearchTreeResultItem { Id = file.Value, Name = Path.GetFileName(file.Key), FullPath = file.Key, Score = 1f })
+            .ToArray();
+        return new PaginatedResult<SearchTreeResultItem>(new gh_eval_aca(pagination, found.Length), items);
+    }
+
+    /// <summary>
+    /// The files (path to id) a node finds; null when the node asks nothing.
+    /// </summary>
+    private async Task<Dictionary<string, string>> FindFilesAsync(SearchTreeNode node, gh_eval_apq searcher)
+    {
+        switch (node.Kind)
+        {
+            case SearchTreeNodeKind.VisualSubjectLeaf:
+                return node.VisualSubject?.Id == null ? null : await FindVisualSubjectFilesAsync(node.VisualSubject);
+            case SearchTreeNodeKind.KeywordLeaf:
+                if (string.IsNullOrWhiteSpace(node.Keyword?.Text))
+                {
+                    return null;
+                }
+
+                var page = await searcher.SearchV2Async(gh_eval_a1z.Create(gh_eval_jr.Empty, node.Keyword.Text.Trim(), node.Keyword.SearchMode, new gh_eval_aca(0, 1000)));
+                return page.Items.GroupBy(item => item.Path).ToDictionary(group => group.Key, group => group.First().Id);
+        }
+
+        Dictionary<string, string> files = null;
+        foreach (var item in node.Items ?? Array.Empty<SearchTreeNode>())
+        {
+            var found = await FindFilesAsync(item, searcher);
+            if (found == null)
+            {
+                continue;
+            }
+
+            if (files == null)
+            {
+                files = found;
+            }
+            else if (node.Operator == SearchLogicOperator.Or)
+            {
+                foreach (var file in found)
+                {
+                    files.TryAdd(file.Key, file.Value);
+                }
+            }
+            else
+            {
+                files = files.Where(file => found.ContainsKey(file.Key)).ToDictionary(file => file.Key, file => file.Value);
+            }
+        }
+
+        return files;
+    }
+
+    private async Task<Dictionary<string, string>> FindVisualSubjectFilesAsync(SearchTreeVisualSubject subject)
+    {
+        if (subject.Kind != VisualSubjectKind.Face)
+        {
+            return new Dictionary<string, string>();
+        }
+
+        using var session = _serviceProvider.GetRequiredService<NHibernate.ISessionFactory>().OpenStatelessSession();
+        var rows = await session.CreateSQLQuery("""
+                select f."Path", f."Id" from "tz_FileSystem" f
+                where f."Id" in (select o."FileId" from "tz_AI_FaceObservation" o where o."FaceId" = :faceId)
+                """)
+            .SetParameter("faceId", subject.Id)
+            .ListAsync<object[]>();
+        return rows.GroupBy(row => (string)row[0]).ToDictionary(group => group.Key, group => (string)group.First()[1]);
+    }
+
     private static string ToQueryText(SearchTreeNode node)
     {
         if (node.Kind == SearchTreeNodeKind.KeywordLeaf)
@@ -73,7 +170,7 @@ internal partial class SearchController
 
         if (node.Kind != SearchTreeNodeKind.Group)
         {
-            return null; // visual subjects are the face recognition's
+            return null; // visual subjects: SearchVisualSubjectsAsync
         }
 
         var parts = (node.Items ?? Array.Empty<SearchTreeNode>()).Select(ToQueryText).Where(part => part != null).ToArray();

@@ -1,7 +1,7 @@
 using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
-/// A node of a search tree (the api/Search/SearchTree query): a group of nodes joined by its operator, or a keyword.
+/// A node of a search tree (the api/Search/SearchTree query): a group of nodes joined by its operator, or a keyword, or a visual subject.
 /// </summary>
 internal class SearchTreeNode
 {
@@ -12,4 +12,6 @@ internal class SearchTreeNode
     public SearchTreeNode[] Items { get; set; }
 
     public SearchTreeKeyword Keyword { get; set; }
+
+    public SearchTreeVisualSubject VisualSubject { get; set; }
 }
