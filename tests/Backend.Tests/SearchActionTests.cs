@@ -55,6 +55,14 @@ public class SearchActionTests
             Assert.Equal([Path.Combine(folder, "seal.txt"), Path.Combine(folder, "walrus.txt")],
                 body.GetProperty("items").EnumerateArray().Select(item => item.GetProperty("fullPath").GetString()).Order());
 
+            // Engine2's checks (SearchTreeQueries): a keyword on a field the tree search does not take is refused
+            (status, body) = await Post(client, "api/Search/SearchTree", new
+            {
+                query = new { kind = 10, keyword = new { text = "arctic", fieldNames = new[] { "Size" } } },
+            });
+            Assert.NotEqual(HttpStatusCode.OK, status);
+            Assert.StartsWith("当前结构化搜索仅支持", body.GetProperty("error").GetProperty("message").GetString());
+
             // like the walrus notes: the seal's (arctic, ice, swims), not the giraffe's; the walrus file itself is left out
             (status, body) = await Post(client, "api/Search/MoreSimilarPrivate", new { filePath = Path.Combine(folder, "walrus.txt") });
             Assert.True(status == HttpStatusCode.OK, body.ToString());

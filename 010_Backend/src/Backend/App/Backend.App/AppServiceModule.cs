@@ -37,6 +37,7 @@ internal class AppServiceModule : PriravioModule
             Component.For<gh_eval_avr>().LifestyleSingleton(),
             Component.For<gh_eval_at9>().LifestyleSingleton(),
             Component.For<gh_eval_a6n>().LifestyleSingleton(),
+            Component.For<gh_eval_apw>().UsingFactoryMethod(() => new gh_eval_apw(new gh_eval_apu[] { new gh_eval_ap3() })).LifestyleSingleton(),
             Component.For<gh_eval_bhz<gh_eval_a4g>>().UsingFactoryMethod(() => new Priravio.Redux.gh_eval_bg5<gh_eval_a4g>(default, new gh_eval_a4g(), gh_eval_bh3.b)).LifestyleSingleton());
     }
 }

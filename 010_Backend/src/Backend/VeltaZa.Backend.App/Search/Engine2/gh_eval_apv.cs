@@ -1,4 +1,4 @@
-using Lucene.Net.Search;
+using Priravio.Collections.Pagination;
 using System.Threading.Tasks;
 using System;
 
@@ -10,7 +10,7 @@ internal class SearchContext
 
 	public Func<gh_eval_a1z, Task<gh_eval_ab8<gh_eval_aup>>> SearchSource { get; set; }
 
-	public Func<gh_eval_a1z, Query, Task<gh_eval_ab8<gh_eval_aup>>> SearchSourceWithQuery { get; set; }
+	public Func<gh_eval_a1z, Lucene.Net.Search.Query, Task<gh_eval_ab8<gh_eval_aup>>> SearchSourceWithQuery { get; set; }
 
 	public Func<gh_eval_brq, Task<gh_eval_ab8<gh_eval_aup>>> SearchRequest { get; set; }
 

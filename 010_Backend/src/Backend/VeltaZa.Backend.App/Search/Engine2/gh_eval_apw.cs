@@ -1,3 +1,4 @@
+using Priravio.Collections.Pagination;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -10,7 +11,7 @@ internal class OrderedSourceSearcher : gh_eval_aam
 	public OrderedSourceSearcher(gh_eval_apu[] sources)
 	{
 		_sources = (from x in sources
-			orderby x.a
+			orderby x.eval_lq()
 			select x).ToArray();
 	}
 

@@ -43,30 +43,59 @@ internal partial class SearchController
     }
 
     /// <summary>
-    /// A query tree: its keywords joined by their groups' operators become one text in the query language.
+    /// A query tree, run by Engine2's OrderedSourceSearcher (gh_eval_apw) with its checks (SearchTreeQueries) over its
+    /// index source (gh_eval_ap3): the tree's keywords joined by their groups' operators become one text in the query
+    /// language for the searcher, a tree with visual subjects is answered by SearchVisualSubjectsAsync.
     /// </summary>
     [HttpPost]
     public async Task<ActionResult<gh_eval_ab8<SearchTreeResultItem>>> SearchTree(SearchTreeQueryInput input)
     {
-        if (input?.Query != null && HasVisualSubject(input.Query))
-        {
-            return Ok(await SearchVisualSubjectsAsync(input));
-        }
-
-        var text = input?.Query == null ? null : ToQueryText(input.Query);
-        if (string.IsNullOrWhiteSpace(text))
+        if (input?.Query == null)
         {
             return BadRequest(AllExcludedConditionsMessage);
         }
 
-        var query = gh_eval_a1z.Create(gh_eval_jr.Empty, text, default, input.Pagination);
+        var searcher = new gh_eval_apq(_serviceProvider);
+        var context = new gh_eval_apv
+        {
+            Request = input,
+            SearchQuery = (query, pagination) => SearchTreeQueryAsync(input, query, pagination, searcher),
+            ResolveResults = hits => Task.FromResult(hits)
+        };
+        var page = await _groupMapper.eval_a(context);
+        if (page == null)
+        {
+            return BadRequest(AllExcludedConditionsMessage);
+        }
+
+        var items = page.Items.Select(item => new SearchTreeResultItem { Id = item.Id, Name = item.Name, FullPath = item.Path, Score = item.Score }).ToArray();
+        return Ok(new PaginatedResult<SearchTreeResultItem>(new gh_eval_aca(page.Pagination, page.Pagination.Total), items));
+    }
+
+    /// <summary>
+    /// The index source's search of a query tree (SearchContext.SearchQuery): null when the tree asks nothing.
+    /// </summary>
+    private async Task<gh_eval_bq3> SearchTreeQueryAsync(SearchTreeQueryInput input, SearchTreeNode node, gh_eval_brl pagination, gh_eval_apq searcher)
+    {
+        pagination ??= new gh_eval_brl();
+        if (HasVisualSubject(node))
+        {
+            return await SearchVisualSubjectsAsync(input, node, pagination, searcher);
+        }
+
+        var text = ToQueryText(node);
+        if (string.IsNullOrWhiteSpace(text))
+        {
+            return null;
+        }
+
+        var query = gh_eval_a1z.Create(gh_eval_jr.Empty, text, default, new gh_eval_aca(pagination.SkipCount, pagination.TakeCount));
         query.AllowExtensions = input.AllowExtensions;
         query.SearchEngineSources = input.SearchEngineSources?
             .Select(name => Enum.TryParse<gh_eval_it>(name, true, out var source) ? source : (gh_eval_it?)null)
             .Where(source => source.HasValue).Select(source => source.Value).ToArray();
         var page = await SearchV2Async(query);
-        var items = page.Items.Select(item => new SearchTreeResultItem { Id = item.Id, Name = item.Name, FullPath = item.Path, Score = item.Score }).ToArray();
-        return Ok(new PaginatedResult<SearchTreeResultItem>(new gh_eval_aca(page.Pagination, page.Pagination.Total), items));
+        return new gh_eval_bq3 { Hits = page.Items.ToArray(), Pagination = pagination, TotalCount = page.Pagination.Total };
     }
 
     private static bool HasVisualSubject(SearchTreeNode node)
@@ -79,21 +108,19 @@ internal partial class SearchController
     /// tz_AI_FaceObservation; a keyword: the files the searcher answers for it), joined by the groups' operators; the
     /// files are answered by path, with the id file-visual-subjects takes (the tz_FileSystem row).
     /// </summary>
-    private async Task<gh_eval_ab8<SearchTreeResultItem>> SearchVisualSubjectsAsync(SearchTreeQueryInput input)
+    private async Task<gh_eval_bq3> SearchVisualSubjectsAsync(SearchTreeQueryInput input, SearchTreeNode node, gh_eval_brl pagination, gh_eval_apq searcher)
     {
-        var searcher = new gh_eval_apq(_serviceProvider);
         await searcher.CheckContentSearchAsync();
-        var files = await FindFilesAsync(input.Query, searcher) ?? new Dictionary<string, string>();
-        var pagination = input.Pagination ?? new gh_eval_aca(0, 20);
+        var files = await FindFilesAsync(node, searcher) ?? new Dictionary<string, string>();
         var found = files
             .Where(file => input.AllowExtensions == null || input.AllowExtensions.Length == 0
                 || new VeltaZa.Backend.FileSystem.Searching.AllowedExtensionSet(input.AllowExtensions).IsMatch(Path.GetExtension(file.Key)))
             .OrderBy(file => file.Key, StringComparer.Ordinal)
             .ToArray();
-        var items = found.Skip(pagination.SkipCount).Take(pagination.TakeCount > 0 ? pagination.TakeCount : 20)
-            .Select(file => new SearchTreeResultItem { Id = file.Value, Name = Path.GetFileName(file.Key), FullPath = file.Key, Score = 1f })
+        var hits = found.Skip(pagination.SkipCount).Take(pagination.TakeCount > 0 ? pagination.TakeCount : 20)
+            .Select(file => new gh_eval_aup(ReadFile(file.Key, file.Value), null, IndexSourceName, 1f))
             .ToArray();
-        return new PaginatedResult<SearchTreeResultItem>(new gh_eval_aca(pagination, found.Length), items);
+        return new gh_eval_bq3 { Hits = hits, Pagination = pagination, TotalCount = found.Length };
     }
 
     /// <summary>

@@ -1,9 +1,16 @@
+using System;
+using VeltaZa.Backend.Search.Contracts.Models;
+
 /// <summary>
-/// A keyword leaf of a search tree (SearchTreeQueries of Engine2 reads its Text and SearchMode).
+/// A keyword leaf of a search tree (SearchTreeQueries of Engine2 reads its Text, FieldNames, SearchMode and Occur).
 /// </summary>
 internal class SearchTreeKeyword
 {
     public string Text { get; set; }
 
+    public string[] FieldNames { get; set; } = Array.Empty<string>();
+
     public gh_eval_jv SearchMode { get; set; }
+
+    public SearchOccurrence Occur { get; set; }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
@@ -14,4 +16,14 @@ internal class SearchTreeNode
     public SearchTreeKeyword Keyword { get; set; }
 
     public SearchTreeVisualSubject VisualSubject { get; set; }
+
+    /// <summary>
+    /// The keywords and visual subjects under this node (itself when it is one).
+    /// </summary>
+    public IEnumerable<SearchTreeNode> EnumerateLeaves()
+    {
+        return Kind == SearchTreeNodeKind.Group
+            ? (Items ?? new SearchTreeNode[0]).SelectMany(item => item.EnumerateLeaves())
+            : new[] { this };
+    }
 }

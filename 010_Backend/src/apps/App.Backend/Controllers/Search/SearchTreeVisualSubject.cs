@@ -11,4 +11,6 @@ internal class SearchTreeVisualSubject
     public VisualSubjectKind Kind { get; set; }
 
     public string DisplayName { get; set; }
+
+    public VisualSubjectMatchMode SearchMode { get; set; }
 }

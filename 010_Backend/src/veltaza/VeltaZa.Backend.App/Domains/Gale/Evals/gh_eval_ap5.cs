@@ -1,14 +1,27 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VeltaZa.Backend.Search.Contracts.Models;
+using VeltaZa.Backend.Search.Engine2;
+using DirectoryFilter = VeltaZa.Backend.Search.Engine2.DirectoryFilter;
+using DirectoryFilterBehavior = VeltaZa.Backend.Search.Contracts.Models.DirectoryFilterMode;
+using PaginationResult = Priravio.Collections.Pagination.Pagination;
+using QueryOccur = VeltaZa.Backend.Search.Contracts.Models.SearchOccurrence;
+using RecognitionTag = VeltaZa.RecognitionTag;
+using ResultPreference = VeltaZa.FileSystem.Searching.ResultPrefer;
+using SearchModes = VeltaZa.Backend.Search.Contracts.Models.KeywordMatchOptions;
+using SearchTreeDirectoryFilter = VeltaZa.Backend.Search.Contracts.Models.DirectoryFilter;
+using SearchTreeOperator = VeltaZa.Backend.Search.Contracts.Models.SearchLogicOperator;
+using SearchTreePaginationState = VeltaZa.Backend.Search.Contracts.Models.SearchPaginationState;
+using VisualSubjectSearchMode = VeltaZa.Backend.Search.Contracts.Models.VisualSubjectMatchMode;
 
-static class SearchTreeQueries {
+static partial class SearchTreeQueries {
 	
 	public static bool TryGetKeywords(SearchTreeNode node, out SearchTreeOperator searchOperator, out SearchTreeKeyword[] keywords) {
 		searchOperator = SearchTreeOperator.And;
 		keywords = Array.Empty<SearchTreeKeyword>();
 		node = UnwrapNestedGroups(node);
-		if(node.Kind == SearchTreeNodeKind.Keyword && node.Keyword != null) {
+		if(node.Kind == SearchTreeNodeKind.KeywordLeaf && node.Keyword != null) {
 			keywords = new SearchTreeKeyword[] {
 				node.Keyword
 			};
@@ -21,7 +34,7 @@ static class SearchTreeQueries {
 		if(items == null || items.Length == 0) {
 			return false;
 		}
-		if(items.Any(x => x.Kind != SearchTreeNodeKind.Keyword || x.Keyword == null)) {
+		if(items.Any(x => x.Kind != SearchTreeNodeKind.KeywordLeaf || x.Keyword == null)) {
 			return false;
 		}
 		searchOperator = node.Operator;
@@ -52,8 +65,8 @@ static class SearchTreeQueries {
 		if(items.Any(x => x.Kind == SearchTreeNodeKind.Group)) {
 			return false;
 		}
-		keywords = items.Where(x => x.Kind == SearchTreeNodeKind.Keyword && x.Keyword != null).Select(x => x.Keyword).ToArray();
-		otherItems = items.Where(x => x.Kind != SearchTreeNodeKind.Keyword).ToArray();
+		keywords = items.Where(x => x.Kind == SearchTreeNodeKind.KeywordLeaf && x.Keyword != null).Select(x => x.Keyword).ToArray();
+		otherItems = items.Where(x => x.Kind != SearchTreeNodeKind.KeywordLeaf).ToArray();
 		if(keywords.Length == 0) {
 			return false;
 		}
@@ -72,7 +85,7 @@ static class SearchTreeQueries {
 	}
 	
 	public static void EnsureSupportedLeaves(SearchTreeNode node) {
-		foreach(SearchTreeNode leaf in node.EnumerateLeaves().Where(x => x.Kind == SearchTreeNodeKind.Keyword)) {
+		foreach(SearchTreeNode leaf in node.EnumerateLeaves().Where(x => x.Kind == SearchTreeNodeKind.KeywordLeaf)) {
 			SearchTreeKeyword keyword = leaf.Keyword;
 			if(keyword == null) {
 				continue;
@@ -86,9 +99,9 @@ static class SearchTreeQueries {
 	public static void EnsureSourcesSupportQuery(SearchTreeQueryInput input) {
 		SearchEngineSources sources = ResolveSearchEngineSources(input);
 		foreach(SearchTreeNode leaf in input.Query.EnumerateLeaves()) {
-			if(leaf.Kind == SearchTreeNodeKind.Keyword && leaf.Keyword != null) {
+			if(leaf.Kind == SearchTreeNodeKind.KeywordLeaf && leaf.Keyword != null) {
 				EnsureSourcesSupport(leaf.Keyword, sources);
-			} else if(leaf.Kind == SearchTreeNodeKind.VisualSubject && leaf.VisualSubject != null) {
+			} else if(leaf.Kind == SearchTreeNodeKind.VisualSubjectLeaf && leaf.VisualSubject != null) {
 				EnsureSourcesSupport(leaf.VisualSubject, sources);
 			}
 		}
@@ -173,11 +186,11 @@ static class SearchTreeQueries {
 	static SearchEngineSources GetRequiredSources(SearchTreeNode node) {
 		SearchEngineSources required = default;
 		foreach(SearchTreeNode leaf in node.EnumerateLeaves()) {
-			if(leaf.Kind == SearchTreeNodeKind.Keyword && leaf.Keyword != null) {
+			if(leaf.Kind == SearchTreeNodeKind.KeywordLeaf && leaf.Keyword != null) {
 				if(FlagsHelper.Has<SearchModes>(leaf.Keyword.SearchMode, SearchModes.Semantic)) {
 					required |= SearchEngineSources.Semantic;
 				}
-			} else if(leaf.Kind == SearchTreeNodeKind.VisualSubject && leaf.VisualSubject != null) {
+			} else if(leaf.Kind == SearchTreeNodeKind.VisualSubjectLeaf && leaf.VisualSubject != null) {
 				if(leaf.VisualSubject.SearchMode == VisualSubjectSearchMode.Similar) {
 					required |= SearchEngineSources.Semantic;
 				}
@@ -276,8 +289,8 @@ static class SearchTreeQueries {
 	
 	static SearchTreeLeafCategory Classify(SearchTreeNode node) {
 		SearchTreeNode[] leaves = node.EnumerateLeaves().ToArray();
-		SearchTreeKeyword[] keywords = leaves.Where(x => x.Kind == SearchTreeNodeKind.Keyword && x.Keyword != null).Select(x => x.Keyword).ToArray();
-		SearchTreeVisualSubject[] subjects = leaves.Where(x => x.Kind == SearchTreeNodeKind.VisualSubject && x.VisualSubject != null).Select(x => x.VisualSubject).ToArray();
+		SearchTreeKeyword[] keywords = leaves.Where(x => x.Kind == SearchTreeNodeKind.KeywordLeaf && x.Keyword != null).Select(x => x.Keyword).ToArray();
+		SearchTreeVisualSubject[] subjects = leaves.Where(x => x.Kind == SearchTreeNodeKind.VisualSubjectLeaf && x.VisualSubject != null).Select(x => x.VisualSubject).ToArray();
 		if(keywords.Length == 0) {
 			if(subjects.Length == 0) {
 				return SearchTreeLeafCategory.Empty;

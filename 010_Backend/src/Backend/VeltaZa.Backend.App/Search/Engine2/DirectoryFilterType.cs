@@ -1,0 +1,7 @@
+namespace VeltaZa.Backend.Search.Engine2;
+
+internal enum DirectoryFilterType
+{
+    Include,
+    Exclude
+}

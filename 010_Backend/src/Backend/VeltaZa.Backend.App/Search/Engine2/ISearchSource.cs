@@ -1,0 +1,17 @@
+using Priravio.Collections.Pagination;
+using System.Threading.Tasks;
+
+namespace VeltaZa.Backend.Search.Engine2;
+
+/// <summary>
+/// A source OrderedSourceSearcher asks in turn (gh_eval_apu): its order (eval_lq), whether it answers a search (eval_lr)
+/// and its answer (eval_ls).
+/// </summary>
+internal interface ISearchSource
+{
+    int eval_lq();
+
+    bool eval_lr(SearchContext context);
+
+    Task<gh_eval_ab8<gh_eval_aup>> eval_ls(SearchContext context);
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Threading.Tasks;
+using VeltaZa.Backend.Search.Contracts.Models;
+using VeltaZa.Backend.Search.Engine2;
+
+/// <summary>
+/// The search context's parts under the names the sources call them: the request (eval_q), the query search (eval_m)
+/// and the hits' resolution to files (eval_l).
+/// </summary>
+internal static class SearchContextExtensions
+{
+    public static SearchRequest eval_q(this SearchContext context) => context.Request;
+
+    public static Func<SearchTreeNode, SearchPageRequest, Task<SearchQueryResult>> eval_m(this SearchContext context) => context.SearchQuery;
+
+    public static Func<gh_eval_bq1[], Task<gh_eval_aup[]>> eval_l(this SearchContext context) => context.ResolveResults;
+}
