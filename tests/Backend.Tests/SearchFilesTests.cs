@@ -15,6 +15,7 @@ using VeltaZa.Backend.Search.Engine2;
 using VeltaZa.Backend.Searching.Domain;
 using VeltaZa.eval;
 using VeltaZa.FileSystem.Searching;
+using DirectoryFilter = VeltaZa.FileSystem.Searching.DirectoryFilter;
 using Xunit;
 
 namespace Backend.Tests;
