@@ -43,25 +43,149 @@ internal partial class SearchController
     }
 
     /// <summary>
-    /// A query tree: its keywords joined by their groups' operators become one text in the query language.
+    /// A query tree, run by Engine2's OrderedSourceSearcher (gh_eval_apw) with its checks (SearchTreeQueries) over its
+    /// index source (gh_eval_ap3): the tree's keywords joined by their groups' operators become one text in the query
+    /// language for the searcher, a tree with visual subjects is answered by SearchVisualSubjectsAsync.
     /// </summary>
     [HttpPost]
     public async Task<ActionResult<gh_eval_ab8<SearchTreeResultItem>>> SearchTree(SearchTreeQueryInput input)
     {
-        var text = input?.Query == null ? null : ToQueryText(input.Query);
-        if (string.IsNullOrWhiteSpace(text))
+        if (input?.Query == null)
         {
             return BadRequest(AllExcludedConditionsMessage);
         }
 
-        var query = gh_eval_a1z.Create(gh_eval_jr.Empty, text, default, input.Pagination);
+        var searcher = new gh_eval_apq(_serviceProvider);
+        var context = new gh_eval_apv
+        {
+            Request = input,
+            SearchQuery = (query, pagination) => SearchTreeQueryAsync(input, query, pagination, searcher),
+            ResolveResults = hits => Task.FromResult(hits)
+        };
+        var page = await _groupMapper.eval_a(context);
+        if (page == null)
+        {
+            return BadRequest(AllExcludedConditionsMessage);
+        }
+
+        var items = page.Items.Select(item => new SearchTreeResultItem { Id = item.Id, Name = item.Name, FullPath = item.Path, Score = item.Score }).ToArray();
+        return Ok(new PaginatedResult<SearchTreeResultItem>(new gh_eval_aca(page.Pagination, page.Pagination.Total), items));
+    }
+
+    /// <summary>
+    /// The index source's search of a query tree (SearchContext.SearchQuery): null when the tree asks nothing.
+    /// </summary>
+    private async Task<gh_eval_bq3> SearchTreeQueryAsync(SearchTreeQueryInput input, SearchTreeNode node, gh_eval_brl pagination, gh_eval_apq searcher)
+    {
+        pagination ??= new gh_eval_brl();
+        if (HasVisualSubject(node))
+        {
+            return await SearchVisualSubjectsAsync(input, node, pagination, searcher);
+        }
+
+        var text = ToQueryText(node);
+        if (string.IsNullOrWhiteSpace(text))
+        {
+            return null;
+        }
+
+        var query = gh_eval_a1z.Create(gh_eval_jr.Empty, text, default, new gh_eval_aca(pagination.SkipCount, pagination.TakeCount));
         query.AllowExtensions = input.AllowExtensions;
         query.SearchEngineSources = input.SearchEngineSources?
             .Select(name => Enum.TryParse<gh_eval_it>(name, true, out var source) ? source : (gh_eval_it?)null)
             .Where(source => source.HasValue).Select(source => source.Value).ToArray();
         var page = await SearchV2Async(query);
-        var items = page.Items.Select(item => new SearchTreeResultItem { Id = item.Id, Name = item.Name, FullPath = item.Path, Score = item.Score }).ToArray();
-        return Ok(new PaginatedResult<SearchTreeResultItem>(new gh_eval_aca(page.Pagination, page.Pagination.Total), items));
+        return new gh_eval_bq3 { Hits = page.Items.ToArray(), Pagination = pagination, TotalCount = page.Pagination.Total };
+    }
+
+    private static bool HasVisualSubject(SearchTreeNode node)
+    {
+        return node.Kind == SearchTreeNodeKind.VisualSubjectLeaf || node.Items?.Any(HasVisualSubject) == true;
+    }
+
+    /// <summary>
+    /// A tree with visual subjects: each leaf is the set of files it finds (a face: the files it was observed in,
+    /// tz_AI_FaceObservation; a keyword: the files the searcher answers for it), joined by the groups' operators; the
+    /// files are answered by path, with the id file-visual-subjects takes (the tz_FileSystem row).
+    /// </summary>
+    private async Task<gh_eval_bq3> SearchVisualSubjectsAsync(SearchTreeQueryInput input, SearchTreeNode node, gh_eval_brl pagination, gh_eval_apq searcher)
+    {
+        await searcher.CheckContentSearchAsync();
+        var files = await FindFilesAsync(node, searcher) ?? new Dictionary<string, string>();
+        var found = files
+            .Where(file => input.AllowExtensions == null || input.AllowExtensions.Length == 0
+                || new VeltaZa.Backend.FileSystem.Searching.AllowedExtensionSet(input.AllowExtensions).IsMatch(Path.GetExtension(file.Key)))
+            .OrderBy(file => file.Key, StringComparer.Ordinal)
+            .ToArray();
+        var hits = found.Skip(pagination.SkipCount).Take(pagination.TakeCount > 0 ? pagination.TakeCount : 20)
+            .Select(file => new gh_eval_aup(ReadFile(file.Key, file.Value), null, IndexSourceName, 1f))
+            .ToArray();
+        return new gh_eval_bq3 { Hits = hits, Pagination = pagination, TotalCount = found.Length };
+    }
+
+    /// <summary>
+    /// The files (path to id) a node finds; null when the node asks nothing.
+    /// </summary>
+    private async Task<Dictionary<string, string>> FindFilesAsync(SearchTreeNode node, gh_eval_apq searcher)
+    {
+        switch (node.Kind)
+        {
+            case SearchTreeNodeKind.VisualSubjectLeaf:
+                return node.VisualSubject?.Id == null ? null : await FindVisualSubjectFilesAsync(node.VisualSubject);
+            case SearchTreeNodeKind.KeywordLeaf:
+                if (string.IsNullOrWhiteSpace(node.Keyword?.Text))
+                {
+                    return null;
+                }
+
+                var page = await searcher.SearchV2Async(gh_eval_a1z.Create(gh_eval_jr.Empty, node.Keyword.Text.Trim(), node.Keyword.SearchMode, new gh_eval_aca(0, 1000)));
+                return page.Items.GroupBy(item => item.Path).ToDictionary(group => group.Key, group => group.First().Id);
+        }
+
+        Dictionary<string, string> files = null;
+        foreach (var item in node.Items ?? Array.Empty<SearchTreeNode>())
+        {
+            var found = await FindFilesAsync(item, searcher);
+            if (found == null)
+            {
+                continue;
+            }
+
+            if (files == null)
+            {
+                files = found;
+            }
+            else if (node.Operator == SearchLogicOperator.Or)
+            {
+                foreach (var file in found)
+                {
+                    files.TryAdd(file.Key, file.Value);
+                }
+            }
+            else
+            {
+                files = files.Where(file => found.ContainsKey(file.Key)).ToDictionary(file => file.Key, file => file.Value);
+            }
+        }
+
+        return files;
+    }
+
+    private async Task<Dictionary<string, string>> FindVisualSubjectFilesAsync(SearchTreeVisualSubject subject)
+    {
+        if (subject.Kind != VisualSubjectKind.Face)
+        {
+            return new Dictionary<string, string>();
+        }
+
+        using var session = _serviceProvider.GetRequiredService<NHibernate.ISessionFactory>().OpenStatelessSession();
+        var rows = await session.CreateSQLQuery("""
+                select f."Path", f."Id" from "tz_FileSystem" f
+                where f."Id" in (select o."FileId" from "tz_AI_FaceObservation" o where o."FaceId" = :faceId)
+                """)
+            .SetParameter("faceId", subject.Id)
+            .ListAsync<object[]>();
+        return rows.GroupBy(row => (string)row[0]).ToDictionary(group => group.Key, group => (string)group.First()[1]);
     }
 
     private static string ToQueryText(SearchTreeNode node)
@@ -73,7 +197,7 @@ internal partial class SearchController
 
         if (node.Kind != SearchTreeNodeKind.Group)
         {
-            return null; // visual subjects are the face recognition's
+            return null; // visual subjects: SearchVisualSubjectsAsync
         }
 
         var parts = (node.Items ?? Array.Empty<SearchTreeNode>()).Select(ToQueryText).Where(part => part != null).ToArray();
