@@ -395,12 +395,44 @@ public class SearchEngineTests
 
             string[] Paths(int i) => response.Domains[i].Domain.Hits.Select(h => h.Path!).OrderBy(p => p).ToArray();
             Assert.Null(response.Error);
-            Assert.Equal("报告", response.Domains[0].Query.Query);
+            Assert.Equal("报告", response.Domains[0].Query.GetQueryString());
             Assert.Equal(new[] { "/docs/预算报告.txt" }, Paths(0)); // the file name, segmented
             Assert.Equal(new[] { "/docs/预算报告.txt" }, Paths(1));
             Assert.Equal(new[] { "/docs/weather.txt" }, Paths(2));
             Assert.Empty(Paths(3));
             Assert.Equal(0, response.Domains[4].Domain.TotalHits);
+        }
+        finally
+        {
+            folder.Delete(true);
+        }
+    }
+
+    [Fact]
+    public void Local_search_reads_the_query_language_into_the_engines_clauses()
+    {
+        var folder = Directory.CreateTempSubdirectory("search-index-");
+        try
+        {
+            var engine = new SearchEngineCore(new gh_eval_o0());
+            using var host = new IndexWriterHost(new FileSystemIndexDirectory(folder));
+            host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
+            foreach (var (path, content) in new[] { ("/zoo/walrus.txt", "notes on the arctic walrus"), ("/zoo/giraffe.txt", "a tall giraffe eats leaves"), ("/zoo/zebra.txt", "the zebra has stripes") })
+                host.Writer.AddDocument(new Document { new StringField("Id", path, Field.Store.YES), new TextField("Name", Path.GetFileName(path), Field.Store.NO), new TextField("Path", path, Field.Store.YES), new TextField("Content", content, Field.Store.NO) });
+            host.Writer.Commit();
+            var local = new VeltaZa.Backend.asset.lucene_n.LocalSearchService(host, engine);
+            string[] Names(string text) => local.SearchDomain(text, new VeltaZa.Backend.asset.lucene_n.SearchRequestContext(10), null).Hits.Select(h => Path.GetFileNameWithoutExtension(h.Path!)).OrderBy(n => n).ToArray();
+
+            Assert.Equal(new[] { "giraffe", "walrus" }, Names("walrus or giraffe"));
+            Assert.Empty(Names("walrus giraffe")); // and by default
+            Assert.Equal(new[] { "zebra" }, Names("stripes or leaves and not tall"));
+            Assert.Equal(new[] { "walrus", "zebra" }, Names("NOT giraffe"));
+            Assert.Equal(new[] { "giraffe" }, Names("gir*"));
+            Assert.Equal(new[] { "walrus" }, Names("\"arctic walrus\""));
+            Assert.Empty(Names("\"walrus arctic\""));
+            Assert.Equal(new[] { "zebra" }, Names("(zebra or walrus) and stripes"));
+            Assert.Empty(Names("Content:(zoo)")); // the folder is in the path, not the text
+            Assert.Equal(3, Names("*:*").Length);
         }
         finally
         {

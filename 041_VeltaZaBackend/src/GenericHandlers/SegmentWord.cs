@@ -16,6 +16,15 @@ internal sealed class SegmentWord {
 		eval_b = end;
 	}
 
+	public int e => eval_b; //結束位置
+
+	/// <summary>
+	/// A text taken as one word, ending where the given end is.
+	/// </summary>
+	public static SegmentWord eval_c(string text, int end) {
+		return new SegmentWord(text, System.Math.Max(0, end - text.Length), end);
+	}
+
 	public override string ToString() {
 		return c + "(" + eval_a + "," + eval_b + ")";
 	}

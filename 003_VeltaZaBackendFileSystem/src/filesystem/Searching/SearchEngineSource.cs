@@ -12,5 +12,8 @@ internal enum SearchEngineSource
     Lexical = 1,
 
     /// <summary>The file-name search: names and paths, not the content.</summary>
-    FileName = 2
+    FileName = 2,
+
+    /// <summary>The semantic search over the text's embeddings.</summary>
+    Semantic = 4
 }

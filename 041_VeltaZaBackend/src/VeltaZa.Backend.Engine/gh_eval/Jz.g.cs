@@ -185,7 +185,7 @@ internal static class gh_eval_jz
 
 	public static bool eval_a(this gh_eval_j0 exp)
 	{
-		return exp.eval_s().Any(x => ((IEnumerable<gh_eval_j5>)x.b.b).eval_a());
+		return exp.eval_s().Any(x => ((IEnumerable<gh_eval_j5>)x.b.b).eval_a<gh_eval_j5>());
 	}
 
 	public static bool eval_a(this gh_eval_j0 exp, System.Func<gh_eval_j5, bool> call)

@@ -16,4 +16,8 @@ internal struct HandlerBinding<T>
     public readonly gh_eval_jq Handler => _handler;
 
     public readonly T State => _state;
+
+    public readonly T b => _state;
+
+    public readonly gh_eval_jq eval_a => _handler;
 }

@@ -4,15 +4,16 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Collections.Pooled;
+using Lucene.Net.QueryParsers.Classic;
 
-namespace VeltaZa
+namespace VeltaZa.Common.QueryLanguage
 {
     [DebuggerDisplay("Query = {GetQueryText()}, Fields = {_fieldNames}")]
-    internal partial class ParsedQuery : IEnumerable<gh_eval_jp<gh_eval_j1>>
+    internal partial class ParsedQuery : IEnumerable<HandlerBinding<gh_eval_j1>>
     {
         private readonly gh_eval_j5[] _terms;
         private readonly gh_eval_kd[] _conditions;
-        private gh_eval_jp<gh_eval_j1>[] _clauses;
+        private HandlerBinding<gh_eval_j1>[] _clauses;
         private gh_eval_j1[] _expressions;
         private readonly gh_eval_kb _settings;
         private readonly gh_eval_ke _options;
@@ -24,7 +25,7 @@ namespace VeltaZa
             : this(new gh_eval_j1[] { expression }, gh_eval_jq.a) { }
 
         [SetsRequiredMembers]
-        public ParsedQuery(gh_eval_jp<gh_eval_j1>[] clauses)
+        public ParsedQuery(HandlerBinding<gh_eval_j1>[] clauses)
         {
             Clauses = clauses;
             _terms = clauses.SelectMany(clause => clause.b.b).ToArray();
@@ -46,7 +47,7 @@ namespace VeltaZa
             get { return Clauses[0].b; }
         }
 
-        public gh_eval_jp<gh_eval_j1>[] Clauses
+        public HandlerBinding<gh_eval_j1>[] Clauses
         {
             get { return _clauses; }
             set { _clauses = value; }
@@ -108,7 +109,7 @@ namespace VeltaZa
 
         public gh_eval_jy Compile()
         {
-            using (var conditions = gh_eval_jz.eval_a(Clauses.SelectMany(clause => clause.b.b)).ToPooledList())
+            using (var conditions = gh_eval_jz.eval_a((IEnumerable<gh_eval_ju>)Clauses.SelectMany(clause => clause.b.b)).ToPooledList())
             {
                 return _compiledQuery ?? (_compiledQuery = gh_eval_jz.eval_a(conditions));
             }
@@ -130,9 +131,9 @@ namespace VeltaZa
             return !gh_eval_abm.eval_a(Terms, 1);
         }
 
-        public IEnumerator<gh_eval_jp<gh_eval_j1>> GetEnumerator()
+        public IEnumerator<HandlerBinding<gh_eval_j1>> GetEnumerator()
         {
-            return ((IEnumerable<gh_eval_jp<gh_eval_j1>>)Clauses).GetEnumerator();
+            return ((IEnumerable<HandlerBinding<gh_eval_j1>>)Clauses).GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

@@ -28,7 +28,7 @@ internal class LexicalSearchService
     public LocalSearchDomain Search(SearchQuery query,
         SearchRequestContext privacyContext)
     {
-        var searchText = query.Query;
+        var searchText = query.GetQueryString();
         return Search(searchText, privacyContext, null);
     }
 

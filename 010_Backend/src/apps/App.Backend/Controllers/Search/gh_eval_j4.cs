@@ -11,6 +11,11 @@ internal class gh_eval_j4
         Pattern = pattern;
     }
 
+    public gh_eval_j4(gh_eval_ju expression)
+        : this((expression as gh_eval_j5)?.r, (expression as gh_eval_j5)?.eval_p, expression.eval_c, default, false, false, false)
+    {
+    }
+
     public string Text { get; }
 
     public string[] FieldNames { get; }

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using Lucene.Net.QueryParsers.Classic;
+
+namespace VeltaZa.Common.QueryLanguage
+{
+    /// <summary>
+    /// The parsed query (gh_eval_j0) over expressions each joined by a handler, and the texts its search query shows.
+    /// </summary>
+    internal partial class ParsedQuery
+    {
+        [SetsRequiredMembers]
+        public ParsedQuery(gh_eval_j1[] expressions, gh_eval_jq handler)
+            : this(expressions.Select(expression => new HandlerBinding<gh_eval_j1>(expression, handler)).ToArray())
+        {
+        }
+
+        /// <summary>The query text it was read from.</summary>
+        public string Source { get; init; }
+
+        public IEnumerable<HandlerBinding<gh_eval_j1>> eval_s()
+        {
+            return Clauses;
+        }
+
+        public IEnumerable<gh_eval_j5> eval_m()
+        {
+            return EnumerateTerms();
+        }
+
+        public string eval_k()
+        {
+            return GetQueryText();
+        }
+
+        public string eval_l()
+        {
+            return Source ?? GetQueryText();
+        }
+    }
+}

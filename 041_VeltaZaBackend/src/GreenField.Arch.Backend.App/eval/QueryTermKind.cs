@@ -1,0 +1,7 @@
+/// <summary>
+/// What a term of a query element is.
+/// </summary>
+internal enum QueryTermKind
+{
+    Value
+}

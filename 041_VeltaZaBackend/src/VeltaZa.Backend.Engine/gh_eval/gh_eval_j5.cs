@@ -1,0 +1,30 @@
+/// <summary>
+/// A term of a parsed query (gh_eval_j5): its text (r), how it joins the query (s) and the fields it is looked for in:
+/// the file's name (eval_f), its folder (eval_g), its whole path (eval_h), its content (eval_i); eval_p names those fields.
+/// </summary>
+internal class gh_eval_j5 : gh_eval_ju
+{
+    public gh_eval_j5(string text, string[] fieldNames, gh_eval_jv searchMode, gh_eval_j8 occur)
+        : base(occur, searchMode)
+    {
+        r = text;
+        eval_p = fieldNames;
+    }
+
+    public string r { get; }
+
+    public gh_eval_j8 s => b;
+
+    public string[] eval_p { get; }
+
+    public bool eval_f => eval_p.Contains("Name");
+
+    public bool eval_g => eval_p.Contains("Path") && !eval_f;
+
+    public bool eval_h => eval_p.Contains("Path") && eval_f;
+
+    public bool eval_i => eval_p.Contains("Content");
+
+    /// <summary>Whether the term asks more than a word: a regex or a semantic match.</summary>
+    public bool eval_x => eval_c.HasFlag(gh_eval_jv.Regex) || eval_c.HasFlag(gh_eval_jv.Semantic);
+}

@@ -1,0 +1,30 @@
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// A term of a parsed query as a search condition (gh_eval_kd): its words as the index cuts them (eval_z), whether it was
+/// quoted (eval_u) and is matched whole (eval_t), the pattern a wildcard term stands for (eval_w) and its search mode
+/// (eval_q).
+/// </summary>
+internal class gh_eval_kd : gh_eval_j5
+{
+    public gh_eval_kd(string text, string[] fieldNames, gh_eval_jv searchMode, gh_eval_j8 occur, gh_eval_iq words, bool quoted, Regex pattern)
+        : base(text, fieldNames, searchMode, occur)
+    {
+        eval_z = words;
+        eval_u = quoted;
+        eval_w = pattern;
+    }
+
+    /// <summary>The term the condition is on.</summary>
+    public gh_eval_j5 eval_s => this;
+
+    public gh_eval_iq eval_z { get; }
+
+    public bool eval_u { get; }
+
+    public bool eval_t => eval_u || eval_c.HasFlag(gh_eval_jv.FullMatch);
+
+    public Regex eval_w { get; }
+
+    public gh_eval_jv eval_q => eval_c;
+}

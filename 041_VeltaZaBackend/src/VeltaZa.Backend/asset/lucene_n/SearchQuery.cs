@@ -1,6 +1,0 @@
-namespace VeltaZa.Backend.asset.lucene_n;
-
-/// <summary>
-/// A query text of a lexical search.
-/// </summary>
-internal record SearchQuery(string Query);
