@@ -15,5 +15,8 @@ internal enum SearchEngineSource
     FileName = 2,
 
     /// <summary>The image tags of the pictures (RecognitionTags).</summary>
-    RecognitionTag = 4
+    RecognitionTag = 4,
+
+    /// <summary>The semantic search over the text's embeddings.</summary>
+    Semantic = 8
 }
