@@ -1,4 +1,6 @@
 using FileId = string;
+using DirectoryFilter = VeltaZa.FileSystem.Searching.DirectoryFilter;
+using DirectoryFilterType = VeltaZa.FileSystem.Searching.DirectoryFilterType;
 using VeltaZa.Backend.AI.ImageRecognition.Contracts;
 using VeltaZa.Backend.AI.ImageRecognition.Predictor;
 using VeltaZa.Backend.FileSystem.Contracts;

@@ -24,8 +24,6 @@ global using SearchTextGroup = VeltaZa.FileSystem.Searching.SearchTextGroup;
 global using SearchTextItem = VeltaZa.FileSystem.Searching.SearchTextItem;
 global using SearchEngineSource = VeltaZa.FileSystem.Searching.SearchEngineSource;
 global using ResultPrefer = VeltaZa.FileSystem.Searching.ResultPrefer;
-global using DirectoryFilter = VeltaZa.FileSystem.Searching.DirectoryFilter;
-global using DirectoryFilterType = VeltaZa.FileSystem.Searching.DirectoryFilterType;
 // The tags the taggers give (ImageTagFinder), and the search context it reads the sources of.
 global using gh_eval_aq0 = IRecognitionTagFinder;
 global using gh_eval_arm = VeltaZa.Backend.FileSystem.gh_eval_arm;

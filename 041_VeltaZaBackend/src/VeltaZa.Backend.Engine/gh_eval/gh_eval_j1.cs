@@ -16,6 +16,8 @@ internal class gh_eval_j1
 
     public gh_eval_kd[] eval_c { get; }
 
+    public gh_eval_j5[] eval_ch() => b;
+
     public IEnumerable<T> eval_h<T>() where T : gh_eval_ju
     {
         return b.OfType<T>();

@@ -9,7 +9,7 @@ using VeltaZa.Backend.Search.Engine2;
 /// </summary>
 internal static class SearchContextExtensions
 {
-    public static SearchRequest eval_q(this SearchContext context) => context.Request;
+    public static VeltaZa.Backend.Search.Contracts.Models.SearchRequest eval_q(this SearchContext context) => context.Request;
 
     public static Func<SearchTreeNode, SearchPageRequest, Task<SearchQueryResult>> eval_m(this SearchContext context) => context.SearchQuery;
 

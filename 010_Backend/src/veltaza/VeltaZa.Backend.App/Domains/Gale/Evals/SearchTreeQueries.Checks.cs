@@ -5,7 +5,7 @@ using VeltaZa.Backend.Search.Contracts.Models;
 /// </summary>
 static partial class SearchTreeQueries {
 	
-	public static void eval_h(SearchRequest request) {
+	public static void eval_h(VeltaZa.Backend.Search.Contracts.Models.SearchRequest request) {
 		EnsureSourcesSupportQuery(request);
 	}
 	
