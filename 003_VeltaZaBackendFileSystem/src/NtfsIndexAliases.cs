@@ -3,3 +3,6 @@ global using gh_eval_azd = Azi2_Backend_v2_ExternalDependencies.MetaBlockFile;
 global using gh_eval_azn = VeltaZa.Backend.FileSystem.Entities.NtfsVolumeHandle;
 global using gh_eval_azs = VeltaZa.Backend.FileSystem.Entities.NtfsEntryStore;
 global using gh_eval_azr = VeltaZa.Backend.FileSystem.Entities.NtfsDatabaseState;
+global using gh_eval_j = VeltaZa.Backend.FileSystem.Implementations.Ntfs.RecordAttributes;
+global using gh_eval_azo = VeltaZa.Backend.FileSystem.Entities.NtfsDatabaseStateHolder;
+global using gh_eval_a17 = VeltaZa.Backend.FileSystem.gh_eval_a17;

@@ -24,3 +24,5 @@ global using gh_eval_g2 = VeltaZa.Common.BackgroundTaskNotifyMethods;
 global using gh_eval_g3 = VeltaZa.Common.BackgroundTaskNotifyEvent;
 global using gh_eval_g4 = VeltaZa.Common.BackgroundTaskNotifyEventHandler;
 global using gh_eval_gz = VeltaZa.Common.gh_eval_gz;
+global using gh_eval_cb = VeltaZa.QueryLanguage.gh_eval_cb;
+global using gh_eval_cc = VeltaZa.QueryLanguage.gh_eval_cc;

@@ -20,4 +20,7 @@ internal readonly unsafe struct gh_eval_a2a
 
     /// <summary>The node's name.</summary>
     public System.ReadOnlySpan<char> eval_b() => new System.ReadOnlySpan<char>(b, (int)a->eval_i);
+
+    /// <summary>The node's name as a string.</summary>
+    public string eval_a() => new string(eval_b());
 }

@@ -23,7 +23,7 @@ internal struct gh_eval_ay0
     {
         d = ((entry != null) ? entry.Size : 0L);
         eval_b = reference;
-        eval_c = ((entry == null) ? 0 : ((entry.FileType == gh_eval_ok.eval_b) ? gh_eval_j.a : ((gh_eval_j)128)));
+        eval_c = ((entry == null) ? 0 : ((entry.FileType == gh_eval_ok.Directory) ? gh_eval_j.Directory : ((gh_eval_j)128)));
         eval_e = new gh_eval_ah((ulong)((entry != null) ? entry.CreatedAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastWriteAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastAccessAtUtc.ToFileTime() : 0L));
     }
 }

@@ -55,21 +55,21 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
             return Task.CompletedTask;
         }
 
-        var entries = this.driveStore.eval_e<IEnumerable<gh_eval_oi>>(gh_eval_a1k.eval_a)
+        var entries = this.driveStore.Select(ListMountedVolumes.Reducer)
             .Where(drive => drive.DriveFormat == "NTFS")
             .Select(ToEntry);
         this.volumeSnapshot = new Dictionary<string, eval_a>(entries.Select(entry => new KeyValuePair<string, eval_a>(GetVolumeKey(entry.axq), entry)));
         this.volumes = new ConcurrentDictionary<string, eval_a>(this.volumeSnapshot);
-        this.driveStore.eval_e<gh_eval_a1n>(OnDriveChanged);
-        this.eventBus.eval_ao<gh_eval_azo>(OnChangeDbExpired);
+        this.driveStore.Subscribe<gh_eval_a1n>(OnDriveChanged);
+        ((gh_eval_bhu)this.eventBus).eval_ao<gh_eval_azo>(OnChangeDbExpired);
         return Task.CompletedTask;
     }
 
     private void OnDriveChanged(gh_eval_a1n change)
     {
-        var drive = change.eval_d();
-        var key = GetVolumeKey(change.eval_d());
-        if (!drive.eval_b().IsReady)
+        var drive = change.Volume;
+        var key = GetVolumeKey(change.Volume);
+        if (!drive.Drive.IsReady)
         {
             return;
         }
@@ -78,14 +78,13 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
         try
         {
             Monitor.Enter(this, ref lockTaken);
-            switch (change.eval_c())
+            switch (change.Change)
             {
-                case gh_eval_a1o.a:
-                case gh_eval_a1o.eval_c:
-                case gh_eval_a1o.eval_d: return;
+                case gh_eval_a1o.Updated:
+                case gh_eval_a1o.Ready: return;
                 default: throw new ArgumentOutOfRangeException();
-                case gh_eval_a1o.eval_b:
-                case gh_eval_a1o.e:
+                case gh_eval_a1o.Added:
+                case gh_eval_a1o.Mounted:
                     if (!this.volumes.TryGetValue(key, out var entry))
                     {
                         entry = this.CreateEntry(drive);
@@ -198,7 +197,7 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
 
     private void OnChangeDbExpired(gh_eval_azo expired)
     {
-        var volumeName = expired.eval_b().eval_f;
+        var volumeName = expired.GetState().VolumeName;
         if (!this.volumes.TryGetValue(volumeName, out var entry))
         {
             this.logger.LogWarning("Could not find match ChangeDB for NTFS Volume {VolumeName}", volumeName);

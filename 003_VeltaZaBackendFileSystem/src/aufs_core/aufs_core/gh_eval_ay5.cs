@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 /// <summary>
 /// A record of the volume index's main file: the MFT record number, its parent's, the attributes, where its name
-/// stands in the name file (byte offset, length in chars), and its depth under the root.
+/// stands in the name file (byte offset, length in chars), its depth under the root, its times and its size.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 struct gh_eval_ay5
@@ -13,11 +13,15 @@ struct gh_eval_ay5
 
     public uint eval_e;
 
-    public uint eval_c;
+    public gh_eval_j eval_c;
 
-    public uint eval_i;
+    public int eval_i;
 
     public long eval_j;
 
     public byte eval_l;
+
+    public gh_eval_ah eval_g;
+
+    public ulong f;
 }

@@ -15,6 +15,9 @@ internal sealed class gh_eval_bl<T> : IDisposable where T : class
         _value = value;
     }
 
+    /// <summary>The shared value.</summary>
+    public T eval_a => _value;
+
     public gh_eval_bk<T> eval_e()
     {
         ObjectDisposedException.ThrowIf(_disposed, this);

@@ -242,12 +242,12 @@ class gh_eval_a17 : gh_eval_o4, gh_eval_oo, gh_eval_on, gh_eval_gk, gh_eval_oq, 
     {
         get
         {
-            if (!((Enum)attributes).HasFlag((Enum)gh_eval_j.eval_o))
+            if (!((System.Enum)attributes).HasFlag((System.Enum)gh_eval_j.Directory))
             {
-                return gh_eval_ok.eval_a;
+                return gh_eval_ok.File;
             }
 
-            return gh_eval_ok.eval_b;
+            return gh_eval_ok.Directory;
         }
 
         set => throw new NotSupportedException();
@@ -313,7 +313,7 @@ class gh_eval_a17 : gh_eval_o4, gh_eval_oo, gh_eval_on, gh_eval_gk, gh_eval_oq, 
             {
                 gh_eval_a2a node = nodes[index];
                 builder.eval_c((ReadOnlySpan<char>)node.eval_b());
-                builder.eval_e(gh_eval_oe.eval_e);
+                builder.eval_e(gh_eval_oe.asz);
             }
         }
 
@@ -353,6 +353,5 @@ class gh_eval_a17 : gh_eval_o4, gh_eval_oo, gh_eval_on, gh_eval_gk, gh_eval_oq, 
     string gh_eval_gk.Id
     {
         get => base.eval_d();
-        set => base.eval_d(value);
     }
 }

@@ -32,9 +32,7 @@ internal class StartupServiceRegistration
             gh_eval_gr.eval_g<gh_eval_gd, gh_eval_ge>(),
 #endif
             a<gh_eval_bk7>().ImplementedBy<gh_eval_gn>(),
-#if PENDING_PARTS
             a<gh_eval_cc>().UsingFactoryMethod<gh_eval_cb>(kernel => new gh_eval_cb(gh_eval_adk.eval_b())).LifestyleSingleton(),
-#endif
             a<gh_eval_b1>().LifestyleSingleton(),
 #if PENDING_PARTS
             gh_eval_blh.eval_a<gh_eval_hd>(a<gh_eval_hd>().Forward<gh_eval_he>()),

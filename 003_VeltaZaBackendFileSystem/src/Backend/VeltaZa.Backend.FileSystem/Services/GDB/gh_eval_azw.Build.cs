@@ -23,8 +23,11 @@ internal partial class gh_eval_azw
          var node = main.eval_a(record.NodeIndex);
          node->eval_d = record.NodeIndex;
          node->eval_e = record.ParentNodeIndex;
-         node->eval_c = (uint)record.Attributes;
-         node->eval_i = (uint)name.Length;
+         node->eval_c = record.Attributes;
+         node->f = record.Size;
+         if (record.StandardInfo != null)
+            node->eval_g = new gh_eval_ah(record.StandardInfo->CreationTime, record.StandardInfo->LastWriteTime, record.StandardInfo->LastAccessTime);
+         node->eval_i = name.Length;
          node->eval_j = nameOffset;
          fixed (char* chars = name)
          {
