@@ -6,3 +6,5 @@ global using gh_eval_azr = VeltaZa.Backend.FileSystem.Entities.NtfsDatabaseState
 global using gh_eval_j = VeltaZa.Backend.FileSystem.Implementations.Ntfs.RecordAttributes;
 global using gh_eval_azo = VeltaZa.Backend.FileSystem.Entities.NtfsDatabaseStateHolder;
 global using gh_eval_a17 = VeltaZa.Backend.FileSystem.gh_eval_a17;
+global using gh_eval_az1 = VeltaZa.Backend.FileSystem.NtfsDatabaseInfoStore;
+global using gh_eval_az0 = VeltaZa.Backend.FileSystem.NtfsDatabaseInfoStore;

@@ -17,6 +17,14 @@ internal class FilterDefinition
 
     public readonly Func<gh_eval_a2p, gh_eval_a22> Evaluator;
 
+    private System.Text.RegularExpressions.Regex _pattern;
+
+    /// <summary>The rule's text (a path, a prefix or a name; the NTFS index compares paths with it).</summary>
+    public string eval_c => ParsedExpression ?? Expression;
+
+    /// <summary>The rule's text as a pattern (the NTFS index matches paths with it).</summary>
+    public System.Text.RegularExpressions.Regex a => _pattern ??= new System.Text.RegularExpressions.Regex(eval_c, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
     /// <summary>
     ///     Creates a filter for the given entity.
     /// </summary>

@@ -49,6 +49,12 @@ unsafe class gh_eval_azl : IDisposable
     public ReadOnlySpan<char> eval_a(scoped in uint offset, scoped in int length) =>
         new ReadOnlySpan<char>(eval_j + offset, length);
 
+    /// <summary>The file's size in bytes.</summary>
+    public long eval_g() => _view.Capacity;
+
+    /// <summary>Writes what changed in memory to the file.</summary>
+    public void eval_c() => _view.Flush();
+
     /// <summary>Throws once the file is closed (before a write).</summary>
     public void eval_d()
     {

@@ -6,9 +6,9 @@ namespace VeltaZa.Backend.FileSystem.Implementations.Ntfs;
 /// Reads the master file table of an NTFS volume through a stream over the volume (on Windows the volume device
 /// \\.\C: opened with administrator rights; elsewhere an image of a volume): the boot sector gives the geometry and the
 /// place of $MFT, whose unnamed data runs give the records; each in-use base record is handed on as a
-/// <see cref="RawFileRecord"/>.
+/// <see cref="RawFileRecord"/>. Disposing it closes the stream.
 /// </summary>
-internal sealed unsafe class MasterFileTableReader
+internal sealed unsafe class MasterFileTableReader : IDisposable
 {
     private const ulong NtfsOemId = 0x202020205346544EUL; // "NTFS    "
     private const int FixupStride = 512;
@@ -49,6 +49,8 @@ internal sealed unsafe class MasterFileTableReader
 
     /// <summary>Number of records the master file table holds (in use or not).</summary>
     public uint RecordCount { get; }
+
+    public void Dispose() => _volume.Dispose();
 
     public void Read(RecordHandler handler)
     {

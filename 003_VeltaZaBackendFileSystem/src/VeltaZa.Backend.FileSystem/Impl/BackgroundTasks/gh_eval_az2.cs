@@ -1,6 +1,4 @@
 using NHibernate;
-using VeltaZa.Backend.FileSystem.Contracts.Dto;
-using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models;
 
 namespace VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier;
 

@@ -1,10 +1,4 @@
 using NHibernate;
-using VeltaZa.Backend.FileSystem.Contracts.Dto;
-using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models;
-using VeltaZa.Backend.FileSystem.Impl.Manager;
-using VeltaZa.Backend.FileSystem.Impl.Manager.Impl.LastModifier;
-using VeltaZa.Core.FileSystem;
-using VeltaZa.Core.FileSystem.FileSystem.Repository.Entity;
 
 namespace VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier;
 

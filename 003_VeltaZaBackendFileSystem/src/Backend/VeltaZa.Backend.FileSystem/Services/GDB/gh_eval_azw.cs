@@ -5,12 +5,10 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Win32.SafeHandles;
 using Polly;
 using Priravio.Common;
-using VeltaZa.Backend.Core.DataModel;
 using VeltaZa.Backend.FileSystem.Contracts;
 using VeltaZa.Backend.Indexing.Contracts;
 using VeltaZa.Backend.Search.Contracts;
 using VeltaZa.ContentExtract;
-using VeltaZa.Core.Common;
 
 namespace VeltaZa.Backend.FileSystem.Services;
 
@@ -45,7 +43,7 @@ internal partial class gh_eval_azw : IDisposable
       _options = options;
       _eventBus = eventBus;
       _entryStore = entryStore;
-      _drive = volume.eval_b();
+      _drive = volume.Drive;
       _dbBaseDirectory = eval_a(diskDbBaseDirectory, volume);
    }
 
@@ -106,7 +104,7 @@ internal partial class gh_eval_azw : IDisposable
          _firstDatabase.SetResult(database);
       }
 
-      DeleteOldDatabases(database != null ? new[] { database.eval_c } : null);
+      DeleteOldDatabases(database != null ? new[] { database.State } : null);
       return Task.CompletedTask;
    }
 
@@ -182,7 +180,7 @@ internal partial class gh_eval_azw : IDisposable
 
    private gh_eval_azr CreateVersion(DateTime timeStamp)
    {
-      return new gh_eval_azr(_volume.Name, gh_eval_azr.eval_d(timeStamp), timeStamp);
+      return new gh_eval_azr(gh_eval_azr.FormatDate(timeStamp), _volume.Name, timeStamp);
    }
 
    private async ValueTask SaveVersionAsync(gh_eval_azx entry, gh_eval_azr version)
@@ -191,7 +189,7 @@ internal partial class gh_eval_azw : IDisposable
       using var scope = _scopeFactory.CreateScope();
       var store = gh_eval_aak.eval_b<gh_eval_az0>(scope);
       var command = new gh_eval_azo();
-      command.eval_b(version);
+      command.SetState(version);
       await store.eval_a(command);
    }
 
@@ -219,7 +217,7 @@ internal partial class gh_eval_azw : IDisposable
 
    private bool TryDeleteOldDatabase(gh_eval_azn oldDatabase, gh_eval_azx entry)
    {
-      var references = oldDatabase.eval_b?.eval_f() ?? 0;
+      var references = oldDatabase.Pool?.eval_f() ?? 0;
       if (references == 0)
       {
          try
@@ -228,23 +226,23 @@ internal partial class gh_eval_azw : IDisposable
          }
          catch (Exception ex)
          {
-            _logger.LogError(ex, "Error Dispose old database {OldDbDirectory}: {EMessage}", oldDatabase?.eval_f(), ex.Message);
+            _logger.LogError(ex, "Error Dispose old database {OldDbDirectory}: {EMessage}", oldDatabase?.GetName(), ex.Message);
             return false;
          }
       }
 
-      if (!oldDatabase.eval_g())
+      if (!oldDatabase.IsDisposed())
       {
          return false;
       }
 
       try
       {
-         return DeleteDatabaseDirectory(_dbBaseDirectory, oldDatabase.eval_c);
+         return DeleteDatabaseDirectory(_dbBaseDirectory, oldDatabase.State);
       }
       catch (Exception ex)
       {
-         _logger.LogWarning(ex, "Error Delete old database {OldDbDirectory}: {EMessage}", oldDatabase?.eval_f(), ex.Message);
+         _logger.LogWarning(ex, "Error Delete old database {OldDbDirectory}: {EMessage}", oldDatabase?.GetName(), ex.Message);
          return false;
       }
    }
@@ -263,7 +261,7 @@ internal partial class gh_eval_azw : IDisposable
          for (var i = 0; i < directories.Length; i++)
          {
             var directory = directories[i];
-            if (keep == null || keep.Length <= 0 || keep.All(_ => _.e != directory.Name))
+            if (keep == null || keep.Length <= 0 || keep.All(_ => _.Id != directory.Name))
             {
                try
                {
@@ -304,7 +302,7 @@ internal partial class gh_eval_azw : IDisposable
    private gh_eval_azn LoadDatabase(ILogger logger, gh_eval_azr version)
    {
       var dbDirectory = GetDatabaseDirectory(_dbBaseDirectory, version);
-      if (version.eval_a == 0)
+      if (version.EntryCount == 0)
       {
          return null;
       }
@@ -325,7 +323,7 @@ internal partial class gh_eval_azw : IDisposable
 
    private unsafe gh_eval_azb OpenDatabaseFiles(gh_eval_azr version, string dbDirectory, GdbCapacity? capacity)
    {
-      var prefix = GetFilePrefix(version.e);
+      var prefix = GetFilePrefix(version.Id);
       var opened = new List<IDisposable>();
       gh_eval_ay6 mainDb;
       gh_eval_azj nameDb;
@@ -360,7 +358,7 @@ internal partial class gh_eval_azw : IDisposable
             throw;
          }
 
-         var pinyinFullCapacity = (uint)gh_eval_am6.eval_b(4096d);
+         var pinyinFullCapacity = (uint)gh_eval_am6.KilobytesToBytes(4096d);
          var pinyinFullDirectory = GetPinyinFullDirectory(dbDirectory);
          try
          {
@@ -372,7 +370,7 @@ internal partial class gh_eval_azw : IDisposable
             throw;
          }
 
-         var pinyinAcronymCapacity = (uint)gh_eval_am6.eval_b(2048d);
+         var pinyinAcronymCapacity = (uint)gh_eval_am6.KilobytesToBytes(2048d);
          var pinyinAcronymDirectory = GetPinyinAcronymDirectory(dbDirectory);
          try
          {
@@ -459,7 +457,7 @@ internal partial class gh_eval_azw : IDisposable
 
    private static string GetDatabaseDirectory(string baseDirectory, gh_eval_azr version)
    {
-      return Path.Combine(baseDirectory, version.e);
+      return Path.Combine(baseDirectory, version.Id);
    }
 
    private gh_eval_azn BuildDatabase(gh_eval_azr version, string dbDirectory, bool recreate)
@@ -473,7 +471,7 @@ internal partial class gh_eval_azw : IDisposable
       var reader = volume.eval_f();
       try
       {
-         var recordCount = reader.eval_f;
+         var recordCount = reader.RecordCount;
 
          try
          {
@@ -488,7 +486,7 @@ internal partial class gh_eval_azw : IDisposable
          var state = OpenDatabaseFiles(version, dbDirectory, new GdbCapacity { RecordCount = recordCount });
          if (state == null)
          {
-            throw new InvalidOperationException("Could not create NTFS database '" + dbDirectory + "' version: " + version.e);
+            throw new InvalidOperationException("Could not create NTFS database '" + dbDirectory + "' version: " + version.Id);
          }
 
          try
@@ -516,9 +514,9 @@ internal partial class gh_eval_azw : IDisposable
                state.eval_e.eval_c();
             }
 
-            version.eval_c = counts.Item2;
-            version.eval_b = counts.Item1;
-            version.eval_a = counts.Item3;
+            version.DirectoryCount = counts.Item2;
+            version.FileCount = counts.Item1;
+            version.EntryCount = counts.Item3;
             return new gh_eval_azn(state, new gh_eval_bl<gh_eval_azb>(state), version);
          }
          catch (Exception ex)
@@ -775,7 +773,7 @@ internal partial class gh_eval_azw : IDisposable
 
    public gh_eval_a13 eval_k()
    {
-      return new gh_eval_a13(_volume, _currentDatabase.eval_h());
+      return new gh_eval_a13(_volume, _currentDatabase.Acquire());
    }
 
    [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -790,10 +788,10 @@ internal partial class gh_eval_azw : IDisposable
 
       if (option.eval_b().a == 0 && option.eval_b().b == 0)
       {
-         option.eval_b(new gh_eval_a2e(0, (int)database.eval_a.a.eval_b - 1));
+         option.eval_b(new gh_eval_a2e(0, (int)database.Volume.a.eval_b - 1));
       }
 
-      return new gh_eval_a18(option, _volume, database.eval_h());
+      return new gh_eval_a18(option, _volume, database.Acquire());
    }
 
    public string eval_b => _drive.Name;
@@ -802,7 +800,7 @@ internal partial class gh_eval_azw : IDisposable
 
    public gh_eval_oi eval_d => _volume;
 
-   public int eval_e => _currentDatabase?.eval_c?.eval_a ?? 0;
+   public int eval_e => _currentDatabase?.State?.EntryCount ?? 0;
 
    public bool eval_f => eval_w;
 
@@ -853,7 +851,7 @@ internal partial class gh_eval_azw : IDisposable
          return gh_eval_a1f.eval_c;
       }
 
-      var driveFormat = volume?.eval_b().DriveFormat;
+      var driveFormat = volume?.Drive.DriveFormat;
       if (driveFormat != "NTFS")
       {
          return gh_eval_a1f.eval_c;
