@@ -8,3 +8,4 @@ global using gh_eval_azo = VeltaZa.Backend.FileSystem.Entities.NtfsDatabaseState
 global using gh_eval_a17 = VeltaZa.Backend.FileSystem.gh_eval_a17;
 global using gh_eval_az1 = VeltaZa.Backend.FileSystem.NtfsDatabaseInfoStore;
 global using gh_eval_az0 = VeltaZa.Backend.FileSystem.NtfsDatabaseInfoStore;
+global using gh_eval_azw = VeltaZa.Backend.FileSystem.Services.gh_eval_azw;

@@ -85,4 +85,10 @@ internal static class gh_eval_wr
     {
         return CancellationTokenSource.CreateLinkedTokenSource(first, second);
     }
+
+    /// <summary>Runs <paramref name="next"/> after <paramref name="task"/> ends and hands on the task it starts.</summary>
+    public static Task eval_a<T>(Task task, Func<T> next, TaskContinuationOptions options) where T : Task
+    {
+        return task.ContinueWith(_ => (Task)next(), options).Unwrap();
+    }
 }

@@ -16,22 +16,7 @@ public class NtfsIndexTests
         var directory = Directory.CreateTempSubdirectory("ntfs-index-");
         try
         {
-            var image = Path.Combine(directory.FullName, "volume.img");
-            using (var file = File.Create(image)) file.SetLength(16L << 20);
-            NtfsRecordTests.Run("mkntfs", $"-F -Q -q \"{image}\"");
-            var content = Path.Combine(directory.FullName, "content.txt");
-            File.WriteAllText(content, "quarterly numbers");
-            string[] names = ["quarterly-report.txt", "beach photo.jpg", "会议记录.md"];
-            foreach (var name in names) NtfsRecordTests.Run("ntfscp", $"-q \"{image}\" \"{content}\" \"{name}\"");
-
-            using var volume = File.OpenRead(image);
-            var reader = new MasterFileTableReader(volume);
-            string Gdb(string name) => Path.Combine(directory.FullName, name);
-            var state = new gh_eval_azb(directory.FullName, gh_eval_ay6.eval_a(Gdb("Main.gdb"), "main", reader.RecordCount),
-                new gh_eval_azj(Gdb("Name.gdb"), "name", reader.RecordCount * 64L), null,
-                new gh_eval_azh(Gdb("PinyinFull.gdb"), "PinyinFull", 4096), new Azi2_Backend_v2_ExternalDependencies.MetaBlockFile(Gdb("PinyinAcronym.gdb"), "PinyinAcronym", 4096));
-            var (files, _, entries) = gh_eval_azw.eval_a(state, reader, reader.RecordCount);
-
+            var (state, reader, files, entries) = BuildIndex(directory.FullName);
             using var handle = new NtfsVolumeHandle(state, new gh_eval_bl<gh_eval_azb>(state), new NtfsDatabaseState("test", "T:\\", DateTime.UtcNow));
             using var resolver = new gh_eval_a13(new VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo { Name = "T:\\" }, handle.Acquire());
             var found = new Dictionary<string, gh_eval_a2a>();
@@ -41,9 +26,9 @@ public class NtfsIndexTests
                 if (!node.eval_c()) found[new string(node.eval_b())] = node;
             }
 
-            Assert.True(files >= names.Length && entries > files);
+            Assert.True(files >= Names.Length && entries > files);
             using var ancestors = new NtfsEntryStore();
-            foreach (var name in names)
+            foreach (var name in Names)
             {
                 Assert.True(found.ContainsKey(name), name);
                 Assert.True(resolver.eval_b(found[name]).eval_c());
@@ -58,4 +43,56 @@ public class NtfsIndexTests
             directory.Delete(true);
         }
     }
+
+    [Fact]
+    public async Task Volume_accessor_finds_the_image_files_by_name_best_first()
+    {
+        var directory = Directory.CreateTempSubdirectory("ntfs-search-");
+        try
+        {
+            var (state, _, _, _) = BuildIndex(directory.FullName);
+            var volume = new VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo { Name = "T:\\" };
+            using var index = new gh_eval_azw(volume, new VeltaZa.QueryLanguage.gh_eval_cb(directory.FullName), null!, null!, null!, null!,
+                Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance);
+            var database = new NtfsVolumeHandle(state, new gh_eval_bl<gh_eval_azb>(state), new NtfsDatabaseState("v1", "T:\\", DateTime.UtcNow));
+            // the loaded version (on Windows gh_eval_azw.eval_r reads it back from tz_NtfsDatabaseInfo and the Ntfs folder)
+            typeof(gh_eval_azw).GetField("_currentDatabase", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.SetValue(index, database);
+            ((TaskCompletionSource<NtfsVolumeHandle>)typeof(gh_eval_azw).GetField("_firstDatabase", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(index)!).SetResult(database);
+            var accessor = new VeltaZa.Backend.FileSystem.gh_eval_a2f(index);
+
+            var hits = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("E", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
+            var report = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("Quarterly", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
+            var none = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("pangolin", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
+
+            Assert.Equal(["beach photo.jpg", "quarterly-report.txt"], hits.Select(hit => hit.a.Name));
+            Assert.Equal(("T:\\quarterly-report.txt", 17L), (report.Single().a.Path, report.Single().a.Size));
+            Assert.Empty(none);
+        }
+        finally
+        {
+            directory.Delete(true);
+        }
+    }
+
+    /// <summary>An mkntfs image holding three files, and the index version built from its master file table.</summary>
+    private static (gh_eval_azb, MasterFileTableReader, int, int) BuildIndex(string directory)
+    {
+        var image = Path.Combine(directory, "volume.img");
+        using (var file = File.Create(image)) file.SetLength(16L << 20);
+        NtfsRecordTests.Run("mkntfs", $"-F -Q -q \"{image}\"");
+        var content = Path.Combine(directory, "content.txt");
+        File.WriteAllText(content, "quarterly numbers");
+        foreach (var name in Names) NtfsRecordTests.Run("ntfscp", $"-q \"{image}\" \"{content}\" \"{name}\"");
+
+        using var volume = File.OpenRead(image);
+        var reader = new MasterFileTableReader(volume);
+        string Gdb(string name) => Path.Combine(directory, name);
+        var state = new gh_eval_azb(directory, gh_eval_ay6.eval_a(Gdb("Main.gdb"), "main", reader.RecordCount),
+            new gh_eval_azj(Gdb("Name.gdb"), "name", reader.RecordCount * 64L), null,
+            new gh_eval_azh(Gdb("PinyinFull.gdb"), "PinyinFull", 4096), new Azi2_Backend_v2_ExternalDependencies.MetaBlockFile(Gdb("PinyinAcronym.gdb"), "PinyinAcronym", 4096));
+        var (files, _, entries) = gh_eval_azw.eval_a(state, reader, reader.RecordCount);
+        return (state, reader, files, entries);
+    }
+
+    private static readonly string[] Names = ["quarterly-report.txt", "beach photo.jpg", "会议记录.md"];
 }

@@ -64,37 +64,36 @@ internal class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 	public Task eval_bn(gh_eval_abb context)
 	{
 		_isElevated = gh_eval_oj.eval_b();
-		IEnumerable<VolumeEntry> entries = ((gh_eval_bik<gh_eval_a1l>)_driveMonitor).eval_e<IEnumerable<gh_eval_oi>>(gh_eval_a1k.eval_a)
+		IEnumerable<VolumeEntry> entries = _driveMonitor.Select(ListMountedVolumes.Reducer)
 			.Where(volume => volume.DriveFormat == "NTFS" && volume.DriveType != DriveType.Network)
 			.Select(CreateAndStart);
 		_snapshot = new Dictionary<string, VolumeEntry>(entries.Select(entry => new KeyValuePair<string, VolumeEntry>(GetKey(entry.Volume), entry)));
 		_volumes = new ConcurrentDictionary<string, VolumeEntry>(_snapshot);
-		((gh_eval_bik<gh_eval_a1l>)_driveMonitor).eval_e<gh_eval_a1n>(new Action<gh_eval_a1n>(OnDriveChanged));
+		_driveMonitor.Subscribe<gh_eval_a1n>(new Action<gh_eval_a1n>(OnDriveChanged));
 		return Task.CompletedTask;
 	}
 
 	private void OnDriveChanged(gh_eval_a1n change)
 	{
-		gh_eval_oi volume = change.eval_d();
-		string key = GetKey(change.eval_d());
-		if (!volume.eval_b().IsReady)
+		gh_eval_oi volume = change.Volume;
+		string key = GetKey(change.Volume);
+		if (!volume.Drive.IsReady)
 		{
 			return;
 		}
-		if (!gh_eval_oj.eval_a(volume.eval_b()))
+		if (!gh_eval_oj.eval_a(volume.Drive))
 		{
 			return;
 		}
 		lock (this)
 		{
-			switch (change.eval_c())
+			switch (change.Change)
 			{
-				case gh_eval_a1o.a:
-				case gh_eval_a1o.eval_c:
-				case gh_eval_a1o.eval_d:
+				case gh_eval_a1o.Updated:
+				case gh_eval_a1o.Ready:
 					return;
-				case gh_eval_a1o.eval_b:
-				case gh_eval_a1o.e:
+				case gh_eval_a1o.Added:
+				case gh_eval_a1o.Mounted:
 					break;
 				default:
 					throw new ArgumentOutOfRangeException();

@@ -19,8 +19,8 @@ internal partial class gh_eval_a2f(gh_eval_azw _service) : IDisposable
     private bool _Started;
 
     private readonly gh_eval_azw _service = _service;
-    private readonly DriveInfo _drive = _service._drive;
-    private readonly gh_eval_oi _entry = _service._entry;
+    private readonly DriveInfo _drive = _service.c;
+    private readonly gh_eval_oi _entry = _service.eval_d;
 
     public gh_eval_azw eval_a => _service;
 

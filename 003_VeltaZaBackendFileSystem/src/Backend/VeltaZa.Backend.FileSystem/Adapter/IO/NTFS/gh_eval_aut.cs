@@ -1,0 +1,18 @@
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// A file-name search of a volume index (<see cref="gh_eval_a2f"/>): the text the names hold and the page asked for.
+/// </summary>
+internal class gh_eval_aut
+{
+    public gh_eval_aut(string text, Priravio.Collections.Pagination.Pagination pagination)
+    {
+        eval_a = text;
+        eval_b = pagination;
+    }
+
+    public string eval_a { get; }
+
+    public Priravio.Collections.Pagination.Pagination eval_b { get; }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Threading;
+
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// The scope of a volume search: the search stops once the scope is disposed.
+/// </summary>
+internal sealed class gh_eval_azt : IDisposable
+{
+    private readonly CancellationTokenSource _cancellation = new();
+
+    public CancellationToken eval_a => _cancellation.Token;
+
+    public void Dispose() => _cancellation.Cancel();
+}

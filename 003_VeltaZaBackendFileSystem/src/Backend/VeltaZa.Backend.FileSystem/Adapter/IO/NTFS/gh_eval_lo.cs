@@ -1,0 +1,17 @@
+namespace VeltaZa.Backend.FileSystem;
+
+/// <summary>
+/// A term of a query filter: its kind and its text.
+/// </summary>
+internal readonly struct gh_eval_lo
+{
+    public readonly int a;
+
+    public readonly string b;
+
+    public gh_eval_lo(int kind, string text)
+    {
+        a = kind;
+        b = text;
+    }
+}
