@@ -26,3 +26,5 @@ global using gh_eval_g4 = VeltaZa.Common.BackgroundTaskNotifyEventHandler;
 global using gh_eval_gz = VeltaZa.Common.gh_eval_gz;
 // The modules' dependency attribute as BackendServicesModule and BackendStartupModule name it.
 global using gh_eval_xw = Priravio.Utilities.DependsOnAttribute;
+global using gh_eval_cb = VeltaZa.QueryLanguage.gh_eval_cb;
+global using gh_eval_cc = VeltaZa.QueryLanguage.gh_eval_cc;
