@@ -2,7 +2,6 @@ using AutoMapper;
 using Microsoft.Extensions.Hosting;
 using VeltaZa.Backend.App.AutoStartup;
 using VeltaZa.Backend.App.AutoStartup.Model;
-using VeltaZa.Backend.App.WindsorRegistration;
 using VeltaZa.Backend.Application;
 
 namespace VeltaZa.Backend.App.AutoMapper;

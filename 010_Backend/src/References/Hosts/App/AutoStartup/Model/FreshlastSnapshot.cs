@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using VeltaZa.Backend.Startup;
 using VeltaZa.WebApp;
 
 namespace VeltaZa.Backend.App.AutoStartup.Model;

@@ -1,0 +1,6 @@
+/// <summary>
+/// A scenario an IDiagnosticScenarioRunner lists.
+/// </summary>
+internal class DiagnosticScenarioInfo
+{
+}

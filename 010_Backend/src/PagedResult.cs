@@ -1,0 +1,6 @@
+/// <summary>
+/// A page of results a search source handler (ISearchSourceHandler) answers.
+/// </summary>
+internal class PagedResult<T>
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The performance mode IStartupStatusAppService reads and changes.
+/// </summary>
+internal class PerformanceModeDto
+{
+}

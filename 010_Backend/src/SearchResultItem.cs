@@ -1,0 +1,6 @@
+/// <summary>
+/// One hit a search source handler (ISearchSourceHandler) answers.
+/// </summary>
+internal class SearchResultItem
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The startup status detail IStartupStatusAppService answers.
+/// </summary>
+internal class StartupStatusDetailDto
+{
+}
