@@ -8,4 +8,3 @@ global using DbConfigurationSource = VeltaZa.Backend.Application.Startup.UserCon
 global using ContainerEnvironment = ContainerDetector;
 global using gh_eval_bb = VeltaZa.Backend.Startup.gh_eval_bb;
 global using VeltaZaServiceCollectionBuilder = VeltaZa.Backend.Application.Startup.BootstrapApplication;
-global using ApplicationModule = VeltaZa.Backend.App.ApplicationModule;

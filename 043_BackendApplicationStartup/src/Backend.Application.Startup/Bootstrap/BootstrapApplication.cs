@@ -29,7 +29,7 @@ namespace VeltaZa.Backend.Application.Startup
 
             services.AddSingleton(new ExtensionActivator());
 
-            BootstrapApplicationModule.RegisterModules<ApplicationModule>(services, configuration, hostEnvironment, null);
+            BootstrapApplicationModule.RegisterModules<VeltaZa.Backend.App.StartupModule>(services, configuration, hostEnvironment, null);
 
             services.AddScoped<IStartupContext, StartupContext>();
             services.AddScoped<IStartupSession, StartupSession>();

@@ -1,0 +1,8 @@
+namespace VeltaZa.Backend.App.AutoStartup;
+
+/// <summary>
+/// The snapshots' warehouses StartupModule registers.
+/// </summary>
+internal class SnapshotWarehouses
+{
+}

@@ -1,0 +1,33 @@
+using Castle.MicroKernel.Registration;
+using Castle.Windsor;
+using Microsoft.Extensions.DependencyInjection;
+using Priravio.Modularity;
+using Priravio.Utilities;
+using VeltaZa.Backend.FileSystem;
+
+namespace VeltaZa.Backend.App;
+
+/// <summary>
+/// The file system's start: its services, API services and index (with the sources' setup), the queued PaddleOCR engine
+/// the test controller (api/test) releases (the startup hands it the resource folder), and the FileSystemSource
+/// controller's contract, through which the source/search self-test suite removes its sources.
+/// </summary>
+[DependsOn(typeof(FileSystemServicesModule), typeof(FileSystemApiModule), typeof(FileSystemIndexModule))]
+internal class FileSystemStartupModule : PriravioModule
+{
+    public override void ConfigureServices(ServiceConfigurationContext context)
+    {
+        base.ConfigureServices(context);
+        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        container.Register(
+            Component.For<IPaddleOcrEngine>().Forward<gh_eval_bgt<gh_eval_anb>>().ImplementedBy<VeltaZa.Backend.OCR.QueuedPaddleOcrEngine>().LifestyleSingleton(),
+            Component.For<VeltaZa.Backend.OCR.StorageManager>().LifestyleSingleton());
+    }
+
+    public override void OnApplicationInitialization(ApplicationInitializationContext context)
+    {
+        base.OnApplicationInitialization(context);
+        context.ServiceProvider.GetRequiredService<Priravio.ServiceConvention.IAppServiceContractRegistry>()
+            .AddContract<VeltaZa.Backend.FileSystem.Internals.gh_eval_a54, VeltaZa.Backend.FileSystem.Controllers.FileSystemSourceController>();
+    }
+}

@@ -1,0 +1,41 @@
+using Castle.MicroKernel.Registration;
+using Castle.Windsor;
+using Microsoft.Extensions.DependencyInjection;
+using Priravio.Core;
+using Priravio.Modularity;
+using VeltaZa.Backend.Startup;
+using VeltaZa.Backend.Startup.Abstractions;
+using VeltaZa.Backend.Startup.Runtime;
+
+namespace VeltaZa.Backend.App;
+
+/// <summary>
+/// The start's initialization: the startup status, performance mode, shutdown and runtime statistics behind api/startup,
+/// api/Startup and api/runtime; what the startup initialization resolves: the module folders (gh_eval_ane, as 041's
+/// BackendServicesModule does), the wait for the data store's boot (gh_eval_bde), the extensions and the background tasks;
+/// the object container StartupModule keeps; the self-test suites StartupModule's runner runs and its target factory.
+/// </summary>
+[DependsOn(typeof(ExtensionActivatorModule), typeof(VeltaZa.CoApp.BackgroundTask.BackgroundTaskAppServiceModule))]
+internal class StartupInitModule : PriravioModule
+{
+    public override void ConfigureServices(ServiceConfigurationContext context)
+    {
+        base.ConfigureServices(context);
+        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        container.Register(
+            Component.For<IShutdownHandler>().ImplementedBy<ShutdownHandler>().LifestyleSingleton(),
+            Component.For<IRuntimeStatisticsProvider>().ImplementedBy<RuntimeStatisticsProvider>().LifestyleSingleton(),
+            Component.For<IStartupService>().ImplementedBy<StartupService>().LifestyleSingleton(),
+            Component.For<gh_eval_ane>().LifestyleSingleton(),
+            Component.For<gh_eval_bde>().LifestyleSingleton(),
+            Component.For<IObjectContainer>().ImplementedBy<ObjectContainer>().LifestyleSingleton(),
+            Component.For<gh_eval_aoh>().LifestyleSingleton());
+        // the self-test suites (each scenario runs in a scope whose remote proxy context the runner sets)
+        context.Services.AddTransient<gh_eval_aod, gh_eval_ao6>();
+        context.Services.AddTransient<gh_eval_aod, VeltaZa.Backend.App.SelfTests.FaceRecognitionSelfTestSuite>();
+        context.Services.AddTransient<gh_eval_aod, AICube.Services.Workflow.Ai.WorkflowAiCatalog>();
+        AppOptions.Instance = new AppOptions(container);
+        // the parts are compiled with nullable annotations on; a request's fields are not required for that alone (as in the decompiled program)
+        context.Services.Configure<Microsoft.AspNetCore.Mvc.MvcOptions>(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true);
+    }
+}
