@@ -13,6 +13,7 @@ global using gh_eval_oh = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSourc
 // Rows of tz_FileSystem and the folder browse (gh_eval_ax4 = FileSystemBrowseAppService).
 global using gh_eval_gl = VeltaZa.Backend.FileSystem.Entity;
 global using EntityFileSystem = VeltaZa.Backend.FileSystem.gh_eval_awk;
+global using gh_eval_awk = VeltaZa.Backend.FileSystem.gh_eval_awk;
 global using gh_eval_gk = VeltaZa.FileSystem.Contracts.IIdentifiable;
 global using gh_eval_on = VeltaZa.FileSystem.Contracts.ISourceBound;
 global using gh_eval_awx = VeltaZa.Backend.FileSystem.FileEntryStatus;

@@ -1,7 +1,8 @@
 // Aliases of part 003 (file system) for change detection (the watcher gh_eval_a4l, its ignore rules and filters, the change queue).
 global using gh_eval_a3n = VeltaZa.Backend.FileSystem.FileSystemChange;
-global using gh_eval_a4j = VeltaZa.Backend.FileSystem.FileChangeType;
-global using FileSystemChangeType = VeltaZa.Backend.FileSystem.FileChangeType;
+global using gh_eval_a4j = VeltaZa.FileSystem.FileChange.FileSystemChangeType;
+global using FileSystemChangeType = VeltaZa.FileSystem.FileChange.FileSystemChangeType;
+global using FileChangeType = VeltaZa.FileSystem.FileChange.FileSystemChangeType;
 global using gh_eval_a4r = VeltaZa.FileSystem.FileChange.IFileSystemChangeListener;
 global using FileSystemChange = VeltaZa.Backend.FileSystem.FileSystemChange;
 global using FilePath = VeltaZa.Backend.FileSystem.FileSystemSource;

@@ -12,4 +12,10 @@ global using FileSemantic = VeltaZa.Backend.Startup.Options.FileSemanticOptions;
 global using FaceModelType = Priravio.Ddd.AppService.ImageClassificationType;
 global using ImageClassificationType = Priravio.Ddd.AppService.ImageClassificationType;
 global using ImageClassificationTypeJsonConverter = Priravio.Ddd.AppService.ImageClassificationTypeJsonConverter;
+global using Credential = Study.Backend.FileSystem.FileSystem.Source.NetworkShareCredential;
 global using gh_eval_a1c = VeltaZa.Backend.FileSystem.Contracts.IFileSystemSourceRegistry;
+// The folder service gh_eval_a0l (folder move, child list): its task pair, the network share connector and its credential.
+global using NetworkShareCredential = Study.Backend.FileSystem.FileSystem.Source.NetworkShareCredential;
+global using gh_eval_a0h = VeltaZa.Backend.FileSystem.UseCase.SourceTasks;
+global using gh_eval_a1d = VeltaZa.Backend.FileSystem.Service.NetworkShareConnector;
+global using gh_eval_bev = VeltaZa.CoApp.BackgroundTask.BackgroundTaskItem;

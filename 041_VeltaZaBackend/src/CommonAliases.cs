@@ -42,3 +42,4 @@ global using IStartupContext = VeltaZa.Backend.Application.Startup.IStartupConte
 // The kite service (the server clock kept with the current subscription), registered by StartupServiceRegistration.
 global using gh_eval_cq = API.Query.DataModels.IKiteService;
 global using gh_eval_cr = API.Query.DataModels.KiteService;
+global using gh_eval_a5 = EnumerableBatching;

@@ -79,8 +79,8 @@ public class ChangeDetectionTests : IDisposable
         var path = Path.Combine(_root, "note.txt");
         await File.WriteAllTextAsync(path, "hello");
 
-        var items = await WaitForChanges(queue, x => x.Any(c => c.Key == path && c.Context == FileChangeType.Created));
-        var created = Assert.Single(items, c => c.Key == path && c.Context == FileChangeType.Created);
+        var items = await WaitForChanges(queue, x => x.Any(c => c.Key == path && c.Context == FileSystemChangeType.Created));
+        var created = Assert.Single(items, c => c.Key == path && c.Context == FileSystemChangeType.Created);
         Assert.Same(source, created.Entry);
         Assert.Equal(path, created.Info.FullName);
         service.Dispose();
@@ -97,14 +97,14 @@ public class ChangeDetectionTests : IDisposable
 
         var renamed = Path.Combine(_root, "b.txt");
         File.Move(path, renamed);
-        await WaitForChanges(queue, x => x.Any(c => c.Context == FileChangeType.Renamed));
+        await WaitForChanges(queue, x => x.Any(c => c.Context == FileSystemChangeType.Renamed));
         File.Delete(renamed);
 
-        var items = await WaitForChanges(queue, x => x.Any(c => c.Context == FileChangeType.Deleted));
-        var rename = Assert.Single(items, c => c.Context == FileChangeType.Renamed);
+        var items = await WaitForChanges(queue, x => x.Any(c => c.Context == FileSystemChangeType.Deleted));
+        var rename = Assert.Single(items, c => c.Context == FileSystemChangeType.Renamed);
         Assert.Equal(path, rename.Key);
         Assert.Equal(renamed, rename.Name);
-        Assert.Contains(items, c => c.Context == FileChangeType.Deleted && c.Key == renamed);
+        Assert.Contains(items, c => c.Context == FileSystemChangeType.Deleted && c.Key == renamed);
         service.Dispose();
     }
 
@@ -137,16 +137,16 @@ public class ChangeDetectionTests : IDisposable
         var rules = new gh_eval_a32(FilterStore());
 
         // Modifications of database/lock/temp files are left out, their creation is not.
-        Assert.True(rules.eval_c(FileChangeType.Modified, Path.Combine(_root, "cache.db")));
-        Assert.False(rules.eval_c(FileChangeType.Created, Path.Combine(_root, "cache.db")));
+        Assert.True(rules.eval_c(FileSystemChangeType.Modified, Path.Combine(_root, "cache.db")));
+        Assert.False(rules.eval_c(FileSystemChangeType.Created, Path.Combine(_root, "cache.db")));
         // The program's own data: its profile directory, its folder, a database's WAL.
-        Assert.True(rules.eval_c(FileChangeType.Created, Path.Combine(ProgramDataDirectory.eval_b(), "logs", "x.log")));
-        Assert.True(rules.eval_c(FileChangeType.Created, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "x.dll")));
-        Assert.True(rules.eval_c(FileChangeType.Created, "/srv/Database/data/pg_wal/000001"));
+        Assert.True(rules.eval_c(FileSystemChangeType.Created, Path.Combine(ProgramDataDirectory.eval_b(), "logs", "x.log")));
+        Assert.True(rules.eval_c(FileSystemChangeType.Created, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "x.dll")));
+        Assert.True(rules.eval_c(FileSystemChangeType.Created, "/srv/Database/data/pg_wal/000001"));
 
         // A path that changes more than 5 times a minute is left out, but every 100th change still comes.
         var busy = Path.Combine(_root, "busy-" + Guid.NewGuid().ToString("N") + ".txt");
-        var results = Enumerable.Range(1, 100).Select(_ => rules.eval_c(FileChangeType.Created, busy)).ToArray();
+        var results = Enumerable.Range(1, 100).Select(_ => rules.eval_c(FileSystemChangeType.Created, busy)).ToArray();
         Assert.All(results.Take(5), Assert.False);
         Assert.All(results.Skip(5).Take(94), Assert.True);
         Assert.False(results[99]);
@@ -167,21 +167,21 @@ public class ChangeDetectionTests : IDisposable
 
         // The broken regex is left out; the others are in.
         Assert.Equal(6, store.eval_j().Length);
-        Assert.True(rules.eval_c(FileChangeType.Created, "/data/web/node_modules/lib/a.js"));
-        Assert.False(rules.eval_c(FileChangeType.Created, "/data/web/my_node_modules_notes.txt"));
-        Assert.True(rules.eval_c(FileChangeType.Created, "/data/report.bak"));
-        Assert.True(rules.eval_c(FileChangeType.Created, "/srv/private/a.txt"));
-        Assert.True(rules.eval_c(FileChangeType.Created, "/data/~$draft.docx"));
-        Assert.False(rules.eval_c(FileChangeType.Created, "/data/draft.docx"));
+        Assert.True(rules.eval_c(FileSystemChangeType.Created, "/data/web/node_modules/lib/a.js"));
+        Assert.False(rules.eval_c(FileSystemChangeType.Created, "/data/web/my_node_modules_notes.txt"));
+        Assert.True(rules.eval_c(FileSystemChangeType.Created, "/data/report.bak"));
+        Assert.True(rules.eval_c(FileSystemChangeType.Created, "/srv/private/a.txt"));
+        Assert.True(rules.eval_c(FileSystemChangeType.Created, "/data/~$draft.docx"));
+        Assert.False(rules.eval_c(FileSystemChangeType.Created, "/data/draft.docx"));
         // An include rule that matches before an exclude rule keeps the entry.
-        Assert.False(rules.eval_c(FileChangeType.Created, "/data/keep/node_modules/a.js"));
+        Assert.False(rules.eval_c(FileSystemChangeType.Created, "/data/keep/node_modules/a.js"));
 
         var big = Path.Combine(_root, "big.bin");
         File.WriteAllBytes(big, new byte[2000]);
         var small = Path.Combine(_root, "small.bin");
         File.WriteAllBytes(small, new byte[10]);
-        Assert.True(rules.eval_a(FileChangeType.Created, big, new FileInfo(big)));
-        Assert.False(rules.eval_a(FileChangeType.Created, small, new FileInfo(small)));
+        Assert.True(rules.eval_a(FileSystemChangeType.Created, big, new FileInfo(big)));
+        Assert.False(rules.eval_a(FileSystemChangeType.Created, small, new FileInfo(small)));
     }
 
     [Fact]
@@ -248,9 +248,9 @@ public class ChangeDetectionTests : IDisposable
         var changes = Scanner(registry, queue).Compare(source, stored, new DirectoryInfo(_root).EnumerateFileSystemInfos());
 
         Assert.Equal(3, changes.Count);
-        Assert.Contains(changes, c => c.ChangeType == FileChangeType.Created && c.Path == created.FullName);
-        Assert.Contains(changes, c => c.ChangeType == FileChangeType.Modified && c.Path == changed.FullName);
-        Assert.Contains(changes, c => c.ChangeType == FileChangeType.Deleted && c.Path == gone);
+        Assert.Contains(changes, c => c.ChangeType == FileSystemChangeType.Created && c.Path == created.FullName);
+        Assert.Contains(changes, c => c.ChangeType == FileSystemChangeType.Modified && c.Path == changed.FullName);
+        Assert.Contains(changes, c => c.ChangeType == FileSystemChangeType.Deleted && c.Path == gone);
         Assert.All(changes, c => Assert.Same(source, c.FileId));
         Assert.Equal(3, changes.Select(c => c.Id).Distinct().Count());
     }

@@ -50,7 +50,7 @@ public class FileSystemSourceTests : IClassFixture<BootedProfile>
                 TextLengthFilter = new SkipTruncateRange { SkipGreaterThan = 1000, TruncateGreaterThan = 500 },
                 ImageRecognition = new ImageRecognition { Enabled = true, Threshold = 0.4f, ModelTypes = [new ImageClassificationType("wd14", "tagger")] },
             },
-            Credential = new Credential { Username = "user", Password = "secret" },
+            Credential = new Study.Backend.FileSystem.FileSystem.Source.NetworkShareCredential { Username = "user", Password = "secret" },
         };
         source.SetCreationTime(DateTime.UtcNow);
 

@@ -162,19 +162,19 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             File.WriteAllText(a, "quokka words");
             File.WriteAllText(Path.Combine(sub, "b.txt"), "wombat words");
 
-            await processor.Process([Change(source, FileChangeType.Created, a), Change(source, FileChangeType.Created, sub)]);
+            await processor.Process([Change(source, FileSystemChangeType.Created, a), Change(source, FileSystemChangeType.Created, sub)]);
             Assert.Equal(a, Assert.Single(search.SearchDomain("quokka", context, null).Hits).Path);
             Assert.Single(search.SearchDomain("wombat", context, null).Hits); // a created folder brings its files
             Assert.Equal([a, sub, Path.Combine(sub, "b.txt")], StoredPaths(factory, source.Id));
 
             var renamed = Path.Combine(folder, "c.txt");
             File.Move(a, renamed);
-            await processor.Process([Change(source, FileChangeType.Renamed, a, renamed)]);
+            await processor.Process([Change(source, FileSystemChangeType.Renamed, a, renamed)]);
             Assert.Equal(renamed, Assert.Single(search.SearchDomain("quokka", context, null).Hits).Path);
             Assert.Equal([renamed, sub, Path.Combine(sub, "b.txt")], StoredPaths(factory, source.Id));
 
             Directory.Delete(sub, true);
-            await processor.Process([Change(source, FileChangeType.Deleted, sub)]);
+            await processor.Process([Change(source, FileSystemChangeType.Deleted, sub)]);
             Assert.Empty(search.SearchDomain("wombat", context, null).Hits); // a deleted folder takes its files along
             Assert.Equal([renamed], StoredPaths(factory, source.Id));
         }
@@ -192,7 +192,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             .SetParameter("id", sourceId).List<string>().ToList();
     }
 
-    private static FileSystemChangeItem Change(FileSystemSource source, FileChangeType type, string path, string? newPath = null)
+    private static FileSystemChangeItem Change(FileSystemSource source, FileSystemChangeType type, string path, string? newPath = null)
         => new() { Entry = source, Context = type, Key = path, Name = newPath };
 
     [Fact]
@@ -354,6 +354,49 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         finally
         {
             index.Delete(true);
+        }
+    }
+
+    [Fact]
+    public async Task Running_program_moves_a_moved_folders_rows_and_index_entries_to_its_new_path()
+    {
+        var folder = NewFolder("idx-move-");
+        var moved = folder + "-moved";
+        Directory.CreateDirectory(Path.Combine(folder, "sub"));
+        File.WriteAllText(Path.Combine(folder, "sub", "plan.txt"), "quillfeatherzebra travel plan");
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+            var (status, body) = await Post(client, "add", new { path = folder });
+            for (var i = 0; i < 60 && status != HttpStatusCode.OK; i++)
+            {
+                await Task.Delay(500); // the database may still be starting
+                (status, body) = await Post(client, "add", new { path = folder });
+            }
+            Assert.True(status == HttpStatusCode.OK, body);
+            var search = host.Services.GetRequiredService<LocalSearchService>();
+            var context = new SearchRequestContext(10);
+            await Until(() => host.Services.GetRequiredService<FileSystemSourceRegistry>().eval_c(folder, false), s => s.Status == SyncState.Completed);
+
+            // the source folder itself is moved (its watcher sees nothing of it); the folder service moves its rows and entries
+            Directory.Move(folder, moved);
+            (status, body) = await Post(client, "../app/file-system-directory/change-directory", new { from = folder, to = moved });
+            Assert.True(status == HttpStatusCode.OK || status == HttpStatusCode.NoContent, body);
+            var hit = Assert.Single((await Until(() => search.SearchDomain("quillfeatherzebra", context, null),
+                d => d.TotalHits == 1 && d.Hits.Single().Path.StartsWith(moved))).Hits);
+            Assert.Equal(Path.Combine(moved, "sub", "plan.txt"), hit.Path);
+            using var listed = JsonDocument.Parse(await client.GetStringAsync("api/app/file-system-browse/by-directory?Directory=" + Uri.EscapeDataString(Path.Combine(moved, "sub"))));
+            Assert.Equal("plan.txt", Assert.Single(listed.RootElement.EnumerateArray()).GetProperty("name").GetString());
+        }
+        finally
+        {
+            await host.StopAsync();
+            Directory.Delete(Directory.Exists(moved) ? moved : folder, true);
         }
     }
 

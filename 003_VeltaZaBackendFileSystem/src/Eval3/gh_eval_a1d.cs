@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading.Tasks;
-using VeltaZa.Backend.FileSystem.Contracts.Model;
-using VeltaZa.Backend.FileSystem.Contracts.Service;
 
 namespace VeltaZa.Backend.FileSystem.Service;
 
 internal class NetworkShareConnector
 {
-    public static async Task<gh_eval_zt> ConnectAsync(string sharePath, gh_eval_a0x credential)
+    public static async Task<gh_eval_zt> eval_a(string sharePath, NetworkShareCredential credential)
     {
         List<string> list = new List<string> { "use", sharePath ?? "" };
         if (credential != null)
@@ -24,7 +22,7 @@ internal class NetworkShareConnector
         ProcessStartInfo psi = new ProcessStartInfo();
         psi.FileName = "net";
         AddArguments(list, psi);
-        return await new gh_eval_zu(psi, true, true).eval_r();
+        return await new gh_eval_zu(psi, true, true).RunAsync();
     }
 
     private static void AddArguments(IEnumerable<string> arguments, ProcessStartInfo startInfo)

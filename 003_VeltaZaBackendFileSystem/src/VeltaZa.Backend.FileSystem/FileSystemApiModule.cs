@@ -28,6 +28,11 @@ internal class FileSystemApiModule : PriravioModule
             Component.For<FileTextAppService>().LifestyleTransient(),
             Component.For<PathHasher>().LifestyleSingleton(),
             Component.For<FileSystemBrowseAppService>().LifestyleTransient(),
+            Component.For<gh_eval_a0l>().LifestyleTransient(),
+            Component.For<gh_eval_ayg>().LifestyleTransient(),
+            Component.For<gh_eval_a5t>().LifestyleSingleton(),
+            Component.For<gh_eval_au4>().LifestyleSingleton(),
+            Component.For<gh_eval_auv>().LifestyleSingleton(),
             Component.For<VeltaZa.FileSystem.FileAnalysis.Operations.TesseractOcrEngine>().LifestyleSingleton());
     }
 }

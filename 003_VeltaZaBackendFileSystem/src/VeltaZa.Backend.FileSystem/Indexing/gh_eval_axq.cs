@@ -19,7 +19,7 @@ internal abstract class DirectoryBatchProcessorBase<TState, TResult> : Processor
 		return ProcessCore(state);
 		async IAsyncEnumerable<TResult> ProcessCore(TState current)
 		{
-			var (entries, _) = await gh_eval_awn.eval_b(current.Directory, DataAccess, _context, (Expression<Func<gh_eval_awk, bool>>)null);
+			var (entries, _) = await gh_eval_awn.QueryWithCountAsync(current.Directory, DataAccess, _context, (Expression<Func<gh_eval_awk, bool>>)null);
 			await foreach (var result in gh_eval_a5.eval_a<gh_eval_awk, TResult>(entries, batch =>
 			{
 				var batchState = new gh_eval_ayc<TState, TResult>(current, batch, DataAccess);

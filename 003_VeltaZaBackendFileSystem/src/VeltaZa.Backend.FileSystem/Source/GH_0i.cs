@@ -9,7 +9,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 [DebuggerDisplay("Id={" + nameof(Id) + "},Directory={" + nameof(Directory) + "}")]
 [PersistentEntity]
-internal class FileSystemSource : IEntity, IHasCreationTime
+internal partial class FileSystemSource : IEntity, IHasCreationTime
 {
     public string Id { get; set; }
 

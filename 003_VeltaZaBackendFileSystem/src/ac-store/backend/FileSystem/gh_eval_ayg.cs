@@ -12,9 +12,9 @@ using NHibernate;
 /// document exists for the record, its content is extracted again and its index entry is updated. Pending session
 /// changes are flushed once all records have been enumerated. Exceptions encountered during enumeration are
 /// surfaced asynchronously as part of the returned enumerable sequence.</remarks>
-internal class gh_eval_ayg : gh_eval_axq<gh_eval_axp, gh_eval_v4>
+internal class gh_eval_ayg : VeltaZa.FileSystem.DirectoryBatchProcessorBase<gh_eval_axp, gh_eval_v4>
 {
-	protected override async IAsyncEnumerable<gh_eval_v4> eval_ng(gh_eval_ayc<gh_eval_axp, gh_eval_v4> A_0)
+	protected override async IAsyncEnumerable<gh_eval_v4> ProcessBatch(gh_eval_ayc<gh_eval_axp, gh_eval_v4> A_0)
 	{
 		string text = gh_eval_ac1.eval_a(A_0.eval_d().Directory);
 		string text2 = gh_eval_ac1.eval_a(A_0.eval_d().eval_a());

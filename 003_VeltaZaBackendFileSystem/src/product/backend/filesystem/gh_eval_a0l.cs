@@ -9,10 +9,8 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.Versioning;
 using System.Threading.Channels;
 using System.Threading.Tasks;
-using VeltaZa.Backend.Dto.FileIndex;
-using VeltaZa.Backend.FileSystem.Dto;
 
-class gh_eval_a0l: gh_eval_blg,gh_eval_a0o
+partial class gh_eval_a0l: gh_eval_blg,gh_eval_a0o
 {
    #region 成员
 
@@ -48,7 +46,7 @@ class gh_eval_a0l: gh_eval_blg,gh_eval_a0o
    /// </summary>
    public async Task ChangeDirectoryAsync(gh_eval_a0v dto)
    {
-      await foreach(var node in eval_c().GetRequiredService<gh_eval_ayg>().eval_ne(new gh_eval_axp(dto.From,dto.To)))
+      await foreach(var node in eval_c().GetRequiredService<gh_eval_ayg>().Process(new gh_eval_axp(dto.From,dto.To)))
       {
 
       }
@@ -88,7 +86,7 @@ class gh_eval_a0l: gh_eval_blg,gh_eval_a0o
    }
    #endregion
    #region 名称查重
-   Task<gh_eval_zt> CheckNameAsync(string name,gh_eval_a0x options)
+   Task<gh_eval_zt> CheckNameAsync(string name,NetworkShareCredential options)
    {
       return gh_eval_a1d.eval_a(name,options);
    }

@@ -3,7 +3,7 @@ namespace VeltaZa.Backend.FileSystem
     /// <summary>
     /// File system change.
     /// </summary>
-    public interface IFileSystemChange
+    internal interface IFileSystemChange
     {
         FileChangeType ChangeType { get; set; }
 

@@ -3,7 +3,7 @@ namespace VeltaZa.Backend.FileSystem
     /// <summary>
     /// File system version change.
     /// </summary>
-    public interface IFileSystemVersionChange : IFileSystemChange
+    internal interface IFileSystemVersionChange : IFileSystemChange
     {
         /// <summary>
         /// Gets file version.

@@ -1,0 +1,13 @@
+/// <summary>
+/// The state of a folder job of the batch processors (<c>DirectoryBatchProcessorBase</c>): the folder whose rows of
+/// tz_FileSystem are processed.
+/// </summary>
+internal class gh_eval_axr
+{
+    public gh_eval_axr(string directory)
+    {
+        Directory = directory;
+    }
+
+    public string Directory { get; }
+}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+
+/// <summary>
+/// One batch of a folder job (<c>DirectoryBatchProcessorBase</c>): the job's state, the batch's rows of tz_FileSystem and
+/// their writes. A row given to <see cref="s9"/> is written when the batch is flushed (<see cref="eval_r0"/>), so until
+/// then tz_FileSystem holds the row as the batch found it.
+/// </summary>
+internal class gh_eval_ayc<TState, TResult>
+{
+    private readonly TState _state;
+    private readonly IList<gh_eval_awk> _entries;
+    private readonly gh_eval_bkg _session;
+    private readonly List<object> _pending = new List<object>();
+
+    public gh_eval_ayc(TState state, IList<gh_eval_awk> entries, gh_eval_bkg session)
+    {
+        _state = state;
+        _entries = entries;
+        _session = session;
+    }
+
+    /// <summary>The rows of the batch.</summary>
+    public IList<gh_eval_awk> eval_c() => _entries;
+
+    /// <summary>The job's state.</summary>
+    public TState eval_d() => _state;
+
+    /// <summary>The batch's writes.</summary>
+    public gh_eval_ayc<TState, TResult> eval_e() => this;
+
+    /// <summary>Updates the row when the batch is flushed.</summary>
+    public void s9(object entity)
+    {
+        _pending.Add(entity);
+    }
+
+    /// <summary>Writes the updated rows.</summary>
+    public async Task eval_r0(CancellationToken cancellationToken = default)
+    {
+        foreach (var entity in _pending)
+        {
+            await _session.UpdateAsync(entity, cancellationToken);
+        }
+
+        _pending.Clear();
+        await _session.FlushAsync(cancellationToken);
+    }
+}

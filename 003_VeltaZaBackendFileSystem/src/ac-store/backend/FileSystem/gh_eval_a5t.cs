@@ -1,0 +1,56 @@
+using System.Linq;
+using Lucene.Net.Index;
+using Lucene.Net.Search;
+using NHibernate;
+
+/// <summary>
+/// The file index's entries of the rows of tz_FileSystem: the index holds a file's document under the path the file had
+/// when it was indexed, the path its row holds (the rows of a moved folder keep it until the move's batch is written).
+/// </summary>
+internal class gh_eval_a5t
+{
+    private readonly gh_eval_pa _index;
+    private readonly ISessionFactory _sessionFactory;
+
+    public gh_eval_a5t(gh_eval_pa index, ISessionFactory sessionFactory)
+    {
+        _index = index;
+        _sessionFactory = sessionFactory;
+    }
+
+    /// <summary>The index entry of the row; none when the row is unknown or its file is not in the index.</summary>
+    public gh_eval_lb? eval_b(string id)
+    {
+        var key = GetStoredPath(id);
+        if (key == null)
+        {
+            return null;
+        }
+
+        using var reader = _index.OpenNewReader();
+        var searcher = new IndexSearcher(reader);
+        var hits = searcher.Search(new TermQuery(new Term("Id", key)), 1);
+        return hits.TotalHits == 0 ? null : new gh_eval_lb(key, searcher.Doc(hits.ScoreDocs[0].Doc));
+    }
+
+    /// <summary>Puts the row's new document in the place of its entry, under the path of the document's file.</summary>
+    public void eval_a(string id, gh_eval_hp<gh_eval_oo> keywords, IndexingContext options, gh_eval_kn index)
+    {
+        var key = GetStoredPath(id);
+        var writer = index.eval_a.Writer;
+        if (key != null && key != keywords.Item.Path)
+        {
+            writer.DeleteDocuments(new Term("Id", key));
+        }
+
+        writer.UpdateDocument(new Term("Id", keywords.Item.Path), keywords.Document);
+        index.eval_a.RunAsync(new gh_eval_pd("MoveEntry", keywords.Item.Path), new gh_eval_pc { eval_a = true, eval_b = true, eval_e = true });
+    }
+
+    // the path tz_FileSystem holds for the row
+    private string GetStoredPath(string id)
+    {
+        using var session = _sessionFactory.OpenStatelessSession();
+        return session.Query<gh_eval_awk>().Where(x => x.Id == id).Select(x => x.Path).FirstOrDefault();
+    }
+}

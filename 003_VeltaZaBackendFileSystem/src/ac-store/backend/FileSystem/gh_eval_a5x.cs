@@ -1,0 +1,15 @@
+/// <summary>
+/// What the content reader (<c>gh_eval_av4</c>) is asked to read again: a row of tz_FileSystem and its index entry.
+/// </summary>
+internal class gh_eval_a5x
+{
+    public gh_eval_a5x(gh_eval_awk item, gh_eval_lb? entry)
+    {
+        Item = item;
+        Entry = entry;
+    }
+
+    public gh_eval_awk Item { get; }
+
+    public gh_eval_lb? Entry { get; }
+}

@@ -1,0 +1,17 @@
+using Lucene.Net.Documents;
+
+/// <summary>
+/// A file and the index document made of it (<c>gh_eval_av3</c>).
+/// </summary>
+internal class gh_eval_hp<T> where T : gh_eval_oo
+{
+    public gh_eval_hp(T item, Document document)
+    {
+        Item = item;
+        Document = document;
+    }
+
+    public T Item { get; }
+
+    public Document Document { get; }
+}

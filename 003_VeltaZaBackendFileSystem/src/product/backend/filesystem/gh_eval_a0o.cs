@@ -1,0 +1,17 @@
+using System.Threading.Tasks;
+
+/// <summary>
+/// The folder service of the sources (<c>gh_eval_a0l</c>): a folder moved to another place keeps its rows and index
+/// entries; the child list of a source folder, a page at a time.
+/// </summary>
+internal interface gh_eval_a0o
+{
+    /// <summary>Moves the rows and index entries of a folder to the folder it was moved to.</summary>
+    Task ChangeDirectoryAsync(gh_eval_a0v dto);
+
+    /// <summary>The source with the children of the folder.</summary>
+    Task<gh_eval_axl> eval_nj(gh_eval_a0u request);
+
+    /// <summary>The children of the folder, a page when one is asked for.</summary>
+    Task<gh_eval_a0h> eval_b(gh_eval_a0u request);
+}
