@@ -14,6 +14,7 @@ using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.asset.lucene_n;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Setup;
+using VeltaZa.FileSystem.FileChange;
 using VeltaZa.eval;
 using Xunit;
 
