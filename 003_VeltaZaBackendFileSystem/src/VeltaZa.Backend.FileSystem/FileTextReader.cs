@@ -38,9 +38,6 @@ internal class FileTextReader
         return new FileTextReadResult(text);
     }
 
-    /// <summary>Reads the text of a row's file again (the folder move <c>gh_eval_ayg</c>).</summary>
-    public Task<FileTextReadResult> eval_a(gh_eval_a5x request, gh_eval_hm options) => eval_a(request.Item.Path, options);
-
     /// <summary>The lines of a text, whichever line breaks it has.</summary>
     public static string[] SplitLines(string text)
     {

@@ -12,4 +12,7 @@ internal class gh_eval_a5x
     public gh_eval_awk Item { get; }
 
     public gh_eval_lb? Entry { get; }
+
+    /// <summary>The path the reader reads: the row's path.</summary>
+    public static implicit operator string(gh_eval_a5x request) => request?.Item.Path;
 }
