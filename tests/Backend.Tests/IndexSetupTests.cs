@@ -386,8 +386,8 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
 
             // the source folder itself is moved (its watcher sees nothing of it); the folder service moves its rows and entries
             Directory.Move(folder, moved);
-            (status, body) = await Post(client, "../app/file-system-directory/change-directory", new { from = folder, to = moved });
-            Assert.True(status == HttpStatusCode.OK || status == HttpStatusCode.NoContent, body);
+            (status, body) = await Post(client, "../app/gh_eval_a0l/change-directory", new { from = folder, to = moved });
+            Assert.True(status == HttpStatusCode.OK || status == HttpStatusCode.NoContent, status + ": " + body);
             var hit = Assert.Single((await Until(() => search.SearchDomain("quillfeatherzebra", context, null),
                 d => d.TotalHits == 1 && d.Hits.Single().Path.StartsWith(moved))).Hits);
             Assert.Equal(Path.Combine(moved, "sub", "plan.txt"), hit.Path);

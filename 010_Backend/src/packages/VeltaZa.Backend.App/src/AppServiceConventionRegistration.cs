@@ -39,9 +39,6 @@ internal class AppServiceConventionRegistration
         registry.Add(registry.Describe<FileSystemBrowseAppService>("FileSystemBrowseAppService")
             .WithAction(service => service.GetByDirectory(null), "GetByDirectory"));
 
-        registry.Add(registry.Describe<gh_eval_a0l>("FileSystemDirectoryAppService")
-            .WithAction(service => service.ChangeDirectoryAsync(null), "ChangeDirectoryAsync"));
-
         registry.Add(registry.Describe<ApplicationAppService>("ApplicationAppService")
             .WithAction(service => service.GetApplicationVersionInfo(), "GetApplicationVersionInfo"));
 
