@@ -28,6 +28,7 @@ internal class FileSystemApiModule : PriravioModule
             Component.For<FileTextAppService>().LifestyleTransient(),
             Component.For<PathHasher>().LifestyleSingleton(),
             Component.For<FileSystemBrowseAppService>().LifestyleTransient(),
+            Component.For<VeltaZa.Backend.FileSystem.UseCase.FileSearchUseCase>().LifestyleTransient(),
             Component.For<gh_eval_a0l>().LifestyleTransient(),
             Component.For<gh_eval_ayg>().LifestyleTransient(),
             Component.For<gh_eval_a5t>().LifestyleSingleton(),

@@ -39,6 +39,9 @@ internal class AppServiceConventionRegistration
         registry.Add(registry.Describe<FileSystemBrowseAppService>("FileSystemBrowseAppService")
             .WithAction(service => service.GetByDirectory(null), "GetByDirectory"));
 
+        registry.Add(registry.Describe<VeltaZa.Backend.FileSystem.UseCase.FileSearchUseCase>("FileSearchUseCase")
+            .WithAction(service => service.Execute(null), "Execute", new[] { "request" }));
+
         registry.Add(registry.Describe<ApplicationAppService>("ApplicationAppService")
             .WithAction(service => service.GetApplicationVersionInfo(), "GetApplicationVersionInfo"));
 

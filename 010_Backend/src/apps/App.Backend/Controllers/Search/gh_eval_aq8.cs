@@ -1,6 +1,38 @@
+using VeltaZa.Backend.FileSystem;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
 /// <summary>
-/// The search controller's query builder (gh_eval_aq8; the similar search gh_eval_ap7 takes it as its search context provider). Declared nowhere; the controller calls none of its members: its searches build their queries in SearchV2Async.
+/// The query service (gh_eval_aq8; the search controller's query builder, the similar search gh_eval_ap7's search context
+/// provider). Declared nowhere; written from the file search use case's calls (003 FileSearchUseCase): it builds a
+/// file-name query (eval_a: the text, the page, the directory filters) and runs it (eval_d) over the NTFS volume indexes of
+/// the volume provider gh_eval_a2c, each through its accessor gh_eval_a2f, keeping the hits the filters pass, best first.
+/// The search controller calls none of its members: its searches build their queries in SearchV2Async.
 /// </summary>
 internal class gh_eval_aq8
 {
+	private readonly gh_eval_a2c _volumes;
+
+	public gh_eval_aq8(gh_eval_a2c volumes)
+	{
+		_volumes = volumes;
+	}
+
+	public gh_eval_aut eval_a(string query, gh_eval_aca pagination, gh_eval_jv mode, gh_eval_jr timeRange, gh_eval_axv filters, gh_eval_aq3 options)
+	{
+		return new gh_eval_aut(query, pagination) { eval_c = filters };
+	}
+
+	public async Task<gh_eval_jn<gh_eval_a17>[]> eval_d(gh_eval_aut query)
+	{
+		var hits = new List<gh_eval_jn<gh_eval_a17>>();
+		using var scope = new gh_eval_azt();
+		foreach (var accessor in _volumes.eval_b())
+		{
+			var page = await accessor.eval_c(query, scope);
+			hits.AddRange(page.Where(hit => query.eval_c == null || query.eval_c.eval_a(hit.a.Path)));
+		}
+		return hits.OrderByDescending(hit => hit.b).ToArray();
+	}
 }

@@ -15,4 +15,7 @@ internal class gh_eval_aut
     public string eval_a { get; }
 
     public Priravio.Collections.Pagination.Pagination eval_b { get; }
+
+    /// <summary>The directory filters the hits pass (the query service's, <see cref="gh_eval_aq8"/>); none: all pass.</summary>
+    public gh_eval_axv? eval_c { get; init; }
 }

@@ -1,0 +1,9 @@
+/// <summary>
+/// A directory filter of a search: the directory and whether hits under it are kept (Include) or dropped (Exclude).
+/// </summary>
+internal class gh_eval_axt
+{
+	public string Directory { get; set; }
+
+	public gh_eval_ax9 FilterType { get; set; }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Linq;
+
+/// <summary>
+/// The directory filters of a search (<see cref="gh_eval_axt"/>): a path passes when it is under no excluded directory
+/// and, where directories are included, under one of them.
+/// </summary>
+internal class gh_eval_axv
+{
+	public gh_eval_axv(gh_eval_axt[] filters)
+	{
+		Filters = filters ?? Array.Empty<gh_eval_axt>();
+	}
+
+	public gh_eval_axt[] Filters { get; }
+
+	public bool eval_a(string path)
+	{
+		bool Under(gh_eval_axt filter) => path.StartsWith(filter.Directory.TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase);
+		if (Filters.Any(f => f.FilterType == gh_eval_ax9.Exclude && Under(f)))
+			return false;
+		var included = Filters.Where(f => f.FilterType == gh_eval_ax9.Include).ToArray();
+		return included.Length == 0 || included.Any(Under);
+	}
+}
