@@ -19,3 +19,7 @@ global using NetworkShareCredential = Study.Backend.FileSystem.FileSystem.Source
 global using gh_eval_a0h = VeltaZa.Backend.FileSystem.UseCase.SourceTasks;
 global using gh_eval_a1d = VeltaZa.Backend.FileSystem.Service.NetworkShareConnector;
 global using gh_eval_bev = VeltaZa.CoApp.BackgroundTask.BackgroundTaskItem;
+// The sources' store actions the hub notifications gh_eval_a08 listen to.
+global using gh_eval_a04 = AddFileSystemSourceAction;
+global using gh_eval_a06 = FailRemoveFileSystemSourceAction;
+global using gh_eval_a07 = DoneRemoveFileSystemSourceAction;

@@ -678,12 +678,12 @@ public class BackgroundTaskQueueTests
 }
 
 /// <summary>
-/// The clients' hub of the running program (/signalr): a client receives the background tasks' messages.
+/// The clients' hub of the running program (/signalr): a client receives the background tasks' messages and the source added.
 /// </summary>
 public class ClientHubTests
 {
     [Fact]
-    public async Task Hub_client_receives_BackgroundTaskNotifyAlive_while_a_source_is_indexed()
+    public async Task Hub_client_receives_the_added_source_and_BackgroundTaskNotifyAlive_while_it_is_indexed()
     {
         var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hub-" + Guid.NewGuid().ToString("N"))).FullName;
         File.WriteAllText(Path.Combine(folder, "note.txt"), "hub notification text");
@@ -697,6 +697,8 @@ public class ClientHubTests
             await using var connection = new HubConnectionBuilder()
                 .WithUrl($"http://127.0.0.1:{port}/signalr").Build();
             connection.On<System.Text.Json.JsonElement>("BackgroundTaskNotifyAlive", message => received.TrySetResult(message.GetRawText()));
+            var sourceAdded = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+            connection.On<System.Text.Json.JsonElement>("Source/AddFileSystemSource", message => sourceAdded.TrySetResult(message.GetRawText()));
             await connection.StartAsync();
 
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
@@ -712,6 +714,7 @@ public class ClientHubTests
             }
             Assert.True(added);
             Assert.False(string.IsNullOrEmpty(await received.Task.WaitAsync(TimeSpan.FromSeconds(60))));
+            Assert.Contains(Path.GetFileName(folder), await sourceAdded.Task.WaitAsync(TimeSpan.FromSeconds(30)));
         }
         finally
         {

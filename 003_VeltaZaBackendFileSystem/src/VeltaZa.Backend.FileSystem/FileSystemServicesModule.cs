@@ -30,6 +30,8 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<FileSystemSourceRegistry>().Forward<gh_eval_a1c>().Forward<gh_eval_ob>()
                 .DependsOn(Dependency.OnComponent(typeof(gh_eval_bhw), typeof(FileSystemDispatcher)))
                 .LifestyleSingleton(),
+            Component.For<gh_eval_bhz<FileSystemSourceState>>().UsingFactoryMethod(kernel => kernel.Resolve<FileSystemSourceRegistry>().Store).LifestyleSingleton(),
+            Component.For<gh_eval_bgy<FileSystemSourceState>>().ImplementedBy<gh_eval_a0x.gh_eval_a08>().LifestyleSingleton(),
             Component.For<ISearchSourceService>().ImplementedBy<SearchSourceService>().LifestyleSingleton(),
             Component.For<IBleManageService>().ImplementedBy<BleManageService>().LifestyleSingleton(),
             Component.For<INetworkShareManageService>().ImplementedBy<NetworkShareManageService>().LifestyleSingleton());

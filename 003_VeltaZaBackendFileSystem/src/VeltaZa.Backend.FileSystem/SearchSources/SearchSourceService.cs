@@ -92,6 +92,7 @@ internal class SearchSourceService : ISearchSourceService
 
         _logger.LogInformation("Added source {SourceId}: {Directory}", source.Id, directory);
         await _registry.LoadAsync();
+        await _registry.Dispatch(new gh_eval_a04(source));
         return true;
     }
 

@@ -213,12 +213,14 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
             // the row stays, Removed: the quarantine lists it, restores it or purges it when old enough
             await SetStatusAsync(source.Id, SyncState.Removed, "已删除");
             _logger.LogInformation("Removed source {SourceId}: {Directory}", source.Id, source.Directory);
+            await _registry.Dispatch(new gh_eval_a07(source));
             return 1;
         }
         catch (Exception ex)
         {
             _logger.LogError(ex, "Removal of source {SourceId} failed: {Directory}", source.Id, source.Directory);
             await SetStatusAsync(source.Id, SyncState.RemoveFail, ex.Message);
+            await _registry.Dispatch(new gh_eval_a06(source, ex));
             throw;
         }
     }

@@ -28,6 +28,9 @@ internal class FileSystemSourceRegistry : gh_eval_bg4<FileSystemSourceState>, gh
         _logger = logger;
     }
 
+    /// <summary>The store of the sources, to which their add and remove outcomes are dispatched (the hub notifications gh_eval_a08).</summary>
+    public gh_eval_bhz<FileSystemSourceState> Store => (gh_eval_bhz<FileSystemSourceState>)Root;
+
     public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
     {
         yield return new gh_eval_be7<gh_eval_v4>("FileSystemSourceLoad", gh_eval_bfp.eval_a("加载源文件夹"), async _ =>

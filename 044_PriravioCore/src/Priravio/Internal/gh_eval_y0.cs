@@ -85,6 +85,8 @@ internal static class ExceptionUtil
         return e is System.Runtime.InteropServices.SEHException;
     }
 
+    public static string? eval_b(Exception? e) => GetBaseExceptionMessage(e);
+
     /// <summary>
     ///     Gets the message of the true exception of an exception
     /// </summary>

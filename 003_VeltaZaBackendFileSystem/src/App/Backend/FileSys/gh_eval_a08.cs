@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.AspNetCore.SignalR;
+using Priravio;
 
 namespace gh_eval_a0x;
 
