@@ -81,11 +81,11 @@ public class ImageTaggingTests
             // both sources are indexed (their file names are found); each tag finds the pictures of the tagged source that got
             // it (blue: 天空 of the one model, 海洋 of the other; red: 红花, 玫瑰), not the others
             await Until(() => Search(client, "blue"), paths => paths.Length == 2);
-            // the names match "blue" before the pictures are tagged: wait for the tags
+            // the names match "blue" before the pictures are tagged (each model in its turn): wait for each tag
             Assert.Equal([Path.Combine(tagged, "blue.png")], await Until(() => Search(client, "天空"), paths => paths.Length > 0));
-            Assert.Equal([Path.Combine(tagged, "blue.png")], await Search(client, "海洋"));
-            Assert.Equal([Path.Combine(tagged, "red.png")], await Search(client, "红花"));
-            Assert.Equal([Path.Combine(tagged, "red.png")], await Search(client, "玫瑰"));
+            Assert.Equal([Path.Combine(tagged, "blue.png")], await Until(() => Search(client, "海洋"), paths => paths.Length > 0));
+            Assert.Equal([Path.Combine(tagged, "red.png")], await Until(() => Search(client, "红花"), paths => paths.Length > 0));
+            Assert.Equal([Path.Combine(tagged, "red.png")], await Until(() => Search(client, "玫瑰"), paths => paths.Length > 0));
 
             // the search by image tag (040 ImageRecognitionSearch): a tag asked for as a whole finds the pictures that got it,
             // not a tag no picture got, nor a picture in a folder the search leaves out

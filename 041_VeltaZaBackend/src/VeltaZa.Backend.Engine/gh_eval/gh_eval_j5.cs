@@ -1,6 +1,6 @@
 /// <summary>
 /// A term of a parsed query (gh_eval_j5): its text (r), how it joins the query (s) and the fields it is looked for in:
-/// the file's name (eval_f), its folder (eval_g), its whole path (eval_h), its content (eval_i); eval_p names those fields.
+/// the file's name (eval_f), its folder (eval_g), its whole path (eval_h), its content or image tags (eval_i); eval_p names those fields.
 /// </summary>
 internal class gh_eval_j5 : gh_eval_ju
 {
@@ -23,7 +23,7 @@ internal class gh_eval_j5 : gh_eval_ju
 
     public bool eval_h => eval_p.Contains("Path") && eval_f;
 
-    public bool eval_i => eval_p.Contains("Content");
+    public bool eval_i => eval_p.Contains("Content") || eval_p.Contains("RecognitionTags_Token");
 
     /// <summary>Whether the term asks more than a word: a regex or a semantic match.</summary>
     public bool eval_x => eval_c.HasFlag(gh_eval_jv.Regex) || eval_c.HasFlag(gh_eval_jv.Semantic);
