@@ -75,7 +75,8 @@ internal class SearchSourceService : ISearchSourceService
             Directory = directory,
             ContentResolveOptions = input.ContentResolveOptions,
             Status = SyncState.None,
-            StatusText = string.Empty
+            StatusText = string.Empty,
+            IndexVersion = 5 // the setup builds the index anew, of the latest version (FileSystemRootSetupState.LatestIndexVersion)
         };
         source.SetCreationTime(DateTime.UtcNow);
         foreach (var checker in _checkers)

@@ -12,8 +12,11 @@ internal    class ImageTagFinder : gh_eval_aq0, gh_eval_bgr {
 
 	private System.Collections.Generic.Dictionary<string, System.Collections.Generic.HashSet<string>> tagsByModel;
 
+    private readonly gh_eval_un providerSource;
+
     public ImageTagFinder(gh_eval_un providerSource)
     {
+		this.providerSource = providerSource;
 		providers=providerSource.eval_m();
     }
 
@@ -21,6 +24,7 @@ internal    class ImageTagFinder : gh_eval_aq0, gh_eval_bgr {
 	/// <inheritdoc />
     public Task eval_bn(gh_eval_abb context)
 	{
+		providerSource.eval_j(); // the providers take the current options (they are initialized) before their tags are read
 		this.tagsByModel= BuildTagIndex(providers);
         return  Task.CompletedTask;
 	}
