@@ -354,7 +354,8 @@ public class FaceRecognitionAppServiceTests(BootedProfile profile) : IClassFixtu
         var service = new FaceRecognitionAppService(provider, []);
 
         var faces = await service.GetFaces();
-        Assert.Equal(new[] { ("face-a", "Ada", 2), ("face-b", null, 1) }, faces.Select(f => (f.Id, f.DisplayName, f.ObservationCount)));
+        // a face's person, where it has one (the face's own id is no person)
+        Assert.Equal(new[] { ("face-a", "Ada", "people-1", 2), ("face-b", null, null, 1) }, faces.Select(f => (f.Id, f.DisplayName, f.PeopleId, f.ObservationCount)));
 
         var subjects = await service.GetFileVisualSubjects("file-1");
         Assert.Equal("file-1", subjects.FileId);

@@ -8,6 +8,8 @@ using VeltaZa.Backend.AI.ImageRecognition;
 using VeltaZa.Backend.AI.ImageRecognition.Predictor;
 using VeltaZa.Backend.Search.Contracts;
 using VeltaZa.Backend.Application.Startup;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.FileSystem.Searching;
 using Xunit;
 
 namespace Backend.Tests;
@@ -100,6 +102,11 @@ public class ImageTaggingTests
             var tagFinder = host.Services.GetRequiredService<IRecognitionTagFinder>();
             Assert.True(tagFinder.eval_e1("海洋", null));
             Assert.False(tagFinder.eval_e1("海豚", null));
+            // among the models of a search context's sources (a source names its models by their extension)
+            var source = host.Services.GetRequiredService<FileSystemSourceRegistry>().eval_c(tagged, false);
+            var context = new gh_eval_arm(new gh_eval_j1([]), new gh_eval_ark(default, SearchEngineSource.Default, [source]));
+            Assert.True(tagFinder.eval_e1("海洋", context));
+            Assert.False(tagFinder.eval_e1("海豚", context));
 
             // a picture added later is tagged by the change processor (the folder's watcher)
             var later = Path.Combine(tagged, "later.png");

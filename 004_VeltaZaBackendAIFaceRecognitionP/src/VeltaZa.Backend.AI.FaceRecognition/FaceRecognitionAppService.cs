@@ -43,7 +43,7 @@ internal class FaceRecognitionAppService : gh_eval_blg
     {
         using var session = OpenSession();
         var rows = await session.CreateSQLQuery("""
-                select f."Id", p."Name", p."Id", f."RepresentativeObservationId", f."ObservationCount"
+                select f."Id", p."Name", p."Id" as "PeopleId", f."RepresentativeObservationId", f."ObservationCount"
                 from "tz_AI_Face" f
                 left join "tz_AI_PeopleFace" pf on pf."FaceId" = f."Id"
                 left join "tz_AI_People" p on p."Id" = pf."PeopleId"

@@ -69,7 +69,7 @@ internal abstract class PredictorProviderRegistry<TProvider, TPredictor, TOption
     }
 
     /// <summary>An extension's name: its folder's (the provider's directory is <c>Extensions/&lt;name&gt;/backend</c>).</summary>
-    private static string GetExtensionName(TProvider provider)
+    internal static string GetExtensionName(TProvider provider)
     {
         var directory = provider.GetType().GetProperty("ExtensionDirectory")?.GetValue(provider) as string;
         if (string.IsNullOrEmpty(directory))

@@ -51,7 +51,7 @@ internal    class ImageTagFinder : gh_eval_aq0, gh_eval_bgr {
                         set.Add(tagLine.TagCode);
                 }
 
-                var modelName= gh_eval_am5.b(imagePredictorProvider.GetType().Assembly,(string)tagLineItem.Key);
+                var modelName= new gh_eval_am5(gh_eval_un.GetExtensionName(imagePredictorProvider),(string)tagLineItem.Key);
                 index.Add(modelName.eval_a(), set);
 			}
 		}
