@@ -8,6 +8,7 @@ namespace Backend.Tests;
 /// The api/Search/[action] controller (010 gh_eval.cs) through the running program: SearchV2 and SearchTree answer the files
 /// of an added folder, MoreSimilarPrivate the files like a given one.
 /// </summary>
+[Collection(nameof(ProcessStateCollection))]
 public class SearchActionTests
 {
     [Fact]

@@ -4,7 +4,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
 using VeltaZa.AI.Semantic;
 using VeltaZa.Backend.AI.Semantic;
-using VeltaZa.Backend.AI.Semantic.Search;
 using VeltaZa.Backend.Application.Startup;
 using Xunit;
 
@@ -79,15 +78,22 @@ public class SemanticIndexingTests
             Assert.Equal(b, result!.Items[0].Entity.Path);
             Assert.Equal(1.0, Math.Round(result.Items[0].Score, 4));
 
-            // the similar-files query: the closest other file by text ("photo" shares more with "search files" than "hello world")
-            var similar = await host.Services.GetRequiredService<ISemanticQueryManager>().QuerySimilarAsync(b, 10);
-            Assert.Equal(new[] { c, a }, similar.Select(s => s.Element.Path));
+            // the similar-files search: the closest other file by text ("photo" shares more with "search files" than "hello world")
+            async Task<string[]> Similar(string path)
+            {
+                var answer = await client.PostAsJsonAsync("api/Search/MoreSimilarPrivate", new { filePath = path });
+                var body = await answer.Content.ReadFromJsonAsync<JsonElement>();
+                Assert.True(answer.IsSuccessStatusCode, body.ToString());
+                return body.GetProperty("items").GetProperty("items").EnumerateArray().Select(item => item.GetProperty("fullPath").GetString()).ToArray();
+            }
+
+            Assert.Equal(new[] { c, a }, await Similar(b));
 
             // a file changed while running is embedded again; a deleted one leaves
             Assert.Equal("1:a.txt|1000:search files photo", await Until(a, "1:a.txt|1000:search files photo", () => File.WriteAllText(a, "search files photo")));
             File.Delete(c);
             Assert.Null(await Until(c, null));
-            Assert.Equal(a, (await host.Services.GetRequiredService<ISemanticQueryManager>().QuerySimilarAsync(b, 10)).Single().Element.Path);
+            Assert.Equal(new[] { a }, await Similar(b));
         }
         finally
         {

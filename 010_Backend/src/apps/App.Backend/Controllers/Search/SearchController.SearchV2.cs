@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
 using Priravio.Collections.Pagination;
+using VeltaZa.Backend.AI.Semantic.Search;
 using VeltaZa.Backend.asset.lucene_n;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Setup;
@@ -210,8 +211,9 @@ internal partial class SearchController
     }
 
     /// <summary>
-    /// The files like a given one: its text's keywords (BuildKeywordQuery) are looked for in the index's content, and the
-    /// file itself is left out of the answer.
+    /// The files like a given one: while its text spans are embedded (the semantic model is there), the other files nearest
+    /// to them by meaning (the span query manager's QuerySimilarAsync); else its text's keywords (BuildKeywordQuery) are
+    /// looked for in the index's content. The file itself is left out of the answer.
     /// </summary>
     [HttpPost]
     public async Task<ActionResult<SearchTopicResultDto>> MoreSimilarPrivate(MoreSimilarDto dto)
@@ -222,6 +224,17 @@ internal partial class SearchController
             return BadRequest("无法从抽取文件内容");
         }
 
+        var take = dto.TakeCount > 0 ? dto.TakeCount : 20;
+        var similar = await _serviceProvider.GetRequiredService<ISemanticQueryManager>().QuerySimilarAsync(info.FullName, take);
+        if (similar.Count > 0)
+        {
+            var nearest = similar.Select(span => new gh_eval_aup(ReadFile(span.Element.Path, span.Element.KnowledgeId), null, gh_eval_ay1.eval_a(), (float)span.Score)).ToArray();
+            return Ok(new SearchTopicResultDto(new PaginatedResult<gh_eval_aup>(new gh_eval_aca(new gh_eval_aca(0, take), nearest.Length), nearest))
+            {
+                FieldWords = new Dictionary<string, string[]>()
+            });
+        }
+
         var text = await _serviceProvider.GetRequiredService<DefaultFileContentProvider>().ReadTextAsync(new FileContentRequately(new SourceFile(info)));
         var keywordQuery = BuildKeywordQuery(_keywordExtractor, text ?? string.Empty);
         if (keywordQuery.Terms.Count == 0)
@@ -229,7 +242,6 @@ internal partial class SearchController
             return BadRequest("无法从抽取文件内容");
         }
 
-        var take = dto.TakeCount > 0 ? dto.TakeCount : 20;
         var response = await _serviceProvider.GetRequiredService<LexicalSearchService>().Search(
             new LexicalSearchRequest(new[] { keywordQuery.ToQueryText() }), new SearchRequestContext(take + 1, keywordQuery.Field.FieldNames));
         var domain = response.Domains.Single().Domain;
