@@ -8,9 +8,14 @@ global using IndexingOptions = VeltaZa.FileSystem.SearchEngine.Index.IndexingOpt
 global using gh_eval_a8q = VeltaZa.Backend.AI.Semantic.SemanticEmbedPayload;
 global using gh_eval_a84 = VeltaZa.Backend.AI.Semantic.SemanticEmbedPayloadFactory;
 
-// A file's text span with its embedding (tz_AI_TextSpanEmbedding) stands under two names: TextSpanAppService's
-// ElementEmbedding is the TextSpanEmbedding of the span map (gh_eval_a8y) and indexer (gh_eval_a8x).
-global using ElementEmbedding = VeltaZa.Backend.TextSpanEmbedding;
+// A file's text span with its embedding (tz_AI_TextSpanEmbedding) is Models.cs' EmbeddingData; it stands under two more
+// names: TextSpanAppService's ElementEmbedding and the TextSpanEmbedding of the span map (gh_eval_a8y) and indexer (gh_eval_a8x).
+global using ElementEmbedding = VeltaZa.Backend.AI.Semantic.Embedding.EmbeddingData;
+global using TextSpanEmbedding = VeltaZa.Backend.AI.Semantic.Embedding.EmbeddingData;
+
+// ResolveTaskMapper's (Models.cs) file change is the change processor's change item, its search source the file system source.
+global using FileChange = FileSystemChangeItem;
+global using SearchSource = VeltaZa.Backend.FileSystem.FileSystemSource;
 
 // The file records SemanticIndexingModule's vector searcher and indexer are of: 003's entity.
 global using FileRecord = VeltaZa.Backend.FileSystem.Entities.FileRecord;

@@ -44,7 +44,7 @@ public class AIPartsTests3
 
             await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(120));
             Assert.Contains(host.Services.GetServices<IDataAccessConfigurationContributor>(), c => c is SemanticMappingContributor);
-            Assert.NotNull(host.Services.GetRequiredService<ISessionFactory>().GetClassMetadata(typeof(VeltaZa.Backend.TextSpanEmbedding)));
+            Assert.NotNull(host.Services.GetRequiredService<ISessionFactory>().GetClassMetadata(typeof(VeltaZa.Backend.AI.Semantic.Embedding.EmbeddingData)));
         }
         finally
         {

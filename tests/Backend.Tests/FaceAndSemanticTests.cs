@@ -310,13 +310,13 @@ public class FaceRecognitionAppServiceTests(BootedProfile profile) : IClassFixtu
         using (var session = factory.OpenSession())
         using (var transaction = session.BeginTransaction())
         {
-            await session.SaveAsync(new VeltaZa.Backend.TextSpanEmbedding("file-9_sp_1", "/docs/readme.txt", 1, "file-9", "source-1", "search files", vector, ".txt"));
+            await session.SaveAsync(new VeltaZa.Backend.AI.Semantic.Embedding.EmbeddingData("file-9_sp_1", "/docs/readme.txt", 1, "file-9", "source-1", "search files", vector, ".txt"));
             await transaction.CommitAsync();
         }
 
         using (var session = factory.OpenSession())
         {
-            var span = await session.GetAsync<VeltaZa.Backend.TextSpanEmbedding>("file-9_sp_1");
+            var span = await session.GetAsync<VeltaZa.Backend.AI.Semantic.Embedding.EmbeddingData>("file-9_sp_1");
             Assert.Equal(("/docs/readme.txt", 1, "file-9", "source-1", "search files", ".txt"),
                 (span.Path, span.Sequence, span.KnowledgeId, span.SourceId, span.Text, span.FileSystemExtension));
             Assert.Equal(vector, span.Vector);

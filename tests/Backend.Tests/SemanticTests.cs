@@ -22,7 +22,7 @@ using VeltaZa.Backend.Search.Query;
 using Priravio.ErrorHandling;
 using VeltaZa.Backend.AI;
 using Xunit;
-using ElementEmbedding = VeltaZa.Backend.TextSpanEmbedding;
+using ElementEmbedding = VeltaZa.Backend.AI.Semantic.Embedding.EmbeddingData;
 
 namespace Backend.Tests;
 

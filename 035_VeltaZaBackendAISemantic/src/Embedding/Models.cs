@@ -3,9 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Contracts = VeltaZa.FileSystem.Contracts;
 
 namespace VeltaZa.Backend.AI.Semantic.Embedding;
+using Contracts = VeltaZa.FileSystem.Contracts;
 
 [EmbeddingTable]
 [DebuggerDisplay("Id = {Id},Text = {Text}")]
@@ -104,7 +104,7 @@ internal static class ResolveTaskMapper {
 		return ToResolveTasks(changes, new Contracts.FileSystemSourceDescriptor {
 																				   Id = source.Id,
 																				   Directory = source.Directory,
-																				   AnalyzeLevel = source.IndexingOptions.AnalyzeLevel,
+																				   AnalyzeLevel = (Contracts.TZ_SecurityAnalzLevel)source.IndexingOptions.AnalyzeLevel,
 																				   ContentResolveOptions = ToContentOptions(source.ContentResolveOptions)
 																			   });
 	}
@@ -118,14 +118,14 @@ internal static class ResolveTaskMapper {
 				? new Contracts.ImageRecognitionResolveOptions {
 					Enabled = options.ImageRecognition.Enabled,
 					Threshold = options.ImageRecognition.Threshold,
-					ModelTypes = options.ImageRecognition.ModelTypes
+					ModelTypes = options.ImageRecognition.ModelTypes?.Select(model => VeltaZa.AI.TagModel.b(model.ModelType)).ToArray()
 				}
 				: null,
 			FaceRecognition = options.FaceRecognition != null
 				? new Contracts.FaceRecognitionResolveOptions {
 					Enabled = options.FaceRecognition.Enabled,
 					DetectionThreshold = options.FaceRecognition.DetectionThreshold,
-					ModelTypes = options.FaceRecognition.ModelTypes
+					ModelTypes = options.FaceRecognition.ModelTypes?.Select(model => VeltaZa.AI.TagModel.b(model.ModelType)).ToArray()
 				}
 				: null,
 			FileSemantic = options.FileSemantic != null
