@@ -137,4 +137,33 @@ public class SemanticIndexingTests
         var named = Assert.Single(name.Split(new gh_eval_a8o(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = text, Metadata = metadata }, item, both).Batches);
         Assert.Equal((1, "notes.txt"), (named.Index, Assert.Single(named.Fragments).a));
     }
+
+    [Fact]
+    public void Resolve_tasks_of_changes_are_what_is_at_their_paths_now_created_and_changed_first_with_the_sources_options()
+    {
+        var source = new VeltaZa.Backend.FileSystem.FileSystemSource
+        {
+            Id = "s1", Directory = "/docs",
+            IndexingOptions = new VeltaZa.Backend.FileSystem.IndexingContext { AnalyzeLevel = 128 },
+            ContentResolveOptions = new Priravio.Ddd.AppService.ContentResolveOptions
+            {
+                ImageRecognition = new() { Enabled = true, ModelTypes = [new("Backend", "wd-tiny")] }
+            }
+        };
+        FileSystemChangeItem Change(VeltaZa.FileSystem.FileChange.FileSystemChangeType type, string key, string name = null) =>
+            new() { Context = type, Key = key, Name = name };
+
+        var tasks = VeltaZa.Backend.AI.Semantic.Embedding.ResolveTaskMapper.ToResolveTasks(
+        [
+            Change(VeltaZa.FileSystem.FileChange.FileSystemChangeType.Renamed, "/docs/old.txt", "/docs/new.txt"),
+            Change(VeltaZa.FileSystem.FileChange.FileSystemChangeType.Deleted, "/docs/gone.txt"),
+            Change(VeltaZa.FileSystem.FileChange.FileSystemChangeType.Modified, "/docs/notes.txt"),
+        ], source);
+
+        Assert.Equal(new[] { "/docs/notes.txt", "/docs/new.txt" }, tasks.Select(task => task.Path));
+        var descriptor = tasks[0].Source;
+        Assert.Equal(("s1", 128), (descriptor.Id, (int)descriptor.AnalyzeLevel));
+        Assert.Equal("wd-tiny", Assert.Single(descriptor.ContentResolveOptions.ImageRecognition.ModelTypes).Model);
+        Assert.Null(descriptor.ContentResolveOptions.FaceRecognition);
+    }
 }
