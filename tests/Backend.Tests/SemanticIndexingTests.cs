@@ -4,7 +4,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
 using VeltaZa.AI.Semantic;
 using VeltaZa.Backend.AI.Semantic;
-using VeltaZa.Backend.AI.Semantic.Search;
 using VeltaZa.Backend.Application.Startup;
 using Xunit;
 
@@ -79,15 +78,22 @@ public class SemanticIndexingTests
             Assert.Equal(b, result!.Items[0].Entity.Path);
             Assert.Equal(1.0, Math.Round(result.Items[0].Score, 4));
 
-            // the similar-files query: the closest other file by text ("photo" shares more with "search files" than "hello world")
-            var similar = await host.Services.GetRequiredService<ISemanticQueryManager>().QuerySimilarAsync(b, 10);
-            Assert.Equal(new[] { c, a }, similar.Select(s => s.Element.Path));
+            // the similar-files search: the closest other file by text ("photo" shares more with "search files" than "hello world")
+            async Task<string[]> Similar(string path)
+            {
+                var answer = await client.PostAsJsonAsync("api/Search/MoreSimilarPrivate", new { filePath = path });
+                var body = await answer.Content.ReadFromJsonAsync<JsonElement>();
+                Assert.True(answer.IsSuccessStatusCode, body.ToString());
+                return body.GetProperty("items").GetProperty("items").EnumerateArray().Select(item => item.GetProperty("fullPath").GetString()).ToArray();
+            }
+
+            Assert.Equal(new[] { c, a }, await Similar(b));
 
             // a file changed while running is embedded again; a deleted one leaves
             Assert.Equal("1:a.txt|1000:search files photo", await Until(a, "1:a.txt|1000:search files photo", () => File.WriteAllText(a, "search files photo")));
             File.Delete(c);
             Assert.Null(await Until(c, null));
-            Assert.Equal(a, (await host.Services.GetRequiredService<ISemanticQueryManager>().QuerySimilarAsync(b, 10)).Single().Element.Path);
+            Assert.Equal(new[] { a }, await Similar(b));
         }
         finally
         {
@@ -130,5 +136,34 @@ public class SemanticIndexingTests
 
         var named = Assert.Single(name.Split(new gh_eval_a8o(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = text, Metadata = metadata }, item, both).Batches);
         Assert.Equal((1, "notes.txt"), (named.Index, Assert.Single(named.Fragments).a));
+    }
+
+    [Fact]
+    public void Resolve_tasks_of_changes_are_what_is_at_their_paths_now_created_and_changed_first_with_the_sources_options()
+    {
+        var source = new VeltaZa.Backend.FileSystem.FileSystemSource
+        {
+            Id = "s1", Directory = "/docs",
+            IndexingOptions = new VeltaZa.Backend.FileSystem.IndexingContext { AnalyzeLevel = 128 },
+            ContentResolveOptions = new Priravio.Ddd.AppService.ContentResolveOptions
+            {
+                ImageRecognition = new() { Enabled = true, ModelTypes = [new("Backend", "wd-tiny")] }
+            }
+        };
+        FileSystemChangeItem Change(VeltaZa.FileSystem.FileChange.FileSystemChangeType type, string key, string name = null) =>
+            new() { Context = type, Key = key, Name = name };
+
+        var tasks = VeltaZa.Backend.AI.Semantic.Embedding.ResolveTaskMapper.ToResolveTasks(
+        [
+            Change(VeltaZa.FileSystem.FileChange.FileSystemChangeType.Renamed, "/docs/old.txt", "/docs/new.txt"),
+            Change(VeltaZa.FileSystem.FileChange.FileSystemChangeType.Deleted, "/docs/gone.txt"),
+            Change(VeltaZa.FileSystem.FileChange.FileSystemChangeType.Modified, "/docs/notes.txt"),
+        ], source);
+
+        Assert.Equal(new[] { "/docs/notes.txt", "/docs/new.txt" }, tasks.Select(task => task.Path));
+        var descriptor = tasks[0].Source;
+        Assert.Equal(("s1", 128), (descriptor.Id, (int)descriptor.AnalyzeLevel));
+        Assert.Equal("wd-tiny", Assert.Single(descriptor.ContentResolveOptions.ImageRecognition.ModelTypes).Model);
+        Assert.Null(descriptor.ContentResolveOptions.FaceRecognition);
     }
 }
