@@ -1,7 +1,9 @@
 // Aliases of part 003 (file system) for the sources (indexed folders): obfuscated and renamed names their callers use.
 global using gh_eval_axl = VeltaZa.Backend.FileSystem.FileSystemSource;
 global using gh_eval_a1a = FileSystemSourceState;
-global using gh_eval_a0w = VeltaZa.Backend.FileSystem.SyncState;
+global using gh_eval_a0w = VeltaZa.FileSystem.FileSystemSourceStatus;
+global using FileSystemSourceStatus = VeltaZa.FileSystem.FileSystemSourceStatus;
+global using FileSystemSourceHealth = VeltaZa.FileSystem.FileSystemSourceHealth;
 global using IHasCreationTime = VeltaZa.Data.IHasCreationTime;
 global using VolumeKind = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeType;
 global using DocumentConfiguration = Priravio.Ddd.AppService.ContentResolveOptions;
@@ -23,3 +25,8 @@ global using gh_eval_bev = VeltaZa.CoApp.BackgroundTask.BackgroundTaskItem;
 global using gh_eval_a04 = AddFileSystemSourceAction;
 global using gh_eval_a06 = FailRemoveFileSystemSourceAction;
 global using gh_eval_a07 = DoneRemoveFileSystemSourceAction;
+// The source contracts (003 FileSystemSourceContracts.cs): the source API's interface and its models.
+global using gh_eval_a54 = VeltaZa.FileSystem.IFileSystemSourceAppService;
+global using DataDirectorySizeDto = VeltaZa.Backend.FileSystem.Models.StatsResult;
+global using RemoveSourceDto = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0y;
+global using RetrySetupDto = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0z;

@@ -30,7 +30,7 @@ global using gh_eval_a0y = VeltaZa.Backend.FileSystem.Domain.Model.Destination.g
 // and what it removes, the content options of its source, its search's subject kind and page.
 global using SelfTestDefinition = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfo;
 global using SelfTestContext = VeltaZaSelfTest.SelfTestScenarioContext;
-global using ISourceController = VeltaZa.Backend.FileSystem.Internals.gh_eval_a54;
+global using ISourceController = VeltaZa.FileSystem.IFileSystemSourceAppService;
 global using RemoveSourceInput = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0y;
 global using ContentResolveOptions = Priravio.Ddd.AppService.ContentResolveOptions;
 global using FaceRecognitionOptions = VeltaZa.Backend.Startup.Options.FaceRecognitionOptions;

@@ -153,7 +153,7 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
     public async Task A_removed_search_source_is_listed_in_the_quarantine_and_restored_once()
     {
         var factory = SessionFactory();
-        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, NullLogger<FileSystemSourceRegistry>.Instance);
+        var registry = new gh_eval_avc(new FileSystemDispatcher(), factory, null!, null!, null!, NullLogger<gh_eval_avc>.Instance);
         await registry.LoadAsync();
         var sources = new SearchSourceService(factory, registry, new NoVolumes(), NullLogger<SearchSourceService>.Instance);
         var options = Options.Create(new StartupOption { DataDirectory = _profile.ProfileDirectory });
@@ -286,7 +286,7 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
     public async Task A_reload_brings_a_source_row_changed_outside_into_the_registry_and_refuses_an_unknown_source()
     {
         var factory = SessionFactory();
-        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, NullLogger<FileSystemSourceRegistry>.Instance);
+        var registry = new gh_eval_avc(new FileSystemDispatcher(), factory, null!, null!, null!, NullLogger<gh_eval_avc>.Instance);
         await registry.LoadAsync();
         var service = new SearchSourceInternalService(factory, registry, NullLogger<SearchSourceInternalService>.Instance);
         var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = "/reload-" + Guid.NewGuid().ToString("N"), StatusText = "" };

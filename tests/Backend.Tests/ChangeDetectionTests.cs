@@ -45,10 +45,10 @@ public class ChangeDetectionTests : IDisposable
         return store;
     }
 
-    private (FileSystemChangeWatchService Service, FileSystemChangeWatchQueue Queue, TestSubscriptions Subscriptions, FileSystemSource Source, FileSystemSourceRegistry Registry) Watching(gh_eval_a3d filters)
+    private (FileSystemChangeWatchService Service, FileSystemChangeWatchQueue Queue, TestSubscriptions Subscriptions, FileSystemSource Source, gh_eval_avc Registry) Watching(gh_eval_a3d filters)
     {
         var source = new FileSystemSource { Id = "src1", Directory = _root };
-        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), null!, NullLogger<FileSystemSourceRegistry>.Instance);
+        var registry = new gh_eval_avc(new FileSystemDispatcher(), null!, null!, null!, null!, NullLogger<gh_eval_avc>.Instance);
         registry.SetState(new FileSystemSourceState { AllSources = [source], Sources = [source] });
         var queue = new FileSystemChangeWatchQueue(() => [_processor], NullLogger<FileSystemChangeWatchQueue>.Instance);
         var ids = ChangeIds();
@@ -199,7 +199,7 @@ public class ChangeDetectionTests : IDisposable
         Assert.Empty(_processor.Snapshot());
     }
 
-    private FileSystemChangeScanScheduler Scanner(FileSystemSourceRegistry registry, FileSystemChangeWatchQueue queue, TestSubscriptions? subscriptions = null)
+    private FileSystemChangeScanScheduler Scanner(gh_eval_avc registry, FileSystemChangeWatchQueue queue, TestSubscriptions? subscriptions = null)
     {
         return new FileSystemChangeScanScheduler(registry, new gh_eval_a32(FilterStore()), queue, ChangeIds(),
             new TaskRunner(_services, NullLogger<TaskRunner>.Instance), null!, NullLogger<FileSystemChangeScanScheduler>.Instance, Gate(subscriptions ?? new TestSubscriptions()));

@@ -8,6 +8,7 @@ using SixLabors.ImageSharp.PixelFormats;
 using VeltaZa.Backend.AI.FaceRecognition;
 using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.FileSystem;
+using VeltaZa.FileSystem;
 using Xunit;
 
 namespace Backend.Tests;
@@ -84,8 +85,8 @@ public class FaceIndexingTests
                     faceRecognition = new { enabled = true, detectionThreshold = 0.5, modelTypes = new[] { new { extension = "InsightFace.FaceRecognition", modelType = model } } }
                 }
             });
-            var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
-            for (var i = 0; i < 150 && new[] { folder, plain }.Any(f => registry.eval_c(f, false)?.Status != SyncState.Completed); i++)
+            var registry = host.Services.GetRequiredService<gh_eval_avc>();
+            for (var i = 0; i < 150 && new[] { folder, plain }.Any(f => registry.eval_c(f, false)?.Status != FileSystemSourceStatus.Completed); i++)
             {
                 await Task.Delay(200);
             }

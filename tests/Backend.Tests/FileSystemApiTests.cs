@@ -8,6 +8,7 @@ using Priravio.ErrorHandling;
 using Priravio.Data.NHibernate;
 using Priravio.Globalization;
 using VeltaZa.Backend.FileSystem;
+using VeltaZa.FileSystem;
 using VeltaZa.Backend.FileSystem.Controllers;
 using VeltaZa.Backend.FileSystem.Indexing.Lucene;
 using VeltaZa.Backend.FileSystem.Models;
@@ -231,7 +232,7 @@ public class FileSystemApiTests : IDisposable
         Assert.Equal(Sdcb.OpenVINO.PaddleOCR.PaddleOcrAll.NoEngineMessage, byPath.Message);
     }
 
-    private static FileSystemSource Source(string id, string directory) => new() { Id = id, Directory = directory, Status = SyncState.Completed };
+    private static FileSystemSource Source(string id, string directory) => new() { Id = id, Directory = directory, Status = FileSystemSourceStatus.Completed };
 
     private sealed class FakeSources(params FileSystemSource[] sources) : VeltaZa.Backend.FileSystem.Contracts.IFileSystemSourceRegistry
     {
@@ -309,7 +310,7 @@ public class FileSystemApiDatabaseTests(BootedProfile profile) : IClassFixture<B
         using (var setup = factory.OpenSession())
         using (var transaction = setup.BeginTransaction())
         {
-            var row = new FileSystemSource { Id = "lost", VolumeId = string.Empty, Directory = "/gone", Status = SyncState.Removing, StatusText = string.Empty, ModifiedAtUtc = before };
+            var row = new FileSystemSource { Id = "lost", VolumeId = string.Empty, Directory = "/gone", Status = FileSystemSourceStatus.Removing, StatusText = string.Empty, ModifiedAtUtc = before };
             row.SetCreationTime(before);
             await setup.SaveAsync(row);
             await transaction.CommitAsync();

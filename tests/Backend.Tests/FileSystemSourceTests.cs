@@ -3,6 +3,7 @@ using NHibernate;
 using Priravio.Ddd.AppService;
 using VeltaZa.Backend;
 using VeltaZa.Backend.FileSystem;
+using VeltaZa.FileSystem;
 using Xunit;
 
 namespace Backend.Tests;
@@ -41,7 +42,7 @@ public class FileSystemSourceTests : IClassFixture<BootedProfile>
             Id = id,
             VolumeId = "/",
             Directory = "/tmp/fs2-docs",
-            Status = SyncState.Setup,
+            Status = FileSystemSourceStatus.Setup,
             VolumeType = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeType.Fixed,
             IndexingOptions = new IndexingContext { AnalyzeLevel = 128, SpacePrefer = 2 },
             ContentResolveOptions = new ContentResolveOptions
@@ -64,13 +65,13 @@ public class FileSystemSourceTests : IClassFixture<BootedProfile>
         {
             var stored = await session.GetAsync<FileSystemSource>(id);
             Assert.Equal("/tmp/fs2-docs", stored.Directory);
-            Assert.Equal(SyncState.Setup, stored.Status);
+            Assert.Equal(FileSystemSourceStatus.Setup, stored.Status);
             Assert.Equal(VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeType.Fixed, stored.VolumeType);
             Assert.Equal(128, stored.IndexingOptions.AnalyzeLevel);
             Assert.True(stored.ContentResolveOptions.UseOcr);
             Assert.Equal(500, stored.ContentResolveOptions.TextLengthFilter.TruncateGreaterThan);
             Assert.Equal(new ImageClassificationType("wd14", "tagger"), Assert.Single(stored.ContentResolveOptions.ImageRecognition.ModelTypes));
-            Assert.Equal(SyncRuntimeStatus.Normal, stored.RuntimeState.Status);
+            Assert.Equal(FileSystemSourceHealth.Normal, stored.RuntimeState.Status);
             Assert.Equal(SyncRuntimeState.StoppedCode, stored.RuntimeState.StatusCode);
             Assert.Equal("user", stored.Credential.Username);
             Assert.Equal(DateTimeKind.Utc, stored.CreatedAtUtc.Kind);
@@ -123,8 +124,8 @@ public class FileSystemSourceTests : IClassFixture<BootedProfile>
     {
         var factory = SessionFactory();
         var prefix = "/tmp/fs2-registry-" + Guid.NewGuid().ToString("N");
-        var kept = NewSource(prefix + "/docs", SyncState.Completed);
-        var removing = NewSource(prefix + "/old", SyncState.Removing);
+        var kept = NewSource(prefix + "/docs", FileSystemSourceStatus.Completed);
+        var removing = NewSource(prefix + "/old", FileSystemSourceStatus.Removing);
         using (var session = factory.OpenSession())
         {
             await session.SaveAsync(kept);
@@ -132,7 +133,7 @@ public class FileSystemSourceTests : IClassFixture<BootedProfile>
             await session.FlushAsync();
         }
 
-        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, Microsoft.Extensions.Logging.Abstractions.NullLogger<FileSystemSourceRegistry>.Instance);
+        var registry = new gh_eval_avc(new FileSystemDispatcher(), factory, null!, null!, null!, Microsoft.Extensions.Logging.Abstractions.NullLogger<gh_eval_avc>.Instance);
         Assert.Empty(registry.eval_h());
         await registry.LoadAsync();
 
@@ -147,7 +148,7 @@ public class FileSystemSourceTests : IClassFixture<BootedProfile>
         Assert.Null(registry.eval_d(removing.Id));
     }
 
-    private static FileSystemSource NewSource(string directory, SyncState status)
+    private static FileSystemSource NewSource(string directory, FileSystemSourceStatus status)
     {
         var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "/", Directory = directory, Status = status };
         source.SetCreationTime(DateTime.UtcNow);

@@ -13,6 +13,7 @@ using Study.SearchEngine.Indexing;
 using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.asset.lucene_n;
 using VeltaZa.Backend.FileSystem;
+using VeltaZa.FileSystem;
 using VeltaZa.Backend.FileSystem.Setup;
 using VeltaZa.FileSystem.FileChange;
 using VeltaZa.eval;
@@ -63,8 +64,8 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             var context = new SearchRequestContext(10);
             var domain = await Until(() => search.SearchDomain("zanzibarquartz", context, null), d => d.TotalHits > 0);
             Assert.Equal(Path.Combine(folder, "budget.txt"), Assert.Single(domain.Hits).Path);
-            var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
-            var source = await Until(() => registry.eval_c(folder, false), s => s.Status == SyncState.Completed);
+            var registry = host.Services.GetRequiredService<gh_eval_avc>();
+            var source = await Until(() => registry.eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
             // the startup checks ran after the start (BackendServicesModule's runner): no source then, nothing to report
             Assert.Empty(host.Services.GetRequiredService<gh_eval_bgn>().eval_c());
             // the setup recorded the folder's files: a change scan of the unchanged folder finds nothing
@@ -100,7 +101,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             (status, _) = await Post(client, "remove", new { id = source.Id });
             Assert.Equal(HttpStatusCode.OK, status);
             await Until(() => search.SearchDomain("zanzibarquartz", context, null), d => d.TotalHits == 0);
-            await Until(() => registry.eval_c(folder, true), s => s.Status == SyncState.Removed);
+            await Until(() => registry.eval_c(folder, true), s => s.Status == FileSystemSourceStatus.Removed);
             // the removed source is kept for the quarantine's search sources
             (status, body) = await Post(client, "../quarantine/searchsource/list");
             Assert.True(status == HttpStatusCode.OK && body.Contains(source.Id), body);
@@ -134,8 +135,8 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             var (status, body) = await Post(client, "add", new { path = folder });
             Assert.True(status == HttpStatusCode.OK, body);
 
-            var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
-            await Until(() => registry.eval_c(folder, false), s => s?.Status == SyncState.Completed);
+            var registry = host.Services.GetRequiredService<gh_eval_avc>();
+            await Until(() => registry.eval_c(folder, false), s => s?.Status == FileSystemSourceStatus.Completed);
             var hits = host.Services.GetRequiredService<LocalSearchService>().SearchDomain("quillwombat", new SearchRequestContext(10), null);
             Assert.Equal(Path.Combine(folder, "keep.txt"), Assert.Single(hits.Hits).Path);
         }
@@ -278,7 +279,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         await runner.eval_py(context);
         Assert.Empty(runner.eval_b());
 
-        var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = NewFolder("idx-old-"), Status = SyncState.Completed, StatusText = "", IndexVersion = 3 };
+        var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = NewFolder("idx-old-"), Status = FileSystemSourceStatus.Completed, StatusText = "", IndexVersion = 3 };
         source.SetCreationTime(DateTime.UtcNow);
         using (var session = factory.OpenSession())
         using (var transaction = session.BeginTransaction())
@@ -435,14 +436,14 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     public async Task Setup_queue_marks_a_source_whose_folder_is_gone_as_failed_and_refuses_retry_or_removal_while_removing()
     {
         var factory = SessionFactory();
-        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, NullLogger<FileSystemSourceRegistry>.Instance);
-        await registry.LoadAsync();
         var index = Directory.CreateTempSubdirectory("idx-queue-");
         using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
         var indexer = new FileSystemSourceIndexer(host, new DefaultFileContentProvider(NullLogger<DefaultFileContentProvider>.Instance), NullLogger<FileSystemSourceIndexer>.Instance);
         using var runner = new TaskRunner(new ServiceCollection().BuildServiceProvider(), NullLogger<TaskRunner>.Instance);
-        using var queue = new FileSystemSourceSetupQueue(registry, factory, indexer, new FileSystemEntryStore(factory, Ids(factory)), runner, NullLogger<FileSystemSourceSetupQueue>.Instance);
-        var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = NewFolder("idx-gone-"), Status = SyncState.Completed, StatusText = "" };
+        using var queue = new gh_eval_avc(new FileSystemDispatcher(), factory, indexer, new FileSystemEntryStore(factory, Ids(factory)), runner, NullLogger<gh_eval_avc>.Instance);
+        var registry = queue;
+        await registry.LoadAsync();
+        var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = NewFolder("idx-gone-"), Status = FileSystemSourceStatus.Completed, StatusText = "" };
         source.SetCreationTime(DateTime.UtcNow);
         try
         {
@@ -456,15 +457,15 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             Directory.Delete(source.Directory);
 
             await queue.eval_mv(registry.eval_d(source.Id), null);
-            var failed = await Until(() => registry.eval_d(source.Id), s => s.Status == SyncState.SetupFail);
+            var failed = await Until(() => registry.eval_d(source.Id), s => s.Status == FileSystemSourceStatus.SetupFail);
             Assert.Contains("不存在", failed.StatusText);
 
-            var removing = new FileSystemSource { Id = source.Id, Directory = source.Directory, Status = SyncState.Removing };
+            var removing = new FileSystemSource { Id = source.Id, Directory = source.Directory, Status = FileSystemSourceStatus.Removing };
             await Assert.ThrowsAsync<InvalidOperationException>(() => queue.eval_mv(removing, null));
             await Assert.ThrowsAsync<InvalidOperationException>(() => queue.eval_mw(removing, null));
 
             await queue.eval_mw(failed, null);
-            await Until(() => registry.eval_c(source.Directory, true), s => s.Status == SyncState.Removed);
+            await Until(() => registry.eval_c(source.Directory, true), s => s.Status == FileSystemSourceStatus.Removed);
         }
         finally
         {
@@ -496,7 +497,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             Assert.True(status == HttpStatusCode.OK, body);
             var search = host.Services.GetRequiredService<LocalSearchService>();
             var context = new SearchRequestContext(10);
-            await Until(() => host.Services.GetRequiredService<FileSystemSourceRegistry>().eval_c(folder, false), s => s.Status == SyncState.Completed);
+            await Until(() => host.Services.GetRequiredService<gh_eval_avc>().eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
 
             // the source folder itself is moved (its watcher sees nothing of it); the folder service moves its rows and entries
             Directory.Move(folder, moved);

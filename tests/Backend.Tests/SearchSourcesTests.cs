@@ -8,6 +8,7 @@ using NHibernate;
 using Priravio.ErrorHandling;
 using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.FileSystem;
+using VeltaZa.FileSystem;
 using Xunit;
 
 namespace Backend.Tests;
@@ -81,7 +82,7 @@ public class SearchSourcesTests : IClassFixture<BootedProfile>
     public async Task A_folder_that_does_not_exist_or_is_already_a_source_is_refused_and_a_removed_source_leaves_the_registry()
     {
         var factory = SessionFactory();
-        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, NullLogger<FileSystemSourceRegistry>.Instance);
+        var registry = new gh_eval_avc(new FileSystemDispatcher(), factory, null!, null!, null!, NullLogger<gh_eval_avc>.Instance);
         await registry.LoadAsync();
         var service = new SearchSourceService(factory, registry, new NoVolumes(), NullLogger<SearchSourceService>.Instance);
         var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "src-rules-" + Guid.NewGuid().ToString("N"))).FullName;
@@ -99,7 +100,7 @@ public class SearchSourcesTests : IClassFixture<BootedProfile>
 
             Assert.True(await service.RemoveAsync(new RemoveSearchSourceInput { Id = added.Id }));
             Assert.Null(await service.GetAsync(new GetSearchSourceInput { Id = added.Id }));
-            Assert.Equal(SyncState.Removing, registry.eval_c(folder, true).Status);
+            Assert.Equal(FileSystemSourceStatus.Removing, registry.eval_c(folder, true).Status);
 
             var removing = await Assert.ThrowsAsync<UserFriendlyException>(() => service.AddAsync(new AddSearchSourceInput { Path = folder }));
             Assert.Contains("正在移除", removing.Message);

@@ -1,7 +1,8 @@
 namespace VeltaZa.Backend.FileSystem.Contracts;
 
 /// <summary>
-/// The sources (indexed folders) the file system knows: all sources being indexed, a source by its folder, a source by its id.
+/// The sources (indexed folders) the file system knows (gh_eval_a1c, implemented by the source store gh_eval_avc): all sources
+/// being indexed, a source by its folder, a source by its id.
 /// </summary>
 internal interface IFileSystemSourceRegistry
 {

@@ -13,8 +13,8 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The file index and its setup: the index writer host (gh_eval_pa) over the profile's "Index" folder, written and read
-/// with the search engine's analyzer (gh_eval_ku's segmenter), the indexer that writes a source folder into it, and the
-/// sources' setup queue (gh_eval_a0p) that indexes each added source and removes a removed one.
+/// with the search engine's analyzer (gh_eval_ku's segmenter) and the indexer that writes a source folder into it (used by
+/// the sources' setup queue gh_eval_a0p, the source store gh_eval_avc, that indexes each added source and removes a removed one).
 /// </summary>
 [DependsOn(typeof(FileSystemServicesModule))]
 internal class FileSystemIndexModule : PriravioModule
@@ -37,8 +37,7 @@ internal class FileSystemIndexModule : PriravioModule
             Component.For<Services.LuceneIndexService>().LifestyleSingleton(),
             Component.For<Services.FileRecordService>().LifestyleSingleton(),
             Component.For<gh_eval_ob>().ImplementedBy<Services.IndexMaintenanceJobs>().LifestyleSingleton(),
-            Component.For<IFileSystemChangeBatchProcessor>().ImplementedBy<FileSystemChangeIndexProcessor>().LifestyleSingleton(),
-            Component.For<FileSystemSourceSetupQueue>().Forward<gh_eval_a0p>().Forward<gh_eval_ob>().LifestyleSingleton());
+            Component.For<IFileSystemChangeBatchProcessor>().ImplementedBy<FileSystemChangeIndexProcessor>().LifestyleSingleton());
     }
 
     /// <summary>Opens the index writer host over the folder, creating the index when it has none.</summary>

@@ -18,12 +18,12 @@ namespace VeltaZa.Backend.FileSystem;
 internal class QuarantineAppService : IQuarantineAppService
 {
     private readonly ISessionFactory _sessionFactory;
-    private readonly FileSystemSourceRegistry _registry;
+    private readonly gh_eval_avc _registry;
     private readonly QuarantineFileStore _fileStore;
     private readonly QuarantineAuditLog _auditLog;
     private readonly ILogger<QuarantineAppService> _logger;
 
-    public QuarantineAppService(ISessionFactory sessionFactory, FileSystemSourceRegistry registry, QuarantineFileStore fileStore, QuarantineAuditLog auditLog, ILogger<QuarantineAppService> logger)
+    public QuarantineAppService(ISessionFactory sessionFactory, gh_eval_avc registry, QuarantineFileStore fileStore, QuarantineAuditLog auditLog, ILogger<QuarantineAppService> logger)
     {
         _sessionFactory = sessionFactory;
         _registry = registry;
@@ -71,7 +71,7 @@ internal class QuarantineAppService : IQuarantineAppService
                 throw new UserFriendlyException(string.Format("文件夹 '{0}' 已存在", row.Directory));
             }
 
-            row.Status = SyncState.None;
+            row.Status = FileSystemSourceStatus.None;
             row.StatusText = string.Empty;
             row.ModifiedAtUtc = DateTime.UtcNow;
             await session.UpdateAsync(row, cancellationToken);
@@ -152,11 +152,11 @@ internal class QuarantineAppService : IQuarantineAppService
     private static IQueryable<FileSystemSource> QueryQuarantined(ISession session)
     {
         return session.Query<FileSystemSource>()
-            .Where(x => x.Status == SyncState.Removing || x.Status == SyncState.Removed || x.Status == SyncState.RemoveFail);
+            .Where(x => x.Status == FileSystemSourceStatus.Removing || x.Status == FileSystemSourceStatus.Removed || x.Status == FileSystemSourceStatus.RemoveFail);
     }
 
-    private static bool IsQuarantined(SyncState status)
+    private static bool IsQuarantined(FileSystemSourceStatus status)
     {
-        return status == SyncState.Removing || status == SyncState.Removed || status == SyncState.RemoveFail;
+        return status == FileSystemSourceStatus.Removing || status == FileSystemSourceStatus.Removed || status == FileSystemSourceStatus.RemoveFail;
     }
 }

@@ -18,12 +18,12 @@ namespace VeltaZa.Backend.FileSystem;
 internal class SearchSourceService : ISearchSourceService
 {
     private readonly ISessionFactory _sessionFactory;
-    private readonly FileSystemSourceRegistry _registry;
+    private readonly gh_eval_avc _registry;
     private readonly gh_eval_a1g _volumes;
     private readonly ILogger<SearchSourceService> _logger;
     private readonly IEnumerable<ISourceOperateChecker> _checkers;
 
-    public SearchSourceService(ISessionFactory sessionFactory, FileSystemSourceRegistry registry, gh_eval_a1g volumes, ILogger<SearchSourceService> logger,
+    public SearchSourceService(ISessionFactory sessionFactory, gh_eval_avc registry, gh_eval_a1g volumes, ILogger<SearchSourceService> logger,
         IEnumerable<ISourceOperateChecker> checkers = null)
     {
         _checkers = checkers ?? Array.Empty<ISourceOperateChecker>();
@@ -74,7 +74,7 @@ internal class SearchSourceService : ISearchSourceService
             VolumeType = (VolumeKind?)volume?.VolumeType,
             Directory = directory,
             ContentResolveOptions = input.ContentResolveOptions,
-            Status = SyncState.None,
+            Status = FileSystemSourceStatus.None,
             StatusText = string.Empty,
             IndexVersion = 5 // the setup builds the index anew, of the latest version (FileSystemRootSetupState.LatestIndexVersion)
         };
@@ -119,7 +119,7 @@ internal class SearchSourceService : ISearchSourceService
                 return false;
             }
 
-            row.Status = SyncState.Removing;
+            row.Status = FileSystemSourceStatus.Removing;
             row.StatusText = "正在移除";
             row.ModifiedAtUtc = DateTime.UtcNow;
             await session.UpdateAsync(row);
@@ -133,7 +133,7 @@ internal class SearchSourceService : ISearchSourceService
 
     private static bool IsRemoving(FileSystemSource source)
     {
-        return source.Status == SyncState.Removing || source.Status == SyncState.Removed;
+        return source.Status == FileSystemSourceStatus.Removing || source.Status == FileSystemSourceStatus.Removed;
     }
 
     private static SearchSourceDto ToDto(FileSystemSource source)

@@ -53,7 +53,7 @@ internal partial class FileSystemSource : IEntity, IHasCreationTime
     /// <summary>
     ///     工作状态
     /// </summary>
-    public SyncState Status { get; set; }
+    public FileSystemSourceStatus Status { get; set; }
 
     /// <summary>
     ///     云资料获取凭证

@@ -9,7 +9,7 @@ internal class SyncRuntimeState
 {
     public const string StoppedCode = "Stopped";
 
-    public SyncRuntimeStatus Status { get; set; } = SyncRuntimeStatus.Normal;
+    public FileSystemSourceHealth Status { get; set; } = FileSystemSourceHealth.Normal;
 
     public string StatusCode { get; set; }
 
@@ -22,6 +22,6 @@ internal class SyncRuntimeState
     /// </summary>
     public static SyncRuntimeState CreateStopped()
     {
-        return new SyncRuntimeState { Status = SyncRuntimeStatus.Normal, StatusCode = StoppedCode };
+        return new SyncRuntimeState { Status = FileSystemSourceHealth.Normal, StatusCode = StoppedCode };
     }
 }

@@ -1,6 +1,8 @@
 namespace VeltaZa.FileSystem;
 
 using Microsoft.AspNetCore.Mvc;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.FileSystem.FileChange;
 
 [EnumModel]
 internal enum FileSystemSourceHealth

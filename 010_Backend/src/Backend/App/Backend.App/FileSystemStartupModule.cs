@@ -28,6 +28,6 @@ internal class FileSystemStartupModule : PriravioModule
     {
         base.OnApplicationInitialization(context);
         context.ServiceProvider.GetRequiredService<Priravio.ServiceConvention.IAppServiceContractRegistry>()
-            .AddContract<VeltaZa.Backend.FileSystem.Internals.gh_eval_a54, VeltaZa.Backend.FileSystem.Controllers.FileSystemSourceController>();
+            .AddContract<VeltaZa.FileSystem.IFileSystemSourceAppService, VeltaZa.Backend.FileSystem.Controllers.FileSystemSourceController>();
     }
 }

@@ -7,25 +7,40 @@ using Microsoft.Extensions.Logging;
 using NHibernate;
 using NHibernate.Linq;
 using Priravio.Redux;
+using VeltaZa.Backend.AI.FaceRecognition;
+using VeltaZa.Backend.AI.Semantic;
 using VeltaZa.Backend.FileSystem.Contracts;
+using VeltaZa.Backend.FileSystem.Setup;
 
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The sources of tz_FileSystemSource in <see cref="FileSystemSourceState"/>: the task "FileSystemSourceLoad" loads them
-/// when the program starts (AllSources: every row; Sources: those not being removed), and the registry finds them by id
-/// or folder.
+/// The source store (the written half of gh_eval_avc that loads and finds the sources; the setup queue is its half in
+/// Setup/): the sources of tz_FileSystemSource in <see cref="FileSystemSourceState"/>: the task "FileSystemSourceLoad"
+/// loads them when the program starts (AllSources: every row; Sources: those not being removed), and the store finds them
+/// by id or folder.
 /// </summary>
-internal class FileSystemSourceRegistry : gh_eval_bg4<FileSystemSourceState>, gh_eval_a1c, gh_eval_ob
+internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_eval_ob
 {
     private readonly ISessionFactory _sessionFactory;
-    private readonly ILogger<FileSystemSourceRegistry> _logger;
+    private readonly ILogger<gh_eval_avc> _logger;
 
-    public FileSystemSourceRegistry(gh_eval_bhw dispatcher, ISessionFactory sessionFactory, ILogger<FileSystemSourceRegistry> logger)
+    /// <param name="runner">The task runner of the setup queue; without it (a store read by a test) nothing is queued.</param>
+    public gh_eval_avc(gh_eval_bhw dispatcher, ISessionFactory sessionFactory, FileSystemSourceIndexer indexer, FileSystemEntryStore entries,
+        gh_eval_bex runner, ILogger<gh_eval_avc> logger, SemanticIndexingProcessor semantic = null, FaceIndexingProcessor faces = null)
         : base(new gh_eval_bg5<FileSystemSourceState>(), dispatcher)
     {
         _sessionFactory = sessionFactory;
         _logger = logger;
+        _indexer = indexer;
+        _entries = entries;
+        _runner = runner;
+        _semantic = semantic;
+        _faces = faces;
+        if (runner != null)
+        {
+            AfterChange += OnSourcesChanged;
+        }
     }
 
     /// <summary>The store of the sources, to which their add and remove outcomes are dispatched (the hub notifications gh_eval_a08).</summary>
@@ -38,6 +53,7 @@ internal class FileSystemSourceRegistry : gh_eval_bg4<FileSystemSourceState>, gh
             await LoadAsync();
             return default;
         });
+        yield return SetupTask();
     }
 
     /// <summary>Reads the sources from tz_FileSystemSource into the state.</summary>
@@ -85,6 +101,6 @@ internal class FileSystemSourceRegistry : gh_eval_bg4<FileSystemSourceState>, gh
 
     private static bool IsRemoving(FileSystemSource source)
     {
-        return source.Status == SyncState.Removing || source.Status == SyncState.Removed;
+        return source.Status == FileSystemSourceStatus.Removing || source.Status == FileSystemSourceStatus.Removed;
     }
 }

@@ -7,58 +7,43 @@ using Microsoft.Extensions.Logging;
 using NHibernate;
 using VeltaZa.Backend.AI.FaceRecognition;
 using VeltaZa.Backend.AI.Semantic;
+using VeltaZa.Backend.FileSystem.Setup;
 
-namespace VeltaZa.Backend.FileSystem.Setup;
+namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The sources' setup queue: a source that is new (None) or whose setup was cut short (Setup, Upgrade) gets its folder
+/// The sources' setup queue (the written half of gh_eval_avc; the source store is its half in Source/): a source that is
+/// new (None) or whose setup was cut short (Setup, Upgrade) gets its folder
 /// indexed; a source marked Removing has its documents deleted from the index and its row kept as Removed (the quarantine's
-/// search sources). It follows the source
-/// registry (the sources loaded at start by "FileSystemSourceLoad", and every add or remove after), runs each job as a
+/// search sources). It follows the store
+/// (the sources loaded at start by "FileSystemSourceLoad", and every add or remove after), runs each job as a
 /// background task, one at a time, and keeps the source's status in tz_FileSystemSource (Setup → Completed or SetupFail;
 /// Removing → Removed or RemoveFail).
 /// </summary>
-internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
+internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a0p, gh_eval_ob, IDisposable
 {
-    private readonly FileSystemSourceRegistry _registry;
-    private readonly ISessionFactory _sessionFactory;
     private readonly FileSystemSourceIndexer _indexer;
     private readonly FileSystemEntryStore _entries;
     private readonly SemanticIndexingProcessor _semantic;
     private readonly FaceIndexingProcessor _faces;
     private readonly gh_eval_bex _runner;
-    private readonly ILogger<FileSystemSourceSetupQueue> _logger;
     private readonly ConcurrentDictionary<string, Task<int>> _queued = new ConcurrentDictionary<string, Task<int>>();
     private readonly SemaphoreSlim _gate = new SemaphoreSlim(1, 1);
     private int _sequence;
 
-    public FileSystemSourceSetupQueue(FileSystemSourceRegistry registry, ISessionFactory sessionFactory, FileSystemSourceIndexer indexer,
-        FileSystemEntryStore entries, gh_eval_bex runner, ILogger<FileSystemSourceSetupQueue> logger, SemanticIndexingProcessor semantic = null,
-        FaceIndexingProcessor faces = null)
+    /// <summary>The start task of the queue (after the store's "FileSystemSourceLoad"): queues the sources left pending.</summary>
+    private gh_eval_be8 SetupTask()
     {
-        _registry = registry;
-        _sessionFactory = sessionFactory;
-        _indexer = indexer;
-        _entries = entries;
-        _runner = runner;
-        _logger = logger;
-        _semantic = semantic;
-        _faces = faces;
-        _registry.AfterChange += OnSourcesChanged;
-    }
-
-    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
-    {
-        yield return new gh_eval_be7<gh_eval_v4>("FileSystemSourceSetup", gh_eval_bfp.eval_a("建立源文件夹索引"), _ =>
+        return new gh_eval_be7<gh_eval_v4>("FileSystemSourceSetup", gh_eval_bfp.eval_a("建立源文件夹索引"), _ =>
         {
-            QueuePending(_registry.eval_ap());
+            QueuePending(eval_ap());
             return Task.FromResult<gh_eval_v4>(default);
         });
     }
 
     public Task eval_mv(gh_eval_axl source, gh_eval_abb context)
     {
-        if (source.Status == SyncState.Removing || source.Status == SyncState.Removed)
+        if (source.Status == FileSystemSourceStatus.Removing || source.Status == FileSystemSourceStatus.Removed)
         {
             throw new InvalidOperationException("源文件夹正在删除或已删除，不能重试索引");
         }
@@ -69,18 +54,18 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
 
     public async Task eval_mw(gh_eval_axl source, gh_eval_abb context)
     {
-        if (source.Status == SyncState.Removing)
+        if (source.Status == FileSystemSourceStatus.Removing)
         {
             throw new InvalidOperationException("源文件夹已在删除中，如遇卡住，尝试重启引擎");
         }
 
-        if (source.Status == SyncState.Removed)
+        if (source.Status == FileSystemSourceStatus.Removed)
         {
             throw new InvalidOperationException("源文件夹已删除");
         }
 
         // the registry's reload with the source Removing queues the removal
-        await SetStatusAsync(source.Id, SyncState.Removing, "正在移除");
+        await SetStatusAsync(source.Id, FileSystemSourceStatus.Removing, "正在移除");
     }
 
     /// <summary>Queues the index setup of the source; the task ends with the number of files indexed.</summary>
@@ -97,7 +82,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
 
     private void OnSourcesChanged(object sender, gh_eval_bih<FileSystemSourceState> change)
     {
-        QueuePending(_registry.eval_ap());
+        QueuePending(eval_ap());
     }
 
     private void QueuePending(FileSystemSourceState state)
@@ -111,12 +96,12 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         {
             switch (source.Status)
             {
-                case SyncState.None:
-                case SyncState.Setup:
-                case SyncState.Upgrade:
+                case FileSystemSourceStatus.None:
+                case FileSystemSourceStatus.Setup:
+                case FileSystemSourceStatus.Upgrade:
                     Setup(source);
                     break;
-                case SyncState.Removing:
+                case FileSystemSourceStatus.Removing:
                     Remove(source);
                     break;
             }
@@ -173,20 +158,20 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
 
     private async Task<int> SetupAsync(FileSystemSource queued, CancellationToken cancellationToken)
     {
-        var source = _registry.eval_d(queued.Id);
+        var source = eval_d(queued.Id);
         if (source == null)
         {
             return 0;
         }
 
-        await SetStatusAsync(source.Id, SyncState.Setup, "正在建立索引");
+        await SetStatusAsync(source.Id, FileSystemSourceStatus.Setup, "正在建立索引");
         try
         {
             var count = await _indexer.IndexAsync(source, cancellationToken);
             await _entries.ReplaceAsync(source);
             await (_semantic?.IndexSourceAsync(source, cancellationToken) ?? Task.CompletedTask);
             await (_faces?.IndexSourceAsync(source, cancellationToken) ?? Task.CompletedTask);
-            await SetStatusAsync(source.Id, SyncState.Completed, null, true);
+            await SetStatusAsync(source.Id, FileSystemSourceStatus.Completed, null, true);
             return count;
         }
         catch (OperationCanceledException)
@@ -197,7 +182,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
         catch (Exception ex)
         {
             _logger.LogError(ex, "Index setup of source {SourceId} failed: {Directory}", source.Id, source.Directory);
-            await SetStatusAsync(source.Id, SyncState.SetupFail, ex.Message, true);
+            await SetStatusAsync(source.Id, FileSystemSourceStatus.SetupFail, ex.Message, true);
             throw;
         }
     }
@@ -211,16 +196,16 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
             await (_semantic?.RemoveSourceAsync(source.Id) ?? Task.CompletedTask);
             await (_faces?.RemoveSourceAsync(source.Id) ?? Task.CompletedTask);
             // the row stays, Removed: the quarantine lists it, restores it or purges it when old enough
-            await SetStatusAsync(source.Id, SyncState.Removed, "已删除");
+            await SetStatusAsync(source.Id, FileSystemSourceStatus.Removed, "已删除");
             _logger.LogInformation("Removed source {SourceId}: {Directory}", source.Id, source.Directory);
-            await _registry.Dispatch(new gh_eval_a07(source));
+            await Dispatch(new gh_eval_a07(source));
             return 1;
         }
         catch (Exception ex)
         {
             _logger.LogError(ex, "Removal of source {SourceId} failed: {Directory}", source.Id, source.Directory);
-            await SetStatusAsync(source.Id, SyncState.RemoveFail, ex.Message);
-            await _registry.Dispatch(new gh_eval_a06(source, ex));
+            await SetStatusAsync(source.Id, FileSystemSourceStatus.RemoveFail, ex.Message);
+            await Dispatch(new gh_eval_a06(source, ex));
             throw;
         }
     }
@@ -229,7 +214,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
     /// Writes the source's status and reloads the registry; <paramref name="keepRemoving"/>: a source marked for removal
     /// meanwhile (its setup ending) keeps its removal status.
     /// </summary>
-    private async Task SetStatusAsync(string sourceId, SyncState status, string statusText, bool keepRemoving = false)
+    private async Task SetStatusAsync(string sourceId, FileSystemSourceStatus status, string statusText, bool keepRemoving = false)
     {
         using (var session = _sessionFactory.OpenSession())
         using (var transaction = session.BeginTransaction())
@@ -240,7 +225,7 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
                 return;
             }
 
-            if (keepRemoving && (row.Status == SyncState.Removing || row.Status == SyncState.RemoveFail || row.Status == SyncState.Removed))
+            if (keepRemoving && (row.Status == FileSystemSourceStatus.Removing || row.Status == FileSystemSourceStatus.RemoveFail || row.Status == FileSystemSourceStatus.Removed))
             {
                 return;
             }
@@ -252,11 +237,11 @@ internal class FileSystemSourceSetupQueue : gh_eval_a0p, gh_eval_ob, IDisposable
             await transaction.CommitAsync();
         }
 
-        await _registry.LoadAsync();
+        await LoadAsync();
     }
 
     public void Dispose()
     {
-        _registry.AfterChange -= OnSourcesChanged;
+        AfterChange -= OnSourcesChanged;
     }
 }
