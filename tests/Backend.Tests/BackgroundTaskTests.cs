@@ -702,6 +702,12 @@ public class ClientHubTests
             await connection.StartAsync();
 
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            // the sources' store gets its effects (the notifications) at the start, before the start tasks run
+            for (var i = 0; i < 240 && !(await client.GetStringAsync("api/app/background-task/background-tasks")).Contains("FileSystemSourceLoad"); i++)
+            {
+                await Task.Delay(250);
+            }
+
             var added = false;
             for (var i = 0; i < 60 && !added; i++)
             {

@@ -20,7 +20,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// background task, one at a time, and keeps the source's status in tz_FileSystemSource (Setup → Completed or SetupFail;
 /// Removing → Removed or RemoveFail).
 /// </summary>
-internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a0p, gh_eval_ob, IDisposable
+internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a0p, gh_eval_aam, gh_eval_ob, IDisposable
 {
     private readonly FileSystemSourceIndexer _indexer;
     private readonly FileSystemEntryStore _entries;
