@@ -23,3 +23,11 @@ global using FileRecord = VeltaZa.Backend.FileSystem.Entities.FileRecord;
 // The text embedding generator SemanticIndexingModule registers is the one of the semantic model folder.
 global using TextEmbeddingGenerator = VeltaZa.Backend.FileSearch.Semantic.Embedding.Pooled.TextEmbeddingGenerator;
 global using ITextEmbeddingGenerator = VeltaZa.Backend.FileSearch.Semantic.Embedding.ITextEmbeddingGenerator;
+
+// SemanticQueryManager (an app service without actions) takes TextSpanAppService's services under other names: the query
+// factory, the text embedding generator, the query helper, the file table's repository; its base is the semantic app service.
+global using ISemanticFactory = VeltaZa.Backend.FileSearch.Semantic.Search.ISemanticSearchQueryFactory;
+global using IEmbeddingGenerator = VeltaZa.Backend.FileSearch.Semantic.Embedding.ITextEmbeddingGenerator;
+global using ISemanticSearchHelper = VeltaZa.Backend.FileSearch.Semantic.Search.ISemanticQueryHelper;
+global using IFileSystemRepository = VeltaZa.Backend.FileSystem.IFileSystemRepository;
+global using VeltaZaAppService = VeltaZa.AI.Semantic.VeltaZaAppService;
