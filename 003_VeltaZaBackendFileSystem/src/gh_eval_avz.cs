@@ -3,7 +3,9 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using VeltaZa.ContentExtract;
 
-internal partial class gh_eval_avz : gh_eval_av5, gh_eval_bgr {
+namespace VeltaZa.Backend.FileSystem;
+
+internal partial class DefaultFileContentProvider : gh_eval_av5, gh_eval_bgr {
     private async Task<string> ExtractTextAfterModifiedLineAsync(string text, gh_eval_av9 context)
     {
         if (eval_d(text))

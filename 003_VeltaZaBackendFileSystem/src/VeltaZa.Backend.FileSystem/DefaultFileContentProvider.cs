@@ -1,11 +1,12 @@
 using System.Diagnostics;
 using System.Text;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// 默认文件内容提供者：日志与构造；PDF 文本由 App_Data/Resource/xpdf 下的 pdftotext 读取（存在时）
+/// 默认文件内容提供者：日志与构造（启动时初始化并自检 ContentExtract 宿主，见 003/src/gh_eval_avz.cs）；PDF 文本由 App_Data/Resource/xpdf 下的 pdftotext 读取（存在时）
 /// </summary>
 internal partial class DefaultFileContentProvider
 {
@@ -13,15 +14,18 @@ internal partial class DefaultFileContentProvider
 
 	private readonly ILogger alm;
 
+	private readonly IHostEnvironment aln;
+
 	private readonly string alt;
 
 	private readonly string als;
 
 	private readonly bool alu;
 
-	public DefaultFileContentProvider(ILogger<DefaultFileContentProvider> logger)
+	public DefaultFileContentProvider(ILogger<DefaultFileContentProvider> logger, IHostEnvironment hostEnvironment = null)
 	{
 		alm = logger;
+		aln = hostEnvironment;
 
 		alt = Path.Combine(AppContext.BaseDirectory, @"App_Data/Resource/xpdf");
 
@@ -62,5 +66,18 @@ internal partial class DefaultFileContentProvider
 		}
 
 		return text;
+	}
+
+	public Task eval_bn(gh_eval_abb context) => InitializeContentExtractHostAsync();
+
+	private Task<bool> eval_b() => SelfTestContentExtractHostAsync();
+
+	private static bool eval_d(string text) => string.IsNullOrWhiteSpace(text);
+
+	/// <summary>The text filter: a text longer than the default text length limit (TextFilter.TruncateGreaterThan, 500000) is cut there.</summary>
+	private Task<string> eval_b(string text, gh_eval_av9 context)
+	{
+		const int truncateGreaterThan = 500000;
+		return Task.FromResult(text.Length > truncateGreaterThan ? text.Substring(0, truncateGreaterThan) : text);
 	}
 }

@@ -19,7 +19,7 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<VeltaZa.Backend.FileSystem.Services.IFileSystemIgnoreRepository>().ImplementedBy<VeltaZa.Backend.FileSystem.Services.FileSystemIgnoreRepository>().LifestyleSingleton(),
             Component.For<FileSystemDispatcher>().LifestyleSingleton(),
             Component.For<gh_eval_a1m>().LifestyleSingleton(),
-            Component.For<DefaultFileContentProvider>().LifestyleSingleton(),
+            Component.For<DefaultFileContentProvider>().Forward<gh_eval_bgr>().LifestyleSingleton(),
             Component.For<FileSystemSettingService>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.FileSystem.Providers.FileSystemProvider>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.FileSystem.Checksum.FileChecksumCacheManager>().LifestyleSingleton(),
