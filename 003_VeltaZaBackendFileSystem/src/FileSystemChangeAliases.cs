@@ -30,6 +30,7 @@ global using gh_eval_a3b = FileSystemFilterState;
 global using gh_eval_v7 = VeltaZa.Backend.FileSystem.DateTimeCheck;
 global using gh_eval_a2u = RecycleBinFilter;
 global using gh_eval_h4 = FileSizeRange;
+global using RangeCondition = FileSizeRange;
 global using gh_eval_ok = FileSystemEntryKind;
 global using gh_eval_a24 = VeltaZa.Backend.FileSystem.Eval.FilterDefinition;
 global using gh_eval_a27 = VeltaZa.Backend.FileSystem.Eval.FilterDefinition;

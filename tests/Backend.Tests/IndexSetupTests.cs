@@ -147,6 +147,34 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     }
 
     [Fact]
+    public async Task A_source_added_with_its_own_filter_leaves_the_excluded_extension_out_of_its_setup()
+    {
+        var folder = NewFolder("idx-filter-");
+        File.WriteAllText(Path.Combine(folder, "keep.txt"), "marmosetlantern kept");
+        File.WriteAllText(Path.Combine(folder, "plan.md"), "marmosetlantern excluded by the source's filter");
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+            var (status, body) = await Post(client, "add", new { path = folder, customFileFilter = new { excludeExtensions = new[] { ".md" } } });
+            Assert.True(status == HttpStatusCode.OK, body);
+
+            var search = host.Services.GetRequiredService<LocalSearchService>();
+            var hits = await Until(() => search.SearchDomain("marmosetlantern", new SearchRequestContext(10), null), d => d.TotalHits > 0);
+            Assert.Equal(Path.Combine(folder, "keep.txt"), Assert.Single(hits.Hits).Path);
+        }
+        finally
+        {
+            await host.StopAsync();
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
     public async Task Changes_of_a_source_folder_reach_the_index_and_the_stored_files_created_renamed_and_deleted()
     {
         var folder = NewFolder("idx-change-");

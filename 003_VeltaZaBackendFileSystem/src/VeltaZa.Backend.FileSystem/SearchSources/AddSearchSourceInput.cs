@@ -13,4 +13,16 @@ public class AddSearchSourceInput
     /// </summary>
     [System.Text.Json.Serialization.JsonInclude]
     internal DocumentConfiguration ContentResolveOptions { get; set; }
+
+    /// <summary>The extensions its files are taken with or left out by (IncludeExtensions, ExcludeExtensions).</summary>
+    [System.Text.Json.Serialization.JsonInclude]
+    internal Domain.Filter CustomFileFilter { get; set; }
+
+    /// <summary>Its own ignore rules (as api/app/file-system-ignore takes them: expression, filterType, filterFlags).</summary>
+    [System.Text.Json.Serialization.JsonInclude]
+    internal CustomFilterModel[] CustomFilters { get; set; }
+
+    /// <summary>Its file size and text length limits (fileSizeFilter.skipGreaterThan bytes, 100 MB when not given).</summary>
+    [System.Text.Json.Serialization.JsonInclude]
+    internal Domain.FilterLimits Limits { get; set; }
 }

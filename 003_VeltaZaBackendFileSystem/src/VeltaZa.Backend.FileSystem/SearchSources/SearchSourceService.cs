@@ -22,10 +22,14 @@ internal class SearchSourceService : ISearchSourceService
     private readonly gh_eval_a1g _volumes;
     private readonly ILogger<SearchSourceService> _logger;
     private readonly IEnumerable<ISourceOperateChecker> _checkers;
+    private readonly Services.IFileSystemIgnoreRepository _ignores;
+    private readonly IObjectMapper _objectMapper;
 
     public SearchSourceService(ISessionFactory sessionFactory, FileSystemSourceRegistry registry, gh_eval_a1g volumes, ILogger<SearchSourceService> logger,
-        IEnumerable<ISourceOperateChecker> checkers = null)
+        IEnumerable<ISourceOperateChecker> checkers = null, Services.IFileSystemIgnoreRepository ignores = null, IObjectMapper objectMapper = null)
     {
+        _ignores = ignores;
+        _objectMapper = objectMapper;
         _checkers = checkers ?? Array.Empty<ISourceOperateChecker>();
         _sessionFactory = sessionFactory;
         _registry = registry;
@@ -67,9 +71,10 @@ internal class SearchSourceService : ISearchSourceService
         }
 
         var volume = _volumes.eval_a(directory);
+        var id = Guid.NewGuid();
         var source = new FileSystemSource
         {
-            Id = Guid.NewGuid().ToString("N"),
+            Id = id.ToString("N"),
             VolumeId = volume?.Id ?? string.Empty,
             VolumeType = (VolumeKind?)volume?.VolumeType,
             Directory = directory,
@@ -89,6 +94,19 @@ internal class SearchSourceService : ISearchSourceService
         {
             await session.SaveAsync(source);
             await transaction.CommitAsync();
+        }
+
+        if (_ignores != null)
+        {
+            // the source's filters as its ignore rules (tz_FileSystemIgnore, SourceId = the source), in the filter store before its setup
+            var changes = new Services.FileSystemIgnoreChanges();
+            foreach (var rule in Domain.FilterService.ConvertToFolderIgnore(new Domain.ModelHasher(id), input.CustomFilters, input.CustomFileFilter, input.Limits, _objectMapper))
+            {
+                rule.Id = Guid.NewGuid().ToString("N");
+                changes.Add(rule);
+            }
+
+            await _ignores.AddImmediateAsync(changes);
         }
 
         _logger.LogInformation("Added source {SourceId}: {Directory}", source.Id, directory);

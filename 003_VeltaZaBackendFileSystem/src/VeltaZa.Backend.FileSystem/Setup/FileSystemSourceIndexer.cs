@@ -29,10 +29,12 @@ internal class FileSystemSourceIndexer
     private readonly ILogger<FileSystemSourceIndexer> _logger;
     private readonly IEnumerable<IResolveProviderFactory> _providerFactories;
     private readonly gh_eval_a32 _ignore;
+    private readonly gh_eval_a3d _filters;
 
     public FileSystemSourceIndexer(gh_eval_pa index, DefaultFileContentProvider contentProvider, ILogger<FileSystemSourceIndexer> logger,
-        IEnumerable<IResolveProviderFactory> providerFactories = null, gh_eval_a32 ignore = null)
+        IEnumerable<IResolveProviderFactory> providerFactories = null, gh_eval_a32 ignore = null, gh_eval_a3d filters = null)
     {
+        _filters = filters;
         _index = index;
         _contentProvider = contentProvider;
         _logger = logger;
@@ -58,6 +60,11 @@ internal class FileSystemSourceIndexer
         foreach (var info in EnumerateFiles(source.Directory))
         {
             cancellationToken.ThrowIfCancellationRequested();
+            if (IsExcludedBySource(source.Id, info))
+            {
+                continue;
+            }
+
             var file = new SourceFile(info);
             var content = await ReadContentAsync(file);
             var mapped = FileMapping.Map(new FileSystemRecord<SourceFile>(file, source.Id, options, content), version, source.IndexingOptions);
@@ -96,7 +103,7 @@ internal class FileSystemSourceIndexer
             {
                 var files = Directory.Exists(path) ? EnumerateFiles(path) : File.Exists(path) ? new[] { new FileInfo(path) } : Array.Empty<FileInfo>();
                 var providers = new SourceResolveProviders(_providerFactories, change.Entry);
-                foreach (var info in files)
+                foreach (var info in files.Where(info => !IsExcludedBySource(change.Entry.Id, info)))
                 {
                     var file = new SourceFile(info);
                     var content = await ReadContentAsync(file);
@@ -140,6 +147,11 @@ internal class FileSystemSourceIndexer
             return null;
         }
     }
+
+    // a file the source's own ignore rules (tz_FileSystemIgnore rows of its SourceId, e.g. its excluded extensions) leave out
+    private bool IsExcludedBySource(string sourceId, FileInfo info) =>
+        _filters?.eval_i() is { } sourceFilters && sourceFilters.TryGetValue(sourceId, out var filters)
+        && gh_eval_a2z.b(new gh_eval_a26(info), filters) == gh_eval_a23.eval_c;
 
     // the files the index takes: what the watchers' ignore rules (gh_eval_a32) leave out, a folder with all under it, stays out
     private IEnumerable<FileInfo> EnumerateFiles(string directory) => Enumerate(directory, _ignore).OfType<FileInfo>();
