@@ -16,6 +16,7 @@ using VeltaZa.AI.ImageRecognition.Predictor.API.V2;
 using VeltaZa.AI.Onnx;
 using VeltaZa.Backend.AI;
 using VeltaZa.Backend.AI.Windows;
+using VeltaZa.Indexing.Contracts;
 using Wd14.ImageRecognition;
 using Xunit;
 
@@ -342,6 +343,45 @@ public class AiTests
 
         Assert.True(File.Exists(Path.Combine(directory, "AI.Default.json")));
         Assert.Equal(new GpuSetting { Enabled = true, DeviceId = 1 }, new AiSettingRepository(directory).Get<AISetting>().Gpu);
+    }
+
+    [Fact]
+    public async Task Ai_setting_stored_reaches_its_subscribers_with_the_one_stored_before_until_they_unsubscribe()
+    {
+        var repository = new AiSettingRepository(Path.Combine(Path.GetTempPath(), "backend-tests", "ai-" + Guid.NewGuid().ToString("N")));
+        var settings = new AiSettingsAccessor(repository);
+        var changes = new List<SettingChange<AISetting>>();
+        var subscription = settings.Subscribe(changes.Add);
+
+        await repository.SetAsync(new AISetting { Gpu = new GpuSetting { Enabled = true, DeviceId = 1 } });
+        Assert.True(settings.IsEnabled);
+        Assert.Equal(1, settings.GetDeviceId());
+        await repository.SetAsync(new AISetting { Gpu = new GpuSetting { Enabled = false, DeviceId = 1 } });
+        subscription.Dispose();
+        await repository.SetAsync(new AISetting());
+
+        Assert.Equal(2, changes.Count);
+        Assert.Null(changes[0].OldValue.Gpu);
+        Assert.Equal(new GpuSetting { Enabled = true, DeviceId = 1 }, changes[1].OldValue.Gpu);
+        Assert.False(changes[1].NewValue.Gpu!.Enabled);
+        Assert.Null(settings.GetDeviceId());
+    }
+
+    [Fact]
+    public async Task Gpu_info_service_on_a_machine_without_the_gpu_set_answers_none_and_the_device_snapshot_keeps_the_gpu_off()
+    {
+        var repository = new AiSettingRepository(Path.Combine(Path.GetTempPath(), "backend-tests", "ai-" + Guid.NewGuid().ToString("N")));
+        await repository.SetAsync(new AISetting { Gpu = new GpuSetting { Enabled = true, DeviceId = 7 } });
+        using var service = new gh_eval_anx(new ServiceCollection().BuildServiceProvider(), new AiSettingsAccessor(repository), NullLogger<gh_eval_anx>.Instance);
+
+        await service.eval_bn(null!);
+        await repository.SetAsync(new AISetting { Gpu = new GpuSetting { Enabled = true, DeviceId = 8 } });
+
+        Assert.Null(service.eval_b());
+        var snapshot = new GpuDeviceInfoEnhancer(service).Enhance(new DeviceInfoSnapshot(4, MemorySize.Unknown, MemorySize.Unknown, true, new GpuResourceInfo(8, MemorySize.FromByte(1))));
+        Assert.False(snapshot.GpuEnabled);
+        Assert.Null(snapshot.WorkGpu);
+        Assert.Equal("SpecifiedGpuDeviceNotFound", Assert.Throws<BusinessException>(() => service.eval_li(8)).Code);
     }
 
     [Fact]

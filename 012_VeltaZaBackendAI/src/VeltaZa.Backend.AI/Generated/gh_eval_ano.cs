@@ -8,19 +8,19 @@ internal class AiSettingsAccessor : gh_eval_ann {
         _runtime = runtime;
     }
 
-    public bool GpuEnabled => GetSettings()?.Gpu?.Enabled ?? false;
+    public bool IsEnabled => GetSetting()?.Gpu?.Enabled ?? false;
 
-    public int? GetSelectedGpuDeviceId() {
-        if (GetSettings()?.Gpu is not { Enabled: true } gpu)
+    public int? GetDeviceId() {
+        if (GetSetting()?.Gpu is not { Enabled: true } gpu)
             return null;
         return gpu.DeviceId;
     }
 
-    public AISetting GetSettings() {
-        return _runtime.pu<AISetting>();
+    public AISetting GetSetting() {
+        return _runtime.Get<AISetting>();
     }
 
-    public IDisposable OnSettingsChanged(Action<gh_eval_bf9<AISetting>> handler) {
-        return _runtime.eval_pt<AISetting>(handler);
+    public IDisposable Subscribe(Action<SettingChange<AISetting>> handler) {
+        return _runtime.Subscribe<AISetting>(handler);
     }
 }

@@ -1,8 +1,11 @@
 using VeltaZa.Backend.AI;
 
 internal class GpuExecutionDevice : ExecutionDevice<GpuExecutionDeviceInfo> {
-    public GpuExecutionDevice(DeviceAvailability availability, GpuExecutionDeviceInfo info) : base(availability, info) {
+    public GpuExecutionDevice(DeviceAvailability availability, GpuExecutionDeviceInfo info, EvalResult? testResult = null) : base(availability, info) {
+        TestResult = testResult;
     }
+
+    public EvalResult? TestResult { get; }
 
     public int DeviceId => base.Instance.Hardware.DeviceId;
 }

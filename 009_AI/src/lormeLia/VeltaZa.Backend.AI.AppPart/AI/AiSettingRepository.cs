@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using System.Threading;
@@ -18,6 +20,7 @@ internal class AiSettingRepository : IAiSettingRepository
 
     private readonly string _directory;
     private readonly Lock _locker = new();
+    private readonly List<(Type Type, Delegate Handler)> _handlers = new();
 
     public AiSettingRepository(string directory)
     {
@@ -43,15 +46,52 @@ internal class AiSettingRepository : IAiSettingRepository
         ArgumentNullException.ThrowIfNull(setting);
         var path = GetPath(typeof(T));
         var json = JsonSerializer.Serialize(setting, JsonOptions);
+        var old = Get<T>();
+        Action<SettingChange<T>>[] handlers;
         lock (_locker)
         {
             Directory.CreateDirectory(_directory);
             var temporary = path + ".tmp";
             File.WriteAllText(temporary, json);
             File.Move(temporary, path, true);
+            handlers = _handlers.Where(item => item.Type == typeof(T)).Select(item => (Action<SettingChange<T>>)item.Handler).ToArray();
+        }
+
+        var change = new SettingChange<T>(old, setting);
+        foreach (var handler in handlers)
+        {
+            handler(change);
         }
 
         return Task.CompletedTask;
+    }
+
+    public IDisposable Subscribe<T>(Action<SettingChange<T>> handler) where T : class, new()
+    {
+        ArgumentNullException.ThrowIfNull(handler);
+        var item = (typeof(T), (Delegate)handler);
+        lock (_locker)
+        {
+            _handlers.Add(item);
+        }
+
+        return new Subscription(() =>
+        {
+            lock (_locker)
+            {
+                _handlers.Remove(item);
+            }
+        });
+    }
+
+    private sealed class Subscription(Action dispose) : IDisposable
+    {
+        private Action? _dispose = dispose;
+
+        public void Dispose()
+        {
+            Interlocked.Exchange(ref _dispose, null)?.Invoke();
+        }
     }
 
     private string GetPath(Type settingType)

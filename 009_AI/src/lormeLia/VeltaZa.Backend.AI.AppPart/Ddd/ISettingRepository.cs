@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 
 namespace Priravio.Ddd.Repositories;
@@ -12,4 +13,7 @@ internal interface ISettingRepository
 
     /// <summary>Stores <paramref name="setting"/> in place of the one stored before.</summary>
     Task SetAsync<T>(T setting) where T : class, new();
+
+    /// <summary>Calls <paramref name="handler"/> each time a setting of type <typeparamref name="T"/> is stored, until disposed.</summary>
+    IDisposable Subscribe<T>(Action<VeltaZa.Backend.AI.SettingChange<T>> handler) where T : class, new();
 }

@@ -24,12 +24,12 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
         _settingProvider     = settingProvider;
         _logger              = logger;
         _predicationTester   = provider.GetService<IPredicationTester>();
-        _settingSubscription = _settingProvider?.eval_ld(OnSettingChanged);
+        _settingSubscription = _settingProvider?.Subscribe(OnSettingChanged);
     }
 
     public GpuInfo? eval_le(int deviceId)
     {
-        return gh_eval_anl.eval_a(deviceId);
+        return OperatingSystem.IsWindows() ? gh_eval_anl.TryGetDevice(deviceId) : null;
     }
     
     public async Task eval_bn(gh_eval_abb setting)
@@ -41,7 +41,7 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
             return;
         }
             
-        AISetting? priravioSetting = settingProvider.lc();
+        AISetting? priravioSetting = settingProvider.GetSetting();
             
         GpuSetting? gpu = priravioSetting?.Gpu;
             
@@ -112,9 +112,9 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
             
             case null when _aiPredicationTester is not null:
 
-                gh_eval_anq? info = _aiPredicationTester.eval_e();
+                gh_eval_anq? info = _aiPredicationTester.GetAllocatedDeviceInfo();
                 
-                return info?.eval_i().Hardware;
+                return info?.Instance.Hardware;
             
             default:
                 
@@ -125,16 +125,16 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
     
     public AISetting? eval_a()
     {
-        return _settingProvider?.lc();
+        return _settingProvider?.GetSetting();
     }
 
-    public IDisposable? eval_a(Action<gh_eval_bf9<AISetting>> callback)
+    public IDisposable? eval_a(Action<SettingChange<AISetting>> callback)
     {
         if(_settingProvider == null)
         {
-            throw new gh_eval_aaj("Required dependency `"+ typeof(gh_eval_bga).FullName +"` is missing.");
+            throw new InvalidOperationException("Required dependency `"+ typeof(gh_eval_bga).FullName +"` is missing.");
         }
-        return _settingProvider.eval_ld(callback);
+        return _settingProvider.Subscribe(callback);
     }
 
     public gh_eval_anm eval_lf(bool createIfMissing = false)
@@ -185,9 +185,9 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
             
         var result = gh_eval_any.eval_a(gpuHardwareInfo, _predicationTester);
 
-        gh_eval_aki abs = result.eval_h();
+        gh_eval_aki abs = result.TestResult!;
 
-        _logger.LogInformation("GPU {0} 测试推理耗时：{1}ms, {2}GB", deviceId, abs, gpuHardwareInfo.DedicatedVideoMemory / 1024 / 1024 / 1024);
+        _logger.LogInformation("GPU {0} 测试推理耗时：{1}ms, {2}GB", deviceId, abs.ExecutionTime, gpuHardwareInfo.DedicatedVideoMemory / 1024 / 1024 / 1024);
         
         return result;
     }
@@ -209,11 +209,11 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
         this._settingSubscription?.Dispose();
     }
 
-    private void OnSettingChanged(gh_eval_bf9<AISetting> change)
+    private void OnSettingChanged(SettingChange<AISetting> change)
     {
-        GpuSetting? oldGpu = change.eval_d()?.Gpu;
+        GpuSetting? oldGpu = change.OldValue?.Gpu;
 
-        AISetting? value = change.eval_c();
+        AISetting? value = change.NewValue;
 
         GpuSetting? gpu = value?.Gpu;
 
@@ -234,14 +234,14 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
                 
                 default:
 
-                    if (deviceId.Value == _aiPredicationTester?.eval_b())
+                    if (deviceId.Value == _aiPredicationTester?.GetAllocatedDeviceId())
                     {
                         return;
                     }
                     
                     gh_eval_anq info = eval_li(deviceId.Value);
 
-                    if (info.eval_h().eval_a > 0)
+                    if (info.TestResult!.ExecutionTime > 0)
                     {
                         _currentTestResult = info;
                     }
@@ -251,6 +251,6 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
             return;
         }
 
-        _currentTestResult = _aiPredicationTester?.eval_d();
+        _currentTestResult = _aiPredicationTester?.Result;
     }
 }
