@@ -10,5 +10,7 @@ global using gh_eval_anl = GpuDeviceQuery;
 global using gh_eval_ann = IAISettingProvider;
 global using gh_eval_bga = VeltaZa.Backend.AI.IAiSettingRepository;
 global using gh_eval_aki = VeltaZa.Backend.AI.EvalResult;
+// The GPU info service is the GPU info provider the predictor registries take (the GPU the AI setting names).
+global using gh_eval_anw = VeltaZa.AI.IGpuInfoProvider;
 // ONNX Runtime's session options (the web SDK's implicit usings also bring ASP.NET Core's SessionOptions).
 global using SessionOptions = Microsoft.ML.OnnxRuntime.SessionOptions;

@@ -308,7 +308,7 @@ public class AiTests
         TinyWd14Onnx.WriteWd14Model(Path.Combine(extensionDirectory, "models", "wd-tiny"), TinyTagger.Weights, TinyTagger.Csv);
         var provider = new Wd14PredictorProvider(new ExtensionEnvironment<Wd14Extension>(extensionDirectory));
         var settings = new AiSettingRepository(Path.Combine(Path.GetTempPath(), "backend-tests", "ai-" + Guid.NewGuid().ToString("N")));
-        var manager = new VeltaZa.AI.ImageRecognition.ImageRecognitionPredictorRegistry(new IImagePredictorProvider[] { provider }, new AiSettingGpuInfoProvider(settings));
+        var manager = new VeltaZa.AI.ImageRecognition.ImageRecognitionPredictorRegistry(new IImagePredictorProvider[] { provider }, new gh_eval_anx(new ServiceCollection().BuildServiceProvider(), new AiSettingsAccessor(settings), NullLogger<gh_eval_anx>.Instance));
 
         var definition = Assert.Single(manager.GetDefinitions());
         Assert.Equal("Wd14.ImageRecognition.Predictor", definition.ExtensionName);

@@ -31,7 +31,7 @@ internal class ImageRecognitionModule : PriravioModule
         services.AddSingleton<IExtensionEnvironment<Wd14Extension>>(new ExtensionEnvironment<Wd14Extension>(directory));
         new Wd14Extension().ConfigureServices(
             new ExtensionServiceConfigurationContext(services, services, new Dictionary<object, object>(), directory));
-        services.AddSingleton<IGpuInfoProvider, AiSettingGpuInfoProvider>();
+        services.AddSingleton<IGpuInfoProvider>(provider => provider.GetRequiredService<gh_eval_anx>());
         services.AddSingleton<ImageRecognitionPredictorRegistry>();
         services.AddSingleton<ImageRecognitionPredictorHost>();
         services.AddSingleton<ImageTagFinder>();

@@ -76,6 +76,8 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
         await Task.CompletedTask;
     }
 
+    public GpuInfo? GetGpuInfo() => eval_b();
+
     public GpuInfo? eval_b()
     {
         var setting = eval_a();
