@@ -20,7 +20,7 @@ internal class TokenInfo
     {
         AccessToken = accessToken;
         RefreshToken = refreshToken;
-        ExpireAt = gh_eval_v7.eval_c(expireAt, nameof(expireAt));
+        ExpireAt = gh_eval_v7.Require(expireAt, nameof(expireAt));
         Duration = duration;
     }
 

@@ -5,4 +5,6 @@ namespace VeltaZa;
 /// </summary>
 internal interface IFileModel : gh_eval_ol
 {
+    /// <summary>The file's size in bytes (WeightEstimator weighs a file by it).</summary>
+    long Size { get; }
 }

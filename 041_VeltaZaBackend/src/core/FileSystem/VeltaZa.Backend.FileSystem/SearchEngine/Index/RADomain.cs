@@ -1,4 +1,4 @@
-using VeltaZa.FileSystem.SearchEngine.Lexical;
+using VeltaZa.Backend.FileSystem;
 
 namespace VeltaZa.FileSystem.SearchEngine.Index;
 
