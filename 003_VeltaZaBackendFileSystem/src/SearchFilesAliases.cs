@@ -23,6 +23,7 @@ global using gh_eval_awl = VeltaZa.FileItem;
 global using gh_eval_om = VeltaZa.IFileModel;
 global using gh_eval_awo = VeltaZa.FileItemExtensions;
 global using gh_eval_aun = FileSearchDocument;
+global using gh_eval_aq1 = FileSearchResult;
 global using gh_eval_hi = ContentReadStatus;
 global using gh_eval_e9 = VeltaZa.RecognitionTag;
 global using gh_eval_brs = VeltaZa.SearchEvidence;

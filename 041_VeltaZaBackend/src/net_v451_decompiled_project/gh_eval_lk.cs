@@ -24,6 +24,16 @@ internal class SearchRequest
         Filter = filter;
     }
 
+    public Query eval_h()
+    {
+        return Query;
+    }
+
+    public void eval_b(Query query)
+    {
+        Query = query;
+    }
+
     public string ToDisplayString()
     {
         string text = Query.ToString() + " ";

@@ -1,3 +1,5 @@
+using Priravio.Collections.Pagination;
+
 namespace VeltaZa;
 
 internal class gh_eval_aur<T>

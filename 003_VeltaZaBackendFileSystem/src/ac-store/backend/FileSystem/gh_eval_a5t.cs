@@ -2,10 +2,12 @@ using System.Linq;
 using Lucene.Net.Index;
 using Lucene.Net.Search;
 using NHibernate;
+using Priravio.Collections.Pagination;
 
 /// <summary>
 /// The file index's entries of the rows of tz_FileSystem: the index holds a file's document under the path the file had
 /// when it was indexed, the path its row holds (the rows of a moved folder keep it until the move's batch is written).
+/// It is also the lexical searcher of the similar search (BoxService gh_eval_ap7): a search request's page of files.
 /// </summary>
 internal class gh_eval_a5t
 {
@@ -30,7 +32,7 @@ internal class gh_eval_a5t
         using var reader = _index.OpenNewReader();
         var searcher = new IndexSearcher(reader);
         var hits = searcher.Search(new TermQuery(new Term("Id", key)), 1);
-        return hits.TotalHits == 0 ? null : new gh_eval_lb(key, searcher.Doc(hits.ScoreDocs[0].Doc));
+        return hits.TotalHits == 0 ? null : new gh_eval_lb(hits.ScoreDocs[0].Doc, searcher.Doc(hits.ScoreDocs[0].Doc));
     }
 
     /// <summary>Puts the row's new document in the place of its entry, under the path of the document's file.</summary>
@@ -45,6 +47,29 @@ internal class gh_eval_a5t
 
         writer.UpdateDocument(new Term("Id", keywords.Item.Path), keywords.Document);
         index.eval_a.RunAsync(new gh_eval_pd("MoveEntry", keywords.Item.Path), new gh_eval_pc { eval_a = true, eval_b = true, eval_e = true });
+    }
+
+    /// <summary>The page of files the request's query (and filter) finds in the index, best first.</summary>
+    public Task<PaginatedResult<gh_eval_aq1>> eval_a(gh_eval_abb context, gh_eval_lk request)
+    {
+        using var reader = _index.OpenNewReader();
+        var searcher = new IndexSearcher(reader);
+        var skip = request.Pagination.SkipCount;
+        var top = searcher.Search(request.Query, request.Filter, Math.Max(1, skip + request.Pagination.TakeCount));
+        var items = top.ScoreDocs.Skip(skip)
+            .Select(hit => new gh_eval_aq1(ReadFile(searcher.Doc(hit.Doc)), hit.Score, null))
+            .ToArray();
+        return Task.FromResult(new PaginatedResult<gh_eval_aq1>(request.Pagination, top.TotalHits, items));
+    }
+
+    // the file of a document (as the index last saw it when the file is gone)
+    private static gh_eval_awl ReadFile(Lucene.Net.Documents.Document document)
+    {
+        var path = document.Get("Path");
+        var info = new FileInfo(path);
+        return info.Exists
+            ? gh_eval_awo.eval_a(info, document.Get("Id"), null)
+            : new gh_eval_awl { Id = document.Get("Id"), Name = Path.GetFileName(path), Extension = Path.GetExtension(path), Directory = Path.GetDirectoryName(path), FileType = gh_eval_ok.File };
     }
 
     // the path tz_FileSystem holds for the row

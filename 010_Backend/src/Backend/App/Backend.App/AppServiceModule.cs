@@ -32,6 +32,7 @@ internal class AppServiceModule : PriravioModule
             Component.For<gh_eval_apo>().LifestyleSingleton(),
             Component.For<gh_eval_app>().LifestyleSingleton(),
             Component.For<gh_eval_apn>().LifestyleSingleton(),
+            Component.For<gh_eval_ap7>().LifestyleSingleton(),
             Component.For<gh_eval_aaw>().LifestyleSingleton(),
             Component.For<gh_eval_avq>().LifestyleSingleton(),
             Component.For<gh_eval_avr>().LifestyleSingleton(),

@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
 using Priravio.Collections.Pagination;
-using VeltaZa.Backend.asset.lucene_n;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Setup;
 using VeltaZa.Backend.Search.Contracts.Models;
@@ -210,8 +209,8 @@ internal partial class SearchController
     }
 
     /// <summary>
-    /// The files like a given one: its text's keywords (BuildKeywordQuery) are looked for in the index's content, and the
-    /// file itself is left out of the answer.
+    /// The files like a given one: its text's keywords (BuildKeywordQuery) are looked for in the index's content by the
+    /// similar search (BoxService gh_eval_ap7), and the file itself is left out of the answer.
     /// </summary>
     [HttpPost]
     public async Task<ActionResult<SearchTopicResultDto>> MoreSimilarPrivate(MoreSimilarDto dto)
@@ -230,15 +229,12 @@ internal partial class SearchController
         }
 
         var take = dto.TakeCount > 0 ? dto.TakeCount : 20;
-        var response = await _serviceProvider.GetRequiredService<LexicalSearchService>().Search(
-            new LexicalSearchRequest(new[] { keywordQuery.ToQueryText() }), new SearchRequestContext(take + 1, keywordQuery.Field.FieldNames));
-        var domain = response.Domains.Single().Domain;
-        var items = domain.Hits
-            .Where(hit => hit.Path != null && !string.Equals(Path.GetFullPath(hit.Path), info.FullName, StringComparison.Ordinal))
+        var page = await _similarSearch.eval_a(gh_eval_a1z.Create(gh_eval_jr.Empty, keywordQuery.ToQueryText(), default, new gh_eval_aca(0, take + 1)));
+        var items = page.Items
+            .Where(item => item.Path != null && !string.Equals(Path.GetFullPath(item.Path), info.FullName, StringComparison.Ordinal))
             .Take(take)
-            .Select(hit => new gh_eval_aup(ReadFile(hit.Path, hit.Id), null, IndexSourceName, hit.Score))
             .ToArray();
-        var total = Math.Max(items.Length, domain.TotalHits - (domain.Hits.Count > items.Length ? 1 : 0));
+        var total = Math.Max(items.Length, page.Pagination.Total - (page.Items.Count > items.Length ? 1 : 0));
         return Ok(new SearchTopicResultDto(new PaginatedResult<gh_eval_aup>(new gh_eval_aca(new gh_eval_aca(0, take), total), items))
         {
             FieldWords = new Dictionary<string, string[]> { ["Content"] = keywordQuery.Terms.Select(term => term.c).ToArray() }

@@ -16,7 +16,7 @@ internal partial class SearchController : gh_eval_apm
     
     private readonly gh_eval_pm _searchCache;
     
-    private ILexicalDocumentIndex _predictor;
+    private gh_eval_a5t _predictor;
     
     private readonly gh_eval_a2c _semanticSearch;
     
@@ -46,7 +46,7 @@ internal partial class SearchController : gh_eval_apm
     
     private readonly gh_eval_apw _groupMapper;
     
-    private readonly ISearchTreeSearcher _similarSearch;
+    private readonly gh_eval_ap7 _similarSearch;
     
     private readonly gh_eval_apn _conditionEvaluator;
     
@@ -74,11 +74,11 @@ internal partial class SearchController : gh_eval_apm
     }
 
     public SearchController(System.IServiceProvider serviceProvider) : 
-            this(serviceProvider, Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<Microsoft.Extensions.DependencyInjection.IServiceScopeFactory>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a2c>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ku>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_pm>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ay1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_bex>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a3d>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aq8>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_av4>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_au1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aww>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apo>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_app>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apw>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetService<ISearchTreeSearcher>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apn>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aaw>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetService<IIndexEvaluator>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avq>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avr>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_g8>(serviceProvider))
+            this(serviceProvider, Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<Microsoft.Extensions.DependencyInjection.IServiceScopeFactory>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a2c>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ku>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_pm>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ay1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_bex>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a3d>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aq8>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_av4>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_au1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aww>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apo>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_app>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apw>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ap7>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apn>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aaw>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetService<IIndexEvaluator>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avq>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avr>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_g8>(serviceProvider))
     {
     }
 
-    internal SearchController(System.IServiceProvider serviceProvider, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory, gh_eval_a2c semanticSearch, gh_eval_ku searchEngine, gh_eval_pm searchCache, gh_eval_ay1 semanticTagging, gh_eval_bex searchTasks, gh_eval_a3d fileSearch, gh_eval_aq8 queryBuilder, gh_eval_av4 imageRecognition, gh_eval_au1 resultStore, gh_eval_aww faceRecognition, gh_eval_apo searchOptions, gh_eval_app resultMapper, gh_eval_apw groupMapper, ISearchTreeSearcher similarSearch, gh_eval_apn conditionEvaluator, gh_eval_aaw keywordExtractor, IIndexEvaluator faceSearch, gh_eval_avq vectorSearch, gh_eval_avr vectorStore, gh_eval_g8 indexSearcher) : base(serviceProvider)
+    internal SearchController(System.IServiceProvider serviceProvider, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory, gh_eval_a2c semanticSearch, gh_eval_ku searchEngine, gh_eval_pm searchCache, gh_eval_ay1 semanticTagging, gh_eval_bex searchTasks, gh_eval_a3d fileSearch, gh_eval_aq8 queryBuilder, gh_eval_av4 imageRecognition, gh_eval_au1 resultStore, gh_eval_aww faceRecognition, gh_eval_apo searchOptions, gh_eval_app resultMapper, gh_eval_apw groupMapper, gh_eval_ap7 similarSearch, gh_eval_apn conditionEvaluator, gh_eval_aaw keywordExtractor, IIndexEvaluator faceSearch, gh_eval_avq vectorSearch, gh_eval_avr vectorStore, gh_eval_g8 indexSearcher) : base(serviceProvider)
     {
         _serviceProvider = serviceProvider;
         _scopeFactory = scopeFactory;
@@ -102,7 +102,7 @@ internal partial class SearchController : gh_eval_apm
         SearchEngine = searchEngine;
         _searchCache = searchCache;
         _memoryCache = searchCache.eval_a;
-        _predictor = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetService<ILexicalDocumentIndex>(serviceProvider);
+        _predictor = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a5t>(serviceProvider);
         _imageRecognition = imageRecognition;
     }
 

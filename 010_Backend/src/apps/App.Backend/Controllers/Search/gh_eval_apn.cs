@@ -1,7 +1,12 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
+using Priravio.Collections.Pagination;
 
 /// <summary>
 /// The conditions of a search (the controller's gh_eval_apn): a search needs at least one condition that includes files.
+/// It is also the similar search's semantic searcher (BoxService gh_eval_ap7): this program builds no semantic index of
+/// files (035's semantic search is not in the build), so the semantic engine takes part in no search.
 /// </summary>
 internal class gh_eval_apn
 {
@@ -9,5 +14,15 @@ internal class gh_eval_apn
     {
         var items = argument.Query?.QueryTextGroup?.Items;
         return !requireIncluded || items != null && items.Any(item => !string.IsNullOrWhiteSpace(item?.Text));
+    }
+
+    public bool eval_a(gh_eval_arb context, bool includeDefault)
+    {
+        return false;
+    }
+
+    public Task<PaginatedResult<gh_eval_aq1>> eval_a(gh_eval_au0 request)
+    {
+        throw new NotSupportedException("no semantic index of files is built");
     }
 }

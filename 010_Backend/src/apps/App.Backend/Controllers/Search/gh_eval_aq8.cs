@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 /// provider). Declared nowhere; written from the file search use case's calls (003 FileSearchUseCase): it builds a
 /// file-name query (eval_a: the text, the page, the directory filters) and runs it (eval_d) over the NTFS volume indexes of
 /// the volume provider gh_eval_a2c, each through its accessor gh_eval_a2f, keeping the hits the filters pass, best first.
-/// The search controller calls none of its members: its searches build their queries in SearchV2Async.
+/// For the similar search it makes a query's search context (eval_a) and its search request (eval_d).
 /// </summary>
 internal class gh_eval_aq8
 {
@@ -22,6 +22,16 @@ internal class gh_eval_aq8
 	public gh_eval_aut eval_a(string query, gh_eval_aca pagination, gh_eval_jv mode, gh_eval_jr timeRange, gh_eval_axv filters, gh_eval_aq3 options)
 	{
 		return new gh_eval_aut(query, pagination) { eval_c = filters };
+	}
+
+	public Task<gh_eval_arc> eval_a(gh_eval_a1z input, gh_eval_a3d options)
+	{
+		return Task.FromResult(new gh_eval_arc(new gh_eval_arb(input)));
+	}
+
+	public Task<gh_eval_au0> eval_d(gh_eval_arb context)
+	{
+		return Task.FromResult(new gh_eval_au0(context));
 	}
 
 	public async Task<gh_eval_jn<gh_eval_a17>[]> eval_d(gh_eval_aut query)

@@ -1,12 +1,38 @@
+using System.Diagnostics;
+using System.Linq;
+
 /// <summary>
-/// A search's context (gh_eval_arb): the query it runs for.
+/// A search's context (gh_eval_arb): the query it runs for, the page it asks, the engines it asks and the watch of its
+/// time.
 /// </summary>
 internal class gh_eval_arb
 {
+    private const int DefaultTakeCount = 20;
+
+    private readonly Stopwatch _watch = new();
+
     public gh_eval_arb(gh_eval_a1z query)
     {
         Query = query;
     }
 
     public gh_eval_a1z Query { get; }
+
+    public Stopwatch eval_m()
+    {
+        return _watch;
+    }
+
+    /// <summary>The engines the query asks (Default: all).</summary>
+    public gh_eval_it eval_t()
+    {
+        return Query.SearchEngineSources?.Aggregate(gh_eval_it.Default, (all, source) => all | source) ?? gh_eval_it.Default;
+    }
+
+    /// <summary>The page the query asks (the first 20 when it asks none).</summary>
+    public gh_eval_aca eval_o()
+    {
+        var pagination = Query.Pagination;
+        return new gh_eval_aca(pagination?.SkipCount ?? 0, pagination?.TakeCount > 0 ? pagination.TakeCount : DefaultTakeCount);
+    }
 }

@@ -1,6 +1,23 @@
+using System.Linq;
+using Lucene.Net.Search;
+using VeltaZa.Backend.asset.lucene_n;
+
 /// <summary>
-/// The search controller's result store (gh_eval_au1, ResultStore). Declared nowhere; nothing built reads it yet.
+/// The search controller's query builder of a search request (gh_eval_au1, ResultStore): each text item of the query in
+/// the query language, read as the local search reads it (LocalSearchService), all of them to match, over the page the
+/// query asks.
 /// </summary>
 internal class gh_eval_au1
 {
+    public gh_eval_lk eval_mt(gh_eval_au0 request)
+    {
+        var context = request.eval_o();
+        var query = new BooleanQuery();
+        foreach (var item in context.Query.QueryTextGroup?.Items?.Where(item => !string.IsNullOrWhiteSpace(item?.Text)) ?? Enumerable.Empty<VeltaZa.FileSystem.Searching.SearchTextItem>())
+        {
+            query.Add(LocalSearchService.BuildQuery(LocalSearchService.Parse(item.Text, null)), Occur.MUST);
+        }
+
+        return new gh_eval_lk(query.Clauses.Count == 0 ? new MatchAllDocsQuery() : query, context.eval_o());
+    }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using Microsoft.Extensions.DependencyInjection;
+using VeltaZa;
+using Priravio.Collections.Pagination;
 
 internal class gh_eval_ap7 : gh_eval_aam
 {
