@@ -21,6 +21,8 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<gh_eval_a1m>().LifestyleSingleton(),
             Component.For<DefaultFileContentProvider>().LifestyleSingleton(),
             Component.For<FileSystemSettingService>().LifestyleSingleton(),
+            Component.For<Store.FileSystemStore>().Forward<Store.IFileSystemStore>().LifestyleSingleton(),
+            Component.For<Store.FileSystemStoreStartupTask>().Forward<VeltaZa.Backend.AppService.DependencyInjection.IStartupTask>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.FileSystem.Providers.FileSystemProvider>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.FileSystem.Checksum.FileChecksumCacheManager>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.FileSystem.Checksum.FileChecksumService>().LifestyleSingleton(),

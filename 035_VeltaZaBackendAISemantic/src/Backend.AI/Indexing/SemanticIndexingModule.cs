@@ -51,6 +51,7 @@ internal class SemanticIndexingModule : VeltaZaModule
         var container = CastleWindsorExtensions.GetWindsorContainer(services);
         var option = new SemanticOption(container.Resolve<AppSettings>());
         container.Register(Component.For<SemanticOption>().Forward<SemanticOptions>().Instance(option).LifestyleSingleton());
+        container.Register(Component.For<VeltaZa.Backend.AI.Semantic.App.Reindex.SemanticStoreStartupInitializer>().Forward<IStartupTask>().LifestyleSingleton());
 
         if (option.Embedding.Mode != EmbeddingMode.Local)
             return;

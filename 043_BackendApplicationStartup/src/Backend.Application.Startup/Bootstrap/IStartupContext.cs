@@ -8,5 +8,8 @@ namespace VeltaZa.Backend.Application.Startup
     internal interface IStartupContext
     {
         Task<gh_eval_go> StartupTask { get; }
+
+        /// <summary>The run of the application the start belongs to (its app instance id).</summary>
+        string GetIdentity();
     }
 }

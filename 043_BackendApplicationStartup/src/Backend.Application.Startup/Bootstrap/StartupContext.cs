@@ -5,12 +5,16 @@ namespace VeltaZa.Backend.Application.Startup
     internal class StartupContext : IStartupContext
     {
         private readonly gh_eval_b3 _startup;
+        private readonly IStartupSession _session;
 
-        public StartupContext(gh_eval_b3 startup)
+        public StartupContext(gh_eval_b3 startup, IStartupSession session)
         {
             _startup = startup;
+            _session = session;
         }
 
         public Task<gh_eval_go> StartupTask => _startup.eval_b4();
+
+        public string GetIdentity() => _session.AppInstanceId;
     }
 }
