@@ -257,6 +257,11 @@ public class SemanticSearchRouteTests
             var forced = await Post("force-query", new { queryText = "search files", knowledgeIds = new[] { "file-1", "file-3" } });
             Assert.Equal(new[] { "file-1", "file-3" }, forced.Items.Select(i => i.Entity.Id));
             Assert.Equal("hello search files", forced.Items[1].BlockGroup.Blocks.SelectMany(b => b.Spans).Single(s => s.Sequence == 1000).Text);
+
+            // The start's init phase ran the startup tasks in their order: the file system store's folder, then in it the
+            // state SemanticStoreStartupInitializer makes.
+            await host.Services.GetRequiredService<gh_eval_b3>().eval_b4().WaitAsync(TimeSpan.FromSeconds(60));
+            Assert.Equal("{}", File.ReadAllText(Path.Combine(profile, "Store", "VeltaZa.Backend.AI.Semantic.Model.SemanticAggregatedIndexState.json")));
         }
         finally
         {
