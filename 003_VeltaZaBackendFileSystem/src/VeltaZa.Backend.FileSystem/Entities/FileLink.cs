@@ -5,7 +5,6 @@ using NHibernate.Util;
 using Priravio.Ddd.Domain;
 
 using VeltaZa.Backend.FileSystem.Enum;
-using VeltaZa.Common.IO;
 
 namespace VeltaZa.Backend.FileSystem.Entities;
 
