@@ -7,6 +7,8 @@ using VeltaZa.Backend.Search.Contracts;
 using Priravio.Collections.Pagination;
 
 #nullable disable
+// api/app/search, also where the root's list describes it as ExternalSearchAppService.
+[Priravio.AspNetCore.Mvc.Conventions.RemoteService(Name = "search")]
 internal class SearchAppService : gh_eval_blg
 {
   private readonly gh_eval_a1j volumeProvider;

@@ -17,6 +17,16 @@ internal class SelfTestAppService(IServiceProvider serviceProvider, SelfTestRunn
 
 	public IReadOnlyList<SelfTestRunResult> GetRecentRuns()
 		=> runner.eval_a();
+
+	// The root's explicit list (AppServiceConventionRegistration) names these actions so.
+	public IReadOnlyList<SelfTestScenario> GetAvailableScenarios()
+		=> runner.eval_b();
+
+	public Task<SelfTestRunResult> StartRunAsync(SelfTestRunRequest request)
+		=> runner.eval_b(request);
+
+	public Task<SelfTestScenarioResult> GetRunAsync(string runId)
+		=> runner.eval_a(runId);
 }
 
 internal class SelfTestTargetFactory(

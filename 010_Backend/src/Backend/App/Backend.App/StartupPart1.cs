@@ -119,6 +119,7 @@ internal class StartupModule : PriravioModule
         var serviceProvider = context.ServiceProvider;
 
         DependencyResolver.Initialize(serviceProvider);
+        VeltaZa.AppServiceConventionRegistration.Register(serviceProvider);
         ObjectContainer.SetSingleton(ServiceProviderServiceExtensions.GetRequiredService<IObjectContainer>(serviceProvider));
     }
 

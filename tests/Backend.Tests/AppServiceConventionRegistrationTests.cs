@@ -1,0 +1,49 @@
+using System.Net;
+using System.Text.Json;
+using DrasaTec.Backend.Application.Host;
+using Microsoft.Extensions.DependencyInjection;
+using Priravio.AspNetCore.Mvc.Conventions;
+using VeltaZa.Backend.Application.Startup;
+using Xunit;
+
+namespace Backend.Tests;
+
+/// <summary>
+/// The root's explicit app-service list (010 AppServiceConventionRegistration), registered by StartupModule: its services
+/// are described in the convention's registry and their actions answer over HTTP; the search keeps api/app/search.
+/// </summary>
+public class AppServiceConventionRegistrationTests
+{
+    [Fact]
+    public async Task Running_program_describes_the_root_list_and_answers_the_version_info()
+    {
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            var facade = host.Services.GetRequiredService<ServiceConventionFacade>();
+            Assert.Equal("ApplicationAppService", facade.FindDescription(typeof(VeltaZa.ApplicationAppService))?.ServiceName);
+            Assert.Equal("FileSystemSourceAppService", facade.FindDescription(typeof(VeltaZa.FileSystem.FileSystemSourceAppService))?.ServiceName);
+            Assert.NotNull(facade.FindDescription(typeof(SearchAppService)));
+
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            var response = await client.GetAsync("api/app/application/application-version-info");
+            var body = await response.Content.ReadAsStringAsync();
+            Assert.True(response.StatusCode == HttpStatusCode.OK, body);
+            using var info = JsonDocument.Parse(body);
+            Assert.Contains("fileVersion", body, StringComparison.OrdinalIgnoreCase);
+
+            // described as ExternalSearchAppService, the search keeps its route
+            var list = await client.GetAsync("api/app/search/searchable-directory-list");
+            Assert.NotEqual(HttpStatusCode.NotFound, list.StatusCode);
+            var moved = await client.GetAsync("api/app/external-search/searchable-directory-list");
+            Assert.Equal(HttpStatusCode.NotFound, moved.StatusCode);
+        }
+        finally
+        {
+            await host.StopAsync();
+        }
+    }
+}
