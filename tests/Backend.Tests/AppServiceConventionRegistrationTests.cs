@@ -46,4 +46,43 @@ public class AppServiceConventionRegistrationTests
             await host.StopAsync();
         }
     }
+
+    [Fact]
+    public async Task Running_program_adds_a_source_through_the_file_system_source_app_service()
+    {
+        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "fss-test-" + Guid.NewGuid().ToString("N"))).FullName;
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+
+            var (status, body) = await Post(client, "api/app/file-system-source/source", new { path = folder });
+            for (var i = 0; i < 60 && status != HttpStatusCode.OK; i++)
+            {
+                // the database may still be starting
+                await Task.Delay(500);
+                (status, body) = await Post(client, "api/app/file-system-source/source", new { path = folder });
+            }
+            Assert.True(status == HttpStatusCode.OK, body);
+
+            (_, body) = await Post(client, "api/search-sources/get", new { });
+            Assert.Contains(JsonSerializer.Serialize(folder).Trim('"'), body);
+        }
+        finally
+        {
+            await host.StopAsync();
+            Directory.Delete(folder);
+        }
+    }
+
+    private static async Task<(HttpStatusCode, string)> Post(HttpClient client, string url, object input)
+    {
+        using var content = new StringContent(JsonSerializer.Serialize(input), System.Text.Encoding.UTF8, "application/json");
+        using var response = await client.PostAsync(url, content);
+        return (response.StatusCode, await response.Content.ReadAsStringAsync());
+    }
 }
