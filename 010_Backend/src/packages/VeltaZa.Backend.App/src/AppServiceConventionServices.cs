@@ -105,10 +105,10 @@ namespace VeltaZa.FileSystem
         {
             ArgumentNullException.ThrowIfNull(request);
             var text = await GetFileTextByPath(request.Path);
-            return Highlight(text, request.Keywords);
+            return await Highlight(text, request.Keywords);
         }
 
-        public string HighlightContentArraySegment(HighlightContentArraySegmentRequest request)
+        public Task<string> HighlightContentArraySegment(HighlightContentArraySegmentRequest request)
         {
             ArgumentNullException.ThrowIfNull(request);
             var content = request.Content ?? string.Empty;
@@ -123,21 +123,12 @@ namespace VeltaZa.FileSystem
             return result.eval_c;
         }
 
-        internal static string Highlight(string text, string[] keywords)
+        /// <summary>The keywords marked by the text highlighter of the span search (TextHighlighter); a text without them as it is.</summary>
+        internal static async Task<string> Highlight(string text, string[] keywords)
         {
-            if (string.IsNullOrEmpty(text) || keywords == null)
-            {
-                return text;
-            }
-
-            var words = keywords.Where(word => !string.IsNullOrWhiteSpace(word)).Distinct(StringComparer.OrdinalIgnoreCase).OrderByDescending(word => word.Length).ToArray();
-            if (words.Length == 0)
-            {
-                return text;
-            }
-
-            var pattern = string.Join("|", words.Select(System.Text.RegularExpressions.Regex.Escape));
-            return System.Text.RegularExpressions.Regex.Replace(text, pattern, match => "<em>" + match.Value + "</em>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            using var scope = await new VeltaZa.Backend.Search.Highlight.TextHighlighter().HighlightAsync(
+                new VeltaZa.Backend.Search.Query.KeywordGroup(string.Join(" ", keywords ?? [])));
+            return await scope.HighlightAsync(text) ?? text;
         }
     }
 
