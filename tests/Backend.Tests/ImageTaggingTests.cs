@@ -97,6 +97,10 @@ public class ImageTaggingTests
             Assert.Empty(await SearchTag(tagSearch, "海豚"));
             Assert.Empty(await SearchTag(tagSearch, "天空", new PathFilter { Directory = tagged, Behavior = PathFilterBehavior.Deny }));
             Assert.False(tagSearch.Match(new QueryMatchContext { Kind = QueryKind.FileName, Keyword = new SemanticTaggingMatchSet { Text = "天空", FieldNames = ["RecognitionTags"], SearchMode = RecognitionTagSearchMode.Standard } }));
+            // through api/Search/SearchTree: a keyword leaf on RecognitionTags finds the tagged picture, not the untagged one
+            // of the same name, and the leaf's text is not looked for in the names
+            Assert.Equal([(Path.Combine(tagged, "blue.png"), blueId)], await SearchTree(client, "天空"));
+            Assert.Empty(await SearchTree(client, "blue"));
 
             // at the start ImageTagFinder gathered the tags the models give (a tag's translations where it has them)
             var tagFinder = host.Services.GetRequiredService<IRecognitionTagFinder>();
@@ -175,6 +179,19 @@ public class ImageTaggingTests
         Assert.True(search.Match(match));
         var result = await search.SearchAsync(match, new TagSearchRequest(new SearchRequestOptions { DirectoryFilters = filters }, 10));
         return result.Hits.Keys.ToArray();
+    }
+
+    private static async Task<(string, string)[]> SearchTree(HttpClient client, string tag)
+    {
+        var response = await client.PostAsJsonAsync("api/Search/SearchTree", new
+        {
+            query = new { kind = 10, keyword = new { text = tag, fieldNames = new[] { "RecognitionTags" } } },
+            pagination = new { skipCount = 0, takeCount = 10 },
+        });
+        var body = await response.Content.ReadAsStringAsync();
+        Assert.True(response.StatusCode == HttpStatusCode.OK, body);
+        using var result = JsonDocument.Parse(body);
+        return result.RootElement.GetProperty("items").EnumerateArray().Select(item => (item.GetProperty("fullPath").GetString()!, item.GetProperty("id").GetString()!)).ToArray();
     }
 
     private sealed record TagSearchRequest(SearchRequestOptions Request, int MaxLeafTakeCount) : ISearchRequest;

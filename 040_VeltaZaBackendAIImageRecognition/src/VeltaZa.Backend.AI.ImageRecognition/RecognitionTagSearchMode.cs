@@ -1,12 +1,12 @@
 namespace VeltaZa.Backend.AI.ImageRecognition.Predictor;
 
 /// <summary>
-/// How a tag is searched: as the whole tag (the default), or word by word as the index cuts it (Standard, the lexical
-/// search of the tag's words, which the program's search does).
+/// How a tag is searched, as the flags of a query's keyword (KeywordMatchOptions): as the whole tag (the default), or by
+/// meaning (Standard, the keyword's Semantic flag, which the semantic search answers).
 /// </summary>
 [Flags]
 internal enum RecognitionTagSearchMode
 {
     Default = 0,
-    Standard = 1
+    Standard = 131072
 }

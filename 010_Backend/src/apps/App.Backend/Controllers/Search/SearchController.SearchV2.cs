@@ -7,10 +7,13 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
 using Priravio.Collections.Pagination;
+using VeltaZa.Backend.AI.ImageRecognition;
+using VeltaZa.Backend.AI.ImageRecognition.Predictor;
 using VeltaZa.Backend.AI.Semantic.Search;
 using VeltaZa.Backend.asset.lucene_n;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Setup;
+using VeltaZa.Backend.Search.Contracts;
 using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
@@ -79,7 +82,7 @@ internal partial class SearchController
     private async Task<gh_eval_bq3> SearchTreeQueryAsync(SearchTreeQueryInput input, SearchTreeNode node, gh_eval_brl pagination, gh_eval_apq searcher)
     {
         pagination ??= new gh_eval_brl();
-        if (HasVisualSubject(node))
+        if (HasVisualSubject(node) || SearchTreeQueries.TryGetRecognitionTagKeywords(node, out _, out var tags) && tags.All(tag => MatchRecognitionTag(tag) != null))
         {
             return await SearchVisualSubjectsAsync(input, node, pagination, searcher);
         }
@@ -139,6 +142,12 @@ internal partial class SearchController
                     return null;
                 }
 
+                if (SearchTreeQueries.TryGetRecognitionTagKeywords(node, out _, out _) && MatchRecognitionTag(node.Keyword) is { } tag)
+                {
+                    var tagged = await _serviceProvider.GetRequiredService<IImageRecognitionSearch>().SearchAsync(tag, new SearchTreeTagRequest(new SearchRequestOptions(), 1000));
+                    return FindIndexedFiles(tagged.Hits.Keys);
+                }
+
                 var page = await searcher.SearchV2Async(gh_eval_a1z.Create(gh_eval_jr.Empty, node.Keyword.Text.Trim(), node.Keyword.SearchMode, new gh_eval_aca(0, 1000)));
                 return page.Items.GroupBy(item => item.Path).ToDictionary(group => group.Key, group => group.First().Id);
         }
@@ -187,6 +196,26 @@ internal partial class SearchController
             .SetParameter("faceId", subject.Id)
             .ListAsync<object[]>();
         return rows.GroupBy(row => (string)row[0]).ToDictionary(group => group.Key, group => (string)group.First()[1]);
+    }
+
+    /// <summary>
+    /// A keyword on the recognition tags as the query part the search by image tag answers (its Match), else null.
+    /// </summary>
+    private QueryMatchContext MatchRecognitionTag(SearchTreeKeyword keyword)
+    {
+        var match = new QueryMatchContext { Kind = QueryKind.FileName, Keyword = new SemanticTaggingMatchSet { Text = keyword.Text?.Trim(), FieldNames = keyword.FieldNames, SearchMode = (RecognitionTagSearchMode)(int)keyword.SearchMode, Occur = keyword.Occur } };
+        return _serviceProvider.GetRequiredService<IImageRecognitionSearch>().Match(match) ? match : null;
+    }
+
+    /// <summary>
+    /// The files (path to id) of the given ids of the index's documents (a document's Id and Path as the index holds them).
+    /// </summary>
+    private Dictionary<string, string> FindIndexedFiles(IEnumerable<string> ids)
+    {
+        using var reader = _serviceProvider.GetRequiredService<gh_eval_pa>().OpenNewReader();
+        var searcher = new Lucene.Net.Search.IndexSearcher(reader);
+        return ids.Select(id => searcher.Search(new Lucene.Net.Search.TermQuery(new Lucene.Net.Index.Term("Id", id)), 1).ScoreDocs.FirstOrDefault() is { } hit ? (Path: searcher.Doc(hit.Doc).Get("Path"), Id: id) : default)
+            .Where(file => file.Path != null).GroupBy(file => file.Path).ToDictionary(group => group.Key, group => group.First().Id);
     }
 
     private static string ToQueryText(SearchTreeNode node)
