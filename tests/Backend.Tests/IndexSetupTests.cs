@@ -39,6 +39,17 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
 
     private static SearchEngineCore Engine() => new(new gh_eval_o0());
 
+    private static VeltaZa.Backend.FileSystem.Impl.LuceneIndexService IndexService(IndexWriterHost host)
+    {
+        var entries = new VeltaZa.Backend.FileSystem.Impl.EntryAdapter();
+        var options = new VeltaZa.Backend.FileSystem.Impl.IndexOptionProvider();
+        return new VeltaZa.Backend.FileSystem.Impl.LuceneIndexService(new VeltaZa.Backend.FileSystem.Impl.PhysicalFileSystem(),
+            new VeltaZa.Backend.FileSystem.Impl.PathOptionProvider(host.Location), options, null, entries,
+            new VeltaZa.Backend.FileSystem.Impl.IndexJobManager(), new VeltaZa.Backend.FileSystem.Impl.DirectoryWalker(),
+            new VeltaZa.Backend.FileSystem.Impl.SearchRequestFactory(options), NullLogger<VeltaZa.Backend.FileSystem.Impl.LuceneIndexService>.Instance,
+            new VeltaZa.Backend.FileSystem.Impl.IndexWriteCoordinator(entries), new VeltaZa.Backend.FileSystem.Impl.IndexWriterManager(host));
+    }
+
     [Fact]
     public async Task Running_program_indexes_an_added_folder_keeps_it_fresh_and_drops_it_when_the_source_is_removed()
     {
@@ -254,7 +265,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         }
         host.Writer.Commit();
 
-        Assert.Equal((1, 1), new VeltaZa.Backend.FileSystem.Services.LuceneIndexService(host).DeleteDuplicateDocuments());
+        Assert.Equal((1, 1), IndexService(host).DeleteDuplicateDocuments());
         using (var reader = host.OpenNewReader())
         {
             var searcher = new IndexSearcher(reader);

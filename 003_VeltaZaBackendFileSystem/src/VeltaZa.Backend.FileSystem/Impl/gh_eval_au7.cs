@@ -11,6 +11,7 @@ using Microsoft.Extensions.Logging;
 using VeltaZa.Backend.FileSystem.Contracts;
 using VeltaZa.Backend.Indexing;
 using VeltaZa.Core;
+using SearchContext = VeltaZa.Backend.Search.Engine2.SearchContext;
 namespace VeltaZa.Backend.FileSystem.Impl;
 
 internal partial class LuceneIndexService : IndexServiceBase {

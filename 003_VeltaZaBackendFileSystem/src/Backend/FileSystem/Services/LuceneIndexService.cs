@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using VeltaZa.Backend.FileSystem.Impl;
 
 namespace VeltaZa.Backend.FileSystem.Services;
 

@@ -1,0 +1,6 @@
+namespace VeltaZa.Backend.FileSystem.Impl;
+
+internal static class IndexStartInfoExtensions
+{
+    public static bool IncludesContent(IndexStartInfo startInfo) => startInfo?.IncludeContent == true;
+}
