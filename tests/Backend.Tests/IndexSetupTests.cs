@@ -255,6 +255,31 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     }
 
     [Fact]
+    public async Task Realtime_search_walks_the_jobs_realtime_folder_into_the_index_and_answers_its_entries()
+    {
+        var index = Directory.CreateTempSubdirectory("idx-rt-");
+        var folder = Directory.CreateTempSubdirectory("rt-src-");
+        try
+        {
+            File.WriteAllText(Path.Combine(folder.FullName, "a.txt"), "a");
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(folder.FullName, "sub")).FullName, "b.txt"), "b");
+            using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
+            var service = IndexService(host);
+            var providers = new VeltaZa.Backend.FileSystem.Impl.IndexProviderSet(new[] { new VeltaZa.Backend.FileSystem.Impl.IndexProvider(folder.FullName, VeltaZa.Backend.FileSystem.Impl.IndexType.Realtime) });
+            var job = await service.StartIndexJobAsync(new VeltaZa.Backend.FileSystem.Impl.IndexStartInfo(providers, false));
+
+            var found = await service.RealtimeSearchAsync(new VeltaZa.Backend.Search.Engine2.SearchContext(), job, new VeltaZa.Backend.FileSystem.Impl.TaskOwner(CancellationToken.None));
+
+            Assert.Equal(new[] { "a.txt", "b.txt", "sub" }, found.Select(x => x.Name).OrderBy(x => x, StringComparer.Ordinal));
+        }
+        finally
+        {
+            Directory.Delete(index.FullName, true);
+            Directory.Delete(folder.FullName, true);
+        }
+    }
+
+    [Fact]
     public async Task Index_maintenance_deletes_the_earlier_documents_of_a_duplicated_id_and_the_earlier_rows_of_a_duplicated_path()
     {
         var index = Directory.CreateTempSubdirectory("idx-dup-");

@@ -14,7 +14,5 @@ internal class IndexJob
 
     public Guid Id { get; } = Guid.NewGuid();
 
-    public DateTime Started { get; } = DateTime.UtcNow;
-
     public IndexStartInfo GetStartInfo() => _startInfo;
 }
