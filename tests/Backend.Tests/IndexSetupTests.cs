@@ -79,6 +79,8 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             var source = await Until(() => registry.eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
             // the startup checks ran after the start (BackendServicesModule's runner): no source then, nothing to report
             Assert.Empty(host.Services.GetRequiredService<gh_eval_bgn>().eval_c());
+            // the index maintenance task's service (003 LuceneIndexService) finds no duplicated id in the setup's index
+            Assert.Equal((0, 0), host.Services.GetRequiredService<VeltaZa.Backend.FileSystem.Impl.LuceneIndexService>().DeleteDuplicateDocuments());
             // the setup recorded the folder's files: a change scan of the unchanged folder finds nothing
             var scanner = (FileSystemChangeScanScheduler)host.Services.GetRequiredService<IFileSystemChangeScanScheduler>();
             Assert.Equal(0, await scanner.ScanAsync(source, CancellationToken.None));
