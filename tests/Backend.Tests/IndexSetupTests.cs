@@ -39,6 +39,17 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
 
     private static SearchEngineCore Engine() => new(new gh_eval_o0());
 
+    private static VeltaZa.Backend.FileSystem.Impl.LuceneIndexService IndexService(IndexWriterHost host)
+    {
+        var entries = new VeltaZa.Backend.FileSystem.Impl.EntryAdapter();
+        var options = new VeltaZa.Backend.FileSystem.Impl.IndexOptionProvider();
+        return new VeltaZa.Backend.FileSystem.Impl.LuceneIndexService(new VeltaZa.Backend.FileSystem.Impl.PhysicalFileSystem(),
+            new VeltaZa.Backend.FileSystem.Impl.PathOptionProvider(host.Location), options, null, entries,
+            new VeltaZa.Backend.FileSystem.Impl.IndexJobManager(), new VeltaZa.Backend.FileSystem.Impl.DirectoryWalker(),
+            new VeltaZa.Backend.FileSystem.Impl.SearchRequestFactory(options), NullLogger<VeltaZa.Backend.FileSystem.Impl.LuceneIndexService>.Instance,
+            new VeltaZa.Backend.FileSystem.Impl.IndexWriteCoordinator(entries), new VeltaZa.Backend.FileSystem.Impl.IndexWriterManager(host));
+    }
+
     [Fact]
     public async Task Running_program_indexes_an_added_folder_keeps_it_fresh_and_drops_it_when_the_source_is_removed()
     {
@@ -68,6 +79,8 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             var source = await Until(() => registry.eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
             // the startup checks ran after the start (BackendServicesModule's runner): no source then, nothing to report
             Assert.Empty(host.Services.GetRequiredService<gh_eval_bgn>().eval_c());
+            // the index maintenance task's service (003 LuceneIndexService) finds no duplicated id in the setup's index
+            Assert.Equal((0, 0), host.Services.GetRequiredService<VeltaZa.Backend.FileSystem.Impl.LuceneIndexService>().DeleteDuplicateDocuments());
             // the setup recorded the folder's files: a change scan of the unchanged folder finds nothing
             var scanner = (FileSystemChangeScanScheduler)host.Services.GetRequiredService<IFileSystemChangeScanScheduler>();
             Assert.Equal(0, await scanner.ScanAsync(source, CancellationToken.None));
@@ -244,6 +257,31 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     }
 
     [Fact]
+    public async Task Realtime_search_walks_the_jobs_realtime_folder_into_the_index_and_answers_its_entries()
+    {
+        var index = Directory.CreateTempSubdirectory("idx-rt-");
+        var folder = Directory.CreateTempSubdirectory("rt-src-");
+        try
+        {
+            File.WriteAllText(Path.Combine(folder.FullName, "a.txt"), "a");
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(folder.FullName, "sub")).FullName, "b.txt"), "b");
+            using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
+            var service = IndexService(host);
+            var providers = new VeltaZa.Backend.FileSystem.Impl.IndexProviderSet(new[] { new VeltaZa.Backend.FileSystem.Impl.IndexProvider(folder.FullName, VeltaZa.Backend.FileSystem.Impl.IndexType.Realtime) });
+            var job = await service.StartIndexJobAsync(new VeltaZa.Backend.FileSystem.Impl.IndexStartInfo(providers, false));
+
+            var found = await service.RealtimeSearchAsync(new VeltaZa.Backend.Search.Engine2.SearchContext(), job, new VeltaZa.Backend.FileSystem.Impl.TaskOwner(CancellationToken.None));
+
+            Assert.Equal(new[] { "a.txt", "b.txt", "sub" }, found.Select(x => x.Name).OrderBy(x => x, StringComparer.Ordinal));
+        }
+        finally
+        {
+            Directory.Delete(index.FullName, true);
+            Directory.Delete(folder.FullName, true);
+        }
+    }
+
+    [Fact]
     public async Task Index_maintenance_deletes_the_earlier_documents_of_a_duplicated_id_and_the_earlier_rows_of_a_duplicated_path()
     {
         var index = Directory.CreateTempSubdirectory("idx-dup-");
@@ -254,7 +292,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         }
         host.Writer.Commit();
 
-        Assert.Equal((1, 1), new VeltaZa.Backend.FileSystem.Services.LuceneIndexService(host).DeleteDuplicateDocuments());
+        Assert.Equal((1, 1), IndexService(host).DeleteDuplicateDocuments());
         using (var reader = host.OpenNewReader())
         {
             var searcher = new IndexSearcher(reader);
