@@ -10,3 +10,5 @@ global using gh_eval_az1 = VeltaZa.Backend.FileSystem.NtfsDatabaseInfoStore;
 global using gh_eval_az0 = VeltaZa.Backend.FileSystem.NtfsDatabaseInfoStore;
 global using gh_eval_azw = VeltaZa.Backend.FileSystem.Services.gh_eval_azw;
 global using gh_eval_a2c = DordeTo.gh_eval_a2c;
+global using gh_eval_a2l = VeltaZa.Backend.FileSystem.Entities.Query.QueryTextScorer;
+global using gh_eval_a2g = VeltaZa.Backend.FileSystem.gh_eval_a2g;

@@ -60,12 +60,16 @@ public class NtfsIndexTests
             ((TaskCompletionSource<NtfsVolumeHandle>)typeof(gh_eval_azw).GetField("_firstDatabase", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(index)!).SetResult(database);
             var accessor = new VeltaZa.Backend.FileSystem.gh_eval_a2f(index);
 
-            var hits = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("E", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
+            var hits = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("Photo", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
             var report = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("Quarterly", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
-            var none = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("pangolin", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
+            // words apart in the name: its leading text holds them without the separator
+            var words = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("quarterly report", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
+            // inside a word: no hit
+            var none = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("hoto", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
 
-            Assert.Equal(["beach photo.jpg", "quarterly-report.txt"], hits.Select(hit => hit.a.Name));
+            Assert.Equal(["beach photo.jpg", "photo-index.md"], hits.Select(hit => hit.a.Name));
             Assert.Equal(("T:\\quarterly-report.txt", 17L), (report.Single().a.Path, report.Single().a.Size));
+            Assert.Equal("quarterly-report.txt", words.Single().a.Name);
             Assert.Empty(none);
         }
         finally
@@ -74,7 +78,7 @@ public class NtfsIndexTests
         }
     }
 
-    /// <summary>An mkntfs image holding three files, and the index version built from its master file table.</summary>
+    /// <summary>An mkntfs image holding four files, and the index version built from its master file table.</summary>
     private static (gh_eval_azb, MasterFileTableReader, int, int) BuildIndex(string directory)
     {
         var image = Path.Combine(directory, "volume.img");
@@ -89,10 +93,10 @@ public class NtfsIndexTests
         string Gdb(string name) => Path.Combine(directory, name);
         var state = new gh_eval_azb(directory, gh_eval_ay6.eval_a(Gdb("Main.gdb"), "main", reader.RecordCount),
             new gh_eval_azj(Gdb("Name.gdb"), "name", reader.RecordCount * 64L), null,
-            new gh_eval_azh(Gdb("PinyinFull.gdb"), "PinyinFull", 4096), new Azi2_Backend_v2_ExternalDependencies.MetaBlockFile(Gdb("PinyinAcronym.gdb"), "PinyinAcronym", 4096));
+            new gh_eval_azh(Gdb("PinyinFull.gdb"), "PinyinFull", reader.RecordCount * 128u), new Azi2_Backend_v2_ExternalDependencies.MetaBlockFile(Gdb("PinyinAcronym.gdb"), "PinyinAcronym", 4096));
         var (files, _, entries) = gh_eval_azw.eval_a(state, reader, reader.RecordCount);
         return (state, reader, files, entries);
     }
 
-    private static readonly string[] Names = ["quarterly-report.txt", "beach photo.jpg", "会议记录.md"];
+    private static readonly string[] Names = ["quarterly-report.txt", "beach photo.jpg", "photo-index.md", "会议记录.md"];
 }

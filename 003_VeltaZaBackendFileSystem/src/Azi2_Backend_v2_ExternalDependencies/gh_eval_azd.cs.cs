@@ -30,6 +30,8 @@ internal unsafe class MetaBlockFile : gh_eval_azl
         return (gh_eval_azc*)((byte*)eval_j + meta_block_addr);
     }
 
+    public gh_eval_azc* eval_c(in long meta_block_addr) => GetHeaderPointer(in meta_block_addr);
+
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public gh_eval_azc ReadHeader(in long meta_block_addr)
     {

@@ -1,5 +1,6 @@
 /// <summary>
-/// A match of a query in a line: the length matched, its score, where it starts and ends, and how many chars it counts.
+/// A match of a query in a line: the line's length, its score, how many chars it matched, where it ends, and how many chars the
+/// pattern counts.
 /// </summary>
 internal struct gh_eval_p4
 {
@@ -13,11 +14,11 @@ internal struct gh_eval_p4
 
     public int eval_e;
 
-    public gh_eval_p4(int length, ref float score, ref int start, ref int end, ref int count)
+    public gh_eval_p4(int length, ref float score, ref int matched, ref int end, ref int count)
     {
         eval_a = length;
         eval_b = score;
-        eval_c = start;
+        eval_c = matched;
         eval_d = end;
         eval_e = count;
     }

@@ -10,7 +10,10 @@ struct gh_eval_azc
 {
     public static readonly unsafe uint eval_b = (uint)sizeof(gh_eval_azc);
 
-    public uint eval_a;
+    public uint a;
 
     public int eval_d;
+
+    /// <summary>Size in bytes of the entry: the header and its text.</summary>
+    public uint eval_a() => eval_b + (uint)eval_d * sizeof(char);
 }

@@ -9,6 +9,8 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 struct gh_eval_aze
 {
+    public static readonly unsafe uint eval_b = (uint)sizeof(gh_eval_aze);
+
     public uint eval_a;
 
     public int eval_d;
@@ -24,6 +26,12 @@ struct gh_eval_aze
         ayu = secondary;
         ayv = compact;
     }
+
+    /// <summary>Size in bytes of the leading text.</summary>
+    public uint eval_g() => (uint)eval_d * sizeof(char);
+
+    /// <summary>Size in bytes of the line.</summary>
+    public uint eval_f() => (uint)ayu * sizeof(char);
 
     /// <summary>Size in bytes of the entry: the header and its three texts.</summary>
     public unsafe uint eval_h() => (uint)(sizeof(gh_eval_aze) + (eval_d + ayu + ayv) * sizeof(char));

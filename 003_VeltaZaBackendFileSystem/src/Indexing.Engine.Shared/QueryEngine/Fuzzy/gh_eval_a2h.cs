@@ -145,7 +145,7 @@ internal static class LineMatchScorer
             var atWordStart = false;
             var column = 1;
 
-            for (var index = 1; index < text.Length && index <= matchIndex; index++)
+            for (var index = 1; index < text.Length && column <= matchIndex; index++)
             {
                 if (text[index] == ' ')
                 {

@@ -7,13 +7,15 @@ internal partial class gh_eval_azw
 {
    /// <summary>
    /// Fills a new index version from the volume's master file table: each in-use record's node in the main file at its
-   /// record number, its name in the name file, then each node's depth under the root.
+   /// record number, its name in the name file and its name line in the full line file (while it has room), then each
+   /// node's depth under the root.
    /// </summary>
    /// <returns>The numbers of files, of directories and of all records.</returns>
    internal static unsafe (int, int, int) eval_a(gh_eval_azb state, MasterFileTableReader reader, uint recordCount)
    {
       int files = 0, directories = 0, entries = 0;
       long nameOffset = 0;
+      uint lineOffset = 0;
       var main = state.a;
       var names = state.b;
       reader.Read((in RawFileRecord record) =>
@@ -34,6 +36,7 @@ internal partial class gh_eval_azw
             Unsafe.CopyBlockUnaligned(names.eval_j + nameOffset, chars, (uint)name.Length * 2u);
          }
          nameOffset += name.Length * 2;
+         WriteLine(state.eval_d, ref lineOffset, record.NodeIndex, gh_eval_a2n.eval_a(new string(name), true));
          entries++;
          if (record.Attributes.HasFlag(RecordAttributes.Directory)) directories++;
          else files++;
@@ -54,5 +57,31 @@ internal partial class gh_eval_azw
       }
 
       return (files, directories, entries);
+   }
+
+   /// <summary>
+   /// Writes a node's name line (<see cref="gh_eval_aze"/>: the name's words without spaces as leading text, then the
+   /// name with its word separators as spaces as line; <see cref="gh_eval_a2n.eval_b"/>) at <paramref name="offset"/> of
+   /// the line file, which <c>LineMatchScorer</c> scores; skipped once the file is full. The pinyin of Chinese names is
+   /// not made here.
+   /// </summary>
+   private static unsafe void WriteLine(gh_eval_azh lines, ref uint offset, uint id, string name)
+   {
+      var line = gh_eval_a2n.eval_b(name).ToCharArray();
+      var leading = new char[line.Length];
+      var leadingLength = RemoveSpaces(line, leading);
+      if (leadingLength == 0)
+      {
+         leading = line;
+         leadingLength = line.Length;
+      }
+
+      var entry = new gh_eval_aze(id, (ushort)leadingLength, (ushort)line.Length, 0);
+      if (offset + entry.eval_h() > lines.eval_g()) return;
+      *lines.eval_c(offset) = entry;
+      var text = new Span<char>(lines.eval_j + offset + gh_eval_aze.eval_b, leadingLength + line.Length);
+      leading.AsSpan(0, leadingLength).CopyTo(text);
+      line.CopyTo(text.Slice(leadingLength));
+      offset += entry.eval_h();
    }
 }

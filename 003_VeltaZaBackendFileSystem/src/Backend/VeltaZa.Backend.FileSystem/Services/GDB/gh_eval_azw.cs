@@ -358,7 +358,7 @@ internal partial class gh_eval_azw : IDisposable
             throw;
          }
 
-         var pinyinFullCapacity = (uint)gh_eval_am6.KilobytesToBytes(4096d);
+         var pinyinFullCapacity = (uint)Math.Max(gh_eval_am6.KilobytesToBytes(4096d), size.RecordCount * 128d);
          var pinyinFullDirectory = GetPinyinFullDirectory(dbDirectory);
          try
          {

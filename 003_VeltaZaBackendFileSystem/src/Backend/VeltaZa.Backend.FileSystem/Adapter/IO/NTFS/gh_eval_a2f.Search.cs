@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Indexing.Engine.QueryEngine.Fuzzy;
 using Priravio.Collections.Pagination;
 using VeltaZa.Backend.FileSystem.Entities;
 using VeltaZa.Backend.FileSystem.Services;
@@ -39,20 +40,38 @@ internal partial class gh_eval_a2f
     private unsafe List<gh_eval_jn<gh_eval_a17>> Find(string text, gh_eval_azt callback)
     {
         var hits = new List<gh_eval_jn<gh_eval_a17>>();
+        var line = gh_eval_a2n.eval_b(text);
+        var query = new gh_eval_a2g(new gh_eval_iq(line), line.Replace(" ", ""), true);
         using (var read = _service.eval_a(new gh_eval_a19()))
         using (var ancestors = new NtfsEntryStore())
         {
+            var lines = read.c.eval_d;
+            uint lineOffset = 0;
             var range = read.eval_a.eval_b();
             for (var index = range.a; index <= range.b; index++)
             {
                 callback.eval_a.ThrowIfCancellationRequested();
+                // the node's name line: the lines stand in record order, one a node
+                if (lineOffset + gh_eval_aze.eval_b > lines.eval_g())
+                {
+                    break;
+                }
+
+                var entry = lines.eval_c(lineOffset);
+                if (entry->eval_d == 0 || entry->eval_a != (uint)index)
+                {
+                    continue;
+                }
+
+                var bucket = new gh_eval_ay4(1, lineOffset);
+                lineOffset += entry->eval_h();
                 var node = read.eval_b.a((uint)index);
                 if (node.eval_c() || node.a->eval_d < FirstUserRecord || node.a->eval_e == ExtendRecord)
                 {
                     continue;
                 }
 
-                var score = Score(gh_eval_a2n.eval_a(node.eval_a(), true), text);
+                var score = LineMatchScorer.Score(in query, node.eval_b(), in bucket, in lines).a;
                 if (score <= 0f)
                 {
                     continue;
@@ -65,18 +84,5 @@ internal partial class gh_eval_a2f
         }
 
         return hits;
-    }
-
-    /// <summary>The share of the name the text covers, doubled when the name starts with it; 0 when it holds none.</summary>
-    private static float Score(string name, string text)
-    {
-        var at = name.IndexOf(text, StringComparison.Ordinal);
-        if (at < 0)
-        {
-            return 0f;
-        }
-
-        var share = (float)text.Length / name.Length;
-        return at == 0 ? share * 2f : share;
     }
 }

@@ -14,4 +14,16 @@ internal static class gh_eval_a2n
         var normalized = text.Normalize(System.Text.NormalizationForm.FormKC);
         return lowerCase ? normalized.ToLower(CultureInfo.InvariantCulture) : normalized;
     }
+
+    /// <summary>The text as a line of the volume index: its word separators ('-', '_', '.') as spaces.</summary>
+    public static string eval_b(string text)
+    {
+        var line = text.ToCharArray();
+        for (var i = 0; i < line.Length; i++)
+        {
+            if (line[i] is '-' or '_' or '.') line[i] = ' ';
+        }
+
+        return new string(line);
+    }
 }

@@ -1,0 +1,15 @@
+#nullable enable
+using System;
+
+/// <summary>
+/// How a pattern is matched in a text: anywhere in it, at its start or end, or as a regular expression.
+/// </summary>
+[Flags]
+internal enum gh_eval_ic
+{
+    None = 0,
+    Substring = 1,
+    Prefix = 2,
+    Suffix = 4,
+    Regex = 8,
+}

@@ -1,0 +1,42 @@
+using System;
+
+namespace VeltaZa.Backend.FileSystem.Entities.Query
+{
+    /// <summary>
+    /// The line matching of the clause scorer (gh_eval_a2l) that the fuzzy branch of <c>LineMatchScorer</c> calls: where the
+    /// pattern stands in a line of the volume index, and the score of that match.
+    /// </summary>
+    internal partial class QueryTextScorer
+    {
+        /// <summary>The match of the pattern in the line as the mode asks (anywhere, at its start or its end); none when it is not there.</summary>
+        public static gh_eval_p4 eval_a(in gh_eval_iq pattern, in ReadOnlySpan<char> line, in gh_eval_a15 context, gh_eval_ic mode)
+        {
+            var text = pattern.eval_a.AsSpan();
+            int at;
+            if ((mode & gh_eval_ic.Prefix) != 0)
+                at = line.StartsWith(text) ? 0 : -1;
+            else if ((mode & gh_eval_ic.Suffix) != 0)
+                at = line.EndsWith(text) ? line.Length - text.Length : -1;
+            else
+                at = line.IndexOf(text);
+            if (at < 0 || text.Length == 0)
+                return default;
+
+            var score = 0f;
+            var matched = text.Length;
+            var end = at + text.Length;
+            var count = context.eval_a;
+            return new gh_eval_p4(line.Length, ref score, ref matched, ref end, ref count);
+        }
+
+        /// <summary>The weighted share of the line the match covers, doubled when the line starts with it.</summary>
+        public static float eval_a(in float weight, in gh_eval_p4 stats, in gh_eval_a15 context, in gh_eval_iq pattern)
+        {
+            if (stats.eval_a == 0)
+                return 0f;
+
+            var share = weight * stats.eval_c / stats.eval_a;
+            return stats.eval_d == stats.eval_c ? share * 2f : share;
+        }
+    }
+}
