@@ -54,13 +54,17 @@ internal class FileSystemServicesModule : PriravioModule
                 kernel.Resolve<gh_eval_a1c>(), kernel.Resolve<gh_eval_a32>(), kernel.Resolve<gh_eval_a39>(), kernel.Resolve<gh_eval_qc>(),
                 kernel.Resolve<gh_eval_a1e>(), kernel.Resolve<gh_eval_a31>(), kernel.Resolve<gh_eval_a0m>(),
                 () => kernel.ResolveAll<gh_eval_a4r>(), kernel.Resolve<Microsoft.Extensions.Logging.ILoggerFactory>())).LifestyleSingleton());
-        // The NTFS volume index: the versions of the volumes' indexes, the per-volume change databases, the volume provider
+        // The NTFS volume index: the versions of the volumes' indexes (the last-modifier store and task), the per-volume change databases, the volume provider
         // (an index and its accessor per NTFS volume; task BuildNtfsFor_All_NTFS_Volume when elevated).
         container.Register(
-            Component.For<NtfsDatabaseInfoStore>().LifestyleSingleton(),
+            Component.For<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.Outbox.Repository.SessionProvider>().LifestyleSingleton(),
+            Component.For<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.IBackgroundTaskQueue>()
+                .ImplementedBy<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.BackgroundTaskQueue>().LifestyleSingleton(),
+            Component.For<gh_eval_az1>().Forward<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.IReduxStore<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models.LastModifierInfo>>().LifestyleSingleton(),
             Component.For<gh_eval_a2x>().LifestyleSingleton(),
             gh_eval_gr.eval_d<gh_eval_azy>(),
             Component.For<gh_eval_ayz>().Forward<gh_eval_bgr>().LifestyleSingleton(),
-            Component.For<DordeTo.gh_eval_a2c>().Forward<gh_eval_bgr>().Forward<gh_eval_ob>().LifestyleSingleton());
+            Component.For<DordeTo.gh_eval_a2c>().Forward<gh_eval_bgr>().Forward<gh_eval_ob>().LifestyleSingleton(),
+            Component.For<gh_eval_az0>().Forward<gh_eval_bgr>().LifestyleSingleton());
     }
 }

@@ -77,6 +77,8 @@ internal class NtfsDatabaseState
 		}
 	}
 
+	public string Name => VolumeName;
+
 	public string Id
 	{
 		get

@@ -5,22 +5,18 @@ using NHibernate.Linq;
 using Priravio.Startup.Init;
 using System.Data;
 using System.Linq;
-using VeltaZa.Backend.FileSystem.Contracts.Dto;
 using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier;
 using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models;
 using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.Outbox.Repository;
 using VeltaZa.Backend.FileSystem.Impl.Manager;
 using VeltaZa.Backend.FileSystem.Impl.Manager.Impl.LastModifier;
-using VeltaZa.Core.FileSystem;
-using VeltaZa.Core.FileSystem.Extension;
-using VeltaZa.Core.FileSystem.FileSystem.Repository.Entity;
 
 namespace VeltaZa.Backend.FileSystem.Impl.BackgroundTasks;
 
 /// <summary>
 /// 记录卷的最后修改
 /// </summary>
-class LastModifierTask : AbstractRedisBackgroundTask<LastModifierInfo>, IDisposable
+partial class LastModifierTask : AbstractRedisBackgroundTask<LastModifierInfo>, IDisposable
 {
     private readonly SessionProvider _SessionFactory;
 

@@ -1,6 +1,5 @@
 using NHibernate;
 using System.Collections.Immutable;
-using VeltaZa.Backend.FileSystem.Contracts.Dto;
 using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models;
 
 namespace VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier;
@@ -16,4 +15,6 @@ class LastModifierStore : AbstractRedisStore<LastModifierInfo>
 
     public LastModifierVolumeState? GetVolume(string folder)
         => State?.Values?.TryGetValue(folder, out var val) == true ? val : null;
+
+    public LastModifierVolumeState? eval_c(string volume) => GetVolume(volume);
 }
