@@ -1,6 +1,10 @@
 using VeltaZa.Backend.FileSystem.Entities;
 using VeltaZa.Backend.FileSystem.Services;
 using VeltaZa.Backend.FileSystem.Implementations.Ntfs;
+using Castle.Windsor;
+using Castle.Windsor.MsDependencyInjection;
+using Microsoft.Extensions.DependencyInjection;
+using Priravio.Data.NHibernate;
 using Xunit;
 
 namespace Backend.Tests;
@@ -99,4 +103,49 @@ public class NtfsIndexTests
     }
 
     private static readonly string[] Names = ["quarterly-report.txt", "beach photo.jpg", "photo-index.md", "会议记录.md"];
+}
+
+/// <summary>
+/// The volume index's version store: the last-modifier task saves a volume's new version in tz_NtfsDatabaseInfo (in place
+/// of the older one) and its store; at the next start the task reads it back into a new store.
+/// </summary>
+public class LastModifierTaskTests : IClassFixture<BootedProfile>
+{
+    private readonly BootedProfile _profile;
+
+    public LastModifierTaskTests(BootedProfile profile)
+    {
+        _profile = profile;
+    }
+
+    [Fact]
+    public async Task A_saved_version_replaces_the_older_and_is_read_back_at_start()
+    {
+        var services = new ServiceCollection();
+        var container = new WindsorContainer();
+        services.AddSingleton<IWindsorContainer>(container);
+        services.AddLogging();
+        services.AddSingleton<Priravio.Modular.Base.IDataAccessConfigurationContributor, VeltaZa.Backend.FileSystem.FileSystemDataAccessContributor>();
+        services.AddNHibernate(_profile.DbConfig);
+        var provider = WindsorRegistrationHelper.CreateServiceProvider(container, services);
+        using var _ = container;
+        var sessions = new VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.Outbox.Repository.SessionProvider(provider.GetRequiredService<NHibernate.ISessionFactory>());
+        var queue = new VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.BackgroundTaskQueue();
+
+        var store = new VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.LastModifierStore();
+        var task = new VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifierTask(store, queue, sessions);
+        foreach (var (id, date) in new[] { ("v1", new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc)), ("v2", new DateTime(2026, 2, 1, 0, 0, 0, DateTimeKind.Utc)) })
+        {
+            var command = new NtfsDatabaseStateHolder();
+            command.SetState(new NtfsDatabaseState(id, "T:\\", date) { EntryCount = 40, FileCount = 30, DirectoryCount = 10 });
+            await task.eval_a(command);
+        }
+        Assert.Equal("v2", store.eval_c("T:\\").Volume.Id);
+
+        var restarted = new VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.LastModifierStore();
+        await new VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifierTask(restarted, queue, sessions).eval_bn(null);
+        var version = restarted.eval_c("T:\\").eval_a;
+        Assert.Equal(("v2", 40, 30, 10), (version.Id, version.EntryCount, version.FileCount, version.DirectoryCount));
+        Assert.Null(restarted.eval_c("U:\\"));
+    }
 }
