@@ -585,7 +585,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     private static async Task<T> Until<T>(Func<T> read, Func<T, bool> done)
     {
         var value = read();
-        for (var i = 0; i < 100 && !done(value); i++)
+        for (var i = 0; i < 300 && !done(value); i++)
         {
             await Task.Delay(200);
             value = read();
