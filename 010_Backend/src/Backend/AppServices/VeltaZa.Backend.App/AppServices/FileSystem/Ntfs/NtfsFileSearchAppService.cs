@@ -13,6 +13,9 @@ using Priravio.Windows;
 using VeltaZa.Backend.Application.Ref.FileSystem;
 using VeltaZa.Backend.FileSystem.Ntfs;
 using VeltaZa.Backend.Search.Contracts;
+using UsnIndex = VeltaZa.Backend.FileSystem.Services.gh_eval_azw;
+using UsnRecordListItem = VeltaZa.Backend.FileSystem.gh_eval_a17;
+using VolumeProvider = DordeTo.gh_eval_a2c;
 
 namespace VeltaZa.Backend.AppServices.FileSystem;
 

@@ -1,0 +1,12 @@
+using VeltaZa.Backend.FileSystem.Services;
+
+namespace DordeTo;
+
+/// <summary>The volume provider as the USN search (010 NtfsFileSearchAppService: VolumeProvider) calls it.</summary>
+internal partial class gh_eval_a2c
+{
+    public gh_eval_azw? GetUsnIndex(gh_eval_oi volume)
+    {
+        return eval_f(volume);
+    }
+}
