@@ -19,7 +19,7 @@ using VolumeProvider = DordeTo.gh_eval_a2c;
 
 namespace VeltaZa.Backend.AppServices.FileSystem;
 
-internal class NtfsFileSearchAppService {
+internal class NtfsFileSearchAppService : gh_eval_v3 {
     private readonly NtfsServiceClient ntfs;
     private readonly VolumeProvider volumeProvider;
     private readonly IServiceScopeFactory serviceScopeFactory;
