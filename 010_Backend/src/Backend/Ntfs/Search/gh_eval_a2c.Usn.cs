@@ -9,4 +9,10 @@ internal partial class gh_eval_a2c
     {
         return eval_f(volume);
     }
+
+    /// <summary>The volumes' indexes; none before the start (eval_bn) has listed the volumes.</summary>
+    public gh_eval_azw[] GetUsnIndexes()
+    {
+        return _snapshot is null ? [] : eval_a();
+    }
 }
