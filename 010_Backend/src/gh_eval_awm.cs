@@ -6,9 +6,9 @@ using NHibernate.Linq;
 
 /// <summary>
 /// The file entries store the search result composer (gpm.cs SearchResultComposer) completes its hits from: the rows
-/// tz_FileSystem holds for the given paths. The search controller takes it as its index evaluator (IIndexEvaluator).
+/// tz_FileSystem holds for the given paths. The search controller takes it too (its _faceSearch; it calls none of its members).
 /// </summary>
-internal class gh_eval_awm : IIndexEvaluator
+internal class gh_eval_awm
 {
     private readonly ISessionFactory _sessionFactory;
 
