@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
-using Priravio.Collections.Pagination;
-using VeltaZa;
 
 internal class SearchResultComposer
 {

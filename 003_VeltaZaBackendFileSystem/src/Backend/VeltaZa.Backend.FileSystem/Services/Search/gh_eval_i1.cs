@@ -19,6 +19,4 @@ internal class gh_eval_i1<TModel, TFile>
         d = score;
         a = excerpt;
     }
-
-    public TFile eval_b() => c;
 }
