@@ -1,3 +1,0 @@
-namespace VeltaZa.Backend.FileSystem.Ntfs;
-
-internal record NtfsServiceState(NtfsVolumeState[] Volumes);
