@@ -1,9 +1,6 @@
-using System.IO;
-
 namespace VeltaZa.Backend.FileSystem.Impl;
 
-/// <summary>The drives of the machine.</summary>
+/// <summary>The drives of the machine (LuceneIndexService takes it; it calls none of its members).</summary>
 internal interface IDriveInfoEnumService
 {
-    DriveInfo[] GetDrives();
 }

@@ -1,7 +1,6 @@
 namespace VeltaZa.Backend.FileSystem.Impl;
 
-/// <summary>The file system the index services read: whether a folder is there.</summary>
+/// <summary>The file system the index services read (LuceneIndexService takes it; it calls none of its members).</summary>
 internal interface IFileSystem
 {
-    bool DirectoryExists(string path);
 }

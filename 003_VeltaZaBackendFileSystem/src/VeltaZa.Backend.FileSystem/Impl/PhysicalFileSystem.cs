@@ -1,9 +1,6 @@
-using System.IO;
-
 namespace VeltaZa.Backend.FileSystem.Impl;
 
 /// <summary>The machine's own file system.</summary>
 internal class PhysicalFileSystem : IFileSystem
 {
-    public bool DirectoryExists(string path) => Directory.Exists(path);
 }
