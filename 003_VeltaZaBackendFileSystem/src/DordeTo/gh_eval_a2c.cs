@@ -15,7 +15,7 @@ using VeltaZa.Backend.Startup;
 
 namespace DordeTo;
 
-internal class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
+internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 {
 	private class VolumeEntry
 	{

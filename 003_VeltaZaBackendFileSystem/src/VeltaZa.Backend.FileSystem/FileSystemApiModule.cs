@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The file system's API services: the data directory's size and clean (DataDirectoryCleanAppService, also the
-/// FileSystemSource controller's) with what it reads: the data files' place, the sources' state, the file index's metadata, services got when needed; the OCR test's Tesseract engine; the file text service with its reader and searcher; the folder browse.
+/// FileSystemSource controller's) with what it reads: the data files' place, the sources' state, the file index's metadata, services got when needed; the OCR test's Tesseract engine; the file text service with its reader and searcher; the folder browse; the NTFS (USN) file name search with its searcher and result builder.
 /// </summary>
 internal class FileSystemApiModule : PriravioModule
 {
@@ -29,6 +29,11 @@ internal class FileSystemApiModule : PriravioModule
             Component.For<PathHasher>().LifestyleSingleton(),
             Component.For<FileSystemBrowseAppService>().LifestyleTransient(),
             Component.For<VeltaZa.Backend.FileSystem.UseCase.FileSearchUseCase>().LifestyleTransient(),
+            Component.For<VeltaZa.Backend.AppServices.FileSystem.NtfsFileSearchAppService>().LifestyleTransient(),
+            Component.For<VeltaZa.Backend.FileSystem.Ntfs.NtfsServiceClient>().LifestyleSingleton(),
+            Component.For<VeltaZa.Backend.FileSystem.Ntfs.IUsnSearcher>().ImplementedBy<VeltaZa.Backend.FileSystem.Ntfs.UsnSearcher>().LifestyleTransient(),
+            Component.For<VeltaZa.Backend.FileSystem.Ntfs.INtfsSearchResultBuilder>().ImplementedBy<VeltaZa.Backend.FileSystem.Ntfs.NtfsSearchResultBuilder>().LifestyleTransient(),
+            Component.For<VeltaZa.IIocResolver>().ImplementedBy<VeltaZa.ServiceProviderIocResolver>().LifestyleTransient(),
             Component.For<gh_eval_a0l>().LifestyleTransient(),
             Component.For<gh_eval_ayg>().LifestyleTransient(),
             Component.For<gh_eval_a5t>().LifestyleSingleton(),

@@ -42,6 +42,9 @@ internal class AppServiceConventionRegistration
         registry.Add(registry.Describe<VeltaZa.Backend.FileSystem.UseCase.FileSearchUseCase>("FileSearchUseCase")
             .WithAction(service => service.Execute(null), "Execute", new[] { "request" }));
 
+        registry.Add(registry.Describe<VeltaZa.Backend.AppServices.FileSystem.NtfsFileSearchAppService>("NtfsFileSearchAppService")
+            .WithAction(service => service.SearchAsync(null), "SearchAsync", new[] { "filter" }));
+
         registry.Add(registry.Describe<ApplicationAppService>("ApplicationAppService")
             .WithAction(service => service.GetApplicationVersionInfo(), "GetApplicationVersionInfo"));
 

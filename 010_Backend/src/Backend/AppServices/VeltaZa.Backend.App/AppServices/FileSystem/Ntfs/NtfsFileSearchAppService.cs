@@ -13,10 +13,13 @@ using Priravio.Windows;
 using VeltaZa.Backend.Application.Ref.FileSystem;
 using VeltaZa.Backend.FileSystem.Ntfs;
 using VeltaZa.Backend.Search.Contracts;
+using UsnIndex = VeltaZa.Backend.FileSystem.Services.gh_eval_azw;
+using UsnRecordListItem = VeltaZa.Backend.FileSystem.gh_eval_a17;
+using VolumeProvider = DordeTo.gh_eval_a2c;
 
 namespace VeltaZa.Backend.AppServices.FileSystem;
 
-internal class NtfsFileSearchAppService {
+internal class NtfsFileSearchAppService : gh_eval_v3 {
     private readonly NtfsServiceClient ntfs;
     private readonly VolumeProvider volumeProvider;
     private readonly IServiceScopeFactory serviceScopeFactory;

@@ -1,0 +1,3 @@
+namespace VeltaZa.Backend.FileSystem.Ntfs;
+
+internal record NtfsServiceState(NtfsVolumeState[] Volumes);

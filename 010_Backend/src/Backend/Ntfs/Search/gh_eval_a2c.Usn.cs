@@ -1,0 +1,18 @@
+using VeltaZa.Backend.FileSystem.Services;
+
+namespace DordeTo;
+
+/// <summary>The volume provider as the USN search (010 NtfsFileSearchAppService: VolumeProvider) calls it.</summary>
+internal partial class gh_eval_a2c
+{
+    public gh_eval_azw? GetUsnIndex(gh_eval_oi volume)
+    {
+        return eval_f(volume);
+    }
+
+    /// <summary>The volumes' indexes; none before the start (eval_bn) has listed the volumes.</summary>
+    public gh_eval_azw[] GetUsnIndexes()
+    {
+        return _snapshot is null ? [] : eval_a();
+    }
+}

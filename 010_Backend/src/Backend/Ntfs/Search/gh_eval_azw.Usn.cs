@@ -1,0 +1,19 @@
+using System.Threading.Tasks;
+using Priravio.Collections.Pagination;
+using VeltaZa.Backend.FileSystem.Ntfs;
+
+namespace VeltaZa.Backend.FileSystem.Services;
+
+/// <summary>The volume index as the USN search (010 NtfsFileSearchAppService: UsnIndex) calls it.</summary>
+internal partial class gh_eval_azw
+{
+    public static string GetFileName(gh_eval_oi volume)
+    {
+        return gh_eval_a2f.eval_b(volume);
+    }
+
+    public Task<PaginatedResult<ScoredItem<gh_eval_a17>>?> SearchAsync(UsnSearchRequest request, IUsnSearcher searcher)
+    {
+        return searcher.SearchAsync(this, request);
+    }
+}
