@@ -246,7 +246,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
                 .SetParameter("id", source.Id).List<object[]>();
             Assert.Equal(["a.txt:F", "sub:D"], rows.Select(x => x[1] + ":" + ((string)x[0])[^1..]));
             var last = rows.Max(x => long.Parse(((string)x[0])[..^1]));
-            var next = Ids(factory).NextId(FileSystemEntryKind.Directory);
+            var next = Ids(factory).NextId(FileEntryType.Directory);
             Assert.EndsWith("D", next);
             Assert.True(long.Parse(next[..^1]) > last + 1000, next);
         }

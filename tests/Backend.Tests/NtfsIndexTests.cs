@@ -37,7 +37,7 @@ public class NtfsIndexTests
                 Assert.True(found.ContainsKey(name), name);
                 Assert.True(resolver.eval_b(found[name]).eval_c());
                 var record = new VeltaZa.Backend.FileSystem.gh_eval_a17(found[name], resolver.eval_a(found[name], ancestors), "T:\\");
-                Assert.Equal((name, "T:\\" + name, FileSystemEntryKind.File, 17L), (record.Name, record.Path, record.FileType, record.Size));
+                Assert.Equal((name, "T:\\" + name, FileEntryType.File, 17L), (record.Name, record.Path, record.FileType, record.Size));
                 Assert.InRange(record.CreatedAtUtc, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddMinutes(1));
             }
             Assert.False(found.ContainsKey("$MFT"));

@@ -24,6 +24,9 @@ internal enum FileEntryType
     None = 0,
     Directory = 1,
     File = 2,
+    eval_l2 = Directory | File,
+    eval_m2 = Directory,
+    eval_n2 = File,
 }
 
 internal interface IFileSystemEntry : IPathEntry, gh_eval_op

@@ -40,4 +40,6 @@ internal class FileItem : gh_eval_oo
     public int RowVersion { get; set; }
 
     public string Path => string.IsNullOrEmpty(Directory) ? Name : System.IO.Path.Combine(Directory, Name);
+
+    string IPathEntry.Path { get => Path; set { Directory = System.IO.Path.GetDirectoryName(value); Name = System.IO.Path.GetFileName(value); } }
 }
