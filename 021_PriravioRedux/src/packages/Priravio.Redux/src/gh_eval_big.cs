@@ -113,6 +113,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         }
         gh_eval_bhj<TState>[] added = handlers.ToArray();
         eval_e = (eval_e == null || eval_e.Length == 0) ? added.ToArray() : eval_e.Concat(added).ToArray();
+        eval_f.Clear();
     }
 
     public void eval_af(IEnumerable<gh_eval_bgz<TState>> handlers)
@@ -123,6 +124,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         }
         gh_eval_bgz<TState>[] added = handlers.ToArray();
         eval_g = (eval_g == null || eval_g.Length == 0) ? added.ToArray() : eval_g.Concat(added).ToArray();
+        ad.Clear();
     }
 
     public void eval_ag(IEnumerable<gh_eval_bhl<TState>> handlers)
@@ -133,6 +135,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         }
         gh_eval_bhl<TState>[] added = handlers.ToArray();
         ae = (ae == null || ae.Length == 0) ? added.ToArray() : ae.Concat(added).ToArray();
+        af.Clear();
     }
 
     protected virtual AutoResetEvent eval_mi(gh_eval_bhw action, object state)
