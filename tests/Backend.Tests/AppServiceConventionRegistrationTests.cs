@@ -10,7 +10,8 @@ namespace Backend.Tests;
 
 /// <summary>
 /// The root's explicit app-service list (010 AppServiceConventionRegistration), registered by StartupModule: its services
-/// are described in the convention's registry and their actions answer over HTTP; the search keeps api/app/search.
+/// are described in the convention's registry and their actions answer over HTTP; the search keeps api/app/search; the
+/// source contract (AppServiceContractRegistration) answers through FileSystemSourceAppService.
 /// </summary>
 public class AppServiceConventionRegistrationTests
 {
@@ -71,6 +72,18 @@ public class AppServiceConventionRegistrationTests
 
             (_, body) = await Post(client, "api/search-sources/get", new { });
             Assert.Contains(JsonSerializer.Serialize(folder).Trim('"'), body);
+
+            // the source contract's actions answer through the app service (by the FileSystemSource controller): removed again
+            var id = JsonDocument.Parse(body).RootElement[0].GetProperty("id").GetString();
+            (status, body) = await Post(client, "api/app/file-system-source/remove-source", new { id });
+            Assert.True(status == HttpStatusCode.OK, body);
+            Assert.Contains("\"actionStatusCode\":0", body);
+            for (var i = 0; i < 60 && body != "[]"; i++)
+            {
+                await Task.Delay(500);
+                (_, body) = await Post(client, "api/search-sources/get", new { });
+            }
+            Assert.Equal("[]", body);
         }
         finally
         {

@@ -9,8 +9,7 @@ namespace VeltaZa.Backend.App;
 
 /// <summary>
 /// The file system's start: its services, API services and index (with the sources' setup), the queued PaddleOCR engine
-/// the test controller (api/test) releases (the startup hands it the resource folder), and the FileSystemSource
-/// controller's contract, through which the source/search self-test suite removes its sources.
+/// the test controller (api/test) releases (the startup hands it the resource folder).
 /// </summary>
 [DependsOn(typeof(FileSystemServicesModule), typeof(FileSystemApiModule), typeof(FileSystemIndexModule))]
 internal class FileSystemStartupModule : PriravioModule
@@ -22,12 +21,5 @@ internal class FileSystemStartupModule : PriravioModule
         container.Register(
             Component.For<IPaddleOcrEngine>().Forward<gh_eval_bgt<gh_eval_anb>>().ImplementedBy<VeltaZa.Backend.OCR.QueuedPaddleOcrEngine>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.OCR.StorageManager>().LifestyleSingleton());
-    }
-
-    public override void OnApplicationInitialization(ApplicationInitializationContext context)
-    {
-        base.OnApplicationInitialization(context);
-        context.ServiceProvider.GetRequiredService<Priravio.ServiceConvention.IAppServiceContractRegistry>()
-            .AddContract<VeltaZa.FileSystem.IFileSystemSourceAppService, VeltaZa.Backend.FileSystem.Controllers.FileSystemSourceController>();
     }
 }

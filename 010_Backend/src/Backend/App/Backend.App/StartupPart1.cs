@@ -121,6 +121,7 @@ internal class StartupModule : PriravioModule
 
         DependencyResolver.Initialize(serviceProvider);
         VeltaZa.AppServiceConventionRegistration.Register(serviceProvider);
+        VeltaZa.AppServiceContractRegistration.Register(ServiceProviderServiceExtensions.GetRequiredService<Priravio.ServiceConvention.IAppServiceContractRegistry>(serviceProvider));
         ObjectContainer.SetSingleton(ServiceProviderServiceExtensions.GetRequiredService<IObjectContainer>(serviceProvider));
     }
 

@@ -5,8 +5,10 @@ global using ExternalSearchAppService = SearchAppService;
 global using SelfTestAppService = VeltaZa.Backend.Services.SelfTestAppService;
 global using FileSystemBrowseAppService = VeltaZa.Backend.FileSystem.FileSystemBrowseAppService;
 
+using System.ComponentModel.DataAnnotations;
 using System.Diagnostics;
 using System.Text;
+using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
 using VeltaZa.Backend.FileSystem;
 
@@ -57,14 +59,29 @@ namespace VeltaZa
 
 namespace VeltaZa.FileSystem
 {
-    /// <summary>api/app/file-system-source/add-source: adds a folder as a search source (the built search sources' add).</summary>
-    internal class FileSystemSourceAppService(IServiceProvider serviceProvider, ISearchSourceService sources) : gh_eval_blg(serviceProvider)
+    /// <summary>
+    /// api/app/file-system-source: adds a folder as a search source (the built search sources' add); the contract's actions
+    /// (data folder size, source removal, setup retry) answered by the built FileSystemSource controller.
+    /// </summary>
+    internal class FileSystemSourceAppService(IServiceProvider serviceProvider, ISearchSourceService sources) : gh_eval_blg(serviceProvider), IFileSystemSourceAppService
     {
         public Task<bool> AddSource(AddSearchSourceInput input)
         {
             ArgumentNullException.ThrowIfNull(input);
             return sources.AddAsync(input);
         }
+
+        [HttpPost, HttpGet]
+        public Task<DataDirectorySizeDto> GetDataDirectorySize() => Controller().GetDataDirectorySize();
+
+        [HttpPost]
+        public Task<ApiActionResult<object>> RemoveSource([Required][FromBody] RemoveSourceDto model) => Controller().RemoveSource(model);
+
+        [HttpPost]
+        public Task<ApiActionResult<object>> RetrySetup([FromBody][Required] RetrySetupDto model) => Controller().RetrySetup(model);
+
+        private VeltaZa.Backend.FileSystem.Controllers.FileSystemSourceController Controller() =>
+            ActivatorUtilities.CreateInstance<VeltaZa.Backend.FileSystem.Controllers.FileSystemSourceController>(serviceProvider);
     }
 
     /// <summary>api/app/file-system-predefined-filter/add: adds an ignore rule (the built file-system-ignore app service's add).</summary>
@@ -99,7 +116,7 @@ namespace VeltaZa.FileSystem
     /// api/app/file-preview: a file's text (the built file text reader) and a text with its keywords marked
     /// (<c>&lt;em&gt;</c>, case-insensitive).
     /// </summary>
-    internal class FilePreviewAppService(IServiceProvider serviceProvider, gh_eval_av4 fileTextReader) : gh_eval_blg(serviceProvider)
+    internal class FilePreviewAppService(IServiceProvider serviceProvider, gh_eval_av4 fileTextReader) : gh_eval_blg(serviceProvider), IFilePreviewAppService
     {
         public async Task<string> HighlightFileContent(HighlightFileContentRequest request)
         {
