@@ -1,6 +1,7 @@
 // Aliases of part 010 for searching files (helper srch): the searcher SearchAppService runs.
 global using gh_eval_apq = VeltaZa.Backend.Search.Engine2.SearchV2Service;
 global using gh_eval_apm = SystemAppService;
+global using gh_eval_apo = SearchResultComposer;
 global using gh_eval_iq = NamedItemList;
 global using gh_eval_ap5 = SearchTreeQueries;
 global using gh_eval_apu = VeltaZa.Backend.Search.Engine2.ISearchSource;

@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
+using Priravio.Collections.Pagination;
+using VeltaZa;
 
 internal class SearchResultComposer
 {

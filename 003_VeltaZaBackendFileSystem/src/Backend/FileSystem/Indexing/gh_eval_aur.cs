@@ -22,4 +22,10 @@ internal class gh_eval_aur<T>
     public gh_eval_ab8<T> Values { get => this._values; set => this._values = value; }
 
     public int Count { get => this._count; set => this._count = value; }
+
+    public gh_eval_au0 eval_f() => this.Segment;
+
+    public gh_eval_ab8<T> eval_e() => this.Values;
+
+    public int eval_d() => this.Count;
 }

@@ -14,6 +14,8 @@ internal class FileSearchResult : gh_eval_i1<gh_eval_ol, FileSearchDocument>
 
     internal string Identifier;
 
+    internal ref gh_eval_lb eval_a => ref Match;
+
     private int? _matchIndex;
 
 

@@ -19,4 +19,6 @@ internal class gh_eval_i1<TModel, TFile>
         d = score;
         a = excerpt;
     }
+
+    public TFile eval_b() => c;
 }

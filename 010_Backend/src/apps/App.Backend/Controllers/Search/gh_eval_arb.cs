@@ -5,7 +5,7 @@ using System.Linq;
 /// A search's context (gh_eval_arb): the query it runs for, the page it asks, the engines it asks and the watch of its
 /// time.
 /// </summary>
-internal class gh_eval_arb
+internal class gh_eval_arb : gh_eval_iz
 {
     private const int DefaultTakeCount = 20;
 

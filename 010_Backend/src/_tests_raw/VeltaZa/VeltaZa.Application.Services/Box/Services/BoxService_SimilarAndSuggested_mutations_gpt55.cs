@@ -43,7 +43,7 @@ internal class gh_eval_ap7 : gh_eval_aam
             return null;
         }
         int total = result.Pagination?.Total ?? 0;
-        return await _resultMapper.eval_a(new gh_eval_aur<gh_eval_aq1>(request, (gh_eval_ab8<gh_eval_aq1>)result, total), searchContext, null, false);
+        return await _resultMapper.ComposeAsync(new gh_eval_aur<gh_eval_aq1>(request, (gh_eval_ab8<gh_eval_aq1>)result, total), searchContext, null, false);
     }
 
     private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1>> SearchAsync(gh_eval_au0 request, gh_eval_lk query, Lucene.Net.Search.Query filter)

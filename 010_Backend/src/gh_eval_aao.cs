@@ -1,0 +1,20 @@
+using Microsoft.Extensions.DependencyInjection;
+
+/// <summary>
+/// The scope factory the search result composer (gpm.cs SearchResultComposer) opens its per-batch scope with
+/// (<see cref="eval_f9"/>: a new service scope of the program's container).
+/// </summary>
+internal class gh_eval_aao
+{
+    private readonly IServiceScopeFactory _scopeFactory;
+
+    public gh_eval_aao(IServiceScopeFactory scopeFactory)
+    {
+        _scopeFactory = scopeFactory;
+    }
+
+    public IServiceScope eval_f9()
+    {
+        return _scopeFactory.CreateScope();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using VeltaZa;
+
+/// <summary>
+/// A preprocessor the search result composer (gpm.cs SearchResultComposer) runs over a page's hits before it maps them.
+/// </summary>
+internal interface gh_eval_aum
+{
+    Task eval_kn(IList<gh_eval_aq1> items, gh_eval_arb context);
+}
