@@ -76,6 +76,8 @@ public class ReduxTests
             })
         });
 
+        // an action dispatched before the handlers are added (as the sources' add may come before the store's start)
+        await store.eval_p4(new Logged("early"), null);
         var handled = new List<string>();
         store.eval_af(new[] { new gh_eval_bh2<Counter>().a<Logged>((state, action) => handled.Add(action.Text + "/" + state.Log.Count)) });
 
@@ -83,9 +85,9 @@ public class ReduxTests
 
         Assert.Equal(4, reduced.Count);
         Assert.Equal(new[] { 4 }, seen);
-        Assert.Equal(new[] { "count 4" }, store.eval_ap().Log);
-        Assert.Equal(new[] { "count 4/1" }, handled);
-        Assert.Equal(1, store.eval_aq()); // two reduces: the action and its follow-up
+        Assert.Equal(new[] { "early", "count 4" }, store.eval_ap().Log);
+        Assert.Equal(new[] { "count 4/2" }, handled);
+        Assert.Equal(2, store.eval_aq()); // three reduces: the early action, the action and its follow-up
     }
 
     [Fact]
