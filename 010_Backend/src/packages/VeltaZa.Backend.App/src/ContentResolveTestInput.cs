@@ -1,0 +1,6 @@
+namespace VeltaZa.FileSystem;
+
+internal class ContentResolveTestInput
+{
+    public string Path { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace VeltaZa.FileSystem;
+
+internal class FileIndexAppService(IServiceProvider serviceProvider) : gh_eval_blg(serviceProvider), IFileIndexAppService
+{
+}

@@ -1,0 +1,14 @@
+using Microsoft.Extensions.DependencyInjection;
+using VeltaZa.Backend.FileSystem;
+
+namespace VeltaZa.FileSystem;
+
+/// <summary>api/app/file-system-predefined-filter/add: adds an ignore rule (the built file-system-ignore app service's add).</summary>
+internal class FileSystemPredefinedFilterAppService(IServiceProvider serviceProvider) : gh_eval_blg(serviceProvider)
+{
+    public Task<CustomFilterModel> Add(CustomFilterModel input)
+    {
+        ArgumentNullException.ThrowIfNull(input);
+        return ActivatorUtilities.CreateInstance<VeltaZa.Backend.FileSystem.Services.FileSystemIgnoreAppService>(serviceProvider).AddAsync(input);
+    }
+}

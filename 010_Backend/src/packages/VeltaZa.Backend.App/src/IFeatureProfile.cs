@@ -1,0 +1,6 @@
+namespace VeltaZa;
+
+internal interface IFeatureProfile
+{
+    FeatureLevel GetLevel();
+}

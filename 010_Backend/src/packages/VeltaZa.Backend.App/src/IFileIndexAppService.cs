@@ -1,0 +1,5 @@
+namespace VeltaZa.FileSystem;
+
+internal interface IFileIndexAppService
+{
+}
