@@ -16,7 +16,10 @@ global using gh_eval_qc = VeltaZa.Backend.FileSystem.IBackendActivity;
 global using gh_eval_aqc = VeltaZa.Backend.FileSystem.BackendActivity;
 global using gh_eval_a31 = FileSystemChangeTable;
 global using gh_eval_a39 = VeltaZa.Backend.FileSystem.FileSystemChangeWatchQueue;
-global using gh_eval_a46 = VeltaZa.Backend.FileSystem.IFileSystemChangeScanScheduler;
+global using gh_eval_a46 = VeltaZa.Backend.FileSystem.ChangeScan.IFileSystemChangeScanManager;
+// The change scan manager's names: the sources it scans, and the source store as its source lookup.
+global using FileSystemChangeSource = VeltaZa.Backend.FileSystem.FileSystemSource;
+global using IFileSystemFileChangeService = VeltaZa.Backend.FileSystem.Contracts.IFileSystemSourceRegistry;
 global using gh_eval_a2q = VeltaZa.Backend.FileSystem.WindowsSystemPaths;
 global using gh_eval_a4p = VeltaZa.Backend.FileSystem.ChangeCounter;
 global using gh_eval_adk = VeltaZa.Backend.FileSystem.ProgramDataDirectory;

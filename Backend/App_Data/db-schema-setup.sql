@@ -246,7 +246,7 @@ create table "tz_FileSystemDirectoryProcessState"
 
 create table "tz_FileSystemChangeScanState"
 (
-    "Id"                      varchar(45) not null
+    "Id"                      varchar(100) not null
         constraint tz_filesystemchangescanstate_pkey primary key,
     "SourceId"                varchar(45),
     "Directory"               varchar(500),

@@ -4,6 +4,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Priravio.Globalization;
 using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.ChangeScan;
 using VeltaZa.FileSystem.FileChange;
 using Xunit;
 
@@ -199,10 +200,24 @@ public class ChangeDetectionTests : IDisposable
         Assert.Empty(_processor.Snapshot());
     }
 
-    private FileSystemChangeScanScheduler Scanner(gh_eval_avc registry, FileSystemChangeWatchQueue queue, TestSubscriptions? subscriptions = null)
+    private FileSystemChangeFolderScanner Scanner(FileSystemChangeWatchQueue queue, TestSubscriptions? subscriptions = null)
     {
-        return new FileSystemChangeScanScheduler(registry, new gh_eval_a32(FilterStore()), queue, ChangeIds(),
-            new TaskRunner(_services, NullLogger<TaskRunner>.Instance), null!, NullLogger<FileSystemChangeScanScheduler>.Instance, Gate(subscriptions ?? new TestSubscriptions()));
+        return new FileSystemChangeFolderScanner(new gh_eval_a32(FilterStore()), queue, ChangeIds(), null!, null!,
+            NullLogger<FileSystemChangeFolderScanner>.Instance, Gate(subscriptions ?? new TestSubscriptions()));
+    }
+
+    /// <summary>The scan manager as the program makes it, with texts that keep their arguments.</summary>
+    private IFileSystemChangeScanManager Manager(gh_eval_avc registry, FileSystemChangeScansState? stopped = null) => new FileSystemChangeScanManager(new Center(stopped), registry, _services.GetRequiredService<IServiceScopeFactory>(), null!,
+        new TaskRunner(_services, NullLogger<TaskRunner>.Instance), new Texts(), NullLogger<FileSystemChangeScanManager>.Instance, new FileSystemChangeScanValidator());
+
+    private sealed class Center(FileSystemChangeScansState? stopped) : VeltaZa.Backend.Tasks.ITaskOperationCenter<FileSystemChangeScansState>
+    {
+        public FileSystemChangeScansState OperationsStopOnCanceled => stopped!;
+    }
+
+    private sealed class Texts : VeltaZa.ILocalizer<FileSystemChangeScanManager>
+    {
+        public string Text(string format, params object[] arguments) => string.Format(format, arguments);
     }
 
     private static VeltaZa.Backend.FileSystem.Manager.SubscriptionFeatureGate Gate(TestSubscriptions subscriptions) => new(new gh_eval_cz(null!, subscriptions));
@@ -212,7 +227,7 @@ public class ChangeDetectionTests : IDisposable
     {
         var (_, queue, _, source, registry) = Watching(FilterStore());
         var expired = new TestSubscriptions { EndDateUtc = DateTime.UtcNow.AddMinutes(-1) };
-        var error = await Assert.ThrowsAsync<OperationCanceledException>(() => Scanner(registry, queue, expired).ScanAsync(source, default));
+        var error = await Assert.ThrowsAsync<OperationCanceledException>(() => Scanner(queue, expired).ScanAsync(source, source.Directory, default));
         Assert.Equal(SubscriptionMessages.ChangeScanExpired, error.Message);
     }
 
@@ -245,7 +260,7 @@ public class ChangeDetectionTests : IDisposable
             [gone] = DateTime.UtcNow,
         };
 
-        var changes = Scanner(registry, queue).Compare(source, stored, new DirectoryInfo(_root).EnumerateFileSystemInfos());
+        var changes = Scanner(queue).Compare(source, stored, new DirectoryInfo(_root).EnumerateFileSystemInfos());
 
         Assert.Equal(3, changes.Count);
         Assert.Contains(changes, c => c.ChangeType == FileSystemChangeType.Created && c.Path == created.FullName);
@@ -258,10 +273,31 @@ public class ChangeDetectionTests : IDisposable
     [Fact]
     public async Task A_change_scan_of_a_folder_that_is_no_source_is_refused()
     {
-        var (_, queue, _, _, registry) = Watching(FilterStore());
+        var (_, _, _, source, registry) = Watching(FilterStore());
 
-        var error = await Assert.ThrowsAsync<InvalidOperationException>(() => Scanner(registry, queue).eval_c("/no/such/source"));
+        var error = await Assert.ThrowsAsync<InvalidOperationException>(() => Manager(registry).eval_c("/no/such/source"));
         Assert.Contains("/no/such/source", error.Message);
+        // a source still in its setup is not scanned either (the validator's rule)
+        source.Status = VeltaZa.FileSystem.FileSystemSourceStatus.Setup;
+        error = await Assert.ThrowsAsync<InvalidOperationException>(() => Manager(registry).eval_c(_root));
+        Assert.Equal("索引尚未完成，不能执行变更检测", error.Message);
+    }
+
+    [Fact]
+    public async Task The_scans_the_last_stop_cancelled_are_resumed_at_the_start()
+    {
+        var (_, _, _, _, registry) = Watching(FilterStore());
+        var stopped = new FileSystemChangeScansState
+        {
+            ChangeScans = new Dictionary<string, FileSystemChangeScanState>
+            {
+                ["src1.a"] = new() { Id = "src1.a", SourceId = "src1", Directory = _root },
+            },
+        };
+
+        var tasks = await Manager(registry, stopped).GetOperationsAsync(null!, null!).ToListAsync();
+
+        Assert.Equal("src1.a.ChangeScan", Assert.Single(tasks).eval_pd().TaskId);
     }
 
     [Fact]

@@ -243,7 +243,7 @@ public class FileSystemApiTests : IDisposable
         public FileSystemSource eval_d(string id) => sources.FirstOrDefault(s => s.Id == id);
     }
 
-    private sealed class FakeQueue : gh_eval_a0p, VeltaZa.Backend.FileSystem.IFileSystemChangeScanScheduler
+    private sealed class FakeQueue : gh_eval_a0p, VeltaZa.Backend.FileSystem.ChangeScan.IFileSystemChangeScanManager
     {
         public List<FileSystemSource> Removed { get; } = [];
         public List<FileSystemSource> Retried { get; } = [];
@@ -253,11 +253,14 @@ public class FileSystemApiTests : IDisposable
 
         public Task eval_mv(FileSystemSource source, gh_eval_abb context) { Retried.Add(source); return Task.CompletedTask; }
 
-        public Task<gh_eval_be8> eval_c(string directory)
+        public Task<VeltaZa.Backend.Tasks.TaskOperation<VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeDetecting>> CreateChangeScanAsync(string directory)
         {
             Scanned.Add(directory);
-            return Task.FromResult<gh_eval_be8>(new gh_eval_be7<int>("ChangeScan_" + directory, VeltaZa.Core.TaskName.eval_a("scan"), _ => Task.FromResult(0)));
+            return Task.FromResult(new VeltaZa.Backend.Tasks.TaskOperation<VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeDetecting>("ChangeScan_" + directory,
+                VeltaZa.Core.TaskName.eval_a("scan"), _ => Task.FromResult(new VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeDetecting())));
         }
+
+        public IAsyncEnumerable<gh_eval_be8> GetOperationsAsync(gh_eval_abb restoreContext, VeltaZa.BackgroundTaskOwner options) => AsyncEnumerable.Empty<gh_eval_be8>();
     }
 
     private sealed class FakeIndex : IIndexMetadataRepository, IDataFileSourceManager

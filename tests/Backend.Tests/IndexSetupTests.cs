@@ -82,8 +82,8 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             // the index maintenance task's service (003 LuceneIndexService) finds no duplicated id in the setup's index
             Assert.Equal((0, 0), host.Services.GetRequiredService<VeltaZa.Backend.FileSystem.Impl.LuceneIndexService>().DeleteDuplicateDocuments());
             // the setup recorded the folder's files: a change scan of the unchanged folder finds nothing
-            var scanner = (FileSystemChangeScanScheduler)host.Services.GetRequiredService<IFileSystemChangeScanScheduler>();
-            Assert.Equal(0, await scanner.ScanAsync(source, CancellationToken.None));
+            var scanner = (VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeFolderScanner)host.Services.GetRequiredService<VeltaZa.Backend.FileSystem.FileChange.IFileSystemChangeScanner>();
+            Assert.Empty(await scanner.ScanAsync(source, folder, CancellationToken.None));
             // the folder browse lists the folder's entries with the ids of their rows, the drives when no folder is given
             using (var listed = JsonDocument.Parse(await client.GetStringAsync("api/app/file-system-browse/by-directory?Directory=" + Uri.EscapeDataString(folder))))
             {
@@ -107,7 +107,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             // the FileSystemSource routes: a change scan of the folder, the data directory's size
             (status, body) = await Post(client, "../FileSystemSource/ChangeScan", new { directory = folder });
             Assert.True(status == HttpStatusCode.OK, body);
-            Assert.Contains("ChangeScan." + source.Id, body);
+            Assert.Matches("\"" + source.Id + "\\.[-0-9a-f]+\\.ChangeScan\"", body);
             (status, body) = await Post(client, "../FileSystemSource/GetDataDirectorySize");
             Assert.True(status == HttpStatusCode.OK && JsonDocument.Parse(body).RootElement.GetProperty("totalSize").GetInt64() > 0, body);
 

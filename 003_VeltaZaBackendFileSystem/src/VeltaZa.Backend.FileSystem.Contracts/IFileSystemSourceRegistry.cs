@@ -14,4 +14,10 @@ internal interface IFileSystemSourceRegistry
 
     /// <summary>The source of an id that is not being removed; null when none.</summary>
     gh_eval_axl eval_d(string id);
+
+    /// <summary>The source of an id (the change scan manager's name for <see cref="eval_d"/>).</summary>
+    gh_eval_axl GetSourceOrNull(string id) => eval_d(id);
+
+    /// <summary>The source of a folder (the change scan manager's name for <see cref="eval_c"/>).</summary>
+    gh_eval_axl GetSourceOrNull(string directory, bool includeRemoving) => eval_c(directory, includeRemoving);
 }

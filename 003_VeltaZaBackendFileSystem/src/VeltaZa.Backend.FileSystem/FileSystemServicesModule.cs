@@ -51,7 +51,13 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<gh_eval_a39>().Forward<gh_eval_ob>().UsingFactoryMethod(kernel => new gh_eval_a39(
                 () => kernel.ResolveAll<VeltaZa.FileSystem.FileChange.IFileSystemChangeBatchProcessor>(),
                 kernel.Resolve<Microsoft.Extensions.Logging.ILogger<gh_eval_a39>>())).LifestyleSingleton(),
-            Component.For<gh_eval_a46>().ImplementedBy<FileSystemChangeScanScheduler>().LifestyleSingleton(),
+            Component.For<gh_eval_a46>().Forward<gh_eval_ob>().ImplementedBy<ChangeScan.FileSystemChangeScanManager>().LifestyleSingleton(),
+            Component.For<ChangeScan.FileSystemChangeScanCenter>().Forward<VeltaZa.Backend.Tasks.ITaskOperationCenter<ChangeScan.FileSystemChangeScansState>>().LifestyleSingleton(),
+            Component.For<FileChange.IFileSystemChangeScanner>().ImplementedBy<ChangeScan.FileSystemChangeFolderScanner>().LifestyleSingleton(),
+            Component.For<ChangeScan.IFileSystemChangeScanValidator>().ImplementedBy<ChangeScan.FileSystemChangeScanValidator>().LifestyleSingleton(),
+            Component.For<VeltaZa.Backend.Tasks.ITaskOperationScheduler>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bex>(), managedExternally: true).LifestyleSingleton(),
+            Component.For<IMessageSender>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_nd>(), managedExternally: true).LifestyleSingleton(),
+            Component.For(typeof(ILocalizer<>)).ImplementedBy(typeof(Localizer<>)).LifestyleSingleton(),
             Component.For<FileSystemChangeWatchService>().Forward<gh_eval_ob>().UsingFactoryMethod(kernel => new FileSystemChangeWatchService(
                 kernel.Resolve<gh_eval_a1c>(), kernel.Resolve<gh_eval_a32>(), kernel.Resolve<gh_eval_a39>(), kernel.Resolve<gh_eval_qc>(),
                 kernel.Resolve<gh_eval_a1e>(), kernel.Resolve<gh_eval_a31>(), kernel.Resolve<gh_eval_a0m>(),

@@ -2,7 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.SignalR;
 
-internal class HubMessenger
+internal class HubMessenger : IMessageSender
 {
 	private readonly IHubContext<gh_eval_a9> _hubContext;
 
@@ -70,6 +70,11 @@ internal class HubMessenger
 			Message = message,
 			Level = "Success"
 		});
+	}
+
+	public Task Send(string message)
+	{
+		return SendInformationAsync(message);
 	}
 
 	public Task SendInformationAsync(string message)

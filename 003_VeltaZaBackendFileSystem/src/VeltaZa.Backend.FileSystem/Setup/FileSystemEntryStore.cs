@@ -11,7 +11,7 @@ namespace VeltaZa.Backend.FileSystem.Setup;
 /// <summary>
 /// The sources' files and folders as the index has them, in tz_FileSystem (the file entity <c>gh_eval_awk</c>: path, times,
 /// size; ids from <see cref="FileSystemIdGenerator"/>): written by the index setup,
-/// kept by the change processor, and compared with the folder by the change scan (<see cref="FileSystemChangeScanScheduler"/>);
+/// kept by the change processor, and compared with the folder by the change scan (<see cref="ChangeScan.FileSystemChangeFolderScanner"/>);
 /// the folder browse reads the rows of the paths it lists (<c>gh_eval_aww</c>).
 /// </summary>
 internal class FileSystemEntryStore

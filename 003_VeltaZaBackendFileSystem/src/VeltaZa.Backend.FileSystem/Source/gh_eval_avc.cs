@@ -99,6 +99,23 @@ internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_e
         return eval_ap().Sources.FirstOrDefault(x => x.Id == id);
     }
 
+    /// <summary>
+    /// The source of an id for the change scan manager. The start lists its task sources (the manager resumes the scans of the
+    /// last stop there) before the task FileSystemSourceLoad has loaded the sources: a source not loaded yet is read from tz_FileSystemSource.
+    /// </summary>
+    public gh_eval_axl GetSourceOrNull(string id)
+    {
+        var source = eval_d(id);
+        if (source != null)
+        {
+            return source;
+        }
+
+        using var session = _sessionFactory.OpenSession();
+        source = session.Get<FileSystemSource>(id);
+        return source == null || IsRemoving(source) ? null : source;
+    }
+
     private static bool IsRemoving(FileSystemSource source)
     {
         return source.Status == FileSystemSourceStatus.Removing || source.Status == FileSystemSourceStatus.Removed;

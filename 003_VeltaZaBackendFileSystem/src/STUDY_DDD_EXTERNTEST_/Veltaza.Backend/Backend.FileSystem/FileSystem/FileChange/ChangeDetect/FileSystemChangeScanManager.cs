@@ -12,7 +12,6 @@ using VeltaZa.Backend.FileSystem.FileChange;
 using VeltaZa.Backend.Logs;
 using VeltaZa.Backend.Tasks;
 using VeltaZa.Common.Utility.Paths;
-using VeltaZa.ContentExtract.Source.FileSystem.FileChanges;
 
 namespace VeltaZa.Backend.FileSystem.ChangeScan;
 
@@ -147,7 +146,7 @@ internal class FileSystemChangeScanManager : IFileSystemChangeScanManager, ISing
             throw;
         }
 
-        var batchId = FileSystemChangeScanState.FormatBatchId(source.Id, IdGenerator.NewId());
+        var batchId = FileSystemChangeScanState.FormatBatchId(source.Id, Priravio.StringUtils.IdGenerator.GenerateId());
         var status = new FileSystemChangeScanRequest(batchId, source, directoryName);
         using (var scope = this._scopeFactory.CreateScope())
         {

@@ -6,53 +6,73 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using NHibernate;
+using VeltaZa.Backend.FileSystem.FileChange;
+using VeltaZa.FileSystem.FileChange.ChangeDetect;
 
-namespace VeltaZa.Backend.FileSystem;
+namespace VeltaZa.Backend.FileSystem.ChangeScan;
 
 /// <summary>
-/// Runs the change scan of one source (<see cref="gh_eval_a46"/>) as the background task "ChangeScan.&lt;source id&gt;":
-/// it walks the source's folder as the index setup does and compares it with the source's files of tz_FileSystem (as the scanners of the code do:
-/// a path not stored is created, a file whose last write time differs is modified, a stored path no longer there is
-/// deleted). The changes go to the change queue, like the watchers' changes; the ignore rules leave out what they exclude.
+/// The change scan of a folder of a source: it walks the folder as the index setup does and compares it with the source's
+/// files of tz_FileSystem under that folder (as the scanners of the code do: a path not stored is created, a file whose last
+/// write time differs is modified, a stored path no longer there is deleted). The changes go to the change queue, like the
+/// watchers' changes; the ignore rules leave out what they exclude. The scan is kept (<see cref="FileSystemChangeScanCenter"/>)
+/// until it ends.
 /// </summary>
-internal sealed class FileSystemChangeScanScheduler : gh_eval_a46
+internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
 {
-    public const string TaskIdPrefix = "ChangeScan.";
-
-    private readonly gh_eval_a1c _sources;
     private readonly gh_eval_a32 _ignoreRules;
     private readonly gh_eval_a39 _changeQueue;
     private readonly gh_eval_a31 _changeIds;
-    private readonly gh_eval_bex _runner;
     private readonly ISessionFactory _sessionFactory;
-    private readonly ILogger<FileSystemChangeScanScheduler> _logger;
+    private readonly FileSystemChangeScanCenter _center;
+    private readonly ILogger<FileSystemChangeFolderScanner> _logger;
     private readonly gh_eval_a1e _subscriptionGate;
 
-    public FileSystemChangeScanScheduler(gh_eval_a1c sources, gh_eval_a32 ignoreRules, gh_eval_a39 changeQueue, gh_eval_a31 changeIds,
-        gh_eval_bex runner, ISessionFactory sessionFactory, ILogger<FileSystemChangeScanScheduler> logger, gh_eval_a1e subscriptionGate)
+    public FileSystemChangeFolderScanner(gh_eval_a32 ignoreRules, gh_eval_a39 changeQueue, gh_eval_a31 changeIds, ISessionFactory sessionFactory,
+        FileSystemChangeScanCenter center, ILogger<FileSystemChangeFolderScanner> logger, gh_eval_a1e subscriptionGate)
     {
         _subscriptionGate = subscriptionGate;
-        _sources = sources;
         _ignoreRules = ignoreRules;
         _changeQueue = changeQueue;
         _changeIds = changeIds;
-        _runner = runner;
         _sessionFactory = sessionFactory;
+        _center = center;
         _logger = logger;
     }
 
-    public Task<gh_eval_be8> eval_c(string directory)
+    public void Register(FileSystemChangeScanRequest request) => _center.Begin(request);
+
+    public Task<FileSystemChangeDetecting> ScanAsync(gh_eval_bet context, FileSystemChangeScanRequest request) => RunAsync(request, context.eval_e().eval_ae());
+
+    public Task<FileSystemChangeDetecting> ResumeAsync(gh_eval_bet context, FileSystemChangeScanResumeRequest request) => RunAsync(request, context.eval_e().eval_ae());
+
+    private async Task<FileSystemChangeDetecting> RunAsync(FileSystemChangeScanRequest request, CancellationToken cancellationToken)
     {
-        var source = _sources.eval_c(directory, false)
-                     ?? throw new InvalidOperationException($"ChangeScan: no source for the folder '{directory}'");
-        var task = new gh_eval_be7<int>(TaskIdPrefix + source.Id, gh_eval_bfp.eval_a("变更扫描 " + source.Directory),
-            async context => await ScanAsync(source, context.eval_e().eval_ae()));
-        _ = _runner.eval_d(task, task.eval_pb());
-        return Task.FromResult<gh_eval_be8>(task);
+        try
+        {
+            var changes = await ScanAsync(request.Source, request.Directory, cancellationToken);
+            _center.End(request.Id, FileSystemChangeDetectStatus.Completed);
+            return new FileSystemChangeDetecting
+            {
+                NewFile = changes.Count(x => x.ChangeType == gh_eval_a4j.Created),
+                UpdatedFile = changes.Count(x => x.ChangeType == gh_eval_a4j.Modified),
+                DeleteFile = changes.Count(x => x.ChangeType == gh_eval_a4j.Deleted),
+            };
+        }
+        catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
+        {
+            _center.End(request.Id, FileSystemChangeDetectStatus.Canceled);
+            throw;
+        }
+        catch
+        {
+            _center.End(request.Id, FileSystemChangeDetectStatus.Fail);
+            throw;
+        }
     }
 
-    /// <summary>Scans the source's folder; returns how many changes it queued.</summary>
-    public async Task<int> ScanAsync(gh_eval_axl source, CancellationToken cancellationToken)
+    /// <summary>Scans the folder of the source; returns the changes it queued.</summary>
+    public async Task<List<gh_eval_a3n>> ScanAsync(gh_eval_axl source, string directory, CancellationToken cancellationToken)
     {
         // as the code's scanner does: no change scan once the subscription has expired
         if (await _subscriptionGate.IsAllowedAsync())
@@ -60,17 +80,17 @@ internal sealed class FileSystemChangeScanScheduler : gh_eval_a46
             throw new OperationCanceledException(SubscriptionMessages.ChangeScanExpired);
         }
 
-        _logger.LogInformation("ChangeScanStart {Directory}", source.Directory);
-        var stored = await LoadStoredAsync(source, cancellationToken);
-        var onDisk = Enumerate(source.Directory, cancellationToken);
+        _logger.LogInformation("ChangeScanStart {Directory}", directory);
+        var stored = await LoadStoredAsync(source, directory, cancellationToken);
+        var onDisk = Enumerate(directory, cancellationToken);
         var changes = Compare(source, stored, onDisk);
         foreach (var change in changes)
         {
             _changeQueue.a(change);
         }
 
-        _logger.LogInformation("ChangeScanEnd {Directory}: {Stored} stored, {Count} changes", source.Directory, stored.Count, changes.Count);
-        return changes.Count;
+        _logger.LogInformation("ChangeScanEnd {Directory}: {Stored} stored, {Count} changes", directory, stored.Count, changes.Count);
+        return changes;
     }
 
     /// <summary>
@@ -116,7 +136,7 @@ internal sealed class FileSystemChangeScanScheduler : gh_eval_a46
         return stored.HasValue && Math.Abs((stored.Value.ToUniversalTime() - onDisk).TotalMilliseconds) < 1;
     }
 
-    private async Task<Dictionary<string, DateTime?>> LoadStoredAsync(gh_eval_axl source, CancellationToken cancellationToken)
+    private async Task<Dictionary<string, DateTime?>> LoadStoredAsync(gh_eval_axl source, string directory, CancellationToken cancellationToken)
     {
         using var session = _sessionFactory.OpenSession();
         var rows = await session
@@ -124,7 +144,8 @@ internal sealed class FileSystemChangeScanScheduler : gh_eval_a46
             .SetParameter("sourceId", source.Id)
             .ListAsync<object[]>(cancellationToken);
         var stored = new Dictionary<string, DateTime?>(StringComparer.Ordinal);
-        foreach (var row in rows)
+        var prefix = directory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+        foreach (var row in rows.Where(x => ((string)x[0]).StartsWith(prefix, StringComparison.Ordinal)))
         {
             stored[(string)row[0]] = row[1] == null ? null : Convert.ToDateTime(row[1]);
         }
@@ -141,7 +162,7 @@ internal sealed class FileSystemChangeScanScheduler : gh_eval_a46
             yield break;
         }
 
-        foreach (var info in Setup.FileSystemSourceIndexer.Enumerate(directory))
+        foreach (var info in VeltaZa.Backend.FileSystem.Setup.FileSystemSourceIndexer.Enumerate(directory))
         {
             cancellationToken.ThrowIfCancellationRequested();
             yield return info;

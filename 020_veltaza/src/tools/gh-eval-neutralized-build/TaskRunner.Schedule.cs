@@ -1,0 +1,9 @@
+using VeltaZa.Backend.Tasks;
+
+internal partial class TaskRunner : ITaskOperationScheduler
+{
+    public void Schedule<TResult>(TaskOperation<TResult> task)
+    {
+        _ = eval_d(task, typeof(TResult));
+    }
+}
