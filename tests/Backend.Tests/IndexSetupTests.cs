@@ -174,9 +174,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         {
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
             await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
-            // added once the start is over (its sources' load and setup ran), as the README's runs do
-            await Until(() => client.PostAsync("api/Startup/GetStartupStatusDetail", null).Result.Content.ReadAsStringAsync().Result,
-                detail => detail.Contains("\"Completed\""));
+            // added during the start (its sources' load and setup running): the source's filter is in before its setup
             var (status, body) = await Post(client, "add", new { path = folder, customFileFilter = new { excludeExtensions = new[] { ".md" } } });
             Assert.True(status == HttpStatusCode.OK, body);
 

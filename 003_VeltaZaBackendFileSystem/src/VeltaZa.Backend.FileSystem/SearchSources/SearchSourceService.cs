@@ -89,13 +89,6 @@ internal class SearchSourceService : ISearchSourceService
             await checker.CheckAdd(new SourceOperateCheckContext { Source = Setup.SourceResolveProviders.ToDescriptor(source) });
         }
 
-        using (var session = _sessionFactory.OpenSession())
-        using (var transaction = session.BeginTransaction())
-        {
-            await session.SaveAsync(source);
-            await transaction.CommitAsync();
-        }
-
         if (_ignores != null)
         {
             // the source's filters as its ignore rules (tz_FileSystemIgnore, SourceId = the source), in the filter store before its setup
@@ -107,6 +100,13 @@ internal class SearchSourceService : ISearchSourceService
             }
 
             await _ignores.AddImmediateAsync(changes);
+        }
+
+        using (var session = _sessionFactory.OpenSession())
+        using (var transaction = session.BeginTransaction())
+        {
+            await session.SaveAsync(source);
+            await transaction.CommitAsync();
         }
 
         _logger.LogInformation("Added source {SourceId}: {Directory}", source.Id, directory);
