@@ -207,13 +207,8 @@ public class ChangeDetectionTests : IDisposable
     }
 
     /// <summary>The scan manager as the program makes it, with texts that keep their arguments.</summary>
-    private IFileSystemChangeScanManager Manager(gh_eval_avc registry, FileSystemChangeScansState? stopped = null) => new FileSystemChangeScanManager(new Center(stopped), registry, _services.GetRequiredService<IServiceScopeFactory>(), null!,
+    private IFileSystemChangeScanManager Manager(gh_eval_avc registry) => new FileSystemChangeScanManager(null!, registry, _services.GetRequiredService<IServiceScopeFactory>(), null!,
         new TaskRunner(_services, NullLogger<TaskRunner>.Instance), new Texts(), NullLogger<FileSystemChangeScanManager>.Instance, new FileSystemChangeScanValidator());
-
-    private sealed class Center(FileSystemChangeScansState? stopped) : VeltaZa.Backend.Tasks.ITaskOperationCenter<FileSystemChangeScansState>
-    {
-        public FileSystemChangeScansState OperationsStopOnCanceled => stopped!;
-    }
 
     private sealed class Texts : VeltaZa.ILocalizer<FileSystemChangeScanManager>
     {
@@ -281,23 +276,6 @@ public class ChangeDetectionTests : IDisposable
         source.Status = VeltaZa.FileSystem.FileSystemSourceStatus.Setup;
         error = await Assert.ThrowsAsync<InvalidOperationException>(() => Manager(registry).eval_c(_root));
         Assert.Equal("索引尚未完成，不能执行变更检测", error.Message);
-    }
-
-    [Fact]
-    public async Task The_scans_the_last_stop_cancelled_are_resumed_at_the_start()
-    {
-        var (_, _, _, _, registry) = Watching(FilterStore());
-        var stopped = new FileSystemChangeScansState
-        {
-            ChangeScans = new Dictionary<string, FileSystemChangeScanState>
-            {
-                ["src1.a"] = new() { Id = "src1.a", SourceId = "src1", Directory = _root },
-            },
-        };
-
-        var tasks = await Manager(registry, stopped).GetOperationsAsync(null!, null!).ToListAsync();
-
-        Assert.Equal("src1.a.ChangeScan", Assert.Single(tasks).eval_pd().TaskId);
     }
 
     [Fact]

@@ -127,6 +127,51 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     }
 
     [Fact]
+    public async Task A_change_scan_the_stop_cancelled_is_resumed_at_the_next_start()
+    {
+        var folder = NewFolder("idx-resume-");
+        File.WriteAllText(Path.Combine(folder, "first.txt"), "first file");
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{StartupTests.FreePort()}" };
+        try
+        {
+            using (var host = ProgramRunner.CreateHostBuilder(args).Build())
+            {
+                await host.StartAsync();
+                using var client = new HttpClient { BaseAddress = new Uri(args[1][6..]) };
+                await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+                var (status, body) = await Post(client, "add", new { path = folder });
+                for (var i = 0; i < 60 && status != HttpStatusCode.OK; i++)
+                {
+                    await Task.Delay(500); // the database may still be starting
+                    (status, body) = await Post(client, "add", new { path = folder });
+                }
+                Assert.True(status == HttpStatusCode.OK, body);
+                var source = await Until(() => host.Services.GetRequiredService<gh_eval_avc>().eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
+                // a scan of the folder that the stop cancels stays in tz_FileSystemChangeScanState
+                var center = host.Services.GetRequiredService<VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeScanCenter>();
+                center.Begin(new VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeScanRequest(source.Id + ".stopped", source, folder));
+                center.End(source.Id + ".stopped", VeltaZa.FileSystem.FileChange.ChangeDetect.FileSystemChangeDetectStatus.Canceled);
+                await host.StopAsync();
+            }
+
+            // written while the program is down: no watcher sees it, the resumed scan does
+            File.WriteAllText(Path.Combine(folder, "second.txt"), "pelicanmarmot second file");
+            using (var host = ProgramRunner.CreateHostBuilder(args).Build())
+            {
+                await host.StartAsync();
+                var search = host.Services.GetRequiredService<LocalSearchService>();
+                var domain = await Until(() => search.SearchDomain("pelicanmarmot", new SearchRequestContext(10), null), d => d.TotalHits > 0);
+                Assert.Equal(Path.Combine(folder, "second.txt"), Assert.Single(domain.Hits).Path);
+                await host.StopAsync();
+            }
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
     public async Task Ignore_rules_seeded_at_start_and_added_while_running_keep_files_out_of_a_new_source_setup()
     {
         var folder = NewFolder("idx-ignore-");
