@@ -11,7 +11,7 @@ global using gh_eval_p6 = VeltaZa.Backend.FileSystem.ResultControllerBase;
 global using gh_eval_og = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeStatus;
 global using gh_eval_oh = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeType;
 // The index maintenance tasks (IndexMaintenanceJobs): a task source of the program's task runner.
-global using JobProviderBase = gh_eval_ob;
+global using JobProviderBase = global::IEntrySource;
 global using JobHost = gh_eval_abb;
 global using JobOptions = VeltaZa.BackgroundTaskOwner;
 global using JobDefinition = gh_eval_be8;

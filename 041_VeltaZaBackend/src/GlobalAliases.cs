@@ -28,3 +28,5 @@ global using gh_eval_gz = VeltaZa.Common.gh_eval_gz;
 global using gh_eval_xw = Priravio.Utilities.DependsOnAttribute;
 global using gh_eval_cb = VeltaZa.QueryLanguage.gh_eval_cb;
 global using gh_eval_cc = VeltaZa.QueryLanguage.gh_eval_cc;
+// The sources of the background tasks run after the start (041 Tasks/TaskContracts.cs).
+global using gh_eval_ob = global::IEntrySource;

@@ -335,7 +335,7 @@ public class StartupFlowTests
         }
     }
 
-    private sealed class TaskSource(Journal journal) : gh_eval_ob
+    private sealed class TaskSource(Journal journal) : IEntrySource
     {
         public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
         {
@@ -390,7 +390,7 @@ public class StartupFlowTests
             Component.For<gh_eval_bgr>().ImplementedBy<InitAsync>(),
             Component.For<gh_eval_bgt<NamedValue>>().ImplementedBy<ResourceInit>(),
             Component.For<Priravio.Startup.Init.IPostInit>().ImplementedBy<AfterInit>(),
-            Component.For<gh_eval_ob>().ImplementedBy<TaskSource>());
+            Component.For<IEntrySource>().ImplementedBy<TaskSource>());
         var provider = Castle.Windsor.MsDependencyInjection.WindsorRegistrationHelper.CreateServiceProvider(container, services);
 
         var hosted = new VeltaZa.Backend.Startup.gh_eval_bb(provider.GetRequiredService<IServiceScopeFactory>(),

@@ -283,12 +283,12 @@ public class ChangeDetectionTests : IDisposable
     {
         var (service, queue, _, _, _) = Watching(FilterStore());
         var ids = new List<string>();
-        await foreach (var task in ((gh_eval_ob)service).eval_lw(null!, null!))
+        await foreach (var task in ((IEntrySource)service).eval_lw(null!, null!))
         {
             ids.Add(task.eval_pd().TaskId);
         }
 
-        await foreach (var task in ((gh_eval_ob)queue).eval_lw(null!, null!))
+        await foreach (var task in ((IEntrySource)queue).eval_lw(null!, null!))
         {
             ids.Add(task.eval_pd().TaskId);
         }

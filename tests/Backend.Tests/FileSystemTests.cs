@@ -101,7 +101,7 @@ public class FileSystemTests
     {
         using var services = Services();
         var tasks = new List<gh_eval_be8>();
-        await foreach (var task in ((gh_eval_ob)VolumeService(services)).eval_lw(null, null))
+        await foreach (var task in ((IEntrySource)VolumeService(services)).eval_lw(null, null))
         {
             tasks.Add(task);
         }

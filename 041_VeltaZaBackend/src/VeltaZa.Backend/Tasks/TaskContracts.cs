@@ -60,7 +60,7 @@ internal interface IConcurrencyLimiter : IDisposable
 
 internal interface IEntrySource
 {
-    IAsyncEnumerable<gh_eval_be8> EnumerateAsync(gh_eval_abb request, gh_eval_be0 context);
+    IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb request, gh_eval_be0 context);
 }
 
 internal enum BinaryState : byte
