@@ -30,7 +30,7 @@ internal class FileSystemChangeScanCenter : ITaskOperationCenter<FileSystemChang
         _ = _stopped.Value;
         using var session = _sessionFactory.OpenStatelessSession();
         session.CreateSQLQuery("insert into \"tz_FileSystemChangeScanState\" (\"Id\", \"SourceId\", \"Directory\", \"Status\", \"BeginDate\") " +
-                               "values (:id, :sourceId, :directory, :status, :beginDate) on conflict (\"Id\") do update set \"Status\" = :status")
+                               "values (:id, :sourceId, :directory, :status, :beginDate)")
             .SetParameter("id", request.Id)
             .SetParameter("sourceId", request.Source.Id)
             .SetParameter("directory", request.Directory)
@@ -53,17 +53,8 @@ internal class FileSystemChangeScanCenter : ITaskOperationCenter<FileSystemChang
     private FileSystemChangeScansState Load()
     {
         using var session = _sessionFactory.OpenStatelessSession();
-        var rows = session.CreateSQLQuery("select \"Id\", \"SourceId\", \"Directory\", \"Status\", \"BeginDate\", \"LastDetectTime\" from \"tz_FileSystemChangeScanState\"")
-            .List<object[]>();
-        var scans = rows.Select(row => new FileSystemChangeScanState
-        {
-            Id = (string)row[0],
-            SourceId = (string)row[1],
-            Directory = (string)row[2],
-            Status = System.Enum.TryParse<FileSystemChangeDetectStatus>((string)row[3], out var status) ? status : FileSystemChangeDetectStatus.None,
-            BeginDate = row[4] == null ? default : Convert.ToDateTime(row[4]),
-            LastDetectTime = row[5] == null ? null : Convert.ToDateTime(row[5]),
-        });
+        var rows = session.CreateSQLQuery("select \"Id\", \"SourceId\", \"Directory\" from \"tz_FileSystemChangeScanState\"").List<object[]>();
+        var scans = rows.Select(row => new FileSystemChangeScanState { Id = (string)row[0], SourceId = (string)row[1], Directory = (string)row[2] });
         return new FileSystemChangeScansState { ChangeScans = scans.ToDictionary(x => x.Id, x => x) };
     }
 }

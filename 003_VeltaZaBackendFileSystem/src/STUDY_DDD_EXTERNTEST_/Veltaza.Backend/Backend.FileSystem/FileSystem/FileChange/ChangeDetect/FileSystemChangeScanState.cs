@@ -1,6 +1,3 @@
-using System;
-using VeltaZa.FileSystem.FileChange.ChangeDetect;
-
 namespace VeltaZa.Backend.FileSystem.ChangeScan;
 
 /// <summary>A change scan as tz_FileSystemChangeScanState keeps it (<see cref="FileSystemChangeScanCenter"/>).</summary>
@@ -11,12 +8,6 @@ internal class FileSystemChangeScanState
     public string SourceId { get; set; }
 
     public string Directory { get; set; }
-
-    public FileSystemChangeDetectStatus Status { get; set; }
-
-    public DateTime BeginDate { get; set; }
-
-    public DateTime? LastDetectTime { get; set; }
 
     /// <summary>The id of a source's scan batch: the source's id first.</summary>
     public static string FormatBatchId(string sourceId, string id)
