@@ -30,3 +30,13 @@ global using gh_eval_a54 = VeltaZa.FileSystem.IFileSystemSourceAppService;
 global using DataDirectorySizeDto = VeltaZa.Backend.FileSystem.Models.StatsResult;
 global using RemoveSourceDto = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0y;
 global using RetrySetupDto = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0z;
+// The sources' loader (FileSystemSourceStateLoader): the sources with their volumes, and the volumes' state.
+global using FileSystemSourceDirectoryState = VeltaZa.Backend.FileSystem.FileSystemSource;
+global using FileSystemSourceStates = VeltaZa.FileSystem.FileSystemSourceStatus;
+global using FileSystemTopologyState = VeltaZa.Backend.FileSystem.VolumeState;
+global using FileVolumeState = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo;
+global using FileVolumeStatus = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeStatus;
+global using PlatformHelper = Priravio.Core.PlatformHelper;
+// The volume helper (041 gh_eval_oj.cs): drive ids, NTFS and elevation checks, the volume device, network volumes.
+global using VolumeHelper = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeHelper;
+global using gh_eval_oj = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeHelper;

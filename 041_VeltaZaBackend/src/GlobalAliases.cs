@@ -30,3 +30,5 @@ global using gh_eval_cb = VeltaZa.QueryLanguage.gh_eval_cb;
 global using gh_eval_cc = VeltaZa.QueryLanguage.gh_eval_cc;
 // The sources of the background tasks run after the start (041 Tasks/TaskContracts.cs).
 global using gh_eval_ob = global::IEntrySource;
+// The platform the program runs on (gh_eval_nm.cs, read by VolumeHelper for path separators).
+global using gh_eval_nm = gh.RuntimePlatform;

@@ -146,6 +146,9 @@ public class FileSystemSourceTests : IClassFixture<BootedProfile>
         Assert.Null(registry.eval_c(prefix + "/docs/sub", false));
         Assert.Equal(kept.Id, registry.eval_d(kept.Id).Id);
         Assert.Null(registry.eval_d(removing.Id));
+        // the loader gives each source its volume: one not mounted (none here) is offline, under the source's volume id
+        var volume = registry.eval_d(kept.Id).Volume;
+        Assert.Equal(("/", VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeStatus.Offline), (volume.Name, volume.Status));
     }
 
     private static FileSystemSource NewSource(string directory, FileSystemSourceStatus status)

@@ -36,6 +36,16 @@ internal class FileSystemSourceState : System.IEquatable<FileSystemSourceState> 
     // the sources in use (not being removed), as the selectors read them (gh_eval_a09)
     public System.Collections.Immutable.ImmutableArray<gh_eval_axl> eval_a() => Sources;
 
+    // the sources as the loader sets them (FileSystemSourceStateLoader): those in use (not being removed), and all of them
+    public void Directories_Set(System.Collections.Immutable.ImmutableArray<gh_eval_axl> value) => Sources = value;
+
+    public void AllDirectories_Set(System.Collections.Immutable.ImmutableArray<gh_eval_axl> value) => AllSources = value;
+
+    // the sources as the sources' state service reads them (FileSystemSourceStateService)
+    public System.Collections.Immutable.ImmutableArray<gh_eval_axl> Directories_Items() => Sources;
+
+    public System.Collections.Immutable.ImmutableArray<gh_eval_axl> AllDirectories_Items() => AllSources;
+
     public override string ToString() {
         System.Text.StringBuilder builder = new System.Text.StringBuilder();
         builder.Append("FileSystemSourceState");

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The file system's services: its tables (the data access contributor), the ignore rules, the volumes (the OS volume store, the volume service and its change detection task),
-/// the file content provider and the file preview's path settings and checksums; the sources (the source store gh_eval_avc, its load task and setup queue; the search sources over HTTP).
+/// the file content provider and the file preview's path settings and checksums; the sources (the source store gh_eval_avc, its load task with the volumes it reads, and setup queue; the search sources over HTTP).
 /// </summary>
 internal class FileSystemServicesModule : PriravioModule
 {
@@ -28,6 +28,9 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<VeltaZa.Backend.FileSystem.Checksum.FileChecksumService>().LifestyleSingleton(),
             Component.For<gh_eval_a1j>().Forward<gh_eval_a1g>().Forward<gh_eval_bgp>().Forward<gh_eval_ob>()
                 .DependsOn(Dependency.OnComponent(typeof(gh_eval_bhw), typeof(FileSystemDispatcher)))
+                .LifestyleSingleton(),
+            Component.For<Priravio.Ddd.AppService.IStateService<FileSystemTopologyState>>()
+                .UsingFactoryMethod(kernel => new Priravio.Ddd.AppService.StateService<FileSystemTopologyState>(new FileSystemTopologyState(), kernel.Resolve<gh_eval_a1j>()))
                 .LifestyleSingleton(),
             Component.For<gh_eval_avc>().Forward<gh_eval_a1c>().Forward<gh_eval_a0p>().Forward<gh_eval_ob>()
                 .DependsOn(Dependency.OnComponent(typeof(gh_eval_bhw), typeof(FileSystemDispatcher)))

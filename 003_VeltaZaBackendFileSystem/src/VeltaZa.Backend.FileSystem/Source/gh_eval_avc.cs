@@ -4,8 +4,10 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
 using NHibernate;
 using NHibernate.Linq;
+using Priravio.Ddd.AppService;
 using Priravio.Redux;
 using VeltaZa.Backend.AI.FaceRecognition;
 using VeltaZa.Backend.AI.Semantic;
@@ -18,20 +20,28 @@ namespace VeltaZa.Backend.FileSystem;
 /// The source store (the written half of gh_eval_avc that loads and finds the sources; the setup queue is its half in
 /// Setup/): the sources of tz_FileSystemSource in <see cref="FileSystemSourceState"/>: the task "FileSystemSourceLoad"
 /// loads them when the program starts (AllSources: every row; Sources: those not being removed), and the store finds them
-/// by id or folder.
+/// by id or folder (through the sources' state service, <see cref="FileSystemSourceStateService"/>, which reads the store's state).
 /// </summary>
-internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_eval_ob
+internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_eval_ob, IAppService<FileSystemSourceState>
 {
     private readonly ISessionFactory _sessionFactory;
     private readonly ILogger<gh_eval_avc> _logger;
+    private readonly IStateService<FileSystemTopologyState> _volumes;
+    private readonly ILogger<FileSystemSourceStateLoader> _loaderLogger;
+    private readonly FileSystemSourceStateService _sources;
 
     /// <param name="runner">The task runner of the setup queue; without it (a store read by a test) nothing is queued.</param>
+    /// <param name="volumes">The volumes the loader gives the sources (none: each source's volume is offline).</param>
     public gh_eval_avc(gh_eval_bhw dispatcher, ISessionFactory sessionFactory, FileSystemSourceIndexer indexer, FileSystemEntryStore entries,
-        gh_eval_bex runner, ILogger<gh_eval_avc> logger, SemanticIndexingProcessor semantic = null, FaceIndexingProcessor faces = null)
+        gh_eval_bex runner, ILogger<gh_eval_avc> logger, SemanticIndexingProcessor semantic = null, FaceIndexingProcessor faces = null,
+        IStateService<FileSystemTopologyState> volumes = null, ILogger<FileSystemSourceStateLoader> loaderLogger = null)
         : base(new gh_eval_bg5<FileSystemSourceState>(), dispatcher)
     {
         _sessionFactory = sessionFactory;
         _logger = logger;
+        _volumes = volumes ?? new StateService<FileSystemTopologyState>(new FileSystemTopologyState(), null);
+        _loaderLogger = loaderLogger ?? NullLogger<FileSystemSourceStateLoader>.Instance;
+        _sources = new FileSystemSourceStateService(this);
         _indexer = indexer;
         _entries = entries;
         _runner = runner;
@@ -56,47 +66,38 @@ internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_e
         yield return SetupTask();
     }
 
-    /// <summary>Reads the sources from tz_FileSystemSource into the state.</summary>
+    /// <summary>Reads the sources from tz_FileSystemSource into the state (<see cref="FileSystemSourceStateLoader"/>).</summary>
     public async Task<FileSystemSourceState> LoadAsync()
     {
-        List<FileSystemSource> sources;
+        FileSystemSourceState state;
         using (var session = _sessionFactory.OpenSession())
         {
-            sources = await session.Query<FileSystemSource>().ToListAsync();
+            state = await new FileSystemSourceStateLoader(session, _volumes, _loaderLogger).QueryAsync();
         }
 
-        var all = sources.ToImmutableArray();
-        _logger.LogInformation("Loaded {SourceCount} sources from tz_FileSystemSource: {Directories}", all.Length,
-            string.Join(" | ", all.Select(x => x.Id + ":" + x.Directory)));
-
-        return await Update(_ => new FileSystemSourceState
-        {
-            AllSources = all,
-            Sources = all.Where(x => !IsRemoving(x)).ToImmutableArray()
-        });
+        return await Update(_ => state);
     }
 
+    /// <summary>The store's state, as the sources' state service reads it.</summary>
+    public Task<FileSystemSourceState> QueryAsync() => Task.FromResult(eval_ap());
+
+    // each lookup reads the store's state now (LazyReload)
     public gh_eval_axl[] eval_h()
     {
-        return eval_ap().Sources.ToArray();
+        _sources.Reload();
+        return _sources.GetDirectories();
     }
 
     public gh_eval_axl eval_c(string directory, bool includeRemoving)
     {
-        if (string.IsNullOrEmpty(directory))
-        {
-            return null;
-        }
-
-        var state = eval_ap();
-        var sources = includeRemoving ? state.AllSources : state.Sources;
-        var path = gh_eval_ac4.eval_d(directory);
-        return sources.FirstOrDefault(x => x.Directory != null && gh_eval_ac4.eval_b(gh_eval_ac4.eval_d(x.Directory), path) == 0);
+        _sources.Reload();
+        return _sources.GetDirectoryByPath(directory, includeRemoving);
     }
 
     public gh_eval_axl eval_d(string id)
     {
-        return eval_ap().Sources.FirstOrDefault(x => x.Id == id);
+        _sources.Reload();
+        return _sources.GetDirectoryById(id);
     }
 
     /// <summary>

@@ -10,10 +10,12 @@ using VeltaZa.Backend.FileSystem.Actions;
 /// <summary>
 /// The volume change detection (task "VolumeChangeDetect"): reads the drives again every few seconds and hands every
 /// change to <c>eval_a(gh_eval_a1n)</c>: a drive not known yet is added, a known one takes its new status, a drive
-/// that is gone becomes invalid.
+/// that is gone becomes invalid. The volumes are the sources' loader's topology (FileSystemSourceStateLoader).
 /// </summary>
-internal partial class gh_eval_a1j
+internal partial class gh_eval_a1j : Priravio.Ddd.AppService.IAppService<gh_eval_a1l>
 {
+    public Task<gh_eval_a1l> QueryAsync() => Task.FromResult(eval_ap());
+
     internal static readonly TimeSpan DetectionInterval = TimeSpan.FromSeconds(5);
 
     private async Task<gh_eval_v4> eval_b(gh_eval_bet A_0)

@@ -46,7 +46,7 @@ internal static class VolumeHelper
 		return true;
 	}
 
-	public static IntPtr OpenVolumeHandle(string drive)
+	public static IntPtr eval_c(string drive)
 	{
 		IntPtr intPtr = gh_eval_qt.CreateFile($"\\\\.\\{drive.TrimEnd('\\', ':')}:", 2147483648u, 3u, IntPtr.Zero, 3u, 0u, IntPtr.Zero);
 		if (intPtr.ToInt32() == -1)
@@ -56,12 +56,18 @@ internal static class VolumeHelper
 		return intPtr;
 	}
 
-	public static bool IsWindowsPlatform()
+	/// <summary>The device path of a volume (\\.\C: for C:\), as <see cref="eval_c(string)"/> opens it.</summary>
+	public static string eval_d(string drive)
+	{
+		return $"\\\\.\\{drive.TrimEnd('\\', ':')}:";
+	}
+
+	public static bool eval_c()
 	{
 		return IsWindows;
 	}
 
-	public static bool IsCapabilitySupported()
+	public static bool eval_b()
 	{
 		if (!capabilitySupported.HasValue)
 		{
@@ -84,7 +90,7 @@ internal static class VolumeHelper
 		}
 	}
 
-	public static bool IsNtfs(DriveInfo drive)
+	public static bool eval_a(DriveInfo drive)
 	{
 		return (drive.DriveFormat ?? "").ToUpper() == "NTFS";
 	}
@@ -116,9 +122,15 @@ internal static class VolumeHelper
 		return NormalizeDriveName(drive.Name);
 	}
 
-	public static string GetDriveId(string drive)
+	public static string eval_b(string drive)
 	{
 		return NormalizeDriveName(drive);
+	}
+
+	/// <summary>Whether a volume id is that of a network share: its \\server\share root as <see cref="NormalizeDriveName"/> writes it (server#share), on Windows.</summary>
+	public static bool IsNetworkVolume(string volumeId)
+	{
+		return IsWindows && volumeId != null && volumeId.Split('#') is { Length: 2 } names && names[0].Length > 0 && names[1].Length > 0;
 	}
 
 	public static string NormalizeDriveName(string name)
@@ -138,7 +150,7 @@ internal static class VolumeHelper
 
 	public static VolumeInfo GetVolumeInfo(DriveInfo drive, gh_eval_bd6 logger)
 	{
-		string s = GetDriveId(drive.Name);
+		string s = eval_b(drive.Name);
 		VolumeInfo volumeInfo = new VolumeInfo
 		{
 			Drive = drive,

@@ -21,7 +21,7 @@ internal class RuntimePlatform
         SetCurrent(new RuntimePlatform(){isWindowsOrOsx = windowsOrOsx, isWindows = windows, isOsx = osx, isLinux = linux, isUnix = unix});
     }
 
-    public static RuntimePlatform GetCurrent() => current;
+    public static RuntimePlatform eval_j() => current;
 
     private static void SetCurrent(RuntimePlatform platform) => current = platform;
 
@@ -33,5 +33,5 @@ internal class RuntimePlatform
 
     public bool IsLinux() => isLinux;
 
-    public bool IsUnix() => isUnix;
+    public bool eval_h() => isUnix;
 }

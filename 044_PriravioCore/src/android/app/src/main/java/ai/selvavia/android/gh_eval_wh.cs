@@ -33,6 +33,14 @@ internal static class gh_eval_wh
 		return new string(span.Slice(start, length));
 	}
 
+	/// <summary>A path buffer: <paramref name="start"/> free places (for the parent folder and its separator) and then the value.</summary>
+	public static char[] eval_c(string value, int start)
+	{
+		char[] chars = new char[start + value.Length];
+		value.CopyTo(0, chars, start, value.Length);
+		return chars;
+	}
+
 	public static string HtmlDecode(string value)
 	{
 		if (value == null)
