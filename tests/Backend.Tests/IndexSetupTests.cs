@@ -592,6 +592,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         var moved = folder + "-moved";
         Directory.CreateDirectory(Path.Combine(folder, "sub"));
         File.WriteAllText(Path.Combine(folder, "sub", "plan.txt"), "quillfeatherzebra travel plan");
+        File.WriteAllText(Path.Combine(folder, "memo.txt"), "ospreykestrelvulture memo"); // a file of the moved folder itself
         var port = StartupTests.FreePort();
         var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
         using var host = ProgramRunner.CreateHostBuilder(args).Build();
@@ -618,6 +619,9 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             var hit = Assert.Single((await Until(() => search.SearchDomain("quillfeatherzebra", context, null),
                 d => d.TotalHits == 1 && d.Hits.Single().Path.StartsWith(moved))).Hits);
             Assert.Equal(Path.Combine(moved, "sub", "plan.txt"), hit.Path);
+            var memo = Assert.Single((await Until(() => search.SearchDomain("ospreykestrelvulture", context, null),
+                d => d.TotalHits == 1 && d.Hits.Single().Path.StartsWith(moved))).Hits);
+            Assert.Equal(Path.Combine(moved, "memo.txt"), memo.Path);
             using var listed = JsonDocument.Parse(await client.GetStringAsync("api/app/file-system-browse/by-directory?Directory=" + Uri.EscapeDataString(Path.Combine(moved, "sub"))));
             Assert.Equal("plan.txt", Assert.Single(listed.RootElement.EnumerateArray()).GetProperty("name").GetString());
         }

@@ -27,9 +27,12 @@ internal static class FileSystemInfoReader
         return directory.Exists ? directory : null;
     }
 
+    // the folder of a file row (gh_eval_awk): with its trailing separator, as the rows' folder queries (gh_eval_awn) and the
+    // folder move (gh_eval_ayg) read it
     public static string? eval_a(string fullName, string name)
     {
-        return Path.GetDirectoryName(fullName);
+        var directory = fullName.Substring(0, fullName.Length - name.Length);
+        return directory.Length == 0 ? null : directory;
     }
 
     public static void eval_a(string path, out string? directory, out string name)
