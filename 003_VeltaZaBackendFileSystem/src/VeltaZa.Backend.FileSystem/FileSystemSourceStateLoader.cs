@@ -12,7 +12,7 @@ using Priravio.Ddd.AppService;
 
 namespace VeltaZa.Backend.FileSystem;
 
-internal class FileSystemSourceStateLoader : IAppService<FileSystemSourceState>
+internal class FileSystemSourceStateLoader : gh_eval_bh0<FileSystemSourceState>
 {
     private readonly ISession db;
     private IStateService<FileSystemTopologyState> volumeService;
@@ -34,7 +34,7 @@ internal class FileSystemSourceStateLoader : IAppService<FileSystemSourceState>
         return Task.CompletedTask;
     }
 
-    public async Task<FileSystemSourceState> QueryAsync()
+    public async Task<FileSystemSourceState> eval_dq()
     {
         var sources = await db.Query<FileSystemSource>().ToListAsync() ?? new List<FileSystemSource>();
         var directories = sources

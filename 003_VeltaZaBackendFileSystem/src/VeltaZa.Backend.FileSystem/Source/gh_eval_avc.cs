@@ -22,7 +22,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// loads them when the program starts (AllSources: every row; Sources: those not being removed), and the store finds them
 /// by id or folder (through the sources' state service, <see cref="FileSystemSourceStateService"/>, which reads the store's state).
 /// </summary>
-internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_eval_ob, IAppService<FileSystemSourceState>
+internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_eval_ob, gh_eval_bh0<FileSystemSourceState>
 {
     private readonly ISessionFactory _sessionFactory;
     private readonly ILogger<gh_eval_avc> _logger;
@@ -72,14 +72,14 @@ internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_e
         FileSystemSourceState state;
         using (var session = _sessionFactory.OpenSession())
         {
-            state = await new FileSystemSourceStateLoader(session, _volumes, _loaderLogger).QueryAsync();
+            state = await new FileSystemSourceStateLoader(session, _volumes, _loaderLogger).eval_dq();
         }
 
         return await Update(_ => state);
     }
 
     /// <summary>The store's state, as the sources' state service reads it.</summary>
-    public Task<FileSystemSourceState> QueryAsync() => Task.FromResult(eval_ap());
+    public Task<FileSystemSourceState> eval_dq() => Task.FromResult(eval_ap());
 
     // each lookup reads the store's state now (LazyReload)
     public gh_eval_axl[] eval_h()

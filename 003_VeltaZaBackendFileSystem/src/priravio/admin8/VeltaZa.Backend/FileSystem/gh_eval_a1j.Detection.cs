@@ -12,9 +12,9 @@ using VeltaZa.Backend.FileSystem.Actions;
 /// change to <c>eval_a(gh_eval_a1n)</c>: a drive not known yet is added, a known one takes its new status, a drive
 /// that is gone becomes invalid. The volumes are the sources' loader's topology (FileSystemSourceStateLoader).
 /// </summary>
-internal partial class gh_eval_a1j : Priravio.Ddd.AppService.IAppService<gh_eval_a1l>
+internal partial class gh_eval_a1j : gh_eval_bh0<gh_eval_a1l>
 {
-    public Task<gh_eval_a1l> QueryAsync() => Task.FromResult(eval_ap());
+    public Task<gh_eval_a1l> eval_dq() => Task.FromResult(eval_ap());
 
     internal static readonly TimeSpan DetectionInterval = TimeSpan.FromSeconds(5);
 
