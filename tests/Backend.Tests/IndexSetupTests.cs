@@ -63,13 +63,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         {
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
             await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
-            var (status, body) = await Post(client, "add", new { path = folder });
-            for (var i = 0; i < 60 && status != HttpStatusCode.OK; i++)
-            {
-                await Task.Delay(500); // the database may still be starting
-                (status, body) = await Post(client, "add", new { path = folder });
-            }
-            Assert.True(status == HttpStatusCode.OK, body);
+            await AddSource(client, folder);
 
             var search = host.Services.GetRequiredService<LocalSearchService>();
             var context = new SearchRequestContext(10);
@@ -105,7 +99,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             Assert.Equal(later, Assert.Single(search.SearchDomain("xylophonequokka", context, null).Hits).Path);
 
             // the FileSystemSource routes: a change scan of the folder, the data directory's size
-            (status, body) = await Post(client, "../FileSystemSource/ChangeScan", new { directory = folder });
+            var (status, body) = await Post(client, "../FileSystemSource/ChangeScan", new { directory = folder });
             Assert.True(status == HttpStatusCode.OK, body);
             Assert.Matches("\"" + source.Id + "\\.[-0-9a-f]+\\.ChangeScan\"", body);
             (status, body) = await Post(client, "../FileSystemSource/GetDataDirectorySize");
@@ -139,13 +133,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
                 await host.StartAsync();
                 using var client = new HttpClient { BaseAddress = new Uri(args[1][6..]) };
                 await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
-                var (status, body) = await Post(client, "add", new { path = folder });
-                for (var i = 0; i < 60 && status != HttpStatusCode.OK; i++)
-                {
-                    await Task.Delay(500); // the database may still be starting
-                    (status, body) = await Post(client, "add", new { path = folder });
-                }
-                Assert.True(status == HttpStatusCode.OK, body);
+                await AddSource(client, folder);
                 var source = await Until(() => host.Services.GetRequiredService<gh_eval_avc>().eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
                 // a scan of the folder that the stop cancels stays in tz_FileSystemChangeScanState
                 var center = host.Services.GetRequiredService<VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeScanCenter>();
@@ -601,20 +589,14 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         {
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
             await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
-            var (status, body) = await Post(client, "add", new { path = folder });
-            for (var i = 0; i < 60 && status != HttpStatusCode.OK; i++)
-            {
-                await Task.Delay(500); // the database may still be starting
-                (status, body) = await Post(client, "add", new { path = folder });
-            }
-            Assert.True(status == HttpStatusCode.OK, body);
+            await AddSource(client, folder);
             var search = host.Services.GetRequiredService<LocalSearchService>();
             var context = new SearchRequestContext(10);
             await Until(() => host.Services.GetRequiredService<gh_eval_avc>().eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
 
             // the source folder itself is moved (its watcher sees nothing of it); the folder service moves its rows and entries
             Directory.Move(folder, moved);
-            (status, body) = await Post(client, "../app/gh_eval_a0l/change-directory", new { from = folder, to = moved });
+            var (status, body) = await Post(client, "../app/gh_eval_a0l/change-directory", new { from = folder, to = moved });
             Assert.True(status == HttpStatusCode.OK || status == HttpStatusCode.NoContent, status + ": " + body);
             var hit = Assert.Single((await Until(() => search.SearchDomain("quillfeatherzebra", context, null),
                 d => d.TotalHits == 1 && d.Hits.Single().Path.StartsWith(moved))).Hits);
@@ -654,6 +636,18 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         Priravio.Data.NHibernate.NHibernateRegistrationExtensions.AddNHibernate(services, _profile.DbConfig);
         return Castle.Windsor.MsDependencyInjection.WindsorRegistrationHelper.CreateServiceProvider(container, services)
             .GetRequiredService<ISessionFactory>();
+    }
+
+    /// <summary>Adds the folder as a source over HTTP, again while the database is still starting.</summary>
+    private static async Task AddSource(HttpClient client, string folder)
+    {
+        var (status, body) = await Post(client, "add", new { path = folder });
+        for (var i = 0; i < 60 && status != HttpStatusCode.OK; i++)
+        {
+            await Task.Delay(500); // the database may still be starting
+            (status, body) = await Post(client, "add", new { path = folder });
+        }
+        Assert.True(status == HttpStatusCode.OK, body);
     }
 
     private static async Task<(HttpStatusCode, string)> Post(HttpClient client, string action, object input = null)
