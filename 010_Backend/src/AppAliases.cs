@@ -37,6 +37,9 @@ global using FaceRecognitionOptions = VeltaZa.Backend.Startup.Options.FaceRecogn
 global using ModelTypeReference = Priravio.Ddd.AppService.ImageClassificationType;
 global using VisualSubjectKind = VeltaZa.Backend.Search.Contracts.Models.VisualSubjectKind;
 global using PaginationInput = Priravio.Collections.Pagination.PaginationBase;
+// The source it adds (ISourceAppService.CreateSourceAsync, served by FileSystemSourceAppService): its file filter and the answer.
+global using FileFilter = VeltaZa.Backend.FileSystem.Domain.Filter;
+global using SourceDto = global::SearchSourceDto;
 // The readable copies (VeltaZaSelfTest context, VeltaZa.Backend.Services app service) name the same classes otherwise.
 global using SelfTestRunner = VeltaZa.Backend.App.gh_eval_ao2;
 global using SelfTestScenario = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfo;

@@ -33,12 +33,12 @@ public class FaceIndexingTests
         image.SaveAsPng(path);
     }
 
-    [Fact]
-    public async Task The_started_program_finds_groups_and_answers_the_faces_of_a_sources_pictures_when_the_source_asks_for_them()
+    private static readonly string ExtensionDirectory = Path.GetDirectoryName(typeof(InsightFaceExtension).Assembly.Location)!;
+
+    private static string WriteModel()
     {
-        var extensionDirectory = Path.GetDirectoryName(typeof(InsightFaceExtension).Assembly.Location)!;
         var model = "tiny-face-" + Guid.NewGuid().ToString("N")[..8];
-        FaceAndSemanticTests.WriteFaceModel(extensionDirectory, model);
+        FaceAndSemanticTests.WriteFaceModel(ExtensionDirectory, model);
         // the recognizer embeds a crop's mean colour into 512 floats: red, green and blue each on every third one
         new TinyOnnx()
             .Input("data", TinyOnnx.Float, 1, 3, 112, 112)
@@ -47,7 +47,14 @@ public class FaceIndexingTests
             .Node("Flatten", ["pooled"], ["flat"], ("axis", 1))
             .Node("MatMul", ["flat", "w"], ["embedding"])
             .Output("embedding", TinyOnnx.Float, 1, 512)
-            .Save(Path.Combine(extensionDirectory, "models", model, "recognizer.onnx"));
+            .Save(Path.Combine(ExtensionDirectory, "models", model, "recognizer.onnx"));
+        return model;
+    }
+
+    [Fact]
+    public async Task The_started_program_finds_groups_and_answers_the_faces_of_a_sources_pictures_when_the_source_asks_for_them()
+    {
+        var model = WriteModel();
         var folder = Directory.CreateTempSubdirectory("face-index").FullName;
         var (a1, a2, b) = (Path.Combine(folder, "a1.png"), Path.Combine(folder, "a2.png"), Path.Combine(folder, "b.png"));
         WriteImage(a1, new Rgb24(255, 0, 0), new Rgb24(0, 0, 255));
@@ -156,9 +163,57 @@ public class FaceIndexingTests
         {
             if (kept != null) host.Services.GetRequiredService<ISubscriptionStore>().SetSubscription(kept);
             await host.StopAsync();
-            Directory.Delete(Path.Combine(extensionDirectory, "models", model), true);
+            Directory.Delete(Path.Combine(ExtensionDirectory, "models", model), true);
             Directory.Delete(folder, true);
             Directory.Delete(plain, true);
+        }
+    }
+
+    [Fact]
+    public async Task The_face_self_test_adds_its_source_through_the_source_app_service_finds_and_searches_the_faces_and_removes_it()
+    {
+        var model = WriteModel();
+        var image = Path.Combine(Directory.CreateTempSubdirectory("face-self-test").FullName, "two-faces.png");
+        WriteImage(image, new Rgb24(255, 0, 0), new Rgb24(0, 0, 255));
+        Environment.SetEnvironmentVariable("TZ_FACE_TEST_IMAGE", image);
+        var port = StartupTests.FreePort();
+        using var host = ProgramRunner.CreateHostBuilder(new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" }).Build();
+        await host.StartAsync();
+        var subscriptions = host.Services.GetRequiredService<ISubscriptionStore>();
+        API.Query.DataModels.Subscription kept = null;
+        try
+        {
+            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(60));
+            await subscriptions.InitializeAsync(null!);
+            kept = subscriptions.GetSubscription(); // the search by face: paid (the test run's programs share the trial's searches)
+            subscriptions.SetSubscription(new API.Query.DataModels.Subscription(kept.Id, null, "Pro", kept.StartDateUtc, DateTime.UtcNow.AddDays(1), null));
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") };
+            var started = await client.PostAsJsonAsync("api/app/self-test/run", new { mode = 0, scenarioIds = new[] { "face-recognition-pipeline" } });
+            var runId = JsonDocument.Parse(await started.Content.ReadAsStringAsync()).RootElement.GetProperty("runId").GetString();
+            JsonElement run = default;
+            for (var i = 0; i < 600 && (i == 0 || run.GetProperty("completedAtUtc").ValueKind == JsonValueKind.Null); i++)
+            {
+                await Task.Delay(250);
+                using var detail = await client.PostAsync($"api/app/self-test/run-scenario?scenarioName={runId}", null);
+                run = JsonDocument.Parse(await detail.Content.ReadAsStringAsync()).RootElement.Clone();
+            }
+
+            var steps = Assert.Single(run.GetProperty("scenarios").EnumerateArray()).GetProperty("steps").EnumerateArray()
+                .Select(step => (step.GetProperty("stepId").GetString(), step.GetProperty("status").GetInt32(), step.GetProperty("message").GetString()));
+            var succeeded = (int)VeltaZa.Backend.App.Modules.SelfTest.SelfTestStepStatus.Succeeded;
+            Assert.Equal(new[] { "add-source", "wait-faces", "search-tree", "file-visual-subjects" }.Select(id => (id, succeeded, (string)null)),
+                steps.Select(step => (step.Item1, step.Item2, step.Item2 == succeeded ? null : step.Item3)));
+            Assert.Equal((int)VeltaZa.Backend.App.Modules.SelfTest.SelfTestRunStatus.Succeeded, run.GetProperty("status").GetInt32());
+            // the scenario removed its source (ISourceController.RemoveSource with the id CreateSourceAsync answered)
+            Assert.Equal("[]", await (await client.PostAsJsonAsync("api/search-sources/get", new { })).Content.ReadAsStringAsync());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ_FACE_TEST_IMAGE", null);
+            if (kept != null) subscriptions.SetSubscription(kept);
+            await host.StopAsync();
+            Directory.Delete(Path.Combine(ExtensionDirectory, "models", model), true);
+            Directory.Delete(Path.GetDirectoryName(image)!, true);
         }
     }
 }

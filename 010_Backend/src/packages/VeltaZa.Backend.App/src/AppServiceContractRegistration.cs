@@ -9,5 +9,6 @@ internal static class AppServiceContractRegistration
         registry.AddContract<IFileSystemBrowseAppService, FileSystemBrowseAppService>();
         registry.AddContract<IFileContentAppService, FileContentAppService>();
         registry.AddContract<IFileIndexAppService, FileIndexAppService>();
+        registry.AddContract<VeltaZa.Backend.App.SelfTests.ISourceAppService, FileSystemSourceAppService>();
     }
 }
