@@ -5,7 +5,8 @@
 //   1 '('  2 ')'  3 '['  4 ']'  5 ':'  6 '+'  7 '-'/'!'  8 '*'  9 '?'  10 '{'  11 '}'  12 '^'  13 '~' (phrase/fuzzy modifier)
 //   14 '"'  15 '\''  16 TO  17 AND  18 OR  19 NOT  20 whitespace (hidden channel)  21 number  22 date
 //   23 word  24 wildcard term (matched as a regex)  25 quoted phrase  26 quoted phrase with wildcards (term)
-// Generate: antlr-ng (npm, 1.0.10) -Dlanguage=CSharp -v true --exact-output-dir -o . gh_eval_agv.g4 gh_eval_agx.g4
+// Generate: antlr-ng (npm, 1.0.10) -Dlanguage=CSharp -l false -v false --exact-output-dir -o . gh_eval_agv.g4 gh_eval_agx.g4
+// (no listener, no visitor: nothing calls them; the side files *.interp and *.tokens it writes are not kept)
 lexer grammar gh_eval_agv;
 
 LPAREN : '(' ;

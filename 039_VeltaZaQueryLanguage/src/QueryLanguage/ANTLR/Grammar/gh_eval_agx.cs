@@ -113,22 +113,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_mainQ; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterMainQ(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitMainQ(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitMainQ(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -194,22 +178,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_clauseDefault; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterClauseDefault(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitClauseDefault(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitClauseDefault(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -279,22 +247,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_clauseOr; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterClauseOr(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitClauseOr(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitClauseOr(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -356,22 +308,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_clauseAnd; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterClauseAnd(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitClauseAnd(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitClauseAnd(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -433,22 +369,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_clauseNot; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterClauseNot(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitClauseNot(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitClauseNot(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -518,22 +438,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_clauseBasic; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterClauseBasic(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitClauseBasic(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitClauseBasic(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -647,22 +551,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_atom; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterAtom(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitAtom(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitAtom(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -764,22 +652,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_field; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterField(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitField(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitField(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -843,22 +715,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_value; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterValue(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitValue(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitValue(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -949,22 +805,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_anything; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterAnything(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitAnything(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitAnything(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1020,22 +860,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_two_sided_range_term; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterTwo_sided_range_term(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitTwo_sided_range_term(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitTwo_sided_range_term(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1150,22 +974,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_range_term; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterRange_term(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitRange_term(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitRange_term(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1212,22 +1020,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_range_value; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterRange_value(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitRange_value(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitRange_value(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1310,22 +1102,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_multi_value; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterMulti_value(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitMulti_value(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitMulti_value(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1373,22 +1149,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_normal; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterNormal(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitNormal(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitNormal(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1428,22 +1188,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_truncated; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterTruncated(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitTruncated(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitTruncated(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1475,22 +1219,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_quoted_truncated; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterQuoted_truncated(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitQuoted_truncated(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitQuoted_truncated(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1522,22 +1250,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_quoted; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterQuoted(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitQuoted(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitQuoted(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1570,22 +1282,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_modifier; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterModifier(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitModifier(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitModifier(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1630,22 +1326,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_term_modifier; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterTerm_modifier(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitTerm_modifier(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitTerm_modifier(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1714,22 +1394,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_boost; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterBoost(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitBoost(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitBoost(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1772,22 +1436,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_fuzzy; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterFuzzy(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitFuzzy(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitFuzzy(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1836,22 +1484,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_not_; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterNot_(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitNot_(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitNot_(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1932,22 +1564,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_and_; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterAnd_(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitAnd_(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitAnd_(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -1993,22 +1609,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_or_; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterOr_(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitOr_(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitOr_(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -2051,22 +1651,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_date; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterDate(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitDate(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitDate(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]
@@ -2101,22 +1685,6 @@ public partial class gh_eval_agx : Parser {
 		{
 		}
 		public override int RuleIndex { get { return RULE_sep; } }
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void EnterRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.EnterSep(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override void ExitRule(IParseTreeListener listener) {
-			Igh_eval_agxListener typedListener = listener as Igh_eval_agxListener;
-			if (typedListener != null) typedListener.ExitSep(this);
-		}
-		[System.Diagnostics.DebuggerNonUserCode]
-		public override TResult Accept<TResult>(IParseTreeVisitor<TResult> visitor) {
-			Igh_eval_agxVisitor<TResult> typedVisitor = visitor as Igh_eval_agxVisitor<TResult>;
-			if (typedVisitor != null) return typedVisitor.VisitSep(this);
-			else return visitor.VisitChildren(this);
-		}
 	}
 
 	[RuleVersion(0)]

@@ -6,7 +6,8 @@
 //   14 normal  15 truncated  16 quoted_truncated  17 quoted  18 modifier  19 term_modifier  20 boost
 //   21 fuzzy  22 not_  23 and_  24 or_  25 date  26 sep
 // Whitespace is on the hidden channel, so every `sep` below is optional.
-// Generate: antlr-ng (npm, 1.0.10) -Dlanguage=CSharp -v true --exact-output-dir -o . gh_eval_agv.g4 gh_eval_agx.g4
+// Generate: antlr-ng (npm, 1.0.10) -Dlanguage=CSharp -l false -v false --exact-output-dir -o . gh_eval_agv.g4 gh_eval_agx.g4
+// (no listener, no visitor: nothing calls them; the side files *.interp and *.tokens it writes are not kept)
 parser grammar gh_eval_agx;
 
 options { tokenVocab = gh_eval_agv; }
