@@ -6,3 +6,4 @@ global using JsonDefaultContractResolver = Priravio.Json.ConfigurableContractRes
 global using eval_anh = global::gh_eval_bj6;
 global using eval_ani = global::gh_eval_bj7;
 global using eval_ajf = global::gh_eval_wv;
+global using eval_ajh = global::ReflectionExtensions;

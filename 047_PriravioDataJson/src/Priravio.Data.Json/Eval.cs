@@ -13,7 +13,7 @@ internal static class ObjectCopyExtensions
             return (T)cloneable.Clone();
         }
 
-        return eval_am5.eval_a<T>(eval_am5.eval_a((object)source));
+        return eval_am5.Deserialize<T>(eval_am5.Serialize((object)source));
     }
 
     public static object CloneObject(object source)
@@ -30,32 +30,32 @@ internal static class ObjectCopyExtensions
         }
 
         System.Type type = source.GetType();
-        return eval_am5.eval_a(eval_am5.eval_a(source), type);
+        return eval_am5.Deserialize(eval_am5.Serialize(source), type);
     }
 
     public static object Map(object source)
     {
-        return eval_ajh.a(source);
+        return eval_ajh.Copy(source);
     }
 
     public static object Map(object source, object target)
     {
-        return eval_ajh.eval_a(source, target);
+        return eval_ajh.CopyPropertiesTo(source, target);
     }
 
     public static TTarget MapTo<TSource, TTarget>(this TSource source, TTarget target)
     {
-        return eval_ajh.eval_b<TSource, TTarget>(source, target);
+        return eval_ajh.CopyToCheckNull<TSource, TTarget>(source, target);
     }
 
     public static T Populate<T>(this T source, T target)
     {
-        return eval_ajh.eval_b<T>(source, target);
+        return eval_ajh.CopyToCheckNull<T>(source, target);
     }
 
     public static TTarget CopyTo<TSource, TTarget>(this TSource source, TTarget target)
     {
-        return eval_ajh.eval_a<TSource, TTarget>(source, target);
+        return eval_ajh.CopyTo<TSource, TTarget>(source, target);
     }
 }
 

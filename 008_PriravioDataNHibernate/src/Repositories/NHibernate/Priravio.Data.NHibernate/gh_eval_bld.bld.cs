@@ -13,7 +13,7 @@ internal static class CloneExtensions
         {
             return (T)cloneable.Clone();
         }
-        return gh_eval_bld.eval_a<T>(gh_eval_bld.eval_a((object)value));
+        return gh_eval_bld.Deserialize<T>(gh_eval_bld.Serialize((object)value));
     }
 
     public static object DeepCloneObject(object value)
@@ -28,31 +28,31 @@ internal static class CloneExtensions
             return cloneable.Clone();
         }
         Type type = value.GetType();
-        return gh_eval_bld.eval_a(gh_eval_bld.eval_a(value), type);
+        return gh_eval_bld.Deserialize(gh_eval_bld.Serialize(value), type);
     }
 
     public static object Transform(object value)
     {
-        return gh_eval_w5.a(value);
+        return gh_eval_w5.Copy(value);
     }
 
     public static object Transform(object value, object argument)
     {
-        return gh_eval_w5.eval_a(value, argument);
+        return gh_eval_w5.CopyPropertiesTo(value, argument);
     }
 
     public static TTarget CopyPropertiesTo<TSource, TTarget>(this TSource source, TTarget target)
     {
-        return gh_eval_w5.eval_b<TSource, TTarget>(source, target);
+        return gh_eval_w5.CopyToCheckNull<TSource, TTarget>(source, target);
     }
 
     public static T MergeWith<T>(this T target, T source)
     {
-        return gh_eval_w5.eval_b<T>(target, source);
+        return gh_eval_w5.CopyToCheckNull<T>(target, source);
     }
 
     public static TTarget MapTo<TSource, TTarget>(this TSource source, TTarget target)
     {
-        return gh_eval_w5.eval_a<TSource, TTarget>(source, target);
+        return gh_eval_w5.CopyTo<TSource, TTarget>(source, target);
     }
 }
