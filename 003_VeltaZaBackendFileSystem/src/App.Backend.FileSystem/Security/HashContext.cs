@@ -1,5 +1,6 @@
 using System.Buffers;
 using System.Security.Cryptography;
+using HashAlgorithm = System.Security.Cryptography.IncrementalHash;
 
 namespace VeltaZa.Backend.FileSystem.Security;
 
