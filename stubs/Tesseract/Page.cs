@@ -1,16 +1,19 @@
-// Stand-in for Tesseract.Page (Tesseract package, not served): the result of TesseractEngine.Process. This stand-in
-// has no OCR engine, so no Page is ever made (see TesseractEngine.cs).
+// Stand-in for Tesseract.Page (Tesseract package, not served): the result of TesseractEngine.Process, the text the
+// tesseract program printed for the image (see TesseractEngine.cs).
 namespace Tesseract;
 
 public sealed class Page : IDisposable
 {
-    private Page()
+    private readonly string text;
+
+    internal Page(string text)
     {
+        this.text = text;
     }
 
     public string GetText()
     {
-        throw new TesseractException("This build has no OCR engine (Tesseract is a stand-in).");
+        return text;
     }
 
     public void Dispose()

@@ -1,4 +1,5 @@
-// Stand-in for Tesseract.TesseractException (Tesseract package, not served). No OCR engine: see TesseractEngine.cs.
+// Stand-in for Tesseract.TesseractException (Tesseract package, not served): an engine that cannot start (its language
+// data missing) or an image the tesseract program cannot read (see TesseractEngine.cs).
 namespace Tesseract;
 
 public class TesseractException : Exception
