@@ -201,20 +201,6 @@ public class FileSystemApiTests : IDisposable
     }
 
     [Fact]
-    public async Task The_OCR_test_reads_the_image_and_says_that_no_Tesseract_engine_ships()
-    {
-        WriteFile("scan.png", 16);
-        using var services = Services();
-#pragma warning disable CS0618
-        var service = new VeltaZa.FileSystem.OcrTestAppService(services, new VeltaZa.FileSystem.FileAnalysis.Operations.TesseractOcrEngine());
-
-        var error = await Assert.ThrowsAnyAsync<Exception>(() => service.OcrByTesseractPath(Path.Combine(dataDirectory, "scan.png")));
-#pragma warning restore CS0618
-
-        Assert.Contains("no OCR engine", error.Message);
-    }
-
-    [Fact]
     public async Task The_PaddleOCR_test_loads_the_model_decodes_the_image_and_says_that_no_OCR_engine_ships()
     {
         string dicts = Path.Combine(AppContext.BaseDirectory, "dicts");

@@ -7,7 +7,8 @@ namespace Backend.Tests;
 
 /// <summary>
 /// The PaddleOCR recognizer (046 gh_eval_am2) and its model loader: the label dictionary loads for real, the engine is the
-/// stand-in (no OCR engine ships), and the recognizer answers with its NotSupported message.
+/// stand-in (no OCR engine ships), and the recognizer answers with its NotSupported message. The OCR test's Tesseract
+/// routes (003 OcrTestAppService) read the text printed in an image.
 /// </summary>
 public class OcrTests
 {
@@ -93,6 +94,45 @@ public class OcrTests
         finally
         {
             await host.StopAsync();
+        }
+    }
+
+    [Fact]
+    public async Task Running_program_reads_the_line_printed_in_a_png_by_Tesseract_by_path_and_upload()
+    {
+        // a line printed by text2image (tesseract-ocr) in DejaVu Sans, saved as PNG
+        string folder = Directory.CreateTempSubdirectory("ocr-tesseract-").FullName;
+        File.WriteAllText(Path.Combine(folder, "line.txt"), "Invoice 2026 total 4821\n");
+        using (var text2image = System.Diagnostics.Process.Start("text2image", [$"--text={folder}/line.txt", $"--outputbase={folder}/line",
+                   "--font=DejaVu Sans", "--fonts_dir=/usr/share/fonts", "--xsize=1600", "--ysize=400"]))
+            text2image.WaitForExit();
+        using var image = Cv2.ImRead(Path.Combine(folder, "line.tif"));
+        byte[] png = image.ImEncode(".png");
+        File.WriteAllBytes(Path.Combine(folder, "line.png"), png);
+
+        var port = StartupTests.FreePort();
+        var args = new[] { $"--ProfileDirectory={StartupTests.NewProfileDirectory()}", $"--url=http://127.0.0.1:{port}" };
+        using var host = VeltaZa.Backend.Application.Startup.ProgramRunner.CreateHostBuilder(args).Build();
+        await host.StartAsync();
+        try
+        {
+            using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/api/app/ocr-test/") };
+            await Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions
+                .GetRequiredService<VeltaZa.Backend.Application.Startup.HostInitializationTracker>(host.Services).BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+            async Task<string> ByPath(string name) =>
+                await (await client.PostAsync("ocr-by-tesseract-path?path=" + Uri.EscapeDataString(Path.Combine(folder, name)), null)).Content.ReadAsStringAsync();
+            async Task<string> ByUpload(byte[] bytes) =>
+                await (await client.PostAsync("ocr-by-tesseract-stream", new MultipartFormDataContent { { new ByteArrayContent(bytes), "file", "line.png" } })).Content.ReadAsStringAsync();
+
+            Assert.Equal("Invoice 2026 total 4821", (await ByPath("line.png")).Trim());
+            Assert.Equal("Invoice 2026 total 4821", (await ByUpload(png)).Trim());
+            Assert.Contains($"Failed to load image '{Path.Combine(folder, "missing.png")}'.", await ByPath("missing.png"));
+            Assert.Contains("Failed to load image from memory.", await ByUpload([]));
+        }
+        finally
+        {
+            await host.StopAsync();
+            Directory.Delete(folder, true);
         }
     }
 }

@@ -67,15 +67,14 @@ public class ContentExtractHostTests : IDisposable
     }
 
     [Fact]
-    public async Task Ocr_type_reports_that_there_is_no_OCR_engine()
+    public async Task Ocr_type_prints_the_line_printed_in_a_png()
     {
-        var path = documents.Png();
+        var path = documents.Png("Invoice 2026 total 4821");
 
         var (exitCode, stdout, stderr) = await HostProcess.RunAsync(null, "--type", ExtractorTypeConst.Ocr, "--path", path);
 
-        Assert.Equal(1, exitCode);
-        Assert.Equal("", stdout);
-        Assert.Contains("no OCR engine", stderr);
+        Assert.True(exitCode == 0, stderr);
+        Assert.Equal("Invoice 2026 total 4821", stdout.Trim());
     }
 
     [Fact]

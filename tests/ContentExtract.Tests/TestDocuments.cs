@@ -51,13 +51,13 @@ public sealed class TestDocuments : IDisposable
         return path;
     }
 
-    /// <summary>A 1×1 white PNG.</summary>
-    public string Png()
+    /// <summary>A PNG of the text printed on a page: the PDF of <see cref="Pdf"/> rendered by poppler's pdftoppm.</summary>
+    public string Png(string text)
     {
-        var path = Path.Combine(Directory, "image.png");
-        File.WriteAllBytes(path, Convert.FromBase64String(
-            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
-        return path;
+        var image = Path.Combine(Directory, "image");
+        using (var pdftoppm = System.Diagnostics.Process.Start("pdftoppm", ["-png", "-r", "150", "-singlefile", Pdf(text), image]))
+            pdftoppm.WaitForExit();
+        return image + ".png";
     }
 
     public void Dispose()
