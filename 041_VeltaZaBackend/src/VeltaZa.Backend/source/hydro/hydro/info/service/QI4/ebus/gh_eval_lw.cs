@@ -11,7 +11,7 @@ internal class TermVectorFilter : PredicateQueryFilter
     public TermVectorFilter(gh_eval_j4[] a, Query b) : base(b)
     {
         sources = a;
-        fieldNames = a.SelectMany(source => source.eval_p).Distinct().ToArray();
+        fieldNames = a.SelectMany(source => source.FieldNames).Distinct().ToArray();
     }
 
     protected override bool IsMatch(ScoreDoc doc1, AtomicReaderContext arc, IndexSearcher searcher)
