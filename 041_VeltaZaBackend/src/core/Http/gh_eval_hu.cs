@@ -6,9 +6,9 @@ internal static class MetadataFieldWriter
 {
     public static void AddFields(gh_eval_hv metadata, Document document)
     {
-        foreach (gh_eval_ht entry in metadata.eval_d().OfType<gh_eval_ht>())
+        foreach (gh_eval_ht entry in metadata.GetAll().OfType<gh_eval_ht>())
         {
-            foreach (IIndexableField field in entry.eval_vy())
+            foreach (IIndexableField field in entry.Fields)
                 document.Add(field);
         }
     }
