@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
-using VeltaZa.FileSystem.SearchEngine.Options;
 using VeltaZa.FileSystem.SearchEngine.Query;
 
 namespace VeltaZa.FileSystem.SearchEngine.Lexical;
