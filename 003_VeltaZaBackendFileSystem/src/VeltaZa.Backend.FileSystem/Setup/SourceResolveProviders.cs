@@ -42,10 +42,7 @@ internal class SourceResolveProviders
             await provider.ResolveAsync(batch);
         }
 
-        foreach (var field in metadata.GetAll().OfType<IIndexDocumentPart>().SelectMany(part => part.Fields))
-        {
-            document.Add(field);
-        }
+        MetadataFieldWriter.AddFields(metadata, document);
     }
 
     /// <summary>The source as the resolve providers read it: its folder and its content resolve options.</summary>
