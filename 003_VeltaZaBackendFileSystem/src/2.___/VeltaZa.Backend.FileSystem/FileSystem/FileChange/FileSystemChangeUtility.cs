@@ -94,7 +94,7 @@ namespace VeltaZa.Backend.FileSystem
                 throw new ArgumentNullException(nameof(change.NewPath));
             }
 
-            var fileName = PathUtility.GetFileName(subFileOldPath[change.Path.Length..]);
+            var fileName = subFileOldPath[change.Path.Length..].TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
             var newPath = Path.Combine(change.NewPath, fileName);
             return newPath;
         }
@@ -114,7 +114,7 @@ namespace VeltaZa.Backend.FileSystem
 
             Assertion.Assert(subFileOldPath.StartsWith(change.Path, StringComparison.OrdinalIgnoreCase));
 
-            var fileName = PathUtility.GetFileName(subFileOldPath[change.Path.Length..]);
+            var fileName = subFileOldPath[change.Path.Length..].TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
             var newPath = Path.Combine(change.NewPath, fileName);
             return newPath;
         }
