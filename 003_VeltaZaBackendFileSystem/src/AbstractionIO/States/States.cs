@@ -159,6 +159,7 @@ namespace VeltaZa.Backend.FileSystem.Abstraction
 
         public IndexBatchState(IndexBatchState other) : base(other)
         {
+            _lastBatch = other._lastBatch;
         }
 
         public IndexBatchState Clone()

@@ -14,6 +14,11 @@ internal sealed class gh_eval_atm : gh_eval_nr
 	public gh_eval_atm(gh_eval_nh copyFrom)
 		: base(copyFrom)
 	{
+		if (copyFrom is gh_eval_atm other)
+		{
+			Last = other.Last;
+			LastBatch = other.LastBatch;
+		}
 	}
 
 	public gh_eval_awk Last { get; set; }
