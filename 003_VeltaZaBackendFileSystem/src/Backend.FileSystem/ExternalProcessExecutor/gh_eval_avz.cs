@@ -29,6 +29,7 @@ internal partial class gh_eval_avz : gh_eval_av5, gh_eval_bgr
             var waitTimeout = gh_eval_avz.eval_b(timeout);
             if (await gh_eval_wr.eval_a(exitTask, waitTimeout))
             {
+                process.Kill(true);
                 return null;
             }
         }
@@ -49,9 +50,14 @@ internal partial class gh_eval_avz : gh_eval_av5, gh_eval_bgr
         process.Start();
         if (!process.StandardOutput.EndOfStream)
         {
-            var earlyOutput = await process.StandardOutput.ReadToEndAsync();
+            var earlyOutputTask = process.StandardOutput.ReadToEndAsync();
+            var earlyErrorTask = process.StandardError.ReadToEndAsync();
+            await process.WaitForExitAsync();
+            var earlyOutput = await earlyOutputTask;
+            var earlyError = await earlyErrorTask;
+            var earlyExitCode = process.ExitCode;
             process.Dispose();
-            return new gh_eval_zt(0, new gh_eval_zs(earlyOutput, null, null));
+            return new gh_eval_zt(earlyExitCode, new gh_eval_zs(earlyOutput, earlyError, null));
         }
 
         await process.WaitForExitAsync();
