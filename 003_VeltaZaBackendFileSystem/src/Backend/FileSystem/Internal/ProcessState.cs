@@ -66,7 +66,7 @@ public class ProcessState : ProcessStateBase
     {
     }
 
-    public ProcessState(string id, string sourceId, string directory, DirectoryList directoryStack, ProcessStatus status = default)
+    public ProcessState(string id, string sourceId, string directory, DirectoryList directoryStack, ProcessStatus status = ProcessStatus.Queued)
         : base(id, sourceId, directory, directoryStack, status)
     {
     }
