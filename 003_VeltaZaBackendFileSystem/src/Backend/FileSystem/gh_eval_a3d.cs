@@ -229,7 +229,7 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 				return gh_eval_a22.c;
 			}
 			start = index + word.Length;
-			if (index == 0 || !gh_eval_ac1.eval_a(str[index - 1]))
+			if (index > 0 && !gh_eval_ac1.eval_a(str[index - 1]))
 			{
 				continue;
 			}
