@@ -418,6 +418,7 @@ internal partial class FileSystemIndexSetupBatchRunner : IDisposable
         SkipFailMaxAttemptPredicate skipPredicate)
     {
         var indexedCount = 0;
+        FileEntity? previousFile = null;
         while (true)
         {
             var files = await enumerator.NextAfterAsync(100, lastId, default);
@@ -445,6 +446,11 @@ internal partial class FileSystemIndexSetupBatchRunner : IDisposable
                             return new ResumePoint<FileEntity>(indexedCount, files[i - 1]);
                         }
 
+                        if (previousFile != null)
+                        {
+                            return new ResumePoint<FileEntity>(indexedCount, previousFile);
+                        }
+
                         return null;
                     }
 
@@ -452,7 +458,8 @@ internal partial class FileSystemIndexSetupBatchRunner : IDisposable
                 }
             }
 
-            lastId = files[files.Count - 1].Id;
+            previousFile = files[files.Count - 1];
+            lastId = previousFile.Id;
         }
     }
 
