@@ -7,7 +7,6 @@ namespace VeltaZa.Backend.FileSystem.Core.Internal
     /// <summary>
     /// 物理文件元数据模型。
     /// </summary>
-    [Debuggable]
     [DebuggerDisplay("Id={Id},FileId={FileId},Path={Path},FileType={FileType}")]
     internal class ModelFolder
     {
