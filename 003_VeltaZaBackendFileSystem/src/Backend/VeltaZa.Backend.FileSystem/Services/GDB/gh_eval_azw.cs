@@ -173,7 +173,7 @@ internal partial class gh_eval_azw : IDisposable
    internal async Task<gh_eval_azn> eval_a(gh_eval_abb request)
    {
       var now = DateTime.UtcNow;
-      var entry = eval_m();
+      var entry = eval_m() ?? new gh_eval_azx();
       var version = CreateVersion(now);
       return await ReplaceDatabaseAsync(entry, version, _currentDatabase);
    }
