@@ -268,6 +268,7 @@ internal partial class FileSystemObjectSetupHandler
             catch (Exception e)
             {
                 exceptions.Add(e);
+                _session.Evict(batchFile);
                 _logger.LogError(e, "Error InsertOneByOne {Path}", batchFile.Path.ToDisplayPath());
             }
         }
