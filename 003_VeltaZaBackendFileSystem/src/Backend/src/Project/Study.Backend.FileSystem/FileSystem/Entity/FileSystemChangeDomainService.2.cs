@@ -170,7 +170,17 @@ internal partial class FileSystemController : IDisposable
                     }
                     else if (newFileObject != null)
                     {
-                        goto case FileChangeType.Modified;
+                        yield return FileObjectOperation.Delete(sequence.Next(), change.Timestamp, path, change, fileObject);
+
+                        if (FileSystemUtility.GetFileType(newInfo) != newFileObject.FileType)
+                        {
+                            yield return FileObjectOperation.Delete(sequence.Next(), change.Timestamp, newPath!, change, newFileObject);
+                            yield return FileObjectOperation.Create(sequence.Next(), change.Timestamp, newInfo, _fileObjectFactory, change);
+                        }
+                        else
+                        {
+                            yield return FileObjectOperation.Update(sequence.Next(), change.Timestamp, newFileObject, newInfo, change);
+                        }
                     }
                     else if (fileObject == null)
                     {
