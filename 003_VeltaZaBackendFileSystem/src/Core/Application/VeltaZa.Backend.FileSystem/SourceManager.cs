@@ -48,7 +48,10 @@ internal partial class SourceManager
 
         var subDirectories = ((IStateStore<SourceState>)store).GetState().Sources
             .Where(s => s.Directory is not null && source.Directory is not null &&
-                        s.Directory.StartsWith(source.Directory, StringComparison.OrdinalIgnoreCase))
+                        s.Directory.StartsWith(source.Directory, StringComparison.OrdinalIgnoreCase) &&
+                        (s.Directory.Length == source.Directory.Length ||
+                         source.Directory.EndsWith('\\') || source.Directory.EndsWith('/') ||
+                         s.Directory[source.Directory.Length] is '\\' or '/'))
             .ToArray();
         if (subDirectories.Length != 0)
         {
