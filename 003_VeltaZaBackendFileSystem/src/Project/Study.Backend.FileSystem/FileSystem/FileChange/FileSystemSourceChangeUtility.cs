@@ -8,15 +8,17 @@ internal static class FileSystemSourceChangeUtility
     {
         if (change.Transition is { } transition)
         {
-            if (transition.FromSource?.Id != source.Id)
+            if (transition.FromSource?.Id == source.Id)
             {
-                return false;
+                return true;
             }
 
-            if (transition.ToSource?.Id != source.Id)
+            if (transition.ToSource?.Id == source.Id)
             {
-                return false;
+                return true;
             }
+
+            return false;
         }
 
         return change.Source is not null && change.Source.Id == source.Id;
