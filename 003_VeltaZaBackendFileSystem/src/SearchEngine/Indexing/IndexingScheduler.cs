@@ -167,7 +167,7 @@ internal abstract partial class IndexingScheduler<T, TRaw, TContext> : IDisposab
 
     public async Task RefreshAsync()
     {
-        await RecreateWriterAsync(_writer);
+        _writer = await RecreateWriterAsync(_writer);
     }
 
     public async Task<TContext> BatchEndAsync(TContext state)
