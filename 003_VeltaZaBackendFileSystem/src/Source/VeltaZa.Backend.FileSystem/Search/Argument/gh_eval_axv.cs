@@ -16,7 +16,12 @@ internal class gh_eval_axv
 
 	public bool eval_a(string path)
 	{
-		bool Under(gh_eval_axt filter) => path.StartsWith(filter.Directory.TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase);
+		bool Under(gh_eval_axt filter)
+		{
+			var dir = filter.Directory.TrimEnd('\\', '/');
+			return path.StartsWith(dir, StringComparison.OrdinalIgnoreCase)
+				&& (dir.Length == 0 || path.Length == dir.Length || path[dir.Length] == '\\' || path[dir.Length] == '/');
+		}
 		if (Filters.Any(f => f.FilterType == gh_eval_ax9.Exclude && Under(f)))
 			return false;
 		var included = Filters.Where(f => f.FilterType == gh_eval_ax9.Include).ToArray();
