@@ -34,14 +34,16 @@ internal class FolderFilteredEnumerable<T> : IEnumerable<T> where T : FileItem
         foreach (var item in _source)
         {
             string directory = item.Directory;
+            bool matched = false;
             for (var i = 0; i < _folders.Length; i++)
             {
                 if (directory.IndexOf(_folders[i].Directory, StringComparison.OrdinalIgnoreCase) == 0)
                 {
+                    matched = true;
                     break;
                 }
-                yield return item;
             }
+            if (!matched) yield return item;
         }
     }
 
