@@ -143,7 +143,9 @@ internal partial class FileSystemQueryFactory
         DirectoryFilter? directoryFilter = null, ResultOrder? resultOrder = null)
     {
         ParsedQuery parsedQuery = ParseQuery(query, fieldSet, searchMode);
-        var scopedQuery = new ParsedQuery(new QueryClause[] { new ScopedClause(parsedQuery.Clauses.First(), matchScope) }, null);
+        var scopedQuery = new ParsedQuery(parsedQuery.Clauses
+            .Select(clause => (QueryClause)new ScopedClause(clause, matchScope))
+            .ToArray(), null);
         var userQuery = new UserQuery(scopedQuery, pagination, QueryFeatureDetector.Detect(searchMode), null, null,
             QueryOptions.Standard, fieldSet);
         if (directoryFilter != null)
