@@ -161,7 +161,7 @@ internal class FileSystemChangeQueue : IDisposable, IFileSystemChangeQueue
             TaskCompletionHelper.Complete(tcs);
             return;
         }
-        if (messages.Count == 1)
+        if (messages.Count == 1 && tcs == null)
         {
             AddFileChange(source, messages[0], messages[0].FileSystemInfo, replyAction, isWaitForComplete);
             return;
@@ -172,22 +172,25 @@ internal class FileSystemChangeQueue : IDisposable, IFileSystemChangeQueue
         {
             _completionTracker.Track(item);
         }
-        Enqueue(item);
+        if (!Enqueue(item))
+        {
+            TaskCompletionHelper.Complete(tcs);
+        }
     }
 
     /// <summary>
     /// 入队
     /// </summary>
-    void Enqueue(ProcessFileChangeItem<FileSystemMessage> item)
+    bool Enqueue(ProcessFileChangeItem<FileSystemMessage> item)
     {
         int backlogsCount = _channel.Count;
 
         if (backlogsCount > 1000)
         {
-            if (backlogsCount > 50000)
+            if (backlogsCount >= BufferCapacity)
             {
                 _logger.LogError("[ChangeQueueBusy]等待队列 队列积压太多（ {Count} 个），已取消当前变更处理 {Path} ", backlogsCount, item.First.Path);
-                return;
+                return false;
             }
             if (backlogsCount > 3000 && backlogsCount % 1000 == 0)
             {
@@ -199,6 +202,7 @@ internal class FileSystemChangeQueue : IDisposable, IFileSystemChangeQueue
             }
         }
         _channel.Add(item);
+        return true;
     }
 
     public MatchedFileType GetMatchedFileType(NormalChange fileChange, IPathSource source)
