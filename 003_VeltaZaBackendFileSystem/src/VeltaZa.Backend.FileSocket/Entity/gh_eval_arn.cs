@@ -56,6 +56,10 @@ internal class gh_eval_arn : gh_eval_is
 
         bool isNetworkPath = path.StartsWith("//") || path.StartsWith("\\\\");
         string[] segments = path.Split(gh_eval_ac4.eval_j, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        if (segments.Length == 0)
+        {
+            return new gh_eval_lp(null, new gh_eval_lo[0]);
+        }
         string firstSegment = segments[0] + System.IO.Path.DirectorySeparatorChar;
         string root = isNetworkPath
             ? "\\\\" + gh_eval_ac4.eval_d(firstSegment) + "\\"
