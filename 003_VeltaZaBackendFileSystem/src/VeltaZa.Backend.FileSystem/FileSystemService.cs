@@ -198,6 +198,8 @@ internal class FileSystemService(
             logger.LogError("源文件夹不存在或已被移除 '{Directory}'", directoryAbsPath);
             knowledgeSource.Status = KnowledgeSourceStatus.Removed;
             await session.UpdateAsync(knowledgeSource);
+            await session.FlushAsync();
+            await transaction.CommitAsync();
             return 0;
         }
 
