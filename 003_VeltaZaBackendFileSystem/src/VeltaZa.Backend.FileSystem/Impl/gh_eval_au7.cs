@@ -153,7 +153,12 @@ internal partial class LuceneIndexService : IndexServiceBase {
                                     }, TaskOwner.GetCancellationToken(taskOwner));
         }
 
-        await Task.WhenAll(producers);
+        try {
+            await Task.WhenAll(producers);
+        } catch {
+            DisruptorExtensions.TryShutdown(disruptor, shutdownTimeout);
+            throw;
+        }
 
         if (claimFailures > 0) {
             _ = Task.Run(() => DisruptorExtensions.TryShutdown(disruptor, shutdownTimeout), TaskOwner.GetCancellationToken(taskOwner));
