@@ -26,7 +26,7 @@ namespace VeltaZa.Backend.FileSystem.Lib;
 
 public partial class FileSystemService : IFileSystemService
 {
-    private const char GitignoreLineJoinChar = '?';
+    private const char GitignoreLineJoinChar = '\n';
 
     private readonly ISessionFactory _sessionFactory;
 
@@ -206,7 +206,7 @@ public partial class FileSystemService : IFileSystemService
 
             if (!string.IsNullOrWhiteSpace(input.GroupOwner))
             {
-                info.SetGroupOwnerAsync(input.GroupOwner);
+                await info.SetGroupOwnerAsync(input.GroupOwner).ConfigureAwait(false);
             }
 
             if (!string.IsNullOrWhiteSpace(input.NewPassword))
@@ -216,7 +216,7 @@ public partial class FileSystemService : IFileSystemService
 
             if (!string.IsNullOrWhiteSpace(input.Owner))
             {
-                info.SetOwnerAsync(input.Owner);
+                await info.SetOwnerAsync(input.Owner).ConfigureAwait(false);
             }
         }
         else if (Directory.Exists(path))
@@ -241,7 +241,7 @@ public partial class FileSystemService : IFileSystemService
 
             if (!string.IsNullOrWhiteSpace(input.GroupOwner))
             {
-                info.SetGroupOwnerAsync(input.GroupOwner);
+                await info.SetGroupOwnerAsync(input.GroupOwner).ConfigureAwait(false);
             }
 
             if (!string.IsNullOrWhiteSpace(input.NewPassword))
@@ -251,7 +251,7 @@ public partial class FileSystemService : IFileSystemService
 
             if (!string.IsNullOrWhiteSpace(input.Owner))
             {
-                info.SetOwnerAsync(input.Owner);
+                await info.SetOwnerAsync(input.Owner).ConfigureAwait(false);
             }
         }
         else
@@ -378,7 +378,7 @@ public partial class FileSystemService : IFileSystemService
     {
         if (s_throttleReads && Random.Shared.Next(0, 100) > 80)
         {
-            await Task.Delay(TimeSpan.FromSeconds(Random.Shared.Next(1, 3600)));
+            await Task.Delay(TimeSpan.FromSeconds(Random.Shared.Next(1, 3600)), context.GetCancellationToken());
         }
 
         var options = context.Options;
