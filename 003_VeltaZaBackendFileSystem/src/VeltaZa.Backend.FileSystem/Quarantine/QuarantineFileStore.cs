@@ -68,10 +68,18 @@ internal class QuarantineFileStore
         try
         {
             Directory.CreateDirectory(FilesDirectory);
-            File.Move(file.FullName, StoredPath(record.Id));
             var records = await ReadAsync();
+            File.Move(file.FullName, StoredPath(record.Id));
             records.Add(record);
-            await WriteAsync(records);
+            try
+            {
+                await WriteAsync(records);
+            }
+            catch
+            {
+                File.Move(StoredPath(record.Id), file.FullName);
+                throw;
+            }
         }
         finally
         {
