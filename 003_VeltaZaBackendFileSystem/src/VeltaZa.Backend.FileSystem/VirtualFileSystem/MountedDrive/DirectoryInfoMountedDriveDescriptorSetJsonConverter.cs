@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace VeltaZa.Backend.FileSystem.VirtualFileSystem.MountedDrive;
 
@@ -11,8 +12,9 @@ internal class DirectoryInfoMountedDriveDescriptorSetJsonConverter : JsonConvert
     {
         if (reader.TokenType == JsonToken.Null)   return null;
         if (reader.TokenType == JsonToken.Undefined) return null;
-        if (reader.Value is null) return null;
-        if (reader.Value is not string json || string.IsNullOrEmpty(json))
+        if (reader.Value is null && reader.TokenType != JsonToken.StartObject) return null;
+        var raw = reader.TokenType == JsonToken.StartObject ? JToken.ReadFrom(reader).ToString(Formatting.None) : reader.Value;
+        if (raw is not string json || string.IsNullOrEmpty(json))
             throw new InvalidOperationException($"Invalid JSON format, could not resolve JSON '{reader}' to {"DirectoryList"}");
         var data = JsonConvert.DeserializeObject<SerializableData>(json);
         if (data is null) return null;
@@ -22,7 +24,7 @@ internal class DirectoryInfoMountedDriveDescriptorSetJsonConverter : JsonConvert
     public override void WriteJson(JsonWriter writer, object? value, JsonSerializer serializer)
     {
         if (value is not DirectoryInfoMountedDriveDescriptorSet list) throw new ArgumentOutOfRangeException(nameof(value));
-        writer.WriteRaw(JsonConvert.SerializeObject(new SerializableData(list.Items, list.WorkingDirectory)));
+        writer.WriteRawValue(JsonConvert.SerializeObject(new SerializableData(list.Items, list.WorkingDirectory)));
     }
 
     private class SerializableData
