@@ -24,8 +24,15 @@ namespace VeltaZa.ContentExtract.SevenZipExtractor
 			var bytes = new byte[SevenZipLib.SevenZip.CharEncoding.GetByteCount(text) + 4];
 			SevenZipLib.SevenZip.CharEncoding.GetBytes(text, 0, command.Length, bytes, 0);
 			var pointer = Marshal.AllocHGlobal(bytes.Length);
-			Marshal.Copy(bytes, 0, pointer, bytes.Length);
-			return SevenZipLib.SevenZip.ServenZipExecute(pointer);
+			try
+			{
+				Marshal.Copy(bytes, 0, pointer, bytes.Length);
+				return SevenZipLib.SevenZip.ServenZipExecute(pointer);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pointer);
+			}
 		}
 		static void AppendSwitch(StringBuilder command, string name, string value = null)
 		{
