@@ -60,7 +60,7 @@ internal partial class DefaultFileContentProvider
 	private static async ValueTask<Encoding> DetectFileEncodingAsync(FileStream fileStream)
 	{
 		byte[] bom = new byte[4];
-		await fileStream.ReadExactlyAsync(bom, 0, 4);
+		await fileStream.ReadAtLeastAsync(bom, 4, false);
 
 		switch (bom[0])
 		{
