@@ -110,7 +110,7 @@ internal partial class gh_eval_a4v : IDisposable
 
     private async Task UpdateAfterDelayAsync(CancellationToken cancellationToken, gh_eval_a4x intent, IServiceScope scope, gh_eval_asp pipeline)
     {
-        await Task.Delay(GetUpdateDelay(), cancellationToken);
+        try { await Task.Delay(GetUpdateDelay(), cancellationToken); } catch (OperationCanceledException) { }
         if (!cancellationToken.IsCancellationRequested && !pipeline.eval_c)
         {
             try
@@ -192,7 +192,7 @@ internal partial class gh_eval_a4v : IDisposable
                 if (change.eval_b is not gh_eval_awj addHelper ||
                     (addHelper.eval_h & gh_eval_awc.eval_a) <= 0)
                 {
-                    break;
+                    continue;
                 }
 
                 _context.eval_f(
