@@ -50,7 +50,7 @@ internal class EsSearchUtil
 
 
                 var valLen = highLightValue.Length;
-                while (index < txtLength - 1 && (sw = txtContent[index..].IndexOf(highLightValue, StringComparison.OrdinalIgnoreCase)) != -1)
+                while (index < txtLength - 1 && (sw = txtContent[index..txtLength].IndexOf(highLightValue, StringComparison.OrdinalIgnoreCase)) != -1)
                 {
                     var st = index + sw;
                     var ed = st + valLen;
@@ -86,7 +86,7 @@ internal class EsSearchUtil
                 {
                     var currEl = eslist[eslistIndex];
 
-                    if (currEl.Start > 0 && currEl.Start != srcIndex)
+                    if (currEl.Start != srcIndex)
                     {
                         if (currEl.Start <= srcIndex)
                         {
