@@ -74,6 +74,7 @@ internal sealed class IndexingTaskState : BackgroundTaskState
 		LastBatch = source.LastBatch;
 		ProcessedCount = source.ProcessedCount;
 		StatusText = source.StatusText;
+		IsCompleted = source.IsCompleted;
 	}
 
 	public IndexingTaskState Clone()
