@@ -263,7 +263,7 @@ internal class FileSystemChange : IFileSystemChange
         Path             = path;
         var now = ApplicationContext.Now();
         CreatedTimeUtc   = createdTimeUtc ?? now;
-        ModifiedTimeUtc  = modifiedTimeUtc ?? fileSystemInfo!.LastWriteTimeUtc;
+        ModifiedTimeUtc  = modifiedTimeUtc ?? fileSystemInfo?.LastWriteTimeUtc ?? now;
     }
 
     public FileSystemChange(long                  id,
