@@ -22,7 +22,7 @@ internal partial class FileSystemService : gh_eval_av5, gh_eval_bgr
     static FileSystemService()
     {
         alk = ".wpt,.dot,.xps,.epub,.pcl,.ofd,.odt,.ott,.one,.caj,.pdf,.wps,.doc,.xls,.docx,.xlsx,.pptx,.rtf,.txt,.rb,.py,.html,.htm,.js,.jsx,.tsx,.vue,.php,.cs,.ts,.sql,.xml,.md,.bat,.cmd,.config,.ini,.sln,.csproj,.json,.cpp,.c,.h,.m,.yaml,.java,.kt,.ps1,.zip,.rar,.tar,.tar,.bz2,.7z,.chm,.swf,.xmind".Split(',', StringSplitOptions.RemoveEmptyEntries);
-        all = new HashSet<string>(alk);
+        all = new HashSet<string>(alk, StringComparer.OrdinalIgnoreCase);
         alp = gh_eval_am6.eval_b(10d);
         alr = gh_eval_am6.eval_b(3d);
         alw = false;
