@@ -48,6 +48,8 @@ internal partial class gh_eval_awi : IDisposable
 
                 if (fileObject == null)
                 {
+                    fileInfo = newFileInfo;
+                    location = aof.eval_a(change.NewPath, false);
                     return ToCreatedAction();
                 }
 
