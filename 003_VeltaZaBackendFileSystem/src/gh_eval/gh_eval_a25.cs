@@ -95,6 +95,14 @@ internal class FileFilterSet : IFileFilter
                 return result;
         }
 
+        RegexFilterRule[] regexPathRules = this._regexPathRules;
+        if (regexPathRules != null && regexPathRules.Length > 0)
+        {
+            FilterResult result = FilterMatcher.Match<RegexFilterRule>(context, regexPathRules);
+            if (result != FilterResult.None)
+                return result;
+        }
+
         RegexFilterRule[] regexNameRules = this._regexNameRules;
         if (regexNameRules != null && regexNameRules.Length > 0)
         {
