@@ -47,6 +47,7 @@ internal class FileSourceRequest : gh_eval_a5o
 		{
 			SourceId = SourceId,
 			Type = Type,
+			Paths = Paths,
 			FilePath = FilePath,
 			FileName = FileName
 		};
