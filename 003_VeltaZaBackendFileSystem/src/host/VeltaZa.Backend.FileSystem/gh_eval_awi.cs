@@ -29,7 +29,7 @@ internal partial class gh_eval_awi : IDisposable
 
     public IOrderedQueryable<gh_eval_a3x> eval_a(Expression<Func<gh_eval_a3x, bool>> predicate)
     {
-        return aoa.rv(aor).OrderBy(x => x.Id);
+        return aoa.rv(predicate).OrderBy(x => x.Id);
     }
 
     public IOrderedQueryable<gh_eval_a3x> eval_a(string path)
