@@ -38,7 +38,7 @@ internal static class gh_eval_axw
     public static bool eval_c(this gh_eval_axv Selected, string InExtensions)
     {
         var Indexed = Selected.eval_d();
-        if (Indexed != null && Indexed.Length == 0)
+        if (Indexed == null || Indexed.Length == 0)
         {
             return false;
         }
@@ -48,7 +48,7 @@ internal static class gh_eval_axw
     public static bool eval_b(this gh_eval_axv Selected, string InExtensions)
     {
         var Filter = Selected.eval_a();
-        if (Filter != null && Filter.Length == 0)
+        if (Filter == null || Filter.Length == 0)
         {
             return false;
         }
@@ -190,6 +190,10 @@ internal static class gh_eval_axw
                     continue;
                 }
                 int l = (currentitem.Directory.Length - nextItem.Directory.Length);
+                if (l > 0 && !IsSeparatorBoundary(currentitem.Directory, nextItem.Directory.Length))
+                {
+                    continue;
+                }
                 if (l > 0)
                 {
                     unique[i] = null;
@@ -216,5 +220,12 @@ internal static class gh_eval_axw
         }
         f.Directory = gh_eval_wh.eval_b(f.Directory, length);
         return true;
+    }
+
+    private static bool IsSeparatorBoundary(string directory, int index)
+    {
+        char c = directory[index];
+        char p = directory[index - 1];
+        return c == '/' || c == '\\' || p == '/' || p == '\\';
     }
 }
