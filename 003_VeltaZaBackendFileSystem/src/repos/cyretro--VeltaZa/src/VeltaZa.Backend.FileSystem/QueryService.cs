@@ -153,9 +153,9 @@ internal static class QueryService
                         }
 
                         var clause = new BooleanQuery();
-                        clause.Add(anyNested, Occur.MUST);
-                        clause.Add(excludedQuery, Occur.MUST_NOT);
-                        target.Add(clause, Occur.SHOULD);
+                        clause.Add(excludedQuery, Occur.MUST);
+                        clause.Add(anyNested, Occur.MUST_NOT);
+                        target.Add(clause, Occur.MUST_NOT);
                         continue;
                     }
                 }
@@ -189,7 +189,7 @@ internal static class QueryService
 
         var segments = path.Segments;
 
-        if (segments != null && segments.Length > 1)
+        if (segments != null && segments.Length > 0)
         {
             for (var i = 0; i < segments.Length; i++)
             {
@@ -209,7 +209,7 @@ internal static class QueryService
         var isAlternative = occur == QueryItemOccur.Or || occur == QueryItemOccur.Optional;
 
         if (isAlternative && !string.IsNullOrEmpty(item.Prefix))
-            return BuildPrefixQuery(item.Text, field);
+            return BuildPrefixQuery(item.Prefix, field);
 
         var segmentOccur = Occur.SHOULD;
         var termOccur = Occur.SHOULD;
