@@ -398,6 +398,7 @@ internal class DefaultFileSystemChangeScanner : IFileSystemChangeScanner
                     continue;
                 }
                 var path = info.FullName;
+                result.NewCount++;
                 var created = FileSystemChange.Created(0L, source, ChangeSource, info, null, null);
                 changes.Add(created);
                 _progressLogger.Log(context.Execution, source.Id, created, "扫描到新文件 " + path, JobLogLevel.Info, true);
