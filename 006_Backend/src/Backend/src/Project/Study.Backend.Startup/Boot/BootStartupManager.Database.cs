@@ -439,7 +439,7 @@ internal partial class BootStartupManager
             {
                 if (!DatabaseProcessHelper.IsRetryableError(e))
                 {
-                    continue;
+                    throw;
                 }
 
                 _logger.LogTrace(e, e.GetType().Name + " and " + e.Message);
