@@ -175,7 +175,10 @@ internal class PostgreSqlOutputLogger : System.IDisposable
             }
             if (line.Contains("received fast shutdown request", System.StringComparison.OrdinalIgnoreCase))
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                {
+                    System.Diagnostics.Debugger.Break();
+                }
                 Completion.TrySetResult(new StartupResult(false, true));
             }
         }
