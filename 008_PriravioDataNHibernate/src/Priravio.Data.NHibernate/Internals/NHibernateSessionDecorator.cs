@@ -104,7 +104,7 @@ internal class NHibernateSessionDecorator :
     IStatelessSession IStatelessSession.SetBatchSize(int batchSize)
     {
         _session.SetBatchSize(batchSize);
-        return null;
+        return this;
     }
 
     public ISessionImplementor GetSessionImplementation() => _session.GetSessionImplementation();
