@@ -45,7 +45,8 @@ namespace Priravio.Data.NHibernate.Visitors
         {
             queryCount = 0;
             operations.Clear();
-            return evaluator.FlushAsync(default(CancellationToken));
+            evaluator.Clear();
+            return Task.CompletedTask;
         }
     }
 }
