@@ -154,7 +154,7 @@ namespace Priravio.Data
             object id,
             CancellationToken cancellationToken = default(CancellationToken))
         {
-            this.WriteIdentifier(obj, id);
+            WriteIdentifier(entityName, obj, id, this.session.GetSessionImplementation());
             return this.session.InsertAsync(entityName, obj, cancellationToken);
         }
 
@@ -162,7 +162,7 @@ namespace Priravio.Data
             object obj,
             CancellationToken cancellationToken = default(CancellationToken))
         {
-            return this.session.InsertAsync(obj, cancellationToken);
+            return this.SaveOrUpdateAsync(obj.GetType().FullName, obj, cancellationToken);
         }
 
         public Task SaveOrUpdateAsync(
@@ -199,7 +199,7 @@ namespace Priravio.Data
 
             if (!id.Equals(current))
             {
-                this.WriteIdentifier(obj, id);
+                WriteIdentifier(entityName, obj, id, this.session.GetSessionImplementation());
             }
 
             return this.session.InsertAsync(entityName, obj, cancellationToken);
@@ -217,6 +217,7 @@ namespace Priravio.Data
             object id,
             CancellationToken cancellationToken = default(CancellationToken))
         {
+            this.WriteIdentifier(obj, id);
             return this.session.UpdateAsync(obj, cancellationToken);
         }
 
@@ -234,6 +235,7 @@ namespace Priravio.Data
             object id,
             CancellationToken cancellationToken = default(CancellationToken))
         {
+            WriteIdentifier(entityName, obj, id, this.session.GetSessionImplementation());
             return this.session.UpdateAsync(entityName, obj, cancellationToken);
         }
 
@@ -562,7 +564,7 @@ namespace Priravio.Data
             object obj,
             object id)
         {
-            this.WriteIdentifier(obj, id);
+            WriteIdentifier(entityName, obj, id, this.session.GetSessionImplementation());
 
             this.session.Insert(entityName, obj);
         }
@@ -624,7 +626,7 @@ namespace Priravio.Data
 
             if (!id.Equals(val))
             {
-                this.WriteIdentifier(obj, id);
+                WriteIdentifier(entityName, obj, id, this.session.GetSessionImplementation());
             }
 
             this.session.Insert(entityName, obj);
@@ -747,6 +749,7 @@ namespace Priravio.Data
         /// <inheritdoc />
         public void Update(object obj, object id)
         {
+            this.WriteIdentifier(obj, id);
             this.session.Update(obj);
         }
 
@@ -759,6 +762,7 @@ namespace Priravio.Data
         /// <inheritdoc />
         public void Update(string entityName, object obj, object id)
         {
+            WriteIdentifier(entityName, obj, id, this.session.GetSessionImplementation());
             this.session.Update(entityName, obj);
         }
 

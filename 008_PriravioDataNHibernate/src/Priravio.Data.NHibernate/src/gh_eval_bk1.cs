@@ -186,7 +186,7 @@ namespace Priravio.Data.NHibernate
 
             //insert scenario, assign the given identifier if it differs
             if (!id.Equals(result))
-                AssignIdentifier(entity, id);
+                AssignIdentifier(entityName, entity, id, session.GetSessionImplementation());
 
             return session.InsertAsync(entityName, entity, cancellationToken);
         }
@@ -208,6 +208,7 @@ namespace Priravio.Data.NHibernate
         /// <param name="id">An identifier value.</param>
         public System.Threading.Tasks.Task eval_sd(object entity, object id, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
+            AssignIdentifier(entity, id);
             return session.UpdateAsync(entity, cancellationToken);
         }
 
@@ -228,6 +229,7 @@ namespace Priravio.Data.NHibernate
         /// <param name="entity">A detached instance containing updated state.</param>
         /// <param name="id">An identifier value.</param>
         public System.Threading.Tasks.Task eval_sf(string entityName, object entity, object id, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken)) {
+            AssignIdentifier(entityName, entity, id, session.GetSessionImplementation());
             return session.UpdateAsync(entityName, entity, cancellationToken); //save the changes
         }
 
@@ -462,7 +464,7 @@ namespace Priravio.Data.NHibernate
         /// <param name="id">The identifying value of a particular instance of the entity.</param>
         public void s5(string entityName, object entity, object id)
         {
-            AssignIdentifier(entity, id);//first assign the given identifier
+            AssignIdentifier(entityName, entity, id, session.GetSessionImplementation());//first assign the given identifier
 
             session.Insert(entityName, entity); //now save the changes
         }
@@ -515,7 +517,7 @@ namespace Priravio.Data.NHibernate
 
             //insert scenario, assign the given identifier if it differs
             if(!id.Equals(result))
-                AssignIdentifier(entity, id);
+                AssignIdentifier(entityName, entity, id, session.GetSessionImplementation());
 
             session.Insert(entityName, entity);
         }
@@ -621,6 +623,7 @@ namespace Priravio.Data.NHibernate
         /// <param name="id">An identifier value.</param>
         public void ta(object entity, object id)
         {
+            AssignIdentifier(entity, id);
             session.Update(entity);
         }
         
@@ -642,6 +645,7 @@ namespace Priravio.Data.NHibernate
         /// <param name="id">An identifier value.</param>
         public void tc(string entityName, object entity, object id)
         {
+            AssignIdentifier(entityName, entity, id, session.GetSessionImplementation());
             session.Update(entityName, entity);
         }
         
