@@ -142,13 +142,13 @@ internal class FilteringContractResolver : DefaultContractResolver
         Type type = null;
         for (int i = 0; i < TypeMappers.Count; i++)
         {
-            type = TypeMappers[i].Invoke(objectType);
+            type = TypeMappers[i].Invoke(objectType) ?? type;
         }
         bool flag = type != null;
         if (flag)
         {
             return base.CreateContract(type);
         }
-        return null;
+        return base.CreateContract(objectType);
     }
 }
