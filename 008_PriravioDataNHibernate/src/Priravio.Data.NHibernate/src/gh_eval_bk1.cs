@@ -134,7 +134,7 @@ namespace Priravio.Data.NHibernate
         /// <param name="id">The identifying value of a particular instance of the entity.</param>
         public System.Threading.Tasks.Task eval_r6(string entityName, object entity, object id, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
-            AssignIdentifier(entity, id);
+            AssignIdentifier(entityName, entity, id, session.GetSessionImplementation());
 
             System.Threading.Tasks.Task task = session.InsertAsync(entityName, entity, cancellationToken); //now save the changes
 
