@@ -279,7 +279,7 @@ namespace Priravio.Data.NHibernate.Internal
 
         public Task<object> GetAsync( string entityName, object id, LockMode lockMode, CancellationToken cancellationToken = default )
         {
-            return this.session.GetAsync( entityName, id, cancellationToken );
+            return this.session.GetAsync( entityName, id, lockMode, cancellationToken );
         }
 
         public Task<string> GetEntityNameAsync( object obj, CancellationToken cancellationToken = default )
@@ -669,7 +669,7 @@ namespace Priravio.Data.NHibernate.Internal
 
         public object Get( string entityName, object id, LockMode lockMode )
         {
-            return this.session.Get( entityName, id );
+            return this.session.Get( entityName, id, lockMode );
         }
 
         public string GetEntityName( object obj )
