@@ -75,7 +75,7 @@ sealed class NHibernateDataContext : INHibernateDataContext, IDataContextBinder<
 
 		this.disposed = true;
 
-		if (this.session == null)
+		if (this.session == null || this.interceptor == null)
 		{
 			this.interceptor = null;
 			return;
