@@ -108,6 +108,13 @@ internal static class NHibernateRegistrationExtensions {
 
         var b = options.Registrations is not null;
         var a = new MappingConfiguration();
+        if (options.MappingProviders is not null) {
+            var model = new PersistenceModel();
+            foreach (var p in options.MappingProviders) {
+                model.Add(p);
+            }
+            a.UsePersistenceModel(model);
+        }
         if (b) {
             foreach (var i in options.Registrations) {
                 i.eval_b0(configuration, a);
