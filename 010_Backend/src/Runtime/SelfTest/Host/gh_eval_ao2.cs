@@ -63,7 +63,10 @@ internal class gh_eval_ao2(
 
     public Task<gh_eval_ao0> eval_a(string runId)
     {
-        return Task.FromResult<gh_eval_ao0>(this.runs.TryGetValue(runId, out gh_eval_ao0 run) ? CloneRun(run) : null);
+        lock (this.syncRoot)
+        {
+            return Task.FromResult<gh_eval_ao0>(this.runs.TryGetValue(runId, out gh_eval_ao0 run) ? CloneRun(run) : null);
+        }
     }
 
     public IReadOnlyList<gh_eval_aoz> eval_a()
