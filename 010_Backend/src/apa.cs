@@ -124,7 +124,13 @@ class FileSystemChangeIndexHandler : BackgroundJobHandle
                     contentAnalyzer);
 
             case WatchChangeType.Deleted:
-                return _fileIndexStore.Remove(fileSysObj.Id);
+                var removed = _fileIndexStore.Remove(fileSysObj.Id);
+                if (_searchIndex != null)
+                {
+                    await _searchIndex.RemoveAsync(fileSysObj.Id);
+                }
+
+                return removed;
 
             case WatchChangeType.Renamed:
                 var source = watchDirectories.Source;
