@@ -32,7 +32,7 @@ namespace Priravio.Text
             string textResult = content;
             string extension = extensionName?.ToUpperInvariant();
 
-            if (extension == ".MHTML")
+            if (extension == ".MHTML" || extension == ".MHT")
             {
                 if (_chromeAvailable)
                     textResult = HumanReadableTextUtility.GetHtmlText(await ExtractHtmlFromMht(path, content));
