@@ -73,7 +73,7 @@ namespace Priravio.Startup.Init
 
             allLogs = collected.Select(i => i.Value).ToArray();
             filteredLogs = collected
-                .Where(i => typeof(IStartupWarningProvider).IsAssignableFrom(i.ProviderType) && i.Value.GetLogLevel() >= LogLevel.Warning)
+                .Where(i => typeof(IStartupWarningProvider).IsAssignableFrom(i.ProviderType) || i.Value.GetLogLevel() >= LogLevel.Warning)
                 .Select(i => i.Value)
                 .ToArray();
         }
