@@ -186,7 +186,7 @@ public static class ImageTensorUtility2
     private static void Process(SKCodec codec, float[] batchFloats, int width, int height, int batchIndex)
     {
         using var bitmap = LoadAndFormat(codec, in width, in height);
-        if (bitmap is null) return;
+        if (bitmap is null) throw new InvalidDataException("Failed to decode image from SKCodec.");
 
         // SKBitmap 数据的像素格式是 Bgra8888 = SKColorType.Bgra8888，其中 B 字节在最前
         FillBySimple(bitmap.Bytes, batchFloats, in batchIndex, in width, in height);
