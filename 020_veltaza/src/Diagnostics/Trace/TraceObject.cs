@@ -58,7 +58,7 @@ namespace Priravio.Diagnostics.Trace
                         {
                             _logHeader += tmp.Category + ">";
                         }
-                        else if (tmp._target != _target)
+                        else if (tmp._target != null && tmp._target != _target)
                         {
                             _logHeader += tmp._target.GetType().Name + ">";
                         }
