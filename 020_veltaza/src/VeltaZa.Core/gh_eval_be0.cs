@@ -351,7 +351,7 @@ namespace VeltaZa
         private void Exit()
         {
             _exitedTimeUtc = gh_eval_v5.eval_b();
-            _completion.SetResult();
+            _completion.TrySetResult();
             _actor = new gh_eval_be2(_actor, gh_eval_be1.eval_c);
         }
     }
