@@ -90,7 +90,7 @@ namespace Priravio.Diagnostics.Trace
 
         public int Count => this.count;
 
-        public bool HasData => this.items is { Count: not 0 };
+        public bool HasData => this.items is { Count: not 0 } || this.outOfCapacity is { Count: not 0 };
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Add(string text)
