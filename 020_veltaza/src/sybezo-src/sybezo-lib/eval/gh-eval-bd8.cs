@@ -38,6 +38,7 @@ internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICl
         eval_e = name;
         eval_i = logger;
         eval_h = parent;
+        _serviceName = serviceName;
 
         eval_e = name;
         eval_f = "";
@@ -106,7 +107,7 @@ internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICl
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void eval_l(string message)
     {
-        eval_or().a(new gh_eval_beb(message));
+        eval_oq().a(new gh_eval_beb(message));
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
