@@ -362,7 +362,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
     {
         void OnDispatched(object sender, gh_eval_bih<TState> e)
         {
-            if (e.Source.IsAssignableFrom(typeof(TAction)))
+            if (typeof(TAction).IsAssignableFrom(e.Source))
             {
                 callback((TAction)e.Action);
             }
@@ -376,7 +376,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
     {
         void OnDispatched(object sender, gh_eval_bih<TState> e)
         {
-            if (e.Source.IsAssignableFrom(typeof(TAction)))
+            if (typeof(TAction).IsAssignableFrom(e.Source))
             {
                 callback((TAction)e.Action, e.State);
             }
