@@ -142,7 +142,7 @@ internal class ExtensionManager
                 throw new Exception($"FailedLoadExtension '{dllPath}' {excExtInit.Message}", excExtInit);
             }
 
-            var extensionImplType = extensionAssembly!.ExportedTypes.FirstOrDefault(t => extensionType.IsAssignableFrom(t));
+            var extensionImplType = extensionAssembly!.ExportedTypes.FirstOrDefault(t => extensionType.IsAssignableFrom(t) && t.IsClass && !t.IsAbstract);
             if (extensionImplType is null)
             {
                 continue;
