@@ -267,7 +267,8 @@ internal abstract class DevicePredictorManager<TPredictorSource, TPredictor, TPr
             if (Volatile.Read(in _disposed) != 0)
                 throw new ObjectDisposedException(nameof(PredictorHold));
 
-            Interlocked.Increment(ref _activeCount);
+            if (Interlocked.Increment(ref _activeCount) < 0)
+                throw new ObjectDisposedException(nameof(PredictorHold));
             if (Volatile.Read(in _disposed) != 0)
             {
                 ReleaseLease();
@@ -293,7 +294,7 @@ internal abstract class DevicePredictorManager<TPredictorSource, TPredictor, TPr
         private void TryDrainOwner()
         {
             if (Volatile.Read(in _closed) == 0) return;
-            if (Volatile.Read(in _activeCount) > 0) return;
+            if (Interlocked.CompareExchange(ref _activeCount, int.MinValue, 0) != 0) return;
             Dispose();
         }
 
