@@ -71,7 +71,7 @@ internal class NHibernateSessionDecorator :
     public Task<object> GetAsync(Type clazz, object id, LockMode lockMode, CancellationToken cancellationToken = default) => _session.GetAsync(clazz, id, lockMode, cancellationToken);
     public Task<object> GetAsync(string entityName, object id, CancellationToken cancellationToken = default) => _session.GetAsync(entityName, id, cancellationToken);
     public Task<T> GetAsync<T>(object id, CancellationToken cancellationToken = default) => _session.GetAsync<T>(id, cancellationToken);
-    public Task<object> GetAsync(string entityName, object id, LockMode lockMode, CancellationToken cancellationToken = default) => _session.GetAsync(entityName, id, cancellationToken);
+    public Task<object> GetAsync(string entityName, object id, LockMode lockMode, CancellationToken cancellationToken = default) => _session.GetAsync(entityName, id, lockMode, cancellationToken);
     public Task<T> GetAsync<T>(object id, LockMode lockMode, CancellationToken cancellationToken = default) => _session.GetAsync<T>(id, lockMode, cancellationToken);
     public Task<string> GetEntityNameAsync(object obj, CancellationToken cancellationToken = default) => _session.GetEntityNameAsync(obj, cancellationToken);
 
@@ -86,7 +86,7 @@ internal class NHibernateSessionDecorator :
     public object Get(Type clazz, object id, LockMode lockMode) => _session.Get(clazz, id, lockMode);
     public object Get(string entityName, object id) => _session.Get(entityName, id);
     public T Get<T>(object id) => _session.Get<T>(id);
-    public object Get(string entityName, object id, LockMode lockMode) => _session.Get(entityName, id);
+    public object Get(string entityName, object id, LockMode lockMode) => _session.Get(entityName, id, lockMode);
     public T Get<T>(object id, LockMode lockMode) => _session.Get<T>(id, lockMode);
 
     public string GetEntityName(object obj) => _session.GetEntityName(obj);

@@ -496,7 +496,7 @@ class Session : ISession, IDisposable
 		CancellationToken cancellationToken = default
 	)
 	{
-		return target.GetAsync(entityName, id, cancellationToken);
+		return target.GetAsync(entityName, id, lockMode, cancellationToken);
 	}
 
 	/// <inheritdoc
@@ -930,7 +930,7 @@ class Session : ISession, IDisposable
 
 	public object Get(string entityName, object id, LockMode lockMode)
 	{
-		return target.Get(entityName, id);
+		return target.Get(entityName, id, lockMode);
 	}
 
 	public TResult Get<TResult>(object id, LockMode lockMode)
