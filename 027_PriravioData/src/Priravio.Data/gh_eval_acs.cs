@@ -172,7 +172,7 @@ internal class WhereExpression : global::System.ICloneable
             for (var i = 1; i < items.Count; i++)
             {
                 var child = items[i];
-                builder.Append(child.JunctionType.GetValueOrDefault(JunctionType.And).ToString());
+                builder.Append(" " + child.JunctionType.GetValueOrDefault(JunctionType.And).ToString() + " ");
                 builder.Append(child.WhereClause);
             }
 
