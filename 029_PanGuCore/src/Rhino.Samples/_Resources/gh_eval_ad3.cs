@@ -2,7 +2,7 @@ internal class gh_eval_ad3
 {
     public static object CreateInstance(string typeName)
     {
-        object result = System.Reflection.Assembly.GetEntryAssembly().CreateInstance(typeName);
+        object result = System.Reflection.Assembly.GetEntryAssembly()?.CreateInstance(typeName);
         if (result == null)
         {
             System.Reflection.Assembly[] assemblies = System.AppDomain.CurrentDomain.GetAssemblies();
