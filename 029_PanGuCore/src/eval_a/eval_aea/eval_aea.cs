@@ -48,7 +48,7 @@ internal class gh_eval_aea
         {
             expr = pattern.Substring(loc);
 
-            if( eval_b( input, expr, ignoreCase) == "" )      // Text following the group must be present
+            if( expr != "" && eval_b( input, expr, ignoreCase) == "" )      // Text following the group must be present
             {
                 return false;
             }
@@ -122,7 +122,7 @@ internal class gh_eval_aea
         {
             expr = pattern.Substring(loc);
 
-            if( eval_b( input, expr, ignoreCase) == "" )      // Text following the group must be present
+            if( expr != "" && eval_b( input, expr, ignoreCase) == "" )      // Text following the group must be present
             {
                 return false;
             }
@@ -301,7 +301,7 @@ internal class gh_eval_aea
         {
             phrase = pattern.Substring(loc);
 
-            if( eval_b( input, phrase, ignoreCase) == "" )      // Text following the group must be present
+            if( phrase != "" && eval_b( input, phrase, ignoreCase) == "" )      // Text following the group must be present
             {
                 return "";
             }
