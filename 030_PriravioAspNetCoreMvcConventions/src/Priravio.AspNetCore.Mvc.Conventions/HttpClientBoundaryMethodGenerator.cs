@@ -50,6 +50,8 @@ internal static class HttpClientBoundaryMethodGenerator
 
         typeof(float),
 
+        typeof(double),
+
         typeof(decimal),
 
         typeof(DateTime),

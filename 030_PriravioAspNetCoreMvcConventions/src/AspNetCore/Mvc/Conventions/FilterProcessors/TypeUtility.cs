@@ -17,7 +17,7 @@ static class TypeUtility
         typeof(byte), typeof(short), typeof(int), typeof(long), typeof(sbyte),
         typeof(ushort), typeof(uint), typeof(ulong),
         typeof(bool),
-        typeof(float), typeof(decimal),
+        typeof(float), typeof(double), typeof(decimal),
         typeof(DateTime), typeof(DateTimeOffset), typeof(TimeSpan),
         typeof(Guid)
     };
