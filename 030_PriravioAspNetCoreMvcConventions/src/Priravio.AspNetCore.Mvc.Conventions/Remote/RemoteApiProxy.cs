@@ -223,7 +223,7 @@ internal sealed class RemoteApiProxy<TService> : Castle.DynamicProxy.IIntercepto
     {
         return System.Text.RegularExpressions.Regex.Replace(route, @"\{([^}]+)\}", m =>
         {
-            var name = m.Groups[1].Value.Split(':', StringSplitOptions.RemoveEmptyEntries)[0].TrimStart('*');
+            var name = m.Groups[1].Value.Split(new[] { ':', '?', '=' }, StringSplitOptions.RemoveEmptyEntries)[0].TrimStart('*');
             if (!routeValues.TryGetValue(name, out var value))
             {
                 return m.Value;
@@ -259,7 +259,8 @@ internal sealed class RemoteApiProxy<TService> : Castle.DynamicProxy.IIntercepto
 
         type = Nullable.GetUnderlyingType(type) ?? type;
 
-        if (type == typeof(string) || Type.GetTypeCode(type) != TypeCode.Object || type.IsEnum)
+        if (type == typeof(string) || Type.GetTypeCode(type) != TypeCode.Object || type.IsEnum
+            || type == typeof(Guid) || type == typeof(DateTimeOffset) || type == typeof(TimeSpan))
         {
             queryBuilder.Add(name, RemoteApiValueConverter.ToInvariantString(value));
             return;

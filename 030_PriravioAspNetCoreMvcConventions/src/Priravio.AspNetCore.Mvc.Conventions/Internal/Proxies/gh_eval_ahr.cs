@@ -283,7 +283,7 @@ internal class ProxyActionMetadataResolver : IProxyActionMetadataResolver
     };
 
     private static HashSet<string> GetRouteParameterNames(string routeTemplate) => RouteParameterPattern.Matches(routeTemplate)
-        .Select(match => match.Groups[1].Value.Split(':', StringSplitOptions.RemoveEmptyEntries)[0]
+        .Select(match => match.Groups[1].Value.Split(new[] { ':', '?', '=' }, StringSplitOptions.RemoveEmptyEntries)[0]
             .TrimStart('*'))
         .ToHashSet(StringComparer.OrdinalIgnoreCase);
 }
