@@ -71,15 +71,15 @@ namespace NHibernate.Dialect
                 case DbType.UInt16:
                     return "integer";
                 case DbType.UInt32:
-                    return "integer";
+                    return "bigint";
                 case DbType.UInt64:
                     return "bigint";
                 case DbType.VarNumeric:
                     return "numeric";
                 case DbType.AnsiStringFixedLength:
-                    return "char";
+                    return sqlType.LengthDefined ? $"char({sqlType.Length})" : "char";
                 case DbType.StringFixedLength:
-                    return "char";
+                    return sqlType.LengthDefined ? $"char({sqlType.Length})" : "char";
                 case DbType.Xml:
                     return "xml";
                 case DbType.DateTime2:
