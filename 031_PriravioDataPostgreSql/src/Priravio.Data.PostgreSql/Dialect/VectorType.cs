@@ -79,7 +79,8 @@ internal class VectorType : MutableType, IComparer
 
     public override object Get(DbDataReader rs, int index, ISessionImplementor session)
     {
-        return ToExternal((float[])rs.GetValue(index));
+        var value = rs.GetValue(index);
+        return ToExternal(value is Vector vector ? vector.ToArray() : (float[])value);
     }
 
     public override object Get(DbDataReader rs, string name, ISessionImplementor session)
