@@ -4,6 +4,7 @@ using NHibernate.UserTypes;
 using Npgsql;
 using Pgvector;
 using System.Data.Common;
+using System.Linq;
 
 namespace NHibernate.Dialect;
 
@@ -33,7 +34,7 @@ internal class VectorUserType : IUserType
     public object Disassemble(object value) => value;
 
     public new bool Equals(object? x, object? y) =>
-        x is null ? y is null : ((float[])x).Equals((float[]?)y);
+        x is null ? y is null : y is not null && ((float[])x).SequenceEqual((float[])y);
 
     public int GetHashCode(object x) =>
         x?.GetHashCode() ?? 0;
