@@ -151,6 +151,21 @@ internal class QuotedNameDataReader(NpgsqlDataReader reader) : DbDataReader
 
    public override int Depth => innerReader.Depth;
 
+   public override void Close()
+   {
+      innerReader.Close();
+   }
+
+   protected override void Dispose(bool disposing)
+   {
+      if (disposing)
+      {
+         innerReader.Dispose();
+      }
+
+      base.Dispose(disposing);
+   }
+
    public override IEnumerator GetEnumerator()
    {
       return innerReader.GetEnumerator();
