@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Specialized;
+using System.Net;
 using System.Text.RegularExpressions;
 
 namespace Priravio.AspNetCore.Extensions
@@ -16,14 +17,14 @@ namespace Priravio.AspNetCore.Extensions
             var pairs = Regex.Split(query, @"&");
             for (int i = 0; i < pairs.Length; i++)
             {
-                var parts = Regex.Split(pairs[i], @"=");
+                var parts = pairs[i].Split(new[] { '=' }, 2);
                 if (parts.Length == 2)
                 {
-                    result.Add(parts[0], parts[1]);
+                    result.Add(WebUtility.UrlDecode(parts[0]), WebUtility.UrlDecode(parts[1]));
                 }
                 else
                 {
-                    result.Add(parts[0], string.Empty);
+                    result.Add(WebUtility.UrlDecode(parts[0]), string.Empty);
                 }
             }
             return result;
