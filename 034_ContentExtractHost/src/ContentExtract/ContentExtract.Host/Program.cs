@@ -35,6 +35,8 @@ public class ContentExtractorHostApp
         while (true)
         {
             var length = await Console.In.ReadAsync(buffer, 0, buffer.Length);
+            if (length == 0)
+                return 0;
             var inpath = new string(buffer, 0, length);
             var text = ReadContent(inpath);
             if (text != null && text.Length > 0)
