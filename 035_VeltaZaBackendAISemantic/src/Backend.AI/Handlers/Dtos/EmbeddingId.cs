@@ -25,7 +25,7 @@ public class TextRangeDto : IEquatable<TextRangeDto>
 
     public bool Equals(TextRangeDto? other)
     {
-        if (other == null)
+        if (other is null)
         {
             return false;
         }
