@@ -45,7 +45,7 @@ internal class EmbeddingData : IEmbeddingModel, IHasVector, IEntity<string>, IHa
 	public EmbeddingType GetEmbeddingType () {
 		return Sequence switch {
 						   TYPE_TITLE => EmbeddingType.FILE,
-						   101 => EmbeddingType.FRAGMENT,
+						   TYPE_TEXT or 101 or TYPE_WAVE_IMAGE_DESC => EmbeddingType.FRAGMENT,
 						   >= TYPE_NER => EmbeddingType.NER,
 						   _ => throw new InvalidOperationException($"Unknown embedding type: {Sequence}")
 					   };
