@@ -31,7 +31,7 @@ internal static class SemanticClauseMerger
             }
 
             var key = GetGroupKey(item);
-            if (!seen.Add(key))
+            if (seen.Contains(key))
                 continue;
 
             var group = clauses
@@ -40,6 +40,7 @@ internal static class SemanticClauseMerger
 
             if (group.Length >= MinGroupSize)
             {
+                seen.Add(key);
                 merged.Add(MergeGroup(group, textWeight));
             }
             else
