@@ -19,7 +19,7 @@ internal static class HttpContentAByteArrayPathExtensions
     /// </summary>
     public static Stream ReadFromAssembly(this Assembly assembly, string path)
     {
-        var resourcePath = Path.Combine("O:\\code\\veltaza\\backend\\src\\Project\\VeltaZa.Backend.Application\\App_Data\\Resource\\SemanticFeature\\v1", path);
+        var resourcePath = Path.Combine(AppContext.BaseDirectory, "App_Data", "Resource", "SemanticFeature", "v1", path);
 
         return File.OpenRead(resourcePath);
     }
