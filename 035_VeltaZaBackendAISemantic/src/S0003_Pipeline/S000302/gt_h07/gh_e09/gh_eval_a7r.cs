@@ -45,7 +45,7 @@ interface ITextEmbeddingService
         }
         catch ( Exception exception ) when ( ( exception is OperationCanceledException || cancellationToken.IsCancellationRequested ) && returnPartialOnCancel )
         {
-            return results.Where( _ => true ).ToArray();
+            return results.Where( result => result.Vector is not null ).ToArray();
         }
     }
 
@@ -83,7 +83,7 @@ interface ITextEmbeddingService
         }
         catch ( Exception exception ) when ( ( exception is OperationCanceledException || cancellationToken.IsCancellationRequested ) && returnPartialOnCancel )
         {
-            return results.Where( _ => true ).ToArray();
+            return results.Where( result => result.Vector is not null ).ToArray();
         }
     }
 
