@@ -257,6 +257,9 @@ public class SemanticSearchRouteTests
             var forced = await Post("force-query", new { queryText = "search files", knowledgeIds = new[] { "file-1", "file-3" } });
             Assert.Equal(new[] { "file-1", "file-3" }, forced.Items.Select(i => i.Entity.Id));
             Assert.Equal("hello search files", forced.Items[1].BlockGroup.Blocks.SelectMany(b => b.Spans).Single(s => s.Sequence == 1000).Text);
+            // a forced query without keywords has no condition: no result, as the plain query gives
+            var blank = await client.PostAsJsonAsync("api/app/text-span/force-query", new { queryText = " ", highlight = true });
+            Assert.True(blank.IsSuccessStatusCode, await blank.Content.ReadAsStringAsync());
 
             // The start's init phase ran the startup tasks in their order: the file system store's folder, then in it the
             // state SemanticStoreStartupInitializer makes.

@@ -64,7 +64,14 @@ internal class TextSpanAppService(
 
     public async Task<AggregatedSearchResultDto<FileSystem>> ForceQueryAsync(QueryRequest request)
     {
-        var dto = Map(await DoForceQueryAsync(request));
+        var forceResult = await DoForceQueryAsync(request);
+
+        if(forceResult is null)
+        {
+            return null;
+        }
+
+        var dto = Map(forceResult);
 
         await HighlightAsync(request, dto);
 
