@@ -19,7 +19,7 @@ internal class ChunkedTextSource : gh_eval_av6 {
 		string prefix = gh_eval_a80.eval_a(request.eval_c());
 		using (ISession session = this.sessionProvider.eval_b()) {
 			IQueryable<gh_eval_a97> query = session.Query<gh_eval_a97>()
-				.Where(x => x.Id.StartsWith(prefix) && x.Sequence > 1000)
+				.Where(x => x.Id.StartsWith(prefix) && x.Sequence >= 1000)
 				.OrderBy(x => x.Sequence);
 			gh_eval_a97[] chunks = await gh_eval_bk8.eval_a<gh_eval_a97>(query, default(CancellationToken));
 			if (chunks == null) {
