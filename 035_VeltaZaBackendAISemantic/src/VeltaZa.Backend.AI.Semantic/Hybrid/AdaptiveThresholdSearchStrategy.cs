@@ -128,7 +128,8 @@ public class AdaptiveThresholdSearchStrategy : IHybridSearchStrategy
 #pragma warning disable CS0618 // Type or member is obsolete
             var meta = new HybridSearchResult(fileId, similarity, resourceType);
 
-            fileScores[fileId] = meta;
+            if (!fileScores.TryGetValue(fileId, out var existing) || existing.Similarity < similarity)
+                fileScores[fileId] = meta;
 #pragma warning restore CS0618 // Type or member is obsolete
         }
 
