@@ -82,7 +82,8 @@ public class CombinedSearchStrategy : IHybridSearchStrategy
 #pragma warning disable CS0618 // Type or member is obsolete
             var meta = new HybridSearchResult(fileId, similarity, resourceType);
 
-            fileScores[fileId] = meta;
+            if (!fileScores.TryGetValue(fileId, out var existing) || similarity > existing.Similarity)
+                fileScores[fileId] = meta;
 #pragma warning restore CS0618 // Type or member is obsolete
         }
 
