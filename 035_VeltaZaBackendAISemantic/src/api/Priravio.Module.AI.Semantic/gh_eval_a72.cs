@@ -43,6 +43,7 @@ internal class SemanticHighlighter {
 
             if (item.eval_a < 0.4000000059604645) {
                 yield return WebUtility.HtmlEncode(item.c.e);
+                continue;
             }
 
             StringFragment[] fragments = TextSplitUtility.Split(item.c.e, new SplitOption(128, default)).ToArray();
@@ -54,6 +55,7 @@ internal class SemanticHighlighter {
                 else {
                     yield return WebUtility.HtmlEncode(item.c.e);
                 }
+                continue;
             }
 
             for (int i = 0; i < fragments.Length; i++) {
