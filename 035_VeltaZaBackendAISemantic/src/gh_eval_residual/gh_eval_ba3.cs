@@ -46,6 +46,11 @@ internal class ContextBuilder
     {
         var blocks = OrderByStart(scored);
         var result = new List<TextBlock>();
+        if (!blocks.Any())
+        {
+            return result;
+        }
+
         var current = blocks.First();
         result.Add(current);
         var index = 0;
