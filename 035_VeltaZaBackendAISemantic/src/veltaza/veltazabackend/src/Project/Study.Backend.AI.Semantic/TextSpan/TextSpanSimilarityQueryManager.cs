@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Globalization;
 using Microsoft.Extensions.Logging;
 using Npgsql;
 using Pgvector;
@@ -253,7 +254,7 @@ internal class TextSpanSimilarityQueryManager : ITextSpanSimilarityQueryManager,
             return new VectorClause(ClauseFlags.GreaterThan | ClauseFlags.Descending, 1f - (1f - vectorOccurProbability));
 
         if (methodType == TextSpanVectorDistanceMethodType.Cosine)
-            return new VectorClause(ClauseFlags.GreaterThan, -vectorOccurProbability);
+            return new VectorClause(ClauseFlags.LessThan, 1f - vectorOccurProbability);
 
         throw new ArgumentOutOfRangeException("method");
     }
@@ -281,22 +282,23 @@ internal class TextSpanSimilarityQueryManager : ITextSpanSimilarityQueryManager,
             var includeVectorSelect = string.Join(',', includeClauses.Select(bs => $"{functionName}(\"Vector\",@{bs.Key}) AS {bs.Alias}"));
             var excludeVectorSelect = string.Join(',', excludeClauses.Select(bs => $"{functionName}(\"Vector\",@{bs.Key}) AS {bs.Alias}"));
             var excludeVectorSeparator = excludeVectorSelect.Length > 0 ? "," : "";
+            var includeVectorSeparator = includeVectorSelect.Length > 0 ? "," : "";
 
             var queryWhereSql = includeWhere.Count() > 0 ? includeWhere.Condition() : "1=1";
             var queryExcludeSql = excludeWhere.Count() > 0 ? " AND NOT (" + excludeWhere.Condition() + ")" : "";
 
             var includeSql = validIncludeClauses.Length != 0
-              ? "(" + string.Join(" AND ", includeClauses.Select(bs => $"{bs.Alias} {bs.Signal(false)} {bs.Threshold}")) + ")"
+              ? "(" + string.Join(" AND ", validIncludeClauses.Select(bs => $"{bs.Alias} {bs.Signal(false)} {bs.Threshold.ToString(CultureInfo.InvariantCulture)}")) + ")"
               : "1=1";
 
             var excludeSql = validExcludeClauses.Length != 0
-              ? "AND NOT(" + string.Join(" AND ", excludeClauses.Select(bs => $"{bs.Alias} {bs.Signal(false)} {bs.Threshold}")) + ")"
+              ? "AND NOT(" + string.Join(" AND ", validExcludeClauses.Select(bs => $"{bs.Alias} {bs.Signal(false)} {bs.Threshold.ToString(CultureInfo.InvariantCulture)}")) + ")"
               : "";
 
             var sql = $@"SELECT
     ""Id"",""KnowledgeId"",""Path"",""SourceId"",""Sequence"",""Text"",""Vector"",""FileSystem_Extension""
     FROM (
-       select {includeVectorSelect},
+       select {includeVectorSelect}{includeVectorSeparator}
               {excludeVectorSelect}{excludeVectorSeparator}
                ""Id"",
                ""KnowledgeId"",
@@ -322,10 +324,12 @@ internal class TextSpanSimilarityQueryManager : ITextSpanSimilarityQueryManager,
             }
             else
             {
-                var first = includeClauses[0];
+                var first = includeClauses.FirstOrDefault();
                 var orderBy = string.Join('+', includeClauses.Select(bs => bs.Alias));
                 commandText = "SET hnsw.iterative_scan = strict_order;";
-                commandText += $"{sql} ORDER BY ({orderBy}) {(first.Descending ? "DESC" : "")} LIMIT {take} OFFSET {skip}";
+                commandText += includeClauses.Count == 0
+                    ? $"{sql} LIMIT {take} OFFSET {skip}"
+                    : $"{sql} ORDER BY ({orderBy}) {(first.Descending ? "DESC" : "")} LIMIT {take} OFFSET {skip}";
             }
 
             command.CommandTimeout = 60;
