@@ -26,7 +26,7 @@ internal static class gh_eval_agc
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static int eval_a(string[] parts)
     {
-        int total = default; for (int index = default; index < parts.Length;) { total += parts[index].Length; index++; } return total;
+        int total = default; for (int index = default; index < parts.Length;) { total += parts[index]?.Length ?? 0; index++; } return total;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static bool eval_b(in char first, in char second) => char.IsUpper(first) ? char.IsLower(second) : char.IsUpper(second);
