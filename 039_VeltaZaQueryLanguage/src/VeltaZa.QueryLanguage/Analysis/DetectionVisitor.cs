@@ -52,10 +52,15 @@ internal class DetectionVisitor
 	public IDisposable BlockPreparer(IToken token)
 	{
 		int level = this.IndentationLevel;
+		DetectionOffset? parent = Current;
 		this.IndentationLevel = level + 1;
 		Current = new DetectionOffset(token, level, Code.Length);
 		Blocks.Add(Current);
-		return new DetectionPreparerDisposable(new Action(() => CloseBlock(token)));
+		return new DetectionPreparerDisposable(new Action(() =>
+		{
+			CloseBlock(token);
+			Current = parent;
+		}));
 	}
 
 	private void CloseBlock(IToken AcceptedToken)
