@@ -44,7 +44,7 @@ internal class ScriptHelper {
 	public static string CallStringMethod(string method, string text) => CallStringMethod(method, text, gh_eval_agc.eval_a(in text) ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
 	public static string CallStringMethod(string method, string text, StringComparison comparison) {
 		string str = Escape(text);
-		if (str.Length == 1) {
+		if (str.Length == 1 && method == "Contains") {
 			return $@"{ParameterName}.{method}('{str}',System.StringComparison.{comparison})";
 		}
 		return $@"{ParameterName}.{method}(""{str}"",System.StringComparison.{comparison})";

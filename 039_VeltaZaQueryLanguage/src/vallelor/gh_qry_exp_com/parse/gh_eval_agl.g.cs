@@ -109,7 +109,7 @@ internal class gh_eval_agl
     public static string eval_a(string method, string value,StringComparison comparison)
     {
         string tempValue = eval_a(value);
-        if (tempValue.Length == 1)
+        if (tempValue.Length == 1 && method == "Contains")
         {
             return $"{cj}.{method}('{tempValue}',System.StringComparison.{comparison})";
         }
