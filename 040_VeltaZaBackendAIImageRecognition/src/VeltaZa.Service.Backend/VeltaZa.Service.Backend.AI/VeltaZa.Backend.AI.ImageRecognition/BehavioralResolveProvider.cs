@@ -55,6 +55,16 @@ namespace VeltaZa.Backend.AI.ImageRecognition
             var workerCount = Math.Max(1, preparedFileBatch.Options.MaxDegreeOfParallelism);
             _predictorPool.EnsureSlotCount(workerCount);
 
+            var fileCount = preparedFileBatch.Files.Count();
+            await Task.WhenAll(Enumerable.Range(0, workerCount).Select(async workerIndex =>
+            {
+                for (var fileIndex = workerIndex; fileIndex < fileCount; fileIndex += workerCount)
+                {
+                    if (ShouldPrepare(preparedFileBatch.Files[fileIndex]))
+                        await PrepareFileAsync(workerIndex, fileIndex);
+                }
+            }));
+
             bool ShouldPrepare(FileResolvePreparedResult<IndexedFile, TPath> file)
             {
                 var path = ((IFileEntry)file.Data).Path;
@@ -222,7 +232,7 @@ namespace VeltaZa.Backend.AI.ImageRecognition
         private static async Task<IEnumerable<ImageTag>?> PredictTags(IImageTagPredictor predictor, string path, float threshold)
         {
             using var predictResult = await predictor.PredictAsync(path, threshold);
-            return predictResult?.Tags.Select(item => new ImageTag(item.Tag, item.Ratio));
+            return predictResult?.Tags.Select(item => new ImageTag(item.Tag, item.Ratio)).ToList();
         }
 
         private void LogTime(string phase, string path, int workerIndex, long elapsedMilliseconds, int tagCount, string? model)
