@@ -52,6 +52,11 @@ internal class gh_eval_lz : gh_eval_l2
 						yield return new gh_eval_ly(bigram, offset + index, offset + index + 2);
 					}
 				}
+				string lastBigram = gh_eval_wh.eval_a(word, length - 2, 2);
+				if (termFilter.eval_c(lastBigram))
+				{
+					yield return new gh_eval_ly(lastBigram, offset + length - 2, offset + length);
+				}
 			}
 			else if (length > 2)
 			{
