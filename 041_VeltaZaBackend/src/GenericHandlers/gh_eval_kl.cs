@@ -14,7 +14,7 @@ internal sealed class PlainTokenizer : Tokenizer {
 	private enum TokenState : byte {
 		Initial = 0, Repeat = 1, Done = 2
 	}
-	private int readMode; //0 全文讀取，1 按行讀取
+	private int readMode; //0 字符串全文讀取，1 讀取器全文讀取
 	private TokenState state;
 	private string text; //全文
 	private TextReader reader;
@@ -88,6 +88,6 @@ internal sealed class PlainTokenizer : Tokenizer {
 		}
 
 		readMode = 1;
-		text = input.ReadLine();
+		text = input.ReadToEnd();
 	}
 }
