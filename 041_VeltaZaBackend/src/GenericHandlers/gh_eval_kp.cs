@@ -62,7 +62,7 @@ internal sealed class WholeTextTokenizer : Tokenizer {
 			return;
 		}
 
-		readMode = 1;
-		text = input.ReadLine();
+		readMode = 0;
+		text = input.ReadToEnd();
 	}
 }
