@@ -104,9 +104,9 @@ namespace VeltaZa.Backend.OCR
                     paddleOcrEngine = _engine;
                     if (paddleOcrEngine == null)
                     {
-                        _engine = new PaddleOcrEngine();
-                        _engine.InitializeAsync(_resourceDirectoryInfo).GetAwaiter().GetResult();
-                        paddleOcrEngine = _engine;
+                        paddleOcrEngine = new PaddleOcrEngine();
+                        paddleOcrEngine.InitializeAsync(_resourceDirectoryInfo).GetAwaiter().GetResult();
+                        Volatile.Write(ref _engine, paddleOcrEngine);
                     }
                 }
             }
