@@ -66,7 +66,7 @@ namespace CALRINOR.Util
             byte[] data = new byte[1024];
             var read = await fs.ReadAsync(data, 0, data.Length).ConfigureAwait(false);
             var charset = DetectByPreamble(in read, in data);
-            if (charset != null) return charset;
+            if (charset is UTF8Encoding || charset is UnicodeEncoding || charset is UTF32Encoding) return charset;
             var detector = new gh_eval_by();
             var codeDetect = new gh_eval_sp();
             codeDetect.en(detector);
@@ -81,7 +81,7 @@ namespace CALRINOR.Util
                 var chart = Encoding.GetEncoding(detector.eval_a);
                 return chart;
             }
-            return DetectByProber(data);
+            return DetectByProber(data) ?? charset;
         }
         #region 私有方法
         /// <summary>
