@@ -133,7 +133,7 @@ internal class gh_eval_m3
                                         var imageBytes = pdfImageXObject.GetImageBytes();
                                         using (var ms = new MemoryStream(imageBytes))
                                         {
-                                            var image = new Bitmap(ms);
+                                            using var image = new Bitmap(ms);
                                             if (offsetX + width >= canvasWidth)
                                             {
                                                 offsetY += rowHeight;

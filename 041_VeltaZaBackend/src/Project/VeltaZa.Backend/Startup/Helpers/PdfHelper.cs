@@ -39,8 +39,8 @@ internal class PdfHelper : IEventListener
             ImageRenderInfo renderInfo = (ImageRenderInfo)data;
 
             iText.Kernel.Geom.Vector startPoint = renderInfo.GetStartPoint();
-            int x = (int)startPoint.Get(0);
-            int y = (int)startPoint.Get(1);
+            int x = (int)(startPoint.Get(0) * scale);
+            int y = (int)((page.GetPageSize().GetHeight() - startPoint.Get(1)) * scale);
             PdfImageXObject imageObject = renderInfo.GetImage();
             byte[] bytes = imageObject.GetImageBytes();
             int width = (int)imageObject.GetWidth();
@@ -48,8 +48,10 @@ internal class PdfHelper : IEventListener
             MemoryStream ms = new MemoryStream(bytes);
             try
             {
-                Bitmap bitmap = new Bitmap(ms);
-                gra.DrawImage(bitmap, new Rectangle(x, y, bitmap.Width, bitmap.Height));
+                using (Bitmap bitmap = new Bitmap(ms))
+                {
+                    gra.DrawImage(bitmap, new Rectangle(x, y - bitmap.Height, bitmap.Width, bitmap.Height));
+                }
             }
             finally
             {
@@ -81,8 +83,7 @@ class TextHelper
         {
             for (int pageNumber = 1; pageNumber <= pdfReader.NumberOfPages; pageNumber++)
             {
-                byte[] pageContent = pdfReader.GetPageContent(pageNumber);
-                string guangbiao = Encoding.UTF8.GetString(pageContent);
+                string guangbiao = iTextSharp.text.pdf.parser.PdfTextExtractor.GetTextFromPage(pdfReader, pageNumber);
                 if (index > 0 && textFromPage.Length + guangbiao.Length > index)
                 {
                     textFromPage.Append(guangbiao);
@@ -95,6 +96,7 @@ class TextHelper
         finally
         {
             textFromPage.Dispose();
+            pdfReader.Close();
         }
     }
 }
