@@ -142,6 +142,7 @@ namespace Rebex.Analysis
         public override void Reset()
         {
             _current = null;
+            System.Array.Clear(_chars, 0, _chars.Length);
             _indexCurrent = 0;
             _tokenPosition = 0;
             _startOffset = 0;
