@@ -29,7 +29,6 @@ internal class BackgroundTaskAppServiceOperateHandler : IApplicationInitializer,
     }
 
     private void OnTaskRemoved(object? sender, BackgroundTaskRemovedEventArgs e) {
-        _taskManager.TaskRemoved -= OnTaskRemoved;
         e.CreatedArgs.TaskItem.MessageReceived -= OnMessageReceived;
     }
 
