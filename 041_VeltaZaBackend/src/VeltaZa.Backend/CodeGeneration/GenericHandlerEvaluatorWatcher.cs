@@ -143,6 +143,7 @@ internal sealed class VddGenericHandlerEvaluatorWatcher : IDisposable
         }
 
         _watcher.EnableRaisingEvents = true;
+        _stopped = false;
     }
 
     /// <summary>
