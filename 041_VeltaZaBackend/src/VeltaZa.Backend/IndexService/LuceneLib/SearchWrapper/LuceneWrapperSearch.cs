@@ -25,7 +25,7 @@ namespace VeltaZa.Backend.IndexService.LuceneLib.SearchWrapper {
             var document = new Document();
             int size = 0;
             size += id.Length;
-            document.Add(new StringField("Id", id, Field.Store.NO));
+            document.Add(new StringField("Id", id, Field.Store.YES));
             size += content.Length;
             document.Add(new TextField("Content", content, Field.Store.YES));
             var entry = new LuceneDocumentEntry(document, size);
