@@ -204,8 +204,10 @@ internal sealed class WindowsPathWordDelimiterFilter(
             case WindowsPathDriveNameTokenFilter.WindowsPathDriveNameTokenFilterState.SkipDriveName:
             case WindowsPathDriveNameTokenFilter.WindowsPathDriveNameTokenFilterState.Input:
             case WindowsPathDriveNameTokenFilter.WindowsPathDriveNameTokenFilterState.Done:
+            case WindowsPathDriveNameTokenFilter.WindowsPathDriveNameTokenFilterState.PassThrough:
                 return wordDelimiterFilter.IncrementToken();
             case WindowsPathDriveNameTokenFilter.WindowsPathDriveNameTokenFilterState.WholeInput:
+            case WindowsPathDriveNameTokenFilter.WindowsPathDriveNameTokenFilterState.DriveName:
                 return _inputState.IncrementToken();
             default:
                 throw new System.InvalidOperationException("Invalid state of _inputRef WindowsPathDriveNameTokenFilter");
