@@ -52,7 +52,11 @@ internal class gh_eval_lx : gh_eval_lv
 			}
 			if (clause.s == gh_eval_j8.Not)
 			{
-				return !AnyFieldMatches(fieldTexts, clause, regex);
+				if (AnyFieldMatches(fieldTexts, clause, regex))
+				{
+					return false;
+				}
+				continue;
 			}
 			if (clause.s == gh_eval_j8.Must && !AnyFieldMatches(fieldTexts, clause, regex))
 			{
