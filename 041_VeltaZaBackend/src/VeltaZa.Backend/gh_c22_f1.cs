@@ -70,7 +70,7 @@ namespace VeltaZa.Backend
                 {
                     continue;
                 }
-                if (options.eval_e() && token.Type == 25 && gh_eval_agd.eval_b(token) && !QueryTokenExtensions.HasMarker(tokens, index))
+                if (parser != null && options.eval_e() && token.Type == 25 && gh_eval_agd.eval_b(token) && !QueryTokenExtensions.HasMarker(tokens, index))
                 {
                     string term = gh_eval_agd.eval_d(token);
                     stringBuilder.Append(QueryTokenExtensions.ToPhraseQuery(term, 0, parser) ?? token.Text);
