@@ -14,7 +14,8 @@ internal abstract class PredicateQueryFilter : Filter
     public override DocIdSet GetDocIdSet(AtomicReaderContext context, IBits acceptDocs)
     {
         var docs = MatchingScoreDocs(context)
-            .Select(scoreDoc => scoreDoc.Doc);
+            .Select(scoreDoc => scoreDoc.Doc)
+            .OrderBy(doc => doc);
 
         var enumerator = docs.GetEnumerator();
         var iterator = new ScoreDocIterator(enumerator);
