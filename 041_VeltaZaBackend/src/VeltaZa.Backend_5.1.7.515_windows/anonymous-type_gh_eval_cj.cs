@@ -84,6 +84,7 @@ internal class WebAppManager : gh_eval_bgr, IWebAppManager
         {
             logger.LogWarning(e, "[WebAppManager] Fail to extract WebApp asset from '{AsarFilePath}' to '{WebAppDir}', {Msg}",
                 webAppAsarFilePath, webAppTempDir, e.Message);
+            return;
         }
         finally
         {
