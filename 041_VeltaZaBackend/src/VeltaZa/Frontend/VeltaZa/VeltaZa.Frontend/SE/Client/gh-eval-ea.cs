@@ -258,5 +258,5 @@ internal class gh_eval_ea
 
     public void eval_a(gh_eval_d9 result) => _session = result ?? throw new ArgumentNullException("result");
 
-    private Task<gh_eval_dl> FetchCurrentUser() => _userApi.GetCurrentUserAsync(_session.a.AccessToken, default);
+    private Task<gh_eval_dl> FetchCurrentUser() => _userApi.GetCurrentUserAsync("Bearer " + _session.a.AccessToken, default);
 }
