@@ -21,7 +21,8 @@ namespace VeltaZa.Backend.Analysis.Syntax
             currentDoc++;
             if (currentDoc >= maxDoc)
             {
-                return Int32.MaxValue;
+                currentDoc = Int32.MaxValue;
+                return currentDoc;
             }
 
             return currentDoc;
