@@ -361,7 +361,7 @@ internal static class gh_eval_kk
 			var text = eval_a(in list, parameter).ToString();
 			var originalOperator = queryParser.DefaultOperator;
 			queryParser.DefaultOperator = Operator.AND;
-			eval_a(field, text, queryParser);
+			x.Add(eval_a(field, text, queryParser), Occur.SHOULD);
 			queryParser.DefaultOperator = originalOperator;
 		}
 
