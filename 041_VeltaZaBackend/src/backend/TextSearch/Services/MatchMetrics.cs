@@ -34,14 +34,20 @@ internal struct MatchMetrics
 
     public static bool operator >(MatchMetrics left, MatchMetrics right)
     {
-        return left.HitScore > right.HitScore
-               || left.HitCount > right.HitCount
-               || left.HitWordLength > right.HitWordLength
-               || left.TextLength > right.TextLength
-               || left.CaseMatch > right.CaseMatch;
+        return Compare(left, right) > 0;
     }
 
-    public static bool operator <(MatchMetrics left, MatchMetrics right) => !(left > right);
+    public static bool operator <(MatchMetrics left, MatchMetrics right) => Compare(left, right) < 0;
+
+    private static int Compare(MatchMetrics left, MatchMetrics right)
+    {
+        var c = left.HitScore.CompareTo(right.HitScore);
+        if (c == 0) c = left.HitCount.CompareTo(right.HitCount);
+        if (c == 0) c = left.HitWordLength.CompareTo(right.HitWordLength);
+        if (c == 0) c = left.TextLength.CompareTo(right.TextLength);
+        if (c == 0) c = left.CaseMatch.CompareTo(right.CaseMatch);
+        return c;
+    }
 
     public static bool operator ==(MatchMetrics left, MatchMetrics right) => left.Equals(right);
 
