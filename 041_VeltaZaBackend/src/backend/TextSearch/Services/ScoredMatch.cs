@@ -19,11 +19,13 @@ internal readonly struct ScoredMatch
     {
         if (left.Score > right.Score)
             return true;
+        if (left.Score < right.Score)
+            return false;
 
         return left.Match > right.Match;
     }
 
-    public static bool operator <(ScoredMatch left, ScoredMatch right) => !(left > right);
+    public static bool operator <(ScoredMatch left, ScoredMatch right) => right > left;
 
     public static bool operator ==(ScoredMatch left, ScoredMatch right) => left.Equals(right);
 
