@@ -17,7 +17,7 @@ namespace VeltaZa.Backend.Utils
             {
                 throw new ArgumentNullException("disruptor");
             }
-            return NextBlocking(disruptor.RingBuffer);
+            return NextWithTimeout(disruptor.RingBuffer, timeout);
         }
 
         /// Tries to claim the next sequence, waiting in steps of one second.
