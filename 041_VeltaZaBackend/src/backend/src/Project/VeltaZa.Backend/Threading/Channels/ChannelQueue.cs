@@ -180,7 +180,9 @@ namespace VeltaZa.Backend.Threading.Channels {
             if( Debugger.IsAttached )
                 Debugger.Break();
 
-            var list = await _queue.Reader.ReadAllAsync().ToListAsync();
+            var list = new List<T0>();
+            while( _queue.Reader.TryRead( out var entry ) )
+                list.Add( entry );
             foreach( var item in list ) {
                 await _queue.Writer.WriteAsync( item );
             }
@@ -403,16 +405,18 @@ namespace VeltaZa.Backend.Threading.Channels {
             Assertion.Assert( _partitioner.Tasks != null );
 
             var queue = _queue;
+            var running = _status is QueueStatus.Running;
 
             // We're done writing
             queue.Writer.Complete();
 
-            _shutdownTokenSource.Cancel();
             _status = QueueStatus.Shutdown;
 
             // wait until the queue is fully processed
-            if( queue.Reader.Count > 0 )
+            if( running && queue.Reader.Count > 0 )
                 await queue.Reader.Completion;
+
+            _shutdownTokenSource.Cancel();
 
             return await Task.WhenAll<T0>( _partitioner.Tasks! );
         }
