@@ -11,7 +11,7 @@ protected gh_eval_m2(gh_eval_bg dialect)
 this.dialect = dialect;
 }
 protected abstract string eval_ku();
-protected async ValueTask<int> eval_c(ISession session)
+protected async ValueTask<long> eval_c(ISession session)
 {
 object? result = await this.eval_m4(session);
 var value = result;
@@ -23,12 +23,12 @@ if (value is int)
 		else if (value is long)
 		{
 			var longId = (long)value;
-			return (int)longId;
+			return longId;
 		}
 		else if (value is string)
 		{
 			var text = value as string;
-			return int.Parse(text);
+			return long.Parse(text);
 		}
 		else if (result != null)
 		{

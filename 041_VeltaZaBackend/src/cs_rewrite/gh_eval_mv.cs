@@ -14,7 +14,7 @@ this.dialect = dialect;
 }
 public async Task eval_bn(gh_eval_abb context)
 {
-int maxId = await this.eval_c(gh_eval_aba.eval_b<ISession>(context));
+int maxId = checked((int)await this.eval_c(gh_eval_aba.eval_b<ISession>(context)));
 this.lastStoredId = maxId;
 this.currentId = maxId + 1000;
 this.initialized = true;
