@@ -84,7 +84,7 @@ internal class gh_eval_m3
                         }
                     }
 
-                    if (!isSingleImage)
+                    bool pageOcrFound = false;
                     {
                         var renderer = new gh_eval_m4(page);
                         new PdfCanvasProcessor(renderer).ProcessContent(page.GetContentBytes(), resources);
@@ -92,7 +92,6 @@ internal class gh_eval_m3
                         using (var pageImageStream = new MemoryStream())
                         {
                             renderer.eval_d.Save(pageImageStream, ImageFormat.Jpeg);
-                            renderer.eval_d.Save("merged-1.jpg", ImageFormat.Jpeg);
                             var pageImageBytes = pageImageStream.ToArray();
                             using (var ms = new MemoryStream(pageImageBytes))
                             {
@@ -100,6 +99,7 @@ internal class gh_eval_m3
                                 if (!string.IsNullOrEmpty(ocrText))
                                 {
                                     textBuilder.AppendLine(ocrText);
+                                    pageOcrFound = true;
                                 }
                             }
                         }
@@ -107,7 +107,7 @@ internal class gh_eval_m3
                         float scale = 10f;
                         int canvasWidth = (int)(page.GetPageSize().GetWidth() * scale);
                         int canvasHeight = (int)(page.GetPageSize().GetHeight() * scale);
-                        var canvas = new Bitmap(canvasWidth, canvasHeight);
+                        using var canvas = new Bitmap(canvasWidth, canvasHeight);
                         using (var graphics = Graphics.FromImage(canvas))
                         {
                             graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
@@ -151,10 +151,10 @@ internal class gh_eval_m3
                                 }
                             }
 
+                            if (!pageOcrFound && (offsetX > 0 || offsetY > 0))
                             using (var mergedStream = new MemoryStream())
                             {
                                 canvas.Save(mergedStream, ImageFormat.Jpeg);
-                                canvas.Save("merged-2.jpg", ImageFormat.Jpeg);
                                 var mergedBytes = mergedStream.ToArray();
                                 using (var ms = new MemoryStream(mergedBytes))
                                 {
