@@ -25,6 +25,8 @@ internal class PayloadCollectingPositionsEnum : DocsAndPositionsEnum
 
     public override int Advance(int target)
     {
+        PayloadScore = 0f;
+        PayloadCount = 0;
         return _inner.Advance(target);
     }
 
