@@ -225,7 +225,7 @@ internal class WordToken : IEquatable<WordToken>
 
     public override int GetHashCode()
     {
-        return HashCode.Combine(Word, WordType, StartOffset, EndOffset);
+        return HashCode.Combine(Word, StartOffset, EndOffset);
     }
 
     public static bool operator ==(WordToken left, WordToken right)
