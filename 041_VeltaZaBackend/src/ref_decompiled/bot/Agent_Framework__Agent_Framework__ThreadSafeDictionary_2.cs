@@ -73,6 +73,10 @@ internal class PinyinConverter
 			char ch = text[index];
 			if (ch == ' ')
 			{
+				if (state.HasPending)
+				{
+					FlushPending(ref state);
+				}
 				state.Full.Append(' ');
 				state.Acronym.Append(' ');
 				continue;
