@@ -9,6 +9,8 @@ namespace VeltaZa.Common.Security.Encryption
         public override bool CanConvert(Type objectType)
             => typeof(T).IsAssignableFrom(objectType);
 
+        public override bool CanWrite => false;
+
         /// <summary>
         /// 读取Json格式转对象
         /// </summary>
