@@ -335,12 +335,12 @@ namespace VeltaZa.SearchEngine
                 var word = token.Word.Trim();
                 if (word.Length != token.Word.Length && word.Length > 0)
                 {
-                    var offset = token.Word.Length - word.Length;
-                    var trimmed = new WordToken(word, offset + token.Position, token.EndPosition, token.Pos, token.Frequency, token.Category, token.Flags, null);
+                    var offset = token.Word.Length - token.Word.TrimStart().Length;
+                    var trailing = token.Word.Length - token.Word.TrimEnd().Length;
+                    var trimmed = new WordToken(word, offset + token.Position, token.EndPosition - trailing, token.Pos, token.Frequency, token.Category, token.Flags, null);
                     if (!map.TryGetValue(trimmed, out _))
                         map[trimmed] = trimmed;
-                    else
-                        changes++;
+                    changes++;
                     continue;
                 }
                 if (!map.TryGetValue(token, out var existing))
@@ -632,7 +632,7 @@ namespace VeltaZa.SearchEngine
                 for (var i = count; i < otherTokens.Count; i++)
                 {
                     var token = otherTokens[i];
-                    var index = FindNearby(token, i, range);
+                    var index = FindInTokens(token, i, range);
                     found[i] = index != -1;
                     if (index == -1)
                         result.Add(token);
@@ -660,6 +660,23 @@ namespace VeltaZa.SearchEngine
                 for (var i = start; i < end; i++)
                 {
                     if (otherTokens[i].Word == word)
+                        return index;
+                }
+                return -1;
+            }
+
+            int FindInTokens(WordToken token, int index, int distance)
+            {
+                var word = token.Word;
+                var start = index - distance;
+                if (start < 0)
+                    start = 0;
+                var end = index + distance;
+                if (end > count)
+                    end = count;
+                for (var i = start; i < end; i++)
+                {
+                    if (tokens[i].Word == word)
                         return index;
                 }
                 return -1;
