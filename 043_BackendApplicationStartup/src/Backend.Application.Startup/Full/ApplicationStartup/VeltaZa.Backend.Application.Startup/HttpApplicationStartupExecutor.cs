@@ -36,7 +36,8 @@ namespace VeltaZa.Backend.Application.Startup
             if (DebugHelper.IsDebugMode())
             {
                 var contentRootPath = env.ContentRootPath;
-                var homeDirectory = contentRootPath.Substring(0, contentRootPath.LastIndexOf($"{Path.DirectorySeparatorChar}bin", StringComparison.Ordinal));
+                var binIndex = contentRootPath.LastIndexOf($"{Path.DirectorySeparatorChar}bin", StringComparison.Ordinal);
+                var homeDirectory = binIndex >= 0 ? contentRootPath.Substring(0, binIndex) : contentRootPath;
                 Environment.CurrentDirectory = homeDirectory;
                 Directory.SetCurrentDirectory(homeDirectory);
                 HomeDirectoryProvider.GetInstance().SetHomeDirectory(homeDirectory);
