@@ -12,6 +12,11 @@ internal class Partitioner
     public static IList<IEnumerator<TItem>> GetPartitions<TItem>(IList<TItem> items, int? maxCores = null)
     {
         int count = items.Count(), cores_ = GetCoreCount(count, maxCores);
+        if (cores_ == 0 && maxCores == null)
+        {
+            return new List<IEnumerator<TItem>>();
+        }
+
         return System.Collections.Concurrent.Partitioner.Create(items).GetPartitions(cores_);
     }
 

@@ -15,6 +15,9 @@ internal class FuzUtil
 
         var partitionCount = processCount ?? (count > processors ? processors : count);
 
+        if (partitionCount == 0 && processCount is null)
+            return new List<IEnumerator<TItem>>();
+
         return Partitioner.Create(source).GetPartitions(partitionCount);
     }
 
@@ -205,12 +208,24 @@ internal class FuzUtil
             var job = new EvalJob<TItem>(item, slotId, position);
 
             var current = previous == null
-                ? processor(job)
+                ? StartJob(processor, job)
                 : TaskChain.ContinueWithTask<TResult, TResult>(previous, () => processor(job), TaskContinuationOptions.None);
 
             TaskChain.SetFromTask(completionSource, current);
 
             previous = current;
+        }
+    }
+
+    private static Task<TResult> StartJob<TItem, TResult>(Func<EvalJob<TItem>, Task<TResult>> processor, EvalJob<TItem> job)
+    {
+        try
+        {
+            return processor(job);
+        }
+        catch (Exception exception)
+        {
+            return Task.FromException<TResult>(exception);
         }
     }
 
