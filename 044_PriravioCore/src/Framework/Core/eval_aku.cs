@@ -61,7 +61,7 @@ internal class DiagnosticsHelper
     {
         IList<eval_aks> list = default;
 
-        list = element.eval_et() is null ? null : element.eval_et().Items;
+        list = element.eval_er() is null ? null : element.eval_er().Items;
 
 
         if (list != default && list.Count > 0)
