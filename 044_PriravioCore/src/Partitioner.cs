@@ -137,9 +137,20 @@ internal class Partitioner
             int index = i;
             TItem item = items[index];
 
-            Task<TResult> task = currentTask == null ? bodyFactory(item, index, partitionIndex) :
-                eval_aje.ContinueWith<TResult, TResult>(
-                    currentTask, () => bodyFactory(item, index, partitionIndex), TaskContinuationOptions.None);
+            Task<TResult> task;
+            try
+            {
+                task = currentTask == null ? bodyFactory(item, index, partitionIndex) :
+                    eval_aje.ContinueWith<TResult, TResult>(
+                        currentTask, () => bodyFactory(item, index, partitionIndex), TaskContinuationOptions.None);
+            }
+            catch (Exception ex)
+            {
+                TaskCompletionSource<TResult> failed = new TaskCompletionSource<TResult>();
+                failed.SetException(ex);
+                task = failed.Task;
+            }
+
             eval_aje.Link<TResult>(tasks[index], task);
 
             currentTask = task;
