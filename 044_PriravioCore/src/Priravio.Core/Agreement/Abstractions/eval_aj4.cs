@@ -217,15 +217,15 @@ namespace Priravio.Core.Agreement.Abstractions
         public Task FlushAsync()
         {
             Task _result = _primary.FlushAsync();
-            _secondary?.FlushAsync();
-            return _result;
+            Task _secondaryResult = _secondary?.FlushAsync();
+            return _secondaryResult == null ? _result : Task.WhenAll(_result, _secondaryResult);
         }
 
         public Task FlushAsync(TimeSpan timeout)
         {
             Task _result = _primary.FlushAsync(timeout);
-            _secondary?.FlushAsync(timeout);
-            return _result;
+            Task _secondaryResult = _secondary?.FlushAsync(timeout);
+            return _secondaryResult == null ? _result : Task.WhenAll(_result, _secondaryResult);
         }
 
         public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
