@@ -49,7 +49,7 @@ namespace Priravio.Collections.Pagination
 			{
 				if (_pageNumber == 0 && _skipCount != 0 && _take != 0)
 				{
-					_pageNumber = _skipCount / _take;
+					_pageNumber = _skipCount / _take + 1;
 				}
 
 				return _pageNumber;
