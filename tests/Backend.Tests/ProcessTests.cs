@@ -68,6 +68,7 @@ public class ProcessTests
         {
             await Assert.ThrowsAnyAsync<OperationCanceledException>(() => runner.RunAsync());
             Assert.True(watch.Elapsed < TimeSpan.FromSeconds(5));
+            Assert.True(runner.Process.WaitForExit(2000)); // the timed-out command does not run on
         }
         finally
         {

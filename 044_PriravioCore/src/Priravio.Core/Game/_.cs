@@ -80,6 +80,10 @@ class ProcessRunner : IDisposable {
 		} catch (Exception ex) {
 			try { exit = process.ExitCode; } catch (Exception) { exit = -1; }
 
+			if (ex is OperationCanceledException) {
+				try { process.Kill(true); } catch (Exception) { }
+			}
+
 			if (ex is OperationCanceledException && this.ReturnOnTimeout) {
 				var partial = await this.CollectAsync();
 				try {
