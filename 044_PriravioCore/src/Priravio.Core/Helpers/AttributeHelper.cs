@@ -16,9 +16,9 @@ public static class AttributeHelper
     public static TAttribute GetAttribute<TAttribute>(Type type, bool inherit = true)
         where TAttribute : Attribute
     {
-        var attribute = GetAttribute<TAttribute>((MemberInfo)type.GetTypeInfo(), true);
+        var attribute = GetAttribute<TAttribute>((MemberInfo)type.GetTypeInfo(), inherit);
         if (attribute != null) return attribute;
-        if (type.GetTypeInfo().BaseType == null) return default;
+        if (!inherit || type.GetTypeInfo().BaseType == null) return default;
         return GetAttribute<TAttribute>(type.GetTypeInfo().BaseType, inherit);
     }
 }
