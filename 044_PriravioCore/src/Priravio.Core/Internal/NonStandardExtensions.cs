@@ -202,7 +202,7 @@ namespace Priravio.Core.Internal
         public static TaskCompletionSource CancelWith(TaskCompletionSource @this,
             CancellationToken cancellationToken)
         {
-            cancellationToken.Register(() => @this.SetCanceled(cancellationToken));
+            cancellationToken.Register(() => @this.TrySetCanceled(cancellationToken));
             return @this;
         }
 
@@ -210,7 +210,7 @@ namespace Priravio.Core.Internal
         public static TaskCompletionSource<TResult> CancelWith<TResult>(TaskCompletionSource<TResult> @this,
             CancellationToken cancellationToken)
         {
-            cancellationToken.Register(() => @this.SetCanceled(cancellationToken));
+            cancellationToken.Register(() => @this.TrySetCanceled(cancellationToken));
             return @this;
         }
 
@@ -256,16 +256,20 @@ namespace Priravio.Core.Internal
         public static Task<T> ContinueWith<T>(Task @this, Func<Task, T> task,
             TaskContinuationOptions option = TaskContinuationOptions.None)
         {
-            var next = new Task<T>(() => task(@this));
-            @this.ContinueWith(_ => next.Start(), option);
+            var cancellation = new CancellationTokenSource();
+            var next = new Task<T>(() => task(@this), cancellation.Token);
+            @this.ContinueWith(_ => next.Start(), option)
+                .ContinueWith(_ => cancellation.Cancel(), TaskContinuationOptions.OnlyOnCanceled);
             return next;
         }
 
         public static Task<T> ContinueWith<T>(this Task @this, Func<T> task,
             TaskContinuationOptions option = TaskContinuationOptions.None)
         {
-            var next = new Task<T>(task);
-            @this.ContinueWith(_ => next.Start(), option);
+            var cancellation = new CancellationTokenSource();
+            var next = new Task<T>(task, cancellation.Token);
+            @this.ContinueWith(_ => next.Start(), option)
+                .ContinueWith(_ => cancellation.Cancel(), TaskContinuationOptions.OnlyOnCanceled);
             return next;
         }
 
@@ -308,16 +312,20 @@ namespace Priravio.Core.Internal
         public static Task<T1> ContinueWith<T0, T1>(this Task<T0> @this, Func<Task<T0>, T1> task,
             TaskContinuationOptions option = TaskContinuationOptions.None)
         {
-            var next = new Task<T1>(() => task(@this));
-            @this.ContinueWith(_ => next.Start(), option);
+            var cancellation = new CancellationTokenSource();
+            var next = new Task<T1>(() => task(@this), cancellation.Token);
+            @this.ContinueWith(_ => next.Start(), option)
+                .ContinueWith(_ => cancellation.Cancel(), TaskContinuationOptions.OnlyOnCanceled);
             return next;
         }
 
         public static Task<T1> ContinueWith<T0, T1>(this Task<T0> @this, Func<T1> task,
             TaskContinuationOptions option = TaskContinuationOptions.None)
         {
-            var next = new Task<T1>(task);
-            @this.ContinueWith(_ => next.Start(), option);
+            var cancellation = new CancellationTokenSource();
+            var next = new Task<T1>(task, cancellation.Token);
+            @this.ContinueWith(_ => next.Start(), option)
+                .ContinueWith(_ => cancellation.Cancel(), TaskContinuationOptions.OnlyOnCanceled);
             return next;
         }
 
