@@ -43,7 +43,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
 
     /// <inheritdoc />
     public IEnumerator<T> GetEnumerator() {
-        return new gh_eval_abx<T>(eval_f, 0, eval_a());
+        return new gh_eval_abx<T>(eval_f, eval_d, eval_a());
     }
 
     #endregion
@@ -67,7 +67,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
 
     /// <inheritdoc />
     public void Clear() {
-        int end = eval_a();
+        int end = mode == gh_eval_abt.b ? eval_a() : eval_d + eval_a();
         int index = eval_d;
         while (index < end) {
             eval_f[index] = default;
@@ -77,7 +77,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
 
     /// <inheritdoc />
     public bool Contains(T item) {
-        return eval_f.Contains(item);
+        return IndexOf(item) >= 0;
     }
 
     /// <inheritdoc />
@@ -164,7 +164,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
     }
 
     public bool Contains(object value) {
-        return eval_f.Contains((T) value);
+        return IndexOf(value) >= 0;
     }
 
     public int IndexOf(object value) {
@@ -188,8 +188,8 @@ internal class gh_eval_abw<T> : IList<T>, IList {
     }
 
     object IList.this[int index] {
-        get => eval_f[index];
-        set => eval_f[index] = (T) value;
+        get => eval_f[(eval_d + index)];
+        set => eval_f[(eval_d + index)] = (T) value;
     }
 
     #endregion
@@ -219,6 +219,11 @@ internal class gh_eval_abw<T> : IList<T>, IList {
 
         if (collection is System.Collections.Generic.IList<T> list)
         {
+            if (index < position)
+            {
+                gh_eval_abm.eval_a<T>(eval_f, index, eval_f, (index + list.Count), (position - index));
+            }
+
             gh_eval_abm.eval_a<T>(list, 0, eval_f, index, list.Count);
             position += list.Count;
             return;

@@ -64,12 +64,12 @@ namespace Priravio.Core
 
         public bool Contains(T item)
         {
-            return _bucket.Contains(item);
+            return IndexOf(item) >= 0;
         }
 
         public bool Contains(object value)
         {
-            return _bucket.Contains((T)value);
+            return IndexOf(value) >= 0;
         }
 
         public void CopyTo(T[] array, int arrayIndex)
