@@ -118,17 +118,20 @@ namespace Priravio.Web.Mvc.Routing
 			#region Regex
 
 			{
+				lock (Cache)
+				{
 				if (regex == null &&
 					!Cache.TryGetValue(name, out regex)
 				)
 				{
-					regex = new Regex(String.Format("(?<{0}>{0})&|(?<{0}>{0})$|(?<{0}>{0})=([^&])*", name), RegexOptions.Compiled);
+					regex = new Regex(String.Format("(?<name>{0})&|(?<name>{0})$|(?<name>{0})=([^&])*", Regex.Escape(name)), RegexOptions.Compiled);
 					try
 					{
 						if (Cache.Count > 1000) { Cache.Clear(); }
 						Cache[name] = regex;
 					}
 					catch { }
+				}
 				}
 			}
 
