@@ -368,12 +368,10 @@ internal static class ReflectionExtensions
             {
                 properties2Info.SetValue(target, value, null);
             }
-            else if (value == null && properties2Info.GetValue(source, null) == null)
+            else if (value != null)
             {
                 properties2Info.SetValue(target, value, null);
             }
-
-            properties2Info.SetValue(target, property.GetValue(source, null), null);
         }
     }
 
