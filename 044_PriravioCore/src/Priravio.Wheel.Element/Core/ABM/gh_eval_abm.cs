@@ -157,12 +157,15 @@ internal static class SequenceExtensions
 
     public static bool RemoveFirst<T>(this IList<T> list, Func<T, bool> predicate)
     {
-        T item = System.Linq.Enumerable.FirstOrDefault(list, predicate);
-        if (item != null)
+        for (int i = 0; i < list.Count; i++)
         {
-            list.Remove(item);
+            if (predicate(list[i]))
+            {
+                list.RemoveAt(i);
+                return true;
+            }
         }
-        return item != null;
+        return false;
     }
 
     public static bool RemoveWhere<T>(this IList<T> list, Func<T, bool> predicate)
