@@ -17,7 +17,7 @@ internal static class AssemblyScanner
         }
         catch (System.Reflection.ReflectionTypeLoadException ex)
         {
-            return (System.Collections.Generic.IReadOnlyList<System.Type>)ex.Types;
+            return (System.Collections.Generic.IReadOnlyList<System.Type>)System.Linq.Enumerable.ToArray<System.Type>(System.Linq.Enumerable.Where<System.Type>(ex.Types, (System.Func<System.Type, bool>)(t => t != null)));
         }
     }
 }
