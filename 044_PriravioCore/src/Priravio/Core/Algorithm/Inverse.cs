@@ -181,7 +181,7 @@ namespace Priravio.Core.Algorithm
             {
                 return new gh_eval_abx<T>(this, 0, eval_a());
             }
-            return new gh_eval_abx<T>(eval_f, 0, eval_a());
+            return new gh_eval_abx<T>(eval_f, eval_d, eval_a());
         }
     }
 }
