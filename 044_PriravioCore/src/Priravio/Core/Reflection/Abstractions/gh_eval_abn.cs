@@ -17,6 +17,7 @@ namespace Priravio
     {
         Dictionary<TKey, TValue> _snapshot = new Dictionary<TKey, TValue>();
         readonly ConcurrentDictionary<TKey, TValue> _concurrent = new ConcurrentDictionary<TKey, TValue>();
+        readonly object _snapshotLock = new object();
 
         /// <summary>
         /// Returns the underling <see cref="ConcurrentDictionary{TKey, TValue}"/> that this class wraps.
@@ -118,7 +119,10 @@ namespace Priravio
 
         void UpdateSnapshot()
         {
-            Interlocked.Exchange(ref _snapshot, new Dictionary<TKey, TValue>(_concurrent));
+            lock (_snapshotLock)
+            {
+                Interlocked.Exchange(ref _snapshot, new Dictionary<TKey, TValue>(_concurrent));
+            }
         }
 
 
