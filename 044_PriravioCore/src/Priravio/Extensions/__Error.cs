@@ -38,6 +38,8 @@ internal static class DebuggerExtensions
             {
                 self.GetSender( sender );
             }
+
+            return new DelegateDisposable( () => self.Unindent() );
         }
 
         return new DelegateDisposable( null );
@@ -64,6 +66,8 @@ internal static class DebuggerExtensions
             {
                 self.GetSender( sender );
             }
+
+            return new DelegateDisposable( () => self.Unindent() );
         }
 
         return new DelegateDisposable( () => { } );
