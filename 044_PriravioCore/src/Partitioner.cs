@@ -12,6 +12,11 @@ internal class Partitioner
     public static IList<IEnumerator<TItem>> GetPartitions<TItem>(IList<TItem> items, int? maxCores = null)
     {
         int count = items.Count(), cores_ = GetCoreCount(count, maxCores);
+        if (cores_ == 0 && maxCores == null)
+        {
+            return new List<IEnumerator<TItem>>();
+        }
+
         return System.Collections.Concurrent.Partitioner.Create(items).GetPartitions(cores_);
     }
 
@@ -132,9 +137,20 @@ internal class Partitioner
             int index = i;
             TItem item = items[index];
 
-            Task<TResult> task = currentTask == null ? bodyFactory(item, index, partitionIndex) :
-                eval_aje.ContinueWith<TResult, TResult>(
-                    currentTask, () => bodyFactory(item, index, partitionIndex), TaskContinuationOptions.None);
+            Task<TResult> task;
+            try
+            {
+                task = currentTask == null ? bodyFactory(item, index, partitionIndex) :
+                    eval_aje.ContinueWith<TResult, TResult>(
+                        currentTask, () => bodyFactory(item, index, partitionIndex), TaskContinuationOptions.None);
+            }
+            catch (Exception ex)
+            {
+                TaskCompletionSource<TResult> failed = new TaskCompletionSource<TResult>();
+                failed.SetException(ex);
+                task = failed.Task;
+            }
+
             eval_aje.Link<TResult>(tasks[index], task);
 
             currentTask = task;
