@@ -31,10 +31,16 @@ internal class TypeMetadataCache<T> {
         var baseType = TargetType.BaseType;
 
         while (baseType != null) {
-            var baseProperties = baseType.GetProperties();
+            var baseProperties = baseType.GetProperties(
+                BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly);
 
             if (baseProperties is { Length: > 0 }) {
-                allProperties.AddRange(baseProperties);
+                foreach (var baseProperty in baseProperties) {
+                    if (!allProperties.Exists(p => p.DeclaringType == baseProperty.DeclaringType
+                                                   && p.MetadataToken == baseProperty.MetadataToken)) {
+                        allProperties.Add(baseProperty);
+                    }
+                }
             }
 
             baseType = baseType.BaseType;
