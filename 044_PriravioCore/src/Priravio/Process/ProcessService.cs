@@ -21,7 +21,7 @@ internal class ProcessService
             p.StartInfo.WorkingDirectory = workingDirectory;
             p.StartInfo.FileName = fileName;
             p.StartInfo.Arguments = arguments;
-            p.StartInfo.RedirectStandardError = true;
+            p.StartInfo.RedirectStandardError = errorDataReceived is not null;
 
             p.EnableRaisingEvents = true;
 
@@ -32,7 +32,7 @@ internal class ProcessService
                 while (enumerator.MoveNext())
                 {
                     var pair = enumerator.Current;
-                    p.StartInfo.Environment.Add(pair.Key, pair.Value);
+                    p.StartInfo.Environment[pair.Key] = pair.Value;
                 }
             }
 
@@ -122,7 +122,12 @@ internal class ProcessService
         => System.Diagnostics.Process.GetProcessById(processId).ProcessName;
 
     public IntPtr GetProcessHandle(int processId)
-        => System.Diagnostics.Process.GetProcessById(processId).SafeHandle.DangerousGetHandle();
+    {
+        var handle = System.Diagnostics.Process.GetProcessById(processId).SafeHandle;
+        // The caller owns the raw handle, so it must outlive this Process object.
+        GC.SuppressFinalize(handle);
+        return handle.DangerousGetHandle();
+    }
 
     public string GetCurrentExecutingDirectory()
         => System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly()!.Location)!;
