@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 
 internal class ProcessHelper
 {
@@ -13,7 +14,10 @@ internal class ProcessHelper
 
 	public IntPtr GetProcessHandle(int processId)
 	{
-		return Process.GetProcessById(processId).SafeHandle.DangerousGetHandle();
+		SafeHandle handle = Process.GetProcessById(processId).SafeHandle;
+		bool added = false;
+		handle.DangerousAddRef(ref added);
+		return handle.DangerousGetHandle();
 	}
 
 	public object StartProcess(string fileName, string arguments, string workingDirectory, IDictionary<string, string> environment, Action<object, string> onError, Action<object> onExited, Action<object, string> onOutput)
@@ -30,7 +34,6 @@ internal class ProcessHelper
 			process.StartInfo.WorkingDirectory = workingDirectory;
 			process.StartInfo.FileName = fileName;
 			process.StartInfo.Arguments = arguments;
-			process.StartInfo.RedirectStandardError = true;
 			process.EnableRaisingEvents = true;
 			if (environment != null)
 			{
@@ -39,7 +42,7 @@ internal class ProcessHelper
 					while (enumerator.MoveNext())
 					{
 						KeyValuePair<string, string> keyValuePair = enumerator.Current;
-						process.StartInfo.Environment.Add(keyValuePair.Key, keyValuePair.Value);
+						process.StartInfo.Environment[keyValuePair.Key] = keyValuePair.Value;
 					}
 				}
 			}
@@ -50,6 +53,7 @@ internal class ProcessHelper
 			}
 			if (handlers.OnError != null)
 			{
+				process.StartInfo.RedirectStandardError = true;
 				process.ErrorDataReceived += new DataReceivedEventHandler(handlers.HandleError);
 			}
 			if (handlers.OnExited != null)
