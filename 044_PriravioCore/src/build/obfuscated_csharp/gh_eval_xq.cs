@@ -6,12 +6,12 @@ internal class MemberMappingConfiguration<TSource, TDestination>
 {
     private readonly List<MemberMapping> mappings = new List<MemberMapping>();
 
-    public void Map<TMember>(Expression<Func<TSource, TMember>> source, Expression<Func<TSource, TMember>> destination)
+    public void Map<TMember>(Expression<Func<TSource, TMember>> source, Expression<Func<TDestination, TMember>> destination)
     {
         this.mappings.Add(new MemberMapping(source, destination));
     }
 
-    public void MapUntyped(Expression<Func<TSource, object>> source, Expression<Func<TSource, object>> destination)
+    public void MapUntyped(Expression<Func<TSource, object>> source, Expression<Func<TDestination, object>> destination)
     {
     }
 
