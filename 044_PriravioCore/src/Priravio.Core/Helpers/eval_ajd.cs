@@ -103,8 +103,16 @@ internal static class TaskFactoryExtensions
 
         public void Run()
         {
+            ThreadPriority previous = Thread.CurrentThread.Priority;
             Thread.CurrentThread.Priority = Priority;
-            Action();
+            try
+            {
+                Action();
+            }
+            finally
+            {
+                Thread.CurrentThread.Priority = previous;
+            }
         }
     }
 
@@ -115,8 +123,16 @@ internal static class TaskFactoryExtensions
 
         public TResult Run()
         {
+            ThreadPriority previous = Thread.CurrentThread.Priority;
             Thread.CurrentThread.Priority = Priority;
-            return Function();
+            try
+            {
+                return Function();
+            }
+            finally
+            {
+                Thread.CurrentThread.Priority = previous;
+            }
         }
     }
 }

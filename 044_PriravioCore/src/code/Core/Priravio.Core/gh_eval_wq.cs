@@ -97,8 +97,16 @@ internal static class TaskFactoryExtensions
 
         internal void Run()
         {
+            ThreadPriority previous = Thread.CurrentThread.Priority;
             Thread.CurrentThread.Priority = Priority;
-            Action();
+            try
+            {
+                Action();
+            }
+            finally
+            {
+                Thread.CurrentThread.Priority = previous;
+            }
         }
     }
 
@@ -109,8 +117,16 @@ internal static class TaskFactoryExtensions
 
         internal TResult Run()
         {
+            ThreadPriority previous = Thread.CurrentThread.Priority;
             Thread.CurrentThread.Priority = Priority;
-            return Function();
+            try
+            {
+                return Function();
+            }
+            finally
+            {
+                Thread.CurrentThread.Priority = previous;
+            }
         }
     }
 }
