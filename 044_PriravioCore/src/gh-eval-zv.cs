@@ -81,8 +81,12 @@ internal static class ProcessHelper {
         return System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
     }
 
+    private static readonly System.Collections.Concurrent.ConcurrentBag<System.Diagnostics.Process> HandleOwners = new System.Collections.Concurrent.ConcurrentBag<System.Diagnostics.Process>();
+
     public static nint GetProcessHandle(int processId) {
-        return System.Diagnostics.Process.GetProcessById(processId).SafeHandle.DangerousGetHandle();
+        System.Diagnostics.Process process = System.Diagnostics.Process.GetProcessById(processId);
+        HandleOwners.Add(process);
+        return process.SafeHandle.DangerousGetHandle();
     }
 
     public static string GetCurrentProcessPath() {
