@@ -42,7 +42,13 @@ class gh_eval_xh<T>
             var baseProperties = baseType.GetProperties();
             if (baseProperties != null && baseProperties.Length != 0)
             {
-                allProperties.AddRange(baseProperties);
+                foreach (var baseProperty in baseProperties)
+                {
+                    if (!allProperties.Exists(p => p.MetadataToken == baseProperty.MetadataToken && p.Module == baseProperty.Module))
+                    {
+                        allProperties.Add(baseProperty);
+                    }
+                }
             }
             baseType = baseType.BaseType;
         }

@@ -163,7 +163,13 @@ internal static class ReflectionExtensions
 
             if (baseProperties is not null && baseProperties.Length != 0)
             {
-                properties.AddRange(baseProperties);
+                foreach (var baseProperty in baseProperties)
+                {
+                    if (!properties.Exists(p => p.MetadataToken == baseProperty.MetadataToken && p.Module == baseProperty.Module))
+                    {
+                        properties.Add(baseProperty);
+                    }
+                }
             }
 
             baseType = baseType.BaseType;
