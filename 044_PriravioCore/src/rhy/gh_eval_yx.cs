@@ -356,13 +356,21 @@ internal static class ExceptionExtensions
       throw new ArgumentNullException(nameof(ex));
 
     var rtnInfo = GetExtraInfo(ex, searchInner);
-    if (rtnInfo != null)
+    if (rtnInfo != null && IsStored(ex, rtnInfo, searchInner))
       return rtnInfo;
 
     // 首先尝试获取，找不到则创建新的并保存，下一次再来找的时候就可以成功获取了。
-    var info = new ExceptionExtraInfo();
+    var info = rtnInfo ?? new ExceptionExtraInfo();
     ex.Data[ExtraInfoKey] = info;
     return info;
+  }
+
+  private static bool IsStored(Exception ex, ExceptionExtraInfo info, bool searchInner)
+  {
+    for (var e = ex; e != null; e = searchInner ? e.InnerException : null)
+      if (ReferenceEquals(e.Data[ExtraInfoKey], info))
+        return true;
+    return false;
   }
 
   /// <summary>
