@@ -25,6 +25,7 @@ namespace VeltaZa.Common
                         var boundedText = PDFium.FPDFText_GetBoundedText(textPage, left, top, right, bottom);
                         text.AppendLine(boundedText);
                     }
+                    PDFium.FPDFText_ClosePage(textPage);
                 }
             return text.ToString();
         }

@@ -26,4 +26,7 @@ public static class PDFium
             .Where(c => (c.Box.Left + c.Box.Right) / 2d is var x && x >= left && x <= right
                         && (c.Box.Top + c.Box.Bottom) / 2d is var y && y >= top && y <= bottom)
             .Select(c => c.Char).ToArray());
+
+    /// <summary>The text page holds only the characters copied into it: nothing to release</summary>
+    public static void FPDFText_ClosePage(FPDF_TEXTPAGE text_page) { }
 }
