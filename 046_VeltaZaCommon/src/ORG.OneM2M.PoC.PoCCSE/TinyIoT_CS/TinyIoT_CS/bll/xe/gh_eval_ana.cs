@@ -109,18 +109,21 @@ internal class gh_eval_ana
 	IWorkbook workbook;
 	HSSFWorkbook hssfWorkbook;
 
-	workbook = WorkbookFactory.Create(path);
+	using (var stream = File.OpenRead(path))
+	{
+	    workbook = WorkbookFactory.Create(stream);
 
-	if (workbook is XSSFWorkbook)
-	    return ExtractXssfText(workbook);
+	    if (workbook is XSSFWorkbook)
+		return ExtractXssfText(workbook);
 
-	else
-	    hssfWorkbook = workbook as HSSFWorkbook;
+	    else
+		hssfWorkbook = workbook as HSSFWorkbook;
 
-	if (hssfWorkbook != null)
-	    return ExtractHssfText(hssfWorkbook);
+	    if (hssfWorkbook != null)
+		return ExtractHssfText(hssfWorkbook);
 
-	return null;
+	    return null;
+	}
     }
 
     private static string ExtractHssfText(HSSFWorkbook workbook)
