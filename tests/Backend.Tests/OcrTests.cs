@@ -44,19 +44,12 @@ public class OcrTests
     {
         WriteDictionary();
         using var recognizer = new gh_eval_am2();
-        await recognizer.eval_bz(new NamedValue(Path.GetTempPath()));
-
         using var image = new Mat(8, 8, MatType.CV_8UC3, Scalar.White);
         byte[] png = image.ImEncode(".png");
 
-        Exception? error = null;
-        for (int i = 0; i < 100; i++)
-        {
-            error = await Record.ExceptionAsync(() => recognizer.RecognizeStreamAsync(new MemoryStream(png)));
-            if (error is not InvalidOperationException { Message: "OCR not initialized!" }) break;
-            await Task.Delay(50);
-        }
-
+        // the awaited initialization ends with the model loaded, so recognition can follow at once
+        await recognizer.eval_bz(new NamedValue(Path.GetTempPath()));
+        var error = await Record.ExceptionAsync(() => recognizer.RecognizeStreamAsync(new MemoryStream(png)));
         var notSupported = Assert.IsType<NotSupportedException>(error);
         Assert.Equal(PaddleOcrAll.NoEngineMessage, notSupported.Message);
     }

@@ -42,7 +42,7 @@ class gh_eval_am2 : gh_eval_am1, gh_eval_bgt<gh_eval_anb>, IDisposable
             }
         });
         Volatile.Write(ref initTask, task);
-        return Task.CompletedTask;
+        return task;
     }
 
     private async Task<PaddleOcrAll> CreateOcrAsync(string modelSource)
