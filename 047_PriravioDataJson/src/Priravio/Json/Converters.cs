@@ -147,6 +147,10 @@ internal class ConfigurableContractResolver : DefaultContractResolver
         for (int i = 0; i < this.TypeMappings.Count; i++)
         {
             mappedType = this.TypeMappings[i](objectType);
+            if (mappedType != null)
+            {
+                break;
+            }
         }
 
         if (mappedType != null)
