@@ -133,7 +133,7 @@ internal sealed class JsonCollectionUserType<T> : IUserType where T : ICollectio
         }
         else
         {
-            json = "[" + ((text[text.Length - 1] == ',') ? text.Substring(0, text.Length - 2) : text) + "]";
+            json = "[" + ((text[text.Length - 1] == ',') ? text.Substring(0, text.Length - 1) : text) + "]";
         }
 
         return eval_am5.Deserialize<T>(json);
@@ -164,7 +164,7 @@ internal sealed class JsonCollectionUserType<T> : IUserType where T : ICollectio
             return;
         }
 
-        ((IDataParameter)cmd.Parameters[index]).Value = text.Substring(1, text.Length - 3);
+        ((IDataParameter)cmd.Parameters[index]).Value = text.Substring(1, text.Length - 2);
     }
 
     public object DeepCopy(object source)
