@@ -58,7 +58,7 @@ internal static class FileHashUtility
     {
         string hash;
         FileStream stream;
-        stream = new FileStream(path, FileMode.Open);
+        stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
         try
         {
             hash = GetMd5Hash(stream);
