@@ -621,7 +621,7 @@ namespace VeltaZa.SearchEngine
             for (var i = 0; i < count; i++)
             {
                 var token = tokens[i];
-                var index = FindNearby(token, i, range);
+                var index = FindNearby(token, i, range, otherTokens, otherCount);
                 found[i] = index != -1;
                 result.Add(token);
                 if (index == -1 && i < otherCount - 1)
@@ -632,7 +632,7 @@ namespace VeltaZa.SearchEngine
                 for (var i = count; i < otherTokens.Count; i++)
                 {
                     var token = otherTokens[i];
-                    var index = FindInTokens(token, i, range);
+                    var index = FindNearby(token, i, range, tokens, count);
                     found[i] = index != -1;
                     if (index == -1)
                         result.Add(token);
@@ -643,40 +643,23 @@ namespace VeltaZa.SearchEngine
                 if (!found[i])
                     continue;
                 var token = otherTokens[i];
-                if (FindNearby(token, i, range) != -1)
+                if (FindNearby(token, i, range, otherTokens, otherCount) != -1)
                     continue;
                 result.Insert(i, token);
             }
 
-            int FindNearby(WordToken token, int index, int distance)
+            int FindNearby(WordToken token, int index, int distance, IList<WordToken> list, int listCount)
             {
                 var word = token.Word;
                 var start = index - distance;
                 if (start < 0)
                     start = 0;
                 var end = index + distance;
-                if (end > otherCount)
-                    end = otherCount;
+                if (end > listCount)
+                    end = listCount;
                 for (var i = start; i < end; i++)
                 {
-                    if (otherTokens[i].Word == word)
-                        return index;
-                }
-                return -1;
-            }
-
-            int FindInTokens(WordToken token, int index, int distance)
-            {
-                var word = token.Word;
-                var start = index - distance;
-                if (start < 0)
-                    start = 0;
-                var end = index + distance;
-                if (end > count)
-                    end = count;
-                for (var i = start; i < end; i++)
-                {
-                    if (tokens[i].Word == word)
+                    if (list[i].Word == word)
                         return index;
                 }
                 return -1;
