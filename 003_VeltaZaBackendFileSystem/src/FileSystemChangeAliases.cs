@@ -1,43 +1,10 @@
 // Aliases of part 003 (file system) for change detection (the watcher gh_eval_a4l, its ignore rules and filters, the change queue).
-global using gh_eval_a3n = VeltaZa.Backend.FileSystem.FileSystemChange;
-global using gh_eval_a4j = VeltaZa.FileSystem.FileChange.FileSystemChangeType;
 global using FileSystemChangeType = VeltaZa.FileSystem.FileChange.FileSystemChangeType;
 global using FileChangeType = VeltaZa.FileSystem.FileChange.FileSystemChangeType;
-global using gh_eval_a4r = VeltaZa.FileSystem.FileChange.IFileSystemChangeListener;
 global using FileSystemChange = VeltaZa.Backend.FileSystem.FileSystemChange;
 global using FilePath = VeltaZa.Backend.FileSystem.FileSystemSource;
-global using gh_eval_a3t = VeltaZa.Backend.FileSystem.FileIdentityType;
-global using gh_eval_ayf = VeltaZa.Backend.FileSystem.FileIdentity;
-global using gh_eval_an = VeltaZa.Backend.FileSystem.FileSystemChangeWatcher;
-global using gh_eval_oe = VeltaZa.Backend.FileSystem.FileSystemInfoReader;
-global using gh_eval_a0m = VeltaZa.Backend.FileSystem.PathSourceResolver;
-global using gh_eval_a1e = VeltaZa.Backend.FileSystem.Manager.SubscriptionFeatureGate;
-global using gh_eval_qc = VeltaZa.Backend.FileSystem.IBackendActivity;
-global using gh_eval_aqc = VeltaZa.Backend.FileSystem.BackendActivity;
-global using gh_eval_a31 = FileSystemChangeTable;
-global using gh_eval_a39 = VeltaZa.Backend.FileSystem.FileSystemChangeWatchQueue;
-global using gh_eval_a46 = VeltaZa.Backend.FileSystem.ChangeScan.IFileSystemChangeScanManager;
 // The change scan manager's names: the sources it scans, and the source store as its source lookup.
 global using FileSystemChangeSource = VeltaZa.Backend.FileSystem.FileSystemSource;
 global using IFileSystemFileChangeService = VeltaZa.Backend.FileSystem.Contracts.IFileSystemSourceRegistry;
-global using gh_eval_a2q = VeltaZa.Backend.FileSystem.WindowsSystemPaths;
-global using gh_eval_a4p = VeltaZa.Backend.FileSystem.ChangeCounter;
-global using gh_eval_adk = VeltaZa.Backend.FileSystem.ProgramDataDirectory;
 // The filter rules (tz_FileSystemIgnore) as the filter rule store gh_eval_a3d evaluates them.
-global using gh_eval_a21 = IFileSystemFilter;
-global using gh_eval_a22 = FilterEvaluation;
-global using gh_eval_a23 = FilterResult;
-global using gh_eval_a26 = FilterEntry;
-global using gh_eval_a2p = FilterContext;
-global using gh_eval_a3b = FileSystemFilterState;
-global using gh_eval_v7 = VeltaZa.Backend.FileSystem.DateTimeCheck;
-global using gh_eval_a2u = RecycleBinFilter;
-global using gh_eval_h4 = FileSizeRange;
 global using RangeCondition = FileSizeRange;
-global using gh_eval_ok = FileEntryType;
-global using gh_eval_a24 = VeltaZa.Backend.FileSystem.Eval.FilterDefinition;
-global using gh_eval_a27 = VeltaZa.Backend.FileSystem.Eval.FilterDefinition;
-global using gh_eval_a2z = VeltaZa.Backend.FileSystem.Eval.FilterExtensions;
-global using gh_eval_a2w = VeltaZa.Backend.FileSystem.FileSystemIgnore;
-global using gh_eval_ax9 = VeltaZa.Backend.FileSystem.FilterFlags;
-global using gh_eval_aih = LocalizeExtension;

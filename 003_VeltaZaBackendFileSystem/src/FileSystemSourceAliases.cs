@@ -1,7 +1,4 @@
 // Aliases of part 003 (file system) for the sources (indexed folders): obfuscated and renamed names their callers use.
-global using gh_eval_axl = VeltaZa.Backend.FileSystem.FileSystemSource;
-global using gh_eval_a1a = FileSystemSourceState;
-global using gh_eval_a0w = VeltaZa.FileSystem.FileSystemSourceStatus;
 global using FileSystemSourceStatus = VeltaZa.FileSystem.FileSystemSourceStatus;
 global using FileSystemSourceHealth = VeltaZa.FileSystem.FileSystemSourceHealth;
 global using IHasCreationTime = VeltaZa.Data.IHasCreationTime;
@@ -15,18 +12,10 @@ global using FaceModelType = Priravio.Ddd.AppService.ImageClassificationType;
 global using ImageClassificationType = Priravio.Ddd.AppService.ImageClassificationType;
 global using ImageClassificationTypeJsonConverter = Priravio.Ddd.AppService.ImageClassificationTypeJsonConverter;
 global using Credential = Study.Backend.FileSystem.FileSystem.Source.NetworkShareCredential;
-global using gh_eval_a1c = VeltaZa.Backend.FileSystem.Contracts.IFileSystemSourceRegistry;
 // The folder service gh_eval_a0l (folder move, child list): its task pair, the network share connector and its credential.
 global using NetworkShareCredential = Study.Backend.FileSystem.FileSystem.Source.NetworkShareCredential;
-global using gh_eval_a0h = VeltaZa.Backend.FileSystem.UseCase.SourceTasks;
-global using gh_eval_a1d = VeltaZa.Backend.FileSystem.Service.NetworkShareConnector;
-global using gh_eval_bev = VeltaZa.CoApp.BackgroundTask.BackgroundTaskItem;
 // The sources' store actions the hub notifications gh_eval_a08 listen to.
-global using gh_eval_a04 = AddFileSystemSourceAction;
-global using gh_eval_a06 = FailRemoveFileSystemSourceAction;
-global using gh_eval_a07 = DoneRemoveFileSystemSourceAction;
 // The source contracts (003 FileSystemSourceContracts.cs): the source API's interface and its models.
-global using gh_eval_a54 = VeltaZa.FileSystem.IFileSystemSourceAppService;
 global using DataDirectorySizeDto = VeltaZa.Backend.FileSystem.Models.StatsResult;
 global using RemoveSourceDto = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0y;
 global using RetrySetupDto = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0z;
@@ -37,6 +26,5 @@ global using FileSystemTopologyState = VeltaZa.Backend.FileSystem.VolumeState;
 global using FileVolumeState = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo;
 global using FileVolumeStatus = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeStatus;
 global using PlatformHelper = Priravio.Core.PlatformHelper;
-// The volume helper (041 gh_eval_oj.cs): drive ids, NTFS and elevation checks, the volume device, network volumes.
+// The volume helper (041 VolumeHelper.cs): drive ids, NTFS and elevation checks, the volume device, network volumes.
 global using VolumeHelper = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeHelper;
-global using gh_eval_oj = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeHelper;

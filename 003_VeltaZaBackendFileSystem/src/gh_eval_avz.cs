@@ -64,7 +64,7 @@ internal partial class DefaultFileContentProvider : gh_eval_av5, gh_eval_bgr {
 
     private async Task<bool> SelfTestContentExtractHostAsync()
     {
-        string selfTestPath = gh_eval_bcu.eval_a(aln);
+        string selfTestPath = DatabasePaths.eval_a(aln);
         (string content, Exception error) = await ContentExtractHostUtility.CheckAsync(selfTestPath, default(ExtractorType));
         if (string.IsNullOrEmpty(content))
         {

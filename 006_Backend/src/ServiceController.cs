@@ -1,4 +1,6 @@
 #pragma warning disable 1591
+using VeltaZa.Backend.Startup;
+
 internal class SystemServiceManager {
     public const int ServiceDoesNotExistErrorCode = 1060;
     public const string ServiceControlExecutable = "sc.exe";
@@ -19,7 +21,7 @@ internal class SystemServiceManager {
         });
     }
 
-    public static gh_eval_zt QueryService(string profileDirectory, gh_eval_bc7 options, Microsoft.Extensions.Logging.ILogger logger) {
+    public static gh_eval_zt QueryService(string profileDirectory, StartupOption options, Microsoft.Extensions.Logging.ILogger logger) {
         return Run("sc.exe", new string[2]
         {
             "query",
@@ -27,7 +29,7 @@ internal class SystemServiceManager {
         });
     }
 
-    public static gh_eval_zt CreateService(string profileDirectory, gh_eval_bc7 options, Microsoft.Extensions.Logging.ILogger logger) {
+    public static gh_eval_zt CreateService(string profileDirectory, StartupOption options, Microsoft.Extensions.Logging.ILogger logger) {
         Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(logger, "Create system service...", global::System.Array.Empty<object>());
         Run("sc.exe", new string[2]
         {
@@ -57,11 +59,11 @@ internal class SystemServiceManager {
     }
     
     private static gh_eval_zt Run(string fileName, string[] arguments) {
-        return gh_eval_zv.b(fileName, arguments);
+        return ProcessHelper.b(fileName, arguments);
     }
 
     private static global::System.Threading.Tasks.Task<gh_eval_zt> RunAsync(string fileName, string[] arguments) {
-        return gh_eval_zv.eval_a(fileName, arguments);
+        return ProcessHelper.eval_a(fileName, arguments);
     }
 }
 #pragma warning restore 1591

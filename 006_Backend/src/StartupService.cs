@@ -8,6 +8,7 @@ using Microsoft.Extensions.Logging;
 using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.Startup.Abstractions;
 using VeltaZa.WebApp;
+using DrasaTec.Backend.Application.Host;
 
 namespace VeltaZa.Backend.Startup;
 
@@ -77,7 +78,7 @@ internal class StartupService : IStartupService
     /// with an exception or with errors in its trace), else done.
     /// </summary>
     internal static StartupStateInformation GetStartupState(Task<BootStartupResult> bootTask, BootStartupResult bootResult,
-        Task<gh_eval_go> initialization)
+        Task<TaskErrorAuditLog> initialization)
     {
         if (!bootTask.IsCompleted)
         {

@@ -1,4 +1,5 @@
 using VeltaZa.Startup;
+using Priravio.Core.Game;
 
 internal class StartupPreparation
 {
@@ -95,11 +96,11 @@ internal class DataFolderNames
 }
 internal class PostgreSqlOutputLogger : System.IDisposable
 {
-    private readonly gh_eval_zu process;
+    private readonly ProcessRunner process;
 
     private readonly Microsoft.Extensions.Logging.ILogger logger;
 
-    public PostgreSqlOutputLogger(gh_eval_zu process, Microsoft.Extensions.Logging.ILogger logger)
+    public PostgreSqlOutputLogger(ProcessRunner process, Microsoft.Extensions.Logging.ILogger logger)
     {
         this.process = process;
         this.logger = logger;
@@ -107,7 +108,7 @@ internal class PostgreSqlOutputLogger : System.IDisposable
         process.Process.ErrorDataReceived += new System.Diagnostics.DataReceivedEventHandler(this.OnErrorDataReceived);
     }
 
-    public static System.Threading.Tasks.TaskCompletionSource<StartupResult> WaitForStartup(gh_eval_zu process)
+    public static System.Threading.Tasks.TaskCompletionSource<StartupResult> WaitForStartup(ProcessRunner process)
     {
         StartupWatcher watcher = new StartupWatcher();
         watcher.Process = process;
@@ -152,7 +153,7 @@ internal class PostgreSqlOutputLogger : System.IDisposable
     {
         public bool Recovering;
 
-        public gh_eval_zu Process;
+        public ProcessRunner Process;
 
         public System.Threading.Tasks.TaskCompletionSource<StartupResult> Completion;
 

@@ -1,19 +1,8 @@
 // Build-wide aliases of part 008 (Priravio.Data.NHibernate): obfuscated names used by callers for the readable classes of this part.
 global using gh_eval_bkg = Priravio.Data.ISession;
-global using gh_eval_bkh = Priravio.Data.ISessionAccessor;
-global using gh_eval_bkj = Priravio.Data.NHibernate.INHibernateDataContext;
-global using gh_eval_bku = Priravio.Data.NHibernate.NHibernateDataContext;
-global using gh_eval_bk2 = Priravio.Data.NHibernate.NHibernateStatelessSession;
 global using gh_eval_bkk = Priravio.Data.NHibernate.ISessionFactoryShared<NHibernate.IStatelessSession>;
-global using gh_eval_bkz = global::SessionFactory;
-global using gh_eval_bk7 = Priravio.Modular.Base.IDataAccessConfigurationContributor;
 global using MappingRegistration = Priravio.Modular.Base.IDataAccessConfigurationContributor;
 global using gh_eval_bkd = Priravio.Data.NHibernate.Exceptions;
-global using gh_eval_bks = global::QueryPagingExtensions;
-global using gh_eval_blb = Priravio.Data.NHibernate.FilteringContractResolver;
-global using gh_eval_blc = Priravio.Data.NHibernate.JsonNetJsonIgnorePropertiesResolver;
-global using gh_eval_bla = Priravio.Data.NHibernate.Serialization.NHibernateJsonSerializationStrategy;
 global using DefaultJsonSerializationStrategy = Priravio.Data.NHibernate.JsonNetJsonIgnorePropertiesResolver;
-global using gh_eval_bld = global::JsonHelper;
 global using SessionWrapper = NHibernate.ISession;
 global using DisposableScope = Priravio.ActionDisposable;

@@ -1,27 +1,6 @@
 // Names the app layer's callers (010, 033) use for classes that stand elsewhere under their readable names.
 // 033 RequestLanguageResolver: the localization matcher and culture evaluator of 042 (Globalization/Loader.Eval.cs).
-global using gh_eval_aim = Priravio.Globalization.LocalizationManager;
-global using gh_eval_aij = Priravio.Globalization.CultureEvaluator;
 // Self-test (J8): the runner gh_eval_ao2, its run/scenario/step records and states, the hub's publisher, the target factory.
-global using gh_eval_ao0 = VeltaZa.Backend.App.AppHost.Api.Eval.EvalRunDetail;
-global using gh_eval_ao1 = VeltaZa.Backend.App.AppHost.Api.Eval.EvalRunEvent;
-global using gh_eval_aoy = VeltaZa.Backend.App.AppHost.Api.Eval.EvalLogEntry;
-global using gh_eval_aoz = VeltaZa.Backend.App.AppHost.Api.Eval.EvalRunSummary;
-global using gh_eval_aov = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfo;
-global using gh_eval_aow = VeltaZa.Backend.App.Modules.SelfTest.SelfTestStepInfo;
-global using gh_eval_aox = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfoProgressUpdate;
-global using gh_eval_aou = VeltaZa.Backend.App.Modules.SelfTest.SelfTestRunRequest;
-global using gh_eval_aop = VeltaZa.Backend.App.Modules.SelfTest.SelfTestProgressPublisher;
-global using gh_eval_aoq = VeltaZa.Backend.App.Modules.SelfTest.SelfTestRunMode;
-global using gh_eval_aor = VeltaZa.Backend.App.Modules.SelfTest.SelfTestRunStatus;
-global using gh_eval_aos = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioStatus;
-global using gh_eval_aot = VeltaZa.Backend.App.Modules.SelfTest.SelfTestStepStatus;
-global using gh_eval_aod = VeltaZa.Backend.App.Modules.SelfTest.Runtime.ISelfTestScenarioSuite;
-global using gh_eval_ao3 = VeltaZaSelfTest.SelfTestPaths;
-global using gh_eval_ao4 = VeltaZaSelfTest.SelfTestScenarioContext;
-global using gh_eval_ao5 = VeltaZaSelfTest.SelfTestFailedException;
-global using gh_eval_aog = VeltaZa.Backend.Services.ISelfTestTarget;
-global using gh_eval_aoh = VeltaZa.Backend.Services.SelfTestTargetFactory;
 // The source/search suite gh_eval_ao6: its search result's paging (Pagination, as PaginatedResult takes it with the total)
 // the file items its predicates take and the source it removes (003 FileSystemSourceController).
 global using gh_eval_acc = Priravio.Collections.Pagination.Pagination;

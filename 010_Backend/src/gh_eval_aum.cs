@@ -7,5 +7,5 @@ using VeltaZa;
 /// </summary>
 internal interface gh_eval_aum
 {
-    Task eval_kn(IList<gh_eval_aq1> items, gh_eval_arb context);
+    Task eval_kn(IList<FileSearchResult> items, gh_eval_arb context);
 }

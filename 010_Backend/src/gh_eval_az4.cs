@@ -1,6 +1,8 @@
 using System.Threading.Tasks;
 using Priravio.Collections.Pagination;
 using VeltaZa;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.FileSystem.Searching;
 
 /// <summary>
 /// The search result composer's (gpm.cs SearchResultComposer) rules: whether a context lets hits be completed from the
@@ -14,15 +16,15 @@ internal static class gh_eval_az4
         return context != null;
     }
 
-    public static gh_eval_bn eval_a(gh_eval_ab8<gh_eval_aq1> page, gh_eval_arb context)
+    public static SearchPagingState eval_a(gh_eval_ab8<FileSearchResult> page, gh_eval_arb context)
     {
-        return new gh_eval_bn();
+        return new SearchPagingState();
     }
 
-    public static Task<gh_eval_aup> eval_a(gh_eval_aq1 hit, gh_eval_au0 options, gh_eval_lk searchContext,
-        gh_eval_av4 resultFactory, gh_eval_az6 resultHelper, bool lightweight)
+    public static Task<gh_eval_aup> eval_a(FileSearchResult hit, gh_eval_au0 options, gh_eval_lk searchContext,
+        FileTextReader resultFactory, gh_eval_az6 resultHelper, bool lightweight)
     {
-        gh_eval_aup result = !lightweight && hit.b is gh_eval_oo file
+        gh_eval_aup result = !lightweight && hit.b is IFileObject file
             ? new gh_eval_aup(file, hit.c, null, hit.d)
             : new gh_eval_aup(hit.b, hit.c, null, hit.d);
         return Task.FromResult(result);

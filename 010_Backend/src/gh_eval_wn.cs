@@ -19,7 +19,7 @@ internal static class gh_eval_wn
         int size = (items.Count + Math.Max(1, parallelism) - 1) / Math.Max(1, parallelism);
         IList<TIn>[] batches = items.Chunk(size).Select(batch => (IList<TIn>)batch).ToArray();
         Task<List<TOut>>[] tasks = batches
-            .Select((batch, index) => Task.Run(async () => await gh_eval_abm.eval_a(await run((batch, index)))))
+            .Select((batch, index) => Task.Run(async () => await SequenceExtensions.eval_a(await run((batch, index)))))
             .ToArray();
         foreach (Task<List<TOut>> task in tasks)
         {

@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using Priravio.Collections.Pagination;
 using VeltaZa;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.FileSystem.Searching;
 
 internal class SearchResultComposer
 {
@@ -21,13 +23,13 @@ internal class SearchResultComposer
         _preprocessors = preprocessors;
     }
 
-    public async ValueTask<gh_eval_ab8<gh_eval_aup>> ComposeAsync(gh_eval_aur<gh_eval_aq1> query, gh_eval_arb context, string source, bool lightweight)
+    public async ValueTask<gh_eval_ab8<gh_eval_aup>> ComposeAsync(gh_eval_aur<FileSearchResult> query, gh_eval_arb context, string source, bool lightweight)
     {
         Stopwatch totalWatch = ((gh_eval_iz)context).eval_m();
         gh_eval_au0 options = query.eval_f();
         bool supportsEnrichment = gh_eval_az4.eval_b(options.eval_o());
         bool skipEnrichment = lightweight || !supportsEnrichment;
-        IList<gh_eval_aq1> items = query.eval_e().Items;
+        IList<FileSearchResult> items = query.eval_e().Items;
         gh_eval_lk searchContext = _contextFactory.eval_mt(options);
 
         gh_eval_aum[] preprocessors = _preprocessors;
@@ -39,24 +41,24 @@ internal class SearchResultComposer
             }
         }
 
-        foreach (gh_eval_aq1 item in items)
+        foreach (FileSearchResult item in items)
         {
-            var hit = (gh_eval_i1<gh_eval_ol, gh_eval_aun>)item;
-            if (hit.b is gh_eval_oo)
+            var hit = (gh_eval_i1<IFileSystemEntry, FileSearchDocument>)item;
+            if (hit.b is IFileObject)
             {
                 hit.eval_b();
             }
         }
 
         int parallelism = skipEnrichment ? 1 : gh_eval_v1.eval_f().eval_c();
-        IAsyncEnumerable<gh_eval_aup> results = gh_eval_wn.eval_a<gh_eval_aq1, gh_eval_aup>(
+        IAsyncEnumerable<gh_eval_aup> results = gh_eval_wn.eval_a<FileSearchResult, gh_eval_aup>(
             items,
             batch => Task.FromResult(EnumerateResultsAsync(batch.a, options, searchContext, skipEnrichment)),
             parallelism);
 
         bool includeDetails = _settings.eval_h();
-        List<gh_eval_aup> resultList = await gh_eval_abm.eval_a<gh_eval_aup>(results);
-        gh_eval_bn summary = gh_eval_az4.eval_a(query.eval_e(), context);
+        List<gh_eval_aup> resultList = await SequenceExtensions.eval_a<gh_eval_aup>(results);
+        SearchPagingState summary = gh_eval_az4.eval_a(query.eval_e(), context);
         return gh_eval_apt.eval_a(
             (gh_eval_ab8<gh_eval_aup>)gh_eval_acb.eval_a<gh_eval_aup>(
                 resultList,
@@ -65,38 +67,38 @@ internal class SearchResultComposer
             options, context, source, totalWatch.ElapsedMilliseconds, includeDetails, summary);
     }
 
-    private async IAsyncEnumerable<gh_eval_aup> EnumerateResultsAsync(IList<gh_eval_aq1> items,
+    private async IAsyncEnumerable<gh_eval_aup> EnumerateResultsAsync(IList<FileSearchResult> items,
         gh_eval_au0 options, gh_eval_lk searchContext, bool skipEnrichment)
     {
         using IServiceScope scope = _scopeFactory.eval_f9();
-        gh_eval_av4 resultFactory = scope.ServiceProvider.GetRequiredService<gh_eval_av4>();
+        FileTextReader resultFactory = scope.ServiceProvider.GetRequiredService<FileTextReader>();
         gh_eval_az6 resultHelper = scope.ServiceProvider.GetRequiredService<gh_eval_az6>();
         gh_eval_awm entryStore = scope.ServiceProvider.GetRequiredService<gh_eval_awm>();
 
-        gh_eval_aq1[] missing = items
-            .Where(item => gh_eval_awo.b<gh_eval_ol>(((gh_eval_i1<gh_eval_ol, gh_eval_aun>)item).b) == null)
+        FileSearchResult[] missing = items
+            .Where(item => FileItemExtensions.b<IFileSystemEntry>(((gh_eval_i1<IFileSystemEntry, FileSearchDocument>)item).b) == null)
             .ToArray();
         IList<gh_eval_awk> entries = null;
         if (!skipEnrichment && missing.Length > 0)
         {
             entries = await entryStore.eval_a(
-                missing.Select(item => ((gh_eval_oq)((gh_eval_i1<gh_eval_ol, gh_eval_aun>)item).b).Path));
+                missing.Select(item => ((IPathEntry)((gh_eval_i1<IFileSystemEntry, FileSearchDocument>)item).b).Path));
         }
 
-        foreach (gh_eval_aq1 item in items)
+        foreach (FileSearchResult item in items)
         {
-            gh_eval_aq1 current = item;
-            var hit = (gh_eval_i1<gh_eval_ol, gh_eval_aun>)item;
+            FileSearchResult current = item;
+            var hit = (gh_eval_i1<IFileSystemEntry, FileSearchDocument>)item;
             gh_eval_awk match = entries?.FirstOrDefault(entry =>
-                ((gh_eval_gl)entry).Path == ((gh_eval_oq)hit.b).Path);
+                ((gh_eval_gl)entry).Path == ((IPathEntry)hit.b).Path);
 
             if (match != null)
             {
-                current = new gh_eval_aq1((gh_eval_om)match, ref hit.d, hit.a, hit.eval_b(), ref item.eval_a);
+                current = new FileSearchResult((IFileEntry)match, ref hit.d, hit.a, hit.eval_b(), ref item.eval_a);
             }
 
             yield return await gh_eval_az4.eval_a(current, options, searchContext, resultFactory, resultHelper,
-                gh_eval_awo.b<gh_eval_ol>(((gh_eval_i1<gh_eval_ol, gh_eval_aun>)current).b) == null | skipEnrichment);
+                FileItemExtensions.b<IFileSystemEntry>(((gh_eval_i1<IFileSystemEntry, FileSearchDocument>)current).b) == null | skipEnrichment);
         }
     }
 }

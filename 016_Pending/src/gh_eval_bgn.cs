@@ -4,8 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using Priravio.Startup.Init;
 
-internal class gh_eval_bgn : gh_eval_ww, gh_eval_aaq, gh_eval_bgs
+internal class gh_eval_bgn : gh_eval_ww, gh_eval_aaq, IPostInit
 {
     private readonly gh_eval_bgl[] checks;
     private List<gh_eval_bgn.SourcedResult<gh_eval_bgo>> results;

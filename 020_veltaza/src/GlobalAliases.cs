@@ -1,27 +1,4 @@
 // Build-wide aliases of part 020 (veltaza): obfuscated names used by callers for the readable classes of this part.
-global using gh_eval_be0 = VeltaZa.BackgroundTaskOwner;
-global using gh_eval_be2 = global::StatusChangeRequest;
-global using gh_eval_be4 = global::WorkerHandle;
-global using gh_eval_be5 = global::WorkerInfo;
-global using gh_eval_bes = global::StatusItem;
-global using gh_eval_bem = global::CancellationMonitor;
-global using gh_eval_bfo = VeltaZa.Core.TaskIdentifier;
-global using gh_eval_bfp = VeltaZa.Core.TaskName;
-global using gh_eval_bfl = VeltaZa.Core.TaskIdFactory;
-global using gh_eval_bfj = VeltaZa.Core.ExceptionCancellationEx;
-global using gh_eval_bff = global::ToggleFlag;
-global using gh_eval_bfc = global::FlagAttribute;
-global using gh_eval_bfb = global::TaskNameAttribute;
-global using gh_eval_bfd = global::MarkerAttribute;
-global using gh_eval_bfe = global::AssemblyVersionInfo;
-global using gh_eval_bfa = global::SourcePaths;
-global using gh_eval_be6 = global::BuildFlags;
-global using gh_eval_beo = global::ElevationDetector;
-global using gh_eval_bea = Priravio.DiagnosticsProvider;
-global using gh_eval_beb = Priravio.TraceEntry;
-global using gh_eval_bed = Priravio.DiagnosticsExtensions;
-global using gh_eval_bex = global::TaskRunner;
-global using gh_eval_bet = global::TaskContext;
 global using TaskKey = VeltaZa.Core.TaskIdentifier;
 global using gh_eval_bd8 = VeltaZa.Chronicle.Auth.gh_eval_bd8;
 global using TaskOptions = VeltaZa.Backend.TaskOptions;

@@ -2,13 +2,15 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using VeltaZa;
+using VeltaZa.Core;
 
 [DebuggerDisplay("Name={Name}, Status={Status}, LastAliveTime={LastAliveTimeUtc}")]
 internal readonly struct WorkerHandle
 {
-	private readonly gh_eval_be0 _worker;
+	private readonly BackgroundTaskOwner _worker;
 
-	internal WorkerHandle(gh_eval_be0 worker)
+	internal WorkerHandle(BackgroundTaskOwner worker)
 	{
 		_worker = worker;
 	}
@@ -20,7 +22,7 @@ internal readonly struct WorkerHandle
 
 	public string GetName()
 	{
-		return gh_eval_bfp.eval_a(_worker.eval_ai());
+		return TaskName.eval_a(_worker.eval_ai());
 	}
 
 	public bool IsActive()

@@ -1,17 +1,18 @@
 using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
+using VeltaZa.Core;
 
 [DebuggerDisplay("TaskDescriptor = {TaskDescriptor}, ResultType = {ResultType}")]
 internal class gh_eval_be7<TResult> : gh_eval_be9<TResult>, gh_eval_be8
 {
-	private readonly gh_eval_bfo _descriptor;
+	private readonly TaskIdentifier _descriptor;
 
-	private readonly Func<gh_eval_bet, Task<TResult>> _handler;
+	private readonly Func<TaskContext, Task<TResult>> _handler;
 
-	private gh_eval_bfo[] _dependencies;
+	private TaskIdentifier[] _dependencies;
 
-	public gh_eval_be7(gh_eval_bfo descriptor, Func<gh_eval_bet, Task<TResult>> handler)
+	public gh_eval_be7(TaskIdentifier descriptor, Func<TaskContext, Task<TResult>> handler)
 	{
 		if (string.IsNullOrEmpty(descriptor.TaskId))
 		{
@@ -21,13 +22,13 @@ internal class gh_eval_be7<TResult> : gh_eval_be9<TResult>, gh_eval_be8
 		_handler = handler ?? throw new ArgumentNullException("handler");
 	}
 
-	public gh_eval_be7(string taskId, gh_eval_bfp taskName, Func<gh_eval_bet, Task<TResult>> handler)
+	public gh_eval_be7(string taskId, TaskName taskName, Func<TaskContext, Task<TResult>> handler)
 	{
 		if (string.IsNullOrEmpty(taskId))
 		{
 			throw new ArgumentNullException("taskId");
 		}
-		_descriptor = new gh_eval_bfo(taskId, taskName);
+		_descriptor = new TaskIdentifier(taskId, taskName);
 		_handler = handler ?? throw new ArgumentNullException("handler");
 	}
 
@@ -36,22 +37,22 @@ internal class gh_eval_be7<TResult> : gh_eval_be9<TResult>, gh_eval_be8
 		return typeof(TResult);
 	}
 
-	public gh_eval_bfo[] eval_pc()
+	public TaskIdentifier[] eval_pc()
 	{
 		return _dependencies;
 	}
 
-	public void SetDependencies(gh_eval_bfo[] dependencies)
+	public void SetDependencies(TaskIdentifier[] dependencies)
 	{
 		_dependencies = dependencies;
 	}
 
-	public gh_eval_bfo eval_pd()
+	public TaskIdentifier eval_pd()
 	{
 		return _descriptor;
 	}
 
-	public Task eval_pe(gh_eval_bet context)
+	public Task eval_pe(TaskContext context)
 	{
 		return _handler(context);
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using VeltaZa.Core;
 
 /// <summary>
 /// 可执行的后台任务：结果类型、前置任务、任务标识和执行入口
@@ -8,9 +9,9 @@ internal interface gh_eval_be8
 {
     Type eval_pb();
 
-    gh_eval_bfo[] eval_pc();
+    TaskIdentifier[] eval_pc();
 
-    gh_eval_bfo eval_pd();
+    TaskIdentifier eval_pd();
 
-    Task eval_pe(gh_eval_bet context);
+    Task eval_pe(TaskContext context);
 }

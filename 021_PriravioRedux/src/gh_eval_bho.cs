@@ -1,7 +1,9 @@
+using Priravio;
+
 /// <summary>
 /// A reducer, effect or action handler bound to the action type it handles.
 /// </summary>
 internal interface gh_eval_bho
 {
-    gh_eval_bgw ActionType { get; }
+    ActionType ActionType { get; }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Priravio;
+using Priravio.Redux;
 
 /// <summary>
 /// A state store: state and its version, handlers, subscriptions, selectors and state events.
@@ -25,7 +26,7 @@ internal interface gh_eval_bhz<TState> where TState : class, new()
 
     gh_eval_bil<TState> eval_ar();
 
-    IDisposable eval_y(gh_eval_bhw dispatcher);
+    IDisposable eval_y(IDispatcher dispatcher);
 
     IDisposable eval_z<TAction>(Action<TAction, TState> callback);
 

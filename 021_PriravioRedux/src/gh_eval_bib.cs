@@ -9,7 +9,7 @@ internal class gh_eval_bib<TState> where TState : class, new()
     {
     }
 
-    public gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, gh_eval_bhn, TState> reducer) where TAction : class
+    public gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, TState> reducer) where TAction : class
     {
         var handler = new ContextHandler<TAction>();
         handler.Reducer = reducer;
@@ -25,7 +25,7 @@ internal class gh_eval_bib<TState> where TState : class, new()
         return returnValue;
     }
 
-    public gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, gh_eval_bhn, ValueTask<TState>> reducer)
+    public gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, ValueTask<TState>> reducer)
     {
         var handler = new AsyncContextHandler<TAction>();
         handler.Reducer = reducer;
@@ -35,9 +35,9 @@ internal class gh_eval_bib<TState> where TState : class, new()
 
     private sealed class ContextHandler<TAction> where TAction : class
     {
-        public Func<TState, TAction, gh_eval_bhn, TState> Reducer;
+        public Func<TState, TAction, EffectDispatchContext, TState> Reducer;
         
-        internal TState Reduce(TState state, gh_eval_bhn context, object action) => 
+        internal TState Reduce(TState state, EffectDispatchContext context, object action) => 
             this.Reducer.Invoke(state, (TAction)action, context);
     }
 
@@ -45,15 +45,15 @@ internal class gh_eval_bib<TState> where TState : class, new()
     {
         public Func<TState, TAction, TState> Reducer;
 
-        internal TState Reduce(TState state, gh_eval_bhn context, object action) =>
+        internal TState Reduce(TState state, EffectDispatchContext context, object action) =>
             this.Reducer.Invoke(state, (TAction)action);
     }
 
     private sealed class AsyncContextHandler<TAction>
     {
-        public Func<TState, TAction, gh_eval_bhn, ValueTask<TState>> Reducer;
+        public Func<TState, TAction, EffectDispatchContext, ValueTask<TState>> Reducer;
 
-        internal ValueTask<TState> Reduce(TState state, gh_eval_bhn context, object action) =>
+        internal ValueTask<TState> Reduce(TState state, EffectDispatchContext context, object action) =>
             this.Reducer.Invoke(state, (TAction)action, context);
     }
 }

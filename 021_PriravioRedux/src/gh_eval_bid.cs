@@ -17,7 +17,7 @@ internal static class Reducer
     {
         public Func<TState, TAction, TState> Reducer;
 
-        internal TState Reduce(TState state, gh_eval_bhn context, object action) =>
+        internal TState Reduce(TState state, EffectDispatchContext context, object action) =>
             this.Reducer.Invoke(state, (TAction)action);
     }
 }

@@ -6,7 +6,7 @@ internal abstract class gh_eval_bie<TState> : gh_eval_bhs<TState> where TState :
     public abstract IEnumerable<gh_eval_bhj<TState>> eval_dp();
 
     #pragma warning disable CS1591
-    public static gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, gh_eval_bhn, TState> reducer) where TAction : class
+    public static gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, TState> reducer) where TAction : class
     {
         var handler = new ContextHandler<TAction>();
         handler.Reducer = reducer;
@@ -14,7 +14,7 @@ internal abstract class gh_eval_bie<TState> : gh_eval_bhs<TState> where TState :
         return returnValue;
     }
 
-    public static gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, gh_eval_bhn, System.Threading.Tasks.ValueTask<TState>> reducer)
+    public static gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, System.Threading.Tasks.ValueTask<TState>> reducer)
         where TAction : class
     {
         var handler = new AsyncContextHandler<TAction>();
@@ -34,20 +34,20 @@ internal abstract class gh_eval_bie<TState> : gh_eval_bhs<TState> where TState :
 
     private sealed class ContextHandler<TAction> where TAction : class
     {
-        public Func<TState, TAction, gh_eval_bhn, TState> Reducer;
+        public Func<TState, TAction, EffectDispatchContext, TState> Reducer;
 
         #pragma warning disable CS1591
-        internal TState Reduce(TState state, gh_eval_bhn context, object action) => 
+        internal TState Reduce(TState state, EffectDispatchContext context, object action) => 
             Reducer.Invoke(state, (TAction)action, context);
         #pragma warning restore CS1591
     }
 
     private sealed class AsyncContextHandler<TAction> where TAction : class
     {
-        public Func<TState, TAction, gh_eval_bhn, System.Threading.Tasks.ValueTask<TState>> Reducer;
+        public Func<TState, TAction, EffectDispatchContext, System.Threading.Tasks.ValueTask<TState>> Reducer;
 
         #pragma warning disable CS1591
-        internal System.Threading.Tasks.ValueTask<TState> Reduce(TState state, gh_eval_bhn context, object action) => 
+        internal System.Threading.Tasks.ValueTask<TState> Reduce(TState state, EffectDispatchContext context, object action) => 
             this.Reducer.Invoke(state, (TAction)action, context);
         #pragma warning restore CS1591
     }
@@ -57,7 +57,7 @@ internal abstract class gh_eval_bie<TState> : gh_eval_bhs<TState> where TState :
         public Func<TState, TAction, TState> Reducer;
         
         #pragma warning disable CS1591
-        internal TState Reduce(TState state, gh_eval_bhn context, object action) => 
+        internal TState Reduce(TState state, EffectDispatchContext context, object action) => 
             this.Reducer.Invoke(state, (TAction)action);
         #pragma warning restore CS1591
     }

@@ -1,9 +1,10 @@
 using System;
+using Priravio.Redux;
 
 /// <summary>
 /// A dispatch scope of a store, opened by one dispatcher.
 /// </summary>
 internal interface gh_eval_wk : IDisposable
 {
-    gh_eval_bhw eval_a { get; }
+    IDispatcher eval_a { get; }
 }

@@ -1,5 +1,4 @@
-// Names the app services derive from for the app-service base (gh_eval_blg.cs).
-global using gh_eval_blg = ApplicationServiceBase;
+// Names the app services derive from for the app-service base (ApplicationServiceBase.cs).
 global using AppServiceBase = ApplicationServiceBase;
 global using BackendApplicationServiceBase = ApplicationServiceBase;
 global using RemoteApplicationService = ApplicationServiceBase;

@@ -1,11 +1,5 @@
 // Names the callers of part 030 (Priravio.AspNetCore.Mvc.Conventions) use for classes of this part and of 044.
 global using gh_eval_ahk = global::ReflectionHelper;
-global using gh_eval_bm7 = Priravio.AspNetCore.Mvc.Conventions.ITypeFinder;
-global using gh_eval_bm6 = Priravio.AspNetCore.Mvc.Conventions.ServiceConventionOptions;
-global using gh_eval_ahn = Priravio.AspNetCore.Mvc.Conventions.Internal.Proxies.ProxyParameterSource;
-global using gh_eval_ahq = Priravio.AspNetCore.Mvc.Conventions.Remote.RemoteApiMethodDescriptorCache;
-global using gh_eval_ahw = Priravio.AspNetCore.Mvc.Conventions.Remote.RemoteApiProxyContextAccessor;
-global using gh_eval_ahv = Priravio.AspNetCore.Mvc.Conventions.Remote.RemoteApiProxyContext;
 global using RemoteApiParameterLocation = Priravio.AspNetCore.Mvc.Conventions.Internal.Proxies.ProxyParameterSource;
 global using ServiceConventionControllerFeatureProvider = global::ServiceControllerFeatureProvider;
 global using IRemoteStreamContent = global::gh_eval_abh;

@@ -1,4 +1,5 @@
 using System.Reflection;
+using Priravio.AspNetCore.Mvc.Conventions.Internal.Proxies;
 
 sealed class ServiceActionParameter
 {
@@ -6,7 +7,7 @@ sealed class ServiceActionParameter
 
     public string Name { get; init; }
 
-    public gh_eval_ahn Source { get; init; }
+    public ProxyParameterSource Source { get; init; }
 
     public ServiceActionParameter() { }
 }

@@ -8,6 +8,8 @@ using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.Extensions.Logging;
 using Priravio.AspNetCore.Mvc.Filters;
 using Priravio.ErrorHandling;
+using Priravio.AspNetCore.Extensions;
+using Priravio.Internal;
 
 internal class gh_eval_vk : ExceptionFilterAttribute
 {
@@ -25,13 +27,13 @@ internal class gh_eval_vk : ExceptionFilterAttribute
         _logger.LogError(exception, "Request exception. TraceId: {TraceId}, Path: {Path}", httpContext.TraceIdentifier, httpContext.Request.Path);
         bool isApi = httpContext.Request.Path.Value.StartsWith("/api/");
         bool isAppApi = httpContext.Request.Path.Value.StartsWith("/api/app/");
-        if (!(gh_eval_vo.IsAjaxRequest(httpContext.Request) || isApi || isAppApi))
+        if (!(HttpRequestExtensions.IsAjaxRequest(httpContext.Request) || isApi || isAppApi))
         {
             base.OnException(context);
             return;
         }
         ExceptionExtraInfo extraInfo = gh_eval_yx.GetExtraInfo(exception, false);
-        HttpRequestException requestException = gh_eval_y0.FindMatching<HttpRequestException>(exception);
+        HttpRequestException requestException = ExceptionUtil.FindMatching<HttpRequestException>(exception);
         int statusCode;
         if (IsUserFriendly(exception))
         {
@@ -39,10 +41,10 @@ internal class gh_eval_vk : ExceptionFilterAttribute
         }
         else
         {
-            HttpStatusCode? status = (extraInfo != null ? gh_eval_u9.GetHttpStatusCode(extraInfo) : null) ?? requestException?.StatusCode;
+            HttpStatusCode? status = (extraInfo != null ? ExceptionExtraInfoExtensions.GetHttpStatusCode(extraInfo) : null) ?? requestException?.StatusCode;
             statusCode = status.HasValue ? (int)status.Value : 500;
         }
-        if (!gh_eval_vo.IsAjaxFormRequest(httpContext.Request) && !gh_eval_vo.IsLegacyAjaxFormRequest(httpContext.Request))
+        if (!HttpRequestExtensions.IsAjaxFormRequest(httpContext.Request) && !HttpRequestExtensions.IsLegacyAjaxFormRequest(httpContext.Request))
         {
             context.Result = new ObjectResult(new ApiErrorObject(exception, extraInfo))
             {
@@ -65,6 +67,6 @@ internal class gh_eval_vk : ExceptionFilterAttribute
     // Errors of the request itself (a user-friendly message, a failed validation) answer 400.
     private static bool IsUserFriendly(Exception exception)
     {
-        return gh_eval_y0.FindMatching<UserFriendlyException>(exception) != null || gh_eval_y0.FindMatching<ValidationException>(exception) != null;
+        return ExceptionUtil.FindMatching<UserFriendlyException>(exception) != null || ExceptionUtil.FindMatching<ValidationException>(exception) != null;
     }
 }

@@ -3,13 +3,11 @@
 // SemanticIndexSettings' indexing options are the file index's IndexingOptions (041).
 global using IndexingOptions = VeltaZa.FileSystem.SearchEngine.Index.IndexingOptions;
 
-// A semantic chunk batch's results (gh_eval_a8q), made by gh_eval_a84.eval_a(index, text, embedding), are the embed payloads
+// A semantic chunk batch's results (SemanticEmbedPayload), made by SemanticEmbedPayloadFactory.eval_a(index, text, embedding), are the embed payloads
 // SemanticEmbedPayloadFactory makes.
-global using gh_eval_a8q = VeltaZa.Backend.AI.Semantic.SemanticEmbedPayload;
-global using gh_eval_a84 = VeltaZa.Backend.AI.Semantic.SemanticEmbedPayloadFactory;
 
 // A file's text span with its embedding (tz_AI_TextSpanEmbedding) is Models.cs' EmbeddingData; it stands under two more
-// names: TextSpanAppService's ElementEmbedding and the TextSpanEmbedding of the span map (gh_eval_a8y) and indexer (gh_eval_a8x).
+// names: TextSpanAppService's ElementEmbedding and the TextSpanEmbedding of the span map (TextSpanEmbeddingMap) and indexer (gh_eval_a8x).
 global using ElementEmbedding = VeltaZa.Backend.AI.Semantic.Embedding.EmbeddingData;
 global using TextSpanEmbedding = VeltaZa.Backend.AI.Semantic.Embedding.EmbeddingData;
 

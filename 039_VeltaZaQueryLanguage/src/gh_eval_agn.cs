@@ -32,7 +32,7 @@ namespace VeltaZa.QueryLanguage
 			current = new Block(token, nextIndex++, builder.Length);
 			blocks.Add(current);
 
-			return new gh_eval_wa(() => EndBlock(token));
+			return new DelegateDisposable(() => EndBlock(token));
 		}
 
 		private void EndBlock(E token)

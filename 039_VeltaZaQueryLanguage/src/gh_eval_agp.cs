@@ -12,7 +12,7 @@ namespace VeltaZa.QueryLanguage
 
 		public static Regex ToRegex(string pattern)
 		{
-			return new Regex(gh_eval_agl.Escape(pattern).Replace("*", ".*").Replace("?", ".{1}"),
+			return new Regex(ScriptHelper.Escape(pattern).Replace("*", ".*").Replace("?", ".{1}"),
 				RegexOptions.IgnoreCase | RegexOptions.Compiled);
 		}
 	}

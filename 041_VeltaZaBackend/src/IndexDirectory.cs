@@ -4,7 +4,7 @@ using Directory = Lucene.Net.Store.Directory;
 namespace VeltaZa.Backend.Searching.Domain
 {
     /// <summary>
-    /// Where an index lives (gh_eval_ky): its location, a directory to read and a directory to write.
+    /// Where an index lives (IndexDirectory): its location, a directory to read and a directory to write.
     /// </summary>
     internal interface IndexDirectory
     {

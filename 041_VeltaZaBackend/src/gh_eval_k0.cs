@@ -3,7 +3,7 @@ using Directory = Lucene.Net.Store.Directory;
 
 namespace VeltaZa.Backend.Searching.Domain
 {
-    internal class PreparedIndexDirectory : gh_eval_ky
+    internal class PreparedIndexDirectory : IndexDirectory
     {
         private readonly Directory _directory;
 

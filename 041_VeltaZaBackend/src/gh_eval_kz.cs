@@ -5,7 +5,7 @@ using Directory = Lucene.Net.Store.Directory;
 
 namespace VeltaZa.Backend.Searching.Domain
 {
-    internal class FileSystemIndexDirectory : gh_eval_ky
+    internal class FileSystemIndexDirectory : IndexDirectory
     {
         private readonly DirectoryInfo _indexDirectory;
 

@@ -71,10 +71,10 @@ internal class gh_eval_ox(
             setting.Id = SettingId;
             this.session.Insert(setting);
         }
-        var level = gh_eval_gh.CurrentPercentage;
+        var level = CpuLimitHelper.CurrentPercentage;
         if (level.HasValue)
         {
-            var detected = new gh_eval_ou(gh_eval_gh.ToPerformanceMode(level.GetValueOrDefault()));
+            var detected = new gh_eval_ou(CpuLimitHelper.ToPerformanceMode(level.GetValueOrDefault()));
             setting.OnBattery = detected.OnBattery;
             setting.OnPower = detected.OnPower;
             this.session.Update(setting);
@@ -163,21 +163,21 @@ internal class gh_eval_oy : IEquatable<gh_eval_oy>
 
     public gh_eval_oy(gh_eval_ou setting, int ioParallelCount = 0, int cpuParallelCount = 0, int parallelCount = 0)
     {
-        var performanceMode = gh_eval_gh.GetBatteryMode(setting);
-        var priority = gh_eval_gh.ToThreadPriority(performanceMode);
+        var performanceMode = CpuLimitHelper.GetBatteryMode(setting);
+        var priority = CpuLimitHelper.ToThreadPriority(performanceMode);
 
         this.ioParallelCount = ioParallelCount;
         this.cpuParallelCount = cpuParallelCount;
 
         Mode = performanceMode;
         ThreadPriority = priority;
-        ParallelCount = (parallelCount != 0) ? parallelCount : gh_eval_gh.ToMaxCpuPercentage(performanceMode);
+        ParallelCount = (parallelCount != 0) ? parallelCount : CpuLimitHelper.ToMaxCpuPercentage(performanceMode);
     }
 
     /// <summary>
     /// 返回上下文性能配置缩放因子
     /// </summary>
-    public float eval_c() => gh_eval_gh.ToFactor(Mode);
+    public float eval_c() => CpuLimitHelper.ToFactor(Mode);
 
     public bool Equals(gh_eval_oy other)
     {

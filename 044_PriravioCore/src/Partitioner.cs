@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Priravio.Core.Algorithm;
+using Priravio.Core.Internal;
 
 internal class Partitioner
 {
@@ -141,7 +142,7 @@ internal class Partitioner
             try
             {
                 task = currentTask == null ? bodyFactory(item, index, partitionIndex) :
-                    eval_aje.ContinueWith<TResult, TResult>(
+                    NonStandardExtensions.ContinueWith<TResult, TResult>(
                         currentTask, () => bodyFactory(item, index, partitionIndex), TaskContinuationOptions.None);
             }
             catch (Exception ex)
@@ -151,7 +152,7 @@ internal class Partitioner
                 task = failed.Task;
             }
 
-            eval_aje.Link<TResult>(tasks[index], task);
+            NonStandardExtensions.Link<TResult>(tasks[index], task);
 
             currentTask = task;
         }

@@ -1,3 +1,6 @@
+using Priravio.Core;
+using Priravio.Core.Game;
+
 internal static class ProcessHelper {
     public static volatile bool SuppressCancelKeyPress;
 
@@ -50,23 +53,23 @@ internal static class ProcessHelper {
     }
 
     public static gh_eval_zt b(string fileName, string[] arguments) {
-        gh_eval_zu runner = new gh_eval_zu(new System.Diagnostics.ProcessStartInfo {
+        ProcessRunner runner = new ProcessRunner(new System.Diagnostics.ProcessStartInfo {
             FileName = fileName
         }, redirectOutput: true, redirectError: true);
-        gh_eval_abm.eval_a(runner.StartInfo.ArgumentList, arguments);
+        SequenceExtensions.eval_a(runner.StartInfo.ArgumentList, arguments);
         return runner.RunAsync().GetAwaiter().GetResult();
     }
 
     public static async System.Threading.Tasks.Task<gh_eval_zt> eval_a(string fileName, string[] arguments) {
-        gh_eval_zu runner = new gh_eval_zu(new System.Diagnostics.ProcessStartInfo {
+        ProcessRunner runner = new ProcessRunner(new System.Diagnostics.ProcessStartInfo {
             FileName = fileName
         }, redirectOutput: true, redirectError: true);
-        gh_eval_abm.eval_a(runner.StartInfo.ArgumentList, arguments);
+        SequenceExtensions.eval_a(runner.StartInfo.ArgumentList, arguments);
         return await runner.RunAsync();
     }
 
     public static System.Threading.Tasks.Task<gh_eval_zt> eval_a(System.Diagnostics.ProcessStartInfo startInfo, System.TimeSpan timeout = default(System.TimeSpan)) {
-        gh_eval_zu runner = new gh_eval_zu(startInfo, redirectOutput: true, redirectError: true);
+        ProcessRunner runner = new ProcessRunner(startInfo, redirectOutput: true, redirectError: true);
         runner.TimeoutInMilliSeconds = timeout;
         return runner.RunAsync();
     }
@@ -155,7 +158,7 @@ internal static class ProcessHelper {
       ref ProcessHelper.ArgumentsScope argumentsScope) {
         if (argumentsScope.Arguments != null && argumentsScope.Arguments.Count > 0) {
             foreach (string argument in argumentsScope.Arguments) {
-                gh_eval_zq.AppendArgument(ref builder, argument);
+                ArgumentQuoting.AppendArgument(ref builder, argument);
             }
 
             return;

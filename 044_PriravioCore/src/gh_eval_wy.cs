@@ -146,7 +146,7 @@ internal static class DisplayAttributeExtensions
         {
             throw new ArgumentNullException("type");
         }
-        gh_eval_xb attribute = gh_eval_w5.eval_b<gh_eval_xb>((MemberInfo)type, true);
+        TypeNameFormatAttribute attribute = gh_eval_w5.eval_b<TypeNameFormatAttribute>((MemberInfo)type, true);
         if (attribute == null)
         {
             return type.Name;

@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using VeltaZa.Common.Core;
 
 namespace VeltaZa.Common
 {
@@ -30,9 +31,9 @@ namespace VeltaZa.Common
             return text.ToString();
         }
 
-        public static double EstimateCost(FileInfo file) => gh_eval_am6.BytesToMegabytes((ulong)file.Length) * 100d;
+        public static double EstimateCost(FileInfo file) => SizeUnits.BytesToMegabytes((ulong)file.Length) * 100d;
 
-        public static async Task<string> ReadTextByOcrAsync(string path, gh_eval_am1 recognizer, CancellationToken cancellationToken = default)
+        public static async Task<string> ReadTextByOcrAsync(string path, ITextRecognizer recognizer, CancellationToken cancellationToken = default)
         {
             var text = new StringBuilder(1024 * 8);
             using (var document = new PdfDocument(path))

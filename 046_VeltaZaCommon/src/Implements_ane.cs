@@ -4,9 +4,9 @@ namespace VeltaZa.Common
 {
     internal class ModulePaths
     {
-        public string BasePath => gh_eval_ang.ResourceRoot;
+        public string BasePath => ResourcePaths.ResourceRoot;
 
-        public gh_eval_anb eval_b() => new(BasePath);
+        public NamedValue eval_b() => new(BasePath);
 
         public bool IsModuleAvailable(string name) => name switch
         {
@@ -15,8 +15,8 @@ namespace VeltaZa.Common
             _ => Directory.Exists(GetPath(name)),
         };
         public bool IsExtensionInstalled(string name) => Directory.Exists(GetPath("Extensions", name));
-        public string GetPath(string name) => gh_eval_ang.eval_a(name);
-        public string GetPath(params string[] parts) => gh_eval_ang.eval_a(parts);
+        public string GetPath(string name) => ResourcePaths.eval_a(name);
+        public string GetPath(params string[] parts) => ResourcePaths.eval_a(parts);
     }
 
     /// <summary>

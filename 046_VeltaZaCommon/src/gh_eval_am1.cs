@@ -3,7 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 
-interface ITextRecognizer : gh_eval_bgt<gh_eval_anb>, IDisposable
+interface ITextRecognizer : gh_eval_bgt<NamedValue>, IDisposable
 {
     Task<string> RecognizeFileAsync(string path, CancellationToken cancellationToken = default);
 

@@ -1,7 +1,4 @@
 // Build-wide aliases of part 047 (Priravio.Data.Json): obfuscated names used by callers for the readable classes of this part.
-global using eval_am5 = global::JsonExtensions;
-global using eval_am7 = Priravio.Data.JsonProxyContractResolver;
-global using eval_am4 = global::CamelCaseContractResolver;
 global using JsonDefaultContractResolver = Priravio.Json.ConfigurableContractResolver;
 global using eval_anh = global::gh_eval_bj6;
 global using eval_ani = global::gh_eval_bj7;

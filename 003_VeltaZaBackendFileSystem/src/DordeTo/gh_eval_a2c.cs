@@ -10,16 +10,22 @@ using System.Threading.Tasks;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.Indexing;
 using VeltaZa.Backend.Startup;
+using VeltaZa;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
+using VeltaZa.Backend.FileSystem.Actions;
+using VeltaZa.Backend.FileSystem.Entities;
+using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier;
+using VeltaZa.Core;
 
 #nullable enable
 
 namespace DordeTo;
 
-internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
+internal partial class gh_eval_a2c : gh_eval_bgr, IEntrySource
 {
 	private class VolumeEntry
 	{
-		public gh_eval_oi Volume = null!;
+		public VolumeInfo Volume = null!;
 
 		public gh_eval_azw Indexer = null!;
 
@@ -34,13 +40,13 @@ internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 
 	private readonly gh_eval_cc _store;
 
-	private readonly gh_eval_az1 _indexService;
+	private readonly LastModifierStore _indexService;
 
 	private readonly IServiceScopeFactory _scopeFactory;
 
 	private readonly gh_eval_a2x _settings;
 
-	private readonly gh_eval_bhz<gh_eval_a3b> _eventBus;
+	private readonly gh_eval_bhz<FileSystemFilterState> _eventBus;
 
 	private readonly ILogger<gh_eval_a2c> _logger;
 
@@ -50,7 +56,7 @@ internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 
 	private bool _isElevated;
 
-	public gh_eval_a2c(gh_eval_a1j driveMonitor, gh_eval_cc store, gh_eval_az1 indexService, IServiceScopeFactory scopeFactory, ILogger<gh_eval_a2c> logger, gh_eval_a2x settings, gh_eval_bhz<gh_eval_a3b> eventBus)
+	public gh_eval_a2c(gh_eval_a1j driveMonitor, gh_eval_cc store, LastModifierStore indexService, IServiceScopeFactory scopeFactory, ILogger<gh_eval_a2c> logger, gh_eval_a2x settings, gh_eval_bhz<FileSystemFilterState> eventBus)
 	{
 		_logger = logger;
 		_settings = settings;
@@ -63,25 +69,25 @@ internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 
 	public Task eval_bn(gh_eval_abb context)
 	{
-		_isElevated = gh_eval_oj.eval_b();
+		_isElevated = VolumeHelper.eval_b();
 		IEnumerable<VolumeEntry> entries = _driveMonitor.Select(ListMountedVolumes.Reducer)
 			.Where(volume => volume.DriveFormat == "NTFS" && volume.DriveType != DriveType.Network)
 			.Select(CreateAndStart);
 		_snapshot = new Dictionary<string, VolumeEntry>(entries.Select(entry => new KeyValuePair<string, VolumeEntry>(GetKey(entry.Volume), entry)));
 		_volumes = new ConcurrentDictionary<string, VolumeEntry>(_snapshot);
-		_driveMonitor.Subscribe<gh_eval_a1n>(new Action<gh_eval_a1n>(OnDriveChanged));
+		_driveMonitor.Subscribe<VolumeChanged>(new Action<VolumeChanged>(OnDriveChanged));
 		return Task.CompletedTask;
 	}
 
-	private void OnDriveChanged(gh_eval_a1n change)
+	private void OnDriveChanged(VolumeChanged change)
 	{
-		gh_eval_oi volume = change.Volume;
+		VolumeInfo volume = change.Volume;
 		string key = GetKey(change.Volume);
 		if (!volume.Drive.IsReady)
 		{
 			return;
 		}
-		if (!gh_eval_oj.eval_a(volume.Drive))
+		if (!VolumeHelper.eval_a(volume.Drive))
 		{
 			return;
 		}
@@ -89,11 +95,11 @@ internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 		{
 			switch (change.Change)
 			{
-				case gh_eval_a1o.Updated:
-				case gh_eval_a1o.Ready:
+				case VolumeChangeKind.Updated:
+				case VolumeChangeKind.Ready:
 					return;
-				case gh_eval_a1o.Added:
-				case gh_eval_a1o.Mounted:
+				case VolumeChangeKind.Added:
+				case VolumeChangeKind.Mounted:
 					break;
 				default:
 					throw new ArgumentOutOfRangeException();
@@ -123,12 +129,12 @@ internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 		return FindEntry(name)?.Indexer;
 	}
 
-	public gh_eval_azw? eval_f(gh_eval_oi volume)
+	public gh_eval_azw? eval_f(VolumeInfo volume)
 	{
 		return FindEntry(volume)?.Indexer;
 	}
 
-	public gh_eval_a2f? eval_e(gh_eval_oi volume)
+	public gh_eval_a2f? eval_e(VolumeInfo volume)
 	{
 		return FindEntry(volume)?.Accessor;
 	}
@@ -152,7 +158,7 @@ internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 		return null;
 	}
 
-	private VolumeEntry? FindEntry(gh_eval_oi volume)
+	private VolumeEntry? FindEntry(VolumeInfo volume)
 	{
 		if (_snapshot.TryGetValue(GetKey(volume), out VolumeEntry? entry))
 		{
@@ -161,12 +167,12 @@ internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 		return null;
 	}
 
-	private static string GetKey(gh_eval_oi volume)
+	private static string GetKey(VolumeInfo volume)
 	{
 		return volume.Name;
 	}
 
-	private VolumeEntry CreateEntry(gh_eval_oi volume)
+	private VolumeEntry CreateEntry(VolumeInfo volume)
 	{
 		gh_eval_azw indexer = new gh_eval_azw(volume, _store, _scopeFactory, _indexService, _settings, _eventBus, _logger);
 		gh_eval_a2f accessor = new gh_eval_a2f(indexer);
@@ -178,7 +184,7 @@ internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 		};
 	}
 
-	public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
+	public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, BackgroundTaskOwner options)
 	{
 		if (_snapshot == null)
 		{
@@ -186,11 +192,11 @@ internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 		}
 		if (_isElevated)
 		{
-			yield return new gh_eval_be7<gh_eval_azn[]>("BuildNtfsFor_All_NTFS_Volume", gh_eval_bfp.eval_a("定期重新生成所有 NTFS 表"), RebuildAllAsync);
+			yield return new gh_eval_be7<NtfsVolumeHandle[]>("BuildNtfsFor_All_NTFS_Volume", TaskName.eval_a("定期重新生成所有 NTFS 表"), RebuildAllAsync);
 		}
 	}
 
-	private VolumeEntry CreateAndStart(gh_eval_oi volume)
+	private VolumeEntry CreateAndStart(VolumeInfo volume)
 	{
 		VolumeEntry entry = CreateEntry(volume);
 		entry.LoadTask = Task.Run(async () =>
@@ -204,10 +210,10 @@ internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 		return entry;
 	}
 
-	private async Task<gh_eval_azn[]> RebuildAllAsync(gh_eval_bet job)
+	private async Task<NtfsVolumeHandle[]> RebuildAllAsync(TaskContext job)
 	{
 		await Task.Delay(TimeSpan.FromSeconds(60));
-		List<gh_eval_azn> results = new List<gh_eval_azn>();
+		List<NtfsVolumeHandle> results = new List<NtfsVolumeHandle>();
 		while (!job.eval_e().eval_o9())
 		{
 			foreach (KeyValuePair<string, VolumeEntry> pair in _volumes)
@@ -218,7 +224,7 @@ internal partial class gh_eval_a2c : gh_eval_bgr, gh_eval_ob
 				}
 				try
 				{
-					gh_eval_azn? result = await pair.Value.Indexer.eval_p();
+					NtfsVolumeHandle? result = await pair.Value.Indexer.eval_p();
 					if (result != null)
 					{
 						results.Add(result);

@@ -5,25 +5,25 @@ namespace VeltaZa.Backend.FileSystem.Eval;
 internal static class FilterExtensions
 {
     /// <summary>
-    ///     Evaluates whether this <see cref="gh_eval_a21" /> instance is a
+    ///     Evaluates whether this <see cref="IFileSystemFilter" /> instance is a
     ///     <see langword="&quot;positive&quot;" /> result.
     /// </summary>
     /// <param name="filterer"></param>
     /// <param name="context"></param>
     /// <returns></returns>
-    public static bool eval_a(this gh_eval_a21 filterer, gh_eval_a26 context) =>
-        filterer.a(in context) == gh_eval_a23.eval_c;
+    public static bool eval_a(this IFileSystemFilter filterer, FilterEntry context) =>
+        filterer.a(in context) == FilterResult.eval_c;
 
 
     /// <summary>
-    ///     Evaluates whether this <see cref="gh_eval_a21" /> instance is a
+    ///     Evaluates whether this <see cref="IFileSystemFilter" /> instance is a
     ///     <see langword="&quot;positive&quot;" /> result.
     /// </summary>
     /// <param name="filterer"></param>
     /// <param name="path"></param>
     /// <returns></returns>
-    public static bool eval_a(this gh_eval_a21 filterer, string path) =>
-        filterer.nk(path) == gh_eval_a23.eval_c;
+    public static bool eval_a(this IFileSystemFilter filterer, string path) =>
+        filterer.nk(path) == FilterResult.eval_c;
 
     /// <summary>
     ///     Evaluates whether the <see cref="FilterDefinition" /> matches the context.
@@ -36,14 +36,14 @@ internal static class FilterExtensions
     ///         <see langword="false" />.
     ///     </i>
     /// </returns>
-    public static bool Matches(gh_eval_a26 context, FilterDefinition filter)
+    public static bool Matches(FilterEntry context, FilterDefinition filter)
     {
         if (context.a != 0 && (filter.SupportedFileSystemSystemType & context.a) == 0)
         {
             return false;
         }
 
-        return filter.Evaluate(context) == gh_eval_a22.b;
+        return filter.Evaluate(context) == FilterEvaluation.b;
     }
 
     /// <summary>
@@ -51,7 +51,7 @@ internal static class FilterExtensions
     /// </summary>
     /// <param name="context">Flagged mask.</param>
     /// <param name="filters">Collection of filter expressions.</param>
-    internal static gh_eval_a23 b<TFilter>(gh_eval_a26 context, TFilter[] filters)
+    internal static FilterResult b<TFilter>(FilterEntry context, TFilter[] filters)
         where TFilter : FilterDefinition
     {
         var result = eval_a(context, filters);
@@ -59,17 +59,17 @@ internal static class FilterExtensions
         return result.Result;
     }
 
-    internal static FilterMatch<TFilter> eval_a<TFilter>(gh_eval_a26 context, TFilter[] filters)
+    internal static FilterMatch<TFilter> eval_a<TFilter>(FilterEntry context, TFilter[] filters)
         where TFilter : FilterDefinition
     {
         if (filters == null)
         {
-            return new(default(TFilter), gh_eval_a23.eval_a);
+            return new(default(TFilter), FilterResult.eval_a);
         }
 
         if (filters.Length == 0)
         {
-            return new(default(TFilter), gh_eval_a23.eval_a);
+            return new(default(TFilter), FilterResult.eval_a);
         }
 
         for (var index = 0; index < filters.Length; index++)
@@ -83,10 +83,10 @@ internal static class FilterExtensions
 
             switch (filter.Evaluator.Invoke(new(context, filter)))
             {
-                case gh_eval_a22.a:
-                case gh_eval_a22.c:
+                case FilterEvaluation.a:
+                case FilterEvaluation.c:
                     continue;
-                case gh_eval_a22.b:
+                case FilterEvaluation.b:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -94,19 +94,19 @@ internal static class FilterExtensions
 
             var flags = filter.FilterFlags;
 
-            if (flags == gh_eval_ax9.Include)
+            if (flags == FilterFlags.Include)
             {
-                return new(filter, gh_eval_a23.eval_b);
+                return new(filter, FilterResult.eval_b);
             }
 
-            if (flags == gh_eval_ax9.Exclude)
+            if (flags == FilterFlags.Exclude)
             {
-                return new(filter, gh_eval_a23.eval_c);
+                return new(filter, FilterResult.eval_c);
             }
 
             throw new ArgumentOutOfRangeException();
         }
 
-        return new(default(TFilter), gh_eval_a23.eval_a);
+        return new(default(TFilter), FilterResult.eval_a);
     }
 }

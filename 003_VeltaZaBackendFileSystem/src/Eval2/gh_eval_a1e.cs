@@ -15,7 +15,7 @@ internal class SubscriptionFeatureGate
     public async Task<bool> IsAllowedAsync()
     {
         gh_eval_ct? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
-        return currentSubscription == null || await gh_eval_dw.IsSubscriptionExpiredAsync(currentSubscription);
+        return currentSubscription == null || await LicenseExtensions.IsSubscriptionExpiredAsync(currentSubscription);
     }
 
     public bool IsAllowed()
@@ -23,7 +23,7 @@ internal class SubscriptionFeatureGate
         gh_eval_ct? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
         if (currentSubscription != null)
         {
-            return gh_eval_dw.IsSubscriptionExpired(currentSubscription);
+            return LicenseExtensions.IsSubscriptionExpired(currentSubscription);
         }
         return true;
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading.Tasks;
+using Priravio.Core.Game;
 
 namespace VeltaZa.Backend.FileSystem.Service;
 
@@ -22,7 +23,7 @@ internal class NetworkShareConnector
         ProcessStartInfo psi = new ProcessStartInfo();
         psi.FileName = "net";
         AddArguments(list, psi);
-        return await new gh_eval_zu(psi, true, true).RunAsync();
+        return await new ProcessRunner(psi, true, true).RunAsync();
     }
 
     private static void AddArguments(IEnumerable<string> arguments, ProcessStartInfo startInfo)

@@ -1,9 +1,10 @@
 using System;
+using VeltaZa.Backend.FileSystem;
 
 /// <summary>A source was added (dispatched to the sources' store); <see cref="eval_mz"/> is set when the add failed.</summary>
-internal class AddFileSystemSourceAction(gh_eval_axl source, Exception error = null)
+internal class AddFileSystemSourceAction(FileSystemSource source, Exception error = null)
 {
-    public gh_eval_axl eval_f() => source;
+    public FileSystemSource eval_f() => source;
 
     public Exception eval_mz() => error;
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
 namespace VeltaZa.Backend.FileSystem.Contracts;
 
@@ -7,9 +8,9 @@ namespace VeltaZa.Backend.FileSystem.Contracts;
 /// </summary>
 internal interface IVolumeService
 {
-    gh_eval_oi? eval_a(DirectoryInfo A_0);
+    VolumeInfo? eval_a(DirectoryInfo A_0);
 
-    gh_eval_oi? eval_a(string? A_0);
+    VolumeInfo? eval_a(string? A_0);
 
-    gh_eval_oi[] a();
+    VolumeInfo[] a();
 }

@@ -1,7 +1,9 @@
-internal class FileSystemSourceState : System.IEquatable<FileSystemSourceState> {
-    private System.Collections.Immutable.ImmutableArray<gh_eval_axl> allSources;
+using VeltaZa.Backend.FileSystem;
 
-    private System.Collections.Immutable.ImmutableArray<gh_eval_axl> sources;
+internal class FileSystemSourceState : System.IEquatable<FileSystemSourceState> {
+    private System.Collections.Immutable.ImmutableArray<FileSystemSource> allSources;
+
+    private System.Collections.Immutable.ImmutableArray<FileSystemSource> sources;
 
     protected virtual System.Type EqualityContract {
         get {
@@ -9,42 +11,42 @@ internal class FileSystemSourceState : System.IEquatable<FileSystemSourceState> 
         }
     }
 
-    public System.Collections.Immutable.ImmutableArray<gh_eval_axl> AllSources {
+    public System.Collections.Immutable.ImmutableArray<FileSystemSource> AllSources {
         get {
             if (!allSources.IsDefault) {
                 return allSources;
             }
-            return System.Collections.Immutable.ImmutableArray<gh_eval_axl>.Empty;
+            return System.Collections.Immutable.ImmutableArray<FileSystemSource>.Empty;
         }
         set {
-            allSources = value.IsDefault ? System.Collections.Immutable.ImmutableArray<gh_eval_axl>.Empty : value;
+            allSources = value.IsDefault ? System.Collections.Immutable.ImmutableArray<FileSystemSource>.Empty : value;
         }
     }
 
-    public System.Collections.Immutable.ImmutableArray<gh_eval_axl> Sources {
+    public System.Collections.Immutable.ImmutableArray<FileSystemSource> Sources {
         get {
             if (!sources.IsDefault) {
                 return sources;
             }
-            return System.Collections.Immutable.ImmutableArray<gh_eval_axl>.Empty;
+            return System.Collections.Immutable.ImmutableArray<FileSystemSource>.Empty;
         }
         set {
-            sources = value.IsDefault ? System.Collections.Immutable.ImmutableArray<gh_eval_axl>.Empty : value;
+            sources = value.IsDefault ? System.Collections.Immutable.ImmutableArray<FileSystemSource>.Empty : value;
         }
     }
 
     // the sources in use (not being removed), as the selectors read them (gh_eval_a09)
-    public System.Collections.Immutable.ImmutableArray<gh_eval_axl> eval_a() => Sources;
+    public System.Collections.Immutable.ImmutableArray<FileSystemSource> eval_a() => Sources;
 
     // the sources as the loader sets them (FileSystemSourceStateLoader): those in use (not being removed), and all of them
-    public void Directories_Set(System.Collections.Immutable.ImmutableArray<gh_eval_axl> value) => Sources = value;
+    public void Directories_Set(System.Collections.Immutable.ImmutableArray<FileSystemSource> value) => Sources = value;
 
-    public void AllDirectories_Set(System.Collections.Immutable.ImmutableArray<gh_eval_axl> value) => AllSources = value;
+    public void AllDirectories_Set(System.Collections.Immutable.ImmutableArray<FileSystemSource> value) => AllSources = value;
 
     // the sources as the sources' state service reads them (FileSystemSourceStateService)
-    public System.Collections.Immutable.ImmutableArray<gh_eval_axl> Directories_Items() => Sources;
+    public System.Collections.Immutable.ImmutableArray<FileSystemSource> Directories_Items() => Sources;
 
-    public System.Collections.Immutable.ImmutableArray<gh_eval_axl> AllDirectories_Items() => AllSources;
+    public System.Collections.Immutable.ImmutableArray<FileSystemSource> AllDirectories_Items() => AllSources;
 
     public override string ToString() {
         System.Text.StringBuilder builder = new System.Text.StringBuilder();
@@ -58,7 +60,7 @@ internal class FileSystemSourceState : System.IEquatable<FileSystemSourceState> 
     }
 
     protected virtual bool PrintMembers(System.Text.StringBuilder builder) {
-        System.Collections.Immutable.ImmutableArray<gh_eval_axl> value;
+        System.Collections.Immutable.ImmutableArray<FileSystemSource> value;
         global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
         builder.Append("AllSources = ");
         global::System.Text.StringBuilder allSourcesBuilder = builder;
@@ -93,10 +95,10 @@ internal class FileSystemSourceState : System.IEquatable<FileSystemSourceState> 
         if (this.EqualityContract != other.EqualityContract) {
             return false;
         }
-        if (!global::System.Collections.Generic.EqualityComparer<System.Collections.Immutable.ImmutableArray<gh_eval_axl>>.Default.Equals(this.allSources, other.allSources)) {
+        if (!global::System.Collections.Generic.EqualityComparer<System.Collections.Immutable.ImmutableArray<FileSystemSource>>.Default.Equals(this.allSources, other.allSources)) {
             return false;
         }
-        if (!global::System.Collections.Generic.EqualityComparer<System.Collections.Immutable.ImmutableArray<gh_eval_axl>>.Default.Equals(this.sources, other.sources)) {
+        if (!global::System.Collections.Generic.EqualityComparer<System.Collections.Immutable.ImmutableArray<FileSystemSource>>.Default.Equals(this.sources, other.sources)) {
             return false;
         }
         return true;
@@ -109,8 +111,8 @@ internal class FileSystemSourceState : System.IEquatable<FileSystemSourceState> 
     public override int GetHashCode() {
         int hash;
         hash = global::System.Collections.Generic.EqualityComparer<System.Type>.Default.GetHashCode(this.EqualityContract);
-        hash = (hash * -1521134295) + global::System.Collections.Generic.EqualityComparer<System.Collections.Immutable.ImmutableArray<gh_eval_axl>>.Default.GetHashCode(this.allSources);
-        hash = (hash * -1521134295) + global::System.Collections.Generic.EqualityComparer<System.Collections.Immutable.ImmutableArray<gh_eval_axl>>.Default.GetHashCode(this.sources);
+        hash = (hash * -1521134295) + global::System.Collections.Generic.EqualityComparer<System.Collections.Immutable.ImmutableArray<FileSystemSource>>.Default.GetHashCode(this.allSources);
+        hash = (hash * -1521134295) + global::System.Collections.Generic.EqualityComparer<System.Collections.Immutable.ImmutableArray<FileSystemSource>>.Default.GetHashCode(this.sources);
         return hash;
     }
 
@@ -124,7 +126,7 @@ internal class FileSystemSourceState : System.IEquatable<FileSystemSourceState> 
     }
 
     public FileSystemSourceState() {
-        allSources = System.Collections.Immutable.ImmutableArray<gh_eval_axl>.Empty;
-        sources = System.Collections.Immutable.ImmutableArray<gh_eval_axl>.Empty;
+        allSources = System.Collections.Immutable.ImmutableArray<FileSystemSource>.Empty;
+        sources = System.Collections.Immutable.ImmutableArray<FileSystemSource>.Empty;
     }
 }

@@ -1,22 +1,23 @@
 using System;
 using System.IO;
+using VeltaZa.Backend.FileSystem;
 
 internal class FileSystemChangeItem
 {
-        private gh_eval_axl entry;
-        private gh_eval_a4j context;
+        private FileSystemSource entry;
+        private FileSystemChangeType context;
         private string key;
         private string name;
         private string tag;
         private FileSystemInfo info;
         [NonSerialized]
         private string reserved;
-        public gh_eval_axl Entry
+        public FileSystemSource Entry
         {
             get { return entry; }
             set { entry = value; }
         }
-        public gh_eval_a4j Context
+        public FileSystemChangeType Context
         {
             get { return context; }
             set { context = value; }

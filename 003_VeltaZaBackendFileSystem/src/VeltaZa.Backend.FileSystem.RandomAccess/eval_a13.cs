@@ -3,20 +3,22 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Priravio.Core;
 using VeltaZa.FileSystem;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
+using VeltaZa.Backend.FileSystem.Entities;
 
 internal partial class gh_eval_a13 : IDisposable
 {
     public const int bhr = 5;
     private readonly gh_eval_azb _storage;
     private readonly gh_eval_bk<gh_eval_azb> _storageHandle;
-    private readonly gh_eval_oi _volume;
+    private readonly VolumeInfo _volume;
     private readonly string _volumeName;
     private bool _disposed;
 
     [NonSerialized]
     private string _cachedText;
 
-    public gh_eval_a13(gh_eval_oi volume, gh_eval_bk<gh_eval_azb> storageHandle)
+    public gh_eval_a13(VolumeInfo volume, gh_eval_bk<gh_eval_azb> storageHandle)
     {
         _volume = volume;
         _volumeName = volume.Name;
@@ -25,7 +27,7 @@ internal partial class gh_eval_a13 : IDisposable
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe gh_eval_aby<gh_eval_a2a> eval_a(in gh_eval_a2a entry, gh_eval_azs pool)
+    public unsafe gh_eval_aby<gh_eval_a2a> eval_a(in gh_eval_a2a entry, NtfsEntryStore pool)
     {
         if ((*entry.a).eval_e <= 5u)
         {

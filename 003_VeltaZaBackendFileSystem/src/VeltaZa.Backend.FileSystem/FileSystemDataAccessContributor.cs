@@ -1,6 +1,7 @@
 using DalleLor.Backend.FileSystem;
 using FluentNHibernate.Cfg;
 using VeltaZa.Backend.FileSystem.Entities;
+using Priravio.Modular.Base;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -8,7 +9,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// The file system's tables in the session factory: the volumes (tz_Volume), their NTFS databases (tz_NtfsDatabaseInfo)
 /// the ignore rules (tz_FileSystemIgnore), the sources (tz_FileSystemSource) and their files and folders (tz_FileSystem).
 /// </summary>
-internal class FileSystemDataAccessContributor : gh_eval_bk7
+internal class FileSystemDataAccessContributor : IDataAccessConfigurationContributor
 {
     public void eval_b0(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings)
     {

@@ -8,12 +8,14 @@ using Priravio.Modularity;
 using Priravio.Utilities;
 using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.FileSystem.Setup;
+using VeltaZa.eval;
+using VeltaZa.Backend.Searching.Domain;
 
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The file index and its setup: the index writer host (gh_eval_pa) over the profile's "Index" folder, written and read
-/// with the search engine's analyzer (gh_eval_ku's segmenter) and the indexer that writes a source folder into it (used by
+/// The file index and its setup: the index writer host (IndexWriterHost) over the profile's "Index" folder, written and read
+/// with the search engine's analyzer (SearchEngineCore's segmenter) and the indexer that writes a source folder into it (used by
 /// the sources' setup queue gh_eval_a0p, the source store gh_eval_avc, that indexes each added source and removes a removed one).
 /// </summary>
 [DependsOn(typeof(FileSystemServicesModule))]
@@ -28,8 +30,8 @@ internal class FileSystemIndexModule : PriravioModule
         var indexDirectory = Path.Combine(profileDirectory.Path, IndexFolderName);
         var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
         container.Register(
-            Component.For<gh_eval_pa>()
-                .UsingFactoryMethod(kernel => OpenIndex(indexDirectory, kernel.Resolve<gh_eval_ku>()))
+            Component.For<IndexWriterHost>()
+                .UsingFactoryMethod(kernel => OpenIndex(indexDirectory, kernel.Resolve<SearchEngineCore>()))
                 .LifestyleSingleton(),
             Component.For<FileSystemSourceIndexer>().LifestyleSingleton(),
             Component.For<FileSystemIdGenerator>().Forward<gh_eval_bgr>().LifestyleSingleton(),
@@ -46,14 +48,14 @@ internal class FileSystemIndexModule : PriravioModule
             Component.For<Impl.IndexWriterManager>().LifestyleSingleton(),
             Component.For<Impl.LuceneIndexService>().LifestyleSingleton(),
             Component.For<Services.FileRecordService>().LifestyleSingleton(),
-            Component.For<gh_eval_ob>().ImplementedBy<Services.IndexMaintenanceJobs>().LifestyleSingleton(),
+            Component.For<IEntrySource>().ImplementedBy<Services.IndexMaintenanceJobs>().LifestyleSingleton(),
             Component.For<IFileSystemChangeBatchProcessor>().ImplementedBy<FileSystemChangeIndexProcessor>().LifestyleSingleton());
     }
 
     /// <summary>Opens the index writer host over the folder, creating the index when it has none.</summary>
-    public static gh_eval_pa OpenIndex(string directory, gh_eval_ku engine)
+    public static IndexWriterHost OpenIndex(string directory, SearchEngineCore engine)
     {
-        var host = new gh_eval_pa(new gh_eval_kz(new DirectoryInfo(directory)));
+        var host = new IndexWriterHost(new FileSystemIndexDirectory(new DirectoryInfo(directory)));
         host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
         return host;
     }

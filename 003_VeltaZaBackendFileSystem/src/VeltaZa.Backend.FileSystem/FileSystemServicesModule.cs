@@ -1,6 +1,15 @@
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
 using Priravio.Modularity;
+using Priravio.Modular.Base;
+using Priravio.Redux;
+using Priravio.Startup.Init;
+using VeltaZa.Backend.FileSystem.ChangeScan;
+using VeltaZa.Backend.FileSystem.Contracts;
+using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks;
+using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier;
+using VeltaZa.Backend.FileSystem.Manager;
+using VeltaZa.FileSystem.FileChange;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -15,10 +24,10 @@ internal class FileSystemServicesModule : PriravioModule
         base.ConfigureServices(context);
         var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
         container.Register(
-            Component.For<gh_eval_bk7>().ImplementedBy<FileSystemDataAccessContributor>(),
+            Component.For<IDataAccessConfigurationContributor>().ImplementedBy<FileSystemDataAccessContributor>(),
             Component.For<VeltaZa.Backend.FileSystem.Services.IFileSystemIgnoreRepository>().ImplementedBy<VeltaZa.Backend.FileSystem.Services.FileSystemIgnoreRepository>().LifestyleSingleton(),
             Component.For<FileSystemDispatcher>().LifestyleSingleton(),
-            Component.For<gh_eval_a1m>().LifestyleSingleton(),
+            Component.For<OsVolumeStore>().LifestyleSingleton(),
             Component.For<DefaultFileContentProvider>().Forward<gh_eval_bgr>().LifestyleSingleton(),
             Component.For<FileSystemSettingService>().LifestyleSingleton(),
             Component.For<Store.FileSystemStore>().Forward<Store.IFileSystemStore>().LifestyleSingleton(),
@@ -26,14 +35,14 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<VeltaZa.Backend.FileSystem.Providers.FileSystemProvider>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.FileSystem.Checksum.FileChecksumCacheManager>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.FileSystem.Checksum.FileChecksumService>().LifestyleSingleton(),
-            Component.For<gh_eval_a1j>().Forward<gh_eval_a1g>().Forward<gh_eval_bgp>().Forward<gh_eval_ob>()
-                .DependsOn(Dependency.OnComponent(typeof(gh_eval_bhw), typeof(FileSystemDispatcher)))
+            Component.For<gh_eval_a1j>().Forward<IVolumeService>().Forward<IInit>().Forward<IEntrySource>()
+                .DependsOn(Dependency.OnComponent(typeof(IDispatcher), typeof(FileSystemDispatcher)))
                 .LifestyleSingleton(),
             Component.For<Priravio.Ddd.AppService.IStateService<FileSystemTopologyState>>()
                 .UsingFactoryMethod(kernel => new Priravio.Ddd.AppService.StateService<FileSystemTopologyState>(new FileSystemTopologyState(), kernel.Resolve<gh_eval_a1j>()))
                 .LifestyleSingleton(),
-            Component.For<gh_eval_avc>().Forward<gh_eval_a1c>().Forward<gh_eval_a0p>().Forward<gh_eval_ob>()
-                .DependsOn(Dependency.OnComponent(typeof(gh_eval_bhw), typeof(FileSystemDispatcher)))
+            Component.For<gh_eval_avc>().Forward<IFileSystemSourceRegistry>().Forward<gh_eval_a0p>().Forward<IEntrySource>()
+                .DependsOn(Dependency.OnComponent(typeof(IDispatcher), typeof(FileSystemDispatcher)))
                 .LifestyleSingleton(),
             Component.For<gh_eval_bhz<FileSystemSourceState>>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_avc>().Store).LifestyleSingleton(),
             Component.For<gh_eval_bgy<FileSystemSourceState>>().ImplementedBy<gh_eval_a0x.gh_eval_a08>().LifestyleSingleton(),
@@ -42,40 +51,40 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<INetworkShareManageService>().ImplementedBy<NetworkShareManageService>().LifestyleSingleton());
         // Change detection: the filter rules, the watchers of the sources' folders and the change queue.
         container.Register(
-            Component.For<gh_eval_a3d>().Forward<gh_eval_a21>().Forward<gh_eval_bhz<gh_eval_a3b>>().LifestyleSingleton(),
-            Component.For<gh_eval_bh0<gh_eval_a3b>>().UsingFactoryMethod(kernel => new gh_eval_a3a(kernel.Resolve<NHibernate.ISessionFactory>().OpenSession()))
+            Component.For<gh_eval_a3d>().Forward<IFileSystemFilter>().Forward<gh_eval_bhz<FileSystemFilterState>>().LifestyleSingleton(),
+            Component.For<gh_eval_bh0<FileSystemFilterState>>().UsingFactoryMethod(kernel => new gh_eval_a3a(kernel.Resolve<NHibernate.ISessionFactory>().OpenSession()))
                 .LifestyleTransient(),
             Component.For<gh_eval_a32>().LifestyleSingleton(),
-            Component.For<gh_eval_a1e>().LifestyleSingleton(),
+            Component.For<SubscriptionFeatureGate>().LifestyleSingleton(),
             Component.For<gh_eval_bg>().ImplementedBy<PostgreSqlDialect>().LifestyleSingleton(),
             Component.For<gh_eval_bgl>().ImplementedBy<FileSystemStartup>().LifestyleSingleton(),
-            Component.For<gh_eval_a31>().Forward<gh_eval_bgr>().LifestyleSingleton(),
-            Component.For<gh_eval_a0m>().LifestyleSingleton(),
-            Component.For<gh_eval_a39>().Forward<gh_eval_ob>().UsingFactoryMethod(kernel => new gh_eval_a39(
+            Component.For<FileSystemChangeTable>().Forward<gh_eval_bgr>().LifestyleSingleton(),
+            Component.For<PathSourceResolver>().LifestyleSingleton(),
+            Component.For<FileSystemChangeWatchQueue>().Forward<IEntrySource>().UsingFactoryMethod(kernel => new FileSystemChangeWatchQueue(
                 () => kernel.ResolveAll<VeltaZa.FileSystem.FileChange.IFileSystemChangeBatchProcessor>(),
-                kernel.Resolve<Microsoft.Extensions.Logging.ILogger<gh_eval_a39>>())).LifestyleSingleton(),
-            Component.For<gh_eval_a46>().Forward<gh_eval_ob>().ImplementedBy<ChangeScan.FileSystemChangeScanManager>().LifestyleSingleton(),
+                kernel.Resolve<Microsoft.Extensions.Logging.ILogger<FileSystemChangeWatchQueue>>())).LifestyleSingleton(),
+            Component.For<IFileSystemChangeScanManager>().Forward<IEntrySource>().ImplementedBy<ChangeScan.FileSystemChangeScanManager>().LifestyleSingleton(),
             Component.For<ChangeScan.FileSystemChangeScanCenter>().Forward<VeltaZa.Backend.Tasks.ITaskOperationCenter<ChangeScan.FileSystemChangeScansState>>().LifestyleSingleton(),
             Component.For<FileChange.IFileSystemChangeScanner>().ImplementedBy<ChangeScan.FileSystemChangeFolderScanner>().LifestyleSingleton(),
             Component.For<ChangeScan.IFileSystemChangeScanValidator>().ImplementedBy<ChangeScan.FileSystemChangeScanValidator>().LifestyleSingleton(),
-            Component.For<VeltaZa.Backend.Tasks.ITaskOperationScheduler>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bex>(), managedExternally: true).LifestyleSingleton(),
-            Component.For<IMessageSender>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_nd>(), managedExternally: true).LifestyleSingleton(),
+            Component.For<VeltaZa.Backend.Tasks.ITaskOperationScheduler>().UsingFactoryMethod(kernel => kernel.Resolve<TaskRunner>(), managedExternally: true).LifestyleSingleton(),
+            Component.For<IMessageSender>().UsingFactoryMethod(kernel => kernel.Resolve<HubMessenger>(), managedExternally: true).LifestyleSingleton(),
             Component.For(typeof(ILocalizer<>)).ImplementedBy(typeof(Localizer<>)).LifestyleSingleton(),
-            Component.For<FileSystemChangeWatchService>().Forward<gh_eval_ob>().UsingFactoryMethod(kernel => new FileSystemChangeWatchService(
-                kernel.Resolve<gh_eval_a1c>(), kernel.Resolve<gh_eval_a32>(), kernel.Resolve<gh_eval_a39>(), kernel.Resolve<gh_eval_qc>(),
-                kernel.Resolve<gh_eval_a1e>(), kernel.Resolve<gh_eval_a31>(), kernel.Resolve<gh_eval_a0m>(),
-                () => kernel.ResolveAll<gh_eval_a4r>(), kernel.Resolve<Microsoft.Extensions.Logging.ILoggerFactory>())).LifestyleSingleton());
+            Component.For<FileSystemChangeWatchService>().Forward<IEntrySource>().UsingFactoryMethod(kernel => new FileSystemChangeWatchService(
+                kernel.Resolve<IFileSystemSourceRegistry>(), kernel.Resolve<gh_eval_a32>(), kernel.Resolve<FileSystemChangeWatchQueue>(), kernel.Resolve<IBackendActivity>(),
+                kernel.Resolve<SubscriptionFeatureGate>(), kernel.Resolve<FileSystemChangeTable>(), kernel.Resolve<PathSourceResolver>(),
+                () => kernel.ResolveAll<IFileSystemChangeListener>(), kernel.Resolve<Microsoft.Extensions.Logging.ILoggerFactory>())).LifestyleSingleton());
         // The NTFS volume index: the versions of the volumes' indexes (the last-modifier store and task), the per-volume change databases, the volume provider
         // (an index and its accessor per NTFS volume; task BuildNtfsFor_All_NTFS_Volume when elevated).
         container.Register(
             Component.For<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.Outbox.Repository.SessionProvider>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.IBackgroundTaskQueue>()
                 .ImplementedBy<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.BackgroundTaskQueue>().LifestyleSingleton(),
-            Component.For<gh_eval_az1>().Forward<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.IReduxStore<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models.LastModifierInfo>>().LifestyleSingleton(),
+            Component.For<LastModifierStore>().Forward<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.IReduxStore<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models.LastModifierInfo>>().LifestyleSingleton(),
             Component.For<gh_eval_a2x>().LifestyleSingleton(),
             gh_eval_gr.eval_d<gh_eval_azy>(),
             Component.For<gh_eval_ayz>().Forward<gh_eval_bgr>().LifestyleSingleton(),
-            Component.For<DordeTo.gh_eval_a2c>().Forward<gh_eval_bgr>().Forward<gh_eval_ob>().LifestyleSingleton(),
-            Component.For<gh_eval_az0>().Forward<gh_eval_bgr>().LifestyleSingleton());
+            Component.For<DordeTo.gh_eval_a2c>().Forward<gh_eval_bgr>().Forward<IEntrySource>().LifestyleSingleton(),
+            Component.For<LastModifierTask>().Forward<gh_eval_bgr>().LifestyleSingleton());
     }
 }

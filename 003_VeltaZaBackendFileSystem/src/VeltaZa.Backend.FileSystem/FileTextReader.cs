@@ -7,7 +7,7 @@ using VeltaZa.Backend.FileSystem.Setup;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// Reads the text of a file by its path (gh_eval_av4): the content provider reads it by the file type of its extension, as
+/// Reads the text of a file by its path (FileTextReader): the content provider reads it by the file type of its extension, as
 /// the content resolve options ask (empty lines stripped, within the resolve timeout). A file that is gone, a resource-fork
 /// file ("._") or an Office lock file ("~$") has no text.
 /// </summary>
@@ -20,14 +20,14 @@ internal class FileTextReader
         _contentProvider = contentProvider;
     }
 
-    public async Task<FileTextReadResult> eval_a(string path, gh_eval_hm options)
+    public async Task<FileTextReadResult> eval_a(string path, ContentResolveOptions options)
     {
         if (IsSkipped(path))
         {
             return new FileTextReadResult(null);
         }
 
-        options ??= gh_eval_hm.Default;
+        options ??= ContentResolveOptions.Default;
         var file = new SourceFile(new FileInfo(path));
         var text = await _contentProvider.ReadTextAsync(new FileContentRequately(file)).WaitAsync(options.ResolveTimeout);
         if (options.StripEmptyLines && !string.IsNullOrEmpty(text))

@@ -12,7 +12,7 @@ using VeltaZa.FileSystem;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// Searches the text of one file (gh_eval_az9): the lines of a file a request asks for, and the parts of a file's text that
+/// Searches the text of one file (FileTextSearcher): the lines of a file a request asks for, and the parts of a file's text that
 /// a search's texts match, highlighted (the search engine's analyzer over the Content field, as the file index reads it).
 /// </summary>
 internal class FileTextSearcher
@@ -27,7 +27,7 @@ internal class FileTextSearcher
 
     private readonly Analyzer _analyzer;
 
-    public FileTextSearcher(FileTextReader reader, gh_eval_ku engine)
+    public FileTextSearcher(FileTextReader reader, SearchEngineCore engine)
     {
         _reader = reader;
         _analyzer = new DictionaryAnalyzer(engine.Segmenter);
@@ -36,7 +36,7 @@ internal class FileTextSearcher
     /// <summary>The lines of the file the request asks for; none when the file has no text.</summary>
     public async Task<string[]> eval_a(FileLinesRequest request)
     {
-        var text = (await _reader.eval_a(request.Path, new gh_eval_hm { StripEmptyLines = false })).eval_c;
+        var text = (await _reader.eval_a(request.Path, new ContentResolveOptions { StripEmptyLines = false })).eval_c;
         if (text == null)
         {
             return Array.Empty<string>();
@@ -52,7 +52,7 @@ internal class FileTextSearcher
     /// </summary>
     public async Task<string> eval_c(PagedQueryArgument argument)
     {
-        var text = (await _reader.eval_a(argument.Path, gh_eval_hm.Default)).eval_c;
+        var text = (await _reader.eval_a(argument.Path, ContentResolveOptions.Default)).eval_c;
         if (string.IsNullOrEmpty(text))
         {
             return text;

@@ -5,7 +5,7 @@ using VeltaZa.FileSystem;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The file text service (gh_eval_avp): a file's text by its path, lines of a file, and the parts of a file's text a search matches.
+/// The file text service (IFileTextAppService): a file's text by its path, lines of a file, and the parts of a file's text a search matches.
 /// </summary>
 internal interface IFileTextAppService
 {

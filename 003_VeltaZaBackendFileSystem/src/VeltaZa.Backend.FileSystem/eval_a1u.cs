@@ -2,12 +2,13 @@ using System.Collections.Immutable;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
 using VeltaZa.Backend.FileSystem.Contracts;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
 namespace VeltaZa.Backend.FileSystem;
 
 [ApiController]
 [Route("api/Volume/[action]")]
-internal class gh_eval_a1u : gh_eval_p6
+internal class gh_eval_a1u : ResultControllerBase
 {
     private readonly gh_eval_a1j _volumeService;
 
@@ -22,7 +23,7 @@ internal class gh_eval_a1u : gh_eval_p6
 
     public IActionResult GetVolumes()
     {
-        ImmutableArray<gh_eval_oi> volumes = _volumeService.eval_ap().Volumes;
+        ImmutableArray<VolumeInfo> volumes = _volumeService.eval_ap().Volumes;
 
         return base.a(volumes).a();
     }

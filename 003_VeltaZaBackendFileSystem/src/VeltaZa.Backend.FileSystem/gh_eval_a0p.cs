@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// 源文件夹的建立队列：重试建立索引、删除源文件夹（及其索引）
@@ -6,8 +7,8 @@ using System.Threading.Tasks;
 internal interface gh_eval_a0p
 {
     /// <summary>Queues the source's index setup again (retry after a failure, or a rebuild).</summary>
-    Task eval_mv(gh_eval_axl source, gh_eval_abb context);
+    Task eval_mv(FileSystemSource source, gh_eval_abb context);
 
     /// <summary>Queues the removal of the source: its documents leave the index, then the source itself.</summary>
-    Task eval_mw(gh_eval_axl source, gh_eval_abb context);
+    Task eval_mw(FileSystemSource source, gh_eval_abb context);
 }

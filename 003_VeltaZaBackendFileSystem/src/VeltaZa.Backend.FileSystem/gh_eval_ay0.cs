@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using VeltaZa.Backend.FileSystem.Implementations.Ntfs;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -11,7 +12,7 @@ internal struct gh_eval_ay0
     public readonly gh_eval_ay2
         eval_b;
 
-    public readonly gh_eval_j
+    public readonly RecordAttributes
         eval_c;
 
     public readonly long d;
@@ -23,7 +24,7 @@ internal struct gh_eval_ay0
     {
         d = ((entry != null) ? entry.Size : 0L);
         eval_b = reference;
-        eval_c = ((entry == null) ? 0 : ((entry.FileType == gh_eval_ok.Directory) ? gh_eval_j.Directory : ((gh_eval_j)128)));
+        eval_c = ((entry == null) ? 0 : ((entry.FileType == FileEntryType.Directory) ? RecordAttributes.Directory : ((RecordAttributes)128)));
         eval_e = new gh_eval_ah((ulong)((entry != null) ? entry.CreatedAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastWriteAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastAccessAtUtc.ToFileTime() : 0L));
     }
 }

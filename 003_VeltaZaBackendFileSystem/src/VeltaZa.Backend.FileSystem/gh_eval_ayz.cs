@@ -1,6 +1,9 @@
 using System.Collections.Concurrent;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
+using VeltaZa.Backend.FileSystem.Actions;
+using VeltaZa.Backend.FileSystem.Entities;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -60,12 +63,12 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
             .Select(ToEntry);
         this.volumeSnapshot = new Dictionary<string, eval_a>(entries.Select(entry => new KeyValuePair<string, eval_a>(GetVolumeKey(entry.axq), entry)));
         this.volumes = new ConcurrentDictionary<string, eval_a>(this.volumeSnapshot);
-        this.driveStore.Subscribe<gh_eval_a1n>(OnDriveChanged);
-        ((gh_eval_bhu)this.eventBus).eval_ao<gh_eval_azo>(OnChangeDbExpired);
+        this.driveStore.Subscribe<VolumeChanged>(OnDriveChanged);
+        ((gh_eval_bhu)this.eventBus).eval_ao<NtfsDatabaseStateHolder>(OnChangeDbExpired);
         return Task.CompletedTask;
     }
 
-    private void OnDriveChanged(gh_eval_a1n change)
+    private void OnDriveChanged(VolumeChanged change)
     {
         var drive = change.Volume;
         var key = GetVolumeKey(change.Volume);
@@ -80,11 +83,11 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
             Monitor.Enter(this, ref lockTaken);
             switch (change.Change)
             {
-                case gh_eval_a1o.Updated:
-                case gh_eval_a1o.Ready: return;
+                case VolumeChangeKind.Updated:
+                case VolumeChangeKind.Ready: return;
                 default: throw new ArgumentOutOfRangeException();
-                case gh_eval_a1o.Added:
-                case gh_eval_a1o.Mounted:
+                case VolumeChangeKind.Added:
+                case VolumeChangeKind.Mounted:
                     if (!this.volumes.TryGetValue(key, out var entry))
                     {
                         entry = this.CreateEntry(drive);
@@ -104,7 +107,7 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
         }
     }
 
-    private eval_a CreateEntry(gh_eval_oi drive)
+    private eval_a CreateEntry(VolumeInfo drive)
     {
         return new eval_a
         {
@@ -133,7 +136,7 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
         return null;
     }
 
-    internal eval_a eval_d(gh_eval_oi drive)
+    internal eval_a eval_d(VolumeInfo drive)
     {
         if (this.volumeSnapshot.TryGetValue(GetVolumeKey(drive), out var entry))
         {
@@ -143,7 +146,7 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
         return null;
     }
 
-    private static string GetVolumeKey(gh_eval_oi drive)
+    private static string GetVolumeKey(VolumeInfo drive)
     {
         return drive.Name;
     }
@@ -190,12 +193,12 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
         Volatile.Write(ref this.eval_j, true);
     }
 
-    private eval_a ToEntry(gh_eval_oi drive)
+    private eval_a ToEntry(VolumeInfo drive)
     {
         return this.CreateEntry(drive);
     }
 
-    private void OnChangeDbExpired(gh_eval_azo expired)
+    private void OnChangeDbExpired(NtfsDatabaseStateHolder expired)
     {
         var volumeName = expired.GetState().VolumeName;
         if (!this.volumes.TryGetValue(volumeName, out var entry))
@@ -224,7 +227,7 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
 
     internal class eval_a
     {
-        public gh_eval_oi
+        public VolumeInfo
             axq;
 
         public gp

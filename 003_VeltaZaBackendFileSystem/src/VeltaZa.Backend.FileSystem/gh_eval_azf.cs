@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
+using VeltaZa.Backend.FileSystem.Entities;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -9,19 +10,19 @@ namespace VeltaZa.Backend.FileSystem;
 /// </summary>
 internal sealed class EvaluationContextRegistry : IDisposable
 {
-    private readonly ConcurrentBag<gh_eval_azs> _contexts = new();
+    private readonly ConcurrentBag<NtfsEntryStore> _contexts = new();
     private bool _disposed = false;
     
     /// <summary>
     /// 获取评估上下文
     /// </summary>
     /// <returns>评估上下文</returns>
-    public gh_eval_azs CreateContext()
+    public NtfsEntryStore CreateContext()
     {
         if (_disposed)
             throw new ObjectDisposedException(GetType().FullName);
         
-        var context = new gh_eval_azs();
+        var context = new NtfsEntryStore();
         _contexts.Add(context);
         return context;
     }

@@ -2,7 +2,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// State of the NTFS change-database events store (gh_eval_ayz listens on it for expired change databases,
-/// gh_eval_azo).
+/// NtfsDatabaseStateHolder).
 /// </summary>
 internal class gh_eval_azy
 {

@@ -2,6 +2,7 @@ using System.IO;
 using System.Threading.Tasks;
 using OpenCvSharp;
 using Sdcb.OpenVINO.PaddleOCR;
+using VeltaZa;
 
 namespace Module.FileContentExtract.FileUpload.Paddle_OCR;
 
@@ -25,7 +26,7 @@ internal class PaddleOcrEngine
 
     private static async Task<string> Recognize(byte[] image)
     {
-        var model = await gh_eval_amv.LoadAsync(gh_eval_amu.ChineseV4, gh_eval_ang.ResourceRoot);
+        var model = await LocalModelLoader.LoadAsync(LocalModelDef.ChineseV4, ResourcePaths.ResourceRoot);
         using var ocr = new PaddleOcrAll(model)
         {
             AllowRotateDetection = true,

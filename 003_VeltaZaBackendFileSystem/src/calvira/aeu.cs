@@ -45,13 +45,13 @@ class FileSystemIdGenerator : gh_eval_bgr
 		return await ((IQuery)session.CreateSQLQuery(this.BuildLastIdQuery())).UniqueResultAsync<string>(default(CancellationToken));
 	}
 
-	public string NextId(gh_eval_ok kind)
+	public string NextId(FileEntryType kind)
 	{
 		if (this.Current == 0 && !this.Initialized)
 		{
 			throw new InvalidOperationException("id sequence not initialized");
 		}
-		string text = gh_eval_wi.ToInvariantString<ulong>(Interlocked.Increment(ref this.Current)) + ((kind == gh_eval_ok.File) ? "F" : "D");
+		string text = StringExtensions.ToInvariantString<ulong>(Interlocked.Increment(ref this.Current)) + ((kind == FileEntryType.File) ? "F" : "D");
 		return text;
 	}
 }

@@ -1,5 +1,7 @@
 #nullable disable
 
+using VeltaZa.Backend.FileSystem;
+
 class SetupKeys
 {
 	public const string IndexSetup = "Index_Setup";
@@ -8,7 +10,7 @@ class SetupKeys
 
 	public const string FetchSetup = "Fetch_Setup";
 
-	public static string IndexSetupKey(gh_eval_axl setup)
+	public static string IndexSetupKey(FileSystemSource setup)
 	{
 		return SetupKeys.IndexSetupKey(setup.Id);
 	}
@@ -23,7 +25,7 @@ class SetupKeys
 		return SetupKeys.Combine("Index_Delete", id);
 	}
 
-	public static string FetchSetupKey(gh_eval_axl setup)
+	public static string FetchSetupKey(FileSystemSource setup)
 	{
 		return SetupKeys.FetchSetupKey(setup.Id);
 	}

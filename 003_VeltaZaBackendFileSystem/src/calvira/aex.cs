@@ -3,8 +3,8 @@
 class DirectorySetupRequest
 {
 	private string path;
-	private gh_eval_jb indexingOptions;
-	private gh_eval_hm contentResolveOptions;
+	private IndexingContext indexingOptions;
+	private ContentResolveOptions contentResolveOptions;
 
 	public required string Path
 	{
@@ -12,13 +12,13 @@ class DirectorySetupRequest
 		set { path = value; }
 	}
 
-	public gh_eval_jb IndexingOptions
+	public IndexingContext IndexingOptions
 	{
 		get { return indexingOptions; }
 		set { indexingOptions = value; }
 	}
 
-	public gh_eval_hm ContentResolveOptions
+	public ContentResolveOptions ContentResolveOptions
 	{
 		get { return contentResolveOptions; }
 		set { contentResolveOptions = value; }

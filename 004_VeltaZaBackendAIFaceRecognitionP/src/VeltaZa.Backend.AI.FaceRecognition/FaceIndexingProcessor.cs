@@ -44,7 +44,7 @@ internal class FaceIndexingProcessor(IEnumerable<IFacePredictorProvider> provide
                 delete from "tz_AI_FaceObservation" o
                 where o."SourceId" = :sourceId and not exists (select 1 from "tz_FileSystem" f where f."Id" = o."FileId")
                 """, change.Entry.Id);
-            var path = change.Context == gh_eval_a4j.Renamed ? change.Name : change.Context == gh_eval_a4j.Deleted ? null : change.Key;
+            var path = change.Context == FileSystemChangeType.Renamed ? change.Name : change.Context == FileSystemChangeType.Deleted ? null : change.Key;
             if (path != null)
             {
                 await IndexFilesAsync(change.Entry, path, CancellationToken.None);

@@ -8,7 +8,7 @@ namespace VeltaZa.Backend.AI.FaceRecognition;
 /// Face recognition (<c>api/app/face-recognition/*</c>): the face models of the face predictor extensions, the faces
 /// found so far and the faces seen in one file.
 /// </summary>
-internal class FaceRecognitionAppService : gh_eval_blg
+internal class FaceRecognitionAppService : ApplicationServiceBase
 {
     private readonly IEnumerable<IFacePredictorProvider> _providers;
 

@@ -4,21 +4,24 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using Priravio.Core.Game;
+using VeltaZa.Backend.Startup.Database;
+using Priravio.Core.Private;
 
 internal class DatabaseProcessController
 {
-    private readonly gh_eval_bdh database;
-    private readonly gh_eval_bdh context;
+    private readonly DatabaseInfo database;
+    private readonly DatabaseInfo context;
     private ILogger logger;
 
-    public DatabaseProcessController(gh_eval_bdh database, ILogger logger)
+    public DatabaseProcessController(DatabaseInfo database, ILogger logger)
     {
         this.database = database;
         this.logger = logger;
         this.context = database;
     }
 
-    public async Task StopAsync(gh_eval_zu databaseProcess)
+    public async Task StopAsync(ProcessRunner databaseProcess)
     {
         if (databaseProcess != null)
         {
@@ -26,7 +29,7 @@ internal class DatabaseProcessController
             if (!stopped)
             {
                 this.logger.LogInformation("Kill database process...");
-                if (!gh_eval_zv.eval_a(databaseProcess.Process))
+                if (!ProcessHelper.eval_a(databaseProcess.Process))
                 {
                     databaseProcess.Process.Kill();
                 }
@@ -53,13 +56,13 @@ internal class DatabaseProcessController
             }
         }
 
-        if (gh_eval_beo.eval_d())
+        if (ElevationDetector.eval_d())
         {
             await this.KillExistingAsync();
         }
     }
 
-    public Task<bool> TryShutdownAsync(gh_eval_zu databaseProcess)
+    public Task<bool> TryShutdownAsync(ProcessRunner databaseProcess)
     {
         return this.TryShutdownAsync(databaseProcess.Process);
     }
@@ -86,7 +89,7 @@ internal class DatabaseProcessController
 
     public async Task ShutdownExistingAsync()
     {
-        if (gh_eval_beo.eval_d())
+        if (ElevationDetector.eval_d())
         {
             var a = this.FindInstances();
             if (a == null || a.Length <= 0)
@@ -127,7 +130,7 @@ internal class DatabaseProcessController
 
                 try
                 {
-                    if (!gh_eval_zv.eval_a(a))
+                    if (!ProcessHelper.eval_a(a))
                     {
                         a.Kill();
                     }
@@ -142,7 +145,7 @@ internal class DatabaseProcessController
 
     public gh_eval_bdn[] FindInstances()
     {
-        return Process.GetProcessesByName(gh_eval_bdh.GetServerName(this.context.Type, this.context.RunMode))
+        return Process.GetProcessesByName(DatabaseInfo.GetServerName(this.context.Type, this.context.RunMode))
             .Select(process => new gh_eval_bdn(process, DatabaseProcessController.GetProcessPath(process)))
             .Where(this.IsOwnedInstance)
             .ToArray();
@@ -167,16 +170,16 @@ internal class DatabaseProcessController
     {
         if (!Directory.Exists(this.context.eval_a))
         {
-            return new gh_eval_zt(-1, new gh_eval_zs(null, "Data Directory '" + this.context.eval_b + "' not exist."));
+            return new gh_eval_zt(-1, new ProcessOutput(null, "Data Directory '" + this.context.eval_b + "' not exist."));
         }
 
         if (!Directory.Exists(this.context.eval_b))
         {
-            return new gh_eval_zt(-1, new gh_eval_zs(null, "Data Directory '" + this.context.eval_b + "' not exist."));
+            return new gh_eval_zt(-1, new ProcessOutput(null, "Data Directory '" + this.context.eval_b + "' not exist."));
         }
 
         var d = this.context.GetExecutablePath("pg_ctl");
-        return await new gh_eval_zu(VeltaZa.Backend.Startup.Database.DatabaseProcessUser.Apply(new ProcessStartInfo
+        return await new ProcessRunner(VeltaZa.Backend.Startup.Database.DatabaseProcessUser.Apply(new ProcessStartInfo
         {
             WorkingDirectory = this.context.eval_a,
             FileName = d,

@@ -8,7 +8,7 @@ using NHibernate;
 using VeltaZa;
 using Microsoft.Extensions.Hosting;
 
-internal class gh_eval_bcw : gh_eval_bct
+internal class gh_eval_bcw : DatabaseInitializer
 {
     private const string AlterUserSql = "ALTER USER root WITH PASSWORD 'CHANGE_ME';";
 
@@ -63,7 +63,7 @@ internal class gh_eval_bcw : gh_eval_bct
     public override async Task eval_of(IStatelessSession session)
     {
         var sql = "CREATE Database drasatec ENCODING = 'UTF8';";
-        await gh_eval_bct.eval_a(session, sql);
+        await DatabaseInitializer.eval_a(session, sql);
     }
 
     private async Task SetupSchemaAsync(IStatelessSession session)
@@ -72,9 +72,9 @@ internal class gh_eval_bcw : gh_eval_bct
 
         var sql = all;
         sql += "CREATE EXTENSION IF NOT EXISTS vector SCHEMA public;\r\n";
-        await gh_eval_bct.eval_a(session, sql);
+        await DatabaseInitializer.eval_a(session, sql);
 
-        var schemaPath = gh_eval_bcu.GetSchemaScriptPath(hostEnvironment);
+        var schemaPath = DatabasePaths.GetSchemaScriptPath(hostEnvironment);
         await ExecuteScriptAsync(session, schemaPath, all, "db-schema-setup");
 
         var fullPath = Path.Combine(hostEnvironment.ContentRootPath, "App_Data", "db-schema-advanced.sql");
@@ -94,7 +94,7 @@ internal class gh_eval_bcw : gh_eval_bct
         {
             try
             {
-                await gh_eval_bct.eval_a(session, all + contents);
+                await DatabaseInitializer.eval_a(session, all + contents);
 
                 await t.CommitAsync();
             }

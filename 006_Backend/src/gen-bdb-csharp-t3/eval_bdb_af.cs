@@ -8,38 +8,41 @@ using System.IO;
 using VeltaZa;
 using System.Text.Json;
 using Priravio.Startup.Init;
+using VeltaZa.Backend.Application.Startup;
+using Priravio.Startup;
+using VeltaZa.Backend.Startup.Database;
 
 namespace VeltaZa.Backend.Startup
 {
 internal partial class gh_eval_bdb
 {
-      public static async Task<(gh_eval_bdb, gh_eval_bdd)> PrepareStartupAsync(gh_eval_bc7 userAppOption, NLogLoggerProvider loggerProvider, gh_eval_acz profileDirectory, Microsoft.Extensions.Hosting.IHostEnvironment envType, string startupTypeText, Microsoft.Extensions.Configuration.IConfiguration configuration)
+      public static async Task<(gh_eval_bdb, gh_eval_bdd)> PrepareStartupAsync(StartupOption userAppOption, NLogLoggerProvider loggerProvider, DirectoryPath profileDirectory, Microsoft.Extensions.Hosting.IHostEnvironment envType, string startupTypeText, Microsoft.Extensions.Configuration.IConfiguration configuration)
         {
             if (userAppOption == null)
             {
                 throw new ArgumentNullException("userAppOption");
             }
             var logger = loggerProvider.CreateLogger("PrepareStartup");
-            string settingJson = userAppOption != null ? gh_eval_ac8.eval_a<gh_eval_bc7>(userAppOption) : null;
+            string settingJson = userAppOption != null ? gh_eval_ac8.eval_a<StartupOption>(userAppOption) : null;
             if (userAppOption == null || userAppOption.Backend == null || userAppOption.Database == null || string.IsNullOrEmpty(userAppOption.DataDirectory))
             {
-                throw new gh_eval_adf($"Invalid ProfileSetting '{profileDirectory}': {(string.IsNullOrEmpty(settingJson) ? "setting is null" : "\r\n" + settingJson)}");
+                throw new StartupException($"Invalid ProfileSetting '{profileDirectory}': {(string.IsNullOrEmpty(settingJson) ? "setting is null" : "\r\n" + settingJson)}");
             }
             if (profileDirectory == null)
             {
                 throw new ArgumentNullException("profileDirectory");
             }
             string appDirectory = gh_eval_bdb.eval_a(envType);
-            gh_eval_acz dataDirectory = profileDirectory;
-            gh_eval_bdg databaseOption = gh_eval_bdb.eval_a(userAppOption.Database, System.IO.Path.Combine(dataDirectory.Path, gh_eval_bdb.eval_q));
+            DirectoryPath dataDirectory = profileDirectory;
+            DatabaseBaseInfo databaseOption = gh_eval_bdb.eval_a(userAppOption.Database, System.IO.Path.Combine(dataDirectory.Path, gh_eval_bdb.eval_q));
             gh_eval_bdp startupMode = gh_eval_bdb.eval_a(startupTypeText, databaseOption, logger);
-            gh_eval_bdi startupProfile = gh_eval_bdh.GetRunInfo(startupMode.Type, System.IO.Path.Combine(appDirectory, gh_eval_bdb.eval_q), databaseOption, gh_eval_bdb.eval_i());
-            bool isAdmin = gh_eval_beo.eval_d();
-            gh_eval_bdh startupType = new gh_eval_bdh(databaseOption, isAdmin, startupProfile, logger);
+            DatabaseRunInfo startupProfile = DatabaseInfo.GetRunInfo(startupMode.Type, System.IO.Path.Combine(appDirectory, gh_eval_bdb.eval_q), databaseOption, gh_eval_bdb.eval_i());
+            bool isAdmin = ElevationDetector.eval_d();
+            DatabaseInfo startupType = new DatabaseInfo(databaseOption, isAdmin, startupProfile, logger);
             gh_eval_bda startupContext = new gh_eval_bda(userAppOption, startupTypeText, profileDirectory, dataDirectory, appDirectory, startupType);
             startupType = startupContext.eval_f;
-            string version = gh_eval_bfe.GetFileVersion();
-            logger.LogInformation("Startup Version: {Ver},StartupType: {StartupType}, startupMode: {StartupMode}, isAdmin: {IsAdmin}, ProfileDirectory: {ProfileDirectory}, DataDirectory: {DataDirectory} Config:\\r\\n{ProfileJson}", version, startupTypeText, startupMode, gh_eval_beo.eval_d(), profileDirectory.ToString(), dataDirectory.ToString(), settingJson);
+            string version = AssemblyVersionInfo.GetFileVersion();
+            logger.LogInformation("Startup Version: {Ver},StartupType: {StartupType}, startupMode: {StartupMode}, isAdmin: {IsAdmin}, ProfileDirectory: {ProfileDirectory}, DataDirectory: {DataDirectory} Config:\\r\\n{ProfileJson}", version, startupTypeText, startupMode, ElevationDetector.eval_d(), profileDirectory.ToString(), dataDirectory.ToString(), settingJson);
             gh_eval_bdb preStartup = new gh_eval_bdb(startupContext, logger, configuration, envType, startupMode);
             if (startupMode.IsNew()) await preStartup.ReinitializeProfileAsync();
             gh_eval_bdd startupResult;
@@ -58,7 +61,7 @@ internal partial class gh_eval_bdb
                 {
                     startupResult = await preStartup.eval_b();
                 }
-                catch (gh_eval_bdk schemaException)
+                catch (DatabaseSchemaNotExistException schemaException)
                 {
                     gh_eval_yd.eval_a(logger, schemaException, null);
                     try
@@ -105,7 +108,7 @@ internal partial class gh_eval_bdb
                 }
                 catch (Exception ex)
                 {
-                    var error = new gh_eval_adf(gh_eval_bdb.eval_a(directory, ex), ex);
+                    var error = new StartupException(gh_eval_bdb.eval_a(directory, ex), ex);
                     gh_eval_yd.eval_a(ce, error, null);
                     throw error;
                 }

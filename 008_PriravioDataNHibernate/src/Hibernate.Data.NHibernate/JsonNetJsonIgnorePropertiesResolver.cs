@@ -18,7 +18,7 @@ using IProxy = NHibernate.Proxy.DynamicProxy.IProxy;
 namespace Priravio.Data.NHibernate;
 using ISession = global::NHibernate.ISession;
 
-internal class JsonNetJsonIgnorePropertiesResolver : gh_eval_blb
+internal class JsonNetJsonIgnorePropertiesResolver : FilteringContractResolver
 {
     #region Static Fields
 

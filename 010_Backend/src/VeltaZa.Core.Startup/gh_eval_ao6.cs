@@ -3,20 +3,24 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
+using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
+using VeltaZa.FileSystem.Searching;
+using VeltaZa.Backend.FileSystem.Search.Argument;
+using VeltaZa.Backend.Search.Contracts.Models;
 
-    internal partial class gh_eval_ao6 : gh_eval_aod
+    internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
     {
         /// <summary>
         /// 异步执行远程多模态搜索，并返回远程 API 的搜索结果。
         /// </summary>
         private async Task<eval_e> SearchRemoteAsync(
-            gh_eval_jr context,
+            SearchTimeRange context,
             string searchText,
             gh_eval_aca scope,
-            gh_eval_bn paginationState)
+            SearchPagingState paginationState)
         {
-            gh_eval_a1z request = gh_eval_a1z.Create(context, searchText, default(gh_eval_jv), scope);
-            var searchOptions = (gh_eval_ara)request;
+            PagedQuery request = PagedQuery.Create(context, searchText, default(KeywordMatchOptions), scope);
+            var searchOptions = (BoolSearchCondition)request;
             searchOptions.WaitAll = true;
             searchOptions.PaginationState = paginationState;
 
@@ -50,10 +54,10 @@ using System.Threading.Tasks;
         /// 反复执行远程搜索，直到结果满足条件或达到最大次数。
         /// </summary>
         private async Task<eval_e> PollRemoteAsync(
-            gh_eval_jr context,
+            SearchTimeRange context,
             string searchText,
             gh_eval_aca scope,
-            gh_eval_bn paginationState,
+            SearchPagingState paginationState,
             Func<eval_e, bool> isDone)
         {
             eval_e result = null;

@@ -5,20 +5,26 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.SignalR;
 using VeltaZa.Backend.Search.Contracts;
 using Priravio.Collections.Pagination;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.Contracts;
+using VeltaZa.Backend.FileSystem.Searching;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
+using VeltaZa.Backend.FileSystem.Search.Argument;
+using VeltaZa.Backend.Search.Engine2;
 
 #nullable disable
 // api/app/search, also where the root's list describes it as ExternalSearchAppService.
 [Priravio.AspNetCore.Mvc.Conventions.RemoteService(Name = "search")]
-internal class SearchAppService : gh_eval_blg
+internal class SearchAppService : ApplicationServiceBase
 {
   private readonly gh_eval_a1j volumeProvider;
-  private gh_eval_a1c indexSettingProvider;
+  private IFileSystemSourceRegistry indexSettingProvider;
   private readonly IServiceProvider serviceProvider;
 
   public SearchAppService(
     IServiceProvider serviceProvider,
     gh_eval_a1j volumeProvider,
-    gh_eval_a1c indexSettingProvider)
+    IFileSystemSourceRegistry indexSettingProvider)
     : base(serviceProvider)
   {
     this.serviceProvider = serviceProvider;
@@ -26,34 +32,34 @@ internal class SearchAppService : gh_eval_blg
     this.indexSettingProvider = indexSettingProvider;
   }
 
-  public async Task<gh_eval_ab8<gh_eval_aup>> SearchAsync(gh_eval_aq5 dto)
+  public async Task<gh_eval_ab8<gh_eval_aup>> SearchAsync(FileSearchParams dto)
   {
-    return await new gh_eval_apq(this.serviceProvider).SearchV2Async(new gh_eval_a1z(dto, dto.Pagination)
+    return await new SearchV2Service(this.serviceProvider).SearchV2Async(new PagedQuery(dto, dto.Pagination)
 	{
 	  WaitAll = true,
-	  SearchEngineSources = new gh_eval_it[1]
+	  SearchEngineSources = new SearchEngineSource[1]
 	  {
-		gh_eval_it.Lexical
+		SearchEngineSource.Lexical
 	  }
 	});
   }
 
-  public IEnumerable<gh_eval_axl> GetAllSearchableDirectoryList()
+  public IEnumerable<FileSystemSource> GetAllSearchableDirectoryList()
   {
-    gh_eval_oi[] volumes = this.volumeProvider.a();
-    gh_eval_axl[] indexSettings = this.indexSettingProvider.eval_h();
-    IEnumerable<gh_eval_axl> unindexedVolumes = volumes.Where(volume => indexSettings.All(smartIndexSetting => !gh_eval_ac1.eval_e(smartIndexSetting.Directory, volume.Name))).Select(volume => new gh_eval_axl()
+    VolumeInfo[] volumes = this.volumeProvider.a();
+    FileSystemSource[] indexSettings = this.indexSettingProvider.eval_h();
+    IEnumerable<FileSystemSource> unindexedVolumes = volumes.Where(volume => indexSettings.All(smartIndexSetting => !gh_eval_ac1.eval_e(smartIndexSetting.Directory, volume.Name))).Select(volume => new FileSystemSource()
     {
       Directory = volume.Name,
-      IndexType = gh_eval_a0k.Index,
-      IndexingOptions = new gh_eval_jb()
+      IndexType = FileSemanticIndexHeat.Index,
+      IndexingOptions = new IndexingContext()
       {
         AnalyzeLevel = default
       },
-      ContentResolveOptions = new gh_eval_hm(),
-      Status = gh_eval_a0w.None,
+      ContentResolveOptions = new ContentResolveOptions(),
+      Status = FileSystemSourceStatus.None,
       Volume = volume
     });
-    return Enumerable.Concat<gh_eval_axl>(indexSettings, unindexedVolumes);
+    return Enumerable.Concat<FileSystemSource>(indexSettings, unindexedVolumes);
   }
 }

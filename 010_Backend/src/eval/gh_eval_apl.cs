@@ -1,7 +1,9 @@
 #nullable disable
+using VeltaZa.Backend.FileSystem;
+
 internal class MainHubState
 {
-    public gh_eval_axl[] DataSources { get; set; }
+    public FileSystemSource[] DataSources { get; set; }
     public bool IsAllCompleted { get; set; }
     public bool IsCleaningOrOptimizing { get; set; }
     public bool IsChangeScanProcessing { get; set; }

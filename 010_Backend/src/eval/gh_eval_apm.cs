@@ -7,11 +7,15 @@ using Microsoft.Extensions.DependencyInjection;
 using VeltaZa.Backend.Search.Contracts;
 using VeltaZa.Common;
 using VeltaZa.Core;
+using DrasaTec.Backend.Application.Host;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.Contracts;
 
 #nullable disable
-internal class SystemAppService : gh_eval_p6
+internal class SystemAppService : ResultControllerBase
 {
-  internal readonly gh_eval_a1c indexSettingProvider;
+  internal readonly IFileSystemSourceRegistry indexSettingProvider;
   internal readonly gh_eval_at9 indexService;
   internal readonly gh_eval_bhz<gh_eval_a4g> eventBus;
   internal readonly gh_eval_cz cacheProvider;
@@ -20,7 +24,7 @@ internal class SystemAppService : gh_eval_p6
   internal gh_eval_a6n stateProvider;
 
   public SystemAppService(IServiceProvider serviceProvider)
-    : this(serviceProvider, serviceProvider.GetRequiredService<gh_eval_b3>(), serviceProvider.GetRequiredService<gh_eval_a1j>(), serviceProvider.GetRequiredService<gh_eval_at9>(), serviceProvider.GetRequiredService<gh_eval_a1c>(), serviceProvider.GetRequiredService<gh_eval_bhz<gh_eval_a4g>>(), serviceProvider.GetRequiredService<gh_eval_cz>(), serviceProvider.GetRequiredService<gh_eval_a6n>())
+    : this(serviceProvider, serviceProvider.GetRequiredService<gh_eval_b3>(), serviceProvider.GetRequiredService<gh_eval_a1j>(), serviceProvider.GetRequiredService<gh_eval_at9>(), serviceProvider.GetRequiredService<IFileSystemSourceRegistry>(), serviceProvider.GetRequiredService<gh_eval_bhz<gh_eval_a4g>>(), serviceProvider.GetRequiredService<gh_eval_cz>(), serviceProvider.GetRequiredService<gh_eval_a6n>())
   {
   }
 
@@ -29,7 +33,7 @@ internal class SystemAppService : gh_eval_p6
     gh_eval_b3 systemInfoProvider,
     gh_eval_a1j volumeProvider,
     gh_eval_at9 indexService,
-    gh_eval_a1c indexSettingProvider,
+    IFileSystemSourceRegistry indexSettingProvider,
     gh_eval_bhz<gh_eval_a4g> eventBus,
     gh_eval_cz cacheProvider,
     gh_eval_a6n stateProvider)
@@ -53,12 +57,12 @@ internal class SystemAppService : gh_eval_p6
 
   [HttpGet]
   [HttpPost]
-  public IEnumerable<gh_eval_oi> GetVolumes()
+  public IEnumerable<VolumeInfo> GetVolumes()
   {
     return System.Linq.Enumerable.Where(this.volumeProvider.eval_ap().Volumes, v => v.IsReady()); // as ListMountedVolumes (gh_eval_a1k, which does not compile)
   }
 
   protected static volatile bool sharedFlag;
 
-  protected async Task<gh_eval_go> GetSystemInfoAsync() => await this.systemInfoProvider.eval_b4();
+  protected async Task<TaskErrorAuditLog> GetSystemInfoAsync() => await this.systemInfoProvider.eval_b4();
 }

@@ -2,17 +2,17 @@ using VeltaZa.Backend.AI;
 
 internal class ExecutionDeviceDescriptor
 {
-	private readonly gh_eval_anp _source;
+	private readonly DeviceAvailability _source;
 
 	private readonly ExecutionDeviceType _deviceType;
 
-	public ExecutionDeviceDescriptor(gh_eval_anp source, ExecutionDeviceType deviceType)
+	public ExecutionDeviceDescriptor(DeviceAvailability source, ExecutionDeviceType deviceType)
 	{
 		_source = source;
 		_deviceType = deviceType;
 	}
 
-	public gh_eval_anp Source => _source;
+	public DeviceAvailability Source => _source;
 
 	public ExecutionDeviceType DeviceType => _deviceType;
 }

@@ -12,30 +12,30 @@ using VeltaZa.Backend.AI.ImageRecognition.Contracts;
 
 namespace VeltaZa.Backend.AI.ImageRecognition.Contracts
 {
-	internal sealed partial class RecognitionTags : gh_eval_hs, gh_eval_ht, IDisposable
+	internal sealed partial class RecognitionTags : IFileResolveMetadataPayload, IIndexDocumentPart, IDisposable
 	{
-		private readonly gh_eval_ku tfIdfExtractor;
-		public RecognitionTags(IList<gh_eval_e7> tags, IList<float> embedding = null)
+		private readonly SearchEngineCore tfIdfExtractor;
+		public RecognitionTags(IList<ImageTag> tags, IList<float> embedding = null)
 		{
 			Tags = tags;
 			Embedding = embedding;
 		}
 		public RecognitionTags()
-			: this((IList<gh_eval_e7>)null, (IList<float>)null)
+			: this((IList<ImageTag>)null, (IList<float>)null)
 		{
 		}
-		internal RecognitionTags(IList<gh_eval_e7> tags, gh_eval_ku tfIdfExtractor, IList<float> embedding = null)
+		internal RecognitionTags(IList<ImageTag> tags, SearchEngineCore tfIdfExtractor, IList<float> embedding = null)
 			: this(tags, embedding)
 		{
 			this.tfIdfExtractor = tfIdfExtractor;
 		}
-		public IList<gh_eval_e7> Tags { get; set; }
+		public IList<ImageTag> Tags { get; set; }
 		public IList<float> Embedding { get; set; }
 		public int Size
 		{
 			get
 			{
-				IList<gh_eval_e7> tags = Tags;
+				IList<ImageTag> tags = Tags;
 				int tagLength = tags == null ? 0 : tags.Sum(tag => tag.Tag.Length);
 				int embeddingCount = Embedding?.Count ?? 0;
 				return tagLength + embeddingCount;
@@ -45,14 +45,14 @@ namespace VeltaZa.Backend.AI.ImageRecognition.Contracts
 		{
 			get
 			{
-				IList<gh_eval_e7> tags = Tags;
+				IList<ImageTag> tags = Tags;
 				if (tags != null && tags.Count > 0)
 				{
 					if (tfIdfExtractor == null)
 					{
 						throw new InvalidOperationException("Recognition tag document fields require a TF-IDF extractor.");
 					}
-					IList<gh_eval_e7> snapshot = tags is IDisposable ? tags.ToArray() : tags;
+					IList<ImageTag> snapshot = tags is IDisposable ? tags.ToArray() : tags;
 					yield return new Field("RecognitionTags_Raw", new gh_eval_e1(snapshot), gh_eval_io.eval_b);
 					yield return new Field("RecognitionTags_Token", new gh_eval_e4(snapshot, tfIdfExtractor), gh_eval_io.eval_b);
 				}
@@ -84,15 +84,15 @@ namespace VeltaZa.Backend
 {
 	internal static class RecognitionTagsExtensions
 	{
-		public static RecognitionTags GetRecognitionTags(this gh_eval_hv host)
+		public static RecognitionTags GetRecognitionTags(this FileResolveMetadata host)
 		{
 			return host.Get<RecognitionTags>();
 		}
-		public static RecognitionTags ResolveRecognitionTags(this gh_eval_hv host)
+		public static RecognitionTags ResolveRecognitionTags(this FileResolveMetadata host)
 		{
 			return host.Add<RecognitionTags>();
 		}
-		public static void SetRecognitionTags(this gh_eval_hv host, RecognitionTags value)
+		public static void SetRecognitionTags(this FileResolveMetadata host, RecognitionTags value)
 		{
 			host.Set<RecognitionTags>(value);
 		}

@@ -6,11 +6,11 @@ namespace VeltaZa.SerializeReflection2
 	/// <summary>The raw tags of a file as tokens: each tag one token, as it is (RecognitionTags_Raw).</summary>
 	internal sealed class gh_eval_e1 : TokenStream
 	{
-		private readonly IList<gh_eval_e7> tags;
+		private readonly IList<ImageTag> tags;
 		private readonly ICharTermAttribute term;
 		private int index;
 
-		public gh_eval_e1(IList<gh_eval_e7> tags)
+		public gh_eval_e1(IList<ImageTag> tags)
 		{
 			this.tags = tags;
 			term = AddAttribute<ICharTermAttribute>();

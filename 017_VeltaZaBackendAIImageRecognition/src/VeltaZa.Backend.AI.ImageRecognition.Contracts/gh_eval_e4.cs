@@ -10,7 +10,7 @@ namespace VeltaZa.SerializeReflection2
 		private readonly ICharTermAttribute term;
 		private int index;
 
-		public gh_eval_e4(IList<gh_eval_e7> tags, gh_eval_ku tfIdfExtractor)
+		public gh_eval_e4(IList<ImageTag> tags, SearchEngineCore tfIdfExtractor)
 		{
 			term = AddAttribute<ICharTermAttribute>();
 			using var analyzer = new DictionaryAnalyzer(tfIdfExtractor.Segmenter);

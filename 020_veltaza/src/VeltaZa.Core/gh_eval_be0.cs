@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using VeltaZa.Core;
 
 namespace VeltaZa
 {
@@ -13,9 +14,9 @@ namespace VeltaZa
     [DebuggerDisplay("Name={Name}, Status={Status}, LastAliveTimeUtc={_lastAliveTimeUtc}")]
     internal sealed class BackgroundTaskOwner : IDisposable, gh_eval_bez
     {
-        private readonly gh_eval_bfo _name;
-        private readonly gh_eval_be4 _controller;
-        private readonly gh_eval_be5 _observer;
+        private readonly TaskIdentifier _name;
+        private readonly WorkerHandle _controller;
+        private readonly WorkerInfo _observer;
         private readonly CancellationTokenRegistration? _registration;
         internal DateTime? _enteredTimeUtc;
         internal DateTime? _exitedTimeUtc;
@@ -26,18 +27,18 @@ namespace VeltaZa
         #region ctor
 
         public BackgroundTaskOwner()
-            : this(default(gh_eval_bfo))
+            : this(default(TaskIdentifier))
         {
         }
 
         /// <summary>
         /// </summary>
         /// <param name="name">An optional human-readable name used for diagnostics and logging.</param>
-        public BackgroundTaskOwner(gh_eval_bfo name)
+        public BackgroundTaskOwner(TaskIdentifier name)
         {
             _name = name;
-            _controller = new gh_eval_be4(this);
-            _observer = new gh_eval_be5(_controller);
+            _controller = new WorkerHandle(this);
+            _observer = new WorkerInfo(_controller);
         }
 
         /// <summary>
@@ -45,11 +46,11 @@ namespace VeltaZa
         /// </summary>
         /// <param name="name">An optional human-readable name used for diagnostics and logging.</param>
         /// <param name="ct">The global / parent cancellation token that can cancel this task.</param>
-        public BackgroundTaskOwner(gh_eval_bfo name, CancellationToken ct)
+        public BackgroundTaskOwner(TaskIdentifier name, CancellationToken ct)
         {
             _name = name;
-            _controller = new gh_eval_be4(this);
-            _observer = new gh_eval_be5(_controller);
+            _controller = new WorkerHandle(this);
+            _observer = new WorkerInfo(_controller);
             _registration = ct.Register(eval_v);
         }
         #endregion
@@ -69,7 +70,7 @@ namespace VeltaZa
         /// Tracks the current lifecycle phase with volatile reads,
         /// and guarded by a lock for atomic replacement.
         /// </summary>
-        internal gh_eval_be2 _actor = new gh_eval_be2(gh_eval_be3.eval_a);
+        internal StatusChangeRequest _actor = new StatusChangeRequest(gh_eval_be3.eval_a);
 
         /// <summary>
         /// Propagates cancellation signals to active work when this owner is cancelled, also when the external / global token triggers the cancellation.
@@ -81,7 +82,7 @@ namespace VeltaZa
         /// </summary>
         private readonly TaskCompletionSource _completion = new();
 
-        public event EventHandler<gh_eval_bes>? StateChanged;
+        public event EventHandler<StatusItem>? StateChanged;
 
         private event Action<gh_eval_be3>? StatusChanged;
 
@@ -103,13 +104,13 @@ namespace VeltaZa
         public void Log(in gh_eval_bel level, string message, string? source = null, object? data = null, bool notify = false)
         {
             MarkAlive();
-            StateChanged?.Invoke(this, new gh_eval_bes(level, message, source, data, notify));
+            StateChanged?.Invoke(this, new StatusItem(level, message, source, data, notify));
         }
 
         public void Log(in gh_eval_bel level, Exception exception, string message, string? source = null, object? data = null, bool notify = false)
         {
             MarkAlive();
-            StateChanged?.Invoke(this, new gh_eval_bes(level, message, source, data, notify));
+            StateChanged?.Invoke(this, new StatusItem(level, message, source, data, notify));
         }
 
         public void Log(gh_eval_bel level, Exception exception, string format, params object?[] args) => Log(in level, exception, string.Format(format, args));
@@ -122,7 +123,7 @@ namespace VeltaZa
 
         public void Pause(TimeSpan? delay = null)
         {
-            gh_eval_be2 pauseState;
+            StatusChangeRequest pauseState;
             lock (this)
             {
                 ThrowIfCancelled(gh_eval_be3.eval_b);
@@ -131,7 +132,7 @@ namespace VeltaZa
                     throw new InvalidOperationException("Pause fail, operation already Paused");
                 }
 
-                pauseState = new gh_eval_be2(gh_eval_be3.eval_b, delay ?? TimeSpan.FromSeconds(-1.0), new TaskCompletionSource<object?>());
+                pauseState = new StatusChangeRequest(gh_eval_be3.eval_b, delay ?? TimeSpan.FromSeconds(-1.0), new TaskCompletionSource<object?>());
                 _actor = pauseState;
                 if (pauseState.eval_c.TotalMilliseconds > 0d)
                 {
@@ -169,7 +170,7 @@ namespace VeltaZa
                     _actor.eval_d?.TrySetResult(null);
                 }
 
-                _actor = new gh_eval_be2(gh_eval_be3.eval_a);
+                _actor = new StatusChangeRequest(gh_eval_be3.eval_a);
             }
 
             StatusChanged?.Invoke(gh_eval_be3.eval_a);
@@ -197,7 +198,7 @@ namespace VeltaZa
                     _actor.eval_d?.TrySetCanceled(eval_ae());
                 }
 
-                _actor = new gh_eval_be2(gh_eval_be3.eval_c) { eval_e = reason };
+                _actor = new StatusChangeRequest(gh_eval_be3.eval_c) { eval_e = reason };
                 if (!_cancellation.IsCancellationRequested)
                 {
                     _cancellation.Cancel();
@@ -227,17 +228,17 @@ namespace VeltaZa
 
         public void LinkCancellation(BackgroundTaskOwner? child) => CancelRequested += child.Cancel;
 
-        public gh_eval_be5 Observer => _observer;
+        public WorkerInfo Observer => _observer;
 
-        public gh_eval_be4 Controller => _controller;
+        public WorkerHandle Controller => _controller;
 
-        public gh_eval_bfo eval_aj() => _name;
+        public TaskIdentifier eval_aj() => _name;
 
-        public gh_eval_bfp eval_ai() => _name.TaskName;
+        public TaskName eval_ai() => _name.TaskName;
 
         public string ah() => _name.TaskId;
 
-        public gh_eval_be2 Actor => Volatile.Read(ref _actor);
+        public StatusChangeRequest Actor => Volatile.Read(ref _actor);
 
         public gh_eval_be3 eval_af() => Actor.eval_a;
 
@@ -325,11 +326,11 @@ namespace VeltaZa
             throw new ObjectDisposedException(typeof(BackgroundTaskOwner).FullName);
         }
 
-        public static implicit operator gh_eval_be4(BackgroundTaskOwner owner) => owner._controller;
+        public static implicit operator WorkerHandle(BackgroundTaskOwner owner) => owner._controller;
 
         public static implicit operator CancellationToken(BackgroundTaskOwner owner) => owner._cancellation.Token;
 
-        public static implicit operator gh_eval_bem(BackgroundTaskOwner owner) => new gh_eval_bem(owner._cancellation.Token);
+        public static implicit operator CancellationMonitor(BackgroundTaskOwner owner) => new CancellationMonitor(owner._cancellation.Token);
 
         public Task eval_ad() => _completion.Task;
         public Task WaitForCompletionAsync(CancellationToken cancellationToken) => _completion.Task.WaitAsync(cancellationToken);
@@ -344,15 +345,15 @@ namespace VeltaZa
             }
 
             _enteredTimeUtc = gh_eval_v5.eval_b();
-            _actor = new gh_eval_be2(_actor, gh_eval_be1.eval_b);
-            return new gh_eval_wa(Exit);
+            _actor = new StatusChangeRequest(_actor, gh_eval_be1.eval_b);
+            return new DelegateDisposable(Exit);
         }
 
         private void Exit()
         {
             _exitedTimeUtc = gh_eval_v5.eval_b();
             _completion.TrySetResult();
-            _actor = new gh_eval_be2(_actor, gh_eval_be1.eval_c);
+            _actor = new StatusChangeRequest(_actor, gh_eval_be1.eval_c);
         }
     }
 }

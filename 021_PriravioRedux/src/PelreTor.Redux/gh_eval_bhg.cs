@@ -1,3 +1,5 @@
+using Priravio;
+
 namespace PelreTor.Redux;
 
 internal class gh_eval_bhg<TFirst, TSecond> where TFirst : class, new() where TSecond : class, new()
@@ -12,7 +14,7 @@ internal class gh_eval_bhg<TFirst, TSecond> where TFirst : class, new() where TS
         _secondPart = secondPart;
     }
 
-    public gh_eval_bhh<TFirst, TSecond, TThird> a<TThird>(gh_eval_bgw source)
+    public gh_eval_bhh<TFirst, TSecond, TThird> a<TThird>(ActionType source)
     {
         return new gh_eval_bhh<TFirst, TSecond, TThird>(_firstPart, _secondPart, source);
     }

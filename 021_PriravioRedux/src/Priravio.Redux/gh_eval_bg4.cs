@@ -2,6 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using Priravio.Redux;
 
 namespace LCU.State.API.Priravio
 {
@@ -12,7 +13,7 @@ namespace LCU.State.API.Priravio
 			get { return this.root; }
 		}
 
-		public gh_eval_bg4(gh_eval_bhx<T> root, gh_eval_bhw scope) : base(root, scope)
+		public gh_eval_bg4(gh_eval_bhx<T> root, IDispatcher scope) : base(root, scope)
 		{
 			this.root = root;
 		}

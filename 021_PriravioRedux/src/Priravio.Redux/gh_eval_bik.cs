@@ -1,11 +1,12 @@
 using System;
 using System.Runtime.CompilerServices;
+using Priravio.Redux;
 
 namespace LCU.State.API.Priravio
 {
 	internal class gh_eval_bik<T> : gh_eval_bij<T>, gh_eval_bht<T> where T : class, new()
 	{
-		public gh_eval_bik(gh_eval_bhz<T> source, gh_eval_bhw scope)
+		public gh_eval_bik(gh_eval_bhz<T> source, IDispatcher scope)
 		{
 			this.source = source;
 			this.scope = scope;
@@ -79,7 +80,7 @@ namespace LCU.State.API.Priravio
 			remove { this.source.eval_an(value); }
 		}
 
-		protected readonly gh_eval_bhw scope;
+		protected readonly IDispatcher scope;
 
 		private readonly gh_eval_bhz<T> source;
 	}

@@ -7,49 +7,49 @@ internal class gh_eval_bh2<TState> where TState : class, new()
     {
         var wrapper = new ActionHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Action<TState, gh_eval_bhn>(wrapper.Invoke));
+        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Action<TState, EffectDispatchContext>(wrapper.Invoke));
     }
 
     public gh_eval_bgz<TState> a<TAction>(Action<TState, TAction> handler)
     {
         var wrapper = new StateActionHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Action<TState, gh_eval_bhn>(wrapper.Invoke));
+        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Action<TState, EffectDispatchContext>(wrapper.Invoke));
     }
 
-    public gh_eval_bgz<TState> a<TAction>(Action<TState, TAction, gh_eval_bhn> handler)
+    public gh_eval_bgz<TState> a<TAction>(Action<TState, TAction, EffectDispatchContext> handler)
     {
         var wrapper = new StateActionContextHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Action<TState, gh_eval_bhn>(wrapper.Invoke));
+        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Action<TState, EffectDispatchContext>(wrapper.Invoke));
     }
 
     public gh_eval_bgz<TState> a<TAction>(Func<TAction, ValueTask> handler)
     {
         var wrapper = new AsyncActionHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Func<TState, gh_eval_bhn, ValueTask>(wrapper.Invoke));
+        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Func<TState, EffectDispatchContext, ValueTask>(wrapper.Invoke));
     }
 
     public gh_eval_bgz<TState> a<TAction>(Func<TState, TAction, ValueTask> handler)
     {
         var wrapper = new AsyncStateActionHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Func<TState, gh_eval_bhn, ValueTask>(wrapper.Invoke));
+        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Func<TState, EffectDispatchContext, ValueTask>(wrapper.Invoke));
     }
 
-    public gh_eval_bgz<TState> a<TAction>(Func<TState, TAction, gh_eval_bhn, ValueTask> handler)
+    public gh_eval_bgz<TState> a<TAction>(Func<TState, TAction, EffectDispatchContext, ValueTask> handler)
     {
         var wrapper = new AsyncStateActionContextHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new gh_eval_bgw(typeof(TAction)), new Func<TState, gh_eval_bhn, ValueTask>(wrapper.Invoke));
+        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Func<TState, EffectDispatchContext, ValueTask>(wrapper.Invoke));
     }
 
     private sealed class ActionHandler<TAction>
     {
         public Action<TAction> Handler;
 
-        internal void Invoke(TState state, gh_eval_bhn context)
+        internal void Invoke(TState state, EffectDispatchContext context)
         {
             Handler((TAction)context.eval_b.eval_a);
         }
@@ -59,7 +59,7 @@ internal class gh_eval_bh2<TState> where TState : class, new()
     {
         public Action<TState, TAction> Handler;
 
-        internal void Invoke(TState state, gh_eval_bhn context)
+        internal void Invoke(TState state, EffectDispatchContext context)
         {
             Handler(state, (TAction)context.eval_b.eval_a);
         }
@@ -67,9 +67,9 @@ internal class gh_eval_bh2<TState> where TState : class, new()
 
     private sealed class StateActionContextHandler<TAction>
     {
-        public Action<TState, TAction, gh_eval_bhn> Handler;
+        public Action<TState, TAction, EffectDispatchContext> Handler;
 
-        internal void Invoke(TState state, gh_eval_bhn context)
+        internal void Invoke(TState state, EffectDispatchContext context)
         {
             Handler(state, (TAction)context.eval_b.eval_a, context);
         }
@@ -79,7 +79,7 @@ internal class gh_eval_bh2<TState> where TState : class, new()
     {
         public Func<TAction, ValueTask> Handler;
 
-        internal ValueTask Invoke(TState state, gh_eval_bhn context)
+        internal ValueTask Invoke(TState state, EffectDispatchContext context)
         {
             return Handler((TAction)context.eval_b.eval_a);
         }
@@ -89,7 +89,7 @@ internal class gh_eval_bh2<TState> where TState : class, new()
     {
         public Func<TState, TAction, ValueTask> Handler;
 
-        internal ValueTask Invoke(TState state, gh_eval_bhn context)
+        internal ValueTask Invoke(TState state, EffectDispatchContext context)
         {
             return Handler(state, (TAction)context.eval_b.eval_a);
         }
@@ -97,9 +97,9 @@ internal class gh_eval_bh2<TState> where TState : class, new()
 
     private sealed class AsyncStateActionContextHandler<TAction>
     {
-        public Func<TState, TAction, gh_eval_bhn, ValueTask> Handler;
+        public Func<TState, TAction, EffectDispatchContext, ValueTask> Handler;
 
-        internal ValueTask Invoke(TState state, gh_eval_bhn context)
+        internal ValueTask Invoke(TState state, EffectDispatchContext context)
         {
             return Handler(state, (TAction)context.eval_b.eval_a, context);
         }

@@ -5,16 +5,16 @@ using Priravio.Data.Query;
 internal class WhereExpression : global::System.ICloneable
 {
     private string _whereClause;
-    private readonly global::System.Collections.Generic.List<gh_eval_acq> _parameters;
-    private readonly global::System.Collections.Generic.List<gh_eval_acr> _filters;
+    private readonly global::System.Collections.Generic.List<QueryParameter> _parameters;
+    private readonly global::System.Collections.Generic.List<WhereClauseGroup> _filters;
 
     /// <summary>
     /// Create a new expression
     /// </summary>
     public WhereExpression()
     {
-        _parameters = new global::System.Collections.Generic.List<gh_eval_acq>();
-        _filters = new global::System.Collections.Generic.List<gh_eval_acr>();
+        _parameters = new global::System.Collections.Generic.List<QueryParameter>();
+        _filters = new global::System.Collections.Generic.List<WhereClauseGroup>();
     }
     /// <summary>
     /// Copy Constructor
@@ -24,8 +24,8 @@ internal class WhereExpression : global::System.ICloneable
     {
         _whereClause = value._whereClause;
 
-        _parameters = new global::System.Collections.Generic.List<gh_eval_acq>(value._parameters);
-        _filters = new global::System.Collections.Generic.List<gh_eval_acr>(value._filters);
+        _parameters = new global::System.Collections.Generic.List<QueryParameter>(value._parameters);
+        _filters = new global::System.Collections.Generic.List<WhereClauseGroup>(value._filters);
     }
     /// <summary>
     /// Create a copy of the WhereExpression
@@ -65,7 +65,7 @@ internal class WhereExpression : global::System.ICloneable
     {
         foreach (var parameter in parameters)
         {
-            _parameters.Add(new gh_eval_acq($"p{_parameters.Count}", parameter, null));
+            _parameters.Add(new QueryParameter($"p{_parameters.Count}", parameter, null));
         }
     }
     /// <param name="queryColumnName">The Column Name, Expression Alias, or Join Alias]This.ColumnName example</param>
@@ -73,13 +73,13 @@ internal class WhereExpression : global::System.ICloneable
     /// <param name="expression">The where expression</param>
     public void AddParameter(string queryColumnName, object queryValue, object expression = null)
     {
-        _parameters.Add(new gh_eval_acq(queryColumnName, queryValue, expression));
+        _parameters.Add(new QueryParameter(queryColumnName, queryValue, expression));
     }
 
     /// <summary>
     /// The List of QueryParameters
     /// </summary>
-    public global::System.Collections.Generic.List<gh_eval_acq> Parameters
+    public global::System.Collections.Generic.List<QueryParameter> Parameters
     {
         get { return _parameters; }
     }
@@ -95,7 +95,7 @@ internal class WhereExpression : global::System.ICloneable
     /// <summary>
     /// And Where(
     /// </summary>
-    public WhereExpression And(gh_eval_acr grp)
+    public WhereExpression And(WhereClauseGroup grp)
     {
         Add(grp, JunctionType.And);
         return this;
@@ -103,7 +103,7 @@ internal class WhereExpression : global::System.ICloneable
     /// <summary>
     /// Or Where(
     /// </summary>
-    public WhereExpression Or(gh_eval_acr grp)
+    public WhereExpression Or(WhereClauseGroup grp)
     {
         Add(grp, JunctionType.Or);
         return this;
@@ -113,7 +113,7 @@ internal class WhereExpression : global::System.ICloneable
     /// </summary>
     public WhereExpression And(string whereClause)
     {
-        Add(new gh_eval_acr(whereClause, null, null), JunctionType.And);
+        Add(new WhereClauseGroup(whereClause, null, null), JunctionType.And);
         return this;
     }
     /// <summary>
@@ -121,7 +121,7 @@ internal class WhereExpression : global::System.ICloneable
     /// </summary>
     public WhereExpression Or(string whereClause)
     {
-        Add(new gh_eval_acr(whereClause, null, null), JunctionType.Or);
+        Add(new WhereClauseGroup(whereClause, null, null), JunctionType.Or);
         return this;
     }
     /// <summary>
@@ -129,9 +129,9 @@ internal class WhereExpression : global::System.ICloneable
     /// </summary>
     /// <param name="whereClause"></param>
     /// <param name="queryParam"></param>
-    public WhereExpression And(string whereClause, gh_eval_acq queryParam)
+    public WhereExpression And(string whereClause, QueryParameter queryParam)
     {
-        Add(new gh_eval_acr(whereClause, queryParam, null, null), JunctionType.And);
+        Add(new WhereClauseGroup(whereClause, queryParam, null, null), JunctionType.And);
         return this;
     }
     /// <summary>
@@ -139,16 +139,16 @@ internal class WhereExpression : global::System.ICloneable
     /// </summary>
     /// <param name="whereClause"></param>
     /// <param name="queryParam"></param>
-    public WhereExpression Or(string whereClause, gh_eval_acq queryParam)
+    public WhereExpression Or(string whereClause, QueryParameter queryParam)
     {
-        Add(new gh_eval_acr(whereClause, queryParam, null, null), JunctionType.Or);
+        Add(new WhereClauseGroup(whereClause, queryParam, null, null), JunctionType.Or);
         return this;
     }
 
     /// <summary>
     /// Add Query
     /// </summary>
-    public WhereExpression Add(gh_eval_acr item, JunctionType type)
+    public WhereExpression Add(WhereClauseGroup item, JunctionType type)
     {
         if(item.IsWhereNull())
         {
@@ -162,7 +162,7 @@ internal class WhereExpression : global::System.ICloneable
 
         string temp;
         _filters.Add(item);
-        global::System.Collections.Generic.List<gh_eval_acr> items = item.Children;
+        global::System.Collections.Generic.List<WhereClauseGroup> items = item.Children;
 
         if (items != null && items.Count != 0)
         {// SubGroup

@@ -51,20 +51,21 @@ using global::Microsoft.AspNetCore.Http.Features;
 
 using Priravio.ServiceConvention;
 using Priravio.ServiceConvention.Infrastructure;
+using Priravio.AspNetCore.Mvc.Conventions.Remote;
 internal class ServiceProxyFactory
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private gh_eval_ahq _settings;
+	private RemoteApiMethodDescriptorCache _settings;
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private System.Net.Http.IHttpClientFactory _httpClientFactory;
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private gh_eval_ahw _context;
+	private RemoteApiProxyContextAccessor _context;
 
 	private static readonly ProxyGenerator _proxyGenerator = new ProxyGenerator();
 
-	public ServiceProxyFactory(gh_eval_ahq settings, System.Net.Http.IHttpClientFactory httpClientFactory, gh_eval_ahw context)
+	public ServiceProxyFactory(RemoteApiMethodDescriptorCache settings, System.Net.Http.IHttpClientFactory httpClientFactory, RemoteApiProxyContextAccessor context)
 	{
 		this._settings = settings;
 		this._httpClientFactory = httpClientFactory;

@@ -11,7 +11,7 @@ namespace Priravio.Utilities
 {
 	internal class RequestLanguageResolver
 	{
-		public static Culture ResolveCulture (HttpRequest request, gh_eval_aim lm, Type globalLocalizationType)
+		public static Culture ResolveCulture (HttpRequest request, LocalizationManager lm, Type globalLocalizationType)
 		{
 			if (request == null)
 			{
@@ -26,7 +26,7 @@ namespace Priravio.Utilities
 				throw new ArgumentNullException(nameof(globalLocalizationType));
 			}
 			string[] languages = GetRequestedLanguages(request);
-			return gh_eval_aij.EvaluateGlobalLocalizationType(lm, globalLocalizationType, languages);
+			return CultureEvaluator.EvaluateGlobalLocalizationType(lm, globalLocalizationType, languages);
 		}
 
 		public static string[] GetRequestedLanguages (HttpRequest request)
@@ -48,7 +48,7 @@ namespace Priravio.Utilities
 					language
 				};
 			}
-			return gh_eval_aij.Prepend(acceptLanguage.ToArray(), language);
+			return CultureEvaluator.Prepend(acceptLanguage.ToArray(), language);
 		}
 	}
 }

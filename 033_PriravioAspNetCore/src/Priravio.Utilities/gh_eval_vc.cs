@@ -7,9 +7,9 @@ using Priravio.Modularity;
 
 namespace Priravio.Utilities
 {
-	internal class AspNetCoreModule : gh_eval_bl8
+	internal class AspNetCoreModule : PriravioModule
 	{
-		public override void eval_nz (gh_eval_bmc A_0)
+		public override void eval_nz (ServiceConfigurationContext A_0)
 		{
 			RegisterServices(A_0.eval_e());
 			gh_eval_aaz.eval_c<IApplicationBuilder>(A_0.eval_e());

@@ -12,8 +12,8 @@ internal static class FileChangeExtensions
     {
         return change.Context switch
         {
-            gh_eval_a4j.Deleted => null,
-            gh_eval_a4j.Renamed => new FileResolveTask(change.Name, descriptor, 1),
+            FileSystemChangeType.Deleted => null,
+            FileSystemChangeType.Renamed => new FileResolveTask(change.Name, descriptor, 1),
             _ => new FileResolveTask(change.Key, descriptor, 0)
         };
     }

@@ -12,6 +12,7 @@ using VeltaZa.Backend.FileSystem.Extract;
 using VeltaZa.Backend.Indexing.Core;
 using VeltaZa.Backend.Search.Highlight;
 using VeltaZa.Backend.Search.Query;
+using Priravio.Modular.Base;
 
 namespace VeltaZa.AI.Semantic;
 
@@ -42,7 +43,7 @@ internal class SemanticTextSearchModule : PriravioModule
         services.AddSingleton<IFileSystemRepository, FileSystemRepository>();
         services.AddSingleton<ISourceStore, SourceStore>();
         services.AddSingleton<IContentExtractHelper, ContentExtractHelper>();
-        services.AddSingleton<gh_eval_bk7, SemanticMappingContributor>();
+        services.AddSingleton<IDataAccessConfigurationContributor, SemanticMappingContributor>();
         services.AddSingleton(typeof(TextSpanEmbeddingStore<>));
         services.AddSingleton(typeof(ITextSpanIndexer<>), typeof(TextSpanEmbeddingIndexer<>));
         services.AddSingleton<gh_eval_a8u, FileNameSemanticSplitter>();

@@ -4,7 +4,7 @@ namespace VeltaZa.AI.Semantic;
 /// Base of the semantic app services: an app service (published at <c>api/app/&lt;service&gt;/&lt;action&gt;</c>) with the
 /// program's object mapper.
 /// </summary>
-internal abstract class VeltaZaAppService(IServiceProvider serviceProvider) : gh_eval_blg(serviceProvider)
+internal abstract class VeltaZaAppService(IServiceProvider serviceProvider) : ApplicationServiceBase(serviceProvider)
 {
     protected IObjectMapper ObjectMapper => h;
 }

@@ -8,18 +8,18 @@ using System.Collections.Generic;
 internal sealed partial class SegmentTokenizer {
 	private List<SegmentWord>? words; //當前文本的分詞結果
 
-	private gh_eval_h8 a(in string? text, in int offset) {
-		if (text == null) return gh_eval_h8.Empty;
+	private SegmentWord a(in string? text, in int offset) {
+		if (text == null) return SegmentWord.Empty;
 
 		if (startPosition == 0 || words == null) {
 			words = segmenter.Split(text, offset);
 		}
 
 		while (startPosition < words.Count) {
-			gh_eval_h8 word = words[startPosition++];
+			SegmentWord word = words[startPosition++];
 			if (word.c!.Length == 1 && IsSeparator(word.c[0])) continue;
 			return word;
 		}
-		return gh_eval_h8.Empty;
+		return SegmentWord.Empty;
 	}
 }

@@ -1,6 +1,6 @@
 /*
 * 模塊名：分詞結果
-* 說明：分詞器切出的一個詞，及其在文本中的開始、結束位置 (gh_eval_h8)。
+* 說明：分詞器切出的一個詞，及其在文本中的開始、結束位置 (SegmentWord)。
 * c 為空時表示文本已切完。
 * */
 internal sealed class SegmentWord {

@@ -3,7 +3,7 @@ using PanGu;
 
 /*
 * 模塊名：漢語分詞器
-* 說明：用盤古分詞把文本切成詞序列 (gh_eval_afl)，給 SegmentTokenizer、DictionaryAnalyzer 使用。
+* 說明：用盤古分詞把文本切成詞序列 (WordSegmenter)，給 SegmentTokenizer、DictionaryAnalyzer 使用。
 * 空白不作為詞輸出。
 * */
 internal sealed class WordSegmenter {

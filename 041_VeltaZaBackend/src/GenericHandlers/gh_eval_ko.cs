@@ -3,13 +3,13 @@
 * 說明：保存分析器使用的參數。
 * */
 internal class AnalyzerProfile {
-	private readonly gh_eval_ku parameters;
+	private readonly SearchEngineCore parameters;
 
-	public gh_eval_ku Parameters {
+	public SearchEngineCore Parameters {
 		get { return parameters; }
 	}
 
-	public AnalyzerProfile(gh_eval_ku parameters) {
+	public AnalyzerProfile(SearchEngineCore parameters) {
 		this.parameters = parameters;
 	}
 }

@@ -13,10 +13,10 @@ using System.Runtime.CompilerServices;
 * */
 
 internal sealed class DictionaryAnalyzer : Analyzer {
-	public gh_eval_afl Segmenter; //分詞器實例
+	public WordSegmenter Segmenter; //分詞器實例
 	private char[] separators;
 
-	public DictionaryAnalyzer(gh_eval_afl segmenter, char[]? separators = null) {
+	public DictionaryAnalyzer(WordSegmenter segmenter, char[]? separators = null) {
 		Segmenter = segmenter;
 		this.separators = separators!;
 	}

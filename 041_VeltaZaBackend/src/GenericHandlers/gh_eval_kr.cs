@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 * c1 文本分詞器，使用漢語分詞算法，把漢語文檔分解成一塊一塊的單詞序列，或轉換成一個流。
 * */
 internal sealed partial class SegmentTokenizer : Tokenizer {
-	private readonly gh_eval_afl segmenter; //分詞器實例
+	private readonly WordSegmenter segmenter; //分詞器實例
 	private TextReader reader; //輸入文本
 	private int startPosition; //開始位置
 	private int lineOffset; //當前行在全文中的偏移
@@ -21,9 +21,9 @@ internal sealed partial class SegmentTokenizer : Tokenizer {
 	private readonly IOffsetAttribute offsetAttribute;
 	private readonly ITypeAttribute typeAttribute;
 	private char[]? separators;
-	private gh_eval_h8? lastToken;
+	private SegmentWord? lastToken;
 
-	public SegmentTokenizer(TextReader input, gh_eval_afl segmenter, char[]? separators) : base(AttributeFactory.DEFAULT_ATTRIBUTE_FACTORY, input) {
+	public SegmentTokenizer(TextReader input, WordSegmenter segmenter, char[]? separators) : base(AttributeFactory.DEFAULT_ATTRIBUTE_FACTORY, input) {
 		reader = input;
 		this.separators = separators;
 		this.segmenter = segmenter;
@@ -32,7 +32,7 @@ internal sealed partial class SegmentTokenizer : Tokenizer {
 		typeAttribute = AddAttribute<ITypeAttribute>();
 	}
 
-	internal gh_eval_h8 LastToken {
+	internal SegmentWord LastToken {
 		get { return lastToken; }
 	}
 
@@ -42,7 +42,7 @@ internal sealed partial class SegmentTokenizer : Tokenizer {
 
 		if (readMode == 0) {
 			int start = 0;
-			gh_eval_h8? get = a(in fullText, in start);
+			SegmentWord? get = a(in fullText, in start);
 			lastToken = get;
 			if (get.c == null) {
 				this.End();
@@ -60,7 +60,7 @@ internal sealed partial class SegmentTokenizer : Tokenizer {
 			return false;
 
 		while (true) {
-			gh_eval_h8? match = a(in text, in lineOffset);
+			SegmentWord? match = a(in text, in lineOffset);
 			lastToken = match;
 			if (match.c != null) {
 				termAttribute.SetEmpty().Append(match.c);

@@ -1,8 +1,8 @@
 internal class LoadItem {
-	public gh_eval_agi Info;
+	public QueryToken Info;
 	public bool Loaded;
 
-	public LoadItem(gh_eval_agi info) {
+	public LoadItem(QueryToken info) {
 		Info = info;
 		Loaded = false;
 	}

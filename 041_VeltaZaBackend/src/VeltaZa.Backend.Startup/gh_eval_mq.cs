@@ -3,29 +3,32 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
 using Priravio.Text;
 using System;
+using Priravio.Modularity;
+using Priravio.Startup.Init;
+using VeltaZa.Common;
 
 namespace VeltaZa.Backend.Startup
 {
-    [gh_eval_xw(new Type[] { typeof(gh_eval_a6y) })]
-    class BackendServicesModule : gh_eval_bl8
+    [DependsOnAttribute(new Type[] { typeof(gh_eval_a6y) })]
+    class BackendServicesModule : PriravioModule
     {
         public BackendServicesModule(IConfiguration configuration, IHostEnvironment environment)
         {
         }
 
-        public override void eval_nz(gh_eval_bmc context)
+        public override void eval_nz(ServiceConfigurationContext context)
         {
             base.eval_nz(context);
             gh_eval_blh.eval_a(context.eval_e()).Register(new IRegistration[] {
                     BackendServicesModule.ComponentFor<gh_eval_bq>()
                     .Forward<Priravio.Startup.gh_eval_bg>().LifestyleSingleton(), ComponentFor<HumanReadableTextResolver>()
-                    .LifestyleSingleton(), ComponentFor<gh_eval_ane>().LifestyleSingleton(),
+                    .LifestyleSingleton(), ComponentFor<ModulePaths>().LifestyleSingleton(),
                     ComponentFor<gh_eval_adi>().LifestyleSingleton(), ComponentFor<gh_eval_bgn>()
-                    .Forward<gh_eval_ww>().Forward<gh_eval_bgs>()
+                    .Forward<gh_eval_ww>().Forward<IPostInit>()
                     .LifestyleSingleton() });
         }
 
-        public override void eval_b1(gh_eval_bmw context)
+        public override void eval_b1(ApplicationInitializationContext context)
         {
             base.eval_b1(context);
             context.eval_vo();

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using VeltaZa.WebApp;
 using VeltaZa.WebApp.AsarSharp;
 using Priravio.Globalization;
+using VeltaZa.Backend.Startup;
 
 // ReSharper disable once CheckNamespace
 internal class WebAppConstants
@@ -16,16 +17,16 @@ internal class WebAppConstants
 
 internal class WebAppManager : gh_eval_bgr, IWebAppManager
 {
-    private readonly gh_eval_ah9 webAppFileStorage;
+    private readonly ILocalize webAppFileStorage;
     private readonly IWebHostEnvironment webHostEnvironment;
     private readonly ILogger logger;
-    private readonly IOptions<gh_eval_bc7> startupConfiguration;
+    private readonly IOptions<StartupOption> startupConfiguration;
 
     public WebAppManager(
         IWebHostEnvironment webHostEnvironment,
         ILocalize<WebAppManager> webAppFileStorageProvider,
         ILogger<WebAppManager> logger,
-        IOptions<gh_eval_bc7> startupConfiguration
+        IOptions<StartupOption> startupConfiguration
     )
     {
         this.webHostEnvironment = webHostEnvironment;

@@ -33,7 +33,7 @@ namespace VeltaZa.QueryLanguage
 
         public string eval_bm(string name, double value)
         {
-            return Path.Combine(eval_bk, name, gh_eval_wi.ToInvariantString<double>(value));
+            return Path.Combine(eval_bk, name, StringExtensions.ToInvariantString<double>(value));
         }
     }
 }

@@ -4,11 +4,11 @@ using Microsoft.Extensions.Configuration;
 
 internal static class gh_eval_abj
 {
-    public static IConfigurationRoot eval_a(gh_eval_abk options = null, Action<IConfigurationBuilder> configure = null)
+    public static IConfigurationRoot eval_a(ConfigurationOptions options = null, Action<IConfigurationBuilder> configure = null)
     {
         IConfigurationBuilder configurationBuilder;
         if (options == null)
-            options = new gh_eval_abk();
+            options = new ConfigurationOptions();
 
         if (gh_eval_ws.eval_h(options.BasePath))
             options.BasePath = Directory.GetCurrentDirectory();

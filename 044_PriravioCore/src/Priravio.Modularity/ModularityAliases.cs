@@ -1,12 +1,9 @@
 // Names the modules use for the module base and the contexts of its hooks.
-global using gh_eval_bl8 = Priravio.Modularity.PriravioModule;
 global using ModuleBase = Priravio.Modularity.PriravioModule;
 global using PriravioModuleWithCastle = Priravio.Modularity.PriravioModule;
 global using VeltaZaModule = Priravio.Modularity.PriravioModule;
 global using ApplicationLifecycleModule = Priravio.Modularity.PriravioModule;
-global using gh_eval_bmc = Priravio.Modularity.ServiceConfigurationContext;
 global using ModuleConfigurationContext = Priravio.Modularity.ServiceConfigurationContext;
-global using gh_eval_bmw = Priravio.Modularity.ApplicationInitializationContext;
 global using ApplicationInitializationContext = Priravio.Modularity.ApplicationInitializationContext;
 global using HostContext = Priravio.Modularity.ServiceConfigurationContext;
 global using DependOn = Priravio.Utilities.DependsOnAttribute;

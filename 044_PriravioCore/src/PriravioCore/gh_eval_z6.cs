@@ -1,6 +1,8 @@
+using Priravio.Core.logging;
+
 internal interface ILogContext : ILogWriter
 {
-    public gh_eval_z9 eval_f8();
+    public BufferedPriravioLogger eval_f8();
 
     public IDisposable eval_f6();
 

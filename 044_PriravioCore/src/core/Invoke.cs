@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Priravio.Internal;
 
 namespace gh_eval_y6;
 
@@ -255,7 +256,7 @@ internal static class EnumerableInvokeExtensions
         {
             LoggerExtensions.LogError(logger, exception, "{Type} thrown from {Method} by {Exception}", typeName, methodName, exception.GetType().Name);
         }
-        if (gh_eval_y0.IsCritical(exception))
+        if (ExceptionUtil.IsCritical(exception))
         {
             throw exception;
         }
@@ -263,6 +264,6 @@ internal static class EnumerableInvokeExtensions
 
     private static bool ShouldLog(Exception exception)
     {
-        return !gh_eval_y0.IsCritical(exception);
+        return !ExceptionUtil.IsCritical(exception);
     }
 }

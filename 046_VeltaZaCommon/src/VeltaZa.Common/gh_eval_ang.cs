@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using VeltaZa.Backend.Startup;
 
 class ResourcePaths
 {
@@ -11,7 +12,7 @@ class ResourcePaths
 
     static ResourcePaths()
     {
-        var root = gh_eval_vz.GetInstance()?.HomeDirectory
+        var root = HomeDirectoryProvider.GetInstance()?.HomeDirectory
             ?? AppDomain.CurrentDomain?.BaseDirectory
             ?? AppContext.BaseDirectory;
 
@@ -22,8 +23,8 @@ class ResourcePaths
     /// <summary>
     /// 统一构建资源路径（不拼接目录名）
     /// </summary>
-    public static gh_eval_anb CreateRoot()
-        => new gh_eval_anb(ResourceRoot);
+    public static NamedValue CreateRoot()
+        => new NamedValue(ResourceRoot);
 
     /// <summary>
     /// 统一构建资源路径（拼接目录名）

@@ -13,7 +13,7 @@ internal static class ObjectCopyExtensions
             return (T)cloneable.Clone();
         }
 
-        return eval_am5.Deserialize<T>(eval_am5.Serialize((object)source));
+        return JsonExtensions.Deserialize<T>(JsonExtensions.Serialize((object)source));
     }
 
     public static object CloneObject(object source)
@@ -30,7 +30,7 @@ internal static class ObjectCopyExtensions
         }
 
         System.Type type = source.GetType();
-        return eval_am5.Deserialize(eval_am5.Serialize(source), type);
+        return JsonExtensions.Deserialize(JsonExtensions.Serialize(source), type);
     }
 
     public static object Map(object source)

@@ -1,6 +1,10 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
+using Priravio;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.Search.Argument;
+using VeltaZa.FileSystem;
 
 #pragma warning disable CS1591, CS0108, CS8618, CS8625
 
@@ -28,7 +32,7 @@ internal class ValuePairItem<TFirst, TSecond> : gh_eval_avh
 
     public TSecond Second { get; init; }
 
-    public gh_eval_beb? State { get; set; }
+    public TraceEntry? State { get; set; }
 }
 internal class ExceptionRecord : gh_eval_bh1
 {
@@ -46,13 +50,13 @@ internal class NullableIntTripleState : gh_eval_avk
 
     public int? Third { get; set; }
 }
-internal class FileTextAppService : gh_eval_blg, gh_eval_avp
+internal class FileTextAppService : ApplicationServiceBase, IFileTextAppService
 {
-    private readonly gh_eval_av4 fileTextReader;
+    private readonly FileTextReader fileTextReader;
 
-    private gh_eval_az9 textSearcher;
+    private FileTextSearcher textSearcher;
 
-    public FileTextAppService(IServiceProvider serviceProvider, gh_eval_av4 fileTextReader, gh_eval_az9 textSearcher)
+    public FileTextAppService(IServiceProvider serviceProvider, FileTextReader fileTextReader, FileTextSearcher textSearcher)
         : base(serviceProvider)
     {
         this.fileTextReader = fileTextReader;
@@ -61,21 +65,21 @@ internal class FileTextAppService : gh_eval_blg, gh_eval_avp
 
     public async Task<string> GetFileTextByPath([FromQuery] string path)
     {
-        var result = await fileTextReader.eval_a(path, gh_eval_hm.Default);
+        var result = await fileTextReader.eval_a(path, ContentResolveOptions.Default);
         return result.eval_c;
     }
 
-    public Task<string[]> GetFileTexts([FromBody] gh_eval_az5 request)
+    public Task<string[]> GetFileTexts([FromBody] FileLinesRequest request)
     {
         return textSearcher.eval_a(request);
     }
 
-    public Task<string> SearchFileText(gh_eval_a0f request)
+    public Task<string> SearchFileText(CustomQueryArgument request)
     {
-        return textSearcher.eval_c(new gh_eval_a0g((gh_eval_a0d)request, gh_eval_a1z.From(request.SearchArgument)));
+        return textSearcher.eval_c(new PagedQueryArgument((PathArgument)request, PagedQuery.From(request.SearchArgument)));
     }
 
-    public Task<string> SearchFileTextByQuery(gh_eval_a0g query)
+    public Task<string> SearchFileTextByQuery(PagedQueryArgument query)
     {
         return textSearcher.eval_c(query);
     }

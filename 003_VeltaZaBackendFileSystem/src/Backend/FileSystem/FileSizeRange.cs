@@ -1,5 +1,5 @@
 /// <summary>
-/// The expression of a "FileSize" filter rule (<c>gh_eval_h4</c>, JSON): sizes above <see cref="GreaterThan"/> or below
+/// The expression of a "FileSize" filter rule (<c>FileSizeRange</c>, JSON): sizes above <see cref="GreaterThan"/> or below
 /// <see cref="LessThan"/> match.
 /// </summary>
 internal class FileSizeRange

@@ -1,11 +1,11 @@
 using System.IO;
 
 /// <summary>
-/// A file or folder as the filter rules see it (<c>gh_eval_a26</c>): its kind <see cref="a"/>, path, name, folder and size.
+/// A file or folder as the filter rules see it (<c>FilterEntry</c>): its kind <see cref="a"/>, path, name, folder and size.
 /// </summary>
 internal readonly struct FilterEntry
 {
-    public readonly gh_eval_ok a;
+    public readonly FileEntryType a;
 
     private readonly string _path;
 
@@ -13,12 +13,12 @@ internal readonly struct FilterEntry
 
     public FilterEntry(FileSystemInfo info)
     {
-        a = info is DirectoryInfo ? gh_eval_ok.Directory : gh_eval_ok.File;
+        a = info is DirectoryInfo ? FileEntryType.Directory : FileEntryType.File;
         _path = info.FullName;
         _size = info is FileInfo file && file.Exists ? file.Length : null;
     }
 
-    public FilterEntry(gh_eval_ok kind, string path)
+    public FilterEntry(FileEntryType kind, string path)
     {
         a = kind;
         _path = path;

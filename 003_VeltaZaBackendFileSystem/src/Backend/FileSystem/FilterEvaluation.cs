@@ -1,5 +1,5 @@
 /// <summary>
-/// How one filter rule judges an entry (<c>gh_eval_a22</c>).
+/// How one filter rule judges an entry (<c>FilterEvaluation</c>).
 /// </summary>
 internal enum FilterEvaluation
 {

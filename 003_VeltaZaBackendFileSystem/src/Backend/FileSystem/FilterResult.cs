@@ -1,5 +1,5 @@
 /// <summary>
-/// What the filter rules decide for an entry (<c>gh_eval_a23</c>).
+/// What the filter rules decide for an entry (<c>FilterResult</c>).
 /// </summary>
 internal enum FilterResult
 {

@@ -3,51 +3,54 @@ using System.Text.Json;
 using System.Linq;
 using Microsoft.Extensions.Logging;
 using System.Text.RegularExpressions;
+using Priravio.Globalization;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.Eval;
 
-internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisposable
+internal class gh_eval_a3d : gh_eval_bg5<FileSystemFilterState>, IFileSystemFilter, System.IDisposable
 {
 	private readonly Microsoft.Extensions.Logging.ILogger logger;
 
-	private gh_eval_ah9 localizer;
+	private ILocalize localizer;
 
-	private gh_eval_a24[] globalFilters;
+	private FilterDefinition[] globalFilters;
 
-	private System.Collections.Generic.Dictionary<string, gh_eval_a24[]> sourceFilters;
+	private System.Collections.Generic.Dictionary<string, FilterDefinition[]> sourceFilters;
 
-	public gh_eval_a3d(Microsoft.Extensions.Logging.ILogger<gh_eval_a3d> logger, Priravio.Globalization.ILocalize<gh_eval_a3d> localizer) : base(new gh_eval_a3b(), (gh_eval_bh3)1)
+	public gh_eval_a3d(Microsoft.Extensions.Logging.ILogger<gh_eval_a3d> logger, Priravio.Globalization.ILocalize<gh_eval_a3d> localizer) : base(new FileSystemFilterState(), (gh_eval_bh3)1)
 	{
 		this.logger = logger;
 		this.localizer = localizer;
-		base.eval_am(new System.EventHandler<gh_eval_bih<gh_eval_a3b>>(this.OnStateChanged));
-		base.eval_ai(new System.EventHandler<gh_eval_a3b>(this.OnStateReplaced));
+		base.eval_am(new System.EventHandler<gh_eval_bih<FileSystemFilterState>>(this.OnStateChanged));
+		base.eval_ai(new System.EventHandler<FileSystemFilterState>(this.OnStateReplaced));
 	}
 
-	public gh_eval_a24[] eval_j() => this.globalFilters;
+	public FilterDefinition[] eval_j() => this.globalFilters;
 
-	private void SetGlobalFilters(gh_eval_a24[] filters) => this.globalFilters = filters;
+	private void SetGlobalFilters(FilterDefinition[] filters) => this.globalFilters = filters;
 
-	public System.Collections.Generic.Dictionary<string, gh_eval_a24[]> eval_i() => this.sourceFilters;
+	public System.Collections.Generic.Dictionary<string, FilterDefinition[]> eval_i() => this.sourceFilters;
 
-	private void SetSourceFilters(System.Collections.Generic.Dictionary<string, gh_eval_a24[]> filters) => this.sourceFilters = filters;
+	private void SetSourceFilters(System.Collections.Generic.Dictionary<string, FilterDefinition[]> filters) => this.sourceFilters = filters;
 
-	private void OnStateChanged(object sender, gh_eval_bih<gh_eval_a3b> e)
+	private void OnStateChanged(object sender, gh_eval_bih<FileSystemFilterState> e)
 	{
-		System.Collections.Immutable.ImmutableArray<gh_eval_a2w> rules = e.State.eval_d();
+		System.Collections.Immutable.ImmutableArray<FileSystemIgnore> rules = e.State.eval_d();
 		this.eval_c(rules);
 	}
 
-	internal void eval_c(System.Collections.Immutable.ImmutableArray<gh_eval_a2w> rules)
+	internal void eval_c(System.Collections.Immutable.ImmutableArray<FileSystemIgnore> rules)
 	{
 		var grouped = rules.ToLookup(r => r.SourceId);
-		this.SetGlobalFilters(Enumerable.ToArray<gh_eval_a24>(this.CreateFilters(grouped[(string)null])));
-		this.SetSourceFilters(grouped.Where(g => g.Key != null).ToDictionary(g => g.Key, new System.Func<System.Linq.IGrouping<string, gh_eval_a2w>, gh_eval_a24[]>(this.CreateFilterArray)));
+		this.SetGlobalFilters(Enumerable.ToArray<FilterDefinition>(this.CreateFilters(grouped[(string)null])));
+		this.SetSourceFilters(grouped.Where(g => g.Key != null).ToDictionary(g => g.Key, new System.Func<System.Linq.IGrouping<string, FileSystemIgnore>, FilterDefinition[]>(this.CreateFilterArray)));
 	}
 
-	private System.Collections.Generic.IEnumerable<gh_eval_a24> CreateFilters(System.Collections.Generic.IEnumerable<gh_eval_a2w> rules)
+	private System.Collections.Generic.IEnumerable<FilterDefinition> CreateFilters(System.Collections.Generic.IEnumerable<FileSystemIgnore> rules)
 	{
-		foreach (gh_eval_a2w rule in rules)
+		foreach (FileSystemIgnore rule in rules)
 		{
-			gh_eval_a24 filter;
+			FilterDefinition filter;
 			try
 			{
 				filter = gh_eval_a3d.a(rule, this.localizer);
@@ -68,7 +71,7 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 		}
 	}
 
-	internal static gh_eval_a24 a(gh_eval_a2w entity, gh_eval_ah9 localizer)
+	internal static FilterDefinition a(FileSystemIgnore entity, ILocalize localizer)
 	{
 		if (entity == null)
 		{
@@ -87,15 +90,15 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 			case "Name":
 				if (segments.Length == 1)
 				{
-					return new gh_eval_a24(entity, filterType, (gh_eval_ok)3, expression, segments[0], new System.Func<gh_eval_a2p, gh_eval_a22>(eval_e));
+					return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, segments[0], new System.Func<FilterContext, FilterEvaluation>(eval_e));
 				}
-				return new gh_eval_a24(entity, filterType, (gh_eval_ok)3, expression, segments[0], new System.Func<gh_eval_a2p, gh_eval_a22>(eval_f));
+				return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, segments[0], new System.Func<FilterContext, FilterEvaluation>(eval_f));
 			case "Regex":
 			case "RegexPath":
 				try
 				{
 					System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(expression, System.Text.RegularExpressions.RegexOptions.Compiled);
-					return new gh_eval_a27(entity, filterType, (gh_eval_ok)3, expression, regex, new System.Func<gh_eval_a2p, gh_eval_a22>(eval_i));
+					return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, regex, new System.Func<FilterContext, FilterEvaluation>(eval_i));
 				}
 				catch (System.Exception exception)
 				{
@@ -104,19 +107,19 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 			case "FileSize":
 				try
 				{
-					gh_eval_h4 range = System.Text.Json.JsonSerializer.Deserialize<gh_eval_h4>(expression);
+					FileSizeRange range = System.Text.Json.JsonSerializer.Deserialize<FileSizeRange>(expression);
 					if (range is null)
 					{
-						throw new System.InvalidOperationException(gh_eval_aih.Localize(localizer, "表达式非法：{0}", new object[]
+						throw new System.InvalidOperationException(LocalizeExtension.Localize(localizer, "表达式非法：{0}", new object[]
 						{
 							expression
 						}));
 					}
-					return new gh_eval_a24(entity, filterType, (gh_eval_ok)3, expression, range, new System.Func<gh_eval_a2p, gh_eval_a22>(MatchSize));
+					return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, range, new System.Func<FilterContext, FilterEvaluation>(MatchSize));
 				}
 				catch (System.Exception exception)
 				{
-					throw new System.InvalidOperationException(gh_eval_aih.Localize(localizer, "表达式 '{0}' 非法：{1}", new object[]
+					throw new System.InvalidOperationException(LocalizeExtension.Localize(localizer, "表达式 '{0}' 非法：{1}", new object[]
 					{
 						expression,
 						exception.Message
@@ -126,23 +129,23 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 				try
 				{
 					System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(expression, System.Text.RegularExpressions.RegexOptions.Compiled);
-					return new gh_eval_a27(entity, filterType, (gh_eval_ok)3, expression, regex, new System.Func<gh_eval_a2p, gh_eval_a22>(eval_g));
+					return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, regex, new System.Func<FilterContext, FilterEvaluation>(eval_g));
 				}
 				catch (System.Exception exception)
 				{
 					throw gh_eval_a3d.CreateRegexException(expression, exception, localizer);
 				}
 			case "AbsolutePath":
-				return new gh_eval_a24(entity, filterType, (gh_eval_ok)3, expression, joinedPath, new System.Func<gh_eval_a2p, gh_eval_a22>(MatchPathPrefix));
+				return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, joinedPath, new System.Func<FilterContext, FilterEvaluation>(MatchPathPrefix));
 			case "ExtensionName":
-				return new gh_eval_a24(entity, filterType, (gh_eval_ok)3, expression, joinedPath, new System.Func<gh_eval_a2p, gh_eval_a22>(eval_j));
+				return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, joinedPath, new System.Func<FilterContext, FilterEvaluation>(eval_j));
 			case "FileTextLength":
 				return null;
 			case "RegexDirectory":
 				try
 				{
 					System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(expression, System.Text.RegularExpressions.RegexOptions.Compiled);
-					return new gh_eval_a27(entity, filterType, (gh_eval_ok)1, expression, regex, new System.Func<gh_eval_a2p, gh_eval_a22>(eval_h));
+					return new FilterDefinition(entity, filterType, (FileEntryType)1, expression, regex, new System.Func<FilterContext, FilterEvaluation>(eval_h));
 				}
 				catch (System.Exception exception)
 				{
@@ -153,70 +156,70 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 				{
 					return null;
 				}
-				throw new System.NotSupportedException(gh_eval_aih.Localize(localizer, "FilterType {0} not supported", new object[]
+				throw new System.NotSupportedException(LocalizeExtension.Localize(localizer, "FilterType {0} not supported", new object[]
 				{
 					entity.FilterType
 				}));
 		}
 	}
 
-	private static System.InvalidOperationException CreateRegexException(string expression, System.Exception exception, gh_eval_ah9 localizer) => new System.InvalidOperationException(gh_eval_aih.Localize(localizer, "正则表达式 '{0}' 非法：{1}", new object[]
+	private static System.InvalidOperationException CreateRegexException(string expression, System.Exception exception, ILocalize localizer) => new System.InvalidOperationException(LocalizeExtension.Localize(localizer, "正则表达式 '{0}' 非法：{1}", new object[]
 	{
 		expression,
 		exception.Message
 	}), exception);
 
-	internal static gh_eval_a22 eval_j(gh_eval_a2p A_0)
+	internal static FilterEvaluation eval_j(FilterContext A_0)
 	{
 		if (A_0.c.eval_b().EndsWith((string)A_0.eval_a, System.StringComparison.OrdinalIgnoreCase))
 		{
-			return gh_eval_a22.b;
+			return FilterEvaluation.b;
 		}
-		return gh_eval_a22.c;
+		return FilterEvaluation.c;
 	}
 
-	internal static gh_eval_a22 eval_i(gh_eval_a2p A_0)
+	internal static FilterEvaluation eval_i(FilterContext A_0)
 	{
 		if (((System.Text.RegularExpressions.Regex)A_0.eval_a).IsMatch(A_0.c.eval_g()))
 		{
-			return gh_eval_a22.b;
+			return FilterEvaluation.b;
 		}
-		return gh_eval_a22.c;
+		return FilterEvaluation.c;
 	}
 
-	internal static gh_eval_a22 eval_h(gh_eval_a2p A_0)
+	internal static FilterEvaluation eval_h(FilterContext A_0)
 	{
 		string directory = A_0.c.eval_f();
 		if (directory == null)
 		{
-			return gh_eval_a22.a;
+			return FilterEvaluation.a;
 		}
 		if (((System.Text.RegularExpressions.Regex)A_0.eval_a).IsMatch(directory))
 		{
-			return gh_eval_a22.b;
+			return FilterEvaluation.b;
 		}
-		return gh_eval_a22.c;
+		return FilterEvaluation.c;
 	}
 
-	internal static gh_eval_a22 eval_g(gh_eval_a2p A_0)
+	internal static FilterEvaluation eval_g(FilterContext A_0)
 	{
 		if (((System.Text.RegularExpressions.Regex)A_0.eval_a).IsMatch(A_0.c.eval_d()))
 		{
-			return gh_eval_a22.b;
+			return FilterEvaluation.b;
 		}
-		return gh_eval_a22.c;
+		return FilterEvaluation.c;
 	}
 
-	internal static gh_eval_a22 eval_f(gh_eval_a2p A_0)
+	internal static FilterEvaluation eval_f(FilterContext A_0)
 	{
 		if (A_0.c.eval_g().Contains((string)A_0.eval_a, System.StringComparison.OrdinalIgnoreCase))
 		{
-			return gh_eval_a22.b;
+			return FilterEvaluation.b;
 		}
-		return gh_eval_a22.c;
+		return FilterEvaluation.c;
 	}
 
-	internal static gh_eval_a22 eval_e(gh_eval_a2p A_0)
+	internal static FilterEvaluation eval_e(FilterContext A_0)
 	{
 		string str = A_0.c.eval_g();
 		string word = (string)A_0.eval_a;
@@ -226,7 +229,7 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 			int index = str.IndexOf(word, start, System.StringComparison.OrdinalIgnoreCase);
 			if (index == -1)
 			{
-				return gh_eval_a22.c;
+				return FilterEvaluation.c;
 			}
 			start = index + word.Length;
 			if (index > 0 && !gh_eval_ac1.eval_a(str[index - 1]))
@@ -235,77 +238,77 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 			}
 			if (index + word.Length == str.Length || gh_eval_ac1.eval_a(str[index + word.Length]))
 			{
-				return gh_eval_a22.b;
+				return FilterEvaluation.b;
 			}
 		}
 	}
 
-	private static gh_eval_a22 MatchPathPrefix(gh_eval_a2p A_0)
+	private static FilterEvaluation MatchPathPrefix(FilterContext A_0)
 	{
 		if (A_0.c.eval_g().StartsWith((string)A_0.eval_a, System.StringComparison.OrdinalIgnoreCase))
 		{
-			return gh_eval_a22.b;
+			return FilterEvaluation.b;
 		}
-		return gh_eval_a22.c;
+		return FilterEvaluation.c;
 	}
 
-	private static gh_eval_a22 MatchSize(gh_eval_a2p A_0)
+	private static FilterEvaluation MatchSize(FilterContext A_0)
 	{
-		gh_eval_h4 range = (gh_eval_h4)A_0.eval_a;
+		FileSizeRange range = (FileSizeRange)A_0.eval_a;
 		System.Nullable<long> size = A_0.c.eval_a();
 		if (!size.HasValue)
 		{
-			return gh_eval_a22.a;
+			return FilterEvaluation.a;
 		}
 		long value = size.GetValueOrDefault();
 		if (range.GreaterThan.HasValue && value > range.GreaterThan.GetValueOrDefault())
 		{
-			return gh_eval_a22.b;
+			return FilterEvaluation.b;
 		}
 		if (range.LessThan.HasValue && value < range.LessThan.GetValueOrDefault())
 		{
-			return gh_eval_a22.b;
+			return FilterEvaluation.b;
 		}
-		return gh_eval_a22.c;
+		return FilterEvaluation.c;
 	}
 
-	public gh_eval_a23 nk(string path)
+	public FilterResult nk(string path)
 	{
 		if (path == null)
 		{
 			throw new System.ArgumentNullException("path");
 		}
-		gh_eval_a26 entry = new gh_eval_a26(default(gh_eval_ok), path);
+		FilterEntry entry = new FilterEntry(default(FileEntryType), path);
 		return this.a(in entry);
 	}
 
-	public gh_eval_a23 a(in gh_eval_a26 entry)
+	public FilterResult a(in FilterEntry entry)
 	{
-		gh_eval_a24[] filters = this.eval_j();
+		FilterDefinition[] filters = this.eval_j();
 		if (filters == null || filters.Length == 0)
 		{
-			return gh_eval_a23.eval_a;
+			return FilterResult.eval_a;
 		}
-		return gh_eval_a2z.b<gh_eval_a24>(entry, filters);
+		return FilterExtensions.b<FilterDefinition>(entry, filters);
 	}
 
-	public VeltaZa.Backend.FileSystem.Eval.FilterMatch<gh_eval_a24> eval_d(string path)
+	public VeltaZa.Backend.FileSystem.Eval.FilterMatch<FilterDefinition> eval_d(string path)
 	{
 		if (path == null)
 		{
 			throw new System.ArgumentNullException("path");
 		}
-		return this.eval_c(new gh_eval_a26(default(gh_eval_ok), path));
+		return this.eval_c(new FilterEntry(default(FileEntryType), path));
 	}
 
-	public VeltaZa.Backend.FileSystem.Eval.FilterMatch<gh_eval_a24> eval_c(gh_eval_a26 entry)
+	public VeltaZa.Backend.FileSystem.Eval.FilterMatch<FilterDefinition> eval_c(FilterEntry entry)
 	{
-		gh_eval_a24[] filters = this.eval_j();
+		FilterDefinition[] filters = this.eval_j();
 		if (filters == null || filters.Length == 0)
 		{
-			return new VeltaZa.Backend.FileSystem.Eval.FilterMatch<gh_eval_a24>(default(gh_eval_a23));
+			return new VeltaZa.Backend.FileSystem.Eval.FilterMatch<FilterDefinition>(default(FilterResult));
 		}
-		return gh_eval_a2z.eval_a<gh_eval_a24>(entry, filters);
+		return FilterExtensions.eval_a<FilterDefinition>(entry, filters);
 	}
 
 	private static string[] SplitPath(string path) => path.Split(new char[]
@@ -316,16 +319,16 @@ internal class gh_eval_a3d : gh_eval_bg5<gh_eval_a3b>, gh_eval_a21, System.IDisp
 
 	public gh_eval_a3d eval_h() => this;
 
-	private void OnStateReplaced(object sender, gh_eval_a3b state) => this.eval_c(state.eval_d());
+	private void OnStateReplaced(object sender, FileSystemFilterState state) => this.eval_c(state.eval_d());
 
 	protected override void eval_nl(bool A_0)
 	{
 		base.eval_nl(A_0);
-		base.eval_an(new System.EventHandler<gh_eval_bih<gh_eval_a3b>>(this.OnStateChanged));
-		base.eval_aj(new System.EventHandler<gh_eval_a3b>(this.OnStateReplaced));
+		base.eval_an(new System.EventHandler<gh_eval_bih<FileSystemFilterState>>(this.OnStateChanged));
+		base.eval_aj(new System.EventHandler<FileSystemFilterState>(this.OnStateReplaced));
 	}
 
-	gh_eval_a23 gh_eval_a21.a(in gh_eval_a26 A_0) => this.a(in A_0);
+	FilterResult IFileSystemFilter.a(in FilterEntry A_0) => this.a(in A_0);
 
-	private gh_eval_a24[] CreateFilterArray(System.Linq.IGrouping<string, gh_eval_a2w> group) => Enumerable.ToArray<gh_eval_a24>(this.CreateFilters(group));
+	private FilterDefinition[] CreateFilterArray(System.Linq.IGrouping<string, FileSystemIgnore> group) => Enumerable.ToArray<FilterDefinition>(this.CreateFilters(group));
 }

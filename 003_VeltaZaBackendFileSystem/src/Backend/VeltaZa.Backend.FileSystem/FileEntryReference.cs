@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// A file named by its id, with its row of tz_FileSystem when it is loaded (<c>gh_eval_a3u</c>).
+/// A file named by its id, with its row of tz_FileSystem when it is loaded (<c>FileEntryReference</c>).
 /// </summary>
 internal class FileEntryReference
 {

@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The state of a row of tz_FileSystem (<c>gh_eval_awx</c>, column Status).
+/// The state of a row of tz_FileSystem (<c>FileEntryStatus</c>, column Status).
 /// </summary>
 internal enum FileEntryStatus
 {

@@ -1,17 +1,18 @@
 using System;
 using System.IO;
+using VeltaZa.FileSystem.Contracts;
 
 namespace VeltaZa.Backend.FileSystem
 {
-    [gh_eval_bfc]
+    [FlagAttribute]
     [System.Diagnostics.DebuggerDisplay("Id={Id},Name={Name},Directory={Directory},Version={Version}")]
-    internal partial class gh_eval_awk : gh_eval_gl, gh_eval_oo, gh_eval_on, gh_eval_gk, gh_eval_oq, gh_eval_gj, gh_eval_om, gh_eval_ol, gh_eval_op
+    internal partial class gh_eval_awk : gh_eval_gl, IFileObject, ISourceBound, IIdentifiable, IPathEntry, gh_eval_gj, IFileEntry, IFileSystemEntry, IFileDocument
     {
-        private gh_eval_awx _status;
+        private FileEntryStatus _status;
         /// <summary>
         /// 文件状态
         /// </summary>
-        public gh_eval_awx Status
+        public FileEntryStatus Status
         {
             get { return _status; }
             set { _status = value; }
@@ -49,9 +50,9 @@ namespace VeltaZa.Backend.FileSystem
             SourceId = sourceId;
             _fileSystemInfo = fsi ?? throw new ArgumentNullException(nameof(fsi));
             var fileInfo = fsi as FileInfo;
-            var fileType = fileInfo == null ? gh_eval_ok.Directory : gh_eval_ok.File;
+            var fileType = fileInfo == null ? FileEntryType.Directory : FileEntryType.File;
             Name = fsi.Name;
-            Directory = gh_eval_oe.eval_a(fsi.FullName, fsi.Name);
+            Directory = FileSystemInfoReader.eval_a(fsi.FullName, fsi.Name);
             _path = fsi.FullName;
             SetupAtUtc = DateTime.UtcNow;
             Extension = string.IsNullOrEmpty(fsi.Extension) || fsi.Extension.Length > MaximumExtensionLength ? null : fsi.Extension;
@@ -59,10 +60,10 @@ namespace VeltaZa.Backend.FileSystem
             LastWriteAtUtc = fsi.LastWriteTimeUtc;
             LastAccessAtUtc = fsi.LastAccessTimeUtc;
             FileType = fileType;
-            Size = fileType == gh_eval_ok.File ? fileInfo.Length : 0;
+            Size = fileType == FileEntryType.File ? fileInfo.Length : 0;
         }
 
-        public gh_eval_awk(gh_eval_oo source, gh_eval_awx status)
+        public gh_eval_awk(IFileObject source, FileEntryStatus status)
         {
             Id = source.Id;
             Version = source.Version;

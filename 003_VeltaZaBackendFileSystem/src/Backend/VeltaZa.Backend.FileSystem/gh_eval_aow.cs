@@ -20,7 +20,7 @@ namespace VeltaZa.Backend.FileSystem
 
         public void SetPath(string path)
         {
-            gh_eval_oe.eval_a(path, out var directory, out var name);
+            FileSystemInfoReader.eval_a(path, out var directory, out var name);
             Directory = directory;
             Name = name;
             Extension = System.IO.Path.GetExtension(name);
@@ -43,9 +43,9 @@ namespace VeltaZa.Backend.FileSystem
             set { _extension = value; }
         }
 
-        private gh_eval_ok _fileType;
+        private FileEntryType _fileType;
 
-        public gh_eval_ok FileType
+        public FileEntryType FileType
         {
             get { return _fileType; }
             set { _fileType = value; }

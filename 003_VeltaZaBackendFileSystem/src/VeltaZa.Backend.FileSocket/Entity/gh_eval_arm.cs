@@ -53,22 +53,22 @@ internal class gh_eval_arm
         get => this._settings.eval_j();
     }
 
-    public gh_eval_it eval_d
+    public SearchEngineSource eval_d
     {
         get => this._settings.eval_i();
     }
 
-    public gh_eval_axl[] eval_e
+    public FileSystemSource[] eval_e
     {
         get => this._settings.eval_h();
     }
 
-    public gh_eval_axl[] eval_f
+    public FileSystemSource[] eval_f
     {
         get => this._settings.eval_g();
     }
 
-    public gh_eval_kc eval_g
+    public ResultPrefer eval_g
     {
         get => this._settings.eval_f();
     }

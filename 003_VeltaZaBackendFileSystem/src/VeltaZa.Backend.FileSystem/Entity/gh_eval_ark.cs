@@ -24,12 +24,12 @@ namespace VeltaZa.Backend.FileSystem;
 internal class gh_eval_ark
 {
     private readonly gh_eval_h6 _mode;
-    private readonly gh_eval_it _source;
-    private readonly gh_eval_axl[] _includeFilters;
-    private readonly gh_eval_axl[] _excludeFilters;
-    private readonly gh_eval_kc _attributes;
+    private readonly SearchEngineSource _source;
+    private readonly FileSystemSource[] _includeFilters;
+    private readonly FileSystemSource[] _excludeFilters;
+    private readonly ResultPrefer _attributes;
 
-    public gh_eval_ark(gh_eval_h6 mode, gh_eval_it source, gh_eval_axl[] includeFilters = null, gh_eval_axl[] excludeFilters = null, gh_eval_kc attributes = gh_eval_kc.eval_f)
+    public gh_eval_ark(gh_eval_h6 mode, SearchEngineSource source, FileSystemSource[] includeFilters = null, FileSystemSource[] excludeFilters = null, ResultPrefer attributes = ResultPrefer.eval_f)
     {
         this._mode = mode;
         this._source = source;
@@ -43,22 +43,22 @@ internal class gh_eval_ark
         return this._mode;
     }
 
-    public gh_eval_it eval_i()
+    public SearchEngineSource eval_i()
     {
         return this._source;
     }
 
-    public gh_eval_axl[] eval_h()
+    public FileSystemSource[] eval_h()
     {
         return this._includeFilters;
     }
 
-    public gh_eval_axl[] eval_g()
+    public FileSystemSource[] eval_g()
     {
         return this._excludeFilters;
     }
 
-    public gh_eval_kc eval_f()
+    public ResultPrefer eval_f()
     {
         return this._attributes;
     }

@@ -32,7 +32,7 @@ internal class gh_eval_arl
     {
         get; set;
     }
-    public gh_eval_it eval_b
+    public SearchEngineSource eval_b
     {
         get; set;
     }

@@ -8,14 +8,14 @@ namespace VeltaZa.Backend.FileSystem.Eval;
     "FilterType = {FilterType}, Expression = {Expression}, SourceId = {Entity.SourceId}, FilterFlags = {FilterFlags}, SupportedFileSystemSystemType = {SupportedFileSystemSystemType}, ParsedExpression = {ParsedExpression}, Entity = {Entity}")]
 internal class FilterDefinition
 {
-    public readonly gh_eval_a2w Entity;
+    public readonly FileSystemIgnore Entity;
     public readonly string Expression;
     public readonly string ParsedExpression;
     public readonly object DefaultValue;
-    public readonly gh_eval_ok SupportedFileSystemSystemType;
-    public readonly gh_eval_ax9 FilterFlags;
+    public readonly FileEntryType SupportedFileSystemSystemType;
+    public readonly FilterFlags FilterFlags;
 
-    public readonly Func<gh_eval_a2p, gh_eval_a22> Evaluator;
+    public readonly Func<FilterContext, FilterEvaluation> Evaluator;
 
     private System.Text.RegularExpressions.Regex _pattern;
 
@@ -34,11 +34,11 @@ internal class FilterDefinition
     /// <param name="parsedExpression">The parsed filter expression.</param>
     /// <param name="defaultValue">Filter default value.</param>
     /// <param name="evaluator">Evaluates the filter for a context.</param>
-    public FilterDefinition(gh_eval_a2w entity, string expression, gh_eval_ok supportedFileSystemSystemType,
-        string parsedExpression, object defaultValue, Func<gh_eval_a2p, gh_eval_a22> evaluator)
+    public FilterDefinition(FileSystemIgnore entity, string expression, FileEntryType supportedFileSystemSystemType,
+        string parsedExpression, object defaultValue, Func<FilterContext, FilterEvaluation> evaluator)
     {
         Entity = entity;
-        FilterFlags = entity.FilterFlags ?? gh_eval_ax9.Exclude;
+        FilterFlags = entity.FilterFlags ?? FilterFlags.Exclude;
         Expression = expression;
         SupportedFileSystemSystemType = supportedFileSystemSystemType;
         ParsedExpression = parsedExpression;
@@ -47,18 +47,18 @@ internal class FilterDefinition
         Evaluator = evaluator;
     }
 
-    public gh_eval_a22 Evaluate(gh_eval_a26 context)
+    public FilterEvaluation Evaluate(FilterEntry context)
     {
         if (context.a != 0 && (SupportedFileSystemSystemType & context.a) == 0)
         {
-            return gh_eval_a22.c;
+            return FilterEvaluation.c;
         }
 
-        if (Evaluator.Invoke(new(context, this)) != gh_eval_a22.b)
+        if (Evaluator.Invoke(new(context, this)) != FilterEvaluation.b)
         {
-            return gh_eval_a22.c;
+            return FilterEvaluation.c;
         }
 
-        return gh_eval_a22.b;
+        return FilterEvaluation.b;
     }
 }

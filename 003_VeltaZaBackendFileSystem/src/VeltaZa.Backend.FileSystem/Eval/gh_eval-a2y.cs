@@ -6,15 +6,15 @@ namespace VeltaZa.Backend.FileSystem.Eval;
 internal struct FilterMatch<TFilter>
 {
     public readonly TFilter Filter;
-    public readonly gh_eval_a23 Result;
+    public readonly FilterResult Result;
 
-    public FilterMatch(gh_eval_a23 result)
+    public FilterMatch(FilterResult result)
     {
         Filter = default(TFilter);
         Result = result;
     }
 
-    public FilterMatch(TFilter filter, gh_eval_a23 result)
+    public FilterMatch(TFilter filter, FilterResult result)
     {
         Filter = filter;
         Result = result;

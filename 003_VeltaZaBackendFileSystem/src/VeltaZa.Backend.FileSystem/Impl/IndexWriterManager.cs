@@ -1,16 +1,17 @@
 using Lucene.Net.Index;
+using VeltaZa.eval;
 
 namespace VeltaZa.Backend.FileSystem.Impl;
 
-/// <summary>The writers of the index (the writer host <c>gh_eval_pa</c>).</summary>
+/// <summary>The writers of the index (the writer host <c>IndexWriterHost</c>).</summary>
 internal class IndexWriterManager
 {
-    public IndexWriterManager(gh_eval_pa host)
+    public IndexWriterManager(IndexWriterHost host)
     {
         Host = host;
     }
 
-    public gh_eval_pa Host { get; }
+    public IndexWriterHost Host { get; }
 
     public IndexWriter AcquireWriter(IndexKey key) => Host.Writer;
 }

@@ -7,10 +7,11 @@ using Lucene.Net.Search;
 using Microsoft.Extensions.Logging;
 using Priravio.Collections.Pagination;
 using SearchContext = VeltaZa.Backend.Search.Engine2.SearchContext;
+using VeltaZa.eval;
 
 namespace VeltaZa.Backend.FileSystem.Impl;
 
-/// <summary>The half of the index service over the writer host <c>gh_eval_pa</c>: its queue, reader, searches and maintenance.</summary>
+/// <summary>The half of the index service over the writer host <c>IndexWriterHost</c>: its queue, reader, searches and maintenance.</summary>
 internal partial class LuceneIndexService
 {
     private const string IdField = "Id";
@@ -19,7 +20,7 @@ internal partial class LuceneIndexService
     private DirectoryReader _reader;
     private IndexQueue _queue;
 
-    private gh_eval_pa Host => _indexWriter.Host;
+    private IndexWriterHost Host => _indexWriter.Host;
 
     protected IndexQueue GetIndexQueue() => _queue ??= new IndexQueue(Host);
 

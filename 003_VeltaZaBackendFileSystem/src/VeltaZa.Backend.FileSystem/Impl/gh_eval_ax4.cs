@@ -3,33 +3,36 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NHibernate;
+using VeltaZa.Backend.FileSystem.Contracts;
+using VeltaZa.Backend.FileSystem.Setup;
+using VeltaZa.Backend.FileSystem.FileCrud.Repositories;
 
 namespace VeltaZa.Backend.FileSystem;
 
 class FileSystemBrowseAppService(
     IServiceProvider serviceProvider,
     gh_eval_a1j uowMgr,
-    gh_eval_a3c pathHasher,
-    gh_eval_a1c backend,
-    gh_eval_aww autoCompleteHandler,
-    gh_eval_xo suggestionsQueryHandler,
+    PathHasher pathHasher,
+    IFileSystemSourceRegistry backend,
+    FileSystemEntryStore autoCompleteHandler,
+    IObjectMapper suggestionsQueryHandler,
     IStatelessSession session
-) : gh_eval_blg(serviceProvider), gh_eval_ayj
+) : ApplicationServiceBase(serviceProvider), IFileSystemBrowseAppService
 {
-    private readonly gh_eval_a3c pathHasher = pathHasher;
-    private readonly gh_eval_a1c backend = backend;
+    private readonly PathHasher pathHasher = pathHasher;
+    private readonly IFileSystemSourceRegistry backend = backend;
     [NonSerialized] private string? directory;
-    private gh_eval_aww autoCompleteHandler = autoCompleteHandler;
+    private FileSystemEntryStore autoCompleteHandler = autoCompleteHandler;
     private gh_eval_bkg session = gh_eval_bky.eval_a(session);
-    private gh_eval_xo suggestionsQueryHandler = suggestionsQueryHandler;
+    private IObjectMapper suggestionsQueryHandler = suggestionsQueryHandler;
 
-    public IEnumerable<gh_eval_awl> GetByDirectory(gh_eval_ax3 query)
+    public IEnumerable<FileItem> GetByDirectory(FileSystemBrowseQuery query)
     {
         var directory = query?.Directory;
 
         if (directory == null)
         {
-            var sessions = gh_eval_awn.QueryWithoutDirectory(session).ToDictionary(x => x.Path, gh_eval_ac4.eval_e);
+            var sessions = FileEntryQueries.QueryWithoutDirectory(session).ToDictionary(x => x.Path, gh_eval_ac4.eval_e);
             var drives = DriveInfo.GetDrives().Select(x => new DirectoryInfo(x.Name));
             return Enumerate(drives, sessions);
         }
@@ -43,9 +46,9 @@ class FileSystemBrowseAppService(
         IEnumerable<FileSystemInfo> fileSystems = fsType switch
         {
             null => directoryInfo.EnumerateFileSystemInfos(searchPattern, recursive),
-            gh_eval_ok.eval_l2 => directoryInfo.EnumerateFileSystemInfos(searchPattern, recursive),
-            gh_eval_ok.eval_m2 => directoryInfo.EnumerateDirectories(searchPattern, recursive),
-            gh_eval_ok.eval_n2 => directoryInfo.EnumerateFiles(searchPattern, recursive),
+            FileEntryType.eval_l2 => directoryInfo.EnumerateFileSystemInfos(searchPattern, recursive),
+            FileEntryType.eval_m2 => directoryInfo.EnumerateDirectories(searchPattern, recursive),
+            FileEntryType.eval_n2 => directoryInfo.EnumerateFiles(searchPattern, recursive),
             _ => throw new ArgumentOutOfRangeException(),
         };
 
@@ -59,7 +62,7 @@ class FileSystemBrowseAppService(
         return Enumerate(array, mapByPath);
     }
 
-    private IEnumerable<gh_eval_awl> Enumerate(IEnumerable<FileSystemInfo> infos, Dictionary<string, gh_eval_awk> map)
+    private IEnumerable<FileItem> Enumerate(IEnumerable<FileSystemInfo> infos, Dictionary<string, gh_eval_awk> map)
     {
         foreach (var info in infos)
         {
@@ -67,11 +70,11 @@ class FileSystemBrowseAppService(
 
             if (!map.TryGetValue(key, out var entry))
             {
-                yield return gh_eval_awo.eval_a(info, null, null);
+                yield return FileItemExtensions.eval_a(info, null, null);
                 continue;
             }
 
-            yield return gh_eval_awo.eval_a(info, entry.Id, entry.SourceId);
+            yield return FileItemExtensions.eval_a(info, entry.Id, entry.SourceId);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
+using VeltaZa.Backend.FileSystem.FileCrud.Repositories;
 
 namespace VeltaZa.FileSystem;
 
@@ -19,8 +20,8 @@ internal abstract class DirectoryBatchProcessorBase<TState, TResult> : Processor
 		return ProcessCore(state);
 		async IAsyncEnumerable<TResult> ProcessCore(TState current)
 		{
-			var (entries, _) = await gh_eval_awn.QueryWithCountAsync(current.Directory, DataAccess, _context, (Expression<Func<gh_eval_awk, bool>>)null);
-			await foreach (var result in gh_eval_a5.eval_a<gh_eval_awk, TResult>(entries, batch =>
+			var (entries, _) = await FileEntryQueries.QueryWithCountAsync(current.Directory, DataAccess, _context, (Expression<Func<gh_eval_awk, bool>>)null);
+			await foreach (var result in EnumerableBatching.eval_a<gh_eval_awk, TResult>(entries, batch =>
 			{
 				var batchState = new gh_eval_ayc<TState, TResult>(current, batch, DataAccess);
 				return ProcessBatch(batchState);

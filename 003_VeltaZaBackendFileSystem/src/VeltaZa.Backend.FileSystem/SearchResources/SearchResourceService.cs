@@ -6,11 +6,14 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using VeltaZa.FileSystem.Searching;
+using VeltaZa.Backend.Search.Contracts.Models;
+using VeltaZa.Backend.FileSystem.Search.Argument;
+using VeltaZa.Backend.Search.Engine2;
 
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// File search over HTTP (api/search) on the program's search (gh_eval_apq, with its subscription and trial checks): the
+/// File search over HTTP (api/search) on the program's search (SearchV2Service, with its subscription and trial checks): the
 /// request becomes a paged query of one text item, searched over name, path and content (or name and path only), and the
 /// page of files comes back. A search given an id can be cancelled while it runs. OCR semantic search has no engine in this
 /// search, so a request asking for it runs without it (parse-search-call says so).
@@ -40,9 +43,9 @@ internal class SearchResourceService : ISearchResourceService
             return ApiActionResult.Failed<IReadOnlyList<SearchResultDto>>(null, string.Format("无效的搜索模式 '{0}'", input.SearchMode));
         }
 
-        var query = new gh_eval_a1z(new gh_eval_j3([new SearchTextItem(input.Query, mode)]), new gh_eval_aca(input.SkipCount, input.TakeCount))
+        var query = new PagedQuery(new SearchTextGroup([new SearchTextItem(input.Query, mode)]), new gh_eval_aca(input.SkipCount, input.TakeCount))
         {
-            SearchEngineSources = [input.SearchContent ? gh_eval_it.Lexical : gh_eval_it.FileName],
+            SearchEngineSources = [input.SearchContent ? SearchEngineSource.Lexical : SearchEngineSource.FileName],
             AllowExtensions = input.AllowExtensions,
             DirectoryFilters = input.Directories?.Select(directory => new gh_eval_axu { Directory = directory }).ToArray()
         };
@@ -56,10 +59,10 @@ internal class SearchResourceService : ISearchResourceService
 
         try
         {
-            var page = await new gh_eval_apq(_serviceProvider).SearchV2Async(query).WaitAsync(cancellation.Token);
+            var page = await new SearchV2Service(_serviceProvider).SearchV2Async(query).WaitAsync(cancellation.Token);
             return ApiActionResult.Success<IReadOnlyList<SearchResultDto>>(page.Items.Select(ToDto).ToArray());
         }
-        catch (Exception ex) when (ex is InvalidOperationException or ArgumentException or gh_eval_agj)
+        catch (Exception ex) when (ex is InvalidOperationException or ArgumentException or QueryTransformException)
         {
             // refused by the search's checks, or a query (regex, query language) that does not compile
             return ApiActionResult.Failed<IReadOnlyList<SearchResultDto>>(null, ex.Message);
@@ -118,7 +121,7 @@ internal class SearchResourceService : ISearchResourceService
         return Task.FromResult(ApiActionResult.Success());
     }
 
-    private static bool TryGetMode(string? text, out gh_eval_jv mode)
+    private static bool TryGetMode(string? text, out KeywordMatchOptions mode)
     {
         mode = default;
         return string.IsNullOrEmpty(text) || System.Enum.TryParse(text, true, out mode);

@@ -7,6 +7,7 @@ using Microsoft.Extensions.Logging;
 using NHibernate;
 using Priravio.ErrorHandling;
 using VeltaZa.FileSystem.Contracts;
+using VeltaZa.Backend.FileSystem.Contracts;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -19,13 +20,13 @@ internal class SearchSourceService : ISearchSourceService
 {
     private readonly ISessionFactory _sessionFactory;
     private readonly gh_eval_avc _registry;
-    private readonly gh_eval_a1g _volumes;
+    private readonly IVolumeService _volumes;
     private readonly ILogger<SearchSourceService> _logger;
     private readonly IEnumerable<ISourceOperateChecker> _checkers;
     private readonly Services.IFileSystemIgnoreRepository _ignores;
     private readonly IObjectMapper _objectMapper;
 
-    public SearchSourceService(ISessionFactory sessionFactory, gh_eval_avc registry, gh_eval_a1g volumes, ILogger<SearchSourceService> logger,
+    public SearchSourceService(ISessionFactory sessionFactory, gh_eval_avc registry, IVolumeService volumes, ILogger<SearchSourceService> logger,
         IEnumerable<ISourceOperateChecker> checkers = null, Services.IFileSystemIgnoreRepository ignores = null, IObjectMapper objectMapper = null)
     {
         _ignores = ignores;
@@ -111,7 +112,7 @@ internal class SearchSourceService : ISearchSourceService
 
         _logger.LogInformation("Added source {SourceId}: {Directory}", source.Id, directory);
         await _registry.LoadAsync();
-        await _registry.Dispatch(new gh_eval_a04(source));
+        await _registry.Dispatch(new AddFileSystemSourceAction(source));
         return true;
     }
 

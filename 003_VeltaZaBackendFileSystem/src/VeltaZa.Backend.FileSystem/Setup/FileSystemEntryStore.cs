@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using NHibernate;
 using VeltaZa.FileSystem.FileChange;
+using VeltaZa.Backend.FileSystem.FileCrud.Repositories;
 
 namespace VeltaZa.Backend.FileSystem.Setup;
 
@@ -12,7 +13,7 @@ namespace VeltaZa.Backend.FileSystem.Setup;
 /// The sources' files and folders as the index has them, in tz_FileSystem (the file entity <c>gh_eval_awk</c>: path, times,
 /// size; ids from <see cref="FileSystemIdGenerator"/>): written by the index setup,
 /// kept by the change processor, and compared with the folder by the change scan (<see cref="ChangeScan.FileSystemChangeFolderScanner"/>);
-/// the folder browse reads the rows of the paths it lists (<c>gh_eval_aww</c>).
+/// the folder browse reads the rows of the paths it lists (<c>FileSystemEntryStore</c>).
 /// </summary>
 internal class FileSystemEntryStore
 {
@@ -38,7 +39,7 @@ internal class FileSystemEntryStore
         }
 
         using var session = _sessionFactory.OpenStatelessSession();
-        return await gh_eval_awn.GetByPathsAsync(gh_eval_bky.eval_a(session), list);
+        return await FileEntryQueries.GetByPathsAsync(gh_eval_bky.eval_a(session), list);
     }
 
     /// <summary>Deletes the source's rows.</summary>
@@ -52,11 +53,11 @@ internal class FileSystemEntryStore
     {
         foreach (var change in changes.Where(x => x.Entry != null))
         {
-            var path = change.Context == gh_eval_a4j.Renamed ? change.Name : change.Context == gh_eval_a4j.Deleted ? null : change.Key;
+            var path = change.Context == FileSystemChangeType.Renamed ? change.Name : change.Context == FileSystemChangeType.Deleted ? null : change.Key;
             var now = path == null ? Enumerable.Empty<FileSystemInfo>()
                 : Directory.Exists(path) ? FileSystemSourceIndexer.Enumerate(path).Prepend(new DirectoryInfo(path))
                 : File.Exists(path) ? new[] { new FileInfo(path) } : Enumerable.Empty<FileSystemInfo>();
-            if (change.Context == gh_eval_a4j.Renamed)
+            if (change.Context == FileSystemChangeType.Renamed)
             {
                 await WriteAsync(change.Entry.Id, change.Key, Enumerable.Empty<FileSystemInfo>());
             }
@@ -81,7 +82,7 @@ internal class FileSystemEntryStore
         await delete.ExecuteUpdateAsync();
         foreach (var info in entries)
         {
-            await session.InsertAsync(new gh_eval_awk(info, _ids.NextId(info is FileInfo ? gh_eval_ok.File : gh_eval_ok.Directory), sourceId));
+            await session.InsertAsync(new gh_eval_awk(info, _ids.NextId(info is FileInfo ? FileEntryType.File : FileEntryType.Directory), sourceId));
         }
 
         await transaction.CommitAsync();

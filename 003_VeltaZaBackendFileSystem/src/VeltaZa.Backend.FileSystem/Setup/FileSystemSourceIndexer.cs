@@ -11,11 +11,13 @@ using VeltaZa.FileSystem.FileChange;
 using Microsoft.Extensions.Logging;
 using Study.SearchEngine;
 using Study.SearchEngine.Indexing;
+using VeltaZa.eval;
+using VeltaZa.Backend.FileSystem.Eval;
 
 namespace VeltaZa.Backend.FileSystem.Setup;
 
 /// <summary>
-/// Writes a source folder into the file index (the writer host gh_eval_pa): every file under the folder becomes one
+/// Writes a source folder into the file index (the writer host IndexWriterHost): every file under the folder becomes one
 /// document (<see cref="FileMapping"/>: Id, SourceId, Name, Directory, Path, Extension, dates, size) with the text the
 /// content provider reads from it, and the fields the source's resolve providers add (e.g. the image tags); the source's
 /// earlier documents are replaced. Removing a source deletes its documents.
@@ -24,14 +26,14 @@ internal class FileSystemSourceIndexer
 {
     private const int CommitBatchSize = 1000;
 
-    private readonly gh_eval_pa _index;
+    private readonly IndexWriterHost _index;
     private readonly DefaultFileContentProvider _contentProvider;
     private readonly ILogger<FileSystemSourceIndexer> _logger;
     private readonly IEnumerable<IResolveProviderFactory> _providerFactories;
     private readonly gh_eval_a32 _ignore;
     private readonly gh_eval_a3d _filters;
 
-    public FileSystemSourceIndexer(gh_eval_pa index, DefaultFileContentProvider contentProvider, ILogger<FileSystemSourceIndexer> logger,
+    public FileSystemSourceIndexer(IndexWriterHost index, DefaultFileContentProvider contentProvider, ILogger<FileSystemSourceIndexer> logger,
         IEnumerable<IResolveProviderFactory> providerFactories = null, gh_eval_a32 ignore = null, gh_eval_a3d filters = null)
     {
         _filters = filters;
@@ -92,13 +94,13 @@ internal class FileSystemSourceIndexer
         var writer = _index.Writer;
         foreach (var change in changes)
         {
-            if (change.Context is gh_eval_a4j.Deleted or gh_eval_a4j.Renamed)
+            if (change.Context is FileSystemChangeType.Deleted or FileSystemChangeType.Renamed)
             {
                 writer.DeleteDocuments(new Term("Id", change.Key));
                 writer.DeleteDocuments(new PrefixQuery(new Term("Id", change.Key.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar)));
             }
 
-            var path = change.Context == gh_eval_a4j.Renamed ? change.Name : change.Context == gh_eval_a4j.Deleted ? null : change.Key;
+            var path = change.Context == FileSystemChangeType.Renamed ? change.Name : change.Context == FileSystemChangeType.Deleted ? null : change.Key;
             if (path != null && change.Entry != null)
             {
                 var files = Directory.Exists(path) ? EnumerateFiles(path) : File.Exists(path) ? new[] { new FileInfo(path) } : Array.Empty<FileInfo>();
@@ -127,7 +129,7 @@ internal class FileSystemSourceIndexer
 
     private Task CommitAsync(string name, string detail)
     {
-        return _index.RunAsync(new gh_eval_pd(name, detail), new gh_eval_pc { eval_a = true, eval_b = true, eval_e = true });
+        return _index.RunAsync(new IndexWriteRequest(name, detail), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true });
     }
 
     internal async Task<string> ReadContentAsync(SourceFile file)
@@ -151,7 +153,7 @@ internal class FileSystemSourceIndexer
     // a file the source's own ignore rules (tz_FileSystemIgnore rows of its SourceId, e.g. its excluded extensions) leave out
     private bool IsExcludedBySource(string sourceId, FileInfo info) =>
         _filters?.eval_i() is { } sourceFilters && sourceFilters.TryGetValue(sourceId, out var filters)
-        && gh_eval_a2z.b(new gh_eval_a26(info), filters) == gh_eval_a23.eval_c;
+        && FilterExtensions.b(new FilterEntry(info), filters) == FilterResult.eval_c;
 
     // the files the index takes: what the watchers' ignore rules (gh_eval_a32) leave out, a folder with all under it, stays out
     private IEnumerable<FileInfo> EnumerateFiles(string directory) => Enumerate(directory, _ignore).OfType<FileInfo>();
@@ -172,8 +174,8 @@ internal class FileSystemSourceIndexer
 
         return new System.IO.Enumeration.FileSystemEnumerable<FileSystemInfo>(directory, (ref System.IO.Enumeration.FileSystemEntry entry) => entry.ToFileSystemInfo(), options)
         {
-            ShouldIncludePredicate = (ref System.IO.Enumeration.FileSystemEntry entry) => !ignore.eval_a(gh_eval_a4j.Created, entry.ToFullPath(), entry.ToFileSystemInfo()),
-            ShouldRecursePredicate = (ref System.IO.Enumeration.FileSystemEntry entry) => !ignore.eval_a(gh_eval_a4j.Created, entry.ToFullPath(), entry.ToFileSystemInfo())
+            ShouldIncludePredicate = (ref System.IO.Enumeration.FileSystemEntry entry) => !ignore.eval_a(FileSystemChangeType.Created, entry.ToFullPath(), entry.ToFileSystemInfo()),
+            ShouldRecursePredicate = (ref System.IO.Enumeration.FileSystemEntry entry) => !ignore.eval_a(FileSystemChangeType.Created, entry.ToFullPath(), entry.ToFileSystemInfo())
         };
     }
 }

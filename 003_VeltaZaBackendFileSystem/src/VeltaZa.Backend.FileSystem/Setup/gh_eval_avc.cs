@@ -8,6 +8,7 @@ using NHibernate;
 using VeltaZa.Backend.AI.FaceRecognition;
 using VeltaZa.Backend.AI.Semantic;
 using VeltaZa.Backend.FileSystem.Setup;
+using VeltaZa.Core;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -20,13 +21,13 @@ namespace VeltaZa.Backend.FileSystem;
 /// background task, one at a time, and keeps the source's status in tz_FileSystemSource (Setup → Completed or SetupFail;
 /// Removing → Removed or RemoveFail).
 /// </summary>
-internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a0p, gh_eval_aam, gh_eval_ob, IDisposable
+internal partial class gh_eval_avc : gh_eval_bg4<FileSystemSourceState>, gh_eval_a0p, gh_eval_aam, IEntrySource, IDisposable
 {
     private readonly FileSystemSourceIndexer _indexer;
     private readonly FileSystemEntryStore _entries;
     private readonly SemanticIndexingProcessor _semantic;
     private readonly FaceIndexingProcessor _faces;
-    private readonly gh_eval_bex _runner;
+    private readonly TaskRunner _runner;
     private readonly ConcurrentDictionary<string, Task<int>> _queued = new ConcurrentDictionary<string, Task<int>>();
     private readonly SemaphoreSlim _gate = new SemaphoreSlim(1, 1);
     private int _sequence;
@@ -34,14 +35,14 @@ internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a0p, gh_e
     /// <summary>The start task of the queue (after the store's "FileSystemSourceLoad"): queues the sources left pending.</summary>
     private gh_eval_be8 SetupTask()
     {
-        return new gh_eval_be7<gh_eval_v4>("FileSystemSourceSetup", gh_eval_bfp.eval_a("建立源文件夹索引"), _ =>
+        return new gh_eval_be7<Unit>("FileSystemSourceSetup", TaskName.eval_a("建立源文件夹索引"), _ =>
         {
             QueuePending(eval_ap());
-            return Task.FromResult<gh_eval_v4>(default);
+            return Task.FromResult<Unit>(default);
         });
     }
 
-    public Task eval_mv(gh_eval_axl source, gh_eval_abb context)
+    public Task eval_mv(FileSystemSource source, gh_eval_abb context)
     {
         if (source.Status == FileSystemSourceStatus.Removing || source.Status == FileSystemSourceStatus.Removed)
         {
@@ -52,7 +53,7 @@ internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a0p, gh_e
         return Task.CompletedTask;
     }
 
-    public async Task eval_mw(gh_eval_axl source, gh_eval_abb context)
+    public async Task eval_mw(FileSystemSource source, gh_eval_abb context)
     {
         if (source.Status == FileSystemSourceStatus.Removing)
         {
@@ -117,7 +118,7 @@ internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a0p, gh_e
         }
 
         var taskId = "FileSystemSource" + key + "_" + Interlocked.Increment(ref _sequence);
-        var task = new gh_eval_be7<int>(taskId, gh_eval_bfp.eval_a(name + " " + source.Directory), context => Task.Run(async () =>
+        var task = new gh_eval_be7<int>(taskId, TaskName.eval_a(name + " " + source.Directory), context => Task.Run(async () =>
         {
             var cancellationToken = context.eval_e().eval_ae();
             await _gate.WaitAsync(cancellationToken);
@@ -198,14 +199,14 @@ internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a0p, gh_e
             // the row stays, Removed: the quarantine lists it, restores it or purges it when old enough
             await SetStatusAsync(source.Id, FileSystemSourceStatus.Removed, "已删除");
             _logger.LogInformation("Removed source {SourceId}: {Directory}", source.Id, source.Directory);
-            await Dispatch(new gh_eval_a07(source));
+            await Dispatch(new DoneRemoveFileSystemSourceAction(source));
             return 1;
         }
         catch (Exception ex)
         {
             _logger.LogError(ex, "Removal of source {SourceId} failed: {Directory}", source.Id, source.Directory);
             await SetStatusAsync(source.Id, FileSystemSourceStatus.RemoveFail, ex.Message);
-            await Dispatch(new gh_eval_a06(source, ex));
+            await Dispatch(new FailRemoveFileSystemSourceAction(source, ex));
             throw;
         }
     }

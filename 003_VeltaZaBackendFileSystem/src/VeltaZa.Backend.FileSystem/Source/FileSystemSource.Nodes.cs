@@ -5,5 +5,5 @@ namespace VeltaZa.Backend.FileSystem;
 internal partial class FileSystemSource
 {
     /// <summary>The children of a folder of the source, as the folder service lists them (not stored).</summary>
-    public List<gh_eval_v4> Nodes { get; set; }
+    public List<Unit> Nodes { get; set; }
 }

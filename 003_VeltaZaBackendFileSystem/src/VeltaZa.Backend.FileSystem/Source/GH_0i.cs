@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Text.Json;
 using FluentNHibernate.Mapping;
 using NHibernate.Type;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -68,7 +69,7 @@ internal partial class FileSystemSource : IEntity, IHasCreationTime
     /// <summary>
     ///     所在卷（未建索引的卷列出时带上，不入库）
     /// </summary>
-    public gh_eval_oi Volume { get; set; }
+    public VolumeInfo Volume { get; set; }
 
     /// <summary>
     ///     最近的状态文本

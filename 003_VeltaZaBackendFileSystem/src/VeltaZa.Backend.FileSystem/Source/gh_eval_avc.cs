@@ -13,6 +13,7 @@ using VeltaZa.Backend.AI.FaceRecognition;
 using VeltaZa.Backend.AI.Semantic;
 using VeltaZa.Backend.FileSystem.Contracts;
 using VeltaZa.Backend.FileSystem.Setup;
+using VeltaZa.Core;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -22,7 +23,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// loads them when the program starts (AllSources: every row; Sources: those not being removed), and the store finds them
 /// by id or folder (through the sources' state service, <see cref="FileSystemSourceStateService"/>, which reads the store's state).
 /// </summary>
-internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_eval_ob, gh_eval_bh0<FileSystemSourceState>
+internal partial class gh_eval_avc : gh_eval_bg4<FileSystemSourceState>, IFileSystemSourceRegistry, IEntrySource, gh_eval_bh0<FileSystemSourceState>
 {
     private readonly ISessionFactory _sessionFactory;
     private readonly ILogger<gh_eval_avc> _logger;
@@ -32,8 +33,8 @@ internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_e
 
     /// <param name="runner">The task runner of the setup queue; without it (a store read by a test) nothing is queued.</param>
     /// <param name="volumes">The volumes the loader gives the sources (none: each source's volume is offline).</param>
-    public gh_eval_avc(gh_eval_bhw dispatcher, ISessionFactory sessionFactory, FileSystemSourceIndexer indexer, FileSystemEntryStore entries,
-        gh_eval_bex runner, ILogger<gh_eval_avc> logger, SemanticIndexingProcessor semantic = null, FaceIndexingProcessor faces = null,
+    public gh_eval_avc(IDispatcher dispatcher, ISessionFactory sessionFactory, FileSystemSourceIndexer indexer, FileSystemEntryStore entries,
+        TaskRunner runner, ILogger<gh_eval_avc> logger, SemanticIndexingProcessor semantic = null, FaceIndexingProcessor faces = null,
         IStateService<FileSystemTopologyState> volumes = null, ILogger<FileSystemSourceStateLoader> loaderLogger = null)
         : base(new gh_eval_bg5<FileSystemSourceState>(), dispatcher)
     {
@@ -56,9 +57,9 @@ internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_e
     /// <summary>The store of the sources, to which their add and remove outcomes are dispatched (the hub notifications gh_eval_a08).</summary>
     public gh_eval_bhz<FileSystemSourceState> Store => (gh_eval_bhz<FileSystemSourceState>)Root;
 
-    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
+    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, BackgroundTaskOwner options)
     {
-        yield return new gh_eval_be7<gh_eval_v4>("FileSystemSourceLoad", gh_eval_bfp.eval_a("加载源文件夹"), async _ =>
+        yield return new gh_eval_be7<Unit>("FileSystemSourceLoad", TaskName.eval_a("加载源文件夹"), async _ =>
         {
             await LoadAsync();
             return default;
@@ -82,19 +83,19 @@ internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_e
     public Task<FileSystemSourceState> eval_dq() => Task.FromResult(eval_ap());
 
     // each lookup reads the store's state now (LazyReload)
-    public gh_eval_axl[] eval_h()
+    public FileSystemSource[] eval_h()
     {
         _sources.Reload();
         return _sources.GetDirectories();
     }
 
-    public gh_eval_axl eval_c(string directory, bool includeRemoving)
+    public FileSystemSource eval_c(string directory, bool includeRemoving)
     {
         _sources.Reload();
         return _sources.GetDirectoryByPath(directory, includeRemoving);
     }
 
-    public gh_eval_axl eval_d(string id)
+    public FileSystemSource eval_d(string id)
     {
         _sources.Reload();
         return _sources.GetDirectoryById(id);
@@ -104,7 +105,7 @@ internal partial class gh_eval_avc : gh_eval_bg4<gh_eval_a1a>, gh_eval_a1c, gh_e
     /// The source of an id for the change scan manager. The start lists its task sources (the manager resumes the scans of the
     /// last stop there) before the task FileSystemSourceLoad has loaded the sources: a source not loaded yet is read from tz_FileSystemSource.
     /// </summary>
-    public gh_eval_axl GetSourceOrNull(string id)
+    public FileSystemSource GetSourceOrNull(string id)
     {
         var source = eval_d(id);
         if (source != null)

@@ -1,7 +1,7 @@
 namespace VeltaZa.FileSystem;
 
 /// <summary>
-/// Asks for lines of a file's text (gh_eval_az5): the file's path, the first line wanted (from 0) and how many lines
+/// Asks for lines of a file's text (FileLinesRequest): the file's path, the first line wanted (from 0) and how many lines
 /// (all the rest when 0 or less).
 /// </summary>
 internal class FileLinesRequest

@@ -5,10 +5,10 @@ namespace VeltaZa.FileSystem.FileChange;
 /// </summary>
 internal class TaskExecutionContext
 {
-    public TaskExecutionContext(gh_eval_be0 owner)
+    public TaskExecutionContext(BackgroundTaskOwner owner)
     {
         Owner = owner;
     }
 
-    public gh_eval_be0 Owner { get; }
+    public BackgroundTaskOwner Owner { get; }
 }

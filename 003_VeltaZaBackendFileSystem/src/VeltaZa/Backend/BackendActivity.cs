@@ -4,7 +4,7 @@ using System.Threading;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The back end's activity (<c>gh_eval_aqc</c>): it idles when no work came in for <see cref="IdleAfter"/>.
+/// The back end's activity (<c>BackendActivity</c>): it idles when no work came in for <see cref="IdleAfter"/>.
 /// </summary>
 internal sealed class BackendActivity : IBackendActivity
 {

@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// How a change names its file (<c>gh_eval_a3t</c>): by the volume's file reference (NTFS) or by its path (the watcher).
+/// How a change names its file (<c>FileIdentityType</c>): by the volume's file reference (NTFS) or by its path (the watcher).
 /// </summary>
 internal enum FileIdentityType
 {

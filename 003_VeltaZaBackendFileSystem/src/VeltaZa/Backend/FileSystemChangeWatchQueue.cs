@@ -6,15 +6,16 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using VeltaZa.FileSystem.FileChange;
+using VeltaZa.Core;
 
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The queue of the changes the watchers and scans see (<c>gh_eval_a39</c>). Its background task "FileSystemChangeProcess"
+/// The queue of the changes the watchers and scans see (<c>FileSystemChangeWatchQueue</c>). Its background task "FileSystemChangeProcess"
 /// takes them in batches and hands each batch, as <see cref="FileSystemChangeItem"/>s, to the change processors of the
 /// program (<see cref="IFileSystemChangeBatchProcessor"/>: the index side applies them).
 /// </summary>
-internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
+internal sealed class FileSystemChangeWatchQueue : IEntrySource, IDisposable
 {
     public const int BufferCapacity = 10000;
 
@@ -22,7 +23,7 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
 
     public const string ProcessTaskId = "FileSystemChangeProcess";
 
-    private readonly Channel<gh_eval_a3n> _changes = Channel.CreateBounded<gh_eval_a3n>(new BoundedChannelOptions(BufferCapacity)
+    private readonly Channel<FileSystemChange> _changes = Channel.CreateBounded<FileSystemChange>(new BoundedChannelOptions(BufferCapacity)
     {
         FullMode = BoundedChannelFullMode.Wait,
         SingleReader = true,
@@ -39,7 +40,7 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
     }
 
     /// <summary>Queues a change.</summary>
-    public void a(gh_eval_a3n change)
+    public void a(FileSystemChange change)
     {
         if (change == null)
         {
@@ -59,9 +60,9 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
         }
     }
 
-    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
+    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, BackgroundTaskOwner options)
     {
-        yield return new gh_eval_be7<gh_eval_v4>(ProcessTaskId, gh_eval_bfp.eval_a("处理文件变更"), async taskContext =>
+        yield return new gh_eval_be7<Unit>(ProcessTaskId, TaskName.eval_a("处理文件变更"), async taskContext =>
         {
             await RunAsync(taskContext.eval_e().eval_ae());
             return default;
@@ -75,7 +76,7 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
         _logger.LogInformation("ChangeProcessStart");
         while (!cancellationToken.IsCancellationRequested)
         {
-            gh_eval_a3n first;
+            FileSystemChange first;
             try
             {
                 first = await _changes.Reader.ReadAsync(cancellationToken);
@@ -89,7 +90,7 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
                 break;
             }
 
-            var batch = new List<gh_eval_a3n>(BatchSize) { first };
+            var batch = new List<FileSystemChange>(BatchSize) { first };
             while (batch.Count < BatchSize && _changes.Reader.TryRead(out var next))
             {
                 batch.Add(next);
@@ -101,7 +102,7 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
         _logger.LogInformation("ChangeProcessEnd");
     }
 
-    private async Task HandleAsync(IReadOnlyList<gh_eval_a3n> changes)
+    private async Task HandleAsync(IReadOnlyList<FileSystemChange> changes)
     {
         var items = changes.Select(ToItem).ToList();
         var processors = _processors();
@@ -129,7 +130,7 @@ internal sealed class FileSystemChangeWatchQueue : gh_eval_ob, IDisposable
     }
 
     /// <summary>A change as the change processors take it: its source, kind, path (Key), new path (Name) and file.</summary>
-    internal static FileSystemChangeItem ToItem(gh_eval_a3n change)
+    internal static FileSystemChangeItem ToItem(FileSystemChange change)
     {
         return new FileSystemChangeItem
         {

@@ -4,6 +4,10 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using VeltaZa.Backend.FileSystem.Contracts;
+using VeltaZa.Backend.FileSystem.Manager;
+using VeltaZa.FileSystem.FileChange;
+using VeltaZa.Core;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -13,33 +17,33 @@ namespace VeltaZa.Backend.FileSystem;
 /// and stops the watcher of a source that is removed. The watchers hand their changes to the change queue
 /// (<see cref="FileSystemChangeWatchQueue"/>).
 /// </summary>
-internal sealed class FileSystemChangeWatchService : gh_eval_ob, IDisposable
+internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
 {
     public const string WatchTaskId = "FileSystemChangeWatch";
 
     public static readonly TimeSpan SourceCheckInterval = TimeSpan.FromSeconds(10);
 
-    private readonly gh_eval_a1c _sources;
+    private readonly IFileSystemSourceRegistry _sources;
     private readonly gh_eval_a32 _ignoreRules;
-    private readonly gh_eval_a39 _changeQueue;
-    private readonly gh_eval_qc _activity;
-    private readonly gh_eval_a1e _suspension;
-    private readonly gh_eval_a31 _changeIds;
-    private readonly gh_eval_a0m _sourceResolver;
-    private readonly Func<IEnumerable<gh_eval_a4r>> _listeners;
+    private readonly FileSystemChangeWatchQueue _changeQueue;
+    private readonly IBackendActivity _activity;
+    private readonly SubscriptionFeatureGate _suspension;
+    private readonly FileSystemChangeTable _changeIds;
+    private readonly PathSourceResolver _sourceResolver;
+    private readonly Func<IEnumerable<IFileSystemChangeListener>> _listeners;
     private readonly ILoggerFactory _loggerFactory;
     private readonly ILogger<FileSystemChangeWatchService> _logger;
     private readonly Dictionary<string, Watch> _watches = new();
 
     public FileSystemChangeWatchService(
-        gh_eval_a1c sources,
+        IFileSystemSourceRegistry sources,
         gh_eval_a32 ignoreRules,
-        gh_eval_a39 changeQueue,
-        gh_eval_qc activity,
-        gh_eval_a1e suspension,
-        gh_eval_a31 changeIds,
-        gh_eval_a0m sourceResolver,
-        Func<IEnumerable<gh_eval_a4r>> listeners,
+        FileSystemChangeWatchQueue changeQueue,
+        IBackendActivity activity,
+        SubscriptionFeatureGate suspension,
+        FileSystemChangeTable changeIds,
+        PathSourceResolver sourceResolver,
+        Func<IEnumerable<IFileSystemChangeListener>> listeners,
         ILoggerFactory loggerFactory)
     {
         _sources = sources;
@@ -54,9 +58,9 @@ internal sealed class FileSystemChangeWatchService : gh_eval_ob, IDisposable
         _logger = loggerFactory.CreateLogger<FileSystemChangeWatchService>();
     }
 
-    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
+    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, BackgroundTaskOwner options)
     {
-        yield return new gh_eval_be7<gh_eval_v4>(WatchTaskId, gh_eval_bfp.eval_a("监视源文件夹的变更"), async taskContext =>
+        yield return new gh_eval_be7<Unit>(WatchTaskId, TaskName.eval_a("监视源文件夹的变更"), async taskContext =>
         {
             await RunAsync(taskContext.eval_e());
             return default;
@@ -65,7 +69,7 @@ internal sealed class FileSystemChangeWatchService : gh_eval_ob, IDisposable
     }
 
     /// <summary>Watches the sources until <paramref name="lifetime"/> is cancelled.</summary>
-    public async Task RunAsync(gh_eval_be0 lifetime)
+    public async Task RunAsync(BackgroundTaskOwner lifetime)
     {
         var cancellation = lifetime.eval_ae();
         while (!cancellation.IsCancellationRequested)
@@ -85,7 +89,7 @@ internal sealed class FileSystemChangeWatchService : gh_eval_ob, IDisposable
     }
 
     /// <summary>Starts a watcher for each source not watched yet and stops those of sources no longer there.</summary>
-    public void eval_a(gh_eval_be0 lifetime)
+    public void eval_a(BackgroundTaskOwner lifetime)
     {
         var sources = _sources.eval_h().Where(x => !string.IsNullOrEmpty(x.Directory)).ToArray();
         lock (_watches)

@@ -3,7 +3,7 @@ using System.IO;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// Reads a path as a file or a folder (<c>gh_eval_oe</c>); null when nothing is there (any more). <c>asz</c>: the directory separator.
+/// Reads a path as a file or a folder (<c>FileSystemInfoReader</c>); null when nothing is there (any more). <c>asz</c>: the directory separator.
 /// <c>eval_a</c> splits a path into its folder (null for a root) and name.
 /// </summary>
 internal static class FileSystemInfoReader
@@ -27,7 +27,7 @@ internal static class FileSystemInfoReader
         return directory.Exists ? directory : null;
     }
 
-    // the folder of a file row (gh_eval_awk): with its trailing separator, as the rows' folder queries (gh_eval_awn) and the
+    // the folder of a file row (gh_eval_awk): with its trailing separator, as the rows' folder queries (FileEntryQueries) and the
     // folder move (gh_eval_ayg) read it
     public static string? eval_a(string fullName, string name)
     {

@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The back end's activity (<c>gh_eval_qc</c>): whether it idles (<see cref="eval_lt"/>), and <see cref="lv"/> to wake it
+/// The back end's activity (<c>IBackendActivity</c>): whether it idles (<see cref="eval_lt"/>), and <see cref="lv"/> to wake it
 /// when work comes in (e.g. a change the watcher saw).
 /// </summary>
 internal interface IBackendActivity

@@ -11,6 +11,8 @@ using VeltaZa.Backend.Search.Contracts;
 using VeltaZa.Backend.Startup;
 using VeltaZa.ContentExtract;
 using Priravio.Redux;
+using VeltaZa.Backend.FileSystem.Manager;
+using VeltaZa.FileSystem.FileChange;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -19,28 +21,28 @@ class gh_eval_a4l :
 {
     private readonly gh_eval_a32 _ignoreRules;
     private readonly ILogger _logger;
-    private readonly gh_eval_a4r[] _listeners;
-    private gh_eval_an _watcher;
-    private readonly gh_eval_a39 _changeQueue;
-    private readonly gh_eval_qc _activity;
-    private readonly gh_eval_a1e _suspension;
-    private readonly gh_eval_a31 _changeIdSource;
-    private readonly gh_eval_a0m _renameResolver;
+    private readonly IFileSystemChangeListener[] _listeners;
+    private FileSystemChangeWatcher _watcher;
+    private readonly FileSystemChangeWatchQueue _changeQueue;
+    private readonly IBackendActivity _activity;
+    private readonly SubscriptionFeatureGate _suspension;
+    private readonly FileSystemChangeTable _changeIdSource;
+    private readonly PathSourceResolver _renameResolver;
     private bool _disposed;
 
     public gh_eval_a4l(
         gh_eval_a32 ignoreRules,
         ILogger logger,
-        IEnumerable<gh_eval_a4r> listeners,
-        gh_eval_qc activity,
-        gh_eval_a39 changeQueue,
-        gh_eval_a1e suspension,
-        gh_eval_a31 changeIdSource,
-        gh_eval_a0m renameResolver)
+        IEnumerable<IFileSystemChangeListener> listeners,
+        IBackendActivity activity,
+        FileSystemChangeWatchQueue changeQueue,
+        SubscriptionFeatureGate suspension,
+        FileSystemChangeTable changeIdSource,
+        PathSourceResolver renameResolver)
     {
         _ignoreRules = ignoreRules;
         _logger = logger;
-        gh_eval_a4r[]? listenerArray;
+        IFileSystemChangeListener[]? listenerArray;
         if (listeners == null)
         {
             listenerArray = null;
@@ -56,7 +58,7 @@ class gh_eval_a4l :
         _renameResolver = renameResolver;
         _changeQueue = changeQueue;
     }
-    public void b(string directory, gh_eval_axl source, gh_eval_be0 lifetime)
+    public void b(string directory, FileSystemSource source, BackgroundTaskOwner lifetime)
     {
         if (source == null)
         {
@@ -72,7 +74,7 @@ class gh_eval_a4l :
                     await Task.Delay(TimeSpan.FromSeconds(30.0));
                 }
                 _logger.LogInformation("ChangeWatchDirectoryNotExists {Directory} -> Directory loaded", (object)directory);
-                gh_eval_an watcher = CreateWatcher(directory, source, lifetime);
+                FileSystemChangeWatcher watcher = CreateWatcher(directory, source, lifetime);
                 SubscribeToLifetime(lifetime, watcher);
                 _watcher = watcher;
                 watcher.r();
@@ -91,14 +93,14 @@ class gh_eval_a4l :
             throw;
         }
         _logger.LogInformation("ChangeWatchStart {Directory}", (object)directory);
-        gh_eval_an c = CreateWatcher(directory, source, lifetime);
+        FileSystemChangeWatcher c = CreateWatcher(directory, source, lifetime);
         SubscribeToLifetime(lifetime, c);
         CancellationToken cancellationToken = lifetime.eval_ae();
         cancellationToken.Register(Dispose);
         c.r();
         _watcher = c;
     }
-    private static void SubscribeToLifetime(gh_eval_be0 lifetime, gh_eval_an watcher)
+    private static void SubscribeToLifetime(BackgroundTaskOwner lifetime, FileSystemChangeWatcher watcher)
     {
         lifetime.eval_d(((gh_eval_be3 arg) =>
         {
@@ -116,13 +118,13 @@ class gh_eval_a4l :
             }
         }));
     }
-    private gh_eval_an CreateWatcher(string directory, gh_eval_axl source, gh_eval_be0 lifetime)
+    private FileSystemChangeWatcher CreateWatcher(string directory, FileSystemSource source, BackgroundTaskOwner lifetime)
     {
         if (source == null)
         {
             throw new ArgumentNullException("source");
         }
-        gh_eval_an watcher = new gh_eval_an(directory, null);
+        FileSystemChangeWatcher watcher = new FileSystemChangeWatcher(directory, null);
         watcher.eval_j(NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Size | NotifyFilters.LastWrite | NotifyFilters.CreationTime);
         watcher.eval_l(true);
         watcher.eval_p(delegate (object sender, FileSystemEventArgs e)
@@ -135,12 +137,12 @@ class gh_eval_a4l :
             {
                 return;
             }
-            gh_eval_a4j kind = gh_eval_a4j.Modified;
+            FileSystemChangeType kind = FileSystemChangeType.Modified;
             if (IsIgnored(kind, e.FullPath))
             {
                 return;
             }
-            FileSystemInfo fileSystemInfo = gh_eval_oe.eval_b(e.FullPath);
+            FileSystemInfo fileSystemInfo = FileSystemInfoReader.eval_b(e.FullPath);
             if (fileSystemInfo == null)
             {
                 return;
@@ -150,9 +152,9 @@ class gh_eval_a4l :
                 _activity.lv();
             }
             _logger.LogDebug("Detected modified: {FullPath}", (object)e.FullPath);
-            gh_eval_a3n change = gh_eval_a3n.ForModified(_changeIdSource.b(), source, gh_eval_a3t.eval_b, fileSystemInfo, null, null);
+            FileSystemChange change = FileSystemChange.ForModified(_changeIdSource.b(), source, FileIdentityType.eval_b, fileSystemInfo, null, null);
             _changeQueue.a(change);
-            gh_eval_a4r[] listeners = _listeners;
+            IFileSystemChangeListener[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
             {
                 for (int i = 0; i < _listeners.Length; i++)
@@ -171,12 +173,12 @@ class gh_eval_a4l :
             {
                 return;
             }
-            gh_eval_a4j kind = gh_eval_a4j.Created;
+            FileSystemChangeType kind = FileSystemChangeType.Created;
             if (IsIgnored(kind, e.FullPath))
             {
                 return;
             }
-            FileSystemInfo fileSystemInfo = gh_eval_oe.eval_b(e.FullPath);
+            FileSystemInfo fileSystemInfo = FileSystemInfoReader.eval_b(e.FullPath);
             if (fileSystemInfo == null)
             {
                 return;
@@ -186,9 +188,9 @@ class gh_eval_a4l :
                 _activity.lv();
             }
             _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
-            gh_eval_a3n change = gh_eval_a3n.ForCreated(_changeIdSource.b(), source, gh_eval_a3t.eval_b, fileSystemInfo, null, null);
+            FileSystemChange change = FileSystemChange.ForCreated(_changeIdSource.b(), source, FileIdentityType.eval_b, fileSystemInfo, null, null);
             _changeQueue.a(change);
-            gh_eval_a4r[] listeners = _listeners;
+            IFileSystemChangeListener[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
             {
                 for (int i = 0; i < _listeners.Length; i++)
@@ -207,7 +209,7 @@ class gh_eval_a4l :
             {
                 return;
             }
-            gh_eval_a4j kind = gh_eval_a4j.Deleted;
+            FileSystemChangeType kind = FileSystemChangeType.Deleted;
             if (IsIgnored(kind, e.FullPath))
             {
                 return;
@@ -217,9 +219,9 @@ class gh_eval_a4l :
                 _activity.lv();
             }
             _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
-            gh_eval_a3n change = gh_eval_a3n.ForDeleted(_changeIdSource.b(), source, gh_eval_a3t.eval_b, e.FullPath, (IFileSystemIndexData?)null, null, null);
+            FileSystemChange change = FileSystemChange.ForDeleted(_changeIdSource.b(), source, FileIdentityType.eval_b, e.FullPath, (IFileSystemIndexData?)null, null, null);
             _changeQueue.a(change);
-            gh_eval_a4r[] listeners = _listeners;
+            IFileSystemChangeListener[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
             {
                 for (int i = 0; i < _listeners.Length; i++)
@@ -238,7 +240,7 @@ class gh_eval_a4l :
             {
                 return;
             }
-            gh_eval_a4j kind = gh_eval_a4j.Renamed;
+            FileSystemChangeType kind = FileSystemChangeType.Renamed;
             if (IsIgnored(kind, e.OldFullPath) && IsIgnored(kind, e.FullPath))
             {
                 return;
@@ -253,10 +255,10 @@ class gh_eval_a4l :
                 _activity.lv();
             }
             _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
-            gh_eval_ayf renameKind = _renameResolver.eval_a(e.OldFullPath, e.FullPath);
-            gh_eval_a3n change = gh_eval_a3n.ForRenamed(_changeIdSource.b(), source, renameKind, gh_eval_a3t.eval_b, e.OldFullPath, (IFileSystemIndexData?)null, e.FullPath, fileSystemInfo, null, null);
+            FileIdentity renameKind = _renameResolver.eval_a(e.OldFullPath, e.FullPath);
+            FileSystemChange change = FileSystemChange.ForRenamed(_changeIdSource.b(), source, renameKind, FileIdentityType.eval_b, e.OldFullPath, (IFileSystemIndexData?)null, e.FullPath, fileSystemInfo, null, null);
             _changeQueue.a(change);
-            gh_eval_a4r[] listeners = _listeners;
+            IFileSystemChangeListener[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
             {
                 for (int i = 0; i < _listeners.Length; i++)
@@ -267,11 +269,11 @@ class gh_eval_a4l :
         });
         return watcher;
     }
-    private bool IsIgnored(gh_eval_a4j kind, string path)
+    private bool IsIgnored(FileSystemChangeType kind, string path)
     {
         return _ignoreRules.eval_c(kind, path);
     }
-    private bool IsIgnored(gh_eval_a4j kind, string path, FileSystemInfo fileSystemInfo)
+    private bool IsIgnored(FileSystemChangeType kind, string path, FileSystemInfo fileSystemInfo)
     {
         return _ignoreRules.eval_a(kind, path, fileSystemInfo);
     }
@@ -284,7 +286,7 @@ class gh_eval_a4l :
     {
         try
         {
-            return gh_eval_oe.eval_b(path);
+            return FileSystemInfoReader.eval_b(path);
         }
         catch (Exception ex)
         {

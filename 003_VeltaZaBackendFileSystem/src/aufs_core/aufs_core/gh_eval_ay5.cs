@@ -1,6 +1,7 @@
 #nullable enable
 
 using System.Runtime.InteropServices;
+using VeltaZa.Backend.FileSystem.Implementations.Ntfs;
 
 /// <summary>
 /// A record of the volume index's main file: the MFT record number, its parent's, the attributes, where its name
@@ -13,7 +14,7 @@ struct gh_eval_ay5
 
     public uint eval_e;
 
-    public gh_eval_j eval_c;
+    public RecordAttributes eval_c;
 
     public int eval_i;
 

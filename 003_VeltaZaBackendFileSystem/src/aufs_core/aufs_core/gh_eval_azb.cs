@@ -1,6 +1,7 @@
 #nullable enable
 
 using System;
+using Azi2_Backend_v2_ExternalDependencies;
 
 /// <summary>
 /// The files of one volume index version in its directory: main records, names, paths, full and acronym pinyin lines.
@@ -17,9 +18,9 @@ class gh_eval_azb : IDisposable
 
     public readonly gh_eval_azh eval_d;
 
-    public readonly gh_eval_azd eval_e;
+    public readonly MetaBlockFile eval_e;
 
-    public gh_eval_azb(string directory, gh_eval_ay6 main, gh_eval_azj name, gh_eval_azj? path, gh_eval_azh pinyinFull, gh_eval_azd pinyinAcronym)
+    public gh_eval_azb(string directory, gh_eval_ay6 main, gh_eval_azj name, gh_eval_azj? path, gh_eval_azh pinyinFull, MetaBlockFile pinyinAcronym)
     {
         _directory = directory;
         a = main;

@@ -6,7 +6,7 @@ using VeltaZa.Backend.FileSystem.Searching;
 namespace VeltaZa.FileSystem.Searching;
 
 /// <summary>
-/// What a search asks for (gh_eval_ara): its texts, the folders and extensions it is kept to, and the engines it asks.
+/// What a search asks for (BoolSearchCondition): its texts, the folders and extensions it is kept to, and the engines it asks.
 /// </summary>
 internal class BoolSearchCondition
 {
@@ -43,14 +43,14 @@ internal class BoolSearchCondition
     }
 
     [SetsRequiredMembers]
-    public BoolSearchCondition(gh_eval_j3 queryTextGroup)
+    public BoolSearchCondition(SearchTextGroup queryTextGroup)
     {
         QueryTextGroup = queryTextGroup;
     }
 
-    public required gh_eval_j3 QueryTextGroup { get; init; }
+    public required SearchTextGroup QueryTextGroup { get; init; }
 
-    public gh_eval_j3 ExtraQueryGroup { get; init; }
+    public SearchTextGroup ExtraQueryGroup { get; init; }
 
     public gh_eval_ka Scope { get; set; }
 
@@ -60,12 +60,12 @@ internal class BoolSearchCondition
 
     public gh_eval_ix Sort { get; set; }
 
-    public gh_eval_kc ResultPrefer { get; set; }
+    public ResultPrefer ResultPrefer { get; set; }
 
     /// <summary>
     /// Gets or sets the engines asked.
     /// </summary>
-    public gh_eval_it[] SearchEngineSources { get; set; }
+    public SearchEngineSource[] SearchEngineSources { get; set; }
 
     /// <summary>
     /// Gets or sets whether the search waits for all the engines asked.
@@ -80,5 +80,5 @@ internal class BoolSearchCondition
     /// <summary>
     /// Gets or sets where the paging of an earlier search stopped (the search continues from there).
     /// </summary>
-    public gh_eval_bn PaginationState { get; set; }
+    public SearchPagingState PaginationState { get; set; }
 }

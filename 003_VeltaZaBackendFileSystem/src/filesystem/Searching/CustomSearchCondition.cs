@@ -1,9 +1,10 @@
 using System.Diagnostics.CodeAnalysis;
+using VeltaZa.Backend.Search.Contracts.Models;
 
 namespace VeltaZa.FileSystem.Searching;
 
 /// <summary>
-/// A search condition made by hand from a text (gh_eval_a1x).
+/// A search condition made by hand from a text (CustomSearchCondition).
 /// </summary>
 internal class CustomSearchCondition : BoolSearchCondition
 {
@@ -12,21 +13,21 @@ internal class CustomSearchCondition : BoolSearchCondition
     }
 
     [SetsRequiredMembers]
-    public CustomSearchCondition(gh_eval_j3 queryTextGroup) : base(queryTextGroup)
+    public CustomSearchCondition(SearchTextGroup queryTextGroup) : base(queryTextGroup)
     {
     }
 
-    public static CustomSearchCondition eval_b(gh_eval_jr timeRange, string query, gh_eval_jv mode)
+    public static CustomSearchCondition eval_b(SearchTimeRange timeRange, string query, KeywordMatchOptions mode)
     {
-        return new CustomSearchCondition(gh_eval_a1w.eval_a(timeRange, query, mode));
+        return new CustomSearchCondition(SearchTextGroups.eval_a(timeRange, query, mode));
     }
 
     /// <summary>
     /// The time range the texts ask for.
     /// </summary>
-    public gh_eval_jr eval_b()
+    public SearchTimeRange eval_b()
     {
         var items = QueryTextGroup?.Items;
-        return items == null ? gh_eval_jr.Empty : gh_eval_a1w.eval_a(items);
+        return items == null ? SearchTimeRange.Empty : SearchTextGroups.eval_a(items);
     }
 }

@@ -1,7 +1,7 @@
 namespace VeltaZa.FileSystem.Searching;
 
 /// <summary>
-/// What a search prefers in its results (gh_eval_kc).
+/// What a search prefers in its results (ResultPrefer).
 /// </summary>
 internal enum ResultPrefer : byte
 {

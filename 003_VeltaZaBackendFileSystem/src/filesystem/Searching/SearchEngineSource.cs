@@ -3,7 +3,7 @@ using System;
 namespace VeltaZa.FileSystem.Searching;
 
 /// <summary>
-/// The engines a search asks (gh_eval_it).
+/// The engines a search asks (SearchEngineSource).
 /// </summary>
 [Flags]
 internal enum SearchEngineSource

@@ -3,7 +3,7 @@
 namespace VeltaZa.FileSystem.Searching;
 
 /// <summary>
-/// The texts of one search (gh_eval_j3).
+/// The texts of one search (SearchTextGroup).
 /// </summary>
 internal class SearchTextGroup
 {

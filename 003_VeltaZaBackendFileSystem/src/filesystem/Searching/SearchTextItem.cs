@@ -1,5 +1,7 @@
 #nullable disable
 
+using VeltaZa.Backend.Search.Contracts.Models;
+
 namespace VeltaZa.FileSystem.Searching;
 
 /// <summary>
@@ -11,7 +13,7 @@ internal class SearchTextItem
     {
     }
 
-    public SearchTextItem(string text, gh_eval_jv searchMode, gh_eval_jr timeRange = gh_eval_jr.Empty)
+    public SearchTextItem(string text, KeywordMatchOptions searchMode, SearchTimeRange timeRange = SearchTimeRange.Empty)
     {
         Text = text;
         SearchMode = searchMode;
@@ -26,7 +28,7 @@ internal class SearchTextItem
     {
         Text = text;
         FieldNames = fieldNames;
-        SearchMode = searchMode.HasFlag(VeltaZa.Backend.AI.ImageRecognition.Predictor.RecognitionTagSearchMode.Standard) ? gh_eval_jv.Default : gh_eval_jv.FullMatch;
+        SearchMode = searchMode.HasFlag(VeltaZa.Backend.AI.ImageRecognition.Predictor.RecognitionTagSearchMode.Standard) ? KeywordMatchOptions.Default : KeywordMatchOptions.FullMatch;
         Occur = occur;
     }
 
@@ -38,12 +40,12 @@ internal class SearchTextItem
     /// <summary>
     /// Gets or sets how the text is matched.
     /// </summary>
-    public gh_eval_jv SearchMode { get; set; }
+    public KeywordMatchOptions SearchMode { get; set; }
 
     /// <summary>
     /// Gets or sets the time range the text asks for.
     /// </summary>
-    public gh_eval_jr TimeRange { get; set; }
+    public SearchTimeRange TimeRange { get; set; }
 
     /// <summary>
     /// Gets or sets the fields the text is searched in (none: the search's own).

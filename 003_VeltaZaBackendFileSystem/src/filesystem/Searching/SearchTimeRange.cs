@@ -1,7 +1,7 @@
 namespace VeltaZa.FileSystem.Searching;
 
 /// <summary>
-/// The time range a search asks for (gh_eval_jr).
+/// The time range a search asks for (SearchTimeRange).
 /// </summary>
 internal enum SearchTimeRange
 {

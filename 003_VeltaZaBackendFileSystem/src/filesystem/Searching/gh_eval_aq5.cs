@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem.Searching;
 /// <summary>
 /// Represents file search parameters with pagination settings.
 /// </summary>
-[gh_eval_bfd]
+[MarkerAttribute]
 internal class FileSearchParams : FileSearchCriteria
 {
     private gh_eval_aca _pagination;
@@ -22,7 +22,7 @@ internal class FileSearchParams : FileSearchCriteria
     /// Initializes a new instance of the <see cref="FileSearchParams"/> class.
     /// </summary>
     /// <param name="queryTextGroup">The query text group.</param>
-    public FileSearchParams(gh_eval_j3 queryTextGroup)
+    public FileSearchParams(SearchTextGroup queryTextGroup)
         : base(queryTextGroup)
     {
     }

@@ -3,11 +3,11 @@ using VeltaZa.FileSystem.Searching;
 
 namespace VeltaZa.Backend.FileSystem.Searching;
 
-[gh_eval_bfd]
+[MarkerAttribute]
 internal class FileSearchCriteria
 {
-    private readonly gh_eval_j3 _queryTextGroup;
-    private readonly gh_eval_j3 _extraQueryGroup;
+    private readonly SearchTextGroup _queryTextGroup;
+    private readonly SearchTextGroup _extraQueryGroup;
 
     private gh_eval_ka _scope;
 
@@ -22,7 +22,7 @@ internal class FileSearchCriteria
     /// Initializes a new instance of the <see cref="FileSearchCriteria"/> class.
     /// </summary>
     /// <param name="queryTextGroup">The query text group.</param>
-    public FileSearchCriteria(gh_eval_j3 queryTextGroup)
+    public FileSearchCriteria(SearchTextGroup queryTextGroup)
     {
         QueryTextGroup = queryTextGroup;
     }
@@ -31,7 +31,7 @@ internal class FileSearchCriteria
     /// Gets the query text group.
     /// </summary>
     /// <value>The query text group.</value>
-    public required gh_eval_j3 QueryTextGroup
+    public required SearchTextGroup QueryTextGroup
     {
         get
         {
@@ -44,7 +44,7 @@ internal class FileSearchCriteria
         }
     }
 
-    public gh_eval_j3 ExtraQueryGroup
+    public SearchTextGroup ExtraQueryGroup
     {
         get
         {
@@ -84,28 +84,28 @@ internal class FileSearchCriteria
     /// Gets or sets the result prefer.
     /// </summary>
     /// <value>The result prefer.</value>
-    public gh_eval_kc ResultPrefer { get; set; }
+    public ResultPrefer ResultPrefer { get; set; }
 
     /// <summary>
     /// Gets the query text.
     /// </summary>
     /// <returns>The query text built from the query text group items.</returns>
-    public gh_eval_jr GetQueryText()
+    public SearchTimeRange GetQueryText()
     {
         if (QueryTextGroup == null)
         {
-            return gh_eval_jr.Empty;
+            return SearchTimeRange.Empty;
         }
 
         var items = QueryTextGroup.Items;
 
         if (items != null && items.Length > 0)
         {
-            return gh_eval_a1w.eval_a(items);
+            return SearchTextGroups.eval_a(items);
         }
         else
         {
-            return gh_eval_jr.Empty;
+            return SearchTimeRange.Empty;
         }
     }
 }

@@ -5,12 +5,13 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using VeltaZa.Backend.Startup.Database;
+using Priravio.Core.Game;
 
 namespace VeltaZa.Backend.Startup;
 
 internal partial class gh_eval_bdb
 {
-    internal async Task<(gh_eval_zu, ISessionFactory)> eval_a(string connectionString)
+    internal async Task<(ProcessRunner, ISessionFactory)> eval_a(string connectionString)
     {
         while (true)
         {
@@ -23,9 +24,9 @@ internal partial class gh_eval_bdb
             };
             eval_a(pro, cl, ce);
 
-            var process = new gh_eval_zu(pro, true, true);
+            var process = new ProcessRunner(pro, true, true);
             var arguments = eval_c(cl);
-            gh_eval_abm.eval_a(process.StartInfo.ArgumentList, arguments);
+            SequenceExtensions.eval_a(process.StartInfo.ArgumentList, arguments);
             DatabaseProcessUser.Apply(process.StartInfo);
 
             ce.LogInformation("DatabaseStartup Start database process ...\\r\\n{FileName} {Arguments}", process.StartInfo.FileName, process.StartInfo.Arguments);
@@ -119,7 +120,7 @@ internal partial class gh_eval_bdb
                     {
                         await eval_a(cl, process, "SchemaNotExists");
                         ce.LogError(ex, "DatabaseStartup  Start database process  failed ,Database schema not exists --> auto shutdown & delete");
-                        throw new gh_eval_bdk(ex.Message, ex);
+                        throw new DatabaseSchemaNotExistException(ex.Message, ex);
                     }
                     if (startResult.Recovered)
                     {
@@ -127,7 +128,7 @@ internal partial class gh_eval_bdb
                         await eval_a(cl, process, "Timeout.HasRecovery");
                         continue;
                     }
-                    if (gh_eval_bcy.IsAccessDenied(ex))
+                    if (SocketErrorHelper.IsAccessDenied(ex))
                     {
                         Debugger.Break();
                         await eval_a(cl, process, "SocketErrorAccessDenied");

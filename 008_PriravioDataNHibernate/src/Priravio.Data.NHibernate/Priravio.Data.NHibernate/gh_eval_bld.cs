@@ -1,6 +1,8 @@
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
+using Priravio.Data.NHibernate;
+using Priravio.Data.NHibernate.Serialization;
 
 internal static class JsonHelper
 {
@@ -112,7 +114,7 @@ internal static class JsonHelper
 
     public static class Defaults
     {
-        public static readonly gh_eval_blc Resolver;
+        public static readonly JsonNetJsonIgnorePropertiesResolver Resolver;
 
         public static readonly CamelCasePropertyNamesContractResolver CamelCaseResolver;
 
@@ -155,7 +157,7 @@ internal static class JsonHelper
 
         static Defaults()
         {
-            Resolver = new gh_eval_blc();
+            Resolver = new JsonNetJsonIgnorePropertiesResolver();
             CamelCaseResolver = new CamelCasePropertyNamesContractResolver();
             Default = new JsonSerializerSettings
             {
@@ -169,12 +171,12 @@ internal static class JsonHelper
             customSettings = new gh_eval_bj6
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
-                ContractResolver = new gh_eval_bla()
+                ContractResolver = new NHibernateJsonSerializationStrategy()
             }.eval_a(gh_eval_bj7.eval_a.eval_b);
             customIsoDateSettings = new gh_eval_bj6
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
-                ContractResolver = new gh_eval_bla(),
+                ContractResolver = new NHibernateJsonSerializationStrategy(),
                 DateFormatHandling = DateFormatHandling.IsoDateFormat
             }.eval_a(gh_eval_bj7.eval_a.a);
         }

@@ -1,12 +1,14 @@
 #nullable enable
 
+using Priravio.Data.NHibernate;
+
 namespace Priravio.Data
 {
     internal interface ISessionAccessor
     {
         global::NHibernate.ISession Session { get; }
 
-        gh_eval_bkj Context { get; }
+        INHibernateDataContext Context { get; }
 
         global::NHibernate.ISessionFactory SessionFactory { get; }
     }

@@ -9,6 +9,7 @@ using Microsoft.Extensions.DependencyInjection;
 using NHibernate;
 using NHibernate.Cfg;
 using NHibernate.Mapping;
+using Priravio.Modular.Base;
 
 namespace Priravio.Data.NHibernate;
 using ISession = global::NHibernate.ISession;
@@ -21,22 +22,22 @@ internal static class NHibernateRegistrationExtensions {
         if (gh_eval_aak.eval_a<IWindsorContainer>(services) is WindsorContainer container) {
             container.Register(Castle.MicroKernel.Registration.Component.For<ISessionFactory>().UsingFactoryMethod(kernel => {
                 var mappingProviders = kernel.ResolveAll<IMappingProvider>();
-                var configurators = kernel.ResolveAll<gh_eval_bk7>();
-                var options = new gh_eval_bkz();
+                var configurators = kernel.ResolveAll<IDataAccessConfigurationContributor>();
+                var options = new SessionFactory();
                 options.ConnectionString = configFile;
                 options.Registrations = configurators;
                 options.MappingProviders = mappingProviders;
                 return BuildSessionFactory(options);
             }).LifestyleSingleton(), Castle.MicroKernel.Registration.Component.For<DataAccessBehavior>().LifestyleSingleton(),
                 gh_eval_blh.eval_a<IDataContext>(Castle.MicroKernel.Registration.Component.For<IDataContext>().ImplementedBy<DataContext>()),
-                gh_eval_blh.eval_a<gh_eval_bku>(Castle.MicroKernel.Registration.Component.For<gh_eval_bku>().Forward<gh_eval_bkj>()), gh_eval_blh.eval_a<gh_eval_bk2>(Castle.MicroKernel.Registration.Component.For<gh_eval_bk2>().Forward<gh_eval_bkk>()), gh_eval_blh.eval_a<ISession>(Castle.MicroKernel.Registration.Component.For<ISession>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bkj>().GetSession())), gh_eval_blh.eval_a<IStatelessSession>(Castle.MicroKernel.Registration.Component.For<IStatelessSession>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bk2>().CreateOrGetSession())));
+                gh_eval_blh.eval_a<NHibernateDataContext>(Castle.MicroKernel.Registration.Component.For<NHibernateDataContext>().Forward<INHibernateDataContext>()), gh_eval_blh.eval_a<NHibernateStatelessSession>(Castle.MicroKernel.Registration.Component.For<NHibernateStatelessSession>().Forward<gh_eval_bkk>()), gh_eval_blh.eval_a<ISession>(Castle.MicroKernel.Registration.Component.For<ISession>().UsingFactoryMethod(kernel => kernel.Resolve<INHibernateDataContext>().GetSession())), gh_eval_blh.eval_a<IStatelessSession>(Castle.MicroKernel.Registration.Component.For<IStatelessSession>().UsingFactoryMethod(kernel => kernel.Resolve<NHibernateStatelessSession>().CreateOrGetSession())));
             return;
         }
 
         services.AddSingleton<ISessionFactory>(provider => {
             var mappingProviders = provider.GetServices<IMappingProvider>();
-            var configurators = provider.GetServices<gh_eval_bk7>();
-            var options = new gh_eval_bkz();
+            var configurators = provider.GetServices<IDataAccessConfigurationContributor>();
+            var options = new SessionFactory();
             options.ConnectionString = configFile;
             options.Registrations = configurators;
             options.MappingProviders = mappingProviders;
@@ -45,15 +46,15 @@ internal static class NHibernateRegistrationExtensions {
 
         services.AddSingleton<DataAccessBehavior>();
         services.AddScoped<IDataContext, DataContext>();
-        services.AddScoped<gh_eval_bku>();
-        services.AddScoped<gh_eval_bkj>(provider => provider.GetRequiredService<gh_eval_bku>());
-        services.AddScoped<gh_eval_bk2>();
-        services.AddScoped<gh_eval_bkk>(provider => provider.GetRequiredService<gh_eval_bk2>());
-        services.AddScoped<ISession>(provider => provider.GetRequiredService<gh_eval_bkj>().GetSession());
-        services.AddScoped<IStatelessSession>(provider => provider.GetRequiredService<gh_eval_bk2>().CreateOrGetSession());
+        services.AddScoped<NHibernateDataContext>();
+        services.AddScoped<INHibernateDataContext>(provider => provider.GetRequiredService<NHibernateDataContext>());
+        services.AddScoped<NHibernateStatelessSession>();
+        services.AddScoped<gh_eval_bkk>(provider => provider.GetRequiredService<NHibernateStatelessSession>());
+        services.AddScoped<ISession>(provider => provider.GetRequiredService<INHibernateDataContext>().GetSession());
+        services.AddScoped<IStatelessSession>(provider => provider.GetRequiredService<NHibernateStatelessSession>().CreateOrGetSession());
     }
 
-    public static ISessionFactory BuildSessionFactory(gh_eval_bkz options) {
+    public static ISessionFactory BuildSessionFactory(SessionFactory options) {
         var configuration = CreateConfiguration(options);
         QuoteIdentifiers(configuration);
         var factory = BuildSessionFactory(configuration);
@@ -93,7 +94,7 @@ internal static class NHibernateRegistrationExtensions {
         return b;
     }
 
-    public static Configuration CreateConfiguration(gh_eval_bkz options) {
+    public static Configuration CreateConfiguration(SessionFactory options) {
         var a = new Configuration();
         var b = AppDomain.CurrentDomain.BaseDirectory;
         var @as = options.ConnectionString ?? Path.Combine(b, "MainAppBackend.db.config");
@@ -103,7 +104,7 @@ internal static class NHibernateRegistrationExtensions {
         return d;
     }
 
-    public static Configuration ConfigureMappings(gh_eval_bkz options, Configuration configuration) {
+    public static Configuration ConfigureMappings(SessionFactory options, Configuration configuration) {
         configuration.SetProperty("sql_exception_converter", typeof(gh_eval_bkd).AssemblyQualifiedName);
 
         var b = options.Registrations is not null;

@@ -1,4 +1,5 @@
 using NHibernate;
+using Priravio.Data;
 
 internal static class RepositorySessionExtensions{
     public static ISession GetSession<TEntity>(this IRepository<TEntity> repository) where TEntity : class{
@@ -6,7 +7,7 @@ internal static class RepositorySessionExtensions{
         if(repository == null){
             throw new System.ArgumentNullException("repository");
         }
-        session=((gh_eval_bkh) repository).Session;
+        session=((ISessionAccessor) repository).Session;
         return session;
     }
     public static ISessionFactory GetSessionFactory<TEntity>(this IRepository<TEntity> repository) where TEntity : class{
@@ -14,12 +15,12 @@ internal static class RepositorySessionExtensions{
         if(repository == null){
             throw new System.ArgumentNullException("repository");
         }
-        sessionFactory=((gh_eval_bkh) repository).SessionFactory;
+        sessionFactory=((ISessionAccessor) repository).SessionFactory;
         return sessionFactory;
     }
     public static TEntity AttachOrUpdate<TEntity>(this IRepository<TEntity> repository,object id,TEntity entity) where TEntity : class{
         TEntity result=default;
-        gh_eval_bkh source;
+        ISessionAccessor source;
         ISession session;
         if(repository == null){
             throw new System.ArgumentNullException("repository");
@@ -27,7 +28,7 @@ internal static class RepositorySessionExtensions{
         if(id == null){
             throw new System.ArgumentNullException("id");
         }
-        source=(gh_eval_bkh) repository;
+        source=(ISessionAccessor) repository;
         session=source.Session;
         if(session.Contains(entity)){
             result=entity;

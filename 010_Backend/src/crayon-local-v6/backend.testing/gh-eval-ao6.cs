@@ -1,6 +1,9 @@
-internal partial class gh_eval_ao6 : gh_eval_aod
+using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
+using VeltaZaSelfTest;
+
+internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
 {
-    private async Task eval_b(z context, gh_eval_ao4 reporter)
+    private async Task eval_b(z context, SelfTestScenarioContext reporter)
     {
         foreach (var source in context.eval_g().ToArray())
         {
@@ -12,7 +15,7 @@ internal partial class gh_eval_ao6 : gh_eval_aod
             try
             {
                 var removed = await fk.eval_ju().RemoveSource(new gh_eval_a0y { Id = source.Id });
-                gh_eval_ao4.eval_a(removed.ActionStatusCode == 0, "RemoveSource failed for '" + source.Id + "'.");
+                SelfTestScenarioContext.eval_a(removed.ActionStatusCode == 0, "RemoveSource failed for '" + source.Id + "'.");
                 await eval_b(sourceScope.eval_c, "Source '" + source.Directory + "' was not cleaned up within the expected time.");
             }
             catch (Exception ex)
@@ -22,7 +25,7 @@ internal partial class gh_eval_ao6 : gh_eval_aod
         }
     }
 
-    private async Task RunSourceScenarioAsync(string scenarioKey, gh_eval_ao4 reporter)
+    private async Task RunSourceScenarioAsync(string scenarioKey, SelfTestScenarioContext reporter)
     {
         var scenarioScope = new eval_h
         {

@@ -1,13 +1,13 @@
 internal class GpuAllocationResult {
-    private readonly gh_eval_anr _provider;
+    private readonly CpuExecutionDevice _provider;
     private readonly GpuExecutionDevice[] _provenReadyDevice;
     private readonly GpuExecutionDevice _allocated;
-    private readonly gh_eval_ans _result;
+    private readonly ExecutionDeviceDescriptor _result;
 
     public GpuAllocationResult(
-        gh_eval_anr provider,
+        CpuExecutionDevice provider,
         GpuExecutionDevice allocated,
-        gh_eval_ans result,
+        ExecutionDeviceDescriptor result,
         GpuExecutionDevice[] provenReadyDevice
     ) {
         Provider = provider;
@@ -16,7 +16,7 @@ internal class GpuAllocationResult {
         ProvenReadyDevices = provenReadyDevice;
     }
 
-    public gh_eval_anr Provider {
+    public CpuExecutionDevice Provider {
         get => _provider;
         init => _provider = value;
     }
@@ -31,7 +31,7 @@ internal class GpuAllocationResult {
         init => _allocated = value;
     }
 
-    public gh_eval_ans Result {
+    public ExecutionDeviceDescriptor Result {
         get => _result;
         init => _result = value;
     }

@@ -1,10 +1,10 @@
 using System;
 using VeltaZa.Backend.AI;
 
-internal class AiSettingsAccessor : gh_eval_ann {
-    private readonly gh_eval_bga _runtime;
+internal class AiSettingsAccessor : IAISettingProvider {
+    private readonly IAiSettingRepository _runtime;
 
-    public AiSettingsAccessor(gh_eval_bga runtime) {
+    public AiSettingsAccessor(IAiSettingRepository runtime) {
         _runtime = runtime;
     }
 

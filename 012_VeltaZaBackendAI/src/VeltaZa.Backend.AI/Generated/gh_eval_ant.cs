@@ -1,7 +1,7 @@
 using System;
 using VeltaZa.Backend.AI;
 
-internal class ExecutionDevice<TInfo> : gh_eval_ans where TInfo : ExecutionDeviceInfo {
+internal class ExecutionDevice<TInfo> : ExecutionDeviceDescriptor where TInfo : ExecutionDeviceInfo {
     private readonly TInfo _instance;
 
     public ExecutionDevice(DeviceAvailability availability, TInfo info) : base(availability, info.Type) {

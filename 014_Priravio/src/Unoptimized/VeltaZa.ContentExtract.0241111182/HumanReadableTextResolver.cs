@@ -3,6 +3,7 @@ using PuppeteerSharp;
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using VeltaZa.Common;
 
 namespace Priravio.Text
 {
@@ -11,13 +12,13 @@ namespace Priravio.Text
     /// </summary>
     class HumanReadableTextResolver
     {
-        public HumanReadableTextResolver(gh_eval_ane resourceDirectory)
+        public HumanReadableTextResolver(ModulePaths resourceDirectory)
         {
             _resourceDirectory = resourceDirectory;
             _chromePath = resourceDirectory.GetPath(["chrome-win", "chrome.exe"]);
             _chromeAvailable = File.Exists(_chromePath);
         }
-        private gh_eval_ane _resourceDirectory;
+        private ModulePaths _resourceDirectory;
         private string _chromePath;
         private bool _chromeAvailable;
 

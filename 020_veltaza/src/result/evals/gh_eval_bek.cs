@@ -166,7 +166,7 @@ internal class gh_eval_bek
 
     private static string RunProcess(string fileName, params string[] arguments)
     {
-        return gh_eval_zv.b(fileName, arguments).GetOutputText();
+        return ProcessHelper.b(fileName, arguments).GetOutputText();
     }
 
     private static string[] GetMacProcessor()

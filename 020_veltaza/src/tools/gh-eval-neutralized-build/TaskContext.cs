@@ -1,3 +1,5 @@
+using VeltaZa;
+
 /// <summary>
 /// 后台任务执行时的上下文：任务范围内的服务、日志和任务所有者
 /// </summary>
@@ -10,8 +12,8 @@ internal class TaskContext {
     }
     public System.IServiceProvider Services { get; }
     public Microsoft.Extensions.Logging.ILogger Logger { get; }
-    public gh_eval_be0 eval_e() => tracker.Owner;
+    public BackgroundTaskOwner eval_e() => tracker.Owner;
     /// <summary>The task's owner: its cancellation, stop state and log.</summary>
-    public gh_eval_be0 Job => tracker.Owner;
+    public BackgroundTaskOwner Job => tracker.Owner;
     public System.Threading.CancellationToken StoppingToken => tracker.Owner.eval_ae();
 }

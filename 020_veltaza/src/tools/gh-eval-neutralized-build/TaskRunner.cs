@@ -4,6 +4,8 @@ using System.Reflection;
 using Microsoft.Extensions.Logging;
 using Priravio.CoApp.BackgroundTask;
 using VeltaZa.CoApp.BackgroundTask;
+using VeltaZa;
+using VeltaZa.Core;
 
 /// <summary>
 /// 后台任务管理器：登记并运行后台任务（等待其前置任务），记录任务的状态消息和结束；列出任务及其状态
@@ -123,7 +125,7 @@ internal partial class TaskRunner : System.IDisposable, IBackgroundTaskManager {
         }
     }
 
-    private static void CancelOwner(gh_eval_be0 owner) {
+    private static void CancelOwner(BackgroundTaskOwner owner) {
         if (owner.IsDisposed) {
             return;
         }
@@ -133,11 +135,11 @@ internal partial class TaskRunner : System.IDisposable, IBackgroundTaskManager {
         }
     }
 
-    private void OnTaskStateChanged(object sender, gh_eval_bes state) {
+    private void OnTaskStateChanged(object sender, StatusItem state) {
         if (state.Name == null) {
             return;
         }
-        var owner = (gh_eval_be0)sender;
+        var owner = (BackgroundTaskOwner)sender;
         Logger.Log(ToLogLevel(state.Kind), "Background task {TaskId}: {Message}", owner.ah(), state.Name);
     }
 
@@ -147,7 +149,7 @@ internal partial class TaskRunner : System.IDisposable, IBackgroundTaskManager {
         }
         if (e.Exception == null) {
             Logger.LogInformation("Background task {TaskId} completed", e.Task.Key.TaskId);
-        } else if (gh_eval_bfj.IsCanceled(e.Exception)) {
+        } else if (ExceptionCancellationEx.IsCanceled(e.Exception)) {
             Logger.LogInformation("Background task {TaskId} cancelled", e.Task.Key.TaskId);
         } else {
             Logger.LogError(e.Exception, "Background task {TaskId} failed: {Message}", e.Task.Key.TaskId, e.Exception.Message);

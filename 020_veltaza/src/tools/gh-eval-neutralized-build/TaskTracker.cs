@@ -1,16 +1,18 @@
+using VeltaZa;
+
 /// <summary>
 /// 跟踪一个后台任务的运行：任务所有者（取消、暂停和状态消息）、开始时间和完成时间
 /// </summary>
 internal sealed class TaskTracker : System.IDisposable {
-    private readonly gh_eval_be0 owner;
+    private readonly BackgroundTaskOwner owner;
     private System.IDisposable entered;
 
     private System.DateTime? startedAtUtc;
 
     public TaskTracker(TaskKey key) {
-        owner = new gh_eval_be0(key);
+        owner = new BackgroundTaskOwner(key);
     }
-    public gh_eval_be0 Owner => owner;
+    public BackgroundTaskOwner Owner => owner;
     /// <summary>
     /// 开始时间；设置时任务所有者进入运行阶段
     /// </summary>

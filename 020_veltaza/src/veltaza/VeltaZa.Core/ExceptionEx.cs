@@ -9,11 +9,11 @@ internal static class ExceptionEx
     /// <summary>
     /// 获取异常是否可重试
     /// </summary>
-    public static gh_eval_bff GetCanRetry(this Exception ex)
+    public static ToggleFlag GetCanRetry(this Exception ex)
     {
         if (ex.Data.Contains(CanRetryKey))
         {
-            return (gh_eval_bff)ex.Data[CanRetryKey];
+            return (ToggleFlag)ex.Data[CanRetryKey];
         }
         return null;
     }
@@ -23,7 +23,7 @@ internal static class ExceptionEx
     /// </summary>
     public static T SetCanRetry<T>(this T ex, bool canRetry) where T : Exception
     {
-        var canRetryFlag = new gh_eval_bff();
+        var canRetryFlag = new ToggleFlag();
         canRetryFlag.SetEnabled(canRetry);
         ex.Data[CanRetryKey] = canRetryFlag;
         return ex;

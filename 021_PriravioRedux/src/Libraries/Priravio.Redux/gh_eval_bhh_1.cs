@@ -6,51 +6,51 @@ internal class gh_eval_bhh<T0, T1, T2> where T0 : class, new() where T1 : class,
 {
     private readonly gh_eval_bhz<T0> source;
     private readonly gh_eval_bhx<T1> target;
-    private readonly gh_eval_bgw host;
+    private readonly ActionType host;
 
-    public gh_eval_bhh(gh_eval_bhz<T0> source, gh_eval_bhx<T1> target, gh_eval_bgw host)
+    public gh_eval_bhh(gh_eval_bhz<T0> source, gh_eval_bhx<T1> target, ActionType host)
     {
         this.source = source;
         this.target = target;
         this.host = host;
     }
 
-    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, gh_eval_bhn, gh_eval_bhk> handler)
+    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, EffectResult> handler)
     {
         var subscription = new gh_eval_bgz<T0>(host, async (item, context) =>
         {
             var reaction = handler(item, context);
             if (reaction != null)
-                await gh_eval_bhm.DispatchEffectAction(source, target, context.eval_a!, host, reaction);
+                await EffectDispatcher.DispatchEffectAction(source, target, context.eval_a!, host, reaction);
         });
         source.eval_af(new[] { subscription });
         return this;
     }
 
-    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, gh_eval_bhn, ValueTask<gh_eval_bhk?>?> handler)
+    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, ValueTask<EffectResult?>?> handler)
     {
         var subscription = new gh_eval_bgz<T0>(host, async (item, context) =>
         {
-            ValueTask<gh_eval_bhk?>? pending = handler(item, context);
+            ValueTask<EffectResult?>? pending = handler(item, context);
             if (pending.HasValue)
             {
                 var reaction = await pending.Value;
                 if (reaction != null)
-                    await gh_eval_bhm.DispatchEffectAction(source, target, context.eval_a!, host, reaction);
+                    await EffectDispatcher.DispatchEffectAction(source, target, context.eval_a!, host, reaction);
             }
         });
         source.eval_af(new[] { subscription });
         return this;
     }
 
-    public gh_eval_bhh<T0, T1, T2> eval_a(Action<T0, gh_eval_bhn> handler)
+    public gh_eval_bhh<T0, T1, T2> eval_a(Action<T0, EffectDispatchContext> handler)
     {
         var subscription = new gh_eval_bgz<T0>(host, handler);
         source.eval_af(new[] { subscription });
         return this;
     }
 
-    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, gh_eval_bhn, ValueTask> handler)
+    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, ValueTask> handler)
     {
         var subscription = new gh_eval_bgz<T0>(host, async (item, context) =>
         {

@@ -86,7 +86,7 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
         }
 
         var reducers = lambdaAction != null ? null : eval_h<gh_eval_bhj<TState>>(actionType, eval_e, eval_f);
-        var context = new gh_eval_bhn(dispatcher, new gh_eval_bg1(new gh_eval_bgw(actionType), action), ct);
+        var context = new EffectDispatchContext(dispatcher, new ActionEnvelope(new ActionType(actionType), action), ct);
 
         gh_eval_bhr<TState> dispatchState;
         gh_eval_bic<TState> result;
@@ -105,7 +105,7 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
                         break;
                     }
                     // 状态版本冲突时重放
-                    catch (gh_eval_bin ex)
+                    catch (StoreException ex)
                     {
                         Assertion.Assert(stateRef.eval_b != Volatile.Read(ref eval_d).eval_b);
                         stateRef = Volatile.Read(ref eval_d);

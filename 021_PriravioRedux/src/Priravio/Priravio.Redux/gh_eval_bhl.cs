@@ -1,20 +1,21 @@
 using System;
 using System.Threading.Tasks;
+using Priravio;
 
 
 internal class gh_eval_bhl<TState> : gh_eval_bho where TState : class, new()
 {
-    public gh_eval_bhl(Type actionType, Func<TState, gh_eval_bhn, EffectResult> handle)
+    public gh_eval_bhl(Type actionType, Func<TState, EffectDispatchContext, EffectResult> handle)
     {
-        ActionType = new gh_eval_bgw(actionType);
+        ActionType = new ActionType(actionType);
         Handle = handle;
     }
-    public gh_eval_bhl(Type actionType, Func<TState, gh_eval_bhn, ValueTask<EffectResult>> handleAsync)
+    public gh_eval_bhl(Type actionType, Func<TState, EffectDispatchContext, ValueTask<EffectResult>> handleAsync)
     {
-        ActionType = new gh_eval_bgw(actionType);
+        ActionType = new ActionType(actionType);
         HandleAsync = handleAsync;
     }
-    public gh_eval_bgw ActionType { get; }
-    public Func<TState, gh_eval_bhn, EffectResult> Handle { get; }
-    public Func<TState, gh_eval_bhn, ValueTask<EffectResult>> HandleAsync { get; }
+    public ActionType ActionType { get; }
+    public Func<TState, EffectDispatchContext, EffectResult> Handle { get; }
+    public Func<TState, EffectDispatchContext, ValueTask<EffectResult>> HandleAsync { get; }
 }

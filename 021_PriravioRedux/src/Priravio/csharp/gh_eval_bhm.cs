@@ -1,10 +1,12 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using Priravio;
+using Priravio.Redux;
 
 internal class EffectDispatcher
 {
-	public static async Task<TResult> DispatchEffectAction<TOrigin, TResult>(gh_eval_bhz<TOrigin> origin, gh_eval_bhx<TResult> target, gh_eval_bhw context, gh_eval_bgw actionType, gh_eval_bg1 action) where TOrigin: class, new() where TResult: class, new()
+	public static async Task<TResult> DispatchEffectAction<TOrigin, TResult>(gh_eval_bhz<TOrigin> origin, gh_eval_bhx<TResult> target, IDispatcher context, ActionType actionType, ActionEnvelope action) where TOrigin: class, new() where TResult: class, new()
     {
         TResult result;
 
@@ -21,15 +23,15 @@ internal class EffectDispatcher
         {
 	        if (ReferenceEquals(origin, target))
 	        {
-		        throw new gh_eval_bgx(action, $"DispatchEffectAction from origin [{target.eval_ah()}]@'{actionType.Type}' to '{action.eval_b.Type}' error: {exception.Message}", exception);
+		        throw new ActionDispatchException(action, $"DispatchEffectAction from origin [{target.eval_ah()}]@'{actionType.Type}' to '{action.eval_b.Type}' error: {exception.Message}", exception);
 	        }
 
-	        throw new gh_eval_bgx(action, $"Cross dispatchEffectAction from origin [{origin.eval_ah()}]@'{actionType.Type}' cross to [{target.eval_ah()}]@'{action.eval_b.Type}' error: {exception.Message}", exception);
+	        throw new ActionDispatchException(action, $"Cross dispatchEffectAction from origin [{origin.eval_ah()}]@'{actionType.Type}' cross to [{target.eval_ah()}]@'{action.eval_b.Type}' error: {exception.Message}", exception);
         }
 
         return result;
     }
-	public static async Task<TResult> DispatchEffectAction<TOrigin, TResult>(gh_eval_bhz<TOrigin> origin, gh_eval_bhx<TResult> target, gh_eval_bhw context, gh_eval_bgw actionType, gh_eval_bhk achieved) where TOrigin: class, new() where TResult: class, new()
+	public static async Task<TResult> DispatchEffectAction<TOrigin, TResult>(gh_eval_bhz<TOrigin> origin, gh_eval_bhx<TResult> target, IDispatcher context, ActionType actionType, EffectResult achieved) where TOrigin: class, new() where TResult: class, new()
 	{
 		if (achieved == null)
 		{
@@ -39,7 +41,7 @@ internal class EffectDispatcher
 		if (achieved.Action != null)
 		{
 			object? nextAction = achieved.Action;
-			return await DispatchEffectAction<TOrigin, TResult>(origin, target, context, actionType, new gh_eval_bg1(nextAction));
+			return await DispatchEffectAction<TOrigin, TResult>(origin, target, context, actionType, new ActionEnvelope(nextAction));
 		}
 
 		if (achieved.Actions != null)
@@ -49,7 +51,7 @@ internal class EffectDispatcher
 			while (i < array.Length)
 			{
 				object? nextAction = array[i];
-				await DispatchEffectAction<TOrigin, TResult>(origin, target, context, actionType, new gh_eval_bg1(nextAction));
+				await DispatchEffectAction<TOrigin, TResult>(origin, target, context, actionType, new ActionEnvelope(nextAction));
 				i++;
 			}
 		}

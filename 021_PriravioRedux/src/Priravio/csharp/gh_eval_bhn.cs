@@ -1,15 +1,17 @@
 using System;
 using System.Threading;
+using Priravio;
+using Priravio.Redux;
 
 internal class EffectDispatchContext
 {
-	public gh_eval_bhw eval_a;
+	public IDispatcher eval_a;
 
-	public gh_eval_bg1 eval_b;
+	public ActionEnvelope eval_b;
 
 	public CancellationToken eval_c;
 
-	public EffectDispatchContext(gh_eval_bhw context, gh_eval_bg1 action, CancellationToken cancellationToken)
+	public EffectDispatchContext(IDispatcher context, ActionEnvelope action, CancellationToken cancellationToken)
 	{
 		eval_a = context;
 		eval_b = action;

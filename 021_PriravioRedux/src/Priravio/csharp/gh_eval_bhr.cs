@@ -1,17 +1,19 @@
 using System;
 using System.Threading;
+using Priravio;
+using Priravio.Redux;
 
 internal class gh_eval_bhr<T0>
 {
-	public gh_eval_bg1 eval_a;
+	public ActionEnvelope eval_a;
 
 	public object eval_b;
 
 	public Type eval_c;
 
-	public gh_eval_bgw eval_d;
+	public ActionType eval_d;
 
-	public gh_eval_bhw eval_e;
+	public IDispatcher eval_e;
 
 	public T0 eval_f;
 

@@ -15,7 +15,7 @@ internal static class ModuleDependencyHelper
 	public static List<Type> GetDirectDependencies(Type moduleType)
 	{
 		gh_eval_bb8.eval_a(moduleType);
-		return gh_eval_xu.eval_a(moduleType).ToList();
+		return AttributeTypeResolver.eval_a(moduleType).ToList();
 	}
 
 	private static void AddModuleAndDependencies(HashSet<Type> moduleTypes, Type moduleType, ILogger logger, int depth = 0)

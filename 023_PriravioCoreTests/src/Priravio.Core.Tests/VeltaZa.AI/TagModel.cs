@@ -3,7 +3,7 @@ using System.Reflection;
 namespace VeltaZa.AI;
 
 /// <summary>
-/// A tagging model (gh_eval_am5): one of the models a search source tags its images or faces with (ModelTypes), and the
+/// A tagging model (TagModel): one of the models a search source tags its images or faces with (ModelTypes), and the
 /// key of a predictor model in a predictor pool: the name of the predictor's assembly (its extension), when known, and
 /// the model's name.
 /// <see cref="eval_a"/> is its text: <c>&lt;assembly&gt;/&lt;model&gt;</c>, or the model's name alone.

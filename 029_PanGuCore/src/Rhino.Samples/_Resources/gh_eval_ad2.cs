@@ -20,7 +20,7 @@ internal class FileHelper
                 {
                     System.IO.FileStream fileStream = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                     string content;
-                    gh_eval_aeb.StreamToString(fileStream, out content, encoding);
+                    StreamHelper.StreamToString(fileStream, out content, encoding);
                     fileStream.Dispose();
                     text = content;
                     break;

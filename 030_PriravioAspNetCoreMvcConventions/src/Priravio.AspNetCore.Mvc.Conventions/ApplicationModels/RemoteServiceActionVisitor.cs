@@ -80,7 +80,7 @@ internal class RemoteServiceActionVisitor
             HttpMethod = httpMethods[0],
             RouteTemplate = action.Selectors.Select(selector => selector.AttributeRouteModel?.Template).FirstOrDefault(t => t != null) ?? template,
             Parameters = parameters,
-            IsEnabled = method.DeclaringType != typeof(gh_eval_blg),
+            IsEnabled = method.DeclaringType != typeof(ApplicationServiceBase),
             ActionName = actionName
         };
     }

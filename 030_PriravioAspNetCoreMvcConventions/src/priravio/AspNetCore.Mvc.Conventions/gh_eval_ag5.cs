@@ -6,27 +6,27 @@ using Microsoft.Extensions.Logging;
 
 internal static class ApplicationContextExtensions
 {
-	public static IApplicationBuilder GetApplicationBuilder(this gh_eval_bmw context)
+	public static IApplicationBuilder GetApplicationBuilder(this ApplicationInitializationContext context)
 	{
 		return context.eval_vo().GetRequiredService<gh_eval_aal<IApplicationBuilder>>().eval_ga();
 	}
 
-	public static IWebHostEnvironment GetEnvironment(this gh_eval_bmw context)
+	public static IWebHostEnvironment GetEnvironment(this ApplicationInitializationContext context)
 	{
 		return context.eval_vo().GetRequiredService<IWebHostEnvironment>();
 	}
 
-	public static IWebHostEnvironment GetEnvironmentOrNull(this gh_eval_bmw context)
+	public static IWebHostEnvironment GetEnvironmentOrNull(this ApplicationInitializationContext context)
 	{
 		return context.eval_vo().GetService<IWebHostEnvironment>();
 	}
 
-	public static IConfiguration GetConfiguration(this gh_eval_bmw context)
+	public static IConfiguration GetConfiguration(this ApplicationInitializationContext context)
 	{
 		return context.eval_vo().GetRequiredService<IConfiguration>();
 	}
 
-	public static ILoggerFactory GetLoggerFactory(this gh_eval_bmw context)
+	public static ILoggerFactory GetLoggerFactory(this ApplicationInitializationContext context)
 	{
 		return context.eval_vo().GetRequiredService<ILoggerFactory>();
 	}

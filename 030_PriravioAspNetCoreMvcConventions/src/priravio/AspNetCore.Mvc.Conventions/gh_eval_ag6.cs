@@ -7,13 +7,13 @@ internal class ServiceControllerInfo
 {
 	public readonly Type ControllerType;
 
-	public readonly gh_eval_bm6 Setting;
+	public readonly ServiceConventionOptions Setting;
 
 	public readonly ControllerModel ControllerModel;
 
 	public string RootPath { get; set; }
 
-	public ServiceControllerInfo(Type controllerType, ControllerModel controllerModel, gh_eval_bm6 setting, string rootPath)
+	public ServiceControllerInfo(Type controllerType, ControllerModel controllerModel, ServiceConventionOptions setting, string rootPath)
 	{
 		RootPath = rootPath;
 		ControllerType = controllerType;

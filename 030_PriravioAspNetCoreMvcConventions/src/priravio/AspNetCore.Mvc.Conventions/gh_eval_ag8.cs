@@ -5,13 +5,14 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using Priravio.AspNetCore.Mvc.Conventions;
 
 internal class ServiceControllerFeatureProvider : IApplicationFeatureProvider<ControllerFeature>, IApplicationFeatureProvider
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private gh_eval_bm7 _typeSource;
+	private ITypeFinder _typeSource;
 
-	public ServiceControllerFeatureProvider(gh_eval_bm7 typeSource = null)
+	public ServiceControllerFeatureProvider(ITypeFinder typeSource = null)
 	{
 		_typeSource = typeSource;
 	}
@@ -25,7 +26,7 @@ internal class ServiceControllerFeatureProvider : IApplicationFeatureProvider<Co
 		}
 		if (types != null && types.Count > 0)
 		{
-			gh_eval_abm.eval_a<TypeInfo>(feature.Controllers, types.Select((Func<Type, TypeInfo>)IntrospectionExtensions.GetTypeInfo));
+			SequenceExtensions.eval_a<TypeInfo>(feature.Controllers, types.Select((Func<Type, TypeInfo>)IntrospectionExtensions.GetTypeInfo));
 		}
 		foreach (IApplicationPartTypeProvider part in parts.OfType<IApplicationPartTypeProvider>())
 		{

@@ -1,11 +1,13 @@
 using NHibernate;
+using Priravio.Modular.Base;
+using VeltaZa.Backend.AI.Semantic;
 
-internal class SemanticMappingContributor : gh_eval_bbr, gh_eval_bk7 {
+internal class SemanticMappingContributor : gh_eval_bbr, IDataAccessConfigurationContributor {
 	public void eval_b0(NHibernate.Cfg.Configuration configuration, FluentNHibernate.Cfg.MappingConfiguration mappings) {
 		SemanticMappingContributor.AddMappings(mappings);
 	}
 
 	public static void AddMappings(FluentNHibernate.Cfg.MappingConfiguration mappings) {
-		mappings.FluentMappings.Add<gh_eval_a8y>();
+		mappings.FluentMappings.Add<TextSpanEmbeddingMap>();
 	}
 }

@@ -38,9 +38,9 @@ internal class FileContentSemanticSplitter : gh_eval_a8t, gh_eval_a8u {
                 Index = index,
                 Fragments = batch,
                 CreateResults = (IReadOnlyList<float[]> embeddings) => {
-                    var results = new List<gh_eval_a8q>(embeddings.Count);
+                    var results = new List<SemanticEmbedPayload>(embeddings.Count);
                     for (var i = 0; i < embeddings.Count; i++) {
-                        results.Add(gh_eval_a84.eval_a(index + i, batch[i].a, embeddings[i]));
+                        results.Add(SemanticEmbedPayloadFactory.eval_a(index + i, batch[i].a, embeddings[i]));
                     }
                     return results;
                 }

@@ -22,7 +22,7 @@ internal class FileNameSemanticSplitter : gh_eval_a8t, gh_eval_a8u {
             Fragments = new gh_eval_a7f<gh_eval_a8p>(new gh_eval_a8p {
                 a = name
             }),
-            CreateResults = (IReadOnlyList<float[]> embeddings) => new gh_eval_a7f<gh_eval_a8q>(gh_eval_a84.eval_a(1, name, embeddings[0]))
+            CreateResults = (IReadOnlyList<float[]> embeddings) => new gh_eval_a7f<SemanticEmbedPayload>(SemanticEmbedPayloadFactory.eval_a(1, name, embeddings[0]))
         }));
     }
 }

@@ -19,19 +19,19 @@ internal class ParsedQuery : IDisposable
 
 	private readonly string queryText;
 
-	private readonly gh_eval_agf source;
+	private readonly QuerySource source;
 
 	private readonly IList<IToken> tokens;
 
-	private readonly gh_eval_agi[] items;
+	private readonly QueryToken[] items;
 
-	private gh_eval_agi[] itemsWithoutLast;
+	private QueryToken[] itemsWithoutLast;
 
 	private readonly ILookup<int, IToken> tokensByType;
 
 	private readonly List<string> messages;
 
-	private readonly gh_eval_agq settings;
+	private readonly EvaluationFlag settings;
 
 	private readonly bool isSpecialQuery;
 
@@ -49,7 +49,7 @@ internal class ParsedQuery : IDisposable
 		}
 	}
 
-	public gh_eval_agq Settings
+	public EvaluationFlag Settings
 	{
 		get
 		{
@@ -68,12 +68,12 @@ internal class ParsedQuery : IDisposable
 	public ParsedQuery(string query)
 	{
 		messages = new List<string>();
-		gh_eval_agq obj = new gh_eval_agq();
+		EvaluationFlag obj = new EvaluationFlag();
 		obj.Value = true;
 		settings = obj;
 		bool e = gh_eval_ac4.eval_s(query);
 		queryText = query;
-		source = new gh_eval_agf(query);
+		source = new QuerySource(query);
 		AntlrInputStream antlrInputStream = new AntlrInputStream(source.GetFormattedText() ?? source.GetText());
 		gh_eval_agv queryLexer = new gh_eval_agv(antlrInputStream);
 		CommonTokenStream commonTokenStream = new CommonTokenStream(queryLexer);
@@ -90,7 +90,7 @@ internal class ParsedQuery : IDisposable
 		parserErrors = parserErrorListener;
 		commonTokenStream.Fill();
 		tokens = commonTokenStream.GetTokens();
-		items = tokens.Select(CreateItem).Where((gh_eval_agi a) => a != null).ToArray();
+		items = tokens.Select(CreateItem).Where((QueryToken a) => a != null).ToArray();
 		ILookup<int, IToken> lookup = tokens.ToLookup((IToken x) => x.Type);
 		tokensByType = lookup;
 		hasToken17Or18 = lookup[17].Any() || lookup[18].Any();
@@ -99,20 +99,20 @@ internal class ParsedQuery : IDisposable
 		isSpecialQuery = e;
 	}
 
-	private gh_eval_agi CreateItem(IToken token)
+	private QueryToken CreateItem(IToken token)
 	{
-		if (gh_eval_agd.IsEof(token) || !source.HasMappings())
+		if (TokenExtensions.IsEof(token) || !source.HasMappings())
 		{
-			return new gh_eval_agi(token, null);
+			return new QueryToken(token, null);
 		}
 		int startIndex = token.StartIndex;
 		int stopIndex = token.StopIndex;
-		gh_eval_agg range = source.FindMapping(in startIndex, in stopIndex);
+		TokenReplacement range = source.FindMapping(in startIndex, in stopIndex);
 		if (range == null || range.Text == null)
 		{
 			return null;
 		}
-		return new gh_eval_agi(token, range);
+		return new QueryToken(token, range);
 	}
 
 	private bool IsAdjacentToFirstToken(IToken token)
@@ -189,7 +189,7 @@ internal class ParsedQuery : IDisposable
 		}
 	}
 
-	public gh_eval_agf Source
+	public QuerySource Source
 	{
 		get
 		{
@@ -202,22 +202,22 @@ internal class ParsedQuery : IDisposable
 		return tokens;
 	}
 
-	public IEnumerable<gh_eval_agi> GetItemsInTypeRange()
+	public IEnumerable<QueryToken> GetItemsInTypeRange()
 	{
-		return items.Where((gh_eval_agi item) => item.Type >= 23 && item.Type <= 25);
+		return items.Where((QueryToken item) => item.Type >= 23 && item.Type <= 25);
 	}
 
-	public gh_eval_agi[] GetItems()
+	public QueryToken[] GetItems()
 	{
 		return items;
 	}
 
-	public gh_eval_agi[] GetItemsWithoutLast()
+	public QueryToken[] GetItemsWithoutLast()
 	{
-		gh_eval_agi[] obj = itemsWithoutLast;
+		QueryToken[] obj = itemsWithoutLast;
 		if (obj == null)
 		{
-			gh_eval_agi[] array = (itemsWithoutLast = items.Take(items.Length - 1).ToArray());
+			QueryToken[] array = (itemsWithoutLast = items.Take(items.Length - 1).ToArray());
 			obj = array;
 		}
 		return obj;

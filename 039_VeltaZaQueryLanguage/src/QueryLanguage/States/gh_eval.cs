@@ -75,7 +75,7 @@ internal static class gh_eval_agc
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static string[] eval_c(this string text) => text.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_a(char character) => gh_eval_wi.IsSymbolPunctuationOrSpace(character);
+    public static bool eval_a(char character) => StringExtensions.IsSymbolPunctuationOrSpace(character);
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static bool eval_b(string text)
     {

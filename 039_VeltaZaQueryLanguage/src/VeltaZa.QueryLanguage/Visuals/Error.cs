@@ -9,33 +9,33 @@ namespace VeltaZa.QueryLanguage;
 internal class ScriptHelper {
 	public const string ParameterName = "p1";
 
-	public static eval_ara CreateError(eval_arf context, CompilationErrorException exception) {
+	public static QueryTransformException CreateError(CodeUnit context, CompilationErrorException exception) {
 		var blocks = context.Writer.Blocks;
-		eval_arb[] errors = exception.Diagnostics.Select(diagnostic => new {
+		QueryTransformError[] errors = exception.Diagnostics.Select(diagnostic => new {
 			diagnostic = diagnostic,
 			location = diagnostic.Location
 		}).Select(item => new {
 			item = item,
 			block = blocks.FirstOrDefault(block => block.OutputRange.Begin <= item.location.SourceSpan.Start && block.OutputRange.End >= item.location.SourceSpan.End)
-		}).Select(item => new eval_arb(item.item.diagnostic.GetMessage(), item.block)).ToArray();
+		}).Select(item => new QueryTransformError(item.item.diagnostic.GetMessage(), item.block)).ToArray();
 		IEnumerable<string> messages = errors.Select(error => error.TransformToken != null
 			? $"({error.TransformToken.SourceRange.Begin},{error.TransformToken.SourceRange.End}) '{error.TransformToken.Token.Text}' 语法不正确,{error.Message}"
 			: error.Message);
-		return new eval_ara(string.Join(", ", messages), exception, errors);
+		return new QueryTransformException(string.Join(", ", messages), exception, errors);
 	}
-	public static void AppendCode(eval_are builder, IToken token, char code) {
+	public static void AppendCode(CodeBuilder builder, IToken token, char code) {
 		AppendCode(builder, token, code.ToString());
 	}
-	public static void AppendCode(eval_are builder, IToken token, string code) {
+	public static void AppendCode(CodeBuilder builder, IToken token, string code) {
 		builder.Append(token, code);
 	}
-	public static void AppendContains(eval_are builder, IToken token, string text) {
+	public static void AppendContains(CodeBuilder builder, IToken token, string text) {
 		AppendCode(builder, token, Contains(token, text));
 	}
 	public static string Contains(IToken token, string text) => Contains(text);
 	public static string Contains(string text) => CallStringMethod("Contains", text);
 	public static string Contains(string text, StringComparison comparison) => CallStringMethod("Contains", text, comparison);
-	public static void AppendStartsWith(eval_are builder, IToken token, string text) {
+	public static void AppendStartsWith(CodeBuilder builder, IToken token, string text) {
 		AppendCode(builder, token, StartsWith(token, text));
 	}
 	public static string StartsWith(IToken token, string text) => StartsWith(text);
@@ -50,7 +50,7 @@ internal class ScriptHelper {
 		return $@"{ParameterName}.{method}(""{str}"",System.StringComparison.{comparison})";
 	}
 	public static string Escape(string text) => text.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
-	public static IDisposable BeginScope(eval_are builder, IToken token) => builder.BeginBlock(token);
+	public static IDisposable BeginScope(CodeBuilder builder, IToken token) => builder.BeginBlock(token);
 }
 
 internal class LabeledValue {

@@ -1,5 +1,5 @@
 /// <summary>
-/// Knows the tags the image taggers give (gh_eval_aq0): whether a word is one of them, all or any of some words, among the
+/// Knows the tags the image taggers give (IRecognitionTagFinder): whether a word is one of them, all or any of some words, among the
 /// models of a search's sources, or of all models when the search names none.
 /// </summary>
 internal interface IRecognitionTagFinder

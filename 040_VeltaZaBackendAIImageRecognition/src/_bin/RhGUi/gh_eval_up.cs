@@ -3,18 +3,21 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using VeltaZa.AI.ImageRecognition.Predictor.API.V2;
+using VeltaZa.AI;
+using VeltaZa.AI.ImageRecognition;
+using VeltaZa.Backend.FileSystem;
 
 
 
 
-internal    class ImageTagFinder : gh_eval_aq0, gh_eval_bgr {
+internal    class ImageTagFinder : IRecognitionTagFinder, gh_eval_bgr {
 	private readonly VeltaZa.AI.ImageRecognition.Predictor.API.V2.IImagePredictorProvider[] providers;
 
 	private System.Collections.Generic.Dictionary<string, System.Collections.Generic.HashSet<string>> tagsByModel;
 
-    private readonly gh_eval_un providerSource;
+    private readonly ImageRecognitionPredictorRegistry providerSource;
 
-    public ImageTagFinder(gh_eval_un providerSource)
+    public ImageTagFinder(ImageRecognitionPredictorRegistry providerSource)
     {
 		this.providerSource = providerSource;
 		providers=providerSource.eval_m();
@@ -51,16 +54,16 @@ internal    class ImageTagFinder : gh_eval_aq0, gh_eval_bgr {
                         set.Add(tagLine.TagCode);
                 }
 
-                var modelName= new gh_eval_am5(gh_eval_un.GetExtensionName(imagePredictorProvider),(string)tagLineItem.Key);
+                var modelName= new TagModel(ImageRecognitionPredictorRegistry.GetExtensionName(imagePredictorProvider),(string)tagLineItem.Key);
                 index.Add(modelName.eval_a(), set);
 			}
 		}
 		return index;
     }
 
-    static IEnumerable<gh_eval_am5> GetModelTypes(gh_eval_axl[] configs)
+    static IEnumerable<TagModel> GetModelTypes(FileSystemSource[] configs)
     {
-		return configs.SelectMany(x => (x.ContentResolveOptions.ImageRecognition?.ModelTypes?.Select(m => new gh_eval_am5(m.Extension, m.ModelType)))??Array.Empty<gh_eval_am5>());
+		return configs.SelectMany(x => (x.ContentResolveOptions.ImageRecognition?.ModelTypes?.Select(m => new TagModel(m.Extension, m.ModelType)))??Array.Empty<TagModel>());
     }
 
 

@@ -3,7 +3,6 @@ global using EmbeddingModel = VeltaZa.AI.ImageRecognition.ImageRecognitionModelO
 global using ImageTaggerDefinition = VeltaZa.AI.ImageRecognition.ImagePredictorInfo;
 // The image taggers' registry (040): the app service's tagger manager, and the pool's factory (ImageRecognitionPredictorHost, ImageTagFinder).
 global using ImageTaggerPluginManager = VeltaZa.AI.ImageRecognition.ImageRecognitionPredictorRegistry;
-global using gh_eval_un = VeltaZa.AI.ImageRecognition.ImageRecognitionPredictorRegistry;
 global using IOFormFile = Microsoft.AspNetCore.Http.IFormFile;
 // The tagging while indexing (BehavioralResolveProvider): a model a source tags with, and a predicted tag.
 global using ImageModelType = VeltaZa.AI.TagModel;
@@ -25,5 +24,4 @@ global using SearchTextItem = VeltaZa.FileSystem.Searching.SearchTextItem;
 global using SearchEngineSource = VeltaZa.FileSystem.Searching.SearchEngineSource;
 global using ResultPrefer = VeltaZa.FileSystem.Searching.ResultPrefer;
 // The tags the taggers give (ImageTagFinder), and the search context it reads the sources of.
-global using gh_eval_aq0 = IRecognitionTagFinder;
 global using gh_eval_arm = VeltaZa.Backend.FileSystem.gh_eval_arm;

@@ -35,7 +35,7 @@ internal class ImageRecognitionModule : PriravioModule
         services.AddSingleton<ImageRecognitionPredictorRegistry>();
         services.AddSingleton<ImageRecognitionPredictorHost>();
         services.AddSingleton<ImageTagFinder>();
-        services.AddSingleton<gh_eval_aq0>(provider => provider.GetRequiredService<ImageTagFinder>());
+        services.AddSingleton<IRecognitionTagFinder>(provider => provider.GetRequiredService<ImageTagFinder>());
         services.AddSingleton<gh_eval_bgr>(provider => provider.GetRequiredService<ImageTagFinder>());
         services.AddSingleton<ISystemRegistry, SystemRegistry>();
         services.AddTransient(provider => provider.GetServices<IImagePredictorProvider>().ToArray());

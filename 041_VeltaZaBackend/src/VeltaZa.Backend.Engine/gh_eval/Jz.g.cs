@@ -1,3 +1,6 @@
+using Lucene.Net.QueryParsers.Classic;
+using VeltaZa.Backend.Search.Contracts.Models;
+
 namespace VeltaZa.Backend.Engine;
 
 using VeltaZa.Backend.Engine;
@@ -32,7 +35,7 @@ internal static class gh_eval_jz
 	}
 	public static bool eval_a(gh_eval_j5 exp)
 	{
-		if (exp.s != gh_eval_j8.Must || !exp.eval_i)
+		if (exp.s != SearchOccurrence.Must || !exp.eval_i)
 		{
 
 			return false;
@@ -46,18 +49,18 @@ internal static class gh_eval_jz
 
 		return !exp.eval_h;
 	}
-	public static bool eval_a(this gh_eval_it v, gh_eval_it r)
+	public static bool eval_a(this SearchEngineSource v, SearchEngineSource r)
 	{
-		if (v != gh_eval_it.Default)
+		if (v != SearchEngineSource.Default)
 		{
 
-			return gh_eval_wc.a<gh_eval_it>(v, r);
+			return gh_eval_wc.a<SearchEngineSource>(v, r);
 		}
 
 		return true;
 	}
 
-	public static gh_eval_it eval_a(this gh_eval_j1 exp)
+	public static SearchEngineSource eval_a(this gh_eval_j1 exp)
 	{
 		{
 
@@ -65,9 +68,9 @@ internal static class gh_eval_jz
 		}
 	}
 
-	public static gh_eval_it eval_a<T>(this T[] items) where T : gh_eval_ju
+	public static SearchEngineSource eval_a<T>(this T[] items) where T : gh_eval_ju
 	{
-		gh_eval_it ret = gh_eval_it.Default;
+		SearchEngineSource ret = SearchEngineSource.Default;
 		for (int i = 0; i < items.Length; i++)
 		{
 
@@ -77,32 +80,32 @@ internal static class gh_eval_jz
 		return ret;
 	}
 
-	public static gh_eval_it eval_a(this gh_eval_jv x)
+	public static SearchEngineSource eval_a(this KeywordMatchOptions x)
 	{
-		gh_eval_it ret = gh_eval_it.Default;
+		SearchEngineSource ret = SearchEngineSource.Default;
 		eval_a(x, ref ret);
 		return ret;
 	}
-	public static gh_eval_it eval_a(this gh_eval_jv x, ref gh_eval_it ret)
+	public static SearchEngineSource eval_a(this KeywordMatchOptions x, ref SearchEngineSource ret)
 	{
 		switch (x)
 		{
-			case gh_eval_jv.PathHierarchy:
-			case gh_eval_jv.FullMatch:
-			case gh_eval_jv.UltraQuery:
-			case gh_eval_jv.Regex:
+			case KeywordMatchOptions.PathHierarchy:
+			case KeywordMatchOptions.FullMatch:
+			case KeywordMatchOptions.UltraQuery:
+			case KeywordMatchOptions.Regex:
 				{
 
-					ret |= gh_eval_it.Lexical;
+					ret |= SearchEngineSource.Lexical;
 					break;
 				}
-			case gh_eval_jv.Semantic:
+			case KeywordMatchOptions.Semantic:
 				{
 
-					ret |= gh_eval_it.Semantic;
+					ret |= SearchEngineSource.Semantic;
 					break;
 				}
-			case gh_eval_jv.Default:
+			case KeywordMatchOptions.Default:
 				{
 
 					break;
@@ -117,16 +120,16 @@ internal static class gh_eval_jz
 		return ret;
 	}
 
-	public static gh_eval_it eval_a(gh_eval_it[] items)
+	public static SearchEngineSource eval_a(SearchEngineSource[] items)
 	{
-		gh_eval_it ret = gh_eval_it.Default;
+		SearchEngineSource ret = SearchEngineSource.Default;
 		if (items != null)
 		{
 			if (items.Length > 0)
 			{
 
-				ret = gh_eval_it.Default;
-				foreach (gh_eval_it item in items)
+				ret = SearchEngineSource.Default;
+				foreach (SearchEngineSource item in items)
 				{
 
 					ret |= item;
@@ -136,27 +139,27 @@ internal static class gh_eval_jz
 			return ret;
 		}
 
-		return gh_eval_it.Default;
+		return SearchEngineSource.Default;
 	}
 
-	public static gh_eval_it eval_b(string[] items)
+	public static SearchEngineSource eval_b(string[] items)
 	{
 		if (items == null || items.Length == 0)
 		{
 
-			return gh_eval_it.Default;
+			return SearchEngineSource.Default;
 		}
 
 		return eval_a(items);
 	}
 
-	private static gh_eval_it eval_a(string[] items)
+	private static SearchEngineSource eval_a(string[] items)
 	{
-		gh_eval_it ret = gh_eval_it.Default;
+		SearchEngineSource ret = SearchEngineSource.Default;
 		foreach (string item in items)
 		{
 
-			if (Enum.TryParse(item, out gh_eval_it e))
+			if (Enum.TryParse(item, out SearchEngineSource e))
 			{
 
 				ret |= e;
@@ -168,7 +171,7 @@ internal static class gh_eval_jz
 
 	public static bool eval_a<T>(this System.Collections.Generic.IEnumerable<T> list) where T : gh_eval_ju
 	{
-		return list.eval_a(x => x.b == gh_eval_j8.Default || x.b == gh_eval_j8.Should || x.b == gh_eval_j8.Must);
+		return list.eval_a(x => x.b == SearchOccurrence.Default || x.b == SearchOccurrence.Should || x.b == SearchOccurrence.Must);
 	}
 
 	public static bool eval_a<T>(this System.Collections.Generic.IEnumerable<T> list, Func<T, bool> func) where T : gh_eval_ju
@@ -199,10 +202,10 @@ internal static class gh_eval_jz
 
 	public static bool eval_a(this gh_eval_j2 exp)
 	{
-		return exp.eval_a(gh_eval_jv.UltraQuery);
+		return exp.eval_a(KeywordMatchOptions.UltraQuery);
 	}
 
-	public static bool eval_a(this gh_eval_j2 exp, gh_eval_jv search_mode)
+	public static bool eval_a(this gh_eval_j2 exp, KeywordMatchOptions search_mode)
 	{
 		if (exp.Items != null && exp.Items.Length > 0)
 		{
@@ -213,7 +216,7 @@ internal static class gh_eval_jz
 		return false;
 	}
 
-	public static bool eval_a(this IEnumerable<gh_eval_j7> items, gh_eval_jv search_mode)
+	public static bool eval_a(this IEnumerable<gh_eval_j7> items, KeywordMatchOptions search_mode)
 	{
 		return items.Any(x => x.SearchMode == search_mode || x.SearchMode.HasFlag(search_mode));
 	}
@@ -229,12 +232,12 @@ internal static class gh_eval_jz
 
 
 
-	public static bool eval_e(this gh_eval_j8 ks)
+	public static bool eval_e(this SearchOccurrence ks)
 	{
 		switch (ks)
 		{
-			case gh_eval_j8.Should:
-			case gh_eval_j8.Default:
+			case SearchOccurrence.Should:
+			case SearchOccurrence.Default:
 				{
 
 					return true;
@@ -244,16 +247,16 @@ internal static class gh_eval_jz
 		return false;
 	}
 
-	public static bool eval_d(this gh_eval_j8 ks)
+	public static bool eval_d(this SearchOccurrence ks)
 	{
 		switch (ks)
 		{
-			case gh_eval_j8.Must:
+			case SearchOccurrence.Must:
 				{
 
 					break;
 				}
-			case gh_eval_j8.Not:
+			case SearchOccurrence.Not:
 				{
 
 					return true;
@@ -269,18 +272,18 @@ internal static class gh_eval_jz
 
 
 
-	public static bool eval_c(this gh_eval_j8 ks)
+	public static bool eval_c(this SearchOccurrence ks)
 	{
-		return ks == gh_eval_j8.Must;
+		return ks == SearchOccurrence.Must;
 	}
 
-	public static bool eval_b(this gh_eval_j8 ks)
+	public static bool eval_b(this SearchOccurrence ks)
 	{
 		switch (ks)
 		{
-			case gh_eval_j8.Should:
-			case gh_eval_j8.Default:
-			case gh_eval_j8.Must:
+			case SearchOccurrence.Should:
+			case SearchOccurrence.Default:
+			case SearchOccurrence.Must:
 				{
 					return true;
 				}
@@ -289,20 +292,20 @@ internal static class gh_eval_jz
 		return false;
 	}
 
-	public static bool eval_a(this gh_eval_j8 ks)
+	public static bool eval_a(this SearchOccurrence ks)
 	{
-		return ks == gh_eval_j8.Not;
+		return ks == SearchOccurrence.Not;
 	}
 	public static IEnumerable<gh_eval_kd> eval_a(this IEnumerable<gh_eval_ju> exp)
 	{
 		return exp.Where(v => v is gh_eval_kd).Cast<gh_eval_kd>();
 	}
 
-	public static gh_eval_jy eval_a(ICollection<gh_eval_kd> expressions)
+	public static FileSearchClauses eval_a(ICollection<gh_eval_kd> expressions)
 	{
-		gh_eval_jo and = null;
-		gh_eval_jo should = null;
-		gh_eval_jo not = null;
+		ClauseSet and = null;
+		ClauseSet should = null;
+		ClauseSet not = null;
 		gh_eval_kd[] setBooleanClauses = expressions.Where(v => v.eval_f || v.eval_h).ToArray();
 		gh_eval_kd[] setBool2Clauses = expressions.Where(v => v.eval_g || v.eval_h).ToArray();
 		gh_eval_kd[] setMustNotBooleanClauses = expressions.Where(v => v.eval_i).ToArray();
@@ -324,23 +327,23 @@ internal static class gh_eval_jz
 			not = eval_b(setMustNotBooleanClauses);
 		}
 
-		return new gh_eval_jy(and, should, not);
+		return new FileSearchClauses(and, should, not);
 	}
-	public static gh_eval_jo eval_b(IEnumerable<gh_eval_kd> items)
+	public static ClauseSet eval_b(IEnumerable<gh_eval_kd> items)
 	{
 		var lb = items.ToLookup(c => c.eval_s.s);
-		var rq = eval_a(lb[gh_eval_j8.Default].Concat(lb[gh_eval_j8.Should])).ToArray();
-		gh_eval_jw[] c = eval_a(lb[gh_eval_j8.Must]).ToArray();
-		gh_eval_jw[] n = eval_a(lb[gh_eval_j8.Not]).ToArray();
-		return new gh_eval_jo(new gh_eval_jx(rq), new gh_eval_jx(c), new gh_eval_jx(n));
+		var rq = eval_a(lb[SearchOccurrence.Default].Concat(lb[SearchOccurrence.Should])).ToArray();
+		SearchClause[] c = eval_a(lb[SearchOccurrence.Must]).ToArray();
+		SearchClause[] n = eval_a(lb[SearchOccurrence.Not]).ToArray();
+		return new ClauseSet(new SearchClauseList(rq), new SearchClauseList(c), new SearchClauseList(n));
 	}
 
-	internal static IEnumerable<gh_eval_jw> eval_a(IEnumerable<gh_eval_kd> expressions)
+	internal static IEnumerable<SearchClause> eval_a(IEnumerable<gh_eval_kd> expressions)
 	{
 		foreach (gh_eval_kd item in expressions)
 		{
 
-			yield return new gh_eval_jw(item.r, item.eval_z, item.s, item.eval_u, item.eval_t, item.eval_w, item.eval_q);
+			yield return new SearchClause(item.r, item.eval_z, item.s, item.eval_u, item.eval_t, item.eval_w, item.eval_q);
 		}
 
 		yield break;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
 /// An expression of a parsed query (gh_eval_j1): its terms (b) and those of them that are search conditions (eval_c).
@@ -26,13 +27,13 @@ internal class gh_eval_j1
     /// <summary>The expression as text: its terms with their operators.</summary>
     public string eval_f()
     {
-        return string.Join(" ", b.Select(term => term.s == gh_eval_j8.Not ? "NOT " + term.r : term.s == gh_eval_j8.Must ? "+" + term.r : term.r));
+        return string.Join(" ", b.Select(term => term.s == SearchOccurrence.Not ? "NOT " + term.r : term.s == SearchOccurrence.Must ? "+" + term.r : term.r));
     }
 
     /// <summary>The words of the terms that are not excluded.</summary>
     public string eval_e()
     {
-        return string.Join(' ', b.Where(term => term.s != gh_eval_j8.Not).Select(term => term.r));
+        return string.Join(' ', b.Where(term => term.s != SearchOccurrence.Not).Select(term => term.r));
     }
 
     public string[] eval_d()

@@ -1,10 +1,12 @@
+using VeltaZa.Backend.Search.Contracts.Models;
+
 /// <summary>
 /// A term of a parsed query (gh_eval_j5): its text (r), how it joins the query (s) and the fields it is looked for in:
 /// the file's name (eval_f), its folder (eval_g), its whole path (eval_h), its content or image tags (eval_i); eval_p names those fields.
 /// </summary>
 internal class gh_eval_j5 : gh_eval_ju
 {
-    public gh_eval_j5(string text, string[] fieldNames, gh_eval_jv searchMode, gh_eval_j8 occur)
+    public gh_eval_j5(string text, string[] fieldNames, KeywordMatchOptions searchMode, SearchOccurrence occur)
         : base(occur, searchMode)
     {
         r = text;
@@ -13,7 +15,7 @@ internal class gh_eval_j5 : gh_eval_ju
 
     public string r { get; }
 
-    public gh_eval_j8 s => b;
+    public SearchOccurrence s => b;
 
     public string[] eval_p { get; }
 
@@ -26,5 +28,5 @@ internal class gh_eval_j5 : gh_eval_ju
     public bool eval_i => eval_p.Contains("Content") || eval_p.Contains("RecognitionTags_Token");
 
     /// <summary>Whether the term asks more than a word: a regex or a semantic match.</summary>
-    public bool eval_x => eval_c.HasFlag(gh_eval_jv.Regex) || eval_c.HasFlag(gh_eval_jv.Semantic);
+    public bool eval_x => eval_c.HasFlag(KeywordMatchOptions.Regex) || eval_c.HasFlag(KeywordMatchOptions.Semantic);
 }

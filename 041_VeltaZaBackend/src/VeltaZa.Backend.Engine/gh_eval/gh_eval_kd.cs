@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
 /// A term of a parsed query as a search condition (gh_eval_kd): its words as the index cuts them (eval_z), whether it was
@@ -7,7 +8,7 @@ using System.Text.RegularExpressions;
 /// </summary>
 internal class gh_eval_kd : gh_eval_j5
 {
-    public gh_eval_kd(string text, string[] fieldNames, gh_eval_jv searchMode, gh_eval_j8 occur, gh_eval_iq words, bool quoted, Regex pattern)
+    public gh_eval_kd(string text, string[] fieldNames, KeywordMatchOptions searchMode, SearchOccurrence occur, gh_eval_iq words, bool quoted, Regex pattern)
         : base(text, fieldNames, searchMode, occur)
     {
         eval_z = words;
@@ -22,9 +23,9 @@ internal class gh_eval_kd : gh_eval_j5
 
     public bool eval_u { get; }
 
-    public bool eval_t => eval_u || eval_c.HasFlag(gh_eval_jv.FullMatch);
+    public bool eval_t => eval_u || eval_c.HasFlag(KeywordMatchOptions.FullMatch);
 
     public Regex eval_w { get; }
 
-    public gh_eval_jv eval_q => eval_c;
+    public KeywordMatchOptions eval_q => eval_c;
 }

@@ -1,4 +1,5 @@
 using System;
+using VeltaZa;
 
 internal enum ValidationState
 {
@@ -29,7 +30,7 @@ internal enum FileEntryType
     eval_n2 = File,
 }
 
-internal interface IFileSystemEntry : IPathEntry, gh_eval_op
+internal interface IFileSystemEntry : IPathEntry, IFileDocument
 {
     string Name { get; set; }
 
@@ -40,7 +41,7 @@ internal interface IFileSystemEntry : IPathEntry, gh_eval_op
     FileEntryType FileType { get; set; }
 }
 
-internal interface IFileEntry : IFileSystemEntry, IPathEntry, gh_eval_op, gh_eval_gj
+internal interface IFileEntry : IFileSystemEntry, IPathEntry, IFileDocument, gh_eval_gj
 {
     new string Path { get; set; }
 

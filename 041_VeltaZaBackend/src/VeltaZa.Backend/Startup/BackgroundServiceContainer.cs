@@ -14,7 +14,7 @@ internal class BackgroundServiceContainer
     /// <summary>
     /// 登记后台任务所有者：应用停止时取消它
     /// </summary>
-    public void eval_d(gh_eval_be0 owner)
+    public void eval_d(BackgroundTaskOwner owner)
     {
         stopping.Token.Register(owner.eval_v);
         lock (tasks)

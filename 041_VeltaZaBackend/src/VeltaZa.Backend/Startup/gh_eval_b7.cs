@@ -26,7 +26,7 @@ class gh_eval_b7
         if (serviceProvider == null) throw new ArgumentNullException("serviceProvider");
 
         Func<Type, Func<gh_eval_b7, IServiceProvider, Type, Task>> factory = gh_eval_b7.CreateInitializer;
-        var func = gh_eval_abo.GetOrAdd(initializers, stateType, factory);
+        var func = DictionaryExtensions.GetOrAdd(initializers, stateType, factory);
 
         return func(this, serviceProvider, requester);
     }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using DrasaTec.Backend.Application.Host;
 
 /// <summary>
 /// 应用启动的全局上下文：启动前需等待的前置任务，以及启动初始化完成时结束的任务
@@ -14,7 +15,7 @@ internal class gh_eval_ba
     /// <summary>
     /// 启动初始化的结果
     /// </summary>
-    public readonly TaskCompletionSource<gh_eval_go> eval_b = new TaskCompletionSource<gh_eval_go>();
+    public readonly TaskCompletionSource<TaskErrorAuditLog> eval_b = new TaskCompletionSource<TaskErrorAuditLog>();
 
     /// <summary>
     /// 获取尚未完成的前置任务

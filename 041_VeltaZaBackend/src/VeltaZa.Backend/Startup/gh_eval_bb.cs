@@ -1,6 +1,9 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
+using DrasaTec.Backend.Application.Host;
+using Priravio.Internal;
+using VeltaZa.Core;
 
 namespace VeltaZa.Backend.Startup;
 
@@ -12,7 +15,7 @@ class gh_eval_bb(
 {
     readonly TaskCompletionSource<object> _startupTaskCompletionSource =
         new TaskCompletionSource<object>();
-    Task<gh_eval_go>? _initializeTask;
+    Task<TaskErrorAuditLog>? _initializeTask;
     gh_eval_ba _startupContext = gh_eval_ba.nm;
 
     readonly IServiceScope _serviceScope = serviceScopeFactory.CreateScope();
@@ -52,7 +55,7 @@ class gh_eval_bb(
         await base.StartAsync(cancellationToken);
     }
 
-    async Task<Task<gh_eval_go>> InitializeAsync(
+    async Task<Task<TaskErrorAuditLog>> InitializeAsync(
         CancellationToken cancellationToken)
     {
         cancellationToken.ThrowIfCancellationRequested();
@@ -71,16 +74,16 @@ class gh_eval_bb(
             var initializeManager =
                 (gh_eval_gu)serviceScope.ServiceProvider.GetRequiredService<gh_eval_b3>();
 
-            var context = new gh_eval_be0(
-                gh_eval_bfl.Create("StartupInitializeManager",
-                    gh_eval_bfp.eval_a("StartupInitializeManager")));
+            var context = new BackgroundTaskOwner(
+                TaskIdFactory.Create("StartupInitializeManager",
+                    TaskName.eval_a("StartupInitializeManager")));
             appManager.eval_oi().eval_d(context);
 
             return initializeManager.StartupAsync(context, scopeContext);
         }
         catch (Exception ex)
         {
-            gh_eval_wr.eval_a<gh_eval_go>(startupContext.eval_b, ex);
+            gh_eval_wr.eval_a<TaskErrorAuditLog>(startupContext.eval_b, ex);
             throw;
         }
     }
@@ -132,7 +135,7 @@ class gh_eval_bb(
         var scopeContext = gh_eval_aba.eval_a(_serviceScope);
         // 获取所有的后台任务工厂
         var postProcessTaskFactories =
-            gh_eval_aba.eval_a<gh_eval_ob>(
+            gh_eval_aba.eval_a<IEntrySource>(
                 scopeContext);
         var postProcessTasks = postProcessTaskFactories != null
             ? postProcessTaskFactories.ToArray()
@@ -140,7 +143,7 @@ class gh_eval_bb(
         if (postProcessTasks == null)
             return;
 
-        var executor = gh_eval_aba.eval_b<gh_eval_bex>(scopeContext);
+        var executor = gh_eval_aba.eval_b<TaskRunner>(scopeContext);
 
         try
         {
@@ -157,7 +160,7 @@ class gh_eval_bb(
                 var executorChannel =
                     postProcessTaskFactory.eval_lw(
                         scopeContext,
-                        new gh_eval_be0(gh_eval_bfl.Create(
+                        new BackgroundTaskOwner(TaskIdFactory.Create(
                             samplingTaskId),
                             cancellationToken));
 
@@ -206,7 +209,7 @@ class gh_eval_bb(
                                 Exception = x.a.Exception,
                                 /* 基本异常 */
                                 BaseException =
-                                    gh_eval_y0.GetTrueException(x.a.Exception!)
+                                    ExceptionUtil.GetTrueException(x.a.Exception!)
                             })
                         .ToArray();
 
@@ -260,7 +263,7 @@ class gh_eval_bb(
                 JoinTaskIds(backgroundTaskInfos));
         }
         catch (Exception ex)
-            when (gh_eval_bfj.IsCanceled(ex))
+            when (ExceptionCancellationEx.IsCanceled(ex))
         {
             _startupTaskCompletionSource
                 .SetCanceled(

@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using VeltaZa;
 
 internal interface ITextProvider
 {
     Task<string> ReadAsync();
 }
 
-[gh_eval_bfc]
+[FlagAttribute]
 internal interface ITaskProgress
 {
     string Id { get; set; }
@@ -60,7 +61,7 @@ internal interface IConcurrencyLimiter : IDisposable
 
 internal interface IEntrySource
 {
-    IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb request, gh_eval_be0 context);
+    IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb request, BackgroundTaskOwner context);
 }
 
 internal enum BinaryState : byte
@@ -69,7 +70,7 @@ internal enum BinaryState : byte
     On = 1,
 }
 
-[gh_eval_bfc]
+[FlagAttribute]
 internal enum IndexTaskStatus
 {
     None = 0,

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.Tasks;
 /// <summary>A background task with a result (the task gh_eval_be7), made from its id, its name and what it runs.</summary>
 internal class TaskOperation<TResult> : gh_eval_be7<TResult>
 {
-    public TaskOperation(string taskId, LogTextInfo taskName, Func<gh_eval_bet, Task<TResult>> handler) : base(taskId, taskName, handler)
+    public TaskOperation(string taskId, LogTextInfo taskName, Func<TaskContext, Task<TResult>> handler) : base(taskId, taskName, handler)
     {
     }
 }

@@ -1,3 +1,5 @@
+using VeltaZa.Backend.FileSystem;
+
 namespace VeltaZa.Backend.Common.AIModel;
 
 internal class TokenInfo
@@ -20,7 +22,7 @@ internal class TokenInfo
     {
         AccessToken = accessToken;
         RefreshToken = refreshToken;
-        ExpireAt = gh_eval_v7.Require(expireAt, nameof(expireAt));
+        ExpireAt = DateTimeCheck.Require(expireAt, nameof(expireAt));
         Duration = duration;
     }
 

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Extensions.Logging;
+using VeltaZa.Core;
 
 namespace VeltaZa.Common;
 
@@ -8,7 +9,7 @@ internal static class LoggerExtension
     [ThreadStatic] private static int Progress;
 
     public static void LogTaskNotify(
-        this ILogger logger, gh_eval_be0 disruptorType, gh_eval_bel logType,
+        this ILogger logger, BackgroundTaskOwner disruptorType, gh_eval_bel logType,
         string message)
     {
         var taskNotifyId = disruptorType.ah();
@@ -19,15 +20,15 @@ internal static class LoggerExtension
             case gh_eval_bel.Information:
             case gh_eval_bel.Warning:
                 LogTask(logger, LogLevel.Information, taskNotifyId,
-                    gh_eval_bfp.eval_a(taskNotifyGroupTag), message);
+                    TaskName.eval_a(taskNotifyGroupTag), message);
                 break;
             case gh_eval_bel.Error:
                 LogTask(logger, LogLevel.Error, taskNotifyId,
-                    gh_eval_bfp.eval_a(taskNotifyGroupTag), message);
+                    TaskName.eval_a(taskNotifyGroupTag), message);
                 break;
             case gh_eval_bel.Critical:
                 LogTask(logger, LogLevel.Critical, taskNotifyId,
-                    gh_eval_bfp.eval_a(taskNotifyGroupTag), message);
+                    TaskName.eval_a(taskNotifyGroupTag), message);
                 break;
         }
     }
@@ -42,7 +43,7 @@ internal static class LoggerExtension
 
     [Obsolete]
     public static void LogAndNotify(
-        this gh_eval_bet logType, ILogger
+        this TaskContext logType, ILogger
             logger, LogLevel logLevel, Exception? exception, string? message,
         params object?[] args)
     {
@@ -51,7 +52,7 @@ internal static class LoggerExtension
 
     [Obsolete]
     public static void LogAndNotify(
-        this gh_eval_be0 disruptorType, ILogger logger,
+        this BackgroundTaskOwner disruptorType, ILogger logger,
         LogLevel logLevel, Exception? exception, string? message,
         params object?[] args)
     {
@@ -91,7 +92,7 @@ internal static class LoggerExtension
         }
     }
 
-    public static void CheckProgress(this gh_eval_be0 disruptorType)
+    public static void CheckProgress(this BackgroundTaskOwner disruptorType)
     {
         if (Progress != 100)
             return;
@@ -101,7 +102,7 @@ internal static class LoggerExtension
     }
 
     public static void NotifyTrace(
-        this gh_eval_be0 disruptorType,
+        this BackgroundTaskOwner disruptorType,
         string message)
     {
         var logType = gh_eval_bel.Trace;
@@ -109,14 +110,14 @@ internal static class LoggerExtension
     }
 
     public static void NotifyDebug(
-        this gh_eval_be0 disruptorType,
+        this BackgroundTaskOwner disruptorType,
         string message)
     {
         disruptorType.eval_s(message, null, null, false);
     }
 
     public static void NotifyInformation(
-        this gh_eval_be0 disruptorType,
+        this BackgroundTaskOwner disruptorType,
         string message)
     {
         var logType = gh_eval_bel.Information;
@@ -124,18 +125,18 @@ internal static class LoggerExtension
     }
 
     public static void NotifyWarning(
-        this gh_eval_be0 disruptorType,
+        this BackgroundTaskOwner disruptorType,
         string message)
     {
         disruptorType.eval_f(message, null, null, false);
     }
 
-    public static void NotifyError(this gh_eval_be0 disruptorType, string message)
+    public static void NotifyError(this BackgroundTaskOwner disruptorType, string message)
     {
         disruptorType.eval_e(message, null, null, false);
     }
 
-    public static void NotifyCritical(this gh_eval_be0 disruptorType, string message)
+    public static void NotifyCritical(this BackgroundTaskOwner disruptorType, string message)
     {
         disruptorType.eval_d(message, null, null, false);
     }

@@ -16,7 +16,7 @@ internal class gh_eval_g1
     /// <summary>
     /// 取后台任务状态消息的内容
     /// </summary>
-    public void a(in gh_eval_bes state)
+    public void a(in StatusItem state)
     {
         a(state.Kind, state.Name, state.Text, state.Value);
     }

@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using Disruptor;
+using VeltaZa.Core;
 
 namespace VeltaZa.Common;
 
@@ -25,8 +26,8 @@ internal class BackgroundTaskNotifyEvent
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void SetAlive(
-        gh_eval_bfo notifyType,
-        in gh_eval_bes notifyState,
+        TaskIdentifier notifyType,
+        in StatusItem notifyState,
         string? taskId = null)
     {
         aliveMessage.a(notifyType, notifyState);
@@ -36,7 +37,7 @@ internal class BackgroundTaskNotifyEvent
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Set(
         string tag,
-        in gh_eval_bes notifyState)
+        in StatusItem notifyState)
     {
         Method = tag;
         gh_eval_g1 message = logMessage;

@@ -7,9 +7,9 @@ namespace VeltaZa.Common;
 internal class BackgroundTaskNotifyEventHandler : IEventHandler<BackgroundTaskNotifyEvent>
 {
     private readonly ILogger logger;
-    private gh_eval_nd notifier;
+    private HubMessenger notifier;
 
-    public BackgroundTaskNotifyEventHandler(gh_eval_nd notifier, ILogger logger)
+    public BackgroundTaskNotifyEventHandler(HubMessenger notifier, ILogger logger)
     {
         this.notifier = notifier;
         this.logger = logger;

@@ -1,3 +1,5 @@
+using VeltaZa.Core;
+
 namespace VeltaZa.Common;
 
 /// <summary>
@@ -13,7 +15,7 @@ internal class gh_eval_gz
 
     public string Message { get; set; }
 
-    public void a(gh_eval_bfo task, in gh_eval_bes state)
+    public void a(TaskIdentifier task, in StatusItem state)
     {
         TaskId = task.TaskId;
         TaskName = task.GetDisplayName();

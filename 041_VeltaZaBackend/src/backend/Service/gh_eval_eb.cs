@@ -3,20 +3,23 @@ using System.Net.Http;
 using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;
 using Refit;
+using System.Text.Json.Serialization;
+using VeltaZa.Backend.Common;
+using VeltaZa.Clients;
 
 internal static class HttpClientServiceExtensions
     {
         public static IServiceCollection AddHttpClients(this IServiceCollection services)
     {
-        Uri baseAddress = new Uri(gh_eval_na.Decode("aHR0cHM6Ly91c2VycG9ydGFsLXYyLnNlYWRlc2t0b3BzZWFyY2guY29tLw=="));
+        Uri baseAddress = new Uri(Base64Helper.Decode("aHR0cHM6Ly91c2VycG9ydGFsLXYyLnNlYWRlc2t0b3BzZWFyY2guY29tLw=="));
 
         System.Text.Json.JsonSerializerOptions jsonSerializerOptions = new System.Text.Json.JsonSerializerOptions();
-        jsonSerializerOptions.Converters.Add(new gh_eval_aks());
+        jsonSerializerOptions.Converters.Add(new JsonStringEnumConverter());
 
-        var jsonSettings = new gh_eval_aj9();
-        jsonSettings.ContentSerializer = new gh_eval_akr(jsonSerializerOptions);
+        var jsonSettings = new RefitSettings();
+        jsonSettings.ContentSerializer = new SystemTextJsonContentSerializer(jsonSerializerOptions);
 
-        services.AddRefitClient<gh_eval_c1>(jsonSettings)
+        services.AddRefitClient<IAccountApi>(jsonSettings)
             .ConfigureHttpClient((serviceProvider, client) =>
             {
                 ConfigureDefaults(client);
@@ -24,7 +27,7 @@ internal static class HttpClientServiceExtensions
                 client.BaseAddress = GetBaseAddress(serviceProvider, baseAddress);
             });
 
-        services.AddRefitClient<gh_eval_c2>(jsonSettings)
+        services.AddRefitClient<IClientAppApi>(jsonSettings)
             .ConfigureHttpClient((serviceProvider, client) =>
             {
                 ConfigureDefaults(client);
@@ -32,7 +35,7 @@ internal static class HttpClientServiceExtensions
                 client.BaseAddress = GetBaseAddress(serviceProvider, baseAddress);
             });
 
-        services.AddRefitClient<gh_eval_c3>(jsonSettings)
+        services.AddRefitClient<IInvitationApi>(jsonSettings)
             .ConfigureHttpClient((serviceProvider, client) =>
             {
                 ConfigureDefaults(client);
@@ -40,7 +43,7 @@ internal static class HttpClientServiceExtensions
                 client.BaseAddress = GetBaseAddress(serviceProvider, baseAddress);
             });
 
-        services.AddRefitClient<gh_eval_c4>(jsonSettings)
+        services.AddRefitClient<ISubscriptionApi>(jsonSettings)
             .ConfigureHttpClient((serviceProvider, client) =>
             {
                 ConfigureDefaults(client);
@@ -48,11 +51,11 @@ internal static class HttpClientServiceExtensions
                 client.BaseAddress = GetBaseAddress(serviceProvider, baseAddress);
             });
 
-        services.AddSingleton<gh_eval_c5>();
+        services.AddSingleton<ApiRequestExecutor>();
         services.AddSingleton<gh_eval_ea>();
         services.AddScoped<gh_eval_cz>();
-        services.AddScoped<gh_eval_du>();
-        services.AddScoped<ISubscriptionStore>(serviceProvider => serviceProvider.GetRequiredService<gh_eval_du>());
+        services.AddScoped<SubscriptionStore>();
+        services.AddScoped<ISubscriptionStore>(serviceProvider => serviceProvider.GetRequiredService<SubscriptionStore>());
 
         return services;
     }

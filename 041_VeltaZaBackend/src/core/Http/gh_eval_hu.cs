@@ -1,12 +1,13 @@
 using System.Linq;
 using Lucene.Net.Documents;
 using Lucene.Net.Index;
+using VeltaZa.Backend;
 
 internal static class MetadataFieldWriter
 {
-    public static void AddFields(gh_eval_hv metadata, Document document)
+    public static void AddFields(FileResolveMetadata metadata, Document document)
     {
-        foreach (gh_eval_ht entry in metadata.GetAll().OfType<gh_eval_ht>())
+        foreach (IIndexDocumentPart entry in metadata.GetAll().OfType<IIndexDocumentPart>())
         {
             foreach (IIndexableField field in entry.Fields)
                 document.Add(field);

@@ -1,17 +1,18 @@
 using System.Text.RegularExpressions;
+using VeltaZa.Backend.Search.Contracts.Models;
 
 namespace Lucene.Net.QueryParsers.Classic;
 
 [System.Diagnostics.DebuggerDisplay("Text = {Text}, Occur = {Occur}, SearchMode = {SearchMode}")]
 internal class SearchClause
 {
-    public readonly gh_eval_jv Source;
+    public readonly KeywordMatchOptions Source;
 
     public readonly string Text;
 
     public readonly gh_eval_iq Terms;
 
-    public readonly gh_eval_j8 Occur;
+    public readonly SearchOccurrence Occur;
 
     public readonly bool IsQuoted;
 
@@ -19,7 +20,7 @@ internal class SearchClause
 
     public readonly Regex Pattern;
 
-    public SearchClause(string text, gh_eval_iq terms, gh_eval_j8 occur, bool isQuoted, bool matchWhole, Regex pattern, gh_eval_jv source)
+    public SearchClause(string text, gh_eval_iq terms, SearchOccurrence occur, bool isQuoted, bool matchWhole, Regex pattern, KeywordMatchOptions source)
     {
         Source = source;
         Text = text;

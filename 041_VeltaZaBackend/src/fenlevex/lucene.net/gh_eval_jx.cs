@@ -24,13 +24,13 @@ internal class SearchClauseList
 
 	private static gh_eval_iq CollectWords(IEnumerable<SearchClause> clauses)
 	{
-		return new gh_eval_iq(clauses.SelectMany<SearchClause, gh_eval_h8>((SearchClause t) =>
+		return new gh_eval_iq(clauses.SelectMany<SearchClause, SegmentWord>((SearchClause t) =>
 		{
 			if (!t.MatchWhole)
 			{
 				return t.Terms;
 			}
-			return new gh_eval_h8[1] { gh_eval_h8.eval_c(t.Text, t.Terms.Max((gh_eval_h8 w) => w.e)) };
+			return new SegmentWord[1] { SegmentWord.eval_c(t.Text, t.Terms.Max((SegmentWord w) => w.e)) };
 		}).ToArray());
 	}
 

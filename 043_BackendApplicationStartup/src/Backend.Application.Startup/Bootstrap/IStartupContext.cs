@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using DrasaTec.Backend.Application.Host;
 
 namespace VeltaZa.Backend.Application.Startup
 {
@@ -7,7 +8,7 @@ namespace VeltaZa.Backend.Application.Startup
     /// </summary>
     internal interface IStartupContext
     {
-        Task<gh_eval_go> StartupTask { get; }
+        Task<TaskErrorAuditLog> StartupTask { get; }
 
         /// <summary>The run of the application the start belongs to (its app instance id).</summary>
         string GetIdentity();

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using DrasaTec.Backend.Application.Host;
 
 namespace VeltaZa.Backend.Application.Startup
 {
@@ -13,7 +14,7 @@ namespace VeltaZa.Backend.Application.Startup
             _session = session;
         }
 
-        public Task<gh_eval_go> StartupTask => _startup.eval_b4();
+        public Task<TaskErrorAuditLog> StartupTask => _startup.eval_b4();
 
         public string GetIdentity() => _session.AppInstanceId;
     }

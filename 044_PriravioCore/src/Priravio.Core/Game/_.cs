@@ -1,3 +1,5 @@
+using Priravio.Core.Private;
+
 namespace Priravio.Core.Game;
 
 using System;
@@ -112,7 +114,7 @@ class ProcessRunner : IDisposable {
 		process.EnableRaisingEvents = true;
 	}
 
-	ValueTask<gh_eval_zs> CollectAsync() => new(this.GetResult());
+	ValueTask<ProcessOutput> CollectAsync() => new(this.GetResult());
 
 	async Task<string> ReadOutputAsync() {
 		var text = await this.process.StandardOutput.ReadToEndAsync();
@@ -147,10 +149,10 @@ class ProcessRunner : IDisposable {
 		return text;
 	}
 
-	Task<gh_eval_zs> ReadAsync()
-		=> Task.FromException<gh_eval_zs>(new InvalidOperationException("Could not explicit read output in UseRedirect mode"));
+	Task<ProcessOutput> ReadAsync()
+		=> Task.FromException<ProcessOutput>(new InvalidOperationException("Could not explicit read output in UseRedirect mode"));
 
-	public gh_eval_zs GetResult() => new gh_eval_zs(this.GetOutputText(), this.GetErrorText(), this.GetAllText());
+	public ProcessOutput GetResult() => new ProcessOutput(this.GetOutputText(), this.GetErrorText(), this.GetAllText());
 
 	string? GetAllText() {
 		if (this.all is { Length: > 0 }) return this.all.ToString();

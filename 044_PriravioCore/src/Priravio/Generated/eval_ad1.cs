@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
+using Priravio.Core.LinqHelper;
 
 namespace Exceptionless.Core;
 
@@ -86,7 +87,7 @@ internal class ExpressionStarter<T>
 			return Start(expression);
 		}
 
-		return _predicate = eval_ad0.Or<T>(Predicate, expression);
+		return _predicate = PredicateBuilder.Or<T>(Predicate, expression);
 	}
 
 	public Expression<Func<T, bool>> And(Expression<Func<T, bool>> expression)
@@ -96,7 +97,7 @@ internal class ExpressionStarter<T>
 			return Start(expression);
 		}
 
-		return _predicate = eval_ad0.And<T>(Predicate, expression);
+		return _predicate = PredicateBuilder.And<T>(Predicate, expression);
 	}
 
 	public override string ToString()

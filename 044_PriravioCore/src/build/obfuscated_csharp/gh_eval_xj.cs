@@ -9,7 +9,7 @@ internal class TypeMetadataRegistry
 
     static TypeMetadataRegistry()
     {
-        gh_eval_xi.Entries = new System.Collections.Concurrent.ConcurrentDictionary<System.Type, gh_eval_xg>(new System.Collections.Generic.Dictionary<System.Type, gh_eval_xg>
+        TypeInfoRegistry.Entries = new System.Collections.Concurrent.ConcurrentDictionary<System.Type, TypeInfoEntry>(new System.Collections.Generic.Dictionary<System.Type, TypeInfoEntry>
         {
             { gh_eval_xh<int>.a, gh_eval_xh<int>.eval_g },
             { gh_eval_xh<long>.a, gh_eval_xh<long>.eval_g },
@@ -19,26 +19,26 @@ internal class TypeMetadataRegistry
         });
     }
 
-    public static gh_eval_xg Get<T>()
+    public static TypeInfoEntry Get<T>()
     {
         return gh_eval_xh<T>.eval_g;
     }
 
-    public static gh_eval_xg Get(System.Type type)
+    public static TypeInfoEntry Get(System.Type type)
     {
-        gh_eval_xg result;
+        TypeInfoEntry result;
         
         if (type == null)
         {
             throw new System.ArgumentNullException(nameof(type));
         }
         
-        if (gh_eval_xi.Entries.TryGetValue(type, out result))
+        if (TypeInfoRegistry.Entries.TryGetValue(type, out result))
         {
             return result;
         }
         
-        result = (gh_eval_xg)typeof(gh_eval_xh<>).MakeGenericType(type).GetField(nameof(gh_eval_xh<object>.eval_g), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
+        result = (TypeInfoEntry)typeof(gh_eval_xh<>).MakeGenericType(type).GetField(nameof(gh_eval_xh<object>.eval_g), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
         return result;
     }
 }

@@ -24,7 +24,7 @@ internal static class ConfigurationActionServiceCollectionExtensions
 
     public static ConfigurationActions<T> GetConfigurationActions<T>(this IServiceCollection services)
     {
-        var accessor = gh_eval_aay.FindInstance<gh_eval_aal<ConfigurationActions<T>>>(services);
+        var accessor = ServiceCollectionLookup.FindInstance<gh_eval_aal<ConfigurationActions<T>>>(services);
         ConfigurationActions<T> result = accessor == null ? null : accessor.eval_ga();
         if (result == null)
         {

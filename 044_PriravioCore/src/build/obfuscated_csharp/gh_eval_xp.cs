@@ -1,6 +1,6 @@
 internal static class MapperExtensions
 {
-    public static MappingSource<TSource> From<TSource>(this gh_eval_xo mapper, TSource source)
+    public static MappingSource<TSource> From<TSource>(this IObjectMapper mapper, TSource source)
     {
         return new MappingSource<TSource>(mapper, source);
     }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal class MappingSource<TSource>
 {
-    private readonly gh_eval_xo mapper;
+    private readonly IObjectMapper mapper;
 
     private readonly TSource source;
 
@@ -14,7 +14,7 @@ internal class MappingSource<TSource>
         }
     }
 
-    public gh_eval_xo Mapper
+    public IObjectMapper Mapper
     {
         get
         {
@@ -22,7 +22,7 @@ internal class MappingSource<TSource>
         }
     }
 
-    public MappingSource(gh_eval_xo mapper, TSource source)
+    public MappingSource(IObjectMapper mapper, TSource source)
     {
         this.mapper = mapper;
         this.source = source;

@@ -1,13 +1,14 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using Priravio.Utilities;
 
 internal static class AttributeTypeResolver
 {
     public static IReadOnlyList<Type> eval_a(Type type)
     {
         return type.GetCustomAttributes(inherit: true)
-            .OfType<gh_eval_xx>()
+            .OfType<IDependsOnAttribute>()
             .SelectMany(attr => attr.GetDependedTypes())
             .Distinct()
             .ToList();

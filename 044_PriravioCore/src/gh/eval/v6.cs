@@ -193,7 +193,7 @@ internal static class DefaultConverter
         }
         if (value.Length == 0)
         {
-            if (type == gh_eval_xj.StringType)
+            if (type == TypeMetadataRegistry.StringType)
             {
                 result = value;
                 return true;

@@ -24,7 +24,7 @@ namespace VeltaZa
             string modelDirectory = GetModelDirectory(model, rootDirectory);
             FileDetectionModel detection = new FileDetectionModel(global::System.IO.Path.Combine(modelDirectory, model.DetModel.Name + InferSuffix), model.DetModel.Version);
             FileClassificationModel classification = (model.ClsModel == null) ? null : new FileClassificationModel(global::System.IO.Path.Combine(modelDirectory, model.ClsModel.Name + InferSuffix), model.ClsModel.Version);
-            RecognizationModel recognition = new gh_eval_amw(global::System.IO.Path.Combine(modelDirectory, model.RecModel.Name + InferSuffix), SharedUtils.LoadDicts(model.RecModel.DictName), model.RecModel.Version);
+            RecognizationModel recognition = new DirectoryRecognizationModel(global::System.IO.Path.Combine(modelDirectory, model.RecModel.Name + InferSuffix), SharedUtils.LoadDicts(model.RecModel.DictName), model.RecModel.Version);
             return new FullOcrModel(detection, classification, recognition);
         }
     }

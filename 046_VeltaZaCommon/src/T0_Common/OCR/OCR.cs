@@ -27,9 +27,9 @@ public interface IOcrEngine<TOptions>
     Task<string> RecognizeAsync(Stream imageStream, string language, CancellationToken cancellationToken = default); 
 }
 /// <summary> TesseractOcr  OCR调用 </summary>
-internal class TesseractOcr : gh_eval_am1, IOcrEngine<gh_eval_anb>, IDisposable
+internal class TesseractOcr : ITextRecognizer, IOcrEngine<NamedValue>, IDisposable
 {
-    public Task eval_bz(gh_eval_anb options) => Task.CompletedTask;
+    public Task eval_bz(NamedValue options) => Task.CompletedTask;
 
     public Task<string> RecognizeFileAsync(string imagePath, CancellationToken cancellationToken = default) => Task.FromResult(RecognizeFile(imagePath, "chi_sim", cancellationToken));
 
@@ -76,7 +76,7 @@ internal class TesseractOcr : gh_eval_am1, IOcrEngine<gh_eval_anb>, IDisposable
     { 
     }
 
-    internal readonly string TessDataPath = gh_eval_ang.eval_a("Tesseract");
+    internal readonly string TessDataPath = ResourcePaths.eval_a("Tesseract");
 
 
 } 

@@ -1,6 +1,7 @@
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
+using Priravio.Data;
 
 internal static class JsonExtensions
 {
@@ -122,7 +123,7 @@ internal static class JsonExtensions
 
     public static class Settings
     {
-        public static readonly eval_am7 Resolver;
+        public static readonly JsonProxyContractResolver Resolver;
         public static readonly CamelCasePropertyNamesContractResolver CamelCaseResolver;
         public static readonly JsonSerializerSettings StandardSettings;
 
@@ -145,7 +146,7 @@ internal static class JsonExtensions
 
         static Settings()
         {
-            Resolver = new eval_am7();
+            Resolver = new JsonProxyContractResolver();
             CamelCaseResolver = new CamelCasePropertyNamesContractResolver();
             StandardSettings = new JsonSerializerSettings()
             {
@@ -159,13 +160,13 @@ internal static class JsonExtensions
             ResolverSettings = new eval_anh()
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
-                ContractResolver = new eval_am4()
+                ContractResolver = new CamelCaseContractResolver()
             }
             .eval_a((JsonConverter)eval_ani.eval_a.eval_b);
             IsoDateResolverSettings = new eval_anh()
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
-                ContractResolver = new eval_am4(),
+                ContractResolver = new CamelCaseContractResolver(),
                 DateFormatHandling = DateFormatHandling.IsoDateFormat
             }
             .eval_a((JsonConverter)eval_ani.eval_a.a);

@@ -1,18 +1,20 @@
 using System.Collections.Generic;
 using Microsoft.AspNetCore.SignalR;
 using Priravio;
+using Priravio.Internal;
+using VeltaZa.Backend.FileSystem;
 
 namespace gh_eval_a0x;
 
 internal class gh_eval_a08(
     IHubContext<gh_eval_a9> hubContext, 
-    gh_eval_bhz<gh_eval_a1a> bus) : gh_eval_bg0<gh_eval_a1a>(
+    gh_eval_bhz<FileSystemSourceState> bus) : gh_eval_bg0<FileSystemSourceState>(
         bus) 
 {
-    public override IEnumerable<gh_eval_bgz<gh_eval_a1a>> eval_dn()
+    public override IEnumerable<gh_eval_bgz<FileSystemSourceState>> eval_dn()
     {
-        yield return a<gh_eval_a04>(
-            (gh_eval_a04 message) =>
+        yield return a<AddFileSystemSourceAction>(
+            (AddFileSystemSourceAction message) =>
             {
                 hubContext.Clients.All.SendAsync("Test/Test", new gh_eval_aql<string>("test"));
 
@@ -23,16 +25,16 @@ internal class gh_eval_a08(
                         message.eval_f());
                 }
             });
-        yield return a<gh_eval_a06>(
-            (gh_eval_a06 message) =>
+        yield return a<FailRemoveFileSystemSourceAction>(
+            (FailRemoveFileSystemSourceAction message) =>
             {
                 hubContext.Clients.All.SendAsync(
                     "Source/FailRemoveFileSystemSource", 
-                    new gh_eval_aqm<gh_eval_axl, string>(
-                    message.eval_d(), gh_eval_y0.eval_b(message.eval_c())));
+                    new gh_eval_aqm<FileSystemSource, string>(
+                    message.eval_d(), ExceptionUtil.eval_b(message.eval_c())));
             });
-        yield return a<gh_eval_a07>(
-            (gh_eval_a07 message) =>
+        yield return a<DoneRemoveFileSystemSourceAction>(
+            (DoneRemoveFileSystemSourceAction message) =>
             {
                 if (message.eval_c() == null)
                 {

@@ -3,9 +3,9 @@ using System;
 namespace VeltaZa;
 
 /// <summary>
-/// A file or folder read from the disk, with its times and size (gh_eval_awl).
+/// A file or folder read from the disk, with its times and size (FileItem).
 /// </summary>
-internal class FileItem : gh_eval_oo
+internal class FileItem : IFileObject
 {
     /// <summary>
     /// Gets or sets the id of the item's entry, or null when it has none.
@@ -23,7 +23,7 @@ internal class FileItem : gh_eval_oo
 
     public string Directory { get; set; }
 
-    public gh_eval_ok FileType { get; set; }
+    public FileEntryType FileType { get; set; }
 
     public long Size { get; set; }
 

@@ -3,23 +3,23 @@ using System.IO;
 namespace VeltaZa;
 
 /// <summary>
-/// Reads files and folders into file items and gives their id and path (gh_eval_awo).
+/// Reads files and folders into file items and gives their id and path (FileItemExtensions).
 /// </summary>
 internal static class FileItemExtensions
 {
     /// <summary>
     /// The file item of a file or folder on the disk, with the id and source of its entry.
     /// </summary>
-    public static gh_eval_awl eval_a(FileSystemInfo info, string id, string sourceId)
+    public static FileItem eval_a(FileSystemInfo info, string id, string sourceId)
     {
-        return new gh_eval_awl
+        return new FileItem
         {
             Id = id,
             SourceId = sourceId,
             Name = info.Name,
             Extension = info is FileInfo ? info.Extension : null,
             Directory = System.IO.Path.GetDirectoryName(info.FullName),
-            FileType = info is DirectoryInfo ? gh_eval_ok.Directory : gh_eval_ok.File,
+            FileType = info is DirectoryInfo ? FileEntryType.Directory : FileEntryType.File,
             Size = info is FileInfo file ? file.Length : 0,
             CreatedAtUtc = info.CreationTimeUtc,
             LastWriteAtUtc = info.LastWriteTimeUtc,
@@ -30,17 +30,17 @@ internal static class FileItemExtensions
     /// <summary>
     /// The id of the item's entry, or null when it has none.
     /// </summary>
-    public static string b<T>(T item) where T : gh_eval_ol
+    public static string b<T>(T item) where T : IFileSystemEntry
     {
-        return (item as gh_eval_oo)?.Id;
+        return (item as IFileObject)?.Id;
     }
 
     /// <summary>
     /// The full path of the item: its folder and name.
     /// </summary>
-    public static string eval_a<T>(T item) where T : gh_eval_ol
+    public static string eval_a<T>(T item) where T : IFileSystemEntry
     {
-        if (item is gh_eval_oq withPath && !string.IsNullOrEmpty(withPath.Path))
+        if (item is IPathEntry withPath && !string.IsNullOrEmpty(withPath.Path))
         {
             return withPath.Path;
         }

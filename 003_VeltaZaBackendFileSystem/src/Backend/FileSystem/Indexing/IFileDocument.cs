@@ -1,7 +1,7 @@
 namespace VeltaZa;
 
 /// <summary>
-/// A searched document: its name, folder and path (gh_eval_op).
+/// A searched document: its name, folder and path (IFileDocument).
 /// </summary>
 internal interface IFileDocument
 {

@@ -3,9 +3,9 @@ using System;
 namespace VeltaZa;
 
 /// <summary>
-/// A file or folder with its row's id and versions (gh_eval_oo): a row of tz_FileSystem or a file item read from the disk.
+/// A file or folder with its row's id and versions (IFileObject): a row of tz_FileSystem or a file item read from the disk.
 /// </summary>
-internal interface IFileObject : gh_eval_ol
+internal interface IFileObject : IFileSystemEntry
 {
     string Id { get; }
 

@@ -1,11 +1,11 @@
 namespace VeltaZa;
 
 /// <summary>
-/// Why a file is a search result (gh_eval_brs): the recognized tags that matched.
+/// Why a file is a search result (SearchEvidence): the recognized tags that matched.
 /// </summary>
 internal class SearchEvidence
 {
-    public gh_eval_brr Kind { get; set; }
+    public SearchEvidenceKind Kind { get; set; }
 
-    public gh_eval_brt[] RecognitionTags { get; set; }
+    public SearchEvidenceTag[] RecognitionTags { get; set; }
 }

@@ -1,7 +1,7 @@
 namespace VeltaZa;
 
 /// <summary>
-/// How strong the evidence for a search result is (gh_eval_brr).
+/// How strong the evidence for a search result is (SearchEvidenceKind).
 /// </summary>
 internal enum SearchEvidenceKind
 {

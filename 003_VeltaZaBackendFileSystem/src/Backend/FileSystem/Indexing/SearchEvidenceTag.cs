@@ -1,7 +1,7 @@
 namespace VeltaZa;
 
 /// <summary>
-/// A recognized tag given as evidence for a search result (gh_eval_brt).
+/// A recognized tag given as evidence for a search result (SearchEvidenceTag).
 /// </summary>
 internal class SearchEvidenceTag
 {

@@ -2,12 +2,12 @@ using System;
 
 namespace VeltaZa;
 
-internal class gh_eval_aup : gh_eval_ol, gh_eval_oq, gh_eval_op
+internal class gh_eval_aup : IFileSystemEntry, IPathEntry, IFileDocument
 {
     [Obsolete]
     public gh_eval_aup() { }
 
-    public gh_eval_aup(gh_eval_oo file, gh_eval_aun excerpt, string from, float score) : this((gh_eval_ol)file, excerpt, from, score)
+    public gh_eval_aup(IFileObject file, FileSearchDocument excerpt, string from, float score) : this((IFileSystemEntry)file, excerpt, from, score)
     {
         this.CreatedAtUtc = file.CreatedAtUtc;
         this.LastWriteAtUtc = file.LastWriteAtUtc;
@@ -15,18 +15,18 @@ internal class gh_eval_aup : gh_eval_ol, gh_eval_oq, gh_eval_op
         this.Size = file.Size;
     }
 
-    public gh_eval_aup(gh_eval_ol fileWithContent, gh_eval_aun excerpt, string from, float score)
+    public gh_eval_aup(IFileSystemEntry fileWithContent, FileSearchDocument excerpt, string from, float score)
     {
         this.Score = score;
         this.From = from;
 
-        this.Id = gh_eval_awo.b<gh_eval_ol>(fileWithContent);
+        this.Id = FileItemExtensions.b<IFileSystemEntry>(fileWithContent);
         this.Name = fileWithContent.Name;
         this.Extension = fileWithContent.Extension;
         this.Directory = fileWithContent.Directory;
 
         this.FileType = fileWithContent.FileType;
-        this.Path = gh_eval_awo.eval_a<gh_eval_ol>(fileWithContent);
+        this.Path = FileItemExtensions.eval_a<IFileSystemEntry>(fileWithContent);
 
         this.Excerpts = excerpt;
     }
@@ -44,10 +44,10 @@ internal class gh_eval_aup : gh_eval_ol, gh_eval_oq, gh_eval_op
 
     public string Directory { get; set; }
 
-    public gh_eval_ok FileType { get; set; }
+    public FileEntryType FileType { get; set; }
 
     [Obsolete]
-    public gh_eval_ok FileSystemType { get { return this.FileType; } set { this.FileType = value; } }
+    public FileEntryType FileSystemType { get { return this.FileType; } set { this.FileType = value; } }
 
     [Obsolete]
     public string FullPath { get { return this.Path; } set { this.Path = value; } }
@@ -58,7 +58,7 @@ internal class gh_eval_aup : gh_eval_ol, gh_eval_oq, gh_eval_op
 
     public float Score { get; set; }
 
-    public gh_eval_aun Excerpts { get; set; }
+    public FileSearchDocument Excerpts { get; set; }
 
     public long Size { get; set; }
 

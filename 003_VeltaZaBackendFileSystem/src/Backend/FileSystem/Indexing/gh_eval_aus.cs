@@ -4,17 +4,17 @@ namespace VeltaZa;
 
 internal static class gh_eval_aus
 {
-    public static gh_eval_brs[] eval_a(gh_eval_e9[] recognitions)
+    public static SearchEvidence[] eval_a(gh_eval_e9[] recognitions)
     {
         if (recognitions is null) return null;
         if (!(recognitions.Length > 0)) return null;
 
-        return new gh_eval_brs[]
+        return new SearchEvidence[]
         {
-            new gh_eval_brs
+            new SearchEvidence
             {
-                Kind = gh_eval_brr.HighConfidence,
-                RecognitionTags = recognitions.Select(v => new gh_eval_brt
+                Kind = SearchEvidenceKind.HighConfidence,
+                RecognitionTags = recognitions.Select(v => new SearchEvidenceTag
                 {
                     Tag = v.Tag,
                     Ratio = v.Ratio

@@ -1,12 +1,13 @@
 using System;
 using System.Threading.Tasks;
+using VeltaZa.Core;
 
 namespace VeltaZa.Backend.FileSystem.Services;
 
 /// <summary>A background task of a task source (<c>gh_eval_be7</c>) with its result type.</summary>
 internal class JobDefinition<TResult> : gh_eval_be7<TResult>
 {
-    public JobDefinition(gh_eval_bfo info, Func<gh_eval_bet, Task<TResult>> handler) : base(info, handler)
+    public JobDefinition(TaskIdentifier info, Func<TaskContext, Task<TResult>> handler) : base(info, handler)
     {
     }
 }

@@ -1,13 +1,15 @@
+using VeltaZa.Core;
+
 namespace VeltaZa.Backend.FileSystem.Services;
 
 /// <summary>
-/// Builds the identifier of a background task (<c>gh_eval_bfo</c>): its id and display name. A task source's jobs run when
+/// Builds the identifier of a background task (<c>TaskIdentifier</c>): its id and display name. A task source's jobs run when
 /// the task runner starts them, so a scheduled job needs nothing more.
 /// </summary>
 internal class JobInfo
 {
     private readonly string _id;
-    private gh_eval_bfp _displayName;
+    private TaskName _displayName;
 
     private JobInfo(string id)
     {
@@ -16,7 +18,7 @@ internal class JobInfo
 
     public static JobInfo Create(string id) => new JobInfo(id);
 
-    public JobInfo WithDisplayName(gh_eval_bfp displayName)
+    public JobInfo WithDisplayName(TaskName displayName)
     {
         _displayName = displayName;
         return this;
@@ -24,5 +26,5 @@ internal class JobInfo
 
     public JobInfo Schedule() => this;
 
-    public gh_eval_bfo Build() => new gh_eval_bfo(_id, _displayName);
+    public TaskIdentifier Build() => new TaskIdentifier(_id, _displayName);
 }

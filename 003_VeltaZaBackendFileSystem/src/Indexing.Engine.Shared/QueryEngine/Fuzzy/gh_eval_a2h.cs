@@ -1,6 +1,8 @@
 #nullable enable
 using System;
 using System.Runtime.CompilerServices;
+using Azi2_Backend_v2_ExternalDependencies;
+using VeltaZa.Backend.FileSystem.Entities.Query;
 
 namespace Indexing.Engine.QueryEngine.Fuzzy;
 
@@ -81,11 +83,11 @@ internal static class LineMatchScorer
             {
                 // Fuzzy matching of the line content
                 var context = new gh_eval_a15(pattern.d, matches, patternLength);
-                var fuzzy = gh_eval_a2l.eval_a(in pattern, in lineContent, in context, gh_eval_ic.Substring);
+                var fuzzy = QueryTextScorer.eval_a(in pattern, in lineContent, in context, gh_eval_ic.Substring);
                 if (fuzzy.eval_c > 0f)
                 {
                     var weight = CharWeight;
-                    var fuzzyScore = gh_eval_a2l.eval_a(in weight, in fuzzy, in context, in pattern);
+                    var fuzzyScore = QueryTextScorer.eval_a(in weight, in fuzzy, in context, in pattern);
                     if (fuzzyScore > best.a)
                     {
                         best = new gh_eval_p2(ref fuzzyScore, ref fuzzy);
@@ -184,7 +186,7 @@ internal static class LineMatchScorer
     /// the score grows with the query length, with a bonus for a hit at the start.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static unsafe gh_eval_p2 Score(in gh_eval_a2g query, in ReadOnlySpan<char> line, in gh_eval_ay4 bucket, in gh_eval_azd source)
+    public static unsafe gh_eval_p2 Score(in gh_eval_a2g query, in ReadOnlySpan<char> line, in gh_eval_ay4 bucket, in MetaBlockFile source)
     {
         ReadOnlySpan<char> text = query.eval_b;
         var headerSize    = gh_eval_azc.eval_b;

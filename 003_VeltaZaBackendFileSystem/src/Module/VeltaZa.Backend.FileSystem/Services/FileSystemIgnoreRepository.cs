@@ -18,6 +18,6 @@ internal class FileSystemIgnoreRepository(ISessionFactory sessionFactory, gh_eva
             await session.InsertAsync(ignore);
         }
         await transaction.CommitAsync();
-        filters?.ac(new gh_eval_a3b { Rules = filters.eval_ap().Rules.AddRange(changes.Added) });
+        filters?.ac(new FileSystemFilterState { Rules = filters.eval_ap().Rules.AddRange(changes.Added) });
     }
 }

@@ -1,10 +1,13 @@
 using System;
 using System.Threading.Tasks;
 using VeltaZa.Backend.FileSystem.Search.Argument;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
+using VeltaZa.Backend.Search.Contracts.Models;
+using VeltaZa.FileSystem.Searching;
 
 namespace VeltaZa.Backend.FileSystem.UseCase
 {
-	internal class FileSearchUseCase : gh_eval_blg
+	internal class FileSearchUseCase : ApplicationServiceBase
 	{
 		public FileSearchUseCase(IServiceProvider serviceProvider, gh_eval_a2c searchService, gh_eval_aq8 queryService) : base(serviceProvider)
 		{
@@ -18,17 +21,17 @@ namespace VeltaZa.Backend.FileSystem.UseCase
 			string query = request?.Query ?? "veltaza cmd.exe";
 			using (new gh_eval_azt())
 			{
-				searchService.eval_e(new gh_eval_oi
+				searchService.eval_e(new VolumeInfo
 				{
 					Name = "O:\\"
 				});
-				gh_eval_jr timeRange = (request?.TimeRange).GetValueOrDefault(gh_eval_jr.Day);
-				await queryService.eval_d(queryService.eval_a(query, new gh_eval_aca(0, 50, 1000), default(gh_eval_jv), timeRange, new gh_eval_axv(new gh_eval_axt[]
+				SearchTimeRange timeRange = (request?.TimeRange).GetValueOrDefault(SearchTimeRange.Day);
+				await queryService.eval_d(queryService.eval_a(query, new gh_eval_aca(0, 50, 1000), default(KeywordMatchOptions), timeRange, new gh_eval_axv(new gh_eval_axt[]
 				{
 					new gh_eval_axt
 					{
 						Directory = "C:\\Users",
-						FilterType = gh_eval_ax9.Exclude
+						FilterType = FilterFlags.Exclude
 					}
 				}), default(gh_eval_aq3)));
 				return "";

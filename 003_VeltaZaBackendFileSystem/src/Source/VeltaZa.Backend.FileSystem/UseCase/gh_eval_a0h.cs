@@ -1,11 +1,13 @@
+using VeltaZa.CoApp.BackgroundTask;
+
 namespace VeltaZa.Backend.FileSystem.UseCase
 {
 	internal class SourceTasks
 	{
-		public required gh_eval_axl Source { get; init; }
+		public required FileSystemSource Source { get; init; }
 
-		public gh_eval_bev FetchTask { get; init; }
+		public BackgroundTaskItem FetchTask { get; init; }
 
-		public gh_eval_bev IndexTask { get; init; }
+		public BackgroundTaskItem IndexTask { get; init; }
 	}
 }

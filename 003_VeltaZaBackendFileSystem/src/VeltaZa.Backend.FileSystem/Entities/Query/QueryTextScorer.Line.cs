@@ -3,7 +3,7 @@ using System;
 namespace VeltaZa.Backend.FileSystem.Entities.Query
 {
     /// <summary>
-    /// The line matching of the clause scorer (gh_eval_a2l) that the fuzzy branch of <c>LineMatchScorer</c> calls: where the
+    /// The line matching of the clause scorer (QueryTextScorer) that the fuzzy branch of <c>LineMatchScorer</c> calls: where the
     /// pattern stands in a line of the volume index, and the score of that match.
     /// </summary>
     internal partial class QueryTextScorer

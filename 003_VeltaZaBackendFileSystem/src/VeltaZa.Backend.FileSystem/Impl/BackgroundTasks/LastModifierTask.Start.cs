@@ -42,7 +42,7 @@ partial class LastModifierTask : gh_eval_bgr
         Logger.LogInformation("Task last-modifier ended: {Count} volume index versions", rows.Count);
     }
 
-    public Task eval_a(gh_eval_azo command)
+    public Task eval_a(NtfsDatabaseStateHolder command)
     {
         return ComputeAsync(new ComputeArg { Volume = command.GetState() });
     }

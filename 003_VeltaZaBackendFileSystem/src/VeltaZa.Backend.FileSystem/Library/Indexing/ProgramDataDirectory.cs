@@ -5,7 +5,7 @@ using VeltaZa.Backend.Application.Startup;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The folder of the program's own data (<c>gh_eval_adk</c>): the profile directory (index, database, logs). The watcher's
+/// The folder of the program's own data (<c>ProgramDataDirectory</c>): the profile directory (index, database, logs). The watcher's
 /// ignore check <see cref="gh_eval_a32"/> leaves out the changes under it.
 /// </summary>
 internal static class ProgramDataDirectory

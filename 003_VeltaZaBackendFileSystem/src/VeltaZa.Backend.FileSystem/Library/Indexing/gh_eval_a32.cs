@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Microsoft.Extensions.Caching.Memory;
+using VeltaZa.Backend.FileSystem.Eval;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -10,7 +11,7 @@ internal class gh_eval_a32
 
 	private static readonly MemoryCache ChangeCounters;
 
-	private readonly gh_eval_a21 _settings;
+	private readonly IFileSystemFilter _settings;
 
 	private readonly string _excludedPrefix;
 
@@ -19,14 +20,14 @@ internal class gh_eval_a32
 	[NonSerialized]
 	private string? _extra;
 
-	public gh_eval_a32(gh_eval_a21 settings)
+	public gh_eval_a32(IFileSystemFilter settings)
 	{
 		_settings = settings;
-		_excludedPrefix = gh_eval_adk.eval_b();
+		_excludedPrefix = ProgramDataDirectory.eval_b();
 		_baseDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
 	}
 
-	public bool eval_c(gh_eval_a4j changeType, string path)
+	public bool eval_c(FileSystemChangeType changeType, string path)
 	{
 		if (IsIgnoredChange(changeType, path))
 		{
@@ -40,10 +41,10 @@ internal class gh_eval_a32
 		{
 			return true;
 		}
-		return gh_eval_a2z.eval_a(_settings, path);
+		return FilterExtensions.eval_a(_settings, path);
 	}
 
-	public bool eval_a(gh_eval_a4j changeType, string path, FileSystemInfo info)
+	public bool eval_a(FileSystemChangeType changeType, string path, FileSystemInfo info)
 	{
 		if (IsIgnoredChange(changeType, path))
 		{
@@ -57,16 +58,16 @@ internal class gh_eval_a32
 		{
 			return true;
 		}
-		return gh_eval_a2z.eval_a(_settings, new gh_eval_a26(info));
+		return FilterExtensions.eval_a(_settings, new FilterEntry(info));
 	}
 
-	private static bool IsIgnoredChange(gh_eval_a4j changeType, string path)
+	private static bool IsIgnoredChange(FileSystemChangeType changeType, string path)
 	{
 		if (IsVolatileFileModification(changeType, path))
 		{
 			return true;
 		}
-		if (gh_eval_v2.eval_e() && (gh_eval_a2q.eval_a.bkh.IsMatch(path) || gh_eval_a2q.eval_a.bki.IsMatch(path)))
+		if (gh_eval_v2.eval_e() && (WindowsSystemPaths.eval_a.bkh.IsMatch(path) || WindowsSystemPaths.eval_a.bki.IsMatch(path)))
 		{
 			return true;
 		}
@@ -93,12 +94,12 @@ internal class gh_eval_a32
 		return IsChangingOften(in changeType, in path);
 	}
 
-	private static bool IsChangingOften(in gh_eval_a4j changeType, in string path)
+	private static bool IsChangingOften(in FileSystemChangeType changeType, in string path)
 	{
-		gh_eval_a4p counter;
+		ChangeCounter counter;
 		if (!ChangeCounters.TryGetValue(path, out var value))
 		{
-			counter = new gh_eval_a4p
+			counter = new ChangeCounter
 			{
 				eval_a = 1u
 			};
@@ -106,7 +107,7 @@ internal class gh_eval_a32
 		}
 		else
 		{
-			counter = (gh_eval_a4p)value!;
+			counter = (ChangeCounter)value!;
 			counter.eval_a++;
 		}
 		uint count = counter.eval_a;
@@ -117,9 +118,9 @@ internal class gh_eval_a32
 		return count > 5u;
 	}
 
-	private static bool IsVolatileFileModification(gh_eval_a4j changeType, string path)
+	private static bool IsVolatileFileModification(FileSystemChangeType changeType, string path)
 	{
-		if (changeType != gh_eval_a4j.Modified)
+		if (changeType != FileSystemChangeType.Modified)
 		{
 			return false;
 		}

@@ -3,6 +3,8 @@ using Lucene.Net.Index;
 using Lucene.Net.Search;
 using NHibernate;
 using Priravio.Collections.Pagination;
+using VeltaZa;
+using VeltaZa.eval;
 
 /// <summary>
 /// The file index's entries of the rows of tz_FileSystem: the index holds a file's document under the path the file had
@@ -11,10 +13,10 @@ using Priravio.Collections.Pagination;
 /// </summary>
 internal class gh_eval_a5t
 {
-    private readonly gh_eval_pa _index;
+    private readonly IndexWriterHost _index;
     private readonly ISessionFactory _sessionFactory;
 
-    public gh_eval_a5t(gh_eval_pa index, ISessionFactory sessionFactory)
+    public gh_eval_a5t(IndexWriterHost index, ISessionFactory sessionFactory)
     {
         _index = index;
         _sessionFactory = sessionFactory;
@@ -36,7 +38,7 @@ internal class gh_eval_a5t
     }
 
     /// <summary>Puts the row's new document in the place of its entry, under the path of the document's file.</summary>
-    public void eval_a(string id, gh_eval_hp<gh_eval_oo> keywords, IndexingContext options, gh_eval_kn index)
+    public void eval_a(string id, gh_eval_hp<IFileObject> keywords, IndexingContext options, gh_eval_kn index)
     {
         var key = GetStoredPath(id);
         var writer = index.eval_a.Writer;
@@ -46,30 +48,30 @@ internal class gh_eval_a5t
         }
 
         writer.UpdateDocument(new Term("Id", keywords.Item.Path), keywords.Document);
-        index.eval_a.RunAsync(new gh_eval_pd("MoveEntry", keywords.Item.Path), new gh_eval_pc { eval_a = true, eval_b = true, eval_e = true });
+        index.eval_a.RunAsync(new IndexWriteRequest("MoveEntry", keywords.Item.Path), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true });
     }
 
     /// <summary>The page of files the request's query (and filter) finds in the index, best first.</summary>
-    public Task<PaginatedResult<gh_eval_aq1>> eval_a(gh_eval_abb context, gh_eval_lk request)
+    public Task<PaginatedResult<FileSearchResult>> eval_a(gh_eval_abb context, gh_eval_lk request)
     {
         using var reader = _index.OpenNewReader();
         var searcher = new IndexSearcher(reader);
         var skip = request.Pagination.SkipCount;
         var top = searcher.Search(request.Query, request.Filter, Math.Max(1, skip + request.Pagination.TakeCount));
         var items = top.ScoreDocs.Skip(skip)
-            .Select(hit => new gh_eval_aq1(ReadFile(searcher.Doc(hit.Doc)), hit.Score, null))
+            .Select(hit => new FileSearchResult(ReadFile(searcher.Doc(hit.Doc)), hit.Score, null))
             .ToArray();
-        return Task.FromResult(new PaginatedResult<gh_eval_aq1>(request.Pagination, top.TotalHits, items));
+        return Task.FromResult(new PaginatedResult<FileSearchResult>(request.Pagination, top.TotalHits, items));
     }
 
     // the file of a document (as the index last saw it when the file is gone)
-    private static gh_eval_awl ReadFile(Lucene.Net.Documents.Document document)
+    private static FileItem ReadFile(Lucene.Net.Documents.Document document)
     {
         var path = document.Get("Path");
         var info = new FileInfo(path);
         return info.Exists
-            ? gh_eval_awo.eval_a(info, document.Get("Id"), null)
-            : new gh_eval_awl { Id = document.Get("Id"), Name = Path.GetFileName(path), Extension = Path.GetExtension(path), Directory = Path.GetDirectoryName(path), FileType = gh_eval_ok.File };
+            ? FileItemExtensions.eval_a(info, document.Get("Id"), null)
+            : new FileItem { Id = document.Get("Id"), Name = Path.GetFileName(path), Extension = Path.GetExtension(path), Directory = Path.GetDirectoryName(path), FileType = FileEntryType.File };
     }
 
     // the path tz_FileSystem holds for the row

@@ -1,5 +1,5 @@
 /// <summary>
-/// What the content reader (<c>gh_eval_av4</c>) is asked to read again: a row of tz_FileSystem and its index entry.
+/// What the content reader (<c>FileTextReader</c>) is asked to read again: a row of tz_FileSystem and its index entry.
 /// </summary>
 internal class gh_eval_a5x
 {

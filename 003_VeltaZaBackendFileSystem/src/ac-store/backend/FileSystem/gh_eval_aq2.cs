@@ -1,7 +1,9 @@
+using VeltaZa.Backend.FileSystem;
+
 /// <summary>
 /// The indexing options of a source (what the first commit's gh_eval_aq2.cs calls GetIndexingOptions).
 /// </summary>
 internal static class gh_eval_aq2
 {
-    public static IndexingContext eval_b(gh_eval_axl source) => source?.IndexingOptions;
+    public static IndexingContext eval_b(FileSystemSource source) => source?.IndexingOptions;
 }

@@ -1,3 +1,6 @@
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.eval;
+
 /// <summary>
 /// Gives the index of a source (<c>gh_eval_kn</c>); the sources share the one file index.
 /// </summary>
@@ -5,10 +8,10 @@ internal class gh_eval_au4
 {
     private readonly gh_eval_kn _index;
 
-    public gh_eval_au4(gh_eval_pa index)
+    public gh_eval_au4(IndexWriterHost index)
     {
         _index = new gh_eval_kn(index);
     }
 
-    public gh_eval_kn eval_a(gh_eval_axl source) => _index;
+    public gh_eval_kn eval_a(FileSystemSource source) => _index;
 }

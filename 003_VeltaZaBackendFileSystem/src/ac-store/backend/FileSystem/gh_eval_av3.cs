@@ -2,6 +2,7 @@ using System.IO;
 using Study.SearchEngine;
 using Study.SearchEngine.Indexing;
 using VeltaZa.Backend.FileSystem.Setup;
+using VeltaZa;
 
 /// <summary>
 /// Makes a file's index document as the index setup does (<see cref="FileMapping"/>): the file at the row's path, with
@@ -9,7 +10,7 @@ using VeltaZa.Backend.FileSystem.Setup;
 /// </summary>
 internal static class gh_eval_av3
 {
-    public static gh_eval_hp<T> a<T>(T item, gh_eval_av9 property, string text) where T : gh_eval_oo
+    public static gh_eval_hp<T> a<T>(T item, gh_eval_av9 property, string text) where T : IFileObject
     {
         var source = property.Source;
         var file = new SourceFile(new FileInfo(item.Path));

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Threading;
 using Lucene.Net.Documents;
 using NHibernate;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa;
 
 /// <summary>
 /// Provides an asynchronous data provider that moves file records from a source directory to a target directory
@@ -12,13 +14,13 @@ using NHibernate;
 /// document exists for the record, its content is extracted again and its index entry is updated. Pending session
 /// changes are flushed once all records have been enumerated. Exceptions encountered during enumeration are
 /// surfaced asynchronously as part of the returned enumerable sequence.</remarks>
-internal class gh_eval_ayg : VeltaZa.FileSystem.DirectoryBatchProcessorBase<gh_eval_axp, gh_eval_v4>
+internal class gh_eval_ayg : VeltaZa.FileSystem.DirectoryBatchProcessorBase<gh_eval_axp, Unit>
 {
-	protected override async IAsyncEnumerable<gh_eval_v4> ProcessBatch(gh_eval_ayc<gh_eval_axp, gh_eval_v4> A_0)
+	protected override async IAsyncEnumerable<Unit> ProcessBatch(gh_eval_ayc<gh_eval_axp, Unit> A_0)
 	{
 		string text = gh_eval_ac1.eval_a(A_0.eval_d().Directory);
 		string text2 = gh_eval_ac1.eval_a(A_0.eval_d().eval_a());
-		gh_eval_axl l = this._locationResolver.eval_a(text, false) ?? this._locationResolver.eval_a(text2, false);
+		FileSystemSource l = this._locationResolver.eval_a(text, false) ?? this._locationResolver.eval_a(text2, false);
 		foreach (gh_eval_awk item in A_0.eval_c())
 		{
 			item.Path = text2 + item.Path.Substring(text.Length);
@@ -35,7 +37,7 @@ internal class gh_eval_ayg : VeltaZa.FileSystem.DirectoryBatchProcessorBase<gh_e
 				{
 					string text3 = (await this._contentExtractor.eval_a(new gh_eval_a5x(item, entry), this._extractOptions)).eval_c;
 					gh_eval_av9 property = gh_eval_awa.eval_a(l, item);
-					gh_eval_hp<gh_eval_oo> keywords = gh_eval_av3.a<gh_eval_oo>(item, property, text3);
+					gh_eval_hp<IFileObject> keywords = gh_eval_av3.a<IFileObject>(item, property, text3);
 					gh_eval_kn index = this._indexProvider.eval_a(l);
 					this._indexStore.eval_a(item.Id, keywords, gh_eval_aq2.eval_b(l), index);
 				}
@@ -45,7 +47,7 @@ internal class gh_eval_ayg : VeltaZa.FileSystem.DirectoryBatchProcessorBase<gh_e
 		await A_0.eval_e().eval_r0(default(CancellationToken));
 	}
 
-	public gh_eval_ayg(gh_eval_a5t A_0, gh_eval_av4 A_1, IStatelessSession A_2, gh_eval_bg A_3, gh_eval_auv A_4, gh_eval_a0m A_5, gh_eval_au4 A_6) : base(A_2, A_3)
+	public gh_eval_ayg(gh_eval_a5t A_0, FileTextReader A_1, IStatelessSession A_2, gh_eval_bg A_3, gh_eval_auv A_4, PathSourceResolver A_5, gh_eval_au4 A_6) : base(A_2, A_3)
 	{
 		_indexStore = A_0;
 		_contentExtractor = A_1;
@@ -59,15 +61,15 @@ internal class gh_eval_ayg : VeltaZa.FileSystem.DirectoryBatchProcessorBase<gh_e
 
 	private readonly gh_eval_a5t _indexStore;
 
-	private gh_eval_av4 _contentExtractor;
+	private FileTextReader _contentExtractor;
 
 	private gh_eval_auv _service;
 
-	private gh_eval_a0m _locationResolver;
+	private PathSourceResolver _locationResolver;
 
 	private gh_eval_au4 _indexProvider;
 
-	private readonly gh_eval_hm _extractOptions = new gh_eval_hm
+	private readonly ContentResolveOptions _extractOptions = new ContentResolveOptions
 	{
 		UseOcr = true,
 		IgnoreCache = false,

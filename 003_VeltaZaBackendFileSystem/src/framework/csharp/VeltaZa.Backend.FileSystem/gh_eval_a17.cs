@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime;
 using System.Runtime.CompilerServices;
+using VeltaZa.Backend.FileSystem.Implementations.Ntfs;
+using VeltaZa.FileSystem.Contracts;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -13,7 +15,7 @@ namespace VeltaZa.Backend.FileSystem;
 ///     metadata.
 /// </summary>
 [DebuggerDisplay("Name={Name},Path={Path}")]
-class gh_eval_a17 : gh_eval_o4, gh_eval_oo, gh_eval_on, gh_eval_gk, gh_eval_oq, gh_eval_gj, gh_eval_om, gh_eval_ol, gh_eval_op
+class gh_eval_a17 : gh_eval_o4, IFileObject, ISourceBound, IIdentifiable, IPathEntry, gh_eval_gj, IFileEntry, IFileSystemEntry, IFileDocument
 {
     /// <summary>
     ///     The directory where the file is located
@@ -28,7 +30,7 @@ class gh_eval_a17 : gh_eval_o4, gh_eval_oo, gh_eval_on, gh_eval_gk, gh_eval_oq, 
     /// <summary>
     ///     Flags describing the file attributes.
     /// </summary>
-    private gh_eval_j attributes;
+    private RecordAttributes attributes;
 
     /// <summary>
     ///     File metadata.
@@ -238,16 +240,16 @@ class gh_eval_a17 : gh_eval_o4, gh_eval_oo, gh_eval_on, gh_eval_gk, gh_eval_oq, 
     }
 
 
-    public gh_eval_ok FileType
+    public FileEntryType FileType
     {
         get
         {
-            if (!((System.Enum)attributes).HasFlag((System.Enum)gh_eval_j.Directory))
+            if (!((System.Enum)attributes).HasFlag((System.Enum)RecordAttributes.Directory))
             {
-                return gh_eval_ok.File;
+                return FileEntryType.File;
             }
 
-            return gh_eval_ok.Directory;
+            return FileEntryType.Directory;
         }
 
         set => throw new NotSupportedException();
@@ -313,7 +315,7 @@ class gh_eval_a17 : gh_eval_o4, gh_eval_oo, gh_eval_on, gh_eval_gk, gh_eval_oq, 
             {
                 gh_eval_a2a node = nodes[index];
                 builder.eval_c((ReadOnlySpan<char>)node.eval_b());
-                builder.eval_e(gh_eval_oe.asz);
+                builder.eval_e(FileSystemInfoReader.asz);
             }
         }
 
@@ -350,7 +352,7 @@ class gh_eval_a17 : gh_eval_o4, gh_eval_oo, gh_eval_on, gh_eval_gk, gh_eval_oq, 
         }
     }
 
-    string gh_eval_gk.Id
+    string IIdentifiable.Id
     {
         get => base.eval_d();
     }

@@ -9,24 +9,29 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.Versioning;
 using System.Threading.Channels;
 using System.Threading.Tasks;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.Contracts;
+using VeltaZa.Backend.FileSystem.UseCase;
+using VeltaZa.Backend.Startup;
+using VeltaZa.Backend.FileSystem.Service;
 
-partial class gh_eval_a0l: gh_eval_blg,gh_eval_a0o
+partial class gh_eval_a0l: ApplicationServiceBase,gh_eval_a0o
 {
    #region 成员
 
    readonly gh_eval_b3 _indexService;
    readonly gh_eval_a0p _nodeService;
-   readonly gh_eval_a1c _checkService;
+   readonly IFileSystemSourceRegistry _checkService;
    readonly gh_eval_a1j _pathService;
    ILogger<gh_eval_a0l> _logger;
-   gh_eval_bc7 _options;
+   StartupOption _options;
    gh_eval_g9 _context;
 
    #endregion
    #region 构造函数
    public gh_eval_a0l(IServiceProvider serviceProvider,gh_eval_b3 indexService,
-           gh_eval_a0p nodeService,gh_eval_a1c checkService,gh_eval_a1j pathService,
-          ILogger<gh_eval_a0l> logger , IOptions<gh_eval_bc7> options,
+           gh_eval_a0p nodeService,IFileSystemSourceRegistry checkService,gh_eval_a1j pathService,
+          ILogger<gh_eval_a0l> logger , IOptions<StartupOption> options,
           gh_eval_g9 context)
        : base(serviceProvider)
    {
@@ -53,25 +58,25 @@ partial class gh_eval_a0l: gh_eval_blg,gh_eval_a0o
 
    }
 
-   public async Task<gh_eval_axl> eval_nj(gh_eval_a0u request)
+   public async Task<FileSystemSource> eval_nj(gh_eval_a0u request)
        => (await eval_b(request)).Source;
 
    #region 获取指定虚拟继承路径下子项列表和原信息,分页
-   public async Task<gh_eval_a0h> eval_b(gh_eval_a0u request)
+   public async Task<SourceTasks> eval_b(gh_eval_a0u request)
    {
       await _indexService.eval_b4();
       return await LoadNodesAsync(request);
    }
 
-   async Task<gh_eval_a0h> LoadNodesAsync(gh_eval_a0u request)
+   async Task<SourceTasks> LoadNodesAsync(gh_eval_a0u request)
    {
-      IEnumerable<gh_eval_v4> nodes = eval_c(request.eval_l);
+      IEnumerable<Unit> nodes = eval_c(request.eval_l);
       if(nodes==null)
-         return new gh_eval_a0h { Source=new gh_eval_axl
+         return new SourceTasks { Source=new FileSystemSource
          {
-            Nodes=new List<gh_eval_v4>()
+            Nodes=new List<Unit>()
          } };
-      gh_eval_axl source = new gh_eval_axl { Nodes=nodes.ToList() };
+      FileSystemSource source = new FileSystemSource { Nodes=nodes.ToList() };
 
       if(request.PageRequest.PageIndex>0||request.PageRequest.PageSize>0) {
 
@@ -82,13 +87,13 @@ partial class gh_eval_a0l: gh_eval_blg,gh_eval_a0o
              faceRecognitionEnabled);
          return page;
       }
-      return new gh_eval_a0h { Source=source };
+      return new SourceTasks { Source=source };
    }
    #endregion
    #region 名称查重
    Task<gh_eval_zt> CheckNameAsync(string name,NetworkShareCredential options)
    {
-      return gh_eval_a1d.eval_a(name,options);
+      return NetworkShareConnector.eval_a(name,options);
    }
    #endregion
 }

@@ -1,4 +1,6 @@
 using System.Threading.Tasks;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.UseCase;
 
 /// <summary>
 /// The folder service of the sources (<c>gh_eval_a0l</c>): a folder moved to another place keeps its rows and index
@@ -10,8 +12,8 @@ internal interface gh_eval_a0o
     Task ChangeDirectoryAsync(gh_eval_a0v dto);
 
     /// <summary>The source with the children of the folder.</summary>
-    Task<gh_eval_axl> eval_nj(gh_eval_a0u request);
+    Task<FileSystemSource> eval_nj(gh_eval_a0u request);
 
     /// <summary>The children of the folder, a page when one is asked for.</summary>
-    Task<gh_eval_a0h> eval_b(gh_eval_a0u request);
+    Task<SourceTasks> eval_b(gh_eval_a0u request);
 }

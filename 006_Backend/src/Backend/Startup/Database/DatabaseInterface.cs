@@ -1,3 +1,5 @@
+using Priravio.Core.Game;
+
 namespace VeltaZa.Backend.Startup.Database;
 #nullable enable
 
@@ -5,7 +7,7 @@ namespace VeltaZa.Backend.Startup.Database;
 /// The database server the boot started: its process (the server itself, or the control tool that started it), and the
 /// configuration file of the first connection to it.
 /// </summary>
-internal class DatabaseInterface(gh_eval_zu process, string configFile) {
-   public gh_eval_zu Process    { get; } = process;
+internal class DatabaseInterface(ProcessRunner process, string configFile) {
+   public ProcessRunner Process    { get; } = process;
    public string     ConfigFile { get; } = configFile;
 }

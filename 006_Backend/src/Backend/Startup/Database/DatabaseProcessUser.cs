@@ -12,7 +12,7 @@ using System.Diagnostics;
 internal static class DatabaseProcessUser {
    public const string UserName = "postgres";
 
-   public static bool IsNeeded => !OperatingSystem.IsWindows() && gh_eval_beo.eval_d();
+   public static bool IsNeeded => !OperatingSystem.IsWindows() && ElevationDetector.eval_d();
 
    /// <summary>
    /// Makes <paramref name="startInfo"/> start its program as <see cref="UserName"/> when <see cref="IsNeeded"/>.
@@ -45,7 +45,7 @@ internal static class DatabaseProcessUser {
       }
 
       var startInfo = new ProcessStartInfo("chown") { ArgumentList = { "-R", UserName + ":", directory } };
-      var result = await gh_eval_zv.eval_a(startInfo);
+      var result = await ProcessHelper.eval_a(startInfo);
       if (result.ExitCode != 0) {
          throw new InvalidOperationException(
             $"Could not hand '{directory}' to the database user '{UserName}': {result.OutputAll}");

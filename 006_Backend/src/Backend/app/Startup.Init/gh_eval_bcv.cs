@@ -8,7 +8,7 @@ using NHibernate;
 using Priravio.Core;
 using VeltaZa;
 
-internal class gh_eval_bcv : gh_eval_bct
+internal class gh_eval_bcv : DatabaseInitializer
 {
     public const bool eval_f = true;
     

@@ -9,12 +9,13 @@ using Priravio.Startup;
 using Priravio.Startup.Init;
 using Npgsql;
 using Microsoft.Extensions.Logging;
+using VeltaZa.Backend.Startup.Database;
 
 namespace VeltaZa.Backend.Startup;
 
 internal partial class gh_eval_bdb
 {
-    private async Task InitializeProfileAsync(gh_eval_bdh database)
+    private async Task InitializeProfileAsync(DatabaseInfo database)
     {
         Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(ce, "Profile initialize to '{DataDirectory}'", new object[]
         {
@@ -33,19 +34,19 @@ internal partial class gh_eval_bdb
         {
             var missingMessage = "Profile template directory '" + cm + "' not exists!";
             Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, missingMessage, Array.Empty<object>());
-            throw new gh_eval_adf(missingMessage);
+            throw new StartupException(missingMessage);
         }
 
         if (cm == cf.Path)
         {
             var sameMessage = "Profile template directory should not same to data directory '" + cm + "'!";
             Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, sameMessage, Array.Empty<object>());
-            throw new gh_eval_adf(sameMessage);
+            throw new StartupException(sameMessage);
         }
 
         switch (database.RunMode)
         {
-            case gh_eval_bdj.Integrated:
+            case DatabaseRunMode.Integrated:
                 await eval_a(database, "ProfileInitialize");
                 if (Directory.Exists(database.eval_a) && new DirectoryInfo(database.eval_a).GetFileSystemInfos().Length != 0)
                 {
@@ -59,7 +60,7 @@ internal partial class gh_eval_bdb
                         catch (Exception deleteException)
                         {
                             var deleteMessage = gh_eval_bdb.eval_a(database.eval_a, deleteException);
-                            var failure = new gh_eval_adf(deleteMessage, deleteException);
+                            var failure = new StartupException(deleteMessage, deleteException);
                             Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, failure, deleteMessage, Array.Empty<object>());
                             throw failure;
                         }
@@ -71,7 +72,7 @@ internal partial class gh_eval_bdb
                 gh_eval_bdb.eval_a(ce, cm, cd.Path, eval_q);
                 gh_eval_bdb.eval_a(database, ce);
                 break;
-            case gh_eval_bdj.System:
+            case DatabaseRunMode.System:
                 await eval_a(database, "ProfileInitialize");
                 if (!Directory.Exists(database.eval_a))
                 {
@@ -114,11 +115,11 @@ internal partial class gh_eval_bdb
         {
             var sessionFactory = await gh_eval_bdf.eval_a(cj, cl, databaseName, eval_a(VeltaZa.Startup.PrepareStartupType.Normal));
             return new gh_eval_bdd(
-                new gh_eval_bdm(cl, sessionFactory, gh_eval_bdl.eval_c, databaseState, parts));
+                new DatabaseEvalResult(cl, sessionFactory, DatabaseConfigurator.eval_c, databaseState, parts));
         }
         catch (Exception connectException)
         {
-            throw new gh_eval_adf($"Connect database fail after start (Port: {cl.c}, Database Directory: {cl.eval_a})", connectException);
+            throw new StartupException($"Connect database fail after start (Port: {cl.c}, Database Directory: {cl.eval_a})", connectException);
         }
     }
 

@@ -1,4 +1,5 @@
 using VeltaZa.Backend.Application.Startup;
+using VeltaZa.Backend.Startup.Database;
 
 namespace VeltaZa.Backend.Startup;
 
@@ -8,7 +9,7 @@ namespace VeltaZa.Backend.Startup;
 /// </summary>
 internal class gh_eval_bda
 {
-    public readonly gh_eval_bc7 Option;
+    public readonly StartupOption Option;
 
     public readonly string StartupType;
 
@@ -18,10 +19,10 @@ internal class gh_eval_bda
 
     public readonly string AppDirectory;
 
-    public readonly gh_eval_bdh eval_f;
+    public readonly DatabaseInfo eval_f;
 
-    public gh_eval_bda(gh_eval_bc7 option, string startupType, DirectoryPath profileDirectory, DirectoryPath dataDirectory,
-        string appDirectory, gh_eval_bdh database)
+    public gh_eval_bda(StartupOption option, string startupType, DirectoryPath profileDirectory, DirectoryPath dataDirectory,
+        string appDirectory, DatabaseInfo database)
     {
         Option = option;
         StartupType = startupType;

@@ -12,6 +12,9 @@ using NHibernate;
 using Npgsql;
 using VeltaZa.Backend.Startup.Database;
 using VeltaZa.Startup;
+using Priravio.Core.Game;
+using VeltaZa.Backend.Application.Startup;
+using Priravio.Startup;
 
 namespace VeltaZa.Backend.Startup;
 
@@ -38,12 +41,12 @@ internal partial class gh_eval_bdb
     internal static string SystemBinDirectory { get; set; }
 
     private readonly ILogger ce;
-    private readonly gh_eval_acz cd;
-    private readonly gh_eval_acz cf;
-    private readonly gh_eval_bc7 ch;
+    private readonly DirectoryPath cd;
+    private readonly DirectoryPath cf;
+    private readonly StartupOption ch;
     private readonly IHostEnvironment cj;
     private readonly gh_eval_bdp ck;
-    private readonly gh_eval_bdh cl;
+    private readonly DatabaseInfo cl;
     private readonly string cm;
 
     public gh_eval_bdb(gh_eval_bda context, ILogger logger, IConfiguration configuration, IHostEnvironment environment,
@@ -60,7 +63,7 @@ internal partial class gh_eval_bdb
     }
 
     /// <summary>The profile's database.</summary>
-    internal gh_eval_bdh Database => cl;
+    internal DatabaseInfo Database => cl;
 
     /// <summary>The program's directory: where App_Data (profile template, schema SQL) is.</summary>
     private static string eval_a(IHostEnvironment environment)
@@ -69,9 +72,9 @@ internal partial class gh_eval_bdb
     }
 
     /// <summary>The profile's database: its directory, the server's data directory in it, the port of the settings.</summary>
-    private static gh_eval_bdg eval_a(DatabaseStartupOption option, string databaseDirectory)
+    private static DatabaseBaseInfo eval_a(DatabaseStartupOption option, string databaseDirectory)
     {
-        return new gh_eval_bdg(databaseDirectory, Path.Combine(databaseDirectory, "data"), option.Port,
+        return new DatabaseBaseInfo(databaseDirectory, Path.Combine(databaseDirectory, "data"), option.Port,
             DatabaseBaseInfo.GetDatabaseType());
     }
 
@@ -79,7 +82,7 @@ internal partial class gh_eval_bdb
     /// The start mode: "fresh" and "reset" set the profile up anew; a profile without its database is set up again;
     /// "auto" and any other mode start the database that is there.
     /// </summary>
-    private static gh_eval_bdp eval_a(string startupType, gh_eval_bdg database, ILogger logger)
+    private static gh_eval_bdp eval_a(string startupType, DatabaseBaseInfo database, ILogger logger)
     {
         if (StartupModeNames.Fresh.Equals(startupType, StringComparison.OrdinalIgnoreCase) ||
             StartupModeNames.Reset.Equals(startupType, StringComparison.OrdinalIgnoreCase))
@@ -115,7 +118,7 @@ internal partial class gh_eval_bdb
     }
 
     /// <summary>Integrated database: copies the shipped server program to the name the profile's server runs under.</summary>
-    private static void eval_a(gh_eval_bdh database, ILogger logger)
+    private static void eval_a(DatabaseInfo database, ILogger logger)
     {
         Priravio.Diagnostics.Assertion.Assert(database.RunMode == DatabaseRunMode.Integrated);
         if (!File.Exists(database.DatabaseServerQual))
@@ -136,7 +139,7 @@ internal partial class gh_eval_bdb
         catch (Exception e)
         {
             logger.LogError(e, "Initialize copy data directory fail: {Message}", e.Message);
-            throw new gh_eval_adf("Initialize copy data directory fail: " + e.Message, e);
+            throw new StartupException("Initialize copy data directory fail: " + e.Message, e);
         }
     }
 
@@ -160,13 +163,13 @@ internal partial class gh_eval_bdb
     }
 
     /// <summary>Deletes the profile's database directory.</summary>
-    private static void eval_d(gh_eval_bdh database)
+    private static void eval_d(DatabaseInfo database)
     {
         Directory.Delete(database.eval_a, true);
     }
 
     /// <summary>The NLog level name of the settings' automatic log sending (NLog.config's @(AutoSendLogLevel)).</summary>
-    private static string eval_a(gh_eval_bc7 option)
+    private static string eval_a(StartupOption option)
     {
         return (option.DiagnosticOption?.AutoSendLogLevel ?? (option.IsPreview ? LogLevel.Warning : LogLevel.Error)) switch
         {
@@ -185,7 +188,7 @@ internal partial class gh_eval_bdb
     /// Initializes the server's data directory with initdb (superuser root, UTF-8), unless it holds a database already
     /// (the integrated database comes prepared from the profile template).
     /// </summary>
-    private static async Task eval_a(gh_eval_bdh database)
+    private static async Task eval_a(DatabaseInfo database)
     {
         var logger = database.eval_k;
         if (File.Exists(Path.Combine(database.eval_b, "PG_VERSION")))
@@ -205,10 +208,10 @@ internal partial class gh_eval_bdb
         };
         DatabaseProcessUser.Apply(startInfo);
         logger.LogInformation("DatabaseStartup initdb {FileName} {Arguments}", startInfo.FileName, string.Join(" ", startInfo.ArgumentList));
-        var result = await gh_eval_zv.eval_a(startInfo);
+        var result = await ProcessHelper.eval_a(startInfo);
         if (result.ExitCode != 0)
         {
-            throw new gh_eval_adf($"Initialize database directory '{database.eval_b}' fail, ExitCode: {result.ExitCode}\r\n{result.OutputAll}");
+            throw new StartupException($"Initialize database directory '{database.eval_b}' fail, ExitCode: {result.ExitCode}\r\n{result.OutputAll}");
         }
     }
 
@@ -227,7 +230,7 @@ internal partial class gh_eval_bdb
     }
 
     /// <summary>Stops a server of <paramref name="database"/> that runs (one of an earlier start) before its files change.</summary>
-    private async Task eval_a(gh_eval_bdh database, string reason)
+    private async Task eval_a(DatabaseInfo database, string reason)
     {
         ce.LogInformation(co + " ShutdownOrFindKillByFind {reason}", reason);
         if (File.Exists(database.eval_h))
@@ -237,7 +240,7 @@ internal partial class gh_eval_bdb
     }
 
     /// <summary>Stops the server process this boot started.</summary>
-    private async Task eval_a(gh_eval_bdh database, gh_eval_zu process, string reason)
+    private async Task eval_a(DatabaseInfo database, ProcessRunner process, string reason)
     {
         ce.LogInformation(co + " Shutdown database process {reason}", reason);
         await database.Evaluator.StopAsync(process);
@@ -248,7 +251,7 @@ internal partial class gh_eval_bdb
     /// The arguments of the server's start: through the control tool (pg_ctl start, waiting until the server is ready),
     /// or to the server itself; on the profile's port, on the loopback address only, without a Unix socket.
     /// </summary>
-    private static IEnumerable<string> eval_c(gh_eval_bdh database)
+    private static IEnumerable<string> eval_c(DatabaseInfo database)
     {
         if (database.UseControlTool)
         {
@@ -283,7 +286,7 @@ internal partial class gh_eval_bdb
     }
 
     /// <summary>The boot's error for a server that did not start or could not be connected to.</summary>
-    private Exception eval_a(string message, Exception error, gh_eval_zu process, Task<gh_eval_zt> processExit)
+    private Exception eval_a(string message, Exception error, ProcessRunner process, Task<gh_eval_zt> processExit)
     {
         var reason = $"Connect/Setup main database (Port: {cl.c}, Database Directory: {cl.eval_a}) fail: " +
                      (message ?? error?.Message ?? "Unknown error");
@@ -292,11 +295,11 @@ internal partial class gh_eval_bdb
         if (processExit.IsCompletedSuccessfully)
         {
             var result = processExit.Result;
-            return new gh_eval_adf($"{reason}\r\nStart database fail: ExitCode:{result.ExitCode}\r\n{result.OutputAll}\r\n" +
+            return new StartupException($"{reason}\r\nStart database fail: ExitCode:{result.ExitCode}\r\n{result.OutputAll}\r\n" +
                                    $"StartInfo:FileName={startInfo.FileName}, Arguments={arguments}", error);
         }
 
-        return new gh_eval_adf($"{reason}\r\nStartInfo:FileName={startInfo.FileName}, Arguments={arguments}", error);
+        return new StartupException($"{reason}\r\nStartInfo:FileName={startInfo.FileName}, Arguments={arguments}", error);
     }
 
     /// <summary>The configuration file to connect with: the server's (db-setup.config) for a new database, else db.config.</summary>
@@ -351,7 +354,7 @@ internal partial class gh_eval_bdb
         var serviceName = (ch.Backend.ServiceName ?? "DrasaTec_Backend") + "_Database";
         if (queryStatus)
         {
-            var query = gh_eval_zv.eval_a(new ProcessStartInfo("sc.exe") { ArgumentList = { "query", serviceName } })
+            var query = ProcessHelper.eval_a(new ProcessStartInfo("sc.exe") { ArgumentList = { "query", serviceName } })
                 .GetAwaiter().GetResult();
             if (query.ExitCode == 0)
             {
@@ -359,7 +362,7 @@ internal partial class gh_eval_bdb
             }
         }
 
-        var register = gh_eval_zv.eval_a(new ProcessStartInfo(cl.GetExecutablePath(PostgreSqlConstants.PgCtl))
+        var register = ProcessHelper.eval_a(new ProcessStartInfo(cl.GetExecutablePath(PostgreSqlConstants.PgCtl))
         {
             ArgumentList = { "register", "-N", serviceName, "-D", cl.eval_b, "-o", $"-p {cl.c}" }
         }).GetAwaiter().GetResult();

@@ -1,3 +1,5 @@
+using VeltaZa.Backend.Startup.Database;
+
 namespace VeltaZa.Backend.Startup;
 
 /// <summary>
@@ -5,10 +7,10 @@ namespace VeltaZa.Backend.Startup;
 /// </summary>
 internal class gh_eval_bdd
 {
-    public gh_eval_bdd(gh_eval_bdm database)
+    public gh_eval_bdd(DatabaseEvalResult database)
     {
         Database = database;
     }
 
-    public gh_eval_bdm Database { get; }
+    public DatabaseEvalResult Database { get; }
 }

@@ -12,6 +12,8 @@ using Priravio.Data.NHibernate;
 using Priravio.Data.PostgreSql.pgsql_impl;
 using Priravio.Diagnostics;
 using VeltaZa.DatabaseMigration;
+using VeltaZa.Backend.Startup.Database;
+using Priravio.Modular.Base;
 
 namespace VeltaZa.Backend.Startup;
 
@@ -26,12 +28,12 @@ internal static class gh_eval_bdf
     /// Builds the session factory of <paramref name="configFile"/> and opens a connection with it; throws what the
     /// connection throws (the server not ready yet, the database missing).
     /// </summary>
-    public static ISessionFactory eval_a(gh_eval_bdh database, string configFile)
+    public static ISessionFactory eval_a(DatabaseInfo database, string configFile)
     {
-        var factory = NHibernateRegistrationExtensions.BuildSessionFactory(new gh_eval_bkz
+        var factory = NHibernateRegistrationExtensions.BuildSessionFactory(new SessionFactory
         {
             ConnectionString = configFile,
-            Registrations = new gh_eval_bk7[] { new DatabaseMigrationDataAccessContributor() }
+            Registrations = new IDataAccessConfigurationContributor[] { new DatabaseMigrationDataAccessContributor() }
         });
         try
         {
@@ -50,9 +52,9 @@ internal static class gh_eval_bdf
     }
 
     /// <summary>
-    /// <see cref="eval_a(gh_eval_bdh, string)"/> on the thread pool.
+    /// <see cref="eval_a(DatabaseInfo, string)"/> on the thread pool.
     /// </summary>
-    public static Task<ISessionFactory> eval_b(gh_eval_bdh database, string configFile)
+    public static Task<ISessionFactory> eval_b(DatabaseInfo database, string configFile)
     {
         return Task.Run(() => eval_a(database, configFile));
     }
@@ -62,7 +64,7 @@ internal static class gh_eval_bdf
     /// server's initializer, <see cref="gh_eval_bcw"/>); connects to it with <paramref name="configFile"/>, sets up its
     /// schema when it was just created, runs the database migrations and returns that session factory.
     /// </summary>
-    public static async Task<ISessionFactory> eval_a(IHostEnvironment environment, gh_eval_bdh database,
+    public static async Task<ISessionFactory> eval_a(IHostEnvironment environment, DatabaseInfo database,
         string setupConfigFile, string configFile)
     {
         var logger = database.eval_k;

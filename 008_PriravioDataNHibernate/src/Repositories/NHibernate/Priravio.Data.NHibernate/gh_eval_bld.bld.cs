@@ -13,7 +13,7 @@ internal static class CloneExtensions
         {
             return (T)cloneable.Clone();
         }
-        return gh_eval_bld.Deserialize<T>(gh_eval_bld.Serialize((object)value));
+        return JsonHelper.Deserialize<T>(JsonHelper.Serialize((object)value));
     }
 
     public static object DeepCloneObject(object value)
@@ -28,7 +28,7 @@ internal static class CloneExtensions
             return cloneable.Clone();
         }
         Type type = value.GetType();
-        return gh_eval_bld.Deserialize(gh_eval_bld.Serialize(value), type);
+        return JsonHelper.Deserialize(JsonHelper.Serialize(value), type);
     }
 
     public static object Transform(object value)

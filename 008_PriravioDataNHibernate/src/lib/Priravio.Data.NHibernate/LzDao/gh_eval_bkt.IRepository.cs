@@ -22,7 +22,7 @@ internal partial class gh_eval_bkt<T0>
     public ISession Session => eval_ut();
 
     /// <summary>提供会话的接口</summary>
-    public gh_eval_bkj Context => eval_uu();
+    public INHibernateDataContext Context => eval_uu();
 
     /// <summary>会话工厂</summary>
     public ISessionFactory SessionFactory => eval_uv();

@@ -19,7 +19,7 @@ using ISession = global::NHibernate.ISession;
 /// 提供基于 <typeparamref name="T0"/> 类型的 DAO 的操作的类型
 /// </summary>
 /// <typeparam name="T0"> 要操作的数据类型 </typeparam>
-internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IRepository<T0>, gh_eval_acj, gh_eval_acn, IReadRepository<T0> where T0 : class
+internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, ISessionAccessor, IRepository<T0>, IRepository, IResettable, IReadRepository<T0> where T0 : class
 {
     /// <summary>
     ///     所操作的类型
@@ -39,7 +39,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IReposito
     /// <summary>
     /// 提供 ISession 实例的接口
     /// </summary>
-    protected readonly gh_eval_bkj aj;
+    protected readonly INHibernateDataContext aj;
 
     /// <summary>
     /// 实体类型的元数据
@@ -97,7 +97,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IReposito
     /// </summary>
     /// <param name="sessionFactory">提供 NHibernate <see cref="T:NHibernate.ISession" /> 创建能力的接口</param>
     /// <param name="sessionAccessor">提供 NHibernate <see cref="T:NHibernate.ISession" /> 实例的访问接口</param>
-    public gh_eval_bkt(global::NHibernate.ISessionFactory sessionFactory, gh_eval_bkj sessionAccessor)
+    public gh_eval_bkt(global::NHibernate.ISessionFactory sessionFactory, INHibernateDataContext sessionAccessor)
     {
         aj = sessionAccessor ?? throw new System.ArgumentNullException(nameof(sessionAccessor));
 
@@ -259,7 +259,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IReposito
     /// 提供 <see cref="T:NHibernate.ISession" /> 实例的接口
     /// </summary>
     public global::NHibernate.ISession eval_ut() => aj.GetSession() ??
-            throw new System.InvalidOperationException($"[{GetType().FullName}] Could not get value from {typeof(gh_eval_bkj).FullName}");
+            throw new System.InvalidOperationException($"[{GetType().FullName}] Could not get value from {typeof(INHibernateDataContext).FullName}");
 
     /// <summary>
     /// 缓存的 Session 包装器
@@ -269,7 +269,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IReposito
     /// <summary>
     /// 提供 ISession 实例的接口
     /// </summary>
-    public gh_eval_bkj eval_uu() => aj;
+    public INHibernateDataContext eval_uu() => aj;
 
     /// <summary>
     /// 会话工厂接口
@@ -369,7 +369,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IReposito
         return GetRequiredAsync();
 
         async System.Threading.Tasks.Task<T0> GetRequiredAsync() =>
-            await eval_ut().GetAsync<T0>(id) ?? throw new gh_eval_ach(id, eval_qo(), null);
+            await eval_ut().GetAsync<T0>(id) ?? throw new EntityNotFoundException(id, eval_qo(), null);
     }
 
     /// <summary>获取指定标识的单个实体</summary>
@@ -380,7 +380,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IReposito
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
-    public T0 rp(object id) => ((T0)eval_ut().Get(gh_eval_bkt<T0>.s_entityType, id)) ?? throw new gh_eval_ach(id, eval_qo(), null);
+    public T0 rp(object id) => ((T0)eval_ut().Get(gh_eval_bkt<T0>.s_entityType, id)) ?? throw new EntityNotFoundException(id, eval_qo(), null);
 
     /// <summary>
     ///     通过清理可缓存的数据并执行挂起的 SQL 语句来同步当前底层连接的状态。它不会正常提交底层事务。
@@ -983,7 +983,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IReposito
     {
         global::NHibernate.IQuery query = eval_ut().CreateQuery(hql);
 
-        gh_eval_bks.Range(query, firstResult, maxResults);
+        QueryPagingExtensions.Range(query, firstResult, maxResults);
 
         return query.List<T0>();
     }
@@ -997,7 +997,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, gh_eval_bkh, IReposito
     public virtual System.Collections.Generic.IList<T0> a(int firstResult, int maxResults)
     {
         global::NHibernate.IQuery query = eval_ut().CreateQuery(_fromHql);
-        gh_eval_bks.Range(query, firstResult, maxResults);
+        QueryPagingExtensions.Range(query, firstResult, maxResults);
 
         return query.List<T0>();
     }

@@ -3,6 +3,7 @@ using Castle.Windsor;
 using Priravio.Modularity;
 using Priravio.Utilities;
 using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.Search.Engine2;
 
 namespace VeltaZa.Backend.AppService;
 
@@ -29,7 +30,7 @@ internal class AppServiceModule : PriravioModule
             Component.For<gh_eval_ay1>().LifestyleSingleton(),
             Component.For<gh_eval_aq8>().LifestyleSingleton(),
             Component.For<gh_eval_au1>().LifestyleSingleton(),
-            Component.For<gh_eval_apo>().DependsOn(Dependency.OnValue<gh_eval_aum[]>(new gh_eval_aum[0])).LifestyleSingleton(),
+            Component.For<SearchResultComposer>().DependsOn(Dependency.OnValue<gh_eval_aum[]>(new gh_eval_aum[0])).LifestyleSingleton(),
             Component.For<gh_eval_aao>().LifestyleSingleton(),
             Component.For<gh_eval_az6>().LifestyleSingleton(),
             Component.For<gh_eval_awm>().LifestyleSingleton(),
@@ -41,7 +42,7 @@ internal class AppServiceModule : PriravioModule
             Component.For<gh_eval_avr>().LifestyleSingleton(),
             Component.For<gh_eval_at9>().LifestyleSingleton(),
             Component.For<gh_eval_a6n>().LifestyleSingleton(),
-            Component.For<gh_eval_apw>().UsingFactoryMethod(() => new gh_eval_apw(new gh_eval_apu[] { new gh_eval_ap3() })).LifestyleSingleton(),
+            Component.For<OrderedSourceSearcher>().UsingFactoryMethod(() => new OrderedSourceSearcher(new ISearchSource[] { new gh_eval_ap3() })).LifestyleSingleton(),
             Component.For<gh_eval_bhz<gh_eval_a4g>>().UsingFactoryMethod(() => new Priravio.Redux.gh_eval_bg5<gh_eval_a4g>(default, new gh_eval_a4g(), gh_eval_bh3.b)).LifestyleSingleton());
     }
 }

@@ -19,7 +19,7 @@ internal class FileSystemStartupModule : PriravioModule
         base.ConfigureServices(context);
         var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
         container.Register(
-            Component.For<IPaddleOcrEngine>().Forward<gh_eval_bgt<gh_eval_anb>>().ImplementedBy<VeltaZa.Backend.OCR.QueuedPaddleOcrEngine>().LifestyleSingleton(),
+            Component.For<IPaddleOcrEngine>().Forward<gh_eval_bgt<NamedValue>>().ImplementedBy<VeltaZa.Backend.OCR.QueuedPaddleOcrEngine>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.OCR.StorageManager>().LifestyleSingleton());
     }
 }

@@ -6,12 +6,14 @@ using Priravio.Modularity;
 using VeltaZa.Backend.Startup;
 using VeltaZa.Backend.Startup.Abstractions;
 using VeltaZa.Backend.Startup.Runtime;
+using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
+using VeltaZa.Backend.Services;
 
 namespace VeltaZa.Backend.App;
 
 /// <summary>
 /// The start's initialization: the startup status, performance mode, shutdown and runtime statistics behind api/startup,
-/// api/Startup and api/runtime; what the startup initialization resolves: the module folders (gh_eval_ane, registered by 041's
+/// api/Startup and api/runtime; what the startup initialization resolves: the module folders (ModulePaths, registered by 041's
 /// BackendServicesModule, on which it depends), the wait for the data store's boot (gh_eval_bde), the extensions and the background tasks;
 /// the object container StartupModule keeps; the self-test suites StartupModule's runner runs and its target factory.
 /// </summary>
@@ -28,11 +30,11 @@ internal class StartupInitModule : PriravioModule
             Component.For<IStartupService>().ImplementedBy<StartupService>().LifestyleSingleton(),
             Component.For<gh_eval_bde>().LifestyleSingleton(),
             Component.For<IObjectContainer>().ImplementedBy<ObjectContainer>().LifestyleSingleton(),
-            Component.For<gh_eval_aoh>().LifestyleSingleton());
+            Component.For<SelfTestTargetFactory>().LifestyleSingleton());
         // the self-test suites (each scenario runs in a scope whose remote proxy context the runner sets)
-        context.Services.AddTransient<gh_eval_aod, gh_eval_ao6>();
-        context.Services.AddTransient<gh_eval_aod, VeltaZa.Backend.App.SelfTests.FaceRecognitionSelfTestSuite>();
-        context.Services.AddTransient<gh_eval_aod, AICube.Services.Workflow.Ai.WorkflowAiCatalog>();
+        context.Services.AddTransient<ISelfTestScenarioSuite, gh_eval_ao6>();
+        context.Services.AddTransient<ISelfTestScenarioSuite, VeltaZa.Backend.App.SelfTests.FaceRecognitionSelfTestSuite>();
+        context.Services.AddTransient<ISelfTestScenarioSuite, AICube.Services.Workflow.Ai.WorkflowAiCatalog>();
         AppOptions.Instance = new AppOptions(container);
         // the parts are compiled with nullable annotations on; a request's fields are not required for that alone (as in the decompiled program)
         context.Services.Configure<Microsoft.AspNetCore.Mvc.MvcOptions>(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true);

@@ -1,11 +1,12 @@
 using VeltaZa.Backend.FileSystem.Services;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
 namespace DordeTo;
 
 /// <summary>The volume provider as the USN search (010 NtfsFileSearchAppService: VolumeProvider) calls it.</summary>
 internal partial class gh_eval_a2c
 {
-    public gh_eval_azw? GetUsnIndex(gh_eval_oi volume)
+    public gh_eval_azw? GetUsnIndex(VolumeInfo volume)
     {
         return eval_f(volume);
     }

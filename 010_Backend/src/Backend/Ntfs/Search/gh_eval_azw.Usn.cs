@@ -1,13 +1,14 @@
 using System.Threading.Tasks;
 using Priravio.Collections.Pagination;
 using VeltaZa.Backend.FileSystem.Ntfs;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
 namespace VeltaZa.Backend.FileSystem.Services;
 
 /// <summary>The volume index as the USN search (010 NtfsFileSearchAppService: UsnIndex) calls it.</summary>
 internal partial class gh_eval_azw
 {
-    public static string GetFileName(gh_eval_oi volume)
+    public static string GetFileName(VolumeInfo volume)
     {
         return gh_eval_a2f.eval_b(volume);
     }

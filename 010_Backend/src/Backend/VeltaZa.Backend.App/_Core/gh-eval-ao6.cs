@@ -1,7 +1,10 @@
 using System.IO;
 using System.Text.Json;
+using VeltaZa;
+using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
+using VeltaZa.Backend.FileSystem;
 
-internal partial class gh_eval_ao6 : gh_eval_aod
+internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
 {
 
  private sealed partial class y
@@ -66,7 +69,7 @@ private  sealed class z
   private string rootPath;
   private gh_eval_ao6.x scenario;
   private readonly System.Collections.Generic.List<gh_eval_ao6.y> sources = new System.Collections.Generic.List<gh_eval_ao6.y>();
-  private readonly System.Collections.Generic.List<gh_eval_axl> results = new System.Collections.Generic.List<gh_eval_axl>();
+  private readonly System.Collections.Generic.List<FileSystemSource> results = new System.Collections.Generic.List<FileSystemSource>();
 
   public void eval_f()
   {
@@ -179,7 +182,7 @@ private  sealed class z
     return this.sources;
   }
 
-  public System.Collections.Generic.List<gh_eval_axl> eval_g()
+  public System.Collections.Generic.List<FileSystemSource> eval_g()
   {
     return this.results;
   }
@@ -258,7 +261,7 @@ private  sealed class eval_f
   public static readonly gh_eval_ao6.aa gu;
   public static System.Func<gh_eval_ao6.y, int> gv;
   public static System.Func<gh_eval_ao6.y, string> gw;
-  public static System.Func<gh_eval_awl, bool> gx;
+  public static System.Func<FileItem, bool> gx;
 
    static aa()
   {

@@ -6,6 +6,11 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
 using VeltaZa.Backend.FileSystem.Internals;
+using Priravio.AspNetCore.Mvc.Conventions.Remote;
+using VeltaZa.Backend.App.Modules.SelfTest;
+using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
+using VeltaZa.Backend.FileSystem;
+using VeltaZaSelfTest;
 
 /// <summary>
 /// The source and search self-test suite (the part its other partials share): each scenario writes a few source folders
@@ -13,11 +18,11 @@ using VeltaZa.Backend.FileSystem.Internals;
 /// api/Search/SearchV2 and removes the sources again; every call goes to the run's back end (the scope's remote proxy
 /// context, set by the runner).
 /// </summary>
-internal partial class gh_eval_ao6 : gh_eval_aod
+internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
 {
-    private readonly gh_eval_ahl<gh_eval_a54> fk;
+    private readonly gh_eval_ahl<IFileSystemSourceAppService> fk;
 
-    private readonly gh_eval_ahw fl;
+    private readonly RemoteApiProxyContextAccessor fl;
 
     private static readonly JsonSerializerOptions fo = new JsonSerializerOptions(JsonSerializerDefaults.Web);
 
@@ -46,17 +51,17 @@ internal partial class gh_eval_ao6 : gh_eval_aod
         },
     ];
 
-    public gh_eval_ao6(gh_eval_ahl<gh_eval_a54> sourceController, gh_eval_ahw proxyContextAccessor)
+    public gh_eval_ao6(gh_eval_ahl<IFileSystemSourceAppService> sourceController, RemoteApiProxyContextAccessor proxyContextAccessor)
     {
         fk = sourceController;
         fl = proxyContextAccessor;
     }
 
-    string gh_eval_aod.eval_a => "source-search";
+    string ISelfTestScenarioSuite.eval_a => "source-search";
 
-    public IEnumerable<gh_eval_aov> eval_ln()
+    public IEnumerable<SelfTestScenarioInfo> eval_ln()
     {
-        return fp.Select(scenario => new gh_eval_aov
+        return fp.Select(scenario => new SelfTestScenarioInfo
         {
             Id = scenario.a,
             Category = "source-search",
@@ -67,7 +72,7 @@ internal partial class gh_eval_ao6 : gh_eval_aod
         });
     }
 
-    public Task eval_lo(string scenarioId, gh_eval_ao4 context)
+    public Task eval_lo(string scenarioId, SelfTestScenarioContext context)
     {
         return RunSourceScenarioAsync(scenarioId, context);
     }
@@ -89,16 +94,16 @@ internal partial class gh_eval_ao6 : gh_eval_aod
         using var client = new HttpClient();
         using var response = await client.PostAsJsonAsync(new Uri(baseAddress, route), body, fo);
         var content = await response.Content.ReadAsStringAsync();
-        gh_eval_ao4.eval_a(response.IsSuccessStatusCode, route + " answered " + (int)response.StatusCode + ": " + content);
+        SelfTestScenarioContext.eval_a(response.IsSuccessStatusCode, route + " answered " + (int)response.StatusCode + ": " + content);
         return string.IsNullOrWhiteSpace(content) ? default : JsonDocument.Parse(content).RootElement;
     }
 
-    private async Task<gh_eval_axl> FindSourceAsync(string directory)
+    private async Task<FileSystemSource> FindSourceAsync(string directory)
     {
         var sources = await PostAsync("api/search-sources/get", new { });
         return sources.EnumerateArray()
             .Where(source => string.Equals(source.GetProperty("path").GetString(), directory, StringComparison.Ordinal))
-            .Select(source => new gh_eval_axl { Id = source.GetProperty("id").GetString(), Directory = directory })
+            .Select(source => new FileSystemSource { Id = source.GetProperty("id").GetString(), Directory = directory })
             .FirstOrDefault();
     }
 
@@ -167,7 +172,7 @@ internal partial class gh_eval_ao6 : gh_eval_aod
 
         public gh_eval_ao6 eval_b;
 
-        public gh_eval_ao4 eval_c;
+        public SelfTestScenarioContext eval_c;
 
         public bool eval_d(x scenario)
         {
@@ -183,7 +188,7 @@ internal partial class gh_eval_ao6 : gh_eval_aod
                 state = (await eval_b.PostAsync("api/Startup/GetStartupStatusDetail", new { })).GetProperty("startupState");
                 return state.GetProperty("status").GetString() != "Starting";
             }, "The back end is still starting.");
-            gh_eval_ao4.eval_a(state.GetProperty("status").GetString() == "Completed", "The back end's start did not complete: " + state.GetRawText());
+            SelfTestScenarioContext.eval_a(state.GetProperty("status").GetString() == "Completed", "The back end's start did not complete: " + state.GetRawText());
         }
     }
 
@@ -203,7 +208,7 @@ internal partial class gh_eval_ao6 : gh_eval_aod
                 foreach (var word in new[] { source.eval_e, source.eval_g })
                 {
                     var result = await eval_c.eval_b.PollRemoteAsync(default, word, null, null, found => found != null);
-                    gh_eval_ao4.eval_a(result != null, "SearchV2 found nothing for '" + word + "' (source " + source.a + ").");
+                    SelfTestScenarioContext.eval_a(result != null, "SearchV2 found nothing for '" + word + "' (source " + source.a + ").");
                 }
             }
         }
@@ -228,7 +233,7 @@ internal partial class gh_eval_ao6 : gh_eval_aod
             var suite = eval_b.eval_b.eval_c.eval_b;
             await suite.PostAsync("api/search-sources/add", new { path = hf.eval_b });
             var source = await suite.FindSourceAsync(hf.eval_b);
-            gh_eval_ao4.eval_a(source != null, "Source '" + hf.eval_b + "' is not listed after it was added.");
+            SelfTestScenarioContext.eval_a(source != null, "Source '" + hf.eval_b + "' is not listed after it was added.");
             eval_b.eval_b.eval_b.eval_g().Add(source);
             eval_b.eval_a++;
         }
@@ -239,7 +244,7 @@ internal partial class gh_eval_ao6 : gh_eval_aod
     {
         public gh_eval_ao6 eval_b;
 
-        public gh_eval_axl hk;
+        public FileSystemSource hk;
 
         public async Task<bool> eval_c()
         {

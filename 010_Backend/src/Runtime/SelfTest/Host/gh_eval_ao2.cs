@@ -5,53 +5,59 @@ using System.IO;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using VeltaZa.Backend.App.AppHost.Api.Eval;
+using VeltaZa.Backend.App.Modules.SelfTest;
+using VeltaZa.Backend.Services;
+using Priravio.AspNetCore.Mvc.Conventions.Remote;
+using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
+using VeltaZaSelfTest;
 
 namespace VeltaZa.Backend.App;
 
 internal class gh_eval_ao2(
     IServiceScopeFactory scopeFactory,
-    gh_eval_aoh hostProvider,
-    gh_eval_aop eventPublisher,
+    SelfTestTargetFactory hostProvider,
+    SelfTestProgressPublisher eventPublisher,
     ILogger<gh_eval_ao2> logger)
 {
     private IServiceScopeFactory scopeFactory = scopeFactory;
 
-    private gh_eval_aoh hostProvider = hostProvider;
+    private SelfTestTargetFactory hostProvider = hostProvider;
 
-    private gh_eval_aop eventPublisher = eventPublisher;
+    private SelfTestProgressPublisher eventPublisher = eventPublisher;
 
     private ILogger<gh_eval_ao2> logger = logger;
 
     private readonly static System.Text.Json.JsonSerializerOptions jsonOptions = new System.Text.Json.JsonSerializerOptions(System.Text.Json.JsonSerializerDefaults.Web);
 
-    private readonly ConcurrentDictionary<string, gh_eval_ao0> runs = new ConcurrentDictionary<string, gh_eval_ao0>(StringComparer.OrdinalIgnoreCase);
+    private readonly ConcurrentDictionary<string, EvalRunDetail> runs = new ConcurrentDictionary<string, EvalRunDetail>(StringComparer.OrdinalIgnoreCase);
 
     private readonly object syncRoot = new object();
 
-    public IReadOnlyList<gh_eval_aov> eval_b()
+    public IReadOnlyList<SelfTestScenarioInfo> eval_b()
     {
         using (IServiceScope scope = this.scopeFactory.CreateScope())
         {
-            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.ThenBy(System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.SelectMany(ServiceProviderServiceExtensions.GetServices<gh_eval_aod>(scope.ServiceProvider), suite => suite.eval_ln()), scenario => scenario.IsExtended), scenario => scenario.Id, StringComparer.OrdinalIgnoreCase));
+            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.ThenBy(System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.SelectMany(ServiceProviderServiceExtensions.GetServices<ISelfTestScenarioSuite>(scope.ServiceProvider), suite => suite.eval_ln()), scenario => scenario.IsExtended), scenario => scenario.Id, StringComparer.OrdinalIgnoreCase));
         }
     }
 
-    public async Task<gh_eval_aoz> eval_b(gh_eval_aou request)
+    public async Task<EvalRunSummary> eval_b(SelfTestRunRequest request)
     {
-        IReadOnlyList<gh_eval_aov> scenarios = this.ResolveScenarios(request);
+        IReadOnlyList<SelfTestScenarioInfo> scenarios = this.ResolveScenarios(request);
         string runId = Guid.NewGuid().ToString("N");
-        gh_eval_ao0 run = new gh_eval_ao0
+        EvalRunDetail run = new EvalRunDetail
         {
             RunId = runId,
             Mode = request.Mode.GetValueOrDefault(),
-            Status = gh_eval_aor.Pending,
+            Status = SelfTestRunStatus.Pending,
             StartedAtUtc = DateTime.UtcNow,
             ScenarioIds = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(scenarios, scenario => scenario.Id)),
-            Scenarios = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(scenarios, scenario => new gh_eval_aox
+            Scenarios = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(scenarios, scenario => new SelfTestScenarioInfoProgressUpdate
             {
                 ScenarioId = scenario.Id,
                 DisplayName = scenario.DisplayName,
-                Status = gh_eval_aos.Pending,
+                Status = SelfTestScenarioStatus.Pending,
                 StartedAtUtc = DateTime.UtcNow
             }))
         };
@@ -61,22 +67,22 @@ internal class gh_eval_ao2(
         return CloneSummary(run);
     }
 
-    public Task<gh_eval_ao0> eval_a(string runId)
+    public Task<EvalRunDetail> eval_a(string runId)
     {
         lock (this.syncRoot)
         {
-            return Task.FromResult<gh_eval_ao0>(this.runs.TryGetValue(runId, out gh_eval_ao0 run) ? CloneRun(run) : null);
+            return Task.FromResult<EvalRunDetail>(this.runs.TryGetValue(runId, out EvalRunDetail run) ? CloneRun(run) : null);
         }
     }
 
-    public IReadOnlyList<gh_eval_aoz> eval_a()
+    public IReadOnlyList<EvalRunSummary> eval_a()
     {
         return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Take(System.Linq.Enumerable.OrderByDescending(this.runs.Values, run => run.StartedAtUtc), 20), run => CloneSummary(run)));
     }
 
-    private IReadOnlyList<gh_eval_aov> ResolveScenarios(gh_eval_aou request)
+    private IReadOnlyList<SelfTestScenarioInfo> ResolveScenarios(SelfTestRunRequest request)
     {
-        IReadOnlyList<gh_eval_aov> available = this.eval_b();
+        IReadOnlyList<SelfTestScenarioInfo> available = this.eval_b();
         if (request.ScenarioIds == null || request.ScenarioIds.Length == 0)
         {
             return available;
@@ -85,7 +91,7 @@ internal class gh_eval_ao2(
         {
             return available;
         }
-        gh_eval_aov[] selected = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(request.ScenarioIds, id => System.Linq.Enumerable.FirstOrDefault(available, scenario => scenario.Id.Equals(id, StringComparison.OrdinalIgnoreCase))));
+        SelfTestScenarioInfo[] selected = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(request.ScenarioIds, id => System.Linq.Enumerable.FirstOrDefault(available, scenario => scenario.Id.Equals(id, StringComparison.OrdinalIgnoreCase))));
         if (!System.Linq.Enumerable.Any(selected, scenario => scenario == null))
         {
             return selected;
@@ -94,26 +100,26 @@ internal class gh_eval_ao2(
         throw new InvalidOperationException("Unknown self-test scenario: " + string.Join(", ", unknownIds));
     }
 
-    private async Task ExecuteRunAsync(string runId, IReadOnlyList<gh_eval_aov> scenarios)
+    private async Task ExecuteRunAsync(string runId, IReadOnlyList<SelfTestScenarioInfo> scenarios)
     {
-        gh_eval_ao0 run = this.runs[runId];
+        EvalRunDetail run = this.runs[runId];
         try
         {
-            this.UpdateRun(runId, current => current.Status = gh_eval_aor.Running);
+            this.UpdateRun(runId, current => current.Status = SelfTestRunStatus.Running);
             await this.PublishRunEventAsync("RunStatusChanged", run, "SelfTest run started.");
-            await using (gh_eval_aog host = await this.hostProvider.CreateAsync(run.RunId, run.Mode, message => this.AppendLog(runId, "Host", message)))
+            await using (ISelfTestTarget host = await this.hostProvider.CreateAsync(run.RunId, run.Mode, message => this.AppendLog(runId, "Host", message)))
             {
                 this.UpdateRun(runId, current => current.BaseUrl = host.eval_lk().ToString());
                 this.AppendLog(runId, "Information", $"Target base URL: {host.eval_lk()}");
-                foreach (gh_eval_aov scenario in scenarios)
+                foreach (SelfTestScenarioInfo scenario in scenarios)
                 {
-                    string artifactDirectory = gh_eval_ao3.Resolve(runId, scenario.Id);
+                    string artifactDirectory = SelfTestPaths.Resolve(runId, scenario.Id);
                     Directory.CreateDirectory(artifactDirectory);
                     await this.RunScenarioAsync(runId, scenario, artifactDirectory, host.eval_lk());
                 }
                 this.UpdateRun(runId, current =>
                 {
-                    current.Status = System.Linq.Enumerable.Any(current.Scenarios, scenario => scenario.Status == gh_eval_aos.Failed) ? gh_eval_aor.Failed : gh_eval_aor.Succeeded;
+                    current.Status = System.Linq.Enumerable.Any(current.Scenarios, scenario => scenario.Status == SelfTestScenarioStatus.Failed) ? SelfTestRunStatus.Failed : SelfTestRunStatus.Succeeded;
                     current.CompletedAtUtc = DateTime.UtcNow;
                 });
                 await this.PublishRunEventAsync("RunCompleted", this.runs[runId], "SelfTest run '" + runId + "' completed.");
@@ -125,47 +131,47 @@ internal class gh_eval_ao2(
             this.AppendLog(runId, "Error", exception.Message);
             this.UpdateRun(runId, current =>
             {
-                current.Status = gh_eval_aor.Failed;
+                current.Status = SelfTestRunStatus.Failed;
                 current.CompletedAtUtc = DateTime.UtcNow;
             });
             await this.PublishRunEventAsync("RunCompleted", this.runs[runId], exception.Message);
         }
     }
 
-    private async Task RunScenarioAsync(string runId, gh_eval_aov scenario, string artifactDirectory, Uri baseUrl)
+    private async Task RunScenarioAsync(string runId, SelfTestScenarioInfo scenario, string artifactDirectory, Uri baseUrl)
     {
-        gh_eval_ao4 context = null;
+        SelfTestScenarioContext context = null;
         try
         {
             using (IServiceScope scope = this.scopeFactory.CreateScope())
             {
-                gh_eval_ahw target = ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ahw>(scope.ServiceProvider);
-                gh_eval_ahv targetOptions = new gh_eval_ahv();
+                RemoteApiProxyContextAccessor target = ServiceProviderServiceExtensions.GetRequiredService<RemoteApiProxyContextAccessor>(scope.ServiceProvider);
+                RemoteApiProxyContext targetOptions = new RemoteApiProxyContext();
                 targetOptions.eval_b(baseUrl);
                 target.eval_jw(targetOptions);
-                gh_eval_aod suite = System.Linq.Enumerable.Single(ServiceProviderServiceExtensions.GetServices<gh_eval_aod>(scope.ServiceProvider), candidate => candidate.eval_a.Equals(scenario.Category, StringComparison.OrdinalIgnoreCase));
+                ISelfTestScenarioSuite suite = System.Linq.Enumerable.Single(ServiceProviderServiceExtensions.GetServices<ISelfTestScenarioSuite>(scope.ServiceProvider), candidate => candidate.eval_a.Equals(scenario.Category, StringComparison.OrdinalIgnoreCase));
                 this.UpdateRun(runId, run =>
                 {
-                    gh_eval_aox state = System.Linq.Enumerable.Single(run.Scenarios, item => item.ScenarioId == scenario.Id);
-                    state.Status = gh_eval_aos.Running;
+                    SelfTestScenarioInfoProgressUpdate state = System.Linq.Enumerable.Single(run.Scenarios, item => item.ScenarioId == scenario.Id);
+                    state.Status = SelfTestScenarioStatus.Running;
                     state.StartedAtUtc = DateTime.UtcNow;
                 });
-                await this.PublishScenarioEventAsync("ScenarioStarted", runId, scenario.Id, gh_eval_aos.Running, scenario.DisplayName);
-                context = new gh_eval_ao4(runId, scenario, artifactDirectory, this.ReportStep, this.CompleteScenario, this.AppendLog);
+                await this.PublishScenarioEventAsync("ScenarioStarted", runId, scenario.Id, SelfTestScenarioStatus.Running, scenario.DisplayName);
+                context = new SelfTestScenarioContext(runId, scenario, artifactDirectory, this.ReportStep, this.CompleteScenario, this.AppendLog);
                 await suite.eval_lo(scenario.Id, context);
-                this.CompleteScenario(runId, scenario.Id, gh_eval_aos.Succeeded, null);
+                this.CompleteScenario(runId, scenario.Id, SelfTestScenarioStatus.Succeeded, null);
             }
         }
-        catch (gh_eval_ao5 exception)
+        catch (SelfTestFailedException exception)
         {
             this.AppendLog(runId, "Information", "[" + scenario.Id + "] skipped: " + exception.Message, scenario.Id);
-            this.CompleteScenario(runId, scenario.Id, gh_eval_aos.Skipped, exception.Message);
+            this.CompleteScenario(runId, scenario.Id, SelfTestScenarioStatus.Skipped, exception.Message);
         }
         catch (Exception exception)
         {
             this.logger.LogError(exception, "SelfTest scenario {ScenarioId} failed", scenario.Id);
             this.AppendLog(runId, "Error", "[" + scenario.Id + "] " + exception.Message, scenario.Id);
-            this.CompleteScenario(runId, scenario.Id, gh_eval_aos.Failed, exception.Message);
+            this.CompleteScenario(runId, scenario.Id, SelfTestScenarioStatus.Failed, exception.Message);
         }
         finally
         {
@@ -173,12 +179,12 @@ internal class gh_eval_ao2(
         }
     }
 
-    private void ReportStep(string runId, string scenarioId, gh_eval_aow step, string eventName, string message)
+    private void ReportStep(string runId, string scenarioId, SelfTestStepInfo step, string eventName, string message)
     {
         this.UpdateRun(runId, run =>
         {
-            gh_eval_aox scenario = System.Linq.Enumerable.Single(run.Scenarios, item => item.ScenarioId == scenarioId);
-            gh_eval_aow existing = System.Linq.Enumerable.FirstOrDefault(scenario.Steps, item => item.StepId == step.StepId);
+            SelfTestScenarioInfoProgressUpdate scenario = System.Linq.Enumerable.Single(run.Scenarios, item => item.ScenarioId == scenarioId);
+            SelfTestStepInfo existing = System.Linq.Enumerable.FirstOrDefault(scenario.Steps, item => item.StepId == step.StepId);
             if (existing != null)
             {
                 existing.Status = step.Status;
@@ -192,7 +198,7 @@ internal class gh_eval_ao2(
                 scenario.Steps.Add(step);
             }
         });
-        this.eventPublisher.eval_a(eventName, new gh_eval_ao1
+        this.eventPublisher.eval_a(eventName, new EvalRunEvent
         {
             EventName = eventName,
             RunId = runId,
@@ -204,11 +210,11 @@ internal class gh_eval_ao2(
         });
     }
 
-    private void CompleteScenario(string runId, string scenarioId, gh_eval_aos status, string message)
+    private void CompleteScenario(string runId, string scenarioId, SelfTestScenarioStatus status, string message)
     {
         this.UpdateRun(runId, run =>
         {
-            gh_eval_aox scenario = System.Linq.Enumerable.Single(run.Scenarios, item => item.ScenarioId == scenarioId);
+            SelfTestScenarioInfoProgressUpdate scenario = System.Linq.Enumerable.Single(run.Scenarios, item => item.ScenarioId == scenarioId);
             scenario.Status = status;
             scenario.Message = message;
             scenario.CompletedAtUtc = DateTime.UtcNow;
@@ -216,9 +222,9 @@ internal class gh_eval_ao2(
         this.PublishScenarioEventAsync("ScenarioCompleted", runId, scenarioId, status, message);
     }
 
-    private Task PublishScenarioEventAsync(string eventName, string runId, string scenarioId, gh_eval_aos status, string message)
+    private Task PublishScenarioEventAsync(string eventName, string runId, string scenarioId, SelfTestScenarioStatus status, string message)
     {
-        return this.eventPublisher.eval_a(eventName, new gh_eval_ao1
+        return this.eventPublisher.eval_a(eventName, new EvalRunEvent
         {
             EventName = eventName,
             RunId = runId,
@@ -233,7 +239,7 @@ internal class gh_eval_ao2(
     {
         this.UpdateRun(runId, run =>
         {
-            run.Logs.Add(new gh_eval_aoy
+            run.Logs.Add(new EvalLogEntry
             {
                 TimestampUtc = DateTime.UtcNow,
                 Level = level,
@@ -245,7 +251,7 @@ internal class gh_eval_ao2(
                 run.Logs.RemoveRange(0, run.Logs.Count - 400);
             }
         });
-        this.eventPublisher.eval_a("RunLogAppended", new gh_eval_ao1
+        this.eventPublisher.eval_a("RunLogAppended", new EvalRunEvent
         {
             EventName = "RunLogAppended",
             RunId = runId,
@@ -255,9 +261,9 @@ internal class gh_eval_ao2(
         });
     }
 
-    private async Task PublishRunEventAsync(string eventName, gh_eval_ao0 run, string message)
+    private async Task PublishRunEventAsync(string eventName, EvalRunDetail run, string message)
     {
-        await this.eventPublisher.eval_a(eventName, new gh_eval_ao1
+        await this.eventPublisher.eval_a(eventName, new EvalRunEvent
         {
             EventName = eventName,
             RunId = run.RunId,
@@ -267,7 +273,7 @@ internal class gh_eval_ao2(
         });
     }
 
-    private void UpdateRun(string runId, Action<gh_eval_ao0> update)
+    private void UpdateRun(string runId, Action<EvalRunDetail> update)
     {
         object obj = this.syncRoot;
         bool lockTaken = false;
@@ -286,13 +292,13 @@ internal class gh_eval_ao2(
         }
     }
 
-    private static gh_eval_ao0 CloneRun(gh_eval_ao0 run)
+    private static EvalRunDetail CloneRun(EvalRunDetail run)
     {
-        return System.Text.Json.JsonSerializer.Deserialize<gh_eval_ao0>(System.Text.Json.JsonSerializer.Serialize(run, jsonOptions), jsonOptions);
+        return System.Text.Json.JsonSerializer.Deserialize<EvalRunDetail>(System.Text.Json.JsonSerializer.Serialize(run, jsonOptions), jsonOptions);
     }
 
-    private static gh_eval_aoz CloneSummary(gh_eval_aoz summary)
+    private static EvalRunSummary CloneSummary(EvalRunSummary summary)
     {
-        return System.Text.Json.JsonSerializer.Deserialize<gh_eval_aoz>(System.Text.Json.JsonSerializer.Serialize(summary, jsonOptions), jsonOptions);
+        return System.Text.Json.JsonSerializer.Deserialize<EvalRunSummary>(System.Text.Json.JsonSerializer.Serialize(summary, jsonOptions), jsonOptions);
     }
 }

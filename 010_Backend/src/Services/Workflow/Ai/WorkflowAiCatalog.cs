@@ -5,6 +5,10 @@ using System.Net.Http;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using VeltaZa.Backend.AI.Semantic.Execution;
+using Priravio.AspNetCore.Mvc.Conventions.Remote;
+using VeltaZa.Backend.App.Modules.SelfTest;
+using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
+using VeltaZaSelfTest;
 
 namespace AICube.Services.Workflow.Ai;
 
@@ -50,26 +54,26 @@ internal partial class WorkflowAiCatalog
         },
     ];
 
-    private readonly gh_eval_ahw proxyContextAccessor;
+    private readonly RemoteApiProxyContextAccessor proxyContextAccessor;
 
-    public WorkflowAiCatalog(gh_eval_ahw proxyContextAccessor)
+    public WorkflowAiCatalog(RemoteApiProxyContextAccessor proxyContextAccessor)
     {
         this.proxyContextAccessor = proxyContextAccessor;
     }
 
-    string gh_eval_aod.eval_a => this.eval_lm();
+    string ISelfTestScenarioSuite.eval_a => this.eval_lm();
 
     private string eval_lm()
     {
         return "ai-workflow";
     }
 
-    public IEnumerable<gh_eval_aov> eval_ln()
+    public IEnumerable<SelfTestScenarioInfo> eval_ln()
     {
         return templates.OrderBy(template => template.Order).Select(this.ToDescriptor);
     }
 
-    public async Task eval_lo(string scenarioId, gh_eval_ao4 context)
+    public async Task eval_lo(string scenarioId, SelfTestScenarioContext context)
     {
         var template = templates.Single(candidate => candidate.Id == scenarioId);
         var baseAddress = this.proxyContextAccessor.Current?.BaseAddress ?? throw new InvalidOperationException("Remote API proxy context is missing.");
@@ -80,9 +84,9 @@ internal partial class WorkflowAiCatalog
             {
                 using var response = await client.SendAsync(new HttpRequestMessage(step.Method, step.Route));
                 var content = await response.Content.ReadAsStringAsync();
-                gh_eval_ao4.Ensure(response.IsSuccessStatusCode, step.Route + " answered " + (int)response.StatusCode + ": " + content);
+                SelfTestScenarioContext.Ensure(response.IsSuccessStatusCode, step.Route + " answered " + (int)response.StatusCode + ": " + content);
                 var failure = step.FailurePath?.Split('.').Aggregate(JsonNode.Parse(content), (node, name) => node?[name]);
-                gh_eval_ao4.Ensure(failure == null, step.Route + ": " + failure);
+                SelfTestScenarioContext.Ensure(failure == null, step.Route + ": " + failure);
                 if (template.Mode == eval_a.eval_b)
                 {
                     context.Log(step.Route + ": " + content);

@@ -5,14 +5,16 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using VeltaZa.Backend.AI.Semantic;
 using VeltaZa.Backend.AI.Semantic.Execution;
+using VeltaZa.Backend.App.Modules.SelfTest;
+using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
 
 namespace AICube.Services.Workflow.Ai;
 
-internal partial class WorkflowAiCatalog : gh_eval_aod
+internal partial class WorkflowAiCatalog : ISelfTestScenarioSuite
 {
-    private gh_eval_aov ToDescriptor(WorkflowAiCatalog.WorkflowTemplate template)
+    private SelfTestScenarioInfo ToDescriptor(WorkflowAiCatalog.WorkflowTemplate template)
     {
-      return new gh_eval_aov()
+      return new SelfTestScenarioInfo()
       {
         Id = template.Id,
         Category = this.eval_lm(),

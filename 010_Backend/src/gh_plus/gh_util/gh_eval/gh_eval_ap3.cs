@@ -1,8 +1,9 @@
 using Priravio.Collections.Pagination;
 using System;
 using System.Threading.Tasks;
+using VeltaZa.Backend.Search.Engine2;
 
-class gh_eval_ap3 : gh_eval_apu, gh_eval_aam
+class gh_eval_ap3 : ISearchSource, gh_eval_aam
 {
 	[NonSerialized]
 	private string _tag;
@@ -12,15 +13,15 @@ class gh_eval_ap3 : gh_eval_apu, gh_eval_aam
 		return int.MaxValue;
 	}
 
-	public bool eval_lr(gh_eval_apv context)
+	public bool eval_lr(SearchContext context)
 	{
 		return true;
 	}
 
-	public async Task<gh_eval_ab8<gh_eval_aup>> eval_ls(gh_eval_apv context)
+	public async Task<gh_eval_ab8<gh_eval_aup>> eval_ls(SearchContext context)
 	{
-		gh_eval_ap5.eval_d(context.eval_q().Query);
-		gh_eval_bq3 searchResult = await context.eval_m().Invoke(context.eval_q().Query, context.eval_q().Pagination);
+		SearchTreeQueries.eval_d(context.eval_q().Query);
+		SearchQueryResult searchResult = await context.eval_m().Invoke(context.eval_q().Query, context.eval_q().Pagination);
 		if (searchResult == null)
 		{
 			return null;

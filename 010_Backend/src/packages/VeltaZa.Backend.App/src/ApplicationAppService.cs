@@ -1,7 +1,7 @@
 namespace VeltaZa;
 
 /// <summary>api/app/application: the program's version, as the built <see cref="VersionInfoProvider"/> reads it.</summary>
-internal class ApplicationAppService(IServiceProvider serviceProvider) : gh_eval_blg(serviceProvider)
+internal class ApplicationAppService(IServiceProvider serviceProvider) : ApplicationServiceBase(serviceProvider)
 {
     public ApplicationVersionInfoDto GetApplicationVersionInfo()
     {

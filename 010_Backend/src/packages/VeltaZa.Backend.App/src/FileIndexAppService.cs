@@ -1,5 +1,5 @@
 namespace VeltaZa.FileSystem;
 
-internal class FileIndexAppService(IServiceProvider serviceProvider) : gh_eval_blg(serviceProvider), IFileIndexAppService
+internal class FileIndexAppService(IServiceProvider serviceProvider) : ApplicationServiceBase(serviceProvider), IFileIndexAppService
 {
 }

@@ -1,10 +1,12 @@
+using VeltaZa.Backend.FileSystem;
+
 namespace VeltaZa.FileSystem;
 
 /// <summary>
 /// api/app/file-preview: a file's text (the built file text reader) and a text with its keywords marked
 /// (<c>&lt;em&gt;</c>, case-insensitive).
 /// </summary>
-internal class FilePreviewAppService(IServiceProvider serviceProvider, gh_eval_av4 fileTextReader) : gh_eval_blg(serviceProvider), IFilePreviewAppService
+internal class FilePreviewAppService(IServiceProvider serviceProvider, FileTextReader fileTextReader) : ApplicationServiceBase(serviceProvider), IFilePreviewAppService
 {
     public async Task<string> HighlightFileContent(HighlightFileContentRequest request)
     {
@@ -24,7 +26,7 @@ internal class FilePreviewAppService(IServiceProvider serviceProvider, gh_eval_a
 
     public async Task<string> GetFileTextByPath(string path)
     {
-        var result = await fileTextReader.eval_a(path, gh_eval_hm.Default);
+        var result = await fileTextReader.eval_a(path, ContentResolveOptions.Default);
         return result.eval_c;
     }
 

@@ -11,7 +11,7 @@ namespace VeltaZa.FileSystem;
 /// (data folder size, source removal, setup retry) answered by the built FileSystemSource controller.
 /// </summary>
 internal class FileSystemSourceAppService(IServiceProvider serviceProvider, ISearchSourceService sources)
-    : gh_eval_blg(serviceProvider), IFileSystemSourceAppService, VeltaZa.Backend.App.SelfTests.ISourceAppService
+    : ApplicationServiceBase(serviceProvider), IFileSystemSourceAppService, VeltaZa.Backend.App.SelfTests.ISourceAppService
 {
     public Task<bool> AddSource(AddSearchSourceInput input)
     {

@@ -4,7 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace VeltaZa.FileSystem;
 
 /// <summary>api/app/simple-file-search-test/test-perf: times one run of the built file search (FileSearchUseCase).</summary>
-internal class SimpleFileSearchTestAppService(IServiceProvider serviceProvider) : gh_eval_blg(serviceProvider)
+internal class SimpleFileSearchTestAppService(IServiceProvider serviceProvider) : ApplicationServiceBase(serviceProvider)
 {
     public async Task<SimpleFileSearchTestResult> TestPerf(VeltaZa.Backend.FileSystem.Search.Argument.FileSearchRequest model)
     {

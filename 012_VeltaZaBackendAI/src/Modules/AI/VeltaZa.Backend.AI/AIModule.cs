@@ -22,7 +22,7 @@ internal class AIModule : PriravioModule
         var settingsDirectory = Path.Combine(profileDirectory.Path, SettingsFolderName);
         context.Services.AddSingleton<IAiSettingRepository>(new AiSettingRepository(settingsDirectory));
         context.Services.AddSingleton<IDeviceEval, DeviceEval>();
-        context.Services.AddSingleton<gh_eval_ann, AiSettingsAccessor>();
+        context.Services.AddSingleton<IAISettingProvider, AiSettingsAccessor>();
         context.Services.AddSingleton<gh_eval_anx>();
         context.Services.AddSingleton<gh_eval_bgr>(provider => provider.GetRequiredService<gh_eval_anx>());
         context.Services.AddSingleton<VeltaZa.Indexing.Contracts.IDeviceInfoEnhancer, GpuDeviceInfoEnhancer>();

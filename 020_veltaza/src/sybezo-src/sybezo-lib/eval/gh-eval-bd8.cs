@@ -3,6 +3,7 @@ using Priravio.Diagnostics.Trace;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using Priravio;
 
 namespace VeltaZa.Chronicle.Auth;
 
@@ -107,32 +108,32 @@ internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICl
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void eval_l(string message)
     {
-        eval_oq().a(new gh_eval_beb(message));
+        eval_oq().a(new TraceEntry(message));
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public Exception eval_k(Exception exception, string message)
     {
-        eval_or().a(new gh_eval_beb(message, exception, null));
+        eval_or().a(new TraceEntry(message, exception, null));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public Exception eval_k(Exception exception, string message, string detail)
     {
-        eval_or().a(new gh_eval_beb(message, exception, detail));
+        eval_or().a(new TraceEntry(message, exception, detail));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public Exception eval_k(Exception exception)
     {
-        eval_or().a(new gh_eval_beb(exception));
+        eval_or().a(new TraceEntry(exception));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public Exception eval_k(gh_eval_beb entry)
+    public Exception eval_k(TraceEntry entry)
     {
         eval_or().a(entry);
         return entry.Exception;
@@ -141,13 +142,13 @@ internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICl
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void eval_l(string message, Exception? exception = null)
     {
-        eval_oq().a(new gh_eval_beb(message, exception, null));
+        eval_oq().a(new TraceEntry(message, exception, null));
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void eval_k(string message, Exception? exception = null)
     {
-        eval_op().a(new gh_eval_beb(message, exception, null));
+        eval_op().a(new TraceEntry(message, exception, null));
     }
 
     private void Dispose(bool disposing)

@@ -1,5 +1,7 @@
+using Priravio;
+
 internal class gh_eval_bih<TState> {
-    public gh_eval_bih(gh_eval_bgw source, object action, TState state, TState previousState) {
+    public gh_eval_bih(ActionType source, object action, TState state, TState previousState) {
         Source = source;
         Action = action;
         State = state;
@@ -15,7 +17,7 @@ internal class gh_eval_bih<TState> {
 
     public object Action { get; init; }
 
-    public gh_eval_bgw Source { get; init; }
+    public ActionType Source { get; init; }
 
     public TState State { get; init; }
 

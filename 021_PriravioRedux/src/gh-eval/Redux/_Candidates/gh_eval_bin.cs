@@ -1,9 +1,10 @@
 using System;
+using Priravio;
 
 internal class StoreException : Exception {
-    private readonly gh_eval_bg1 context;
+    private readonly ActionEnvelope context;
 
-    public StoreException(gh_eval_bg1 context, string message, Exception innerException = null) : base(message, innerException) {
+    public StoreException(ActionEnvelope context, string message, Exception innerException = null) : base(message, innerException) {
         this.context = context;
     }
 }

@@ -1,12 +1,13 @@
 using System;
 using System.Threading;
+using Priravio.Redux;
 
 internal class StoreAccessor<TState> : gh_eval_bik<TState> where TState : class, new() {
     private readonly gh_eval_bhy<TState> innerStore;
 
     protected gh_eval_bhy<TState> InnerStore => innerStore;
 
-    public StoreAccessor(gh_eval_bhy<TState> store, gh_eval_bhw sender) : base(store, sender) {
+    public StoreAccessor(gh_eval_bhy<TState> store, IDispatcher sender) : base(store, sender) {
         innerStore = store;
     }
 

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Runtime.CompilerServices;
 using System.Diagnostics;
 using Priravio;
+using Priravio.Redux;
 
 class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState>, gh_eval_bhp<TState>, IDisposable where TState : class, new()
 {
@@ -138,7 +139,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         af.Clear();
     }
 
-    protected virtual AutoResetEvent eval_mi(gh_eval_bhw action, object state)
+    protected virtual AutoResetEvent eval_mi(IDispatcher action, object state)
     {
         return ah;
     }
@@ -148,7 +149,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         return eval_j();
     }
 
-    public IDisposable eval_y(gh_eval_bhw dispatcher)
+    public IDisposable eval_y(IDispatcher dispatcher)
     {
         return eval_j();
     }
@@ -159,7 +160,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    protected static gh_eval_bhr<TState> eval_h(gh_eval_bhn dispatch, gh_eval_bil<TState> current)
+    protected static gh_eval_bhr<TState> eval_h(EffectDispatchContext dispatch, gh_eval_bil<TState> current)
     {
         return new gh_eval_bhr<TState>
         {
@@ -189,7 +190,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    private static bool Matches(gh_eval_bgw filter, Type actionType)
+    private static bool Matches(ActionType filter, Type actionType)
     {
         return filter.IsAssignableFrom(actionType);
     }
@@ -210,42 +211,42 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
 
     protected static gh_eval_bic<TState> eval_h(gh_eval_bhr<TState> context)
     {
-        return new gh_eval_bic<TState>((TState)((gh_eval_bia)context.eval_a.eval_a).GetCallback().Invoke(context.eval_i.a), 1);
+        return new gh_eval_bic<TState>((TState)((StateUpdate)context.eval_a.eval_a).GetCallback().Invoke(context.eval_i.a), 1);
     }
 
-    protected gh_eval_bil<TState> eval_h(gh_eval_bhw action, Func<TState, TState> update)
+    protected gh_eval_bil<TState> eval_h(IDispatcher action, Func<TState, TState> update)
     {
         gh_eval_bil<TState> current = eval_ar();
         TState next = update(current.a);
-        gh_eval_bg1 check = default(gh_eval_bg1);
+        ActionEnvelope check = default(ActionEnvelope);
         return eval_h(current, in check, next);
     }
 
-    protected gh_eval_bil<TState> eval_h(gh_eval_bil<TState> expected, in gh_eval_bg1 check, TState state)
+    protected gh_eval_bil<TState> eval_h(gh_eval_bil<TState> expected, in ActionEnvelope check, TState state)
     {
         gh_eval_bil<TState> next = new gh_eval_bil<TState>(state, expected.eval_b + 1);
         gh_eval_bil<TState> actual = Interlocked.CompareExchange(ref eval_d, next, expected);
         if (!ReferenceEquals(actual, expected))
         {
             string message = $"[{y}] Update state for Action '{check.eval_b.Type?.FullName}' fail with concurrent conflict check, excepted version:{expected.eval_b}, actual version:{actual.eval_b}";
-            throw new gh_eval_bin(check, message, null);
+            throw new StoreException(check, message, null);
         }
         return next;
     }
 
-    private int VerifyVersion(gh_eval_bil<TState> expected, gh_eval_bil<TState> actual, in gh_eval_bg1 check)
+    private int VerifyVersion(gh_eval_bil<TState> expected, gh_eval_bil<TState> actual, in ActionEnvelope check)
     {
         int actualVersion = actual.eval_b;
         int expectedVersion = expected.eval_b;
         if (actualVersion != expectedVersion)
         {
             string message = $"[{y}] Update state for Action '{check.eval_b.Type?.FullName}' fail with concurrent conflict check, excepted version:{expectedVersion}, actual version:{actualVersion}";
-            throw new gh_eval_bin(check, message, null);
+            throw new StoreException(check, message, null);
         }
         if (!ReferenceEquals(actual, expected))
         {
             string message = $"[{y}] Update state for Action '{check.eval_b.Type?.FullName}' fail with concurrent conflict check, reference invalid";
-            throw new gh_eval_bin(check, message, null);
+            throw new StoreException(check, message, null);
         }
         return expectedVersion;
     }
@@ -369,7 +370,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         }
 
         eval_am(OnDispatched);
-        return new gh_eval_wa(() => eval_an(OnDispatched));
+        return new DelegateDisposable(() => eval_an(OnDispatched));
     }
 
     public IDisposable eval_z<TAction>(Action<TAction, TState> callback)
@@ -383,7 +384,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         }
 
         eval_am(OnDispatched);
-        return new gh_eval_wa(() => eval_an(OnDispatched));
+        return new DelegateDisposable(() => eval_an(OnDispatched));
     }
 
     public TResult eval_aa<TResult>(gh_eval_bhc<TState, TResult> selector)

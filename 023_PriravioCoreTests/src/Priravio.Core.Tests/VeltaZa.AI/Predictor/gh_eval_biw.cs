@@ -36,10 +36,10 @@ internal abstract class gh_eval_biw<TProvider, TPredictor, TOptions>
         return _providers;
     }
 
-    public gh_eval_am5[] eval_l()
+    public TagModel[] eval_l()
     {
         return _providers
-            .SelectMany(provider => provider.GetDefinitions().Select(def => gh_eval_am5.b(provider.GetType().Assembly, def.ModelName)))
+            .SelectMany(provider => provider.GetDefinitions().Select(def => TagModel.b(provider.GetType().Assembly, def.ModelName)))
             .ToArray();
     }
 
@@ -55,7 +55,7 @@ internal abstract class gh_eval_biw<TProvider, TPredictor, TOptions>
     }
 
     /// <summary>The pooled predictor of the model <paramref name="key"/>; none when no provider has that model.</summary>
-    public IPooledPredictor<TPredictor>? eval_f(gh_eval_am5 key, PredictorCreationMode mode)
+    public IPooledPredictor<TPredictor>? eval_f(TagModel key, PredictorCreationMode mode)
     {
         var provider = FindProvider(key);
         if (provider == null)
@@ -79,7 +79,7 @@ internal abstract class gh_eval_biw<TProvider, TPredictor, TOptions>
             mode == PredictorCreationMode.Dedicated);
     }
 
-    private TProvider? FindProvider(gh_eval_am5 key)
+    private TProvider? FindProvider(TagModel key)
     {
         return _providers.FirstOrDefault(provider =>
             (key.Assembly == null || key.Assembly == provider.GetType().Assembly.GetName().Name)

@@ -6,7 +6,7 @@ using VeltaZa.AI.Predictor.API;
 namespace VeltaZa.AI.Predictor;
 
 abstract class gh_eval_bix<TProvider, TPredictor, TOptions> : gh_eval_aam where TProvider : IPredictorProvider<TProvider, TPredictor, TOptions> where TOptions : PredictorOptionsBase {
-	private ConcurrentDictionary<gh_eval_am5, IPooledPredictor<TPredictor>> pooledPredictors;
+	private ConcurrentDictionary<TagModel, IPooledPredictor<TPredictor>> pooledPredictors;
 	private readonly gh_eval_biw<TProvider, TPredictor, TOptions> factory;
 	private readonly PredictorCreationMode creationMode;
 	private readonly object syncRoot = new();
@@ -15,13 +15,13 @@ abstract class gh_eval_bix<TProvider, TPredictor, TOptions> : gh_eval_aam where 
 		this.creationMode = creationMode;
 		pooledPredictors = CreateStorage();
 	}
-	public gh_eval_am5[] ModelKeys {
+	public TagModel[] ModelKeys {
 		get {
 			return factory.eval_l();
 		}
 	}
 	public void Clear() {
-		ConcurrentDictionary<gh_eval_am5, IPooledPredictor<TPredictor>> oldPredictors;
+		ConcurrentDictionary<TagModel, IPooledPredictor<TPredictor>> oldPredictors;
 		lock (syncRoot) {
 			oldPredictors = pooledPredictors;
 			pooledPredictors = CreateStorage();
@@ -31,14 +31,14 @@ abstract class gh_eval_bix<TProvider, TPredictor, TOptions> : gh_eval_aam where 
 		}
 	}
 	public IPooledPredictor<TPredictor>? GetPredictor(string modelName) {
-		return GetPredictor(gh_eval_am5.b(modelName));
+		return GetPredictor(TagModel.b(modelName));
 	}
-	public IPooledPredictor<TPredictor>? GetPredictor(gh_eval_am5 key) {
+	public IPooledPredictor<TPredictor>? GetPredictor(TagModel key) {
 		if (Volatile.Read(ref pooledPredictors).TryGetValue(key, out var cached) && IsValid(cached)) {
 			return cached;
 		}
 		lock (syncRoot) {
-			ConcurrentDictionary<gh_eval_am5, IPooledPredictor<TPredictor>> predictors = pooledPredictors;
+			ConcurrentDictionary<TagModel, IPooledPredictor<TPredictor>> predictors = pooledPredictors;
 			if (predictors.TryGetValue(key, out var existing)) {
 				if (IsValid(existing)) {
 					return existing;
@@ -58,8 +58,8 @@ abstract class gh_eval_bix<TProvider, TPredictor, TOptions> : gh_eval_aam where 
 			return pooledPredictor;
 		}
 	}
-	private ConcurrentDictionary<gh_eval_am5, IPooledPredictor<TPredictor>> CreateStorage() {
-		return new ConcurrentDictionary<gh_eval_am5, IPooledPredictor<TPredictor>>(Environment.ProcessorCount, factory.eval_m().Length * 4);
+	private ConcurrentDictionary<TagModel, IPooledPredictor<TPredictor>> CreateStorage() {
+		return new ConcurrentDictionary<TagModel, IPooledPredictor<TPredictor>>(Environment.ProcessorCount, factory.eval_m().Length * 4);
 	}
 	private bool IsValid(IPooledPredictor<TPredictor> predictor) {
 		if (predictor is IVersionedPredictor versioned && versioned.Version == factory.eval_j()) {

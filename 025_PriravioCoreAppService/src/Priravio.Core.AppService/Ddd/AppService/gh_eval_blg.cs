@@ -5,26 +5,26 @@ using Priravio.ErrorHandling;
 using Priravio.Globalization;
 
 internal abstract class ApplicationServiceBase : gh_eval_blf, gh_eval_v3, gh_eval_aar {
-   private readonly gh_eval_ah9 localizer;
+   private readonly ILocalize localizer;
 
    private readonly IServiceProvider serviceProvider;
 
-   protected readonly gh_eval_xo h;
+   protected readonly IObjectMapper h;
 
    [NonSerialized]
    private string cachedValue;
 
    public ApplicationServiceBase(IServiceProvider serviceProvider) {
       this.serviceProvider = serviceProvider;
-      localizer = serviceProvider.GetRequiredService<gh_eval_aie>().CreateLocalizer(Culture.eval_a(), GetType());
-      h = serviceProvider.GetRequiredService<gh_eval_xo>();
+      localizer = serviceProvider.GetRequiredService<ILocalizerFactory>().CreateLocalizer(Culture.eval_a(), GetType());
+      h = serviceProvider.GetRequiredService<IObjectMapper>();
    }
 
    public IServiceProvider eval_c() {
       return serviceProvider;
    }
 
-   public gh_eval_ah9 a() {
+   public ILocalize a() {
       return localizer;
    }
 

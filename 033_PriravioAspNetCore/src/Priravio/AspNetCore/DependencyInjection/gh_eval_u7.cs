@@ -10,7 +10,7 @@ namespace Priravio.AspNetCore.DependencyInjection
         public static void AddDefaultConventions(this global::Microsoft.AspNetCore.Mvc.MvcOptions
             options)
         {
-            options.ModelBinderProviders.Insert(0, new gh_eval_vf(new gh_eval_vi(), gh_eval_vi.PaginationType));
+            options.ModelBinderProviders.Insert(0, new ExactTypeModelBinderProvider(new PaginationModelBinder(), PaginationModelBinder.PaginationType));
             AddFileBinding(options);
             AddFileFormatting(options);
             AddCustomConventions(options);
@@ -18,7 +18,7 @@ namespace Priravio.AspNetCore.DependencyInjection
 
         static void AddFileBinding(global::Microsoft.AspNetCore.Mvc.MvcOptions options)
         {
-            options.ModelBinderProviders.Insert(0, new gh_eval_ve());
+            options.ModelBinderProviders.Insert(0, new PaginationModelBinderProvider());
             options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(gh_eval_abh), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
             options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(global::System.Collections.Generic.IEnumerable<gh_eval_abh>), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
             options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(gh_eval_abi), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
@@ -27,8 +27,8 @@ namespace Priravio.AspNetCore.DependencyInjection
 
         static void AddFileFormatting(global::Microsoft.AspNetCore.Mvc.MvcOptions options)
         {
-            options.OutputFormatters.Insert(0, new gh_eval_vn());
-            options.ModelBinderProviders.Insert(0, new gh_eval_vm());
+            options.OutputFormatters.Insert(0, new StreamContentOutputFormatter());
+            options.ModelBinderProviders.Insert(0, new StreamContentModelBinderProvider());
             options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.SuppressChildValidationMetadataProvider(typeof(gh_eval_abh)));
             options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.SuppressChildValidationMetadataProvider(typeof(gh_eval_abi)));
         }

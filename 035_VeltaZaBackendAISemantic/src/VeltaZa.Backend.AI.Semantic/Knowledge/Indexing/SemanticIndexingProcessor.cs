@@ -59,7 +59,7 @@ internal class SemanticIndexingProcessor(
         foreach (var change in changes.Where(x => x.Entry != null))
         {
             await store.DeletePathsAsync([change.Key]);
-            var path = change.Context == gh_eval_a4j.Renamed ? change.Name : change.Context == gh_eval_a4j.Deleted ? null : change.Key;
+            var path = change.Context == FileSystemChangeType.Renamed ? change.Name : change.Context == FileSystemChangeType.Deleted ? null : change.Key;
             if (path != null)
             {
                 await IndexFilesAsync(change.Entry, path, CancellationToken.None);

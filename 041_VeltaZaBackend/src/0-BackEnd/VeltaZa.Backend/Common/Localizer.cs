@@ -2,12 +2,12 @@ using Priravio.Globalization;
 
 namespace VeltaZa;
 
-/// <summary>The texts of <typeparamref name="T"/> from the localizer factory (gh_eval_aie) in the current culture.</summary>
+/// <summary>The texts of <typeparamref name="T"/> from the localizer factory (ILocalizerFactory) in the current culture.</summary>
 class Localizer<T> : ILocalizer<T>
 {
-	private readonly gh_eval_ah9 _localizer;
+	private readonly ILocalize _localizer;
 
-	public Localizer(gh_eval_aie factory)
+	public Localizer(ILocalizerFactory factory)
 	{
 		_localizer = factory.CreateLocalizer(Culture.eval_a(), typeof(T));
 	}

@@ -16,9 +16,9 @@ namespace VeltaZa.Common.QueryLanguage
         private HandlerBinding<gh_eval_j1>[] _clauses;
         private gh_eval_j1[] _expressions;
         private readonly gh_eval_kb _settings;
-        private readonly gh_eval_ke _options;
+        private readonly UltraQueryElement _options;
         private string[] _fieldNames;
-        private gh_eval_jy _compiledQuery;
+        private FileSearchClauses _compiledQuery;
 
         [SetsRequiredMembers]
         public ParsedQuery(gh_eval_j1 expression)
@@ -64,7 +64,7 @@ namespace VeltaZa.Common.QueryLanguage
             init { _settings = value; }
         }
 
-        public gh_eval_ke Options
+        public UltraQueryElement Options
         {
             get { return _options; }
             init { _options = value; }
@@ -107,7 +107,7 @@ namespace VeltaZa.Common.QueryLanguage
             return _fieldNames ?? (_fieldNames = Clauses.SelectMany(clause => clause.b.eval_d()).Distinct().ToArray());
         }
 
-        public gh_eval_jy Compile()
+        public FileSearchClauses Compile()
         {
             using (var conditions = gh_eval_jz.eval_a((IEnumerable<gh_eval_ju>)Clauses.SelectMany(clause => clause.b.b)).ToPooledList())
             {
@@ -128,7 +128,7 @@ namespace VeltaZa.Common.QueryLanguage
 
         public bool IsSimple()
         {
-            return !gh_eval_abm.eval_a(Terms, 1);
+            return !SequenceExtensions.eval_a(Terms, 1);
         }
 
         public IEnumerator<HandlerBinding<gh_eval_j1>> GetEnumerator()

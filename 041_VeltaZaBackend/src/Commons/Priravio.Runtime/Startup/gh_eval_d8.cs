@@ -1,10 +1,11 @@
 using System;
 using System.Text.Json.Serialization;
+using VeltaZa.Managers;
 
 
 namespace VeltaZa;
 
-internal class PasswordTokenRequest : gh_eval_d5
+internal class PasswordTokenRequest : BaseOAuthClient
 {
     private string _username;
 

@@ -1,4 +1,5 @@
 using System;
+using VeltaZa.Clients;
 
 namespace VeltaZa;
 
@@ -8,12 +9,12 @@ internal class StartupPair
     public gh_eval_cl a;
 
     [System.Text.Json.Serialization.JsonInclude]
-    public gh_eval_dl b;
+    public UserInfo b;
 
     [NonSerialized]
     private string _reserved;
 
-    public StartupPair(gh_eval_cl primary, gh_eval_dl secondary)
+    public StartupPair(gh_eval_cl primary, UserInfo secondary)
     {
         a = primary;
         b = secondary;

@@ -7,7 +7,7 @@ namespace VeltaZa.CoApp.BackgroundTask;
 /// The background tasks of the application: the startup initialization and the tasks the background-task manager runs,
 /// each with its state (waiting, running, paused, completed, cancelled, failed), times and last message.
 /// </summary>
-internal class BackgroundTaskAppService : gh_eval_blg
+internal class BackgroundTaskAppService : ApplicationServiceBase
 {
     private readonly IBackgroundTaskManager _taskManager;
     private readonly gh_eval_bc2 _appManager;

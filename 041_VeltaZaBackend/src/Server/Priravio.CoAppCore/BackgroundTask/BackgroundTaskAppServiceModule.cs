@@ -10,7 +10,7 @@ using Priravio.Modularity;
 namespace VeltaZa.CoApp.BackgroundTask;
 
 /// <summary>
-/// The background-task app service's module: the task manager (the background-task runner gh_eval_bex) as
+/// The background-task app service's module: the task manager (the background-task runner TaskRunner) as
 /// IBackgroundTaskManager, the event bus to the clients, the handler of the tasks' messages and the app service's
 /// initializers, which run once the pipeline is built.
 /// </summary>
@@ -23,7 +23,7 @@ internal class BackgroundTaskAppServiceModule : PriravioModule
         base.ConfigureServices(context);
         var container = _container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
         container.Register(
-            Component.For<IBackgroundTaskManager>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_bex>(), managedExternally: true).LifestyleSingleton(),
+            Component.For<IBackgroundTaskManager>().UsingFactoryMethod(kernel => kernel.Resolve<TaskRunner>(), managedExternally: true).LifestyleSingleton(),
             Component.For<IEventBus>().ImplementedBy<EventBus>().LifestyleSingleton(),
             Component.For<BackgroundTaskExecuteItemHandler>().LifestyleSingleton(),
             Component.For<IApplicationInitializer>().ImplementedBy<BackgroundTaskAppServiceOperateHandler>().LifestyleSingleton());

@@ -1,4 +1,5 @@
 using Priravio.CoApp.BackgroundTask;
+using VeltaZa.Core;
 
 namespace VeltaZa.CoApp.BackgroundTask;
 
@@ -8,14 +9,14 @@ namespace VeltaZa.CoApp.BackgroundTask;
 /// </summary>
 internal class BackgroundTaskItem
 {
-    private readonly gh_eval_be0 _owner;
+    private readonly BackgroundTaskOwner _owner;
     private readonly BackgroundTaskInfo _taskInfo;
     private volatile bool _ended;
     private Exception? _exception;
     private DateTime? _endedTimeUtc;
     private BackgroundTaskMessage? _lastMessage;
 
-    public BackgroundTaskItem(gh_eval_be0 owner) {
+    public BackgroundTaskItem(BackgroundTaskOwner owner) {
         _owner = owner;
         _taskInfo = owner.eval_aj();
         CreatedTimeUtc = DateTime.UtcNow;
@@ -50,7 +51,7 @@ internal class BackgroundTaskItem
                 if (_exception == null) {
                     return BackgroundTaskState.Completed;
                 }
-                return gh_eval_bfj.IsCanceled(_exception) ? BackgroundTaskState.Cancelled : BackgroundTaskState.Failed;
+                return ExceptionCancellationEx.IsCanceled(_exception) ? BackgroundTaskState.Cancelled : BackgroundTaskState.Failed;
             }
             if (_owner.eval_o9()) {
                 return BackgroundTaskState.Cancelled;
@@ -78,13 +79,13 @@ internal class BackgroundTaskItem
         _owner.StateChanged -= OnOwnerStateChanged;
         var message = exception == null
             ? new BackgroundTaskMessage(MessageLevel.Success, "Completed")
-            : gh_eval_bfj.IsCanceled(exception)
+            : ExceptionCancellationEx.IsCanceled(exception)
                 ? new BackgroundTaskMessage(MessageLevel.Warning, "Cancelled: " + exception.Message)
                 : new BackgroundTaskMessage(MessageLevel.Error, exception.Message);
         OnMessage(in message);
     }
 
-    private void OnOwnerStateChanged(object? sender, gh_eval_bes state) {
+    private void OnOwnerStateChanged(object? sender, StatusItem state) {
         if (state.Name == null) {
             return;
         }

@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
+using VeltaZa.Clients;
 
 namespace VeltaZa.Backend;
 
@@ -9,7 +10,7 @@ namespace VeltaZa.Backend;
 /// This installation on the user portal: the signed-in user's account, the installation's own information (its machine
 /// fingerprint as client id), invitation codes, licence keys and the subscription status, through the cloud client.
 /// </summary>
-class ClientAppService : gh_eval_blg
+class ClientAppService : ApplicationServiceBase
 {
     private readonly gh_eval_ea _cloudClient;
 
@@ -18,14 +19,14 @@ class ClientAppService : gh_eval_blg
         _cloudClient = cloudClient;
     }
 
-    public Task<gh_eval_df> GetMyInfoAsync()
+    public Task<MyInfo> GetMyInfoAsync()
     {
         return _cloudClient.eval_b();
     }
 
-    public Task<gh_eval_c8> GetClientAppInfoAsync()
+    public Task<ClientInfo> GetClientAppInfoAsync()
     {
-        var info = new gh_eval_c8
+        var info = new ClientInfo
         {
             ClientId = LicenseCrypto.GetFingerprintHash(gh_eval_bek.n()),
             Version = typeof(ClientAppService).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion
@@ -35,7 +36,7 @@ class ClientAppService : gh_eval_blg
         return Task.FromResult(info);
     }
 
-    public Task<string> SetFromInvitationCodeAsync(gh_eval_dh request)
+    public Task<string> SetFromInvitationCodeAsync(InvitationCodeRequest request)
     {
         return _cloudClient.eval_a(request);
     }
@@ -45,12 +46,12 @@ class ClientAppService : gh_eval_blg
         return _cloudClient.eval_a(clientId, clientVersion);
     }
 
-    public Task<gh_eval_dq> ApplySubscriptionKeyAsync(gh_eval_c7 request)
+    public Task<SubscriptionStatus> ApplySubscriptionKeyAsync(LicenseKeyRequest request)
     {
         return _cloudClient.eval_a(request);
     }
 
-    public Task<gh_eval_dq> SubscriptionStatusAsync(gh_eval_c8 client)
+    public Task<SubscriptionStatus> SubscriptionStatusAsync(ClientInfo client)
     {
         return _cloudClient.eval_a(client);
     }

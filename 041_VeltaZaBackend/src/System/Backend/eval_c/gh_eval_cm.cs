@@ -1,4 +1,5 @@
 using System;
+using VeltaZa.Clients;
 
 namespace VeltaZa.Backend;
 using System;
@@ -10,7 +11,7 @@ using VeltaZa.Backend.Redux.Eval;
 /// <summary>
 /// 课堂评估实时计算API控制器
 /// </summary>
-class AccountAppService : gh_eval_blg
+class AccountAppService : ApplicationServiceBase
 {
     private readonly gh_eval_cz _evalAppService;
 
@@ -27,7 +28,7 @@ class AccountAppService : gh_eval_blg
     /// </summary>
     /// <param name="request">实时评估查询请求，可包含时间戳用于获取历史截面数据</param>
     /// <returns>当前评估数据</returns>
-    public async Task<gh_eval_dl> SignUpAsync(gh_eval_dn request)
+    public async Task<UserInfo> SignUpAsync(SignUpRequest request)
     {
         return await _evalAppService.eval_a(request);
     }
@@ -37,7 +38,7 @@ class AccountAppService : gh_eval_blg
     /// </summary>
     /// <param name="request">任务完成率查询请求，可包含时间戳用于获取历史截面数据</param>
     /// <returns>任务完成率列表</returns>
-    public async Task<gh_eval_d9> SignInAsync(gh_eval_d8 request)
+    public async Task<StartupPair> SignInAsync(PasswordTokenRequest request)
     {
         return await _evalAppService.eval_a(request);
     }
@@ -47,7 +48,7 @@ class AccountAppService : gh_eval_blg
     /// </summary>
     /// <param name="value">传递给评估服务的标志</param>
     /// <returns>当前评估数据</returns>
-    public async Task<gh_eval_dl> GetCurrentUserAsync(bool value = false)
+    public async Task<UserInfo> GetCurrentUserAsync(bool value = false)
     {
         return await _evalAppService.eval_a(value);
     }
@@ -56,7 +57,7 @@ class AccountAppService : gh_eval_blg
     /// 获取所有任务的平均答题时间
     /// </summary>
     /// <returns>平均答题时间结果</returns>
-    public Task<gh_eval_d7> RefreshTokenAsync()
+    public Task<TokenResponse> RefreshTokenAsync()
     {
         return _evalAppService.eval_h();
     }
@@ -65,7 +66,7 @@ class AccountAppService : gh_eval_blg
     /// 获取所有任务的完成率列表
     /// </summary>
     /// <returns>任务完成率列表</returns>
-    public async Task<gh_eval_d9> SignOut()
+    public async Task<StartupPair> SignOut()
     {
         return await _evalAppService.eval_g();
     }

@@ -1,4 +1,7 @@
 using System.Threading.Tasks;
+using API.Query.DataModels;
+using VeltaZa;
+using VeltaZa.Clients;
 
 /// <summary>
 /// The account of this installation on the user portal: sign-up, sign-in, the current user, token refresh and sign-out,
@@ -16,37 +19,37 @@ internal class gh_eval_cz
         _subscriptions = subscriptions;
     }
 
-    public gh_eval_cp GetValidLicense()
+    public Install GetValidLicense()
     {
         if (_subscriptions.GetSubscription() == null)
         {
             _subscriptions.InitializeAsync(null!).GetAwaiter().GetResult();
         }
 
-        return new gh_eval_cp { CurrentSubscription = _subscriptions.GetSubscription() };
+        return new Install { CurrentSubscription = _subscriptions.GetSubscription() };
     }
 
-    public Task<gh_eval_dl> eval_a(gh_eval_dn request)
+    public Task<UserInfo> eval_a(SignUpRequest request)
     {
         return _cloudClient.eval_a(request);
     }
 
-    public Task<gh_eval_d9> eval_a(gh_eval_d8 request)
+    public Task<StartupPair> eval_a(PasswordTokenRequest request)
     {
         return _cloudClient.eval_a(request);
     }
 
-    public Task<gh_eval_dl> eval_a(bool refresh)
+    public Task<UserInfo> eval_a(bool refresh)
     {
         return _cloudClient.eval_b(refresh);
     }
 
-    public Task<gh_eval_d7> eval_h()
+    public Task<TokenResponse> eval_h()
     {
         return _cloudClient.eval_c();
     }
 
-    public Task<gh_eval_d9> eval_g()
+    public Task<StartupPair> eval_g()
     {
         return _cloudClient.eval_e();
     }

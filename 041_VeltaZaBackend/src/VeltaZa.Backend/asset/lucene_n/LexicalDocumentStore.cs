@@ -18,9 +18,9 @@ internal class LexicalDocumentStore : ILexicalDocumentStore
             new PaginatedResult<LexicalDocument>(new gh_eval_aca(0, Math.Max(1, documents.Length)), documents.Length, documents));
     }
 
-    private static gh_eval_awl ReadFile(LocalSearchHit hit)
+    private static FileItem ReadFile(LocalSearchHit hit)
     {
         var info = new FileInfo(hit.Path!);
-        return gh_eval_awo.eval_a(info, hit.Id, null);
+        return FileItemExtensions.eval_a(info, hit.Id, null);
     }
 }

@@ -51,7 +51,7 @@ internal class LexicalSearchIntegration : ISearchIntegration
 
     private static string ToQueryText(VeltaZa.FileSystem.Searching.SearchTextItem item)
     {
-        var text = item.SearchMode.HasFlag(gh_eval_jv.FullMatch)
+        var text = item.SearchMode.HasFlag(KeywordMatchOptions.FullMatch)
             ? "\"" + item.Text.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\""
             : "(" + QueryParserBase.Escape(item.Text) + ")";
         var clause = item.FieldNames is { Length: > 0 } fields

@@ -4,4 +4,4 @@ namespace VeltaZa.Backend.asset.lucene_n;
 /// One item of a lexical search request as a search query (gh_eval_iz): its text read in the query language over the
 /// file's name, path, content and image tags.
 /// </summary>
-internal class LexicalSearchQuery(string item) : SearchQuery(LocalSearchService.Parse(item, null), null, gh_eval_it.Lexical);
+internal class LexicalSearchQuery(string item) : SearchQuery(LocalSearchService.Parse(item, null), null, SearchEngineSource.Lexical);

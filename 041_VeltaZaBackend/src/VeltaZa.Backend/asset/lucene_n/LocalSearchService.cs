@@ -4,6 +4,8 @@ using Lucene.Net.Index;
 using Lucene.Net.QueryParsers.Classic;
 using Lucene.Net.Search;
 using Priravio.Collections.Pagination;
+using VeltaZa.Backend.Search.Contracts.Models;
+using VeltaZa.eval;
 
 namespace VeltaZa.Backend.asset.lucene_n;
 
@@ -11,19 +13,19 @@ namespace VeltaZa.Backend.asset.lucene_n;
 /// Searches the local file index (the writer host's near-real-time reader) for one query text. The text is read in the
 /// query language (039's lexer: words, "phrases", wildcards, and/or/not, +/-, parentheses, Field:) into the engine's
 /// parsed query (gh_eval_j0, a clause per top-level word or group joined by its handler), each clause's terms are
-/// compiled by gh_eval_jz into its name, folder and content clause sets (gh_eval_jy), and those become the Lucene query of
+/// compiled by gh_eval_jz into its name, folder and content clause sets (FileSearchClauses), and those become the Lucene query of
 /// a search request (gh_eval_lk) over the file's name, path, content and image tag (RecognitionTags_Token) fields, cut
 /// with the search engine's Chinese analyzer; one page of hits is returned.
 /// </summary>
 internal class LocalSearchService
 {
     private static readonly string[] Fields = { "Name", "Path", "Content", "RecognitionTags_Token" };
-    private static readonly DictionaryAnalyzer s_analyzer = new(new gh_eval_afl());
+    private static readonly DictionaryAnalyzer s_analyzer = new(new WordSegmenter());
 
-    private readonly gh_eval_pa _index;
+    private readonly IndexWriterHost _index;
     private readonly DictionaryAnalyzer _analyzer;
 
-    public LocalSearchService(gh_eval_pa index, gh_eval_ku engine)
+    public LocalSearchService(IndexWriterHost index, SearchEngineCore engine)
     {
         _index = index;
         _analyzer = new DictionaryAnalyzer(engine.Segmenter);
@@ -34,7 +36,7 @@ internal class LocalSearchService
         if (string.IsNullOrWhiteSpace(searchText))
             return new LocalSearchDomain(searchText, 0, Array.Empty<LocalSearchHit>(), null);
 
-        var query = new SearchQuery(Parse(searchText, context.Fields, _analyzer), new OffsetPagination(0, context.PageSize, context.PageSize), gh_eval_it.Lexical);
+        var query = new SearchQuery(Parse(searchText, context.Fields, _analyzer), new OffsetPagination(0, context.PageSize, context.PageSize), SearchEngineSource.Lexical);
         return SearchDomain(query, cursor);
     }
 
@@ -70,7 +72,7 @@ internal class LocalSearchService
     /// </summary>
     internal static gh_eval_j0 Parse(string text, string[]? fields, DictionaryAnalyzer? analyzer = null)
     {
-        var element = new gh_eval_ke(new UltraQuery(text), new QueryParseContext(text));
+        var element = new UltraQueryElement(new UltraQuery(text), new QueryParseContext(text));
         var tokens = element.LexResult.Tokens;
         var root = new Node(fields ?? Fields) { IsRoot = true };
         var current = root;
@@ -83,10 +85,10 @@ internal class LocalSearchService
             switch (token.Type)
             {
                 case gh_eval_agv.AND:
-                    pending.Conjunction = gh_eval_j8.Must;
+                    pending.Conjunction = SearchOccurrence.Must;
                     break;
                 case gh_eval_agv.OR:
-                    pending.Conjunction = gh_eval_j8.Should;
+                    pending.Conjunction = SearchOccurrence.Should;
                     break;
                 case gh_eval_agv.NOT:
                 case gh_eval_agv.MINUS:
@@ -126,8 +128,8 @@ internal class LocalSearchService
         }
 
         var clauses = root.Items.Where(node => node.Token != null || node.Items.Count > 0).Select(node => new HandlerBinding<gh_eval_j1>(
-            new gh_eval_j1((node.Token != null ? new[] { new Node(node.Fields) { Token = node.Token, Occur = gh_eval_j8.Must } } : node.Items.ToArray()).Select(term => Term(term, analyzer ?? s_analyzer)).ToArray()),
-            node.Occur switch { gh_eval_j8.Should => gh_eval_jq.Should, gh_eval_j8.Not => gh_eval_jq.Not, _ => gh_eval_jq.a }));
+            new gh_eval_j1((node.Token != null ? new[] { new Node(node.Fields) { Token = node.Token, Occur = SearchOccurrence.Must } } : node.Items.ToArray()).Select(term => Term(term, analyzer ?? s_analyzer)).ToArray()),
+            node.Occur switch { SearchOccurrence.Should => gh_eval_jq.Should, SearchOccurrence.Not => gh_eval_jq.Not, _ => gh_eval_jq.a }));
         return new gh_eval_j0(clauses.ToArray()) { Source = text, Options = element };
     }
 
@@ -139,7 +141,7 @@ internal class LocalSearchService
         var pattern = truncated
             ? new Regex("^" + Regex.Escape(text).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase)
             : null;
-        return new gh_eval_kd(text, node.Fields, truncated ? gh_eval_jv.Regex : gh_eval_jv.Default, node.Occur, new gh_eval_iq(Analyze(text, analyzer)), quoted, pattern);
+        return new gh_eval_kd(text, node.Fields, truncated ? KeywordMatchOptions.Regex : KeywordMatchOptions.Default, node.Occur, new gh_eval_iq(Analyze(text, analyzer)), quoted, pattern);
     }
 
     /// <summary>
@@ -151,12 +153,12 @@ internal class LocalSearchService
         var parts = new List<BooleanQuery>();
         foreach (var clause in parsed.eval_s())
         {
-            if (parts.Count == 0 || clause.eval_a.Occur == gh_eval_j8.Should)
+            if (parts.Count == 0 || clause.eval_a.Occur == SearchOccurrence.Should)
             {
                 parts.Add(new BooleanQuery());
             }
 
-            parts[^1].Add(Build(clause.b), clause.eval_a.Occur == gh_eval_j8.Not ? Occur.MUST_NOT : Occur.MUST);
+            parts[^1].Add(Build(clause.b), clause.eval_a.Occur == SearchOccurrence.Not ? Occur.MUST_NOT : Occur.MUST);
         }
 
         if (parts.Count == 0)
@@ -184,7 +186,7 @@ internal class LocalSearchService
     }
 
     /// <summary>
-    /// The query of one expression: its clause sets (gh_eval_jy) by field, a term looked for in any of its fields.
+    /// The query of one expression: its clause sets (FileSearchClauses) by field, a term looked for in any of its fields.
     /// </summary>
     private static Query Build(gh_eval_j1 expression)
     {
@@ -198,7 +200,7 @@ internal class LocalSearchService
                      .GroupBy(x => (x.clause.Text, x.clause.Occur, x.clause.IsQuoted)))
         {
             var any = new BooleanQuery();
-            foreach ((gh_eval_jw clause, string[] fields) in term)
+            foreach ((SearchClause clause, string[] fields) in term)
             {
                 foreach (var field in fields)
                 {
@@ -217,15 +219,15 @@ internal class LocalSearchService
         return query;
     }
 
-    private static Occur ToOccur(gh_eval_j8 occur)
+    private static Occur ToOccur(SearchOccurrence occur)
     {
-        return occur switch { gh_eval_j8.Must => Occur.MUST, gh_eval_j8.Not => Occur.MUST_NOT, _ => Occur.SHOULD };
+        return occur switch { SearchOccurrence.Must => Occur.MUST, SearchOccurrence.Not => Occur.MUST_NOT, _ => Occur.SHOULD };
     }
 
     /// <summary>
     /// A clause over one field: a wildcard term as such, a quoted one as a phrase of its words, else all its words.
     /// </summary>
-    private static Query Build(gh_eval_jw clause, string field)
+    private static Query Build(SearchClause clause, string field)
     {
         if (clause.Pattern != null)
         {
@@ -253,16 +255,16 @@ internal class LocalSearchService
     }
 
     /// <summary>The words of a text as the index cuts them (lowercased), with where they stand.</summary>
-    private static gh_eval_h8[] Analyze(string text, DictionaryAnalyzer analyzer)
+    private static SegmentWord[] Analyze(string text, DictionaryAnalyzer analyzer)
     {
-        var words = new List<gh_eval_h8>();
+        var words = new List<SegmentWord>();
         using var stream = analyzer.GetTokenStream("Content", text);
         var term = stream.AddAttribute<ICharTermAttribute>();
         var offset = stream.AddAttribute<IOffsetAttribute>();
         stream.Reset();
         while (stream.IncrementToken())
         {
-            words.Add(new gh_eval_h8(term.ToString(), offset.StartOffset, offset.EndOffset));
+            words.Add(new SegmentWord(term.ToString(), offset.StartOffset, offset.EndOffset));
         }
 
         stream.End();
@@ -273,7 +275,7 @@ internal class LocalSearchService
     {
         public string[] Fields { get; } = fields;
         public QueryToken? Token { get; init; }
-        public gh_eval_j8 Occur { get; set; }
+        public SearchOccurrence Occur { get; set; }
         public List<Node> Items { get; } = new();
         public bool IsRoot { get; init; }
     }
@@ -281,14 +283,14 @@ internal class LocalSearchService
     /// <summary>The operators read before the next word or group (in a group, the classic parser's rules: and/or also set the one before).</summary>
     private sealed class Pending
     {
-        public gh_eval_j8? Conjunction;
+        public SearchOccurrence? Conjunction;
         public bool Not;
         public bool Must;
 
         public Node Add(Node level, Node node)
         {
-            node.Occur = Not ? gh_eval_j8.Not : Must ? gh_eval_j8.Must : Conjunction == gh_eval_j8.Should ? gh_eval_j8.Should : gh_eval_j8.Must;
-            if (!level.IsRoot && Conjunction != null && level.Items.Count > 0 && level.Items[^1].Occur != gh_eval_j8.Not)
+            node.Occur = Not ? SearchOccurrence.Not : Must ? SearchOccurrence.Must : Conjunction == SearchOccurrence.Should ? SearchOccurrence.Should : SearchOccurrence.Must;
+            if (!level.IsRoot && Conjunction != null && level.Items.Count > 0 && level.Items[^1].Occur != SearchOccurrence.Not)
             {
                 level.Items[^1].Occur = Conjunction.Value;
             }

@@ -5,19 +5,22 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using Refit;
+using Priravio.Startup.Init;
+using VeltaZa;
+using VeltaZa.Common;
 
-internal class gh_eval_g5 : gh_eval_bgp, IDisposable
+internal class gh_eval_g5 : IInit, IDisposable
 {
-    private readonly Disruptor<gh_eval_g3> _disruptor;
+    private readonly Disruptor<BackgroundTaskNotifyEvent> _disruptor;
     private readonly ILogger<gh_eval_g5> _logger;
 
-    public gh_eval_g5(ILogger<gh_eval_g5> logger, gh_eval_nd eventPublisher)
+    public gh_eval_g5(ILogger<gh_eval_g5> logger, HubMessenger eventPublisher)
     {
         _logger = logger;
 
         // 使用默认TaskScheduler（兼容所有环境）
-        _disruptor = new Disruptor<gh_eval_g3>(
-            () => new gh_eval_g3(),
+        _disruptor = new Disruptor<BackgroundTaskNotifyEvent>(
+            () => new BackgroundTaskNotifyEvent(),
             256,
             TaskScheduler.Default,
             ProducerType.Multi,  // 多生产者模式
@@ -25,7 +28,7 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
         );
 
         // 添加主处理器
-        _disruptor.HandleEventsWith(new gh_eval_g4(eventPublisher, logger));
+        _disruptor.HandleEventsWith(new BackgroundTaskNotifyEventHandler(eventPublisher, logger));
     }
 
     public void b5(gh_eval_abb agent)
@@ -36,12 +39,12 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
     /// <summary>
     /// 发布消息（简化方式，支持字符串日志）
     /// </summary>
-    public void eval_a(gh_eval_be0 actionMsg, gh_eval_bes logContent, string suid = null)
+    public void eval_a(BackgroundTaskOwner actionMsg, StatusItem logContent, string suid = null)
     {
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
 
-        gh_eval_g3 log = ringBuffer[sequence];
+        BackgroundTaskNotifyEvent log = ringBuffer[sequence];
         log.SetAlive(actionMsg.eval_aj(), in logContent, suid);
 
         ringBuffer.Publish(sequence);
@@ -60,30 +63,30 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
     /// </summary>
     public void eval_a(gh_eval_bel module, string logContent)
     {
-        var content = new gh_eval_bes(ref module, logContent, null, null, false);
+        var content = new StatusItem(ref module, logContent, null, null, false);
         eval_a(in content);
     }
 
     /// <summary>
     /// 发布消息（简化方式，支持字符串日志）
     /// </summary>
-    public void eval_a(in gh_eval_bes logContent)
+    public void eval_a(in StatusItem logContent)
     {
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
 
-        gh_eval_g3 log = ringBuffer[sequence];
+        BackgroundTaskNotifyEvent log = ringBuffer[sequence];
         log.Set("CommonMessage", in logContent);
 
         ringBuffer.Publish(sequence);
     }
 
-    public void eval_a(string processName, in gh_eval_bes logContent)
+    public void eval_a(string processName, in StatusItem logContent)
     {
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
 
-        gh_eval_g3 log = ringBuffer[sequence];
+        BackgroundTaskNotifyEvent log = ringBuffer[sequence];
         log.Set(processName, in logContent);
 
         ringBuffer.Publish(sequence);
@@ -94,7 +97,7 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
 
-        gh_eval_g3 log = ringBuffer[sequence];
+        BackgroundTaskNotifyEvent log = ringBuffer[sequence];
         log.Set(processName, in module, login, postData, result);
 
         ringBuffer.Publish(sequence);
@@ -105,7 +108,7 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
 
-        gh_eval_g3 log = ringBuffer[sequence];
+        BackgroundTaskNotifyEvent log = ringBuffer[sequence];
         log.Set(processName, curUser);
 
         ringBuffer.Publish(sequence);
@@ -116,7 +119,7 @@ internal class gh_eval_g5 : gh_eval_bgp, IDisposable
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
 
-        gh_eval_g3 log = ringBuffer[sequence];
+        BackgroundTaskNotifyEvent log = ringBuffer[sequence];
         log.Set(processName, result);
 
         ringBuffer.Publish(sequence);

@@ -4,13 +4,14 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using Priravio.Globalization;
 
 /// <summary>
 /// 演示模式服务
 /// </summary>
 internal class gh_eval_g9 : gh_eval_bgr, gh_eval_g8
 {
-    private readonly gh_eval_ah9 _L;
+    private readonly ILocalize _L;
     /// <summary>
     /// 演示模式（宪法：通过 IOptions 注入）
     /// </summary>

@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.Queries;
 
 /// <summary>
-/// What the query compiler asks of the search engine while it translates a query (gh_eval_km).
+/// What the query compiler asks of the search engine while it translates a query (QueryCompileOptions).
 /// </summary>
 internal interface QueryCompileOptions
 {

@@ -103,7 +103,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
     /// <inheritdoc />
     public int IndexOf(T item) {
         if (eval_d != 0 || span != eval_f.Count) {
-            return gh_eval_abm.eval_a<T>(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(eval_f, eval_d), eval_e),
+            return SequenceExtensions.eval_a<T>(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(eval_f, eval_d), eval_e),
                 element => EqualityComparer<T>.Default.Equals(element, item));
         } else {
             return eval_f.IndexOf(item);
@@ -121,7 +121,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
         }
 
         if (index < position) {
-            gh_eval_abm.eval_a<T>(eval_f, index, eval_f, (index + 1), (position - index));
+            SequenceExtensions.eval_a<T>(eval_f, index, eval_f, (index + 1), (position - index));
         }
 
         eval_f[index] = item;
@@ -169,7 +169,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
 
     public int IndexOf(object value) {
         if (eval_d != 0 || span != eval_f.Count) {
-            return gh_eval_abm.eval_a<T>(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(eval_f, eval_d), eval_e),
+            return SequenceExtensions.eval_a<T>(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(eval_f, eval_d), eval_e),
                 element => object.Equals(element, value));
         } else {
             return eval_f.IndexOf((T) value);
@@ -221,10 +221,10 @@ internal class gh_eval_abw<T> : IList<T>, IList {
         {
             if (index < position)
             {
-                gh_eval_abm.eval_a<T>(eval_f, index, eval_f, (index + list.Count), (position - index));
+                SequenceExtensions.eval_a<T>(eval_f, index, eval_f, (index + list.Count), (position - index));
             }
 
-            gh_eval_abm.eval_a<T>(list, 0, eval_f, index, list.Count);
+            SequenceExtensions.eval_a<T>(list, 0, eval_f, index, list.Count);
             position += list.Count;
             return;
         }
@@ -266,7 +266,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
     protected void eval_a(T[] array, int arrayIndex)
     {
         int length = System.Math.Min(array.Length, eval_a());
-        gh_eval_abm.eval_a<T>(eval_f, eval_d, array, arrayIndex, length);
+        SequenceExtensions.eval_a<T>(eval_f, eval_d, array, arrayIndex, length);
     }
 
     #endregion

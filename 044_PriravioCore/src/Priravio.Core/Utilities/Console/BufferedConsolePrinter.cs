@@ -1,4 +1,4 @@
-internal abstract partial class gh_eval_aaa : gh_eval_z6, gh_eval_z7
+internal abstract partial class gh_eval_aaa : ILogContext, gh_eval_z7
 {
 	string name;
 	int indentLevel;

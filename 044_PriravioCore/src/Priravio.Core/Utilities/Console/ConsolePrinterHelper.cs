@@ -1,15 +1,17 @@
+using Priravio.Core.logging;
+
 internal abstract partial class gh_eval_aaa
 {
 	protected static string eval_a(int indent)
 	{
-		return gh_eval_aab.Prefix(indent);
+		return Indentation.Prefix(indent);
 	}
 
 	public System.IDisposable eval_f5(gh_eval_aae context = null)
 	{
 		indentLevel++;
 
-		return new gh_eval_wa(Unindent);
+		return new DelegateDisposable(Unindent);
 	}
 
 	private void Unindent()
@@ -19,7 +21,7 @@ internal abstract partial class gh_eval_aaa
 
 	public System.IDisposable eval_f6()
 	{
-		return this.eval_f7(gh_eval_z8.Instance);
+		return this.eval_f7(NullPriravioLogger.Instance);
 	}
 
 	public System.IDisposable eval_f7(gh_eval_z7 redirect)
@@ -35,7 +37,7 @@ internal abstract partial class gh_eval_aaa
 		scope.Previous = target;
 		target = redirect;
 
-		return new gh_eval_wa(scope.Restore);
+		return new DelegateDisposable(scope.Restore);
 	}
 
 	sealed class RedirectScope

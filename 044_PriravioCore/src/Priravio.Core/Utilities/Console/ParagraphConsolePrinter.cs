@@ -1,6 +1,8 @@
+using Priravio.Core.logging;
+
 internal abstract partial class gh_eval_aaa
 {
-	public gh_eval_z9 eval_f8()
+	public BufferedPriravioLogger eval_f8()
 	{
 		var state = new ParagraphState();
 		state.Owner = this;
@@ -11,20 +13,20 @@ internal abstract partial class gh_eval_aaa
 		}
 
 		state.IndentLevel = indentLevel;
-		var paragraph = new gh_eval_z9(state.IndentLevel, state.OnClosed);
+		var paragraph = new BufferedPriravioLogger(state.IndentLevel, state.OnClosed);
 		target = paragraph;
 		return paragraph;
 	}
 
 	[System.Obsolete]
-	public gh_eval_z9 eval_a(gh_eval_aae context = null)
+	public BufferedPriravioLogger eval_a(gh_eval_aae context = null)
 	{
 		if (target != null)
 		{
 			throw new System.InvalidOperationException("Invalid state");
 		}
 
-		var paragraph = new gh_eval_z9(indentLevel, OnParagraphClosed);
+		var paragraph = new BufferedPriravioLogger(indentLevel, OnParagraphClosed);
 		target = paragraph;
 		return paragraph;
 	}

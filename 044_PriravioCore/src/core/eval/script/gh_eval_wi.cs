@@ -284,8 +284,8 @@ internal static class StringExtensions
 
 		System.Reflection.PropertyInfo[] properties;
 		System.Reflection.FieldInfo[] fields;
-		gh_eval_xg typeInfo = gh_eval_xh<T>.eval_g;
-		if (typeInfo.a == gh_eval_xj.ObjectType)
+		TypeInfoEntry typeInfo = gh_eval_xh<T>.eval_g;
+		if (typeInfo.a == TypeMetadataRegistry.ObjectType)
 		{
 			System.Type type = source.GetType();
 			properties = gh_eval_w5.GetAllProperties(type);

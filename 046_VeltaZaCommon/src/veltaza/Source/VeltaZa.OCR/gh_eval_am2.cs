@@ -6,11 +6,13 @@ using System.Threading.Tasks;
 using OpenCvSharp;
 using Sdcb.OpenVINO.PaddleOCR;
 using Sdcb.OpenVINO.PaddleOCR.Models;
+using VeltaZa;
+using VeltaZa.Common.Core;
 
-class gh_eval_am2 : gh_eval_am1, gh_eval_bgt<gh_eval_anb>, IDisposable
+class gh_eval_am2 : ITextRecognizer, gh_eval_bgt<NamedValue>, IDisposable
 {
-    private readonly int lowLimit = gh_eval_am6.KilobytesToBytes(1.0);
-    private readonly int highLimit = gh_eval_am6.KilobytesToBytes(128.0);
+    private readonly int lowLimit = SizeUnits.KilobytesToBytes(1.0);
+    private readonly int highLimit = SizeUnits.KilobytesToBytes(128.0);
     private Exception initException;
 
     private PaddleOcrAll ocr;
@@ -26,7 +28,7 @@ class gh_eval_am2 : gh_eval_am1, gh_eval_bgt<gh_eval_anb>, IDisposable
     {
     }
 
-    public Task eval_bz(gh_eval_anb options)
+    public Task eval_bz(NamedValue options)
     {
         var task = Task.Run(async delegate
         {
@@ -47,7 +49,7 @@ class gh_eval_am2 : gh_eval_am1, gh_eval_bgt<gh_eval_anb>, IDisposable
 
     private async Task<PaddleOcrAll> CreateOcrAsync(string modelSource)
     {
-        FullOcrModel fullOcrModel = await gh_eval_amv.LoadAsync(gh_eval_amu.ChineseV4, modelSource, default(CancellationToken));
+        FullOcrModel fullOcrModel = await LocalModelLoader.LoadAsync(LocalModelDef.ChineseV4, modelSource, default(CancellationToken));
         return new PaddleOcrAll(fullOcrModel)
         {
             AllowRotateDetection = true,

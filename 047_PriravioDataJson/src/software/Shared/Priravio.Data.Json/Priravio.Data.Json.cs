@@ -8,6 +8,7 @@ using NHibernate.Engine;
 using NHibernate.SqlTypes;
 using NHibernate.UserTypes;
 using Newtonsoft.Json.Serialization;
+using Priravio.Data;
 
 [System.AttributeUsageAttribute(System.AttributeTargets.Assembly)]
 [System.Runtime.InteropServices.ComVisible(false)]
@@ -42,7 +43,7 @@ public sealed class Priravio_Data_Json : System.Attribute
     }
 }
 
-internal sealed class CamelCaseContractResolver : eval_am7
+internal sealed class CamelCaseContractResolver : JsonProxyContractResolver
 {
     protected override string ResolvePropertyName(string propertyName)
     {
@@ -136,7 +137,7 @@ internal sealed class JsonCollectionUserType<T> : IUserType where T : ICollectio
             json = "[" + ((text[text.Length - 1] == ',') ? text.Substring(0, text.Length - 1) : text) + "]";
         }
 
-        return eval_am5.Deserialize<T>(json);
+        return JsonExtensions.Deserialize<T>(json);
     }
 
     public void NullSafeSet(DbCommand cmd, object value, int index, ISessionImplementor session)
@@ -147,7 +148,7 @@ internal sealed class JsonCollectionUserType<T> : IUserType where T : ICollectio
             return;
         }
 
-        string text = eval_am5.Serialize(value);
+        string text = JsonExtensions.Serialize(value);
         if (text == null || text.Length == 0)
         {
             return;

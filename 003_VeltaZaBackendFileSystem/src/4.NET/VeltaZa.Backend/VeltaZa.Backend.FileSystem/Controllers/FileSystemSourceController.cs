@@ -14,37 +14,39 @@ using VeltaZa.Backend.FileSystem.Domain.Model.Destination.LocalDisk;
 using VeltaZa.Backend.FileSystem.Internals;
 using VeltaZa.Backend.FileSystem.Internals.Models.Destination;
 using VeltaZa.Common;
+using VeltaZa.Backend.FileSystem.ChangeScan;
+using VeltaZa.Backend.FileSystem.Models;
 
 namespace VeltaZa.Backend.FileSystem.Controllers
 {
 	[Route("api/FileSystemSource/[action]")]
 	[ApiController]
-	internal class FileSystemSourceController : gh_eval_nb, gh_eval_a54
+	internal class FileSystemSourceController : gh_eval_nb, IFileSystemSourceAppService
 	{
 		private readonly ISession _session;
 		private readonly gh_eval_a1j _scanService;
-		private readonly gh_eval_a1c _sourceRegistry;
+		private readonly IFileSystemSourceRegistry _sourceRegistry;
 		private readonly gh_eval_a0p _setupQueue;
-		private readonly gh_eval_a46 _scanScheduler;
-		private readonly gh_eval_ava _dataDirectory;
+		private readonly IFileSystemChangeScanManager _scanScheduler;
+		private readonly DataDirectoryCleanAppService _dataDirectory;
 		private readonly gh_eval_g9 _featureGuard;
 
 
 		public FileSystemSourceController(IServiceProvider serviceProvider, ISession session)
 			: this(serviceProvider, session, serviceProvider.GetRequiredService<gh_eval_a0p>(),
 				   serviceProvider.GetRequiredService<gh_eval_a1j>(),
-				   serviceProvider.GetRequiredService<gh_eval_a1c>(),
-				   serviceProvider.GetRequiredService<gh_eval_a46>(),
-				   serviceProvider.GetRequiredService<gh_eval_ava>(), serviceProvider.GetRequiredService<gh_eval_g9>())
+				   serviceProvider.GetRequiredService<IFileSystemSourceRegistry>(),
+				   serviceProvider.GetRequiredService<IFileSystemChangeScanManager>(),
+				   serviceProvider.GetRequiredService<DataDirectoryCleanAppService>(), serviceProvider.GetRequiredService<gh_eval_g9>())
 		{ }
 		internal FileSystemSourceController(
 			IServiceProvider serviceProvider,
 			ISession session,
 			gh_eval_a0p setupQueue,
 			gh_eval_a1j scanService,
-			gh_eval_a1c sourceRegistry,
-			gh_eval_a46 scanScheduler,
-			gh_eval_ava dataDirectory,
+			IFileSystemSourceRegistry sourceRegistry,
+			IFileSystemChangeScanManager scanScheduler,
+			DataDirectoryCleanAppService dataDirectory,
 			gh_eval_g9 featureGuard) : base(serviceProvider)
 		{
 			this._session = session;
@@ -59,14 +61,14 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 
 
 		[HttpPost, HttpGet]
-		public async Task<gh_eval_a52> GetDataDirectorySize()
+		public async Task<StatsResult> GetDataDirectorySize()
 		{
 			return await _dataDirectory.GetDataDirectorySize();
 		}
 
 
 		[HttpPost]
-		public async Task<gh_eval_a51> CleanDataDirectory([FromBody] gh_eval_a50 model)
+		public async Task<OptimizeCleanResult> CleanDataDirectory([FromBody] OptimizeCleanInput model)
 		{
 			var response = await _dataDirectory.CleanDataDirectory(model);
 			return response;
@@ -76,7 +78,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 		[HttpPost]
 		public string FreeMemory()
 		{
-			gh_eval_ava.ForceGC();
+			DataDirectoryCleanAppService.ForceGC();
 			return "OK";
 		}
 

@@ -11,7 +11,7 @@ using Priravio.Globalization;
 /// </summary>
 internal abstract class gh_eval_nb : AppControllerBase
 {
-    private gh_eval_ah9 localizer;
+    private ILocalize localizer;
 
     protected gh_eval_nb(IServiceProvider serviceProvider) : base(serviceProvider)
     {
@@ -19,7 +19,7 @@ internal abstract class gh_eval_nb : AppControllerBase
 
     protected LocalizedString a(string text)
     {
-        localizer ??= Services.GetRequiredService<gh_eval_aie>().CreateLocalizer(Culture.eval_a(), GetType());
+        localizer ??= Services.GetRequiredService<ILocalizerFactory>().CreateLocalizer(Culture.eval_a(), GetType());
         var value = localizer.GetString(text);
         return new LocalizedString(text, value ?? text, value == null);
     }

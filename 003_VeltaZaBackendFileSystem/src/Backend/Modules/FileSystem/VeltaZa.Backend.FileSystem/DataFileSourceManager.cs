@@ -1,19 +1,20 @@
 using System.Threading.Tasks;
+using VeltaZa.eval;
 
 /// <summary>
 /// The users of the data files: the file index writes out what it holds (flush and commit) before the data directory is cleaned.
 /// </summary>
 internal class DataFileSourceManager : IDataFileSourceManager
 {
-    private readonly gh_eval_pa _index;
+    private readonly IndexWriterHost _index;
 
-    public DataFileSourceManager(gh_eval_pa index)
+    public DataFileSourceManager(IndexWriterHost index)
     {
         _index = index;
     }
 
     public void ReleaseResources()
     {
-        _index.RunAsync(new IndexOperation("ReleaseResources"), new gh_eval_pc { eval_a = true, eval_b = true, eval_e = true }).GetAwaiter().GetResult();
+        _index.RunAsync(new IndexOperation("ReleaseResources"), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true }).GetAwaiter().GetResult();
     }
 }

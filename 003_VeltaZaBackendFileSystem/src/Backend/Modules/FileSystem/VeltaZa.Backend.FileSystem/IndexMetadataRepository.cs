@@ -3,16 +3,17 @@ using System.Threading.Tasks;
 using Lucene.Net.Index;
 using Lucene.Net.Util;
 using VeltaZa.Backend.FileSystem.Indexing.Lucene;
+using VeltaZa.eval;
 
 /// <summary>
-/// The index's metadata over the file index (<see cref="gh_eval_pa"/>): the terms of a field, deleting a source's
+/// The index's metadata over the file index (<see cref="IndexWriterHost"/>): the terms of a field, deleting a source's
 /// documents, optimizing (merging into one segment); <see cref="Count"/> is how many index writes are pending.
 /// </summary>
 internal class IndexMetadataRepository : IIndexMetadataRepository
 {
-    private readonly gh_eval_pa _index;
+    private readonly IndexWriterHost _index;
 
-    public IndexMetadataRepository(gh_eval_pa index)
+    public IndexMetadataRepository(IndexWriterHost index)
     {
         _index = index;
     }
@@ -44,11 +45,11 @@ internal class IndexMetadataRepository : IIndexMetadataRepository
     public Task DeleteBySourceAsync(string sourceId)
     {
         _index.Writer.DeleteDocuments(new Term("SourceId", sourceId));
-        return _index.RunAsync(new IndexOperation("DeleteBySourceId", sourceId), new gh_eval_pc { eval_a = true, eval_b = true, eval_e = true });
+        return _index.RunAsync(new IndexOperation("DeleteBySourceId", sourceId), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true });
     }
 
     public Task OptimizeAsync(IndexOperation operation, InfoStream infoStream)
     {
-        return _index.RunAsync(operation, new gh_eval_pc { eval_a = true, eval_b = true, eval_d = true, eval_e = true });
+        return _index.RunAsync(operation, new IndexWriteOptions { eval_a = true, eval_b = true, eval_d = true, eval_e = true });
     }
 }

@@ -1,11 +1,13 @@
+using VeltaZa.Backend.FileSystem.Contracts;
+
 /// <summary>
 /// The sources' state over the source registry: every source that is not being removed.
 /// </summary>
 internal class SourceRepository : ISourceRepository
 {
-    private readonly gh_eval_a1c _registry;
+    private readonly IFileSystemSourceRegistry _registry;
 
-    public SourceRepository(gh_eval_a1c registry)
+    public SourceRepository(IFileSystemSourceRegistry registry)
     {
         _registry = registry;
     }

@@ -1,18 +1,19 @@
 using System.Collections.Generic;
+using VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The sources (indexed folders) the program knows, at one moment.
 /// </summary>
 internal class SourceState
 {
-    private readonly IReadOnlyList<gh_eval_axl> _sources;
+    private readonly IReadOnlyList<FileSystemSource> _sources;
 
-    public SourceState(IReadOnlyList<gh_eval_axl> sources)
+    public SourceState(IReadOnlyList<FileSystemSource> sources)
     {
         _sources = sources ?? [];
     }
 
-    public IReadOnlyList<gh_eval_axl> GetSources()
+    public IReadOnlyList<FileSystemSource> GetSources()
     {
         return _sources;
     }

@@ -1,4 +1,5 @@
 using System;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -14,7 +15,7 @@ internal sealed class gh_eval_a18 : IDisposable
 
     public readonly gh_eval_azb c;
 
-    public gh_eval_a18(gh_eval_a19 option, gh_eval_oi volume, gh_eval_bk<gh_eval_azb> handle)
+    public gh_eval_a18(gh_eval_a19 option, VolumeInfo volume, gh_eval_bk<gh_eval_azb> handle)
     {
         eval_a = option;
         eval_b = new gh_eval_a13(volume, handle);

@@ -1,3 +1,5 @@
+using VeltaZa.Backend.FileSystem.Eval;
+
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
@@ -6,15 +8,15 @@ namespace VeltaZa.Backend.FileSystem;
 /// </summary>
 internal class gh_eval_a25
 {
-    private readonly gh_eval_a24[] _prefixes;
-    private readonly gh_eval_a24[] _paths;
-    private readonly gh_eval_a24[] _names;
-    private readonly gh_eval_a24[] _pathPatterns;
-    private readonly gh_eval_a24[] _namePatterns;
-    private readonly gh_eval_a24[] _directoryPatterns;
+    private readonly FilterDefinition[] _prefixes;
+    private readonly FilterDefinition[] _paths;
+    private readonly FilterDefinition[] _names;
+    private readonly FilterDefinition[] _pathPatterns;
+    private readonly FilterDefinition[] _namePatterns;
+    private readonly FilterDefinition[] _directoryPatterns;
 
-    public gh_eval_a25(gh_eval_a24[] prefixes, gh_eval_a24[] paths, gh_eval_a24[] names, gh_eval_a24[] pathPatterns,
-        gh_eval_a24[] namePatterns, gh_eval_a24[] directoryPatterns)
+    public gh_eval_a25(FilterDefinition[] prefixes, FilterDefinition[] paths, FilterDefinition[] names, FilterDefinition[] pathPatterns,
+        FilterDefinition[] namePatterns, FilterDefinition[] directoryPatterns)
     {
         _prefixes = prefixes;
         _paths = paths;
@@ -24,15 +26,15 @@ internal class gh_eval_a25
         _directoryPatterns = directoryPatterns;
     }
 
-    public gh_eval_a24[] eval_g() => _prefixes;
+    public FilterDefinition[] eval_g() => _prefixes;
 
-    public gh_eval_a24[] eval_h() => _paths;
+    public FilterDefinition[] eval_h() => _paths;
 
-    public gh_eval_a24[] eval_i() => _names;
+    public FilterDefinition[] eval_i() => _names;
 
-    public gh_eval_a24[] eval_j() => _pathPatterns;
+    public FilterDefinition[] eval_j() => _pathPatterns;
 
-    public gh_eval_a24[] eval_k() => _namePatterns;
+    public FilterDefinition[] eval_k() => _namePatterns;
 
-    public gh_eval_a24[] eval_l() => _directoryPatterns;
+    public FilterDefinition[] eval_l() => _directoryPatterns;
 }

@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// An ignore rule was added to the filter store (<c>gh_eval_a3b</c>): the NTFS index of each volume rebuilds after it.
+/// An ignore rule was added to the filter store (<c>FileSystemFilterState</c>): the NTFS index of each volume rebuilds after it.
 /// </summary>
 internal class gh_eval_a28
 {

@@ -9,6 +9,14 @@ using VeltaZa.Backend.FileSystem.Contracts;
 using VeltaZa.Backend.Indexing.Contracts;
 using VeltaZa.Backend.Search.Contracts;
 using VeltaZa.ContentExtract;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
+using VeltaZa.Backend.FileSystem.Entities;
+using VeltaZa.Backend.FileSystem.Eval;
+using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier;
+using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models;
+using Azi2_Backend_v2_ExternalDependencies;
+using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks;
+using VeltaZa.Common.Core;
 
 namespace VeltaZa.Backend.FileSystem.Services;
 
@@ -16,26 +24,26 @@ namespace VeltaZa.Backend.FileSystem.Services;
 internal partial class gh_eval_azw : IDisposable
 {
    private readonly ILogger _logger;
-   private readonly gh_eval_az1 _entryStore;
-   private readonly gh_eval_oi _volume;
+   private readonly LastModifierStore _entryStore;
+   private readonly VolumeInfo _volume;
    private readonly IServiceScopeFactory _scopeFactory;
    private readonly DriveInfo _drive;
    private readonly string _dbBaseDirectory;
    private const double NtfsDbVersion = 5d;
-   private readonly TaskCompletionSource<gh_eval_azn> _firstDatabase = new();
+   private readonly TaskCompletionSource<NtfsVolumeHandle> _firstDatabase = new();
    private bool _hasVolumeAccess;
-   private volatile gh_eval_azn _previousDatabase;
-   private volatile gh_eval_azn _currentDatabase;
+   private volatile NtfsVolumeHandle _previousDatabase;
+   private volatile NtfsVolumeHandle _currentDatabase;
    private SafeFileHandle _volumeHandle;
    private gh_eval_azi _volumeMonitor;
    private readonly gh_eval_a2x _options;
-   private readonly gh_eval_bhz<gh_eval_a3b> _eventBus;
+   private readonly gh_eval_bhz<FileSystemFilterState> _eventBus;
    internal static uint bah;
    internal static long bai;
    private const int RetryDelayMilliseconds = 1000;
    internal bool eval_w;
 
-   public gh_eval_azw(gh_eval_oi volume, gh_eval_cc diskDbBaseDirectory, IServiceScopeFactory scopeFactory, gh_eval_az1 entryStore, gh_eval_a2x options, gh_eval_bhz<gh_eval_a3b> eventBus, ILogger logger)
+   public gh_eval_azw(VolumeInfo volume, gh_eval_cc diskDbBaseDirectory, IServiceScopeFactory scopeFactory, LastModifierStore entryStore, gh_eval_a2x options, gh_eval_bhz<FileSystemFilterState> eventBus, ILogger logger)
    {
       _volume = volume;
       _scopeFactory = scopeFactory;
@@ -49,9 +57,9 @@ internal partial class gh_eval_azw : IDisposable
 
    public static string OnlyDriveName { get; set; }
 
-   internal static string eval_a(gh_eval_cc diskDbBaseDirectory, gh_eval_oi volume)
+   internal static string eval_a(gh_eval_cc diskDbBaseDirectory, VolumeInfo volume)
    {
-      return Path.Combine(diskDbBaseDirectory.eval_bm("Ntfs", NtfsDbVersion), gh_eval_oj.eval_b(volume.Name));
+      return Path.Combine(diskDbBaseDirectory.eval_bm("Ntfs", NtfsDbVersion), VolumeHelper.eval_b(volume.Name));
    }
 
    public Task eval_r()
@@ -67,10 +75,10 @@ internal partial class gh_eval_azw : IDisposable
 
       if (OnlyDriveName != null && _drive.Name != OnlyDriveName) return Task.CompletedTask;
 
-      _hasVolumeAccess = gh_eval_oj.eval_b();
+      _hasVolumeAccess = VolumeHelper.eval_b();
       if (_hasVolumeAccess)
       {
-         var handlePointer = gh_eval_oj.eval_c(eval_b);
+         var handlePointer = VolumeHelper.eval_c(eval_b);
          var handle = new SafeFileHandle(handlePointer, true);
          _volumeHandle = handle;
          var monitor = new gh_eval_azi { eval_b = handlePointer, eval_a = handle };
@@ -108,20 +116,20 @@ internal partial class gh_eval_azw : IDisposable
       return Task.CompletedTask;
    }
 
-   public Task<gh_eval_azn> eval_p()
+   public Task<NtfsVolumeHandle> eval_p()
    {
-      if (OnlyDriveName != null && _drive.Name != OnlyDriveName) return Task.FromResult<gh_eval_azn>(null);
+      if (OnlyDriveName != null && _drive.Name != OnlyDriveName) return Task.FromResult<NtfsVolumeHandle>(null);
 
-      return Task.Run<gh_eval_azn>(RebuildInBackgroundAsync);
+      return Task.Run<NtfsVolumeHandle>(RebuildInBackgroundAsync);
    }
 
-   private async Task<gh_eval_azn> RebuildAsync()
+   private async Task<NtfsVolumeHandle> RebuildAsync()
    {
-      var entry = eval_m() ?? new gh_eval_azx();
+      var entry = eval_m() ?? new LastModifierVolumeState();
       return await CreateOrReplaceDatabaseAsync(entry);
    }
 
-   private async Task<gh_eval_azn> CreateOrReplaceDatabaseAsync(gh_eval_azx entry)
+   private async Task<NtfsVolumeHandle> CreateOrReplaceDatabaseAsync(LastModifierVolumeState entry)
    {
       var now = DateTime.UtcNow;
       var version = CreateVersion(now);
@@ -131,7 +139,7 @@ internal partial class gh_eval_azw : IDisposable
          return await ReplaceDatabaseAsync(entry, version, current);
       }
 
-      gh_eval_azn database;
+      NtfsVolumeHandle database;
       try
       {
          database = CreateDatabase(version);
@@ -155,45 +163,45 @@ internal partial class gh_eval_azw : IDisposable
       return database;
    }
 
-   public Task<gh_eval_azn> eval_n()
+   public Task<NtfsVolumeHandle> eval_n()
    {
       if (_firstDatabase.Task.IsCompletedSuccessfully)
       {
          return _firstDatabase.Task;
       }
 
-      return Task.FromResult<gh_eval_azn>(null);
+      return Task.FromResult<NtfsVolumeHandle>(null);
    }
 
-   public gh_eval_azx eval_m()
+   public LastModifierVolumeState eval_m()
    {
       return _entryStore.eval_c(eval_d.Name);
    }
 
-   internal async Task<gh_eval_azn> eval_a(gh_eval_abb request)
+   internal async Task<NtfsVolumeHandle> eval_a(gh_eval_abb request)
    {
       var now = DateTime.UtcNow;
-      var entry = eval_m() ?? new gh_eval_azx();
+      var entry = eval_m() ?? new LastModifierVolumeState();
       var version = CreateVersion(now);
       return await ReplaceDatabaseAsync(entry, version, _currentDatabase);
    }
 
-   private gh_eval_azr CreateVersion(DateTime timeStamp)
+   private NtfsDatabaseState CreateVersion(DateTime timeStamp)
    {
-      return new gh_eval_azr(gh_eval_azr.FormatDate(timeStamp), _volume.Name, timeStamp);
+      return new NtfsDatabaseState(NtfsDatabaseState.FormatDate(timeStamp), _volume.Name, timeStamp);
    }
 
-   private async ValueTask SaveVersionAsync(gh_eval_azx entry, gh_eval_azr version)
+   private async ValueTask SaveVersionAsync(LastModifierVolumeState entry, NtfsDatabaseState version)
    {
       entry.eval_a = version;
       using var scope = _scopeFactory.CreateScope();
-      var store = gh_eval_aak.eval_b<gh_eval_az0>(scope);
-      var command = new gh_eval_azo();
+      var store = gh_eval_aak.eval_b<LastModifierTask>(scope);
+      var command = new NtfsDatabaseStateHolder();
       command.SetState(version);
       await store.eval_a(command);
    }
 
-   private async Task<gh_eval_azn> ReplaceDatabaseAsync(gh_eval_azx entry, gh_eval_azr version, gh_eval_azn oldDatabase)
+   private async Task<NtfsVolumeHandle> ReplaceDatabaseAsync(LastModifierVolumeState entry, NtfsDatabaseState version, NtfsVolumeHandle oldDatabase)
    {
       var database = CreateDatabase(version);
       await SaveVersionAsync(entry, version);
@@ -215,7 +223,7 @@ internal partial class gh_eval_azw : IDisposable
       return database;
    }
 
-   private bool TryDeleteOldDatabase(gh_eval_azn oldDatabase, gh_eval_azx entry)
+   private bool TryDeleteOldDatabase(NtfsVolumeHandle oldDatabase, LastModifierVolumeState entry)
    {
       var references = oldDatabase.Pool?.eval_f() ?? 0;
       if (references == 0)
@@ -247,7 +255,7 @@ internal partial class gh_eval_azw : IDisposable
       }
    }
 
-   private void DeleteOldDatabases(gh_eval_azr[] keep)
+   private void DeleteOldDatabases(NtfsDatabaseState[] keep)
    {
       try
       {
@@ -280,13 +288,13 @@ internal partial class gh_eval_azw : IDisposable
       }
    }
 
-   private gh_eval_azn CreateDatabase(gh_eval_azr version)
+   private NtfsVolumeHandle CreateDatabase(NtfsDatabaseState version)
    {
       var dbDirectory = GetDatabaseDirectory(_dbBaseDirectory, version);
       return BuildDatabase(version, dbDirectory, true);
    }
 
-   private bool DeleteDatabaseDirectory(string baseDirectory, gh_eval_azr version)
+   private bool DeleteDatabaseDirectory(string baseDirectory, NtfsDatabaseState version)
    {
       var dbDirectory = GetDatabaseDirectory(baseDirectory, version);
 
@@ -299,7 +307,7 @@ internal partial class gh_eval_azw : IDisposable
       return true;
    }
 
-   private gh_eval_azn LoadDatabase(ILogger logger, gh_eval_azr version)
+   private NtfsVolumeHandle LoadDatabase(ILogger logger, NtfsDatabaseState version)
    {
       var dbDirectory = GetDatabaseDirectory(_dbBaseDirectory, version);
       if (version.EntryCount == 0)
@@ -318,17 +326,17 @@ internal partial class gh_eval_azw : IDisposable
          return null;
       }
 
-      return new gh_eval_azn(state, new gh_eval_bl<gh_eval_azb>(state), version);
+      return new NtfsVolumeHandle(state, new gh_eval_bl<gh_eval_azb>(state), version);
    }
 
-   private unsafe gh_eval_azb OpenDatabaseFiles(gh_eval_azr version, string dbDirectory, GdbCapacity? capacity)
+   private unsafe gh_eval_azb OpenDatabaseFiles(NtfsDatabaseState version, string dbDirectory, GdbCapacity? capacity)
    {
       var prefix = GetFilePrefix(version.Id);
       var opened = new List<IDisposable>();
       gh_eval_ay6 mainDb;
       gh_eval_azj nameDb;
       gh_eval_azh pinyinFullDb;
-      gh_eval_azd pinyinAcronymDb;
+      MetaBlockFile pinyinAcronymDb;
 
       if (capacity.HasValue)
       {
@@ -358,7 +366,7 @@ internal partial class gh_eval_azw : IDisposable
             throw;
          }
 
-         var pinyinFullCapacity = (uint)Math.Max(gh_eval_am6.KilobytesToBytes(4096d), size.RecordCount * 128d);
+         var pinyinFullCapacity = (uint)Math.Max(SizeUnits.KilobytesToBytes(4096d), size.RecordCount * 128d);
          var pinyinFullDirectory = GetPinyinFullDirectory(dbDirectory);
          try
          {
@@ -370,11 +378,11 @@ internal partial class gh_eval_azw : IDisposable
             throw;
          }
 
-         var pinyinAcronymCapacity = (uint)gh_eval_am6.KilobytesToBytes(2048d);
+         var pinyinAcronymCapacity = (uint)SizeUnits.KilobytesToBytes(2048d);
          var pinyinAcronymDirectory = GetPinyinAcronymDirectory(dbDirectory);
          try
          {
-            pinyinAcronymDb = new gh_eval_azd(pinyinAcronymDirectory, prefix + ".PinyinAcronym", pinyinAcronymCapacity);
+            pinyinAcronymDb = new MetaBlockFile(pinyinAcronymDirectory, prefix + ".PinyinAcronym", pinyinAcronymCapacity);
          }
          catch (Exception ex)
          {
@@ -426,7 +434,7 @@ internal partial class gh_eval_azw : IDisposable
          var pinyinAcronymDirectory = GetPinyinAcronymDirectory(dbDirectory);
          try
          {
-            pinyinAcronymDb = new gh_eval_azd(new FileInfo(pinyinAcronymDirectory), prefix + ".PinyinAcronym");
+            pinyinAcronymDb = new MetaBlockFile(new FileInfo(pinyinAcronymDirectory), prefix + ".PinyinAcronym");
          }
          catch (Exception ex)
          {
@@ -455,12 +463,12 @@ internal partial class gh_eval_azw : IDisposable
       }
    }
 
-   private static string GetDatabaseDirectory(string baseDirectory, gh_eval_azr version)
+   private static string GetDatabaseDirectory(string baseDirectory, NtfsDatabaseState version)
    {
       return Path.Combine(baseDirectory, version.Id);
    }
 
-   private gh_eval_azn BuildDatabase(gh_eval_azr version, string dbDirectory, bool recreate)
+   private NtfsVolumeHandle BuildDatabase(NtfsDatabaseState version, string dbDirectory, bool recreate)
    {
       if (recreate)
       {
@@ -517,7 +525,7 @@ internal partial class gh_eval_azw : IDisposable
             version.DirectoryCount = counts.Item2;
             version.FileCount = counts.Item1;
             version.EntryCount = counts.Item3;
-            return new gh_eval_azn(state, new gh_eval_bl<gh_eval_azb>(state), version);
+            return new NtfsVolumeHandle(state, new gh_eval_bl<gh_eval_azb>(state), version);
          }
          catch (Exception ex)
          {
@@ -743,7 +751,7 @@ internal partial class gh_eval_azw : IDisposable
 
    private string GetFilePrefix(string versionName)
    {
-      return "Volume" + gh_eval_oj.eval_b(_drive.Name) + "_" + versionName;
+      return "Volume" + VolumeHelper.eval_b(_drive.Name) + "_" + versionName;
    }
 
    private static string GetMainDirectory(string dbDirectory)
@@ -798,7 +806,7 @@ internal partial class gh_eval_azw : IDisposable
 
    public DriveInfo c => _drive;
 
-   public gh_eval_oi eval_d => _volume;
+   public VolumeInfo eval_d => _volume;
 
    public int eval_e => _currentDatabase?.State?.EntryCount ?? 0;
 
@@ -844,9 +852,9 @@ internal partial class gh_eval_azw : IDisposable
       Volatile.Write(ref eval_w, true);
    }
 
-   public static gh_eval_a1f eval_a(gh_eval_oi volume, gh_eval_bd6 settings = null)
+   public static gh_eval_a1f eval_a(VolumeInfo volume, gh_eval_bd6 settings = null)
    {
-      if (!gh_eval_oj.eval_c())
+      if (!VolumeHelper.eval_c())
       {
          return gh_eval_a1f.eval_c;
       }
@@ -857,7 +865,7 @@ internal partial class gh_eval_azw : IDisposable
          return gh_eval_a1f.eval_c;
       }
 
-      return gh_eval_oj.eval_b() ? gh_eval_a1f.eval_b : gh_eval_a1f.eval_c;
+      return VolumeHelper.eval_b() ? gh_eval_a1f.eval_b : gh_eval_a1f.eval_c;
    }
 
    private void ScheduleReload(gh_eval_mt debouncer)
@@ -870,12 +878,12 @@ internal partial class gh_eval_azw : IDisposable
       await eval_p();
    }
 
-   private async Task<gh_eval_azn> RebuildInBackgroundAsync()
+   private async Task<NtfsVolumeHandle> RebuildInBackgroundAsync()
    {
       return await RebuildAsync();
    }
 
-   private bool IsOnThisVolume(gh_eval_a24 prefix)
+   private bool IsOnThisVolume(FilterDefinition prefix)
    {
       return gh_eval_ac1.eval_g(_volume.Name, prefix.eval_c);
    }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Whether the text of a searched document was read (gh_eval_hi).
+/// Whether the text of a searched document was read (ContentReadStatus).
 /// </summary>
 internal enum ContentReadStatus
 {

@@ -1,12 +1,13 @@
 using VeltaZa.Backend.Search.Contracts;
 
 using System.Diagnostics;
+using VeltaZa;
 
 
 
 [DebuggerDisplay("Excerpt={Excerpt}, Model={Model}")]
 
-internal class FileSearchResult : gh_eval_i1<gh_eval_ol, FileSearchDocument>
+internal class FileSearchResult : gh_eval_i1<IFileSystemEntry, FileSearchDocument>
 
 {
 
@@ -20,7 +21,7 @@ internal class FileSearchResult : gh_eval_i1<gh_eval_ol, FileSearchDocument>
 
 
 
-    public FileSearchResult(gh_eval_ol model, in float score, string excerpt, FileSearchDocument file = null) : base(model, file, score, excerpt)
+    public FileSearchResult(IFileSystemEntry model, in float score, string excerpt, FileSearchDocument file = null) : base(model, file, score, excerpt)
 
     {
 
@@ -28,23 +29,23 @@ internal class FileSearchResult : gh_eval_i1<gh_eval_ol, FileSearchDocument>
 
 
 
-    public FileSearchResult(gh_eval_om model, in float score, string excerpt, FileSearchDocument file = null) : base(model, file, score, excerpt)
+    public FileSearchResult(IFileEntry model, in float score, string excerpt, FileSearchDocument file = null) : base(model, file, score, excerpt)
 
     {
 
-        Identifier = gh_eval_awo.b(model);
+        Identifier = FileItemExtensions.b(model);
 
     }
 
 
 
-    public FileSearchResult(gh_eval_om model, in float score, string excerpt, FileSearchDocument file, in gh_eval_lb match) : base(model, file,
+    public FileSearchResult(IFileEntry model, in float score, string excerpt, FileSearchDocument file, in gh_eval_lb match) : base(model, file,
 
         score, excerpt)
 
     {
 
-        Identifier = gh_eval_awo.b(model);
+        Identifier = FileItemExtensions.b(model);
 
         Match = match;
 

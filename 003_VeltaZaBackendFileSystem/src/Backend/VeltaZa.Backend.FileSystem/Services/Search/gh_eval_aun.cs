@@ -5,13 +5,14 @@
 using System;
 
 using System.Diagnostics;
-// gh_eval_brs (gh_eval_ayz.gh_eval_g7.gh_eval_brs): a global alias in SearchFilesAliases.cs
+using VeltaZa;
+// SearchEvidence (gh_eval_ayz.gh_eval_g7.gh_eval_brs): a global alias in SearchFilesAliases.cs
 
 
 
 [DebuggerDisplay("Name={Name}, Path={Path}")]
 
-internal class FileSearchDocument : gh_eval_op
+internal class FileSearchDocument : IFileDocument
 
 {
 
@@ -21,13 +22,13 @@ internal class FileSearchDocument : gh_eval_op
 
     private string _content;
 
-    private gh_eval_hi _contentReadStatus;
+    private ContentReadStatus _contentReadStatus;
 
     private readonly string[] _flags;
 
     private gh_eval_e9[] _recognitionTags;
 
-    private gh_eval_brs[] _evidences;
+    private SearchEvidence[] _evidences;
 
     private string _path;
 
@@ -69,7 +70,7 @@ internal class FileSearchDocument : gh_eval_op
 
 
 
-    public gh_eval_hi ContentReadStatus
+    public ContentReadStatus ContentReadStatus
 
     {
 
@@ -97,7 +98,7 @@ internal class FileSearchDocument : gh_eval_op
 
 
 
-    public gh_eval_brs[] Evidences
+    public SearchEvidence[] Evidences
 
     {
 
@@ -129,7 +130,7 @@ internal class FileSearchDocument : gh_eval_op
 
 
 
-    public FileSearchDocument(string name, string directory, string path, string content, gh_eval_hi contentReadStatus, string[] flags = null,
+    public FileSearchDocument(string name, string directory, string path, string content, ContentReadStatus contentReadStatus, string[] flags = null,
 
         gh_eval_e9[] recognitionTags = null)
 

@@ -1,5 +1,5 @@
 /// <summary>
-/// A search hit (gh_eval_i1, the base of FileSearchResult gh_eval_aq1): the file it found (b), its document in the index,
+/// A search hit (gh_eval_i1, the base of FileSearchResult FileSearchResult): the file it found (b), its document in the index,
 /// its score (d) and the excerpt of its text.
 /// </summary>
 internal class gh_eval_i1<TModel, TFile>

@@ -18,12 +18,12 @@ internal class FileEntryQueries
        pathHelper = helper;
     }
 
-    public static IEnumerable<gh_eval_awk> GetFiles(gh_eval_a3u[] items, NHibernate.IStatelessSession session)
+    public static IEnumerable<gh_eval_awk> GetFiles(FileEntryReference[] items, NHibernate.IStatelessSession session)
     {
         return SelectFiles(items);
     }
 
-    public static async Task<IList<gh_eval_awk>> GetFilesAsync(gh_eval_a3u[] items, NHibernate.IStatelessSession session)
+    public static async Task<IList<gh_eval_awk>> GetFilesAsync(FileEntryReference[] items, NHibernate.IStatelessSession session)
     {
         var ids = items.Select(f => f.FileId);
         return await session.CreateQuery("from " + typeof(gh_eval_awk).FullName + " where Id in (:ids)")
@@ -31,7 +31,7 @@ internal class FileEntryQueries
             .ListAsync<gh_eval_awk>();
     }
 
-    public static IEnumerable<gh_eval_awk> SelectFiles(IList<gh_eval_a3u> items)
+    public static IEnumerable<gh_eval_awk> SelectFiles(IList<FileEntryReference> items)
     {
         return items.Where(f => f.File is not null).Select(f => f.File);
     }
@@ -49,7 +49,7 @@ internal class FileEntryQueries
             .ToListAsync();
     }
 
-    public static async Task<IList<gh_eval_awk>> GetByPathsAsync<T>(gh_eval_bkg session, IEnumerable<T> paths) where T : gh_eval_oo
+    public static async Task<IList<gh_eval_awk>> GetByPathsAsync<T>(gh_eval_bkg session, IEnumerable<T> paths) where T : IFileObject
     {
         return await GetByPathsAsync(session, paths.Select(p => p.Path));
     }
@@ -118,19 +118,19 @@ internal class FileEntryQueries
         }
     }
 
-    public ValueTask<int> CountFromAsync(gh_eval_axl entry, string lastFileId,
+    public ValueTask<int> CountFromAsync(FileSystemSource entry, string lastFileId,
        NHibernate.IStatelessSession statelessSession)
     {
         return CountFromAsync(entry, lastFileId, gh_eval_bky.eval_a(statelessSession));
     }
 
-    public ValueTask<int> CountFromAsync(gh_eval_axl entry, string lastFileId,
+    public ValueTask<int> CountFromAsync(FileSystemSource entry, string lastFileId,
         NHibernate.ISession nhSession)
     {
         return CountFromAsync(entry, lastFileId, gh_eval_bky.eval_b(nhSession));
     }
 
-    public async ValueTask<int> CountFromAsync(gh_eval_axl entry, string lastFileId,
+    public async ValueTask<int> CountFromAsync(FileSystemSource entry, string lastFileId,
         gh_eval_bkg session)
     {
         try
@@ -145,7 +145,7 @@ internal class FileEntryQueries
         }
     }
 
-    public Task<IList<gh_eval_awk>> ListPageAsync(in gh_eval_axl entry, in string lastFileId, in gh_eval_bkg session,
+    public Task<IList<gh_eval_awk>> ListPageAsync(in FileSystemSource entry, in string lastFileId, in gh_eval_bkg session,
         in int pageSize)
     {
         return CreatePageQuery(entry, lastFileId,
@@ -155,7 +155,7 @@ internal class FileEntryQueries
             .ListAsync<gh_eval_awk>();
     }
 
-    private NHibernate.IQuery CreatePageQuery(gh_eval_axl entry, string lastFileId,
+    private NHibernate.IQuery CreatePageQuery(FileSystemSource entry, string lastFileId,
         gh_eval_bkg session)
     {
         return CreateQuery(entry.Directory, lastFileId, session, selectClause: null, paggingClause: false);

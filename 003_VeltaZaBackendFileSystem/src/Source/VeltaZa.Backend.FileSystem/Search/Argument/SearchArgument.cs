@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.FileSystem.Search.Argument
 {
 	/// <summary>
-	/// The base of the search arguments that name a file by its path (gh_eval_o6).
+	/// The base of the search arguments that name a file by its path (SearchArgument).
 	/// </summary>
 	internal abstract class SearchArgument
 	{

@@ -1,3 +1,5 @@
+using VeltaZa.FileSystem.Searching;
+
 namespace VeltaZa.Backend.FileSystem.Search.Argument
 {
 	internal class FileSearchRequest
@@ -6,6 +8,6 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 
 		public string Query { get; set; }
 
-		public gh_eval_jr? TimeRange { get; set; }
+		public SearchTimeRange? TimeRange { get; set; }
 	}
 }

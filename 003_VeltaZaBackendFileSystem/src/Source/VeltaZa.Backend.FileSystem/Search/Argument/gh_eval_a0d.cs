@@ -1,7 +1,9 @@
+using VeltaZa.Backend.asset.lucene_n;
+
 namespace VeltaZa.Backend.FileSystem.Search.Argument
 {
-	[gh_eval_bfd]
-	internal class PathArgument : gh_eval_o6
+	[MarkerAttribute]
+	internal class PathArgument : SearchArgument
 	{
 		public string Path
 		{
@@ -15,7 +17,7 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 			}
 		}
 
-		public gh_eval_pi SmartDocument
+		public ScoredFileHighlightResult SmartDocument
 		{
 			get
 			{
@@ -27,7 +29,7 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 			}
 		}
 
-		public gh_eval_pl FragmentOptions
+		public HighlighterSettings FragmentOptions
 		{
 			get
 			{
@@ -57,8 +59,8 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 
 		private string path;
 
-		private gh_eval_pi smartDocument;
+		private ScoredFileHighlightResult smartDocument;
 
-		private readonly gh_eval_pl fragmentOptions;
+		private readonly HighlighterSettings fragmentOptions;
 	}
 }

@@ -1,6 +1,6 @@
 namespace VeltaZa.Backend.FileSystem.Search.Argument
 {
-	[gh_eval_bfd]
+	[MarkerAttribute]
 	internal class PagedQueryArgument : PathArgument<PagedQuery>
 	{
 		public PagedQueryArgument()

@@ -1,8 +1,10 @@
 using System.Diagnostics.CodeAnalysis;
+using VeltaZa.Backend.Search.Contracts.Models;
+using VeltaZa.FileSystem.Searching;
 
 namespace VeltaZa.Backend.FileSystem.Search.Argument
 {
-	[gh_eval_bfd]
+	[MarkerAttribute]
 	internal class CustomQuery
 	{
 		public gh_eval_aca Pagination
@@ -17,7 +19,7 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 			}
 		}
 
-		public required gh_eval_a1x Custom
+		public required CustomSearchCondition Custom
 		{
 			get
 			{
@@ -34,34 +36,34 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 		}
 
 		[SetsRequiredMembers]
-		public CustomQuery(gh_eval_a1x custom, gh_eval_aca pagination = null)
+		public CustomQuery(CustomSearchCondition custom, gh_eval_aca pagination = null)
 		{
 			Custom = custom;
 			Pagination = pagination;
 		}
 
-		public static CustomQuery Create(gh_eval_jr timeRange, string query, gh_eval_jv mode = default)
+		public static CustomQuery Create(SearchTimeRange timeRange, string query, KeywordMatchOptions mode = default)
 		{
-			return new CustomQuery(gh_eval_a1x.eval_b(timeRange, query, mode), null);
+			return new CustomQuery(CustomSearchCondition.eval_b(timeRange, query, mode), null);
 		}
 
-		public static CustomQuery Create(gh_eval_a1x custom)
+		public static CustomQuery Create(CustomSearchCondition custom)
 		{
 			return new CustomQuery(custom, null);
 		}
 
-		public static CustomQuery Create(gh_eval_j3 value)
+		public static CustomQuery Create(SearchTextGroup value)
 		{
-			return new CustomQuery(new gh_eval_a1x(value), null);
+			return new CustomQuery(new CustomSearchCondition(value), null);
 		}
 
-		public gh_eval_jr GetTimeRange()
+		public SearchTimeRange GetTimeRange()
 		{
 			return Custom.eval_b();
 		}
 
 		private gh_eval_aca pagination;
 
-		private gh_eval_a1x custom;
+		private CustomSearchCondition custom;
 	}
 }

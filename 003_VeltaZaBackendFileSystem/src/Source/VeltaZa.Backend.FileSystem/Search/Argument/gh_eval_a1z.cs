@@ -1,9 +1,12 @@
 using System.Diagnostics.CodeAnalysis;
+using VeltaZa.Backend.FileSystem.Searching;
+using VeltaZa.Backend.Search.Contracts.Models;
+using VeltaZa.FileSystem.Searching;
 
 namespace VeltaZa.Backend.FileSystem.Search.Argument
 {
-	[gh_eval_bfd]
-	internal class PagedQuery : gh_eval_ara
+	[MarkerAttribute]
+	internal class PagedQuery : BoolSearchCondition
 	{
 		public gh_eval_aca Pagination
 		{
@@ -22,31 +25,31 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 		}
 
 		[SetsRequiredMembers]
-		public PagedQuery(gh_eval_ara query, gh_eval_aca pagination = null) : base(query)
+		public PagedQuery(BoolSearchCondition query, gh_eval_aca pagination = null) : base(query)
 		{
 			Pagination = pagination;
 		}
 
 		[SetsRequiredMembers]
-		public PagedQuery(gh_eval_aq9 query, gh_eval_aca pagination = null) : base(query)
+		public PagedQuery(FileSearchCriteria query, gh_eval_aca pagination = null) : base(query)
 		{
 			Pagination = pagination;
 		}
 
 		[SetsRequiredMembers]
-		public PagedQuery(gh_eval_j3 query, gh_eval_aca pagination = null) : base(query)
+		public PagedQuery(SearchTextGroup query, gh_eval_aca pagination = null) : base(query)
 		{
 			Pagination = pagination;
 		}
 
 		public static PagedQuery From(CustomQuery query)
 		{
-			return new PagedQuery((gh_eval_ara)query.Custom, query.Pagination);
+			return new PagedQuery((BoolSearchCondition)query.Custom, query.Pagination);
 		}
 
-		public static PagedQuery Create(gh_eval_jr timeRange, string query, gh_eval_jv mode = default, gh_eval_aca pagination = null)
+		public static PagedQuery Create(SearchTimeRange timeRange, string query, KeywordMatchOptions mode = default, gh_eval_aca pagination = null)
 		{
-			return new PagedQuery(gh_eval_a1w.eval_a(timeRange, query, mode), pagination);
+			return new PagedQuery(SearchTextGroups.eval_a(timeRange, query, mode), pagination);
 		}
 
 		private gh_eval_aca pagination;

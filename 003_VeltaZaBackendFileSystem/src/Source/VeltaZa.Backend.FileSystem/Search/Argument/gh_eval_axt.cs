@@ -1,3 +1,5 @@
+using VeltaZa.Backend.FileSystem;
+
 /// <summary>
 /// A directory filter of a search: the directory and whether hits under it are kept (Include) or dropped (Exclude).
 /// </summary>
@@ -5,5 +7,5 @@ internal class gh_eval_axt
 {
 	public string Directory { get; set; }
 
-	public gh_eval_ax9 FilterType { get; set; }
+	public FilterFlags FilterType { get; set; }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The directory filters of a search (<see cref="gh_eval_axt"/>): a path passes when it is under no excluded directory
@@ -22,9 +23,9 @@ internal class gh_eval_axv
 			return path.StartsWith(dir, StringComparison.OrdinalIgnoreCase)
 				&& (dir.Length == 0 || path.Length == dir.Length || path[dir.Length] == '\\' || path[dir.Length] == '/');
 		}
-		if (Filters.Any(f => f.FilterType == gh_eval_ax9.Exclude && Under(f)))
+		if (Filters.Any(f => f.FilterType == FilterFlags.Exclude && Under(f)))
 			return false;
-		var included = Filters.Where(f => f.FilterType == gh_eval_ax9.Include).ToArray();
+		var included = Filters.Where(f => f.FilterType == FilterFlags.Include).ToArray();
 		return included.Length == 0 || included.Any(Under);
 	}
 }

@@ -1,6 +1,8 @@
+using VeltaZa;
+
 internal class WeightEstimator
 {
-	public virtual WeightEstimate Estimate(gh_eval_oo file)
+	public virtual WeightEstimate Estimate(IFileObject file)
 	{
 		WeightEstimate estimate = new WeightEstimate();
 		estimate.Priority = this.GetPriority(file);
@@ -8,18 +10,18 @@ internal class WeightEstimator
 		return estimate;
 	}
 
-	public virtual int GetPriority(gh_eval_oo file)
+	public virtual int GetPriority(IFileObject file)
 	{
 		return -1;
 	}
 
-	public virtual long GetWeight(gh_eval_oo file)
+	public virtual long GetWeight(IFileObject file)
 	{
-		if (((gh_eval_om)file).Size <= 0L)
+		if (((IFileEntry)file).Size <= 0L)
 		{
 			return 1L;
 		}
-		return ((gh_eval_om)file).Size;
+		return ((IFileEntry)file).Size;
 	}
 
 	public WeightEstimator()

@@ -9,16 +9,16 @@ using VeltaZa.Backend.FileSystem.Actions;
 
 /// <summary>
 /// The volume change detection (task "VolumeChangeDetect"): reads the drives again every few seconds and hands every
-/// change to <c>eval_a(gh_eval_a1n)</c>: a drive not known yet is added, a known one takes its new status, a drive
+/// change to <c>eval_a(VolumeChanged)</c>: a drive not known yet is added, a known one takes its new status, a drive
 /// that is gone becomes invalid. The volumes are the sources' loader's topology (FileSystemSourceStateLoader).
 /// </summary>
-internal partial class gh_eval_a1j : gh_eval_bh0<gh_eval_a1l>
+internal partial class gh_eval_a1j : gh_eval_bh0<VolumeState>
 {
-    public Task<gh_eval_a1l> eval_dq() => Task.FromResult(eval_ap());
+    public Task<VolumeState> eval_dq() => Task.FromResult(eval_ap());
 
     internal static readonly TimeSpan DetectionInterval = TimeSpan.FromSeconds(5);
 
-    private async Task<gh_eval_v4> eval_b(gh_eval_bet A_0)
+    private async Task<Unit> eval_b(TaskContext A_0)
     {
         var cancellation = A_0.eval_e().eval_ae();
         while (!cancellation.IsCancellationRequested)
@@ -48,24 +48,24 @@ internal partial class gh_eval_a1j : gh_eval_bh0<gh_eval_a1l>
 
     internal async Task eval_c()
     {
-        var current = gh_eval_a1m.CreateVolumes(gh_eval_a1m.GetDrives(), null).ToArray();
+        var current = OsVolumeStore.CreateVolumes(OsVolumeStore.GetDrives(), null).ToArray();
         var known = eval_ap().Volumes;
         foreach (var volume in current)
         {
             var existing = known.FirstOrDefault(i => i.Name == volume.Name);
             if (existing is null)
             {
-                await eval_a(new gh_eval_a1n { Volume = volume, Change = VolumeChangeKind.Added });
+                await eval_a(new VolumeChanged { Volume = volume, Change = VolumeChangeKind.Added });
             }
             else if (existing.Status != volume.Status)
             {
-                await eval_a(new gh_eval_a1n { Volume = volume, Change = VolumeChangeKind.Updated });
+                await eval_a(new VolumeChanged { Volume = volume, Change = VolumeChangeKind.Updated });
             }
         }
         foreach (var gone in known.Where(i => i.Status == VolumeStatus.Valid && current.All(c => c.Name != i.Name)))
         {
-            var volume = new gh_eval_oi { Name = gone.Name, Id = gone.Id, DriveType = gone.DriveType, Status = VolumeStatus.Invalid };
-            await eval_a(new gh_eval_a1n { Volume = volume, Change = VolumeChangeKind.Updated });
+            var volume = new VolumeInfo { Name = gone.Name, Id = gone.Id, DriveType = gone.DriveType, Status = VolumeStatus.Invalid };
+            await eval_a(new VolumeChanged { Volume = volume, Change = VolumeChangeKind.Updated });
         }
     }
 }

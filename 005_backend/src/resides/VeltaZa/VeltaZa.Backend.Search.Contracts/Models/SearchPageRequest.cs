@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
-/// The page a search request asks for (gh_eval_brl): how many hits to skip and how many to take.
+/// The page a search request asks for (SearchPageRequest): how many hits to skip and how many to take.
 /// </summary>
 internal class SearchPageRequest
 {

@@ -8,6 +8,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using VeltaZa;
+using VeltaZa.Backend.Startup.Database;
 
 namespace VeltaZa.Backend.Startup;
 
@@ -97,7 +98,7 @@ internal partial class gh_eval_bdb
         cn = TimeSpan.FromSeconds(30.0);
     }
 
-    private static void eval_a(ProcessStartInfo startInfo, gh_eval_bdh context, ILogger logger)
+    private static void eval_a(ProcessStartInfo startInfo, DatabaseInfo context, ILogger logger)
     {
         string text = Path.Combine(context.eval_a, "lib");
         if (startInfo.EnvironmentVariables.ContainsKey("LD_LIBRARY_PATH"))

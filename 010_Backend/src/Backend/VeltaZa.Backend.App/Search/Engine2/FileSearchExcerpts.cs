@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.Search.Engine2;
 /// </summary>
 internal class FileSearchExcerpts
 {
-    public FileSearchExcerpts(string name, string directory, string path, string content, ContentReadStatus contentStatus, gh_eval_e9[] recognitionTags, gh_eval_brs[] evidences)
+    public FileSearchExcerpts(string name, string directory, string path, string content, ContentReadStatus contentStatus, gh_eval_e9[] recognitionTags, SearchEvidence[] evidences)
     {
         Name = name;
         Directory = directory;
@@ -29,5 +29,5 @@ internal class FileSearchExcerpts
 
     public gh_eval_e9[] RecognitionTags { get; set; }
 
-    public gh_eval_brs[] Evidences { get; set; }
+    public SearchEvidence[] Evidences { get; set; }
 }

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 namespace VeltaZa.Backend.Search.Engine2;
 
 /// <summary>
-/// A source OrderedSourceSearcher asks in turn (gh_eval_apu): its order (eval_lq), whether it answers a search (eval_lr)
+/// A source OrderedSourceSearcher asks in turn (ISearchSource): its order (eval_lq), whether it answers a search (eval_lr)
 /// and its answer (eval_ls).
 /// </summary>
 internal interface ISearchSource

@@ -3,7 +3,7 @@ using VeltaZa.Backend.Search.Contracts.Models;
 namespace VeltaZa.Backend.Search.Engine2;
 
 /// <summary>
-/// A source's answer to a search tree query (gh_eval_bq3): the page of hits, the page read and how many hits there are.
+/// A source's answer to a search tree query (SearchQueryResult): the page of hits, the page read and how many hits there are.
 /// </summary>
 internal class SearchQueryResult
 {

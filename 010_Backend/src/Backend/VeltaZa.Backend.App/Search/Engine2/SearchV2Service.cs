@@ -12,11 +12,13 @@ using VeltaZa.Backend.asset.lucene_n;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Setup;
 using VeltaZa.QueryLanguage;
+using VeltaZa.Backend.FileSystem.Search.Argument;
+using VeltaZa.Backend.Search.Contracts.Models;
 
 namespace VeltaZa.Backend.Search.Engine2;
 
 /// <summary>
-/// Runs a file search (gh_eval_apq): the texts of the query go to the engines it asks (the lexical index over name, path
+/// Runs a file search (SearchV2Service): the texts of the query go to the engines it asks (the lexical index over name, path
 /// and content, or the file-name search over name and path), the hits are kept to the folders and extensions it asks for,
 /// and one page of them comes back as file results. A text in the query language (operators, wildcards) or a regex item
 /// is matched by its compiled query (QueryCompiler) over the file's name, path and text. The search controller's checks
@@ -40,7 +42,7 @@ internal class SearchV2Service
         _serviceProvider = serviceProvider;
     }
 
-    public async Task<gh_eval_ab8<gh_eval_aup>> SearchV2Async(gh_eval_a1z query)
+    public async Task<gh_eval_ab8<gh_eval_aup>> SearchV2Async(PagedQuery query)
     {
         var skip = Math.Max(0, query.Pagination?.SkipCount ?? 0);
         var take = query.Pagination?.TakeCount > 0 ? query.Pagination.TakeCount : DefaultTakeCount;
@@ -89,7 +91,7 @@ internal class SearchV2Service
 
         var total = filtered ? hits.Count : domain.TotalHits;
         var results = hits.Skip(skip).Take(take)
-            .Select(hit => new gh_eval_aup(ReadFile(hit), null, content ? nameof(gh_eval_it.Lexical) : nameof(gh_eval_it.FileName), hit.Score))
+            .Select(hit => new gh_eval_aup(ReadFile(hit), null, content ? nameof(SearchEngineSource.Lexical) : nameof(SearchEngineSource.FileName), hit.Score))
             .ToArray();
         return new PaginatedResult<gh_eval_aup>(pagination, total, results);
     }
@@ -109,7 +111,7 @@ internal class SearchV2Service
     private async Task CheckSubscriptionAsync(bool content)
     {
         var subscription = _serviceProvider.GetRequiredService<gh_eval_cz>().GetValidLicense().CurrentSubscription;
-        var expired = subscription == null || await gh_eval_dw.IsSubscriptionExpiredAsync(subscription);
+        var expired = subscription == null || await LicenseExtensions.IsSubscriptionExpiredAsync(subscription);
         if (expired && content)
         {
             throw new InvalidOperationException("此订阅已到期，内容搜索功不可用");
@@ -134,7 +136,7 @@ internal class SearchV2Service
     /// </summary>
     private async Task<string> ReadItemAsync(VeltaZa.FileSystem.Searching.SearchTextItem item, List<Func<string, bool>> matchers)
     {
-        if (item.SearchMode.HasFlag(gh_eval_jv.Regex))
+        if (item.SearchMode.HasFlag(KeywordMatchOptions.Regex))
         {
             var regex = new Regex(item.Text, RegexOptions.IgnoreCase | RegexOptions.Multiline);
             matchers.Add(regex.IsMatch);
@@ -147,7 +149,7 @@ internal class SearchV2Service
             return item.Text;
         }
 
-        using var compiled = await _serviceProvider.GetRequiredService<gh_eval_fx>().CompileAsync(item.Text);
+        using var compiled = await _serviceProvider.GetRequiredService<QueryCompiler>().CompileAsync(item.Text);
         if (compiled.Matcher == null)
         {
             return item.Text;
@@ -217,27 +219,27 @@ internal class SearchV2Service
         }
     }
 
-    private static bool AsksLexical(gh_eval_it[] sources)
+    private static bool AsksLexical(SearchEngineSource[] sources)
     {
         if (sources == null || sources.Length == 0)
         {
             return true;
         }
 
-        return sources.Any(source => source == gh_eval_it.Default || source.HasFlag(gh_eval_it.Lexical));
+        return sources.Any(source => source == SearchEngineSource.Default || source.HasFlag(SearchEngineSource.Lexical));
     }
 
-    private static bool AsksFileName(gh_eval_it[] sources)
+    private static bool AsksFileName(SearchEngineSource[] sources)
     {
-        return sources != null && sources.Any(source => source.HasFlag(gh_eval_it.FileName));
+        return sources != null && sources.Any(source => source.HasFlag(SearchEngineSource.FileName));
     }
 
-    private static bool HasFilters(gh_eval_a1z query)
+    private static bool HasFilters(PagedQuery query)
     {
         return query.AllowExtensions?.Length > 0 || query.DirectoryFilters?.Length > 0;
     }
 
-    private static bool IsWanted(gh_eval_a1z query, string path)
+    private static bool IsWanted(PagedQuery query, string path)
     {
         if (query.AllowExtensions?.Length > 0 && !new VeltaZa.Backend.FileSystem.Searching.AllowedExtensionSet(query.AllowExtensions).IsMatch(Path.GetExtension(path)))
         {
@@ -252,21 +254,21 @@ internal class SearchV2Service
         return true;
     }
 
-    private static gh_eval_oo ReadFile(LocalSearchHit hit)
+    private static IFileObject ReadFile(LocalSearchHit hit)
     {
         var info = new FileInfo(hit.Path);
         if (info.Exists)
         {
-            return gh_eval_awo.eval_a(info, hit.Id, null);
+            return FileItemExtensions.eval_a(info, hit.Id, null);
         }
 
-        return new gh_eval_awl
+        return new FileItem
         {
             Id = hit.Id,
             Name = Path.GetFileName(hit.Path),
             Extension = Path.GetExtension(hit.Path),
             Directory = Path.GetDirectoryName(hit.Path),
-            FileType = gh_eval_ok.File
+            FileType = FileEntryType.File
         };
     }
 }

@@ -1,6 +1,8 @@
 using Priravio.Collections.Pagination;
 using System.Threading.Tasks;
 using System;
+using VeltaZa.Backend.FileSystem.Search.Argument;
+using VeltaZa.Backend.Search.Contracts.Models;
 
 namespace VeltaZa.Backend.Search.Engine2;
 
@@ -8,26 +10,26 @@ internal class SearchContext
 {
 	public gh_eval_brq Request { get; set; }
 
-	public Func<gh_eval_a1z, Task<gh_eval_ab8<gh_eval_aup>>> SearchSource { get; set; }
+	public Func<PagedQuery, Task<gh_eval_ab8<gh_eval_aup>>> SearchSource { get; set; }
 
-	public Func<gh_eval_a1z, Lucene.Net.Search.Query, Task<gh_eval_ab8<gh_eval_aup>>> SearchSourceWithQuery { get; set; }
+	public Func<PagedQuery, Lucene.Net.Search.Query, Task<gh_eval_ab8<gh_eval_aup>>> SearchSourceWithQuery { get; set; }
 
 	public Func<gh_eval_brq, Task<gh_eval_ab8<gh_eval_aup>>> SearchRequest { get; set; }
 
-	public Func<gh_eval_bri, gh_eval_brl, Task<gh_eval_bq3>> SearchQuery { get; set; }
+	public Func<SearchTreeNode, SearchPageRequest, Task<SearchQueryResult>> SearchQuery { get; set; }
 
 	public Func<gh_eval_bq1[], Task<gh_eval_aup[]>> ResolveResults { get; set; }
 
-	public gh_eval_brl Pagination => Request.Pagination ?? new gh_eval_brl();
+	public SearchPageRequest Pagination => Request.Pagination ?? new SearchPageRequest();
 
-	public gh_eval_kc ResultPreference => (gh_eval_kc)Request.ResultPrefer.GetValueOrDefault();
+	public ResultPrefer ResultPreference => (ResultPrefer)Request.ResultPrefer.GetValueOrDefault();
 
 	public int GetCandidateCount()
 	{
 		return Math.Max(200, Pagination.SkipCount + Pagination.TakeCount + 200);
 	}
 
-	public gh_eval_brq CreateRequest(gh_eval_bri query, gh_eval_brl pagination = null)
+	public gh_eval_brq CreateRequest(SearchTreeNode query, SearchPageRequest pagination = null)
 	{
 		return new gh_eval_brq
 		{

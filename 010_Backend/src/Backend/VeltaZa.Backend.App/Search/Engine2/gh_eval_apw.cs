@@ -6,9 +6,9 @@ namespace VeltaZa.Backend.Search.Engine2;
 
 internal class OrderedSourceSearcher : gh_eval_aam
 {
-	private readonly gh_eval_apu[] _sources;
+	private readonly ISearchSource[] _sources;
 
-	public OrderedSourceSearcher(gh_eval_apu[] sources)
+	public OrderedSourceSearcher(ISearchSource[] sources)
 	{
 		_sources = (from x in sources
 			orderby x.eval_lq()
@@ -17,9 +17,9 @@ internal class OrderedSourceSearcher : gh_eval_aam
 
 	public async Task<gh_eval_ab8<gh_eval_aup>> eval_a(SearchContext context)
 	{
-		gh_eval_ap5.eval_h(context.Request);
-		gh_eval_apu[] array = _sources;
-		foreach (gh_eval_apu item in array)
+		SearchTreeQueries.eval_h(context.Request);
+		ISearchSource[] array = _sources;
+		foreach (ISearchSource item in array)
 		{
 			if (item.eval_lr(context))
 			{

@@ -1,4 +1,4 @@
-internal class VersionInfoProvider : gh_eval_blg
+internal class VersionInfoProvider : ApplicationServiceBase
 {
     public VersionInfoProvider(global::System.IServiceProvider serviceProvider)
       : base(serviceProvider)

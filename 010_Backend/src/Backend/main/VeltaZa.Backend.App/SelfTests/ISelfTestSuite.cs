@@ -1,10 +1,12 @@
+using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
+
 namespace VeltaZa.Backend.App.SelfTests
 {
     /// <summary>
-    /// A self-test suite as the face suite's generation writes it: the runner's suite (<see cref="gh_eval_aod"/>) under
+    /// A self-test suite as the face suite's generation writes it: the runner's suite (<see cref="ISelfTestScenarioSuite"/>) under
     /// other names (its category, tests and run).
     /// </summary>
-    internal interface ISelfTestSuite : gh_eval_aod
+    internal interface ISelfTestSuite : ISelfTestScenarioSuite
     {
         string Category { get; }
 
@@ -12,10 +14,10 @@ namespace VeltaZa.Backend.App.SelfTests
 
         Task RunAsync(string testId, SelfTestContext context);
 
-        string gh_eval_aod.eval_a => Category;
+        string ISelfTestScenarioSuite.eval_a => Category;
 
-        IEnumerable<SelfTestDefinition> gh_eval_aod.eval_ln() => GetTests();
+        IEnumerable<SelfTestDefinition> ISelfTestScenarioSuite.eval_ln() => GetTests();
 
-        Task gh_eval_aod.eval_lo(string scenarioId, SelfTestContext context) => RunAsync(scenarioId, context);
+        Task ISelfTestScenarioSuite.eval_lo(string scenarioId, SelfTestContext context) => RunAsync(scenarioId, context);
     }
 }

@@ -14,6 +14,11 @@ using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Setup;
 using VeltaZa.Backend.Search.Contracts;
 using VeltaZa.Backend.Search.Contracts.Models;
+using VeltaZa;
+using VeltaZa.Backend.FileSystem.Search.Argument;
+using VeltaZa.Backend.Search.Engine2;
+using VeltaZa.FileSystem.Searching;
+using VeltaZa.eval;
 
 /// <summary>
 /// The searches of api/Search/[action] that the partials and the self-test suites call and no partial declares: SearchV2
@@ -24,7 +29,7 @@ internal partial class SearchController
     private const int SimilarKeywordCount = 20;
 
     [HttpPost]
-    public async Task<ActionResult<gh_eval_ab8<gh_eval_aup>>> SearchV2(gh_eval_a1z query)
+    public async Task<ActionResult<gh_eval_ab8<gh_eval_aup>>> SearchV2(PagedQuery query)
     {
         if (!IsConditionMatched(new gh_eval_arb(query)))
         {
@@ -35,18 +40,18 @@ internal partial class SearchController
     }
 
     /// <summary>
-    /// Runs a file query over the program's search (the searcher gh_eval_apq, with its subscription and trial checks).
+    /// Runs a file query over the program's search (the searcher SearchV2Service, with its subscription and trial checks).
     /// </summary>
-    internal async Task<gh_eval_ab8<gh_eval_aup>> SearchV2Async(gh_eval_a1z query)
+    internal async Task<gh_eval_ab8<gh_eval_aup>> SearchV2Async(PagedQuery query)
     {
         _lastSearchId = Guid.NewGuid().ToString("N");
-        var result = await new gh_eval_apq(_serviceProvider).SearchV2Async(query);
+        var result = await new SearchV2Service(_serviceProvider).SearchV2Async(query);
         _searchCache.eval_a.Set(_lastSearchId, result, _searchCache.SlidingWindowPolicy);
         return result;
     }
 
     /// <summary>
-    /// A query tree, run by Engine2's OrderedSourceSearcher (gh_eval_apw) with its checks (SearchTreeQueries) over its
+    /// A query tree, run by Engine2's OrderedSourceSearcher (OrderedSourceSearcher) with its checks (SearchTreeQueries) over its
     /// index source (gh_eval_ap3): the tree's keywords joined by their groups' operators become one text in the query
     /// language for the searcher, a tree with visual subjects is answered by SearchVisualSubjectsAsync.
     /// </summary>
@@ -58,8 +63,8 @@ internal partial class SearchController
             return BadRequest(AllExcludedConditionsMessage);
         }
 
-        var searcher = new gh_eval_apq(_serviceProvider);
-        var context = new gh_eval_apv
+        var searcher = new SearchV2Service(_serviceProvider);
+        var context = new SearchContext
         {
             Request = input,
             SearchQuery = (query, pagination) => SearchTreeQueryAsync(input, query, pagination, searcher),
@@ -78,9 +83,9 @@ internal partial class SearchController
     /// <summary>
     /// The index source's search of a query tree (SearchContext.SearchQuery): null when the tree asks nothing.
     /// </summary>
-    private async Task<gh_eval_bq3> SearchTreeQueryAsync(SearchTreeQueryInput input, SearchTreeNode node, gh_eval_brl pagination, gh_eval_apq searcher)
+    private async Task<SearchQueryResult> SearchTreeQueryAsync(SearchTreeQueryInput input, SearchTreeNode node, SearchPageRequest pagination, SearchV2Service searcher)
     {
-        pagination ??= new gh_eval_brl();
+        pagination ??= new SearchPageRequest();
         if (HasVisualSubject(node) || SearchTreeQueries.TryGetRecognitionTagKeywords(node, out _, out var tags) && tags.All(tag => MatchRecognitionTag(tag) != null))
         {
             return await SearchVisualSubjectsAsync(input, node, pagination, searcher);
@@ -92,13 +97,13 @@ internal partial class SearchController
             return null;
         }
 
-        var query = gh_eval_a1z.Create(gh_eval_jr.Empty, text, default, new gh_eval_aca(pagination.SkipCount, pagination.TakeCount));
+        var query = PagedQuery.Create(SearchTimeRange.Empty, text, default, new gh_eval_aca(pagination.SkipCount, pagination.TakeCount));
         query.AllowExtensions = input.AllowExtensions;
         query.SearchEngineSources = input.SearchEngineSources?
-            .Select(name => Enum.TryParse<gh_eval_it>(name, true, out var source) ? source : (gh_eval_it?)null)
+            .Select(name => Enum.TryParse<SearchEngineSource>(name, true, out var source) ? source : (SearchEngineSource?)null)
             .Where(source => source.HasValue).Select(source => source.Value).ToArray();
         var page = await SearchV2Async(query);
-        return new gh_eval_bq3 { Hits = page.Items.ToArray(), Pagination = pagination, TotalCount = page.Pagination.Total };
+        return new SearchQueryResult { Hits = page.Items.ToArray(), Pagination = pagination, TotalCount = page.Pagination.Total };
     }
 
     private static bool HasVisualSubject(SearchTreeNode node)
@@ -111,7 +116,7 @@ internal partial class SearchController
     /// tz_AI_FaceObservation; a keyword: the files the searcher answers for it), joined by the groups' operators; the
     /// files are answered by path, with the id file-visual-subjects takes (the tz_FileSystem row).
     /// </summary>
-    private async Task<gh_eval_bq3> SearchVisualSubjectsAsync(SearchTreeQueryInput input, SearchTreeNode node, gh_eval_brl pagination, gh_eval_apq searcher)
+    private async Task<SearchQueryResult> SearchVisualSubjectsAsync(SearchTreeQueryInput input, SearchTreeNode node, SearchPageRequest pagination, SearchV2Service searcher)
     {
         await searcher.CheckContentSearchAsync();
         var files = await FindFilesAsync(node, searcher) ?? new Dictionary<string, string>();
@@ -123,13 +128,13 @@ internal partial class SearchController
         var hits = found.Skip(pagination.SkipCount).Take(pagination.TakeCount > 0 ? pagination.TakeCount : 20)
             .Select(file => new gh_eval_aup(ReadFile(file.Key, file.Value), null, IndexSourceName, 1f))
             .ToArray();
-        return new gh_eval_bq3 { Hits = hits, Pagination = pagination, TotalCount = found.Length };
+        return new SearchQueryResult { Hits = hits, Pagination = pagination, TotalCount = found.Length };
     }
 
     /// <summary>
     /// The files (path to id) a node finds; null when the node asks nothing.
     /// </summary>
-    private async Task<Dictionary<string, string>> FindFilesAsync(SearchTreeNode node, gh_eval_apq searcher)
+    private async Task<Dictionary<string, string>> FindFilesAsync(SearchTreeNode node, SearchV2Service searcher)
     {
         switch (node.Kind)
         {
@@ -147,7 +152,7 @@ internal partial class SearchController
                     return FindIndexedFiles(tagged.Hits.Keys);
                 }
 
-                var page = await searcher.SearchV2Async(gh_eval_a1z.Create(gh_eval_jr.Empty, node.Keyword.Text.Trim(), node.Keyword.SearchMode, new gh_eval_aca(0, 1000)));
+                var page = await searcher.SearchV2Async(PagedQuery.Create(SearchTimeRange.Empty, node.Keyword.Text.Trim(), node.Keyword.SearchMode, new gh_eval_aca(0, 1000)));
                 return page.Items.GroupBy(item => item.Path).ToDictionary(group => group.Key, group => group.First().Id);
         }
 
@@ -211,7 +216,7 @@ internal partial class SearchController
     /// </summary>
     private Dictionary<string, string> FindIndexedFiles(IEnumerable<string> ids)
     {
-        using var reader = _serviceProvider.GetRequiredService<gh_eval_pa>().OpenNewReader();
+        using var reader = _serviceProvider.GetRequiredService<IndexWriterHost>().OpenNewReader();
         var searcher = new Lucene.Net.Search.IndexSearcher(reader);
         return ids.Select(id => searcher.Search(new Lucene.Net.Search.TermQuery(new Lucene.Net.Index.Term("Id", id)), 1).ScoreDocs.FirstOrDefault() is { } hit ? (Path: searcher.Doc(hit.Doc).Get("Path"), Id: id) : default)
             .Where(file => file.Path != null).GroupBy(file => file.Path).ToDictionary(group => group.Key, group => group.First().Id);
@@ -270,7 +275,7 @@ internal partial class SearchController
             return BadRequest("无法从抽取文件内容");
         }
 
-        var page = await _similarSearch.eval_a(gh_eval_a1z.Create(gh_eval_jr.Empty, keywordQuery.ToQueryText(), default, new gh_eval_aca(0, take + 1)));
+        var page = await _similarSearch.eval_a(PagedQuery.Create(SearchTimeRange.Empty, keywordQuery.ToQueryText(), default, new gh_eval_aca(0, take + 1)));
         var items = page.Items
             .Where(item => item.Path != null && !string.Equals(Path.GetFullPath(item.Path), info.FullName, StringComparison.Ordinal))
             .Take(take)
@@ -282,11 +287,11 @@ internal partial class SearchController
         });
     }
 
-    private static gh_eval_oo ReadFile(string path, string id)
+    private static IFileObject ReadFile(string path, string id)
     {
         var info = new FileInfo(path);
         return info.Exists
-            ? gh_eval_awo.eval_a(info, id, null)
-            : new gh_eval_awl { Id = id, Name = Path.GetFileName(path), Extension = Path.GetExtension(path), Directory = Path.GetDirectoryName(path), FileType = gh_eval_ok.File };
+            ? FileItemExtensions.eval_a(info, id, null)
+            : new FileItem { Id = id, Name = Path.GetFileName(path), Extension = Path.GetExtension(path), Directory = Path.GetDirectoryName(path), FileType = FileEntryType.File };
     }
 }

@@ -10,7 +10,7 @@ internal class SearchTreeKeyword
 
     public string[] FieldNames { get; set; } = Array.Empty<string>();
 
-    public gh_eval_jv SearchMode { get; set; }
+    public KeywordMatchOptions SearchMode { get; set; }
 
     public SearchOccurrence Occur { get; set; }
 }

@@ -1,8 +1,13 @@
 using Priravio.Collections.Pagination;
+using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.Setup;
+using VeltaZa.Backend.Search.Engine2;
+using VeltaZa.Backend.asset.lucene_n;
+using VeltaZa.Backend.Search.Contracts.Models;
 
 [Microsoft.AspNetCore.Mvc.ApiControllerAttribute]
 [Microsoft.AspNetCore.Mvc.Route("api/Search/[action]")]
-internal partial class SearchController : gh_eval_apm
+internal partial class SearchController : SystemAppService
 {
     private readonly System.IServiceProvider _serviceProvider;
     
@@ -10,11 +15,11 @@ internal partial class SearchController : gh_eval_apm
     
     private readonly Microsoft.Extensions.DependencyInjection.IServiceScopeFactory _scopeFactory;
     
-    internal readonly gh_eval_ku SearchEngine;
+    internal readonly SearchEngineCore SearchEngine;
     
     internal readonly gh_eval_au1 ResultStore;
     
-    private readonly gh_eval_pm _searchCache;
+    private readonly MemoryCache _searchCache;
     
     private gh_eval_a5t _predictor;
     
@@ -22,15 +27,15 @@ internal partial class SearchController : gh_eval_apm
     
     private readonly gh_eval_ay1 _semanticTagging;
     
-    private readonly gh_eval_bex _searchTasks;
+    private readonly TaskRunner _searchTasks;
     
     private readonly gh_eval_a3d _fileSearch;
     
     private readonly gh_eval_aq8 _queryBuilder;
     
-    private readonly gh_eval_av4 _imageRecognition;
+    private readonly FileTextReader _imageRecognition;
     
-    private readonly gh_eval_aww _faceRecognition;
+    private readonly FileSystemEntryStore _faceRecognition;
     
     private readonly gh_eval_awm _faceSearch;
     
@@ -38,13 +43,13 @@ internal partial class SearchController : gh_eval_apm
     
     private gh_eval_aaw _keywordExtractor;
     
-    private gh_eval_apo _searchOptions;
+    private SearchResultComposer _searchOptions;
     
     private const string AllExcludedConditionsMessage = "至少需要一个“包含”条件，当前皆为“排除”";
     
     private readonly gh_eval_app _resultMapper;
     
-    private readonly gh_eval_apw _groupMapper;
+    private readonly OrderedSourceSearcher _groupMapper;
     
     private readonly gh_eval_ap7 _similarSearch;
     
@@ -74,11 +79,11 @@ internal partial class SearchController : gh_eval_apm
     }
 
     public SearchController(System.IServiceProvider serviceProvider) : 
-            this(serviceProvider, Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<Microsoft.Extensions.DependencyInjection.IServiceScopeFactory>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a2c>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ku>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_pm>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ay1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_bex>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a3d>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aq8>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_av4>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_au1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aww>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apo>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_app>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apw>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ap7>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apn>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aaw>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_awm>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avq>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avr>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_g8>(serviceProvider))
+            this(serviceProvider, Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<Microsoft.Extensions.DependencyInjection.IServiceScopeFactory>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a2c>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<SearchEngineCore>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<MemoryCache>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ay1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<TaskRunner>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_a3d>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aq8>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<FileTextReader>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_au1>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<FileSystemEntryStore>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<SearchResultComposer>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_app>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<OrderedSourceSearcher>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_ap7>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_apn>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_aaw>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_awm>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avq>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_avr>(serviceProvider), Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<gh_eval_g8>(serviceProvider))
     {
     }
 
-    internal SearchController(System.IServiceProvider serviceProvider, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory, gh_eval_a2c semanticSearch, gh_eval_ku searchEngine, gh_eval_pm searchCache, gh_eval_ay1 semanticTagging, gh_eval_bex searchTasks, gh_eval_a3d fileSearch, gh_eval_aq8 queryBuilder, gh_eval_av4 imageRecognition, gh_eval_au1 resultStore, gh_eval_aww faceRecognition, gh_eval_apo searchOptions, gh_eval_app resultMapper, gh_eval_apw groupMapper, gh_eval_ap7 similarSearch, gh_eval_apn conditionEvaluator, gh_eval_aaw keywordExtractor, gh_eval_awm faceSearch, gh_eval_avq vectorSearch, gh_eval_avr vectorStore, gh_eval_g8 indexSearcher) : base(serviceProvider)
+    internal SearchController(System.IServiceProvider serviceProvider, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory, gh_eval_a2c semanticSearch, SearchEngineCore searchEngine, MemoryCache searchCache, gh_eval_ay1 semanticTagging, TaskRunner searchTasks, gh_eval_a3d fileSearch, gh_eval_aq8 queryBuilder, FileTextReader imageRecognition, gh_eval_au1 resultStore, FileSystemEntryStore faceRecognition, SearchResultComposer searchOptions, gh_eval_app resultMapper, OrderedSourceSearcher groupMapper, gh_eval_ap7 similarSearch, gh_eval_apn conditionEvaluator, gh_eval_aaw keywordExtractor, gh_eval_awm faceSearch, gh_eval_avq vectorSearch, gh_eval_avr vectorStore, gh_eval_g8 indexSearcher) : base(serviceProvider)
     {
         _serviceProvider = serviceProvider;
         _scopeFactory = scopeFactory;
@@ -126,8 +131,8 @@ internal partial class SearchController : gh_eval_apm
         System.Collections.Generic.IEnumerable<string> keywords;
         gh_eval_iq terms;
         keywords = ((gh_eval_ae3)extractor).eval_gv(text, 20, (System.Collections.Generic.IEnumerable<string>)null);
-        terms = new gh_eval_iq(System.Linq.Enumerable.ToArray<gh_eval_h8>(gh_eval_h8.eval_c(text, keywords)));
+        terms = new gh_eval_iq(System.Linq.Enumerable.ToArray<SegmentWord>(SegmentWord.eval_c(text, keywords)));
         return new gh_eval_j9(new gh_eval_j4(text, new string[] {
-                    "Content"}, default(gh_eval_jv), default(gh_eval_j8), false, false, false), terms);
+                    "Content"}, default(KeywordMatchOptions), default(SearchOccurrence), false, false, false), terms);
     }
 }

@@ -6,7 +6,7 @@ using VeltaZa.Backend.asset.lucene_n;
 /// </summary>
 internal class gh_eval_aaw : gh_eval_ae5
 {
-    public gh_eval_aaw(gh_eval_ku engine)
+    public gh_eval_aaw(SearchEngineCore engine)
         : base(() => new DictionaryAnalyzer(engine.Segmenter))
     {
     }

@@ -21,7 +21,7 @@ internal class gh_eval_apn
         return false;
     }
 
-    public Task<PaginatedResult<gh_eval_aq1>> eval_a(gh_eval_au0 request)
+    public Task<PaginatedResult<FileSearchResult>> eval_a(gh_eval_au0 request)
     {
         throw new NotSupportedException("no semantic index of files is built");
     }

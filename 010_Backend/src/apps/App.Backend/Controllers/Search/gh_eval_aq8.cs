@@ -2,6 +2,9 @@ using VeltaZa.Backend.FileSystem;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using VeltaZa.Backend.FileSystem.Search.Argument;
+using VeltaZa.Backend.Search.Contracts.Models;
+using VeltaZa.FileSystem.Searching;
 
 /// <summary>
 /// The query service (gh_eval_aq8; the search controller's query builder, the similar search gh_eval_ap7's search context
@@ -19,12 +22,12 @@ internal class gh_eval_aq8
 		_volumes = volumes;
 	}
 
-	public gh_eval_aut eval_a(string query, gh_eval_aca pagination, gh_eval_jv mode, gh_eval_jr timeRange, gh_eval_axv filters, gh_eval_aq3 options)
+	public gh_eval_aut eval_a(string query, gh_eval_aca pagination, KeywordMatchOptions mode, SearchTimeRange timeRange, gh_eval_axv filters, gh_eval_aq3 options)
 	{
 		return new gh_eval_aut(query, pagination) { eval_c = filters };
 	}
 
-	public Task<gh_eval_arc> eval_a(gh_eval_a1z input, gh_eval_a3d options)
+	public Task<gh_eval_arc> eval_a(PagedQuery input, gh_eval_a3d options)
 	{
 		return Task.FromResult(new gh_eval_arc(new gh_eval_arb(input)));
 	}

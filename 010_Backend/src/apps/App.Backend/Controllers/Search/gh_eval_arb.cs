@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Linq;
+using VeltaZa.Backend.FileSystem.Search.Argument;
 
 /// <summary>
 /// A search's context (gh_eval_arb): the query it runs for, the page it asks, the engines it asks and the watch of its
@@ -11,12 +12,12 @@ internal class gh_eval_arb : gh_eval_iz
 
     private readonly Stopwatch _watch = new();
 
-    public gh_eval_arb(gh_eval_a1z query)
+    public gh_eval_arb(PagedQuery query)
     {
         Query = query;
     }
 
-    public gh_eval_a1z Query { get; }
+    public PagedQuery Query { get; }
 
     public Stopwatch eval_m()
     {
@@ -24,9 +25,9 @@ internal class gh_eval_arb : gh_eval_iz
     }
 
     /// <summary>The engines the query asks (Default: all).</summary>
-    public gh_eval_it eval_t()
+    public SearchEngineSource eval_t()
     {
-        return Query.SearchEngineSources?.Aggregate(gh_eval_it.Default, (all, source) => all | source) ?? gh_eval_it.Default;
+        return Query.SearchEngineSources?.Aggregate(SearchEngineSource.Default, (all, source) => all | source) ?? SearchEngineSource.Default;
     }
 
     /// <summary>The page the query asks (the first 20 when it asks none).</summary>

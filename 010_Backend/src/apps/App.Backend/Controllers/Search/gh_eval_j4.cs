@@ -1,9 +1,11 @@
+using VeltaZa.Backend.Search.Contracts.Models;
+
 /// <summary>
 /// A text searched in fields (gh_eval_j4, SearchFieldExpr of the Study generation).
 /// </summary>
 internal class gh_eval_j4
 {
-    public gh_eval_j4(string text, string[] fieldNames, gh_eval_jv searchMode, gh_eval_j8 pattern, bool fuzzy, bool caseSensitive, bool exact)
+    public gh_eval_j4(string text, string[] fieldNames, KeywordMatchOptions searchMode, SearchOccurrence pattern, bool fuzzy, bool caseSensitive, bool exact)
     {
         Text = text;
         FieldNames = fieldNames;
@@ -20,7 +22,7 @@ internal class gh_eval_j4
 
     public string[] FieldNames { get; }
 
-    public gh_eval_jv SearchMode { get; }
+    public KeywordMatchOptions SearchMode { get; }
 
-    public gh_eval_j8 Pattern { get; }
+    public SearchOccurrence Pattern { get; }
 }

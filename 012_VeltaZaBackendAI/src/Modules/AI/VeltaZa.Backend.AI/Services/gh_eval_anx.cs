@@ -8,17 +8,17 @@ using VeltaZa.AI;
 using VeltaZa.Backend.AI.Windows;
 using VeltaZa.Backend.AI;
 
-internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
+internal class gh_eval_anx: gh_eval_bgr, IDisposable, IGpuInfoProvider
 {
     private readonly IPredicationTester? _predicationTester;
-    private readonly gh_eval_ann?        _settingProvider;
+    private readonly IAISettingProvider?        _settingProvider;
     private readonly IDisposable?        _settingSubscription;
-    private gh_eval_anm? _aiPredicationTester;
-    private gh_eval_ans?   _currentTestResult;
+    private GpuAllocationResult? _aiPredicationTester;
+    private ExecutionDeviceDescriptor?   _currentTestResult;
     private ILogger<gh_eval_anx> _logger;
 
     public gh_eval_anx(IServiceProvider   provider,
-        gh_eval_ann? settingProvider,
+        IAISettingProvider? settingProvider,
                                    ILogger<gh_eval_anx> logger)
     {
         _settingProvider     = settingProvider;
@@ -29,12 +29,12 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
 
     public GpuInfo? eval_le(int deviceId)
     {
-        return OperatingSystem.IsWindows() ? gh_eval_anl.TryGetDevice(deviceId) : null;
+        return OperatingSystem.IsWindows() ? GpuDeviceQuery.TryGetDevice(deviceId) : null;
     }
     
     public async Task eval_bn(gh_eval_abb setting)
     {
-        gh_eval_ann? settingProvider = _settingProvider;
+        IAISettingProvider? settingProvider = _settingProvider;
             
         if (settingProvider == null)
         {
@@ -114,7 +114,7 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
             
             case null when _aiPredicationTester is not null:
 
-                gh_eval_anq? info = _aiPredicationTester.GetAllocatedDeviceInfo();
+                GpuExecutionDevice? info = _aiPredicationTester.GetAllocatedDeviceInfo();
                 
                 return info?.Instance.Hardware;
             
@@ -134,12 +134,12 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
     {
         if(_settingProvider == null)
         {
-            throw new InvalidOperationException("Required dependency `"+ typeof(gh_eval_bga).FullName +"` is missing.");
+            throw new InvalidOperationException("Required dependency `"+ typeof(IAiSettingRepository).FullName +"` is missing.");
         }
         return _settingProvider.Subscribe(callback);
     }
 
-    public gh_eval_anm eval_lf(bool createIfMissing = false)
+    public GpuAllocationResult eval_lf(bool createIfMissing = false)
     {
         if (_aiPredicationTester != null)
         {
@@ -151,7 +151,7 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
             return gh_eval_any.eval_a(_logger);
         }
             
-        gh_eval_anm? aiPredicationTester = _aiPredicationTester;
+        GpuAllocationResult? aiPredicationTester = _aiPredicationTester;
         if (aiPredicationTester == null)
         {
             _aiPredicationTester = aiPredicationTester = eval_lh();
@@ -160,12 +160,12 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
         return aiPredicationTester;
     }
 
-    public gh_eval_anm? eval_lg()
+    public GpuAllocationResult? eval_lg()
     {
         return _aiPredicationTester;
     }
 
-    public gh_eval_anm eval_lh()
+    public GpuAllocationResult eval_lh()
     {
         var predicationTester = _predicationTester;
 
@@ -181,13 +181,13 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
         return aiPredicationTester;
     }
 
-    public gh_eval_anq eval_li(int deviceId)
+    public GpuExecutionDevice eval_li(int deviceId)
     {
         GpuInfo gpuHardwareInfo = GetRequiredGpuInfo(deviceId);
             
         var result = gh_eval_any.eval_a(gpuHardwareInfo, _predicationTester);
 
-        gh_eval_aki abs = result.TestResult!;
+        EvalResult abs = result.TestResult!;
 
         _logger.LogInformation("GPU {0} 测试推理耗时：{1}ms, {2}GB", deviceId, abs.ExecutionTime, gpuHardwareInfo.DedicatedVideoMemory / 1024 / 1024 / 1024);
         
@@ -241,7 +241,7 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, gh_eval_anw
                         return;
                     }
                     
-                    gh_eval_anq info = eval_li(deviceId.Value);
+                    GpuExecutionDevice info = eval_li(deviceId.Value);
 
                     if (info.TestResult!.ExecutionTime > 0)
                     {

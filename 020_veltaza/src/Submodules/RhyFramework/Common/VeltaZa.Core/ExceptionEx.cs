@@ -1,10 +1,12 @@
+using Priravio.Internal;
+
 namespace VeltaZa.Core;
 
 internal static class ExceptionCancellationEx
 {
     public static bool IsCanceled(this Exception ex)
     {
-        return gh_eval_y0.Has(ex, (Exception exception) =>
+        return ExceptionUtil.Has(ex, (Exception exception) =>
             exception is ThreadAbortException or OperationCanceledException);
     }
 }

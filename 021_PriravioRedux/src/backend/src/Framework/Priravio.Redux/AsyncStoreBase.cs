@@ -35,13 +35,13 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// 按给定意图调度强类型 action，等待执行完成后返回最终状态。
     /// 超时由调用方 CancellationToken 负责。
     /// </summary>
-    public async Task<T> eval_p3<TAction>(TAction action, gh_eval_bhw actionIntent, CancellationToken ct = default)
+    public async Task<T> eval_p3<TAction>(TAction action, IDispatcher actionIntent, CancellationToken ct = default)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
         return await eval_p4(action, actionIntent, ct);
     }
 
-    public async Task<T> eval_p4(object action, gh_eval_bhw? actionIntent, CancellationToken ct = default)
+    public async Task<T> eval_p4(object action, IDispatcher? actionIntent, CancellationToken ct = default)
     {
         return await DispatchAsync(actionIntent, action, ct, false);
     }
@@ -49,7 +49,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// <summary>
     /// 在当前调度作用域内执行 action；作用域属于其他意图时先进入、结束后退出该作用域。
     /// </summary>
-    private async Task<T> DispatchAsync(gh_eval_bhw? actionIntent, object action, CancellationToken ct, bool isReentrant, gh_eval_bh5? generatedAction = null)
+    private async Task<T> DispatchAsync(IDispatcher? actionIntent, object action, CancellationToken ct, bool isReentrant, gh_eval_bh5? generatedAction = null)
     {
         if (action is null)
             throw new ArgumentNullException(nameof(action));
@@ -74,65 +74,65 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// <summary>
     /// 基于源状态同步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p5(Func<T, T> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_p5(Func<T, T> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
-        var generatedAction = gh_eval_bia.Create(generator, generatedExecutionMode);
+        var generatedAction = StateUpdate.Create(generator, generatedExecutionMode);
         return DispatchAsync(actionIntent, generatedAction, default, false, generatedAction);
     }
 
     /// <summary>
     /// 以给定 action 为载荷，基于源状态同步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p6<TAction>(TAction action, Func<T, T> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_p6<TAction>(TAction action, Func<T, T> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
-        var generatedAction = gh_eval_bia.Create(generator, action, generatedExecutionMode);
+        var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
         return DispatchAsync(actionIntent, action, default, false, generatedAction);
     }
 
     /// <summary>
     /// 基于源状态与 action 同步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p7<TAction>(TAction action, Func<T, TAction, T> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_p7<TAction>(TAction action, Func<T, TAction, T> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
-        var generatedAction = gh_eval_bia.Create(generator, action, generatedExecutionMode);
+        var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
         return DispatchAsync(actionIntent, action, default, false, generatedAction);
     }
 
     /// <summary>
     /// 基于源状态异步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p8(Func<T, Task<T>> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_p8(Func<T, Task<T>> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
-        var generatedAction = gh_eval_bia.Create(generator, generatedExecutionMode);
+        var generatedAction = StateUpdate.Create(generator, generatedExecutionMode);
         return DispatchAsync(actionIntent, generatedAction, default, false, generatedAction);
     }
 
     /// <summary>
     /// 以给定 action 为载荷，基于源状态异步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p9<TAction>(TAction action, Func<T, Task<T>> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_p9<TAction>(TAction action, Func<T, Task<T>> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
-        var generatedAction = gh_eval_bia.Create(generator, action, generatedExecutionMode);
+        var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
         return DispatchAsync(actionIntent, action, default, false, generatedAction);
     }
 
     /// <summary>
     /// 基于源状态与 action 异步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_qa<TAction>(TAction action, Func<T, TAction, Task<T>> generator, gh_eval_bhw actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_qa<TAction>(TAction action, Func<T, TAction, Task<T>> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
-        var generatedAction = gh_eval_bia.Create(generator, action, generatedExecutionMode);
+        var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
         return DispatchAsync(actionIntent, action, default, false, generatedAction);
     }
 
     /// <summary>
     /// 调度主流程：归约（含版本冲突重放或串行门控）→ reactor → observer。
     /// </summary>
-    private async Task<gh_eval_bic<T>> DispatchAsyncCore(gh_eval_bhw? actionIntent, object action, CancellationToken ct, bool isReentrant, gh_eval_bh5? generatedAction)
+    private async Task<gh_eval_bic<T>> DispatchAsyncCore(IDispatcher? actionIntent, object action, CancellationToken ct, bool isReentrant, gh_eval_bh5? generatedAction)
     {
         var actionType = action.GetType();
         var rawAction = generatedAction?.eval_qc();
@@ -144,8 +144,8 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
         var reducers = generatedAction != null
             ? null
             : eval_h<gh_eval_bhj<T>>(actionType, eval_e, eval_f);
-        var requestContext = new gh_eval_bhn(actionIntent,
-            new gh_eval_bg1(new gh_eval_bgw(actionType), action),
+        var requestContext = new EffectDispatchContext(actionIntent,
+            new ActionEnvelope(new ActionType(actionType), action),
             ct);
 
         gh_eval_bhr<T> pluginContext;
@@ -165,7 +165,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
                         result = await ExecuteReduceAsync(pluginContext, reducers, generatedAction);
                         break;
                     }
-                    catch (gh_eval_bin ex)
+                    catch (StoreException ex)
                     {
                         Assertion.Assert(stateRef.eval_b != Volatile.Read(ref eval_d).eval_b);
                         stateRef = Volatile.Read(ref eval_d);

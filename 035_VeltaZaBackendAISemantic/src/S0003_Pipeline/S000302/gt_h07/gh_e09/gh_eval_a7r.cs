@@ -11,13 +11,13 @@ interface ITextEmbeddingService
     float[][] GetEmbeddings( string[] texts, CancellationToken cancellationToken = default );
 
     /// <summary>
-    ///     要嵌入索引的文本切块，返回的 <see cref="gh_eval_a7o" /> 将同时包含原始原文本和索引得到的向量。
+    ///     要嵌入索引的文本切块，返回的 <see cref="EncodedChunk" /> 将同时包含原始原文本和索引得到的向量。
     /// </summary>
     /// <param name="text">要嵌入索引的切块文本</param>
-    public gh_eval_a7o[] EmbedText( string text, int chunkSize = 500, int overlap = 100, bool oneByOne = true, int maxChunks = 2147483647, bool returnPartialOnCancel = false, CancellationToken cancellationToken = default )
+    public EncodedChunk[] EmbedText( string text, int chunkSize = 500, int overlap = 100, bool oneByOne = true, int maxChunks = 2147483647, bool returnPartialOnCancel = false, CancellationToken cancellationToken = default )
     {
         List<string> chunks = SplitText( text, ' ', chunkSize, overlap, maxChunks );
-        gh_eval_a7o[] results = new gh_eval_a7o[ chunks.Count ];
+        EncodedChunk[] results = new EncodedChunk[ chunks.Count ];
 
         try
         {
@@ -26,7 +26,7 @@ interface ITextEmbeddingService
                 float[][] vectors = GetEmbeddings( chunks.ToArray(), cancellationToken );
                 for ( int index = 0; index < results.Length; index++ )
                 {
-                    results[ index ] = new gh_eval_a7o( chunks[ index ], vectors[ index ] );
+                    results[ index ] = new EncodedChunk( chunks[ index ], vectors[ index ] );
                 }
             }
             else
@@ -37,7 +37,7 @@ interface ITextEmbeddingService
                     cancellationToken.ThrowIfCancellationRequested();
                     single[ 0 ] = chunks[ index ];
                     float[][] vectors = GetEmbeddings( single, cancellationToken );
-                    results[ index ] = new gh_eval_a7o( single[ 0 ], vectors[ 0 ] );
+                    results[ index ] = new EncodedChunk( single[ 0 ], vectors[ 0 ] );
                 }
             }
 
@@ -50,10 +50,10 @@ interface ITextEmbeddingService
     }
 
     /// <summary> 切割 TXT 原文本，并返回索引得到的切块文本和向量 </summary>
-    public gh_eval_a7p[] EmbedChunks( string text, Func<string, gh_eval_a7q> chunkFactory, int chunkSize = 500, int overlap = 100, bool oneByOne = true, int maxChunks = 2147483647, bool returnPartialOnCancel = false, CancellationToken cancellationToken = default )
+    public EncodedChunkWithHeader[] EmbedChunks( string text, Func<string, ChunkWithHeader> chunkFactory, int chunkSize = 500, int overlap = 100, bool oneByOne = true, int maxChunks = 2147483647, bool returnPartialOnCancel = false, CancellationToken cancellationToken = default )
     {
-        gh_eval_a7q[] chunks = SplitText( text, ' ', chunkSize, overlap, maxChunks ).Select( chunkFactory ).ToArray();
-        gh_eval_a7p[] results = new gh_eval_a7p[ chunks.Length ];
+        ChunkWithHeader[] chunks = SplitText( text, ' ', chunkSize, overlap, maxChunks ).Select( chunkFactory ).ToArray();
+        EncodedChunkWithHeader[] results = new EncodedChunkWithHeader[ chunks.Length ];
 
         try
         {
@@ -62,7 +62,7 @@ interface ITextEmbeddingService
                 float[][] vectors = GetEmbeddings( chunks.Select( chunk => chunk.a ).ToArray(), cancellationToken );
                 for ( int index = 0; index < results.Length; index++ )
                 {
-                    results[ index ] = new gh_eval_a7p( chunks[ index ].a, vectors[ index ], chunks[ index ].b );
+                    results[ index ] = new EncodedChunkWithHeader( chunks[ index ].a, vectors[ index ], chunks[ index ].b );
                 }
 
                 return results;
@@ -75,7 +75,7 @@ interface ITextEmbeddingService
                     cancellationToken.ThrowIfCancellationRequested();
                     single[ 0 ] = chunks[ index ].a;
                     float[][] vectors = GetEmbeddings( single, cancellationToken );
-                    results[ index ] = new gh_eval_a7p( chunks[ index ].a, vectors[ 0 ], chunks[ index ].b );
+                    results[ index ] = new EncodedChunkWithHeader( chunks[ index ].a, vectors[ 0 ], chunks[ index ].b );
                 }
             }
 

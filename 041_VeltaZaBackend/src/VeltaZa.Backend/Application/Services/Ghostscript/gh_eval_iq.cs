@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 [DebuggerDisplay("Items = {Items}, Count={Count}")]
-internal class NamedItemList(string name, gh_eval_h8[] items) : IReadOnlyCollection<gh_eval_h8>
+internal class NamedItemList(string name, SegmentWord[] items) : IReadOnlyCollection<SegmentWord>
 {
 	private readonly string name = name;
 
-	public readonly gh_eval_h8[] Items = items;
+	public readonly SegmentWord[] Items = items;
 
 	public static readonly NamedItemList Empty = new NamedItemList();
 
@@ -17,11 +17,11 @@ internal class NamedItemList(string name, gh_eval_h8[] items) : IReadOnlyCollect
 	public readonly int Length = items.Length;
 
 	public NamedItemList()
-		: this(Array.Empty<gh_eval_h8>())
+		: this(Array.Empty<SegmentWord>())
 	{
 	}
 
-	public NamedItemList(gh_eval_h8[] items)
+	public NamedItemList(SegmentWord[] items)
 		: this(null, items)
 	{
 	}
@@ -34,7 +34,7 @@ internal class NamedItemList(string name, gh_eval_h8[] items) : IReadOnlyCollect
 		}
 	}
 
-	public ref gh_eval_h8 this[int index]
+	public ref SegmentWord this[int index]
 	{
 		get
 		{
@@ -42,12 +42,12 @@ internal class NamedItemList(string name, gh_eval_h8[] items) : IReadOnlyCollect
 		}
 	}
 
-	public static implicit operator gh_eval_h8[](NamedItemList list)
+	public static implicit operator SegmentWord[](NamedItemList list)
 	{
 		return list.Items;
 	}
 
-	int IReadOnlyCollection<gh_eval_h8>.Count
+	int IReadOnlyCollection<SegmentWord>.Count
 	{
 		get
 		{
@@ -55,9 +55,9 @@ internal class NamedItemList(string name, gh_eval_h8[] items) : IReadOnlyCollect
 		}
 	}
 
-	public IEnumerator<gh_eval_h8> GetEnumerator()
+	public IEnumerator<SegmentWord> GetEnumerator()
 	{
-		return ((IEnumerable<gh_eval_h8>)Items).GetEnumerator();
+		return ((IEnumerable<SegmentWord>)Items).GetEnumerator();
 	}
 
 	IEnumerator IEnumerable.GetEnumerator()

@@ -1,8 +1,10 @@
+using VeltaZa.FileSystem.SearchEngine.Query;
+
 internal class SortField
 {
 	private string name;
 
-	private gh_eval_iw direction;
+	private SortDirection direction;
 
 	public string Name
 	{
@@ -16,7 +18,7 @@ internal class SortField
 		}
 	}
 
-	public gh_eval_iw Direction
+	public SortDirection Direction
 	{
 		get
 		{

@@ -2,7 +2,7 @@ internal class TextChangeEntry
 {
 	private TextAddition addition;
 
-	private gh_eval_fy state;
+	private CompiledQuery state;
 
 	public TextChangeEntry()
 	{
@@ -25,7 +25,7 @@ internal class TextChangeEntry
 		}
 	}
 
-	public gh_eval_fy State
+	public CompiledQuery State
 	{
 		get
 		{

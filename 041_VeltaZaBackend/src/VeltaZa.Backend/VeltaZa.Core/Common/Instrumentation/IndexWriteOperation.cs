@@ -3,7 +3,7 @@ using System;
 namespace VeltaZa.eval
 {
     /// <summary>
-    /// One run of a write operation on the index (gh_eval_pb): when it was queued, started and finished, and how it failed.
+    /// One run of a write operation on the index (IndexWriteOperation): when it was queued, started and finished, and how it failed.
     /// </summary>
     internal class IndexWriteOperation
     {

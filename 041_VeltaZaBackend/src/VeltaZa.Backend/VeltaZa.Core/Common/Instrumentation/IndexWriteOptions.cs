@@ -1,7 +1,7 @@
 namespace VeltaZa.eval
 {
     /// <summary>
-    /// What <see cref="IndexWriterHost.RunAsync"/> does with the writer (gh_eval_pc).
+    /// What <see cref="IndexWriterHost.RunAsync"/> does with the writer (IndexWriteOptions).
     /// </summary>
     internal class IndexWriteOptions
     {

@@ -1,7 +1,7 @@
 namespace VeltaZa.eval
 {
     /// <summary>
-    /// A named write operation on the index (gh_eval_pd), with what caused it.
+    /// A named write operation on the index (IndexWriteRequest), with what caused it.
     /// </summary>
     internal class IndexWriteRequest
     {

@@ -5,11 +5,12 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using VeltaZa.Backend.Searching.Domain;
 namespace VeltaZa.eval
 {
     internal class IndexWriterHost : IDisposable
     {
-        public IndexWriterHost(gh_eval_ky provider, Directory directory = null)
+        public IndexWriterHost(IndexDirectory provider, Directory directory = null)
         {
             this.provider = provider;
             this.directory = directory;
@@ -55,7 +56,7 @@ namespace VeltaZa.eval
                 return (this.writer ?? throw new InvalidOperationException("Not initialized"));
             }
         }
-        public gh_eval_pb CurrentOperation
+        public IndexWriteOperation CurrentOperation
         {
             get
             {
@@ -84,7 +85,7 @@ namespace VeltaZa.eval
             }
         }
         #endregion 属性
-        public event EventHandler<gh_eval_pb> OperationCompleted;
+        public event EventHandler<IndexWriteOperation> OperationCompleted;
         #region 方法
         private static IndexWriter CreateWriter(Directory directory, IndexWriterConfig config)
         {
@@ -106,11 +107,11 @@ namespace VeltaZa.eval
             }
             return IndexWriterHost.OpenReader(this.Writer);
         }
-        public Task RunAsync(gh_eval_pd request, gh_eval_pc options)
+        public Task RunAsync(IndexWriteRequest request, IndexWriteOptions options)
         {
             this.ThrowIfDisposed();
             Interlocked.Increment(ref this.pendingCount);
-            var operation = new gh_eval_pb(DateTime.Now, options, request);
+            var operation = new IndexWriteOperation(DateTime.Now, options, request);
             IndexWriter writer = this.Writer;
             try
             {
@@ -194,12 +195,12 @@ namespace VeltaZa.eval
         }
         #endregion 方法
         #region 字段
-        private readonly gh_eval_ky provider;
+        private readonly IndexDirectory provider;
         private readonly object syncRoot = new object();
         private Directory directory;
         private IndexWriter writer;
         private DirectoryReader reader;
-        private volatile gh_eval_pb current;
+        private volatile IndexWriteOperation current;
         private int pendingCount;
         private bool disposed;
         #endregion

@@ -1,17 +1,18 @@
 using Priravio.Collections.Pagination;
 using System.Diagnostics;
+using VeltaZa.FileSystem.Searching;
 
 namespace VeltaZa.Backend;
 
 [System.Diagnostics.DebuggerDisplay("Query = {GetQueryText()}, Fields = {QueryAggregated.GetFieldNames()}")]
-internal class SearchQuery(gh_eval_j0 qlAst, IPagination pagingOptions, gh_eval_it sortOptions, gh_eval_kc qualityMode = gh_eval_kc.Precision)
+internal class SearchQuery(gh_eval_j0 qlAst, IPagination pagingOptions, SearchEngineSource sortOptions, ResultPrefer qualityMode = ResultPrefer.Precision)
 {
     private gh_eval_j0 queryAggregated = qlAst;
-    private gh_eval_it sorting = sortOptions;
-    private readonly gh_eval_kc quality = qualityMode;
+    private SearchEngineSource sorting = sortOptions;
+    private readonly ResultPrefer quality = qualityMode;
     private bool isPrepared;
     private IPagination pagination = pagingOptions;
-    private gh_eval_bn context;
+    private SearchPagingState context;
     private Stopwatch stopwatch = new Stopwatch();
     private gh_eval_ix result;
     private int hitCount;
@@ -23,13 +24,13 @@ internal class SearchQuery(gh_eval_j0 qlAst, IPagination pagingOptions, gh_eval_
         set => queryAggregated = value;
     }
 
-    public gh_eval_it SortOptions
+    public SearchEngineSource SortOptions
     {
         get => sorting;
         set => sorting = value;
     }
 
-    public gh_eval_kc QualityMode => quality;
+    public ResultPrefer QualityMode => quality;
 
     public bool IsPrepared
     {
@@ -43,7 +44,7 @@ internal class SearchQuery(gh_eval_j0 qlAst, IPagination pagingOptions, gh_eval_
         set => pagination = value;
     }
 
-    public gh_eval_bn Context
+    public SearchPagingState Context
     {
         get => context;
         set => context = value;

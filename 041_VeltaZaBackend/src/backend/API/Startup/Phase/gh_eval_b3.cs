@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using DrasaTec.Backend.Application.Host;
 
 /// <summary>
 /// 应用启动初始化任务
@@ -8,5 +9,5 @@ internal interface gh_eval_b3
 	/// <summary>
 	/// 启动初始化完成时结束的任务
 	/// </summary>
-	Task<gh_eval_go> eval_b4();
+	Task<TaskErrorAuditLog> eval_b4();
 }

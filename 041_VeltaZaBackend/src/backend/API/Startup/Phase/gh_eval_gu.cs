@@ -5,17 +5,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using DrasaTec.Backend.Application.Host;
+using Priravio.Startup.Init;
+using VeltaZa;
+using VeltaZa.Common;
+using Priravio;
 
 internal class gh_eval_gu : gh_eval_b3
 {
 	const bool Lock = false;
 
-	private Task<gh_eval_go> mInitTask;
+	private Task<TaskErrorAuditLog> mInitTask;
 	private readonly IServiceScopeFactory ScopeFactory;
 	private readonly ILogger<gh_eval_gu> Logger;
 	private readonly gh_eval_bde AppLifetime;
 	private readonly IServiceProvider ServiceProvider;
-	private readonly gh_eval_ane DatabaseSessionScopeFactory;
+	private readonly ModulePaths DatabaseSessionScopeFactory;
 	private readonly gh_eval_bnl TransientEntityFactory;
 
 	public gh_eval_gu(IServiceProvider provider) : this(
@@ -23,19 +28,19 @@ internal class gh_eval_gu : gh_eval_b3
 		provider.GetRequiredService<IServiceScopeFactory>(),
 		provider.GetRequiredService<ILogger<gh_eval_gu>>(),
 		provider.GetRequiredService<gh_eval_bde>(),
-		provider.GetRequiredService<gh_eval_ane>(),
+		provider.GetRequiredService<ModulePaths>(),
 		provider.GetRequiredService<gh_eval_bnl>()
 	)
 	{
 	}
 
-	private readonly TaskCompletionSource<gh_eval_go> mStartupSource = new();
+	private readonly TaskCompletionSource<TaskErrorAuditLog> mStartupSource = new();
 	public gh_eval_gu(
 		IServiceProvider provider,
 		IServiceScopeFactory scopeFactory,
 		ILogger<gh_eval_gu> logger,
 		gh_eval_bde applicationLifetime,
-		gh_eval_ane databaseSessionScopeFactory,
+		ModulePaths databaseSessionScopeFactory,
 		gh_eval_bnl transientEntityFactory)
 	{
 		this.ScopeFactory = scopeFactory;
@@ -46,14 +51,14 @@ internal class gh_eval_gu : gh_eval_b3
 		this.TransientEntityFactory = transientEntityFactory;
 	}
 
-	public Task<gh_eval_go> eval_b4() => mInitTask ?? mStartupSource.Task;
+	public Task<TaskErrorAuditLog> eval_b4() => mInitTask ?? mStartupSource.Task;
 
-	public gh_eval_go Global { get; set; }
+	public TaskErrorAuditLog Global { get; set; }
 
 	/// <summary>
 	/// Starts the asynchronous operation and returns the startup task.
 	/// </summary>
-	public Task<gh_eval_go> StartupAsync(gh_eval_be0 sender, gh_eval_abb e)
+	public Task<TaskErrorAuditLog> StartupAsync(BackgroundTaskOwner sender, gh_eval_abb e)
 	{
 		sender.eval_d(state =>
 		{
@@ -70,23 +75,23 @@ internal class gh_eval_gu : gh_eval_b3
 			{
 				var ret = await this.StartupAsync((gh_eval_bez)sender, e);
 				this.Global = ret;
-				gh_eval_wr.eval_a<gh_eval_go>(mStartupSource, ret);
+				gh_eval_wr.eval_a<TaskErrorAuditLog>(mStartupSource, ret);
 				return ret;
 			}
 			catch (Exception ex)
 			{
-				gh_eval_wr.eval_a<gh_eval_go>(mStartupSource, ex);
+				gh_eval_wr.eval_a<TaskErrorAuditLog>(mStartupSource, ex);
 				Logger.LogError(ex, "Error startup application, {Message}", ex.Message);
 				throw;
 			}
 		}, sender.eval_ae());
 	}
 
-	private async Task<gh_eval_go> StartupAsync(gh_eval_bez scope, gh_eval_abb context)
+	private async Task<TaskErrorAuditLog> StartupAsync(gh_eval_bez scope, gh_eval_abb context)
 	{
-		var ret = new gh_eval_go();
+		var ret = new TaskErrorAuditLog();
 		await ServiceProvider.GetRequiredService<gh_eval_b1>().eval_a(context);
-		var trace = gh_eval_bed.eval_a<gh_eval_gu>(context, this);
+		var trace = DiagnosticsExtensions.eval_a<gh_eval_gu>(context, this);
 		try
 		{
 			gh_eval_aba.eval_b<IStatelessSession>(context);
@@ -94,13 +99,13 @@ internal class gh_eval_gu : gh_eval_b3
 		}
 		catch (Exception ex)
 		{
-			ret.TraceObject = gh_eval_bed.eval_b(trace);
+			ret.TraceObject = DiagnosticsExtensions.eval_b(trace);
 			ret.Exception = ex;
 			this.Global = ret;
 			this.Logger.LogError(ex, "Startup initialize error {Message}", ex.Message);
 			throw;
 		}
-		ret.TraceObject = gh_eval_bed.eval_b(trace);
+		ret.TraceObject = DiagnosticsExtensions.eval_b(trace);
 		this.Global = ret;
 		return ret;
 	}
@@ -109,7 +114,7 @@ internal class gh_eval_gu : gh_eval_b3
 	{
 		await this.PreInitAsync(context);
 
-		var list = ResolveServices<gh_eval_bgp>(context, "Init", gh_eval_aba.eval_a<gh_eval_bgp>(context));
+		var list = ResolveServices<IInit>(context, "Init", gh_eval_aba.eval_a<IInit>(context));
 		if (list.Count > 0)
 		{
 			for (int i = 0; i < list.Count; i++)
@@ -123,11 +128,11 @@ internal class gh_eval_gu : gh_eval_b3
 		}
 
 		await this.InitAsync(context);
-		await this.ProcessInitAsync<gh_eval_anb>(scope, context, DatabaseSessionScopeFactory.eval_b());
+		await this.ProcessInitAsync<NamedValue>(scope, context, DatabaseSessionScopeFactory.eval_b());
 		await this.AfterInitAsync(context);
 	}
 
-	private void InitService(gh_eval_bd6 trace, gh_eval_bgp service, int index, int count)
+	private void InitService(gh_eval_bd6 trace, IInit service, int index, int count)
 	{
 		var name = service.GetType().FullName ?? service.GetType().Name;
 		gh_eval_bd6 span = null;
@@ -135,7 +140,7 @@ internal class gh_eval_gu : gh_eval_b3
 		IDisposable context = null;
 		try
 		{
-			span = ((gh_eval_bd7)trace).eval_on<gh_eval_bgp>(service, "InitAsync");
+			span = ((gh_eval_bd7)trace).eval_on<IInit>(service, "InitAsync");
 			scope = ScopeFactory.CreateScope();
 			context = (IDisposable)gh_eval_aba.eval_a(scope);
 			service.b5((gh_eval_abb)context);
@@ -192,9 +197,9 @@ internal class gh_eval_gu : gh_eval_b3
 	/// </summary>
 	private async Task PreInitAsync(gh_eval_abb context)
 	{
-		var list = ResolveServices<gh_eval_bgq>(context, "PreInitAsync",
-			gh_eval_aaj.eval_a<gh_eval_bgq>(gh_eval_aba.eval_a<gh_eval_bgq>(context),
-				InitSub1("PreInitAsync"), ProcessInitSub1<gh_eval_bgq>("PreInitAsync")));
+		var list = ResolveServices<IPreInit>(context, "PreInitAsync",
+			gh_eval_aaj.eval_a<IPreInit>(gh_eval_aba.eval_a<IPreInit>(context),
+				InitSub1("PreInitAsync"), ProcessInitSub1<IPreInit>("PreInitAsync")));
 		if (list.Count > 0)
 		{
 			foreach (var item in list)
@@ -214,9 +219,9 @@ internal class gh_eval_gu : gh_eval_b3
 
 	private async Task AfterInitAsync(gh_eval_abb context)
 	{
-		var list = ResolveServices<gh_eval_bgs>(context, "AfterInitAsync",
-			gh_eval_aaj.eval_a<gh_eval_bgs>(gh_eval_aba.eval_a<gh_eval_bgs>(context),
-				InitSub1("AfterInitAsync"), ProcessInitSub1<gh_eval_bgs>("AfterInitAsync")));
+		var list = ResolveServices<IPostInit>(context, "AfterInitAsync",
+			gh_eval_aaj.eval_a<IPostInit>(gh_eval_aba.eval_a<IPostInit>(context),
+				InitSub1("AfterInitAsync"), ProcessInitSub1<IPostInit>("AfterInitAsync")));
 		if (list.Count > 0)
 		{
 			foreach (var item in list)

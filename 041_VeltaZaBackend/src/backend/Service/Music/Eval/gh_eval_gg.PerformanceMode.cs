@@ -5,7 +5,7 @@ using VeltaZa.FileSystem;
 namespace VeltaZa.Backend.Service.Music.Eval
 {
     /// <summary>
-    /// 性能模式（<see cref="gh_eval_b8"/>）：读取当前生效的模式；切换时应用并保存到 tz_PerformanceSetting。
+    /// 性能模式（<see cref="IPerformanceModeManager"/>）：读取当前生效的模式；切换时应用并保存到 tz_PerformanceSetting。
     /// </summary>
     partial class gh_eval_gg
     {

@@ -9,10 +9,12 @@ using Priravio.Ddd.AppService;
 using VeltaZa.Ddd.BasicLibrary;
 using VeltaZa.Ddd.BasicLibrary.Vmd.Eval;
 using VeltaZa.Ddd.BasicLibrary.Vmd.Setting;
+using VeltaZa.Backend.Startup;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
 namespace VeltaZa.Backend.Service.Music.Eval
 {
-    partial class gh_eval_gg : gh_eval_bg4<gh_eval_ow>, gh_eval_b8
+    partial class gh_eval_gg : gh_eval_bg4<gh_eval_ow>, IPerformanceModeManager
     {
         private readonly gh_eval_ox _msst;
         private ILogger _logger;
@@ -25,7 +27,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// <param name="logger"></param>
         public gh_eval_gg(gh_eval_bhx<gh_eval_ow> appServiceDispatcher,
             gh_eval_ox msst,
-            gh_eval_bhw appService,
+            IDispatcher appService,
             ILogger<gh_eval_gg> logger)
             : base(appServiceDispatcher, appService)
         {
@@ -50,7 +52,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// <returns></returns>
         public async Task eval_bw(gh_eval_ou setting)
         {
-            await this.Update<gh_eval_or>(new gh_eval_or(setting), state =>
+            await this.Update<VolumeSourceReference>(new VolumeSourceReference(setting), state =>
             {
                 gh_eval_gg.eval_a(setting, _logger);
                 gh_eval_ow newState = state.eval_h();
@@ -66,8 +68,8 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// </summary>
         public static void eval_a(gh_eval_ou profile, Microsoft.Extensions.Logging.ILogger logger)
         {
-            var duration = gh_eval_gh.ToPercentage(profile);
-            gh_eval_gh.SetCpuLimitPercent(duration, logger);
+            var duration = CpuLimitHelper.ToPercentage(profile);
+            CpuLimitHelper.SetCpuLimitPercent(duration, logger);
         }
         /// <summary>
         /// 立体跳跃。

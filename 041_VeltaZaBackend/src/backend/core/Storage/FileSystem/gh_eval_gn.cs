@@ -1,9 +1,10 @@
 using FluentNHibernate.Cfg;
+using Priravio.Modular.Base;
 
 /// <summary>
 /// The back end's own tables in the session factory: the performance setting (tz_PerformanceSetting).
 /// </summary>
-internal class gh_eval_gn : gh_eval_bk7
+internal class gh_eval_gn : IDataAccessConfigurationContributor
 {
     public void eval_b0(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings)
     {

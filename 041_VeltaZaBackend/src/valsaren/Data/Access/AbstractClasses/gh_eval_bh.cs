@@ -1,10 +1,11 @@
 using System;
+using Priravio.Internal;
 
 internal class gh_eval_bh
 {
     public static bool eval_c(Exception exception)
     {
-        return gh_eval_y0.FindMatching(exception, ex =>
+        return ExceptionUtil.FindMatching(exception, ex =>
         {
             if (!(ex.InnerException is TimeoutException) && !(ex.Message == "The Command Timeout expired before the operation completed."))
             {
@@ -17,7 +18,7 @@ internal class gh_eval_bh
 
     public static bool eval_b(Exception exception)
     {
-        return gh_eval_y0.FindMatching(exception, ex =>
+        return ExceptionUtil.FindMatching(exception, ex =>
         {
             string text = ex.Message;
             if (!text.StartsWith("Duplicate entry ", StringComparison.Ordinal))
@@ -31,7 +32,7 @@ internal class gh_eval_bh
 
     public static bool eval_a(Exception exception)
     {
-        return gh_eval_y0.FindMatching(exception, ex =>
+        return ExceptionUtil.FindMatching(exception, ex =>
         {
             if (ex.Message.StartsWith("Duplicate entry ", StringComparison.Ordinal) && ex.Message.EndsWith("idx_tz_FileSystem_Path'", StringComparison.Ordinal))
             {

@@ -1,3 +1,5 @@
+using VeltaZa.Backend.FileSystem;
+
 internal class gh_eval_bj
 {
     public static string eval_g(string value)
@@ -7,12 +9,12 @@ internal class gh_eval_bj
 
     public static string eval_f(string value)
     {
-        return eval_d(gh_eval_ac4.eval_a(value, gh_eval_oe.asz)) + "%";
+        return eval_d(gh_eval_ac4.eval_a(value, FileSystemInfoReader.asz)) + "%";
     }
 
     public static string eval_e(string value)
     {
-        return "%" + eval_d(gh_eval_ac4.eval_a(value, gh_eval_oe.asz)) + "%";
+        return "%" + eval_d(gh_eval_ac4.eval_a(value, FileSystemInfoReader.asz)) + "%";
     }
 
     public static string eval_d(string value)

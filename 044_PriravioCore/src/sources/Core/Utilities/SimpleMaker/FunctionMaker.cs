@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 
 namespace Priravio.Core;
 
-internal class FunctionMaker : gh_eval_zr
+internal class FunctionMaker : IEnumDescriptor
 {
 	private string patternTemplate;
 

@@ -19,7 +19,7 @@ internal static class CultureHelper
 		System.Globalization.CultureInfo previousUICulture = System.Globalization.CultureInfo.CurrentUICulture;
 		System.Globalization.CultureInfo.CurrentCulture = culture;
 		System.Globalization.CultureInfo.CurrentUICulture = uiCulture ?? culture;
-		return new gh_eval_vw(new System.Action(() =>
+		return new DelegateDisposable(new System.Action(() =>
 		{
 			System.Globalization.CultureInfo.CurrentCulture = previousCulture;
 			System.Globalization.CultureInfo.CurrentUICulture = previousUICulture;

@@ -53,7 +53,7 @@ class gh_eval_aac : gh_eval_z7, IDisposable {
         var disposables = new IDisposable[_targets.Length];
         for (var i = 0; i < _targets.Length; i++)
             disposables[i] = _targets[i].eval_f5(options);
-        return new gh_eval_vv(disposables);
+        return new CompositeDisposable(disposables);
     }
     public  void Dispose()
         => _onDispose?.Invoke();

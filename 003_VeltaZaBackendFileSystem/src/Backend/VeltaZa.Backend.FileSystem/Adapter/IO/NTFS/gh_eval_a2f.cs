@@ -10,6 +10,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 using Priravio.Collections.Pagination;
 using VeltaZa.Backend.FileSystem.Contracts;
 using Collections.Pooled;
+using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
 namespace VeltaZa.Backend.FileSystem;
 
@@ -20,7 +21,7 @@ internal partial class gh_eval_a2f(gh_eval_azw _service) : IDisposable
 
     private readonly gh_eval_azw _service = _service;
     private readonly DriveInfo _drive = _service.c;
-    private readonly gh_eval_oi _entry = _service.eval_d;
+    private readonly VolumeInfo _entry = _service.eval_d;
 
     public gh_eval_azw eval_a => _service;
 
@@ -54,9 +55,9 @@ internal partial class gh_eval_a2f(gh_eval_azw _service) : IDisposable
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static string eval_b(gh_eval_oi entry)
+    public static string eval_b(VolumeInfo entry)
     {
-        return "NTFS_" + gh_eval_oj.eval_b(entry.Name);
+        return "NTFS_" + VolumeHelper.eval_b(entry.Name);
     }
 
     public void Dispose()

@@ -3,7 +3,7 @@ using VeltaZa.Backend.FileSystem.Entities;
 namespace VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models;
 
 /// <summary>
-/// A volume's last state (gh_eval_azx to the volume index): the version of its NTFS index (tz_NtfsDatabaseInfo row).
+/// A volume's last state (LastModifierVolumeState to the volume index): the version of its NTFS index (tz_NtfsDatabaseInfo row).
 /// </summary>
 class LastModifierVolumeState
 {

@@ -5,6 +5,7 @@ using NHibernate;
 using NLog.Extensions.Logging;
 using VeltaZa.Backend.Application.Startup;
 using VeltaZa.Backend.Startup;
+using VeltaZa.Backend.Startup.Database;
 
 namespace VeltaZa.Startup;
 
@@ -34,7 +35,7 @@ internal partial class BootStartupManager
     public ISessionFactory SessionFactory => _result.Database.Factory;
 
     /// <summary>The profile's database: directories, port, programs.</summary>
-    public gh_eval_bdh Database => _result.Database.Info;
+    public DatabaseInfo Database => _result.Database.Info;
 
     /// <summary>The server the boot started, and the configuration it first connected with.</summary>
     public VeltaZa.Backend.Startup.Database.DatabaseInterface Server => _result.Database.Interface;

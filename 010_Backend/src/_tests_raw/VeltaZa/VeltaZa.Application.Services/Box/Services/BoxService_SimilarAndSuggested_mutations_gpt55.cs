@@ -3,6 +3,7 @@ using System.Linq;
 using Microsoft.Extensions.DependencyInjection;
 using VeltaZa;
 using Priravio.Collections.Pagination;
+using VeltaZa.Backend.FileSystem.Search.Argument;
 
 internal class gh_eval_ap7 : gh_eval_aam
 {
@@ -10,11 +11,11 @@ internal class gh_eval_ap7 : gh_eval_aam
     private readonly gh_eval_a3d _searchOptions;
     private readonly gh_eval_au1 _queryBuilder;
     private readonly gh_eval_a5t _lexicalSearcher;
-    private readonly gh_eval_apo _resultMapper;
+    private readonly SearchResultComposer _resultMapper;
     private readonly Microsoft.Extensions.DependencyInjection.IServiceScopeFactory _scopeFactory;
     private readonly gh_eval_apn _semanticSearcher;
 
-    public gh_eval_ap7(gh_eval_aq8 searchContextProvider, gh_eval_a3d searchOptions, gh_eval_au1 queryBuilder, gh_eval_a5t lexicalSearcher, gh_eval_apo resultMapper, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory, gh_eval_apn semanticSearcher)
+    public gh_eval_ap7(gh_eval_aq8 searchContextProvider, gh_eval_a3d searchOptions, gh_eval_au1 queryBuilder, gh_eval_a5t lexicalSearcher, SearchResultComposer resultMapper, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory, gh_eval_apn semanticSearcher)
     {
         _searchContextProvider = searchContextProvider;
         _searchOptions = searchOptions;
@@ -25,28 +26,28 @@ internal class gh_eval_ap7 : gh_eval_aam
         _semanticSearcher = semanticSearcher;
     }
 
-    public async System.Threading.Tasks.Task<gh_eval_ab8<gh_eval_aup>> eval_a(gh_eval_a1z input)
+    public async System.Threading.Tasks.Task<gh_eval_ab8<gh_eval_aup>> eval_a(PagedQuery input)
     {
         return await this.eval_a(input, null);
     }
 
-    public async System.Threading.Tasks.Task<gh_eval_ab8<gh_eval_aup>> eval_a(gh_eval_a1z input, Lucene.Net.Search.Query filter)
+    public async System.Threading.Tasks.Task<gh_eval_ab8<gh_eval_aup>> eval_a(PagedQuery input, Lucene.Net.Search.Query filter)
     {
         gh_eval_arc context = await _searchContextProvider.eval_a(input, _searchOptions);
         gh_eval_arb searchContext = context.eval_d();
         searchContext.eval_m().Start();
         gh_eval_au0 request = await _searchContextProvider.eval_d(searchContext);
         gh_eval_lk query = _queryBuilder.eval_mt(request);
-        Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1> result = await SearchAsync(request, query, filter);
+        Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result = await SearchAsync(request, query, filter);
         if (result == null)
         {
             return null;
         }
         int total = result.Pagination?.Total ?? 0;
-        return await _resultMapper.ComposeAsync(new gh_eval_aur<gh_eval_aq1>(request, (gh_eval_ab8<gh_eval_aq1>)result, total), searchContext, null, false);
+        return await _resultMapper.ComposeAsync(new gh_eval_aur<FileSearchResult>(request, (gh_eval_ab8<FileSearchResult>)result, total), searchContext, null, false);
     }
 
-    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1>> SearchAsync(gh_eval_au0 request, gh_eval_lk query, Lucene.Net.Search.Query filter)
+    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchAsync(gh_eval_au0 request, gh_eval_lk query, Lucene.Net.Search.Query filter)
     {
         gh_eval_arb searchContext = request.eval_o();
         bool lexicalEnabled = gh_eval_ap7.eval_a(searchContext);
@@ -76,10 +77,10 @@ internal class gh_eval_ap7 : gh_eval_aam
 
     internal static bool eval_a(gh_eval_arb searchContext)
     {
-        return gh_eval_jz.eval_a(searchContext.eval_t(), gh_eval_it.Lexical);
+        return gh_eval_jz.eval_a(searchContext.eval_t(), SearchEngineSource.Lexical);
     }
 
-    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1>> SearchLexicalAsync(gh_eval_lk query, Lucene.Net.Search.Query filter)
+    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchLexicalAsync(gh_eval_lk query, Lucene.Net.Search.Query filter)
     {
         if (filter != null)
         {
@@ -94,10 +95,10 @@ internal class gh_eval_ap7 : gh_eval_aam
         }
     }
 
-    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1>> SearchHybridAsync(gh_eval_au0 request, gh_eval_lk query)
+    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchHybridAsync(gh_eval_au0 request, gh_eval_lk query)
     {
-        System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1>> lexicalTask = SearchLexicalAsync(query, null);
-        System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1>> semanticTask = _semanticSearcher.eval_a(request);
+        System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> lexicalTask = SearchLexicalAsync(query, null);
+        System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> semanticTask = _semanticSearcher.eval_a(request);
         try
         {
             await System.Threading.Tasks.Task.WhenAll(lexicalTask, semanticTask);
@@ -109,7 +110,7 @@ internal class gh_eval_ap7 : gh_eval_aam
         {
             if (semanticTask.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
             {
-                return gh_eval_ap7.eval_a(request.eval_o().eval_o(), new Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1>[]
+                return gh_eval_ap7.eval_a(request.eval_o().eval_o(), new Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>[]
                 {
                     lexicalTask.Result,
                     semanticTask.Result
@@ -124,31 +125,31 @@ internal class gh_eval_ap7 : gh_eval_aam
         return null;
     }
 
-    internal static Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1> eval_a(Priravio.Collections.Pagination.IPagination pagination, params Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1>[] results)
+    internal static Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> eval_a(Priravio.Collections.Pagination.IPagination pagination, params Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>[] results)
     {
         results = results
-            .Where((Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1> result) => result != null)
-            .Select((Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1> result) => result)
+            .Where((Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result) => result != null)
+            .Select((Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result) => result)
             .ToArray();
         if (results.Length == 0)
         {
             return null;
         }
-        gh_eval_aq1[] items = results
-            .SelectMany((Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1> result) => result.Items)
-            .GroupBy(new System.Func<gh_eval_aq1, string>(GetItemKey), System.StringComparer.OrdinalIgnoreCase)
-            .Select((System.Linq.IGrouping<string, gh_eval_aq1> group) => group
-                .OrderByDescending((gh_eval_aq1 item) => item.d)
+        FileSearchResult[] items = results
+            .SelectMany((Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result) => result.Items)
+            .GroupBy(new System.Func<FileSearchResult, string>(GetItemKey), System.StringComparer.OrdinalIgnoreCase)
+            .Select((System.Linq.IGrouping<string, FileSearchResult> group) => group
+                .OrderByDescending((FileSearchResult item) => item.d)
                 .First())
-            .OrderByDescending((gh_eval_aq1 item) => item.d)
+            .OrderByDescending((FileSearchResult item) => item.d)
             .Take(((Priravio.Collections.Pagination.IHasTakeCount)pagination).TakeCount)
             .ToArray();
-        int total = results.Max((Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1> result) => result.Pagination?.Total ?? 0);
-        return new Priravio.Collections.Pagination.PaginatedResult<gh_eval_aq1>(new gh_eval_acc(pagination, total), items);
+        int total = results.Max((Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result) => result.Pagination?.Total ?? 0);
+        return new Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>(new gh_eval_acc(pagination, total), items);
     }
 
-    private static string GetItemKey(gh_eval_aq1 item)
+    private static string GetItemKey(FileSearchResult item)
     {
-        return gh_eval_awo.b(item.b) ?? gh_eval_awo.eval_a(item.b);
+        return FileItemExtensions.b(item.b) ?? FileItemExtensions.eval_a(item.b);
     }
 }

@@ -1,7 +1,7 @@
 using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
-/// The checks the Engine2 searchers run before a search (gh_eval_ap5.eval_h on the request, eval_d on its query tree).
+/// The checks the Engine2 searchers run before a search (SearchTreeQueries.eval_h on the request, eval_d on its query tree).
 /// </summary>
 static partial class SearchTreeQueries {
 	

@@ -10,7 +10,7 @@ internal class VolumeInfo
 
 	public string Name { get; set; }
 
-	public gh_eval_og Status { get; set; }
+	public VolumeStatus Status { get; set; }
 
 	public Exception StatusException { get; set; }
 
@@ -30,7 +30,7 @@ internal class VolumeInfo
 
 	public DriveType DriveType { get; set; }
 
-	public gh_eval_oh? VolumeType => (gh_eval_oh?)DriveType;
+	public VolumeType? VolumeType => (VolumeType?)DriveType;
 
 	[System.Text.Json.Serialization.JsonIgnore]
 	[Newtonsoft.Json.JsonIgnore]
@@ -48,7 +48,7 @@ internal class VolumeInfo
 
 	public bool IsReady()
 	{
-		if (Status != gh_eval_og.Valid)
+		if (Status != VolumeStatus.Valid)
 		{
 			return false;
 		}

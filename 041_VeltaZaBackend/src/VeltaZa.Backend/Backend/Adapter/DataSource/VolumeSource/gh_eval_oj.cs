@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using Microsoft.Extensions.Logging;
+using gh;
 
 namespace VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
@@ -82,7 +83,7 @@ internal static class VolumeHelper
 	{
 		try
 		{
-			return gh_eval_beo.eval_d();
+			return ElevationDetector.eval_d();
 		}
 		catch (Exception)
 		{
@@ -95,19 +96,19 @@ internal static class VolumeHelper
 		return (drive.DriveFormat ?? "").ToUpper() == "NTFS";
 	}
 
-	public static int GetChildNameOffset(string folderPath, gh_eval_nm bufferRecycler = null)
+	public static int GetChildNameOffset(string folderPath, RuntimePlatform bufferRecycler = null)
 	{
-		gh_eval_nm recycler = bufferRecycler ?? gh_eval_nm.eval_j();
+		RuntimePlatform recycler = bufferRecycler ?? RuntimePlatform.eval_j();
 		return folderPath.Length + ((!recycler.eval_h() && !folderPath.EndsWith('/')) ? 1 : 0);
 	}
 
-	public static string CombinePath(string basePath, string name, gh_eval_nm bufferRecycler = null)
+	public static string CombinePath(string basePath, string name, RuntimePlatform bufferRecycler = null)
 	{
-		gh_eval_nm recycler = bufferRecycler ?? gh_eval_nm.eval_j();
+		RuntimePlatform recycler = bufferRecycler ?? RuntimePlatform.eval_j();
 		return BuildPath(GetChildNameOffset(basePath, recycler), name, recycler);
 	}
 
-	public static string BuildPath(int extraSpaceCount, string name, gh_eval_nm bufferRecycler)
+	public static string BuildPath(int extraSpaceCount, string name, RuntimePlatform bufferRecycler)
 	{
 		string text = new string(gh_eval_wh.eval_c(name, extraSpaceCount));
 		if (bufferRecycler.eval_h())
@@ -167,12 +168,12 @@ internal static class VolumeHelper
 				volumeInfo.AvailableFreeSpace = drive.AvailableFreeSpace;
 				volumeInfo.TotalFreeSpace = drive.TotalFreeSpace;
 				volumeInfo.TotalSize = drive.TotalSize;
-				volumeInfo.Status = gh_eval_og.Valid;
+				volumeInfo.Status = VolumeStatus.Valid;
 			}
 		}
 		catch (Exception ex)
 		{
-			volumeInfo.Status = gh_eval_og.Invalid;
+			volumeInfo.Status = VolumeStatus.Invalid;
 			volumeInfo.StatusException = ex;
 			((ILogger)logger)?.LogWarning($"Error get volume DriveFormat: {ex.Message}", ex);
 		}

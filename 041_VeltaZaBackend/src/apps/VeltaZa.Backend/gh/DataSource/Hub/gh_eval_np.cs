@@ -3,7 +3,7 @@ using System.Threading;
 
 namespace gh;
 
-[gh_eval_bfc]
+[FlagAttribute]
 internal class StoredTaskState<TStatus> : gh_eval_ne
 {
     private int processingDoneCount;

@@ -19,13 +19,13 @@ readonly struct SlopToken
         Slop = slop;
         ref SlopToken local = ref this;
         string text;
-        if (!gh_eval_agd.IsQuoted(token))
+        if (!TokenExtensions.IsQuoted(token))
         {
             text = token.Text;
         }
         else
         {
-            text = gh_eval_agd.GetUnquotedText(token);
+            text = TokenExtensions.GetUnquotedText(token);
         }
 
         Text = text;

@@ -4,14 +4,15 @@ using System.Threading.Tasks;
 using Antlr4.Runtime;
 using VeltaZa.QueryLanguage;
 using TransformTokenDto = VeltaZa.QueryLanguage.TransformTokenDto;
+using VeltaZa.Backend.Queries;
 
 
 class QueryCompiler
 {
-    private gh_eval_km _context;
+    private QueryCompileOptions _context;
 
 
-    public QueryCompiler(gh_eval_km content)
+    public QueryCompiler(QueryCompileOptions content)
     {
         _context = content;
     }
@@ -25,7 +26,7 @@ class QueryCompiler
             return new CompiledQuery(query, matcher);
 
         }
-        catch (gh_eval_agj ex)
+        catch (QueryTransformException ex)
         {
             gh_eval_yx.WithEx(ex, false).AsWarning().WithErrorCode("QueryStringCompilationError").WithCustomData(ex.Errors.
                 Select(a => new TransformTokenDto
@@ -49,12 +50,12 @@ class QueryCompiler
         return BuildMatcherAsync(query, _context);
     }
 
-    public async Task<QueryMatcher> BuildMatcherAsync(gh_eval_agr query, gh_eval_km context)
+    public async Task<QueryMatcher> BuildMatcherAsync(gh_eval_agr query, QueryCompileOptions context)
     {
         if (query == null || !query.IsValid)
             throw new ArgumentException("query not valid", nameof(query));
 
-        var fv = await gh_eval_fw.CompileAsync(query, context);
+        var fv = await QueryPredicateCompiler.CompileAsync(query, context);
         if (fv == null)
             return null;
 

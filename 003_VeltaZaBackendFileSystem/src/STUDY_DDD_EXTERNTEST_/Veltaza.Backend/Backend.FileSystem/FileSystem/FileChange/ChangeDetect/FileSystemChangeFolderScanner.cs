@@ -8,6 +8,7 @@ using Microsoft.Extensions.Logging;
 using NHibernate;
 using VeltaZa.Backend.FileSystem.FileChange;
 using VeltaZa.FileSystem.FileChange.ChangeDetect;
+using VeltaZa.Backend.FileSystem.Manager;
 
 namespace VeltaZa.Backend.FileSystem.ChangeScan;
 
@@ -21,15 +22,15 @@ namespace VeltaZa.Backend.FileSystem.ChangeScan;
 internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
 {
     private readonly gh_eval_a32 _ignoreRules;
-    private readonly gh_eval_a39 _changeQueue;
-    private readonly gh_eval_a31 _changeIds;
+    private readonly FileSystemChangeWatchQueue _changeQueue;
+    private readonly FileSystemChangeTable _changeIds;
     private readonly ISessionFactory _sessionFactory;
     private readonly FileSystemChangeScanCenter _center;
     private readonly ILogger<FileSystemChangeFolderScanner> _logger;
-    private readonly gh_eval_a1e _subscriptionGate;
+    private readonly SubscriptionFeatureGate _subscriptionGate;
 
-    public FileSystemChangeFolderScanner(gh_eval_a32 ignoreRules, gh_eval_a39 changeQueue, gh_eval_a31 changeIds, ISessionFactory sessionFactory,
-        FileSystemChangeScanCenter center, ILogger<FileSystemChangeFolderScanner> logger, gh_eval_a1e subscriptionGate)
+    public FileSystemChangeFolderScanner(gh_eval_a32 ignoreRules, FileSystemChangeWatchQueue changeQueue, FileSystemChangeTable changeIds, ISessionFactory sessionFactory,
+        FileSystemChangeScanCenter center, ILogger<FileSystemChangeFolderScanner> logger, SubscriptionFeatureGate subscriptionGate)
     {
         _subscriptionGate = subscriptionGate;
         _ignoreRules = ignoreRules;
@@ -42,9 +43,9 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
 
     public void Register(FileSystemChangeScanRequest request) => _center.Begin(request);
 
-    public Task<FileSystemChangeDetecting> ScanAsync(gh_eval_bet context, FileSystemChangeScanRequest request) => RunAsync(request, context.eval_e().eval_ae());
+    public Task<FileSystemChangeDetecting> ScanAsync(TaskContext context, FileSystemChangeScanRequest request) => RunAsync(request, context.eval_e().eval_ae());
 
-    public Task<FileSystemChangeDetecting> ResumeAsync(gh_eval_bet context, FileSystemChangeScanResumeRequest request) => RunAsync(request, context.eval_e().eval_ae());
+    public Task<FileSystemChangeDetecting> ResumeAsync(TaskContext context, FileSystemChangeScanResumeRequest request) => RunAsync(request, context.eval_e().eval_ae());
 
     private async Task<FileSystemChangeDetecting> RunAsync(FileSystemChangeScanRequest request, CancellationToken cancellationToken)
     {
@@ -54,9 +55,9 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
             _center.End(request.Id, FileSystemChangeDetectStatus.Completed);
             return new FileSystemChangeDetecting
             {
-                NewFile = changes.Count(x => x.ChangeType == gh_eval_a4j.Created),
-                UpdatedFile = changes.Count(x => x.ChangeType == gh_eval_a4j.Modified),
-                DeleteFile = changes.Count(x => x.ChangeType == gh_eval_a4j.Deleted),
+                NewFile = changes.Count(x => x.ChangeType == FileSystemChangeType.Created),
+                UpdatedFile = changes.Count(x => x.ChangeType == FileSystemChangeType.Modified),
+                DeleteFile = changes.Count(x => x.ChangeType == FileSystemChangeType.Deleted),
             };
         }
         catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
@@ -72,7 +73,7 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
     }
 
     /// <summary>Scans the folder of the source; returns the changes it queued.</summary>
-    public async Task<List<gh_eval_a3n>> ScanAsync(gh_eval_axl source, string directory, CancellationToken cancellationToken)
+    public async Task<List<FileSystemChange>> ScanAsync(FileSystemSource source, string directory, CancellationToken cancellationToken)
     {
         // as the code's scanner does: no change scan once the subscription has expired
         if (await _subscriptionGate.IsAllowedAsync())
@@ -96,34 +97,34 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
     /// <summary>
     /// The changes between the stored files (path to last write time) and the files on disk.
     /// </summary>
-    public List<gh_eval_a3n> Compare(gh_eval_axl source, IReadOnlyDictionary<string, DateTime?> stored, IEnumerable<FileSystemInfo> onDisk)
+    public List<FileSystemChange> Compare(FileSystemSource source, IReadOnlyDictionary<string, DateTime?> stored, IEnumerable<FileSystemInfo> onDisk)
     {
-        var changes = new List<gh_eval_a3n>();
+        var changes = new List<FileSystemChange>();
         var seen = new HashSet<string>(StringComparer.Ordinal);
         foreach (var info in onDisk)
         {
             seen.Add(info.FullName);
             if (!stored.TryGetValue(info.FullName, out var lastWrite))
             {
-                if (!_ignoreRules.eval_a(gh_eval_a4j.Created, info.FullName, info))
+                if (!_ignoreRules.eval_a(FileSystemChangeType.Created, info.FullName, info))
                 {
-                    changes.Add(gh_eval_a3n.ForCreated(_changeIds.b(), source, gh_eval_a3t.eval_b, info, null, null));
+                    changes.Add(FileSystemChange.ForCreated(_changeIds.b(), source, FileIdentityType.eval_b, info, null, null));
                 }
             }
             else if (info is FileInfo && !SameTime(lastWrite, info.LastWriteTimeUtc))
             {
-                if (!_ignoreRules.eval_a(gh_eval_a4j.Modified, info.FullName, info))
+                if (!_ignoreRules.eval_a(FileSystemChangeType.Modified, info.FullName, info))
                 {
-                    changes.Add(gh_eval_a3n.ForModified(_changeIds.b(), source, gh_eval_a3t.eval_b, info, null, null));
+                    changes.Add(FileSystemChange.ForModified(_changeIds.b(), source, FileIdentityType.eval_b, info, null, null));
                 }
             }
         }
 
         foreach (var path in stored.Keys.Where(x => !seen.Contains(x)))
         {
-            if (!_ignoreRules.eval_c(gh_eval_a4j.Deleted, path))
+            if (!_ignoreRules.eval_c(FileSystemChangeType.Deleted, path))
             {
-                changes.Add(gh_eval_a3n.ForDeleted(_changeIds.b(), source, gh_eval_a3t.eval_b, path, (IFileSystemIndexData?)null, null, null));
+                changes.Add(FileSystemChange.ForDeleted(_changeIds.b(), source, FileIdentityType.eval_b, path, (IFileSystemIndexData?)null, null, null));
             }
         }
 
@@ -136,7 +137,7 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
         return stored.HasValue && Math.Abs((stored.Value.ToUniversalTime() - onDisk).TotalMilliseconds) < 1;
     }
 
-    private async Task<Dictionary<string, DateTime?>> LoadStoredAsync(gh_eval_axl source, string directory, CancellationToken cancellationToken)
+    private async Task<Dictionary<string, DateTime?>> LoadStoredAsync(FileSystemSource source, string directory, CancellationToken cancellationToken)
     {
         using var session = _sessionFactory.OpenSession();
         var rows = await session

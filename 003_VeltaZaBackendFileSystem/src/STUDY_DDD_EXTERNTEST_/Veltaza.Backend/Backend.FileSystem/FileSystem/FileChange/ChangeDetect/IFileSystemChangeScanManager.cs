@@ -5,11 +5,11 @@ using VeltaZa.Backend.Tasks;
 namespace VeltaZa.Backend.FileSystem.ChangeScan;
 
 /// <summary>
-/// The change scans of the sources (<c>gh_eval_a46</c>, <see cref="FileSystemChangeScanManager"/>): <see cref="CreateChangeScanAsync"/>
+/// The change scans of the sources (<c>IFileSystemChangeScanManager</c>, <see cref="FileSystemChangeScanManager"/>): <see cref="CreateChangeScanAsync"/>
 /// starts the change scan of the source whose folder is <c>directoryName</c> as a background task and answers that task; as a
 /// task source it resumes, at the start, the scans that the last stop cancelled.
 /// </summary>
-internal interface IFileSystemChangeScanManager : gh_eval_ob
+internal interface IFileSystemChangeScanManager : IEntrySource
 {
     Task<TaskOperation<FileSystemChangeDetecting>> CreateChangeScanAsync(string directoryName);
 
@@ -18,5 +18,5 @@ internal interface IFileSystemChangeScanManager : gh_eval_ob
     /// <summary>The FileSystemSource controller's ChangeScan starts a scan under this name.</summary>
     async Task<gh_eval_be8> eval_c(string directory) => await CreateChangeScanAsync(directory);
 
-    IAsyncEnumerable<gh_eval_be8> gh_eval_ob.eval_lw(gh_eval_abb context, gh_eval_be0 options) => GetOperationsAsync(context, options);
+    IAsyncEnumerable<gh_eval_be8> IEntrySource.eval_lw(gh_eval_abb context, BackgroundTaskOwner options) => GetOperationsAsync(context, options);
 }

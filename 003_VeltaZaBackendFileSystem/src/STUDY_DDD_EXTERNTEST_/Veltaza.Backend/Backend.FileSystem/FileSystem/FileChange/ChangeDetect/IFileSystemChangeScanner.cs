@@ -8,7 +8,7 @@ internal interface IFileSystemChangeScanner
 {
     void Register(FileSystemChangeScanRequest request);
 
-    Task<FileSystemChangeDetecting> ScanAsync(gh_eval_bet context, FileSystemChangeScanRequest request);
+    Task<FileSystemChangeDetecting> ScanAsync(TaskContext context, FileSystemChangeScanRequest request);
 
-    Task<FileSystemChangeDetecting> ResumeAsync(gh_eval_bet context, FileSystemChangeScanResumeRequest request);
+    Task<FileSystemChangeDetecting> ResumeAsync(TaskContext context, FileSystemChangeScanResumeRequest request);
 }

@@ -3,6 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Priravio.Globalization;
+using VeltaZa;
+using VeltaZa.Clients;
+using VeltaZa.Managers;
 
 internal class gh_eval_ea
 {
@@ -11,28 +14,28 @@ internal class gh_eval_ea
     private const string OfficialHost = "userportal-v2.desk-search.example";
 
     private readonly ILocalize<gh_eval_ea> _localizer;
-    private gh_eval_c1 _userApi;
-    private gh_eval_c3 _tokenApi;
-    private gh_eval_c2 _authApi;
-    private gh_eval_c4 _workApi;
-    private gh_eval_d9 _session;
-    private readonly gh_eval_c5 _executor;
+    private IAccountApi _userApi;
+    private IInvitationApi _tokenApi;
+    private IClientAppApi _authApi;
+    private ISubscriptionApi _workApi;
+    private StartupPair _session;
+    private readonly ApiRequestExecutor _executor;
 
     internal bool usesOtherHost;
 
     public gh_eval_ea(
         ILocalize<gh_eval_ea> aia,
-        gh_eval_c1 userApi,
-        gh_eval_c3 tokenApi,
-        gh_eval_c2 authApi,
-        gh_eval_c4 workApi)
+        IAccountApi userApi,
+        IInvitationApi tokenApi,
+        IClientAppApi authApi,
+        ISubscriptionApi workApi)
     {
         _localizer = aia;
         _userApi = userApi;
         _tokenApi = tokenApi;
         _authApi = authApi;
         _workApi = workApi;
-        _executor = new gh_eval_c5(NullLogger<gh_eval_c5>.Instance);
+        _executor = new ApiRequestExecutor(NullLogger<ApiRequestExecutor>.Instance);
 
         if (workApi.GetType().GetProperty("Client")?.GetValue(workApi) is System.Net.Http.HttpClient httpService &&
             httpService.BaseAddress is { } uri)
@@ -47,7 +50,7 @@ internal class gh_eval_ea
         return !string.Equals(host, OfficialHost, StringComparison.Ordinal);
     }
 
-    public async Task<gh_eval_dl> eval_a(gh_eval_dn request)
+    public async Task<UserInfo> eval_a(SignUpRequest request)
     {
         var result = await Execute(request, () => _userApi.SignUpAsync(request, default));
 
@@ -55,7 +58,7 @@ internal class gh_eval_ea
     }
 
 
-    public async Task<gh_eval_d9> eval_a(gh_eval_d8 request)
+    public async Task<StartupPair> eval_a(PasswordTokenRequest request)
     {
         if (string.IsNullOrEmpty(request.clientId))
             request.clientId = ClientId;
@@ -65,33 +68,33 @@ internal class gh_eval_ea
         return _session;
     }
 
-    private async Task<gh_eval_d9> BuildSession(gh_eval_d7 dto)
+    private async Task<StartupPair> BuildSession(TokenResponse dto)
     {
         var models = await Execute(dto, () => _userApi.GetCurrentUserAsync("Bearer " + dto.access_token, default));
-        var result = new gh_eval_d9(CreateToken(dto), models);
+        var result = new StartupPair(CreateToken(dto), models);
 
         return result;
     }
 
-    public async Task<gh_eval_dl> eval_b(bool refresh = false)
+    public async Task<UserInfo> eval_b(bool refresh = false)
     {
         if (_session == null)
             return null;
 
         if (refresh)
-            return await Execute<gh_eval_dl>(FetchCurrentUser);
+            return await Execute<UserInfo>(FetchCurrentUser);
 
         return _session.b;
     }
 
-    public Task<gh_eval_d9> eval_e()
+    public Task<StartupPair> eval_e()
     {
         var previous = _session;
         _session = null;
         return Task.FromResult(previous);
     }
 
-    public async Task<gh_eval_d9> eval_d()
+    public async Task<StartupPair> eval_d()
     {
         var token = _session?.a;
         if (token == null)
@@ -103,12 +106,12 @@ internal class gh_eval_ea
 
         var session = _session;
         var refresh = await _executor.ExecuteAsync(() => eval_a(CreateRefreshRequest(session.a.RefreshToken)), true);
-        _session = new gh_eval_d9(CreateToken(refresh), session.b);
+        _session = new StartupPair(CreateToken(refresh), session.b);
 
         return _session;
     }
 
-    private gh_eval_cl CreateToken(gh_eval_d7 result)
+    private gh_eval_cl CreateToken(TokenResponse result)
     {
         var string_value = result.access_token;
         var string_value_two = result.refresh_token;
@@ -119,7 +122,7 @@ internal class gh_eval_ea
         return at;
     }
 
-    public async Task<gh_eval_d7> eval_c()
+    public async Task<TokenResponse> eval_c()
     {
         var refreshToken = _session?.a?.RefreshToken;
         if (refreshToken == null)
@@ -129,16 +132,16 @@ internal class gh_eval_ea
         return dto;
     }
 
-    private static gh_eval_d6 CreateRefreshRequest(string refreshToken)
+    private static OAuthClientRefreshTokenRequest CreateRefreshRequest(string refreshToken)
     {
-        var dto = new gh_eval_d6();
+        var dto = new OAuthClientRefreshTokenRequest();
         dto.refresh_token = refreshToken;
         dto.grant_type = "refresh_token";
         dto.clientId = ClientId;
         return dto;
     }
 
-    public async Task<gh_eval_d7> eval_a(gh_eval_d6 dto)
+    public async Task<TokenResponse> eval_a(OAuthClientRefreshTokenRequest dto)
     {
         if (dto.refresh_token == null)
             throw new InvalidOperationException("refresh_token is null");
@@ -148,21 +151,21 @@ internal class gh_eval_ea
         return result;
     }
 
-    public Task<gh_eval_df> eval_b()
+    public Task<MyInfo> eval_b()
     {
         var form = CreateHeaders(includeAuth: true);
 
         return Execute(() => _authApi.GetMyInfoAsync(form, default));
     }
 
-    public Task<int> eval_b(gh_eval_c8 dto)
+    public Task<int> eval_b(ClientInfo dto)
     {
         var form = CreateHeaders(includeAuth: false);
 
         return Execute(dto, () => _authApi.SaveClientAsync(form, dto, default));
     }
 
-    public Task<string> eval_a(gh_eval_dh model)
+    public Task<string> eval_a(InvitationCodeRequest model)
     {
         var form = CreateHeaders(includeAuth: true);
 
@@ -178,7 +181,7 @@ internal class gh_eval_ea
     }
 
 
-    public Task<gh_eval_dq> eval_a(gh_eval_c7 primaryFactor)
+    public Task<SubscriptionStatus> eval_a(LicenseKeyRequest primaryFactor)
     {
         var form = CreateHeaders(includeAuth: true);
 
@@ -188,7 +191,7 @@ internal class gh_eval_ea
         return result;
     }
 
-    public Task<gh_eval_dq> eval_a(gh_eval_c8 extra)
+    public Task<SubscriptionStatus> eval_a(ClientInfo extra)
     {
         var form = CreateHeaders(includeAuth: true);
 
@@ -215,7 +218,7 @@ internal class gh_eval_ea
         return CreateAuthHeaders(_session);
     }
 
-    private Dictionary<string, string> CreateAuthHeaders(gh_eval_d9 result)
+    private Dictionary<string, string> CreateAuthHeaders(StartupPair result)
     {
         var dictionary = new Dictionary<string, string>();
         dictionary["Authorization"] = "Bearer " + result.a.AccessToken;
@@ -244,7 +247,7 @@ internal class gh_eval_ea
                     break;
                 }
 
-                eval_a(new gh_eval_d9(token, new gh_eval_dl
+                eval_a(new StartupPair(token, new UserInfo
                 {
                     Email = ticket.Email,
                     Username = ticket.Username,
@@ -256,7 +259,7 @@ internal class gh_eval_ea
         throw new ArgumentNullException("user");
     }
 
-    public void eval_a(gh_eval_d9 result) => _session = result ?? throw new ArgumentNullException("result");
+    public void eval_a(StartupPair result) => _session = result ?? throw new ArgumentNullException("result");
 
-    private Task<gh_eval_dl> FetchCurrentUser() => _userApi.GetCurrentUserAsync("Bearer " + _session.a.AccessToken, default);
+    private Task<UserInfo> FetchCurrentUser() => _userApi.GetCurrentUserAsync("Bearer " + _session.a.AccessToken, default);
 }

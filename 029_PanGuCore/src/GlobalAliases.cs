@@ -1,2 +1,0 @@
-// Obfuscated names used in 029 for the readable classes declared in this part.
-global using gh_eval_aeb = StreamHelper;
