@@ -1,2 +1,2 @@
-// Aliases of part 003 (file system) for the index setup (helper idx): names its callers use for readable classes elsewhere.
+// Aliases of part 003 (file system) for the index setup: names its callers use for readable classes elsewhere.
 global using IndexingContext = VeltaZa.Backend.FileSystem.IndexingContext;

@@ -1,4 +1,4 @@
-// Aliases of part 003 (file system) for searching files (helper srch): the obfuscated names of the search arguments and results.
+// Aliases of part 003 (file system) for searching files: the obfuscated names of the search arguments and results.
 global using gh_eval_ka = VeltaZa.FileSystem.Searching.SearchScope;
 global using gh_eval_axu = VeltaZa.FileSystem.Searching.DirectoryFilter;
 global using gh_eval_ix = global::SortField;

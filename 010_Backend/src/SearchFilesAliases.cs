@@ -1,4 +1,4 @@
-// Aliases of part 010 for searching files (helper srch): the searcher SearchAppService runs.
+// Aliases of part 010 for searching files: the searcher SearchAppService runs.
 global using gh_eval_iq = NamedItemList;
 global using gh_eval_brq = VeltaZa.Backend.Search.Contracts.Models.SearchRequest;
 global using gh_eval_bq1 = VeltaZa.gh_eval_aup;

@@ -1,4 +1,4 @@
-// Aliases of the semantic part (helper wai).
+// Aliases of the semantic part.
 
 // SemanticIndexSettings' indexing options are the file index's IndexingOptions (041).
 global using IndexingOptions = VeltaZa.FileSystem.SearchEngine.Index.IndexingOptions;

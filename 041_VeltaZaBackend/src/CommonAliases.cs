@@ -1,4 +1,4 @@
-// Names 041's account, licence and cloud code (helper common) uses for classes that stand under their readable names.
+// Names 041's account, licence and cloud code uses for classes that stand under their readable names.
 // The user portal's Refit clients (IAccountApi..c4) and their requests/answers.
 global using LoginRequest = VeltaZa.PasswordTokenRequest;
 global using RefreshTokenRequest = VeltaZa.Managers.OAuthClientRefreshTokenRequest;

@@ -1,4 +1,4 @@
-// Aliases of part 005 (helper w010): the Entries/Evaluation generation of the search contracts names the search tree's
+// Aliases of part 005: the Entries/Evaluation generation of the search contracts names the search tree's
 // enums (Models/SearchEnums.cs) otherwise; the members it uses match (KeywordLeaf, VisualSubjectLeaf, Should).
 global using SearchQueryNodeKind = VeltaZa.Backend.Search.Contracts.Models.SearchTreeNodeKind;
 global using SearchQueryNodeOperator = VeltaZa.Backend.Search.Contracts.Models.SearchLogicOperator;
