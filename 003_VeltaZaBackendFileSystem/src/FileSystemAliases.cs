@@ -2,13 +2,10 @@
 global using Volume = VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo;
 // The index maintenance tasks (IndexMaintenanceJobs): a task source of the program's task runner.
 global using JobProviderBase = global::IEntrySource;
-global using JobHost = gh_eval_abb;
+global using JobHost = IServiceScopeContext;
 global using JobOptions = VeltaZa.BackgroundTaskOwner;
-global using JobDefinition = gh_eval_be8;
+global using JobDefinition = ITaskOperation;
 // The startup check of the index (FileSystemStartup): its items are the startup-check results, the index versions those of the sources.
-global using StartupCheckItem = gh_eval_bgo;
 global using IndexInfoDto = VeltaZa.Backend.FileSystem.FileSystemSource;
 // Rows of tz_FileSystem and the folder browse (gh_eval_ax4 = FileSystemBrowseAppService).
 global using gh_eval_gl = VeltaZa.Backend.FileSystem.Entity;
-global using EntityFileSystem = VeltaZa.Backend.FileSystem.gh_eval_awk;
-global using gh_eval_awk = VeltaZa.Backend.FileSystem.gh_eval_awk;

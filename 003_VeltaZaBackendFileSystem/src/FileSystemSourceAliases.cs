@@ -14,11 +14,9 @@ global using ImageClassificationTypeJsonConverter = Priravio.Ddd.AppService.Imag
 global using Credential = Study.Backend.FileSystem.FileSystem.Source.NetworkShareCredential;
 // The folder service gh_eval_a0l (folder move, child list): its task pair, the network share connector and its credential.
 global using NetworkShareCredential = Study.Backend.FileSystem.FileSystem.Source.NetworkShareCredential;
-// The sources' store actions the hub notifications gh_eval_a08 listen to.
+// The sources' store actions the hub notifications FileSystemSourceHubEffects listen to.
 // The source contracts (003 FileSystemSourceContracts.cs): the source API's interface and its models.
 global using DataDirectorySizeDto = VeltaZa.Backend.FileSystem.Models.StatsResult;
-global using RemoveSourceDto = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0y;
-global using RetrySetupDto = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0z;
 // The sources' loader (FileSystemSourceStateLoader): the sources with their volumes, and the volumes' state.
 global using FileSystemSourceDirectoryState = VeltaZa.Backend.FileSystem.FileSystemSource;
 global using FileSystemSourceStates = VeltaZa.FileSystem.FileSystemSourceStatus;

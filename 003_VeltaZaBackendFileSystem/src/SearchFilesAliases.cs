@@ -4,5 +4,3 @@ global using gh_eval_axu = VeltaZa.FileSystem.Searching.DirectoryFilter;
 global using gh_eval_ix = global::SortField;
 global using gh_eval_aca = Priravio.Collections.Pagination.Pagination;
 global using gh_eval_e9 = VeltaZa.RecognitionTag;
-global using gh_eval_aup = VeltaZa.gh_eval_aup;
-global using gh_eval_aus = VeltaZa.gh_eval_aus;

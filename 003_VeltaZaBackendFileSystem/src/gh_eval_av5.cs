@@ -1,6 +1,6 @@
 /// <summary>
 /// The file content provider (<c>gh_eval_avz</c>, built as DefaultFileContentProvider): a file's text for the index.
 /// </summary>
-internal interface gh_eval_av5
+internal interface IFileContentProvider
 {
 }

@@ -5,8 +5,8 @@ using VeltaZa.ContentExtract;
 
 namespace VeltaZa.Backend.FileSystem;
 
-internal partial class DefaultFileContentProvider : gh_eval_av5, gh_eval_bgr {
-    private async Task<string> ExtractTextAfterModifiedLineAsync(string text, gh_eval_av9 context)
+internal partial class DefaultFileContentProvider : IFileContentProvider, IAsyncInitService {
+    private async Task<string> ExtractTextAfterModifiedLineAsync(string text, FileIndexingProperties context)
     {
         if (eval_d(text))
         {
@@ -36,7 +36,7 @@ internal partial class DefaultFileContentProvider : gh_eval_av5, gh_eval_bgr {
 
     private async Task InitializeContentExtractHostAsync()
     {
-        if (!gh_eval_v2.eval_e())
+        if (!OperatingSystemInfo.eval_e())
         {
             return;
         }

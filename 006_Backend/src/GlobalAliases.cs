@@ -1,5 +1,5 @@
 // Names 006's callers use for the start settings (zaldetro gh-eval.src.cs).
-// The database boot (gh_eval_bdb) names these classes by their obfuscated names.
+// The database boot (DatabaseBoot) names these classes by their obfuscated names.
 global using gh_eval_bdp = StartupPreparation;
 global using gh_eval_bdq = ProcessExtensions;
 global using gh_eval_bds = PostgreSqlOutputLogger;

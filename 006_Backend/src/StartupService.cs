@@ -15,7 +15,7 @@ namespace VeltaZa.Backend.Startup;
 /// <summary>
 /// The startup service of the back end's process. The state of the start is the boot that runs beside the host
 /// (<see cref="HostInitializationTracker.BootTask" />, whose result is also kept in <see cref="BootStartupResultAccessor" />),
-/// then, where the start initialization is registered (<see cref="gh_eval_b3" />), that initialization. Stopping the service
+/// then, where the start initialization is registered (<see cref="IStartupInitializeManager" />), that initialization. Stopping the service
 /// stops the system service the back end runs as, else the host; terminating ends the process.
 /// </summary>
 internal class StartupService : IStartupService
@@ -65,7 +65,7 @@ internal class StartupService : IStartupService
     private void Fill(StartupStatusInformation status)
     {
         var initialization = _tracker.BootTask.IsCompletedSuccessfully && _tracker.BootTask.Result.IsSuccess
-            ? _serviceProvider.GetService<gh_eval_b3>()?.eval_b4()
+            ? _serviceProvider.GetService<IStartupInitializeManager>()?.eval_b4()
             : null;
         status.StartupState = GetStartupState(_tracker.BootTask, _bootResult.Instance?.Result, initialization);
         status.StartupOptionInfo = _optionInfo.Instance;
@@ -191,7 +191,7 @@ internal class StartupService : IStartupService
 
     public async Task<PerformanceMode> GetPerformanceMode()
     {
-        // the performance mode is kept by a state handler of the request scope (gh_eval_gg)
+        // the performance mode is kept by a state handler of the request scope (PerformanceModeManager)
         using var scope = _serviceProvider.CreateScope();
         return new PerformanceMode(new PerformanceModeModel { Mode = await scope.ServiceProvider.GetRequiredService<IPerformanceModeManager>().GetPerformanceModeAsync() });
     }

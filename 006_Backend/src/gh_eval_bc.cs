@@ -67,7 +67,7 @@ internal static class ProcessExtensions
         }
         catch
         {
-            return gh_eval_v2.eval_e() ? process.QueryImageName(1024) : null;
+            return OperatingSystemInfo.eval_e() ? process.QueryImageName(1024) : null;
         }
     }
 

@@ -1,16 +1,15 @@
 // Names the app layer's callers (010, 033) use for classes that stand elsewhere under their readable names.
 // 033 RequestLanguageResolver: the localization matcher and culture evaluator of 042 (Globalization/Loader.Eval.cs).
-// Self-test (J8): the runner gh_eval_ao2, its run/scenario/step records and states, the hub's publisher, the target factory.
-// The source/search suite gh_eval_ao6: its search result's paging (Pagination, as PaginatedResult takes it with the total)
+// Self-test (J8): the runner SelfTestRunner, its run/scenario/step records and states, the hub's publisher, the target factory.
+// The source/search suite SourceSearchSelfTestSuite: its search result's paging (Pagination, as PaginatedResult takes it with the total)
 // the file items its predicates take and the source it removes (003 FileSystemSourceController).
 global using gh_eval_acc = Priravio.Collections.Pagination.Pagination;
-global using gh_eval_a0y = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0y;
 // The face suite (SelfTests/FaceRecognitionSelfTestSuite.cs, another generation): its test, context, the source controller
 // and what it removes, the content options of its source, its search's subject kind and page.
 global using SelfTestDefinition = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfo;
 global using SelfTestContext = VeltaZaSelfTest.SelfTestScenarioContext;
 global using ISourceController = VeltaZa.FileSystem.IFileSystemSourceAppService;
-global using RemoveSourceInput = VeltaZa.Backend.FileSystem.Domain.Model.Destination.gh_eval_a0y;
+global using RemoveSourceInput = VeltaZa.Backend.FileSystem.Domain.Model.Destination.RemoveSourceDto;
 global using ContentResolveOptions = Priravio.Ddd.AppService.ContentResolveOptions;
 global using FaceRecognitionOptions = VeltaZa.Backend.Startup.Options.FaceRecognitionOptions;
 global using ModelTypeReference = Priravio.Ddd.AppService.ImageClassificationType;
@@ -20,7 +19,6 @@ global using PaginationInput = Priravio.Collections.Pagination.PaginationBase;
 global using FileFilter = VeltaZa.Backend.FileSystem.Domain.Filter;
 global using SourceDto = global::SearchSourceDto;
 // The readable copies (VeltaZaSelfTest context, VeltaZa.Backend.Services app service) name the same classes otherwise.
-global using SelfTestRunner = VeltaZa.Backend.App.gh_eval_ao2;
 global using SelfTestScenario = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfo;
 global using SelfTestStepProgress = VeltaZa.Backend.App.Modules.SelfTest.SelfTestStepInfo;
 global using SelfTestStepStatus = VeltaZa.Backend.App.Modules.SelfTest.SelfTestStepStatus;

@@ -6,6 +6,5 @@ global using DependsOnAttribute = Priravio.Utilities.DependsOnAttribute;
 global using SemanticStartupModule = VeltaZa.AI.Semantic.SemanticTextSearchModule;
 global using FileSearchSemanticStartupModule = VeltaZa.Backend.AI.Indexing.SemanticIndexingModule;
 global using ReduxModule = Priravio.Redux.ReduxModule;
-global using AutoStartupHub = gh_eval_a9;
 global using SelfTestHubContext = VeltaZa.Backend.App.Modules.SelfTest.SelfTestProgressPublisher;
 global using SelfTestHub = VeltaZa.Backend.App.Modules.SelfTest.SelfTestHub;

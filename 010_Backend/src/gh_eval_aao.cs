@@ -4,11 +4,11 @@ using Microsoft.Extensions.DependencyInjection;
 /// The scope factory the search result composer (gpm.cs SearchResultComposer) opens its per-batch scope with
 /// (<see cref="eval_f9"/>: a new service scope of the program's container).
 /// </summary>
-internal class gh_eval_aao
+internal class ServiceScopeOpener
 {
     private readonly IServiceScopeFactory _scopeFactory;
 
-    public gh_eval_aao(IServiceScopeFactory scopeFactory)
+    public ServiceScopeOpener(IServiceScopeFactory scopeFactory)
     {
         _scopeFactory = scopeFactory;
     }

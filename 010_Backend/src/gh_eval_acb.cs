@@ -4,7 +4,7 @@ using Priravio.Collections.Pagination;
 /// <summary>
 /// A page of results: the results, the page asked and the count of all found.
 /// </summary>
-internal static class gh_eval_acb
+internal static class PaginatedResultFactory
 {
     public static PaginatedResult<T> eval_a<T>(IList<T> items, gh_eval_aca pagination, int total)
     {

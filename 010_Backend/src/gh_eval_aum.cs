@@ -5,7 +5,7 @@ using VeltaZa;
 /// <summary>
 /// A preprocessor the search result composer (gpm.cs SearchResultComposer) runs over a page's hits before it maps them.
 /// </summary>
-internal interface gh_eval_aum
+internal interface ISearchResultPreprocessor
 {
     Task eval_kn(IList<FileSearchResult> items, gh_eval_arb context);
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// The result helper the search result composer (gpm.cs SearchResultComposer) takes from its scope and hands to the
-/// mapping of each hit (gh_eval_az4). Declared nowhere; nothing calls its members.
+/// mapping of each hit (SearchResultRules). Declared nowhere; nothing calls its members.
 /// </summary>
-internal class gh_eval_az6
+internal class SearchResultHelper
 {
 }

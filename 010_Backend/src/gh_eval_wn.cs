@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 /// Runs a list in batches, at most <c>parallelism</c> at a time (one batch for each), and answers the batches' results in
 /// the order of the list (the search result composer maps its hits so).
 /// </summary>
-internal static class gh_eval_wn
+internal static class ParallelBatchRunner
 {
     public static async IAsyncEnumerable<TOut> eval_a<TIn, TOut>(IList<TIn> items,
         Func<(IList<TIn> a, int b), Task<IAsyncEnumerable<TOut>>> run, int parallelism)

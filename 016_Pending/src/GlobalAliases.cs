@@ -1,4 +1,4 @@
 // Build-wide aliases of part 016 (Pending): obfuscated names used by callers for the readable classes of this part.
-// The startup phases: the readable interfaces take the phase context (gh_eval_abb), which their decompiled signatures name
+// The startup phases: the readable interfaces take the phase context (IServiceScopeContext), which their decompiled signatures name
 // UnhandledAsyncException.
-global using UnhandledAsyncException = gh_eval_abb;
+global using UnhandledAsyncException = IServiceScopeContext;

@@ -6,75 +6,75 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Priravio.Startup.Init;
 
-internal class gh_eval_bgn : gh_eval_ww, gh_eval_aaq, IPostInit
+internal class StartupCheckRunner : IStartupMessageSink, IStartupCheckService, IPostInit
 {
-    private readonly gh_eval_bgl[] checks;
-    private List<gh_eval_bgn.SourcedResult<gh_eval_bgo>> results;
-    private ConcurrentBag<gh_eval_bgo> messageBag = new ConcurrentBag<gh_eval_bgo>();
-    private gh_eval_bgo[] allResults;
-    private gh_eval_bgo[] reportedResults;
-    private List<gh_eval_bgo> messages = new List<gh_eval_bgo>();
-    public gh_eval_bgn(IEnumerable<gh_eval_bgl> checks)
+    private readonly IPostStartupCheck[] checks;
+    private List<StartupCheckRunner.SourcedResult<StartupCheckItem>> results;
+    private ConcurrentBag<StartupCheckItem> messageBag = new ConcurrentBag<StartupCheckItem>();
+    private StartupCheckItem[] allResults;
+    private StartupCheckItem[] reportedResults;
+    private List<StartupCheckItem> messages = new List<StartupCheckItem>();
+    public StartupCheckRunner(IEnumerable<IPostStartupCheck> checks)
     {
-        this.checks = checks.ToArray<gh_eval_bgl>();
+        this.checks = checks.ToArray<IPostStartupCheck>();
     }
 
     public void eval_px(Exception exception)
     {
-        this.messageBag.Add(gh_eval_bgo.eval_a(exception.Message, exception));
-        this.messages = this.messageBag.ToList<gh_eval_bgo>();
+        this.messageBag.Add(StartupCheckItem.eval_a(exception.Message, exception));
+        this.messages = this.messageBag.ToList<StartupCheckItem>();
     }
 
-    public void eval_a(gh_eval_bgo message)
+    public void eval_a(StartupCheckItem message)
     {
         this.messageBag.Add(message);
-        this.messages = this.messageBag.ToList<gh_eval_bgo>();
+        this.messages = this.messageBag.ToList<StartupCheckItem>();
     }
 
-    void gh_eval_ww.a(LogLevel level, string message, Exception exception)
+    void IStartupMessageSink.a(LogLevel level, string message, Exception exception)
     {
-        this.eval_a(gh_eval_bgo.b(level, message, exception));
+        this.eval_a(StartupCheckItem.b(level, message, exception));
     }
 
-    public gh_eval_bgo[] eval_c()
+    public StartupCheckItem[] eval_c()
     {
         return this.allResults;
     }
 
-    public gh_eval_bgo[] eval_b()
+    public StartupCheckItem[] eval_b()
     {
         return this.reportedResults;
     }
 
-    private async Task<List<gh_eval_bgn.SourcedResult<gh_eval_bgo>>> RunChecksAsync<TCheck>(gh_eval_abb context) where TCheck : gh_eval_bgl
+    private async Task<List<StartupCheckRunner.SourcedResult<StartupCheckItem>>> RunChecksAsync<TCheck>(IServiceScopeContext context) where TCheck : IPostStartupCheck
     {
-        List<gh_eval_bgn.SourcedResult<gh_eval_bgo>> list = new List<gh_eval_bgn.SourcedResult<gh_eval_bgo>>();
+        List<StartupCheckRunner.SourcedResult<StartupCheckItem>> list = new List<StartupCheckRunner.SourcedResult<StartupCheckItem>>();
         await this.RunChecksAsync<TCheck>(list, context);
         return list;
     }
 
-    private async Task RunChecksAsync<TCheck>(List<gh_eval_bgn.SourcedResult<gh_eval_bgo>> list, gh_eval_abb context) where TCheck : gh_eval_bgl
+    private async Task RunChecksAsync<TCheck>(List<StartupCheckRunner.SourcedResult<StartupCheckItem>> list, IServiceScopeContext context) where TCheck : IPostStartupCheck
     {
         foreach (TCheck check in this.checks.OfType<TCheck>())
         {
-            IEnumerable<gh_eval_bgo> checkResults = await check.eval_nd(context);
+            IEnumerable<StartupCheckItem> checkResults = await check.eval_nd(context);
             if (checkResults != null)
             {
-                list.AddRange(checkResults.Select<gh_eval_bgo, gh_eval_bgn.SourcedResult<gh_eval_bgo>>(x => new gh_eval_bgn.SourcedResult<gh_eval_bgo>(x, check.GetType())));
+                list.AddRange(checkResults.Select<StartupCheckItem, StartupCheckRunner.SourcedResult<StartupCheckItem>>(x => new StartupCheckRunner.SourcedResult<StartupCheckItem>(x, check.GetType())));
             }
         }
     }
 
-    public List<gh_eval_bgo> eval_a()
+    public List<StartupCheckItem> eval_a()
     {
         return this.messages;
     }
 
-    public async Task eval_py(gh_eval_abb context)
+    public async Task eval_py(IServiceScopeContext context)
     {
-        this.results = await this.RunChecksAsync<gh_eval_bgl>(context);
-        this.allResults = this.results.Select<gh_eval_bgn.SourcedResult<gh_eval_bgo>, gh_eval_bgo>(x => x.Value).ToArray<gh_eval_bgo>();
-        this.reportedResults = this.results.Where<gh_eval_bgn.SourcedResult<gh_eval_bgo>>(x => typeof(gh_eval_bgm).IsAssignableFrom(x.Source) || (int)x.Value.a >= 3).Select<gh_eval_bgn.SourcedResult<gh_eval_bgo>, gh_eval_bgo>(x => x.Value).ToArray<gh_eval_bgo>();
+        this.results = await this.RunChecksAsync<IPostStartupCheck>(context);
+        this.allResults = this.results.Select<StartupCheckRunner.SourcedResult<StartupCheckItem>, StartupCheckItem>(x => x.Value).ToArray<StartupCheckItem>();
+        this.reportedResults = this.results.Where<StartupCheckRunner.SourcedResult<StartupCheckItem>>(x => typeof(IAlwaysReportedStartupCheck).IsAssignableFrom(x.Source) || (int)x.Value.a >= 3).Select<StartupCheckRunner.SourcedResult<StartupCheckItem>, StartupCheckItem>(x => x.Value).ToArray<StartupCheckItem>();
     }
 
     private struct SourcedResult<T0>

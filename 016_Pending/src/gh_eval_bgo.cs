@@ -4,7 +4,7 @@ using Microsoft.Extensions.Logging;
 /// <summary>
 /// 启动检查的一条结果：等级、消息和异常
 /// </summary>
-internal class gh_eval_bgo
+internal class StartupCheckItem
 {
     /// <summary>等级（Warning 及以上的结果被报告）</summary>
     public LogLevel a;
@@ -13,12 +13,12 @@ internal class gh_eval_bgo
 
     public Exception Exception;
 
-    public static gh_eval_bgo eval_a(string message, Exception exception) => b(LogLevel.Error, message, exception);
+    public static StartupCheckItem eval_a(string message, Exception exception) => b(LogLevel.Error, message, exception);
 
-    public static gh_eval_bgo b(LogLevel level, string message, Exception exception) => new gh_eval_bgo { a = level, Message = message, Exception = exception };
+    public static StartupCheckItem b(LogLevel level, string message, Exception exception) => new StartupCheckItem { a = level, Message = message, Exception = exception };
 
     /// <summary>A problem that a check found (reported as a warning).</summary>
-    public static gh_eval_bgo Create(string message, Exception exception) => b(LogLevel.Warning, message, exception);
+    public static StartupCheckItem Create(string message, Exception exception) => b(LogLevel.Warning, message, exception);
 
     public override string ToString() => $"{a}: {Message}";
 }

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// Windows: whether the current process runs with an elevated token (UAC), read from the process token.
 /// </summary>
-internal static class gh_eval_bd5
+internal static class ProcessElevation
 {
     private const uint TokenQuery = 0x0008;
     private const int TokenElevation = 20;

@@ -1,7 +1,7 @@
 /// <summary>
 /// 后台任务所处的阶段：未进入（默认值）、已进入、已退出
 /// </summary>
-internal enum gh_eval_be1
+internal enum BackgroundTaskPhase
 {
     /// <summary>已进入</summary>
     eval_b = 1,

@@ -3,9 +3,9 @@ using System.Threading.Tasks;
 
 internal class StatusChangeRequest
 {
-	internal readonly gh_eval_be3 eval_a;
+	internal readonly BackgroundTaskStatus eval_a;
 
-	internal readonly gh_eval_be1 eval_b;
+	internal readonly BackgroundTaskPhase eval_b;
 
 	internal readonly TimeSpan eval_c;
 
@@ -13,7 +13,7 @@ internal class StatusChangeRequest
 
 	internal string eval_e;
 
-	public StatusChangeRequest(StatusChangeRequest source, gh_eval_be1 trigger)
+	public StatusChangeRequest(StatusChangeRequest source, BackgroundTaskPhase trigger)
 	{
 		eval_a = source.eval_a;
 		eval_c = source.eval_c;
@@ -21,14 +21,14 @@ internal class StatusChangeRequest
 		eval_b = trigger;
 	}
 
-	public StatusChangeRequest(gh_eval_be3 targetStatus, TimeSpan timeout, TaskCompletionSource<object> completion)
+	public StatusChangeRequest(BackgroundTaskStatus targetStatus, TimeSpan timeout, TaskCompletionSource<object> completion)
 	{
 		eval_a = targetStatus;
 		eval_c = timeout;
 		eval_d = completion;
 	}
 
-	public StatusChangeRequest(gh_eval_be3 targetStatus)
+	public StatusChangeRequest(BackgroundTaskStatus targetStatus)
 	{
 		eval_a = targetStatus;
 		eval_c = default(TimeSpan);

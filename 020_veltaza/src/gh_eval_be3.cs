@@ -1,7 +1,7 @@
 /// <summary>
 /// 后台任务的运行状态
 /// </summary>
-internal enum gh_eval_be3
+internal enum BackgroundTaskStatus
 {
     /// <summary>运行中</summary>
     eval_a = 0,

@@ -40,7 +40,7 @@ internal readonly struct WorkerHandle
 		return _worker.eval_ab();
 	}
 
-	public gh_eval_be3 GetStatus()
+	public BackgroundTaskStatus GetStatus()
 	{
 		return _worker.eval_af();
 	}
@@ -65,7 +65,7 @@ internal readonly struct WorkerHandle
 		return _worker.eval_u();
 	}
 
-	public void Subscribe(Action<gh_eval_be3> handler)
+	public void Subscribe(Action<BackgroundTaskStatus> handler)
 	{
 		_worker.eval_d(handler);
 	}

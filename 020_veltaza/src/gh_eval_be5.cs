@@ -44,7 +44,7 @@ internal sealed class WorkerInfo
 		_handle.Cancel();
 	}
 
-	public void Subscribe(Action<gh_eval_be3> handler)
+	public void Subscribe(Action<BackgroundTaskStatus> handler)
 	{
 		_handle.Subscribe(handler);
 	}

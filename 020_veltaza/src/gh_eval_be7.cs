@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using VeltaZa.Core;
 
 [DebuggerDisplay("TaskDescriptor = {TaskDescriptor}, ResultType = {ResultType}")]
-internal class gh_eval_be7<TResult> : gh_eval_be9<TResult>, gh_eval_be8
+internal class DelegateTaskOperation<TResult> : IResultTaskOperation<TResult>, ITaskOperation
 {
 	private readonly TaskIdentifier _descriptor;
 
@@ -12,7 +12,7 @@ internal class gh_eval_be7<TResult> : gh_eval_be9<TResult>, gh_eval_be8
 
 	private TaskIdentifier[] _dependencies;
 
-	public gh_eval_be7(TaskIdentifier descriptor, Func<TaskContext, Task<TResult>> handler)
+	public DelegateTaskOperation(TaskIdentifier descriptor, Func<TaskContext, Task<TResult>> handler)
 	{
 		if (string.IsNullOrEmpty(descriptor.TaskId))
 		{
@@ -22,7 +22,7 @@ internal class gh_eval_be7<TResult> : gh_eval_be9<TResult>, gh_eval_be8
 		_handler = handler ?? throw new ArgumentNullException("handler");
 	}
 
-	public gh_eval_be7(string taskId, TaskName taskName, Func<TaskContext, Task<TResult>> handler)
+	public DelegateTaskOperation(string taskId, TaskName taskName, Func<TaskContext, Task<TResult>> handler)
 	{
 		if (string.IsNullOrEmpty(taskId))
 		{

@@ -5,7 +5,7 @@ using VeltaZa.Core;
 /// <summary>
 /// 可执行的后台任务：结果类型、前置任务、任务标识和执行入口
 /// </summary>
-internal interface gh_eval_be8
+internal interface ITaskOperation
 {
     Type eval_pb();
 

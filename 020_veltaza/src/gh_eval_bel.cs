@@ -1,7 +1,7 @@
 /// <summary>
 /// 后台任务状态消息的级别
 /// </summary>
-internal enum gh_eval_bel
+internal enum TaskMessageLevel
 {
     Trace = 0,
     Debug = 1,

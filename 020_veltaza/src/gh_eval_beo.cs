@@ -23,7 +23,7 @@ internal static class ElevationDetector
         {
             try
             {
-                return gh_eval_bd5.eval_b();
+                return ProcessElevation.eval_b();
             }
             catch (System.Exception)
             {
@@ -54,7 +54,7 @@ internal static class ElevationDetector
             {
                 return false;
             }
-            return gh_eval_bd5.eval_b();
+            return ProcessElevation.eval_b();
         }
         catch (System.Exception)
         {

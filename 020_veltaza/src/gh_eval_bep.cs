@@ -4,7 +4,7 @@ using System;
 /// 选项标志
 /// </summary>
 [Flags]
-internal enum gh_eval_bep
+internal enum OptionFlags
 {
     eval_b = 1,
     eval_c = 2,

@@ -1,7 +1,7 @@
 internal static class OptionFlagsExtensions
 {
-    public static bool HasAnyRelevantFlag(this gh_eval_bep A_0)
+    public static bool HasAnyRelevantFlag(this OptionFlags A_0)
     {
-        return A_0.HasFlag(gh_eval_bep.eval_b) || A_0.HasFlag(gh_eval_bep.eval_c);
+        return A_0.HasFlag(OptionFlags.eval_b) || A_0.HasFlag(OptionFlags.eval_c);
     }
 }

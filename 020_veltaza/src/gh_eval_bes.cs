@@ -2,7 +2,7 @@ internal struct StatusItem
 {
     private readonly string name;
 
-    private readonly gh_eval_bel kind;
+    private readonly TaskMessageLevel kind;
 
     private readonly string text;
 
@@ -18,7 +18,7 @@ internal struct StatusItem
         }
     }
 
-    public readonly gh_eval_bel Kind
+    public readonly TaskMessageLevel Kind
     {
         get
         {
@@ -50,7 +50,7 @@ internal struct StatusItem
         }
     }
 
-    public StatusItem(in gh_eval_bel kind, string name = null, string text = null, object value = null, bool isInternal = false)
+    public StatusItem(in TaskMessageLevel kind, string name = null, string text = null, object value = null, bool isInternal = false)
     {
         this.name = name;
         this.kind = kind;

@@ -1,7 +1,7 @@
 /// <summary>
 /// 后台任务的取消检查
 /// </summary>
-internal interface gh_eval_bez
+internal interface ICancellationCheck
 {
     /// <summary>
     /// 是否已取消

@@ -3,9 +3,9 @@ using Priravio;
 
 /// <summary>
 /// Effects of a store: handlers of the actions dispatched to it (<see cref="a{TAction}"/>), given to the store at start as
-/// its <see cref="gh_eval_bgy{TState}"/>.
+/// its <see cref="IEffectHandlerProvider{TState}"/>.
 /// </summary>
-internal abstract class gh_eval_bg0<TState>(gh_eval_bhz<TState> store) : Effects<TState>(store) where TState : class, new()
+internal abstract class EffectsBase<TState>(IStore<TState> store) : Effects<TState>(store) where TState : class, new()
 {
-    protected static gh_eval_bgz<TState> a<TAction>(Action<TAction> handler) where TAction : class => On(handler);
+    protected static EffectHandler<TState> a<TAction>(Action<TAction> handler) where TAction : class => On(handler);
 }

@@ -4,7 +4,7 @@ using Priravio;
 /// <summary>
 /// Provides the action handlers of a store.
 /// </summary>
-internal interface gh_eval_bgy<TState> where TState : class, new()
+internal interface IEffectHandlerProvider<TState> where TState : class, new()
 {
-    IEnumerable<gh_eval_bgz<TState>> eval_dn();
+    IEnumerable<EffectHandler<TState>> eval_dn();
 }

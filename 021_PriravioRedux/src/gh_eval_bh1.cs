@@ -1,6 +1,6 @@
 /// <summary>
 /// Marks an action type that may be dispatched through a service scope's dispatcher (StoreDispatchExtensions).
 /// </summary>
-internal interface gh_eval_bh1
+internal interface IScopedDispatchAction
 {
 }

@@ -1,6 +1,6 @@
 /// <summary>
-/// Base of the selectors of a state (<see cref="gh_eval_bhc{TInput, TOutput}"/>, Priravio.Redux.ISelector).
+/// Base of the selectors of a state (<see cref="IStateSelector{TInput, TOutput}"/>, Priravio.Redux.ISelector).
 /// </summary>
-internal interface gh_eval_bhb<in TInput, out TOutput>
+internal interface ISelectorBase<in TInput, out TOutput>
 {
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Selects a value from a state.
 /// </summary>
-internal interface gh_eval_bhc<TInput, TOutput>
+internal interface IStateSelector<TInput, TOutput>
 {
     TOutput qb(TInput input);
 }

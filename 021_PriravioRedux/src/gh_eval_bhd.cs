@@ -1,7 +1,7 @@
 /// <summary>
 /// Selects a value from a state and an argument.
 /// </summary>
-internal interface gh_eval_bhd<TState, TArg, TResult>
+internal interface IArgumentSelector<TState, TArg, TResult>
 {
     TResult a(TState state, TArg argument);
 }

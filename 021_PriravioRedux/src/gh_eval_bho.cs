@@ -3,7 +3,7 @@ using Priravio;
 /// <summary>
 /// A reducer, effect or action handler bound to the action type it handles.
 /// </summary>
-internal interface gh_eval_bho
+internal interface IActionHandler
 {
     ActionType ActionType { get; }
 }

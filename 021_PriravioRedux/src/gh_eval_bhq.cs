@@ -4,7 +4,7 @@ using Priravio;
 /// <summary>
 /// Provides the state listeners of a store.
 /// </summary>
-internal interface gh_eval_bhq<TState> where TState : class, new()
+internal interface IStateListenerProvider<TState> where TState : class, new()
 {
-    IEnumerable<gh_eval_bhl<TState>> eval_a();
+    IEnumerable<MiddlewareHandler<TState>> eval_a();
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Read access to the current state of a store.
 /// </summary>
-internal interface gh_eval_bht<TState>
+internal interface IStateReader<TState>
 {
     TState eval_ap();
 }

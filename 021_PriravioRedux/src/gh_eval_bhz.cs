@@ -6,17 +6,17 @@ using Priravio.Redux;
 /// <summary>
 /// A state store: state and its version, handlers, subscriptions, selectors and state events.
 /// </summary>
-internal interface gh_eval_bhz<TState> where TState : class, new()
+internal interface IStore<TState> where TState : class, new()
 {
-    void ac(TState state, gh_eval_bh3 mode = gh_eval_bh3.b);
+    void ac(TState state, StoreDispatchMode mode = StoreDispatchMode.b);
 
-    void eval_ad(gh_eval_bhp<TState> provider);
+    void eval_ad(IStoreExtension<TState> provider);
 
-    void eval_ae(IEnumerable<gh_eval_bhj<TState>> handlers);
+    void eval_ae(IEnumerable<ReducerHandler<TState>> handlers);
 
-    void eval_af(IEnumerable<gh_eval_bgz<TState>> handlers);
+    void eval_af(IEnumerable<EffectHandler<TState>> handlers);
 
-    void eval_ag(IEnumerable<gh_eval_bhl<TState>> handlers);
+    void eval_ag(IEnumerable<MiddlewareHandler<TState>> handlers);
 
     string eval_ah();
 
@@ -24,13 +24,13 @@ internal interface gh_eval_bhz<TState> where TState : class, new()
 
     int eval_aq();
 
-    gh_eval_bil<TState> eval_ar();
+    StateSnapshot<TState> eval_ar();
 
     IDisposable eval_y(IDispatcher dispatcher);
 
     IDisposable eval_z<TAction>(Action<TAction, TState> callback);
 
-    TResult eval_aa<TResult>(gh_eval_bhc<TState, TResult> selector);
+    TResult eval_aa<TResult>(IStateSelector<TState, TResult> selector);
 
     TResult eval_ab<TResult>(Func<TState, TResult> selector);
 
@@ -38,11 +38,11 @@ internal interface gh_eval_bhz<TState> where TState : class, new()
 
     void eval_aj(EventHandler<TState> handler);
 
-    void eval_ak(EventHandler<gh_eval_bih<TState>> handler);
+    void eval_ak(EventHandler<StateChange<TState>> handler);
 
-    void eval_al(EventHandler<gh_eval_bih<TState>> handler);
+    void eval_al(EventHandler<StateChange<TState>> handler);
 
-    void eval_am(EventHandler<gh_eval_bih<TState>> handler);
+    void eval_am(EventHandler<StateChange<TState>> handler);
 
-    void eval_an(EventHandler<gh_eval_bih<TState>> handler);
+    void eval_an(EventHandler<StateChange<TState>> handler);
 }

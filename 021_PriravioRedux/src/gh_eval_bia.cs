@@ -23,56 +23,56 @@ internal class StateUpdate
         this._callback = callback;
     }
 
-    public static gh_eval_bh8<TState> Create<TState>(Func<TState, TState> callback, gh_eval_bhv mode = gh_eval_bhv.a) where TState : class
+    public static StateUpdateAction<TState> Create<TState>(Func<TState, TState> callback, StateUpdateConcurrency mode = StateUpdateConcurrency.a) where TState : class
     {
         var handler = new Transform<TState>();
         handler.Callback = callback;
-        var returnValue = new gh_eval_bh8<TState>(handler.Apply, mode);
+        var returnValue = new StateUpdateAction<TState>(handler.Apply, mode);
         return returnValue;
     }
 
-    public static gh_eval_bh8<TState> Create<TState, TArgument>(Func<TState, TState> callback, TArgument argument,
-        gh_eval_bhv mode = gh_eval_bhv.a) where TState : class
+    public static StateUpdateAction<TState> Create<TState, TArgument>(Func<TState, TState> callback, TArgument argument,
+        StateUpdateConcurrency mode = StateUpdateConcurrency.a) where TState : class
     {
         var handler = new ArgumentIgnoringTransform<TState, TArgument>();
         handler.Callback = callback;
-        var returnValue = new gh_eval_bh8<TState>(handler.Apply, argument, mode);
+        var returnValue = new StateUpdateAction<TState>(handler.Apply, argument, mode);
         return returnValue;
     }
 
-    public static gh_eval_bh8<TState> Create<TState, TArgument>(Func<TState, TArgument, TState> callback, TArgument argument,
-        gh_eval_bhv mode = gh_eval_bhv.a) where TState : class
+    public static StateUpdateAction<TState> Create<TState, TArgument>(Func<TState, TArgument, TState> callback, TArgument argument,
+        StateUpdateConcurrency mode = StateUpdateConcurrency.a) where TState : class
     {
         var handler = new ArgumentTransform<TState, TArgument>();
         handler.Callback = callback;
-        var returnValue = new gh_eval_bh8<TState>(handler.Apply, argument, mode);
+        var returnValue = new StateUpdateAction<TState>(handler.Apply, argument, mode);
         return returnValue;
     }
 
-    public static gh_eval_bh9<TState> Create<TState>(Func<TState, Task<TState>> callback, gh_eval_bhv mode = gh_eval_bhv.a)
+    public static AsyncStateUpdateAction<TState> Create<TState>(Func<TState, Task<TState>> callback, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
         where TState : class
     {
         var handler = new AsyncTransform<TState>();
         handler.Callback = callback;
-        var returnValue = new gh_eval_bh9<TState>(handler.Apply, mode);
+        var returnValue = new AsyncStateUpdateAction<TState>(handler.Apply, mode);
         return returnValue;
     }
 
-    public static gh_eval_bh9<TState> Create<TState, TArgument>(Func<TState, Task<TState>> callback, TArgument argument,
-        gh_eval_bhv mode = gh_eval_bhv.a) where TState : class
+    public static AsyncStateUpdateAction<TState> Create<TState, TArgument>(Func<TState, Task<TState>> callback, TArgument argument,
+        StateUpdateConcurrency mode = StateUpdateConcurrency.a) where TState : class
     {
         var handler = new ArgumentIgnoringAsyncTransform<TState, TArgument>();
         handler.Callback = callback;
-        var returnValue = new gh_eval_bh9<TState>(handler.Apply, argument, mode);
+        var returnValue = new AsyncStateUpdateAction<TState>(handler.Apply, argument, mode);
         return returnValue;
     }
 
-    public static gh_eval_bh9<TState> Create<TState, TArgument>(Func<TState, TArgument, Task<TState>> callback, TArgument argument,
-        gh_eval_bhv mode = gh_eval_bhv.a) where TState : class
+    public static AsyncStateUpdateAction<TState> Create<TState, TArgument>(Func<TState, TArgument, Task<TState>> callback, TArgument argument,
+        StateUpdateConcurrency mode = StateUpdateConcurrency.a) where TState : class
     {
         var handler = new ArgumentAsyncTransform<TState, TArgument>();
         handler.Callback = callback;
-        var returnValue = new gh_eval_bh9<TState>(handler.Apply, argument, mode);
+        var returnValue = new AsyncStateUpdateAction<TState>(handler.Apply, argument, mode);
         return returnValue;
     }
 

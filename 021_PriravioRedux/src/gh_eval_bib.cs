@@ -3,33 +3,33 @@ using System.Threading.Tasks;
 
 #pragma warning disable CS1591
 
-internal class gh_eval_bib<TState> where TState : class, new()
+internal class ReducerBuilder<TState> where TState : class, new()
 {
-    public gh_eval_bib()
+    public ReducerBuilder()
     {
     }
 
-    public gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, TState> reducer) where TAction : class
+    public ReducerHandler<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, TState> reducer) where TAction : class
     {
         var handler = new ContextHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
         return returnValue;
     }
 
-    public gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, TState> reducer) where TAction : class
+    public ReducerHandler<TState> On<TAction>(Func<TState, TAction, TState> reducer) where TAction : class
     {
         var handler = new SimpleHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
         return returnValue;
     }
 
-    public gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, ValueTask<TState>> reducer)
+    public ReducerHandler<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, ValueTask<TState>> reducer)
     {
         var handler = new AsyncContextHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
         return returnValue;
     }
 

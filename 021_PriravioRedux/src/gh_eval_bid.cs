@@ -4,12 +4,12 @@ using System;
 
 internal static class Reducer
 {
-    public static gh_eval_bhj<TState> On<TAction, TState>(Func<TState, TAction, TState> reducer)
+    public static ReducerHandler<TState> On<TAction, TState>(Func<TState, TAction, TState> reducer)
         where TAction : class where TState : class
     {
         var handler = new Handler<TAction, TState>();
         handler.Reducer = reducer;
-        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
         return returnValue;
     }
 

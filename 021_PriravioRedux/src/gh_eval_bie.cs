@@ -1,33 +1,33 @@
 using System;
 using System.Collections.Generic;
 
-internal abstract class gh_eval_bie<TState> : gh_eval_bhs<TState> where TState : class, new()
+internal abstract class ReducerBase<TState> : IReducerHandlerProvider<TState> where TState : class, new()
 {
-    public abstract IEnumerable<gh_eval_bhj<TState>> eval_dp();
+    public abstract IEnumerable<ReducerHandler<TState>> eval_dp();
 
     #pragma warning disable CS1591
-    public static gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, TState> reducer) where TAction : class
+    public static ReducerHandler<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, TState> reducer) where TAction : class
     {
         var handler = new ContextHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
         return returnValue;
     }
 
-    public static gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, System.Threading.Tasks.ValueTask<TState>> reducer)
+    public static ReducerHandler<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, System.Threading.Tasks.ValueTask<TState>> reducer)
         where TAction : class
     {
         var handler = new AsyncContextHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
         return returnValue;
     }
 
-    public static gh_eval_bhj<TState> On<TAction>(Func<TState, TAction, TState> reducer) where TAction : class
+    public static ReducerHandler<TState> On<TAction>(Func<TState, TAction, TState> reducer) where TAction : class
     {
         var handler = new SimpleHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new gh_eval_bhj<TState>(typeof(TAction), handler.Reduce);
+        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
         return returnValue;
     }
     #pragma warning restore CS1591

@@ -1,6 +1,6 @@
 /// <summary>
 /// A view of one store (implemented by the store accessor).
 /// </summary>
-internal interface gh_eval_bij<TState> where TState : class, new()
+internal interface IStoreView<TState> where TState : class, new()
 {
 }

@@ -4,7 +4,7 @@ using Priravio.Redux;
 /// <summary>
 /// A dispatch scope of a store, opened by one dispatcher.
 /// </summary>
-internal interface gh_eval_wk : IDisposable
+internal interface IDispatchScope : IDisposable
 {
     IDispatcher eval_a { get; }
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Suspends (<c>eval_e</c>) and resumes (<c>a</c>) a dispatch scope while another dispatcher dispatches.
 /// </summary>
-internal interface gh_eval_wl
+internal interface ISuspendableDispatchScope
 {
     void eval_e();
 

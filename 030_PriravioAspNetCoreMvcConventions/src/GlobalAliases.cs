@@ -2,7 +2,6 @@
 global using gh_eval_ahk = global::ReflectionHelper;
 global using RemoteApiParameterLocation = Priravio.AspNetCore.Mvc.Conventions.Internal.Proxies.ProxyParameterSource;
 global using ServiceConventionControllerFeatureProvider = global::ServiceControllerFeatureProvider;
-global using IRemoteStreamContent = global::gh_eval_abh;
 global using Disposable = global::DelegateDisposable;
 // The registries are named without their namespace by the app parts that fill them (010).
 global using IServiceConventionRegistry = Priravio.ServiceConvention.IServiceConventionRegistry;

@@ -1,8 +1,8 @@
 /// <summary>
-/// A service made when it is first used, under the name other callers give it (<see cref="gh_eval_ahl{TService}"/>, with
+/// A service made when it is first used, under the name other callers give it (<see cref="ILazyServiceAccessor{TService}"/>, with
 /// its value as <see cref="Value"/>).
 /// </summary>
-internal interface ILazyService<TService> : gh_eval_ahl<TService> where TService : class
+internal interface ILazyService<TService> : ILazyServiceAccessor<TService> where TService : class
 {
     TService Value => eval_ju();
 }

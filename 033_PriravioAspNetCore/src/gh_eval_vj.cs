@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Microsoft.Extensions.Primitives;
 
 
-internal static class gh_eval_vj
+internal static class ValueProviderExtensions
 {
 
     public static bool TryGet<T>(this IValueProvider vp, string key, out T value)
@@ -36,7 +36,7 @@ internal static class gh_eval_vj
         }
         try
         {
-            value = (T)Convert.ChangeType(text, gh_eval_xh<T>.a);
+            value = (T)Convert.ChangeType(text, TypeInfoCache<T>.a);
             return true;
         }
         catch

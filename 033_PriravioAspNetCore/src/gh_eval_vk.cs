@@ -11,11 +11,11 @@ using Priravio.ErrorHandling;
 using Priravio.AspNetCore.Extensions;
 using Priravio.Internal;
 
-internal class gh_eval_vk : ExceptionFilterAttribute
+internal class ApiExceptionFilterAttribute : ExceptionFilterAttribute
 {
-    private readonly ILogger<gh_eval_vk> _logger;
+    private readonly ILogger<ApiExceptionFilterAttribute> _logger;
 
-    public gh_eval_vk(ILogger<gh_eval_vk> logger)
+    public ApiExceptionFilterAttribute(ILogger<ApiExceptionFilterAttribute> logger)
     {
         _logger = logger;
     }

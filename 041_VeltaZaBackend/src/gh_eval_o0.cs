@@ -8,15 +8,15 @@ using System.Xml.Serialization;
 using System.IO;
 using System.Text;
 
-internal class gh_eval_o0: gh_eval_bgr
+internal class SynonymDictionary: IAsyncInitService
 {
     private readonly string synonymFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data/Resource/PanGu/Dictionaries/Synonym.txt");
     private Dictionary<string, string[]> synonyms;
 
-    public Task eval_bn(gh_eval_abb context)
+    public Task eval_bn(IServiceScopeContext context)
       => Task.Run(() => Load(context));
 
-    private void Load(gh_eval_abb context)
+    private void Load(IServiceScopeContext context)
         => synonyms = ReadSynonyms(synonymFilePath);
 
     private Dictionary<string, string[]> ReadSynonyms(string filepath)

@@ -7,22 +7,24 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 using VeltaZa.FileSystem;
+using VeltaZa.Ddd.BasicLibrary.Vmd.Setting;
+using VeltaZa.Backend.Service.Music.Eval;
 
 #nullable disable
 
 /// <summary>
 /// 读取和保存上下文性能设置
 /// </summary>
-internal class gh_eval_ox(
+internal class PerformanceSettingStore(
     IStatelessSession statelessSession,
-    Microsoft.Extensions.Logging.ILogger<gh_eval_ox> contextLogger
-) : gh_eval_bh0<gh_eval_ow>
+    Microsoft.Extensions.Logging.ILogger<PerformanceSettingStore> contextLogger
+) : IStateLoader<PerformanceSettingState>
 {
     private const string SettingId = "1";
     private readonly IStatelessSession session = statelessSession;
     private Microsoft.Extensions.Logging.ILogger logger = contextLogger;
 
-    public System.Threading.Tasks.Task eval_dr(gh_eval_ow model)
+    public System.Threading.Tasks.Task eval_dr(PerformanceSettingState model)
     {
         var setting = model.Setting;
         var existing = LoadSetting();
@@ -57,7 +59,7 @@ internal class gh_eval_ox(
         return Task.CompletedTask;
     }
 
-    public System.Threading.Tasks.Task<gh_eval_ow> eval_dq()
+    public System.Threading.Tasks.Task<PerformanceSettingState> eval_dq()
     {
         var setting = LoadSetting();
         if (setting == null)
@@ -81,9 +83,9 @@ internal class gh_eval_ox(
         }
         else
         {
-            gh_eval_gg.eval_a(setting, logger);
+            PerformanceModeManager.eval_a(setting, logger);
         }
-        return Task.FromResult(new gh_eval_ow
+        return Task.FromResult(new PerformanceSettingState
         {
             Setting = setting,
             Current = new(setting)
@@ -131,9 +133,9 @@ internal class gh_eval_ox(
 }
 
 [DebuggerDisplay("Mode = {Mode}, ParallelCount = {ParallelCount}")]
-internal class gh_eval_oy : IEquatable<gh_eval_oy>
+internal class PerformanceSettings : IEquatable<PerformanceSettings>
 {
-    public static readonly gh_eval_oy eval_a = new(new gh_eval_ou(PerformanceMode.Normal));
+    public static readonly PerformanceSettings eval_a = new(new gh_eval_ou(PerformanceMode.Normal));
     private PerformanceMode mode;
     private System.Threading.ThreadPriority threadPriority;
     private readonly int parallelCount;
@@ -161,7 +163,7 @@ internal class gh_eval_oy : IEquatable<gh_eval_oy>
 
     public int eval_d() => cpuParallelCount;
 
-    public gh_eval_oy(gh_eval_ou setting, int ioParallelCount = 0, int cpuParallelCount = 0, int parallelCount = 0)
+    public PerformanceSettings(gh_eval_ou setting, int ioParallelCount = 0, int cpuParallelCount = 0, int parallelCount = 0)
     {
         var performanceMode = CpuLimitHelper.GetBatteryMode(setting);
         var priority = CpuLimitHelper.ToThreadPriority(performanceMode);
@@ -179,7 +181,7 @@ internal class gh_eval_oy : IEquatable<gh_eval_oy>
     /// </summary>
     public float eval_c() => CpuLimitHelper.ToFactor(Mode);
 
-    public bool Equals(gh_eval_oy other)
+    public bool Equals(PerformanceSettings other)
     {
         return other is not null &&
             Mode == other.Mode &&
@@ -197,7 +199,7 @@ internal class gh_eval_oy : IEquatable<gh_eval_oy>
         {
             return true;
         }
-        return obj.GetType() == GetType() && Equals((gh_eval_oy)obj);
+        return obj.GetType() == GetType() && Equals((PerformanceSettings)obj);
     }
     public override int GetHashCode()
         => ((int)Mode * 397) ^ (int)ThreadPriority;

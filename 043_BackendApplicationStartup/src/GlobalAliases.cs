@@ -6,5 +6,4 @@ global using AppException = Priravio.Startup.StartupException;
 global using BootStartupManager = VeltaZa.Startup.BootStartupManager;
 global using DbConfigurationSource = VeltaZa.Backend.Application.Startup.UserConfigurationSource;
 global using ContainerEnvironment = ContainerDetector;
-global using gh_eval_bb = VeltaZa.Backend.Startup.gh_eval_bb;
 global using VeltaZaServiceCollectionBuilder = VeltaZa.Backend.Application.Startup.BootstrapApplication;

@@ -153,7 +153,7 @@ internal static class ProcessHelper {
     }
 
     private static void AppendArguments(
-      ref gh_eval_wv builder,
+      ref PooledStringBuilder builder,
       ref ProcessHelper.StartInfoScope startInfoScope,
       ref ProcessHelper.ArgumentsScope argumentsScope) {
         if (argumentsScope.Arguments != null && argumentsScope.Arguments.Count > 0) {

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 /// Path and string helpers: drive-rooted, network and volume-root paths (Windows forms, and rooted paths of this system),
 /// separators, and case-insensitive path comparison.
 /// </summary>
-internal static class gh_eval_ac4
+internal static class FilePathHelper
 {
     /// <summary>Compares paths (and path names) ignoring case.</summary>
     public static readonly IEqualityComparer<string> eval_e = StringComparer.OrdinalIgnoreCase;

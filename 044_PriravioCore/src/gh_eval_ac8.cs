@@ -4,7 +4,7 @@ using System.Text.Json.Serialization;
 /// <summary>
 /// JSON text of objects, for logs and setting files.
 /// </summary>
-internal static class gh_eval_ac8
+internal static class JsonTextHelper
 {
     private static readonly JsonSerializerOptions IndentedOptions = new JsonSerializerOptions
     {

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// String helpers: null-or-empty checks and taking characters from either end.
 /// </summary>
-internal static class gh_eval_ws
+internal static class StringHelper
 {
     /// <summary>Takes the last <paramref name="length"/> characters of <paramref name="value"/>.</summary>
     public static string d(string value, int length)

@@ -5,12 +5,12 @@ using System.Buffers;
 /// A string builder on a pooled char buffer, for building short strings without extra allocations.
 /// Dispose it to give the buffer back to the pool.
 /// </summary>
-internal struct gh_eval_wv : IDisposable
+internal struct PooledStringBuilder : IDisposable
 {
     private char[] buffer;
     private int length;
 
-    public gh_eval_wv(int capacity)
+    public PooledStringBuilder(int capacity)
     {
         buffer = ArrayPool<char>.Shared.Rent(Math.Max(capacity, 16));
         length = 0;

@@ -17,7 +17,7 @@ internal static class DisplayAttributeExtensions
 
         static EnumDisplayCache()
         {
-            FieldInfo[] fields = gh_eval_xh<TEnum>.eval_g.eval_e;
+            FieldInfo[] fields = TypeInfoCache<TEnum>.eval_g.eval_e;
             if (fields == null)
             {
                 s_names = new Dictionary<string, string>();

@@ -5,7 +5,7 @@ using Microsoft.Extensions.Logging;
 /// Creates loggers whose category is a type's display name (as <see cref="Logger{T}"/> names them), optionally with an own category,
 /// and writes debug messages.
 /// </summary>
-static class gh_eval_x7
+static class LoggerHelper
 {
     /// <summary>The logger category of <typeparamref name="T"/>: its full name, generic arguments left out, nested types joined by '.'.</summary>
     public static string eval_a<T>()

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 
-class gh_eval_xh<T>
+class TypeInfoCache<T>
 {
     public static readonly Type a;
     public static readonly Type[] GenericArguments;
@@ -15,7 +15,7 @@ class gh_eval_xh<T>
     [NonSerialized]
     private string label;
 
-    static gh_eval_xh()
+    static TypeInfoCache()
     {
         a = typeof(T);
         GenericArguments = a.GetGenericArguments();

@@ -4,7 +4,7 @@ using Microsoft.Extensions.Logging;
 /// <summary>
 /// Logging of exceptions that the caller handles or throws on.
 /// </summary>
-internal static class gh_eval_yd
+internal static class ExceptionLogHelper
 {
     /// <summary>
     /// Logs <paramref name="exception"/> as an error with <paramref name="message"/>, or with the exception's own message

@@ -3,7 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 
-interface ITextRecognizer : gh_eval_bgt<NamedValue>, IDisposable
+interface ITextRecognizer : IInitWithContext<NamedValue>, IDisposable
 {
     Task<string> RecognizeFileAsync(string path, CancellationToken cancellationToken = default);
 

@@ -14,7 +14,7 @@ using Xunit;
 namespace Backend.Tests;
 
 /// <summary>
-/// The image tagger pool (040 ImageRecognitionPredictorHost over 023's pool gh_eval_bix and its factory) and the text span
+/// The image tagger pool (040 ImageRecognitionPredictorHost over 023's pool PredictorPool and its factory) and the text span
 /// map in the program's NHibernate configuration (035 SemanticMappingContributor).
 /// </summary>
 [Collection(nameof(ProcessStateCollection))]
@@ -56,15 +56,15 @@ public class AIPartsTests3
 
     /// <summary>A factory whose options the test sets (the GPU of the AI setting, on Windows).</summary>
     private sealed class SwitchableFactory(IEnumerable<IImagePredictorProvider> providers)
-        : gh_eval_biw<IImagePredictorProvider, IImageTagPredictor, ImageRecognitionPredictorOptions>(providers)
+        : PredictorProviderRegistryBase<IImagePredictorProvider, IImageTagPredictor, ImageRecognitionPredictorOptions>(providers)
     {
         public ImageRecognitionPredictorOptions? Options { get; set; }
 
         protected override ImageRecognitionPredictorOptions? CreateOptions() => Options;
     }
 
-    private sealed class Pool(gh_eval_biw<IImagePredictorProvider, IImageTagPredictor, ImageRecognitionPredictorOptions> factory, PredictorCreationMode mode = PredictorCreationMode.Shared)
-        : gh_eval_bix<IImagePredictorProvider, IImageTagPredictor, ImageRecognitionPredictorOptions>(factory, mode);
+    private sealed class Pool(PredictorProviderRegistryBase<IImagePredictorProvider, IImageTagPredictor, ImageRecognitionPredictorOptions> factory, PredictorCreationMode mode = PredictorCreationMode.Shared)
+        : PredictorPool<IImagePredictorProvider, IImageTagPredictor, ImageRecognitionPredictorOptions>(factory, mode);
 
     private static Wd14PredictorProvider TinyProvider()
     {

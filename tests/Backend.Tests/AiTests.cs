@@ -293,7 +293,7 @@ public class AiTests
         var provider = new Wd14PredictorProvider(new ExtensionEnvironment<Wd14Extension>(extensionDirectory));
 
         Assert.Equal(new[] { "wd-tiny" }, provider.GetDefinitions().Select(def => def.ModelName.Name));
-        Assert.Throws<gh_eval_bgv>(() => provider.CreatePredictor("wd-tiny"));
+        Assert.Throws<ComponentNotInitializedException>(() => provider.CreatePredictor("wd-tiny"));
 
         provider.Init();
         var predictor = provider.CreatePredictor("wd-tiny");
@@ -308,7 +308,7 @@ public class AiTests
         TinyWd14Onnx.WriteWd14Model(Path.Combine(extensionDirectory, "models", "wd-tiny"), TinyTagger.Weights, TinyTagger.Csv);
         var provider = new Wd14PredictorProvider(new ExtensionEnvironment<Wd14Extension>(extensionDirectory));
         var settings = new AiSettingRepository(Path.Combine(Path.GetTempPath(), "backend-tests", "ai-" + Guid.NewGuid().ToString("N")));
-        var manager = new VeltaZa.AI.ImageRecognition.ImageRecognitionPredictorRegistry(new IImagePredictorProvider[] { provider }, new gh_eval_anx(new ServiceCollection().BuildServiceProvider(), new AiSettingsAccessor(settings), NullLogger<gh_eval_anx>.Instance));
+        var manager = new VeltaZa.AI.ImageRecognition.ImageRecognitionPredictorRegistry(new IImagePredictorProvider[] { provider }, new GpuInfoService(new ServiceCollection().BuildServiceProvider(), new AiSettingsAccessor(settings), NullLogger<GpuInfoService>.Instance));
 
         var definition = Assert.Single(manager.GetDefinitions());
         Assert.Equal("Wd14.ImageRecognition.Predictor", definition.ExtensionName);
@@ -372,7 +372,7 @@ public class AiTests
     {
         var repository = new AiSettingRepository(Path.Combine(Path.GetTempPath(), "backend-tests", "ai-" + Guid.NewGuid().ToString("N")));
         await repository.SetAsync(new AISetting { Gpu = new GpuSetting { Enabled = true, DeviceId = 7 } });
-        using var service = new gh_eval_anx(new ServiceCollection().BuildServiceProvider(), new AiSettingsAccessor(repository), NullLogger<gh_eval_anx>.Instance);
+        using var service = new GpuInfoService(new ServiceCollection().BuildServiceProvider(), new AiSettingsAccessor(repository), NullLogger<GpuInfoService>.Instance);
 
         await service.eval_bn(null!);
         await repository.SetAsync(new AISetting { Gpu = new GpuSetting { Enabled = true, DeviceId = 8 } });

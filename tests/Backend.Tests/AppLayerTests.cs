@@ -124,7 +124,7 @@ public class AppLayerTests
     public async Task Runner_runs_the_selected_scenarios_and_reports_each_outcome()
     {
         using var services = Services();
-        var runner = services.GetRequiredService<gh_eval_ao2>();
+        var runner = services.GetRequiredService<SelfTestRunner>();
 
         var scenarios = runner.eval_b();
         Assert.Equal(new[] { "bad", "ok", "skip" }, scenarios.Select(s => s.Id).ToArray());
@@ -160,7 +160,7 @@ public class AppLayerTests
     public async Task Runner_refuses_unknown_scenarios()
     {
         using var services = Services();
-        var runner = services.GetRequiredService<gh_eval_ao2>();
+        var runner = services.GetRequiredService<SelfTestRunner>();
         var error = await Assert.ThrowsAsync<InvalidOperationException>(() =>
             runner.eval_b(new SelfTestRunRequest { ScenarioIds = new[] { "ok", "missing" } }));
         Assert.Equal("Unknown self-test scenario: missing", error.Message);
@@ -179,7 +179,7 @@ public class AppLayerTests
         Assert.Equal(new[] { "zh-CN" }, RequestLanguageResolver.GetRequestedLanguages(query));
 
         Assert.Null(Culture.eval_a("%%"));
-        Assert.Equal("en-US", gh_eval_yt.GetFirstAvailable("%%", "en-US").Name);
+        Assert.Equal("en-US", CultureLookup.GetFirstAvailable("%%", "en-US").Name);
     }
 
     [Fact]
@@ -211,7 +211,7 @@ public class AppLayerTests
         Assert.Throws<InvalidOperationException>(() => Priravio.Modular.Base.ServiceRegistration.For<Priravio.Redux.IDispatcher>().Build());
     }
 
-    private static async Task<EvalRunDetail> WaitForEnd(gh_eval_ao2 runner, string runId)
+    private static async Task<EvalRunDetail> WaitForEnd(SelfTestRunner runner, string runId)
     {
         for (var i = 0; i < 100; i++)
         {
@@ -240,7 +240,7 @@ public class AppLayerTests
         }));
         services.AddSingleton<SelfTestTargetFactory>();
         services.AddSingleton<SelfTestProgressPublisher>();
-        services.AddSingleton<gh_eval_ao2>();
+        services.AddSingleton<SelfTestRunner>();
         services.AddSingleton<ISelfTestScenarioSuite, TestSuite>();
         return services.BuildServiceProvider();
     }

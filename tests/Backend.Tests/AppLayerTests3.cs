@@ -153,7 +153,7 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
     public async Task A_removed_search_source_is_listed_in_the_quarantine_and_restored_once()
     {
         var factory = SessionFactory();
-        var registry = new gh_eval_avc(new FileSystemDispatcher(), factory, null!, null!, null!, NullLogger<gh_eval_avc>.Instance);
+        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, null!, null!, null!, NullLogger<FileSystemSourceRegistry>.Instance);
         await registry.LoadAsync();
         var sources = new SearchSourceService(factory, registry, new NoVolumes(), NullLogger<SearchSourceService>.Instance);
         var options = Options.Create(new StartupOption { DataDirectory = _profile.ProfileDirectory });
@@ -216,7 +216,7 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
         var folder = Directory.CreateTempSubdirectory("app3-eval-");
         try
         {
-            var engine = new SearchEngineCore(new gh_eval_o0());
+            var engine = new SearchEngineCore(new SynonymDictionary());
             using var index = new IndexWriterHost(new FileSystemIndexDirectory(folder));
             index.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
             foreach (var (id, path, text) in new[]
@@ -286,7 +286,7 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
     public async Task A_reload_brings_a_source_row_changed_outside_into_the_registry_and_refuses_an_unknown_source()
     {
         var factory = SessionFactory();
-        var registry = new gh_eval_avc(new FileSystemDispatcher(), factory, null!, null!, null!, NullLogger<gh_eval_avc>.Instance);
+        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, null!, null!, null!, NullLogger<FileSystemSourceRegistry>.Instance);
         await registry.LoadAsync();
         var service = new SearchSourceInternalService(factory, registry, NullLogger<SearchSourceInternalService>.Instance);
         var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = "/reload-" + Guid.NewGuid().ToString("N"), StatusText = "" };

@@ -19,11 +19,11 @@ public class BackgroundTaskTests
     public void Owner_starts_running_and_moves_through_pause_resume_and_cancel()
     {
         using var owner = NewOwner();
-        var changes = new List<gh_eval_be3>();
+        var changes = new List<BackgroundTaskStatus>();
         owner.eval_d(changes.Add);
 
         Assert.True(owner.eval_ac());
-        Assert.Equal(gh_eval_be3.eval_a, owner.eval_af());
+        Assert.Equal(BackgroundTaskStatus.eval_a, owner.eval_af());
 
         owner.Pause();
         Assert.True(owner.eval_ab());
@@ -39,7 +39,7 @@ public class BackgroundTaskTests
         Assert.True(owner.eval_ae().IsCancellationRequested);
         Assert.NotNull(owner.CancelledTimeUtc);
 
-        Assert.Equal(new[] { gh_eval_be3.eval_b, gh_eval_be3.eval_a, gh_eval_be3.eval_c }, changes);
+        Assert.Equal(new[] { BackgroundTaskStatus.eval_b, BackgroundTaskStatus.eval_a, BackgroundTaskStatus.eval_c }, changes);
 
         var ex = Assert.Throws<OperationCanceledException>(() => owner.Pause());
         Assert.Contains("stop", ex.Message);
@@ -97,7 +97,7 @@ public class BackgroundTaskTests
         owner.eval_f("disk is slow");
 
         var message = Assert.Single(messages);
-        Assert.Equal(gh_eval_bel.Warning, message.Kind);
+        Assert.Equal(TaskMessageLevel.Warning, message.Kind);
         Assert.Equal("disk is slow", message.Name);
         Assert.NotNull(owner.eval_i);
 
@@ -115,9 +115,9 @@ public class BackgroundTaskTests
         return new TaskRunner(services, NullLogger<TaskRunner>.Instance);
     }
 
-    private static gh_eval_be7<T> Registration<T>(string id, Func<gh_eval_bet, Task<T>> handler, params string[] dependencies)
+    private static DelegateTaskOperation<T> Registration<T>(string id, Func<gh_eval_bet, Task<T>> handler, params string[] dependencies)
     {
-        var registration = new gh_eval_be7<T>(id, (gh_eval_bfp)id, handler);
+        var registration = new DelegateTaskOperation<T>(id, (gh_eval_bfp)id, handler);
         registration.SetDependencies(dependencies.Select(x => TaskIdFactory.Create(x)).ToArray());
         return registration;
     }
@@ -295,7 +295,7 @@ public class StartupFlowTests
 
     private sealed class PreInit(Journal journal) : Priravio.Startup.Init.IPreInit
     {
-        public Task eval_pi(gh_eval_abb context)
+        public Task eval_pi(IServiceScopeContext context)
         {
             journal.Add("pre-init");
             return Task.CompletedTask;
@@ -304,12 +304,12 @@ public class StartupFlowTests
 
     private sealed class Init(Journal journal) : Priravio.Startup.Init.IInit
     {
-        public void b5(gh_eval_abb context) => journal.Add("init");
+        public void b5(IServiceScopeContext context) => journal.Add("init");
     }
 
-    private sealed class InitAsync(Journal journal) : gh_eval_bgr
+    private sealed class InitAsync(Journal journal) : IAsyncInitService
     {
-        public async Task eval_bn(gh_eval_abb context)
+        public async Task eval_bn(IServiceScopeContext context)
         {
             await Task.Yield();
             Assert.NotNull(context.eval_gg());
@@ -317,7 +317,7 @@ public class StartupFlowTests
         }
     }
 
-    private sealed class ResourceInit(Journal journal) : gh_eval_bgt<NamedValue>
+    private sealed class ResourceInit(Journal journal) : IInitWithContext<NamedValue>
     {
         public Task eval_bz(NamedValue context)
         {
@@ -328,7 +328,7 @@ public class StartupFlowTests
 
     private sealed class AfterInit(Journal journal) : Priravio.Startup.Init.IPostInit
     {
-        public Task eval_py(gh_eval_abb context)
+        public Task eval_py(IServiceScopeContext context)
         {
             journal.Add("after-init");
             return Task.CompletedTask;
@@ -337,16 +337,16 @@ public class StartupFlowTests
 
     private sealed class TaskSource(Journal journal) : IEntrySource
     {
-        public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, gh_eval_be0 options)
+        public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, gh_eval_be0 options)
         {
             await Task.Yield();
-            yield return new gh_eval_be7<int>("Index", "Index", async task =>
+            yield return new DelegateTaskOperation<int>("Index", "Index", async task =>
             {
                 await Task.Delay(20);
                 journal.Add("task Index by " + task.eval_e().ah());
                 return 1;
             });
-            var report = new gh_eval_be7<int>("Report", "Report", task =>
+            var report = new DelegateTaskOperation<int>("Report", "Report", task =>
             {
                 journal.Add("task Report");
                 return Task.FromResult(2);
@@ -373,32 +373,32 @@ public class StartupFlowTests
         var session = new Castle.DynamicProxy.ProxyGenerator().CreateInterfaceProxyWithoutTarget<NHibernate.IStatelessSession>();
 
         container.Register(
-            Component.For<gh_eval_abb>().ImplementedBy<gh_eval_abg>().LifestyleMsScoped(),
-            Component.For<gh_eval_bd7>().ImplementedBy<Priravio.DiagnosticsProvider>(),
-            Component.For<gh_eval_bc2>().LifestyleSingleton(),
-            Component.For<gh_eval_bnl>().ImplementedBy<gh_eval_bnm>().LifestyleSingleton(),
-            Component.For<gh_eval_b7>().LifestyleSingleton(),
-            Component.For<gh_eval_b1>().LifestyleSingleton(),
-            Component.For<gh_eval_bde>().LifestyleSingleton(),
+            Component.For<IServiceScopeContext>().ImplementedBy<ServiceScopeContext>().LifestyleMsScoped(),
+            Component.For<IDiagnosticsProvider>().ImplementedBy<Priravio.DiagnosticsProvider>(),
+            Component.For<AppLifetimeManager>().LifestyleSingleton(),
+            Component.For<IStartupServiceListBuilder>().ImplementedBy<StartupServiceListBuilder>().LifestyleSingleton(),
+            Component.For<StoreInitializer>().LifestyleSingleton(),
+            Component.For<AllStoresInitializer>().LifestyleSingleton(),
+            Component.For<BootCompletionAwaiter>().LifestyleSingleton(),
             Component.For<VeltaZa.Common.ModulePaths>().LifestyleSingleton(),
             Component.For<TaskRunner>().LifestyleSingleton(),
-            Component.For<gh_eval_b3>().ImplementedBy<gh_eval_gu>().LifestyleSingleton(),
+            Component.For<IStartupInitializeManager>().ImplementedBy<StartupInitializeManager>().LifestyleSingleton(),
             Component.For<NHibernate.IStatelessSession>().Instance(session),
             Component.For<Journal>().Instance(journal),
             Component.For<Priravio.Startup.Init.IPreInit>().ImplementedBy<PreInit>(),
             Component.For<Priravio.Startup.Init.IInit>().ImplementedBy<Init>(),
-            Component.For<gh_eval_bgr>().ImplementedBy<InitAsync>(),
-            Component.For<gh_eval_bgt<NamedValue>>().ImplementedBy<ResourceInit>(),
+            Component.For<IAsyncInitService>().ImplementedBy<InitAsync>(),
+            Component.For<IInitWithContext<NamedValue>>().ImplementedBy<ResourceInit>(),
             Component.For<Priravio.Startup.Init.IPostInit>().ImplementedBy<AfterInit>(),
             Component.For<IEntrySource>().ImplementedBy<TaskSource>());
         var provider = Castle.Windsor.MsDependencyInjection.WindsorRegistrationHelper.CreateServiceProvider(container, services);
 
-        var hosted = new VeltaZa.Backend.Startup.gh_eval_bb(provider.GetRequiredService<IServiceScopeFactory>(),
-            NullLogger<VeltaZa.Backend.Startup.gh_eval_bb>.Instance, provider.GetRequiredService<gh_eval_bc2>());
+        var hosted = new VeltaZa.Backend.Startup.StartupHostedService(provider.GetRequiredService<IServiceScopeFactory>(),
+            NullLogger<VeltaZa.Backend.Startup.StartupHostedService>.Instance, provider.GetRequiredService<AppLifetimeManager>());
         await hosted.StartAsync(CancellationToken.None);
         await hosted.ExecuteTask!.WaitAsync(TimeSpan.FromSeconds(10));
 
-        var startup = await provider.GetRequiredService<gh_eval_b3>().eval_b4();
+        var startup = await provider.GetRequiredService<IStartupInitializeManager>().eval_b4();
         Assert.Null(startup.Exception);
         Assert.NotNull(startup.TraceObject);
         Assert.Equal(new[]
@@ -425,10 +425,10 @@ public class CommonHelperTests
     [Fact]
     public void Json_text_round_trips_and_writes_enums_by_name()
     {
-        var json = gh_eval_ac8.eval_b(new Marker { HasPured = true, Mode = VeltaZa.FileSystem.PerformanceMode.Normal });
+        var json = JsonTextHelper.eval_b(new Marker { HasPured = true, Mode = VeltaZa.FileSystem.PerformanceMode.Normal });
         Assert.Contains("\"Normal\"", json);
 
-        var back = gh_eval_ac8.eval_a<Marker>(json);
+        var back = JsonTextHelper.eval_a<Marker>(json);
         Assert.True(back.HasPured);
         Assert.Equal(VeltaZa.FileSystem.PerformanceMode.Normal, back.Mode);
     }
@@ -458,13 +458,13 @@ public class CommonHelperTests
 }
 
 /// <summary>
-/// The background-task notification queue (gh_eval_g5 over a Disruptor ring with the handler gh_eval_g4 that hands each
+/// The background-task notification queue (BackgroundTaskNotifier over a Disruptor ring with the handler gh_eval_g4 that hands each
 /// event to the hub), the task manager's state messages, and the background tasks of the running program.
 /// </summary>
 [Collection(nameof(ProcessStateCollection))]
 public class BackgroundTaskQueueTests
 {
-    private sealed record Sent(string Method, string TaskId, string TaskName, gh_eval_bel Level, string Message);
+    private sealed record Sent(string Method, string TaskId, string TaskName, TaskMessageLevel Level, string Message);
 
     private sealed class RecordingClients : Microsoft.AspNetCore.SignalR.IHubClients, Microsoft.AspNetCore.SignalR.IClientProxy
     {
@@ -475,10 +475,10 @@ public class BackgroundTaskQueueTests
             // The ring reuses its event objects: read the message when it is handed over.
             switch (args[0])
             {
-                case VeltaZa.Common.gh_eval_gz alive:
+                case VeltaZa.Common.BackgroundTaskAliveMessage alive:
                     Sent.Add(new Sent(method, alive.TaskId, alive.TaskName, alive.Level, alive.Message));
                     break;
-                case VeltaZa.Common.gh_eval_g1 log:
+                case VeltaZa.Common.BackgroundTaskLogMessage log:
                     Sent.Add(new Sent(method, null, null, log.Level, log.Message));
                     break;
             }
@@ -496,7 +496,7 @@ public class BackgroundTaskQueueTests
         public Microsoft.AspNetCore.SignalR.IClientProxy Users(IReadOnlyList<string> userIds) => this;
     }
 
-    private sealed class RecordingHub(RecordingClients clients) : Microsoft.AspNetCore.SignalR.IHubContext<gh_eval_a9>
+    private sealed class RecordingHub(RecordingClients clients) : Microsoft.AspNetCore.SignalR.IHubContext<AutoStartupHub>
     {
         public Microsoft.AspNetCore.SignalR.IHubClients Clients => clients;
         public Microsoft.AspNetCore.SignalR.IGroupManager Groups => null;
@@ -512,21 +512,21 @@ public class BackgroundTaskQueueTests
     public void Notifier_queues_task_states_and_messages_and_hands_them_to_the_hub_in_order()
     {
         var clients = new RecordingClients();
-        var notifier = new gh_eval_g5(NullLogger<gh_eval_g5>.Instance, new HubMessenger(new RecordingHub(clients)));
+        var notifier = new BackgroundTaskNotifier(NullLogger<BackgroundTaskNotifier>.Instance, new HubMessenger(new RecordingHub(clients)));
         notifier.b5(null);
         using var owner = new gh_eval_be0(TaskIdFactory.Create("Scan", TaskIdFactory.CreateTaskName("Scan", "daily")));
 
-        notifier.eval_a(owner, new gh_eval_bes(gh_eval_bel.Warning, "disk is slow", null, null, false));
-        notifier.eval_a(owner, new gh_eval_bes(gh_eval_bel.Information, "done", null, null, false), "Scan/Alive");
+        notifier.eval_a(owner, new gh_eval_bes(TaskMessageLevel.Warning, "disk is slow", null, null, false));
+        notifier.eval_a(owner, new gh_eval_bes(TaskMessageLevel.Information, "done", null, null, false), "Scan/Alive");
         notifier.eval_a("plain text");
-        notifier.eval_a("Progress", gh_eval_bel.Error, "x");
+        notifier.eval_a("Progress", TaskMessageLevel.Error, "x");
 
-        Assert.Equal(new Sent("BackgroundTaskNotifyAlive", "Scan", "Scan（daily）", gh_eval_bel.Warning, "disk is slow"), Next(clients));
-        Assert.Equal(new Sent("Scan/Alive", "Scan", "Scan（daily）", gh_eval_bel.Information, "done"), Next(clients));
-        Assert.Equal(new Sent("CommonMessage", null, null, gh_eval_bel.CommonMessage, "plain text"), Next(clients));
+        Assert.Equal(new Sent("BackgroundTaskNotifyAlive", "Scan", "Scan（daily）", TaskMessageLevel.Warning, "disk is slow"), Next(clients));
+        Assert.Equal(new Sent("Scan/Alive", "Scan", "Scan（daily）", TaskMessageLevel.Information, "done"), Next(clients));
+        Assert.Equal(new Sent("CommonMessage", null, null, TaskMessageLevel.CommonMessage, "plain text"), Next(clients));
         var error = Next(clients);
         Assert.Equal("Progress", error.Method);
-        Assert.Equal(gh_eval_bel.Error, error.Level);
+        Assert.Equal(TaskMessageLevel.Error, error.Level);
     }
 
     private sealed class Slot : VeltaZa.Backend.Utils.IFlushable
@@ -622,7 +622,7 @@ public class BackgroundTaskQueueTests
     {
         var logger = new RecordingLogger();
         using var runner = new TaskRunner(new ServiceCollection().AddLogging().BuildServiceProvider(), logger);
-        var task = new gh_eval_be7<int>("Index", (gh_eval_bfp)"Index", context =>
+        var task = new DelegateTaskOperation<int>("Index", (gh_eval_bfp)"Index", context =>
         {
             var owner = context.eval_e();
             owner.eval_f("slow disk");

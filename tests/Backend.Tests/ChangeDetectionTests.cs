@@ -11,8 +11,8 @@ using Xunit;
 namespace Backend.Tests;
 
 /// <summary>
-/// Change detection (003): the watcher of a source's folder (gh_eval_a4l, started by FileSystemChangeWatchService), its
-/// ignore rules (gh_eval_a32 over the filter rule store gh_eval_a3d) and the change queue that hands the changes to the
+/// Change detection (003): the watcher of a source's folder (SourceFolderWatcher, started by FileSystemChangeWatchService), its
+/// ignore rules (FileSystemChangeIgnoreRules over the filter rule store FileSystemFilterStore) and the change queue that hands the changes to the
 /// change processors.
 /// </summary>
 public class ChangeDetectionTests : IDisposable
@@ -38,23 +38,23 @@ public class ChangeDetectionTests : IDisposable
         try { Directory.Delete(_root, true); } catch (IOException) { }
     }
 
-    private gh_eval_a3d FilterStore(params FileSystemIgnore[] rules)
+    private FileSystemFilterStore FilterStore(params FileSystemIgnore[] rules)
     {
         var scope = _services.CreateScope();
-        var store = new gh_eval_a3d(NullLogger<gh_eval_a3d>.Instance, scope.ServiceProvider.GetRequiredService<ILocalize<gh_eval_a3d>>());
+        var store = new FileSystemFilterStore(NullLogger<FileSystemFilterStore>.Instance, scope.ServiceProvider.GetRequiredService<ILocalize<FileSystemFilterStore>>());
         store.ac(new FileSystemFilterState { Rules = rules.ToImmutableArray() });
         return store;
     }
 
-    private (FileSystemChangeWatchService Service, FileSystemChangeWatchQueue Queue, TestSubscriptions Subscriptions, FileSystemSource Source, gh_eval_avc Registry) Watching(gh_eval_a3d filters)
+    private (FileSystemChangeWatchService Service, FileSystemChangeWatchQueue Queue, TestSubscriptions Subscriptions, FileSystemSource Source, FileSystemSourceRegistry Registry) Watching(FileSystemFilterStore filters)
     {
         var source = new FileSystemSource { Id = "src1", Directory = _root };
-        var registry = new gh_eval_avc(new FileSystemDispatcher(), null!, null!, null!, null!, NullLogger<gh_eval_avc>.Instance);
+        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), null!, null!, null!, null!, NullLogger<FileSystemSourceRegistry>.Instance);
         registry.SetState(new FileSystemSourceState { AllSources = [source], Sources = [source] });
         var queue = new FileSystemChangeWatchQueue(() => [_processor], NullLogger<FileSystemChangeWatchQueue>.Instance);
         var ids = ChangeIds();
         var subscriptions = new TestSubscriptions();
-        var service = new FileSystemChangeWatchService(registry, new gh_eval_a32(filters), queue, new BackendActivity(), Gate(subscriptions), ids,
+        var service = new FileSystemChangeWatchService(registry, new FileSystemChangeIgnoreRules(filters), queue, new BackendActivity(), Gate(subscriptions), ids,
             new PathSourceResolver(registry), () => [], _services.GetRequiredService<ILoggerFactory>());
         _ = queue.RunAsync(_stop.Token); // the queue's task (FileSystemChangeProcess)
         return (service, queue, subscriptions, source, registry);
@@ -135,7 +135,7 @@ public class ChangeDetectionTests : IDisposable
     [Fact]
     public void The_ignore_rules_leave_out_volatile_files_the_program_data_and_paths_that_change_too_often()
     {
-        var rules = new gh_eval_a32(FilterStore());
+        var rules = new FileSystemChangeIgnoreRules(FilterStore());
 
         // Modifications of database/lock/temp files are left out, their creation is not.
         Assert.True(rules.eval_c(FileSystemChangeType.Modified, Path.Combine(_root, "cache.db")));
@@ -164,7 +164,7 @@ public class ChangeDetectionTests : IDisposable
             new FileSystemIgnore { FilterType = "RegexName", Expression = "^~\\$" },
             new FileSystemIgnore { FilterType = "FileSize", Expression = "{\"GreaterThan\":1000}" },
             new FileSystemIgnore { FilterType = "Regex", Expression = "([" });
-        var rules = new gh_eval_a32(store);
+        var rules = new FileSystemChangeIgnoreRules(store);
 
         // The broken regex is left out; the others are in.
         Assert.Equal(6, store.eval_j().Length);
@@ -202,12 +202,12 @@ public class ChangeDetectionTests : IDisposable
 
     private FileSystemChangeFolderScanner Scanner(FileSystemChangeWatchQueue queue, TestSubscriptions? subscriptions = null)
     {
-        return new FileSystemChangeFolderScanner(new gh_eval_a32(FilterStore()), queue, ChangeIds(), null!, null!,
+        return new FileSystemChangeFolderScanner(new FileSystemChangeIgnoreRules(FilterStore()), queue, ChangeIds(), null!, null!,
             NullLogger<FileSystemChangeFolderScanner>.Instance, Gate(subscriptions ?? new TestSubscriptions()));
     }
 
     /// <summary>The scan manager as the program makes it, with texts that keep their arguments.</summary>
-    private IFileSystemChangeScanManager Manager(gh_eval_avc registry) => new FileSystemChangeScanManager(null!, registry, _services.GetRequiredService<IServiceScopeFactory>(), null!,
+    private IFileSystemChangeScanManager Manager(FileSystemSourceRegistry registry) => new FileSystemChangeScanManager(null!, registry, _services.GetRequiredService<IServiceScopeFactory>(), null!,
         new TaskRunner(_services, NullLogger<TaskRunner>.Instance), new Texts(), NullLogger<FileSystemChangeScanManager>.Instance, new FileSystemChangeScanValidator());
 
     private sealed class Texts : VeltaZa.ILocalizer<FileSystemChangeScanManager>
@@ -300,12 +300,12 @@ public class ChangeDetectionTests : IDisposable
     private FileSystemChangeTable ChangeIds()
     {
         var ids = new EmptyChangeTable();
-        using var context = new gh_eval_abg(_services.GetRequiredService<IServiceScopeFactory>());
+        using var context = new ServiceScopeContext(_services.GetRequiredService<IServiceScopeFactory>());
         ids.eval_bn(context).GetAwaiter().GetResult();
         return ids;
     }
 
-    private sealed class EmptyChangeTable() : FileSystemChangeTable(new gh_eval_bi())
+    private sealed class EmptyChangeTable() : FileSystemChangeTable(new MySqlCompatibleDialect())
     {
         protected override Task<object?> eval_m4(NHibernate.ISession session) => Task.FromResult<object?>(null);
     }

@@ -24,9 +24,9 @@ public class BackgroundTaskListTests
     private static TaskRunner NewRunner() =>
         new TaskRunner(new ServiceCollection().AddLogging().BuildServiceProvider(), NullLogger<TaskRunner>.Instance);
 
-    private static gh_eval_be7<int> Registration(string id, Func<gh_eval_bet, Task<int>> handler, params string[] dependencies)
+    private static DelegateTaskOperation<int> Registration(string id, Func<gh_eval_bet, Task<int>> handler, params string[] dependencies)
     {
-        var registration = new gh_eval_be7<int>(id, (gh_eval_bfp)id, handler);
+        var registration = new DelegateTaskOperation<int>(id, (gh_eval_bfp)id, handler);
         registration.SetDependencies(dependencies.Select(x => TaskIdFactory.Create(x)).ToArray());
         return registration;
     }
@@ -200,11 +200,11 @@ public class BackgroundTaskListTests
 }
 
 /// <summary>
-/// 041's SQL dialect (gh_eval_bg as gh_eval_bi): LIKE patterns, quoting and the exceptions it recognises.
+/// 041's SQL dialect (gh_eval_bg as MySqlCompatibleDialect): LIKE patterns, quoting and the exceptions it recognises.
 /// </summary>
 public class SqlDialectTests
 {
-    private static readonly gh_eval_bg Dialect = new gh_eval_bi();
+    private static readonly gh_eval_bg Dialect = new MySqlCompatibleDialect();
 
     [Fact]
     public void Like_patterns_escape_backslashes_and_match_under_a_directory()

@@ -98,13 +98,13 @@ internal class ConventionTestAppService(IServiceProvider serviceProvider) : Appl
 
     public int[] GetPage(IPagination pagination) => new[] { pagination.SkipCount, pagination.TakeCount };
 
-    public async Task<string> Upload(gh_eval_abh file)
+    public async Task<string> Upload(IRemoteStreamContent file)
     {
         using var reader = new StreamReader(file.eval_gn());
         return file.eval_gk() + ":" + await reader.ReadToEndAsync();
     }
 
-    public gh_eval_abh GetFile() => new gh_eval_abi(new MemoryStream("hello"u8.ToArray()), "hello.txt", "text/plain");
+    public IRemoteStreamContent GetFile() => new RemoteStreamContent(new MemoryStream("hello"u8.ToArray()), "hello.txt", "text/plain");
 
     private static ConventionItem Item(int id) => new() { Id = id, Name = "item " + id, Count = id * 10 };
 }
@@ -338,7 +338,7 @@ public class ConventionTests(ConventionHostFixture fixture) : IClassFixture<Conv
         Assert.Contains("400", failure.Message);
 
         // The lazy proxy makes the same proxy when it is first used.
-        var lazy = scope.ServiceProvider.GetRequiredService<gh_eval_ahl<IConventionTestAppService>>();
+        var lazy = scope.ServiceProvider.GetRequiredService<ILazyServiceAccessor<IConventionTestAppService>>();
         Assert.Equal(6, (await lazy.eval_ju().GetItemAsync(6)).Id);
     }
 }

@@ -180,7 +180,7 @@ public class DataTests
             Assert.Same(first, scope.ServiceProvider.GetRequiredService<ISession>());
             Assert.True(first.IsOpen);
 
-            var repository = new gh_eval_bkt<SettingItemEntity>(factory, scope.ServiceProvider.GetRequiredService<INHibernateDataContext>());
+            var repository = new NHibernateDao<SettingItemEntity>(factory, scope.ServiceProvider.GetRequiredService<INHibernateDataContext>());
             Assert.Same(first, repository.Session);
             Assert.Equal(typeof(SettingItemEntity), repository.EntityType);
             Assert.IsAssignableFrom<Priravio.Data.ISession>(repository.eval_f());

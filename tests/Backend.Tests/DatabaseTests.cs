@@ -232,7 +232,7 @@ public class DatabaseTests : IClassFixture<BootedProfile>
 
         using (var scope = provider.CreateScope())
         {
-            var repository = new gh_eval_bkt<SettingItemEntity>(factory, scope.ServiceProvider.GetRequiredService<INHibernateDataContext>());
+            var repository = new NHibernateDao<SettingItemEntity>(factory, scope.ServiceProvider.GetRequiredService<INHibernateDataContext>());
             repository.Insert(new SettingItemEntity
             {
                 Id = id, Key = "Theme", Group = new SettingGroup { Module = "Ui", Feature = "Repository" },
@@ -243,7 +243,7 @@ public class DatabaseTests : IClassFixture<BootedProfile>
 
         using (var scope = provider.CreateScope())
         {
-            var repository = new gh_eval_bkt<SettingItemEntity>(factory, scope.ServiceProvider.GetRequiredService<INHibernateDataContext>());
+            var repository = new NHibernateDao<SettingItemEntity>(factory, scope.ServiceProvider.GetRequiredService<INHibernateDataContext>());
             Assert.True(repository.Exists(id));
             var item = await repository.GetAsync(id);
             Assert.Equal("Theme", item.Key);

@@ -92,7 +92,7 @@ public class FaceIndexingTests
                     faceRecognition = new { enabled = true, detectionThreshold = 0.5, modelTypes = new[] { new { extension = "InsightFace.FaceRecognition", modelType = model } } }
                 }
             });
-            var registry = host.Services.GetRequiredService<gh_eval_avc>();
+            var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
             for (var i = 0; i < 150 && new[] { folder, plain }.Any(f => registry.eval_c(f, false)?.Status != FileSystemSourceStatus.Completed); i++)
             {
                 await Task.Delay(200);

@@ -43,8 +43,8 @@ public class FileSystemApiTests : IDisposable
         services.AddSingleton<IOptions<StartupOption>>(Options.Create(new StartupOption { DataDirectory = dataDirectory }));
         services.AddSingleton<DataFileManager>();
         services.AddSingleton(typeof(IServiceAccessor<>), typeof(ServiceAccessor<>));
-        services.AddSingleton<gh_eval_abb>(sp => new gh_eval_abg(sp.GetRequiredService<IServiceScopeFactory>()));
-        services.AddSingleton(Options.Create(new gh_eval_g7 { Mode = demoMode ? gh_eval_g6.Default : gh_eval_g6.None }));
+        services.AddSingleton<IServiceScopeContext>(sp => new ServiceScopeContext(sp.GetRequiredService<IServiceScopeFactory>()));
+        services.AddSingleton(Options.Create(new DemoModeOptions { Mode = demoMode ? DemoMode.Default : DemoMode.None }));
         return services.BuildServiceProvider();
     }
 
@@ -54,11 +54,11 @@ public class FileSystemApiTests : IDisposable
 
     private static FileSystemSourceController Controller(IServiceProvider services, FakeSources sources, FakeQueue queue, FakeIndex index = null)
     {
-        var volumes = new gh_eval_a1j(new OsVolumeStore(NullLogger<OsVolumeStore>.Instance, services.GetRequiredService<IServiceScopeFactory>()),
-            new FileSystemDispatcher(), NullLogger<gh_eval_a1j>.Instance, services.GetRequiredService<IServiceScopeFactory>(),
-            services.GetRequiredService<IHubContext<gh_eval_a9>>());
-        var guard = new gh_eval_g9(services.GetRequiredService<IOptions<gh_eval_g7>>(),
-            services.CreateScope().ServiceProvider.GetRequiredService<ILocalize<gh_eval_g9>>());
+        var volumes = new VolumeService(new OsVolumeStore(NullLogger<OsVolumeStore>.Instance, services.GetRequiredService<IServiceScopeFactory>()),
+            new FileSystemDispatcher(), NullLogger<VolumeService>.Instance, services.GetRequiredService<IServiceScopeFactory>(),
+            services.GetRequiredService<IHubContext<AutoStartupHub>>());
+        var guard = new DemoModeService(services.GetRequiredService<IOptions<DemoModeOptions>>(),
+            services.CreateScope().ServiceProvider.GetRequiredService<ILocalize<DemoModeService>>());
         return new FileSystemSourceController(services, null, queue, volumes, sources, queue,
             CleanService(services, index ?? new FakeIndex(), sources), guard);
     }
@@ -134,7 +134,7 @@ public class FileSystemApiTests : IDisposable
         var queue = new FakeQueue();
         var controller = Controller(services, new FakeSources(source), queue);
 
-        var result = await controller.RemoveSource(new gh_eval_a0y { Id = "s1" });
+        var result = await controller.RemoveSource(new RemoveSourceDto { Id = "s1" });
 
         Assert.Equal(0, result.ActionStatusCode);
         Assert.Equal("已添加到删除队列", result.ActionMessage);
@@ -148,9 +148,9 @@ public class FileSystemApiTests : IDisposable
         var queue = new FakeQueue();
         var controller = Controller(services, new FakeSources(), queue);
 
-        var removed = await controller.RemoveSource(new gh_eval_a0y { Id = "nope" });
-        var retried = await controller.RetrySetup(new gh_eval_a0z { Id = "nope" });
-        var noId = await controller.RetrySetup(new gh_eval_a0z());
+        var removed = await controller.RemoveSource(new RemoveSourceDto { Id = "nope" });
+        var retried = await controller.RetrySetup(new RetrySetupDto { Id = "nope" });
+        var noId = await controller.RetrySetup(new RetrySetupDto());
 
         Assert.Equal(1, removed.ActionStatusCode);
         Assert.Equal("找不到源 nope", removed.ActionMessage);
@@ -168,7 +168,7 @@ public class FileSystemApiTests : IDisposable
         var queue = new FakeQueue();
         var controller = Controller(services, new FakeSources(source), queue);
 
-        var result = await controller.RetrySetup(new gh_eval_a0z { Id = "s2" });
+        var result = await controller.RetrySetup(new RetrySetupDto { Id = "s2" });
 
         Assert.Equal("已添加到重试队列", result.ActionMessage);
         Assert.Same(source, Assert.Single(queue.Retried));
@@ -181,9 +181,9 @@ public class FileSystemApiTests : IDisposable
         var queue = new FakeQueue();
         var controller = Controller(services, new FakeSources(Source("s1", dataDirectory)), queue);
 
-        await Assert.ThrowsAsync<BusinessException>(() => controller.RemoveSource(new gh_eval_a0y { Id = "s1" }));
-        await Assert.ThrowsAsync<BusinessException>(() => controller.RetrySetup(new gh_eval_a0z { Id = "s1" }));
-        await Assert.ThrowsAsync<BusinessException>(() => controller.ChangeScan(new gh_eval_a55 { Directory = dataDirectory }));
+        await Assert.ThrowsAsync<BusinessException>(() => controller.RemoveSource(new RemoveSourceDto { Id = "s1" }));
+        await Assert.ThrowsAsync<BusinessException>(() => controller.RetrySetup(new RetrySetupDto { Id = "s1" }));
+        await Assert.ThrowsAsync<BusinessException>(() => controller.ChangeScan(new ChangeScanDto { Directory = dataDirectory }));
         Assert.Empty(queue.Removed);
     }
 
@@ -194,7 +194,7 @@ public class FileSystemApiTests : IDisposable
         var queue = new FakeQueue();
         var controller = Controller(services, new FakeSources(), queue);
 
-        var error = await Assert.ThrowsAsync<InvalidOperationException>(() => controller.ChangeScan(new gh_eval_a55 { Directory = dataDirectory }));
+        var error = await Assert.ThrowsAsync<InvalidOperationException>(() => controller.ChangeScan(new ChangeScanDto { Directory = dataDirectory }));
 
         Assert.Equal("此文件夹未加入索引", error.Message);
         Assert.Empty(queue.Scanned);
@@ -229,15 +229,15 @@ public class FileSystemApiTests : IDisposable
         public FileSystemSource eval_d(string id) => sources.FirstOrDefault(s => s.Id == id);
     }
 
-    private sealed class FakeQueue : gh_eval_a0p, VeltaZa.Backend.FileSystem.ChangeScan.IFileSystemChangeScanManager
+    private sealed class FakeQueue : ISourceSetupQueue, VeltaZa.Backend.FileSystem.ChangeScan.IFileSystemChangeScanManager
     {
         public List<FileSystemSource> Removed { get; } = [];
         public List<FileSystemSource> Retried { get; } = [];
         public List<string> Scanned { get; } = [];
 
-        public Task eval_mw(FileSystemSource source, gh_eval_abb context) { Removed.Add(source); return Task.CompletedTask; }
+        public Task eval_mw(FileSystemSource source, IServiceScopeContext context) { Removed.Add(source); return Task.CompletedTask; }
 
-        public Task eval_mv(FileSystemSource source, gh_eval_abb context) { Retried.Add(source); return Task.CompletedTask; }
+        public Task eval_mv(FileSystemSource source, IServiceScopeContext context) { Retried.Add(source); return Task.CompletedTask; }
 
         public Task<VeltaZa.Backend.Tasks.TaskOperation<VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeDetecting>> CreateChangeScanAsync(string directory)
         {
@@ -246,7 +246,7 @@ public class FileSystemApiTests : IDisposable
                 VeltaZa.Core.TaskName.eval_a("scan"), _ => Task.FromResult(new VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeDetecting())));
         }
 
-        public IAsyncEnumerable<gh_eval_be8> GetOperationsAsync(gh_eval_abb restoreContext, VeltaZa.BackgroundTaskOwner options) => AsyncEnumerable.Empty<gh_eval_be8>();
+        public IAsyncEnumerable<ITaskOperation> GetOperationsAsync(IServiceScopeContext restoreContext, VeltaZa.BackgroundTaskOwner options) => AsyncEnumerable.Empty<ITaskOperation>();
     }
 
     private sealed class FakeIndex : IIndexMetadataRepository, IDataFileSourceManager

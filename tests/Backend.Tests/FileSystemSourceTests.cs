@@ -133,7 +133,7 @@ public class FileSystemSourceTests : IClassFixture<BootedProfile>
             await session.FlushAsync();
         }
 
-        var registry = new gh_eval_avc(new FileSystemDispatcher(), factory, null!, null!, null!, Microsoft.Extensions.Logging.Abstractions.NullLogger<gh_eval_avc>.Instance);
+        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, null!, null!, null!, Microsoft.Extensions.Logging.Abstractions.NullLogger<FileSystemSourceRegistry>.Instance);
         Assert.Empty(registry.eval_h());
         await registry.LoadAsync();
 

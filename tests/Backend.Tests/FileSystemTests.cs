@@ -29,21 +29,21 @@ public class FileSystemTests
         return services.BuildServiceProvider();
     }
 
-    private static gh_eval_a1j VolumeService(IServiceProvider services) =>
+    private static VolumeService VolumeService(IServiceProvider services) =>
         new(new OsVolumeStore(NullLogger<OsVolumeStore>.Instance, services.GetRequiredService<IServiceScopeFactory>()),
             new FileSystemDispatcher(),
-            NullLogger<gh_eval_a1j>.Instance,
+            NullLogger<VolumeService>.Instance,
             services.GetRequiredService<IServiceScopeFactory>(),
-            services.GetRequiredService<IHubContext<gh_eval_a9>>());
+            services.GetRequiredService<IHubContext<AutoStartupHub>>());
 
-    private static VolumeInfo Find(gh_eval_a1j service, string name) =>
+    private static VolumeInfo Find(VolumeService service, string name) =>
         service.eval_ap().Volumes.FirstOrDefault(v => v.Name == name);
 
     [Fact]
     public void GetVolumes_answers_the_mounted_volumes_with_the_root_volume()
     {
         using var services = Services();
-        var controller = new gh_eval_a1u(services, VolumeService(services));
+        var controller = new VolumeController(services, VolumeService(services));
 
         var result = Assert.IsType<OkObjectResult>(controller.GetVolumes());
 
@@ -100,7 +100,7 @@ public class FileSystemTests
     public async Task The_volume_service_offers_the_volume_change_detection_as_a_background_task()
     {
         using var services = Services();
-        var tasks = new List<gh_eval_be8>();
+        var tasks = new List<ITaskOperation>();
         await foreach (var task in ((IEntrySource)VolumeService(services)).eval_lw(null, null))
         {
             tasks.Add(task);

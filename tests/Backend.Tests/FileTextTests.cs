@@ -35,7 +35,7 @@ public class FileTextTests
 
     private static FileTextReader Reader() => new(new DefaultFileContentProvider(NullLogger<DefaultFileContentProvider>.Instance));
 
-    private static FileTextSearcher Searcher() => new(Reader(), new SearchEngineCore(new gh_eval_o0()));
+    private static FileTextSearcher Searcher() => new(Reader(), new SearchEngineCore(new SynonymDictionary()));
 
     private static PagedQueryArgument Query(string path, string text, HighlighterSettings options = null) =>
         new(path, PagedQuery.Create(SearchTimeRange.Empty, text)) { FragmentOptions = options };

@@ -107,8 +107,8 @@ public class ImageTaggingTests
             Assert.True(tagFinder.eval_e1("海洋", null));
             Assert.False(tagFinder.eval_e1("海豚", null));
             // among the models of a search context's sources (a source names its models by their extension)
-            var source = host.Services.GetRequiredService<gh_eval_avc>().eval_c(tagged, false);
-            var context = new gh_eval_arm(new gh_eval_j1([]), new gh_eval_ark(default, SearchEngineSource.Default, [source]));
+            var source = host.Services.GetRequiredService<FileSystemSourceRegistry>().eval_c(tagged, false);
+            var context = new gh_eval_arm(new ParsedQueryExpression([]), new SearchContextOptions(default, SearchEngineSource.Default, [source]));
             Assert.True(tagFinder.eval_e1("海洋", context));
             Assert.False(tagFinder.eval_e1("海豚", context));
 

@@ -37,7 +37,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     private static string NewFolder(string prefix) =>
         Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N"))).FullName;
 
-    private static SearchEngineCore Engine() => new(new gh_eval_o0());
+    private static SearchEngineCore Engine() => new(new SynonymDictionary());
 
     private static VeltaZa.Backend.FileSystem.Impl.LuceneIndexService IndexService(IndexWriterHost host)
     {
@@ -69,10 +69,10 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             var context = new SearchRequestContext(10);
             var domain = await Until(() => search.SearchDomain("zanzibarquartz", context, null), d => d.TotalHits > 0);
             Assert.Equal(Path.Combine(folder, "budget.txt"), Assert.Single(domain.Hits).Path);
-            var registry = host.Services.GetRequiredService<gh_eval_avc>();
+            var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
             var source = await Until(() => registry.eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
             // the startup checks ran after the start (BackendServicesModule's runner): no source then, nothing to report
-            Assert.Empty(host.Services.GetRequiredService<gh_eval_bgn>().eval_c());
+            Assert.Empty(host.Services.GetRequiredService<StartupCheckRunner>().eval_c());
             // the index maintenance task's service (003 LuceneIndexService) finds no duplicated id in the setup's index
             Assert.Equal((0, 0), host.Services.GetRequiredService<VeltaZa.Backend.FileSystem.Impl.LuceneIndexService>().DeleteDuplicateDocuments());
             // the setup recorded the folder's files: a change scan of the unchanged folder finds nothing
@@ -134,7 +134,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
                 using var client = new HttpClient { BaseAddress = new Uri(args[1][6..]) };
                 await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
                 await AddSource(client, folder);
-                var source = await Until(() => host.Services.GetRequiredService<gh_eval_avc>().eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
+                var source = await Until(() => host.Services.GetRequiredService<FileSystemSourceRegistry>().eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
                 // a scan of the folder that the stop cancels stays in tz_FileSystemChangeScanState
                 var center = host.Services.GetRequiredService<VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeScanCenter>();
                 center.Begin(new VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeScanRequest(source.Id + ".stopped", source, folder));
@@ -181,7 +181,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             var (status, body) = await Post(client, "add", new { path = folder });
             Assert.True(status == HttpStatusCode.OK, body);
 
-            var registry = host.Services.GetRequiredService<gh_eval_avc>();
+            var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
             await Until(() => registry.eval_c(folder, false), s => s?.Status == FileSystemSourceStatus.Completed);
             var hits = host.Services.GetRequiredService<LocalSearchService>().SearchDomain("quillwombat", new SearchRequestContext(10), null);
             Assert.Equal(Path.Combine(folder, "keep.txt"), Assert.Single(hits.Hits).Path);
@@ -347,7 +347,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
                 .SetParameter("id", source.Id).ExecuteUpdate();
         }
         var services = new ServiceCollection().AddSingleton(new VeltaZa.Backend.FileSystem.Services.FileRecordService(factory)).BuildServiceProvider();
-        var jobs = new List<gh_eval_be8>();
+        var jobs = new List<ITaskOperation>();
         await foreach (var job in new VeltaZa.Backend.FileSystem.Services.IndexMaintenanceJobs().eval_lw(null, null))
         {
             jobs.Add(job);
@@ -370,12 +370,12 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     {
         var factory = SessionFactory();
         var services = new ServiceCollection().AddScoped(_ => factory.OpenSession()).BuildServiceProvider();
-        var context = new gh_eval_abg(services.GetRequiredService<IServiceScopeFactory>());
+        var context = new ServiceScopeContext(services.GetRequiredService<IServiceScopeFactory>());
         using (var session = factory.OpenSession())
         {
             session.CreateSQLQuery("update \"tz_FileSystemSource\" set \"IndexVersion\" = 5").ExecuteUpdate();
         }
-        var runner = new gh_eval_bgn([new FileSystemStartup()]);
+        var runner = new StartupCheckRunner([new FileSystemStartup()]);
         await runner.eval_py(context);
         Assert.Empty(runner.eval_b());
 
@@ -404,7 +404,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     {
         var ids = new FileSystemIdGenerator(new PostgreSqlDialect());
         var services = new ServiceCollection().AddScoped(_ => factory.OpenSession()).BuildServiceProvider();
-        ids.eval_bn(new gh_eval_abg(services.GetRequiredService<IServiceScopeFactory>())).GetAwaiter().GetResult();
+        ids.eval_bn(new ServiceScopeContext(services.GetRequiredService<IServiceScopeFactory>())).GetAwaiter().GetResult();
         return ids;
     }
 
@@ -540,7 +540,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         using var host = FileSystemIndexModule.OpenIndex(index.FullName, Engine());
         var indexer = new FileSystemSourceIndexer(host, new DefaultFileContentProvider(NullLogger<DefaultFileContentProvider>.Instance), NullLogger<FileSystemSourceIndexer>.Instance);
         using var runner = new TaskRunner(new ServiceCollection().BuildServiceProvider(), NullLogger<TaskRunner>.Instance);
-        using var queue = new gh_eval_avc(new FileSystemDispatcher(), factory, indexer, new FileSystemEntryStore(factory, Ids(factory)), runner, NullLogger<gh_eval_avc>.Instance);
+        using var queue = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, indexer, new FileSystemEntryStore(factory, Ids(factory)), runner, NullLogger<FileSystemSourceRegistry>.Instance);
         var registry = queue;
         await registry.LoadAsync();
         var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = NewFolder("idx-gone-"), Status = FileSystemSourceStatus.Completed, StatusText = "" };
@@ -592,7 +592,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             await AddSource(client, folder);
             var search = host.Services.GetRequiredService<LocalSearchService>();
             var context = new SearchRequestContext(10);
-            await Until(() => host.Services.GetRequiredService<gh_eval_avc>().eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
+            await Until(() => host.Services.GetRequiredService<FileSystemSourceRegistry>().eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
 
             // the source folder itself is moved (its watcher sees nothing of it); the folder service moves its rows and entries
             Directory.Move(folder, moved);

@@ -21,9 +21,9 @@ public class NtfsIndexTests
         try
         {
             var (state, reader, files, entries) = BuildIndex(directory.FullName);
-            using var handle = new NtfsVolumeHandle(state, new gh_eval_bl<gh_eval_azb>(state), new NtfsDatabaseState("test", "T:\\", DateTime.UtcNow));
-            using var resolver = new gh_eval_a13(new VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo { Name = "T:\\" }, handle.Acquire());
-            var found = new Dictionary<string, gh_eval_a2a>();
+            using var handle = new NtfsVolumeHandle(state, new ReferenceCountedValue<VolumeIndexFiles>(state), new NtfsDatabaseState("test", "T:\\", DateTime.UtcNow));
+            using var resolver = new VolumeIndexNodeResolver(new VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo { Name = "T:\\" }, handle.Acquire());
+            var found = new Dictionary<string, VolumeIndexNode>();
             for (uint index = 0; index < reader.RecordCount; index++)
             {
                 var node = resolver.a(index);
@@ -36,7 +36,7 @@ public class NtfsIndexTests
             {
                 Assert.True(found.ContainsKey(name), name);
                 Assert.True(resolver.eval_b(found[name]).eval_c());
-                var record = new VeltaZa.Backend.FileSystem.gh_eval_a17(found[name], resolver.eval_a(found[name], ancestors), "T:\\");
+                var record = new VeltaZa.Backend.FileSystem.UsnRecordListItem(found[name], resolver.eval_a(found[name], ancestors), "T:\\");
                 Assert.Equal((name, "T:\\" + name, FileEntryType.File, 17L), (record.Name, record.Path, record.FileType, record.Size));
                 Assert.InRange(record.CreatedAtUtc, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddMinutes(1));
             }
@@ -56,20 +56,20 @@ public class NtfsIndexTests
         {
             var (state, _, _, _) = BuildIndex(directory.FullName);
             var volume = new VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo { Name = "T:\\" };
-            using var index = new gh_eval_azw(volume, new VeltaZa.QueryLanguage.gh_eval_cb(directory.FullName), null!, null!, null!, null!,
+            using var index = new UsnIndex(volume, new VeltaZa.QueryLanguage.DataDirectory(directory.FullName), null!, null!, null!, null!,
                 Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance);
-            var database = new NtfsVolumeHandle(state, new gh_eval_bl<gh_eval_azb>(state), new NtfsDatabaseState("v1", "T:\\", DateTime.UtcNow));
-            // the loaded version (on Windows gh_eval_azw.eval_r reads it back from tz_NtfsDatabaseInfo and the Ntfs folder)
-            typeof(gh_eval_azw).GetField("_currentDatabase", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.SetValue(index, database);
-            ((TaskCompletionSource<NtfsVolumeHandle>)typeof(gh_eval_azw).GetField("_firstDatabase", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(index)!).SetResult(database);
-            var accessor = new VeltaZa.Backend.FileSystem.gh_eval_a2f(index);
+            var database = new NtfsVolumeHandle(state, new ReferenceCountedValue<VolumeIndexFiles>(state), new NtfsDatabaseState("v1", "T:\\", DateTime.UtcNow));
+            // the loaded version (on Windows UsnIndex.eval_r reads it back from tz_NtfsDatabaseInfo and the Ntfs folder)
+            typeof(UsnIndex).GetField("_currentDatabase", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.SetValue(index, database);
+            ((TaskCompletionSource<NtfsVolumeHandle>)typeof(UsnIndex).GetField("_firstDatabase", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(index)!).SetResult(database);
+            var accessor = new VeltaZa.Backend.FileSystem.VolumeIndexAccessor(index);
 
-            var hits = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("Photo", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
-            var report = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("Quarterly", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
+            var hits = await accessor.eval_c(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("Photo", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
+            var report = await accessor.eval_c(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("Quarterly", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
             // words apart in the name: its leading text holds them without the separator
-            var words = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("quarterly report", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
+            var words = await accessor.eval_c(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("quarterly report", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
             // inside a word: no hit
-            var none = await accessor.eval_c(new VeltaZa.Backend.FileSystem.gh_eval_aut("hoto", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.gh_eval_azt());
+            var none = await accessor.eval_c(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("hoto", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
 
             Assert.Equal(["beach photo.jpg", "photo-index.md"], hits.Select(hit => hit.a.Name));
             Assert.Equal(("T:\\quarterly-report.txt", 17L), (report.Single().a.Path, report.Single().a.Size));
@@ -83,7 +83,7 @@ public class NtfsIndexTests
     }
 
     /// <summary>An mkntfs image holding four files, and the index version built from its master file table.</summary>
-    private static (gh_eval_azb, MasterFileTableReader, int, int) BuildIndex(string directory)
+    private static (VolumeIndexFiles, MasterFileTableReader, int, int) BuildIndex(string directory)
     {
         var image = Path.Combine(directory, "volume.img");
         using (var file = File.Create(image)) file.SetLength(16L << 20);
@@ -95,10 +95,10 @@ public class NtfsIndexTests
         using var volume = File.OpenRead(image);
         var reader = new MasterFileTableReader(volume);
         string Gdb(string name) => Path.Combine(directory, name);
-        var state = new gh_eval_azb(directory, gh_eval_ay6.eval_a(Gdb("Main.gdb"), "main", reader.RecordCount),
-            new gh_eval_azj(Gdb("Name.gdb"), "name", reader.RecordCount * 64L), null,
-            new gh_eval_azh(Gdb("PinyinFull.gdb"), "PinyinFull", reader.RecordCount * 128u), new Azi2_Backend_v2_ExternalDependencies.MetaBlockFile(Gdb("PinyinAcronym.gdb"), "PinyinAcronym", 4096));
-        var (files, _, entries) = gh_eval_azw.eval_a(state, reader, reader.RecordCount);
+        var state = new VolumeIndexFiles(directory, MainBlockFile.eval_a(Gdb("Main.gdb"), "main", reader.RecordCount),
+            new NameBlockFile(Gdb("Name.gdb"), "name", reader.RecordCount * 64L), null,
+            new LineBlockFile(Gdb("PinyinFull.gdb"), "PinyinFull", reader.RecordCount * 128u), new Azi2_Backend_v2_ExternalDependencies.MetaBlockFile(Gdb("PinyinAcronym.gdb"), "PinyinAcronym", 4096));
+        var (files, _, entries) = UsnIndex.eval_a(state, reader, reader.RecordCount);
         return (state, reader, files, entries);
     }
 

@@ -6,7 +6,7 @@ using Xunit;
 namespace Backend.Tests;
 
 /// <summary>
-/// The PaddleOCR recognizer (046 gh_eval_am2) and its model loader: the label dictionary loads for real, the engine is the
+/// The PaddleOCR recognizer (046 PaddleOcrTextRecognizer) and its model loader: the label dictionary loads for real, the engine is the
 /// stand-in (no OCR engine ships), and the recognizer answers with its NotSupported message. The OCR test's Tesseract
 /// routes (003 OcrTestAppService) read the text printed in an image.
 /// </summary>
@@ -43,7 +43,7 @@ public class OcrTests
     public async Task Recognizer_says_no_ocr_engine_ships()
     {
         WriteDictionary();
-        using var recognizer = new gh_eval_am2();
+        using var recognizer = new PaddleOcrTextRecognizer();
         using var image = new Mat(8, 8, MatType.CV_8UC3, Scalar.White);
         byte[] png = image.ImEncode(".png");
 

@@ -8,7 +8,7 @@ using Xunit;
 namespace Backend.Tests;
 
 /// <summary>
-/// The state store of 021 (gh_eval_big and its async/sync stores): dispatch, reduce, effect and handler rules,
+/// The state store of 021 (StoreBase and its async/sync stores): dispatch, reduce, effect and handler rules,
 /// versioned snapshots and state events; and the text splitting of 014 that the semantic indexer runs.
 /// </summary>
 public class ReduxTests
@@ -30,16 +30,16 @@ public class ReduxTests
     {
     }
 
-    private static gh_eval_bhj<Counter> IncrementReducer() =>
-        new gh_eval_bib<Counter>().On<Increment>((state, action) => new Counter { Count = state.Count + action.By, Log = state.Log });
+    private static ReducerHandler<Counter> IncrementReducer() =>
+        new ReducerBuilder<Counter>().On<Increment>((state, action) => new Counter { Count = state.Count + action.By, Log = state.Log });
 
-    private static gh_eval_bhj<Counter> LogReducer() =>
-        new gh_eval_bib<Counter>().On<Logged>((state, action) => new Counter { Count = state.Count, Log = state.Log.Append(action.Text).ToList() });
+    private static ReducerHandler<Counter> LogReducer() =>
+        new ReducerBuilder<Counter>().On<Logged>((state, action) => new Counter { Count = state.Count, Log = state.Log.Append(action.Text).ToList() });
 
     [Fact]
     public async Task Dispatch_reduces_matching_actions_into_a_new_versioned_state_and_keeps_old_snapshots()
     {
-        var store = new gh_eval_bg5<Counter>(new[] { IncrementReducer() }, new Counter());
+        var store = new AsyncStore<Counter>(new[] { IncrementReducer() }, new Counter());
         var before = store.eval_ar();
         Assert.Equal(-1, before.eval_b);
 
@@ -65,11 +65,11 @@ public class ReduxTests
     [Fact]
     public async Task Effects_run_after_the_reduce_see_the_new_state_and_dispatch_their_follow_up_actions()
     {
-        var store = new gh_eval_bg5<Counter>(new[] { IncrementReducer(), LogReducer() }, new Counter());
+        var store = new AsyncStore<Counter>(new[] { IncrementReducer(), LogReducer() }, new Counter());
         var seen = new List<int>();
         store.eval_ag(new[]
         {
-            new gh_eval_bhi<Counter>().On<Increment>((state, action, context) =>
+            new MiddlewareBuilder<Counter>().On<Increment>((state, action, context) =>
             {
                 seen.Add(state.Count);
                 return new EffectResult(new Logged("count " + state.Count));
@@ -79,7 +79,7 @@ public class ReduxTests
         // an action dispatched before the handlers are added (as the sources' add may come before the store's start)
         await store.eval_p4(new Logged("early"), null);
         var handled = new List<string>();
-        store.eval_af(new[] { new gh_eval_bh2<Counter>().a<Logged>((state, action) => handled.Add(action.Text + "/" + state.Log.Count)) });
+        store.eval_af(new[] { new EffectBuilder<Counter>().a<Logged>((state, action) => handled.Add(action.Text + "/" + state.Log.Count)) });
 
         var reduced = await store.eval_p4(new Increment(4), null);
 
@@ -93,8 +93,8 @@ public class ReduxTests
     [Fact]
     public async Task An_effect_may_not_dispatch_the_action_type_it_handles_again()
     {
-        var store = new gh_eval_bg5<Counter>(new[] { IncrementReducer() }, new Counter());
-        store.eval_ag(new[] { new gh_eval_bhi<Counter>().On<Increment>((state, action, context) => new EffectResult(new Increment(1))) });
+        var store = new AsyncStore<Counter>(new[] { IncrementReducer() }, new Counter());
+        store.eval_ag(new[] { new MiddlewareBuilder<Counter>().On<Increment>((state, action, context) => new EffectResult(new Increment(1))) });
 
         var error = await Assert.ThrowsAsync<InvalidOperationException>(() => store.eval_p4(new Increment(1), null));
         Assert.Contains("should not dispatch parent Action type", error.Message);
@@ -103,13 +103,13 @@ public class ReduxTests
     [Fact]
     public async Task State_updates_apply_to_the_current_state_and_optimistic_updates_replay_on_version_conflicts()
     {
-        var store = new gh_eval_bg5<Counter>(new Counter());
+        var store = new AsyncStore<Counter>(new Counter());
 
         var state = await store.eval_p5(s => new Counter { Count = s.Count + 10 }, null);
         Assert.Equal(10, state.Count);
 
         await Task.WhenAll(Enumerable.Range(0, 64).Select(_ => Task.Run(() =>
-            store.eval_p5(s => new Counter { Count = s.Count + 1 }, null, gh_eval_bhv.eval_b))));
+            store.eval_p5(s => new Counter { Count = s.Count + 1 }, null, StateUpdateConcurrency.eval_b))));
 
         Assert.Equal(74, store.eval_ap().Count);
         Assert.Equal(64, store.eval_aq());
@@ -118,7 +118,7 @@ public class ReduxTests
     [Fact]
     public async Task Subscribers_and_state_events_see_the_action_and_the_new_state_until_disposed()
     {
-        var store = new gh_eval_bg5<Counter>(new[] { IncrementReducer() }, new Counter());
+        var store = new AsyncStore<Counter>(new[] { IncrementReducer() }, new Counter());
         var received = new List<(int By, int Count)>();
         var actions = new List<int>();
         var changes = new List<(int Previous, int State)>();
@@ -139,7 +139,7 @@ public class ReduxTests
     [Fact]
     public async Task SetState_resets_the_version_and_raises_StateChanged()
     {
-        var store = new gh_eval_bg5<Counter>(new[] { IncrementReducer() }, new Counter());
+        var store = new AsyncStore<Counter>(new[] { IncrementReducer() }, new Counter());
         await store.eval_p4(new Increment(1), null);
         Counter? replaced = null;
         store.eval_ai((_, state) => replaced = state);
@@ -155,9 +155,9 @@ public class ReduxTests
     [Fact]
     public async Task Store_features_contribute_reducers_and_the_store_accessor_updates_through_its_dispatcher()
     {
-        var store = new gh_eval_bg5<Counter>(new Counter());
+        var store = new AsyncStore<Counter>(new Counter());
         store.eval_ad(new CounterFeature(store));
-        var accessor = new gh_eval_bg4<Counter>(store, new TestDispatcher());
+        var accessor = new AsyncStoreAccessor<Counter>(store, new TestDispatcher());
 
         await accessor.Dispatch(new Increment(5));
         await accessor.Update(s => new Counter { Count = s.Count * 2 });
@@ -168,9 +168,9 @@ public class ReduxTests
         Assert.Equal(20, accessor.Select(s => s.Count * 2));
     }
 
-    private sealed class CounterFeature(gh_eval_bhx<Counter> store) : gh_eval_bg2<Counter>(store)
+    private sealed class CounterFeature(IAsyncStore<Counter> store) : StoreFeature<Counter>(store)
     {
-        public override IEnumerable<gh_eval_bhj<Counter>> eval_p0(gh_eval_bib<Counter> context)
+        public override IEnumerable<ReducerHandler<Counter>> eval_p0(ReducerBuilder<Counter> context)
         {
             yield return context.On<Increment>((state, action) => new Counter { Count = state.Count + action.By });
         }
@@ -180,7 +180,7 @@ public class ReduxTests
     public void The_sync_store_reduces_runs_effects_and_refuses_async_reducers()
     {
         var store = new SyncStore<Counter>(new[] { IncrementReducer(), LogReducer() }, new Counter());
-        store.eval_ag(new[] { new gh_eval_bhi<Counter>().On<Increment>((state, action, context) => new EffectResult(new Logged("+" + action.By))) });
+        store.eval_ag(new[] { new MiddlewareBuilder<Counter>().On<Increment>((state, action, context) => new EffectResult(new Logged("+" + action.By))) });
 
         var state = store.Dispatch(new Increment(3));
         Assert.Equal(3, state.Count);
@@ -189,7 +189,7 @@ public class ReduxTests
         state = store.Dispatch((Func<Counter, Counter>)(s => new Counter { Count = s.Count + 1, Log = s.Log }));
         Assert.Equal(4, state.Count);
 
-        var asyncReducing = new SyncStore<Counter>(new[] { new gh_eval_bib<Counter>().On<Logged>((s, a, c) => new ValueTask<Counter>(s)) }, new Counter());
+        var asyncReducing = new SyncStore<Counter>(new[] { new ReducerBuilder<Counter>().On<Logged>((s, a, c) => new ValueTask<Counter>(s)) }, new Counter());
         Assert.Throws<StoreException>(() => asyncReducing.Dispatch(new Logged("x")));
     }
 

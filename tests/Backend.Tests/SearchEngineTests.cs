@@ -315,7 +315,7 @@ public class SearchEngineTests
         File.WriteAllText(Path.Combine(folder, "Synonym.txt"), "电脑,计算机\ninvoice,bill\n");
         try
         {
-            var synonyms = new gh_eval_o0();
+            var synonyms = new SynonymDictionary();
             var engine = new SearchEngineCore(synonyms);
             await synonyms.eval_bn(null!);
             await engine.eval_bn(null!);
@@ -370,7 +370,7 @@ public class SearchEngineTests
         var folder = Directory.CreateTempSubdirectory("search-index-");
         try
         {
-            var engine = new SearchEngineCore(new gh_eval_o0());
+            var engine = new SearchEngineCore(new SynonymDictionary());
             using var host = new IndexWriterHost(new FileSystemIndexDirectory(folder));
             host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
             foreach (var (id, path, content) in new[]
@@ -414,7 +414,7 @@ public class SearchEngineTests
         var folder = Directory.CreateTempSubdirectory("search-index-");
         try
         {
-            var engine = new SearchEngineCore(new gh_eval_o0());
+            var engine = new SearchEngineCore(new SynonymDictionary());
             using var host = new IndexWriterHost(new FileSystemIndexDirectory(folder));
             host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
             foreach (var (path, content) in new[] { ("/zoo/walrus.txt", "notes on the arctic walrus"), ("/zoo/giraffe.txt", "a tall giraffe eats leaves"), ("/zoo/zebra.txt", "the zebra has stripes") })
@@ -446,7 +446,7 @@ public class SearchEngineTests
         var folder = Directory.CreateTempSubdirectory("search-index-");
         try
         {
-            var engine = new SearchEngineCore(new gh_eval_o0());
+            var engine = new SearchEngineCore(new SynonymDictionary());
             using var host = new IndexWriterHost(new FileSystemIndexDirectory(folder));
             host.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
             for (var i = 0; i < 3; i++)
@@ -485,7 +485,7 @@ public class SearchEngineTests
         using var query = await compiler.CompileAsync("report AND NOT draft");
 
         Assert.Same(container.Resolve<SearchEngineCore>(), container.Resolve<QueryCompileOptions>());
-        Assert.Contains(typeof(gh_eval_bgr), container.Kernel.GetHandler(typeof(SearchEngineCore)).ComponentModel.Services); // started with the startup services
+        Assert.Contains(typeof(IAsyncInitService), container.Kernel.GetHandler(typeof(SearchEngineCore)).ComponentModel.Services); // started with the startup services
         Assert.True(query.Matcher.IsMatch("the report"));
         Assert.False(query.Matcher.IsMatch("the draft report"));
     }

@@ -112,7 +112,7 @@ public class SearchFilesTests
     private static async Task<(SearchV2Service Searcher, string[] Files, IDisposable Index, DirectoryInfo Folder)> Searcher()
     {
         var folder = Directory.CreateTempSubdirectory("search-files-");
-        var engine = new SearchEngineCore(new gh_eval_o0());
+        var engine = new SearchEngineCore(new SynonymDictionary());
         var index = new IndexWriterHost(new FileSystemIndexDirectory(new DirectoryInfo(Path.Combine(folder.FullName, "index"))));
         index.Open(new IndexWriterConfig(LuceneVersion.LUCENE_48, new DictionaryAnalyzer(engine.Segmenter)));
         var files = WriteFolder(Path.Combine(folder.FullName, "docs"), index);
@@ -190,7 +190,7 @@ public class SearchFilesTests
     public void A_file_that_left_the_disk_after_indexing_is_still_a_result_without_times()
     {
         var hit = new VeltaZa.Backend.asset.lucene_n.LocalSearchHit("7", "/gone/away/memo.txt", 1.5f);
-        var result = new VeltaZa.gh_eval_aup(new VeltaZa.FileItem { Id = hit.Id, Name = "memo.txt", Extension = ".txt", Directory = "/gone/away" }, null, "Lexical", hit.Score);
+        var result = new VeltaZa.FileSearchResultEntry(new VeltaZa.FileItem { Id = hit.Id, Name = "memo.txt", Extension = ".txt", Directory = "/gone/away" }, null, "Lexical", hit.Score);
 
         Assert.Equal("/gone/away/memo.txt", result.Path);
         Assert.Equal("7", result.Id);
@@ -207,8 +207,8 @@ public class SearchFilesTests
     [InlineData("/data/a.txt", "", false)]
     public void A_path_is_within_a_folder_only_at_a_separator(string path, string folder, bool within)
     {
-        Assert.Equal(within, gh_eval_ac1.eval_e(path, folder));
-        Assert.Equal(within, gh_eval_ac1.eval_g(path, folder));
+        Assert.Equal(within, DirectoryPathHelper.eval_e(path, folder));
+        Assert.Equal(within, DirectoryPathHelper.eval_g(path, folder));
     }
 
     [Fact]

@@ -82,7 +82,7 @@ public class SearchSourcesTests : IClassFixture<BootedProfile>
     public async Task A_folder_that_does_not_exist_or_is_already_a_source_is_refused_and_a_removed_source_leaves_the_registry()
     {
         var factory = SessionFactory();
-        var registry = new gh_eval_avc(new FileSystemDispatcher(), factory, null!, null!, null!, NullLogger<gh_eval_avc>.Instance);
+        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, null!, null!, null!, NullLogger<FileSystemSourceRegistry>.Instance);
         await registry.LoadAsync();
         var service = new SearchSourceService(factory, registry, new NoVolumes(), NullLogger<SearchSourceService>.Instance);
         var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "src-rules-" + Guid.NewGuid().ToString("N"))).FullName;

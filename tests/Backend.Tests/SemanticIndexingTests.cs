@@ -124,7 +124,7 @@ public class SemanticIndexingTests
         var item = new VeltaZa.FileSystem.Contracts.IndexedFileItem { Id = "f1", Name = "notes.txt", Path = "/docs/notes.txt" };
         using var metadata = new VeltaZa.Backend.FileResolveMetadata();
         var text = string.Join(" ", Enumerable.Repeat("hello world.", 60));
-        var split = content.Split(new gh_eval_a8o(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = text, Metadata = metadata }, item, both);
+        var split = content.Split(new SemanticSplitOptions(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = text, Metadata = metadata }, item, both);
         var batches = split.Batches.ToList();
         Assert.Equal(text.Length, split.Length);
         Assert.Equal(split.FragmentCount, batches.Sum(b => b.Fragments.Count));
@@ -132,9 +132,9 @@ public class SemanticIndexingTests
         Assert.Equal(Enumerable.Range(0, batches.Count).Select(i => 1000 + 2 * i), batches.Select(b => b.Index));
         Assert.All(batches, b => Assert.InRange(b.Fragments.Count, 1, 2));
         Assert.Equal(text.Replace(" ", ""), string.Concat(batches.SelectMany(b => b.Fragments).Select(f => f.a)).Replace(" ", ""));
-        Assert.Same(gh_eval_a8s.b, content.Split(new gh_eval_a8o(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = " ", Metadata = metadata }, item, both));
+        Assert.Same(SemanticSplitResult.b, content.Split(new SemanticSplitOptions(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = " ", Metadata = metadata }, item, both));
 
-        var named = Assert.Single(name.Split(new gh_eval_a8o(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = text, Metadata = metadata }, item, both).Batches);
+        var named = Assert.Single(name.Split(new SemanticSplitOptions(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = text, Metadata = metadata }, item, both).Batches);
         Assert.Equal((1, "notes.txt"), (named.Index, Assert.Single(named.Fragments).a));
     }
 

@@ -55,10 +55,10 @@ public class QueryLanguageTests
         Assert.Equal(special, query.IsSpecialQuery);
     }
 
-    private static (gh_eval_agx.MainQContext tree, gh_eval_age<IToken> errors) Parse(string text)
+    private static (gh_eval_agx.MainQContext tree, SyntaxErrorTrackingListener<IToken> errors) Parse(string text)
     {
         var parser = new gh_eval_agx(new CommonTokenStream(new gh_eval_agv(new AntlrInputStream(text))));
-        var errors = new gh_eval_age<IToken>();
+        var errors = new SyntaxErrorTrackingListener<IToken>();
         parser.AddErrorListener(errors);
         return (parser.mainQ(), errors);
     }

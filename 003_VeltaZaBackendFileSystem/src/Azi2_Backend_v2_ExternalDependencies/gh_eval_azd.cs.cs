@@ -4,9 +4,9 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 
-internal unsafe class MetaBlockFile : gh_eval_azl
+internal unsafe class MetaBlockFile : MappedBlockFile
 {
-    public static readonly uint HeaderSize = (uint)sizeof(gh_eval_azc);
+    public static readonly uint HeaderSize = (uint)sizeof(MetaBlockHeader);
 
     public MetaBlockFile(FileInfo file, string path) : base(file, path)
     {
@@ -25,29 +25,29 @@ internal unsafe class MetaBlockFile : gh_eval_azl
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public gh_eval_azc* GetHeaderPointer(in long meta_block_addr)
+    public MetaBlockHeader* GetHeaderPointer(in long meta_block_addr)
     {
-        return (gh_eval_azc*)((byte*)eval_j + meta_block_addr);
+        return (MetaBlockHeader*)((byte*)eval_j + meta_block_addr);
     }
 
-    public gh_eval_azc* eval_c(in long meta_block_addr) => GetHeaderPointer(in meta_block_addr);
+    public MetaBlockHeader* eval_c(in long meta_block_addr) => GetHeaderPointer(in meta_block_addr);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public gh_eval_azc ReadHeader(in long meta_block_addr)
+    public MetaBlockHeader ReadHeader(in long meta_block_addr)
     {
         int size = (int)HeaderSize;
-        gh_eval_azc rst = new();
+        MetaBlockHeader rst = new();
         Buffer.MemoryCopy((byte*)eval_j + meta_block_addr, &rst, size, size);
         return rst;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public void WriteEntry(in uint headerOffset, ref gh_eval_azc head, char* start)
+    public void WriteEntry(in uint headerOffset, ref MetaBlockHeader head, char* start)
     {
         eval_d();
-        uint headSize = gh_eval_azc.eval_b;
+        uint headSize = MetaBlockHeader.eval_b;
         byte* dest = (byte*)eval_j + headerOffset;
-        fixed (gh_eval_azc* headPtr = &head)
+        fixed (MetaBlockHeader* headPtr = &head)
         {
             Buffer.MemoryCopy(headPtr, dest, headSize, headSize);
         }

@@ -16,39 +16,41 @@ using VeltaZa.Backend.FileSystem.Actions;
 using VeltaZa.Backend.FileSystem.Entities;
 using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier;
 using VeltaZa.Core;
+using VeltaZa.Backend.FileSystem.Services;
+using VeltaZa.QueryLanguage;
 
 #nullable enable
 
 namespace DordeTo;
 
-internal partial class gh_eval_a2c : gh_eval_bgr, IEntrySource
+internal partial class VolumeProvider : IAsyncInitService, IEntrySource
 {
 	private class VolumeEntry
 	{
 		public VolumeInfo Volume = null!;
 
-		public gh_eval_azw Indexer = null!;
+		public UsnIndex Indexer = null!;
 
-		public gh_eval_a2f Accessor = null!;
+		public VolumeIndexAccessor Accessor = null!;
 
 		public Task LoadTask = null!;
 
 		public Task? UpdateTask;
 	}
 
-	private readonly gh_eval_a1j _driveMonitor;
+	private readonly VolumeService _driveMonitor;
 
-	private readonly gh_eval_cc _store;
+	private readonly IDataDirectory _store;
 
 	private readonly LastModifierStore _indexService;
 
 	private readonly IServiceScopeFactory _scopeFactory;
 
-	private readonly gh_eval_a2x _settings;
+	private readonly NtfsIndexSettings _settings;
 
-	private readonly gh_eval_bhz<FileSystemFilterState> _eventBus;
+	private readonly IStore<FileSystemFilterState> _eventBus;
 
-	private readonly ILogger<gh_eval_a2c> _logger;
+	private readonly ILogger<VolumeProvider> _logger;
 
 	private ConcurrentDictionary<string, VolumeEntry> _volumes = null!;
 
@@ -56,7 +58,7 @@ internal partial class gh_eval_a2c : gh_eval_bgr, IEntrySource
 
 	private bool _isElevated;
 
-	public gh_eval_a2c(gh_eval_a1j driveMonitor, gh_eval_cc store, LastModifierStore indexService, IServiceScopeFactory scopeFactory, ILogger<gh_eval_a2c> logger, gh_eval_a2x settings, gh_eval_bhz<FileSystemFilterState> eventBus)
+	public VolumeProvider(VolumeService driveMonitor, IDataDirectory store, LastModifierStore indexService, IServiceScopeFactory scopeFactory, ILogger<VolumeProvider> logger, NtfsIndexSettings settings, IStore<FileSystemFilterState> eventBus)
 	{
 		_logger = logger;
 		_settings = settings;
@@ -67,7 +69,7 @@ internal partial class gh_eval_a2c : gh_eval_bgr, IEntrySource
 		_scopeFactory = scopeFactory;
 	}
 
-	public Task eval_bn(gh_eval_abb context)
+	public Task eval_bn(IServiceScopeContext context)
 	{
 		_isElevated = VolumeHelper.eval_b();
 		IEnumerable<VolumeEntry> entries = _driveMonitor.Select(ListMountedVolumes.Reducer)
@@ -124,27 +126,27 @@ internal partial class gh_eval_a2c : gh_eval_bgr, IEntrySource
 		}
 	}
 
-	public gh_eval_azw? eval_b(string name)
+	public UsnIndex? eval_b(string name)
 	{
 		return FindEntry(name)?.Indexer;
 	}
 
-	public gh_eval_azw? eval_f(VolumeInfo volume)
+	public UsnIndex? eval_f(VolumeInfo volume)
 	{
 		return FindEntry(volume)?.Indexer;
 	}
 
-	public gh_eval_a2f? eval_e(VolumeInfo volume)
+	public VolumeIndexAccessor? eval_e(VolumeInfo volume)
 	{
 		return FindEntry(volume)?.Accessor;
 	}
 
-	public gh_eval_a2f[] eval_b()
+	public VolumeIndexAccessor[] eval_b()
 	{
 		return _snapshot.Values.Select(entry => entry.Accessor).ToArray();
 	}
 
-	public gh_eval_azw[] eval_a()
+	public UsnIndex[] eval_a()
 	{
 		return _snapshot.Values.Select(entry => entry.Indexer).ToArray();
 	}
@@ -174,8 +176,8 @@ internal partial class gh_eval_a2c : gh_eval_bgr, IEntrySource
 
 	private VolumeEntry CreateEntry(VolumeInfo volume)
 	{
-		gh_eval_azw indexer = new gh_eval_azw(volume, _store, _scopeFactory, _indexService, _settings, _eventBus, _logger);
-		gh_eval_a2f accessor = new gh_eval_a2f(indexer);
+		UsnIndex indexer = new UsnIndex(volume, _store, _scopeFactory, _indexService, _settings, _eventBus, _logger);
+		VolumeIndexAccessor accessor = new VolumeIndexAccessor(indexer);
 		return new VolumeEntry
 		{
 			Volume = volume,
@@ -184,7 +186,7 @@ internal partial class gh_eval_a2c : gh_eval_bgr, IEntrySource
 		};
 	}
 
-	public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, BackgroundTaskOwner options)
+	public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, BackgroundTaskOwner options)
 	{
 		if (_snapshot == null)
 		{
@@ -192,7 +194,7 @@ internal partial class gh_eval_a2c : gh_eval_bgr, IEntrySource
 		}
 		if (_isElevated)
 		{
-			yield return new gh_eval_be7<NtfsVolumeHandle[]>("BuildNtfsFor_All_NTFS_Volume", TaskName.eval_a("定期重新生成所有 NTFS 表"), RebuildAllAsync);
+			yield return new DelegateTaskOperation<NtfsVolumeHandle[]>("BuildNtfsFor_All_NTFS_Volume", TaskName.eval_a("定期重新生成所有 NTFS 表"), RebuildAllAsync);
 		}
 	}
 

@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.FileSystem.Contracts;
 
 /// <summary>
-/// The sources (indexed folders) the file system knows (IFileSystemSourceRegistry, implemented by the source store gh_eval_avc): all sources
+/// The sources (indexed folders) the file system knows (IFileSystemSourceRegistry, implemented by the source store FileSystemSourceRegistry): all sources
 /// being indexed, a source by its folder, a source by its id.
 /// </summary>
 internal interface IFileSystemSourceRegistry

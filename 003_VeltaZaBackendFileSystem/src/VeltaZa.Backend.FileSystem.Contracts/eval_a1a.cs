@@ -35,7 +35,7 @@ internal class FileSystemSourceState : System.IEquatable<FileSystemSourceState> 
         }
     }
 
-    // the sources in use (not being removed), as the selectors read them (gh_eval_a09)
+    // the sources in use (not being removed), as the selectors read them (FileSystemSourceSelectors)
     public System.Collections.Immutable.ImmutableArray<FileSystemSource> eval_a() => Sources;
 
     // the sources as the loader sets them (FileSystemSourceStateLoader): those in use (not being removed), and all of them

@@ -1,6 +1,6 @@
 using System;
 
-internal class FileSystemChangeTable : gh_eval_mw
+internal class FileSystemChangeTable : LongTableIdGenerator
 {
     [NonSerialized]
     private string reserved;

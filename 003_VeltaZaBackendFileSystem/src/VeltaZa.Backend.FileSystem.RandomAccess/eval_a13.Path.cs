@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 
-internal partial class gh_eval_a13
+internal partial class VolumeIndexNodeResolver
 {
     /// <summary>The full path of a node: the volume, then the names of its ancestors and its own.</summary>
-    public string eval_a(in gh_eval_a2a entry)
+    public string eval_a(in VolumeIndexNode entry)
     {
         var names = new List<string> { new string(entry.eval_b()) };
         for (var parent = eval_b(in entry); !parent.eval_c(); parent = eval_b(in parent))

@@ -6,11 +6,11 @@ using VeltaZa.FileSystem;
 using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 using VeltaZa.Backend.FileSystem.Entities;
 
-internal partial class gh_eval_a13 : IDisposable
+internal partial class VolumeIndexNodeResolver : IDisposable
 {
     public const int bhr = 5;
-    private readonly gh_eval_azb _storage;
-    private readonly gh_eval_bk<gh_eval_azb> _storageHandle;
+    private readonly VolumeIndexFiles _storage;
+    private readonly ReferenceCountedHandle<VolumeIndexFiles> _storageHandle;
     private readonly VolumeInfo _volume;
     private readonly string _volumeName;
     private bool _disposed;
@@ -18,7 +18,7 @@ internal partial class gh_eval_a13 : IDisposable
     [NonSerialized]
     private string _cachedText;
 
-    public gh_eval_a13(VolumeInfo volume, gh_eval_bk<gh_eval_azb> storageHandle)
+    public VolumeIndexNodeResolver(VolumeInfo volume, ReferenceCountedHandle<VolumeIndexFiles> storageHandle)
     {
         _volume = volume;
         _volumeName = volume.Name;
@@ -27,7 +27,7 @@ internal partial class gh_eval_a13 : IDisposable
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe gh_eval_aby<gh_eval_a2a> eval_a(in gh_eval_a2a entry, NtfsEntryStore pool)
+    public unsafe ListSegment<VolumeIndexNode> eval_a(in VolumeIndexNode entry, NtfsEntryStore pool)
     {
         if ((*entry.a).eval_e <= 5u)
         {
@@ -36,9 +36,9 @@ internal partial class gh_eval_a13 : IDisposable
 
         int count = 0;
         int added = 0;
-        gh_eval_a2a current = entry;
+        VolumeIndexNode current = entry;
         int capacity = 20;
-        gh_eval_a2a[] buffer = pool.Read(capacity, out int offset);
+        VolumeIndexNode[] buffer = pool.Read(capacity, out int offset);
 
         while (true)
         {
@@ -56,7 +56,7 @@ internal partial class gh_eval_a13 : IDisposable
             {
                 pool.Commit(capacity);
                 int newCapacity = capacity * 2;
-                gh_eval_a2a[] newBuffer = pool.Read(newCapacity, out int newOffset);
+                VolumeIndexNode[] newBuffer = pool.Read(newCapacity, out int newOffset);
                 if (newBuffer != buffer)
                 {
                     for (int i = 0; i < capacity; i++)
@@ -85,79 +85,79 @@ internal partial class gh_eval_a13 : IDisposable
 
         if (count != 0)
         {
-            return new gh_eval_aby<gh_eval_a2a>((IList<gh_eval_a2a>)buffer, offset, count);
+            return new ListSegment<VolumeIndexNode>((IList<VolumeIndexNode>)buffer, offset, count);
         }
 
         return null;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe gh_eval_a2a eval_b(in gh_eval_a2a entry)
+    public unsafe VolumeIndexNode eval_b(in VolumeIndexNode entry)
     {
         if (entry.eval_c())
         {
-            return default(gh_eval_a2a);
+            return default(VolumeIndexNode);
         }
 
         return this.eval_a(in (*entry.a).eval_e);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe gh_eval_a2a eval_a(in uint nodeIndex)
+    public unsafe VolumeIndexNode eval_a(in uint nodeIndex)
     {
         if (nodeIndex <= 5u)
         {
-            return default(gh_eval_a2a);
+            return default(VolumeIndexNode);
         }
 
-        gh_eval_ay5* node = _storage.a.eval_a(nodeIndex);
+        MainBlockRecord* node = _storage.a.eval_a(nodeIndex);
         if ((*node).eval_d != nodeIndex)
         {
-            return default(gh_eval_a2a);
+            return default(VolumeIndexNode);
         }
 
         ValidateNode(in nodeIndex, in node);
         char* name = _storage.b.eval_a(in node);
-        return new gh_eval_a2a(node, in name);
+        return new VolumeIndexNode(node, in name);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public gh_eval_a2a eval_a(in gh_eval_a2b reference)
+    public VolumeIndexNode eval_a(in VolumeIndexNodeRef reference)
     {
         if (reference.a.eval_e <= 0x5)
         {
-            return default(gh_eval_a2a);
+            return default(VolumeIndexNode);
         }
         return a(reference.a.eval_e);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe gh_eval_a2a a(uint nodeIndex)
+    public unsafe VolumeIndexNode a(uint nodeIndex)
     {
         if (nodeIndex <= 5u)
         {
-            return default(gh_eval_a2a);
+            return default(VolumeIndexNode);
         }
 
-        gh_eval_ay5* node = _storage.a.eval_a(nodeIndex);
+        MainBlockRecord* node = _storage.a.eval_a(nodeIndex);
         if ((*node).eval_d != nodeIndex)
         {
-            return default(gh_eval_a2a);
+            return default(VolumeIndexNode);
         }
 
         ValidateNode(in nodeIndex, in node);
         char* name = _storage.b.eval_a(in node);
-        return new gh_eval_a2a(node, in name);
+        return new VolumeIndexNode(node, in name);
     }
 
-    public unsafe void b(in uint nodeIndex, out gh_eval_ay5* node)
+    public unsafe void b(in uint nodeIndex, out MainBlockRecord* node)
     {
         node = _storage.a.eval_a((long)nodeIndex);
         ValidateNode(in nodeIndex, in node);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    private unsafe static void ValidateNode(in uint nodeIndex, in gh_eval_ay5* node)
+    private unsafe static void ValidateNode(in uint nodeIndex, in MainBlockRecord* node)
     {
         if ((*node).eval_d != nodeIndex)
         {
@@ -171,13 +171,13 @@ internal partial class gh_eval_a13 : IDisposable
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe int eval_a(in gh_eval_ay5 node, Span<gh_eval_ay5> ancestors)
+    public unsafe int eval_a(in MainBlockRecord node, Span<MainBlockRecord> ancestors)
     {
         int count = 0;
-        gh_eval_ay5 current = node;
+        MainBlockRecord current = node;
         while (current.eval_e > 5u)
         {
-            b(in current.eval_e, out gh_eval_ay5* parent);
+            b(in current.eval_e, out MainBlockRecord* parent);
             ancestors[count] = *parent;
             count++;
             current = *parent;

@@ -1,13 +1,13 @@
 using System;
 
-internal partial struct gh_eval_a15
+internal partial struct LineMatchFrame
 {
     /// <summary>Clears the matches kept for the previous line.</summary>
     public unsafe void a()
     {
         if (eval_c != null)
         {
-            new Span<gh_eval_p4>(eval_c, eval_b).Clear();
+            new Span<LineMatch>(eval_c, eval_b).Clear();
         }
     }
 }

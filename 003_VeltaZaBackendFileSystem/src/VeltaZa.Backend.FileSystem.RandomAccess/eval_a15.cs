@@ -1,14 +1,14 @@
-internal partial struct gh_eval_a15
+internal partial struct LineMatchFrame
 {
     public int eval_a;
 
     public readonly int eval_b;
 
-    public unsafe readonly gh_eval_p4* eval_c;
+    public unsafe readonly LineMatch* eval_c;
 
-    public unsafe readonly gh_eval_p4* eval_d;
+    public unsafe readonly LineMatch* eval_d;
 
-    public unsafe gh_eval_a15(int A_0, gh_eval_p4* A_1, int A_2)
+    public unsafe LineMatchFrame(int A_0, LineMatch* A_1, int A_2)
     {
         eval_a = A_2;
         eval_b = A_0;
@@ -16,7 +16,7 @@ internal partial struct gh_eval_a15
         eval_d = null;
     }
 
-    public unsafe gh_eval_a15(int A_0, gh_eval_p4* A_1, scoped in gh_eval_a15 A_2)
+    public unsafe LineMatchFrame(int A_0, LineMatch* A_1, scoped in LineMatchFrame A_2)
     {
         eval_b = A_0;
         eval_c = A_1;

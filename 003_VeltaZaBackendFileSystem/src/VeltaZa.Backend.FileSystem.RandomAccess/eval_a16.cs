@@ -1,24 +1,24 @@
 using System;
 using System.Runtime.CompilerServices;
 
-internal class gh_eval_a16
+internal class NodeScoringContext
 {
-    private readonly gh_eval_a13 _resolver;
+    private readonly VolumeIndexNodeResolver _resolver;
 
-    public gh_eval_a15 b;
+    public LineMatchFrame b;
 
-    public gh_eval_a15 eval_c;
+    public LineMatchFrame eval_c;
 
-    public gh_eval_a15 eval_d;
+    public LineMatchFrame eval_d;
 
     private string _fullPath;
 
-    private gh_eval_a2a _entry;
+    private VolumeIndexNode _entry;
 
     [NonSerialized]
     private string _cachedText;
 
-    public gh_eval_a16(gh_eval_a13 resolver, gh_eval_a15 first, gh_eval_a15 second, gh_eval_a15 third)
+    public NodeScoringContext(VolumeIndexNodeResolver resolver, LineMatchFrame first, LineMatchFrame second, LineMatchFrame third)
     {
         _resolver = resolver;
         b = first;
@@ -36,7 +36,7 @@ internal class gh_eval_a16
         return path;
     }
 
-    public void a(gh_eval_a2a entry)
+    public void a(VolumeIndexNode entry)
     {
         _entry = entry;
         _fullPath = null;
@@ -46,7 +46,7 @@ internal class gh_eval_a16
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    private static void Reset(ref gh_eval_a15 cursor)
+    private static void Reset(ref LineMatchFrame cursor)
     {
         cursor.a();
     }

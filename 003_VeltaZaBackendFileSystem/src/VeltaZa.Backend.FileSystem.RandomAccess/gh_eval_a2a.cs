@@ -3,13 +3,13 @@
 /// <summary>
 /// A node of the volume index: its record in the main file and its name in the name file.
 /// </summary>
-internal readonly unsafe struct gh_eval_a2a
+internal readonly unsafe struct VolumeIndexNode
 {
-    public readonly gh_eval_ay5* a;
+    public readonly MainBlockRecord* a;
 
     public readonly char* b;
 
-    public gh_eval_a2a(gh_eval_ay5* node, in char* name)
+    public VolumeIndexNode(MainBlockRecord* node, in char* name)
     {
         a = node;
         b = name;

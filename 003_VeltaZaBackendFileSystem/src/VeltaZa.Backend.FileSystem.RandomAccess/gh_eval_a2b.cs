@@ -1,11 +1,11 @@
 /// <summary>
-/// A reference to a node of the volume index by its record (<see cref="gh_eval_a13"/> resolves it).
+/// A reference to a node of the volume index by its record (<see cref="VolumeIndexNodeResolver"/> resolves it).
 /// </summary>
-internal readonly struct gh_eval_a2b
+internal readonly struct VolumeIndexNodeRef
 {
-    public readonly gh_eval_ay5 a;
+    public readonly MainBlockRecord a;
 
-    public gh_eval_a2b(gh_eval_ay5 node)
+    public VolumeIndexNodeRef(MainBlockRecord node)
     {
         a = node;
     }

@@ -2,7 +2,7 @@
 /// A match of a query in a line: the line's length, its score, how many chars it matched, where it ends, and how many chars the
 /// pattern counts.
 /// </summary>
-internal struct gh_eval_p4
+internal struct LineMatch
 {
     public int eval_a;
 
@@ -14,7 +14,7 @@ internal struct gh_eval_p4
 
     public int eval_e;
 
-    public gh_eval_p4(int length, ref float score, ref int matched, ref int end, ref int count)
+    public LineMatch(int length, ref float score, ref int matched, ref int end, ref int count)
     {
         eval_a = length;
         eval_b = score;

@@ -68,14 +68,14 @@ internal partial class DefaultFileContentProvider
 		return text;
 	}
 
-	public Task eval_bn(gh_eval_abb context) => InitializeContentExtractHostAsync();
+	public Task eval_bn(IServiceScopeContext context) => InitializeContentExtractHostAsync();
 
 	private Task<bool> eval_b() => SelfTestContentExtractHostAsync();
 
 	private static bool eval_d(string text) => string.IsNullOrWhiteSpace(text);
 
 	/// <summary>The text filter: a text longer than the default text length limit (TextFilter.TruncateGreaterThan, 500000) is cut there.</summary>
-	private Task<string> eval_b(string text, gh_eval_av9 context)
+	private Task<string> eval_b(string text, FileIndexingProperties context)
 	{
 		const int truncateGreaterThan = 500000;
 		return Task.FromResult(text.Length > truncateGreaterThan ? text.Substring(0, truncateGreaterThan) : text);

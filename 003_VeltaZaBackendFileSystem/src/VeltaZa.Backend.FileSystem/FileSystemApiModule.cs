@@ -13,7 +13,7 @@ internal class FileSystemApiModule : PriravioModule
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         base.ConfigureServices(context);
-        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
         container.Register(
             Component.For(typeof(IServiceAccessor<>)).ImplementedBy(typeof(ServiceAccessor<>)).LifestyleTransient(),
             Component.For<DataFileManager>().LifestyleSingleton(),
@@ -35,10 +35,10 @@ internal class FileSystemApiModule : PriravioModule
             Component.For<VeltaZa.Backend.FileSystem.Ntfs.INtfsSearchResultBuilder>().ImplementedBy<VeltaZa.Backend.FileSystem.Ntfs.NtfsSearchResultBuilder>().LifestyleTransient(),
             Component.For<VeltaZa.IIocResolver>().ImplementedBy<VeltaZa.ServiceProviderIocResolver>().LifestyleTransient(),
             Component.For<gh_eval_a0l>().LifestyleTransient(),
-            Component.For<gh_eval_ayg>().LifestyleTransient(),
-            Component.For<gh_eval_a5t>().LifestyleSingleton(),
-            Component.For<gh_eval_au4>().LifestyleSingleton(),
-            Component.For<gh_eval_auv>().LifestyleSingleton(),
+            Component.For<FolderMoveProcessor>().LifestyleTransient(),
+            Component.For<FileIndexEntryStore>().LifestyleSingleton(),
+            Component.For<SourceIndexProvider>().LifestyleSingleton(),
+            Component.For<FileDocumentConverter>().LifestyleSingleton(),
             Component.For<VeltaZa.FileSystem.FileAnalysis.Operations.TesseractOcrEngine>().LifestyleSingleton());
     }
 }

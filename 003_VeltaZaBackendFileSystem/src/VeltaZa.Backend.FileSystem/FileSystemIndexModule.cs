@@ -16,7 +16,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// <summary>
 /// The file index and its setup: the index writer host (IndexWriterHost) over the profile's "Index" folder, written and read
 /// with the search engine's analyzer (SearchEngineCore's segmenter) and the indexer that writes a source folder into it (used by
-/// the sources' setup queue gh_eval_a0p, the source store gh_eval_avc, that indexes each added source and removes a removed one).
+/// the sources' setup queue ISourceSetupQueue, the source store FileSystemSourceRegistry, that indexes each added source and removes a removed one).
 /// </summary>
 [DependsOn(typeof(FileSystemServicesModule))]
 internal class FileSystemIndexModule : PriravioModule
@@ -28,13 +28,13 @@ internal class FileSystemIndexModule : PriravioModule
         base.ConfigureServices(context);
         var profileDirectory = EnvironmentInfo.GetProfileDirectory(context.Configuration);
         var indexDirectory = Path.Combine(profileDirectory.Path, IndexFolderName);
-        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
         container.Register(
             Component.For<IndexWriterHost>()
                 .UsingFactoryMethod(kernel => OpenIndex(indexDirectory, kernel.Resolve<SearchEngineCore>()))
                 .LifestyleSingleton(),
             Component.For<FileSystemSourceIndexer>().LifestyleSingleton(),
-            Component.For<FileSystemIdGenerator>().Forward<gh_eval_bgr>().LifestyleSingleton(),
+            Component.For<FileSystemIdGenerator>().Forward<IAsyncInitService>().LifestyleSingleton(),
             Component.For<FileSystemEntryStore>().LifestyleSingleton(),
             Component.For<Impl.IFileSystem>().ImplementedBy<Impl.PhysicalFileSystem>().LifestyleSingleton(),
             Component.For<Impl.IDriveInfoEnumService>().ImplementedBy<Impl.DriveInfoEnumService>().LifestyleSingleton(),

@@ -15,50 +15,50 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The file system's services: its tables (the data access contributor), the ignore rules, the volumes (the OS volume store, the volume service and its change detection task),
-/// the file content provider and the file preview's path settings and checksums; the sources (the source store gh_eval_avc, its load task with the volumes it reads, and setup queue; the search sources over HTTP).
+/// the file content provider and the file preview's path settings and checksums; the sources (the source store FileSystemSourceRegistry, its load task with the volumes it reads, and setup queue; the search sources over HTTP).
 /// </summary>
 internal class FileSystemServicesModule : PriravioModule
 {
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         base.ConfigureServices(context);
-        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
         container.Register(
             Component.For<IDataAccessConfigurationContributor>().ImplementedBy<FileSystemDataAccessContributor>(),
             Component.For<VeltaZa.Backend.FileSystem.Services.IFileSystemIgnoreRepository>().ImplementedBy<VeltaZa.Backend.FileSystem.Services.FileSystemIgnoreRepository>().LifestyleSingleton(),
             Component.For<FileSystemDispatcher>().LifestyleSingleton(),
             Component.For<OsVolumeStore>().LifestyleSingleton(),
-            Component.For<DefaultFileContentProvider>().Forward<gh_eval_bgr>().LifestyleSingleton(),
+            Component.For<DefaultFileContentProvider>().Forward<IAsyncInitService>().LifestyleSingleton(),
             Component.For<FileSystemSettingService>().LifestyleSingleton(),
             Component.For<Store.FileSystemStore>().Forward<Store.IFileSystemStore>().LifestyleSingleton(),
             Component.For<Store.FileSystemStoreStartupTask>().Forward<VeltaZa.Backend.AppService.DependencyInjection.IStartupTask>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.FileSystem.Providers.FileSystemProvider>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.FileSystem.Checksum.FileChecksumCacheManager>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.FileSystem.Checksum.FileChecksumService>().LifestyleSingleton(),
-            Component.For<gh_eval_a1j>().Forward<IVolumeService>().Forward<IInit>().Forward<IEntrySource>()
+            Component.For<VolumeService>().Forward<IVolumeService>().Forward<IInit>().Forward<IEntrySource>()
                 .DependsOn(Dependency.OnComponent(typeof(IDispatcher), typeof(FileSystemDispatcher)))
                 .LifestyleSingleton(),
             Component.For<Priravio.Ddd.AppService.IStateService<FileSystemTopologyState>>()
-                .UsingFactoryMethod(kernel => new Priravio.Ddd.AppService.StateService<FileSystemTopologyState>(new FileSystemTopologyState(), kernel.Resolve<gh_eval_a1j>()))
+                .UsingFactoryMethod(kernel => new Priravio.Ddd.AppService.StateService<FileSystemTopologyState>(new FileSystemTopologyState(), kernel.Resolve<VolumeService>()))
                 .LifestyleSingleton(),
-            Component.For<gh_eval_avc>().Forward<IFileSystemSourceRegistry>().Forward<gh_eval_a0p>().Forward<IEntrySource>()
+            Component.For<FileSystemSourceRegistry>().Forward<IFileSystemSourceRegistry>().Forward<ISourceSetupQueue>().Forward<IEntrySource>()
                 .DependsOn(Dependency.OnComponent(typeof(IDispatcher), typeof(FileSystemDispatcher)))
                 .LifestyleSingleton(),
-            Component.For<gh_eval_bhz<FileSystemSourceState>>().UsingFactoryMethod(kernel => kernel.Resolve<gh_eval_avc>().Store).LifestyleSingleton(),
-            Component.For<gh_eval_bgy<FileSystemSourceState>>().ImplementedBy<gh_eval_a0x.gh_eval_a08>().LifestyleSingleton(),
+            Component.For<IStore<FileSystemSourceState>>().UsingFactoryMethod(kernel => kernel.Resolve<FileSystemSourceRegistry>().Store).LifestyleSingleton(),
+            Component.For<IEffectHandlerProvider<FileSystemSourceState>>().ImplementedBy<gh_eval_a0x.FileSystemSourceHubEffects>().LifestyleSingleton(),
             Component.For<ISearchSourceService>().ImplementedBy<SearchSourceService>().LifestyleSingleton(),
             Component.For<IBleManageService>().ImplementedBy<BleManageService>().LifestyleSingleton(),
             Component.For<INetworkShareManageService>().ImplementedBy<NetworkShareManageService>().LifestyleSingleton());
         // Change detection: the filter rules, the watchers of the sources' folders and the change queue.
         container.Register(
-            Component.For<gh_eval_a3d>().Forward<IFileSystemFilter>().Forward<gh_eval_bhz<FileSystemFilterState>>().LifestyleSingleton(),
-            Component.For<gh_eval_bh0<FileSystemFilterState>>().UsingFactoryMethod(kernel => new gh_eval_a3a(kernel.Resolve<NHibernate.ISessionFactory>().OpenSession()))
+            Component.For<FileSystemFilterStore>().Forward<IFileSystemFilter>().Forward<IStore<FileSystemFilterState>>().LifestyleSingleton(),
+            Component.For<IStateLoader<FileSystemFilterState>>().UsingFactoryMethod(kernel => new FileSystemFilterStateLoader(kernel.Resolve<NHibernate.ISessionFactory>().OpenSession()))
                 .LifestyleTransient(),
-            Component.For<gh_eval_a32>().LifestyleSingleton(),
+            Component.For<FileSystemChangeIgnoreRules>().LifestyleSingleton(),
             Component.For<SubscriptionFeatureGate>().LifestyleSingleton(),
             Component.For<gh_eval_bg>().ImplementedBy<PostgreSqlDialect>().LifestyleSingleton(),
-            Component.For<gh_eval_bgl>().ImplementedBy<FileSystemStartup>().LifestyleSingleton(),
-            Component.For<FileSystemChangeTable>().Forward<gh_eval_bgr>().LifestyleSingleton(),
+            Component.For<IPostStartupCheck>().ImplementedBy<FileSystemStartup>().LifestyleSingleton(),
+            Component.For<FileSystemChangeTable>().Forward<IAsyncInitService>().LifestyleSingleton(),
             Component.For<PathSourceResolver>().LifestyleSingleton(),
             Component.For<FileSystemChangeWatchQueue>().Forward<IEntrySource>().UsingFactoryMethod(kernel => new FileSystemChangeWatchQueue(
                 () => kernel.ResolveAll<VeltaZa.FileSystem.FileChange.IFileSystemChangeBatchProcessor>(),
@@ -71,7 +71,7 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<IMessageSender>().UsingFactoryMethod(kernel => kernel.Resolve<HubMessenger>(), managedExternally: true).LifestyleSingleton(),
             Component.For(typeof(ILocalizer<>)).ImplementedBy(typeof(Localizer<>)).LifestyleSingleton(),
             Component.For<FileSystemChangeWatchService>().Forward<IEntrySource>().UsingFactoryMethod(kernel => new FileSystemChangeWatchService(
-                kernel.Resolve<IFileSystemSourceRegistry>(), kernel.Resolve<gh_eval_a32>(), kernel.Resolve<FileSystemChangeWatchQueue>(), kernel.Resolve<IBackendActivity>(),
+                kernel.Resolve<IFileSystemSourceRegistry>(), kernel.Resolve<FileSystemChangeIgnoreRules>(), kernel.Resolve<FileSystemChangeWatchQueue>(), kernel.Resolve<IBackendActivity>(),
                 kernel.Resolve<SubscriptionFeatureGate>(), kernel.Resolve<FileSystemChangeTable>(), kernel.Resolve<PathSourceResolver>(),
                 () => kernel.ResolveAll<IFileSystemChangeListener>(), kernel.Resolve<Microsoft.Extensions.Logging.ILoggerFactory>())).LifestyleSingleton());
         // The NTFS volume index: the versions of the volumes' indexes (the last-modifier store and task), the per-volume change databases, the volume provider
@@ -81,10 +81,10 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.IBackgroundTaskQueue>()
                 .ImplementedBy<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.BackgroundTaskQueue>().LifestyleSingleton(),
             Component.For<LastModifierStore>().Forward<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.IReduxStore<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models.LastModifierInfo>>().LifestyleSingleton(),
-            Component.For<gh_eval_a2x>().LifestyleSingleton(),
-            gh_eval_gr.eval_d<gh_eval_azy>(),
-            Component.For<gh_eval_ayz>().Forward<gh_eval_bgr>().LifestyleSingleton(),
-            Component.For<DordeTo.gh_eval_a2c>().Forward<gh_eval_bgr>().Forward<IEntrySource>().LifestyleSingleton(),
-            Component.For<LastModifierTask>().Forward<gh_eval_bgr>().LifestyleSingleton());
+            Component.For<NtfsIndexSettings>().LifestyleSingleton(),
+            StateStoreRegistrations.eval_d<NtfsChangeDatabaseState>(),
+            Component.For<gh_eval_ayz>().Forward<IAsyncInitService>().LifestyleSingleton(),
+            Component.For<DordeTo.VolumeProvider>().Forward<IAsyncInitService>().Forward<IEntrySource>().LifestyleSingleton(),
+            Component.For<LastModifierTask>().Forward<IAsyncInitService>().LifestyleSingleton());
     }
 }

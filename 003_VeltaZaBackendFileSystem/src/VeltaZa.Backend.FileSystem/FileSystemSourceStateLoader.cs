@@ -12,7 +12,7 @@ using Priravio.Ddd.AppService;
 
 namespace VeltaZa.Backend.FileSystem;
 
-internal class FileSystemSourceStateLoader : gh_eval_bh0<FileSystemSourceState>
+internal class FileSystemSourceStateLoader : IStateLoader<FileSystemSourceState>
 {
     private readonly ISession db;
     private IStateService<FileSystemTopologyState> volumeService;

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 internal partial class FileSystemSourceStateService : StateService<FileSystemSourceState>
 {
-    public FileSystemSourceStateService(gh_eval_bh0<FileSystemSourceState> loader) : base(new FileSystemSourceState(), loader)
+    public FileSystemSourceStateService(IStateLoader<FileSystemSourceState> loader) : base(new FileSystemSourceState(), loader)
     {
         _loadMethod = LoadMethod.LazyReload;
         OnReloadAsync += (_, state) => Task.CompletedTask;

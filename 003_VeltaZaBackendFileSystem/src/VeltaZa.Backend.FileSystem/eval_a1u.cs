@@ -8,15 +8,15 @@ namespace VeltaZa.Backend.FileSystem;
 
 [ApiController]
 [Route("api/Volume/[action]")]
-internal class gh_eval_a1u : ResultControllerBase
+internal class VolumeController : ResultControllerBase
 {
-    private readonly gh_eval_a1j _volumeService;
+    private readonly VolumeService _volumeService;
 
-    public gh_eval_a1u(IServiceProvider serviceProvider) : this(serviceProvider, serviceProvider.GetRequiredService<gh_eval_a1j>())
+    public VolumeController(IServiceProvider serviceProvider) : this(serviceProvider, serviceProvider.GetRequiredService<VolumeService>())
     {
     }
 
-    internal gh_eval_a1u(IServiceProvider serviceProvider, gh_eval_a1j volumeService) : base(serviceProvider)
+    internal VolumeController(IServiceProvider serviceProvider, VolumeService volumeService) : base(serviceProvider)
     {
         _volumeService = volumeService;
     }

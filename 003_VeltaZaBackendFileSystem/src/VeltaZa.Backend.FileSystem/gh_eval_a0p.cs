@@ -4,11 +4,11 @@ using VeltaZa.Backend.FileSystem;
 /// <summary>
 /// 源文件夹的建立队列：重试建立索引、删除源文件夹（及其索引）
 /// </summary>
-internal interface gh_eval_a0p
+internal interface ISourceSetupQueue
 {
     /// <summary>Queues the source's index setup again (retry after a failure, or a rebuild).</summary>
-    Task eval_mv(FileSystemSource source, gh_eval_abb context);
+    Task eval_mv(FileSystemSource source, IServiceScopeContext context);
 
     /// <summary>Queues the removal of the source: its documents leave the index, then the source itself.</summary>
-    Task eval_mw(FileSystemSource source, gh_eval_abb context);
+    Task eval_mw(FileSystemSource source, IServiceScopeContext context);
 }

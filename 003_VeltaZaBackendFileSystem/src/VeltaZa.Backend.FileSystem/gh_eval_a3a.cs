@@ -7,11 +7,11 @@ using NHibernate;
 using NHibernate.Linq;
 using VeltaZa.Backend.FileSystem;
 
-internal class gh_eval_a3a : Object, gh_eval_bh0<FileSystemFilterState>
+internal class FileSystemFilterStateLoader : Object, IStateLoader<FileSystemFilterState>
 {
     private readonly ISession session;
 
-    public gh_eval_a3a(ISession session)
+    public FileSystemFilterStateLoader(ISession session)
     {
         this.session = session;
     }
@@ -37,7 +37,7 @@ internal class gh_eval_a3a : Object, gh_eval_bh0<FileSystemFilterState>
             {
                 filter.Id = Guid.NewGuid().ToString();
                 filter.CreatedAt = filter.CreatedAt == default(DateTime)
-                    ? gh_eval_v5.eval_b()
+                    ? UtcClock.eval_b()
                     : DateTimeCheck.Require(filter.CreatedAt, "CreatedAt");
                 await session.SaveAsync(filter);
                 await session.FlushAsync();
@@ -51,7 +51,7 @@ internal class gh_eval_a3a : Object, gh_eval_bh0<FileSystemFilterState>
 
     private IEnumerable<FileSystemIgnore> GetPlatformFilters()
     {
-        if (gh_eval_v2.eval_e())
+        if (OperatingSystemInfo.eval_e())
         {
             yield return new FileSystemIgnore { Expression = "C:\\ProgramData", FilterType = "AbsolutePath" };
             yield return new FileSystemIgnore { Expression = "C:\\Program Files", FilterType = "AbsolutePath" };
@@ -59,7 +59,7 @@ internal class gh_eval_a3a : Object, gh_eval_bh0<FileSystemFilterState>
             yield return RecycleBinFilter.eval_a.eval_b;
             yield return new FileSystemIgnore { Expression = "C:\\Windows\\", FilterType = "AbsolutePath" };
         }
-        else if (gh_eval_v2.eval_c())
+        else if (OperatingSystemInfo.eval_c())
         {
             yield return new FileSystemIgnore { Expression = ".wine", FilterType = "Name" };
             yield return new FileSystemIgnore { Expression = ".deepinwine", FilterType = "Name" };

@@ -4,12 +4,12 @@ using VeltaZa.Backend.FileSystem.Implementations.Ntfs;
 namespace VeltaZa.Backend.FileSystem;
 
 [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
-internal struct gh_eval_ay0
+internal struct NtfsChangeRecord
 {
     public const byte
         eval_a = 255;
 
-    public readonly gh_eval_ay2
+    public readonly NtfsFileReference
         eval_b;
 
     public readonly RecordAttributes
@@ -17,14 +17,14 @@ internal struct gh_eval_ay0
 
     public readonly long d;
 
-    public readonly gh_eval_ah
+    public readonly NtfsRecordTimes
         eval_e;
 
-    public gh_eval_ay0(gh_eval_ay2 reference, gh_eval_awk entry)
+    public NtfsChangeRecord(NtfsFileReference reference, EntityFileSystem entry)
     {
         d = ((entry != null) ? entry.Size : 0L);
         eval_b = reference;
         eval_c = ((entry == null) ? 0 : ((entry.FileType == FileEntryType.Directory) ? RecordAttributes.Directory : ((RecordAttributes)128)));
-        eval_e = new gh_eval_ah((ulong)((entry != null) ? entry.CreatedAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastWriteAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastAccessAtUtc.ToFileTime() : 0L));
+        eval_e = new NtfsRecordTimes((ulong)((entry != null) ? entry.CreatedAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastWriteAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastAccessAtUtc.ToFileTime() : 0L));
     }
 }

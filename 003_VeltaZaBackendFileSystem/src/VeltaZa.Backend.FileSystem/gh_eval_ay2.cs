@@ -3,17 +3,17 @@ using System.Runtime.InteropServices;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The NTFS file reference of a change record (gh_eval_ay0): the record's number in the master file table and its
+/// The NTFS file reference of a change record (NtfsChangeRecord): the record's number in the master file table and its
 /// parent folder's.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
-internal readonly struct gh_eval_ay2
+internal readonly struct NtfsFileReference
 {
     public readonly ulong eval_a;
 
     public readonly ulong eval_b;
 
-    public gh_eval_ay2(ulong reference, ulong parentReference)
+    public NtfsFileReference(ulong reference, ulong parentReference)
     {
         eval_a = reference;
         eval_b = parentReference;

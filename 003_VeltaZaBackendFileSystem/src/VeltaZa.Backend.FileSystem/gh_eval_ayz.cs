@@ -4,18 +4,19 @@ using Microsoft.Extensions.Logging;
 using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 using VeltaZa.Backend.FileSystem.Actions;
 using VeltaZa.Backend.FileSystem.Entities;
+using VeltaZa.QueryLanguage;
 
 namespace VeltaZa.Backend.FileSystem;
 
-internal class gh_eval_ayz : gh_eval_bgr, IDisposable
+internal class gh_eval_ayz : IAsyncInitService, IDisposable
 {
-    private readonly gh_eval_a1j
+    private readonly VolumeService
         driveStore;
 
-    private readonly gh_eval_cc
+    private readonly IDataDirectory
         context;
 
-    private readonly gh_eval_bhz<gh_eval_azy>
+    private readonly IStore<NtfsChangeDatabaseState>
         eventBus;
 
     private readonly IServiceScopeFactory
@@ -39,7 +40,7 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
     internal bool
         eval_j;
 
-    public gh_eval_ayz(gh_eval_a1j driveStore, gh_eval_cc context, gh_eval_bhz<gh_eval_azy> eventBus,
+    public gh_eval_ayz(VolumeService driveStore, IDataDirectory context, IStore<NtfsChangeDatabaseState> eventBus,
         IServiceScopeFactory scopeFactory, ILoggerFactory loggerFactory, ILogger<gh_eval_ayz> logger)
     {
         this.loggerFactory = loggerFactory;
@@ -51,7 +52,7 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
         this.scopeFactory = scopeFactory;
     }
 
-    public Task eval_bn(gh_eval_abb startupContext)
+    public Task eval_bn(IServiceScopeContext startupContext)
     {
         if (!Environment.Is64BitOperatingSystem)
         {
@@ -236,16 +237,16 @@ internal class gh_eval_ayz : gh_eval_bgr, IDisposable
 
     internal class gp
     {
-        public readonly gh_eval_bl<List<gh_eval_ay0>>
+        public readonly ReferenceCountedValue<List<NtfsChangeRecord>>
             eval_a;
 
         public DateTime
             b;
 
-        public gp(DateTime createdAtUtc, List<gh_eval_ay0> records)
+        public gp(DateTime createdAtUtc, List<NtfsChangeRecord> records)
         {
             b = createdAtUtc;
-            eval_a = new gh_eval_bl<List<gh_eval_ay0>>(records);
+            eval_a = new ReferenceCountedValue<List<NtfsChangeRecord>>(records);
         }
     }
 }

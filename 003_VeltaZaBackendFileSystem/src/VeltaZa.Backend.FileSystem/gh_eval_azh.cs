@@ -22,7 +22,7 @@ internal readonly struct PathSegmentMatcher
     }
     
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe bool IsMatch(in gh_eval_a2a node, gh_eval_a13 resolver)
+    public unsafe bool IsMatch(in VolumeIndexNode node, VolumeIndexNodeResolver resolver)
     {
         int segmentCount = _segmentCount;
         
@@ -35,7 +35,7 @@ internal readonly struct PathSegmentMatcher
                 return false;
             }
             
-            gh_eval_a2a current = node;
+            VolumeIndexNode current = node;
             int level = depth;
             while (level > 0)
             {
@@ -49,7 +49,7 @@ internal readonly struct PathSegmentMatcher
                     return true;
                 }
                 
-                gh_eval_a2a parent = resolver.eval_b(in current);
+                VolumeIndexNode parent = resolver.eval_b(in current);
                 current = parent;
                 
                 if (level <= segmentCount)

@@ -4,6 +4,6 @@ namespace VeltaZa.Backend.FileSystem;
 /// State of the NTFS change-database events store (gh_eval_ayz listens on it for expired change databases,
 /// NtfsDatabaseStateHolder).
 /// </summary>
-internal class gh_eval_azy
+internal class NtfsChangeDatabaseState
 {
 }

@@ -5,7 +5,7 @@ using NHibernate;
 
 #nullable disable
 
-class FileSystemIdGenerator : gh_eval_bgr
+class FileSystemIdGenerator : IAsyncInitService
 {
 	private gh_eval_bg _dialect;
 
@@ -30,9 +30,9 @@ class FileSystemIdGenerator : gh_eval_bgr
 		return $"select {this._dialect.eval_bg("Id")} from {this._dialect.eval_bf(this.GetTableName())} order by {this._dialect.eval_bg("SetupAtUtc")} desc LIMIT 1";
 	}
 
-	public async Task eval_bn(gh_eval_abb context)
+	public async Task eval_bn(IServiceScopeContext context)
 	{
-		ISession session = gh_eval_aba.eval_b<ISession>(context);
+		ISession session = ServiceScopeContextExtensions.eval_b<ISession>(context);
 		string lastId = await this.QueryLastIdAsync(session);
 		long last = lastId == null ? 0L : long.Parse(lastId.Substring(0, lastId.Length - 1));
 		this.LastId = lastId;

@@ -113,7 +113,7 @@ internal class DatabaseProcessController
         return Task.CompletedTask;
     }
 
-    private void KillInstances(gh_eval_bdn[] instances)
+    private void KillInstances(DatabaseProcessInstance[] instances)
     {
         if (instances != null && instances.Length > 0)
         {
@@ -143,10 +143,10 @@ internal class DatabaseProcessController
         }
     }
 
-    public gh_eval_bdn[] FindInstances()
+    public DatabaseProcessInstance[] FindInstances()
     {
         return Process.GetProcessesByName(DatabaseInfo.GetServerName(this.context.Type, this.context.RunMode))
-            .Select(process => new gh_eval_bdn(process, DatabaseProcessController.GetProcessPath(process)))
+            .Select(process => new DatabaseProcessInstance(process, DatabaseProcessController.GetProcessPath(process)))
             .Where(this.IsOwnedInstance)
             .ToArray();
     }
@@ -196,7 +196,7 @@ internal class DatabaseProcessController
         }), true, true).RunAsync();
     }
 
-    private bool IsOwnedInstance(gh_eval_bdn instance)
+    private bool IsOwnedInstance(DatabaseProcessInstance instance)
     {
         var a = instance.b;
         if (a == null)
@@ -204,6 +204,6 @@ internal class DatabaseProcessController
             return false;
         }
 
-        return a.StartsWith(gh_eval_ac4.eval_d(this.context.eval_a));
+        return a.StartsWith(FilePathHelper.eval_d(this.context.eval_a));
     }
 }

@@ -8,12 +8,12 @@ using NHibernate;
 using VeltaZa;
 using Microsoft.Extensions.Hosting;
 
-internal class gh_eval_bcw : DatabaseInitializer
+internal class PostgreSqlDatabaseInitializer : DatabaseInitializer
 {
     private const string AlterUserSql = "ALTER USER root WITH PASSWORD 'CHANGE_ME';";
 
     private readonly IHostEnvironment hostEnvironment;
-    public gh_eval_bcw(IHostEnvironment env)
+    public PostgreSqlDatabaseInitializer(IHostEnvironment env)
         : base(env)
     {
         hostEnvironment = env;

@@ -14,16 +14,16 @@ using VeltaZa.Backend.Startup.Database;
 
 namespace VeltaZa.Backend.Startup
 {
-internal partial class gh_eval_bdb
+internal partial class DatabaseBoot
 {
-      public static async Task<(gh_eval_bdb, gh_eval_bdd)> PrepareStartupAsync(StartupOption userAppOption, NLogLoggerProvider loggerProvider, DirectoryPath profileDirectory, Microsoft.Extensions.Hosting.IHostEnvironment envType, string startupTypeText, Microsoft.Extensions.Configuration.IConfiguration configuration)
+      public static async Task<(DatabaseBoot, DatabaseBootResult)> PrepareStartupAsync(StartupOption userAppOption, NLogLoggerProvider loggerProvider, DirectoryPath profileDirectory, Microsoft.Extensions.Hosting.IHostEnvironment envType, string startupTypeText, Microsoft.Extensions.Configuration.IConfiguration configuration)
         {
             if (userAppOption == null)
             {
                 throw new ArgumentNullException("userAppOption");
             }
             var logger = loggerProvider.CreateLogger("PrepareStartup");
-            string settingJson = userAppOption != null ? gh_eval_ac8.eval_a<StartupOption>(userAppOption) : null;
+            string settingJson = userAppOption != null ? JsonTextHelper.eval_a<StartupOption>(userAppOption) : null;
             if (userAppOption == null || userAppOption.Backend == null || userAppOption.Database == null || string.IsNullOrEmpty(userAppOption.DataDirectory))
             {
                 throw new StartupException($"Invalid ProfileSetting '{profileDirectory}': {(string.IsNullOrEmpty(settingJson) ? "setting is null" : "\r\n" + settingJson)}");
@@ -32,20 +32,20 @@ internal partial class gh_eval_bdb
             {
                 throw new ArgumentNullException("profileDirectory");
             }
-            string appDirectory = gh_eval_bdb.eval_a(envType);
+            string appDirectory = DatabaseBoot.eval_a(envType);
             DirectoryPath dataDirectory = profileDirectory;
-            DatabaseBaseInfo databaseOption = gh_eval_bdb.eval_a(userAppOption.Database, System.IO.Path.Combine(dataDirectory.Path, gh_eval_bdb.eval_q));
-            gh_eval_bdp startupMode = gh_eval_bdb.eval_a(startupTypeText, databaseOption, logger);
-            DatabaseRunInfo startupProfile = DatabaseInfo.GetRunInfo(startupMode.Type, System.IO.Path.Combine(appDirectory, gh_eval_bdb.eval_q), databaseOption, gh_eval_bdb.eval_i());
+            DatabaseBaseInfo databaseOption = DatabaseBoot.eval_a(userAppOption.Database, System.IO.Path.Combine(dataDirectory.Path, DatabaseBoot.eval_q));
+            gh_eval_bdp startupMode = DatabaseBoot.eval_a(startupTypeText, databaseOption, logger);
+            DatabaseRunInfo startupProfile = DatabaseInfo.GetRunInfo(startupMode.Type, System.IO.Path.Combine(appDirectory, DatabaseBoot.eval_q), databaseOption, DatabaseBoot.eval_i());
             bool isAdmin = ElevationDetector.eval_d();
             DatabaseInfo startupType = new DatabaseInfo(databaseOption, isAdmin, startupProfile, logger);
-            gh_eval_bda startupContext = new gh_eval_bda(userAppOption, startupTypeText, profileDirectory, dataDirectory, appDirectory, startupType);
+            DatabaseBootContext startupContext = new DatabaseBootContext(userAppOption, startupTypeText, profileDirectory, dataDirectory, appDirectory, startupType);
             startupType = startupContext.eval_f;
             string version = AssemblyVersionInfo.GetFileVersion();
             logger.LogInformation("Startup Version: {Ver},StartupType: {StartupType}, startupMode: {StartupMode}, isAdmin: {IsAdmin}, ProfileDirectory: {ProfileDirectory}, DataDirectory: {DataDirectory} Config:\\r\\n{ProfileJson}", version, startupTypeText, startupMode, ElevationDetector.eval_d(), profileDirectory.ToString(), dataDirectory.ToString(), settingJson);
-            gh_eval_bdb preStartup = new gh_eval_bdb(startupContext, logger, configuration, envType, startupMode);
+            DatabaseBoot preStartup = new DatabaseBoot(startupContext, logger, configuration, envType, startupMode);
             if (startupMode.IsNew()) await preStartup.ReinitializeProfileAsync();
-            gh_eval_bdd startupResult;
+            DatabaseBootResult startupResult;
             if (startupMode.IsNew())
             {
                 preStartup.eval_b(false);
@@ -55,7 +55,7 @@ internal partial class gh_eval_bdb
             {
                 if (startupType.RunMode == default)
                 {
-                    gh_eval_bdb.eval_a(startupType, logger);
+                    DatabaseBoot.eval_a(startupType, logger);
                 }
                 try
                 {
@@ -63,7 +63,7 @@ internal partial class gh_eval_bdb
                 }
                 catch (DatabaseSchemaNotExistException schemaException)
                 {
-                    gh_eval_yd.eval_a(logger, schemaException, null);
+                    ExceptionLogHelper.eval_a(logger, schemaException, null);
                     try
                     {
                         startupResult = await preStartup.eval_g();
@@ -73,7 +73,7 @@ internal partial class gh_eval_bdb
                         logger.LogError(setupException, "DatabaseStartup  Start database process  failed , DatabaseSchemaNotExistException & ReSetupSchema fail");
                         try
                         {
-                            gh_eval_bdb.eval_d(startupContext.eval_f);
+                            DatabaseBoot.eval_d(startupContext.eval_f);
                         }
                         catch (Exception deleteException)
                         {
@@ -108,8 +108,8 @@ internal partial class gh_eval_bdb
                 }
                 catch (Exception ex)
                 {
-                    var error = new StartupException(gh_eval_bdb.eval_a(directory, ex), ex);
-                    gh_eval_yd.eval_a(ce, error, null);
+                    var error = new StartupException(DatabaseBoot.eval_a(directory, ex), ex);
+                    ExceptionLogHelper.eval_a(ce, error, null);
                     throw error;
                 }
             }

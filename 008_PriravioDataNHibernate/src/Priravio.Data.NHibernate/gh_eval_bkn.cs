@@ -12,7 +12,7 @@ using NHibernate.Type;
 
 namespace Priravio.Data
 {
-    internal class StatelessSessionWrapper : gh_eval_bkl, ISession, IDisposable, IStatelessSession
+    internal class StatelessSessionWrapper : IStatelessSessionWrapper, ISession, IDisposable, IStatelessSession
     {
         private IStatelessSession session;
 

@@ -4,7 +4,7 @@ using NHibernate;
 /// Wraps NHibernate sessions in the Priravio session contract (<see cref="Priravio.Data.ISession"/>), so code can run
 /// on either kind of session.
 /// </summary>
-internal static class gh_eval_bky
+internal static class SessionWrapperFactory
 {
     /// <summary>Wraps a stateless session (no first-level cache: operations go to the database at once).</summary>
     public static gh_eval_bkg eval_a(IStatelessSession session)

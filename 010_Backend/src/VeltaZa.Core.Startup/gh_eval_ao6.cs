@@ -8,7 +8,7 @@ using VeltaZa.FileSystem.Searching;
 using VeltaZa.Backend.FileSystem.Search.Argument;
 using VeltaZa.Backend.Search.Contracts.Models;
 
-    internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
+    internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     {
         /// <summary>
         /// 异步执行远程多模态搜索，并返回远程 API 的搜索结果。

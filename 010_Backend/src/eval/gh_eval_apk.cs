@@ -11,19 +11,20 @@ using VeltaZa.Backend.FileSystem.Searching;
 using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 using VeltaZa.Backend.FileSystem.Search.Argument;
 using VeltaZa.Backend.Search.Engine2;
+using VeltaZa;
 
 #nullable disable
 // api/app/search, also where the root's list describes it as ExternalSearchAppService.
 [Priravio.AspNetCore.Mvc.Conventions.RemoteService(Name = "search")]
 internal class SearchAppService : ApplicationServiceBase
 {
-  private readonly gh_eval_a1j volumeProvider;
+  private readonly VolumeService volumeProvider;
   private IFileSystemSourceRegistry indexSettingProvider;
   private readonly IServiceProvider serviceProvider;
 
   public SearchAppService(
     IServiceProvider serviceProvider,
-    gh_eval_a1j volumeProvider,
+    VolumeService volumeProvider,
     IFileSystemSourceRegistry indexSettingProvider)
     : base(serviceProvider)
   {
@@ -32,7 +33,7 @@ internal class SearchAppService : ApplicationServiceBase
     this.indexSettingProvider = indexSettingProvider;
   }
 
-  public async Task<gh_eval_ab8<gh_eval_aup>> SearchAsync(FileSearchParams dto)
+  public async Task<IPagedResult<FileSearchResultEntry>> SearchAsync(FileSearchParams dto)
   {
     return await new SearchV2Service(this.serviceProvider).SearchV2Async(new PagedQuery(dto, dto.Pagination)
 	{
@@ -48,7 +49,7 @@ internal class SearchAppService : ApplicationServiceBase
   {
     VolumeInfo[] volumes = this.volumeProvider.a();
     FileSystemSource[] indexSettings = this.indexSettingProvider.eval_h();
-    IEnumerable<FileSystemSource> unindexedVolumes = volumes.Where(volume => indexSettings.All(smartIndexSetting => !gh_eval_ac1.eval_e(smartIndexSetting.Directory, volume.Name))).Select(volume => new FileSystemSource()
+    IEnumerable<FileSystemSource> unindexedVolumes = volumes.Where(volume => indexSettings.All(smartIndexSetting => !DirectoryPathHelper.eval_e(smartIndexSetting.Directory, volume.Name))).Select(volume => new FileSystemSource()
     {
       Directory = volume.Name,
       IndexType = FileSemanticIndexHeat.Index,

@@ -16,27 +16,27 @@ using VeltaZa.Backend.FileSystem.Contracts;
 internal class SystemAppService : ResultControllerBase
 {
   internal readonly IFileSystemSourceRegistry indexSettingProvider;
-  internal readonly gh_eval_at9 indexService;
-  internal readonly gh_eval_bhz<gh_eval_a4g> eventBus;
+  internal readonly SearchIndexService indexService;
+  internal readonly IStore<gh_eval_a4g> eventBus;
   internal readonly gh_eval_cz cacheProvider;
-  internal readonly gh_eval_b3 systemInfoProvider;
-  internal readonly gh_eval_a1j volumeProvider;
-  internal gh_eval_a6n stateProvider;
+  internal readonly IStartupInitializeManager systemInfoProvider;
+  internal readonly VolumeService volumeProvider;
+  internal SystemStateProvider stateProvider;
 
   public SystemAppService(IServiceProvider serviceProvider)
-    : this(serviceProvider, serviceProvider.GetRequiredService<gh_eval_b3>(), serviceProvider.GetRequiredService<gh_eval_a1j>(), serviceProvider.GetRequiredService<gh_eval_at9>(), serviceProvider.GetRequiredService<IFileSystemSourceRegistry>(), serviceProvider.GetRequiredService<gh_eval_bhz<gh_eval_a4g>>(), serviceProvider.GetRequiredService<gh_eval_cz>(), serviceProvider.GetRequiredService<gh_eval_a6n>())
+    : this(serviceProvider, serviceProvider.GetRequiredService<IStartupInitializeManager>(), serviceProvider.GetRequiredService<VolumeService>(), serviceProvider.GetRequiredService<SearchIndexService>(), serviceProvider.GetRequiredService<IFileSystemSourceRegistry>(), serviceProvider.GetRequiredService<IStore<gh_eval_a4g>>(), serviceProvider.GetRequiredService<gh_eval_cz>(), serviceProvider.GetRequiredService<SystemStateProvider>())
   {
   }
 
   internal SystemAppService(
     IServiceProvider serviceProvider,
-    gh_eval_b3 systemInfoProvider,
-    gh_eval_a1j volumeProvider,
-    gh_eval_at9 indexService,
+    IStartupInitializeManager systemInfoProvider,
+    VolumeService volumeProvider,
+    SearchIndexService indexService,
     IFileSystemSourceRegistry indexSettingProvider,
-    gh_eval_bhz<gh_eval_a4g> eventBus,
+    IStore<gh_eval_a4g> eventBus,
     gh_eval_cz cacheProvider,
-    gh_eval_a6n stateProvider)
+    SystemStateProvider stateProvider)
     : base(serviceProvider)
   {
     this.systemInfoProvider = systemInfoProvider;

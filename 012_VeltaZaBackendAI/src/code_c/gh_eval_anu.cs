@@ -5,9 +5,9 @@ using VeltaZa.Indexing.Contracts;
 
 internal class GpuDeviceInfoEnhancer : IDeviceInfoEnhancer
 {
-	private readonly gh_eval_anx _gpuInfoProvider;
+	private readonly GpuInfoService _gpuInfoProvider;
 
-	public GpuDeviceInfoEnhancer(gh_eval_anx gpuInfoProvider)
+	public GpuDeviceInfoEnhancer(GpuInfoService gpuInfoProvider)
 	{
 		_gpuInfoProvider = gpuInfoProvider;
 	}

@@ -4,23 +4,23 @@ using System.Diagnostics;
 internal class EvaluationResult
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private gh_eval_bgg status;
+    private EvaluationStatus status;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private Exception exception;
 
-    public EvaluationResult(gh_eval_bgg status)
+    public EvaluationResult(EvaluationStatus status)
     {
         Status = status;
     }
 
     public EvaluationResult(Exception exception)
     {
-        Status = gh_eval_bgg.eval_c;
+        Status = EvaluationStatus.eval_c;
         Exception = exception;
     }
 
-    public gh_eval_bgg Status
+    public EvaluationStatus Status
     {
         get => status;
         set => status = value;

@@ -1,7 +1,7 @@
 /// <summary>
 /// The status of an evaluation (EvaluationResult.Status); eval_c: it failed with an exception.
 /// </summary>
-internal enum gh_eval_bgg
+internal enum EvaluationStatus
 {
     eval_c,
 }

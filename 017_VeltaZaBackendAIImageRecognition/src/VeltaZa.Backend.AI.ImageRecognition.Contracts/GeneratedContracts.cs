@@ -53,8 +53,8 @@ namespace VeltaZa.Backend.AI.ImageRecognition.Contracts
 						throw new InvalidOperationException("Recognition tag document fields require a TF-IDF extractor.");
 					}
 					IList<ImageTag> snapshot = tags is IDisposable ? tags.ToArray() : tags;
-					yield return new Field("RecognitionTags_Raw", new gh_eval_e1(snapshot), gh_eval_io.eval_b);
-					yield return new Field("RecognitionTags_Token", new gh_eval_e4(snapshot, tfIdfExtractor), gh_eval_io.eval_b);
+					yield return new Field("RecognitionTags_Raw", new RawTagTokenStream(snapshot), IndexFieldTypes.eval_b);
+					yield return new Field("RecognitionTags_Token", new SegmentedTagTokenStream(snapshot, tfIdfExtractor), IndexFieldTypes.eval_b);
 				}
 				IList<float> embedding = Embedding;
 				if (embedding == null || embedding.Count <= 0)

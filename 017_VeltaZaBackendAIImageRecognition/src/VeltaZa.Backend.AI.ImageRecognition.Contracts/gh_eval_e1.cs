@@ -4,13 +4,13 @@ using Lucene.Net.Analysis.TokenAttributes;
 namespace VeltaZa.SerializeReflection2
 {
 	/// <summary>The raw tags of a file as tokens: each tag one token, as it is (RecognitionTags_Raw).</summary>
-	internal sealed class gh_eval_e1 : TokenStream
+	internal sealed class RawTagTokenStream : TokenStream
 	{
 		private readonly IList<ImageTag> tags;
 		private readonly ICharTermAttribute term;
 		private int index;
 
-		public gh_eval_e1(IList<ImageTag> tags)
+		public RawTagTokenStream(IList<ImageTag> tags)
 		{
 			this.tags = tags;
 			term = AddAttribute<ICharTermAttribute>();

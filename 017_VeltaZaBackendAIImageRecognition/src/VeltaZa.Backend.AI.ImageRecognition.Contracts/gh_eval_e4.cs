@@ -4,13 +4,13 @@ using Lucene.Net.Analysis.TokenAttributes;
 namespace VeltaZa.SerializeReflection2
 {
 	/// <summary>The tags of a file cut into words by the search engine's segmenter, as the search analyzes a query (RecognitionTags_Token).</summary>
-	internal sealed class gh_eval_e4 : TokenStream
+	internal sealed class SegmentedTagTokenStream : TokenStream
 	{
 		private readonly List<string> words = new List<string>();
 		private readonly ICharTermAttribute term;
 		private int index;
 
-		public gh_eval_e4(IList<ImageTag> tags, SearchEngineCore tfIdfExtractor)
+		public SegmentedTagTokenStream(IList<ImageTag> tags, SearchEngineCore tfIdfExtractor)
 		{
 			term = AddAttribute<ICharTermAttribute>();
 			using var analyzer = new DictionaryAnalyzer(tfIdfExtractor.Segmenter);

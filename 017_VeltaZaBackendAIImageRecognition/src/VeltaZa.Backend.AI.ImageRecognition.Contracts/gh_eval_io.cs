@@ -4,7 +4,7 @@ using Lucene.Net.Index;
 namespace VeltaZa.Backend.Schemas
 {
 	/// <summary>The index field types of the document parts.</summary>
-	internal static class gh_eval_io
+	internal static class IndexFieldTypes
 	{
 		/// <summary>A field of tokens given as a token stream: indexed, not stored, with term vectors (a file's tags are read back from them).</summary>
 		public static readonly FieldType eval_b = new FieldType

@@ -12,7 +12,7 @@ namespace VeltaZa
     /// Owns a long-running background task, provides lifecycle signaling, actor-based state management, and cooperative cancellation
     /// </summary>
     [DebuggerDisplay("Name={Name}, Status={Status}, LastAliveTimeUtc={_lastAliveTimeUtc}")]
-    internal sealed class BackgroundTaskOwner : IDisposable, gh_eval_bez
+    internal sealed class BackgroundTaskOwner : IDisposable, ICancellationCheck
     {
         private readonly TaskIdentifier _name;
         private readonly WorkerHandle _controller;
@@ -70,7 +70,7 @@ namespace VeltaZa
         /// Tracks the current lifecycle phase with volatile reads,
         /// and guarded by a lock for atomic replacement.
         /// </summary>
-        internal StatusChangeRequest _actor = new StatusChangeRequest(gh_eval_be3.eval_a);
+        internal StatusChangeRequest _actor = new StatusChangeRequest(BackgroundTaskStatus.eval_a);
 
         /// <summary>
         /// Propagates cancellation signals to active work when this owner is cancelled, also when the external / global token triggers the cancellation.
@@ -84,55 +84,55 @@ namespace VeltaZa
 
         public event EventHandler<StatusItem>? StateChanged;
 
-        private event Action<gh_eval_be3>? StatusChanged;
+        private event Action<BackgroundTaskStatus>? StatusChanged;
 
         private event Action<string>? CancelRequested;
 
         public void eval_ap()
         {
-            _lastAliveTimeUtc = gh_eval_v5.eval_b();
+            _lastAliveTimeUtc = UtcClock.eval_b();
             StateChanged?.Invoke(this, default);
         }
 
-        public void Log(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Information, message, source, data, notify);
-        public void eval_s(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Debug, message, source, data, notify);
-        public void eval_r(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Information, message, source, data, notify);
-        public void eval_f(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Warning, message, source, data, notify);
-        public void eval_e(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Error, message, source, data, notify);
-        public void eval_d(string message, string? source = null, object? data = null, bool notify = false) => Log(gh_eval_bel.Critical, message, source, data, notify);
+        public void Log(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Information, message, source, data, notify);
+        public void eval_s(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Debug, message, source, data, notify);
+        public void eval_r(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Information, message, source, data, notify);
+        public void eval_f(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Warning, message, source, data, notify);
+        public void eval_e(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Error, message, source, data, notify);
+        public void eval_d(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Critical, message, source, data, notify);
 
-        public void Log(in gh_eval_bel level, string message, string? source = null, object? data = null, bool notify = false)
+        public void Log(in TaskMessageLevel level, string message, string? source = null, object? data = null, bool notify = false)
         {
             MarkAlive();
             StateChanged?.Invoke(this, new StatusItem(level, message, source, data, notify));
         }
 
-        public void Log(in gh_eval_bel level, Exception exception, string message, string? source = null, object? data = null, bool notify = false)
+        public void Log(in TaskMessageLevel level, Exception exception, string message, string? source = null, object? data = null, bool notify = false)
         {
             MarkAlive();
             StateChanged?.Invoke(this, new StatusItem(level, message, source, data, notify));
         }
 
-        public void Log(gh_eval_bel level, Exception exception, string format, params object?[] args) => Log(in level, exception, string.Format(format, args));
+        public void Log(TaskMessageLevel level, Exception exception, string format, params object?[] args) => Log(in level, exception, string.Format(format, args));
 
         /// <summary>
         /// Refreshes the last-alive timestamp, so that diagnostics reflect the latest activity.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public void MarkAlive() => _lastAliveTimeUtc = gh_eval_v5.eval_b();
+        public void MarkAlive() => _lastAliveTimeUtc = UtcClock.eval_b();
 
         public void Pause(TimeSpan? delay = null)
         {
             StatusChangeRequest pauseState;
             lock (this)
             {
-                ThrowIfCancelled(gh_eval_be3.eval_b);
-                if (_actor.eval_a == gh_eval_be3.eval_b)
+                ThrowIfCancelled(BackgroundTaskStatus.eval_b);
+                if (_actor.eval_a == BackgroundTaskStatus.eval_b)
                 {
                     throw new InvalidOperationException("Pause fail, operation already Paused");
                 }
 
-                pauseState = new StatusChangeRequest(gh_eval_be3.eval_b, delay ?? TimeSpan.FromSeconds(-1.0), new TaskCompletionSource<object?>());
+                pauseState = new StatusChangeRequest(BackgroundTaskStatus.eval_b, delay ?? TimeSpan.FromSeconds(-1.0), new TaskCompletionSource<object?>());
                 _actor = pauseState;
                 if (pauseState.eval_c.TotalMilliseconds > 0d)
                 {
@@ -142,13 +142,13 @@ namespace VeltaZa
                         {
                             switch (_actor.eval_a)
                             {
-                                case gh_eval_be3.eval_a:
+                                case BackgroundTaskStatus.eval_a:
                                     pauseState.eval_d?.TrySetResult(null);
                                     break;
-                                case gh_eval_be3.eval_b:
+                                case BackgroundTaskStatus.eval_b:
                                     pauseState.eval_d?.TrySetResult(null);
                                     break;
-                                case gh_eval_be3.eval_c:
+                                case BackgroundTaskStatus.eval_c:
                                     pauseState.eval_d?.TrySetCanceled();
                                     break;
                             }
@@ -157,23 +157,23 @@ namespace VeltaZa
                 }
             }
 
-            StatusChanged?.Invoke(gh_eval_be3.eval_b);
+            StatusChanged?.Invoke(BackgroundTaskStatus.eval_b);
         }
 
         public void Resume()
         {
             lock (this)
             {
-                ThrowIfCancelled(gh_eval_be3.eval_a);
-                if (_actor.eval_a == gh_eval_be3.eval_b)
+                ThrowIfCancelled(BackgroundTaskStatus.eval_a);
+                if (_actor.eval_a == BackgroundTaskStatus.eval_b)
                 {
                     _actor.eval_d?.TrySetResult(null);
                 }
 
-                _actor = new StatusChangeRequest(gh_eval_be3.eval_a);
+                _actor = new StatusChangeRequest(BackgroundTaskStatus.eval_a);
             }
 
-            StatusChanged?.Invoke(gh_eval_be3.eval_a);
+            StatusChanged?.Invoke(BackgroundTaskStatus.eval_a);
         }
 
         public void eval_v()
@@ -187,25 +187,25 @@ namespace VeltaZa
             lock (this)
             {
                 ThrowIfDisposed();
-                if (_actor.eval_a == gh_eval_be3.eval_c)
+                if (_actor.eval_a == BackgroundTaskStatus.eval_c)
                 {
                     return;
                 }
 
-                _cancelledTimeUtc = gh_eval_v5.eval_b();
-                if (_actor.eval_a == gh_eval_be3.eval_b)
+                _cancelledTimeUtc = UtcClock.eval_b();
+                if (_actor.eval_a == BackgroundTaskStatus.eval_b)
                 {
                     _actor.eval_d?.TrySetCanceled(eval_ae());
                 }
 
-                _actor = new StatusChangeRequest(gh_eval_be3.eval_c) { eval_e = reason };
+                _actor = new StatusChangeRequest(BackgroundTaskStatus.eval_c) { eval_e = reason };
                 if (!_cancellation.IsCancellationRequested)
                 {
                     _cancellation.Cancel();
                 }
             }
 
-            StatusChanged?.Invoke(gh_eval_be3.eval_c);
+            StatusChanged?.Invoke(BackgroundTaskStatus.eval_c);
             CancelRequested?.Invoke(reason);
         }
 
@@ -214,15 +214,15 @@ namespace VeltaZa
         /// </summary>
         /// <param name="operation"></param>
         /// <exception cref="OperationCanceledException"></exception>
-        private void ThrowIfCancelled(gh_eval_be3 operation)
+        private void ThrowIfCancelled(BackgroundTaskStatus operation)
         {
-            if (_actor.eval_a == gh_eval_be3.eval_c)
+            if (_actor.eval_a == BackgroundTaskStatus.eval_c)
             {
                 throw new OperationCanceledException($"{operation} fail, '{_name}' operation already cancelled, Reason: {_actor.eval_e}");
             }
         }
 
-        public void eval_d(Action<gh_eval_be3>? handler) => StatusChanged += handler;
+        public void eval_d(Action<BackgroundTaskStatus>? handler) => StatusChanged += handler;
 
         public void OnCancelled(Action<string>? handler) => CancelRequested += handler;
 
@@ -240,15 +240,15 @@ namespace VeltaZa
 
         public StatusChangeRequest Actor => Volatile.Read(ref _actor);
 
-        public gh_eval_be3 eval_af() => Actor.eval_a;
+        public BackgroundTaskStatus eval_af() => Actor.eval_a;
 
-        public bool eval_o9() => Actor.eval_a == gh_eval_be3.eval_c;
+        public bool eval_o9() => Actor.eval_a == BackgroundTaskStatus.eval_c;
 
         public Task? PauseTask => Actor.eval_d?.Task;
 
-        public bool eval_ac() => Actor.eval_a == gh_eval_be3.eval_a;
+        public bool eval_ac() => Actor.eval_a == BackgroundTaskStatus.eval_a;
 
-        public bool eval_ab() => Actor.eval_a == gh_eval_be3.eval_b;
+        public bool eval_ab() => Actor.eval_a == BackgroundTaskStatus.eval_b;
 
         public DateTime? EnteredTimeUtc => _enteredTimeUtc;
 
@@ -262,7 +262,7 @@ namespace VeltaZa
 
         public void ThrowIfCancellationRequested()
         {
-            if (Actor.eval_a == gh_eval_be3.eval_c)
+            if (Actor.eval_a == BackgroundTaskStatus.eval_c)
             {
                 throw new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}");
             }
@@ -294,8 +294,8 @@ namespace VeltaZa
                 return;
             }
 
-            gh_eval_wd.eval_a<Action<gh_eval_be3>>(ref StatusChanged);
-            gh_eval_wd.eval_a<Action<string>>(ref CancelRequested);
+            EventFieldHelper.eval_a<Action<BackgroundTaskStatus>>(ref StatusChanged);
+            EventFieldHelper.eval_a<Action<string>>(ref CancelRequested);
             _disposed = true;
 
             if (!_completion.Task.IsCompleted)
@@ -338,22 +338,22 @@ namespace VeltaZa
 
         public IDisposable g()
         {
-            gh_eval_be1 phase = _actor.eval_b;
+            BackgroundTaskPhase phase = _actor.eval_b;
             if (phase != default)
             {
                 throw new InvalidOperationException($"BackgroundTaskOwner already in '{phase}' status, could not enter");
             }
 
-            _enteredTimeUtc = gh_eval_v5.eval_b();
-            _actor = new StatusChangeRequest(_actor, gh_eval_be1.eval_b);
+            _enteredTimeUtc = UtcClock.eval_b();
+            _actor = new StatusChangeRequest(_actor, BackgroundTaskPhase.eval_b);
             return new DelegateDisposable(Exit);
         }
 
         private void Exit()
         {
-            _exitedTimeUtc = gh_eval_v5.eval_b();
+            _exitedTimeUtc = UtcClock.eval_b();
             _completion.TrySetResult();
-            _actor = new StatusChangeRequest(_actor, gh_eval_be1.eval_c);
+            _actor = new StatusChangeRequest(_actor, BackgroundTaskPhase.eval_c);
         }
     }
 }

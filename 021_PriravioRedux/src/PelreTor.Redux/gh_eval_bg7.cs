@@ -2,14 +2,14 @@ namespace PelreTor.Redux;
 
 internal sealed class gh_eval_bg7 : gh_eval_bg6
 {
-    private readonly gh_eval_bg9 _detail;
+    private readonly IStateDifferenceDetail _detail;
 
-    public new gh_eval_bg9 eval_e()
+    public new IStateDifferenceDetail eval_e()
     {
         return _detail;
     }
 
-    public gh_eval_bg7(object first, object second, gh_eval_bg9 detail)
+    public gh_eval_bg7(object first, object second, IStateDifferenceDetail detail)
         : base(first, second)
     {
         _detail = detail;

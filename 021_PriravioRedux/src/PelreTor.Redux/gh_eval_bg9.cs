@@ -3,6 +3,6 @@ namespace PelreTor.Redux;
 /// <summary>
 /// Detail of a state difference (<see cref="gh_eval_bg7"/>).
 /// </summary>
-internal interface gh_eval_bg9
+internal interface IStateDifferenceDetail
 {
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace PelreTor.Redux;
 
-internal sealed class gh_eval_bhe<TInput, TOutput> : gh_eval_bhc<TInput, TOutput>, gh_eval_bhb<TInput, TOutput>
+internal sealed class FuncSelector<TInput, TOutput> : IStateSelector<TInput, TOutput>, ISelectorBase<TInput, TOutput>
 {
     private readonly Func<TInput, TOutput> _function;
 
@@ -11,7 +11,7 @@ internal sealed class gh_eval_bhe<TInput, TOutput> : gh_eval_bhc<TInput, TOutput
         return _function;
     }
 
-    public gh_eval_bhe(Func<TInput, TOutput> function)
+    public FuncSelector(Func<TInput, TOutput> function)
     {
         _function = function;
     }

@@ -6,8 +6,8 @@ namespace Priravio.Redux;
 
 /// <summary>
 /// The module of the state stores: one dispatcher per service scope (<see cref="IDispatcher"/>). The stores themselves
-/// are registered by the modules that own their state (as gh_eval_bhz&lt;TState&gt; of a closed state type), and the
-/// startup's store initializer (gh_eval_b1) sets each of them up from its state, handler and listener providers.
+/// are registered by the modules that own their state (as IStore&lt;TState&gt; of a closed state type), and the
+/// startup's store initializer (AllStoresInitializer) sets each of them up from its state, handler and listener providers.
 /// </summary>
 internal class ReduxModule : PriravioModule
 {

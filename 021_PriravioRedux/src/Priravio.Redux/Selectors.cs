@@ -2,12 +2,12 @@ using System;
 
 namespace Priravio.Redux;
 
-internal interface ISelector<in TInput, out TOutput> : gh_eval_bhb<TInput, TOutput>
+internal interface ISelector<in TInput, out TOutput> : ISelectorBase<TInput, TOutput>
 {
 	TOutput Select( TInput input );
 }
 
-internal interface IPropsSelector<in TInput, in TProps, out TOutput> : gh_eval_bhb<TInput, TOutput>
+internal interface IPropsSelector<in TInput, in TProps, out TOutput> : ISelectorBase<TInput, TOutput>
 {
 	TOutput Select( TInput input, TProps props );
 

@@ -11,7 +11,7 @@ internal interface IStateView<T>
 
 	int Revision { get; }
 
-	gh_eval_bil<T> CreateSnapshot();
+	StateSnapshot<T> CreateSnapshot();
 }
 
 internal interface IMessageSubscriber : IDisposable
@@ -35,19 +35,19 @@ internal interface IStateAccessor<T> : IMessageSubscriber, IStateView<T> where T
 
 	void AddFeature( IStoreFeature<T> feature );
 
-	void AddReducers( IEnumerable<gh_eval_bhj<T>> reducers );
+	void AddReducers( IEnumerable<ReducerHandler<T>> reducers );
 
-	void AddEffects( IEnumerable<gh_eval_bgz<T>> effects );
+	void AddEffects( IEnumerable<EffectHandler<T>> effects );
 
-	void AddMiddlewares( IEnumerable<gh_eval_bhl<T>> middlewares );
+	void AddMiddlewares( IEnumerable<MiddlewareHandler<T>> middlewares );
 
 	string Name { get; }
 
 	event EventHandler<T> StateChanged;
 
-	event EventHandler<gh_eval_bih<T>> StateChanging;
+	event EventHandler<StateChange<T>> StateChanging;
 
-	event EventHandler<gh_eval_bih<T>> StateCommitted;
+	event EventHandler<StateChange<T>> StateCommitted;
 }
 
 internal interface IAsyncStateStore<T> : IStateAccessor<T> where T : class, new()

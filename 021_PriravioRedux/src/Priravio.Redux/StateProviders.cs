@@ -4,24 +4,24 @@ namespace Priravio.Redux;
 
 internal interface IEffectProvider<T> where T : class, new()
 {
-	IEnumerable<gh_eval_bgz<T>> GetEffects();
+	IEnumerable<EffectHandler<T>> GetEffects();
 }
 
 internal interface IMiddlewareProvider<T> where T : class, new()
 {
-	IEnumerable<gh_eval_bhl<T>> GetMiddlewares();
+	IEnumerable<MiddlewareHandler<T>> GetMiddlewares();
 }
 
 internal interface IReducerProvider<T> where T : class
 {
-	IEnumerable<gh_eval_bhj<T>> GetReducers();
+	IEnumerable<ReducerHandler<T>> GetReducers();
 }
 
 internal interface IStoreFeature<T> where T : class, new()
 {
-	IEnumerable<gh_eval_bhj<T>> CreateReducers( gh_eval_bib<T> context );
+	IEnumerable<ReducerHandler<T>> CreateReducers( ReducerBuilder<T> context );
 
-	IEnumerable<gh_eval_bhl<T>> CreateMiddlewares( gh_eval_bhi<T> context );
+	IEnumerable<MiddlewareHandler<T>> CreateMiddlewares( MiddlewareBuilder<T> context );
 
-	IEnumerable<gh_eval_bgz<T>> CreateEffects( gh_eval_bh2<T> context );
+	IEnumerable<EffectHandler<T>> CreateEffects( EffectBuilder<T> context );
 }

@@ -6,44 +6,44 @@ using Priravio.Redux;
 
 namespace LCU.State.API.Priravio
 {
-	internal class gh_eval_bg4<T> : gh_eval_bik<T> where T : class, new()
+	internal class AsyncStoreAccessor<T> : gh_eval_bik<T> where T : class, new()
 	{
-		protected gh_eval_bhx<T> Root
+		protected IAsyncStore<T> Root
 		{
 			get { return this.root; }
 		}
 
-		public gh_eval_bg4(gh_eval_bhx<T> root, IDispatcher scope) : base(root, scope)
+		public AsyncStoreAccessor(IAsyncStore<T> root, IDispatcher scope) : base(root, scope)
 		{
 			this.root = root;
 		}
 
-		public Task<T> Update(Func<T, T> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		public Task<T> Update(Func<T, T> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
 			return this.root.eval_p5(reducer, this.scope, mode);
 		}
 
-		public Task<T> Update(Func<T, Task<T>> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		public Task<T> Update(Func<T, Task<T>> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
 			return this.root.eval_p8(reducer, this.scope, mode);
 		}
 
-		public Task<T> Update<TPayload>(TPayload payload, Func<T, TPayload, T> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		public Task<T> Update<TPayload>(TPayload payload, Func<T, TPayload, T> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
 			return this.root.eval_p7<TPayload>(payload, reducer, this.scope, mode);
 		}
 
-		public Task<T> Update<TPayload>(TPayload payload, Func<T, T> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		public Task<T> Update<TPayload>(TPayload payload, Func<T, T> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
 			return this.root.eval_p6<TPayload>(payload, reducer, this.scope, mode);
 		}
 
-		public Task<T> Update<TPayload>(TPayload payload, Func<T, Task<T>> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		public Task<T> Update<TPayload>(TPayload payload, Func<T, Task<T>> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
 			return this.root.eval_p9<TPayload>(payload, reducer, this.scope, mode);
 		}
 
-		public Task<T> Update<TPayload>(TPayload payload, Func<T, TPayload, Task<T>> reducer, gh_eval_bhv mode = gh_eval_bhv.a)
+		public Task<T> Update<TPayload>(TPayload payload, Func<T, TPayload, Task<T>> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
 			return this.root.eval_qa<TPayload>(payload, reducer, this.scope, mode);
 		}
@@ -58,6 +58,6 @@ namespace LCU.State.API.Priravio
 			return this.root.eval_p3<TAction>(action, this.scope, cancellationToken);
 		}
 
-		private readonly gh_eval_bhx<T> root;
+		private readonly IAsyncStore<T> root;
 	}
 }

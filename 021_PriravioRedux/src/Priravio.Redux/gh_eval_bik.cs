@@ -4,15 +4,15 @@ using Priravio.Redux;
 
 namespace LCU.State.API.Priravio
 {
-	internal class gh_eval_bik<T> : gh_eval_bij<T>, gh_eval_bht<T> where T : class, new()
+	internal class gh_eval_bik<T> : IStoreView<T>, IStateReader<T> where T : class, new()
 	{
-		public gh_eval_bik(gh_eval_bhz<T> source, IDispatcher scope)
+		public gh_eval_bik(IStore<T> source, IDispatcher scope)
 		{
 			this.source = source;
 			this.scope = scope;
 		}
 
-		public void SetState(T state, gh_eval_bh3 mode = gh_eval_bh3.b)
+		public void SetState(T state, StoreDispatchMode mode = StoreDispatchMode.b)
 		{
 			this.source.ac(state, mode);
 		}
@@ -22,7 +22,7 @@ namespace LCU.State.API.Priravio
 			get { return this.source.eval_aq(); }
 		}
 
-		public gh_eval_bil<T> GetSnapshot()
+		public StateSnapshot<T> GetSnapshot()
 		{
 			return this.source.eval_ar();
 		}
@@ -42,7 +42,7 @@ namespace LCU.State.API.Priravio
 			return this.source.eval_z<TAction>(handler);
 		}
 
-		public TResult Select<TResult>(gh_eval_bhc<T, TResult> selector)
+		public TResult Select<TResult>(IStateSelector<T, TResult> selector)
 		{
 			return this.source.eval_aa<TResult>(selector);
 		}
@@ -68,13 +68,13 @@ namespace LCU.State.API.Priravio
 			remove { this.source.eval_aj(value); }
 		}
 
-		public event EventHandler<gh_eval_bih<T>> BeforeChange
+		public event EventHandler<StateChange<T>> BeforeChange
 		{
 			add { this.source.eval_ak(value); }
 			remove { this.source.eval_al(value); }
 		}
 
-		public event EventHandler<gh_eval_bih<T>> AfterChange
+		public event EventHandler<StateChange<T>> AfterChange
 		{
 			add { this.source.eval_am(value); }
 			remove { this.source.eval_an(value); }
@@ -82,6 +82,6 @@ namespace LCU.State.API.Priravio
 
 		protected readonly IDispatcher scope;
 
-		private readonly gh_eval_bhz<T> source;
+		private readonly IStore<T> source;
 	}
 }

@@ -1,48 +1,48 @@
 using System;
 using System.Threading.Tasks;
 using Priravio;
-internal class gh_eval_bh2<TState> where TState : class, new()
+internal class EffectBuilder<TState> where TState : class, new()
 {
-    public gh_eval_bgz<TState> a<TAction>(Action<TAction> handler)
+    public EffectHandler<TState> a<TAction>(Action<TAction> handler)
     {
         var wrapper = new ActionHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Action<TState, EffectDispatchContext>(wrapper.Invoke));
+        return new EffectHandler<TState>(new ActionType(typeof(TAction)), new Action<TState, EffectDispatchContext>(wrapper.Invoke));
     }
 
-    public gh_eval_bgz<TState> a<TAction>(Action<TState, TAction> handler)
+    public EffectHandler<TState> a<TAction>(Action<TState, TAction> handler)
     {
         var wrapper = new StateActionHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Action<TState, EffectDispatchContext>(wrapper.Invoke));
+        return new EffectHandler<TState>(new ActionType(typeof(TAction)), new Action<TState, EffectDispatchContext>(wrapper.Invoke));
     }
 
-    public gh_eval_bgz<TState> a<TAction>(Action<TState, TAction, EffectDispatchContext> handler)
+    public EffectHandler<TState> a<TAction>(Action<TState, TAction, EffectDispatchContext> handler)
     {
         var wrapper = new StateActionContextHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Action<TState, EffectDispatchContext>(wrapper.Invoke));
+        return new EffectHandler<TState>(new ActionType(typeof(TAction)), new Action<TState, EffectDispatchContext>(wrapper.Invoke));
     }
 
-    public gh_eval_bgz<TState> a<TAction>(Func<TAction, ValueTask> handler)
+    public EffectHandler<TState> a<TAction>(Func<TAction, ValueTask> handler)
     {
         var wrapper = new AsyncActionHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Func<TState, EffectDispatchContext, ValueTask>(wrapper.Invoke));
+        return new EffectHandler<TState>(new ActionType(typeof(TAction)), new Func<TState, EffectDispatchContext, ValueTask>(wrapper.Invoke));
     }
 
-    public gh_eval_bgz<TState> a<TAction>(Func<TState, TAction, ValueTask> handler)
+    public EffectHandler<TState> a<TAction>(Func<TState, TAction, ValueTask> handler)
     {
         var wrapper = new AsyncStateActionHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Func<TState, EffectDispatchContext, ValueTask>(wrapper.Invoke));
+        return new EffectHandler<TState>(new ActionType(typeof(TAction)), new Func<TState, EffectDispatchContext, ValueTask>(wrapper.Invoke));
     }
 
-    public gh_eval_bgz<TState> a<TAction>(Func<TState, TAction, EffectDispatchContext, ValueTask> handler)
+    public EffectHandler<TState> a<TAction>(Func<TState, TAction, EffectDispatchContext, ValueTask> handler)
     {
         var wrapper = new AsyncStateActionContextHandler<TAction>();
         wrapper.Handler = handler;
-        return new gh_eval_bgz<TState>(new ActionType(typeof(TAction)), new Func<TState, EffectDispatchContext, ValueTask>(wrapper.Invoke));
+        return new EffectHandler<TState>(new ActionType(typeof(TAction)), new Func<TState, EffectDispatchContext, ValueTask>(wrapper.Invoke));
     }
 
     private sealed class ActionHandler<TAction>

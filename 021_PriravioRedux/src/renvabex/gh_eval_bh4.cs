@@ -1,10 +1,10 @@
 using Priravio;
 
-internal class gh_eval_bh4
+internal class StateUpdateActionType
 {
     public static ActionType eval_a;
 
-    static gh_eval_bh4()
+    static StateUpdateActionType()
     {
         eval_a = new ActionType(typeof(StateUpdate));
     }

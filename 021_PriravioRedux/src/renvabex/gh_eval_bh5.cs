@@ -1,9 +1,9 @@
 /// <summary>
 /// A state update dispatched as an action: its payload and how it is applied.
 /// </summary>
-internal interface gh_eval_bh5
+internal interface IStateUpdateAction
 {
     object eval_qc();
 
-    gh_eval_bhv eval_qd();
+    StateUpdateConcurrency eval_qd();
 }

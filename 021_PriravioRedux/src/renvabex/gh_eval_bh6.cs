@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 /// <summary>
 /// A state update that builds the new state asynchronously.
 /// </summary>
-internal interface gh_eval_bh6<TState>
+internal interface IAsyncStateUpdateAction<TState>
 {
     Task<TState> eval_qf(TState state);
 }

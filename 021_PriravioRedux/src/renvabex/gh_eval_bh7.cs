@@ -1,7 +1,7 @@
 /// <summary>
 /// A state update that builds the new state synchronously.
 /// </summary>
-internal interface gh_eval_bh7<TState>
+internal interface ISyncStateUpdateAction<TState>
 {
     TState qe(TState state);
 }

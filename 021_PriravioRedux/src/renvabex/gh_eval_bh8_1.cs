@@ -1,7 +1,7 @@
 using System;
-internal class gh_eval_bh8<TState> : gh_eval_bh7<TState>, gh_eval_bh5 where TState : class
+internal class StateUpdateAction<TState> : ISyncStateUpdateAction<TState>, IStateUpdateAction where TState : class
 {
-    private readonly gh_eval_bhv descriptor;
+    private readonly StateUpdateConcurrency descriptor;
 
     private readonly Func<TState, TState> reducer;
 
@@ -9,13 +9,13 @@ internal class gh_eval_bh8<TState> : gh_eval_bh7<TState>, gh_eval_bh5 where TSta
 
     private readonly object payload;
 
-    public gh_eval_bh8(Func<TState, TState> reducer, gh_eval_bhv descriptor)
+    public StateUpdateAction(Func<TState, TState> reducer, StateUpdateConcurrency descriptor)
     {
         this.descriptor = descriptor;
         this.reducer = reducer ?? throw new ArgumentNullException("reducer");
     }
 
-    public gh_eval_bh8(Func<TState, object, TState> reducer, object payload, gh_eval_bhv descriptor)
+    public StateUpdateAction(Func<TState, object, TState> reducer, object payload, StateUpdateConcurrency descriptor)
     {
         this.descriptor = descriptor;
         payloadReducer = reducer ?? throw new ArgumentNullException("reducer");
@@ -29,7 +29,7 @@ internal class gh_eval_bh8<TState> : gh_eval_bh7<TState>, gh_eval_bh5 where TSta
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public gh_eval_bhv eval_qd()
+    public StateUpdateConcurrency eval_qd()
     {
         return descriptor;
     }

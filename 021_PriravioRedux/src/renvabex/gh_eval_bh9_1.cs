@@ -1,8 +1,8 @@
 using System;
 using System.Threading.Tasks;
-internal class gh_eval_bh9<TState> : gh_eval_bh6<TState>, gh_eval_bh5 where TState : class
+internal class AsyncStateUpdateAction<TState> : IAsyncStateUpdateAction<TState>, IStateUpdateAction where TState : class
 {
-    public readonly gh_eval_bhv eval_a;
+    public readonly StateUpdateConcurrency eval_a;
 
     private readonly Func<TState, Task<TState>> reducer;
 
@@ -10,13 +10,13 @@ internal class gh_eval_bh9<TState> : gh_eval_bh6<TState>, gh_eval_bh5 where TSta
 
     private readonly object payload;
 
-    public gh_eval_bh9(Func<TState, Task<TState>> reducer, gh_eval_bhv descriptor)
+    public AsyncStateUpdateAction(Func<TState, Task<TState>> reducer, StateUpdateConcurrency descriptor)
     {
         eval_a = descriptor;
         this.reducer = reducer ?? throw new ArgumentNullException("reducer");
     }
 
-    public gh_eval_bh9(Func<TState, object, Task<TState>> reducer, object payload, gh_eval_bhv descriptor)
+    public AsyncStateUpdateAction(Func<TState, object, Task<TState>> reducer, object payload, StateUpdateConcurrency descriptor)
     {
         eval_a = descriptor;
         payloadReducer = reducer ?? throw new ArgumentNullException("reducer");
@@ -30,7 +30,7 @@ internal class gh_eval_bh9<TState> : gh_eval_bh6<TState>, gh_eval_bh5 where TSta
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public gh_eval_bhv eval_qd()
+    public StateUpdateConcurrency eval_qd()
     {
         return eval_a;
     }

@@ -4,7 +4,7 @@ using Priravio.Modules;
 /// <summary>
 /// 模块类型检查
 /// </summary>
-internal static class gh_eval_bb8
+internal static class ModuleTypeChecker
 {
 	/// <summary>
 	/// 类型不是模块时抛出异常

@@ -7,7 +7,7 @@ namespace Priravio.AspNetCore.Mvc.Conventions;
 
 /// <summary>
 /// What the service convention knows of the app services: which classes they are (every non-abstract class of the
-/// program that implements the app-service marker <c>gh_eval_v3</c>, and the classes described to it), the explicit
+/// program that implements the app-service marker <c>IRemoteService</c>, and the classes described to it), the explicit
 /// descriptions (<see cref="IServiceConventionRegistry"/>) and the contracts (<see cref="RemoteApiContractRegistry"/>).
 /// It is the controller feature's type source: each app service becomes a controller.
 /// </summary>
@@ -19,7 +19,7 @@ internal class ServiceConventionFacade : ITypeFinder, IServiceConventionRegistry
 
     public ICollection<Type> FindTypes()
     {
-        var types = typeof(gh_eval_v3).Assembly.GetTypes()
+        var types = typeof(IRemoteService).Assembly.GetTypes()
             .Where(type => !type.ContainsGenericParameters && ControllerTypeHelper.IsServiceType(type.GetTypeInfo()))
             .ToList();
         foreach (var described in descriptions.Keys.Select(FindImplementationType))
@@ -83,7 +83,7 @@ internal class ServiceConventionFacade : ITypeFinder, IServiceConventionRegistry
             return type;
         }
 
-        var implementations = typeof(gh_eval_v3).Assembly.GetTypes()
+        var implementations = typeof(IRemoteService).Assembly.GetTypes()
             .Where(candidate => ControllerTypeHelper.IsServiceType(candidate.GetTypeInfo()) && describedType.IsAssignableFrom(candidate))
             .Take(2)
             .ToArray();

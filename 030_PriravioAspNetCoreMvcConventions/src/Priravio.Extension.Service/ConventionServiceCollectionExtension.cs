@@ -36,7 +36,7 @@ internal static class ConventionServiceCollectionExtension
         OptionsServiceCollectionExtensions.Configure<MvcOptions>(services, options =>
         {
             options.AddDefaultConventions();
-            options.Filters.Add<gh_eval_vk>();
+            options.Filters.Add<ApiExceptionFilterAttribute>();
         });
 
         services.TryAddSingleton<IProxyActionMetadataResolver, ProxyActionMetadataResolver>();
@@ -44,7 +44,7 @@ internal static class ConventionServiceCollectionExtension
         services.TryAddScoped<RemoteApiProxyContextAccessor>();
         services.TryAddScoped<IRemoteApiProxyContextAccessor>(provider => provider.GetRequiredService<RemoteApiProxyContextAccessor>());
         services.TryAddTransient<ServiceProxyFactory>();
-        services.TryAddTransient(typeof(gh_eval_ahl<>), typeof(LazyServiceProxy<>));
+        services.TryAddTransient(typeof(ILazyServiceAccessor<>), typeof(LazyServiceProxy<>));
         services.TryAddTransient(typeof(ILazyService<>), typeof(LazyServiceProxy<>));
 
         services.TryAddSingleton<ConventionDescriptorDiagnosticBuilder>();

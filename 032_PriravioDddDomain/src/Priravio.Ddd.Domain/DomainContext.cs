@@ -2,7 +2,7 @@ using System;
 
 namespace Priravio.Ddd.Domain;
 
-internal sealed class DomainContext : gh_eval_ami
+internal sealed class DomainContext : IDomainContext
 {
 	public Guid eval_ky()
 	{

@@ -6,6 +6,6 @@ internal static class DomainInitializer
 {
 	public static void AddDomainContext(this IServiceCollection services)
 	{
-		services.AddScoped<gh_eval_ami, DomainContext>();
+		services.AddScoped<IDomainContext, DomainContext>();
 	}
 }

@@ -5,7 +5,7 @@ namespace Priravio.Ddd.Domain;
 /// <summary>
 /// The domain context: creates the ids of new domain objects.
 /// </summary>
-internal interface gh_eval_ami
+internal interface IDomainContext
 {
 	Guid eval_ky();
 }

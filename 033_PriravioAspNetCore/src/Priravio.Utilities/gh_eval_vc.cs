@@ -12,7 +12,7 @@ namespace Priravio.Utilities
 		public override void eval_nz (ServiceConfigurationContext A_0)
 		{
 			RegisterServices(A_0.eval_e());
-			gh_eval_aaz.eval_c<IApplicationBuilder>(A_0.eval_e());
+			ObjectAccessorRegistration.eval_c<IApplicationBuilder>(A_0.eval_e());
 		}
 
 		static void RegisterServices (IServiceCollection services)

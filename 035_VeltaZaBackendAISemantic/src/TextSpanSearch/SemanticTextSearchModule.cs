@@ -46,8 +46,8 @@ internal class SemanticTextSearchModule : PriravioModule
         services.AddSingleton<IDataAccessConfigurationContributor, SemanticMappingContributor>();
         services.AddSingleton(typeof(TextSpanEmbeddingStore<>));
         services.AddSingleton(typeof(ITextSpanIndexer<>), typeof(TextSpanEmbeddingIndexer<>));
-        services.AddSingleton<gh_eval_a8u, FileNameSemanticSplitter>();
-        services.AddSingleton<gh_eval_a8u, FileContentSemanticSplitter>();
-        services.AddSingleton(provider => provider.GetServices<gh_eval_a8u>().ToArray());
+        services.AddSingleton<ISemanticSplitterFactory, FileNameSemanticSplitter>();
+        services.AddSingleton<ISemanticSplitterFactory, FileContentSemanticSplitter>();
+        services.AddSingleton(provider => provider.GetServices<ISemanticSplitterFactory>().ToArray());
     }
 }

@@ -36,7 +36,7 @@ internal class EmbeddingCache
         return _cache.TryGetValue<CachedVector>(span, out var vector) ? vector : null;
     }
 
-    public void Set(string key, gh_eval_a7x output) =>
+    public void Set(string key, TextEmbedding output) =>
         Set(key, output.eval_b);
 
     public void Set(string key, float[] vector)

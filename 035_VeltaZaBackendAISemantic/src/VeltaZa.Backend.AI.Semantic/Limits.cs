@@ -6,5 +6,5 @@ internal class BGEM3
     public const int EmbeddingDim = 768;
     public const int ChunkingLimitsMin = 512;
     public const bool Normalize = true;
-    public const gh_eval_bbe ParentDocInputSource = gh_eval_bbe.eval_a;
+    public const ParentDocInputSource ParentDocInputSource = ParentDocInputSource.eval_a;
 }

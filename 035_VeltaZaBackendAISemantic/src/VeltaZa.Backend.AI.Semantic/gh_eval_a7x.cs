@@ -3,9 +3,9 @@ namespace VeltaZa.Backend.AI.Semantic;
 /// <summary>
 /// A text and its embedding vector (eval_b), as the embedding service returns them and EmbeddingCache.Set keeps them.
 /// </summary>
-internal sealed class gh_eval_a7x
+internal sealed class TextEmbedding
 {
-    public gh_eval_a7x(string text, float[] vector)
+    public TextEmbedding(string text, float[] vector)
     {
         Text = text;
         eval_b = vector;

@@ -5,9 +5,9 @@ using System.Threading.Tasks;
 namespace VeltaZa.Backend.OCR
 {
     /// <summary>
-    /// PaddleOCR engine the queued engine runs: the PaddleOCR recognizer (gh_eval_am2) under the names the queue calls.
+    /// PaddleOCR engine the queued engine runs: the PaddleOCR recognizer (PaddleOcrTextRecognizer) under the names the queue calls.
     /// </summary>
-    class PaddleOcrEngine : gh_eval_am2
+    class PaddleOcrEngine : PaddleOcrTextRecognizer
     {
         /// <summary>
         /// 识别在 OpenVINO 的 CPU 设备上运行，不使用 GPU。

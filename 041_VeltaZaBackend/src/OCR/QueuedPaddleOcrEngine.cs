@@ -10,7 +10,7 @@ using Priravio.Data;
 
 namespace VeltaZa.Backend.OCR
 {
-    class QueuedPaddleOcrEngine : IOcrEngine, gh_eval_bgt<ResourceDirectory>, IDisposable
+    class QueuedPaddleOcrEngine : IOcrEngine, IInitWithContext<ResourceDirectory>, IDisposable
     {
         private readonly StorageManager _storageManager;
         private PaddleOcrEngine? _engine;

@@ -19,12 +19,12 @@ namespace VeltaZa.Backend.Startup
         public override void eval_nz(ServiceConfigurationContext context)
         {
             base.eval_nz(context);
-            gh_eval_blh.eval_a(context.eval_e()).Register(new IRegistration[] {
+            WindsorRegistrationDefaults.eval_a(context.eval_e()).Register(new IRegistration[] {
                     BackendServicesModule.ComponentFor<gh_eval_bq>()
                     .Forward<Priravio.Startup.gh_eval_bg>().LifestyleSingleton(), ComponentFor<HumanReadableTextResolver>()
                     .LifestyleSingleton(), ComponentFor<ModulePaths>().LifestyleSingleton(),
-                    ComponentFor<gh_eval_adi>().LifestyleSingleton(), ComponentFor<gh_eval_bgn>()
-                    .Forward<gh_eval_ww>().Forward<IPostInit>()
+                    ComponentFor<gh_eval_adi>().LifestyleSingleton(), ComponentFor<StartupCheckRunner>()
+                    .Forward<IStartupMessageSink>().Forward<IPostInit>()
                     .LifestyleSingleton() });
         }
 

@@ -15,7 +15,7 @@ internal class WebAppConstants
     public const string Index2FileName = "index2.html";
 }
 
-internal class WebAppManager : gh_eval_bgr, IWebAppManager
+internal class WebAppManager : IAsyncInitService, IWebAppManager
 {
     private readonly ILocalize webAppFileStorage;
     private readonly IWebHostEnvironment webHostEnvironment;
@@ -35,7 +35,7 @@ internal class WebAppManager : gh_eval_bgr, IWebAppManager
         this.startupConfiguration = startupConfiguration;
     }
 
-    public Task eval_bn(gh_eval_abb index)
+    public Task eval_bn(IServiceScopeContext index)
     {
         Task.Run(InitializeWebAppAsync);
         return Task.CompletedTask;
@@ -47,7 +47,7 @@ internal class WebAppManager : gh_eval_bgr, IWebAppManager
         var webRootPath = webHostEnvironment.WebRootPath ?? Path.Combine(webHostEnvironment.ContentRootPath, "wwwroot");
         var webAppDir = Path.Combine(webRootPath, WebAppConstants.WebAppDirName);
 
-        if (gh_eval_v2.eval_c())
+        if (OperatingSystemInfo.eval_c())
         {
             return;
         }
@@ -118,7 +118,7 @@ internal class WebAppManager : gh_eval_bgr, IWebAppManager
         {
             logger.LogWarning(moveError, "[WebAppManager] failed move '{TempFrontendDir}' to {WebAppDir}, fallback to copy",
                 tempFrontendDir, webAppDir);
-            gh_eval_ac1.eval_c(tempFrontendDir, webAppDir);
+            DirectoryPathHelper.eval_c(tempFrontendDir, webAppDir);
         }
 
         logger.LogInformation("[WebAppManager] successfully init web-app form asar");
@@ -132,7 +132,7 @@ internal class WebAppManager : gh_eval_bgr, IWebAppManager
             return true;
         }
 
-        var webApp = new gh_eval_c<int, string[], VeltaZa.WebApp.RuntimeEnvironmentInfo>(
+        var webApp = new WebAppBackendInfo<int, string[], VeltaZa.WebApp.RuntimeEnvironmentInfo>(
             startupConfiguration.Value.Backend.Port, startupConfiguration.Value.Backend.Urls,
             VeltaZa.WebApp.RuntimeEnvironmentInfo.Instance);
 

@@ -4,7 +4,7 @@ using System.IO;
 /// <summary>
 /// 路径比较：路径是否在目录之内
 /// </summary>
-internal static partial class gh_eval_ac1
+internal static partial class DirectoryPathHelper
 {
     /// <summary>
     /// Whether <paramref name="path"/> is <paramref name="directory"/> itself or lies inside it (the volume or source a path

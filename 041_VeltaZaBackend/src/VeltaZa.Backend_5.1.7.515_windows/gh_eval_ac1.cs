@@ -3,7 +3,7 @@ using System.IO;
 /// <summary>
 /// 路径与目录操作
 /// </summary>
-internal static partial class gh_eval_ac1
+internal static partial class DirectoryPathHelper
 {
     /// <summary>
     /// 将目录及其内容复制到目标目录

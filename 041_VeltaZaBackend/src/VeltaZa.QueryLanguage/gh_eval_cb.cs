@@ -5,13 +5,13 @@ using VeltaZa.Common;
 namespace VeltaZa.QueryLanguage
 {
     [System.Diagnostics.DebuggerDisplay("Name={BaseDirectory},Version={Version}")]
-    internal class gh_eval_cb : gh_eval_cc
+    internal class DataDirectory : IDataDirectory
     {
         public static readonly string eval_a = "4.0";
 
         public string eval_d { get; set; }
 
-        public gh_eval_cb(string baseDir)
+        public DataDirectory(string baseDir)
         {
             eval_bj(baseDir ?? throw new ArgumentNullException("baseDir"));
             eval_d = eval_a;

@@ -3,10 +3,10 @@ using System.Threading.Tasks;
 using System;
 using System.Linq;
 
-internal abstract class gh_eval_m2
+internal abstract class TableIdGeneratorBase
 {
 private gh_eval_bg dialect;
-protected gh_eval_m2(gh_eval_bg dialect)
+protected TableIdGeneratorBase(gh_eval_bg dialect)
 {
 this.dialect = dialect;
 }

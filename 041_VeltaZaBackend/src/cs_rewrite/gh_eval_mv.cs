@@ -3,18 +3,18 @@ using System.Threading.Tasks;
 using System;
 using System.Threading;
 
-internal abstract class gh_eval_mv:gh_eval_m2,gh_eval_bgr
+internal abstract class IntTableIdGenerator:TableIdGeneratorBase,IAsyncInitService
 {
 private int currentId = 0;
 private bool initialized = false;
 private gh_eval_bg dialect;
-protected gh_eval_mv(gh_eval_bg dialect) : base(dialect)
+protected IntTableIdGenerator(gh_eval_bg dialect) : base(dialect)
 {
 this.dialect = dialect;
 }
-public async Task eval_bn(gh_eval_abb context)
+public async Task eval_bn(IServiceScopeContext context)
 {
-int maxId = checked((int)await this.eval_c(gh_eval_aba.eval_b<ISession>(context)));
+int maxId = checked((int)await this.eval_c(ServiceScopeContextExtensions.eval_b<ISession>(context)));
 this.lastStoredId = maxId;
 this.currentId = maxId + 1000;
 this.initialized = true;

@@ -3,18 +3,18 @@ using System.Threading.Tasks;
 using System;
 using System.Threading;
 
-internal abstract class gh_eval_mw:gh_eval_m2,gh_eval_bgr
+internal abstract class LongTableIdGenerator:TableIdGeneratorBase,IAsyncInitService
 {
 private long lastStoredId = 0;
 private long currentId = 0;
 private gh_eval_bg dialect;
-protected gh_eval_mw(gh_eval_bg dialect) : base(dialect)
+protected LongTableIdGenerator(gh_eval_bg dialect) : base(dialect)
 {
 this.dialect = dialect;
 }
-public async Task eval_bn(gh_eval_abb context)
+public async Task eval_bn(IServiceScopeContext context)
 {
-long maxId = await this.eval_c(gh_eval_aba.eval_b<ISession>(context));
+long maxId = await this.eval_c(ServiceScopeContextExtensions.eval_b<ISession>(context));
 this.lastStoredId = maxId;
 this.currentId = maxId + 1000;
 this.initialized = true;

@@ -4,9 +4,9 @@ using Microsoft.AspNetCore.SignalR;
 
 internal class HubMessenger : IMessageSender
 {
-	private readonly IHubContext<gh_eval_a9> _hubContext;
+	private readonly IHubContext<AutoStartupHub> _hubContext;
 
-	public IHubContext<gh_eval_a9> HubContext
+	public IHubContext<AutoStartupHub> HubContext
 	{
 		get
 		{
@@ -22,14 +22,14 @@ internal class HubMessenger : IMessageSender
 		}
 	}
 
-	public HubMessenger(IHubContext<gh_eval_a9> hubContext)
+	public HubMessenger(IHubContext<AutoStartupHub> hubContext)
 	{
 		_hubContext = hubContext;
 	}
 
 	public Task SendDebugAsync(string message)
 	{
-		return SendMessageAsync(new gh_eval_nc
+		return SendMessageAsync(new ClientMessage
 		{
 			Message = message,
 			Type = "Debug"
@@ -38,7 +38,7 @@ internal class HubMessenger : IMessageSender
 
 	public Task SendAlertAsync(string message)
 	{
-		return SendMessageAsync(new gh_eval_nc
+		return SendMessageAsync(new ClientMessage
 		{
 			Message = message,
 			Type = "Alert"
@@ -47,7 +47,7 @@ internal class HubMessenger : IMessageSender
 
 	public Task SendErrorAsync(string message)
 	{
-		return SendMessageAsync(new gh_eval_nc
+		return SendMessageAsync(new ClientMessage
 		{
 			Message = message,
 			Level = "Error"
@@ -56,7 +56,7 @@ internal class HubMessenger : IMessageSender
 
 	public Task SendWarningAsync(string message)
 	{
-		return SendMessageAsync(new gh_eval_nc
+		return SendMessageAsync(new ClientMessage
 		{
 			Message = message,
 			Level = "Warning"
@@ -65,7 +65,7 @@ internal class HubMessenger : IMessageSender
 
 	public Task SendSuccessAsync(string message)
 	{
-		return SendMessageAsync(new gh_eval_nc
+		return SendMessageAsync(new ClientMessage
 		{
 			Message = message,
 			Level = "Success"
@@ -79,14 +79,14 @@ internal class HubMessenger : IMessageSender
 
 	public Task SendInformationAsync(string message)
 	{
-		return SendMessageAsync(new gh_eval_nc
+		return SendMessageAsync(new ClientMessage
 		{
 			Message = message,
 			Level = "Information"
 		});
 	}
 
-	public Task SendMessageAsync(gh_eval_nc message)
+	public Task SendMessageAsync(ClientMessage message)
 	{
 		return ClientProxyExtensions.SendAsync(Clients.All, "Message", message, default(CancellationToken));
 	}

@@ -33,7 +33,7 @@ internal sealed class Culture : IEquatable<Culture>
 
     public static Culture GetCulture(string name) => Get(name);
 
-    /// <summary>The culture of that name, or null when there is none (gh_eval_yt.GetFirstAvailable tries names in turn).</summary>
+    /// <summary>The culture of that name, or null when there is none (CultureLookup.GetFirstAvailable tries names in turn).</summary>
     public static Culture eval_a(string name)
     {
         try

@@ -3,7 +3,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Priravio.Globalization;
 using System.Collections.Generic;
 
-internal class gh_eval_abg : gh_eval_abb, IDisposable
+internal class ServiceScopeContext : IServiceScopeContext, IDisposable
 {
     private readonly IServiceScopeFactory scopeFactory;
     private IServiceScope scope;
@@ -12,20 +12,20 @@ internal class gh_eval_abg : gh_eval_abb, IDisposable
     private Culture culture;
     private bool disposed;
 
-    public gh_eval_abg(IServiceScopeFactory scopeFactory)
+    public ServiceScopeContext(IServiceScopeFactory scopeFactory)
     {
         this.scopeFactory = scopeFactory;
         eval_gj(Culture.Default);
     }
 
-    public gh_eval_abg(IServiceProvider serviceProvider, IServiceScopeFactory scopeFactory)
+    public ServiceScopeContext(IServiceProvider serviceProvider, IServiceScopeFactory scopeFactory)
     {
         this.scopeFactory = scopeFactory;
         this.serviceProvider = serviceProvider;
         eval_gj(Culture.Default);
     }
 
-    public gh_eval_abg(IServiceScope scope, IServiceScopeFactory scopeFactory)
+    public ServiceScopeContext(IServiceScope scope, IServiceScopeFactory scopeFactory)
     {
         this.scope = scope;
         this.scopeFactory = scopeFactory;
@@ -47,7 +47,7 @@ internal class gh_eval_abg : gh_eval_abb, IDisposable
         return this.serviceProvider;
     }
 
-    public gh_eval_abb eval_gh() => new gh_eval_abg(this.scopeFactory);
+    public IServiceScopeContext eval_gh() => new ServiceScopeContext(this.scopeFactory);
 
     public Culture eval_gi() => culture;
 

@@ -3,7 +3,7 @@ using System.IO;
 /// <summary>
 /// A file sent as a stream: name, content type, length and content.
 /// </summary>
-internal interface gh_eval_abh : IDisposable
+internal interface IRemoteStreamContent : IDisposable
 {
     string eval_gk();
 

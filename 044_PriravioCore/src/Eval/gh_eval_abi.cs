@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class gh_eval_abi(Stream stream, string fileName = null, string contentType = null, long? length = null, bool disposeStream = true) : gh_eval_abh, IDisposable
+internal class RemoteStreamContent(Stream stream, string fileName = null, string contentType = null, long? length = null, bool disposeStream = true) : IRemoteStreamContent, IDisposable
 {
     private readonly System.IO.Stream stream = stream;
     private readonly bool disposeStream = disposeStream;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Microsoft.Extensions.Configuration;
 
-internal static class gh_eval_abj
+internal static class ConfigurationHelper
 {
     public static IConfigurationRoot eval_a(ConfigurationOptions options = null, Action<IConfigurationBuilder> configure = null)
     {
@@ -10,12 +10,12 @@ internal static class gh_eval_abj
         if (options == null)
             options = new ConfigurationOptions();
 
-        if (gh_eval_ws.eval_h(options.BasePath))
+        if (StringHelper.eval_h(options.BasePath))
             options.BasePath = Directory.GetCurrentDirectory();
 
         configurationBuilder = new ConfigurationBuilder().SetBasePath(options.BasePath).AddJsonFile(options.FileName + ".json", true, true);
 
-        if (!gh_eval_ws.eval_h(options.EnvironmentName))
+        if (!StringHelper.eval_h(options.EnvironmentName))
             configurationBuilder = configurationBuilder.AddJsonFile(options.FileName + "." + options.EnvironmentName + ".json", true, true);
 
         if (options.EnvironmentName == "Development")

@@ -5,7 +5,7 @@ internal class DelegateAsyncDisposable : IAsyncDisposable {
   private readonly Func<Task> _func;
 
   public DelegateAsyncDisposable(Func<Task> func) {
-    gh_eval_zi.eval_a(func, "func");
+    ArgumentCheck.eval_a(func, "func");
     _func = func;
   }
 

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Argument checks.
 /// </summary>
-internal static class gh_eval_zi
+internal static class ArgumentCheck
 {
     /// <summary>
     /// Throws <see cref="ArgumentNullException"/> when <paramref name="value"/> is null.

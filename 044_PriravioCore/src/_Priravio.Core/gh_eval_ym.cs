@@ -3,7 +3,7 @@ using System;
 namespace Priravio.Core
 {
     #region  class gh_eval_ym<T>
-    internal sealed class gh_eval_ym<T> : gh_eval_yo<T>, gh_eval_yp, IDisposable
+    internal sealed class gh_eval_ym<T> : ITypedValueHolder<T>, IUntypedValueHolder, IDisposable
     {
         private T value;
         private readonly bool canWrite;
@@ -39,9 +39,9 @@ namespace Priravio.Core
             value = newValue;
         }
 
-        object gh_eval_yp.a() => value;
+        object IUntypedValueHolder.a() => value;
 
-        void gh_eval_yp.a(object newValue) => value = (T)newValue;
+        void IUntypedValueHolder.a(object newValue) => value = (T)newValue;
 
         [System.Runtime.CompilerServices.SpecialName]
         public bool eval_fe() => true;

@@ -3,7 +3,7 @@ using System;
 namespace Priravio.Core
 {
     #region  class gh_eval_yn<T>
-    internal sealed class gh_eval_yn<T> : gh_eval_yo<T>, gh_eval_yp, IDisposable
+    internal sealed class gh_eval_yn<T> : ITypedValueHolder<T>, IUntypedValueHolder, IDisposable
     {
         public class eval_a
         {
@@ -104,9 +104,9 @@ namespace Priravio.Core
             }
         }
 
-        object gh_eval_yp.a() => fc();
+        object IUntypedValueHolder.a() => fc();
 
-        void gh_eval_yp.a(object newValue) => fd((T)newValue);
+        void IUntypedValueHolder.a(object newValue) => fd((T)newValue);
     }
     #endregion
 }

@@ -3,7 +3,7 @@ namespace Priravio.Core
     /// <summary>
     /// Holds a value that can be read and replaced without knowing its type.
     /// </summary>
-    internal interface gh_eval_yp
+    internal interface IUntypedValueHolder
     {
         /// <summary>Gets the held value.</summary>
         object a();

@@ -1,9 +1,9 @@
 /// <summary>
 /// A component was used before it was initialized (e.g. a predictor provider before its Init).
 /// </summary>
-internal class gh_eval_bgv : InvalidOperationException
+internal class ComponentNotInitializedException : InvalidOperationException
 {
-    public gh_eval_bgv(Type componentType, string message)
+    public ComponentNotInitializedException(Type componentType, string message)
         : base($"{componentType.FullName}: {message}")
     {
         ComponentType = componentType;

@@ -1,5 +1,5 @@
 using System;
-internal class NamedValue : gh_eval_bgu
+internal class NamedValue : IInitContext
 {
 	private readonly string value;
 

@@ -8,7 +8,7 @@ using VeltaZa.FileSystem;
 
 #pragma warning disable CS1591, CS0108, CS8618, CS8625
 
-internal class IntTripleState : gh_eval_avk
+internal class IntTripleState : StateRecordBase
 {
     public IntTripleState(int first)
     {
@@ -21,10 +21,10 @@ internal class IntTripleState : gh_eval_avk
 
     public int Third { get; set; }
 }
-internal class EmptyState : gh_eval_avk
+internal class EmptyState : StateRecordBase
 {
 }
-internal class ValuePairItem<TFirst, TSecond> : gh_eval_avh
+internal class ValuePairItem<TFirst, TSecond> : ItemRecordBase
 {
     public gh_eval_axh Source { get; init; }
 
@@ -34,15 +34,15 @@ internal class ValuePairItem<TFirst, TSecond> : gh_eval_avh
 
     public TraceEntry? State { get; set; }
 }
-internal class ExceptionRecord : gh_eval_bh1
+internal class ExceptionRecord : IScopedDispatchAction
 {
-    public gh_eval_abb Item { get; set; }
+    public IServiceScopeContext Item { get; set; }
 
     public gh_eval_bkg Context { get; set; }
 
     public Exception Error { get; set; }
 }
-internal class NullableIntTripleState : gh_eval_avk
+internal class NullableIntTripleState : StateRecordBase
 {
     public int? First { get; set; }
 

@@ -1,6 +1,6 @@
 /// <summary>
 /// The base of the file system's item records (ValuePairItem).
 /// </summary>
-internal abstract class gh_eval_avh
+internal abstract class ItemRecordBase
 {
 }

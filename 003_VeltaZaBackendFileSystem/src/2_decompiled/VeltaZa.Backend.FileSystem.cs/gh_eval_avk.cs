@@ -1,6 +1,6 @@
 /// <summary>
-/// The base of the file system's small state records (IntTripleState, EmptyState, NullableIntTripleState, gh_eval_ats).
+/// The base of the file system's small state records (IntTripleState, EmptyState, NullableIntTripleState, BatchNumberState).
 /// </summary>
-internal abstract class gh_eval_avk
+internal abstract class StateRecordBase
 {
 }

@@ -2,8 +2,8 @@ using System.Collections.Immutable;
 using VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The state of the filter rule store <see cref="gh_eval_a3d"/> (<c>FileSystemFilterState</c>): the ignore rules of tz_FileSystemIgnore, loaded
-/// at start by the state loader <c>gh_eval_a3a</c>.
+/// The state of the filter rule store <see cref="FileSystemFilterStore"/> (<c>FileSystemFilterState</c>): the ignore rules of tz_FileSystemIgnore, loaded
+/// at start by the state loader <c>FileSystemFilterStateLoader</c>.
 /// </summary>
 internal class FileSystemFilterState
 {

@@ -1,7 +1,7 @@
 using VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The ignore rule of the Windows recycle bins (<c>RecycleBinFilter</c>), one of the platform's rules <c>gh_eval_a3a</c> seeds.
+/// The ignore rule of the Windows recycle bins (<c>RecycleBinFilter</c>), one of the platform's rules <c>FileSystemFilterStateLoader</c> seeds.
 /// </summary>
 internal class RecycleBinFilter
 {

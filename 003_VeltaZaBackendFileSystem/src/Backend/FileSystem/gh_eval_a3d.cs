@@ -7,7 +7,7 @@ using Priravio.Globalization;
 using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.Eval;
 
-internal class gh_eval_a3d : gh_eval_bg5<FileSystemFilterState>, IFileSystemFilter, System.IDisposable
+internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileSystemFilter, System.IDisposable
 {
 	private readonly Microsoft.Extensions.Logging.ILogger logger;
 
@@ -17,11 +17,11 @@ internal class gh_eval_a3d : gh_eval_bg5<FileSystemFilterState>, IFileSystemFilt
 
 	private System.Collections.Generic.Dictionary<string, FilterDefinition[]> sourceFilters;
 
-	public gh_eval_a3d(Microsoft.Extensions.Logging.ILogger<gh_eval_a3d> logger, Priravio.Globalization.ILocalize<gh_eval_a3d> localizer) : base(new FileSystemFilterState(), (gh_eval_bh3)1)
+	public FileSystemFilterStore(Microsoft.Extensions.Logging.ILogger<FileSystemFilterStore> logger, Priravio.Globalization.ILocalize<FileSystemFilterStore> localizer) : base(new FileSystemFilterState(), (StoreDispatchMode)1)
 	{
 		this.logger = logger;
 		this.localizer = localizer;
-		base.eval_am(new System.EventHandler<gh_eval_bih<FileSystemFilterState>>(this.OnStateChanged));
+		base.eval_am(new System.EventHandler<StateChange<FileSystemFilterState>>(this.OnStateChanged));
 		base.eval_ai(new System.EventHandler<FileSystemFilterState>(this.OnStateReplaced));
 	}
 
@@ -33,7 +33,7 @@ internal class gh_eval_a3d : gh_eval_bg5<FileSystemFilterState>, IFileSystemFilt
 
 	private void SetSourceFilters(System.Collections.Generic.Dictionary<string, FilterDefinition[]> filters) => this.sourceFilters = filters;
 
-	private void OnStateChanged(object sender, gh_eval_bih<FileSystemFilterState> e)
+	private void OnStateChanged(object sender, StateChange<FileSystemFilterState> e)
 	{
 		System.Collections.Immutable.ImmutableArray<FileSystemIgnore> rules = e.State.eval_d();
 		this.eval_c(rules);
@@ -53,7 +53,7 @@ internal class gh_eval_a3d : gh_eval_bg5<FileSystemFilterState>, IFileSystemFilt
 			FilterDefinition filter;
 			try
 			{
-				filter = gh_eval_a3d.a(rule, this.localizer);
+				filter = FileSystemFilterStore.a(rule, this.localizer);
 			}
 			catch (System.Exception exception)
 			{
@@ -102,7 +102,7 @@ internal class gh_eval_a3d : gh_eval_bg5<FileSystemFilterState>, IFileSystemFilt
 				}
 				catch (System.Exception exception)
 				{
-					throw gh_eval_a3d.CreateRegexException(expression, exception, localizer);
+					throw FileSystemFilterStore.CreateRegexException(expression, exception, localizer);
 				}
 			case "FileSize":
 				try
@@ -133,7 +133,7 @@ internal class gh_eval_a3d : gh_eval_bg5<FileSystemFilterState>, IFileSystemFilt
 				}
 				catch (System.Exception exception)
 				{
-					throw gh_eval_a3d.CreateRegexException(expression, exception, localizer);
+					throw FileSystemFilterStore.CreateRegexException(expression, exception, localizer);
 				}
 			case "AbsolutePath":
 				return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, joinedPath, new System.Func<FilterContext, FilterEvaluation>(MatchPathPrefix));
@@ -149,7 +149,7 @@ internal class gh_eval_a3d : gh_eval_bg5<FileSystemFilterState>, IFileSystemFilt
 				}
 				catch (System.Exception exception)
 				{
-					throw gh_eval_a3d.CreateRegexException(expression, exception, localizer);
+					throw FileSystemFilterStore.CreateRegexException(expression, exception, localizer);
 				}
 			default:
 				if (string.IsNullOrEmpty(entity.FilterType))
@@ -232,11 +232,11 @@ internal class gh_eval_a3d : gh_eval_bg5<FileSystemFilterState>, IFileSystemFilt
 				return FilterEvaluation.c;
 			}
 			start = index + word.Length;
-			if (index > 0 && !gh_eval_ac1.eval_a(str[index - 1]))
+			if (index > 0 && !DirectoryPathHelper.eval_a(str[index - 1]))
 			{
 				continue;
 			}
-			if (index + word.Length == str.Length || gh_eval_ac1.eval_a(str[index + word.Length]))
+			if (index + word.Length == str.Length || DirectoryPathHelper.eval_a(str[index + word.Length]))
 			{
 				return FilterEvaluation.b;
 			}
@@ -317,14 +317,14 @@ internal class gh_eval_a3d : gh_eval_bg5<FileSystemFilterState>, IFileSystemFilt
 		'/'
 	}, System.StringSplitOptions.None);
 
-	public gh_eval_a3d eval_h() => this;
+	public FileSystemFilterStore eval_h() => this;
 
 	private void OnStateReplaced(object sender, FileSystemFilterState state) => this.eval_c(state.eval_d());
 
 	protected override void eval_nl(bool A_0)
 	{
 		base.eval_nl(A_0);
-		base.eval_an(new System.EventHandler<gh_eval_bih<FileSystemFilterState>>(this.OnStateChanged));
+		base.eval_an(new System.EventHandler<StateChange<FileSystemFilterState>>(this.OnStateChanged));
 		base.eval_aj(new System.EventHandler<FileSystemFilterState>(this.OnStateReplaced));
 	}
 

@@ -4,7 +4,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// A row of tz_FileSystem (<c>gh_eval_gl</c>): the id, the row's version for optimistic locking, the file's version and
-/// latest version, its creation and setup times; the path is the entity's own (see <see cref="gh_eval_awk"/>).
+/// latest version, its creation and setup times; the path is the entity's own (see <see cref="EntityFileSystem"/>).
 /// </summary>
 internal abstract class Entity
 {

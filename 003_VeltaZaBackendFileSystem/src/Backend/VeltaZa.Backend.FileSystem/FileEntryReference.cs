@@ -7,5 +7,5 @@ internal class FileEntryReference
 {
     public string FileId { get; set; }
 
-    public gh_eval_awk File { get; set; }
+    public EntityFileSystem File { get; set; }
 }

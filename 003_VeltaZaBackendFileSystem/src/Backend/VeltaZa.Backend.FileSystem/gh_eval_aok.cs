@@ -1,6 +1,6 @@
 namespace VeltaZa.Backend.FileSystem
 {
-    internal partial class gh_eval_awk
+    internal partial class EntityFileSystem
     {
         public const int MaximumRootFolderNameLength = 500;
         public const int MaximumFolderNameLength = 755;

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem
 {
     [FlagAttribute]
     [System.Diagnostics.DebuggerDisplay("Id={Id},Name={Name},Directory={Directory},Version={Version}")]
-    internal partial class gh_eval_awk : gh_eval_gl, IFileObject, ISourceBound, IIdentifiable, IPathEntry, gh_eval_gj, IFileEntry, IFileSystemEntry, IFileDocument
+    internal partial class EntityFileSystem : gh_eval_gl, IFileObject, ISourceBound, IIdentifiable, IPathEntry, IFileIndexEntry, IFileEntry, IFileSystemEntry, IFileDocument
     {
         private FileEntryStatus _status;
         /// <summary>
@@ -40,11 +40,11 @@ namespace VeltaZa.Backend.FileSystem
             set { _directory = value; }
         }
 
-        public gh_eval_awk()
+        public EntityFileSystem()
         {
         }
 
-        public gh_eval_awk(FileSystemInfo fsi, string id, string sourceId)
+        public EntityFileSystem(FileSystemInfo fsi, string id, string sourceId)
         {
             Id = id;
             SourceId = sourceId;
@@ -63,7 +63,7 @@ namespace VeltaZa.Backend.FileSystem
             Size = fileType == FileEntryType.File ? fileInfo.Length : 0;
         }
 
-        public gh_eval_awk(IFileObject source, FileEntryStatus status)
+        public EntityFileSystem(IFileObject source, FileEntryStatus status)
         {
             Id = source.Id;
             Version = source.Version;

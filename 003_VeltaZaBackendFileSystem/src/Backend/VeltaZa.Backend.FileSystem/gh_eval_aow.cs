@@ -3,7 +3,7 @@ using System.IO;
 
 namespace VeltaZa.Backend.FileSystem
 {
-    internal partial class gh_eval_awk
+    internal partial class EntityFileSystem
     {
         public override string Path
         {

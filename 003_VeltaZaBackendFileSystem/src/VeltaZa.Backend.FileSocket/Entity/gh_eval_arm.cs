@@ -23,27 +23,27 @@ namespace VeltaZa.Backend.FileSystem;
 
 internal class gh_eval_arm
 {
-    private readonly gh_eval_ark _settings;
-    private readonly gh_eval_arl[] _entries;
-    private readonly gh_eval_j1 _source;
+    private readonly SearchContextOptions _settings;
+    private readonly SearchContextItem[] _entries;
+    private readonly ParsedQueryExpression _source;
 
-    public gh_eval_arm(gh_eval_j1 source, gh_eval_ark settings)
+    public gh_eval_arm(ParsedQueryExpression source, SearchContextOptions settings)
     {
         this._settings = settings;
         this._source = source;
-        this._entries = new gh_eval_arl[source.eval_ch().Length];
+        this._entries = new SearchContextItem[source.eval_ch().Length];
         for (int index = 0; index < this._entries.Length; index++)
         {
-            this._entries[index] = new gh_eval_arl(source.eval_ch()[index]);
+            this._entries[index] = new SearchContextItem(source.eval_ch()[index]);
         }
     }
 
-    public gh_eval_arl[] eval_a
+    public SearchContextItem[] eval_a
     {
         get => this._entries;
     }
 
-    public gh_eval_j1 eval_b
+    public ParsedQueryExpression eval_b
     {
         get => this._source;
     }

@@ -3,7 +3,7 @@ using System.Text.Json;
 namespace VeltaZa.Backend.FileSystem.Domain;
 
 /// <summary>
-/// A condition as the expression of a filter rule: the JSON that the filter rule store (gh_eval_a3d) reads back.
+/// A condition as the expression of a filter rule: the JSON that the filter rule store (FileSystemFilterStore) reads back.
 /// </summary>
 internal static class ConditionFormatter
 {

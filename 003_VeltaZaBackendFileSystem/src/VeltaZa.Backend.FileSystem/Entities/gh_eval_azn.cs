@@ -6,13 +6,13 @@ namespace VeltaZa.Backend.FileSystem.Entities;
 
 internal class NtfsVolumeHandle : IDisposable
 {
-    public readonly gh_eval_azb Volume;
+    public readonly VolumeIndexFiles Volume;
 
-    internal gh_eval_bl<gh_eval_azb> Pool;
+    internal ReferenceCountedValue<VolumeIndexFiles> Pool;
     public readonly NtfsDatabaseState State;
     protected bool Disposed;
 
-    public gh_eval_bk<gh_eval_azb> Acquire()
+    public ReferenceCountedHandle<VolumeIndexFiles> Acquire()
     {
         return Pool.eval_e();
     }
@@ -27,12 +27,12 @@ internal class NtfsVolumeHandle : IDisposable
         return Volume?.eval_b();
     }
 
-    public NtfsVolumeHandle(gh_eval_azb volume, gh_eval_bl<gh_eval_azb> pool, NtfsDatabaseState state)
+    public NtfsVolumeHandle(VolumeIndexFiles volume, ReferenceCountedValue<VolumeIndexFiles> pool, NtfsDatabaseState state)
     {
         Volume = volume;
         Pool = pool;
         State = state;
-        Pool = new gh_eval_bl<gh_eval_azb>(volume);
+        Pool = new ReferenceCountedValue<VolumeIndexFiles>(volume);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -4,11 +4,11 @@ namespace VeltaZa.Backend.FileSystem.Entities;
 
 internal sealed class NtfsEntryStore : IDisposable
 {
-    private readonly gh_eval_ayx<gh_eval_a2a> _buffer = new gh_eval_ayx<gh_eval_a2a>();
+    private readonly SlotStack<VolumeIndexNode> _buffer = new SlotStack<VolumeIndexNode>();
 
     private bool _disposed;
 
-	public gh_eval_a2a[] Read(int count, out int total)
+	public VolumeIndexNode[] Read(int count, out int total)
 	{
         if (_disposed)
         {

@@ -21,7 +21,7 @@ using System.Web;
 
 namespace VeltaZa.Backend.FileSystem;
 
-internal class gh_eval_ark
+internal class SearchContextOptions
 {
     private readonly gh_eval_h6 _mode;
     private readonly SearchEngineSource _source;
@@ -29,7 +29,7 @@ internal class gh_eval_ark
     private readonly FileSystemSource[] _excludeFilters;
     private readonly ResultPrefer _attributes;
 
-    public gh_eval_ark(gh_eval_h6 mode, SearchEngineSource source, FileSystemSource[] includeFilters = null, FileSystemSource[] excludeFilters = null, ResultPrefer attributes = ResultPrefer.eval_f)
+    public SearchContextOptions(gh_eval_h6 mode, SearchEngineSource source, FileSystemSource[] includeFilters = null, FileSystemSource[] excludeFilters = null, ResultPrefer attributes = ResultPrefer.eval_f)
     {
         this._mode = mode;
         this._source = source;

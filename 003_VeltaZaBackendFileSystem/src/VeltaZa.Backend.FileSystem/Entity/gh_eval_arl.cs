@@ -21,14 +21,14 @@ using System.Web;
 
 namespace VeltaZa.Backend.FileSystem;
 
-internal class gh_eval_arl
+internal class SearchContextItem
 {
-    public gh_eval_arl(gh_eval_j5 item)
+    public SearchContextItem(ParsedQueryTerm item)
     {
         this.eval_a = item;
     }
 
-    public gh_eval_j5 eval_a
+    public ParsedQueryTerm eval_a
     {
         get; set;
     }

@@ -11,7 +11,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 class FileSystemBrowseAppService(
     IServiceProvider serviceProvider,
-    gh_eval_a1j uowMgr,
+    VolumeService uowMgr,
     PathHasher pathHasher,
     IFileSystemSourceRegistry backend,
     FileSystemEntryStore autoCompleteHandler,
@@ -23,7 +23,7 @@ class FileSystemBrowseAppService(
     private readonly IFileSystemSourceRegistry backend = backend;
     [NonSerialized] private string? directory;
     private FileSystemEntryStore autoCompleteHandler = autoCompleteHandler;
-    private gh_eval_bkg session = gh_eval_bky.eval_a(session);
+    private gh_eval_bkg session = SessionWrapperFactory.eval_a(session);
     private IObjectMapper suggestionsQueryHandler = suggestionsQueryHandler;
 
     public IEnumerable<FileItem> GetByDirectory(FileSystemBrowseQuery query)
@@ -32,7 +32,7 @@ class FileSystemBrowseAppService(
 
         if (directory == null)
         {
-            var sessions = FileEntryQueries.QueryWithoutDirectory(session).ToDictionary(x => x.Path, gh_eval_ac4.eval_e);
+            var sessions = FileEntryQueries.QueryWithoutDirectory(session).ToDictionary(x => x.Path, FilePathHelper.eval_e);
             var drives = DriveInfo.GetDrives().Select(x => new DirectoryInfo(x.Name));
             return Enumerate(drives, sessions);
         }
@@ -56,13 +56,13 @@ class FileSystemBrowseAppService(
         
         var sessionFilesUsingSqlServerFullText = autoCompleteHandler.eval_a(array.Select(x => x.FullName)).GetAwaiter().GetResult();
 
-        var mapByPath = sessionFilesUsingSqlServerFullText?.ToDictionary(x => x.Path, gh_eval_ac4.eval_e)
-                        ?? new Dictionary<string, gh_eval_awk>(gh_eval_ac4.eval_e);
+        var mapByPath = sessionFilesUsingSqlServerFullText?.ToDictionary(x => x.Path, FilePathHelper.eval_e)
+                        ?? new Dictionary<string, EntityFileSystem>(FilePathHelper.eval_e);
 
         return Enumerate(array, mapByPath);
     }
 
-    private IEnumerable<FileItem> Enumerate(IEnumerable<FileSystemInfo> infos, Dictionary<string, gh_eval_awk> map)
+    private IEnumerable<FileItem> Enumerate(IEnumerable<FileSystemInfo> infos, Dictionary<string, EntityFileSystem> map)
     {
         foreach (var info in infos)
         {

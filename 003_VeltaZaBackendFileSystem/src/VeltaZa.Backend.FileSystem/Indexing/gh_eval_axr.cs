@@ -2,9 +2,9 @@
 /// The state of a folder job of the batch processors (<c>DirectoryBatchProcessorBase</c>): the folder whose rows of
 /// tz_FileSystem are processed.
 /// </summary>
-internal class gh_eval_axr
+internal class DirectoryJobState
 {
-    public gh_eval_axr(string directory)
+    public DirectoryJobState(string directory)
     {
         Directory = directory;
     }

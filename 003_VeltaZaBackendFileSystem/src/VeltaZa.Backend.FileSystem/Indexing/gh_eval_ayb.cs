@@ -5,5 +5,5 @@ namespace VeltaZa.FileSystem;
 internal abstract class ProcessorBase<TState, TResult>
 {
 	public abstract IAsyncEnumerable<TResult> Process(TState state);
-	protected abstract IAsyncEnumerable<TResult> ProcessBatch(gh_eval_ayc<TState, TResult> batch);
+	protected abstract IAsyncEnumerable<TResult> ProcessBatch(DirectoryJobBatch<TState, TResult> batch);
 }

@@ -1,20 +1,21 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// One batch of a folder job (<c>DirectoryBatchProcessorBase</c>): the job's state, the batch's rows of tz_FileSystem and
 /// their writes. A row given to <see cref="s9"/> is written when the batch is flushed (<see cref="eval_r0"/>), so until
 /// then tz_FileSystem holds the row as the batch found it.
 /// </summary>
-internal class gh_eval_ayc<TState, TResult>
+internal class DirectoryJobBatch<TState, TResult>
 {
     private readonly TState _state;
-    private readonly IList<gh_eval_awk> _entries;
+    private readonly IList<EntityFileSystem> _entries;
     private readonly gh_eval_bkg _session;
     private readonly List<object> _pending = new List<object>();
 
-    public gh_eval_ayc(TState state, IList<gh_eval_awk> entries, gh_eval_bkg session)
+    public DirectoryJobBatch(TState state, IList<EntityFileSystem> entries, gh_eval_bkg session)
     {
         _state = state;
         _entries = entries;
@@ -22,13 +23,13 @@ internal class gh_eval_ayc<TState, TResult>
     }
 
     /// <summary>The rows of the batch.</summary>
-    public IList<gh_eval_awk> eval_c() => _entries;
+    public IList<EntityFileSystem> eval_c() => _entries;
 
     /// <summary>The job's state.</summary>
     public TState eval_d() => _state;
 
     /// <summary>The batch's writes.</summary>
-    public gh_eval_ayc<TState, TResult> eval_e() => this;
+    public DirectoryJobBatch<TState, TResult> eval_e() => this;
 
     /// <summary>Updates the row when the batch is flushed.</summary>
     public void s9(object entity)

@@ -1,6 +1,6 @@
 using Priravio.Data;
 
-internal class gh_eval_ats : gh_eval_avk
+internal class BatchNumberState : StateRecordBase
 {
 	public int? CurrentBatchNumber { get; set; }
 }

@@ -18,12 +18,12 @@ namespace VeltaZa.Backend.FileSystem;
 internal class QuarantineAppService : IQuarantineAppService
 {
     private readonly ISessionFactory _sessionFactory;
-    private readonly gh_eval_avc _registry;
+    private readonly FileSystemSourceRegistry _registry;
     private readonly QuarantineFileStore _fileStore;
     private readonly QuarantineAuditLog _auditLog;
     private readonly ILogger<QuarantineAppService> _logger;
 
-    public QuarantineAppService(ISessionFactory sessionFactory, gh_eval_avc registry, QuarantineFileStore fileStore, QuarantineAuditLog auditLog, ILogger<QuarantineAppService> logger)
+    public QuarantineAppService(ISessionFactory sessionFactory, FileSystemSourceRegistry registry, QuarantineFileStore fileStore, QuarantineAuditLog auditLog, ILogger<QuarantineAppService> logger)
     {
         _sessionFactory = sessionFactory;
         _registry = registry;

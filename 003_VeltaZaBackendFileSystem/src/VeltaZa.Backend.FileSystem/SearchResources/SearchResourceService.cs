@@ -127,7 +127,7 @@ internal class SearchResourceService : ISearchResourceService
         return string.IsNullOrEmpty(text) || System.Enum.TryParse(text, true, out mode);
     }
 
-    private static SearchResultDto ToDto(gh_eval_aup file) => new()
+    private static SearchResultDto ToDto(FileSearchResultEntry file) => new()
     {
         Id = file.Id,
         Name = file.Name,

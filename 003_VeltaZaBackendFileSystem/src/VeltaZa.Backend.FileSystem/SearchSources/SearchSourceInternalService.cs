@@ -5,16 +5,16 @@ using Priravio.ErrorHandling;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// Reloads the sources of tz_FileSystemSource into the <see cref="gh_eval_avc"/>; a source named by id must
+/// Reloads the sources of tz_FileSystemSource into the <see cref="FileSystemSourceRegistry"/>; a source named by id must
 /// have a row.
 /// </summary>
 internal class SearchSourceInternalService : ISearchSourceInternalService
 {
     private readonly ISessionFactory _sessionFactory;
-    private readonly gh_eval_avc _registry;
+    private readonly FileSystemSourceRegistry _registry;
     private readonly ILogger<SearchSourceInternalService> _logger;
 
-    public SearchSourceInternalService(ISessionFactory sessionFactory, gh_eval_avc registry, ILogger<SearchSourceInternalService> logger)
+    public SearchSourceInternalService(ISessionFactory sessionFactory, FileSystemSourceRegistry registry, ILogger<SearchSourceInternalService> logger)
     {
         _sessionFactory = sessionFactory;
         _registry = registry;

@@ -19,14 +19,14 @@ namespace VeltaZa.Backend.FileSystem;
 internal class SearchSourceService : ISearchSourceService
 {
     private readonly ISessionFactory _sessionFactory;
-    private readonly gh_eval_avc _registry;
+    private readonly FileSystemSourceRegistry _registry;
     private readonly IVolumeService _volumes;
     private readonly ILogger<SearchSourceService> _logger;
     private readonly IEnumerable<ISourceOperateChecker> _checkers;
     private readonly Services.IFileSystemIgnoreRepository _ignores;
     private readonly IObjectMapper _objectMapper;
 
-    public SearchSourceService(ISessionFactory sessionFactory, gh_eval_avc registry, IVolumeService volumes, ILogger<SearchSourceService> logger,
+    public SearchSourceService(ISessionFactory sessionFactory, FileSystemSourceRegistry registry, IVolumeService volumes, ILogger<SearchSourceService> logger,
         IEnumerable<ISourceOperateChecker> checkers = null, Services.IFileSystemIgnoreRepository ignores = null, IObjectMapper objectMapper = null)
     {
         _ignores = ignores;

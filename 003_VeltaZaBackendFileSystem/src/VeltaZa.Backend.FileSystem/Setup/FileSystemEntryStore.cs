@@ -10,7 +10,7 @@ using VeltaZa.Backend.FileSystem.FileCrud.Repositories;
 namespace VeltaZa.Backend.FileSystem.Setup;
 
 /// <summary>
-/// The sources' files and folders as the index has them, in tz_FileSystem (the file entity <c>gh_eval_awk</c>: path, times,
+/// The sources' files and folders as the index has them, in tz_FileSystem (the file entity <c>EntityFileSystem</c>: path, times,
 /// size; ids from <see cref="FileSystemIdGenerator"/>): written by the index setup,
 /// kept by the change processor, and compared with the folder by the change scan (<see cref="ChangeScan.FileSystemChangeFolderScanner"/>);
 /// the folder browse reads the rows of the paths it lists (<c>FileSystemEntryStore</c>).
@@ -30,16 +30,16 @@ internal class FileSystemEntryStore
     public Task ReplaceAsync(FileSystemSource source) => WriteAsync(source.Id, null, FileSystemSourceIndexer.Enumerate(source.Directory));
 
     /// <summary>The rows of the given paths.</summary>
-    public async Task<IList<gh_eval_awk>> eval_a(IEnumerable<string> paths)
+    public async Task<IList<EntityFileSystem>> eval_a(IEnumerable<string> paths)
     {
         var list = paths.ToList();
         if (list.Count == 0)
         {
-            return new List<gh_eval_awk>();
+            return new List<EntityFileSystem>();
         }
 
         using var session = _sessionFactory.OpenStatelessSession();
-        return await FileEntryQueries.GetByPathsAsync(gh_eval_bky.eval_a(session), list);
+        return await FileEntryQueries.GetByPathsAsync(SessionWrapperFactory.eval_a(session), list);
     }
 
     /// <summary>Deletes the source's rows.</summary>
@@ -82,7 +82,7 @@ internal class FileSystemEntryStore
         await delete.ExecuteUpdateAsync();
         foreach (var info in entries)
         {
-            await session.InsertAsync(new gh_eval_awk(info, _ids.NextId(info is FileInfo ? FileEntryType.File : FileEntryType.Directory), sourceId));
+            await session.InsertAsync(new EntityFileSystem(info, _ids.NextId(info is FileInfo ? FileEntryType.File : FileEntryType.Directory), sourceId));
         }
 
         await transaction.CommitAsync();

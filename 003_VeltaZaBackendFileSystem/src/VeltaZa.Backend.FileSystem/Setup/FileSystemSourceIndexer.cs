@@ -30,11 +30,11 @@ internal class FileSystemSourceIndexer
     private readonly DefaultFileContentProvider _contentProvider;
     private readonly ILogger<FileSystemSourceIndexer> _logger;
     private readonly IEnumerable<IResolveProviderFactory> _providerFactories;
-    private readonly gh_eval_a32 _ignore;
-    private readonly gh_eval_a3d _filters;
+    private readonly FileSystemChangeIgnoreRules _ignore;
+    private readonly FileSystemFilterStore _filters;
 
     public FileSystemSourceIndexer(IndexWriterHost index, DefaultFileContentProvider contentProvider, ILogger<FileSystemSourceIndexer> logger,
-        IEnumerable<IResolveProviderFactory> providerFactories = null, gh_eval_a32 ignore = null, gh_eval_a3d filters = null)
+        IEnumerable<IResolveProviderFactory> providerFactories = null, FileSystemChangeIgnoreRules ignore = null, FileSystemFilterStore filters = null)
     {
         _filters = filters;
         _index = index;
@@ -155,11 +155,11 @@ internal class FileSystemSourceIndexer
         _filters?.eval_i() is { } sourceFilters && sourceFilters.TryGetValue(sourceId, out var filters)
         && FilterExtensions.b(new FilterEntry(info), filters) == FilterResult.eval_c;
 
-    // the files the index takes: what the watchers' ignore rules (gh_eval_a32) leave out, a folder with all under it, stays out
+    // the files the index takes: what the watchers' ignore rules (FileSystemChangeIgnoreRules) leave out, a folder with all under it, stays out
     private IEnumerable<FileInfo> EnumerateFiles(string directory) => Enumerate(directory, _ignore).OfType<FileInfo>();
 
     /// <summary>The files and folders under the folder that the index takes (hidden, system and linked ones are left out).</summary>
-    internal static IEnumerable<FileSystemInfo> Enumerate(string directory, gh_eval_a32 ignore = null)
+    internal static IEnumerable<FileSystemInfo> Enumerate(string directory, FileSystemChangeIgnoreRules ignore = null)
     {
         var options = new EnumerationOptions
         {

@@ -13,7 +13,7 @@ using VeltaZa.Core;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The sources' setup queue (the written half of gh_eval_avc; the source store is its half in Source/): a source that is
+/// The sources' setup queue (the written half of FileSystemSourceRegistry; the source store is its half in Source/): a source that is
 /// new (None) or whose setup was cut short (Setup, Upgrade) gets its folder
 /// indexed; a source marked Removing has its documents deleted from the index and its row kept as Removed (the quarantine's
 /// search sources). It follows the store
@@ -21,7 +21,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// background task, one at a time, and keeps the source's status in tz_FileSystemSource (Setup → Completed or SetupFail;
 /// Removing → Removed or RemoveFail).
 /// </summary>
-internal partial class gh_eval_avc : gh_eval_bg4<FileSystemSourceState>, gh_eval_a0p, gh_eval_aam, IEntrySource, IDisposable
+internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemSourceState>, ISourceSetupQueue, gh_eval_aam, IEntrySource, IDisposable
 {
     private readonly FileSystemSourceIndexer _indexer;
     private readonly FileSystemEntryStore _entries;
@@ -33,16 +33,16 @@ internal partial class gh_eval_avc : gh_eval_bg4<FileSystemSourceState>, gh_eval
     private int _sequence;
 
     /// <summary>The start task of the queue (after the store's "FileSystemSourceLoad"): queues the sources left pending.</summary>
-    private gh_eval_be8 SetupTask()
+    private ITaskOperation SetupTask()
     {
-        return new gh_eval_be7<Unit>("FileSystemSourceSetup", TaskName.eval_a("建立源文件夹索引"), _ =>
+        return new DelegateTaskOperation<Unit>("FileSystemSourceSetup", TaskName.eval_a("建立源文件夹索引"), _ =>
         {
             QueuePending(eval_ap());
             return Task.FromResult<Unit>(default);
         });
     }
 
-    public Task eval_mv(FileSystemSource source, gh_eval_abb context)
+    public Task eval_mv(FileSystemSource source, IServiceScopeContext context)
     {
         if (source.Status == FileSystemSourceStatus.Removing || source.Status == FileSystemSourceStatus.Removed)
         {
@@ -53,7 +53,7 @@ internal partial class gh_eval_avc : gh_eval_bg4<FileSystemSourceState>, gh_eval
         return Task.CompletedTask;
     }
 
-    public async Task eval_mw(FileSystemSource source, gh_eval_abb context)
+    public async Task eval_mw(FileSystemSource source, IServiceScopeContext context)
     {
         if (source.Status == FileSystemSourceStatus.Removing)
         {
@@ -81,7 +81,7 @@ internal partial class gh_eval_avc : gh_eval_bg4<FileSystemSourceState>, gh_eval
         return Queue("Remove", source, "删除索引", RemoveAsync);
     }
 
-    private void OnSourcesChanged(object sender, gh_eval_bih<FileSystemSourceState> change)
+    private void OnSourcesChanged(object sender, StateChange<FileSystemSourceState> change)
     {
         QueuePending(eval_ap());
     }
@@ -118,7 +118,7 @@ internal partial class gh_eval_avc : gh_eval_bg4<FileSystemSourceState>, gh_eval
         }
 
         var taskId = "FileSystemSource" + key + "_" + Interlocked.Increment(ref _sequence);
-        var task = new gh_eval_be7<int>(taskId, TaskName.eval_a(name + " " + source.Directory), context => Task.Run(async () =>
+        var task = new DelegateTaskOperation<int>(taskId, TaskName.eval_a(name + " " + source.Directory), context => Task.Run(async () =>
         {
             var cancellationToken = context.eval_e().eval_ae();
             await _gate.WaitAsync(cancellationToken);

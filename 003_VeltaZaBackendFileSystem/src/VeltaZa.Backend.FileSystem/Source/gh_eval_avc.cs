@@ -18,25 +18,25 @@ using VeltaZa.Core;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The source store (the written half of gh_eval_avc that loads and finds the sources; the setup queue is its half in
+/// The source store (the written half of FileSystemSourceRegistry that loads and finds the sources; the setup queue is its half in
 /// Setup/): the sources of tz_FileSystemSource in <see cref="FileSystemSourceState"/>: the task "FileSystemSourceLoad"
 /// loads them when the program starts (AllSources: every row; Sources: those not being removed), and the store finds them
 /// by id or folder (through the sources' state service, <see cref="FileSystemSourceStateService"/>, which reads the store's state).
 /// </summary>
-internal partial class gh_eval_avc : gh_eval_bg4<FileSystemSourceState>, IFileSystemSourceRegistry, IEntrySource, gh_eval_bh0<FileSystemSourceState>
+internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemSourceState>, IFileSystemSourceRegistry, IEntrySource, IStateLoader<FileSystemSourceState>
 {
     private readonly ISessionFactory _sessionFactory;
-    private readonly ILogger<gh_eval_avc> _logger;
+    private readonly ILogger<FileSystemSourceRegistry> _logger;
     private readonly IStateService<FileSystemTopologyState> _volumes;
     private readonly ILogger<FileSystemSourceStateLoader> _loaderLogger;
     private readonly FileSystemSourceStateService _sources;
 
     /// <param name="runner">The task runner of the setup queue; without it (a store read by a test) nothing is queued.</param>
     /// <param name="volumes">The volumes the loader gives the sources (none: each source's volume is offline).</param>
-    public gh_eval_avc(IDispatcher dispatcher, ISessionFactory sessionFactory, FileSystemSourceIndexer indexer, FileSystemEntryStore entries,
-        TaskRunner runner, ILogger<gh_eval_avc> logger, SemanticIndexingProcessor semantic = null, FaceIndexingProcessor faces = null,
+    public FileSystemSourceRegistry(IDispatcher dispatcher, ISessionFactory sessionFactory, FileSystemSourceIndexer indexer, FileSystemEntryStore entries,
+        TaskRunner runner, ILogger<FileSystemSourceRegistry> logger, SemanticIndexingProcessor semantic = null, FaceIndexingProcessor faces = null,
         IStateService<FileSystemTopologyState> volumes = null, ILogger<FileSystemSourceStateLoader> loaderLogger = null)
-        : base(new gh_eval_bg5<FileSystemSourceState>(), dispatcher)
+        : base(new AsyncStore<FileSystemSourceState>(), dispatcher)
     {
         _sessionFactory = sessionFactory;
         _logger = logger;
@@ -54,12 +54,12 @@ internal partial class gh_eval_avc : gh_eval_bg4<FileSystemSourceState>, IFileSy
         }
     }
 
-    /// <summary>The store of the sources, to which their add and remove outcomes are dispatched (the hub notifications gh_eval_a08).</summary>
-    public gh_eval_bhz<FileSystemSourceState> Store => (gh_eval_bhz<FileSystemSourceState>)Root;
+    /// <summary>The store of the sources, to which their add and remove outcomes are dispatched (the hub notifications FileSystemSourceHubEffects).</summary>
+    public IStore<FileSystemSourceState> Store => (IStore<FileSystemSourceState>)Root;
 
-    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, BackgroundTaskOwner options)
+    public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, BackgroundTaskOwner options)
     {
-        yield return new gh_eval_be7<Unit>("FileSystemSourceLoad", TaskName.eval_a("加载源文件夹"), async _ =>
+        yield return new DelegateTaskOperation<Unit>("FileSystemSourceLoad", TaskName.eval_a("加载源文件夹"), async _ =>
         {
             await LoadAsync();
             return default;

@@ -9,12 +9,12 @@ using VeltaZa.Backend.FileSystem.Actions;
 
 namespace VeltaZa.Backend.FileSystem;
 
-internal class OsVolumeStore : gh_eval_bg5<VolumeState>
+internal class OsVolumeStore : AsyncStore<VolumeState>
 {
     readonly IServiceScopeFactory _scope;
     readonly ILogger<OsVolumeStore> _log;
 
-    public OsVolumeStore(ILogger<OsVolumeStore> log, IServiceScopeFactory scope) : base(default, CreateInitialState(), gh_eval_bh3.b)
+    public OsVolumeStore(ILogger<OsVolumeStore> log, IServiceScopeFactory scope) : base(default, CreateInitialState(), StoreDispatchMode.b)
     {
         _log = log;
         _scope = scope;

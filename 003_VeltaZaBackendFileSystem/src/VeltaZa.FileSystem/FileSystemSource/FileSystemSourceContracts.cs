@@ -1,3 +1,5 @@
+using VeltaZa.Backend.FileSystem.Domain.Model.Destination;
+
 namespace VeltaZa.FileSystem;
 
 using Microsoft.AspNetCore.Mvc;

@@ -60,9 +60,9 @@ internal sealed class FileSystemChangeWatchQueue : IEntrySource, IDisposable
         }
     }
 
-    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, BackgroundTaskOwner options)
+    public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, BackgroundTaskOwner options)
     {
-        yield return new gh_eval_be7<Unit>(ProcessTaskId, TaskName.eval_a("处理文件变更"), async taskContext =>
+        yield return new DelegateTaskOperation<Unit>(ProcessTaskId, TaskName.eval_a("处理文件变更"), async taskContext =>
         {
             await RunAsync(taskContext.eval_e().eval_ae());
             return default;

@@ -13,7 +13,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// Watches the sources' folders from the program's start: its background task "FileSystemChangeWatch" starts one
-/// <see cref="gh_eval_a4l"/> per source of the registry (those loaded by "FileSystemSourceLoad" and those added later)
+/// <see cref="SourceFolderWatcher"/> per source of the registry (those loaded by "FileSystemSourceLoad" and those added later)
 /// and stops the watcher of a source that is removed. The watchers hand their changes to the change queue
 /// (<see cref="FileSystemChangeWatchQueue"/>).
 /// </summary>
@@ -24,7 +24,7 @@ internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
     public static readonly TimeSpan SourceCheckInterval = TimeSpan.FromSeconds(10);
 
     private readonly IFileSystemSourceRegistry _sources;
-    private readonly gh_eval_a32 _ignoreRules;
+    private readonly FileSystemChangeIgnoreRules _ignoreRules;
     private readonly FileSystemChangeWatchQueue _changeQueue;
     private readonly IBackendActivity _activity;
     private readonly SubscriptionFeatureGate _suspension;
@@ -37,7 +37,7 @@ internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
 
     public FileSystemChangeWatchService(
         IFileSystemSourceRegistry sources,
-        gh_eval_a32 ignoreRules,
+        FileSystemChangeIgnoreRules ignoreRules,
         FileSystemChangeWatchQueue changeQueue,
         IBackendActivity activity,
         SubscriptionFeatureGate suspension,
@@ -58,9 +58,9 @@ internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
         _logger = loggerFactory.CreateLogger<FileSystemChangeWatchService>();
     }
 
-    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb context, BackgroundTaskOwner options)
+    public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, BackgroundTaskOwner options)
     {
-        yield return new gh_eval_be7<Unit>(WatchTaskId, TaskName.eval_a("监视源文件夹的变更"), async taskContext =>
+        yield return new DelegateTaskOperation<Unit>(WatchTaskId, TaskName.eval_a("监视源文件夹的变更"), async taskContext =>
         {
             await RunAsync(taskContext.eval_e());
             return default;
@@ -108,7 +108,7 @@ internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
                     continue;
                 }
 
-                var watcher = new gh_eval_a4l(_ignoreRules, _loggerFactory.CreateLogger<gh_eval_a4l>(), _listeners(), _activity,
+                var watcher = new SourceFolderWatcher(_ignoreRules, _loggerFactory.CreateLogger<SourceFolderWatcher>(), _listeners(), _activity,
                     _changeQueue, _suspension, _changeIds, _sourceResolver);
                 try
                 {
@@ -141,5 +141,5 @@ internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
 
     public void Dispose() => StopAll();
 
-    private sealed record Watch(string Directory, gh_eval_a4l Watcher);
+    private sealed record Watch(string Directory, SourceFolderWatcher Watcher);
 }

@@ -5,7 +5,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The file system watcher of one source's folder (<c>FileSystemChangeWatcher</c>), over <see cref="FileSystemWatcher"/> (inotify on
-/// Linux, ReadDirectoryChangesW on Windows). <see cref="gh_eval_a4l"/> sets it up: filters, sub-folders, the handlers of
+/// Linux, ReadDirectoryChangesW on Windows). <see cref="SourceFolderWatcher"/> sets it up: filters, sub-folders, the handlers of
 /// changed/created/deleted/renamed; <see cref="r"/> starts (or resumes) raising events, <see cref="q"/> pauses them.
 /// </summary>
 internal sealed class FileSystemChangeWatcher : IDisposable

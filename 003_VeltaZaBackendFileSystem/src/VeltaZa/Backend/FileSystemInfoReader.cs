@@ -27,8 +27,8 @@ internal static class FileSystemInfoReader
         return directory.Exists ? directory : null;
     }
 
-    // the folder of a file row (gh_eval_awk): with its trailing separator, as the rows' folder queries (FileEntryQueries) and the
-    // folder move (gh_eval_ayg) read it
+    // the folder of a file row (EntityFileSystem): with its trailing separator, as the rows' folder queries (FileEntryQueries) and the
+    // folder move (FolderMoveProcessor) read it
     public static string? eval_a(string fullName, string name)
     {
         var directory = fullName.Substring(0, fullName.Length - name.Length);

@@ -16,10 +16,10 @@ using VeltaZa.FileSystem.FileChange;
 
 namespace VeltaZa.Backend.FileSystem;
 
-class gh_eval_a4l :
+class SourceFolderWatcher :
     IDisposable
 {
-    private readonly gh_eval_a32 _ignoreRules;
+    private readonly FileSystemChangeIgnoreRules _ignoreRules;
     private readonly ILogger _logger;
     private readonly IFileSystemChangeListener[] _listeners;
     private FileSystemChangeWatcher _watcher;
@@ -30,8 +30,8 @@ class gh_eval_a4l :
     private readonly PathSourceResolver _renameResolver;
     private bool _disposed;
 
-    public gh_eval_a4l(
-        gh_eval_a32 ignoreRules,
+    public SourceFolderWatcher(
+        FileSystemChangeIgnoreRules ignoreRules,
         ILogger logger,
         IEnumerable<IFileSystemChangeListener> listeners,
         IBackendActivity activity,
@@ -102,9 +102,9 @@ class gh_eval_a4l :
     }
     private static void SubscribeToLifetime(BackgroundTaskOwner lifetime, FileSystemChangeWatcher watcher)
     {
-        lifetime.eval_d(((gh_eval_be3 arg) =>
+        lifetime.eval_d(((BackgroundTaskStatus arg) =>
         {
-            if (arg != (gh_eval_be3)0)
+            if (arg != (BackgroundTaskStatus)0)
             {
                 if ((uint)((int)arg - 1) > 1u)
                 {

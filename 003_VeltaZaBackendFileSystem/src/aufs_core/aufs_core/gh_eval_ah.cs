@@ -2,7 +2,7 @@
 /// The times of a volume index record (from its $STANDARD_INFORMATION): creation, last write and last access, as
 /// Windows file times.
 /// </summary>
-internal readonly struct gh_eval_ah
+internal readonly struct NtfsRecordTimes
 {
     public readonly ulong eval_a;
 
@@ -10,7 +10,7 @@ internal readonly struct gh_eval_ah
 
     public readonly ulong eval_e;
 
-    public gh_eval_ah(ulong creationTime, ulong lastWriteTime, ulong lastAccessTime)
+    public NtfsRecordTimes(ulong creationTime, ulong lastWriteTime, ulong lastAccessTime)
     {
         eval_a = creationTime;
         eval_c = lastWriteTime;

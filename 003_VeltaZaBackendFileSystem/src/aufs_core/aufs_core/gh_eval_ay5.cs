@@ -8,7 +8,7 @@ using VeltaZa.Backend.FileSystem.Implementations.Ntfs;
 /// stands in the name file (byte offset, length in chars), its depth under the root, its times and its size.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
-struct gh_eval_ay5
+struct MainBlockRecord
 {
     public uint eval_d;
 
@@ -22,7 +22,7 @@ struct gh_eval_ay5
 
     public byte eval_l;
 
-    public gh_eval_ah eval_g;
+    public NtfsRecordTimes eval_g;
 
     public ulong f;
 }

@@ -4,7 +4,7 @@ using System;
 /// A stack of slots in one array: <see cref="eval_a(int, out int)"/> takes <c>count</c> slots from the top (the array may
 /// grow, keeping what it holds), <see cref="eval_a(int)"/> gives the top <c>count</c> back.
 /// </summary>
-internal sealed class gh_eval_ayx<T> : IDisposable
+internal sealed class SlotStack<T> : IDisposable
 {
     private T[] _items = new T[64];
     private int _top;

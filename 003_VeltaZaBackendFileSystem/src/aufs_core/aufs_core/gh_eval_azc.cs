@@ -6,9 +6,9 @@ using System.Runtime.InteropServices;
 /// Header of a meta block entry (<c>MetaBlockFile</c>): the length in chars of the text that follows it.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
-struct gh_eval_azc
+struct MetaBlockHeader
 {
-    public static readonly unsafe uint eval_b = (uint)sizeof(gh_eval_azc);
+    public static readonly unsafe uint eval_b = (uint)sizeof(MetaBlockHeader);
 
     public uint a;
 

@@ -7,9 +7,9 @@ using System.Runtime.InteropServices;
 /// which follow the header in that order.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
-struct gh_eval_aze
+struct LineEntryHeader
 {
-    public static readonly unsafe uint eval_b = (uint)sizeof(gh_eval_aze);
+    public static readonly unsafe uint eval_b = (uint)sizeof(LineEntryHeader);
 
     public uint eval_a;
 
@@ -19,7 +19,7 @@ struct gh_eval_aze
 
     public int ayv;
 
-    public gh_eval_aze(uint id, ushort primary, ushort secondary, ushort compact)
+    public LineEntryHeader(uint id, ushort primary, ushort secondary, ushort compact)
     {
         eval_a = id;
         eval_d = primary;
@@ -34,5 +34,5 @@ struct gh_eval_aze
     public uint eval_f() => (uint)ayu * sizeof(char);
 
     /// <summary>Size in bytes of the entry: the header and its three texts.</summary>
-    public unsafe uint eval_h() => (uint)(sizeof(gh_eval_aze) + (eval_d + ayu + ayv) * sizeof(char));
+    public unsafe uint eval_h() => (uint)(sizeof(LineEntryHeader) + (eval_d + ayu + ayv) * sizeof(char));
 }

@@ -3,11 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-class gh_eval_azg: gh_eval_azf
+class MemoryLineSource: ILineSource
 {
     public class eval_b
     {
-        public eval_b(string key, gh_eval_aze layout, string primary, string secondary, string? compact)
+        public eval_b(string key, LineEntryHeader layout, string primary, string secondary, string? compact)
         {
             eval_a = key;
             this.b = layout;
@@ -18,7 +18,7 @@ class gh_eval_azg: gh_eval_azf
 
         public readonly string eval_a;
 
-        public gh_eval_aze b;
+        public LineEntryHeader b;
 
         public string eval_c;
 
@@ -45,18 +45,18 @@ class gh_eval_azg: gh_eval_azf
 
         public void a(string key, string secondary, string primary, string? compact)
         {
-            gh_eval_aze layout = new gh_eval_aze(0, (ushort)primary.Length, (ushort)secondary.Length, compact == null ? (ushort)0 : (ushort)compact.Length);
+            LineEntryHeader layout = new LineEntryHeader(0, (ushort)primary.Length, (ushort)secondary.Length, compact == null ? (ushort)0 : (ushort)compact.Length);
             this.eval_b.Add(new eval_b(key, layout, primary.ToLowerInvariant(), secondary.ToLowerInvariant(), compact?.ToLowerInvariant()));
         }
 
         public void a(string key, string secondary, string primary)
         {
             var compact = secondary.Replace(" ", "");
-            gh_eval_aze layout = new gh_eval_aze(0, (ushort)primary.Length, (ushort)secondary.Length, (compact.Length == primary.Length) ? (ushort)0 : (ushort)compact.Length);
+            LineEntryHeader layout = new LineEntryHeader(0, (ushort)primary.Length, (ushort)secondary.Length, (compact.Length == primary.Length) ? (ushort)0 : (ushort)compact.Length);
             this.eval_b.Add(new eval_b(key, layout, primary.ToLowerInvariant(), secondary.ToLowerInvariant(), compact?.ToLowerInvariant()));
         }
 
-        public void a(string key, gh_eval_aze layout, string primary, string secondary, string? compact)
+        public void a(string key, LineEntryHeader layout, string primary, string secondary, string? compact)
         {
             this.eval_b.Add(new eval_b(key, layout, primary, secondary, compact));
         }
@@ -81,7 +81,7 @@ class gh_eval_azg: gh_eval_azf
         variantIndex = 0;
     }
 
-    public unsafe gh_eval_aze* cag(scoped in long position)
+    public unsafe LineEntryHeader* cag(scoped in long position)
     {
         if (currentPointer != IntPtr.Zero)
         {
@@ -111,13 +111,13 @@ class gh_eval_azg: gh_eval_azf
             }
         }
 
-        gh_eval_aze entry = currentGroup.eval_b[currentIndex].b;
+        LineEntryHeader entry = currentGroup.eval_b[currentIndex].b;
 
-        IntPtr pointer = Marshal.AllocHGlobal(Marshal.SizeOf<gh_eval_aze>(entry));
+        IntPtr pointer = Marshal.AllocHGlobal(Marshal.SizeOf<LineEntryHeader>(entry));
         Marshal.StructureToPtr(entry, pointer, false);
 
         currentPointer = pointer;
-        return (gh_eval_aze*)pointer.ToPointer();
+        return (LineEntryHeader*)pointer.ToPointer();
     }
 
     public ReadOnlySpan<char> cah(scoped in uint content, scoped in int variant)
@@ -140,9 +140,9 @@ class gh_eval_azg: gh_eval_azf
         }
     }
 
-    unsafe gh_eval_aze* gh_eval_azf.eval_b(in long position)
+    unsafe LineEntryHeader* ILineSource.eval_b(in long position)
         => cag(in position);
 
-    ReadOnlySpan<char> gh_eval_azf.eval_b(in uint content, in int variant)
+    ReadOnlySpan<char> ILineSource.eval_b(in uint content, in int variant)
         => cah(in content, in variant);
 }

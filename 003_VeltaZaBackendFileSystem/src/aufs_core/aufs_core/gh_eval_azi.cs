@@ -4,7 +4,7 @@ using System;
 using Microsoft.Win32.SafeHandles;
 using System.Buffers;
 
-class gh_eval_azi
+class VolumeMonitor
 {
     public SafeFileHandle eval_a;
     public IntPtr eval_b;

@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 /// A block file of the volume index: a file mapped into memory, read and written through <see cref="eval_j"/> at byte
 /// offsets (names, line entries and their text).
 /// </summary>
-unsafe class gh_eval_azl : IDisposable
+unsafe class MappedBlockFile : IDisposable
 {
     private readonly MemoryMappedFile _file;
     private readonly MemoryMappedViewAccessor _view;
@@ -19,7 +19,7 @@ unsafe class gh_eval_azl : IDisposable
 
     public readonly string eval_b;
 
-    public gh_eval_azl(FileInfo info, string library)
+    public MappedBlockFile(FileInfo info, string library)
     {
         eval_b = library;
         _file = MemoryMappedFile.CreateFromFile(info.FullName, FileMode.Open, null, 0, MemoryMappedFileAccess.ReadWrite);
@@ -27,7 +27,7 @@ unsafe class gh_eval_azl : IDisposable
         eval_j = Map(_view);
     }
 
-    public gh_eval_azl(string path, string library, long capacity)
+    public MappedBlockFile(string path, string library, long capacity)
     {
         eval_b = library;
         var directory = Path.GetDirectoryName(Path.GetFullPath(path));

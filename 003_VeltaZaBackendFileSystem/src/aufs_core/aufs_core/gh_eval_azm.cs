@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using VeltaZa.Backend.FileSystem;
 
-class gh_eval_azm : IComparer<gh_eval_jn<gh_eval_a17>>
+class NtfsHitComparer : IComparer<ScoredHit<UsnRecordListItem>>
 {
-    public static readonly gh_eval_azm eval_a =new gh_eval_azm();
+    public static readonly NtfsHitComparer eval_a =new NtfsHitComparer();
 
-    public int Compare(gh_eval_jn<gh_eval_a17> x, gh_eval_jn<gh_eval_a17> y)
+    public int Compare(ScoredHit<UsnRecordListItem> x, ScoredHit<UsnRecordListItem> y)
     {
         int valueCmp = x.b.CompareTo(y.b);
 

@@ -2,15 +2,15 @@ using System;
 using System.Threading;
 
 /// <summary>
-/// A handle on a value shared by <see cref="gh_eval_bl{T}"/>; disposing it gives the reference back.
+/// A handle on a value shared by <see cref="ReferenceCountedValue{T}"/>; disposing it gives the reference back.
 /// </summary>
-internal sealed class gh_eval_bk<T> : IDisposable where T : class
+internal sealed class ReferenceCountedHandle<T> : IDisposable where T : class
 {
-    private gh_eval_bl<T> _owner;
+    private ReferenceCountedValue<T> _owner;
 
     public readonly T eval_a;
 
-    public gh_eval_bk(T value, gh_eval_bl<T> owner)
+    public ReferenceCountedHandle(T value, ReferenceCountedValue<T> owner)
     {
         eval_a = value;
         _owner = owner;

@@ -4,13 +4,13 @@ using System.Threading;
 /// <summary>
 /// Shares a value among readers: each <see cref="eval_e"/> hands out a handle and counts it until the handle is disposed.
 /// </summary>
-internal sealed class gh_eval_bl<T> : IDisposable where T : class
+internal sealed class ReferenceCountedValue<T> : IDisposable where T : class
 {
     private readonly T _value;
     private int _references;
     private bool _disposed;
 
-    public gh_eval_bl(T value)
+    public ReferenceCountedValue(T value)
     {
         _value = value;
     }
@@ -18,11 +18,11 @@ internal sealed class gh_eval_bl<T> : IDisposable where T : class
     /// <summary>The shared value.</summary>
     public T eval_a => _value;
 
-    public gh_eval_bk<T> eval_e()
+    public ReferenceCountedHandle<T> eval_e()
     {
         ObjectDisposedException.ThrowIf(_disposed, this);
         Interlocked.Increment(ref _references);
-        return new gh_eval_bk<T>(_value, this);
+        return new ReferenceCountedHandle<T>(_value, this);
     }
 
     /// <summary>The number of handles not yet disposed.</summary>

@@ -7,6 +7,6 @@ internal enum ResultPrefer : byte
 {
     Precision = 0,
 
-    /// <summary>No preference: the default of a search context (gh_eval_ark).</summary>
+    /// <summary>No preference: the default of a search context (SearchContextOptions).</summary>
     eval_f = 1
 }

@@ -5,7 +5,7 @@ using VeltaZa.Backend.Search.Contracts.Models;
 namespace VeltaZa.FileSystem.Searching;
 
 /// <summary>
-/// One text of a search (gh_eval_ju of the query text group): the words, how they are matched, and the time range they ask for.
+/// One text of a search (ParsedQueryNode of the query text group): the words, how they are matched, and the time range they ask for.
 /// </summary>
 internal class SearchTextItem
 {

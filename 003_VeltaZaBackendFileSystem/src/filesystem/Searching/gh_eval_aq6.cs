@@ -7,11 +7,11 @@ namespace VeltaZa.Backend.FileSystem.Searching;
 /// </summary>
 internal class RawFileSearchParams
 {
-    private readonly gh_eval_ark _options;
+    private readonly SearchContextOptions _options;
     private gh_eval_j0 _query;
     private gh_eval_arm[] _filters;
 
-    public RawFileSearchParams(gh_eval_j0 query, gh_eval_arm[] filters, gh_eval_ark options)
+    public RawFileSearchParams(gh_eval_j0 query, gh_eval_arm[] filters, SearchContextOptions options)
     {
         Query = query;
         Filters = filters;
@@ -31,7 +31,7 @@ internal class RawFileSearchParams
         }
     }
 
-    public gh_eval_ark Options
+    public SearchContextOptions Options
     {
         get
         {

@@ -7,7 +7,7 @@ internal abstract class DatabaseInitializer(IHostEnvironment context)
     public const string UserName = "drasatec";
     public const string Password = "<db-password>";
     public const string DatabaseName = "guihaidatasearch";
-    public const gh_eval_bfz DefaultFamily = gh_eval_bfz.Family1;
+    public const DatabaseSqlFamily DefaultFamily = DatabaseSqlFamily.Family1;
 
     private readonly IHostEnvironment environment = context;
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// The family of SQL a database initializer writes; the initializers of this program write the first.
 /// </summary>
-internal enum gh_eval_bfz
+internal enum DatabaseSqlFamily
 {
     Family1 = 1
 }

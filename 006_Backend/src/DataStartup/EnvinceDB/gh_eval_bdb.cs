@@ -9,7 +9,7 @@ using Priravio.Core.Game;
 
 namespace VeltaZa.Backend.Startup;
 
-internal partial class gh_eval_bdb
+internal partial class DatabaseBoot
 {
     internal async Task<(ProcessRunner, ISessionFactory)> eval_a(string connectionString)
     {
@@ -65,7 +65,7 @@ internal partial class gh_eval_bdb
             }
             else
             {
-                connect = gh_eval_bdf.eval_b(cl, connectionString);
+                connect = DatabaseSessionFactoryBuilder.eval_b(cl, connectionString);
                 if (startResultSource.Task.IsCompleted)
                 {
                     startResult = await startResultSource.Task;

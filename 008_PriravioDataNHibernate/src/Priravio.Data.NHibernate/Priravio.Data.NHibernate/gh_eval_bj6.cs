@@ -3,12 +3,12 @@ using Newtonsoft.Json;
 /// <summary>
 /// Json.NET serializer settings that can be built up fluently.
 /// </summary>
-internal class gh_eval_bj6 : JsonSerializerSettings
+internal class FluentJsonSerializerSettings : JsonSerializerSettings
 {
     /// <summary>
     /// Adds a converter to the settings and returns them.
     /// </summary>
-    public gh_eval_bj6 eval_a(JsonConverter converter)
+    public FluentJsonSerializerSettings eval_a(JsonConverter converter)
     {
         Converters.Add(converter);
         return this;

@@ -4,7 +4,7 @@ using Newtonsoft.Json.Converters;
 /// <summary>
 /// The shared Json.NET converters of the data layer.
 /// </summary>
-internal static class gh_eval_bj7
+internal static class DataJsonConverters
 {
     /// <summary>
     /// Date and time converters.

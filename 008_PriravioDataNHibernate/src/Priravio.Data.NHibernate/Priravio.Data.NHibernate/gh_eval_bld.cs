@@ -122,9 +122,9 @@ internal static class JsonHelper
 
         private static JsonSerializerSettings serializerSettings;
 
-        private static gh_eval_bj6 customSettings;
+        private static FluentJsonSerializerSettings customSettings;
 
-        private static gh_eval_bj6 customIsoDateSettings;
+        private static FluentJsonSerializerSettings customIsoDateSettings;
 
         public static JsonSerializerSettings SerializerSettings
         {
@@ -132,21 +132,21 @@ internal static class JsonHelper
             set { serializerSettings = value; }
         }
 
-        public static gh_eval_bj6 CustomSettings
+        public static FluentJsonSerializerSettings CustomSettings
         {
             get { return customSettings; }
             set { customSettings = value; }
         }
 
-        public static gh_eval_bj6 CustomIsoDateSettings
+        public static FluentJsonSerializerSettings CustomIsoDateSettings
         {
             get { return customIsoDateSettings; }
             set { customIsoDateSettings = value; }
         }
 
-        public static gh_eval_bj6 CreateSettings()
+        public static FluentJsonSerializerSettings CreateSettings()
         {
-            return new gh_eval_bj6
+            return new FluentJsonSerializerSettings
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = Resolver,
@@ -168,17 +168,17 @@ internal static class JsonHelper
                 MissingMemberHandling = MissingMemberHandling.Ignore
             };
             serializerSettings = CreateSettings();
-            customSettings = new gh_eval_bj6
+            customSettings = new FluentJsonSerializerSettings
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = new NHibernateJsonSerializationStrategy()
-            }.eval_a(gh_eval_bj7.eval_a.eval_b);
-            customIsoDateSettings = new gh_eval_bj6
+            }.eval_a(DataJsonConverters.eval_a.eval_b);
+            customIsoDateSettings = new FluentJsonSerializerSettings
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = new NHibernateJsonSerializationStrategy(),
                 DateFormatHandling = DateFormatHandling.IsoDateFormat
-            }.eval_a(gh_eval_bj7.eval_a.a);
+            }.eval_a(DataJsonConverters.eval_a.a);
         }
     }
 }

@@ -19,7 +19,7 @@ using ISession = global::NHibernate.ISession;
 /// </summary>
 internal static class NHibernateRegistrationExtensions {
     public static void AddNHibernate(this IServiceCollection services, string configFile) {
-        if (gh_eval_aak.eval_a<IWindsorContainer>(services) is WindsorContainer container) {
+        if (ServiceLookupHelper.eval_a<IWindsorContainer>(services) is WindsorContainer container) {
             container.Register(Castle.MicroKernel.Registration.Component.For<ISessionFactory>().UsingFactoryMethod(kernel => {
                 var mappingProviders = kernel.ResolveAll<IMappingProvider>();
                 var configurators = kernel.ResolveAll<IDataAccessConfigurationContributor>();
@@ -29,8 +29,8 @@ internal static class NHibernateRegistrationExtensions {
                 options.MappingProviders = mappingProviders;
                 return BuildSessionFactory(options);
             }).LifestyleSingleton(), Castle.MicroKernel.Registration.Component.For<DataAccessBehavior>().LifestyleSingleton(),
-                gh_eval_blh.eval_a<IDataContext>(Castle.MicroKernel.Registration.Component.For<IDataContext>().ImplementedBy<DataContext>()),
-                gh_eval_blh.eval_a<NHibernateDataContext>(Castle.MicroKernel.Registration.Component.For<NHibernateDataContext>().Forward<INHibernateDataContext>()), gh_eval_blh.eval_a<NHibernateStatelessSession>(Castle.MicroKernel.Registration.Component.For<NHibernateStatelessSession>().Forward<gh_eval_bkk>()), gh_eval_blh.eval_a<ISession>(Castle.MicroKernel.Registration.Component.For<ISession>().UsingFactoryMethod(kernel => kernel.Resolve<INHibernateDataContext>().GetSession())), gh_eval_blh.eval_a<IStatelessSession>(Castle.MicroKernel.Registration.Component.For<IStatelessSession>().UsingFactoryMethod(kernel => kernel.Resolve<NHibernateStatelessSession>().CreateOrGetSession())));
+                WindsorRegistrationDefaults.eval_a<IDataContext>(Castle.MicroKernel.Registration.Component.For<IDataContext>().ImplementedBy<DataContext>()),
+                WindsorRegistrationDefaults.eval_a<NHibernateDataContext>(Castle.MicroKernel.Registration.Component.For<NHibernateDataContext>().Forward<INHibernateDataContext>()), WindsorRegistrationDefaults.eval_a<NHibernateStatelessSession>(Castle.MicroKernel.Registration.Component.For<NHibernateStatelessSession>().Forward<gh_eval_bkk>()), WindsorRegistrationDefaults.eval_a<ISession>(Castle.MicroKernel.Registration.Component.For<ISession>().UsingFactoryMethod(kernel => kernel.Resolve<INHibernateDataContext>().GetSession())), WindsorRegistrationDefaults.eval_a<IStatelessSession>(Castle.MicroKernel.Registration.Component.For<IStatelessSession>().UsingFactoryMethod(kernel => kernel.Resolve<NHibernateStatelessSession>().CreateOrGetSession())));
             return;
         }
 

@@ -3,7 +3,7 @@ using Castle.MicroKernel.Registration;
 /// <summary>
 /// Defaults for Windsor registrations of the framework.
 /// </summary>
-internal static class gh_eval_blh
+internal static class WindsorRegistrationDefaults
 {
     /// <summary>
     /// Gives the registration the lifestyle of the Microsoft DI scope: one instance per scope (request, job), released
@@ -17,6 +17,6 @@ internal static class gh_eval_blh
     /// <summary>The Windsor container behind the service collection (as modules register into it).</summary>
     public static Castle.Windsor.IWindsorContainer eval_a(Microsoft.Extensions.DependencyInjection.IServiceCollection services)
     {
-        return gh_eval_aak.eval_a<Castle.Windsor.IWindsorContainer>(services);
+        return ServiceLookupHelper.eval_a<Castle.Windsor.IWindsorContainer>(services);
     }
 }

@@ -10,6 +10,6 @@ internal interface ISelfTestTarget : IAsyncDisposable
 
 	string WorkDirectory { get; }
 
-	/// <summary>The base address (the name the runner gh_eval_ao2 calls).</summary>
+	/// <summary>The base address (the name the runner SelfTestRunner calls).</summary>
 	Uri eval_lk() => BaseAddress;
 }

@@ -1,7 +1,8 @@
 using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
 using VeltaZaSelfTest;
+using VeltaZa.Backend.FileSystem.Domain.Model.Destination;
 
-internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
+internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 {
     private async Task eval_b(z context, SelfTestScenarioContext reporter)
     {
@@ -14,7 +15,7 @@ internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
             };
             try
             {
-                var removed = await fk.eval_ju().RemoveSource(new gh_eval_a0y { Id = source.Id });
+                var removed = await fk.eval_ju().RemoveSource(new RemoveSourceDto { Id = source.Id });
                 SelfTestScenarioContext.eval_a(removed.ActionStatusCode == 0, "RemoveSource failed for '" + source.Id + "'.");
                 await eval_b(sourceScope.eval_c, "Source '" + source.Directory + "' was not cleaned up within the expected time.");
             }

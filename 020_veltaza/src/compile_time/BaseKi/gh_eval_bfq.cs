@@ -1,4 +1,4 @@
-class gh_eval_bfq
+class PdbPurgeState
 {
     static bool? _hasPurge;
     public static bool? _HasPured

@@ -1,4 +1,4 @@
-class gh_eval_bfr
+class PdbPurgeRecord
 {
     bool? _hasPurge;
     public bool? HasPured

@@ -2,31 +2,31 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 
-class gh_eval_bfs : gh_eval_bgr
+class PdbFileCleaner : IAsyncInitService
 {
     private readonly Microsoft.Extensions.Hosting.IHostEnvironment _env;
 
-    public gh_eval_bfs(Microsoft.Extensions.Hosting.IHostEnvironment env)
+    public PdbFileCleaner(Microsoft.Extensions.Hosting.IHostEnvironment env)
     {
         _env = env;
     }
 
-    public Task eval_bn(gh_eval_abb request)
+    public Task eval_bn(IServiceScopeContext request)
     {
         return Task.Run(CleanProject);
     }
 
-    static void WriteObj(FileInfo file, gh_eval_bfr obj)
+    static void WriteObj(FileInfo file, PdbPurgeRecord obj)
     {
-        File.WriteAllText(file.FullName, gh_eval_ac8.eval_b<gh_eval_bfr>(obj));
+        File.WriteAllText(file.FullName, JsonTextHelper.eval_b<PdbPurgeRecord>(obj));
     }
 
-    static gh_eval_bfr? ReadObj(FileInfo file)
+    static PdbPurgeRecord? ReadObj(FileInfo file)
     {
         try
         {
             if (file.Exists)
-                return gh_eval_ac8.eval_a<gh_eval_bfr>(File.ReadAllText(file.FullName));
+                return JsonTextHelper.eval_a<PdbPurgeRecord>(File.ReadAllText(file.FullName));
         }
         catch (Exception ex)
         {
@@ -42,7 +42,7 @@ class gh_eval_bfs : gh_eval_bgr
         var obj = ReadObj(checkFile);
         if (obj == null)
         {
-            obj = new gh_eval_bfr();
+            obj = new PdbPurgeRecord();
         }
 
         string[] pdbFiles = Directory.GetFiles(rootDir, "*.pdb", SearchOption.AllDirectories);
@@ -58,7 +58,7 @@ class gh_eval_bfs : gh_eval_bgr
         else
         {
             obj.HasPured = true;
-            gh_eval_bfq._HasPured = true;
+            PdbPurgeState._HasPured = true;
         }
 
         if (changes > 0)

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// Windows 物理内存（KB）
 /// </summary>
-internal static class gh_eval_bee
+internal static class WindowsPhysicalMemory
 {
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
     private class MemoryStatusEx

@@ -3,7 +3,7 @@ using System.IO;
 /// <summary>
 /// Linux 物理内存（KB），读取 /proc/meminfo
 /// </summary>
-internal static class gh_eval_bef
+internal static class LinuxPhysicalMemory
 {
     /// <summary>
     /// 物理内存总量（KB）

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 /// <summary>
 /// macOS 物理内存（KB），读取 sysctl 与 vm_stat
 /// </summary>
-internal static class gh_eval_bei
+internal static class MacPhysicalMemory
 {
     /// <summary>
     /// 可用物理内存（KB）：空闲页与可回收页

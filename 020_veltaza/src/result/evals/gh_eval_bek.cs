@@ -1,4 +1,4 @@
-internal class gh_eval_bek
+internal class HardwareInfo
 {
     public static float eval_a(float A_0 = 0.5f)
     {
@@ -27,15 +27,15 @@ internal class gh_eval_bek
         {
             if (System.OperatingSystem.IsWindows())
             {
-                result = gh_eval_bee.eval_c();
+                result = WindowsPhysicalMemory.eval_c();
             }
             else if (System.OperatingSystem.IsLinux())
             {
-                result = gh_eval_bef.eval_b();
+                result = LinuxPhysicalMemory.eval_b();
             }
             else
             {
-                result = gh_eval_bei.eval_a();
+                result = MacPhysicalMemory.eval_a();
             }
         }
         catch (System.Exception)
@@ -73,15 +73,15 @@ internal class gh_eval_bek
     {
         if (System.OperatingSystem.IsWindows())
         {
-            return gh_eval_bee.eval_b();
+            return WindowsPhysicalMemory.eval_b();
         }
         if (System.OperatingSystem.IsLinux())
         {
-            return gh_eval_bef.eval_a();
+            return LinuxPhysicalMemory.eval_a();
         }
         if (System.OperatingSystem.IsMacOS())
         {
-            return gh_eval_bei.eval_b();
+            return MacPhysicalMemory.eval_b();
         }
         return 0L;
     }

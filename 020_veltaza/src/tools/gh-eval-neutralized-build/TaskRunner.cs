@@ -47,7 +47,7 @@ internal partial class TaskRunner : System.IDisposable, IBackgroundTaskManager {
     /// <summary>
     /// 运行一个后台任务，返回任务结束时完成的 Task
     /// </summary>
-    public System.Threading.Tasks.Task eval_d(gh_eval_be8 task, System.Type resultType) {
+    public System.Threading.Tasks.Task eval_d(ITaskOperation task, System.Type resultType) {
         try {
             return (System.Threading.Tasks.Task)ScheduleMethod.MakeGenericMethod(resultType).Invoke(this, new object[] { task });
         } catch (TargetInvocationException ex) when (ex.InnerException != null) {
@@ -67,7 +67,7 @@ internal partial class TaskRunner : System.IDisposable, IBackgroundTaskManager {
         return System.Threading.Tasks.Task.WhenAll(completions);
     }
 
-    private System.Threading.Tasks.Task<TResult> Schedule<TResult>(gh_eval_be8 task) {
+    private System.Threading.Tasks.Task<TResult> Schedule<TResult>(ITaskOperation task) {
         var scheduled = new ScheduledTask<TResult>(task.eval_pd(),
             context => (System.Threading.Tasks.Task<TResult>)task.eval_pe(context),
             new TaskOptions(), task.eval_pc());
@@ -156,13 +156,13 @@ internal partial class TaskRunner : System.IDisposable, IBackgroundTaskManager {
         }
     }
 
-    private static LogLevel ToLogLevel(gh_eval_bel level) {
+    private static LogLevel ToLogLevel(TaskMessageLevel level) {
         switch (level) {
-            case gh_eval_bel.Trace: return LogLevel.Trace;
-            case gh_eval_bel.Debug: return LogLevel.Debug;
-            case gh_eval_bel.Warning: return LogLevel.Warning;
-            case gh_eval_bel.Error: return LogLevel.Error;
-            case gh_eval_bel.Critical: return LogLevel.Critical;
+            case TaskMessageLevel.Trace: return LogLevel.Trace;
+            case TaskMessageLevel.Debug: return LogLevel.Debug;
+            case TaskMessageLevel.Warning: return LogLevel.Warning;
+            case TaskMessageLevel.Error: return LogLevel.Error;
+            case TaskMessageLevel.Critical: return LogLevel.Critical;
             default: return LogLevel.Information;
         }
     }

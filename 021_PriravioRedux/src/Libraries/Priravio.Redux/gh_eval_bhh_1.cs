@@ -2,22 +2,22 @@ using System;
 using System.Threading.Tasks;
 using Priravio;
 
-internal class gh_eval_bhh<T0, T1, T2> where T0 : class, new() where T1 : class, new()
+internal class ConnectedEffectBuilder<T0, T1, T2> where T0 : class, new() where T1 : class, new()
 {
-    private readonly gh_eval_bhz<T0> source;
-    private readonly gh_eval_bhx<T1> target;
+    private readonly IStore<T0> source;
+    private readonly IAsyncStore<T1> target;
     private readonly ActionType host;
 
-    public gh_eval_bhh(gh_eval_bhz<T0> source, gh_eval_bhx<T1> target, ActionType host)
+    public ConnectedEffectBuilder(IStore<T0> source, IAsyncStore<T1> target, ActionType host)
     {
         this.source = source;
         this.target = target;
         this.host = host;
     }
 
-    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, EffectResult> handler)
+    public ConnectedEffectBuilder<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, EffectResult> handler)
     {
-        var subscription = new gh_eval_bgz<T0>(host, async (item, context) =>
+        var subscription = new EffectHandler<T0>(host, async (item, context) =>
         {
             var reaction = handler(item, context);
             if (reaction != null)
@@ -27,9 +27,9 @@ internal class gh_eval_bhh<T0, T1, T2> where T0 : class, new() where T1 : class,
         return this;
     }
 
-    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, ValueTask<EffectResult?>?> handler)
+    public ConnectedEffectBuilder<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, ValueTask<EffectResult?>?> handler)
     {
-        var subscription = new gh_eval_bgz<T0>(host, async (item, context) =>
+        var subscription = new EffectHandler<T0>(host, async (item, context) =>
         {
             ValueTask<EffectResult?>? pending = handler(item, context);
             if (pending.HasValue)
@@ -43,16 +43,16 @@ internal class gh_eval_bhh<T0, T1, T2> where T0 : class, new() where T1 : class,
         return this;
     }
 
-    public gh_eval_bhh<T0, T1, T2> eval_a(Action<T0, EffectDispatchContext> handler)
+    public ConnectedEffectBuilder<T0, T1, T2> eval_a(Action<T0, EffectDispatchContext> handler)
     {
-        var subscription = new gh_eval_bgz<T0>(host, handler);
+        var subscription = new EffectHandler<T0>(host, handler);
         source.eval_af(new[] { subscription });
         return this;
     }
 
-    public gh_eval_bhh<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, ValueTask> handler)
+    public ConnectedEffectBuilder<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, ValueTask> handler)
     {
-        var subscription = new gh_eval_bgz<T0>(host, async (item, context) =>
+        var subscription = new EffectHandler<T0>(host, async (item, context) =>
         {
             ValueTask pending = handler(item, context);
             await pending;

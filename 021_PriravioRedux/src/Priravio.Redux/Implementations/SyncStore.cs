@@ -7,14 +7,14 @@ using Priravio.Diagnostics;
 
 namespace Priravio.Redux;
 
-internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_eval_bhz<TState>, gh_eval_bhu, IDisposable, gh_eval_bht<TState>
+internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore<TState>, gh_eval_bhu, IDisposable, IStateReader<TState>
     where TState : class, new()
 {
-    public SyncStore():base(new TState(), gh_eval_bh3.eval_a) { }
+    public SyncStore():base(new TState(), StoreDispatchMode.eval_a) { }
     
-    public SyncStore(TState defaultState, gh_eval_bh3 scheduling = gh_eval_bh3.eval_a) : this(null, defaultState, scheduling){}
+    public SyncStore(TState defaultState, StoreDispatchMode scheduling = StoreDispatchMode.eval_a) : this(null, defaultState, scheduling){}
     
-    public SyncStore(IEnumerable<gh_eval_bhj<TState>>? reducers, TState defaultState, gh_eval_bh3 scheduling = gh_eval_bh3.eval_a) : base(reducers, defaultState, scheduling)
+    public SyncStore(IEnumerable<ReducerHandler<TState>>? reducers, TState defaultState, StoreDispatchMode scheduling = StoreDispatchMode.eval_a) : base(reducers, defaultState, scheduling)
     {
     }
 
@@ -47,7 +47,7 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
         return DispatchScoped(action, dispatcher, ct, false, null);
     }
 
-    private TState DispatchScoped(object action, IDispatcher? dispatcher, CancellationToken ct, bool nested, gh_eval_bh5? lambdaAction = null)
+    private TState DispatchScoped(object action, IDispatcher? dispatcher, CancellationToken ct, bool nested, IStateUpdateAction? lambdaAction = null)
     {
         if (action == null)
         {
@@ -58,14 +58,14 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
         var scope = eval_j();
         if (scope != null && !ReferenceEquals(scope.eval_a, dispatcher))
         {
-            ((gh_eval_wl)scope).eval_e();
+            ((ISuspendableDispatchScope)scope).eval_e();
             try
             {
                 newState = DispatchCore(dispatcher, action, ct, nested, lambdaAction).a;
             }
             finally
             {
-                ((gh_eval_wl)scope).a();
+                ((ISuspendableDispatchScope)scope).a();
             }
         }
         else
@@ -76,7 +76,7 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
         return newState;
     }
 
-    private gh_eval_bic<TState> DispatchCore(IDispatcher? dispatcher, object action, CancellationToken ct, bool nested, gh_eval_bh5? lambdaAction)
+    private ReduceResult<TState> DispatchCore(IDispatcher? dispatcher, object action, CancellationToken ct, bool nested, IStateUpdateAction? lambdaAction)
     {
         var actionType = action.GetType();
         var rawAction = lambdaAction?.eval_qc();
@@ -85,14 +85,14 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
             Debug.Assert(ReferenceEquals(rawAction, action));
         }
 
-        var reducers = lambdaAction != null ? null : eval_h<gh_eval_bhj<TState>>(actionType, eval_e, eval_f);
+        var reducers = lambdaAction != null ? null : eval_h<ReducerHandler<TState>>(actionType, eval_e, eval_f);
         var context = new EffectDispatchContext(dispatcher, new ActionEnvelope(new ActionType(actionType), action), ct);
 
-        gh_eval_bhr<TState> dispatchState;
-        gh_eval_bic<TState> result;
+        DispatchState<TState> dispatchState;
+        ReduceResult<TState> result;
         if ((reducers != null && reducers.Length > 0) || lambdaAction != null)
         {
-            if (lambdaAction != null && lambdaAction.eval_qd() == gh_eval_bhv.eval_b)
+            if (lambdaAction != null && lambdaAction.eval_qd() == StateUpdateConcurrency.eval_b)
             {
                 var attempts = 0;
                 var stateRef = eval_d;
@@ -143,16 +143,16 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
         {
             var stateRef = eval_d;
             dispatchState = eval_h(context, stateRef);
-            result = new gh_eval_bic<TState>(stateRef.a, 0);
+            result = new ReduceResult<TState>(stateRef.a, 0);
         }
 
-        var effects = eval_h<gh_eval_bhl<TState>>(actionType, ae, af);
+        var effects = eval_h<MiddlewareHandler<TState>>(actionType, ae, af);
         if (effects != null && effects.Length > 0)
         {
             RunEffects(dispatchState, effects);
         }
 
-        var listeners = eval_h<gh_eval_bgz<TState>>(actionType, eval_g, ad);
+        var listeners = eval_h<EffectHandler<TState>>(actionType, eval_g, ad);
         if (listeners != null && listeners.Length > 0)
         {
             NotifyListeners(dispatchState, listeners);
@@ -165,7 +165,7 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
     /// <summary>
     /// 调度一个动作
     /// </summary>
-    public TState Dispatch(Func<TState, TState> reducer, IDispatcher? dispatcher = null, gh_eval_bhv concurrency = gh_eval_bhv.eval_b)
+    public TState Dispatch(Func<TState, TState> reducer, IDispatcher? dispatcher = null, StateUpdateConcurrency concurrency = StateUpdateConcurrency.eval_b)
     {
         var lambdaAction = StateUpdate.Create<TState>(reducer, concurrency);
         return DispatchScoped(lambdaAction, dispatcher, default, false, lambdaAction);
@@ -174,7 +174,7 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
     /// <summary>
     /// 调度一个动作
     /// </summary>
-    public TState Dispatch<TAction>(TAction action, Func<TState, TState> reducer, IDispatcher? dispatcher = null, gh_eval_bhv concurrency = gh_eval_bhv.eval_b)
+    public TState Dispatch<TAction>(TAction action, Func<TState, TState> reducer, IDispatcher? dispatcher = null, StateUpdateConcurrency concurrency = StateUpdateConcurrency.eval_b)
     {
         if (action == null)
         {
@@ -188,7 +188,7 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
     /// <summary>
     /// 调度一个动作
     /// </summary>
-    public TState Dispatch<TAction>(TAction action, Func<TState, TAction, TState> reducer, IDispatcher? dispatcher = null, gh_eval_bhv concurrency = gh_eval_bhv.eval_b)
+    public TState Dispatch<TAction>(TAction action, Func<TState, TAction, TState> reducer, IDispatcher? dispatcher = null, StateUpdateConcurrency concurrency = StateUpdateConcurrency.eval_b)
     {
         if (action == null)
         {
@@ -200,9 +200,9 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    private gh_eval_bic<TState> ExecuteReduceSync(gh_eval_bhr<TState> dispatchState, gh_eval_bhj<TState>[]? reducers, gh_eval_bh5? lambdaAction)
+    private ReduceResult<TState> ExecuteReduceSync(DispatchState<TState> dispatchState, ReducerHandler<TState>[]? reducers, IStateUpdateAction? lambdaAction)
     {
-        var result = dispatchState.eval_d == gh_eval_bh4.eval_a
+        var result = dispatchState.eval_d == StateUpdateActionType.eval_a
             ? eval_h(dispatchState)
             : Reduce(dispatchState, reducers, lambdaAction);
 
@@ -221,28 +221,28 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
     /// 发起Reduce的结果
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    private gh_eval_bic<TState> Reduce(gh_eval_bhr<TState> dispatchState, gh_eval_bhj<TState>[]? reducers, gh_eval_bh5? lambdaAction)
+    private ReduceResult<TState> Reduce(DispatchState<TState> dispatchState, ReducerHandler<TState>[]? reducers, IStateUpdateAction? lambdaAction)
     {
         var count = 0;
         var state = dispatchState.eval_i.a;
-        if (lambdaAction is gh_eval_bh7<TState> syncLambda)
+        if (lambdaAction is ISyncStateUpdateAction<TState> syncLambda)
         {
             state = syncLambda.qe(dispatchState.eval_i.a);
             count++;
         }
-        else if (lambdaAction is gh_eval_bh6<TState>)
+        else if (lambdaAction is IAsyncStateUpdateAction<TState>)
         {
             throw CreateAsyncNotSupportedException();
         }
 
         if (reducers == null || reducers.Length == 0)
         {
-            return new gh_eval_bic<TState>(state, count);
+            return new ReduceResult<TState>(state, count);
         }
 
         if (eval_e == null || eval_e.Length == 0)
         {
-            return new gh_eval_bic<TState>(state, 0);
+            return new ReduceResult<TState>(state, 0);
         }
 
         foreach (var reducer in reducers)
@@ -258,7 +258,7 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
             }
         }
 
-        return new gh_eval_bic<TState>(state, count);
+        return new ReduceResult<TState>(state, count);
     }
 
     private static StoreException CreateAsyncNotSupportedException()
@@ -267,7 +267,7 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
         return exception;
     }
 
-    private void NotifyListeners(gh_eval_bhr<TState> dispatchState, gh_eval_bgz<TState>[]? listeners)
+    private void NotifyListeners(DispatchState<TState> dispatchState, EffectHandler<TState>[]? listeners)
     {
         if (listeners == null || listeners.Length == 0)
         {
@@ -285,7 +285,7 @@ internal class SyncStore<TState> : gh_eval_big<TState>, gh_eval_bhy<TState>, gh_
         }
     }
 
-    private void RunEffects(gh_eval_bhr<TState> dispatchState, gh_eval_bhl<TState>[]? effects)
+    private void RunEffects(DispatchState<TState> dispatchState, MiddlewareHandler<TState>[]? effects)
     {
         if (effects == null || effects.Length == 0)
         {

@@ -5,7 +5,7 @@ using ActionContext = global::EffectDispatchContext;
 
 namespace Priravio;
 
-internal class gh_eval_bgz<TState>(ActionType actionType, Action<TState, ActionContext> handler) : ActionHandlerBase where TState : class, new()
+internal class EffectHandler<TState>(ActionType actionType, Action<TState, ActionContext> handler) : ActionHandlerBase where TState : class, new()
 {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private readonly ActionType _actionType = actionType;
@@ -16,7 +16,7 @@ internal class gh_eval_bgz<TState>(ActionType actionType, Action<TState, ActionC
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private readonly Func<TState, ActionContext, ValueTask>? _asyncHandler;
 
-	public gh_eval_bgz(ActionType actionType, Func<TState, ActionContext, ValueTask> asyncHandler) : this(actionType, (Action<TState, ActionContext>)null!)
+	public EffectHandler(ActionType actionType, Func<TState, ActionContext, ValueTask> asyncHandler) : this(actionType, (Action<TState, ActionContext>)null!)
 	{
 		this._asyncHandler = asyncHandler;
 	}

@@ -2,18 +2,18 @@ using System;
 using System.Threading.Tasks;
 
 
-internal class gh_eval_bhi<TState> where TState : class, new()
+internal class MiddlewareBuilder<TState> where TState : class, new()
 {
-    public gh_eval_bhl<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, EffectResult> handler)
+    public MiddlewareHandler<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, EffectResult> handler)
     {
-        return new gh_eval_bhl<TState>(typeof(TAction), (TState state, EffectDispatchContext context) =>
+        return new MiddlewareHandler<TState>(typeof(TAction), (TState state, EffectDispatchContext context) =>
         {
             return handler(state, (TAction)context.eval_b.eval_a, context);
         });
     }
-    public gh_eval_bhl<TState> OnAsync<TAction>(Func<TState, TAction, EffectDispatchContext, ValueTask<EffectResult>> handler)
+    public MiddlewareHandler<TState> OnAsync<TAction>(Func<TState, TAction, EffectDispatchContext, ValueTask<EffectResult>> handler)
     {
-        return new gh_eval_bhl<TState>(typeof(TAction), (TState state, EffectDispatchContext context) =>
+        return new MiddlewareHandler<TState>(typeof(TAction), (TState state, EffectDispatchContext context) =>
         {
             return handler(state, (TAction)context.eval_b.eval_a, context);
         });
@@ -24,7 +24,7 @@ internal class gh_eval_bhi<TState> where TState : class, new()
     }
     private EffectResult Update(Func<TState, TState> update)
     {
-        gh_eval_bh8<TState> updateAction = StateUpdate.Create<TState>(update, default(gh_eval_bhv));
+        StateUpdateAction<TState> updateAction = StateUpdate.Create<TState>(update, default(StateUpdateConcurrency));
         return new EffectResult(updateAction);
     }
     private EffectResult Dispatch(object action)

@@ -6,7 +6,7 @@ using Priravio.Redux;
 
 internal class EffectDispatcher
 {
-	public static async Task<TResult> DispatchEffectAction<TOrigin, TResult>(gh_eval_bhz<TOrigin> origin, gh_eval_bhx<TResult> target, IDispatcher context, ActionType actionType, ActionEnvelope action) where TOrigin: class, new() where TResult: class, new()
+	public static async Task<TResult> DispatchEffectAction<TOrigin, TResult>(IStore<TOrigin> origin, IAsyncStore<TResult> target, IDispatcher context, ActionType actionType, ActionEnvelope action) where TOrigin: class, new() where TResult: class, new()
     {
         TResult result;
 
@@ -31,7 +31,7 @@ internal class EffectDispatcher
 
         return result;
     }
-	public static async Task<TResult> DispatchEffectAction<TOrigin, TResult>(gh_eval_bhz<TOrigin> origin, gh_eval_bhx<TResult> target, IDispatcher context, ActionType actionType, EffectResult achieved) where TOrigin: class, new() where TResult: class, new()
+	public static async Task<TResult> DispatchEffectAction<TOrigin, TResult>(IStore<TOrigin> origin, IAsyncStore<TResult> target, IDispatcher context, ActionType actionType, EffectResult achieved) where TOrigin: class, new() where TResult: class, new()
 	{
 		if (achieved == null)
 		{

@@ -3,7 +3,7 @@ using System.Threading;
 using Priravio;
 using Priravio.Redux;
 
-internal class gh_eval_bhr<T0>
+internal class DispatchState<T0>
 {
 	public ActionEnvelope eval_a;
 
@@ -21,5 +21,5 @@ internal class gh_eval_bhr<T0>
 
 	public CancellationToken eval_h;
 
-	public gh_eval_bil<T0> eval_i;
+	public StateSnapshot<T0> eval_i;
 }

@@ -14,13 +14,13 @@ internal static class ModuleDependencyHelper
 
 	public static List<Type> GetDirectDependencies(Type moduleType)
 	{
-		gh_eval_bb8.eval_a(moduleType);
+		ModuleTypeChecker.eval_a(moduleType);
 		return AttributeTypeResolver.eval_a(moduleType).ToList();
 	}
 
 	private static void AddModuleAndDependencies(HashSet<Type> moduleTypes, Type moduleType, ILogger logger, int depth = 0)
 	{
-		gh_eval_bb8.eval_a(moduleType);
+		ModuleTypeChecker.eval_a(moduleType);
 		if (moduleTypes.Contains(moduleType))
 		{
 			return;

@@ -11,7 +11,7 @@ namespace VeltaZa.AI;
 /// The installed predictor providers of one kind, run with the options made for the GPU the <see cref="IGpuInfoProvider"/>
 /// names (none: the CPU): their models (<see cref="GetPredictors"/>), a model's predictor, and the default model's.
 /// </summary>
-internal abstract class PredictorProviderRegistry<TProvider, TPredictor, TOptions> : gh_eval_biw<TProvider, TPredictor, TOptions>
+internal abstract class PredictorProviderRegistry<TProvider, TPredictor, TOptions> : PredictorProviderRegistryBase<TProvider, TPredictor, TOptions>
     where TProvider : IPredictorProvider<TProvider, TPredictor, TOptions>
     where TOptions : PredictorOptionsBase
     where TPredictor : class

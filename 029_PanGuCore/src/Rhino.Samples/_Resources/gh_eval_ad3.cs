@@ -1,4 +1,4 @@
-internal class gh_eval_ad3
+internal class InstanceCreator
 {
     public static object CreateInstance(string typeName)
     {

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 
 
-internal class gh_eval_aea
+internal class RegexMatchHelper
 {
     [NonSerialized]
     String note;

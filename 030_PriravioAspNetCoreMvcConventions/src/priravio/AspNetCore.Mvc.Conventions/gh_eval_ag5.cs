@@ -8,7 +8,7 @@ internal static class ApplicationContextExtensions
 {
 	public static IApplicationBuilder GetApplicationBuilder(this ApplicationInitializationContext context)
 	{
-		return context.eval_vo().GetRequiredService<gh_eval_aal<IApplicationBuilder>>().eval_ga();
+		return context.eval_vo().GetRequiredService<ObjectAccessor<IApplicationBuilder>>().eval_ga();
 	}
 
 	public static IWebHostEnvironment GetEnvironment(this ApplicationInitializationContext context)

@@ -26,7 +26,7 @@ internal static class ControllerTypeHelper
 
 	public static bool IsServiceType(TypeInfo typeInfo)
 	{
-		return !typeInfo.IsAbstract && typeof(gh_eval_v3).IsAssignableFrom((Type)typeInfo);
+		return !typeInfo.IsAbstract && typeof(IRemoteService).IsAssignableFrom((Type)typeInfo);
 	}
 
 	static ControllerTypeHelper()

@@ -12,24 +12,24 @@ namespace Priravio.AspNetCore{internal class StreamContentModelBinderProvider : 
 
             var modelType = context.Metadata.ModelType;
 
-            if (modelType == typeof(gh_eval_abi))
+            if (modelType == typeof(RemoteStreamContent))
             {
-                return new StreamContentModelBinder<gh_eval_abi>();
+                return new StreamContentModelBinder<RemoteStreamContent>();
             }
 
-            if (typeof(IEnumerable<gh_eval_abi>).IsAssignableFrom(modelType))
+            if (typeof(IEnumerable<RemoteStreamContent>).IsAssignableFrom(modelType))
             {
-                return new StreamContentModelBinder<gh_eval_abi>();
+                return new StreamContentModelBinder<RemoteStreamContent>();
             }
 
-            if (modelType == typeof(gh_eval_abh))
+            if (modelType == typeof(IRemoteStreamContent))
             {
-                return new StreamContentModelBinder<gh_eval_abh>();
+                return new StreamContentModelBinder<IRemoteStreamContent>();
             }
 
-            if (typeof(IEnumerable<gh_eval_abh>).IsAssignableFrom(modelType))
+            if (typeof(IEnumerable<IRemoteStreamContent>).IsAssignableFrom(modelType))
             {
-                return new StreamContentModelBinder<gh_eval_abh>();
+                return new StreamContentModelBinder<IRemoteStreamContent>();
             }
 
             return null;

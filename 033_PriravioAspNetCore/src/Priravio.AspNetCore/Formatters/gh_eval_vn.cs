@@ -8,11 +8,11 @@ namespace Priravio.AspNetCore{internal class StreamContentOutputFormatter : Outp
             SupportedMediaTypes.Add(MediaTypeHeaderValue.Parse("*/*"));
         }
         protected override bool CanWriteType(System.Type type)
-            => typeof(gh_eval_abh).IsAssignableFrom(type);
+            => typeof(IRemoteStreamContent).IsAssignableFrom(type);
 
         public override async Task WriteResponseBodyAsync(OutputFormatterWriteContext context)
         {
-            var data = (gh_eval_abh)context.Object;
+            var data = (IRemoteStreamContent)context.Object;
 
             if (data is null)
             {
@@ -23,7 +23,7 @@ namespace Priravio.AspNetCore{internal class StreamContentOutputFormatter : Outp
             response.ContentType = data.eval_gl();
             response.ContentLength = data.eval_gm();
 
-            if (!gh_eval_ws.eval_g(data.eval_gk()))
+            if (!StringHelper.eval_g(data.eval_gk()))
             {
                 var header =
                     new ContentDispositionHeaderValue("attachment");

@@ -10,9 +10,9 @@ namespace Priravio.DependencyInjection.Castle;
 /// </summary>
 internal static class CastleWindsorExtensions
 {
-    public static IWindsorContainer GetWindsorContainer(IServiceCollection services) => gh_eval_aak.eval_a<IWindsorContainer>(services);
+    public static IWindsorContainer GetWindsorContainer(IServiceCollection services) => ServiceLookupHelper.eval_a<IWindsorContainer>(services);
 
-    public static T GetObjectContainer<T>(this IServiceCollection services) => gh_eval_aak.eval_a<T>(services);
+    public static T GetObjectContainer<T>(this IServiceCollection services) => ServiceLookupHelper.eval_a<T>(services);
 
     public static ComponentRegistration<T> LifestyleHostScoped<T>(ComponentRegistration<T> registration) where T : class =>
         registration.LifestyleSingleton();

@@ -2,7 +2,7 @@ using NHibernate;
 using Priravio.Modular.Base;
 using VeltaZa.Backend.AI.Semantic;
 
-internal class SemanticMappingContributor : gh_eval_bbr, IDataAccessConfigurationContributor {
+internal class SemanticMappingContributor : ISemanticMappingContributor, IDataAccessConfigurationContributor {
 	public void eval_b0(NHibernate.Cfg.Configuration configuration, FluentNHibernate.Cfg.MappingConfiguration mappings) {
 		SemanticMappingContributor.AddMappings(mappings);
 	}

@@ -3,17 +3,17 @@ using System.Collections.Generic;
 
 internal readonly struct ScoredItem<T> : IComparable<ScoredItem<T>>, IEquatable<ScoredItem<T>> {
 	private readonly T value;
-	private readonly gh_eval_bak score;
+	private readonly MatchScore score;
 	public ScoredItem(T value, double score) {
 		this.value = value;
-		this.score = gh_eval_bak.eval_a(score);
+		this.score = MatchScore.eval_a(score);
 	}
 
 	public T Value {
 		get { return this.value; }
 	}
 
-	public gh_eval_bak Score {
+	public MatchScore Score {
 		get { return this.score; }
 	}
 
@@ -26,7 +26,7 @@ internal readonly struct ScoredItem<T> : IComparable<ScoredItem<T>>, IEquatable<
 	}
 
 	public static implicit operator double(ScoredItem<T> item) {
-		return gh_eval_bak.eval_a(item.Score);
+		return MatchScore.eval_a(item.Score);
 	}
 
 	public static implicit operator T(ScoredItem<T> item) {
@@ -81,6 +81,6 @@ internal readonly struct ScoredItem<T> : IComparable<ScoredItem<T>>, IEquatable<
 	}
 
 	internal static ScoredItem<T> CreateDefault() {
-		return new ScoredItem<T>(default(T), gh_eval_bak.eval_a(gh_eval_bak.b));
+		return new ScoredItem<T>(default(T), MatchScore.eval_a(MatchScore.b));
 	}
 }

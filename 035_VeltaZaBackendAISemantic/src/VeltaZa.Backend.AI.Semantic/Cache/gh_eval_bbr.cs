@@ -1,7 +1,7 @@
 /// <summary>
 /// Adds the semantic store's NHibernate mappings (the text span embeddings, tz_AI_TextSpanEmbedding) to a configuration.
 /// </summary>
-internal interface gh_eval_bbr
+internal interface ISemanticMappingContributor
 {
 	void eval_b0(NHibernate.Cfg.Configuration configuration, FluentNHibernate.Cfg.MappingConfiguration mappings);
 }

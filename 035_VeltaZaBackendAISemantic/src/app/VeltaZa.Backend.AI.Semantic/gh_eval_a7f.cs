@@ -7,7 +7,7 @@ namespace VeltaZa.Backend.AI.Semantic;
 /// <summary>
 /// A read-only list of one item.
 /// </summary>
-internal sealed class gh_eval_a7f<T>(T item) : IReadOnlyList<T>
+internal sealed class SingleItemList<T>(T item) : IReadOnlyList<T>
 {
     public T this[int index] => index == 0 ? item : throw new ArgumentOutOfRangeException(nameof(index));
 

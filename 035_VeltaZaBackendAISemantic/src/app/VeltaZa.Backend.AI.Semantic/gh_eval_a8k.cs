@@ -5,29 +5,29 @@ using VeltaZa.FileSystem.Contracts;
 
 namespace VeltaZa.Backend.AI.Semantic;
 
-internal class FileContentSemanticSplitter : gh_eval_a8t, gh_eval_a8u {
+internal class FileContentSemanticSplitter : ISemanticSplitter, ISemanticSplitterFactory {
     public int Priority {
         get {
             return 1000;
         }
     }
-    public gh_eval_a8t? Create(FileSystemSourceDescriptor source) {
+    public ISemanticSplitter? Create(FileSystemSourceDescriptor source) {
         if (source.ContentResolveOptions.CanFileContentSemantic()) {
             return this;
         }
         return null;
     }
-    public gh_eval_a8s Split(gh_eval_a8o options, FileResolveArtifact artifact, IndexedFileItem item, FileSystemSourceDescriptor source) {
+    public SemanticSplitResult Split(SemanticSplitOptions options, FileResolveArtifact artifact, IndexedFileItem item, FileSystemSourceDescriptor source) {
         var content = artifact.Content;
         if (content == null || content.Length <= 0 || string.IsNullOrWhiteSpace(content)) {
-            return gh_eval_a8s.b;
+            return SemanticSplitResult.b;
         }
-        var fragments = TextSplitUtility.Split(content, SplitOption.Default).Select((StringFragment fragment) => new gh_eval_a8p {
+        var fragments = TextSplitUtility.Split(content, SplitOption.Default).Select((StringFragment fragment) => new SemanticTextFragment {
             a = fragment.Text
         }).ToArray();
-        return new gh_eval_a8s(fragments.Length, content.Length, CreateBatches(options, fragments));
+        return new SemanticSplitResult(fragments.Length, content.Length, CreateBatches(options, fragments));
     }
-    private static IEnumerable<SemanticChunkBatch> CreateBatches(gh_eval_a8o options, gh_eval_a8p[] fragments) {
+    private static IEnumerable<SemanticChunkBatch> CreateBatches(SemanticSplitOptions options, SemanticTextFragment[] fragments) {
         for (var start = 0; start < fragments.Length; start += options.eval_b()) {
             var batch = fragments.Skip(start).Take(options.eval_b()).ToArray();
             if (batch.Length == 0) {

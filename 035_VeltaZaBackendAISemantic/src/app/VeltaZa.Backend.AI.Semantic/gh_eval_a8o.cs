@@ -3,7 +3,7 @@ namespace VeltaZa.Backend.AI.Semantic;
 /// <summary>
 /// Options of a split: how many fragments one batch (one call of the encoder) holds at most (eval_b).
 /// </summary>
-internal sealed class gh_eval_a8o(int batchSize)
+internal sealed class SemanticSplitOptions(int batchSize)
 {
     public int eval_b() => batchSize;
 }

@@ -3,7 +3,7 @@ namespace VeltaZa.Backend.AI.Semantic;
 /// <summary>
 /// One text fragment of a semantic chunk batch (SemanticChunkBatch.Fragments): its text (a) is embedded.
 /// </summary>
-internal sealed class gh_eval_a8p
+internal sealed class SemanticTextFragment
 {
     public string a { get; set; }
 }

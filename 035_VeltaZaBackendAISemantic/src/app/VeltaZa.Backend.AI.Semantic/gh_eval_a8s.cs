@@ -7,9 +7,9 @@ namespace VeltaZa.Backend.AI.Semantic;
 /// What a splitter cut from a file: how many fragments, the length of the text cut and the fragments in batches;
 /// <see cref="b"/> is the empty split.
 /// </summary>
-internal sealed class gh_eval_a8s(int fragmentCount, int length, IEnumerable<SemanticChunkBatch> batches)
+internal sealed class SemanticSplitResult(int fragmentCount, int length, IEnumerable<SemanticChunkBatch> batches)
 {
-    public static readonly gh_eval_a8s b = new(0, 0, Array.Empty<SemanticChunkBatch>());
+    public static readonly SemanticSplitResult b = new(0, 0, Array.Empty<SemanticChunkBatch>());
 
     public int FragmentCount { get; } = fragmentCount;
 

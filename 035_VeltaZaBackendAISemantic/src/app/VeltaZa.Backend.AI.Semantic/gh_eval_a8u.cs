@@ -5,7 +5,7 @@ namespace VeltaZa.Backend.AI.Semantic;
 /// <summary>
 /// Makes the splitter of a source, or null when the source's options leave its kind of semantics off.
 /// </summary>
-internal interface gh_eval_a8u
+internal interface ISemanticSplitterFactory
 {
-    gh_eval_a8t? Create(FileSystemSourceDescriptor source);
+    ISemanticSplitter? Create(FileSystemSourceDescriptor source);
 }

@@ -13,9 +13,9 @@ internal class ParsedQuery : IDisposable
 
 	private readonly gh_eval_agx parser;
 
-	private readonly gh_eval_age<int> lexerErrors;
+	private readonly SyntaxErrorTrackingListener<int> lexerErrors;
 
-	private readonly gh_eval_age<IToken> parserErrors;
+	private readonly SyntaxErrorTrackingListener<IToken> parserErrors;
 
 	private readonly string queryText;
 
@@ -71,15 +71,15 @@ internal class ParsedQuery : IDisposable
 		EvaluationFlag obj = new EvaluationFlag();
 		obj.Value = true;
 		settings = obj;
-		bool e = gh_eval_ac4.eval_s(query);
+		bool e = FilePathHelper.eval_s(query);
 		queryText = query;
 		source = new QuerySource(query);
 		AntlrInputStream antlrInputStream = new AntlrInputStream(source.GetFormattedText() ?? source.GetText());
 		gh_eval_agv queryLexer = new gh_eval_agv(antlrInputStream);
 		CommonTokenStream commonTokenStream = new CommonTokenStream(queryLexer);
 		gh_eval_agx queryParser = new gh_eval_agx(commonTokenStream);
-		gh_eval_age<int> lexerErrorListener = new gh_eval_age<int>();
-		gh_eval_age<IToken> parserErrorListener = new gh_eval_age<IToken>();
+		SyntaxErrorTrackingListener<int> lexerErrorListener = new SyntaxErrorTrackingListener<int>();
+		SyntaxErrorTrackingListener<IToken> parserErrorListener = new SyntaxErrorTrackingListener<IToken>();
 		queryLexer.AddErrorListener(lexerErrorListener);
 		queryParser.AddErrorListener(parserErrorListener);
 		inputStream = antlrInputStream;
@@ -125,7 +125,7 @@ internal class ParsedQuery : IDisposable
 		{
 			return false;
 		}
-		if (!gh_eval_ac4.eval_g(token.Text))
+		if (!FilePathHelper.eval_g(token.Text))
 		{
 			return false;
 		}
@@ -134,7 +134,7 @@ internal class ParsedQuery : IDisposable
 		{
 			return false;
 		}
-		return gh_eval_ac4.eval_z(first.Text);
+		return FilePathHelper.eval_z(first.Text);
 	}
 
 	public bool IsValid

@@ -9,7 +9,7 @@ internal static class gh_eval_agc
     private static string lineBreak;
     public static string eval_h(string text)
     {
-        string result = default; string[] lines = text.Split(["\r\n", "\r", "\n"], System.StringSplitOptions.RemoveEmptyEntries); gh_eval_wv builder = new(text.Length + (lines.Length * "\r\n".Length));
+        string result = default; string[] lines = text.Split(["\r\n", "\r", "\n"], System.StringSplitOptions.RemoveEmptyEntries); PooledStringBuilder builder = new(text.Length + (lines.Length * "\r\n".Length));
         try { foreach (var line in lines) if (!string.IsNullOrWhiteSpace(line)) builder.eval_c(line); result = builder.ToString(); } finally { builder.eval_c(); }
         return result;
     }
@@ -18,9 +18,9 @@ internal static class gh_eval_agc
     public static bool eval_c(in char character) => character == System.IO.Path.DirectorySeparatorChar || character == System.IO.Path.AltDirectorySeparatorChar;
     public static bool eval_e(string text) => text.Contains(System.IO.Path.DirectorySeparatorChar) || text.Contains(System.IO.Path.AltDirectorySeparatorChar);
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static gh_eval_wv eval_b(string[] parts)
+    public static PooledStringBuilder eval_b(string[] parts)
     {
-        int length = eval_a(parts); gh_eval_wv builder = new(length); foreach (var part in parts)
+        int length = eval_a(parts); PooledStringBuilder builder = new(length); foreach (var part in parts)
         { builder.eval_c(part == null ? default : part.AsSpan()); } return builder;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -10,7 +10,7 @@ using VeltaZa.Backend.FileSystem;
 
 
 
-internal    class ImageTagFinder : IRecognitionTagFinder, gh_eval_bgr {
+internal    class ImageTagFinder : IRecognitionTagFinder, IAsyncInitService {
 	private readonly VeltaZa.AI.ImageRecognition.Predictor.API.V2.IImagePredictorProvider[] providers;
 
 	private System.Collections.Generic.Dictionary<string, System.Collections.Generic.HashSet<string>> tagsByModel;
@@ -25,7 +25,7 @@ internal    class ImageTagFinder : IRecognitionTagFinder, gh_eval_bgr {
 
 
 	/// <inheritdoc />
-    public Task eval_bn(gh_eval_abb context)
+    public Task eval_bn(IServiceScopeContext context)
 	{
 		providerSource.eval_j(); // the providers take the current options (they are initialized) before their tags are read
 		this.tagsByModel= BuildTagIndex(providers);
@@ -74,7 +74,7 @@ internal    class ImageTagFinder : IRecognitionTagFinder, gh_eval_bgr {
         gh_eval_arm searchContext)
     {
         if (tagsByModel == null)
-            throw new gh_eval_bgv(this.GetType(), "TagFinder not initialized");
+            throw new ComponentNotInitializedException(this.GetType(), "TagFinder not initialized");
 
         // 先搜索特定模型的缓存
         if (searchContext != null)
@@ -120,7 +120,7 @@ internal    class ImageTagFinder : IRecognitionTagFinder, gh_eval_bgr {
         gh_eval_arm searchContext)
     {
         if (this.tagsByModel == null)
-            throw new gh_eval_bgv(this.GetType(), "TagFinder not initialized");
+            throw new ComponentNotInitializedException(this.GetType(), "TagFinder not initialized");
         return tags.All(x => this.eval_e1(x, searchContext));
     }
 
@@ -130,7 +130,7 @@ internal    class ImageTagFinder : IRecognitionTagFinder, gh_eval_bgr {
         gh_eval_arm searchContext)
     {
         if (this.tagsByModel == null)
-            throw new gh_eval_bgv(this.GetType(), "TagFinder not initialized");
+            throw new ComponentNotInitializedException(this.GetType(), "TagFinder not initialized");
         return tags.Any(x => this.eval_e1(x, searchContext));
     }
 }

@@ -31,12 +31,12 @@ internal class ImageRecognitionModule : PriravioModule
         services.AddSingleton<IExtensionEnvironment<Wd14Extension>>(new ExtensionEnvironment<Wd14Extension>(directory));
         new Wd14Extension().ConfigureServices(
             new ExtensionServiceConfigurationContext(services, services, new Dictionary<object, object>(), directory));
-        services.AddSingleton<IGpuInfoProvider>(provider => provider.GetRequiredService<gh_eval_anx>());
+        services.AddSingleton<IGpuInfoProvider>(provider => provider.GetRequiredService<GpuInfoService>());
         services.AddSingleton<ImageRecognitionPredictorRegistry>();
         services.AddSingleton<ImageRecognitionPredictorHost>();
         services.AddSingleton<ImageTagFinder>();
         services.AddSingleton<IRecognitionTagFinder>(provider => provider.GetRequiredService<ImageTagFinder>());
-        services.AddSingleton<gh_eval_bgr>(provider => provider.GetRequiredService<ImageTagFinder>());
+        services.AddSingleton<IAsyncInitService>(provider => provider.GetRequiredService<ImageTagFinder>());
         services.AddSingleton<ISystemRegistry, SystemRegistry>();
         services.AddTransient(provider => provider.GetServices<IImagePredictorProvider>().ToArray());
         services.AddSingleton<IImageTagPredictorManager>(provider => provider.GetRequiredService<ImageRecognitionPredictorRegistry>());

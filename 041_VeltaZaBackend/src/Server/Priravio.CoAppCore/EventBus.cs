@@ -1,13 +1,13 @@
 namespace Priravio.Event;
 
 /// <summary>
-/// The event bus on the background-task notification queue (gh_eval_g5): each event goes to the clients' hub in order.
+/// The event bus on the background-task notification queue (BackgroundTaskNotifier): each event goes to the clients' hub in order.
 /// </summary>
 internal class EventBus : IEventBus
 {
-    private readonly gh_eval_g5 _queue;
+    private readonly BackgroundTaskNotifier _queue;
 
-    public EventBus(gh_eval_g5 queue) {
+    public EventBus(BackgroundTaskNotifier queue) {
         _queue = queue;
     }
 

@@ -10,13 +10,13 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-internal static class gh_eval_jz
+internal static class QueryClauseExtensions
 {
-	public static gh_eval_j4 eval_a(gh_eval_j7 exp)
+	public static SearchFieldExpr eval_a(QueryTextItem exp)
 	{
 		{
 
-			return new gh_eval_j4((gh_eval_ju)exp);
+			return new SearchFieldExpr((ParsedQueryNode)exp);
 		}
 	}
 	public static bool eval_b(gh_eval_j0 exp)
@@ -26,14 +26,14 @@ internal static class gh_eval_jz
 			return exp.eval_m().Any(e => eval_a(e));
 		}
 	}
-	public static bool eval_b(gh_eval_j1 exp)
+	public static bool eval_b(ParsedQueryExpression exp)
 	{
 		{
 
 			return exp.eval_c.Any(e => eval_a(e));
 		}
 	}
-	public static bool eval_a(gh_eval_j5 exp)
+	public static bool eval_a(ParsedQueryTerm exp)
 	{
 		if (exp.s != SearchOccurrence.Must || !exp.eval_i)
 		{
@@ -54,13 +54,13 @@ internal static class gh_eval_jz
 		if (v != SearchEngineSource.Default)
 		{
 
-			return gh_eval_wc.a<SearchEngineSource>(v, r);
+			return EnumFlagHelper.a<SearchEngineSource>(v, r);
 		}
 
 		return true;
 	}
 
-	public static SearchEngineSource eval_a(this gh_eval_j1 exp)
+	public static SearchEngineSource eval_a(this ParsedQueryExpression exp)
 	{
 		{
 
@@ -68,7 +68,7 @@ internal static class gh_eval_jz
 		}
 	}
 
-	public static SearchEngineSource eval_a<T>(this T[] items) where T : gh_eval_ju
+	public static SearchEngineSource eval_a<T>(this T[] items) where T : ParsedQueryNode
 	{
 		SearchEngineSource ret = SearchEngineSource.Default;
 		for (int i = 0; i < items.Length; i++)
@@ -169,12 +169,12 @@ internal static class gh_eval_jz
 		return ret;
 	}
 
-	public static bool eval_a<T>(this System.Collections.Generic.IEnumerable<T> list) where T : gh_eval_ju
+	public static bool eval_a<T>(this System.Collections.Generic.IEnumerable<T> list) where T : ParsedQueryNode
 	{
 		return list.eval_a(x => x.b == SearchOccurrence.Default || x.b == SearchOccurrence.Should || x.b == SearchOccurrence.Must);
 	}
 
-	public static bool eval_a<T>(this System.Collections.Generic.IEnumerable<T> list, Func<T, bool> func) where T : gh_eval_ju
+	public static bool eval_a<T>(this System.Collections.Generic.IEnumerable<T> list, Func<T, bool> func) where T : ParsedQueryNode
 	{
 		if (list != null)
 		{
@@ -188,24 +188,24 @@ internal static class gh_eval_jz
 
 	public static bool eval_a(this gh_eval_j0 exp)
 	{
-		return exp.eval_s().Any(x => ((IEnumerable<gh_eval_j5>)x.b.b).eval_a<gh_eval_j5>());
+		return exp.eval_s().Any(x => ((IEnumerable<ParsedQueryTerm>)x.b.b).eval_a<ParsedQueryTerm>());
 	}
 
-	public static bool eval_a(this gh_eval_j0 exp, System.Func<gh_eval_j5, bool> call)
+	public static bool eval_a(this gh_eval_j0 exp, System.Func<ParsedQueryTerm, bool> call)
 	{
 		return exp.eval_s().Any(x => x.b.b.eval_a(call));
 	}
-	public static bool eval_b(this gh_eval_j2 exp)
+	public static bool eval_b(this QueryKeywordGroup exp)
 	{
-		return ((IEnumerable<gh_eval_j6>)exp.Items).eval_a();
+		return ((IEnumerable<QueryTextGroupItem>)exp.Items).eval_a();
 	}
 
-	public static bool eval_a(this gh_eval_j2 exp)
+	public static bool eval_a(this QueryKeywordGroup exp)
 	{
 		return exp.eval_a(KeywordMatchOptions.UltraQuery);
 	}
 
-	public static bool eval_a(this gh_eval_j2 exp, KeywordMatchOptions search_mode)
+	public static bool eval_a(this QueryKeywordGroup exp, KeywordMatchOptions search_mode)
 	{
 		if (exp.Items != null && exp.Items.Length > 0)
 		{
@@ -216,16 +216,16 @@ internal static class gh_eval_jz
 		return false;
 	}
 
-	public static bool eval_a(this IEnumerable<gh_eval_j7> items, KeywordMatchOptions search_mode)
+	public static bool eval_a(this IEnumerable<QueryTextItem> items, KeywordMatchOptions search_mode)
 	{
 		return items.Any(x => x.SearchMode == search_mode || x.SearchMode.HasFlag(search_mode));
 	}
-	public static string eval_a(this IEnumerable<gh_eval_j7> resource)
+	public static string eval_a(this IEnumerable<QueryTextItem> resource)
 	{
 		return string.Join(' ', resource.Select(v => v.Text));
 	}
 
-	public static string eval_a(this IEnumerable<gh_eval_j5> resource)
+	public static string eval_a(this IEnumerable<ParsedQueryTerm> resource)
 	{
 		return string.Join(' ', resource.Select(v => v.r));
 	}
@@ -296,19 +296,19 @@ internal static class gh_eval_jz
 	{
 		return ks == SearchOccurrence.Not;
 	}
-	public static IEnumerable<gh_eval_kd> eval_a(this IEnumerable<gh_eval_ju> exp)
+	public static IEnumerable<ParsedQueryCondition> eval_a(this IEnumerable<ParsedQueryNode> exp)
 	{
-		return exp.Where(v => v is gh_eval_kd).Cast<gh_eval_kd>();
+		return exp.Where(v => v is ParsedQueryCondition).Cast<ParsedQueryCondition>();
 	}
 
-	public static FileSearchClauses eval_a(ICollection<gh_eval_kd> expressions)
+	public static FileSearchClauses eval_a(ICollection<ParsedQueryCondition> expressions)
 	{
 		ClauseSet and = null;
 		ClauseSet should = null;
 		ClauseSet not = null;
-		gh_eval_kd[] setBooleanClauses = expressions.Where(v => v.eval_f || v.eval_h).ToArray();
-		gh_eval_kd[] setBool2Clauses = expressions.Where(v => v.eval_g || v.eval_h).ToArray();
-		gh_eval_kd[] setMustNotBooleanClauses = expressions.Where(v => v.eval_i).ToArray();
+		ParsedQueryCondition[] setBooleanClauses = expressions.Where(v => v.eval_f || v.eval_h).ToArray();
+		ParsedQueryCondition[] setBool2Clauses = expressions.Where(v => v.eval_g || v.eval_h).ToArray();
+		ParsedQueryCondition[] setMustNotBooleanClauses = expressions.Where(v => v.eval_i).ToArray();
 		if (setBooleanClauses.Length != 0)
 		{
 
@@ -329,7 +329,7 @@ internal static class gh_eval_jz
 
 		return new FileSearchClauses(and, should, not);
 	}
-	public static ClauseSet eval_b(IEnumerable<gh_eval_kd> items)
+	public static ClauseSet eval_b(IEnumerable<ParsedQueryCondition> items)
 	{
 		var lb = items.ToLookup(c => c.eval_s.s);
 		var rq = eval_a(lb[SearchOccurrence.Default].Concat(lb[SearchOccurrence.Should])).ToArray();
@@ -338,9 +338,9 @@ internal static class gh_eval_jz
 		return new ClauseSet(new SearchClauseList(rq), new SearchClauseList(c), new SearchClauseList(n));
 	}
 
-	internal static IEnumerable<SearchClause> eval_a(IEnumerable<gh_eval_kd> expressions)
+	internal static IEnumerable<SearchClause> eval_a(IEnumerable<ParsedQueryCondition> expressions)
 	{
-		foreach (gh_eval_kd item in expressions)
+		foreach (ParsedQueryCondition item in expressions)
 		{
 
 			yield return new SearchClause(item.r, item.eval_z, item.s, item.eval_u, item.eval_t, item.eval_w, item.eval_q);

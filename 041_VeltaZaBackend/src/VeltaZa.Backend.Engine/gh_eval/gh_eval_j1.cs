@@ -3,23 +3,23 @@ using System.Linq;
 using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
-/// An expression of a parsed query (gh_eval_j1): its terms (b) and those of them that are search conditions (eval_c).
+/// An expression of a parsed query (ParsedQueryExpression): its terms (b) and those of them that are search conditions (eval_c).
 /// </summary>
-internal class gh_eval_j1
+internal class ParsedQueryExpression
 {
-    public gh_eval_j1(gh_eval_j5[] terms)
+    public ParsedQueryExpression(ParsedQueryTerm[] terms)
     {
         b = terms;
-        eval_c = terms.OfType<gh_eval_kd>().ToArray();
+        eval_c = terms.OfType<ParsedQueryCondition>().ToArray();
     }
 
-    public gh_eval_j5[] b { get; }
+    public ParsedQueryTerm[] b { get; }
 
-    public gh_eval_kd[] eval_c { get; }
+    public ParsedQueryCondition[] eval_c { get; }
 
-    public gh_eval_j5[] eval_ch() => b;
+    public ParsedQueryTerm[] eval_ch() => b;
 
-    public IEnumerable<T> eval_h<T>() where T : gh_eval_ju
+    public IEnumerable<T> eval_h<T>() where T : ParsedQueryNode
     {
         return b.OfType<T>();
     }

@@ -1,12 +1,12 @@
 /// <summary>
-/// A query text group (gh_eval_j2): its items.
+/// A query text group (QueryKeywordGroup): its items.
 /// </summary>
-internal class gh_eval_j2
+internal class QueryKeywordGroup
 {
-    public gh_eval_j2(gh_eval_j6[] items)
+    public QueryKeywordGroup(QueryTextGroupItem[] items)
     {
         Items = items;
     }
 
-    public gh_eval_j6[] Items { get; }
+    public QueryTextGroupItem[] Items { get; }
 }

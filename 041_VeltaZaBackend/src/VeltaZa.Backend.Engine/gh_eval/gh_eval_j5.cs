@@ -1,12 +1,12 @@
 using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
-/// A term of a parsed query (gh_eval_j5): its text (r), how it joins the query (s) and the fields it is looked for in:
+/// A term of a parsed query (ParsedQueryTerm): its text (r), how it joins the query (s) and the fields it is looked for in:
 /// the file's name (eval_f), its folder (eval_g), its whole path (eval_h), its content or image tags (eval_i); eval_p names those fields.
 /// </summary>
-internal class gh_eval_j5 : gh_eval_ju
+internal class ParsedQueryTerm : ParsedQueryNode
 {
-    public gh_eval_j5(string text, string[] fieldNames, KeywordMatchOptions searchMode, SearchOccurrence occur)
+    public ParsedQueryTerm(string text, string[] fieldNames, KeywordMatchOptions searchMode, SearchOccurrence occur)
         : base(occur, searchMode)
     {
         r = text;

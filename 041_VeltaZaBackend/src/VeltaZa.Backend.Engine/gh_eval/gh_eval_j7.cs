@@ -1,11 +1,11 @@
 using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
-/// A query text with its search mode (gh_eval_j7).
+/// A query text with its search mode (QueryTextItem).
 /// </summary>
-internal class gh_eval_j7 : gh_eval_ju
+internal class QueryTextItem : ParsedQueryNode
 {
-    public gh_eval_j7(string text, SearchOccurrence occur, KeywordMatchOptions searchMode) : base(occur, searchMode)
+    public QueryTextItem(string text, SearchOccurrence occur, KeywordMatchOptions searchMode) : base(occur, searchMode)
     {
         Text = text;
     }

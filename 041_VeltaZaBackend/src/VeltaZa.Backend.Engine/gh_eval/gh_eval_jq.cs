@@ -1,15 +1,15 @@
 using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
-/// How a clause of a parsed query joins the others (gh_eval_jq): a must (a, the default), a should or a not.
+/// How a clause of a parsed query joins the others (ClauseJoinOperator): a must (a, the default), a should or a not.
 /// </summary>
-internal sealed class gh_eval_jq
+internal sealed class ClauseJoinOperator
 {
-    public static readonly gh_eval_jq a = new(SearchOccurrence.Must);
-    public static readonly gh_eval_jq Should = new(SearchOccurrence.Should);
-    public static readonly gh_eval_jq Not = new(SearchOccurrence.Not);
+    public static readonly ClauseJoinOperator a = new(SearchOccurrence.Must);
+    public static readonly ClauseJoinOperator Should = new(SearchOccurrence.Should);
+    public static readonly ClauseJoinOperator Not = new(SearchOccurrence.Not);
 
-    private gh_eval_jq(SearchOccurrence occur)
+    private ClauseJoinOperator(SearchOccurrence occur)
     {
         Occur = occur;
     }

@@ -1,12 +1,12 @@
 using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
-/// A node of a parsed query (gh_eval_ju): how it joins the query (b: should, must or not) and how its text is matched
+/// A node of a parsed query (ParsedQueryNode): how it joins the query (b: should, must or not) and how its text is matched
 /// (eval_c: the item's search mode).
 /// </summary>
-internal abstract class gh_eval_ju
+internal abstract class ParsedQueryNode
 {
-    protected gh_eval_ju(SearchOccurrence occur, KeywordMatchOptions searchMode)
+    protected ParsedQueryNode(SearchOccurrence occur, KeywordMatchOptions searchMode)
     {
         b = occur;
         eval_c = searchMode;

@@ -2,13 +2,13 @@ using System.Text.RegularExpressions;
 using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
-/// A term of a parsed query as a search condition (gh_eval_kd): its words as the index cuts them (eval_z), whether it was
+/// A term of a parsed query as a search condition (ParsedQueryCondition): its words as the index cuts them (eval_z), whether it was
 /// quoted (eval_u) and is matched whole (eval_t), the pattern a wildcard term stands for (eval_w) and its search mode
 /// (eval_q).
 /// </summary>
-internal class gh_eval_kd : gh_eval_j5
+internal class ParsedQueryCondition : ParsedQueryTerm
 {
-    public gh_eval_kd(string text, string[] fieldNames, KeywordMatchOptions searchMode, SearchOccurrence occur, gh_eval_iq words, bool quoted, Regex pattern)
+    public ParsedQueryCondition(string text, string[] fieldNames, KeywordMatchOptions searchMode, SearchOccurrence occur, NamedItemList words, bool quoted, Regex pattern)
         : base(text, fieldNames, searchMode, occur)
     {
         eval_z = words;
@@ -17,9 +17,9 @@ internal class gh_eval_kd : gh_eval_j5
     }
 
     /// <summary>The term the condition is on.</summary>
-    public gh_eval_j5 eval_s => this;
+    public ParsedQueryTerm eval_s => this;
 
-    public gh_eval_iq eval_z { get; }
+    public NamedItemList eval_z { get; }
 
     public bool eval_u { get; }
 

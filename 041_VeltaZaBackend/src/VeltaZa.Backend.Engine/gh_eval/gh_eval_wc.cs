@@ -1,9 +1,9 @@
 using System;
 
 /// <summary>
-/// Flag checks of enums (gh_eval_wc).
+/// Flag checks of enums (EnumFlagHelper).
 /// </summary>
-internal static class gh_eval_wc
+internal static class EnumFlagHelper
 {
     /// <summary>Whether the value holds the flags.</summary>
     public static bool a<T>(T value, T flags) where T : struct, Enum

@@ -41,7 +41,7 @@ internal interface IFileSystemEntry : IPathEntry, IFileDocument
     FileEntryType FileType { get; set; }
 }
 
-internal interface IFileEntry : IFileSystemEntry, IPathEntry, IFileDocument, gh_eval_gj
+internal interface IFileEntry : IFileSystemEntry, IPathEntry, IFileDocument, IFileIndexEntry
 {
     new string Path { get; set; }
 

@@ -1,5 +1,5 @@
 /// <summary>An entry of the file index known by its id (the files' <see cref="IFileEntry"/>).</summary>
-internal interface gh_eval_gj
+internal interface IFileIndexEntry
 {
     string Id { get; }
 }

@@ -4,30 +4,30 @@ using System.Threading.Tasks;
 using Castle.Windsor;
 
 /// <summary>
-/// 启动时初始化全部状态存储（每个登记的 <see cref="gh_eval_bhz{TState}"/>），由 <see cref="gh_eval_b7"/> 读取初始状态
+/// 启动时初始化全部状态存储（每个登记的 <see cref="IStore{TState}"/>），由 <see cref="StoreInitializer"/> 读取初始状态
 /// </summary>
-internal class gh_eval_b1
+internal class AllStoresInitializer
 {
-    private readonly gh_eval_b7 storeInitializer;
+    private readonly StoreInitializer storeInitializer;
     private readonly IWindsorContainer container;
 
-    public gh_eval_b1(gh_eval_b7 storeInitializer, IWindsorContainer container)
+    public AllStoresInitializer(StoreInitializer storeInitializer, IWindsorContainer container)
     {
         this.storeInitializer = storeInitializer;
         this.container = container;
     }
 
-    public async Task eval_a(gh_eval_abb context)
+    public async Task eval_a(IServiceScopeContext context)
     {
         var stateTypes = container.Kernel.GetAssignableHandlers(typeof(object))
             .SelectMany(handler => handler.ComponentModel.Services)
-            .Where(service => service.IsGenericType && service.GetGenericTypeDefinition() == typeof(gh_eval_bhz<>))
+            .Where(service => service.IsGenericType && service.GetGenericTypeDefinition() == typeof(IStore<>))
             .Select(service => service.GetGenericArguments()[0])
             .Distinct()
             .ToArray();
         foreach (Type stateType in stateTypes)
         {
-            await storeInitializer.eval_a(stateType, context.eval_gg(), typeof(gh_eval_b1));
+            await storeInitializer.eval_a(stateType, context.eval_gg(), typeof(AllStoresInitializer));
         }
     }
 }

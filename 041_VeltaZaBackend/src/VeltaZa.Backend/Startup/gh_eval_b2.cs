@@ -3,9 +3,9 @@ using System.Threading.Tasks;
 /// <summary>
 /// 一个已开始运行的后台任务：任务和它的执行
 /// </summary>
-internal class gh_eval_b2
+internal class RunningBackgroundTask
 {
-    public gh_eval_be8 eval_b;
+    public ITaskOperation eval_b;
 
     public Task a;
 }

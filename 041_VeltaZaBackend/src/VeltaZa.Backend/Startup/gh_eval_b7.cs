@@ -7,16 +7,16 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Priravio;
 
-class gh_eval_b7
+class StoreInitializer
 {
-    private readonly ILogger<gh_eval_b7> logger;
+    private readonly ILogger<StoreInitializer> logger;
 
-    private static readonly Dictionary<Type, Func<gh_eval_b7, IServiceProvider, Type, Task>> initializers =
-        new Dictionary<Type, Func<gh_eval_b7, IServiceProvider, Type, Task>>();
+    private static readonly Dictionary<Type, Func<StoreInitializer, IServiceProvider, Type, Task>> initializers =
+        new Dictionary<Type, Func<StoreInitializer, IServiceProvider, Type, Task>>();
 
     private readonly Dictionary<Type, HashSet<Type>> requesters = new Dictionary<Type, HashSet<Type>>();
     private readonly object syncRoot = new object();
-    public gh_eval_b7(ILogger<gh_eval_b7> logger)
+    public StoreInitializer(ILogger<StoreInitializer> logger)
     {
         this.logger = logger;
     }
@@ -25,7 +25,7 @@ class gh_eval_b7
         if (stateType == null) throw new ArgumentNullException("stateType");
         if (serviceProvider == null) throw new ArgumentNullException("serviceProvider");
 
-        Func<Type, Func<gh_eval_b7, IServiceProvider, Type, Task>> factory = gh_eval_b7.CreateInitializer;
+        Func<Type, Func<StoreInitializer, IServiceProvider, Type, Task>> factory = StoreInitializer.CreateInitializer;
         var func = DictionaryExtensions.GetOrAdd(initializers, stateType, factory);
 
         return func(this, serviceProvider, requester);
@@ -33,18 +33,18 @@ class gh_eval_b7
 
     public async Task InitStoreAsync<T>(IServiceProvider serviceProvider, Type requester) where T : class, new()
     {
-        var store = serviceProvider.GetRequiredService<gh_eval_bhz<T>>();
-        var stateProvider = serviceProvider.GetService<gh_eval_bh0<T>>();
-        var handlerProvider = serviceProvider.GetService<gh_eval_bhs<T>>();
-        var middlewareProvider = serviceProvider.GetService<gh_eval_bgy<T>>();
-        var listenerProvider = serviceProvider.GetService<gh_eval_bhq<T>>();
-        var extension = serviceProvider.GetService<gh_eval_bhp<T>>();
+        var store = serviceProvider.GetRequiredService<IStore<T>>();
+        var stateProvider = serviceProvider.GetService<IStateLoader<T>>();
+        var handlerProvider = serviceProvider.GetService<IReducerHandlerProvider<T>>();
+        var middlewareProvider = serviceProvider.GetService<IEffectHandlerProvider<T>>();
+        var listenerProvider = serviceProvider.GetService<IStateListenerProvider<T>>();
+        var extension = serviceProvider.GetService<IStoreExtension<T>>();
 
         T state = stateProvider != null
             ? await stateProvider.eval_dq()
-            : ((gh_eval_bht<T>)store).eval_ap() ?? Activator.CreateInstance<T>();
+            : ((IStateReader<T>)store).eval_ap() ?? Activator.CreateInstance<T>();
 
-        store.ac(state, gh_eval_bh3.eval_a);
+        store.ac(state, StoreDispatchMode.eval_a);
 
         if (extension != null)
         {
@@ -53,12 +53,12 @@ class gh_eval_b7
 
         if (handlerProvider != null)
         {
-            store.eval_ae(handlerProvider.eval_dp() ?? Array.Empty<gh_eval_bhj<T>>());
+            store.eval_ae(handlerProvider.eval_dp() ?? Array.Empty<ReducerHandler<T>>());
         }
 
         if (middlewareProvider != null)
         {
-            store.eval_af(middlewareProvider.eval_dn() ?? Array.Empty<gh_eval_bgz<T>>());
+            store.eval_af(middlewareProvider.eval_dn() ?? Array.Empty<EffectHandler<T>>());
         }
 
         if (listenerProvider != null)
@@ -85,11 +85,11 @@ class gh_eval_b7
         }
     }
 
-    private static Func<gh_eval_b7, IServiceProvider, Type, Task> CreateInitializer(Type stateType)
+    private static Func<StoreInitializer, IServiceProvider, Type, Task> CreateInitializer(Type stateType)
     {
-        return (Func<gh_eval_b7, IServiceProvider, Type, Task>)typeof(gh_eval_b7)
+        return (Func<StoreInitializer, IServiceProvider, Type, Task>)typeof(StoreInitializer)
             .GetMethod("InitStoreAsync")
             .MakeGenericMethod(stateType)
-            .CreateDelegate(typeof(Func<gh_eval_b7, IServiceProvider, Type, Task>));
+            .CreateDelegate(typeof(Func<StoreInitializer, IServiceProvider, Type, Task>));
     }
 }

@@ -6,9 +6,9 @@ using DrasaTec.Backend.Application.Host;
 /// <summary>
 /// 应用启动的全局上下文：启动前需等待的前置任务，以及启动初始化完成时结束的任务
 /// </summary>
-internal class gh_eval_ba
+internal class ApplicationStartupContext
 {
-    public static readonly gh_eval_ba nm = new gh_eval_ba();
+    public static readonly ApplicationStartupContext nm = new ApplicationStartupContext();
 
     private readonly List<Task> pendingTasks = new List<Task>();
 

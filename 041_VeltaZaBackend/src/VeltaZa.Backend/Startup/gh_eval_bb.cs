@@ -7,16 +7,16 @@ using VeltaZa.Core;
 
 namespace VeltaZa.Backend.Startup;
 
-class gh_eval_bb(
+class StartupHostedService(
     IServiceScopeFactory serviceScopeFactory,
-    ILogger<gh_eval_bb> logger,
-    gh_eval_bc2 appManager)
+    ILogger<StartupHostedService> logger,
+    AppLifetimeManager appManager)
     : BackgroundService
 {
     readonly TaskCompletionSource<object> _startupTaskCompletionSource =
         new TaskCompletionSource<object>();
     Task<TaskErrorAuditLog>? _initializeTask;
-    gh_eval_ba _startupContext = gh_eval_ba.nm;
+    ApplicationStartupContext _startupContext = ApplicationStartupContext.nm;
 
     readonly IServiceScope _serviceScope = serviceScopeFactory.CreateScope();
 
@@ -60,19 +60,19 @@ class gh_eval_bb(
     {
         cancellationToken.ThrowIfCancellationRequested();
 
-        var startupContext = gh_eval_ba.nm;
+        var startupContext = ApplicationStartupContext.nm;
 
         try
         {
             var serviceScope = _serviceScope;
-            var scopeContext = gh_eval_aba.eval_a(_serviceScope);
+            var scopeContext = ServiceScopeContextExtensions.eval_a(_serviceScope);
 
             // 监听框架启动
             await appManager.eval_bn(scopeContext);
 
             /* 从IoC容器中获取前后端初始化实例 */
             var initializeManager =
-                (gh_eval_gu)serviceScope.ServiceProvider.GetRequiredService<gh_eval_b3>();
+                (StartupInitializeManager)serviceScope.ServiceProvider.GetRequiredService<IStartupInitializeManager>();
 
             var context = new BackgroundTaskOwner(
                 TaskIdFactory.Create("StartupInitializeManager",
@@ -130,12 +130,12 @@ class gh_eval_bb(
 
     async Task RunBackgroundTasksAsync(CancellationToken cancellationToken)
     {
-        var backgroundTaskInfos = new List<gh_eval_b2>();
+        var backgroundTaskInfos = new List<RunningBackgroundTask>();
 
-        var scopeContext = gh_eval_aba.eval_a(_serviceScope);
+        var scopeContext = ServiceScopeContextExtensions.eval_a(_serviceScope);
         // 获取所有的后台任务工厂
         var postProcessTaskFactories =
-            gh_eval_aba.eval_a<IEntrySource>(
+            ServiceScopeContextExtensions.eval_a<IEntrySource>(
                 scopeContext);
         var postProcessTasks = postProcessTaskFactories != null
             ? postProcessTaskFactories.ToArray()
@@ -143,7 +143,7 @@ class gh_eval_bb(
         if (postProcessTasks == null)
             return;
 
-        var executor = gh_eval_aba.eval_b<TaskRunner>(scopeContext);
+        var executor = ServiceScopeContextExtensions.eval_b<TaskRunner>(scopeContext);
 
         try
         {
@@ -175,7 +175,7 @@ class gh_eval_bb(
                             executorTask,
                             executorTask.eval_pb());
                     backgroundTaskInfos.Add(
-                        new gh_eval_b2
+                        new RunningBackgroundTask
                         {
                             eval_b = executorTask,
                             a = task
@@ -231,7 +231,7 @@ class gh_eval_bb(
                                 .BaseException // 基本异常
                         );
                         // 记录日志
-                        gh_eval_yd.eval_a(logger, aggregateException, null);
+                        ExceptionLogHelper.eval_a(logger, aggregateException, null);
                         // 抛出异常
                         throw aggregateException;
                     }
@@ -252,7 +252,7 @@ class gh_eval_bb(
                         );
 
                         // 记录日志
-                        gh_eval_yd.eval_a(logger, aggregateException, null);
+                        ExceptionLogHelper.eval_a(logger, aggregateException, null);
                         // 抛出异常
                         throw aggregateException;
                     }
@@ -283,7 +283,7 @@ class gh_eval_bb(
             "Application background service stopped...");
     }
 
-    static string JoinTaskIds(List<gh_eval_b2> backgroundTaskInfos)
+    static string JoinTaskIds(List<RunningBackgroundTask> backgroundTaskInfos)
     {
         return string.Join(",",
             backgroundTaskInfos.Select(c => c.eval_b.eval_pd().TaskId));

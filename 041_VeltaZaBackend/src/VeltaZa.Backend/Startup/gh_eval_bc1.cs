@@ -3,7 +3,7 @@ using VeltaZa.Backend.Startup;
 /// <summary>
 /// 应用生命周期管理：应用的后台服务
 /// </summary>
-internal interface gh_eval_bc1
+internal interface IApplicationLifetimeManager
 {
     BackgroundServiceContainer eval_oi();
 }

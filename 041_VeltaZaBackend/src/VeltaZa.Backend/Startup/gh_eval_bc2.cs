@@ -7,13 +7,13 @@ using VeltaZa.Backend.Startup;
 /// <summary>
 /// 应用生命周期管理：应用停止（宿主停止或登记的停止令牌）时取消全部后台服务
 /// </summary>
-internal class gh_eval_bc2 : gh_eval_bc1, gh_eval_bfw
+internal class AppLifetimeManager : IApplicationLifetimeManager, gh_eval_bfw
 {
     private readonly IHostApplicationLifetime hostApplicationLifetime;
-    private readonly ILogger<gh_eval_bc2> logger;
+    private readonly ILogger<AppLifetimeManager> logger;
     private readonly BackgroundServiceContainer backgroundServices = new BackgroundServiceContainer();
 
-    public gh_eval_bc2(IHostApplicationLifetime hostApplicationLifetime, ILogger<gh_eval_bc2> logger)
+    public AppLifetimeManager(IHostApplicationLifetime hostApplicationLifetime, ILogger<AppLifetimeManager> logger)
     {
         this.hostApplicationLifetime = hostApplicationLifetime;
         this.logger = logger;
@@ -32,7 +32,7 @@ internal class gh_eval_bc2 : gh_eval_bc1, gh_eval_bfw
     /// <summary>
     /// 监听框架启动：宿主停止时停止后台服务
     /// </summary>
-    public Task eval_bn(gh_eval_abb context)
+    public Task eval_bn(IServiceScopeContext context)
     {
         hostApplicationLifetime.ApplicationStopping.Register(OnApplicationStopping);
         return Task.CompletedTask;

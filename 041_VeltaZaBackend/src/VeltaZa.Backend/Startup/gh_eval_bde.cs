@@ -5,11 +5,11 @@ using VeltaZa.Backend.Application.Startup;
 /// <summary>
 /// 应用启动引导：等待数据存储的引导结束
 /// </summary>
-internal class gh_eval_bde
+internal class BootCompletionAwaiter
 {
     private readonly HostInitializationTracker tracker;
 
-    public gh_eval_bde(HostInitializationTracker tracker)
+    public BootCompletionAwaiter(HostInitializationTracker tracker)
     {
         this.tracker = tracker;
     }

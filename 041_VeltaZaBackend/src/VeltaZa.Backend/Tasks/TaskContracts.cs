@@ -56,12 +56,12 @@ internal interface IConcurrencyLimiter : IDisposable
 
     bool TryEnter(int count = 1);
 
-    gh_eval_nx Enter(int count = 1);
+    ConcurrencySlot Enter(int count = 1);
 }
 
 internal interface IEntrySource
 {
-    IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb request, BackgroundTaskOwner context);
+    IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext request, BackgroundTaskOwner context);
 }
 
 internal enum BinaryState : byte

@@ -3,6 +3,6 @@
 /// limiter or reads a member of it; the other first-commit uses of the name (gh_eval_pg.OnRetry, gh_eval_eo.OnSequencePublished)
 /// are of files left out.
 /// </summary>
-internal sealed class gh_eval_nx
+internal sealed class ConcurrencySlot
 {
 }

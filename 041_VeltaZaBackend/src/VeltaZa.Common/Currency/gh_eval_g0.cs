@@ -9,7 +9,7 @@ internal static class LoggerExtension
     [ThreadStatic] private static int Progress;
 
     public static void LogTaskNotify(
-        this ILogger logger, BackgroundTaskOwner disruptorType, gh_eval_bel logType,
+        this ILogger logger, BackgroundTaskOwner disruptorType, TaskMessageLevel logType,
         string message)
     {
         var taskNotifyId = disruptorType.ah();
@@ -17,16 +17,16 @@ internal static class LoggerExtension
 
         switch (logType)
         {
-            case gh_eval_bel.Information:
-            case gh_eval_bel.Warning:
+            case TaskMessageLevel.Information:
+            case TaskMessageLevel.Warning:
                 LogTask(logger, LogLevel.Information, taskNotifyId,
                     TaskName.eval_a(taskNotifyGroupTag), message);
                 break;
-            case gh_eval_bel.Error:
+            case TaskMessageLevel.Error:
                 LogTask(logger, LogLevel.Error, taskNotifyId,
                     TaskName.eval_a(taskNotifyGroupTag), message);
                 break;
-            case gh_eval_bel.Critical:
+            case TaskMessageLevel.Critical:
                 LogTask(logger, LogLevel.Critical, taskNotifyId,
                     TaskName.eval_a(taskNotifyGroupTag), message);
                 break;
@@ -105,7 +105,7 @@ internal static class LoggerExtension
         this BackgroundTaskOwner disruptorType,
         string message)
     {
-        var logType = gh_eval_bel.Trace;
+        var logType = TaskMessageLevel.Trace;
         disruptorType.Log(in logType, message, null, null, false);
     }
 
@@ -120,7 +120,7 @@ internal static class LoggerExtension
         this BackgroundTaskOwner disruptorType,
         string message)
     {
-        var logType = gh_eval_bel.Information;
+        var logType = TaskMessageLevel.Information;
         disruptorType.Log(in logType, message, null, null, false);
     }
 

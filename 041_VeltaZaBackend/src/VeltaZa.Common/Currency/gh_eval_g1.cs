@@ -3,9 +3,9 @@ namespace VeltaZa.Common;
 /// <summary>
 /// 后台任务的日志消息（推送给前端）：级别、消息、附加信息和状态数据
 /// </summary>
-internal class gh_eval_g1
+internal class BackgroundTaskLogMessage
 {
-    public gh_eval_bel Level { get; set; }
+    public TaskMessageLevel Level { get; set; }
 
     public string Message { get; set; }
 
@@ -21,7 +21,7 @@ internal class gh_eval_g1
         a(state.Kind, state.Name, state.Text, state.Value);
     }
 
-    public void a(in gh_eval_bel level, string message, string extra, object state)
+    public void a(in TaskMessageLevel level, string message, string extra, object state)
     {
         Level = level;
         Message = message;

@@ -6,8 +6,8 @@ namespace VeltaZa.Common;
 
 internal class BackgroundTaskNotifyEvent
 {
-    private readonly gh_eval_g1 logMessage = new();
-    private readonly gh_eval_gz aliveMessage = new();
+    private readonly BackgroundTaskLogMessage logMessage = new();
+    private readonly BackgroundTaskAliveMessage aliveMessage = new();
     internal readonly object?[] Arguments = new object[1];
     internal object SyncRoot = new();
     private string method = "";
@@ -40,7 +40,7 @@ internal class BackgroundTaskNotifyEvent
         in StatusItem notifyState)
     {
         Method = tag;
-        gh_eval_g1 message = logMessage;
+        BackgroundTaskLogMessage message = logMessage;
         logMessage.a(notifyState);
         Arguments[0] = message;
     }
@@ -48,7 +48,7 @@ internal class BackgroundTaskNotifyEvent
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Set(
         string tag,
-        in gh_eval_bel logType,
+        in TaskMessageLevel logType,
         string? message = null,
         string? extra = null,
         object? state = null)
@@ -58,7 +58,7 @@ internal class BackgroundTaskNotifyEvent
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public void Set(string tag, gh_eval_g1 message)
+    public void Set(string tag, BackgroundTaskLogMessage message)
     {
         Method = tag;
         Arguments[0] = message;

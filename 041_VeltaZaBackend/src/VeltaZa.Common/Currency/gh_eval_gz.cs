@@ -5,13 +5,13 @@ namespace VeltaZa.Common;
 /// <summary>
 /// 后台任务的存活消息（推送给前端）：任务标识、名称和最近的状态消息
 /// </summary>
-internal class gh_eval_gz
+internal class BackgroundTaskAliveMessage
 {
     public string TaskId { get; set; }
 
     public string TaskName { get; set; }
 
-    public gh_eval_bel Level { get; set; }
+    public TaskMessageLevel Level { get; set; }
 
     public string Message { get; set; }
 

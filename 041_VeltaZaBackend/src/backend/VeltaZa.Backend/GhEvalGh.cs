@@ -83,22 +83,22 @@ internal static class CpuLimitHelper
     /// </summary>
     public static void Apply(float allowedCpuPercentage, ILogger logger = null)
     {
-        int num = gh_eval_ak.eval_a((double)allowedCpuPercentage);
-        gh_eval_v1.eval_a(new gh_eval_v0(allowedCpuPercentage, num));
+        int num = ProcessorAffinityHelper.eval_a((double)allowedCpuPercentage);
+        ProcessCpuLimit.eval_a(new CpuUsageLimit(allowedCpuPercentage, num));
         if (logger != null)
         {
             logger.LogInformation("[CpuLimit] usageLimit: {usageLimit}%, allowedProcessorCount: {allowedProcessorCount}", allowedCpuPercentage, num);
         }
-        if (gh_eval_v2.eval_e() || gh_eval_v2.eval_c())
+        if (OperatingSystemInfo.eval_e() || OperatingSystemInfo.eval_c())
         {
-            gh_eval_ak.eval_a(num);
+            ProcessorAffinityHelper.eval_a(num);
         }
     }
 
     /// <summary>
     /// 将 CPU 使用率（0-100）转换为允许的处理器数量（下限 1）
     /// </summary>
-    public static gh_eval_v0 ToUsageLimit(float allowedCpuPercentage)
+    public static CpuUsageLimit ToUsageLimit(float allowedCpuPercentage)
     {
         if (allowedCpuPercentage > 100f)
         {
@@ -107,11 +107,11 @@ internal static class CpuLimitHelper
         if (allowedCpuPercentage <= 0f || Math.Abs(allowedCpuPercentage - 100f) < 0.1)
         {
             int processorCount = Environment.ProcessorCount;
-            return new gh_eval_v0(100f, processorCount);
+            return new CpuUsageLimit(100f, processorCount);
         }
-        int num = gh_eval_ak.eval_a((double)allowedCpuPercentage);
+        int num = ProcessorAffinityHelper.eval_a((double)allowedCpuPercentage);
         num = Math.Max(1, num);
-        return new gh_eval_v0(allowedCpuPercentage, num);
+        return new CpuUsageLimit(allowedCpuPercentage, num);
     }
 
     /// <summary>
@@ -183,7 +183,7 @@ internal static class CpuLimitHelper
     /// </summary>
     public static int ToMaxCpuPercentage(PerformanceMode mode)
     {
-        gh_eval_v0 usage = gh_eval_v1.eval_f();
+        CpuUsageLimit usage = ProcessCpuLimit.eval_f();
         int value = usage.eval_c();
         float result;
         switch (mode)

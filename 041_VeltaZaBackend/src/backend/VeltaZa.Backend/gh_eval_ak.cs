@@ -4,7 +4,7 @@ using System.Diagnostics;
 /// <summary>
 /// 处理器数量与进程处理器亲和性
 /// </summary>
-internal static class gh_eval_ak
+internal static class ProcessorAffinityHelper
 {
     /// <summary>
     /// 允许的 CPU 百分比对应的处理器数量（下限 1）

@@ -1,9 +1,9 @@
 /// <summary>
 /// CPU 使用限制：允许的百分比与处理器数量
 /// </summary>
-internal readonly struct gh_eval_v0
+internal readonly struct CpuUsageLimit
 {
-    public gh_eval_v0(float percentage, int processorCount)
+    public CpuUsageLimit(float percentage, int processorCount)
     {
         Percentage = percentage;
         ProcessorCount = processorCount;

@@ -3,11 +3,11 @@ using System;
 /// <summary>
 /// 当前进程的 CPU 使用限制
 /// </summary>
-internal static class gh_eval_v1
+internal static class ProcessCpuLimit
 {
-    private static gh_eval_v0 s_current = new gh_eval_v0(100f, Environment.ProcessorCount);
+    private static CpuUsageLimit s_current = new CpuUsageLimit(100f, Environment.ProcessorCount);
 
-    public static void eval_a(gh_eval_v0 usage) => s_current = usage;
+    public static void eval_a(CpuUsageLimit usage) => s_current = usage;
 
-    public static gh_eval_v0 eval_f() => s_current;
+    public static CpuUsageLimit eval_f() => s_current;
 }

@@ -10,7 +10,7 @@ internal class SearchClause
 
     public readonly string Text;
 
-    public readonly gh_eval_iq Terms;
+    public readonly NamedItemList Terms;
 
     public readonly SearchOccurrence Occur;
 
@@ -20,7 +20,7 @@ internal class SearchClause
 
     public readonly Regex Pattern;
 
-    public SearchClause(string text, gh_eval_iq terms, SearchOccurrence occur, bool isQuoted, bool matchWhole, Regex pattern, KeywordMatchOptions source)
+    public SearchClause(string text, NamedItemList terms, SearchOccurrence occur, bool isQuoted, bool matchWhole, Regex pattern, KeywordMatchOptions source)
     {
         Source = source;
         Text = text;

@@ -9,7 +9,7 @@ internal class SearchClauseList
 {
 	public const bool IsEnabled = false;
 
-	public readonly gh_eval_iq Words;
+	public readonly NamedItemList Words;
 
 	public readonly SearchClause[] Items;
 
@@ -22,9 +22,9 @@ internal class SearchClauseList
 		Words = CollectWords(items.Where((SearchClause t) => t.Pattern == null));
 	}
 
-	private static gh_eval_iq CollectWords(IEnumerable<SearchClause> clauses)
+	private static NamedItemList CollectWords(IEnumerable<SearchClause> clauses)
 	{
-		return new gh_eval_iq(clauses.SelectMany<SearchClause, SegmentWord>((SearchClause t) =>
+		return new NamedItemList(clauses.SelectMany<SearchClause, SegmentWord>((SearchClause t) =>
 		{
 			if (!t.MatchWhole)
 			{

@@ -13,7 +13,7 @@ namespace VeltaZa.Backend.Application.Startup
     {
         public static void RegisterAspectProxy(IServiceCollection services, ProxyGenerationOptions bindingOptions)
         {
-            var container = gh_eval_aak.eval_a<IWindsorContainer>(services);
+            var container = ServiceLookupHelper.eval_a<IWindsorContainer>(services);
             container.Kernel.ComponentModelCreated += model =>
             {
                 if (!model.HasInterceptors)

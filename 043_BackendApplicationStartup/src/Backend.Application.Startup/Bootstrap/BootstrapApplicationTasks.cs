@@ -7,11 +7,11 @@ namespace VeltaZa.Backend.Application.Startup
     /// </summary>
     internal class BootstrapApplicationTasks
     {
-        public static BootstrapApplicationTasks Current { get; } = new BootstrapApplicationTasks(gh_eval_ba.nm);
+        public static BootstrapApplicationTasks Current { get; } = new BootstrapApplicationTasks(ApplicationStartupContext.nm);
 
-        private readonly gh_eval_ba _startupContext;
+        private readonly ApplicationStartupContext _startupContext;
 
-        private BootstrapApplicationTasks(gh_eval_ba startupContext)
+        private BootstrapApplicationTasks(ApplicationStartupContext startupContext)
         {
             _startupContext = startupContext;
         }

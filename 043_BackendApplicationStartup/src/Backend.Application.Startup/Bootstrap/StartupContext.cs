@@ -5,10 +5,10 @@ namespace VeltaZa.Backend.Application.Startup
 {
     internal class StartupContext : IStartupContext
     {
-        private readonly gh_eval_b3 _startup;
+        private readonly IStartupInitializeManager _startup;
         private readonly IStartupSession _session;
 
-        public StartupContext(gh_eval_b3 startup, IStartupSession session)
+        public StartupContext(IStartupInitializeManager startup, IStartupSession session)
         {
             _startup = startup;
             _session = session;

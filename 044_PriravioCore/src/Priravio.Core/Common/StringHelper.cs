@@ -1,4 +1,4 @@
-internal class gh_eval_z0
+internal class DebugHooks
 {
 	[System.Diagnostics.Conditional("DEBUG")]
 	[System.Diagnostics.DebuggerStepThrough]

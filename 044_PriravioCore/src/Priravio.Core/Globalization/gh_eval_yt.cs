@@ -4,7 +4,7 @@ using System;
 
 namespace Priravio.Globalization
 {
-	internal class gh_eval_yt
+	internal class CultureLookup
 	{
 		public static Culture GetFirstAvailable(params string[] cultureNames)
 		{

@@ -3,7 +3,7 @@ using Priravio.Core;
 
 namespace Priravio
 {
-	internal abstract class gh_eval_yr<T> : gh_eval_yo<T>, gh_eval_yp, IDisposable
+	internal abstract class LazyValueHolderBase<T> : ITypedValueHolder<T>, IUntypedValueHolder, IDisposable
 	{
 		private gh_eval_yl<T> valueHolder;
 		private bool isDisposed;
@@ -50,7 +50,7 @@ namespace Priravio
 		}
 		public bool IsValueCreated { get; private set; }
 		public Exception CreationException { get; private set; }
-		protected gh_eval_yr()
+		protected LazyValueHolderBase()
 		{
 		}
 		protected abstract bool TryCreateValue(out T value);
@@ -59,11 +59,11 @@ namespace Priravio
 		{
 			valueHolder = new gh_eval_yl<T>(value);
 		}
-		object gh_eval_yp.a()
+		object IUntypedValueHolder.a()
 		{
 			return GetValue();
 		}
-		void gh_eval_yp.a(object value)
+		void IUntypedValueHolder.a(object value)
 		{
 			SetValue((T)value);
 		}

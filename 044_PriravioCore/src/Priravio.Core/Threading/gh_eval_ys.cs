@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 namespace Priravio
 {
-	internal static class gh_eval_ys
+	internal static class StreamBytesExtensions
 	{
 		public static byte[] ToByteArray(this MemoryStream stream)
 		{

@@ -226,7 +226,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(target));
         }
 
-        CopyProperties(source, target, gh_eval_xh<T>.eval_g.eval_c, false);
+        CopyProperties(source, target, TypeInfoCache<T>.eval_g.eval_c, false);
         return target;
     }
 
@@ -249,13 +249,13 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(target));
         }
 
-        if (gh_eval_xh<TSource>.a == gh_eval_xh<object>.a || gh_eval_xh<TTarget>.a == gh_eval_xh<object>.a)
+        if (TypeInfoCache<TSource>.a == TypeInfoCache<object>.a || TypeInfoCache<TTarget>.a == TypeInfoCache<object>.a)
         {
             CopyPropertiesTo(source, target);
         }
         else
         {
-            CopyProperties(source, target, gh_eval_xh<TSource>.eval_g.eval_c, gh_eval_xh<TTarget>.eval_g.eval_c, false);
+            CopyProperties(source, target, TypeInfoCache<TSource>.eval_g.eval_c, TypeInfoCache<TTarget>.eval_g.eval_c, false);
         }
 
         return target;
@@ -307,7 +307,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(target));
         }
 
-        CopyProperties(source, target, gh_eval_xh<T>.eval_g.eval_c, true);
+        CopyProperties(source, target, TypeInfoCache<T>.eval_g.eval_c, true);
         return target;
     }
 
@@ -330,13 +330,13 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(target));
         }
 
-        if (gh_eval_xh<TSource>.a == gh_eval_xh<object>.a || gh_eval_xh<TTarget>.a == gh_eval_xh<object>.a)
+        if (TypeInfoCache<TSource>.a == TypeInfoCache<object>.a || TypeInfoCache<TTarget>.a == TypeInfoCache<object>.a)
         {
             CopyPropertiesTo(source, target);
         }
         else
         {
-            CopyProperties(source, target, gh_eval_xh<TSource>.eval_g.eval_c, gh_eval_xh<TTarget>.eval_g.eval_c, true);
+            CopyProperties(source, target, TypeInfoCache<TSource>.eval_g.eval_c, TypeInfoCache<TTarget>.eval_g.eval_c, true);
         }
 
         return target;
@@ -412,7 +412,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(memberInfo));
         }
 
-        var customAttributes = memberInfo.GetCustomAttributes(gh_eval_xh<TAttribute>.a, inherit);
+        var customAttributes = memberInfo.GetCustomAttributes(TypeInfoCache<TAttribute>.a, inherit);
         if (customAttributes == null || customAttributes.Length == 0)
         {
             return default;
@@ -420,7 +420,7 @@ internal static class ReflectionExtensions
 
         if (customAttributes.Length > 1)
         {
-            throw new InvalidOperationException("Get more than one " + gh_eval_xh<TAttribute>.a.Name + " from " + memberInfo.Name);
+            throw new InvalidOperationException("Get more than one " + TypeInfoCache<TAttribute>.a.Name + " from " + memberInfo.Name);
         }
 
         return (TAttribute)customAttributes[0];
@@ -440,7 +440,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(memberInfo));
         }
 
-        var customAttributes = memberInfo.GetCustomAttributes(gh_eval_xh<TAttribute>.a, inherit);
+        var customAttributes = memberInfo.GetCustomAttributes(TypeInfoCache<TAttribute>.a, inherit);
         if (customAttributes == null || customAttributes.Length == 0)
         {
             return [];
@@ -470,7 +470,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(assembly));
         }
 
-        var customAttributes = assembly.GetCustomAttributes(gh_eval_xh<TAttribute>.a, inherit);
+        var customAttributes = assembly.GetCustomAttributes(TypeInfoCache<TAttribute>.a, inherit);
         if (customAttributes == null || customAttributes.Length == 0)
         {
             return default;
@@ -478,7 +478,7 @@ internal static class ReflectionExtensions
 
         if (customAttributes.Length > 1)
         {
-            throw new InvalidOperationException("Get more than one " + gh_eval_xh<TAttribute>.a.Name + " from " + assembly.GetName().Name);
+            throw new InvalidOperationException("Get more than one " + TypeInfoCache<TAttribute>.a.Name + " from " + assembly.GetName().Name);
         }
 
         return (TAttribute)customAttributes[0];
@@ -498,7 +498,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(assembly));
         }
 
-        var customAttributes = assembly.GetCustomAttributes(gh_eval_xh<TAttribute>.a, inherit);
+        var customAttributes = assembly.GetCustomAttributes(TypeInfoCache<TAttribute>.a, inherit);
         if (customAttributes == null || customAttributes.Length == 0)
         {
             return [];

@@ -1,13 +1,13 @@
 using System.Runtime.InteropServices;
 
-internal static partial class gh_eval_v2
+internal static partial class OperatingSystemInfo
 {
     private static OSPlatform _platform;
     private static bool _isWindows;
     private static bool _isLinux;
     private static bool _isMacOS;
 
-    static gh_eval_v2()
+    static OperatingSystemInfo()
     {
         string windir = Environment.GetEnvironmentVariable("windir");
         if (string.IsNullOrEmpty(windir) == false && windir.Contains("\\") && Directory.Exists(windir))

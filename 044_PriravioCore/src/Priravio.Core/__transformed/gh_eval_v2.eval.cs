@@ -1,4 +1,4 @@
-internal static partial class gh_eval_v2
+internal static partial class OperatingSystemInfo
 {
     public static bool eval_c() => IsLinux;
 

@@ -1,4 +1,4 @@
-internal static partial class gh_eval_v5
+internal static partial class UtcClock
 {
     public static DateTime eval_b() => DateTime.UtcNow;
 

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-internal static class gh_eval_zz
+internal static class DebugChecks
 {
 	public static void a(System.Action action)
 	{

@@ -1,3 +1,5 @@
+using Priravio.Scripting.Runtime;
+
 /// <summary>
 ///     Defines a minimal abstraction for writing log messages from domain/application code.
 /// </summary>
@@ -79,5 +81,5 @@ internal interface ILogWriter
     ///     An <see cref="System.IDisposable" /> token that should be disposed to end the scope,
     ///     or <c>null</c> if scope creation is not supported.
     /// </returns>
-    public IDisposable eval_f5(gh_eval_aae scopeData = null);
+    public IDisposable eval_f5(PriravioHook scopeData = null);
 }

@@ -1,15 +1,15 @@
 /// <summary>
 /// Holds an object registered in the service collection before it can be resolved (e.g. the application builder, configuration actions).
 /// </summary>
-internal class gh_eval_aal<T>
+internal class ObjectAccessor<T>
 {
     private readonly T value;
 
-    public gh_eval_aal()
+    public ObjectAccessor()
     {
     }
 
-    public gh_eval_aal(T value)
+    public ObjectAccessor(T value)
     {
         this.value = value;
     }

@@ -1,27 +1,27 @@
 internal class TypeMetadataRegistry
 {
-    public static readonly System.Type ShortType = gh_eval_xh<short>.a;
-    public static readonly System.Type IntType = gh_eval_xh<int>.a;
-    public static readonly System.Type LongType = gh_eval_xh<long>.a;
-    public static readonly System.Type StringType = gh_eval_xh<string>.a;
-    public static readonly System.Type BoolType = gh_eval_xh<bool>.a;
-    public static readonly System.Type ObjectType = gh_eval_xh<object>.a;
+    public static readonly System.Type ShortType = TypeInfoCache<short>.a;
+    public static readonly System.Type IntType = TypeInfoCache<int>.a;
+    public static readonly System.Type LongType = TypeInfoCache<long>.a;
+    public static readonly System.Type StringType = TypeInfoCache<string>.a;
+    public static readonly System.Type BoolType = TypeInfoCache<bool>.a;
+    public static readonly System.Type ObjectType = TypeInfoCache<object>.a;
 
     static TypeMetadataRegistry()
     {
         TypeInfoRegistry.Entries = new System.Collections.Concurrent.ConcurrentDictionary<System.Type, TypeInfoEntry>(new System.Collections.Generic.Dictionary<System.Type, TypeInfoEntry>
         {
-            { gh_eval_xh<int>.a, gh_eval_xh<int>.eval_g },
-            { gh_eval_xh<long>.a, gh_eval_xh<long>.eval_g },
-            { gh_eval_xh<string>.a, gh_eval_xh<string>.eval_g },
-            { gh_eval_xh<bool>.a, gh_eval_xh<bool>.eval_g },
-            { gh_eval_xh<System.DateTime>.a, gh_eval_xh<System.DateTime>.eval_g },
+            { TypeInfoCache<int>.a, TypeInfoCache<int>.eval_g },
+            { TypeInfoCache<long>.a, TypeInfoCache<long>.eval_g },
+            { TypeInfoCache<string>.a, TypeInfoCache<string>.eval_g },
+            { TypeInfoCache<bool>.a, TypeInfoCache<bool>.eval_g },
+            { TypeInfoCache<System.DateTime>.a, TypeInfoCache<System.DateTime>.eval_g },
         });
     }
 
     public static TypeInfoEntry Get<T>()
     {
-        return gh_eval_xh<T>.eval_g;
+        return TypeInfoCache<T>.eval_g;
     }
 
     public static TypeInfoEntry Get(System.Type type)
@@ -38,7 +38,7 @@ internal class TypeMetadataRegistry
             return result;
         }
         
-        result = (TypeInfoEntry)typeof(gh_eval_xh<>).MakeGenericType(type).GetField(nameof(gh_eval_xh<object>.eval_g), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
+        result = (TypeInfoEntry)typeof(TypeInfoCache<>).MakeGenericType(type).GetField(nameof(TypeInfoCache<object>.eval_g), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
         return result;
     }
 }

@@ -24,12 +24,12 @@ internal static class ConfigurationActionServiceCollectionExtensions
 
     public static ConfigurationActions<T> GetConfigurationActions<T>(this IServiceCollection services)
     {
-        var accessor = ServiceCollectionLookup.FindInstance<gh_eval_aal<ConfigurationActions<T>>>(services);
+        var accessor = ServiceCollectionLookup.FindInstance<ObjectAccessor<ConfigurationActions<T>>>(services);
         ConfigurationActions<T> result = accessor == null ? null : accessor.eval_ga();
         if (result == null)
         {
             result = new ConfigurationActions<T>();
-            gh_eval_aaz.eval_a<ConfigurationActions<T>>(services, result);
+            ObjectAccessorRegistration.eval_a<ConfigurationActions<T>>(services, result);
         }
         return result;
     }

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 
 internal static class PaginationMappingExtensions
 {
-    public static PaginatedResult<TDestination> MapPage<TSource, TDestination>(this IObjectMapper mapper, gh_eval_ab8<TSource> page)
+    public static PaginatedResult<TDestination> MapPage<TSource, TDestination>(this IObjectMapper mapper, IPagedResult<TSource> page)
     {
         return new PaginatedResult<TDestination>(page.Pagination, mapper.Map<IList<TSource>, List<TDestination>>(page.Items));
     }
 
-    public static PaginatedResult<TDestination> MapPage<TSource, TDestination>(this gh_eval_ab8<TSource> page, IObjectMapper mapper)
+    public static PaginatedResult<TDestination> MapPage<TSource, TDestination>(this IPagedResult<TSource> page, IObjectMapper mapper)
     {
         return new PaginatedResult<TDestination>(page.Pagination, mapper.Map<IList<TSource>, List<TDestination>>(page.Items));
     }

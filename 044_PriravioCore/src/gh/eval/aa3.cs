@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
-internal class gh_eval_aa3
-    : Attribute, gh_eval_aa4
+internal class ServiceTypesAttribute
+    : Attribute, IServiceTypesProvider
 {
 	readonly Type[] serviceTypes;
 
@@ -44,7 +44,7 @@ internal class gh_eval_aa3
 		}
 	}
 
-	public gh_eval_aa3(params Type[] types)
+	public ServiceTypesAttribute(params Type[] types)
 	{
 		this.serviceTypes = (types ?? Type.EmptyTypes);
 	}
@@ -54,14 +54,14 @@ internal class gh_eval_aa3
 		List<Type> list = this.eval_f.ToList<Type>();
 		if (this.eval_e)
 		{
-			foreach (Type type in gh_eval_aa3.GetMatchingInterfaces(implementationType))
+			foreach (Type type in ServiceTypesAttribute.GetMatchingInterfaces(implementationType))
 			{
-				gh_eval_abz.eval_a<Type>(list, type);
+				CollectionItemExtensions.eval_a<Type>(list, type);
 			}
 		}
 		if (this.eval_d)
 		{
-			gh_eval_abz.eval_a<Type>(list, implementationType);
+			CollectionItemExtensions.eval_a<Type>(list, implementationType);
 		}
 		return list.ToArray();
 	}
@@ -76,11 +76,11 @@ internal class gh_eval_aa3
 			string value = type.Name;
 			if (type.IsGenericType)
 			{
-				value = gh_eval_ws.e(type.Name, type.Name.IndexOf('`'));
+				value = StringHelper.e(type.Name, type.Name.IndexOf('`'));
 			}
 			if (value.StartsWith("I"))
 			{
-				value = gh_eval_ws.d(value, value.Length - 1);
+				value = StringHelper.d(value, value.Length - 1);
 			}
 			if (implementationType.Name.EndsWith(value))
 			{

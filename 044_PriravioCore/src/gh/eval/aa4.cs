@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Tells the service types a component is registered as.
 /// </summary>
-internal interface gh_eval_aa4
+internal interface IServiceTypesProvider
 {
 	Type[] eval_gb(Type implementationType);
 }

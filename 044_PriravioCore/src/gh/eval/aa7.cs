@@ -1,4 +1,4 @@
-internal class gh_eval_aa7
+internal class HttpParameterSources
 {
 	public const string eval_a = "HttpQueryString";
 

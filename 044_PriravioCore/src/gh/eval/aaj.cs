@@ -5,7 +5,7 @@ using System.Linq;
 /// <summary>
 /// Helpers for the services of a startup phase.
 /// </summary>
-internal static class gh_eval_aaj
+internal static class StartupPhaseHelper
 {
 	/// <summary>
 	/// Takes the services of a phase once, reporting their count and then each service with its index.

@@ -5,7 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 /// <summary>
 /// Service lookups: the instance registered in a service collection, and a service from a scope.
 /// </summary>
-internal static class gh_eval_aak
+internal static class ServiceLookupHelper
 {
 	/// <summary>The instance registered for <typeparamref name="T"/> in <paramref name="services"/> (as the host puts the container there), or default.</summary>
 	public static T eval_a<T>(IServiceCollection services)

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// The context of a request: the service provider of its scope.
 /// </summary>
-internal interface gh_eval_abb
+internal interface IServiceScopeContext
 {
 	IServiceProvider eval_gg();
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Gives the context of the current request.
 /// </summary>
-internal interface gh_eval_abc
+internal interface IServiceScopeContextAccessor
 {
-	gh_eval_abb eval_gc();
+	IServiceScopeContext eval_gc();
 }

@@ -1,14 +1,14 @@
 using System;
 using Microsoft.Extensions.DependencyInjection;
 
-internal class gh_eval_abd : gh_eval_abc
+internal class ServiceScopeContextAccessor : IServiceScopeContextAccessor
 {
-	public gh_eval_abd(IServiceProvider provider)
+	public ServiceScopeContextAccessor(IServiceProvider provider)
 	{
 		this.serviceProvider = provider;
 	}
 
-	public gh_eval_abb eval_gc()
+	public IServiceScopeContext eval_gc()
 	{
 		return this.serviceProvider.eval_a();
 	}

@@ -1,7 +1,7 @@
 /// <summary>
 /// Creates the context of a new request in its own service scope.
 /// </summary>
-internal interface gh_eval_abe
+internal interface IServiceScopeContextFactory
 {
-	gh_eval_abb eval_gd();
+	IServiceScopeContext eval_gd();
 }

@@ -1,22 +1,22 @@
 using System;
 using Microsoft.Extensions.DependencyInjection;
 
-internal class gh_eval_abf : gh_eval_abe
+internal class ServiceScopeContextFactory : IServiceScopeContextFactory
 {
 	readonly IServiceScopeFactory scopeFactory;
 
-	public gh_eval_abf(IServiceScopeFactory factory)
+	public ServiceScopeContextFactory(IServiceScopeFactory factory)
 	{
 		this.scopeFactory = factory;
 	}
 
-	public gh_eval_abb eval_gd()
+	public IServiceScopeContext eval_gd()
 	{
         IServiceScope serviceScope = this.scopeFactory.CreateScope();
-		gh_eval_abb result;
+		IServiceScopeContext result;
 		try
 		{
-			result = gh_eval_aak.eval_b<gh_eval_abb>(serviceScope);
+			result = ServiceLookupHelper.eval_b<IServiceScopeContext>(serviceScope);
 		}
         catch (Exception)
 		{

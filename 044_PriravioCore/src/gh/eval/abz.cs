@@ -5,7 +5,7 @@ using System.Linq;
 /// <summary>
 /// Collection helpers.
 /// </summary>
-internal static class gh_eval_abz
+internal static class CollectionItemExtensions
 {
 	/// <summary>Adds <paramref name="item"/> unless the collection already contains it; tells whether it was added.</summary>
 	public static bool eval_a<T>(ICollection<T> source, T item)

@@ -3,7 +3,7 @@ using System.Threading;
 /// <summary>
 /// Helpers for event fields.
 /// </summary>
-internal static class gh_eval_wd
+internal static class EventFieldHelper
 {
 	/// <summary>
 	/// Removes every handler of an event field, atomically.

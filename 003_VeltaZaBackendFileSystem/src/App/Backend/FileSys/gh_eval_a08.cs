@@ -6,17 +6,17 @@ using VeltaZa.Backend.FileSystem;
 
 namespace gh_eval_a0x;
 
-internal class gh_eval_a08(
-    IHubContext<gh_eval_a9> hubContext, 
-    gh_eval_bhz<FileSystemSourceState> bus) : gh_eval_bg0<FileSystemSourceState>(
+internal class FileSystemSourceHubEffects(
+    IHubContext<AutoStartupHub> hubContext, 
+    IStore<FileSystemSourceState> bus) : EffectsBase<FileSystemSourceState>(
         bus) 
 {
-    public override IEnumerable<gh_eval_bgz<FileSystemSourceState>> eval_dn()
+    public override IEnumerable<EffectHandler<FileSystemSourceState>> eval_dn()
     {
         yield return a<AddFileSystemSourceAction>(
             (AddFileSystemSourceAction message) =>
             {
-                hubContext.Clients.All.SendAsync("Test/Test", new gh_eval_aql<string>("test"));
+                hubContext.Clients.All.SendAsync("Test/Test", new HubMessage<string>("test"));
 
                 if (message.eval_mz() == null)
                 {
@@ -30,7 +30,7 @@ internal class gh_eval_a08(
             {
                 hubContext.Clients.All.SendAsync(
                     "Source/FailRemoveFileSystemSource", 
-                    new gh_eval_aqm<FileSystemSource, string>(
+                    new HubMessagePair<FileSystemSource, string>(
                     message.eval_d(), ExceptionUtil.eval_b(message.eval_c())));
             });
         yield return a<DoneRemoveFileSystemSourceAction>(

@@ -1,4 +1,4 @@
 namespace gh_eval_a0x;
 
 /// <summary>A message to the clients' hub carrying one value.</summary>
-internal record gh_eval_aql<T>(T Data);
+internal record HubMessage<T>(T Data);

@@ -4,7 +4,7 @@ using System.IO;
 namespace ali
 {
     [DebuggerDisplay("RelativePath = {RelativePath}")]
-    internal class gh_eval_awd : System.IDisposable
+    internal class ArchiveEntryItem : System.IDisposable
     {
         public System.Func<System.IO.Stream> ana;
         public readonly string eval_b;
@@ -13,14 +13,14 @@ namespace ali
         private readonly bool eval_e;
 
 
-        public gh_eval_awd(System.String name, System.String relativePath, System.Func<System.IO.Stream>? openStream = null)
+        public ArchiveEntryItem(System.String name, System.String relativePath, System.Func<System.IO.Stream>? openStream = null)
         {
             this.ana = openStream;
             this.eval_b = name;
             this.eval_c = relativePath;
         }
 
-        public gh_eval_awd(System.String name, System.String relativePath, System.IO.FileSystemInfo info, System.Boolean deleteOnDispose = true)
+        public ArchiveEntryItem(System.String name, System.String relativePath, System.IO.FileSystemInfo info, System.Boolean deleteOnDispose = true)
         {
             System.IO.FileInfo file;
             this.ana = (file = info as System.IO.FileInfo) == null ? null : new System.Func<System.IO.Stream>(() => file.OpenRead());

@@ -2,12 +2,12 @@ using System;
 
 namespace VeltaZa;
 
-internal class gh_eval_aup : IFileSystemEntry, IPathEntry, IFileDocument
+internal class FileSearchResultEntry : IFileSystemEntry, IPathEntry, IFileDocument
 {
     [Obsolete]
-    public gh_eval_aup() { }
+    public FileSearchResultEntry() { }
 
-    public gh_eval_aup(IFileObject file, FileSearchDocument excerpt, string from, float score) : this((IFileSystemEntry)file, excerpt, from, score)
+    public FileSearchResultEntry(IFileObject file, FileSearchDocument excerpt, string from, float score) : this((IFileSystemEntry)file, excerpt, from, score)
     {
         this.CreatedAtUtc = file.CreatedAtUtc;
         this.LastWriteAtUtc = file.LastWriteAtUtc;
@@ -15,7 +15,7 @@ internal class gh_eval_aup : IFileSystemEntry, IPathEntry, IFileDocument
         this.Size = file.Size;
     }
 
-    public gh_eval_aup(IFileSystemEntry fileWithContent, FileSearchDocument excerpt, string from, float score)
+    public FileSearchResultEntry(IFileSystemEntry fileWithContent, FileSearchDocument excerpt, string from, float score)
     {
         this.Score = score;
         this.From = from;

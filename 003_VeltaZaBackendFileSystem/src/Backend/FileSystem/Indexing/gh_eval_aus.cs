@@ -2,7 +2,7 @@ using System.Linq;
 
 namespace VeltaZa;
 
-internal static class gh_eval_aus
+internal static class SearchEvidenceFactory
 {
     public static SearchEvidence[] eval_a(gh_eval_e9[] recognitions)
     {

@@ -4,7 +4,7 @@ using NHibernate;
 
 namespace VeltaZa.Backend.FileSystem.Services;
 
-/// <summary>The rows of tz_FileSystem (the file entity <c>gh_eval_awk</c>) as a whole.</summary>
+/// <summary>The rows of tz_FileSystem (the file entity <c>EntityFileSystem</c>) as a whole.</summary>
 internal class FileRecordService
 {
     private readonly ISessionFactory _sessionFactory;

@@ -4,8 +4,8 @@ using VeltaZa.Core;
 
 namespace VeltaZa.Backend.FileSystem.Services;
 
-/// <summary>A background task of a task source (<c>gh_eval_be7</c>) with its result type.</summary>
-internal class JobDefinition<TResult> : gh_eval_be7<TResult>
+/// <summary>A background task of a task source (<c>DelegateTaskOperation</c>) with its result type.</summary>
+internal class JobDefinition<TResult> : DelegateTaskOperation<TResult>
 {
     public JobDefinition(TaskIdentifier info, Func<TaskContext, Task<TResult>> handler) : base(info, handler)
     {

@@ -3,6 +3,7 @@ using System;
 using System.Runtime.CompilerServices;
 using Azi2_Backend_v2_ExternalDependencies;
 using VeltaZa.Backend.FileSystem.Entities.Query;
+using VeltaZa.Backend.FileSystem;
 
 namespace Indexing.Engine.QueryEngine.Fuzzy;
 
@@ -22,17 +23,17 @@ internal static class LineMatchScorer
     /// after that either the fuzzy matcher or an exact hit in the remainder may improve the result.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static unsafe gh_eval_p2 Score<TSource>(in gh_eval_a2g query, in ReadOnlySpan<char> line, in gh_eval_ay4 bucket, in TSource source)
-        where TSource : gh_eval_azf
+    public static unsafe ScoredLineMatch Score<TSource>(in LineMatchQuery query, in ReadOnlySpan<char> line, in LineBucket bucket, in TSource source)
+        where TSource : ILineSource
     {
         ReadOnlySpan<char> text = query.eval_b;
         ref readonly var pattern = ref query.a;
-        var patternLength = gh_eval_ig.eval_a(in pattern);
-        gh_eval_p4* matches = stackalloc gh_eval_p4[pattern.d];
-        var headerSize    = gh_eval_aze.eval_b;
+        var patternLength = FuzzyScoreComparison.eval_a(in pattern);
+        LineMatch* matches = stackalloc LineMatch[pattern.d];
+        var headerSize    = LineEntryHeader.eval_b;
         var offset        = bucket.eval_b;
-        var best          = default(gh_eval_p2);
-        gh_eval_aze* entry = null;
+        var best          = default(ScoredLineMatch);
+        LineEntryHeader* entry = null;
 
         // Iterate over all entries of the bucket
         for (var i = 0; i < bucket.a; i++, offset += entry->eval_h())
@@ -73,7 +74,7 @@ internal static class LineMatchScorer
                 }
 
                 var afterResult = CreateResult(afterScore, text.Length);
-                if (gh_eval_p2.eval_d(afterResult, best))
+                if (ScoredLineMatch.eval_d(afterResult, best))
                 {
                     best = afterResult;
                 }
@@ -82,15 +83,15 @@ internal static class LineMatchScorer
             if (query.eval_c)
             {
                 // Fuzzy matching of the line content
-                var context = new gh_eval_a15(pattern.d, matches, patternLength);
-                var fuzzy = QueryTextScorer.eval_a(in pattern, in lineContent, in context, gh_eval_ic.Substring);
+                var context = new LineMatchFrame(pattern.d, matches, patternLength);
+                var fuzzy = QueryTextScorer.eval_a(in pattern, in lineContent, in context, PatternMatchMode.Substring);
                 if (fuzzy.eval_c > 0f)
                 {
                     var weight = CharWeight;
                     var fuzzyScore = QueryTextScorer.eval_a(in weight, in fuzzy, in context, in pattern);
                     if (fuzzyScore > best.a)
                     {
-                        best = new gh_eval_p2(ref fuzzyScore, ref fuzzy);
+                        best = new ScoredLineMatch(ref fuzzyScore, ref fuzzy);
                     }
                 }
             }
@@ -122,7 +123,7 @@ internal static class LineMatchScorer
                 }
 
                 var remainderResult = CreateResult(remainderScore, text.Length);
-                if (gh_eval_p2.eval_d(remainderResult, best))
+                if (ScoredLineMatch.eval_d(remainderResult, best))
                 {
                     best = remainderResult;
                 }
@@ -186,10 +187,10 @@ internal static class LineMatchScorer
     /// the score grows with the query length, with a bonus for a hit at the start.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static unsafe gh_eval_p2 Score(in gh_eval_a2g query, in ReadOnlySpan<char> line, in gh_eval_ay4 bucket, in MetaBlockFile source)
+    public static unsafe ScoredLineMatch Score(in LineMatchQuery query, in ReadOnlySpan<char> line, in LineBucket bucket, in MetaBlockFile source)
     {
         ReadOnlySpan<char> text = query.eval_b;
-        var headerSize    = gh_eval_azc.eval_b;
+        var headerSize    = MetaBlockHeader.eval_b;
         var offset        = bucket.eval_b;
 
         for (var i = 0; i < bucket.a; i++)
@@ -219,12 +220,12 @@ internal static class LineMatchScorer
         return default;
     }
 
-    private static gh_eval_p2 CreateResult(float score, int length)
+    private static ScoredLineMatch CreateResult(float score, int length)
     {
         var start = length;
         var end = length;
         var count = length;
-        var match = new gh_eval_p4(length, ref score, ref start, ref end, ref count);
-        return new gh_eval_p2(ref score, ref match);
+        var match = new LineMatch(length, ref score, ref start, ref end, ref count);
+        return new ScoredLineMatch(ref score, ref match);
     }
 }

@@ -7,18 +7,18 @@ namespace Indexing.Engine.QueryEngine.Fuzzy;
 /// </summary>
 internal readonly struct ScoredLine
 {
-    public readonly gh_eval_a2a line;
+    public readonly VolumeIndexNode line;
     public readonly float score;
     public readonly ulong order;
 
-    public ScoredLine(in gh_eval_a2a line, in float score)
+    public ScoredLine(in VolumeIndexNode line, in float score)
     {
         this.line = line;
         this.score = score;
         order = 0;
     }
 
-    public ScoredLine(in gh_eval_a2a line, in float score, in ulong order)
+    public ScoredLine(in VolumeIndexNode line, in float score, in ulong order)
     {
         this.line = line;
         this.score = score;

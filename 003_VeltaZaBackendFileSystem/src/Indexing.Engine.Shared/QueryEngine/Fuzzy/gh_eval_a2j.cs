@@ -13,7 +13,7 @@ internal class ScoredLineAscendingComparer : IComparer<ScoredLine>
 
     public unsafe int Compare(ScoredLine x, ScoredLine y)
     {
-        var a             = gh_eval_ig.eval_a(x.score, y.score);
+        var a             = FuzzyScoreComparison.eval_a(x.score, y.score);
         if (a != 0)
         {
             return a;

@@ -13,7 +13,7 @@ internal class ScoredLineDescendingComparer : IComparer<ScoredLine>
 
     public unsafe int Compare(ScoredLine x, ScoredLine y)
     {
-        var a             = gh_eval_ig.eval_a(y.score, x.score);
+        var a             = FuzzyScoreComparison.eval_a(y.score, x.score);
         if (a != 0)
         {
             return a;

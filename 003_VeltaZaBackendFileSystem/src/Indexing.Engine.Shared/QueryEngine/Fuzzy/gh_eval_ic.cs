@@ -5,7 +5,7 @@ using System;
 /// How a pattern is matched in a text: anywhere in it, at its start or end, or as a regular expression.
 /// </summary>
 [Flags]
-internal enum gh_eval_ic
+internal enum PatternMatchMode
 {
     None = 0,
     Substring = 1,

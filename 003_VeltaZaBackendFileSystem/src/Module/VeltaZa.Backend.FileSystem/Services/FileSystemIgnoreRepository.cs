@@ -5,9 +5,9 @@ namespace VeltaZa.Backend.FileSystem.Services;
 
 /// <summary>
 /// The ignore rules in the database (NHibernate, map <c>FileSystemIgnoreMap</c>); rules added go into the filter rule store
-/// <see cref="gh_eval_a3d"/> too, so the watchers and the index setup leave out what they exclude at once.
+/// <see cref="FileSystemFilterStore"/> too, so the watchers and the index setup leave out what they exclude at once.
 /// </summary>
-internal class FileSystemIgnoreRepository(ISessionFactory sessionFactory, gh_eval_a3d filters = null) : IFileSystemIgnoreRepository
+internal class FileSystemIgnoreRepository(ISessionFactory sessionFactory, FileSystemFilterStore filters = null) : IFileSystemIgnoreRepository
 {
     public async Task AddImmediateAsync(FileSystemIgnoreChanges changes)
     {

@@ -9,13 +9,13 @@ namespace VeltaZa.Backend.FileSystem.Entities.Query
     internal partial class QueryTextScorer
     {
         /// <summary>The match of the pattern in the line as the mode asks (anywhere, at its start or its end); none when it is not there.</summary>
-        public static gh_eval_p4 eval_a(in gh_eval_iq pattern, in ReadOnlySpan<char> line, in gh_eval_a15 context, gh_eval_ic mode)
+        public static LineMatch eval_a(in LinePattern pattern, in ReadOnlySpan<char> line, in LineMatchFrame context, PatternMatchMode mode)
         {
             var text = pattern.eval_a.AsSpan();
             int at;
-            if ((mode & gh_eval_ic.Prefix) != 0)
+            if ((mode & PatternMatchMode.Prefix) != 0)
                 at = line.StartsWith(text) ? 0 : -1;
-            else if ((mode & gh_eval_ic.Suffix) != 0)
+            else if ((mode & PatternMatchMode.Suffix) != 0)
                 at = line.EndsWith(text) ? line.Length - text.Length : -1;
             else
                 at = line.IndexOf(text);
@@ -26,11 +26,11 @@ namespace VeltaZa.Backend.FileSystem.Entities.Query
             var matched = text.Length;
             var end = at + text.Length;
             var count = context.eval_a;
-            return new gh_eval_p4(line.Length, ref score, ref matched, ref end, ref count);
+            return new LineMatch(line.Length, ref score, ref matched, ref end, ref count);
         }
 
         /// <summary>The weighted share of the line the match covers, doubled when the line starts with it.</summary>
-        public static float eval_a(in float weight, in gh_eval_p4 stats, in gh_eval_a15 context, in gh_eval_iq pattern)
+        public static float eval_a(in float weight, in LineMatch stats, in LineMatchFrame context, in LinePattern pattern)
         {
             if (stats.eval_a == 0)
                 return 0f;

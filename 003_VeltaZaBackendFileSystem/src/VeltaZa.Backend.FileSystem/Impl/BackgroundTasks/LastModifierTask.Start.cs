@@ -13,13 +13,13 @@ namespace VeltaZa.Backend.FileSystem.Impl.BackgroundTasks;
 /// <summary>
 /// The last-modifier task at the program's start (before the volume indexes load their versions from its store): each
 /// volume's latest index version from tz_NtfsDatabaseInfo into the store; and the save of a new version the volume
-/// index (gh_eval_azw) hands it.
+/// index (UsnIndex) hands it.
 /// </summary>
-partial class LastModifierTask : gh_eval_bgr
+partial class LastModifierTask : IAsyncInitService
 {
     public ILogger<LastModifierTask> Logger { get; set; } = NullLogger<LastModifierTask>.Instance;
 
-    public async Task eval_bn(gh_eval_abb context)
+    public async Task eval_bn(IServiceScopeContext context)
     {
         Logger.LogInformation("Task last-modifier started");
         var session = ((IProvider<ISession>)_SessionFactory).Get();

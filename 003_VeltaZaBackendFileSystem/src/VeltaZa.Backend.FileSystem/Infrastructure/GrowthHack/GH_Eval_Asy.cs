@@ -22,8 +22,8 @@ namespace VeltaZa.Backend.FileSystem.Infrastructure.GrowthHack
         {
             var snapshot = new DeviceInfoSnapshot(
                 Environment.ProcessorCount,
-                MemorySize.FromGb(gh_eval_bek.eval_s()),
-                MemorySize.FromGb(gh_eval_bek.eval_q()),
+                MemorySize.FromGb(HardwareInfo.eval_s()),
+                MemorySize.FromGb(HardwareInfo.eval_q()),
                 false,
                 null);
 

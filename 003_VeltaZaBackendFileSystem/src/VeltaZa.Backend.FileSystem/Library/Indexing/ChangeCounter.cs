@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// How often one path changed lately (<c>ChangeCounter</c>), kept by the watcher's ignore check <see cref="gh_eval_a32"/>.
+/// How often one path changed lately (<c>ChangeCounter</c>), kept by the watcher's ignore check <see cref="FileSystemChangeIgnoreRules"/>.
 /// </summary>
 internal sealed class ChangeCounter
 {

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The folder of the program's own data (<c>ProgramDataDirectory</c>): the profile directory (index, database, logs). The watcher's
-/// ignore check <see cref="gh_eval_a32"/> leaves out the changes under it.
+/// ignore check <see cref="FileSystemChangeIgnoreRules"/> leaves out the changes under it.
 /// </summary>
 internal static class ProgramDataDirectory
 {

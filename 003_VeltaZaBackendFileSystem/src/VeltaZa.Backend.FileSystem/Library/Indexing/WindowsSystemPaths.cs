@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// Paths of Windows' own folders whose changes the watcher's ignore check (<see cref="gh_eval_a32"/>) leaves out on Windows
+/// Paths of Windows' own folders whose changes the watcher's ignore check (<see cref="FileSystemChangeIgnoreRules"/>) leaves out on Windows
 /// (<c>WindowsSystemPaths</c>): <see cref="bkh"/> the Windows folder, <see cref="bki"/> the recycle bin and the volume information.
 /// </summary>
 internal sealed class WindowsSystemPaths

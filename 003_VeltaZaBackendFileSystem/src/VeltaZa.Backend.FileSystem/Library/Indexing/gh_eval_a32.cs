@@ -5,7 +5,7 @@ using VeltaZa.Backend.FileSystem.Eval;
 
 namespace VeltaZa.Backend.FileSystem;
 
-internal class gh_eval_a32
+internal class FileSystemChangeIgnoreRules
 {
 	private static readonly MemoryCacheEntryOptions ChangeCounterOptions;
 
@@ -20,7 +20,7 @@ internal class gh_eval_a32
 	[NonSerialized]
 	private string? _extra;
 
-	public gh_eval_a32(IFileSystemFilter settings)
+	public FileSystemChangeIgnoreRules(IFileSystemFilter settings)
 	{
 		_settings = settings;
 		_excludedPrefix = ProgramDataDirectory.eval_b();
@@ -67,7 +67,7 @@ internal class gh_eval_a32
 		{
 			return true;
 		}
-		if (gh_eval_v2.eval_e() && (WindowsSystemPaths.eval_a.bkh.IsMatch(path) || WindowsSystemPaths.eval_a.bki.IsMatch(path)))
+		if (OperatingSystemInfo.eval_e() && (WindowsSystemPaths.eval_a.bkh.IsMatch(path) || WindowsSystemPaths.eval_a.bki.IsMatch(path)))
 		{
 			return true;
 		}
@@ -167,7 +167,7 @@ internal class gh_eval_a32
 		}
 	}
 
-	static gh_eval_a32()
+	static FileSystemChangeIgnoreRules()
 	{
 		ChangeCounterOptions = new MemoryCacheEntryOptions().SetSize(1L).SetSlidingExpiration(TimeSpan.FromSeconds(60.0));
 		ChangeCounters = new MemoryCache(new MemoryCacheOptions

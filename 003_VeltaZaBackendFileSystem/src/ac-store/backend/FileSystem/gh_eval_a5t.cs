@@ -5,25 +5,26 @@ using NHibernate;
 using Priravio.Collections.Pagination;
 using VeltaZa;
 using VeltaZa.eval;
+using VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// The file index's entries of the rows of tz_FileSystem: the index holds a file's document under the path the file had
 /// when it was indexed, the path its row holds (the rows of a moved folder keep it until the move's batch is written).
-/// It is also the lexical searcher of the similar search (BoxService gh_eval_ap7): a search request's page of files.
+/// It is also the lexical searcher of the similar search (BoxService BoxService): a search request's page of files.
 /// </summary>
-internal class gh_eval_a5t
+internal class FileIndexEntryStore
 {
     private readonly IndexWriterHost _index;
     private readonly ISessionFactory _sessionFactory;
 
-    public gh_eval_a5t(IndexWriterHost index, ISessionFactory sessionFactory)
+    public FileIndexEntryStore(IndexWriterHost index, ISessionFactory sessionFactory)
     {
         _index = index;
         _sessionFactory = sessionFactory;
     }
 
     /// <summary>The index entry of the row; none when the row is unknown or its file is not in the index.</summary>
-    public gh_eval_lb? eval_b(string id)
+    public IndexDocumentEntry? eval_b(string id)
     {
         var key = GetStoredPath(id);
         if (key == null)
@@ -34,11 +35,11 @@ internal class gh_eval_a5t
         using var reader = _index.OpenNewReader();
         var searcher = new IndexSearcher(reader);
         var hits = searcher.Search(new TermQuery(new Term("Id", key)), 1);
-        return hits.TotalHits == 0 ? null : new gh_eval_lb(hits.ScoreDocs[0].Doc, searcher.Doc(hits.ScoreDocs[0].Doc));
+        return hits.TotalHits == 0 ? null : new IndexDocumentEntry(hits.ScoreDocs[0].Doc, searcher.Doc(hits.ScoreDocs[0].Doc));
     }
 
     /// <summary>Puts the row's new document in the place of its entry, under the path of the document's file.</summary>
-    public void eval_a(string id, gh_eval_hp<IFileObject> keywords, IndexingContext options, gh_eval_kn index)
+    public void eval_a(string id, FileIndexDocument<IFileObject> keywords, IndexingContext options, SourceIndexTarget index)
     {
         var key = GetStoredPath(id);
         var writer = index.eval_a.Writer;
@@ -52,7 +53,7 @@ internal class gh_eval_a5t
     }
 
     /// <summary>The page of files the request's query (and filter) finds in the index, best first.</summary>
-    public Task<PaginatedResult<FileSearchResult>> eval_a(gh_eval_abb context, gh_eval_lk request)
+    public Task<PaginatedResult<FileSearchResult>> eval_a(IServiceScopeContext context, gh_eval_lk request)
     {
         using var reader = _index.OpenNewReader();
         var searcher = new IndexSearcher(reader);
@@ -78,6 +79,6 @@ internal class gh_eval_a5t
     private string GetStoredPath(string id)
     {
         using var session = _sessionFactory.OpenStatelessSession();
-        return session.Query<gh_eval_awk>().Where(x => x.Id == id).Select(x => x.Path).FirstOrDefault();
+        return session.Query<EntityFileSystem>().Where(x => x.Id == id).Select(x => x.Path).FirstOrDefault();
     }
 }

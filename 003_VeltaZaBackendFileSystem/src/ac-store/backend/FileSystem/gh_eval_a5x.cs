@@ -1,18 +1,20 @@
+using VeltaZa.Backend.FileSystem;
+
 /// <summary>
 /// What the content reader (<c>FileTextReader</c>) is asked to read again: a row of tz_FileSystem and its index entry.
 /// </summary>
-internal class gh_eval_a5x
+internal class FileContentReadRequest
 {
-    public gh_eval_a5x(gh_eval_awk item, gh_eval_lb? entry)
+    public FileContentReadRequest(EntityFileSystem item, IndexDocumentEntry? entry)
     {
         Item = item;
         Entry = entry;
     }
 
-    public gh_eval_awk Item { get; }
+    public EntityFileSystem Item { get; }
 
-    public gh_eval_lb? Entry { get; }
+    public IndexDocumentEntry? Entry { get; }
 
     /// <summary>The path the reader reads: the row's path.</summary>
-    public static implicit operator string(gh_eval_a5x request) => request?.Item.Path;
+    public static implicit operator string(FileContentReadRequest request) => request?.Item.Path;
 }

@@ -1,9 +1,9 @@
 using VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The indexing options of a source (what the first commit's gh_eval_aq2.cs calls GetIndexingOptions).
+/// The indexing options of a source (what the first commit's IndexingOptionsAccessor.cs calls GetIndexingOptions).
 /// </summary>
-internal static class gh_eval_aq2
+internal static class IndexingOptionsAccessor
 {
     public static IndexingContext eval_b(FileSystemSource source) => source?.IndexingOptions;
 }

@@ -2,16 +2,16 @@ using VeltaZa.Backend.FileSystem;
 using VeltaZa.eval;
 
 /// <summary>
-/// Gives the index of a source (<c>gh_eval_kn</c>); the sources share the one file index.
+/// Gives the index of a source (<c>SourceIndexTarget</c>); the sources share the one file index.
 /// </summary>
-internal class gh_eval_au4
+internal class SourceIndexProvider
 {
-    private readonly gh_eval_kn _index;
+    private readonly SourceIndexTarget _index;
 
-    public gh_eval_au4(IndexWriterHost index)
+    public SourceIndexProvider(IndexWriterHost index)
     {
-        _index = new gh_eval_kn(index);
+        _index = new SourceIndexTarget(index);
     }
 
-    public gh_eval_kn eval_a(FileSystemSource source) => _index;
+    public SourceIndexTarget eval_a(FileSystemSource source) => _index;
 }

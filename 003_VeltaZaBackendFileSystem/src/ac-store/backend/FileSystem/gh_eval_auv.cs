@@ -1,7 +1,7 @@
 /// <summary>
 /// The base of the converters between index documents and file rows (<c>FileContentDocument</c>); the folder move
-/// (<c>gh_eval_ayg</c>) is given one and calls none of it.
+/// (<c>FolderMoveProcessor</c>) is given one and calls none of it.
 /// </summary>
-internal class gh_eval_auv
+internal class FileDocumentConverter
 {
 }

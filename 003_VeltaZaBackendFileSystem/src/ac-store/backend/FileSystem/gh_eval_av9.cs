@@ -1,11 +1,11 @@
 using VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// How a file of a source is indexed (<c>gh_eval_awa</c>): the source's id, index version and indexing options.
+/// How a file of a source is indexed (<c>FileIndexingPropertiesFactory</c>): the source's id, index version and indexing options.
 /// </summary>
-internal class gh_eval_av9
+internal class FileIndexingProperties
 {
-    public gh_eval_av9(FileSystemSource source)
+    public FileIndexingProperties(FileSystemSource source)
     {
         Source = source;
     }

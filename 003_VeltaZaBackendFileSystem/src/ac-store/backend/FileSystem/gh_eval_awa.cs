@@ -1,9 +1,9 @@
 using VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// Gives a file of a source its indexing properties (<c>gh_eval_av9</c>).
+/// Gives a file of a source its indexing properties (<c>FileIndexingProperties</c>).
 /// </summary>
-internal static class gh_eval_awa
+internal static class FileIndexingPropertiesFactory
 {
-    public static gh_eval_av9 eval_a(FileSystemSource source, gh_eval_awk item) => new gh_eval_av9(source);
+    public static FileIndexingProperties eval_a(FileSystemSource source, EntityFileSystem item) => new FileIndexingProperties(source);
 }

@@ -14,14 +14,14 @@ using VeltaZa;
 /// document exists for the record, its content is extracted again and its index entry is updated. Pending session
 /// changes are flushed once all records have been enumerated. Exceptions encountered during enumeration are
 /// surfaced asynchronously as part of the returned enumerable sequence.</remarks>
-internal class gh_eval_ayg : VeltaZa.FileSystem.DirectoryBatchProcessorBase<gh_eval_axp, Unit>
+internal class FolderMoveProcessor : VeltaZa.FileSystem.DirectoryBatchProcessorBase<DirectoryMoveState, Unit>
 {
-	protected override async IAsyncEnumerable<Unit> ProcessBatch(gh_eval_ayc<gh_eval_axp, Unit> A_0)
+	protected override async IAsyncEnumerable<Unit> ProcessBatch(DirectoryJobBatch<DirectoryMoveState, Unit> A_0)
 	{
-		string text = gh_eval_ac1.eval_a(A_0.eval_d().Directory);
-		string text2 = gh_eval_ac1.eval_a(A_0.eval_d().eval_a());
+		string text = DirectoryPathHelper.eval_a(A_0.eval_d().Directory);
+		string text2 = DirectoryPathHelper.eval_a(A_0.eval_d().eval_a());
 		FileSystemSource l = this._locationResolver.eval_a(text, false) ?? this._locationResolver.eval_a(text2, false);
-		foreach (gh_eval_awk item in A_0.eval_c())
+		foreach (EntityFileSystem item in A_0.eval_c())
 		{
 			item.Path = text2 + item.Path.Substring(text.Length);
 			if (item.Directory != null)
@@ -29,17 +29,17 @@ internal class gh_eval_ayg : VeltaZa.FileSystem.DirectoryBatchProcessorBase<gh_e
 				item.Directory = text2 + item.Directory.Substring(text.Length);
 			}
 			A_0.eval_e().s9(item);
-			gh_eval_lb? entry = this._indexStore.eval_b(item.Id);
+			IndexDocumentEntry? entry = this._indexStore.eval_b(item.Id);
 			if (entry.HasValue)
 			{
 				Document document = entry.GetValueOrDefault().eval_b;
 				if (document != null)
 				{
-					string text3 = (await this._contentExtractor.eval_a(new gh_eval_a5x(item, entry), this._extractOptions)).eval_c;
-					gh_eval_av9 property = gh_eval_awa.eval_a(l, item);
-					gh_eval_hp<IFileObject> keywords = gh_eval_av3.a<IFileObject>(item, property, text3);
-					gh_eval_kn index = this._indexProvider.eval_a(l);
-					this._indexStore.eval_a(item.Id, keywords, gh_eval_aq2.eval_b(l), index);
+					string text3 = (await this._contentExtractor.eval_a(new FileContentReadRequest(item, entry), this._extractOptions)).eval_c;
+					FileIndexingProperties property = FileIndexingPropertiesFactory.eval_a(l, item);
+					FileIndexDocument<IFileObject> keywords = FileIndexDocumentFactory.a<IFileObject>(item, property, text3);
+					SourceIndexTarget index = this._indexProvider.eval_a(l);
+					this._indexStore.eval_a(item.Id, keywords, IndexingOptionsAccessor.eval_b(l), index);
 				}
 			}
 			yield return default;
@@ -47,7 +47,7 @@ internal class gh_eval_ayg : VeltaZa.FileSystem.DirectoryBatchProcessorBase<gh_e
 		await A_0.eval_e().eval_r0(default(CancellationToken));
 	}
 
-	public gh_eval_ayg(gh_eval_a5t A_0, FileTextReader A_1, IStatelessSession A_2, gh_eval_bg A_3, gh_eval_auv A_4, PathSourceResolver A_5, gh_eval_au4 A_6) : base(A_2, A_3)
+	public FolderMoveProcessor(FileIndexEntryStore A_0, FileTextReader A_1, IStatelessSession A_2, gh_eval_bg A_3, FileDocumentConverter A_4, PathSourceResolver A_5, SourceIndexProvider A_6) : base(A_2, A_3)
 	{
 		_indexStore = A_0;
 		_contentExtractor = A_1;
@@ -59,15 +59,15 @@ internal class gh_eval_ayg : VeltaZa.FileSystem.DirectoryBatchProcessorBase<gh_e
 	[NonSerialized]
 	private string _cache;
 
-	private readonly gh_eval_a5t _indexStore;
+	private readonly FileIndexEntryStore _indexStore;
 
 	private FileTextReader _contentExtractor;
 
-	private gh_eval_auv _service;
+	private FileDocumentConverter _service;
 
 	private PathSourceResolver _locationResolver;
 
-	private gh_eval_au4 _indexProvider;
+	private SourceIndexProvider _indexProvider;
 
 	private readonly ContentResolveOptions _extractOptions = new ContentResolveOptions
 	{

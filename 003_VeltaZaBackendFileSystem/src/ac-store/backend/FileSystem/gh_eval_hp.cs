@@ -2,11 +2,11 @@ using Lucene.Net.Documents;
 using VeltaZa;
 
 /// <summary>
-/// A file and the index document made of it (<c>gh_eval_av3</c>).
+/// A file and the index document made of it (<c>FileIndexDocumentFactory</c>).
 /// </summary>
-internal class gh_eval_hp<T> where T : IFileObject
+internal class FileIndexDocument<T> where T : IFileObject
 {
-    public gh_eval_hp(T item, Document document)
+    public FileIndexDocument(T item, Document document)
     {
         Item = item;
         Document = document;

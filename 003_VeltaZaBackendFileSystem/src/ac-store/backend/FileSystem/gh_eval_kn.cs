@@ -1,11 +1,11 @@
 using VeltaZa.eval;
 
 /// <summary>
-/// The index a source's documents go to (<c>gh_eval_au4</c>): the writer host of the file index.
+/// The index a source's documents go to (<c>SourceIndexProvider</c>): the writer host of the file index.
 /// </summary>
-internal class gh_eval_kn
+internal class SourceIndexTarget
 {
-    public gh_eval_kn(IndexWriterHost index)
+    public SourceIndexTarget(IndexWriterHost index)
     {
         eval_a = index;
     }

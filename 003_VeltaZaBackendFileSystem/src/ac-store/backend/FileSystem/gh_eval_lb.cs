@@ -1,12 +1,12 @@
 using Lucene.Net.Documents;
 
 /// <summary>
-/// A file's entry in the file index (<c>gh_eval_a5t</c>): its document's number in the index reader (a search hit's
+/// A file's entry in the file index (<c>FileIndexEntryStore</c>): its document's number in the index reader (a search hit's
 /// match, FileSearchResult.MatchIndex) and its document.
 /// </summary>
-internal readonly struct gh_eval_lb
+internal readonly struct IndexDocumentEntry
 {
-    public gh_eval_lb(int doc, Document document)
+    public IndexDocumentEntry(int doc, Document document)
     {
         eval_a = doc;
         eval_b = document;

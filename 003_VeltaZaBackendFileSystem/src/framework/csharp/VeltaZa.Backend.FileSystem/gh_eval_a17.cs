@@ -15,7 +15,7 @@ namespace VeltaZa.Backend.FileSystem;
 ///     metadata.
 /// </summary>
 [DebuggerDisplay("Name={Name},Path={Path}")]
-class gh_eval_a17 : gh_eval_o4, IFileObject, ISourceBound, IIdentifiable, IPathEntry, gh_eval_gj, IFileEntry, IFileSystemEntry, IFileDocument
+class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiable, IPathEntry, IFileIndexEntry, IFileEntry, IFileSystemEntry, IFileDocument
 {
     /// <summary>
     ///     The directory where the file is located
@@ -25,7 +25,7 @@ class gh_eval_a17 : gh_eval_o4, IFileObject, ISourceBound, IIdentifiable, IPathE
     /// <summary>
     ///     Document parser nodes.
     /// </summary>
-    private IList<gh_eval_a2a> nodes;
+    private IList<VolumeIndexNode> nodes;
 
     /// <summary>
     ///     Flags describing the file attributes.
@@ -35,7 +35,7 @@ class gh_eval_a17 : gh_eval_o4, IFileObject, ISourceBound, IIdentifiable, IPathE
     /// <summary>
     ///     File metadata.
     /// </summary>
-    private gh_eval_ah metadata;
+    private NtfsRecordTimes metadata;
 
     private uint creationTime;
 
@@ -67,7 +67,7 @@ class gh_eval_a17 : gh_eval_o4, IFileObject, ISourceBound, IIdentifiable, IPathE
     [NonSerialized] private string cachedValue;
 
 
-    internal gh_eval_a17(gh_eval_a17 source)
+    internal UsnRecordListItem(UsnRecordListItem source)
     {
         baseDirectory = source.baseDirectory;
         l = source.l;
@@ -85,22 +85,22 @@ class gh_eval_a17 : gh_eval_o4, IFileObject, ISourceBound, IIdentifiable, IPathE
     }
 
 
-    public gh_eval_a17(string directory)
+    public UsnRecordListItem(string directory)
     {
         baseDirectory = directory;
     }
 
 
-    internal gh_eval_a17(in gh_eval_a2a node, IList<gh_eval_a2a> parentNodes, in string directory)
+    internal UsnRecordListItem(in VolumeIndexNode node, IList<VolumeIndexNode> parentNodes, in string directory)
     {
         l = node.eval_a();
         a(in node, parentNodes, in directory);
     }
 
 
-    internal unsafe void a(in gh_eval_a2a node, IList<gh_eval_a2a> parentNodes, in string directory)
+    internal unsafe void a(in VolumeIndexNode node, IList<VolumeIndexNode> parentNodes, in string directory)
     {
-        gh_eval_ay5* ptr;
+        MainBlockRecord* ptr;
         baseDirectory = directory;
         nodes = parentNodes;
         l = node.eval_a();
@@ -130,9 +130,9 @@ class gh_eval_a17 : gh_eval_o4, IFileObject, ISourceBound, IIdentifiable, IPathE
 
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal gh_eval_a17 h()
+    internal UsnRecordListItem h()
     {
-        return new gh_eval_a17(this);
+        return new UsnRecordListItem(this);
     }
 
 
@@ -306,14 +306,14 @@ class gh_eval_a17 : gh_eval_o4, IFileObject, ISourceBound, IIdentifiable, IPathE
 
         length += baseDirectory.Length + nodes.Count;
 
-        var builder = new gh_eval_wv(length + fileName?.Length ?? 0);
+        var builder = new PooledStringBuilder(length + fileName?.Length ?? 0);
         builder.eval_f(baseDirectory);
 
         for (int index = nodes.Count - 1; index >= 0; index--)
         {
             if ((nint)nodes[index].b != 0)
             {
-                gh_eval_a2a node = nodes[index];
+                VolumeIndexNode node = nodes[index];
                 builder.eval_c((ReadOnlySpan<char>)node.eval_b());
                 builder.eval_e(FileSystemInfoReader.asz);
             }

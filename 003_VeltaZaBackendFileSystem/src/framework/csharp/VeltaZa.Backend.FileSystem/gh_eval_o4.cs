@@ -1,9 +1,9 @@
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// Base of the file records of the volume index (gh_eval_a17): the row id and the source the record belongs to.
+/// Base of the file records of the volume index (UsnRecordListItem): the row id and the source the record belongs to.
 /// </summary>
-internal abstract class gh_eval_o4
+internal abstract class FileRecordBase
 {
     public string Id { get; set; }
 

@@ -5,12 +5,12 @@ using VeltaZa.Backend.FileSystem;
 using VeltaZa.Backend.FileSystem.UseCase;
 
 /// <summary>
-/// The page of a folder's children (<c>gh_eval_a0l</c>): asked of the start task (<c>gh_eval_b3</c>) once the start has
+/// The page of a folder's children (<c>gh_eval_a0l</c>): asked of the start task (<c>IStartupInitializeManager</c>) once the start has
 /// finished.
 /// </summary>
 internal static class StartupNodePaging
 {
-    public static async Task<SourceTasks> eval_bsy(this gh_eval_b3 startup, IList<Unit> nodes, PageRequest page, bool faceRecognition)
+    public static async Task<SourceTasks> eval_bsy(this IStartupInitializeManager startup, IList<Unit> nodes, PageRequest page, bool faceRecognition)
     {
         await startup.eval_b4();
         var size = page.PageSize > 0 ? page.PageSize : nodes.Count;

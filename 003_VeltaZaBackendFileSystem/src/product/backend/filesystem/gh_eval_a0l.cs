@@ -15,24 +15,24 @@ using VeltaZa.Backend.FileSystem.UseCase;
 using VeltaZa.Backend.Startup;
 using VeltaZa.Backend.FileSystem.Service;
 
-partial class gh_eval_a0l: ApplicationServiceBase,gh_eval_a0o
+partial class gh_eval_a0l: ApplicationServiceBase,IFolderAppService
 {
    #region 成员
 
-   readonly gh_eval_b3 _indexService;
-   readonly gh_eval_a0p _nodeService;
+   readonly IStartupInitializeManager _indexService;
+   readonly ISourceSetupQueue _nodeService;
    readonly IFileSystemSourceRegistry _checkService;
-   readonly gh_eval_a1j _pathService;
+   readonly VolumeService _pathService;
    ILogger<gh_eval_a0l> _logger;
    StartupOption _options;
-   gh_eval_g9 _context;
+   DemoModeService _context;
 
    #endregion
    #region 构造函数
-   public gh_eval_a0l(IServiceProvider serviceProvider,gh_eval_b3 indexService,
-           gh_eval_a0p nodeService,IFileSystemSourceRegistry checkService,gh_eval_a1j pathService,
+   public gh_eval_a0l(IServiceProvider serviceProvider,IStartupInitializeManager indexService,
+           ISourceSetupQueue nodeService,IFileSystemSourceRegistry checkService,VolumeService pathService,
           ILogger<gh_eval_a0l> logger , IOptions<StartupOption> options,
-          gh_eval_g9 context)
+          DemoModeService context)
        : base(serviceProvider)
    {
       _logger=logger;
@@ -49,26 +49,26 @@ partial class gh_eval_a0l: ApplicationServiceBase,gh_eval_a0o
    /// <summary>
    /// 切换目录指针到文件夹
    /// </summary>
-   public async Task ChangeDirectoryAsync(gh_eval_a0v dto)
+   public async Task ChangeDirectoryAsync(FolderMoveInput dto)
    {
-      await foreach(var node in eval_c().GetRequiredService<gh_eval_ayg>().Process(new gh_eval_axp(dto.From,dto.To)))
+      await foreach(var node in eval_c().GetRequiredService<FolderMoveProcessor>().Process(new DirectoryMoveState(dto.From,dto.To)))
       {
 
       }
 
    }
 
-   public async Task<FileSystemSource> eval_nj(gh_eval_a0u request)
+   public async Task<FileSystemSource> eval_nj(FolderChildrenRequest request)
        => (await eval_b(request)).Source;
 
    #region 获取指定虚拟继承路径下子项列表和原信息,分页
-   public async Task<SourceTasks> eval_b(gh_eval_a0u request)
+   public async Task<SourceTasks> eval_b(FolderChildrenRequest request)
    {
       await _indexService.eval_b4();
       return await LoadNodesAsync(request);
    }
 
-   async Task<SourceTasks> LoadNodesAsync(gh_eval_a0u request)
+   async Task<SourceTasks> LoadNodesAsync(FolderChildrenRequest request)
    {
       IEnumerable<Unit> nodes = eval_c(request.eval_l);
       if(nodes==null)

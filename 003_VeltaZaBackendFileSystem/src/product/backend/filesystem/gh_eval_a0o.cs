@@ -6,14 +6,14 @@ using VeltaZa.Backend.FileSystem.UseCase;
 /// The folder service of the sources (<c>gh_eval_a0l</c>): a folder moved to another place keeps its rows and index
 /// entries; the child list of a source folder, a page at a time.
 /// </summary>
-internal interface gh_eval_a0o
+internal interface IFolderAppService
 {
     /// <summary>Moves the rows and index entries of a folder to the folder it was moved to.</summary>
-    Task ChangeDirectoryAsync(gh_eval_a0v dto);
+    Task ChangeDirectoryAsync(FolderMoveInput dto);
 
     /// <summary>The source with the children of the folder.</summary>
-    Task<FileSystemSource> eval_nj(gh_eval_a0u request);
+    Task<FileSystemSource> eval_nj(FolderChildrenRequest request);
 
     /// <summary>The children of the folder, a page when one is asked for.</summary>
-    Task<SourceTasks> eval_b(gh_eval_a0u request);
+    Task<SourceTasks> eval_b(FolderChildrenRequest request);
 }

@@ -1,7 +1,7 @@
 /// <summary>
-/// A child list request (<c>gh_eval_a0o</c>): the folder's path and the page asked for.
+/// A child list request (<c>IFolderAppService</c>): the folder's path and the page asked for.
 /// </summary>
-internal class gh_eval_a0u
+internal class FolderChildrenRequest
 {
     public string eval_l { get; set; }
 

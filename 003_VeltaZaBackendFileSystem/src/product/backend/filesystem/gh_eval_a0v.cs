@@ -1,7 +1,7 @@
 /// <summary>
-/// A folder move (<c>gh_eval_a0o.ChangeDirectoryAsync</c>): the folder's former path and the path it has now.
+/// A folder move (<c>IFolderAppService.ChangeDirectoryAsync</c>): the folder's former path and the path it has now.
 /// </summary>
-internal class gh_eval_a0v
+internal class FolderMoveInput
 {
     public string From { get; set; }
 

@@ -8,7 +8,7 @@ using NHibernate;
 using Priravio.Core;
 using VeltaZa;
 
-internal class gh_eval_bcv : DatabaseInitializer
+internal class MySqlDatabaseInitializer : DatabaseInitializer
 {
     public const bool eval_f = true;
     
@@ -25,7 +25,7 @@ internal class gh_eval_bcv : DatabaseInitializer
 
     private readonly IHostEnvironment hostEnvironment;
 
-    public gh_eval_bcv(IHostEnvironment environment) : base(environment)
+    public MySqlDatabaseInitializer(IHostEnvironment environment) : base(environment)
     {
         hostEnvironment = environment;
     }

@@ -13,7 +13,7 @@ using VeltaZa.Backend.Startup.Database;
 
 namespace VeltaZa.Backend.Startup;
 
-internal partial class gh_eval_bdb
+internal partial class DatabaseBoot
 {
     private async Task InitializeProfileAsync(DatabaseInfo database)
     {
@@ -26,7 +26,7 @@ internal partial class gh_eval_bdb
             ["Database.Port"] = database.c,
             ["ProfileDirectory"] = cf,
             ["UserDataDirectory"] = cd,
-            ["AutoSendLogLevel"] = gh_eval_bdb.eval_a(ch)
+            ["AutoSendLogLevel"] = DatabaseBoot.eval_a(ch)
         };
         var configFiles = new[] { "db-setup.config", "db.config", "NLog.config" }.ToArray();
 
@@ -59,18 +59,18 @@ internal partial class gh_eval_bdb
                         }
                         catch (Exception deleteException)
                         {
-                            var deleteMessage = gh_eval_bdb.eval_a(database.eval_a, deleteException);
+                            var deleteMessage = DatabaseBoot.eval_a(database.eval_a, deleteException);
                             var failure = new StartupException(deleteMessage, deleteException);
                             Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, failure, deleteMessage, Array.Empty<object>());
                             throw failure;
                         }
                     }
 
-                    gh_eval_bdb.eval_d(database);
+                    DatabaseBoot.eval_d(database);
                 }
 
-                gh_eval_bdb.eval_a(ce, cm, cd.Path, eval_q);
-                gh_eval_bdb.eval_a(database, ce);
+                DatabaseBoot.eval_a(ce, cm, cd.Path, eval_q);
+                DatabaseBoot.eval_a(database, ce);
                 break;
             case DatabaseRunMode.System:
                 await eval_a(database, "ProfileInitialize");
@@ -81,7 +81,7 @@ internal partial class gh_eval_bdb
                 else if (new DirectoryInfo(database.eval_a).GetFileSystemInfos().Length != 0)
                 {
                     Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(ce, "Main database directory already exists.", Array.Empty<object>());
-                    gh_eval_bdb.eval_d(database);
+                    DatabaseBoot.eval_d(database);
                     Directory.CreateDirectory(database.eval_a);
                 }
 
@@ -90,12 +90,12 @@ internal partial class gh_eval_bdb
                 throw new ArgumentOutOfRangeException();
         }
 
-        gh_eval_bdb.eval_a(configFiles, settings, cm, cd.Path, true);
+        DatabaseBoot.eval_a(configFiles, settings, cm, cd.Path, true);
         Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(ce, "Initialize database...", Array.Empty<object>());
-        await gh_eval_bdb.eval_a(database);
+        await DatabaseBoot.eval_a(database);
     }
 
-    private async Task<gh_eval_bdd> ConnectDatabaseAsync(bool renew = false)
+    private async Task<DatabaseBootResult> ConnectDatabaseAsync(bool renew = false)
     {
         VeltaZa.Startup.PrepareStartupType prepareType;
         if (renew)
@@ -113,8 +113,8 @@ internal partial class gh_eval_bdb
         var parts = eval_f();
         try
         {
-            var sessionFactory = await gh_eval_bdf.eval_a(cj, cl, databaseName, eval_a(VeltaZa.Startup.PrepareStartupType.Normal));
-            return new gh_eval_bdd(
+            var sessionFactory = await DatabaseSessionFactoryBuilder.eval_a(cj, cl, databaseName, eval_a(VeltaZa.Startup.PrepareStartupType.Normal));
+            return new DatabaseBootResult(
                 new DatabaseEvalResult(cl, sessionFactory, DatabaseConfigurator.eval_c, databaseState, parts));
         }
         catch (Exception connectException)
@@ -123,7 +123,7 @@ internal partial class gh_eval_bdb
         }
     }
 
-    private async Task<gh_eval_bdd> RenewDatabaseConnectionAsync()
+    private async Task<DatabaseBootResult> RenewDatabaseConnectionAsync()
     {
         return await ConnectDatabaseAsync(true);
     }

@@ -7,7 +7,7 @@ namespace VeltaZa.Backend.Startup;
 /// What the database boot starts from: the profile's start settings, the start type, the profile and data directories,
 /// the program's directory and the profile's database (<see cref="eval_f"/>).
 /// </summary>
-internal class gh_eval_bda
+internal class DatabaseBootContext
 {
     public readonly StartupOption Option;
 
@@ -21,7 +21,7 @@ internal class gh_eval_bda
 
     public readonly DatabaseInfo eval_f;
 
-    public gh_eval_bda(StartupOption option, string startupType, DirectoryPath profileDirectory, DirectoryPath dataDirectory,
+    public DatabaseBootContext(StartupOption option, string startupType, DirectoryPath profileDirectory, DirectoryPath dataDirectory,
         string appDirectory, DatabaseInfo database)
     {
         Option = option;

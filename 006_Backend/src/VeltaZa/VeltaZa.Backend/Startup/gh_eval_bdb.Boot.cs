@@ -22,7 +22,7 @@ namespace VeltaZa.Backend.Startup;
 /// The database boot's state and steps that its other parts call: the profile's directories and settings, the database
 /// (<see cref="cl"/>), its start mode, the server's arguments, initdb, and stopping the server.
 /// </summary>
-internal partial class gh_eval_bdb
+internal partial class DatabaseBoot
 {
     /// <summary>The name of the database directory in the profile (and of the prepared one in the profile template).</summary>
     internal const string eval_q = PostgreSqlConstants.DataDirectoryName;
@@ -49,7 +49,7 @@ internal partial class gh_eval_bdb
     private readonly DatabaseInfo cl;
     private readonly string cm;
 
-    public gh_eval_bdb(gh_eval_bda context, ILogger logger, IConfiguration configuration, IHostEnvironment environment,
+    public DatabaseBoot(DatabaseBootContext context, ILogger logger, IConfiguration configuration, IHostEnvironment environment,
         gh_eval_bdp startupMode)
     {
         ce = logger;
@@ -244,7 +244,7 @@ internal partial class gh_eval_bdb
     {
         ce.LogInformation(co + " Shutdown database process {reason}", reason);
         await database.Evaluator.StopAsync(process);
-        gh_eval_bdf.ClearConnectionPools();
+        DatabaseSessionFactoryBuilder.ClearConnectionPools();
     }
 
     /// <summary>
@@ -323,20 +323,20 @@ internal partial class gh_eval_bdb
     }
 
     /// <summary>Starts the profile's database.</summary>
-    private Task<gh_eval_bdd> eval_b()
+    private Task<DatabaseBootResult> eval_b()
     {
         return ConnectDatabaseAsync();
     }
 
     /// <summary>Sets the program's database up again (after <see cref="DatabaseSchemaNotExistException"/>).</summary>
-    private Task<gh_eval_bdd> eval_g()
+    private Task<DatabaseBootResult> eval_g()
     {
         ce.LogWarning(co + " ReSetupSchema");
         return RenewDatabaseConnectionAsync();
     }
 
     /// <summary>Starts the database of a new profile: creates the program's database and its schema.</summary>
-    private Task<gh_eval_bdd> eval_h()
+    private Task<DatabaseBootResult> eval_h()
     {
         return ConnectDatabaseAsync(true);
     }

@@ -5,9 +5,9 @@ namespace VeltaZa.Backend.Startup;
 /// <summary>
 /// The outcome of a successful database boot: the profile's database and its session factory.
 /// </summary>
-internal class gh_eval_bdd
+internal class DatabaseBootResult
 {
-    public gh_eval_bdd(DatabaseEvalResult database)
+    public DatabaseBootResult(DatabaseEvalResult database)
     {
         Database = database;
     }

@@ -22,7 +22,7 @@ namespace VeltaZa.Backend.Startup;
 /// db-setup.config) with 008's registration, connected, and for the program's database set up (database, schema) and
 /// migrated.
 /// </summary>
-internal static class gh_eval_bdf
+internal static class DatabaseSessionFactoryBuilder
 {
     /// <summary>
     /// Builds the session factory of <paramref name="configFile"/> and opens a connection with it; throws what the
@@ -61,14 +61,14 @@ internal static class gh_eval_bdf
 
     /// <summary>
     /// Connects with <paramref name="setupConfigFile"/>; creates the program's database when it is missing (with the
-    /// server's initializer, <see cref="gh_eval_bcw"/>); connects to it with <paramref name="configFile"/>, sets up its
+    /// server's initializer, <see cref="PostgreSqlDatabaseInitializer"/>); connects to it with <paramref name="configFile"/>, sets up its
     /// schema when it was just created, runs the database migrations and returns that session factory.
     /// </summary>
     public static async Task<ISessionFactory> eval_a(IHostEnvironment environment, DatabaseInfo database,
         string setupConfigFile, string configFile)
     {
         var logger = database.eval_k;
-        var initializer = new gh_eval_bcw(environment);
+        var initializer = new PostgreSqlDatabaseInitializer(environment);
         var factory = await eval_b(database, setupConfigFile);
         bool created;
         using (var session = factory.OpenStatelessSession())

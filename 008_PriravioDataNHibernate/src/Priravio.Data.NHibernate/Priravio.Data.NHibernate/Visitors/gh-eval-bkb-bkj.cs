@@ -10,7 +10,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <returns>The resulting entity.</returns>
         public object Merge(string alias, object entity)
         {
-            ValidateOperation(entity, gh_eval_bka.c);
+            ValidateOperation(entity, EntityOperationKind.c);
             return evaluator.Save(alias, entity);
         }
 
@@ -22,7 +22,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <param name="value">The reference value.</param>
         public void Update(string alias, object entity, object value)
         {
-            ValidateOperation(entity, gh_eval_bka.c);
+            ValidateOperation(entity, EntityOperationKind.c);
             evaluator.Save(alias, entity, value);
         }
 
@@ -32,7 +32,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <param name="entity">The object instance</param>
         public void Store(object entity)
         {
-            ValidateOperation(entity, gh_eval_bka.eval_b);
+            ValidateOperation(entity, EntityOperationKind.eval_b);
             evaluator.Persist(entity);
         }
 
@@ -43,7 +43,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <param name="entity">The object instance</param>
         public void Store(string alias, object entity)
         {
-            ValidateOperation(entity, gh_eval_bka.eval_b);
+            ValidateOperation(entity, EntityOperationKind.eval_b);
             evaluator.Persist(alias, entity);
         }
 
@@ -53,7 +53,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <param name="entity">The object instance.</param>
         public void SaveOrUpdate(object entity)
         {
-            ValidateOperation(entity, gh_eval_bka.eval_d);
+            ValidateOperation(entity, EntityOperationKind.eval_d);
             evaluator.Update(entity);
         }
 
@@ -64,7 +64,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <param name="value">The operation value.</param>
         public void SaveOrUpdate(object entity, object value)
         {
-            ValidateOperation(entity, gh_eval_bka.eval_d);
+            ValidateOperation(entity, EntityOperationKind.eval_d);
             evaluator.Update(entity, value);
         }
 
@@ -74,7 +74,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <param name="entity">The object instance.</param>
         public void Delete(object entity)
         {
-            ValidateOperation(entity, gh_eval_bka.eval_e);
+            ValidateOperation(entity, EntityOperationKind.eval_e);
             evaluator.Delete(entity);
         }
 

@@ -18,14 +18,14 @@ namespace Priravio.Data.NHibernate.Visitors
             /// <summary>
             /// The operation type.
             /// </summary>
-            public readonly gh_eval_bka Operation;
+            public readonly EntityOperationKind Operation;
 
             /// <summary>
             /// Initializes a new instance of the <see cref="OperationEntry"/> class.
             /// </summary>
             /// <param name="entity">The entity.</param>
             /// <param name="operation">The operation type.</param>
-            public OperationEntry(object entity, gh_eval_bka operation)
+            public OperationEntry(object entity, EntityOperationKind operation)
             {
                 Entity = entity;
                 Operation = operation;

@@ -41,13 +41,13 @@ namespace Priravio.Data.NHibernate.Visitors
         /// </summary>
         /// <param name="entity">The entity.</param>
         /// <param name="operation">The operation type.</param>
-        protected virtual void ValidateOperation(object entity, gh_eval_bka operation)
+        protected virtual void ValidateOperation(object entity, EntityOperationKind operation)
         {
             OperationEntry existing;
-            if ((operation == gh_eval_bka.eval_b || operation == gh_eval_bka.c) &&
+            if ((operation == EntityOperationKind.eval_b || operation == EntityOperationKind.c) &&
                 operations.TryGetValue(entity, out existing) &&
                 !(existing is null) &&
-                (existing.Operation == gh_eval_bka.eval_b || existing.Operation == gh_eval_bka.c))
+                (existing.Operation == EntityOperationKind.eval_b || existing.Operation == EntityOperationKind.c))
             {
                 var id = evaluator.GetSessionImplementation().GetContextEntityIdentifier(entity);
                 if (entity == existing.Entity)
@@ -68,7 +68,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// </summary>
         /// <param name="entity">The entity.</param>
         /// <param name="operation">The operation type.</param>
-        protected void RegisterOperation(object entity, gh_eval_bka operation)
+        protected void RegisterOperation(object entity, EntityOperationKind operation)
         {
             operations[entity] = new OperationEntry(entity, operation);
         }
@@ -80,7 +80,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <returns>The resulting entity.</returns>
         public object Merge(object entity)
         {
-            ValidateOperation(entity, gh_eval_bka.c);
+            ValidateOperation(entity, EntityOperationKind.c);
             return evaluator.Save(entity);
         }
 
@@ -91,7 +91,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <param name="value">The operation value.</param>
         public void Update(object entity, object value)
         {
-            ValidateOperation(entity, gh_eval_bka.c);
+            ValidateOperation(entity, EntityOperationKind.c);
             evaluator.Save(entity, value);
         }
 

@@ -3,7 +3,7 @@ namespace Priravio.Data.NHibernate.Visitors
     /// <summary>
     /// The kinds of entity operation <see cref="SessionOperationTracker"/> records to detect conflicting operations on one entity.
     /// </summary>
-    internal enum gh_eval_bka
+    internal enum EntityOperationKind
     {
         /// <summary>Store (persist) the entity.</summary>
         eval_b,

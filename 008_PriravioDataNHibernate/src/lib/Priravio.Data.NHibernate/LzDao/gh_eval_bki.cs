@@ -4,6 +4,6 @@ namespace Priravio.Data.NHibernate;
 /// 标记基于 NHibernate 会话的 <typeparamref name="T0"/> 类型的 DAO
 /// </summary>
 /// <typeparam name="T0"> 要操作的数据类型 </typeparam>
-internal interface gh_eval_bki<T0> where T0 : class
+internal interface INHibernateDao<T0> where T0 : class
 {
 }

@@ -14,7 +14,7 @@ using ISession = global::NHibernate.ISession;
 /// <see cref="IRepository{T}"/>、<see cref="IReadRepository{T}"/> 与 <see cref="ISessionAccessor"/> 的实现：
 /// 交给本类型中已有的 DAO 操作，没有对应操作的直接在当前会话上完成
 /// </summary>
-internal partial class gh_eval_bkt<T0>
+internal partial class NHibernateDao<T0>
 {
     #region ISessionAccessor
 

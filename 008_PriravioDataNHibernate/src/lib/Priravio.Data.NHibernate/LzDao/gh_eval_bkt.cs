@@ -19,7 +19,7 @@ using ISession = global::NHibernate.ISession;
 /// 提供基于 <typeparamref name="T0"/> 类型的 DAO 的操作的类型
 /// </summary>
 /// <typeparam name="T0"> 要操作的数据类型 </typeparam>
-internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, ISessionAccessor, IRepository<T0>, IRepository, IResettable, IReadRepository<T0> where T0 : class
+internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor, IRepository<T0>, IRepository, IResettable, IReadRepository<T0> where T0 : class
 {
     /// <summary>
     ///     所操作的类型
@@ -93,21 +93,21 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, ISessionAccessor, IRep
     private gh_eval_bkg _sessionWrapper;
 
     /// <summary>
-    /// 初始化 <see cref="gh_eval_bkt{T0}"/> 类型的新实例
+    /// 初始化 <see cref="NHibernateDao{T0}"/> 类型的新实例
     /// </summary>
     /// <param name="sessionFactory">提供 NHibernate <see cref="T:NHibernate.ISession" /> 创建能力的接口</param>
     /// <param name="sessionAccessor">提供 NHibernate <see cref="T:NHibernate.ISession" /> 实例的访问接口</param>
-    public gh_eval_bkt(global::NHibernate.ISessionFactory sessionFactory, INHibernateDataContext sessionAccessor)
+    public NHibernateDao(global::NHibernate.ISessionFactory sessionFactory, INHibernateDataContext sessionAccessor)
     {
         aj = sessionAccessor ?? throw new System.ArgumentNullException(nameof(sessionAccessor));
 
         ai = sessionFactory ??
             throw new System.ArgumentNullException(nameof(sessionFactory), "仓储层需要根据 ISessionFactory 获取Session，但未能获取 ISessionFactory 的实例。");
 
-        global::NHibernate.Metadata.IClassMetadata meta = sessionFactory.GetClassMetadata(gh_eval_bkt<T0>.s_entityType);
+        global::NHibernate.Metadata.IClassMetadata meta = sessionFactory.GetClassMetadata(NHibernateDao<T0>.s_entityType);
 
         if(meta is null)
-            throw new global::NHibernate.HibernateException($"未能在 NHibernate SessionFactory 中找到实体类型 \"{gh_eval_bkt<T0>.s_entityType.FullName}\" 的信息，请确认您是否为此类配置了 Mapping。");
+            throw new global::NHibernate.HibernateException($"未能在 NHibernate SessionFactory 中找到实体类型 \"{NHibernateDao<T0>.s_entityType.FullName}\" 的信息，请确认您是否为此类配置了 Mapping。");
 
         ak = meta;
         am = ak.IdentifierPropertyName;
@@ -228,7 +228,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, ISessionAccessor, IRep
     /// <exception cref="T:NHibernate.AssertionFailure" />
     private global::NHibernate.IQuery CreateCountQuery(string hql)
     {
-        int num = gh_eval_bkt<T0>.IndexOfOrderBy(hql);
+        int num = NHibernateDao<T0>.IndexOfOrderBy(hql);
 
         return num == -1
             ? eval_ut().CreateQuery("select count(*) " + hql)
@@ -245,7 +245,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, ISessionAccessor, IRep
         int num = hql.LastIndexOf(" ORDER BY ", System.StringComparison.OrdinalIgnoreCase);
 
         if(num != -1) return num;
-        System.Text.RegularExpressions.Match match = gh_eval_bkt<T0>.s_orderByRegex.Match(hql);
+        System.Text.RegularExpressions.Match match = NHibernateDao<T0>.s_orderByRegex.Match(hql);
         bool flag = match is not null && match.Success;
 
         return flag
@@ -264,7 +264,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, ISessionAccessor, IRep
     /// <summary>
     /// 缓存的 Session 包装器
     /// </summary>
-    public gh_eval_bkg eval_f() => _sessionWrapper ??= gh_eval_bky.eval_b(eval_ut());
+    public gh_eval_bkg eval_f() => _sessionWrapper ??= SessionWrapperFactory.eval_b(eval_ut());
 
     /// <summary>
     /// 提供 ISession 实例的接口
@@ -283,7 +283,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, ISessionAccessor, IRep
     /// <summary>
     /// 要操作的实体类型
     /// </summary>
-    public System.Type eval_qo() => gh_eval_bkt<T0>.s_entityType;
+    public System.Type eval_qo() => NHibernateDao<T0>.s_entityType;
 
     /// <summary>
     ///     获取单个实体
@@ -323,7 +323,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, ISessionAccessor, IRep
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
-    public T0 a(object id) => (T0)eval_ut().Get(gh_eval_bkt<T0>.s_entityType, id);
+    public T0 a(object id) => (T0)eval_ut().Get(NHibernateDao<T0>.s_entityType, id);
 
     /// <summary>
     ///     返回具有当前映射的指定实例 ID 的持久实例，如果不存在则返回 NULL
@@ -380,7 +380,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, ISessionAccessor, IRep
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
-    public T0 rp(object id) => ((T0)eval_ut().Get(gh_eval_bkt<T0>.s_entityType, id)) ?? throw new EntityNotFoundException(id, eval_qo(), null);
+    public T0 rp(object id) => ((T0)eval_ut().Get(NHibernateDao<T0>.s_entityType, id)) ?? throw new EntityNotFoundException(id, eval_qo(), null);
 
     /// <summary>
     ///     通过清理可缓存的数据并执行挂起的 SQL 语句来同步当前底层连接的状态。它不会正常提交底层事务。
@@ -777,7 +777,7 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, ISessionAccessor, IRep
 
         if(idStr is null) throw new System.ArgumentNullException(nameof(idStr));
 
-        if(al.ReturnedClass == gh_eval_xh<string>.a)
+        if(al.ReturnedClass == TypeInfoCache<string>.a)
         {
             id = idStr;
         }
@@ -1147,11 +1147,11 @@ internal partial class gh_eval_bkt<T0> : gh_eval_bki<T0>, ISessionAccessor, IRep
     /// <summary>
     /// 静态构造函数
     /// </summary>
-    static gh_eval_bkt()
+    static NHibernateDao()
     {
-        gh_eval_bkt<T0>.s_entityType = gh_eval_xh<T0>.a;
-        gh_eval_bkt<T0>.s_properties = gh_eval_bkt<T0>.GetAccessibleProperties(gh_eval_bkt<T0>.s_entityType);
-        gh_eval_bkt<T0>.s_orderByRegex =
+        NHibernateDao<T0>.s_entityType = TypeInfoCache<T0>.a;
+        NHibernateDao<T0>.s_properties = NHibernateDao<T0>.GetAccessibleProperties(NHibernateDao<T0>.s_entityType);
+        NHibernateDao<T0>.s_orderByRegex =
             new System.Text.RegularExpressions.Regex("ORDER\\s+BY",
                 System.Text.RegularExpressions.RegexOptions.Compiled |
                 System.Text.RegularExpressions.RegexOptions.IgnoreCase);

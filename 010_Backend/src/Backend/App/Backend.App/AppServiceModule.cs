@@ -17,7 +17,7 @@ internal class AppServiceModule : PriravioModule
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         base.ConfigureServices(context);
-        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
         container.Register(
             Component.For<QuarantineFileStore>().LifestyleSingleton(),
             Component.For<QuarantineAuditLog>().Forward<IQuarantineAuditLogQueryService>().LifestyleSingleton(),
@@ -27,22 +27,22 @@ internal class AppServiceModule : PriravioModule
             Component.For<ISearchSourceInternalService>().ImplementedBy<SearchSourceInternalService>().LifestyleSingleton(),
             Component.For<ISearchResourceService>().ImplementedBy<SearchResourceService>().LifestyleTransient(),
             // the api/Search/[action] controller's collaborators (gh_eval.cs) and its base SystemAppService's
-            Component.For<gh_eval_ay1>().LifestyleSingleton(),
-            Component.For<gh_eval_aq8>().LifestyleSingleton(),
-            Component.For<gh_eval_au1>().LifestyleSingleton(),
-            Component.For<SearchResultComposer>().DependsOn(Dependency.OnValue<gh_eval_aum[]>(new gh_eval_aum[0])).LifestyleSingleton(),
-            Component.For<gh_eval_aao>().LifestyleSingleton(),
-            Component.For<gh_eval_az6>().LifestyleSingleton(),
-            Component.For<gh_eval_awm>().LifestyleSingleton(),
-            Component.For<gh_eval_app>().LifestyleSingleton(),
-            Component.For<gh_eval_apn>().LifestyleSingleton(),
-            Component.For<gh_eval_ap7>().LifestyleSingleton(),
-            Component.For<gh_eval_aaw>().LifestyleSingleton(),
-            Component.For<gh_eval_avq>().LifestyleSingleton(),
-            Component.For<gh_eval_avr>().LifestyleSingleton(),
-            Component.For<gh_eval_at9>().LifestyleSingleton(),
-            Component.For<gh_eval_a6n>().LifestyleSingleton(),
-            Component.For<OrderedSourceSearcher>().UsingFactoryMethod(() => new OrderedSourceSearcher(new ISearchSource[] { new gh_eval_ap3() })).LifestyleSingleton(),
-            Component.For<gh_eval_bhz<gh_eval_a4g>>().UsingFactoryMethod(() => new Priravio.Redux.gh_eval_bg5<gh_eval_a4g>(default, new gh_eval_a4g(), gh_eval_bh3.b)).LifestyleSingleton());
+            Component.For<SemanticTagging>().LifestyleSingleton(),
+            Component.For<VolumeQueryService>().LifestyleSingleton(),
+            Component.For<SearchQueryResolver>().LifestyleSingleton(),
+            Component.For<SearchResultComposer>().DependsOn(Dependency.OnValue<ISearchResultPreprocessor[]>(new ISearchResultPreprocessor[0])).LifestyleSingleton(),
+            Component.For<ServiceScopeOpener>().LifestyleSingleton(),
+            Component.For<SearchResultHelper>().LifestyleSingleton(),
+            Component.For<FileEntityStore>().LifestyleSingleton(),
+            Component.For<SearchResultMapper>().LifestyleSingleton(),
+            Component.For<SemanticFileSearcher>().LifestyleSingleton(),
+            Component.For<BoxService>().LifestyleSingleton(),
+            Component.For<SearchKeywordExtractor>().LifestyleSingleton(),
+            Component.For<VectorSearchService>().LifestyleSingleton(),
+            Component.For<SearchVectorStore>().LifestyleSingleton(),
+            Component.For<SearchIndexService>().LifestyleSingleton(),
+            Component.For<SystemStateProvider>().LifestyleSingleton(),
+            Component.For<OrderedSourceSearcher>().UsingFactoryMethod(() => new OrderedSourceSearcher(new ISearchSource[] { new IndexSearchSource() })).LifestyleSingleton(),
+            Component.For<IStore<gh_eval_a4g>>().UsingFactoryMethod(() => new Priravio.Redux.AsyncStore<gh_eval_a4g>(default, new gh_eval_a4g(), StoreDispatchMode.b)).LifestyleSingleton());
     }
 }

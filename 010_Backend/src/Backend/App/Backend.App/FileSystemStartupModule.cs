@@ -17,9 +17,9 @@ internal class FileSystemStartupModule : PriravioModule
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         base.ConfigureServices(context);
-        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
         container.Register(
-            Component.For<IPaddleOcrEngine>().Forward<gh_eval_bgt<NamedValue>>().ImplementedBy<VeltaZa.Backend.OCR.QueuedPaddleOcrEngine>().LifestyleSingleton(),
+            Component.For<IPaddleOcrEngine>().Forward<IInitWithContext<NamedValue>>().ImplementedBy<VeltaZa.Backend.OCR.QueuedPaddleOcrEngine>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.OCR.StorageManager>().LifestyleSingleton());
     }
 }

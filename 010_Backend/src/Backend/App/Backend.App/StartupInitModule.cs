@@ -14,7 +14,7 @@ namespace VeltaZa.Backend.App;
 /// <summary>
 /// The start's initialization: the startup status, performance mode, shutdown and runtime statistics behind api/startup,
 /// api/Startup and api/runtime; what the startup initialization resolves: the module folders (ModulePaths, registered by 041's
-/// BackendServicesModule, on which it depends), the wait for the data store's boot (gh_eval_bde), the extensions and the background tasks;
+/// BackendServicesModule, on which it depends), the wait for the data store's boot (BootCompletionAwaiter), the extensions and the background tasks;
 /// the object container StartupModule keeps; the self-test suites StartupModule's runner runs and its target factory.
 /// </summary>
 [DependsOn(typeof(ExtensionActivatorModule), typeof(VeltaZa.CoApp.BackgroundTask.BackgroundTaskAppServiceModule), typeof(BackendServicesModule))]
@@ -23,16 +23,16 @@ internal class StartupInitModule : PriravioModule
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         base.ConfigureServices(context);
-        var container = gh_eval_aak.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
         container.Register(
             Component.For<IShutdownHandler>().ImplementedBy<ShutdownHandler>().LifestyleSingleton(),
             Component.For<IRuntimeStatisticsProvider>().ImplementedBy<RuntimeStatisticsProvider>().LifestyleSingleton(),
             Component.For<IStartupService>().ImplementedBy<StartupService>().LifestyleSingleton(),
-            Component.For<gh_eval_bde>().LifestyleSingleton(),
+            Component.For<BootCompletionAwaiter>().LifestyleSingleton(),
             Component.For<IObjectContainer>().ImplementedBy<ObjectContainer>().LifestyleSingleton(),
             Component.For<SelfTestTargetFactory>().LifestyleSingleton());
         // the self-test suites (each scenario runs in a scope whose remote proxy context the runner sets)
-        context.Services.AddTransient<ISelfTestScenarioSuite, gh_eval_ao6>();
+        context.Services.AddTransient<ISelfTestScenarioSuite, SourceSearchSelfTestSuite>();
         context.Services.AddTransient<ISelfTestScenarioSuite, VeltaZa.Backend.App.SelfTests.FaceRecognitionSelfTestSuite>();
         context.Services.AddTransient<ISelfTestScenarioSuite, AICube.Services.Workflow.Ai.WorkflowAiCatalog>();
         AppOptions.Instance = new AppOptions(container);

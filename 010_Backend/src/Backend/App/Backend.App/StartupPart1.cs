@@ -76,7 +76,7 @@ internal class StartupModule : PriravioModule
             WindsorRegistrationExtensions.RegisterForSenderReceiver(For<StartGainService>()),
             ComponentFactory.For<IStartupInitializer, StartupInitializerService>().Forward<ITryDisposable>(),
             For<StartupProgressService>().Forward<IStartupTask>().Forward<IStopAware>().LifestyleSingleton(),
-            For<StartupTaskRunner>().Forward<gh_eval_bgr>().LifestyleSingleton(),
+            For<StartupTaskRunner>().Forward<IAsyncInitService>().LifestyleSingleton(),
             WindsorRegistrationExtensions.RegisterForSenderReceiver(For<AppToolsService>()),
             For<IAppToolsCoreService>().ImplementedBy<AppToolsCoreService>().LifestyleSingleton(),
             WindsorRegistrationExtensions.RegisterForSenderReceiver(Component.For<AppToolsApiService>()),

@@ -6,5 +6,5 @@ namespace VeltaZa.Backend.FileSystem.Ntfs;
 /// <summary>Turns the merged name hits into the search's answer.</summary>
 internal interface INtfsSearchResultBuilder
 {
-    Task<IList<NtfsSearchResult>> BuildAsync(ScoredItem<gh_eval_a17>[] records);
+    Task<IList<NtfsSearchResult>> BuildAsync(ScoredItem<UsnRecordListItem>[] records);
 }

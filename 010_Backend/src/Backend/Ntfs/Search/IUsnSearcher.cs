@@ -5,8 +5,8 @@ using VeltaZa.Backend.FileSystem.Services;
 
 namespace VeltaZa.Backend.FileSystem.Ntfs;
 
-/// <summary>Searches one volume's name index (the USN index gh_eval_azw).</summary>
+/// <summary>Searches one volume's name index (the USN index UsnIndex).</summary>
 internal interface IUsnSearcher : IDisposable
 {
-    Task<PaginatedResult<ScoredItem<gh_eval_a17>>?> SearchAsync(gh_eval_azw index, UsnSearchRequest request);
+    Task<PaginatedResult<ScoredItem<UsnRecordListItem>>?> SearchAsync(UsnIndex index, UsnSearchRequest request);
 }

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem.Ntfs;
 
 internal sealed class NtfsSearchResultBuilder : INtfsSearchResultBuilder
 {
-    public Task<IList<NtfsSearchResult>> BuildAsync(ScoredItem<gh_eval_a17>[] records)
+    public Task<IList<NtfsSearchResult>> BuildAsync(ScoredItem<UsnRecordListItem>[] records)
     {
         IList<NtfsSearchResult> results = records
             .Select(x => new NtfsSearchResult { Name = x.Value.Name, Path = x.Value.Path, Score = (float)(double)x })

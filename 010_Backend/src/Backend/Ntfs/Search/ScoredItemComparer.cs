@@ -3,11 +3,11 @@ using System.Collections.Generic;
 namespace VeltaZa.Backend.FileSystem.Ntfs;
 
 /// <summary>Orders the volumes' name hits by their score.</summary>
-internal sealed class ScoredItemComparer : IComparer<ScoredItem<gh_eval_a17>>
+internal sealed class ScoredItemComparer : IComparer<ScoredItem<UsnRecordListItem>>
 {
     public static readonly ScoredItemComparer Instance = new();
 
-    public int Compare(ScoredItem<gh_eval_a17> x, ScoredItem<gh_eval_a17> y)
+    public int Compare(ScoredItem<UsnRecordListItem> x, ScoredItem<UsnRecordListItem> y)
     {
         return x.CompareTo(y);
     }

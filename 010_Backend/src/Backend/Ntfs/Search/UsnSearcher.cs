@@ -7,25 +7,25 @@ using VeltaZa.Backend.FileSystem.Services;
 namespace VeltaZa.Backend.FileSystem.Ntfs;
 
 /// <summary>
-/// The USN searcher: runs the keyword over the volume's accessor (gh_eval_a2f, the first commit's name search and
+/// The USN searcher: runs the keyword over the volume's accessor (VolumeIndexAccessor, the first commit's name search and
 /// scorer) and keeps the hits inside the request's scope.
 /// </summary>
-internal sealed class UsnSearcher(gh_eval_a2c volumes) : IUsnSearcher
+internal sealed class UsnSearcher(VolumeProvider volumes) : IUsnSearcher
 {
-    private readonly gh_eval_azt _scope = new();
+    private readonly VolumeSearchScope _scope = new();
 
-    public async Task<PaginatedResult<ScoredItem<gh_eval_a17>>?> SearchAsync(gh_eval_azw index, UsnSearchRequest request)
+    public async Task<PaginatedResult<ScoredItem<UsnRecordListItem>>?> SearchAsync(UsnIndex index, UsnSearchRequest request)
     {
         var accessor = volumes.eval_e(index.eval_d);
         if (accessor is null)
             return null;
-        var query = new gh_eval_aut(request.Filter.Query.Keyword ?? "", request.Pagination);
+        var query = new VolumeNameSearchRequest(request.Filter.Query.Keyword ?? "", request.Pagination);
         var page = await accessor.eval_c(query, _scope);
         var items = page
             .Where(hit => request.Scope is null || request.Scope.Contains(hit.a.Path))
-            .Select(hit => new ScoredItem<gh_eval_a17>(hit.a, hit.b))
+            .Select(hit => new ScoredItem<UsnRecordListItem>(hit.a, hit.b))
             .ToList();
-        return new PaginatedResult<ScoredItem<gh_eval_a17>>(request.Pagination, page.Pagination.Total, items);
+        return new PaginatedResult<ScoredItem<UsnRecordListItem>>(request.Pagination, page.Pagination.Total, items);
     }
 
     public void Dispose()

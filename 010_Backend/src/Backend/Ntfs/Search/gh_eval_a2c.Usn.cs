@@ -4,15 +4,15 @@ using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 namespace DordeTo;
 
 /// <summary>The volume provider as the USN search (010 NtfsFileSearchAppService: VolumeProvider) calls it.</summary>
-internal partial class gh_eval_a2c
+internal partial class VolumeProvider
 {
-    public gh_eval_azw? GetUsnIndex(VolumeInfo volume)
+    public UsnIndex? GetUsnIndex(VolumeInfo volume)
     {
         return eval_f(volume);
     }
 
     /// <summary>The volumes' indexes; none before the start (eval_bn) has listed the volumes.</summary>
-    public gh_eval_azw[] GetUsnIndexes()
+    public UsnIndex[] GetUsnIndexes()
     {
         return _snapshot is null ? [] : eval_a();
     }

@@ -6,14 +6,14 @@ using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 namespace VeltaZa.Backend.FileSystem.Services;
 
 /// <summary>The volume index as the USN search (010 NtfsFileSearchAppService: UsnIndex) calls it.</summary>
-internal partial class gh_eval_azw
+internal partial class UsnIndex
 {
     public static string GetFileName(VolumeInfo volume)
     {
-        return gh_eval_a2f.eval_b(volume);
+        return VolumeIndexAccessor.eval_b(volume);
     }
 
-    public Task<PaginatedResult<ScoredItem<gh_eval_a17>>?> SearchAsync(UsnSearchRequest request, IUsnSearcher searcher)
+    public Task<PaginatedResult<ScoredItem<UsnRecordListItem>>?> SearchAsync(UsnSearchRequest request, IUsnSearcher searcher)
     {
         return searcher.SearchAsync(this, request);
     }

@@ -4,7 +4,7 @@ using VeltaZa;
 using VeltaZa.Backend.App.Modules.SelfTest.Runtime;
 using VeltaZa.Backend.FileSystem;
 
-internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
+internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 {
 
  private sealed partial class y
@@ -67,8 +67,8 @@ private  sealed class z
 {
 
   private string rootPath;
-  private gh_eval_ao6.x scenario;
-  private readonly System.Collections.Generic.List<gh_eval_ao6.y> sources = new System.Collections.Generic.List<gh_eval_ao6.y>();
+  private SourceSearchSelfTestSuite.x scenario;
+  private readonly System.Collections.Generic.List<SourceSearchSelfTestSuite.y> sources = new System.Collections.Generic.List<SourceSearchSelfTestSuite.y>();
   private readonly System.Collections.Generic.List<FileSystemSource> results = new System.Collections.Generic.List<FileSystemSource>();
 
   public void eval_f()
@@ -99,16 +99,16 @@ private  sealed class z
     }
   }
 
-  private gh_eval_ao6.y CreateSource(int index)
+  private SourceSearchSelfTestSuite.y CreateSource(int index)
   {
     string sourceKey = $"source{index + 1}";
-    string pathSegment = gh_eval_ao6.a(sourceKey, "path", this.eval_i().a);
-    string fileName = gh_eval_ao6.a(sourceKey, "name", this.eval_i().a);
-    string content = gh_eval_ao6.a(sourceKey, "content", this.eval_i().a);
-    string nameContent = gh_eval_ao6.a(sourceKey, "namecontent", this.eval_i().a);
-    string pathContent = gh_eval_ao6.a(sourceKey, "pathcontent", this.eval_i().a);
-    string excluded = gh_eval_ao6.a(sourceKey, "excluded", this.eval_i().a);
-    string rootDirectory = System.IO.Path.Combine(this.eval_j(), sourceKey + "_" + gh_eval_ao6.a(sourceKey, "root", this.eval_i().a));
+    string pathSegment = SourceSearchSelfTestSuite.a(sourceKey, "path", this.eval_i().a);
+    string fileName = SourceSearchSelfTestSuite.a(sourceKey, "name", this.eval_i().a);
+    string content = SourceSearchSelfTestSuite.a(sourceKey, "content", this.eval_i().a);
+    string nameContent = SourceSearchSelfTestSuite.a(sourceKey, "namecontent", this.eval_i().a);
+    string pathContent = SourceSearchSelfTestSuite.a(sourceKey, "pathcontent", this.eval_i().a);
+    string excluded = SourceSearchSelfTestSuite.a(sourceKey, "excluded", this.eval_i().a);
+    string rootDirectory = System.IO.Path.Combine(this.eval_j(), sourceKey + "_" + SourceSearchSelfTestSuite.a(sourceKey, "root", this.eval_i().a));
     System.IO.Directory.CreateDirectory(rootDirectory);
     string primaryFile = System.IO.Path.Combine(rootDirectory, fileName + ".txt");
     string nestedDirectory = System.IO.Path.Combine(rootDirectory, pathSegment);
@@ -120,13 +120,13 @@ private  sealed class z
     int rankingCount = System.Math.Max(1, this.eval_i().eval_d - index) * 5;
     System.IO.File.WriteAllText(rankingFile, string.Join(" ", System.Linq.Enumerable.Repeat(this.eval_i().eval_j, rankingCount)), System.Text.Encoding.UTF8);
     string excludedFile = null;
-    if (this.eval_i().eval_f == gh_eval_ao6.eval_a.eval_b)
+    if (this.eval_i().eval_f == SourceSearchSelfTestSuite.eval_a.eval_b)
     {
       excludedFile = System.IO.Path.Combine(rootDirectory, "excluded_" + pathSegment + ".log");
       System.IO.File.WriteAllText(excludedFile, string.Join(System.Environment.NewLine, "workflow excluded file for " + this.eval_i().a, "token " + excluded), System.Text.Encoding.UTF8);
     }
 
-    return new gh_eval_ao6.y
+    return new SourceSearchSelfTestSuite.y
     {
 
       a = sourceKey,
@@ -167,17 +167,17 @@ private  sealed class z
      {this.rootPath = A_0;}
   }
 
-  public gh_eval_ao6.x eval_i()
+  public SourceSearchSelfTestSuite.x eval_i()
   {
     return this.scenario;
   }
 
-  public void eval_e(gh_eval_ao6.x A_0)
+  public void eval_e(SourceSearchSelfTestSuite.x A_0)
   {
      {this.scenario = A_0;}
   }
 
-  public System.Collections.Generic.List<gh_eval_ao6.y> eval_h()
+  public System.Collections.Generic.List<SourceSearchSelfTestSuite.y> eval_h()
   {
     return this.sources;
   }
@@ -187,9 +187,9 @@ private  sealed class z
     return this.results;
   }
 
-  public static gh_eval_ao6.z eval_e(string A_0, gh_eval_ao6.x A_1)
+  public static SourceSearchSelfTestSuite.z eval_e(string A_0, SourceSearchSelfTestSuite.x A_1)
   {
-    gh_eval_ao6.z result = new gh_eval_ao6.z();
+    SourceSearchSelfTestSuite.z result = new SourceSearchSelfTestSuite.z();
     result.eval_e(A_0);
     result.eval_e(A_1);
     return result;
@@ -199,16 +199,16 @@ private  sealed class z
 private  sealed class eval_e
 {
 
-  private System.Collections.Generic.List<gh_eval_ao6.eval_f> entries = new System.Collections.Generic.List<gh_eval_ao6.eval_f>();
+  private System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> entries = new System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f>();
   private System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement> properties = new System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement>();
   private gh_eval_acc context;
 
-  public System.Collections.Generic.List<gh_eval_ao6.eval_f> gs()
+  public System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> gs()
   {
     return this.entries;
   }
 
-  public void eval_a(System.Collections.Generic.List<gh_eval_ao6.eval_f> A_0)
+  public void eval_a(System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> A_0)
   {
      {this.entries = A_0;}
   }
@@ -258,22 +258,22 @@ private  sealed class eval_f
   private sealed partial class aa
   {
     
-  public static readonly gh_eval_ao6.aa gu;
-  public static System.Func<gh_eval_ao6.y, int> gv;
-  public static System.Func<gh_eval_ao6.y, string> gw;
+  public static readonly SourceSearchSelfTestSuite.aa gu;
+  public static System.Func<SourceSearchSelfTestSuite.y, int> gv;
+  public static System.Func<SourceSearchSelfTestSuite.y, string> gw;
   public static System.Func<FileItem, bool> gx;
 
    static aa()
   {
-    gh_eval_ao6.aa.gu = new gh_eval_ao6.aa();
+    SourceSearchSelfTestSuite.aa.gu = new SourceSearchSelfTestSuite.aa();
   }
 
- internal int eval_b(gh_eval_ao6.y A_0)
+ internal int eval_b(SourceSearchSelfTestSuite.y A_0)
   {
     return A_0.eval_k;
   }
 
- internal string eval_a(gh_eval_ao6.y A_0)
+ internal string eval_a(SourceSearchSelfTestSuite.y A_0)
   {
     return A_0.eval_j;
   }

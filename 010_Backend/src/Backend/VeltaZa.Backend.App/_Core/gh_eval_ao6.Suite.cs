@@ -18,9 +18,9 @@ using VeltaZaSelfTest;
 /// api/Search/SearchV2 and removes the sources again; every call goes to the run's back end (the scope's remote proxy
 /// context, set by the runner).
 /// </summary>
-internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
+internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 {
-    private readonly gh_eval_ahl<IFileSystemSourceAppService> fk;
+    private readonly ILazyServiceAccessor<IFileSystemSourceAppService> fk;
 
     private readonly RemoteApiProxyContextAccessor fl;
 
@@ -51,7 +51,7 @@ internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
         },
     ];
 
-    public gh_eval_ao6(gh_eval_ahl<IFileSystemSourceAppService> sourceController, RemoteApiProxyContextAccessor proxyContextAccessor)
+    public SourceSearchSelfTestSuite(ILazyServiceAccessor<IFileSystemSourceAppService> sourceController, RemoteApiProxyContextAccessor proxyContextAccessor)
     {
         fk = sourceController;
         fl = proxyContextAccessor;
@@ -170,7 +170,7 @@ internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
     {
         public string gz;
 
-        public gh_eval_ao6 eval_b;
+        public SourceSearchSelfTestSuite eval_b;
 
         public SelfTestScenarioContext eval_c;
 
@@ -242,7 +242,7 @@ internal partial class gh_eval_ao6 : ISelfTestScenarioSuite
     /// <summary>Whether a removed source is gone from the back end's list.</summary>
     private sealed class eval_n
     {
-        public gh_eval_ao6 eval_b;
+        public SourceSearchSelfTestSuite eval_b;
 
         public FileSystemSource hk;
 

@@ -14,11 +14,11 @@ using VeltaZaSelfTest;
 
 namespace VeltaZa.Backend.App;
 
-internal class gh_eval_ao2(
+internal class SelfTestRunner(
     IServiceScopeFactory scopeFactory,
     SelfTestTargetFactory hostProvider,
     SelfTestProgressPublisher eventPublisher,
-    ILogger<gh_eval_ao2> logger)
+    ILogger<SelfTestRunner> logger)
 {
     private IServiceScopeFactory scopeFactory = scopeFactory;
 
@@ -26,7 +26,7 @@ internal class gh_eval_ao2(
 
     private SelfTestProgressPublisher eventPublisher = eventPublisher;
 
-    private ILogger<gh_eval_ao2> logger = logger;
+    private ILogger<SelfTestRunner> logger = logger;
 
     private readonly static System.Text.Json.JsonSerializerOptions jsonOptions = new System.Text.Json.JsonSerializerOptions(System.Text.Json.JsonSerializerDefaults.Web);
 

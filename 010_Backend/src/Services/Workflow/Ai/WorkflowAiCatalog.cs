@@ -26,7 +26,7 @@ internal partial class WorkflowAiCatalog
             DisplayName = "AI devices and setting",
             Description = "Lists the AI devices, reads the AI setting and tests the devices with a trial inference.",
             Order = 0,
-            Kind = gh_eval_ih.Device,
+            Kind = AiWorkflowKind.Device,
             Mode = eval_a.a,
             Timeout = TimeSpan.FromSeconds(60),
             IsRecommended = true,
@@ -43,7 +43,7 @@ internal partial class WorkflowAiCatalog
             DisplayName = "AI models",
             Description = "Lists the face recognition and image tagging models the back end finds.",
             Order = 1,
-            Kind = gh_eval_ih.Models,
+            Kind = AiWorkflowKind.Models,
             Mode = eval_a.eval_b,
             Timeout = TimeSpan.FromSeconds(30),
             Steps =

@@ -30,7 +30,7 @@ internal partial class WorkflowAiCatalog : ISelfTestScenarioSuite
       private readonly string displayName;
       private readonly string description;
       private readonly int order;
-      private readonly gh_eval_ih kind;
+      private readonly AiWorkflowKind kind;
       private readonly WorkflowAiCatalog.eval_a mode;
       private readonly TimeSpan timeout;
       private readonly IReadOnlyList<gh_eval_ou> steps;
@@ -86,7 +86,7 @@ internal partial class WorkflowAiCatalog : ISelfTestScenarioSuite
         }
       }
 
-      public required gh_eval_ih Kind
+      public required AiWorkflowKind Kind
       {
         get
         {

@@ -3,7 +3,7 @@ namespace VeltaZa.Backend.AI.Semantic.Execution;
 /// <summary>
 /// What an AI workflow of the self-test exercises.
 /// </summary>
-internal enum gh_eval_ih
+internal enum AiWorkflowKind
 {
     /// <summary>The AI devices and the AI setting.</summary>
     Device = 0,

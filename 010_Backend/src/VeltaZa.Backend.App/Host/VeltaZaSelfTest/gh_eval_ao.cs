@@ -95,7 +95,7 @@ internal sealed class SelfTestScenarioContext : IDisposable
         }
     }
 
-    // The names the source/search suite (gh_eval_ao6) and the face suite call.
+    // The names the source/search suite (SourceSearchSelfTestSuite) and the face suite call.
     public string WorkDirectory => _rootDirectory;
 
     public string eval_a() => _rootDirectory;

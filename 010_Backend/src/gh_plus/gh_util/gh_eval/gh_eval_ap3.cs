@@ -2,8 +2,9 @@ using Priravio.Collections.Pagination;
 using System;
 using System.Threading.Tasks;
 using VeltaZa.Backend.Search.Engine2;
+using VeltaZa;
 
-class gh_eval_ap3 : ISearchSource, gh_eval_aam
+class IndexSearchSource : ISearchSource, gh_eval_aam
 {
 	[NonSerialized]
 	private string _tag;
@@ -18,7 +19,7 @@ class gh_eval_ap3 : ISearchSource, gh_eval_aam
 		return true;
 	}
 
-	public async Task<gh_eval_ab8<gh_eval_aup>> eval_ls(SearchContext context)
+	public async Task<IPagedResult<FileSearchResultEntry>> eval_ls(SearchContext context)
 	{
 		SearchTreeQueries.eval_d(context.eval_q().Query);
 		SearchQueryResult searchResult = await context.eval_m().Invoke(context.eval_q().Query, context.eval_q().Pagination);
@@ -26,7 +27,7 @@ class gh_eval_ap3 : ISearchSource, gh_eval_aam
 		{
 			return null;
 		}
-		gh_eval_aup[] items = await context.eval_l().Invoke(searchResult.Hits);
-		return new PaginatedResult<gh_eval_aup>(new gh_eval_aca(searchResult.Pagination.SkipCount, searchResult.Pagination.TakeCount, 1000), searchResult.TotalCount, items);
+		FileSearchResultEntry[] items = await context.eval_l().Invoke(searchResult.Hits);
+		return new PaginatedResult<FileSearchResultEntry>(new gh_eval_aca(searchResult.Pagination.SkipCount, searchResult.Pagination.TakeCount, 1000), searchResult.TotalCount, items);
 	}
 }

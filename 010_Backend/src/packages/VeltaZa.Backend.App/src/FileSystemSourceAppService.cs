@@ -2,6 +2,7 @@ using System.ComponentModel.DataAnnotations;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
 using VeltaZa.Backend.FileSystem;
+using VeltaZa.Backend.FileSystem.Domain.Model.Destination;
 
 namespace VeltaZa.FileSystem;
 

@@ -8,7 +8,7 @@ namespace VeltaZa.Backend.AI;
 /// <summary>
 /// The AI device layer: the devices inference runs on and their test (<see cref="IDeviceEval"/>), and the AI settings,
 /// kept in the profile's <c>settings</c> folder (<see cref="IAiSettingRepository"/>). The app services of the AI app part
-/// (ai/device, ai/setting) answer from them. The GPU info service (<see cref="gh_eval_anx"/>) checks the GPU the setting names at
+/// (ai/device, ai/setting) answer from them. The GPU info service (<see cref="GpuInfoService"/>) checks the GPU the setting names at
 /// startup and tries a GPU newly set.
 /// </summary>
 internal class AIModule : PriravioModule
@@ -23,8 +23,8 @@ internal class AIModule : PriravioModule
         context.Services.AddSingleton<IAiSettingRepository>(new AiSettingRepository(settingsDirectory));
         context.Services.AddSingleton<IDeviceEval, DeviceEval>();
         context.Services.AddSingleton<IAISettingProvider, AiSettingsAccessor>();
-        context.Services.AddSingleton<gh_eval_anx>();
-        context.Services.AddSingleton<gh_eval_bgr>(provider => provider.GetRequiredService<gh_eval_anx>());
+        context.Services.AddSingleton<GpuInfoService>();
+        context.Services.AddSingleton<IAsyncInitService>(provider => provider.GetRequiredService<GpuInfoService>());
         context.Services.AddSingleton<VeltaZa.Indexing.Contracts.IDeviceInfoEnhancer, GpuDeviceInfoEnhancer>();
     }
 }

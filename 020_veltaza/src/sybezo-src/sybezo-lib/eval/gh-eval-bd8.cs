@@ -8,18 +8,18 @@ using Priravio;
 namespace VeltaZa.Chronicle.Auth;
 
 
-internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICloneable, ILogger
+internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnosticsProvider, ICloneable, ILogger
 {
     protected readonly int eval_a;
-    protected readonly gh_eval_abb eval_b;
-    protected List<gh_eval_bd6> eval_c;
+    protected readonly IServiceScopeContext eval_b;
+    protected List<IDiagnostics> eval_c;
     protected readonly Type eval_d;
 
     protected readonly string eval_e;
     protected readonly string eval_f;
 
     protected readonly ILoggerFactory eval_g;
-    protected readonly gh_eval_bd8? eval_h;
+    protected readonly DiagnosticsBase? eval_h;
     protected readonly ILogger eval_i;
 
     private string _serviceName;
@@ -31,7 +31,7 @@ internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICl
     protected int eval_o = 0;
     private bool _finished = false;
 
-    protected gh_eval_bd8(object? value, string? name, string serviceName, int level, gh_eval_bd8? parent, gh_eval_abb context, ILoggerFactory loggerFactory, ILogger logger)
+    protected DiagnosticsBase(object? value, string? name, string serviceName, int level, DiagnosticsBase? parent, IServiceScopeContext context, ILoggerFactory loggerFactory, ILogger logger)
     {
         eval_a = level;
         eval_b = context;
@@ -85,18 +85,18 @@ internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICl
     /// <summary>
     /// Specifies a start of an evaluation object.
     /// </summary>
-    public gh_eval_bd6 eval_om<T>(T value)
+    public IDiagnostics eval_om<T>(T value)
     {
         return eval_on(value, null);
     }
 
-    public gh_eval_bd6 eval_on<T>(T value, string? name)
+    public IDiagnostics eval_on<T>(T value, string? name)
     {
         var result = new Priravio.TypedDiagnostics<T>(value, name, eval_oo(), eval_a + 1, this, eval_b, eval_g, null);
 
         if (eval_c == null)
         {
-            eval_c = new List<gh_eval_bd6>();
+            eval_c = new List<IDiagnostics>();
         }
 
         // add it to the collection
@@ -249,7 +249,7 @@ internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICl
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public IList<gh_eval_bd6> eval_ov()
+    public IList<IDiagnostics> eval_ov()
     {
         return eval_c;
     }
@@ -265,7 +265,7 @@ internal abstract class gh_eval_bd8 : gh_eval_bd6, IDisposable, gh_eval_bd7, ICl
         return ox();
     }
 
-    public abstract gh_eval_bd6 ox();
+    public abstract IDiagnostics ox();
     public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception? exception, Func<TState, Exception?, string> formatter)
     {
         eval_i.Log(logLevel, eventId, state, exception, formatter);

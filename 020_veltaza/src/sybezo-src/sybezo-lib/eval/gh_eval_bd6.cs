@@ -4,11 +4,11 @@ using Priravio.Diagnostics.Trace;
 /// <summary>
 /// 诊断跟踪：服务名、子跟踪以及错误、警告和消息记录
 /// </summary>
-internal interface gh_eval_bd6
+internal interface IDiagnostics
 {
     string eval_oo();
 
-    IList<gh_eval_bd6> eval_ov();
+    IList<IDiagnostics> eval_ov();
 
     TraceCollection eval_or();
 

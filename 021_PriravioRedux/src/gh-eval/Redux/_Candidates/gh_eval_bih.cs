@@ -1,14 +1,14 @@
 using Priravio;
 
-internal class gh_eval_bih<TState> {
-    public gh_eval_bih(ActionType source, object action, TState state, TState previousState) {
+internal class StateChange<TState> {
+    public StateChange(ActionType source, object action, TState state, TState previousState) {
         Source = source;
         Action = action;
         State = state;
         PreviousState = previousState;
     }
 
-    public gh_eval_bih(gh_eval_bhr<TState> context) {
+    public StateChange(DispatchState<TState> context) {
         Source = context.eval_d;
         Action = context.eval_b;
         State = context.eval_f;

@@ -1,9 +1,9 @@
 internal class HandlerPair<TState> where TState : class, new() {
-    public readonly gh_eval_bhz<TState> First;
+    public readonly IStore<TState> First;
 
-    public readonly gh_eval_bh0<TState> Second;
+    public readonly IStateLoader<TState> Second;
 
-    public HandlerPair(gh_eval_bhz<TState> first, gh_eval_bh0<TState> second) {
+    public HandlerPair(IStore<TState> first, IStateLoader<TState> second) {
         First = first;
         Second = second;
     }

@@ -1,12 +1,12 @@
 using System.Diagnostics;
 
 [DebuggerDisplay("Version = {Version}, State = {State}")]
-internal class gh_eval_bil<TState> {
+internal class StateSnapshot<TState> {
     public readonly TState a;
 
     public readonly int eval_b;
 
-    public gh_eval_bil(TState state, int version) {
+    public StateSnapshot(TState state, int version) {
         a = state;
         eval_b = version;
     }

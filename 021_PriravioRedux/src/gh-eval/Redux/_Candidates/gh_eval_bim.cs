@@ -5,33 +5,33 @@ using Microsoft.Extensions.DependencyInjection;
 using Priravio.Redux;
 
 internal static class StoreDispatchExtensions {
-    public static TState Dispatch<TState>(this gh_eval_bhx<TState> store, object action) where TState : class, new() {
+    public static TState Dispatch<TState>(this IAsyncStore<TState> store, object action) where TState : class, new() {
         return store.eval_p4(action, null, default(CancellationToken)).GetAwaiter().GetResult();
     }
 
-    public static TState Dispatch<TState>(this gh_eval_bhx<TState> store, IDispatcher sender, object action)
+    public static TState Dispatch<TState>(this IAsyncStore<TState> store, IDispatcher sender, object action)
         where TState : class, new() {
         return store.eval_p4(action, sender, default(CancellationToken)).GetAwaiter().GetResult();
     }
 
-    public static Task<TState> DispatchAsync<TState>(this gh_eval_bhx<TState> store, IServiceScope scope, object action)
+    public static Task<TState> DispatchAsync<TState>(this IAsyncStore<TState> store, IServiceScope scope, object action)
         where TState : class, new() {
-        return store.eval_p4(action, gh_eval_aak.eval_b<IDispatcher>(scope), default(CancellationToken));
+        return store.eval_p4(action, ServiceLookupHelper.eval_b<IDispatcher>(scope), default(CancellationToken));
     }
 
-    public static Task<TState> DispatchAsync<TState, TAction>(this gh_eval_bhx<TState> store, IServiceScope scope, TAction action)
-        where TState : class, new() where TAction : gh_eval_bh1 {
-        return store.eval_p3(action, gh_eval_aak.eval_b<IDispatcher>(scope), default(CancellationToken));
+    public static Task<TState> DispatchAsync<TState, TAction>(this IAsyncStore<TState> store, IServiceScope scope, TAction action)
+        where TState : class, new() where TAction : IScopedDispatchAction {
+        return store.eval_p3(action, ServiceLookupHelper.eval_b<IDispatcher>(scope), default(CancellationToken));
     }
 
-    public static Task<TState> DispatchAsync<TState>(this gh_eval_bhx<TState> store, IServiceProvider services, object action)
+    public static Task<TState> DispatchAsync<TState>(this IAsyncStore<TState> store, IServiceProvider services, object action)
         where TState : class, new() {
         return store.eval_p4(action, services.GetRequiredService<IDispatcher>(), default(CancellationToken));
     }
 
-    public static Task<TState> DispatchAsync<TState, TAction>(this gh_eval_bhx<TState> store, IServiceProvider services,
+    public static Task<TState> DispatchAsync<TState, TAction>(this IAsyncStore<TState> store, IServiceProvider services,
         TAction action)
-        where TState : class, new() where TAction : gh_eval_bh1 {
+        where TState : class, new() where TAction : IScopedDispatchAction {
         return store.eval_p3(action, services.GetRequiredService<IDispatcher>(), default(CancellationToken));
     }
 }

@@ -3,23 +3,23 @@ using System.Threading;
 using Priravio.Redux;
 
 internal class StoreAccessor<TState> : gh_eval_bik<TState> where TState : class, new() {
-    private readonly gh_eval_bhy<TState> innerStore;
+    private readonly ISyncStore<TState> innerStore;
 
-    protected gh_eval_bhy<TState> InnerStore => innerStore;
+    protected ISyncStore<TState> InnerStore => innerStore;
 
-    public StoreAccessor(gh_eval_bhy<TState> store, IDispatcher sender) : base(store, sender) {
+    public StoreAccessor(ISyncStore<TState> store, IDispatcher sender) : base(store, sender) {
         innerStore = store;
     }
 
-    public TState Update(Func<TState, TState> update, gh_eval_bhv mode = gh_eval_bhv.a) {
+    public TState Update(Func<TState, TState> update, StateUpdateConcurrency mode = StateUpdateConcurrency.a) {
         return innerStore.Dispatch(update, scope, mode);
     }
 
-    public TState Update<TPayload>(TPayload payload, Func<TState, TState> update, gh_eval_bhv mode = gh_eval_bhv.a) {
+    public TState Update<TPayload>(TPayload payload, Func<TState, TState> update, StateUpdateConcurrency mode = StateUpdateConcurrency.a) {
         return innerStore.Dispatch<TPayload>(payload, update, scope, mode);
     }
 
-    public TState Update<TPayload>(TPayload payload, Func<TState, TPayload, TState> update, gh_eval_bhv mode = gh_eval_bhv.a) {
+    public TState Update<TPayload>(TPayload payload, Func<TState, TPayload, TState> update, StateUpdateConcurrency mode = StateUpdateConcurrency.a) {
         return innerStore.Dispatch<TPayload>(payload, update, scope, mode);
     }
 

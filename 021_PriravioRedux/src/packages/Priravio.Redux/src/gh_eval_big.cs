@@ -7,67 +7,67 @@ using System.Diagnostics;
 using Priravio;
 using Priravio.Redux;
 
-class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState>, gh_eval_bhp<TState>, IDisposable where TState : class, new()
+class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, IStoreExtension<TState>, IDisposable where TState : class, new()
 {
     internal readonly string y;
-    private gh_eval_bh3 _mode;
+    private StoreDispatchMode _mode;
     private TState _initialState;
-    protected gh_eval_bil<TState> eval_d;
+    protected StateSnapshot<TState> eval_d;
     protected readonly bool ag;
-    private gh_eval_wk _subscription;
+    private IDispatchScope _subscription;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private EventHandler<TState> _stateReset;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private EventHandler<gh_eval_bih<TState>> _actionDispatching;
+    private EventHandler<StateChange<TState>> _actionDispatching;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private EventHandler<gh_eval_bih<TState>> _actionDispatched;
+    private EventHandler<StateChange<TState>> _actionDispatched;
     internal bool eval_q;
 
-    public gh_eval_big()
-        : this(Activator.CreateInstance<TState>(), gh_eval_bh3.b)
+    public StoreBase()
+        : this(Activator.CreateInstance<TState>(), StoreDispatchMode.b)
     {
     }
 
-    public gh_eval_big(TState initialState, gh_eval_bh3 mode = gh_eval_bh3.b)
-        : this((IEnumerable<gh_eval_bhj<TState>>)null, initialState, mode)
+    public StoreBase(TState initialState, StoreDispatchMode mode = StoreDispatchMode.b)
+        : this((IEnumerable<ReducerHandler<TState>>)null, initialState, mode)
     {
     }
 
-    protected gh_eval_bhj<TState>[] eval_e = Array.Empty<gh_eval_bhj<TState>>();
-    protected readonly gh_eval_abn<Type, gh_eval_bhj<TState>[]> eval_f = new gh_eval_abn<Type, gh_eval_bhj<TState>[]>();
-    protected gh_eval_bgz<TState>[] eval_g = Array.Empty<gh_eval_bgz<TState>>();
-    protected readonly gh_eval_abn<Type, gh_eval_bgz<TState>[]> ad = new gh_eval_abn<Type, gh_eval_bgz<TState>[]>();
-    protected gh_eval_bhl<TState>[] ae = Array.Empty<gh_eval_bhl<TState>>();
-    protected readonly gh_eval_abn<Type, gh_eval_bhl<TState>[]> af = new gh_eval_abn<Type, gh_eval_bhl<TState>[]>();
+    protected ReducerHandler<TState>[] eval_e = Array.Empty<ReducerHandler<TState>>();
+    protected readonly ThreadSafeDictionary<Type, ReducerHandler<TState>[]> eval_f = new ThreadSafeDictionary<Type, ReducerHandler<TState>[]>();
+    protected EffectHandler<TState>[] eval_g = Array.Empty<EffectHandler<TState>>();
+    protected readonly ThreadSafeDictionary<Type, EffectHandler<TState>[]> ad = new ThreadSafeDictionary<Type, EffectHandler<TState>[]>();
+    protected MiddlewareHandler<TState>[] ae = Array.Empty<MiddlewareHandler<TState>>();
+    protected readonly ThreadSafeDictionary<Type, MiddlewareHandler<TState>[]> af = new ThreadSafeDictionary<Type, MiddlewareHandler<TState>[]>();
     protected readonly AutoResetEvent ah = new AutoResetEvent(true);
 
-    internal gh_eval_big(IEnumerable<gh_eval_bhj<TState>> handlers, TState initialState, gh_eval_bh3 mode = gh_eval_bh3.b)
+    internal StoreBase(IEnumerable<ReducerHandler<TState>> handlers, TState initialState, StoreDispatchMode mode = StoreDispatchMode.b)
     {
         if (handlers != null)
             eval_ae(handlers.ToArray());
         y = GetType().ToString();
         _initialState = initialState;
         _mode = mode;
-        ag = mode != default(gh_eval_bh3);
-        eval_d = new gh_eval_bil<TState>(initialState, -1);
+        ag = mode != default(StoreDispatchMode);
+        eval_d = new StateSnapshot<TState>(initialState, -1);
         eval_ad(this);
     }
 
-    public gh_eval_bil<TState> eval_ar()
+    public StateSnapshot<TState> eval_ar()
     {
         return ag ? Volatile.Read(ref eval_d) : eval_d;
     }
 
-    public gh_eval_bil<TState> eval_k()
+    public StateSnapshot<TState> eval_k()
     {
         return eval_d;
     }
 
-    public void ac(TState state, gh_eval_bh3 mode = gh_eval_bh3.b)
+    public void ac(TState state, StoreDispatchMode mode = StoreDispatchMode.b)
     {
         _mode = mode;
         _initialState = state;
-        eval_d = new gh_eval_bil<TState>(state, -1);
+        eval_d = new StateSnapshot<TState>(state, -1);
         eval_h(state);
         _stateReset?.Invoke(this, state);
     }
@@ -76,65 +76,65 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
     {
     }
 
-    public void eval_ad(gh_eval_bhp<TState> provider)
+    public void eval_ad(IStoreExtension<TState> provider)
     {
-        IEnumerable<gh_eval_bhj<TState>> reducers = provider.eval_p0(new gh_eval_bib<TState>());
+        IEnumerable<ReducerHandler<TState>> reducers = provider.eval_p0(new ReducerBuilder<TState>());
         if (reducers != null)
             eval_ae(reducers);
 
-        IEnumerable<gh_eval_bhl<TState>> middlewares = provider.eval_p1(new gh_eval_bhi<TState>());
+        IEnumerable<MiddlewareHandler<TState>> middlewares = provider.eval_p1(new MiddlewareBuilder<TState>());
         if (middlewares != null)
             eval_ag(middlewares);
 
-        IEnumerable<gh_eval_bgz<TState>> effects = provider.eval_md(new gh_eval_bh2<TState>());
+        IEnumerable<EffectHandler<TState>> effects = provider.eval_md(new EffectBuilder<TState>());
         if (effects != null)
             eval_af(effects);
     }
 
-    public virtual IEnumerable<gh_eval_bhj<TState>> eval_p0(gh_eval_bib<TState> context)
+    public virtual IEnumerable<ReducerHandler<TState>> eval_p0(ReducerBuilder<TState> context)
     {
         return null;
     }
 
-    public virtual IEnumerable<gh_eval_bhl<TState>> eval_p1(gh_eval_bhi<TState> context)
+    public virtual IEnumerable<MiddlewareHandler<TState>> eval_p1(MiddlewareBuilder<TState> context)
     {
         return null;
     }
 
-    public virtual IEnumerable<gh_eval_bgz<TState>> eval_md(gh_eval_bh2<TState> context)
+    public virtual IEnumerable<EffectHandler<TState>> eval_md(EffectBuilder<TState> context)
     {
         return null;
     }
 
-    public void eval_ae(IEnumerable<gh_eval_bhj<TState>> handlers)
+    public void eval_ae(IEnumerable<ReducerHandler<TState>> handlers)
     {
         if (handlers == null)
         {
             throw new ArgumentNullException("handlers");
         }
-        gh_eval_bhj<TState>[] added = handlers.ToArray();
+        ReducerHandler<TState>[] added = handlers.ToArray();
         eval_e = (eval_e == null || eval_e.Length == 0) ? added.ToArray() : eval_e.Concat(added).ToArray();
         eval_f.Clear();
     }
 
-    public void eval_af(IEnumerable<gh_eval_bgz<TState>> handlers)
+    public void eval_af(IEnumerable<EffectHandler<TState>> handlers)
     {
         if (handlers == null)
         {
             throw new ArgumentNullException("handlers");
         }
-        gh_eval_bgz<TState>[] added = handlers.ToArray();
+        EffectHandler<TState>[] added = handlers.ToArray();
         eval_g = (eval_g == null || eval_g.Length == 0) ? added.ToArray() : eval_g.Concat(added).ToArray();
         ad.Clear();
     }
 
-    public void eval_ag(IEnumerable<gh_eval_bhl<TState>> handlers)
+    public void eval_ag(IEnumerable<MiddlewareHandler<TState>> handlers)
     {
         if (handlers == null)
         {
             throw new ArgumentNullException("handlers");
         }
-        gh_eval_bhl<TState>[] added = handlers.ToArray();
+        MiddlewareHandler<TState>[] added = handlers.ToArray();
         ae = (ae == null || ae.Length == 0) ? added.ToArray() : ae.Concat(added).ToArray();
         af.Clear();
     }
@@ -154,15 +154,15 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         return eval_j();
     }
 
-    protected gh_eval_wk eval_j()
+    protected IDispatchScope eval_j()
     {
         return null;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    protected static gh_eval_bhr<TState> eval_h(EffectDispatchContext dispatch, gh_eval_bil<TState> current)
+    protected static DispatchState<TState> eval_h(EffectDispatchContext dispatch, StateSnapshot<TState> current)
     {
-        return new gh_eval_bhr<TState>
+        return new DispatchState<TState>
         {
             eval_a = dispatch.eval_b,
             eval_h = dispatch.eval_c,
@@ -175,7 +175,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         };
     }
 
-    protected THandler[] eval_h<THandler>(Type actionType, THandler[] handlers, gh_eval_abn<Type, THandler[]> cache) where THandler : gh_eval_bho
+    protected THandler[] eval_h<THandler>(Type actionType, THandler[] handlers, ThreadSafeDictionary<Type, THandler[]> cache) where THandler : IActionHandler
     {
         THandler[] cached = default(THandler[]);
         if (cache.TryGetValue(actionType, out cached))
@@ -201,7 +201,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         return handledType.IsAssignableFrom(actionType);
     }
 
-    protected static void eval_h(gh_eval_bhr<TState> context, object action)
+    protected static void eval_h(DispatchState<TState> context, object action)
     {
         if (action.GetType() == context.eval_c)
         {
@@ -209,23 +209,23 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         }
     }
 
-    protected static gh_eval_bic<TState> eval_h(gh_eval_bhr<TState> context)
+    protected static ReduceResult<TState> eval_h(DispatchState<TState> context)
     {
-        return new gh_eval_bic<TState>((TState)((StateUpdate)context.eval_a.eval_a).GetCallback().Invoke(context.eval_i.a), 1);
+        return new ReduceResult<TState>((TState)((StateUpdate)context.eval_a.eval_a).GetCallback().Invoke(context.eval_i.a), 1);
     }
 
-    protected gh_eval_bil<TState> eval_h(IDispatcher action, Func<TState, TState> update)
+    protected StateSnapshot<TState> eval_h(IDispatcher action, Func<TState, TState> update)
     {
-        gh_eval_bil<TState> current = eval_ar();
+        StateSnapshot<TState> current = eval_ar();
         TState next = update(current.a);
         ActionEnvelope check = default(ActionEnvelope);
         return eval_h(current, in check, next);
     }
 
-    protected gh_eval_bil<TState> eval_h(gh_eval_bil<TState> expected, in ActionEnvelope check, TState state)
+    protected StateSnapshot<TState> eval_h(StateSnapshot<TState> expected, in ActionEnvelope check, TState state)
     {
-        gh_eval_bil<TState> next = new gh_eval_bil<TState>(state, expected.eval_b + 1);
-        gh_eval_bil<TState> actual = Interlocked.CompareExchange(ref eval_d, next, expected);
+        StateSnapshot<TState> next = new StateSnapshot<TState>(state, expected.eval_b + 1);
+        StateSnapshot<TState> actual = Interlocked.CompareExchange(ref eval_d, next, expected);
         if (!ReferenceEquals(actual, expected))
         {
             string message = $"[{y}] Update state for Action '{check.eval_b.Type?.FullName}' fail with concurrent conflict check, excepted version:{expected.eval_b}, actual version:{actual.eval_b}";
@@ -234,7 +234,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         return next;
     }
 
-    private int VerifyVersion(gh_eval_bil<TState> expected, gh_eval_bil<TState> actual, in ActionEnvelope check)
+    private int VerifyVersion(StateSnapshot<TState> expected, StateSnapshot<TState> actual, in ActionEnvelope check)
     {
         int actualVersion = actual.eval_b;
         int expectedVersion = expected.eval_b;
@@ -297,71 +297,71 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         while (!ReferenceEquals(current, previous));
     }
 
-    public void eval_ak(EventHandler<gh_eval_bih<TState>> handler)
+    public void eval_ak(EventHandler<StateChange<TState>> handler)
     {
-        EventHandler<gh_eval_bih<TState>> current = _actionDispatching;
-        EventHandler<gh_eval_bih<TState>> previous;
+        EventHandler<StateChange<TState>> current = _actionDispatching;
+        EventHandler<StateChange<TState>> previous;
         do
         {
             previous = current;
-            EventHandler<gh_eval_bih<TState>> combined = (EventHandler<gh_eval_bih<TState>>)Delegate.Combine(previous, handler);
+            EventHandler<StateChange<TState>> combined = (EventHandler<StateChange<TState>>)Delegate.Combine(previous, handler);
             current = Interlocked.CompareExchange(ref _actionDispatching, combined, previous);
         }
         while (!ReferenceEquals(current, previous));
     }
 
-    public void eval_al(EventHandler<gh_eval_bih<TState>> handler)
+    public void eval_al(EventHandler<StateChange<TState>> handler)
     {
-        EventHandler<gh_eval_bih<TState>> current = _actionDispatching;
-        EventHandler<gh_eval_bih<TState>> previous;
+        EventHandler<StateChange<TState>> current = _actionDispatching;
+        EventHandler<StateChange<TState>> previous;
         do
         {
             previous = current;
-            EventHandler<gh_eval_bih<TState>> remaining = (EventHandler<gh_eval_bih<TState>>)Delegate.Remove(previous, handler);
+            EventHandler<StateChange<TState>> remaining = (EventHandler<StateChange<TState>>)Delegate.Remove(previous, handler);
             current = Interlocked.CompareExchange(ref _actionDispatching, remaining, previous);
         }
         while (!ReferenceEquals(current, previous));
     }
 
-    public void eval_am(EventHandler<gh_eval_bih<TState>> handler)
+    public void eval_am(EventHandler<StateChange<TState>> handler)
     {
-        EventHandler<gh_eval_bih<TState>> current = _actionDispatched;
-        EventHandler<gh_eval_bih<TState>> previous;
+        EventHandler<StateChange<TState>> current = _actionDispatched;
+        EventHandler<StateChange<TState>> previous;
         do
         {
             previous = current;
-            EventHandler<gh_eval_bih<TState>> combined = (EventHandler<gh_eval_bih<TState>>)Delegate.Combine(previous, handler);
+            EventHandler<StateChange<TState>> combined = (EventHandler<StateChange<TState>>)Delegate.Combine(previous, handler);
             current = Interlocked.CompareExchange(ref _actionDispatched, combined, previous);
         }
         while (!ReferenceEquals(current, previous));
     }
 
-    public void eval_an(EventHandler<gh_eval_bih<TState>> handler)
+    public void eval_an(EventHandler<StateChange<TState>> handler)
     {
-        EventHandler<gh_eval_bih<TState>> current = _actionDispatched;
-        EventHandler<gh_eval_bih<TState>> previous;
+        EventHandler<StateChange<TState>> current = _actionDispatched;
+        EventHandler<StateChange<TState>> previous;
         do
         {
             previous = current;
-            EventHandler<gh_eval_bih<TState>> remaining = (EventHandler<gh_eval_bih<TState>>)Delegate.Remove(previous, handler);
+            EventHandler<StateChange<TState>> remaining = (EventHandler<StateChange<TState>>)Delegate.Remove(previous, handler);
             current = Interlocked.CompareExchange(ref _actionDispatched, remaining, previous);
         }
         while (!ReferenceEquals(current, previous));
     }
 
-    protected void eval_i(object sender, gh_eval_bhr<TState> context)
+    protected void eval_i(object sender, DispatchState<TState> context)
     {
-        _actionDispatching?.Invoke(this, new gh_eval_bih<TState>(context));
+        _actionDispatching?.Invoke(this, new StateChange<TState>(context));
     }
 
-    protected void eval_h(object sender, gh_eval_bhr<TState> context)
+    protected void eval_h(object sender, DispatchState<TState> context)
     {
-        _actionDispatched?.Invoke(this, new gh_eval_bih<TState>(context));
+        _actionDispatched?.Invoke(this, new StateChange<TState>(context));
     }
 
     public IDisposable eval_ao<TAction>(Action<TAction> callback)
     {
-        void OnDispatched(object sender, gh_eval_bih<TState> e)
+        void OnDispatched(object sender, StateChange<TState> e)
         {
             if (typeof(TAction).IsAssignableFrom(e.Source))
             {
@@ -375,7 +375,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
 
     public IDisposable eval_z<TAction>(Action<TAction, TState> callback)
     {
-        void OnDispatched(object sender, gh_eval_bih<TState> e)
+        void OnDispatched(object sender, StateChange<TState> e)
         {
             if (typeof(TAction).IsAssignableFrom(e.Source))
             {
@@ -387,7 +387,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         return new DelegateDisposable(() => eval_an(OnDispatched));
     }
 
-    public TResult eval_aa<TResult>(gh_eval_bhc<TState, TResult> selector)
+    public TResult eval_aa<TResult>(IStateSelector<TState, TResult> selector)
     {
         TState state = eval_ap();
         if (state != null)
@@ -397,7 +397,7 @@ class gh_eval_big<TState> : gh_eval_bhz<TState>, gh_eval_bhu, gh_eval_bht<TState
         return default(TResult);
     }
 
-    public TResult eval_h<TArg, TResult>(gh_eval_bhd<TState, TArg, TResult> selector, TArg argument)
+    public TResult eval_h<TArg, TResult>(IArgumentSelector<TState, TArg, TResult> selector, TArg argument)
     {
         TState state = eval_ap();
         if (state != null)

@@ -7,13 +7,13 @@ using VeltaZa.AI.Predictor.API;
 namespace VeltaZa.AI.Predictor;
 
 /// <summary>
-/// Makes the pooled predictors of a <see cref="gh_eval_bix{TProvider,TPredictor,TOptions}"/> from the installed providers:
+/// Makes the pooled predictors of a <see cref="PredictorPool{TProvider,TPredictor,TOptions}"/> from the installed providers:
 /// the providers (<see cref="eval_m"/>), their models' keys (<see cref="eval_l"/>), a model's pooled predictor, shared or
 /// dedicated (<see cref="eval_f"/>), and the version of the providers' options (<see cref="eval_j"/>): when the options
 /// change (e.g. the AI setting's GPU) the providers are rebuilt, the version goes up and the predictors made before are
 /// no longer valid.
 /// </summary>
-internal abstract class gh_eval_biw<TProvider, TPredictor, TOptions>
+internal abstract class PredictorProviderRegistryBase<TProvider, TPredictor, TOptions>
     where TProvider : IPredictorProvider<TProvider, TPredictor, TOptions>
     where TOptions : PredictorOptionsBase
 {
@@ -23,7 +23,7 @@ internal abstract class gh_eval_biw<TProvider, TPredictor, TOptions>
     private TOptions? _options;
     private int _version;
 
-    protected gh_eval_biw(IEnumerable<TProvider> providers)
+    protected PredictorProviderRegistryBase(IEnumerable<TProvider> providers)
     {
         _providers = providers.ToArray();
     }
@@ -116,7 +116,7 @@ internal abstract class gh_eval_biw<TProvider, TPredictor, TOptions>
 
     /// <summary>A pooled predictor made at one version of the options: alive while that version is current. A dedicated
     /// predictor is its own and is disposed with it; a shared one stays with its provider.</summary>
-    private sealed class VersionedPooledPredictor(gh_eval_biw<TProvider, TPredictor, TOptions> factory, IPooledPredictor<TPredictor> inner, int version,
+    private sealed class VersionedPooledPredictor(PredictorProviderRegistryBase<TProvider, TPredictor, TOptions> factory, IPooledPredictor<TPredictor> inner, int version,
         bool dedicated)
         : IPooledPredictor<TPredictor>, IVersionedPredictor, IDisposable
     {

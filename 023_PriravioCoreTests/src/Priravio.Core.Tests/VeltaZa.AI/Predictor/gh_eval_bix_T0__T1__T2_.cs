@@ -5,12 +5,12 @@ using VeltaZa.AI.Predictor.API;
 
 namespace VeltaZa.AI.Predictor;
 
-abstract class gh_eval_bix<TProvider, TPredictor, TOptions> : gh_eval_aam where TProvider : IPredictorProvider<TProvider, TPredictor, TOptions> where TOptions : PredictorOptionsBase {
+abstract class PredictorPool<TProvider, TPredictor, TOptions> : gh_eval_aam where TProvider : IPredictorProvider<TProvider, TPredictor, TOptions> where TOptions : PredictorOptionsBase {
 	private ConcurrentDictionary<TagModel, IPooledPredictor<TPredictor>> pooledPredictors;
-	private readonly gh_eval_biw<TProvider, TPredictor, TOptions> factory;
+	private readonly PredictorProviderRegistryBase<TProvider, TPredictor, TOptions> factory;
 	private readonly PredictorCreationMode creationMode;
 	private readonly object syncRoot = new();
-	public gh_eval_bix(gh_eval_biw<TProvider, TPredictor, TOptions> factory, PredictorCreationMode creationMode = PredictorCreationMode.Shared) {
+	public PredictorPool(PredictorProviderRegistryBase<TProvider, TPredictor, TOptions> factory, PredictorCreationMode creationMode = PredictorCreationMode.Shared) {
 		this.factory = factory;
 		this.creationMode = creationMode;
 		pooledPredictors = CreateStorage();

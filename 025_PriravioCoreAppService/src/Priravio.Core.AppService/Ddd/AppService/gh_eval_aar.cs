@@ -3,6 +3,6 @@ using System;
 /// <summary>
 /// Gives access to the service provider the object was built with.
 /// </summary>
-internal interface gh_eval_aar {
+internal interface IServiceProviderAccessor {
    IServiceProvider eval_c();
 }

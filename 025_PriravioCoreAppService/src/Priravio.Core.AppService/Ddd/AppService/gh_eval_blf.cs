@@ -1,5 +1,5 @@
 /// <summary>
 /// An application service: a class whose public methods are the program's use cases.
 /// </summary>
-internal interface gh_eval_blf {
+internal interface IApplicationService {
 }

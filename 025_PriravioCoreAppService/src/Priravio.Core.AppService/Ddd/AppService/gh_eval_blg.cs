@@ -4,7 +4,7 @@ using Microsoft.Extensions.Logging;
 using Priravio.ErrorHandling;
 using Priravio.Globalization;
 
-internal abstract class ApplicationServiceBase : gh_eval_blf, gh_eval_v3, gh_eval_aar {
+internal abstract class ApplicationServiceBase : IApplicationService, IRemoteService, IServiceProviderAccessor {
    private readonly ILocalize localizer;
 
    private readonly IServiceProvider serviceProvider;

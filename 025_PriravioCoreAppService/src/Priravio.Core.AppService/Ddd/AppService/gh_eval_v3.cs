@@ -1,5 +1,5 @@
 /// <summary>
 /// A service offered over HTTP: the MVC conventions make a controller of each class that implements it.
 /// </summary>
-internal interface gh_eval_v3 {
+internal interface IRemoteService {
 }

@@ -19,18 +19,18 @@ namespace Priravio.AspNetCore.DependencyInjection
         static void AddFileBinding(global::Microsoft.AspNetCore.Mvc.MvcOptions options)
         {
             options.ModelBinderProviders.Insert(0, new PaginationModelBinderProvider());
-            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(gh_eval_abh), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
-            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(global::System.Collections.Generic.IEnumerable<gh_eval_abh>), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
-            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(gh_eval_abi), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
-            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(global::System.Collections.Generic.IEnumerable<gh_eval_abi>), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(IRemoteStreamContent), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(global::System.Collections.Generic.IEnumerable<IRemoteStreamContent>), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(RemoteStreamContent), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.Metadata.BindingSourceMetadataProvider(typeof(global::System.Collections.Generic.IEnumerable<RemoteStreamContent>), global::Microsoft.AspNetCore.Mvc.ModelBinding.BindingSource.FormFile));
         }
 
         static void AddFileFormatting(global::Microsoft.AspNetCore.Mvc.MvcOptions options)
         {
             options.OutputFormatters.Insert(0, new StreamContentOutputFormatter());
             options.ModelBinderProviders.Insert(0, new StreamContentModelBinderProvider());
-            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.SuppressChildValidationMetadataProvider(typeof(gh_eval_abh)));
-            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.SuppressChildValidationMetadataProvider(typeof(gh_eval_abi)));
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.SuppressChildValidationMetadataProvider(typeof(IRemoteStreamContent)));
+            options.ModelMetadataDetailsProviders.Add(new global::Microsoft.AspNetCore.Mvc.ModelBinding.SuppressChildValidationMetadataProvider(typeof(RemoteStreamContent)));
         }
 
         static void AddCustomConventions(global::Microsoft.AspNetCore.Mvc.MvcOptions options)

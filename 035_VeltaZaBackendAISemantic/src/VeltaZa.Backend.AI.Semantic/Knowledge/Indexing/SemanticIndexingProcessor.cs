@@ -27,12 +27,12 @@ internal class SemanticIndexingProcessor(
     ITextEmbeddingGenerator generator,
     ITextSpanIndexer<VeltaZa.AI.Semantic.FileSystem> indexer,
     TextSpanEmbeddingStore<VeltaZa.AI.Semantic.FileSystem> store,
-    gh_eval_a8u[] splitters,
+    ISemanticSplitterFactory[] splitters,
     FileSystemSourceIndexer files,
     ISessionFactory sessionFactory,
     ILogger<SemanticIndexingProcessor> logger)
 {
-    private static readonly gh_eval_a8o SplitOptions = new(32);
+    private static readonly SemanticSplitOptions SplitOptions = new(32);
 
     public bool IsAvailable => modelFiles.IsComplete() || File.Exists(modelFiles.ArchivePath);
 
@@ -92,7 +92,7 @@ internal class SemanticIndexingProcessor(
         }
     }
 
-    private async Task IndexFileAsync(VeltaZa.AI.Semantic.FileSystem file, FileSystemSourceDescriptor descriptor, gh_eval_a8t[] active)
+    private async Task IndexFileAsync(VeltaZa.AI.Semantic.FileSystem file, FileSystemSourceDescriptor descriptor, ISemanticSplitter[] active)
     {
         var item = new IndexedFileItem
         {

@@ -1,6 +1,6 @@
 using Antlr4.Runtime;
 namespace LiteNoSql;
-internal static class gh_eval_l0
+internal static class SegmentWordTokenExtensions
 {
 	public static bool eval_a(this IToken token, in SegmentWord range)
 	{

@@ -3,14 +3,14 @@ using System.IO;
 using Lucene.Net.Analysis;
 using Lucene.Net.Util;
 namespace LiteNoSql;
-internal sealed class gh_eval_l1 : Tokenizer
+internal sealed class ReaderExposingTokenizer : Tokenizer
 {
-	internal gh_eval_l1(TextReader input)
+	internal ReaderExposingTokenizer(TextReader input)
 		: base(input)
 	{
 	}
 
-	internal gh_eval_l1(AttributeSource.AttributeFactory factory, TextReader input)
+	internal ReaderExposingTokenizer(AttributeSource.AttributeFactory factory, TextReader input)
 		: base(factory, input)
 	{
 	}

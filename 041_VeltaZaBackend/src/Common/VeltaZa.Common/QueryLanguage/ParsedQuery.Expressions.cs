@@ -11,20 +11,20 @@ namespace VeltaZa.Common.QueryLanguage
     internal partial class ParsedQuery
     {
         [SetsRequiredMembers]
-        public ParsedQuery(gh_eval_j1[] expressions, gh_eval_jq handler)
-            : this(expressions.Select(expression => new HandlerBinding<gh_eval_j1>(expression, handler)).ToArray())
+        public ParsedQuery(ParsedQueryExpression[] expressions, ClauseJoinOperator handler)
+            : this(expressions.Select(expression => new HandlerBinding<ParsedQueryExpression>(expression, handler)).ToArray())
         {
         }
 
         /// <summary>The query text it was read from.</summary>
         public string Source { get; init; }
 
-        public IEnumerable<HandlerBinding<gh_eval_j1>> eval_s()
+        public IEnumerable<HandlerBinding<ParsedQueryExpression>> eval_s()
         {
             return Clauses;
         }
 
-        public IEnumerable<gh_eval_j5> eval_m()
+        public IEnumerable<ParsedQueryTerm> eval_m()
         {
             return EnumerateTerms();
         }

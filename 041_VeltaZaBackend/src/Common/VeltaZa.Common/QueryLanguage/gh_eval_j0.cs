@@ -5,55 +5,56 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Collections.Pooled;
 using Lucene.Net.QueryParsers.Classic;
+using VeltaZa.Backend.Engine;
 
 namespace VeltaZa.Common.QueryLanguage
 {
     [DebuggerDisplay("Query = {GetQueryText()}, Fields = {_fieldNames}")]
-    internal partial class ParsedQuery : IEnumerable<HandlerBinding<gh_eval_j1>>
+    internal partial class ParsedQuery : IEnumerable<HandlerBinding<ParsedQueryExpression>>
     {
-        private readonly gh_eval_j5[] _terms;
-        private readonly gh_eval_kd[] _conditions;
-        private HandlerBinding<gh_eval_j1>[] _clauses;
-        private gh_eval_j1[] _expressions;
+        private readonly ParsedQueryTerm[] _terms;
+        private readonly ParsedQueryCondition[] _conditions;
+        private HandlerBinding<ParsedQueryExpression>[] _clauses;
+        private ParsedQueryExpression[] _expressions;
         private readonly gh_eval_kb _settings;
         private readonly UltraQueryElement _options;
         private string[] _fieldNames;
         private FileSearchClauses _compiledQuery;
 
         [SetsRequiredMembers]
-        public ParsedQuery(gh_eval_j1 expression)
-            : this(new gh_eval_j1[] { expression }, gh_eval_jq.a) { }
+        public ParsedQuery(ParsedQueryExpression expression)
+            : this(new ParsedQueryExpression[] { expression }, ClauseJoinOperator.a) { }
 
         [SetsRequiredMembers]
-        public ParsedQuery(HandlerBinding<gh_eval_j1>[] clauses)
+        public ParsedQuery(HandlerBinding<ParsedQueryExpression>[] clauses)
         {
             Clauses = clauses;
             _terms = clauses.SelectMany(clause => clause.b.b).ToArray();
             _conditions = clauses.SelectMany(clause => clause.b.eval_c).ToArray();
         }
 
-        public gh_eval_j5[] Terms
+        public ParsedQueryTerm[] Terms
         {
             get { return _terms; }
         }
 
-        public gh_eval_kd[] Conditions
+        public ParsedQueryCondition[] Conditions
         {
             get { return _conditions; }
         }
 
-        public gh_eval_j1 FirstExpression
+        public ParsedQueryExpression FirstExpression
         {
             get { return Clauses[0].b; }
         }
 
-        public HandlerBinding<gh_eval_j1>[] Clauses
+        public HandlerBinding<ParsedQueryExpression>[] Clauses
         {
             get { return _clauses; }
             set { _clauses = value; }
         }
 
-        public gh_eval_j1[] Expressions
+        public ParsedQueryExpression[] Expressions
         {
             get { return _expressions ?? (_expressions = Clauses.Select(clause => clause.b).ToArray()); }
         }
@@ -72,20 +73,20 @@ namespace VeltaZa.Common.QueryLanguage
 
         public bool HasFlaggedTerms()
         {
-            return Clauses.Any(clause => gh_eval_jz.eval_a(clause.b.b, term => term.eval_x));
+            return Clauses.Any(clause => QueryClauseExtensions.eval_a(clause.b.b, term => term.eval_x));
         }
 
-        public IEnumerable<gh_eval_j5> EnumerateTerms()
+        public IEnumerable<ParsedQueryTerm> EnumerateTerms()
         {
             return Clauses.SelectMany(clause => clause.b.b);
         }
 
-        public IEnumerable<gh_eval_j5> EnumerateConditions()
+        public IEnumerable<ParsedQueryTerm> EnumerateConditions()
         {
             return Clauses.SelectMany(clause => clause.b.eval_c);
         }
 
-        public IEnumerable<T> GetNodes<T>() where T : gh_eval_ju { return Clauses.SelectMany(clause => clause.b.eval_h<T>()); }
+        public IEnumerable<T> GetNodes<T>() where T : ParsedQueryNode { return Clauses.SelectMany(clause => clause.b.eval_h<T>()); }
 
         /// <summary>
         /// 查询所有子 Node 表达式，以 <tt>Or</tt> 及 <tt>And</tt> 运算符连接。
@@ -109,9 +110,9 @@ namespace VeltaZa.Common.QueryLanguage
 
         public FileSearchClauses Compile()
         {
-            using (var conditions = gh_eval_jz.eval_a((IEnumerable<gh_eval_ju>)Clauses.SelectMany(clause => clause.b.b)).ToPooledList())
+            using (var conditions = QueryClauseExtensions.eval_a((IEnumerable<ParsedQueryNode>)Clauses.SelectMany(clause => clause.b.b)).ToPooledList())
             {
-                return _compiledQuery ?? (_compiledQuery = gh_eval_jz.eval_a(conditions));
+                return _compiledQuery ?? (_compiledQuery = QueryClauseExtensions.eval_a(conditions));
             }
         }
 
@@ -131,9 +132,9 @@ namespace VeltaZa.Common.QueryLanguage
             return !SequenceExtensions.eval_a(Terms, 1);
         }
 
-        public IEnumerator<HandlerBinding<gh_eval_j1>> GetEnumerator()
+        public IEnumerator<HandlerBinding<ParsedQueryExpression>> GetEnumerator()
         {
-            return ((IEnumerable<HandlerBinding<gh_eval_j1>>)Clauses).GetEnumerator();
+            return ((IEnumerable<HandlerBinding<ParsedQueryExpression>>)Clauses).GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

@@ -10,9 +10,9 @@ namespace VeltaZa.CoApp.BackgroundTask;
 internal class BackgroundTaskAppService : ApplicationServiceBase
 {
     private readonly IBackgroundTaskManager _taskManager;
-    private readonly gh_eval_bc2 _appManager;
+    private readonly AppLifetimeManager _appManager;
 
-    public BackgroundTaskAppService(IBackgroundTaskManager taskManager, gh_eval_bc2 appManager, IServiceProvider serviceProvider) : base(serviceProvider) {
+    public BackgroundTaskAppService(IBackgroundTaskManager taskManager, AppLifetimeManager appManager, IServiceProvider serviceProvider) : base(serviceProvider) {
         _taskManager = taskManager;
         _appManager = appManager;
     }

@@ -98,11 +98,11 @@ internal class BackgroundTaskItem
         MessageReceived?.Invoke(this, message);
     }
 
-    internal static MessageLevel ToMessageLevel(gh_eval_bel level) {
+    internal static MessageLevel ToMessageLevel(TaskMessageLevel level) {
         switch (level) {
-            case gh_eval_bel.Warning: return MessageLevel.Warning;
-            case gh_eval_bel.Error: return MessageLevel.Error;
-            case gh_eval_bel.Critical: return MessageLevel.Critical;
+            case TaskMessageLevel.Warning: return MessageLevel.Warning;
+            case TaskMessageLevel.Error: return MessageLevel.Error;
+            case TaskMessageLevel.Critical: return MessageLevel.Critical;
             default: return MessageLevel.Information;
         }
     }

@@ -12,9 +12,9 @@ namespace VeltaZa.Backend;
 /// </summary>
 class ClientAppService : ApplicationServiceBase
 {
-    private readonly gh_eval_ea _cloudClient;
+    private readonly CloudClient _cloudClient;
 
-    public ClientAppService(gh_eval_ea cloudClient, IServiceProvider serviceProvider) : base(serviceProvider)
+    public ClientAppService(CloudClient cloudClient, IServiceProvider serviceProvider) : base(serviceProvider)
     {
         _cloudClient = cloudClient;
     }
@@ -28,7 +28,7 @@ class ClientAppService : ApplicationServiceBase
     {
         var info = new ClientInfo
         {
-            ClientId = LicenseCrypto.GetFingerprintHash(gh_eval_bek.n()),
+            ClientId = LicenseCrypto.GetFingerprintHash(HardwareInfo.n()),
             Version = typeof(ClientAppService).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion
                       ?? typeof(ClientAppService).Assembly.GetName().Version?.ToString(),
             OSPlatformName = RuntimeInformation.OSDescription

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.Redux.Eval;
 /// 评估业务异常
 /// 专门用于评估产品逻辑错误的异常
 /// </summary>
-class gh_eval_cn : Exception
+class CodedBusinessException : Exception
 {
     private readonly string _errorCode;
     private readonly object _details;
@@ -17,17 +17,17 @@ class gh_eval_cn : Exception
         return _errorCode;
     }
 
-    public gh_eval_cn(string errorCode, string message) : base(message)
+    public CodedBusinessException(string errorCode, string message) : base(message)
     {
         _errorCode = errorCode;
     }
 
-    public gh_eval_cn(string errorCode, string message, Exception innerException) : base(message, innerException)
+    public CodedBusinessException(string errorCode, string message, Exception innerException) : base(message, innerException)
     {
         _errorCode = errorCode;
     }
 
-    public gh_eval_cn(string errorCode, string message, Exception innerException, object details, object trueMessage) : base(message, innerException)
+    public CodedBusinessException(string errorCode, string message, Exception innerException, object details, object trueMessage) : base(message, innerException)
     {
         _errorCode = errorCode;
         _details = details;

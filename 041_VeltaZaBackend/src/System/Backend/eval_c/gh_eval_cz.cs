@@ -5,15 +5,15 @@ using VeltaZa.Clients;
 
 /// <summary>
 /// The account of this installation on the user portal: sign-up, sign-in, the current user, token refresh and sign-out,
-/// through the cloud client (<see cref="gh_eval_ea"/>), which keeps the signed-in session; and, as the licence manager, this
+/// through the cloud client (<see cref="CloudClient"/>), which keeps the signed-in session; and, as the licence manager, this
 /// installation with its current subscription (the one kept on this machine, <see cref="ISubscriptionStore"/>).
 /// </summary>
 internal class gh_eval_cz
 {
-    private readonly gh_eval_ea _cloudClient;
+    private readonly CloudClient _cloudClient;
     private readonly ISubscriptionStore _subscriptions;
 
-    public gh_eval_cz(gh_eval_ea cloudClient, ISubscriptionStore subscriptions)
+    public gh_eval_cz(CloudClient cloudClient, ISubscriptionStore subscriptions)
     {
         _cloudClient = cloudClient;
         _subscriptions = subscriptions;

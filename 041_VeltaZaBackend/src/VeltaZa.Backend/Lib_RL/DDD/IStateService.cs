@@ -1,7 +1,7 @@
 namespace Priravio.Ddd.AppService
 {
     /// <summary>
-    /// 状态服务: holds a state that its reader (<c>gh_eval_bh0</c>) reads (<see cref="StateService{TState}"/>).
+    /// 状态服务: holds a state that its reader (<c>IStateLoader</c>) reads (<see cref="StateService{TState}"/>).
     /// </summary>
     internal interface IStateService<TState>
     {

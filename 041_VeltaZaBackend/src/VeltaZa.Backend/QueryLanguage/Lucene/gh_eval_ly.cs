@@ -1,4 +1,4 @@
-internal readonly struct gh_eval_ly
+internal readonly struct WordSpan
 {
 	public readonly string a;
 
@@ -6,7 +6,7 @@ internal readonly struct gh_eval_ly
 
 	public readonly int eval_c;
 
-	public gh_eval_ly(string text, int start, int end)
+	public WordSpan(string text, int start, int end)
 	{
 		a = text;
 		eval_b = start;

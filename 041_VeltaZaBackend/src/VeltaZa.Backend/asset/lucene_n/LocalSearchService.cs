@@ -6,6 +6,7 @@ using Lucene.Net.Search;
 using Priravio.Collections.Pagination;
 using VeltaZa.Backend.Search.Contracts.Models;
 using VeltaZa.eval;
+using VeltaZa.Backend.Engine;
 
 namespace VeltaZa.Backend.asset.lucene_n;
 
@@ -13,7 +14,7 @@ namespace VeltaZa.Backend.asset.lucene_n;
 /// Searches the local file index (the writer host's near-real-time reader) for one query text. The text is read in the
 /// query language (039's lexer: words, "phrases", wildcards, and/or/not, +/-, parentheses, Field:) into the engine's
 /// parsed query (gh_eval_j0, a clause per top-level word or group joined by its handler), each clause's terms are
-/// compiled by gh_eval_jz into its name, folder and content clause sets (FileSearchClauses), and those become the Lucene query of
+/// compiled by QueryClauseExtensions into its name, folder and content clause sets (FileSearchClauses), and those become the Lucene query of
 /// a search request (gh_eval_lk) over the file's name, path, content and image tag (RecognitionTags_Token) fields, cut
 /// with the search engine's Chinese analyzer; one page of hits is returned.
 /// </summary>
@@ -127,13 +128,13 @@ internal class LocalSearchService
             }
         }
 
-        var clauses = root.Items.Where(node => node.Token != null || node.Items.Count > 0).Select(node => new HandlerBinding<gh_eval_j1>(
-            new gh_eval_j1((node.Token != null ? new[] { new Node(node.Fields) { Token = node.Token, Occur = SearchOccurrence.Must } } : node.Items.ToArray()).Select(term => Term(term, analyzer ?? s_analyzer)).ToArray()),
-            node.Occur switch { SearchOccurrence.Should => gh_eval_jq.Should, SearchOccurrence.Not => gh_eval_jq.Not, _ => gh_eval_jq.a }));
+        var clauses = root.Items.Where(node => node.Token != null || node.Items.Count > 0).Select(node => new HandlerBinding<ParsedQueryExpression>(
+            new ParsedQueryExpression((node.Token != null ? new[] { new Node(node.Fields) { Token = node.Token, Occur = SearchOccurrence.Must } } : node.Items.ToArray()).Select(term => Term(term, analyzer ?? s_analyzer)).ToArray()),
+            node.Occur switch { SearchOccurrence.Should => ClauseJoinOperator.Should, SearchOccurrence.Not => ClauseJoinOperator.Not, _ => ClauseJoinOperator.a }));
         return new gh_eval_j0(clauses.ToArray()) { Source = text, Options = element };
     }
 
-    private static gh_eval_j5 Term(Node node, DictionaryAnalyzer analyzer)
+    private static ParsedQueryTerm Term(Node node, DictionaryAnalyzer analyzer)
     {
         var quoted = QueryTokens.IsQuoted(node.Token);
         var text = Regex.Replace(QueryTokens.Unquote(node.Token), @"\\(.)", "$1");
@@ -141,7 +142,7 @@ internal class LocalSearchService
         var pattern = truncated
             ? new Regex("^" + Regex.Escape(text).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase)
             : null;
-        return new gh_eval_kd(text, node.Fields, truncated ? KeywordMatchOptions.Regex : KeywordMatchOptions.Default, node.Occur, new gh_eval_iq(Analyze(text, analyzer)), quoted, pattern);
+        return new ParsedQueryCondition(text, node.Fields, truncated ? KeywordMatchOptions.Regex : KeywordMatchOptions.Default, node.Occur, new NamedItemList(Analyze(text, analyzer)), quoted, pattern);
     }
 
     /// <summary>
@@ -188,9 +189,9 @@ internal class LocalSearchService
     /// <summary>
     /// The query of one expression: its clause sets (FileSearchClauses) by field, a term looked for in any of its fields.
     /// </summary>
-    private static Query Build(gh_eval_j1 expression)
+    private static Query Build(ParsedQueryExpression expression)
     {
-        var compiled = gh_eval_jz.eval_a((ICollection<gh_eval_kd>)expression.eval_c);
+        var compiled = QueryClauseExtensions.eval_a((ICollection<ParsedQueryCondition>)expression.eval_c);
         var contentFields = expression.eval_d().Where(name => name is "Content" or "RecognitionTags_Token").ToArray();
         var sets = new[] { (compiled.Name, new[] { "Name" }), (compiled.Directory, new[] { "Path" }), (compiled.Content, contentFields) };
         var query = new BooleanQuery();

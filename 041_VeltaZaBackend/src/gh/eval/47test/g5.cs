@@ -9,12 +9,12 @@ using Priravio.Startup.Init;
 using VeltaZa;
 using VeltaZa.Common;
 
-internal class gh_eval_g5 : IInit, IDisposable
+internal class BackgroundTaskNotifier : IInit, IDisposable
 {
     private readonly Disruptor<BackgroundTaskNotifyEvent> _disruptor;
-    private readonly ILogger<gh_eval_g5> _logger;
+    private readonly ILogger<BackgroundTaskNotifier> _logger;
 
-    public gh_eval_g5(ILogger<gh_eval_g5> logger, HubMessenger eventPublisher)
+    public BackgroundTaskNotifier(ILogger<BackgroundTaskNotifier> logger, HubMessenger eventPublisher)
     {
         _logger = logger;
 
@@ -31,7 +31,7 @@ internal class gh_eval_g5 : IInit, IDisposable
         _disruptor.HandleEventsWith(new BackgroundTaskNotifyEventHandler(eventPublisher, logger));
     }
 
-    public void b5(gh_eval_abb agent)
+    public void b5(IServiceScopeContext agent)
     {
         _disruptor.Start();
     }
@@ -55,13 +55,13 @@ internal class gh_eval_g5 : IInit, IDisposable
     /// </summary>
     public void eval_a(string logContent)
     {
-        eval_a(gh_eval_bel.CommonMessage, logContent);
+        eval_a(TaskMessageLevel.CommonMessage, logContent);
     }
 
     /// <summary>
     /// 发布消息（简化方式，支持字符串日志）
     /// </summary>
-    public void eval_a(gh_eval_bel module, string logContent)
+    public void eval_a(TaskMessageLevel module, string logContent)
     {
         var content = new StatusItem(ref module, logContent, null, null, false);
         eval_a(in content);
@@ -92,7 +92,7 @@ internal class gh_eval_g5 : IInit, IDisposable
         ringBuffer.Publish(sequence);
     }
 
-    public void eval_a(string processName, in gh_eval_bel module, string login = null, string postData = null, object result = null)
+    public void eval_a(string processName, in TaskMessageLevel module, string login = null, string postData = null, object result = null)
     {
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
@@ -103,7 +103,7 @@ internal class gh_eval_g5 : IInit, IDisposable
         ringBuffer.Publish(sequence);
     }
 
-    public void eval_a(string processName, gh_eval_g1 curUser)
+    public void eval_a(string processName, BackgroundTaskLogMessage curUser)
     {
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();

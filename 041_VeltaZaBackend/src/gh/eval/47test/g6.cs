@@ -1,7 +1,7 @@
 /// <summary>
 /// 演示模式
 /// </summary>
-internal enum gh_eval_g6
+internal enum DemoMode
 {
     /// <summary>
     /// 不是演示模式

@@ -1,7 +1,7 @@
 /// <summary>
 /// 演示模式配置选项
 /// </summary>
-internal class gh_eval_g7
+internal class DemoModeOptions
 {
     /// <summary>
     /// 演示模式
@@ -9,7 +9,7 @@ internal class gh_eval_g7
     /// <remarks>
     /// 演示模式下，不执行任何写操作，只执行读操作
     /// </remarks>
-    public gh_eval_g6 Mode { get; set; }
+    public DemoMode Mode { get; set; }
 
     public bool AllowChangeScan { get; set; }
 }

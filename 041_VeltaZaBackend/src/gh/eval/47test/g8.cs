@@ -1,12 +1,12 @@
 /// <summary>
 /// 演示模式服务
 /// </summary>
-internal interface gh_eval_g8
+internal interface IDemoModeService
 {
     /// <summary>
     /// 演示模式配置
     /// </summary>
-    gh_eval_g7 eval_b6();
+    DemoModeOptions eval_b6();
 
     /// <summary>
     /// 演示模式下抛出业务异常

@@ -9,29 +9,29 @@ using Priravio.Globalization;
 /// <summary>
 /// 演示模式服务
 /// </summary>
-internal class gh_eval_g9 : gh_eval_bgr, gh_eval_g8
+internal class DemoModeService : IAsyncInitService, IDemoModeService
 {
     private readonly ILocalize _L;
     /// <summary>
     /// 演示模式（宪法：通过 IOptions 注入）
     /// </summary>
-    private gh_eval_g7 _demoOptions;
+    private DemoModeOptions _demoOptions;
 
-    public gh_eval_g9(
-        IOptions<gh_eval_g7> options,
-        Priravio.Globalization.ILocalize<gh_eval_g9> localizer)
+    public DemoModeService(
+        IOptions<DemoModeOptions> options,
+        Priravio.Globalization.ILocalize<DemoModeService> localizer)
     {
         _L = localizer;
-        _demoOptions = options.Value ?? new gh_eval_g7();
+        _demoOptions = options.Value ?? new DemoModeOptions();
     }
 
     /// <inheritdoc />
-    public gh_eval_g7 eval_b6()
+    public DemoModeOptions eval_b6()
     {
         return _demoOptions;
     }
 
-    public Task eval_bn(gh_eval_abb agent)
+    public Task eval_bn(IServiceScopeContext agent)
     {
         return Task.CompletedTask;
     }
@@ -45,7 +45,7 @@ internal class gh_eval_g9 : gh_eval_bgr, gh_eval_g8
     /// <inheritdoc />
     public bool eval_b8()
     {
-        return _demoOptions?.Mode == gh_eval_g6.Default;
+        return _demoOptions?.Mode == DemoMode.Default;
     }
 
     /// <inheritdoc />

@@ -7,11 +7,11 @@ namespace VeltaZa.Backend.Application.Startup;
 
 internal class StartupReadyFilter : IAsyncActionFilter
 {
-    private readonly gh_eval_b3 _startupService;
+    private readonly IStartupInitializeManager _startupService;
     private readonly ILogger<StartupReadyFilter> _logger;
     private static bool s_isReady;
 
-    public StartupReadyFilter(gh_eval_b3 startupService, ILogger<StartupReadyFilter> logger)
+    public StartupReadyFilter(IStartupInitializeManager startupService, ILogger<StartupReadyFilter> logger)
     {
         _startupService = startupService;
         _logger = logger;

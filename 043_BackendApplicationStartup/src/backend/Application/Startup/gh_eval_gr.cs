@@ -5,7 +5,7 @@ using Priravio.Redux;
 /// <summary>
 /// Registrations of the state stores: a store of a state, the provider of its initial state, and its state handler.
 /// </summary>
-internal static class gh_eval_gr
+internal static class StateStoreRegistrations
 {
     /// <summary>
     /// The store of <typeparamref name="TState"/> (one for the program) with the reducer groups of the state's assembly.
@@ -13,16 +13,16 @@ internal static class gh_eval_gr
     public static IRegistration eval_d<TState>() where TState : class, new()
     {
         return new Registrations(
-            Component.For<gh_eval_bhz<TState>, gh_eval_bhx<TState>>().ImplementedBy<gh_eval_bg5<TState>>().LifestyleSingleton(),
-            Classes.FromAssemblyContaining<TState>().BasedOn<gh_eval_bhs<TState>>().WithServiceBase().LifestyleTransient());
+            Component.For<IStore<TState>, IAsyncStore<TState>>().ImplementedBy<AsyncStore<TState>>().LifestyleSingleton(),
+            Classes.FromAssemblyContaining<TState>().BasedOn<IReducerHandlerProvider<TState>>().WithServiceBase().LifestyleTransient());
     }
 
     /// <summary>
     /// The provider that loads (and saves) the state of the store, in the scope of its caller.
     /// </summary>
-    public static ComponentRegistration<gh_eval_bh0<TState>> eval_b<TState, TProvider>() where TProvider : class, gh_eval_bh0<TState>
+    public static ComponentRegistration<IStateLoader<TState>> eval_b<TState, TProvider>() where TProvider : class, IStateLoader<TState>
     {
-        return Component.For<gh_eval_bh0<TState>, TProvider>().ImplementedBy<TProvider>().LifestyleMsScoped();
+        return Component.For<IStateLoader<TState>, TProvider>().ImplementedBy<TProvider>().LifestyleMsScoped();
     }
 
     /// <summary>
@@ -36,7 +36,7 @@ internal static class gh_eval_gr
     /// <summary>
     /// The state handler of the store of <typeparamref name="TState"/>.
     /// </summary>
-    public static ComponentRegistration<THandler> eval_e<TState, THandler>() where TState : class, new() where THandler : gh_eval_bg4<TState>
+    public static ComponentRegistration<THandler> eval_e<TState, THandler>() where TState : class, new() where THandler : AsyncStoreAccessor<TState>
     {
         return Component.For<THandler>();
     }

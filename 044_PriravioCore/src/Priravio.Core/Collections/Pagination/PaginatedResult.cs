@@ -25,7 +25,7 @@ public interface IPaginatedResult<T> : IPaginatedResult
 }
 
 [JsonConverter(typeof(PaginatedResultJsonConverter))]
-public class PaginatedResult<T> : IList<T>, gh_eval_ab8<T>
+public class PaginatedResult<T> : IList<T>, IPagedResult<T>
 {
     private readonly IList<T> _items;
 

@@ -11,8 +11,8 @@ namespace Priravio.Core.Miscellaneous.Buckets;
 /// 自定义的 <see cref="System.Collections.Generic.IList{T}"/> 容器。
 /// </summary>
 /// <typeparam name="T"></typeparam>
-internal class gh_eval_abw<T> : IList<T>, IList {
-    public gh_eval_abw(IList<T> bucket, int startIndex, int count, gh_eval_abt mode) {
+internal class BucketListSegment<T> : IList<T>, IList {
+    public BucketListSegment(IList<T> bucket, int startIndex, int count, BucketCountMode mode) {
         if (bucket == null) {
             throw new System.ArgumentNullException(nameof(bucket));
         }
@@ -32,7 +32,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
             throw new System.ArgumentOutOfRangeException(nameof(startIndex));
         }
 
-        if (mode == gh_eval_abt.a) {
+        if (mode == BucketCountMode.a) {
             span = count;
         } else {
             span = startIndex;
@@ -43,7 +43,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
 
     /// <inheritdoc />
     public IEnumerator<T> GetEnumerator() {
-        return new gh_eval_abx<T>(eval_f, eval_d, eval_a());
+        return new ListSegmentEnumerator<T>(eval_f, eval_d, eval_a());
     }
 
     #endregion
@@ -67,7 +67,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
 
     /// <inheritdoc />
     public void Clear() {
-        int end = mode == gh_eval_abt.b ? eval_a() : eval_d + eval_a();
+        int end = mode == BucketCountMode.b ? eval_a() : eval_d + eval_a();
         int index = eval_d;
         while (index < end) {
             eval_f[index] = default;
@@ -255,7 +255,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
         
     protected int eval_a()
     {
-        if (mode == gh_eval_abt.b)
+        if (mode == BucketCountMode.b)
         {
             return position;
         }
@@ -273,7 +273,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
 
     #region Field
     
-    private gh_eval_abt mode;
+    private BucketCountMode mode;
         
     private int position;
     private int span;
@@ -288,7 +288,7 @@ internal class gh_eval_abw<T> : IList<T>, IList {
     protected int eval_e;
 
     /// <summary>
-    /// 多个 gh_eval_abw 共用的一个<see cref="System.Array"/>对象
+    /// 多个 BucketListSegment 共用的一个<see cref="System.Array"/>对象
     /// </summary>
     protected internal System.Collections.Generic.IList<T> eval_f;
 

@@ -1,4 +1,4 @@
-internal abstract partial class gh_eval_aaa : ILogContext, gh_eval_z7
+internal abstract partial class PriravioLoggerBase : ILogContext, gh_eval_z7
 {
 	string name;
 	int indentLevel;
@@ -9,7 +9,7 @@ internal abstract partial class gh_eval_aaa : ILogContext, gh_eval_z7
 	public abstract void eval_fs(int indent, string text);
 	public abstract void eval_ft(int indent, string format, params object[] args);
 
-	protected gh_eval_aaa(string name = null, int? indentLevel = default)
+	protected PriravioLoggerBase(string name = null, int? indentLevel = default)
 	{
 		this.name = name;
 		this.indentLevel = indentLevel.GetValueOrDefault();

@@ -1,6 +1,6 @@
-internal class gh_eval_z1 : gh_eval_aaa
+internal class PriravioConsoleLogger : PriravioLoggerBase
 {
-	public gh_eval_z1(string name = null, int? indentLevel = default)
+	public PriravioConsoleLogger(string name = null, int? indentLevel = default)
 	: base(name, indentLevel)
 	{
 	}
@@ -12,12 +12,12 @@ internal class gh_eval_z1 : gh_eval_aaa
 			return;
 		}
 
-		System.Console.Write(gh_eval_aaa.eval_a(indent) + text);
+		System.Console.Write(PriravioLoggerBase.eval_a(indent) + text);
 	}
 
 	public override void eval_fr(int indent, string format, params object[] args)
 	{
-		System.Console.Write(gh_eval_aaa.eval_a(indent) + string.Format(format, args));
+		System.Console.Write(PriravioLoggerBase.eval_a(indent) + string.Format(format, args));
 	}
 
 	public override void eval_fs(int indent, string text)
@@ -27,11 +27,11 @@ internal class gh_eval_z1 : gh_eval_aaa
 			return;
 		}
 
-		System.Console.WriteLine(gh_eval_aaa.eval_a(indent) + text);
+		System.Console.WriteLine(PriravioLoggerBase.eval_a(indent) + text);
 	}
 
 	public override void eval_ft(int indent, string format, params object[] args)
 	{
-		System.Console.WriteLine(gh_eval_aaa.eval_a(indent) + string.Format(format, args));
+		System.Console.WriteLine(PriravioLoggerBase.eval_a(indent) + string.Format(format, args));
 	}
 }

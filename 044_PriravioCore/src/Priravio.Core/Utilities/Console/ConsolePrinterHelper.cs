@@ -1,13 +1,14 @@
 using Priravio.Core.logging;
+using Priravio.Scripting.Runtime;
 
-internal abstract partial class gh_eval_aaa
+internal abstract partial class PriravioLoggerBase
 {
 	protected static string eval_a(int indent)
 	{
 		return Indentation.Prefix(indent);
 	}
 
-	public System.IDisposable eval_f5(gh_eval_aae context = null)
+	public System.IDisposable eval_f5(PriravioHook context = null)
 	{
 		indentLevel++;
 
@@ -42,7 +43,7 @@ internal abstract partial class gh_eval_aaa
 
 	sealed class RedirectScope
 	{
-		public gh_eval_aaa Owner;
+		public PriravioLoggerBase Owner;
 		public gh_eval_z7 Previous;
 
 		internal void Restore()

@@ -1,6 +1,7 @@
 using Priravio.Core.logging;
+using Priravio.Scripting.Runtime;
 
-internal abstract partial class gh_eval_aaa
+internal abstract partial class PriravioLoggerBase
 {
 	public BufferedPriravioLogger eval_f8()
 	{
@@ -19,7 +20,7 @@ internal abstract partial class gh_eval_aaa
 	}
 
 	[System.Obsolete]
-	public BufferedPriravioLogger eval_a(gh_eval_aae context = null)
+	public BufferedPriravioLogger eval_a(PriravioHook context = null)
 	{
 		if (target != null)
 		{
@@ -43,7 +44,7 @@ internal abstract partial class gh_eval_aaa
 
 	sealed class ParagraphState
 	{
-		public gh_eval_aaa Owner;
+		public PriravioLoggerBase Owner;
 		public int IndentLevel;
 
 		internal void OnClosed(bool flush, System.Text.StringBuilder buffer)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// List helpers.
 /// </summary>
-internal static class gh_eval_ab2
+internal static class ListHelper
 {
     /// <summary>The index of the first item of <paramref name="list"/> that matches, or -1.</summary>
     public static int eval_a<T>(IList<T> list, Predicate<T> match)

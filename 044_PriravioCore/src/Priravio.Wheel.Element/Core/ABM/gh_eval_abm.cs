@@ -103,23 +103,23 @@ internal static class SequenceExtensions
         {
             return array;
         }
-        gh_eval_abw<T> wrapper = source as gh_eval_abw<T>;
+        BucketListSegment<T> wrapper = source as BucketListSegment<T>;
         if (wrapper == null)
         {
             return null;
         }
         IList<T> inner = wrapper;
-        gh_eval_abw<T> nested;
-        while ((nested = inner as gh_eval_abw<T>) != null)
+        BucketListSegment<T> nested;
+        while ((nested = inner as BucketListSegment<T>) != null)
         {
             inner = nested.eval_f;
         }
         return inner as T[];
     }
 
-    public static gh_eval_aby<T> AsListSegment<T>(this T[] array, int offset, int count)
+    public static ListSegment<T> AsListSegment<T>(this T[] array, int offset, int count)
     {
-        return new gh_eval_aby<T>(array, offset, count);
+        return new ListSegment<T>(array, offset, count);
     }
 
     public static ArraySegment<T> AsSegment<T>(this T[] array, int offset, int count)
@@ -186,7 +186,7 @@ internal static class SequenceExtensions
 
     public static void AddOrReplace<T>(this IList<T> list, Predicate<T> match, T item, int insertIndex)
     {
-        int index = gh_eval_ab2.eval_a(list, match);
+        int index = ListHelper.eval_a(list, match);
         if (index != -1)
         {
             list[index] = item;
@@ -272,7 +272,7 @@ internal static class SequenceExtensions
 
     public static IList<T> Head<T>(IList<T> list, int count)
     {
-        return new gh_eval_aby<T>(list, 0, count);
+        return new ListSegment<T>(list, 0, count);
     }
 
     public static int TotalCount<T>(params IEnumerable<T>[] sequences)

@@ -137,10 +137,10 @@ namespace Priravio.Core.Algorithm
             position = startIndex;
         }
     }
-    internal class OverlayListSegment<T> : gh_eval_abw<T>, IList, ICollection, IEnumerable
+    internal class OverlayListSegment<T> : BucketListSegment<T>, IList, ICollection, IEnumerable
     {
         private Dictionary<int, T> dictionary;
-        public OverlayListSegment(IList<T> list, int startIndex, int takeCount) : base(list, startIndex, takeCount, gh_eval_abt.a)
+        public OverlayListSegment(IList<T> list, int startIndex, int takeCount) : base(list, startIndex, takeCount, BucketCountMode.a)
         {
         }
         [IndexerName("Item")]
@@ -179,9 +179,9 @@ namespace Priravio.Core.Algorithm
         {
             if (dictionary != null && dictionary.Count != 0)
             {
-                return new gh_eval_abx<T>(this, 0, eval_a());
+                return new ListSegmentEnumerator<T>(this, 0, eval_a());
             }
-            return new gh_eval_abx<T>(eval_f, eval_d, eval_a());
+            return new ListSegmentEnumerator<T>(eval_f, eval_d, eval_a());
         }
     }
 }

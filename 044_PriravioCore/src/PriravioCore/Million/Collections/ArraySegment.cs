@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Priravio.Core
 {
-    internal class gh_eval_aby<T> : IList<T>, IList
+    internal class ListSegment<T> : IList<T>, IList
     {
         private readonly int _offset;
         private readonly int _count;
@@ -13,7 +13,7 @@ namespace Priravio.Core
 
         private readonly IList<T> _bucket;
 
-        public gh_eval_aby(IList<T> bucket, int startIndex, int count)
+        public ListSegment(IList<T> bucket, int startIndex, int count)
         {
             if (bucket == null) { throw new ArgumentNullException("bucket"); }
             if (startIndex >= bucket.Count)
@@ -31,7 +31,7 @@ namespace Priravio.Core
 
         public IEnumerator<T> GetEnumerator()
         {
-            return new gh_eval_abx<T>(_bucket, _offset, _count);
+            return new ListSegmentEnumerator<T>(_bucket, _offset, _count);
         }
 
         IEnumerator IEnumerable.GetEnumerator()

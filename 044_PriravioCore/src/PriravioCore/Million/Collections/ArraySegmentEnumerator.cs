@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Priravio.Core
 {
-    internal class gh_eval_abx<T> : IEnumerator<T>, IEnumerator
+    internal class ListSegmentEnumerator<T> : IEnumerator<T>, IEnumerator
     {
         private IList<T> _bucket;
         private readonly int _startAt;
@@ -12,7 +12,7 @@ namespace Priravio.Core
         private int _offset;
         private T _current;
 
-        public gh_eval_abx(IList<T> bucket, int startIndex, int count)
+        public ListSegmentEnumerator(IList<T> bucket, int startIndex, int count)
         {
             this._bucket = bucket;
             _startAt = startIndex;

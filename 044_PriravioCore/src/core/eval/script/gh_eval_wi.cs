@@ -127,7 +127,7 @@ internal static class StringExtensions
 			return value;
 		}
 
-		return new System.String(gh_eval_wh.SliceSpan(value, 0, maxLength));
+		return new System.String(StringSpanExtensions.SliceSpan(value, 0, maxLength));
 	}
 
 	public static System.String PadToLength(this System.String str, System.Int32 length)
@@ -284,7 +284,7 @@ internal static class StringExtensions
 
 		System.Reflection.PropertyInfo[] properties;
 		System.Reflection.FieldInfo[] fields;
-		TypeInfoEntry typeInfo = gh_eval_xh<T>.eval_g;
+		TypeInfoEntry typeInfo = TypeInfoCache<T>.eval_g;
 		if (typeInfo.a == TypeMetadataRegistry.ObjectType)
 		{
 			System.Type type = source.GetType();

@@ -6,7 +6,7 @@ internal static class ArgumentQuoting
 
     private const char Backslash = '\\';
 
-	internal static void AppendArgument(ref gh_eval_wv builder, string argument)
+	internal static void AppendArgument(ref PooledStringBuilder builder, string argument)
     {
 		if (builder.eval_i() != 0)
 		{

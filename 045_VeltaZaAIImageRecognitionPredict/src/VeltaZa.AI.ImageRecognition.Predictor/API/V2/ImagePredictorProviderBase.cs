@@ -57,7 +57,7 @@ public abstract class ImagePredictorProviderBase<TPredictor> : IImagePredictorPr
     {
         if (!_hasInited)
         {
-            throw new gh_eval_bgv(GetType(), "PredictorProvider not initialized");
+            throw new ComponentNotInitializedException(GetType(), "PredictorProvider not initialized");
         }
     }
 

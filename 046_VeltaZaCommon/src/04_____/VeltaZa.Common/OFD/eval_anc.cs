@@ -16,7 +16,7 @@ namespace NPOI_Comm
 
         public static string ReadText(FileInfo file)
         {
-            gh_eval_wv collector = new gh_eval_wv(1024);
+            PooledStringBuilder collector = new PooledStringBuilder(1024);
             using (PresentationDocument presentationDocument = PresentationDocument.Open(file.FullName, isEditable: false))
             {
                 OpenXmlElementList childElements = presentationDocument.PresentationPart.Presentation.SlideIdList.ChildElements;

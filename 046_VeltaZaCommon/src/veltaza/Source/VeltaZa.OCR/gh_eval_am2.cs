@@ -9,7 +9,7 @@ using Sdcb.OpenVINO.PaddleOCR.Models;
 using VeltaZa;
 using VeltaZa.Common.Core;
 
-class gh_eval_am2 : ITextRecognizer, gh_eval_bgt<NamedValue>, IDisposable
+class PaddleOcrTextRecognizer : ITextRecognizer, IInitWithContext<NamedValue>, IDisposable
 {
     private readonly int lowLimit = SizeUnits.KilobytesToBytes(1.0);
     private readonly int highLimit = SizeUnits.KilobytesToBytes(128.0);
@@ -24,7 +24,7 @@ class gh_eval_am2 : ITextRecognizer, gh_eval_bgt<NamedValue>, IDisposable
     [NonSerialized]
     private string tag;
 
-    public gh_eval_am2()
+    public PaddleOcrTextRecognizer()
     {
     }
 

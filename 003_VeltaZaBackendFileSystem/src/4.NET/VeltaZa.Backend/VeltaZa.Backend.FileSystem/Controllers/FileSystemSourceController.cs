@@ -21,33 +21,33 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 {
 	[Route("api/FileSystemSource/[action]")]
 	[ApiController]
-	internal class FileSystemSourceController : gh_eval_nb, IFileSystemSourceAppService
+	internal class FileSystemSourceController : FileSystemApiControllerBase, IFileSystemSourceAppService
 	{
 		private readonly ISession _session;
-		private readonly gh_eval_a1j _scanService;
+		private readonly VolumeService _scanService;
 		private readonly IFileSystemSourceRegistry _sourceRegistry;
-		private readonly gh_eval_a0p _setupQueue;
+		private readonly ISourceSetupQueue _setupQueue;
 		private readonly IFileSystemChangeScanManager _scanScheduler;
 		private readonly DataDirectoryCleanAppService _dataDirectory;
-		private readonly gh_eval_g9 _featureGuard;
+		private readonly DemoModeService _featureGuard;
 
 
 		public FileSystemSourceController(IServiceProvider serviceProvider, ISession session)
-			: this(serviceProvider, session, serviceProvider.GetRequiredService<gh_eval_a0p>(),
-				   serviceProvider.GetRequiredService<gh_eval_a1j>(),
+			: this(serviceProvider, session, serviceProvider.GetRequiredService<ISourceSetupQueue>(),
+				   serviceProvider.GetRequiredService<VolumeService>(),
 				   serviceProvider.GetRequiredService<IFileSystemSourceRegistry>(),
 				   serviceProvider.GetRequiredService<IFileSystemChangeScanManager>(),
-				   serviceProvider.GetRequiredService<DataDirectoryCleanAppService>(), serviceProvider.GetRequiredService<gh_eval_g9>())
+				   serviceProvider.GetRequiredService<DataDirectoryCleanAppService>(), serviceProvider.GetRequiredService<DemoModeService>())
 		{ }
 		internal FileSystemSourceController(
 			IServiceProvider serviceProvider,
 			ISession session,
-			gh_eval_a0p setupQueue,
-			gh_eval_a1j scanService,
+			ISourceSetupQueue setupQueue,
+			VolumeService scanService,
 			IFileSystemSourceRegistry sourceRegistry,
 			IFileSystemChangeScanManager scanScheduler,
 			DataDirectoryCleanAppService dataDirectory,
-			gh_eval_g9 featureGuard) : base(serviceProvider)
+			DemoModeService featureGuard) : base(serviceProvider)
 		{
 			this._session = session;
 
@@ -83,7 +83,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 		}
 
 
-		public async Task<gh_eval_a56> ChangeScan(gh_eval_a55 model)
+		public async Task<ChangeScanResultDto> ChangeScan(ChangeScanDto model)
 		{
 			if (_featureGuard.eval_b8())
 			{
@@ -99,7 +99,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 		}
 
 
-		private async Task<gh_eval_a56> ChangeScanCore(gh_eval_a55 model)
+		private async Task<ChangeScanResultDto> ChangeScanCore(ChangeScanDto model)
 		{
 			await _scanService.eval_b();
 			this.Logger.LogInformation("ChangeScan {ModelDirectory}", model.Directory);
@@ -111,7 +111,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 
 			var source = (await _scanScheduler.eval_c(model.Directory)).eval_pd();
 
-			return new gh_eval_a56
+			return new ChangeScanResultDto
 			{
 				TaskId = source.TaskId
 			};
@@ -119,7 +119,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 
 
 		[HttpPost]
-		public async Task<ApiActionResult<object>> RemoveSource([Required][FromBody] gh_eval_a0y model)
+		public async Task<ApiActionResult<object>> RemoveSource([Required][FromBody] RemoveSourceDto model)
 		{
 			_featureGuard.eval_b7();
 
@@ -144,7 +144,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 
 
 		[HttpPost]
-		public async Task<ApiActionResult<object>> RetrySetup([FromBody][Required] gh_eval_a0z model)
+		public async Task<ApiActionResult<object>> RetrySetup([FromBody][Required] RetrySetupDto model)
 		{
 			_featureGuard.eval_b7();
 

@@ -3,7 +3,7 @@ namespace VeltaZa.Backend.FileSystem.Domain.Model.Destination
     /// <summary>
     /// The source (indexed folder) to remove.
     /// </summary>
-    internal class gh_eval_a0y
+    internal class RemoveSourceDto
     {
         public string Id { get; set; }
     }

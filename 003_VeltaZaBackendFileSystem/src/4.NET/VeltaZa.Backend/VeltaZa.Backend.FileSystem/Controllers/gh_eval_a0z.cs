@@ -3,7 +3,7 @@ namespace VeltaZa.Backend.FileSystem.Domain.Model.Destination
     /// <summary>
     /// The source (indexed folder) whose setup to retry.
     /// </summary>
-    internal class gh_eval_a0z
+    internal class RetrySetupDto
     {
         public string Id { get; set; }
     }

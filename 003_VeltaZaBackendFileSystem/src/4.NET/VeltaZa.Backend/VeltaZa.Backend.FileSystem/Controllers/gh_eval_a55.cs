@@ -3,7 +3,7 @@ namespace VeltaZa.Backend.FileSystem.Domain.Model.Destination.LocalDisk
     /// <summary>
     /// The indexed folder to scan for changes.
     /// </summary>
-    internal class gh_eval_a55
+    internal class ChangeScanDto
     {
         public string Directory { get; set; }
     }

@@ -9,11 +9,11 @@ using Priravio.Globalization;
 /// message, <c>a(message)</c> starts a failed result and <c>b(message)</c> a succeeded one; <c>eval_b()</c> is the
 /// request's service context.
 /// </summary>
-internal abstract class gh_eval_nb : AppControllerBase
+internal abstract class FileSystemApiControllerBase : AppControllerBase
 {
     private ILocalize localizer;
 
-    protected gh_eval_nb(IServiceProvider serviceProvider) : base(serviceProvider)
+    protected FileSystemApiControllerBase(IServiceProvider serviceProvider) : base(serviceProvider)
     {
     }
 
@@ -34,7 +34,7 @@ internal abstract class gh_eval_nb : AppControllerBase
         return new ApiActionResultBuilder<object>(ControllerContext).WithMessage(message.Value);
     }
 
-    protected gh_eval_abb eval_b()
+    protected IServiceScopeContext eval_b()
     {
         return (HttpContext?.RequestServices ?? Services).eval_a();
     }

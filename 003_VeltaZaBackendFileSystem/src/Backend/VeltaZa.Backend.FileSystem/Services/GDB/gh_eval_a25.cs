@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// The filter rules a volume index applies to its paths: path prefixes, exact paths and names, and path, name and
 /// folder patterns.
 /// </summary>
-internal class gh_eval_a25
+internal class VolumeIndexFilterRules
 {
     private readonly FilterDefinition[] _prefixes;
     private readonly FilterDefinition[] _paths;
@@ -15,7 +15,7 @@ internal class gh_eval_a25
     private readonly FilterDefinition[] _namePatterns;
     private readonly FilterDefinition[] _directoryPatterns;
 
-    public gh_eval_a25(FilterDefinition[] prefixes, FilterDefinition[] paths, FilterDefinition[] names, FilterDefinition[] pathPatterns,
+    public VolumeIndexFilterRules(FilterDefinition[] prefixes, FilterDefinition[] paths, FilterDefinition[] names, FilterDefinition[] pathPatterns,
         FilterDefinition[] namePatterns, FilterDefinition[] directoryPatterns)
     {
         _prefixes = prefixes;

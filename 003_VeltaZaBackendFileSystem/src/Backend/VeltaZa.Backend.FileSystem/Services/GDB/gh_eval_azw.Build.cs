@@ -3,7 +3,7 @@ using VeltaZa.Backend.FileSystem.Implementations.Ntfs;
 
 namespace VeltaZa.Backend.FileSystem.Services;
 
-internal partial class gh_eval_azw
+internal partial class UsnIndex
 {
    /// <summary>
    /// Fills a new index version from the volume's master file table: each in-use record's node in the main file at its
@@ -11,7 +11,7 @@ internal partial class gh_eval_azw
    /// node's depth under the root.
    /// </summary>
    /// <returns>The numbers of files, of directories and of all records.</returns>
-   internal static unsafe (int, int, int) eval_a(gh_eval_azb state, MasterFileTableReader reader, uint recordCount)
+   internal static unsafe (int, int, int) eval_a(VolumeIndexFiles state, MasterFileTableReader reader, uint recordCount)
    {
       int files = 0, directories = 0, entries = 0;
       long nameOffset = 0;
@@ -28,7 +28,7 @@ internal partial class gh_eval_azw
          node->eval_c = record.Attributes;
          node->f = record.Size;
          if (record.StandardInfo != null)
-            node->eval_g = new gh_eval_ah(record.StandardInfo->CreationTime, record.StandardInfo->LastWriteTime, record.StandardInfo->LastAccessTime);
+            node->eval_g = new NtfsRecordTimes(record.StandardInfo->CreationTime, record.StandardInfo->LastWriteTime, record.StandardInfo->LastAccessTime);
          node->eval_i = name.Length;
          node->eval_j = nameOffset;
          fixed (char* chars = name)
@@ -36,7 +36,7 @@ internal partial class gh_eval_azw
             Unsafe.CopyBlockUnaligned(names.eval_j + nameOffset, chars, (uint)name.Length * 2u);
          }
          nameOffset += name.Length * 2;
-         WriteLine(state.eval_d, ref lineOffset, record.NodeIndex, gh_eval_a2n.eval_a(new string(name), true));
+         WriteLine(state.eval_d, ref lineOffset, record.NodeIndex, VolumeNameNormalizer.eval_a(new string(name), true));
          entries++;
          if (record.Attributes.HasFlag(RecordAttributes.Directory)) directories++;
          else files++;
@@ -45,10 +45,10 @@ internal partial class gh_eval_azw
       for (uint index = 0; index < recordCount; index++)
       {
          var node = main.eval_a(index);
-         if (node->eval_d != index || index <= gh_eval_a13.bhr) continue;
+         if (node->eval_d != index || index <= VolumeIndexNodeResolver.bhr) continue;
          byte depth = 1;
          var parent = node->eval_e;
-         while (parent > gh_eval_a13.bhr && depth < byte.MaxValue && main.eval_a(parent)->eval_d == parent)
+         while (parent > VolumeIndexNodeResolver.bhr && depth < byte.MaxValue && main.eval_a(parent)->eval_d == parent)
          {
             depth++;
             parent = main.eval_a(parent)->eval_e;
@@ -60,14 +60,14 @@ internal partial class gh_eval_azw
    }
 
    /// <summary>
-   /// Writes a node's name line (<see cref="gh_eval_aze"/>: the name's words without spaces as leading text, then the
-   /// name with its word separators as spaces as line; <see cref="gh_eval_a2n.eval_b"/>) at <paramref name="offset"/> of
+   /// Writes a node's name line (<see cref="LineEntryHeader"/>: the name's words without spaces as leading text, then the
+   /// name with its word separators as spaces as line; <see cref="VolumeNameNormalizer.eval_b"/>) at <paramref name="offset"/> of
    /// the line file, which <c>LineMatchScorer</c> scores; skipped once the file is full. The pinyin of Chinese names is
    /// not made here.
    /// </summary>
-   private static unsafe void WriteLine(gh_eval_azh lines, ref uint offset, uint id, string name)
+   private static unsafe void WriteLine(LineBlockFile lines, ref uint offset, uint id, string name)
    {
-      var line = gh_eval_a2n.eval_b(name).ToCharArray();
+      var line = VolumeNameNormalizer.eval_b(name).ToCharArray();
       var leading = new char[line.Length];
       var leadingLength = RemoveSpaces(line, leading);
       if (leadingLength == 0)
@@ -76,10 +76,10 @@ internal partial class gh_eval_azw
          leadingLength = line.Length;
       }
 
-      var entry = new gh_eval_aze(id, (ushort)leadingLength, (ushort)line.Length, 0);
+      var entry = new LineEntryHeader(id, (ushort)leadingLength, (ushort)line.Length, 0);
       if (offset + entry.eval_h() > lines.eval_g()) return;
       *lines.eval_c(offset) = entry;
-      var text = new Span<char>(lines.eval_j + offset + gh_eval_aze.eval_b, leadingLength + line.Length);
+      var text = new Span<char>(lines.eval_j + offset + LineEntryHeader.eval_b, leadingLength + line.Length);
       leading.AsSpan(0, leadingLength).CopyTo(text);
       line.CopyTo(text.Slice(leadingLength));
       offset += entry.eval_h();

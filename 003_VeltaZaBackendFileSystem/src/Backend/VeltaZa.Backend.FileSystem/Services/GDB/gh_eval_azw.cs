@@ -17,11 +17,12 @@ using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models;
 using Azi2_Backend_v2_ExternalDependencies;
 using VeltaZa.Backend.FileSystem.Impl.BackgroundTasks;
 using VeltaZa.Common.Core;
+using VeltaZa.QueryLanguage;
 
 namespace VeltaZa.Backend.FileSystem.Services;
 
 [DebuggerDisplay("Volume={_drive.Name}")]
-internal partial class gh_eval_azw : IDisposable
+internal partial class UsnIndex : IDisposable
 {
    private readonly ILogger _logger;
    private readonly LastModifierStore _entryStore;
@@ -35,15 +36,15 @@ internal partial class gh_eval_azw : IDisposable
    private volatile NtfsVolumeHandle _previousDatabase;
    private volatile NtfsVolumeHandle _currentDatabase;
    private SafeFileHandle _volumeHandle;
-   private gh_eval_azi _volumeMonitor;
-   private readonly gh_eval_a2x _options;
-   private readonly gh_eval_bhz<FileSystemFilterState> _eventBus;
+   private VolumeMonitor _volumeMonitor;
+   private readonly NtfsIndexSettings _options;
+   private readonly IStore<FileSystemFilterState> _eventBus;
    internal static uint bah;
    internal static long bai;
    private const int RetryDelayMilliseconds = 1000;
    internal bool eval_w;
 
-   public gh_eval_azw(VolumeInfo volume, gh_eval_cc diskDbBaseDirectory, IServiceScopeFactory scopeFactory, LastModifierStore entryStore, gh_eval_a2x options, gh_eval_bhz<FileSystemFilterState> eventBus, ILogger logger)
+   public UsnIndex(VolumeInfo volume, IDataDirectory diskDbBaseDirectory, IServiceScopeFactory scopeFactory, LastModifierStore entryStore, NtfsIndexSettings options, IStore<FileSystemFilterState> eventBus, ILogger logger)
    {
       _volume = volume;
       _scopeFactory = scopeFactory;
@@ -57,7 +58,7 @@ internal partial class gh_eval_azw : IDisposable
 
    public static string OnlyDriveName { get; set; }
 
-   internal static string eval_a(gh_eval_cc diskDbBaseDirectory, VolumeInfo volume)
+   internal static string eval_a(IDataDirectory diskDbBaseDirectory, VolumeInfo volume)
    {
       return Path.Combine(diskDbBaseDirectory.eval_bm("Ntfs", NtfsDbVersion), VolumeHelper.eval_b(volume.Name));
    }
@@ -81,11 +82,11 @@ internal partial class gh_eval_azw : IDisposable
          var handlePointer = VolumeHelper.eval_c(eval_b);
          var handle = new SafeFileHandle(handlePointer, true);
          _volumeHandle = handle;
-         var monitor = new gh_eval_azi { eval_b = handlePointer, eval_a = handle };
+         var monitor = new VolumeMonitor { eval_b = handlePointer, eval_a = handle };
          monitor.eval_d(eval_b);
          _volumeMonitor = monitor;
 
-         var debouncer = new gh_eval_mt(TimeSpan.FromSeconds(60));
+         var debouncer = new ReloadDebouncer(TimeSpan.FromSeconds(60));
 
          ((gh_eval_bhu)_eventBus).eval_ao<gh_eval_a28>(_ => ScheduleReload(debouncer));
          ((gh_eval_bhu)_eventBus).eval_ao<gh_eval_a29>(_ => ScheduleReload(debouncer));
@@ -178,7 +179,7 @@ internal partial class gh_eval_azw : IDisposable
       return _entryStore.eval_c(eval_d.Name);
    }
 
-   internal async Task<NtfsVolumeHandle> eval_a(gh_eval_abb request)
+   internal async Task<NtfsVolumeHandle> eval_a(IServiceScopeContext request)
    {
       var now = DateTime.UtcNow;
       var entry = eval_m() ?? new LastModifierVolumeState();
@@ -195,7 +196,7 @@ internal partial class gh_eval_azw : IDisposable
    {
       entry.eval_a = version;
       using var scope = _scopeFactory.CreateScope();
-      var store = gh_eval_aak.eval_b<LastModifierTask>(scope);
+      var store = ServiceLookupHelper.eval_b<LastModifierTask>(scope);
       var command = new NtfsDatabaseStateHolder();
       command.SetState(version);
       await store.eval_a(command);
@@ -326,16 +327,16 @@ internal partial class gh_eval_azw : IDisposable
          return null;
       }
 
-      return new NtfsVolumeHandle(state, new gh_eval_bl<gh_eval_azb>(state), version);
+      return new NtfsVolumeHandle(state, new ReferenceCountedValue<VolumeIndexFiles>(state), version);
    }
 
-   private unsafe gh_eval_azb OpenDatabaseFiles(NtfsDatabaseState version, string dbDirectory, GdbCapacity? capacity)
+   private unsafe VolumeIndexFiles OpenDatabaseFiles(NtfsDatabaseState version, string dbDirectory, GdbCapacity? capacity)
    {
       var prefix = GetFilePrefix(version.Id);
       var opened = new List<IDisposable>();
-      gh_eval_ay6 mainDb;
-      gh_eval_azj nameDb;
-      gh_eval_azh pinyinFullDb;
+      MainBlockFile mainDb;
+      NameBlockFile nameDb;
+      LineBlockFile pinyinFullDb;
       MetaBlockFile pinyinAcronymDb;
 
       if (capacity.HasValue)
@@ -344,7 +345,7 @@ internal partial class gh_eval_azw : IDisposable
          var mainDirectory = GetMainDirectory(dbDirectory);
          try
          {
-            mainDb = gh_eval_ay6.eval_a(mainDirectory, prefix + ".main", size.RecordCount + 1u);
+            mainDb = MainBlockFile.eval_a(mainDirectory, prefix + ".main", size.RecordCount + 1u);
             opened.Add(mainDb);
          }
          catch (Exception ex)
@@ -353,11 +354,11 @@ internal partial class gh_eval_azw : IDisposable
             throw;
          }
 
-         var nameCapacity = size.RecordCount * (sizeof(gh_eval_ay5) - 10);
+         var nameCapacity = size.RecordCount * (sizeof(MainBlockRecord) - 10);
          var nameDirectory = GetNameDirectory(dbDirectory);
          try
          {
-            nameDb = new gh_eval_azj(nameDirectory, prefix + ".name", nameCapacity);
+            nameDb = new NameBlockFile(nameDirectory, prefix + ".name", nameCapacity);
             opened.Add(nameDb);
          }
          catch (Exception ex)
@@ -370,7 +371,7 @@ internal partial class gh_eval_azw : IDisposable
          var pinyinFullDirectory = GetPinyinFullDirectory(dbDirectory);
          try
          {
-            pinyinFullDb = new gh_eval_azh(pinyinFullDirectory, prefix + ".PinyinFull", pinyinFullCapacity);
+            pinyinFullDb = new LineBlockFile(pinyinFullDirectory, prefix + ".PinyinFull", pinyinFullCapacity);
          }
          catch (Exception ex)
          {
@@ -395,7 +396,7 @@ internal partial class gh_eval_azw : IDisposable
          var mainDirectory = GetMainDirectory(dbDirectory);
          try
          {
-            if (!gh_eval_ay6.eval_a(new FileInfo(mainDirectory), prefix + ".main", out mainDb))
+            if (!MainBlockFile.eval_a(new FileInfo(mainDirectory), prefix + ".main", out mainDb))
             {
                return null;
             }
@@ -411,7 +412,7 @@ internal partial class gh_eval_azw : IDisposable
          var nameDirectory = GetNameDirectory(dbDirectory);
          try
          {
-            nameDb = new gh_eval_azj(new FileInfo(nameDirectory), prefix + ".name");
+            nameDb = new NameBlockFile(new FileInfo(nameDirectory), prefix + ".name");
             opened.Add(nameDb);
          }
          catch (Exception ex)
@@ -423,7 +424,7 @@ internal partial class gh_eval_azw : IDisposable
          var pinyinFullDirectory = GetPinyinFullDirectory(dbDirectory);
          try
          {
-            pinyinFullDb = new gh_eval_azh(new FileInfo(pinyinFullDirectory), prefix + ".PinyinFull");
+            pinyinFullDb = new LineBlockFile(new FileInfo(pinyinFullDirectory), prefix + ".PinyinFull");
          }
          catch (Exception ex)
          {
@@ -443,7 +444,7 @@ internal partial class gh_eval_azw : IDisposable
          }
       }
 
-      return new gh_eval_azb(dbDirectory, mainDb, nameDb, null, pinyinFullDb, pinyinAcronymDb);
+      return new VolumeIndexFiles(dbDirectory, mainDb, nameDb, null, pinyinFullDb, pinyinAcronymDb);
 
       void ReportFailure(Exception exception, string path)
       {
@@ -525,7 +526,7 @@ internal partial class gh_eval_azw : IDisposable
             version.DirectoryCount = counts.Item2;
             version.FileCount = counts.Item1;
             version.EntryCount = counts.Item3;
-            return new NtfsVolumeHandle(state, new gh_eval_bl<gh_eval_azb>(state), version);
+            return new NtfsVolumeHandle(state, new ReferenceCountedValue<VolumeIndexFiles>(state), version);
          }
          catch (Exception ex)
          {
@@ -589,7 +590,7 @@ internal partial class gh_eval_azw : IDisposable
    }
 
    [MethodImpl(MethodImplOptions.AggressiveInlining)]
-   private static bool HasRules(gh_eval_a25 rules)
+   private static bool HasRules(VolumeIndexFilterRules rules)
    {
       if (rules == null)
       {
@@ -613,7 +614,7 @@ internal partial class gh_eval_azw : IDisposable
    }
 
    [MethodImpl(MethodImplOptions.AggressiveInlining)]
-   private byte MatchesPathRules(in Span<char> path, in int nameStart, gh_eval_a25 rules)
+   private byte MatchesPathRules(in Span<char> path, in int nameStart, VolumeIndexFilterRules rules)
    {
       byte matched = 0;
       var exactPaths = rules.eval_h();
@@ -669,7 +670,7 @@ internal partial class gh_eval_azw : IDisposable
    }
 
    [MethodImpl(MethodImplOptions.AggressiveInlining)]
-   private unsafe byte MatchesEntryRules(in gh_eval_ay5 entry, in char* path, in int length, gh_eval_a25 rules)
+   private unsafe byte MatchesEntryRules(in MainBlockRecord entry, in char* path, in int length, VolumeIndexFilterRules rules)
    {
       byte matched = 0;
       var directoryPatterns = rules?.eval_l();
@@ -730,11 +731,11 @@ internal partial class gh_eval_azw : IDisposable
       return matched;
    }
 
-   private gh_eval_n CreateVolumeReader()
+   private MftVolumeReader CreateVolumeReader()
    {
       try
       {
-         var volume = new gh_eval_n(_drive, 1);
+         var volume = new MftVolumeReader(_drive, 1);
          return volume;
       }
       catch (Exception ex)
@@ -744,7 +745,7 @@ internal partial class gh_eval_azw : IDisposable
       }
    }
 
-   private static unsafe void CopyChars(gh_eval_azj nameDb, int offset, char* chars, uint length)
+   private static unsafe void CopyChars(NameBlockFile nameDb, int offset, char* chars, uint length)
    {
       Unsafe.CopyBlockUnaligned(&nameDb.eval_j[offset], chars, length * 2u);
    }
@@ -779,13 +780,13 @@ internal partial class gh_eval_azw : IDisposable
       return Path.Combine(dbDirectory, "PinyinAcronym.gdb");
    }
 
-   public gh_eval_a13 eval_k()
+   public VolumeIndexNodeResolver eval_k()
    {
-      return new gh_eval_a13(_volume, _currentDatabase.Acquire());
+      return new VolumeIndexNodeResolver(_volume, _currentDatabase.Acquire());
    }
 
    [MethodImpl(MethodImplOptions.AggressiveInlining)]
-   public gh_eval_a18 eval_a(gh_eval_a19 option)
+   public VolumeIndexReadScope eval_a(VolumeIndexReadOptions option)
    {
       if (eval_w) throw new ObjectDisposedException(GetType().FullName);
 
@@ -796,10 +797,10 @@ internal partial class gh_eval_azw : IDisposable
 
       if (option.eval_b().a == 0 && option.eval_b().b == 0)
       {
-         option.eval_b(new gh_eval_a2e(0, (int)database.Volume.a.eval_b - 1));
+         option.eval_b(new RecordNumberRange(0, (int)database.Volume.a.eval_b - 1));
       }
 
-      return new gh_eval_a18(option, _volume, database.Acquire());
+      return new VolumeIndexReadScope(option, _volume, database.Acquire());
    }
 
    public string eval_b => _drive.Name;
@@ -852,23 +853,23 @@ internal partial class gh_eval_azw : IDisposable
       Volatile.Write(ref eval_w, true);
    }
 
-   public static gh_eval_a1f eval_a(VolumeInfo volume, gh_eval_bd6 settings = null)
+   public static NtfsIndexSupport eval_a(VolumeInfo volume, IDiagnostics settings = null)
    {
       if (!VolumeHelper.eval_c())
       {
-         return gh_eval_a1f.eval_c;
+         return NtfsIndexSupport.eval_c;
       }
 
       var driveFormat = volume?.Drive.DriveFormat;
       if (driveFormat != "NTFS")
       {
-         return gh_eval_a1f.eval_c;
+         return NtfsIndexSupport.eval_c;
       }
 
-      return VolumeHelper.eval_b() ? gh_eval_a1f.eval_b : gh_eval_a1f.eval_c;
+      return VolumeHelper.eval_b() ? NtfsIndexSupport.eval_b : NtfsIndexSupport.eval_c;
    }
 
-   private void ScheduleReload(gh_eval_mt debouncer)
+   private void ScheduleReload(ReloadDebouncer debouncer)
    {
       debouncer.eval_a(ReloadAsync);
    }
@@ -885,7 +886,7 @@ internal partial class gh_eval_azw : IDisposable
 
    private bool IsOnThisVolume(FilterDefinition prefix)
    {
-      return gh_eval_ac1.eval_g(_volume.Name, prefix.eval_c);
+      return DirectoryPathHelper.eval_g(_volume.Name, prefix.eval_c);
    }
 
    private struct NameCursor

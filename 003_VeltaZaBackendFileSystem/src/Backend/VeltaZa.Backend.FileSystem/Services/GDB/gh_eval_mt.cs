@@ -7,12 +7,12 @@ namespace VeltaZa.Backend.FileSystem;
 /// <summary>
 /// Runs the last work handed to it once the delay has passed without another.
 /// </summary>
-internal sealed class gh_eval_mt
+internal sealed class ReloadDebouncer
 {
     private readonly TimeSpan _delay;
     private CancellationTokenSource _pending;
 
-    public gh_eval_mt(TimeSpan delay)
+    public ReloadDebouncer(TimeSpan delay)
     {
         _delay = delay;
     }

@@ -7,13 +7,13 @@ namespace VeltaZa.Backend.FileSystem;
 /// <summary>
 /// Reads a volume's master file table from its device (\\.\C:, Windows, elevated).
 /// </summary>
-internal sealed class gh_eval_n : IDisposable
+internal sealed class MftVolumeReader : IDisposable
 {
     private readonly DriveInfo _drive;
     private readonly int _bufferCount;
     private Stream _stream;
 
-    public gh_eval_n(DriveInfo drive, int bufferCount)
+    public MftVolumeReader(DriveInfo drive, int bufferCount)
     {
         _drive = drive;
         _bufferCount = bufferCount;

@@ -7,15 +7,15 @@ using VeltaZa;
 
 [DebuggerDisplay("Excerpt={Excerpt}, Model={Model}")]
 
-internal class FileSearchResult : gh_eval_i1<IFileSystemEntry, FileSearchDocument>
+internal class FileSearchResult : SearchHit<IFileSystemEntry, FileSearchDocument>
 
 {
 
-    internal gh_eval_lb Match;
+    internal IndexDocumentEntry Match;
 
     internal string Identifier;
 
-    internal ref gh_eval_lb eval_a => ref Match;
+    internal ref IndexDocumentEntry eval_a => ref Match;
 
     private int? _matchIndex;
 
@@ -39,7 +39,7 @@ internal class FileSearchResult : gh_eval_i1<IFileSystemEntry, FileSearchDocumen
 
 
 
-    public FileSearchResult(IFileEntry model, in float score, string excerpt, FileSearchDocument file, in gh_eval_lb match) : base(model, file,
+    public FileSearchResult(IFileEntry model, in float score, string excerpt, FileSearchDocument file, in IndexDocumentEntry match) : base(model, file,
 
         score, excerpt)
 

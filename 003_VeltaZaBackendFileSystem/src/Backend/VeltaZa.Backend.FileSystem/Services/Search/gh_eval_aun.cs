@@ -6,7 +6,7 @@ using System;
 
 using System.Diagnostics;
 using VeltaZa;
-// SearchEvidence (gh_eval_ayz.gh_eval_g7.gh_eval_brs): a global alias in SearchFilesAliases.cs
+// SearchEvidence (gh_eval_ayz.DemoModeOptions.gh_eval_brs): a global alias in SearchFilesAliases.cs
 
 
 
@@ -150,7 +150,7 @@ internal class FileSearchDocument : IFileDocument
 
         RecognitionTags = recognitionTags;
 
-        Evidences = gh_eval_aus.eval_a(recognitionTags);
+        Evidences = SearchEvidenceFactory.eval_a(recognitionTags);
 
     }
 

@@ -1,8 +1,8 @@
 /// <summary>
-/// A search hit (gh_eval_i1, the base of FileSearchResult FileSearchResult): the file it found (b), its document in the index,
+/// A search hit (SearchHit, the base of FileSearchResult FileSearchResult): the file it found (b), its document in the index,
 /// its score (d) and the excerpt of its text.
 /// </summary>
-internal class gh_eval_i1<TModel, TFile>
+internal class SearchHit<TModel, TFile>
 {
     public TModel b;
 
@@ -12,7 +12,7 @@ internal class gh_eval_i1<TModel, TFile>
 
     public string a;
 
-    public gh_eval_i1(TModel model, TFile file, float score, string excerpt)
+    public SearchHit(TModel model, TFile file, float score, string excerpt)
     {
         b = model;
         c = file;

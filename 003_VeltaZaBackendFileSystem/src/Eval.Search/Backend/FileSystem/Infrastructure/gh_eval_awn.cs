@@ -18,49 +18,49 @@ internal class FileEntryQueries
        pathHelper = helper;
     }
 
-    public static IEnumerable<gh_eval_awk> GetFiles(FileEntryReference[] items, NHibernate.IStatelessSession session)
+    public static IEnumerable<EntityFileSystem> GetFiles(FileEntryReference[] items, NHibernate.IStatelessSession session)
     {
         return SelectFiles(items);
     }
 
-    public static async Task<IList<gh_eval_awk>> GetFilesAsync(FileEntryReference[] items, NHibernate.IStatelessSession session)
+    public static async Task<IList<EntityFileSystem>> GetFilesAsync(FileEntryReference[] items, NHibernate.IStatelessSession session)
     {
         var ids = items.Select(f => f.FileId);
-        return await session.CreateQuery("from " + typeof(gh_eval_awk).FullName + " where Id in (:ids)")
+        return await session.CreateQuery("from " + typeof(EntityFileSystem).FullName + " where Id in (:ids)")
             .SetParameterList("ids", ids)
-            .ListAsync<gh_eval_awk>();
+            .ListAsync<EntityFileSystem>();
     }
 
-    public static IEnumerable<gh_eval_awk> SelectFiles(IList<FileEntryReference> items)
+    public static IEnumerable<EntityFileSystem> SelectFiles(IList<FileEntryReference> items)
     {
         return items.Where(f => f.File is not null).Select(f => f.File);
     }
 
-    public IQueryable<gh_eval_awk> WhereUnderDirectory(IQueryable<gh_eval_awk> query, string directory)
+    public IQueryable<EntityFileSystem> WhereUnderDirectory(IQueryable<EntityFileSystem> query, string directory)
     {
         var directoryLike = pathHelper.eval_bc(directory);
         return query.Where(change => change.Path.StartsWith(directoryLike));
     }
 
-    public static async Task<List<gh_eval_awk>> GetByIdsAsync(gh_eval_bkg session, IEnumerable<string> paths)
+    public static async Task<List<EntityFileSystem>> GetByIdsAsync(gh_eval_bkg session, IEnumerable<string> paths)
     {
-        return await session.Query<gh_eval_awk>()
+        return await session.Query<EntityFileSystem>()
             .Where(x => paths.Contains(x.Id))
             .ToListAsync();
     }
 
-    public static async Task<IList<gh_eval_awk>> GetByPathsAsync<T>(gh_eval_bkg session, IEnumerable<T> paths) where T : IFileObject
+    public static async Task<IList<EntityFileSystem>> GetByPathsAsync<T>(gh_eval_bkg session, IEnumerable<T> paths) where T : IFileObject
     {
         return await GetByPathsAsync(session, paths.Select(p => p.Path));
     }
 
-    public static async Task<IList<gh_eval_awk>> GetByPathsAsync(gh_eval_bkg session, IEnumerable<string> paths)
+    public static async Task<IList<EntityFileSystem>> GetByPathsAsync(gh_eval_bkg session, IEnumerable<string> paths)
     {
-        var query = session.CreateQuery("FROM " + typeof(gh_eval_awk).FullName + " where Path IN (:paths)");
+        var query = session.CreateQuery("FROM " + typeof(EntityFileSystem).FullName + " where Path IN (:paths)");
         using (var pathList = paths.ToPooledList())
         {
             query.SetParameterList("paths", pathList);
-            return await query.ListAsync<gh_eval_awk>();
+            return await query.ListAsync<EntityFileSystem>();
         }
     }
 
@@ -69,8 +69,8 @@ internal class FileEntryQueries
         return await QueryInDirectory(directory, session, null).CountAsync().ConfigureAwait(false);
     }
 
-    public static async Task<(IQueryable<gh_eval_awk> query, int count)> QueryWithCountAsync(string directory,
-        gh_eval_bkg session, gh_eval_bg helper, Expression<Func<gh_eval_awk, bool>> filter = null)
+    public static async Task<(IQueryable<EntityFileSystem> query, int count)> QueryWithCountAsync(string directory,
+        gh_eval_bkg session, gh_eval_bg helper, Expression<Func<EntityFileSystem, bool>> filter = null)
     {
         var query = QueryInDirectory(directory, session, helper, filter);
         int count = await query.CountAsync().ConfigureAwait(false);
@@ -78,10 +78,10 @@ internal class FileEntryQueries
     }
 
 
-    public static IQueryable<gh_eval_awk> QueryInDirectory(string directory,
-        gh_eval_bkg session, gh_eval_bg helper, Expression<Func<gh_eval_awk, bool>> filter = null)
+    public static IQueryable<EntityFileSystem> QueryInDirectory(string directory,
+        gh_eval_bkg session, gh_eval_bg helper, Expression<Func<EntityFileSystem, bool>> filter = null)
     {
-        var query = session.Query<gh_eval_awk>();
+        var query = session.Query<EntityFileSystem>();
 
         if (filter != null)
         {
@@ -92,15 +92,15 @@ internal class FileEntryQueries
         return query.Where(x => x.Directory.StartsWith(directoryLike));
     }
 
-    public static IQueryable<gh_eval_awk> QueryWithoutDirectory(gh_eval_bkg session)
+    public static IQueryable<EntityFileSystem> QueryWithoutDirectory(gh_eval_bkg session)
     {
-        return session.Query<gh_eval_awk>().Where(x => x.Directory == null);
+        return session.Query<EntityFileSystem>().Where(x => x.Directory == null);
     }
 
-    public static IQueryable<gh_eval_awk> QueryDirectChildren(string directory,
+    public static IQueryable<EntityFileSystem> QueryDirectChildren(string directory,
         gh_eval_bkg session)
     {
-        return session.Query<gh_eval_awk>().Where(x => x.Directory == directory);
+        return session.Query<EntityFileSystem>().Where(x => x.Directory == directory);
     }
 
     public async ValueTask<int> CountDescendantsAsync(string directory,
@@ -121,13 +121,13 @@ internal class FileEntryQueries
     public ValueTask<int> CountFromAsync(FileSystemSource entry, string lastFileId,
        NHibernate.IStatelessSession statelessSession)
     {
-        return CountFromAsync(entry, lastFileId, gh_eval_bky.eval_a(statelessSession));
+        return CountFromAsync(entry, lastFileId, SessionWrapperFactory.eval_a(statelessSession));
     }
 
     public ValueTask<int> CountFromAsync(FileSystemSource entry, string lastFileId,
         NHibernate.ISession nhSession)
     {
-        return CountFromAsync(entry, lastFileId, gh_eval_bky.eval_b(nhSession));
+        return CountFromAsync(entry, lastFileId, SessionWrapperFactory.eval_b(nhSession));
     }
 
     public async ValueTask<int> CountFromAsync(FileSystemSource entry, string lastFileId,
@@ -145,14 +145,14 @@ internal class FileEntryQueries
         }
     }
 
-    public Task<IList<gh_eval_awk>> ListPageAsync(in FileSystemSource entry, in string lastFileId, in gh_eval_bkg session,
+    public Task<IList<EntityFileSystem>> ListPageAsync(in FileSystemSource entry, in string lastFileId, in gh_eval_bkg session,
         in int pageSize)
     {
         return CreatePageQuery(entry, lastFileId,
                 session)
             .SetLockMode("a", LockMode.None)
             .SetMaxResults(pageSize)
-            .ListAsync<gh_eval_awk>();
+            .ListAsync<EntityFileSystem>();
     }
 
     private NHibernate.IQuery CreatePageQuery(FileSystemSource entry, string lastFileId,
@@ -165,7 +165,7 @@ internal class FileEntryQueries
         gh_eval_bkg session, string selectClause, bool paggingClause)
     {
         var hql =
-            $"from {typeof(gh_eval_awk).FullName} a where (a.Path = :directory or a.Directory like :directoryLike) ";
+            $"from {typeof(EntityFileSystem).FullName} a where (a.Path = :directory or a.Directory like :directoryLike) ";
 
         if (selectClause is not null)
         {

@@ -3,7 +3,7 @@ using VeltaZa.Backend.FileSystem;
 /// <summary>
 /// A directory filter of a search: the directory and whether hits under it are kept (Include) or dropped (Exclude).
 /// </summary>
-internal class gh_eval_axt
+internal class SearchDirectoryFilter
 {
 	public string Directory { get; set; }
 

@@ -3,21 +3,21 @@ using System.Linq;
 using VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The directory filters of a search (<see cref="gh_eval_axt"/>): a path passes when it is under no excluded directory
+/// The directory filters of a search (<see cref="SearchDirectoryFilter"/>): a path passes when it is under no excluded directory
 /// and, where directories are included, under one of them.
 /// </summary>
-internal class gh_eval_axv
+internal class SearchDirectoryFilters
 {
-	public gh_eval_axv(gh_eval_axt[] filters)
+	public SearchDirectoryFilters(SearchDirectoryFilter[] filters)
 	{
-		Filters = filters ?? Array.Empty<gh_eval_axt>();
+		Filters = filters ?? Array.Empty<SearchDirectoryFilter>();
 	}
 
-	public gh_eval_axt[] Filters { get; }
+	public SearchDirectoryFilter[] Filters { get; }
 
 	public bool eval_a(string path)
 	{
-		bool Under(gh_eval_axt filter)
+		bool Under(SearchDirectoryFilter filter)
 		{
 			var dir = filter.Directory.TrimEnd('\\', '/');
 			return path.StartsWith(dir, StringComparison.OrdinalIgnoreCase)

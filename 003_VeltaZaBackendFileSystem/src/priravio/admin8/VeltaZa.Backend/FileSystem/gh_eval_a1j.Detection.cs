@@ -12,7 +12,7 @@ using VeltaZa.Backend.FileSystem.Actions;
 /// change to <c>eval_a(VolumeChanged)</c>: a drive not known yet is added, a known one takes its new status, a drive
 /// that is gone becomes invalid. The volumes are the sources' loader's topology (FileSystemSourceStateLoader).
 /// </summary>
-internal partial class gh_eval_a1j : gh_eval_bh0<VolumeState>
+internal partial class VolumeService : IStateLoader<VolumeState>
 {
     public Task<VolumeState> eval_dq() => Task.FromResult(eval_ap());
 

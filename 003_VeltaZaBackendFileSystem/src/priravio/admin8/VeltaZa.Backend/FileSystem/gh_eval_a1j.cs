@@ -16,13 +16,13 @@ using VeltaZa.Backend.FileSystem.Actions;
 using VeltaZa.Backend.FileSystem.Contracts;
 using VeltaZa.Core;
 
-internal partial class gh_eval_a1j(OsVolumeStore A_0, IDispatcher A_1, Microsoft.Extensions.Logging.ILogger<gh_eval_a1j> A_2, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory A_3, Microsoft.AspNetCore.SignalR.IHubContext<gh_eval_a9> A_4) : gh_eval_bg4<VolumeState>((gh_eval_bhx<VolumeState>)A_0, A_1), IVolumeService, IInit, IEntrySource {
+internal partial class VolumeService(OsVolumeStore A_0, IDispatcher A_1, Microsoft.Extensions.Logging.ILogger<VolumeService> A_2, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory A_3, Microsoft.AspNetCore.SignalR.IHubContext<AutoStartupHub> A_4) : AsyncStoreAccessor<VolumeState>((IAsyncStore<VolumeState>)A_0, A_1), IVolumeService, IInit, IEntrySource {
     private readonly Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory = A_3;
     private readonly OsVolumeStore store = A_0;
-    private readonly Microsoft.Extensions.Logging.ILogger<gh_eval_a1j> logger = A_2;
-    private readonly Microsoft.AspNetCore.SignalR.IHubContext<gh_eval_a9> hubContext = A_4;
+    private readonly Microsoft.Extensions.Logging.ILogger<VolumeService> logger = A_2;
+    private readonly Microsoft.AspNetCore.SignalR.IHubContext<AutoStartupHub> hubContext = A_4;
 
-    public void b5(gh_eval_abb A_0)
+    public void b5(IServiceScopeContext A_0)
     {
     }
 
@@ -57,9 +57,9 @@ internal partial class gh_eval_a1j(OsVolumeStore A_0, IDispatcher A_1, Microsoft
         }
     }, default);
 
-    public async IAsyncEnumerable<gh_eval_be8> eval_lw(gh_eval_abb A_0, BackgroundTaskOwner A_1)
+    public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext A_0, BackgroundTaskOwner A_1)
     {
-        yield return new gh_eval_be7<Unit>("VolumeChangeDetect", TaskName.eval_a("磁盘挂载变更检测"), RunDetectionAsync);
+        yield return new DelegateTaskOperation<Unit>("VolumeChangeDetect", TaskName.eval_a("磁盘挂载变更检测"), RunDetectionAsync);
     }
 
     public VolumeInfo? eval_a(DirectoryInfo A_0) => eval_a(A_0.FullName);
@@ -69,7 +69,7 @@ internal partial class gh_eval_a1j(OsVolumeStore A_0, IDispatcher A_1, Microsoft
         var root = Path.GetPathRoot(A_0);
         return eval_ap()
             .Volumes
-            .FirstOrDefault(new Func<VolumeInfo, bool>((item) => gh_eval_ac4.eval_b(item.Name, root) == 0));
+            .FirstOrDefault(new Func<VolumeInfo, bool>((item) => FilePathHelper.eval_b(item.Name, root) == 0));
     }
 
     public VolumeInfo[] a() => eval_ap().Volumes.Where(item => item.IsReady() && item.DriveFormat.ToUpper() == "NTFS").ToArray();

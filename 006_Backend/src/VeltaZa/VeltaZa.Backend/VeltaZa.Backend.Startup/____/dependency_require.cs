@@ -12,13 +12,13 @@ using VeltaZa.Backend.Startup.Database;
 
 namespace VeltaZa.Backend.Startup;
 
-internal partial class gh_eval_bdb
+internal partial class DatabaseBoot
 {
     private sealed class ae
     {
         public CancellationTokenSource a;
 
-        public gh_eval_bdb eval_b;
+        public DatabaseBoot eval_b;
 
         public string eval_c;
 
@@ -36,7 +36,7 @@ internal partial class gh_eval_bdb
                 a.Token.ThrowIfCancellationRequested();
                 try
                 {
-                    ISessionFactory iSessionFactory = gh_eval_bdf.eval_a(eval_b.cl, eval_c);
+                    ISessionFactory iSessionFactory = DatabaseSessionFactoryBuilder.eval_a(eval_b.cl, eval_c);
                     using (iSessionFactory.OpenStatelessSession())
                     {
                         return iSessionFactory;
@@ -44,11 +44,11 @@ internal partial class gh_eval_bdb
                 }
                 catch (Exception ex)
                 {
-                    if (gh_eval_bdb.eval_a(ex))
+                    if (DatabaseBoot.eval_a(ex))
                     {
                         throw;
                     }
-                    if (num > 30 || now.Add(gh_eval_bdb.cn) < DateTime.Now)
+                    if (num > 30 || now.Add(DatabaseBoot.cn) < DateTime.Now)
                     {
                         if (ex is NpgsqlException ex2 && ex2.SqlState == "57P03" && ex2.Message.Contains("the database system is starting up"))
                         {
@@ -93,7 +93,7 @@ internal partial class gh_eval_bdb
         }
     }
 
-    static gh_eval_bdb()
+    static DatabaseBoot()
     {
         cn = TimeSpan.FromSeconds(30.0);
     }

@@ -5,9 +5,9 @@ namespace VeltaZa.Backend.AppService.DependencyInjection;
 /// <summary>
 /// Runs the registered startup tasks in the start's initialization, each after the tasks it depends on (DependsOn).
 /// </summary>
-internal class StartupTaskRunner : gh_eval_bgr
+internal class StartupTaskRunner : IAsyncInitService
 {
-    public async Task eval_bn(gh_eval_abb context)
+    public async Task eval_bn(IServiceScopeContext context)
     {
         var startupContext = context.eval_b<IStartupContext>();
         foreach (var task in Eval.TopologicalSort(context.eval_a<IStartupTask>(), x => x.GetType()))

@@ -13,5 +13,5 @@ internal interface ISearchSource
 
     bool eval_lr(SearchContext context);
 
-    Task<gh_eval_ab8<gh_eval_aup>> eval_ls(SearchContext context);
+    Task<IPagedResult<FileSearchResultEntry>> eval_ls(SearchContext context);
 }

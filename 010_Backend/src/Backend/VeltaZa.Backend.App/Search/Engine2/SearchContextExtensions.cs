@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using VeltaZa.Backend.Search.Contracts.Models;
 using VeltaZa.Backend.Search.Engine2;
+using VeltaZa;
 
 /// <summary>
 /// The search context's parts under the names the sources call them: the request (eval_q), the query search (eval_m)
@@ -13,5 +14,5 @@ internal static class SearchContextExtensions
 
     public static Func<SearchTreeNode, SearchPageRequest, Task<SearchQueryResult>> eval_m(this SearchContext context) => context.SearchQuery;
 
-    public static Func<gh_eval_bq1[], Task<gh_eval_aup[]>> eval_l(this SearchContext context) => context.ResolveResults;
+    public static Func<gh_eval_bq1[], Task<FileSearchResultEntry[]>> eval_l(this SearchContext context) => context.ResolveResults;
 }

@@ -42,7 +42,7 @@ internal class SearchV2Service
         _serviceProvider = serviceProvider;
     }
 
-    public async Task<gh_eval_ab8<gh_eval_aup>> SearchV2Async(PagedQuery query)
+    public async Task<IPagedResult<FileSearchResultEntry>> SearchV2Async(PagedQuery query)
     {
         var skip = Math.Max(0, query.Pagination?.SkipCount ?? 0);
         var take = query.Pagination?.TakeCount > 0 ? query.Pagination.TakeCount : DefaultTakeCount;
@@ -54,7 +54,7 @@ internal class SearchV2Service
         var content = AsksLexical(query.SearchEngineSources);
         if (items == null || items.Length == 0 || !content && !AsksFileName(query.SearchEngineSources))
         {
-            return new PaginatedResult<gh_eval_aup>(pagination, 0, Array.Empty<gh_eval_aup>());
+            return new PaginatedResult<FileSearchResultEntry>(pagination, 0, Array.Empty<FileSearchResultEntry>());
         }
 
         await CheckSubscriptionAsync(content);
@@ -91,9 +91,9 @@ internal class SearchV2Service
 
         var total = filtered ? hits.Count : domain.TotalHits;
         var results = hits.Skip(skip).Take(take)
-            .Select(hit => new gh_eval_aup(ReadFile(hit), null, content ? nameof(SearchEngineSource.Lexical) : nameof(SearchEngineSource.FileName), hit.Score))
+            .Select(hit => new FileSearchResultEntry(ReadFile(hit), null, content ? nameof(SearchEngineSource.Lexical) : nameof(SearchEngineSource.FileName), hit.Score))
             .ToArray();
-        return new PaginatedResult<gh_eval_aup>(pagination, total, results);
+        return new PaginatedResult<FileSearchResultEntry>(pagination, total, results);
     }
 
     /// <summary>
@@ -246,7 +246,7 @@ internal class SearchV2Service
             return false;
         }
 
-        if (query.DirectoryFilters?.Length > 0 && !query.DirectoryFilters.Any(filter => gh_eval_ac1.eval_g(path, filter.Directory)))
+        if (query.DirectoryFilters?.Length > 0 && !query.DirectoryFilters.Any(filter => DirectoryPathHelper.eval_g(path, filter.Directory)))
         {
             return false;
         }

@@ -10,15 +10,15 @@ internal class SearchContext
 {
 	public gh_eval_brq Request { get; set; }
 
-	public Func<PagedQuery, Task<gh_eval_ab8<gh_eval_aup>>> SearchSource { get; set; }
+	public Func<PagedQuery, Task<IPagedResult<FileSearchResultEntry>>> SearchSource { get; set; }
 
-	public Func<PagedQuery, Lucene.Net.Search.Query, Task<gh_eval_ab8<gh_eval_aup>>> SearchSourceWithQuery { get; set; }
+	public Func<PagedQuery, Lucene.Net.Search.Query, Task<IPagedResult<FileSearchResultEntry>>> SearchSourceWithQuery { get; set; }
 
-	public Func<gh_eval_brq, Task<gh_eval_ab8<gh_eval_aup>>> SearchRequest { get; set; }
+	public Func<gh_eval_brq, Task<IPagedResult<FileSearchResultEntry>>> SearchRequest { get; set; }
 
 	public Func<SearchTreeNode, SearchPageRequest, Task<SearchQueryResult>> SearchQuery { get; set; }
 
-	public Func<gh_eval_bq1[], Task<gh_eval_aup[]>> ResolveResults { get; set; }
+	public Func<gh_eval_bq1[], Task<FileSearchResultEntry[]>> ResolveResults { get; set; }
 
 	public SearchPageRequest Pagination => Request.Pagination ?? new SearchPageRequest();
 

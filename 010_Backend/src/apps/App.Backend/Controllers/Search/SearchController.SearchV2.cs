@@ -29,7 +29,7 @@ internal partial class SearchController
     private const int SimilarKeywordCount = 20;
 
     [HttpPost]
-    public async Task<ActionResult<gh_eval_ab8<gh_eval_aup>>> SearchV2(PagedQuery query)
+    public async Task<ActionResult<IPagedResult<FileSearchResultEntry>>> SearchV2(PagedQuery query)
     {
         if (!IsConditionMatched(new gh_eval_arb(query)))
         {
@@ -42,7 +42,7 @@ internal partial class SearchController
     /// <summary>
     /// Runs a file query over the program's search (the searcher SearchV2Service, with its subscription and trial checks).
     /// </summary>
-    internal async Task<gh_eval_ab8<gh_eval_aup>> SearchV2Async(PagedQuery query)
+    internal async Task<IPagedResult<FileSearchResultEntry>> SearchV2Async(PagedQuery query)
     {
         _lastSearchId = Guid.NewGuid().ToString("N");
         var result = await new SearchV2Service(_serviceProvider).SearchV2Async(query);
@@ -52,11 +52,11 @@ internal partial class SearchController
 
     /// <summary>
     /// A query tree, run by Engine2's OrderedSourceSearcher (OrderedSourceSearcher) with its checks (SearchTreeQueries) over its
-    /// index source (gh_eval_ap3): the tree's keywords joined by their groups' operators become one text in the query
+    /// index source (IndexSearchSource): the tree's keywords joined by their groups' operators become one text in the query
     /// language for the searcher, a tree with visual subjects is answered by SearchVisualSubjectsAsync.
     /// </summary>
     [HttpPost]
-    public async Task<ActionResult<gh_eval_ab8<SearchTreeResultItem>>> SearchTree(SearchTreeQueryInput input)
+    public async Task<ActionResult<IPagedResult<SearchTreeResultItem>>> SearchTree(SearchTreeQueryInput input)
     {
         if (input?.Query == null)
         {
@@ -126,7 +126,7 @@ internal partial class SearchController
             .OrderBy(file => file.Key, StringComparer.Ordinal)
             .ToArray();
         var hits = found.Skip(pagination.SkipCount).Take(pagination.TakeCount > 0 ? pagination.TakeCount : 20)
-            .Select(file => new gh_eval_aup(ReadFile(file.Key, file.Value), null, IndexSourceName, 1f))
+            .Select(file => new FileSearchResultEntry(ReadFile(file.Key, file.Value), null, IndexSourceName, 1f))
             .ToArray();
         return new SearchQueryResult { Hits = hits, Pagination = pagination, TotalCount = found.Length };
     }
@@ -246,7 +246,7 @@ internal partial class SearchController
     /// <summary>
     /// The files like a given one: while its text spans are embedded (the semantic model is there), the other files nearest
     /// to them by meaning (the span query manager's QuerySimilarAsync); else its text's keywords (BuildKeywordQuery) are
-    /// looked for in the index's content by the similar search (BoxService gh_eval_ap7). The file itself is left out.
+    /// looked for in the index's content by the similar search (BoxService BoxService). The file itself is left out.
     /// </summary>
     [HttpPost]
     public async Task<ActionResult<SearchTopicResultDto>> MoreSimilarPrivate(MoreSimilarDto dto)
@@ -261,8 +261,8 @@ internal partial class SearchController
         var similar = await _serviceProvider.GetRequiredService<ISemanticQueryManager>().QuerySimilarAsync(info.FullName, take);
         if (similar.Count > 0)
         {
-            var nearest = similar.Select(span => new gh_eval_aup(ReadFile(span.Element.Path, span.Element.KnowledgeId), null, gh_eval_ay1.eval_a(), (float)span.Score)).ToArray();
-            return Ok(new SearchTopicResultDto(new PaginatedResult<gh_eval_aup>(new gh_eval_aca(new gh_eval_aca(0, take), nearest.Length), nearest))
+            var nearest = similar.Select(span => new FileSearchResultEntry(ReadFile(span.Element.Path, span.Element.KnowledgeId), null, SemanticTagging.eval_a(), (float)span.Score)).ToArray();
+            return Ok(new SearchTopicResultDto(new PaginatedResult<FileSearchResultEntry>(new gh_eval_aca(new gh_eval_aca(0, take), nearest.Length), nearest))
             {
                 FieldWords = new Dictionary<string, string[]>()
             });
@@ -281,7 +281,7 @@ internal partial class SearchController
             .Take(take)
             .ToArray();
         var total = Math.Max(items.Length, page.Pagination.Total - (page.Items.Count > items.Length ? 1 : 0));
-        return Ok(new SearchTopicResultDto(new PaginatedResult<gh_eval_aup>(new gh_eval_aca(new gh_eval_aca(0, take), total), items))
+        return Ok(new SearchTopicResultDto(new PaginatedResult<FileSearchResultEntry>(new gh_eval_aca(new gh_eval_aca(0, take), total), items))
         {
             FieldWords = new Dictionary<string, string[]> { ["Content"] = keywordQuery.Terms.Select(term => term.c).ToArray() }
         });

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Priravio.Collections.Pagination;
+using VeltaZa;
 
 /// <summary>
 /// The answer of api/Search/MoreSimilarPrivate: the files like the given one and, per field, the words they were looked
@@ -7,12 +8,12 @@ using Priravio.Collections.Pagination;
 /// </summary>
 internal class SearchTopicResultDto
 {
-    public SearchTopicResultDto(gh_eval_ab8<gh_eval_aup> items)
+    public SearchTopicResultDto(IPagedResult<FileSearchResultEntry> items)
     {
         Items = items;
     }
 
-    public gh_eval_ab8<gh_eval_aup> Items { get; }
+    public IPagedResult<FileSearchResultEntry> Items { get; }
 
     public Dictionary<string, string[]> FieldWords { get; set; }
 }

@@ -1,6 +1,6 @@
 /// <summary>
-/// SystemAppService's state provider (gh_eval_a6n). Declared nowhere; SystemAppService reads none of it.
+/// SystemAppService's state provider (SystemStateProvider). Declared nowhere; SystemAppService reads none of it.
 /// </summary>
-internal class gh_eval_a6n
+internal class SystemStateProvider
 {
 }

@@ -1,12 +1,12 @@
 using VeltaZa.Backend.asset.lucene_n;
 
 /// <summary>
-/// The search controller's keyword extractor (gh_eval_aaw): keywords by frequency, with the words cut as the index cuts
+/// The search controller's keyword extractor (SearchKeywordExtractor): keywords by frequency, with the words cut as the index cuts
 /// them (the engine's segmenter).
 /// </summary>
-internal class gh_eval_aaw : gh_eval_ae5
+internal class SearchKeywordExtractor : FrequencyKeywordExtractor
 {
-    public gh_eval_aaw(SearchEngineCore engine)
+    public SearchKeywordExtractor(SearchEngineCore engine)
         : base(() => new DictionaryAnalyzer(engine.Segmenter))
     {
     }

@@ -5,14 +5,14 @@ using Lucene.Net.Analysis;
 using Lucene.Net.Analysis.TokenAttributes;
 
 /// <summary>
-/// Keywords by frequency (gh_eval_ae5): the text is cut into words as the index cuts the content field, and the words it
+/// Keywords by frequency (FrequencyKeywordExtractor): the text is cut into words as the index cuts the content field, and the words it
 /// holds most often (two letters or more, not numbers) are its keywords.
 /// </summary>
-internal class gh_eval_ae5 : gh_eval_ae3
+internal class FrequencyKeywordExtractor : KeywordExtractor
 {
     private readonly Func<Analyzer> _analyzer;
 
-    public gh_eval_ae5(Func<Analyzer> analyzer)
+    public FrequencyKeywordExtractor(Func<Analyzer> analyzer)
     {
         _analyzer = analyzer;
     }

@@ -4,11 +4,11 @@ using System.Threading.Tasks;
 using Priravio.Collections.Pagination;
 
 /// <summary>
-/// The conditions of a search (the controller's gh_eval_apn): a search needs at least one condition that includes files.
-/// It is also the similar search's semantic searcher (BoxService gh_eval_ap7): this program builds no semantic index of
+/// The conditions of a search (the controller's SemanticFileSearcher): a search needs at least one condition that includes files.
+/// It is also the similar search's semantic searcher (BoxService BoxService): this program builds no semantic index of
 /// files (035's semantic search is not in the build), so the semantic engine takes part in no search.
 /// </summary>
-internal class gh_eval_apn
+internal class SemanticFileSearcher
 {
     public static bool eval_b(gh_eval_arb argument, bool requireIncluded)
     {
@@ -21,7 +21,7 @@ internal class gh_eval_apn
         return false;
     }
 
-    public Task<PaginatedResult<FileSearchResult>> eval_a(gh_eval_au0 request)
+    public Task<PaginatedResult<FileSearchResult>> eval_a(SearchQueryDefinition request)
     {
         throw new NotSupportedException("no semantic index of files is built");
     }

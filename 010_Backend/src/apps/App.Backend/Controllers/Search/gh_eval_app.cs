@@ -1,6 +1,6 @@
 /// <summary>
-/// The search controller's result mapper (gh_eval_app). Declared nowhere; SearchV2Async's results come mapped from the searcher.
+/// The search controller's result mapper (SearchResultMapper). Declared nowhere; SearchV2Async's results come mapped from the searcher.
 /// </summary>
-internal class gh_eval_app
+internal class SearchResultMapper
 {
 }

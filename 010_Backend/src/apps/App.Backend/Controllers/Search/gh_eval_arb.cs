@@ -6,7 +6,7 @@ using VeltaZa.Backend.FileSystem.Search.Argument;
 /// A search's context (gh_eval_arb): the query it runs for, the page it asks, the engines it asks and the watch of its
 /// time.
 /// </summary>
-internal class gh_eval_arb : gh_eval_iz
+internal class gh_eval_arb : ISearchPagingContext
 {
     private const int DefaultTakeCount = 20;
 

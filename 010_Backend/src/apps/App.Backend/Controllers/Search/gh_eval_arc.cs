@@ -1,11 +1,11 @@
 /// <summary>
-/// What the query service (gh_eval_aq8) makes of a query for a search: its search context (eval_d).
+/// What the query service (VolumeQueryService) makes of a query for a search: its search context (eval_d).
 /// </summary>
-internal class gh_eval_arc
+internal class SearchContextResult
 {
     private readonly gh_eval_arb _context;
 
-    public gh_eval_arc(gh_eval_arb context)
+    public SearchContextResult(gh_eval_arb context)
     {
         _context = context;
     }

@@ -1,12 +1,12 @@
 /// <summary>
-/// A search request of the similar search (gh_eval_au0): the query of a search context, which the query builder
-/// (gh_eval_au1) turns into the index's query.
+/// A search request of the similar search (SearchQueryDefinition): the query of a search context, which the query builder
+/// (SearchQueryResolver) turns into the index's query.
 /// </summary>
-internal class gh_eval_au0
+internal class SearchQueryDefinition
 {
     private readonly gh_eval_arb _context;
 
-    public gh_eval_au0(gh_eval_arb context)
+    public SearchQueryDefinition(gh_eval_arb context)
     {
         _context = context;
     }

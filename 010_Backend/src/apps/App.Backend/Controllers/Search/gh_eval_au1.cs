@@ -3,13 +3,13 @@ using Lucene.Net.Search;
 using VeltaZa.Backend.asset.lucene_n;
 
 /// <summary>
-/// The search controller's query builder of a search request (gh_eval_au1, ResultStore): each text item of the query in
+/// The search controller's query builder of a search request (SearchQueryResolver, ResultStore): each text item of the query in
 /// the query language, read as the local search reads it (LocalSearchService), all of them to match, over the page the
 /// query asks.
 /// </summary>
-internal class gh_eval_au1
+internal class SearchQueryResolver
 {
-    public gh_eval_lk eval_mt(gh_eval_au0 request)
+    public gh_eval_lk eval_mt(SearchQueryDefinition request)
     {
         var context = request.eval_o();
         var query = new BooleanQuery();

@@ -1,6 +1,6 @@
 /// <summary>
-/// The search controller's vector store (gh_eval_avr). Declared nowhere; the controller calls none of its members.
+/// The search controller's vector store (SearchVectorStore). Declared nowhere; the controller calls none of its members.
 /// </summary>
-internal class gh_eval_avr
+internal class SearchVectorStore
 {
 }

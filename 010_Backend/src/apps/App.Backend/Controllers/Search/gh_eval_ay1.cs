@@ -1,8 +1,8 @@
 /// <summary>
-/// The semantic tagging of files (the search controller's gh_eval_ay1): its search source's name, under which the controller
+/// The semantic tagging of files (the search controller's SemanticTagging): its search source's name, under which the controller
 /// answers semantic results. No tagging model is built in this program (the semantic indexing is 035's).
 /// </summary>
-internal class gh_eval_ay1
+internal class SemanticTagging
 {
     public static string eval_a()
     {

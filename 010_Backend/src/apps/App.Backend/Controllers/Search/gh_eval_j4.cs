@@ -1,11 +1,11 @@
 using VeltaZa.Backend.Search.Contracts.Models;
 
 /// <summary>
-/// A text searched in fields (gh_eval_j4, SearchFieldExpr of the Study generation).
+/// A text searched in fields (SearchFieldExpr, SearchFieldExpr of the Study generation).
 /// </summary>
-internal class gh_eval_j4
+internal class SearchFieldExpr
 {
-    public gh_eval_j4(string text, string[] fieldNames, KeywordMatchOptions searchMode, SearchOccurrence pattern, bool fuzzy, bool caseSensitive, bool exact)
+    public SearchFieldExpr(string text, string[] fieldNames, KeywordMatchOptions searchMode, SearchOccurrence pattern, bool fuzzy, bool caseSensitive, bool exact)
     {
         Text = text;
         FieldNames = fieldNames;
@@ -13,8 +13,8 @@ internal class gh_eval_j4
         Pattern = pattern;
     }
 
-    public gh_eval_j4(gh_eval_ju expression)
-        : this((expression as gh_eval_j5)?.r, (expression as gh_eval_j5)?.eval_p, expression.eval_c, default, false, false, false)
+    public SearchFieldExpr(ParsedQueryNode expression)
+        : this((expression as ParsedQueryTerm)?.r, (expression as ParsedQueryTerm)?.eval_p, expression.eval_c, default, false, false, false)
     {
     }
 

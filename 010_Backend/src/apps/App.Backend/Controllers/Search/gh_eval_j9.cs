@@ -2,19 +2,19 @@ using System.Linq;
 using Lucene.Net.QueryParsers.Classic;
 
 /// <summary>
-/// A keyword query (gh_eval_j9): the words of a text, any of which a file's fields should hold.
+/// A keyword query (KeywordFieldQuery): the words of a text, any of which a file's fields should hold.
 /// </summary>
-internal class gh_eval_j9
+internal class KeywordFieldQuery
 {
-    public gh_eval_j9(gh_eval_j4 field, gh_eval_iq terms)
+    public KeywordFieldQuery(SearchFieldExpr field, NamedItemList terms)
     {
         Field = field;
         Terms = terms;
     }
 
-    public gh_eval_j4 Field { get; }
+    public SearchFieldExpr Field { get; }
 
-    public gh_eval_iq Terms { get; }
+    public NamedItemList Terms { get; }
 
     /// <summary>
     /// The query text for the lexical index: each word in each field, any of them.

@@ -8,18 +8,18 @@ using VeltaZa.AI;
 using VeltaZa.Backend.AI.Windows;
 using VeltaZa.Backend.AI;
 
-internal class gh_eval_anx: gh_eval_bgr, IDisposable, IGpuInfoProvider
+internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
 {
     private readonly IPredicationTester? _predicationTester;
     private readonly IAISettingProvider?        _settingProvider;
     private readonly IDisposable?        _settingSubscription;
     private GpuAllocationResult? _aiPredicationTester;
     private ExecutionDeviceDescriptor?   _currentTestResult;
-    private ILogger<gh_eval_anx> _logger;
+    private ILogger<GpuInfoService> _logger;
 
-    public gh_eval_anx(IServiceProvider   provider,
+    public GpuInfoService(IServiceProvider   provider,
         IAISettingProvider? settingProvider,
-                                   ILogger<gh_eval_anx> logger)
+                                   ILogger<GpuInfoService> logger)
     {
         _settingProvider     = settingProvider;
         _logger              = logger;
@@ -32,7 +32,7 @@ internal class gh_eval_anx: gh_eval_bgr, IDisposable, IGpuInfoProvider
         return OperatingSystem.IsWindows() ? GpuDeviceQuery.TryGetDevice(deviceId) : null;
     }
     
-    public async Task eval_bn(gh_eval_abb setting)
+    public async Task eval_bn(IServiceScopeContext setting)
     {
         IAISettingProvider? settingProvider = _settingProvider;
             

@@ -8,7 +8,7 @@ using VeltaZa.AI;
 using VeltaZa.Backend.AI;
 
 /// <summary>
-/// The GPUs of the GPU info service (<see cref="gh_eval_anx"/>): whether the machine has one (DXGI lists them on Windows;
+/// The GPUs of the GPU info service (<see cref="GpuInfoService"/>): whether the machine has one (DXGI lists them on Windows;
 /// elsewhere there are none), the GPU to run on, untested or tested with a trial inference, and the trial of one GPU.
 /// </summary>
 internal static class gh_eval_any

@@ -1,13 +1,14 @@
 using Microsoft.Extensions.Logging;
 using System;
+using VeltaZa.Chronicle.Auth;
 
 namespace Priravio
 {
-    internal partial class TypedDiagnostics<T> : gh_eval_bd8
+    internal partial class TypedDiagnostics<T> : DiagnosticsBase
     {
         private static ILogger<T> cachedLogger;
 
-        public override gh_eval_bd6 ox()
+        public override IDiagnostics ox()
         {
             return new TypedDiagnostics<T>(default, eval_e, eval_oo(), eval_a,
                 eval_h, eval_b, eval_g, (ILogger<T>)eval_i);

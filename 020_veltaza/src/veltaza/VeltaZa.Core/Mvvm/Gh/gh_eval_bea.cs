@@ -2,7 +2,7 @@ using Microsoft.Extensions.Logging;
 
 namespace Priravio
 {
-    internal class DiagnosticsProvider : gh_eval_bd7
+    internal class DiagnosticsProvider : IDiagnosticsProvider
     {
         private readonly ILoggerProvider loggerProvider;
         private readonly ILoggerFactory loggerFactory;
@@ -13,12 +13,12 @@ namespace Priravio
             loggerFactory = factory;
         }
 
-        public gh_eval_bd6 eval_om<T>(T owner)
+        public IDiagnostics eval_om<T>(T owner)
         {
             return DiagnosticsExtensions.CreateDiagnostics(owner, loggerFactory);
         }
 
-        public gh_eval_bd6 eval_on<T>(T owner, string name)
+        public IDiagnostics eval_on<T>(T owner, string name)
         {
             return DiagnosticsExtensions.CreateDiagnostics(owner, name, loggerFactory);
         }

@@ -7,17 +7,17 @@ namespace Priravio
 {
     internal static class DiagnosticsExtensions
     {
-        public static gh_eval_bd6 eval_a<T>(this gh_eval_abb services, T owner)
+        public static IDiagnostics eval_a<T>(this IServiceScopeContext services, T owner)
         {
-            return gh_eval_aba.eval_b<gh_eval_bd7>(services).eval_om(owner);
+            return ServiceScopeContextExtensions.eval_b<IDiagnosticsProvider>(services).eval_om(owner);
         }
 
-        public static gh_eval_bd6 GetDiagnostics<T>(this gh_eval_abb services, T owner, string name)
+        public static IDiagnostics GetDiagnostics<T>(this IServiceScopeContext services, T owner, string name)
         {
-            return gh_eval_aba.eval_b<gh_eval_bd7>(services).eval_on(owner, name);
+            return ServiceScopeContextExtensions.eval_b<IDiagnosticsProvider>(services).eval_on(owner, name);
         }
 
-        public static TraceObject eval_b(gh_eval_bd6 diagnostics)
+        public static TraceObject eval_b(IDiagnostics diagnostics)
         {
             var trace = new TraceObject($"Aggregate.{diagnostics.eval_oo()}");
             var current = diagnostics;
@@ -34,7 +34,7 @@ namespace Priravio
             return trace;
         }
 
-        private static void AddTraces(gh_eval_bd6 diagnostics, TraceObject trace)
+        private static void AddTraces(IDiagnostics diagnostics, TraceObject trace)
         {
             var errorCollection = diagnostics.eval_or();
             var errors = errorCollection?.Items;
@@ -50,7 +50,7 @@ namespace Priravio
             AddEntries(debugs, debugTarget);
         }
 
-        public static List<TraceItem> CollectEntries(gh_eval_bd6 diagnostics)
+        public static List<TraceItem> CollectEntries(IDiagnostics diagnostics)
         {
             var entries = new List<TraceItem>();
             var current = diagnostics;
@@ -67,7 +67,7 @@ namespace Priravio
             return entries;
         }
 
-        private static void AddErrors(gh_eval_bd6 diagnostics, List<TraceItem> entries)
+        private static void AddErrors(IDiagnostics diagnostics, List<TraceItem> entries)
         {
             var errors = diagnostics.eval_or()?.Items;
             if (errors == null || errors.Count <= 0)
@@ -82,7 +82,7 @@ namespace Priravio
             return CreateDiagnostics(owner, services: null, factory);
         }
 
-        public static TypedDiagnostics<T> CreateDiagnostics<T>(T owner, gh_eval_abb services, ILoggerFactory factory)
+        public static TypedDiagnostics<T> CreateDiagnostics<T>(T owner, IServiceScopeContext services, ILoggerFactory factory)
         {
             var logger = CreateLogger<T>(factory);
             return new TypedDiagnostics<T>(owner, null, null, 0, null, services, factory, logger);
@@ -96,18 +96,18 @@ namespace Priravio
 
         internal static ILogger CreateLogger(Type type, ILoggerFactory factory)
         {
-            return gh_eval_x7.eval_a(type, factory);
+            return LoggerHelper.eval_a(type, factory);
         }
 
         internal static ILogger<T> CreateLogger<T>(ILoggerFactory factory)
         {
-            return gh_eval_x7.eval_a<T>(factory);
+            return LoggerHelper.eval_a<T>(factory);
         }
 
         internal static ILogger<T> CreateLogger<T>(ILoggerFactory factory, string name)
         {
-            var categoryName = $"{gh_eval_x7.eval_a<T>()}_{name}";
-            return gh_eval_x7.eval_a<T>(factory, categoryName);
+            var categoryName = $"{LoggerHelper.eval_a<T>()}_{name}";
+            return LoggerHelper.eval_a<T>(factory, categoryName);
         }
 
         public static string CreateUniqueName(Type type)

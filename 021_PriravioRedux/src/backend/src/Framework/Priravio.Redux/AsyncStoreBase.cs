@@ -14,15 +14,15 @@ namespace Priravio.Redux;
 /// reactor 返回的后续 action 以重入方式继续调度。
 /// </summary>
 /// <typeparam name="T">Store 状态类型（引用类型）</typeparam>
-internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, gh_eval_bhu, IDisposable, gh_eval_bht<T>
+internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_bhu, IDisposable, IStateReader<T>
     where T : class, new()
 {
-    public gh_eval_bg5() : base(new T(), gh_eval_bh3.b) { }
+    public AsyncStore() : base(new T(), StoreDispatchMode.b) { }
 
-    public gh_eval_bg5(T initialState, gh_eval_bh3 mountDiagnosticMode = gh_eval_bh3.b)
+    public AsyncStore(T initialState, StoreDispatchMode mountDiagnosticMode = StoreDispatchMode.b)
         : base(null, initialState, mountDiagnosticMode) { }
 
-    public gh_eval_bg5(IEnumerable<gh_eval_bhj<T>>? plugins, T initialState, gh_eval_bh3 mountDiagnosticMode = gh_eval_bh3.b)
+    public AsyncStore(IEnumerable<ReducerHandler<T>>? plugins, T initialState, StoreDispatchMode mountDiagnosticMode = StoreDispatchMode.b)
         : base(plugins, initialState, mountDiagnosticMode) { }
 
     /// <summary>
@@ -49,7 +49,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// <summary>
     /// 在当前调度作用域内执行 action；作用域属于其他意图时先进入、结束后退出该作用域。
     /// </summary>
-    private async Task<T> DispatchAsync(IDispatcher? actionIntent, object action, CancellationToken ct, bool isReentrant, gh_eval_bh5? generatedAction = null)
+    private async Task<T> DispatchAsync(IDispatcher? actionIntent, object action, CancellationToken ct, bool isReentrant, IStateUpdateAction? generatedAction = null)
     {
         if (action is null)
             throw new ArgumentNullException(nameof(action));
@@ -60,21 +60,21 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
             return (await DispatchAsyncCore(actionIntent, action, ct, isReentrant, generatedAction)).a;
         }
 
-        ((gh_eval_wl)scope).eval_e();
+        ((ISuspendableDispatchScope)scope).eval_e();
         try
         {
             return (await DispatchAsyncCore(actionIntent, action, ct, isReentrant, generatedAction)).a;
         }
         finally
         {
-            ((gh_eval_wl)scope).a();
+            ((ISuspendableDispatchScope)scope).a();
         }
     }
 
     /// <summary>
     /// 基于源状态同步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p5(Func<T, T> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_p5(Func<T, T> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         var generatedAction = StateUpdate.Create(generator, generatedExecutionMode);
         return DispatchAsync(actionIntent, generatedAction, default, false, generatedAction);
@@ -83,7 +83,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// <summary>
     /// 以给定 action 为载荷，基于源状态同步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p6<TAction>(TAction action, Func<T, T> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_p6<TAction>(TAction action, Func<T, T> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
         var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
@@ -93,7 +93,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// <summary>
     /// 基于源状态与 action 同步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p7<TAction>(TAction action, Func<T, TAction, T> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_p7<TAction>(TAction action, Func<T, TAction, T> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
         var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
@@ -103,7 +103,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// <summary>
     /// 基于源状态异步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p8(Func<T, Task<T>> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_p8(Func<T, Task<T>> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         var generatedAction = StateUpdate.Create(generator, generatedExecutionMode);
         return DispatchAsync(actionIntent, generatedAction, default, false, generatedAction);
@@ -112,7 +112,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// <summary>
     /// 以给定 action 为载荷，基于源状态异步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p9<TAction>(TAction action, Func<T, Task<T>> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_p9<TAction>(TAction action, Func<T, Task<T>> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
         var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
@@ -122,7 +122,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// <summary>
     /// 基于源状态与 action 异步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_qa<TAction>(TAction action, Func<T, TAction, Task<T>> generator, IDispatcher actionIntent, gh_eval_bhv generatedExecutionMode = gh_eval_bhv.a)
+    public Task<T> eval_qa<TAction>(TAction action, Func<T, TAction, Task<T>> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
         var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
@@ -132,7 +132,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// <summary>
     /// 调度主流程：归约（含版本冲突重放或串行门控）→ reactor → observer。
     /// </summary>
-    private async Task<gh_eval_bic<T>> DispatchAsyncCore(IDispatcher? actionIntent, object action, CancellationToken ct, bool isReentrant, gh_eval_bh5? generatedAction)
+    private async Task<ReduceResult<T>> DispatchAsyncCore(IDispatcher? actionIntent, object action, CancellationToken ct, bool isReentrant, IStateUpdateAction? generatedAction)
     {
         var actionType = action.GetType();
         var rawAction = generatedAction?.eval_qc();
@@ -143,16 +143,16 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
 
         var reducers = generatedAction != null
             ? null
-            : eval_h<gh_eval_bhj<T>>(actionType, eval_e, eval_f);
+            : eval_h<ReducerHandler<T>>(actionType, eval_e, eval_f);
         var requestContext = new EffectDispatchContext(actionIntent,
             new ActionEnvelope(new ActionType(actionType), action),
             ct);
 
-        gh_eval_bhr<T> pluginContext;
-        gh_eval_bic<T> result;
+        DispatchState<T> pluginContext;
+        ReduceResult<T> result;
         if (reducers is { Length: > 0 } || generatedAction != null)
         {
-            if (generatedAction != null && generatedAction.eval_qd() == gh_eval_bhv.eval_b)
+            if (generatedAction != null && generatedAction.eval_qd() == StateUpdateConcurrency.eval_b)
             {
                 // 版本冲突时基于最新状态重放，超过上限视为死循环
                 var retryCount = 0;
@@ -161,7 +161,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
                 {
                     try
                     {
-                        pluginContext = gh_eval_big<T>.eval_h(requestContext, stateRef);
+                        pluginContext = StoreBase<T>.eval_h(requestContext, stateRef);
                         result = await ExecuteReduceAsync(pluginContext, reducers, generatedAction);
                         break;
                     }
@@ -178,7 +178,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
             {
                 var gate = eval_mi(actionIntent, action);
                 gate.WaitOne();
-                pluginContext = gh_eval_big<T>.eval_h(requestContext, eval_d);
+                pluginContext = StoreBase<T>.eval_h(requestContext, eval_d);
                 try
                 {
                     result = await ExecuteReduceAsync(pluginContext, reducers, generatedAction);
@@ -190,7 +190,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
             }
             else
             {
-                pluginContext = gh_eval_big<T>.eval_h(requestContext, eval_d);
+                pluginContext = StoreBase<T>.eval_h(requestContext, eval_d);
                 result = await ExecuteReduceAsync(pluginContext, reducers, generatedAction);
             }
 
@@ -199,17 +199,17 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
         else
         {
             var stateRef = eval_d;
-            pluginContext = gh_eval_big<T>.eval_h(requestContext, stateRef);
-            result = new gh_eval_bic<T>(stateRef.a, 0);
+            pluginContext = StoreBase<T>.eval_h(requestContext, stateRef);
+            result = new ReduceResult<T>(stateRef.a, 0);
         }
 
-        var reactors = eval_h<gh_eval_bhl<T>>(actionType, ae, af);
+        var reactors = eval_h<MiddlewareHandler<T>>(actionType, ae, af);
         if (reactors is { Length: > 0 })
         {
             await ReactAsync(pluginContext, reactors);
         }
 
-        var observers = eval_h<gh_eval_bgz<T>>(actionType, eval_g, ad);
+        var observers = eval_h<EffectHandler<T>>(actionType, eval_g, ad);
         if (observers is { Length: > 0 })
         {
             await ObserveAsync(pluginContext, observers);
@@ -223,10 +223,10 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// 执行归约并发布新状态；状态有变化时通知。
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    private async Task<gh_eval_bic<T>> ExecuteReduceAsync(gh_eval_bhr<T> pluginContext, gh_eval_bhj<T>[]? reducers, gh_eval_bh5? generatedAction)
+    private async Task<ReduceResult<T>> ExecuteReduceAsync(DispatchState<T> pluginContext, ReducerHandler<T>[]? reducers, IStateUpdateAction? generatedAction)
     {
-        var result = pluginContext.eval_d == gh_eval_bh4.eval_a
-            ? gh_eval_big<T>.eval_h(pluginContext)
+        var result = pluginContext.eval_d == StateUpdateActionType.eval_a
+            ? StoreBase<T>.eval_h(pluginContext)
             : await ReduceAsync(pluginContext, reducers, generatedAction);
 
         var newState = result.a;
@@ -244,16 +244,16 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// 先应用生成器（若有），再依次执行同步或异步 reducer，返回新状态与应用次数。
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    private async ValueTask<gh_eval_bic<T>> ReduceAsync(gh_eval_bhr<T> pluginContext, gh_eval_bhj<T>[]? reducers, gh_eval_bh5? generatedAction)
+    private async ValueTask<ReduceResult<T>> ReduceAsync(DispatchState<T> pluginContext, ReducerHandler<T>[]? reducers, IStateUpdateAction? generatedAction)
     {
         var appliedCount = 0;
         var state = pluginContext.eval_i.a;
-        if (generatedAction is gh_eval_bh7<T> generator)
+        if (generatedAction is ISyncStateUpdateAction<T> generator)
         {
             state = generator.qe(pluginContext.eval_i.a);
             appliedCount++;
         }
-        else if (generatedAction is gh_eval_bh6<T> asyncGenerator)
+        else if (generatedAction is IAsyncStateUpdateAction<T> asyncGenerator)
         {
             state = await asyncGenerator.eval_qf(pluginContext.eval_i.a);
             appliedCount++;
@@ -261,12 +261,12 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
 
         if (reducers is not { Length: > 0 })
         {
-            return new gh_eval_bic<T>(state, appliedCount);
+            return new ReduceResult<T>(state, appliedCount);
         }
 
         if (eval_e is not { Length: > 0 })
         {
-            return new gh_eval_bic<T>(state, 0);
+            return new ReduceResult<T>(state, 0);
         }
 
         foreach (var reducer in reducers)
@@ -283,13 +283,13 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
             }
         }
 
-        return new gh_eval_bic<T>(state, appliedCount);
+        return new ReduceResult<T>(state, appliedCount);
     }
 
     /// <summary>
     /// 依次执行 reactor，并以重入方式调度其返回的后续 action。
     /// </summary>
-    private async ValueTask ReactAsync(gh_eval_bhr<T> pluginContext, gh_eval_bhl<T>[]? reactors)
+    private async ValueTask ReactAsync(DispatchState<T> pluginContext, MiddlewareHandler<T>[]? reactors)
     {
         if (reactors is not { Length: > 0 })
         {
@@ -304,14 +304,14 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
 
             if (followUp != null && followUp.Action != null)
             {
-                gh_eval_big<T>.eval_h(pluginContext, followUp.Action);
+                StoreBase<T>.eval_h(pluginContext, followUp.Action);
                 await DispatchAsync(pluginContext.eval_e, followUp.Action, pluginContext.eval_h, true);
             }
             else if (followUp?.Actions is { Length: > 0 } followUpActions)
             {
                 foreach (var followUpAction in followUpActions)
                 {
-                    gh_eval_big<T>.eval_h(pluginContext, followUpAction);
+                    StoreBase<T>.eval_h(pluginContext, followUpAction);
                     await DispatchAsync(pluginContext.eval_e, followUpAction, pluginContext.eval_h, true);
                 }
             }
@@ -321,7 +321,7 @@ internal class gh_eval_bg5<T> : gh_eval_big<T>, gh_eval_bhx<T>, gh_eval_bhz<T>, 
     /// <summary>
     /// 依次通知 observer（同步优先，否则异步等待）。
     /// </summary>
-    private async ValueTask ObserveAsync(gh_eval_bhr<T> pluginContext, gh_eval_bgz<T>[]? observers)
+    private async ValueTask ObserveAsync(DispatchState<T> pluginContext, EffectHandler<T>[]? observers)
     {
         if (observers is not { Length: > 0 })
         {

@@ -17,7 +17,7 @@ using Microsoft.CodeAnalysis.Scripting;
 using global::System.Collections.Immutable;
 using global::System.Reflection;
 
-class gh_eval_age<TSymbol> : ConsoleErrorListener<TSymbol>
+class SyntaxErrorTrackingListener<TSymbol> : ConsoleErrorListener<TSymbol>
 {
     bool _FoundAtLeastOneSyntaxError;
 

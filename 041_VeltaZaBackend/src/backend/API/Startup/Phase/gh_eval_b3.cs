@@ -4,7 +4,7 @@ using DrasaTec.Backend.Application.Host;
 /// <summary>
 /// 应用启动初始化任务
 /// </summary>
-internal interface gh_eval_b3
+internal interface IStartupInitializeManager
 {
 	/// <summary>
 	/// 启动初始化完成时结束的任务

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 /// <summary>
 /// 启动时异步初始化的服务
 /// </summary>
-internal interface gh_eval_bgr
+internal interface IAsyncInitService
 {
-	Task eval_bn(gh_eval_abb context);
+	Task eval_bn(IServiceScopeContext context);
 }

@@ -1,6 +1,6 @@
 /// <summary>
 /// 按上下文初始化的服务所用的初始化上下文
 /// </summary>
-internal interface gh_eval_bgu
+internal interface IInitContext
 {
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// 把启动阶段解析到的服务整理为要执行的列表
 /// </summary>
-internal interface gh_eval_bnl
+internal interface IStartupServiceListBuilder
 {
-	IReadOnlyList<gh_eval_bnn<TService>> eval_vu<TService>(List<TService> services, bool distinct) where TService : class;
+	IReadOnlyList<StartupServiceEntry<TService>> eval_vu<TService>(List<TService> services, bool distinct) where TService : class;
 }

@@ -5,18 +5,18 @@ using Microsoft.Extensions.Logging;
 /// <summary>
 /// 把启动阶段解析到的服务整理为要执行的列表：同一实现类型只执行一次（distinct），并记录各阶段的服务
 /// </summary>
-internal class gh_eval_bnm : gh_eval_bnl
+internal class StartupServiceListBuilder : IStartupServiceListBuilder
 {
-	private readonly ILogger<gh_eval_bnm> logger;
+	private readonly ILogger<StartupServiceListBuilder> logger;
 
-	public gh_eval_bnm(ILogger<gh_eval_bnm> logger)
+	public StartupServiceListBuilder(ILogger<StartupServiceListBuilder> logger)
 	{
 		this.logger = logger;
 	}
 
-	public IReadOnlyList<gh_eval_bnn<TService>> eval_vu<TService>(List<TService> services, bool distinct) where TService : class
+	public IReadOnlyList<StartupServiceEntry<TService>> eval_vu<TService>(List<TService> services, bool distinct) where TService : class
 	{
-		var items = services.Where(x => x != null).Select(x => new gh_eval_bnn<TService>(x.GetType(), x));
+		var items = services.Where(x => x != null).Select(x => new StartupServiceEntry<TService>(x.GetType(), x));
 		if (distinct)
 		{
 			items = items.GroupBy(x => x.eval_d()).Select(x => x.First());

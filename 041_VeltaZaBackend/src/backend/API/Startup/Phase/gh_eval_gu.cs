@@ -11,37 +11,37 @@ using VeltaZa;
 using VeltaZa.Common;
 using Priravio;
 
-internal class gh_eval_gu : gh_eval_b3
+internal class StartupInitializeManager : IStartupInitializeManager
 {
 	const bool Lock = false;
 
 	private Task<TaskErrorAuditLog> mInitTask;
 	private readonly IServiceScopeFactory ScopeFactory;
-	private readonly ILogger<gh_eval_gu> Logger;
-	private readonly gh_eval_bde AppLifetime;
+	private readonly ILogger<StartupInitializeManager> Logger;
+	private readonly BootCompletionAwaiter AppLifetime;
 	private readonly IServiceProvider ServiceProvider;
 	private readonly ModulePaths DatabaseSessionScopeFactory;
-	private readonly gh_eval_bnl TransientEntityFactory;
+	private readonly IStartupServiceListBuilder TransientEntityFactory;
 
-	public gh_eval_gu(IServiceProvider provider) : this(
+	public StartupInitializeManager(IServiceProvider provider) : this(
 		provider.GetRequiredService<IServiceProvider>(),
 		provider.GetRequiredService<IServiceScopeFactory>(),
-		provider.GetRequiredService<ILogger<gh_eval_gu>>(),
-		provider.GetRequiredService<gh_eval_bde>(),
+		provider.GetRequiredService<ILogger<StartupInitializeManager>>(),
+		provider.GetRequiredService<BootCompletionAwaiter>(),
 		provider.GetRequiredService<ModulePaths>(),
-		provider.GetRequiredService<gh_eval_bnl>()
+		provider.GetRequiredService<IStartupServiceListBuilder>()
 	)
 	{
 	}
 
 	private readonly TaskCompletionSource<TaskErrorAuditLog> mStartupSource = new();
-	public gh_eval_gu(
+	public StartupInitializeManager(
 		IServiceProvider provider,
 		IServiceScopeFactory scopeFactory,
-		ILogger<gh_eval_gu> logger,
-		gh_eval_bde applicationLifetime,
+		ILogger<StartupInitializeManager> logger,
+		BootCompletionAwaiter applicationLifetime,
 		ModulePaths databaseSessionScopeFactory,
-		gh_eval_bnl transientEntityFactory)
+		IStartupServiceListBuilder transientEntityFactory)
 	{
 		this.ScopeFactory = scopeFactory;
 		this.ServiceProvider = provider;
@@ -58,11 +58,11 @@ internal class gh_eval_gu : gh_eval_b3
 	/// <summary>
 	/// Starts the asynchronous operation and returns the startup task.
 	/// </summary>
-	public Task<TaskErrorAuditLog> StartupAsync(BackgroundTaskOwner sender, gh_eval_abb e)
+	public Task<TaskErrorAuditLog> StartupAsync(BackgroundTaskOwner sender, IServiceScopeContext e)
 	{
 		sender.eval_d(state =>
 		{
-			if (state == gh_eval_be3.Stopping)
+			if (state == BackgroundTaskStatus.Stopping)
 			{
 				Console.Out.WriteLine("EngineManager stopping...");
 			}
@@ -73,7 +73,7 @@ internal class gh_eval_gu : gh_eval_b3
 			using var context = sender.g();
 			try
 			{
-				var ret = await this.StartupAsync((gh_eval_bez)sender, e);
+				var ret = await this.StartupAsync((ICancellationCheck)sender, e);
 				this.Global = ret;
 				gh_eval_wr.eval_a<TaskErrorAuditLog>(mStartupSource, ret);
 				return ret;
@@ -87,14 +87,14 @@ internal class gh_eval_gu : gh_eval_b3
 		}, sender.eval_ae());
 	}
 
-	private async Task<TaskErrorAuditLog> StartupAsync(gh_eval_bez scope, gh_eval_abb context)
+	private async Task<TaskErrorAuditLog> StartupAsync(ICancellationCheck scope, IServiceScopeContext context)
 	{
 		var ret = new TaskErrorAuditLog();
-		await ServiceProvider.GetRequiredService<gh_eval_b1>().eval_a(context);
-		var trace = DiagnosticsExtensions.eval_a<gh_eval_gu>(context, this);
+		await ServiceProvider.GetRequiredService<AllStoresInitializer>().eval_a(context);
+		var trace = DiagnosticsExtensions.eval_a<StartupInitializeManager>(context, this);
 		try
 		{
-			gh_eval_aba.eval_b<IStatelessSession>(context);
+			ServiceScopeContextExtensions.eval_b<IStatelessSession>(context);
 			await this.InitializeAsync(scope, context, trace);
 		}
 		catch (Exception ex)
@@ -110,11 +110,11 @@ internal class gh_eval_gu : gh_eval_b3
 		return ret;
 	}
 
-	private async Task InitializeAsync(gh_eval_bez scope, gh_eval_abb context, gh_eval_bd6 trace)
+	private async Task InitializeAsync(ICancellationCheck scope, IServiceScopeContext context, IDiagnostics trace)
 	{
 		await this.PreInitAsync(context);
 
-		var list = ResolveServices<IInit>(context, "Init", gh_eval_aba.eval_a<IInit>(context));
+		var list = ResolveServices<IInit>(context, "Init", ServiceScopeContextExtensions.eval_a<IInit>(context));
 		if (list.Count > 0)
 		{
 			for (int i = 0; i < list.Count; i++)
@@ -132,18 +132,18 @@ internal class gh_eval_gu : gh_eval_b3
 		await this.AfterInitAsync(context);
 	}
 
-	private void InitService(gh_eval_bd6 trace, IInit service, int index, int count)
+	private void InitService(IDiagnostics trace, IInit service, int index, int count)
 	{
 		var name = service.GetType().FullName ?? service.GetType().Name;
-		gh_eval_bd6 span = null;
+		IDiagnostics span = null;
 		IServiceScope scope = null;
 		IDisposable context = null;
 		try
 		{
-			span = ((gh_eval_bd7)trace).eval_on<IInit>(service, "InitAsync");
+			span = ((IDiagnosticsProvider)trace).eval_on<IInit>(service, "InitAsync");
 			scope = ScopeFactory.CreateScope();
-			context = (IDisposable)gh_eval_aba.eval_a(scope);
-			service.b5((gh_eval_abb)context);
+			context = (IDisposable)ServiceScopeContextExtensions.eval_a(scope);
+			service.b5((IServiceScopeContext)context);
 		}
 		catch (Exception ex)
 		{
@@ -170,11 +170,11 @@ internal class gh_eval_gu : gh_eval_b3
 		item.Dispose();
 	}
 
-	private async Task InitAsync(gh_eval_abb context)
+	private async Task InitAsync(IServiceScopeContext context)
 	{
-		var list = ResolveServices<gh_eval_bgr>(context, "InitAsync",
-			gh_eval_aaj.eval_a<gh_eval_bgr>(gh_eval_aba.eval_a<gh_eval_bgr>(context),
-				InitSub1("InitAsync"), ProcessInitSub1<gh_eval_bgr>("InitAsync")));
+		var list = ResolveServices<IAsyncInitService>(context, "InitAsync",
+			StartupPhaseHelper.eval_a<IAsyncInitService>(ServiceScopeContextExtensions.eval_a<IAsyncInitService>(context),
+				InitSub1("InitAsync"), ProcessInitSub1<IAsyncInitService>("InitAsync")));
 		if (list.Count > 0)
 		{
 			foreach (var item in list)
@@ -195,10 +195,10 @@ internal class gh_eval_gu : gh_eval_b3
 	/// <summary>
 	/// 应用初始化任务
 	/// </summary>
-	private async Task PreInitAsync(gh_eval_abb context)
+	private async Task PreInitAsync(IServiceScopeContext context)
 	{
 		var list = ResolveServices<IPreInit>(context, "PreInitAsync",
-			gh_eval_aaj.eval_a<IPreInit>(gh_eval_aba.eval_a<IPreInit>(context),
+			StartupPhaseHelper.eval_a<IPreInit>(ServiceScopeContextExtensions.eval_a<IPreInit>(context),
 				InitSub1("PreInitAsync"), ProcessInitSub1<IPreInit>("PreInitAsync")));
 		if (list.Count > 0)
 		{
@@ -217,10 +217,10 @@ internal class gh_eval_gu : gh_eval_b3
 		}
 	}
 
-	private async Task AfterInitAsync(gh_eval_abb context)
+	private async Task AfterInitAsync(IServiceScopeContext context)
 	{
 		var list = ResolveServices<IPostInit>(context, "AfterInitAsync",
-			gh_eval_aaj.eval_a<IPostInit>(gh_eval_aba.eval_a<IPostInit>(context),
+			StartupPhaseHelper.eval_a<IPostInit>(ServiceScopeContextExtensions.eval_a<IPostInit>(context),
 				InitSub1("AfterInitAsync"), ProcessInitSub1<IPostInit>("AfterInitAsync")));
 		if (list.Count > 0)
 		{
@@ -249,11 +249,11 @@ internal class gh_eval_gu : gh_eval_b3
 		return null;
 	}
 
-	protected async Task ProcessInitAsync<TContext>(gh_eval_bez scope, gh_eval_abb context, TContext initContext)
-		where TContext : gh_eval_bgu
+	protected async Task ProcessInitAsync<TContext>(ICancellationCheck scope, IServiceScopeContext context, TContext initContext)
+		where TContext : IInitContext
 	{
 		var name = "InitAsync<" + typeof(TContext).FullName + ">";
-		var list = ResolveServices<gh_eval_bgt<TContext>>(context, name, gh_eval_aba.eval_a<gh_eval_bgt<TContext>>(context));
+		var list = ResolveServices<IInitWithContext<TContext>>(context, name, ServiceScopeContextExtensions.eval_a<IInitWithContext<TContext>>(context));
 		if (list.Count > 0)
 		{
 			for (int i = 0; i < list.Count; i++)
@@ -276,7 +276,7 @@ internal class gh_eval_gu : gh_eval_b3
 		}
 	}
 
-	private IReadOnlyList<gh_eval_bnn<TService>> ResolveServices<TService>(gh_eval_abb context, string phaseName, IEnumerable<TService> services)
+	private IReadOnlyList<StartupServiceEntry<TService>> ResolveServices<TService>(IServiceScopeContext context, string phaseName, IEnumerable<TService> services)
 		where TService : class
 	{
 		var list = services != null ? services.ToList() : null;
@@ -284,6 +284,6 @@ internal class gh_eval_gu : gh_eval_b3
 		{
 			return TransientEntityFactory.eval_vu<TService>(list, true);
 		}
-		return Array.Empty<gh_eval_bnn<TService>>();
+		return Array.Empty<StartupServiceEntry<TService>>();
 	}
 }

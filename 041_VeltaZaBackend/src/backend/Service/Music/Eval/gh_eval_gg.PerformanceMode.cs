@@ -7,7 +7,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
     /// <summary>
     /// 性能模式（<see cref="IPerformanceModeManager"/>）：读取当前生效的模式；切换时应用并保存到 tz_PerformanceSetting。
     /// </summary>
-    partial class gh_eval_gg
+    partial class PerformanceModeManager
     {
         public Task<PerformanceModes> GetPerformanceModeAsync()
         {

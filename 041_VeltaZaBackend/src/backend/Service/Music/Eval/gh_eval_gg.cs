@@ -14,9 +14,9 @@ using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
 namespace VeltaZa.Backend.Service.Music.Eval
 {
-    partial class gh_eval_gg : gh_eval_bg4<gh_eval_ow>, IPerformanceModeManager
+    partial class PerformanceModeManager : AsyncStoreAccessor<PerformanceSettingState>, IPerformanceModeManager
     {
-        private readonly gh_eval_ox _msst;
+        private readonly PerformanceSettingStore _msst;
         private ILogger _logger;
         /// <summary>
         /// 构造。
@@ -25,10 +25,10 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// <param name="msst"></param>
         /// <param name="appService"></param>
         /// <param name="logger"></param>
-        public gh_eval_gg(gh_eval_bhx<gh_eval_ow> appServiceDispatcher,
-            gh_eval_ox msst,
+        public PerformanceModeManager(IAsyncStore<PerformanceSettingState> appServiceDispatcher,
+            PerformanceSettingStore msst,
             IDispatcher appService,
-            ILogger<gh_eval_gg> logger)
+            ILogger<PerformanceModeManager> logger)
             : base(appServiceDispatcher, appService)
         {
             _msst = msst;
@@ -54,12 +54,12 @@ namespace VeltaZa.Backend.Service.Music.Eval
         {
             await this.Update<VolumeSourceReference>(new VolumeSourceReference(setting), state =>
             {
-                gh_eval_gg.eval_a(setting, _logger);
-                gh_eval_ow newState = state.eval_h();
+                PerformanceModeManager.eval_a(setting, _logger);
+                PerformanceSettingState newState = state.eval_h();
                 newState.Setting = setting;
-                newState.Current = new gh_eval_oy(setting, state.eval_e(), state.eval_a(), 0);
+                newState.Current = new PerformanceSettings(setting, state.eval_e(), state.eval_a(), 0);
                 return newState;
-            }, default(gh_eval_bhv));
+            }, default(StateUpdateConcurrency));
             await _msst.eval_dr(eval_ap());
         }
 
@@ -79,12 +79,12 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// <param name="element"></param>
         /// <param name="isAdded"></param>
         /// <returns></returns>
-        private async Task<gh_eval_ow> JumpAsync(int deltaX, int deltaY, gh_eval_gf element, bool isAdded)
+        private async Task<PerformanceSettingState> JumpAsync(int deltaX, int deltaY, gh_eval_gf element, bool isAdded)
         {
             return await this.Update(state =>
             {
                 return Jump(state, deltaX, deltaY, element, isAdded);
-            }, default(gh_eval_bhv));
+            }, default(StateUpdateConcurrency));
         }
 
         /// <summary>
@@ -96,20 +96,20 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// <param name="element"></param>
         /// <param name="isAdded"></param>
         /// <returns></returns>
-        private static gh_eval_ow Jump(gh_eval_ow state, int deltaX, int deltaY, gh_eval_gf element, bool isAdded)
+        private static PerformanceSettingState Jump(PerformanceSettingState state, int deltaX, int deltaY, gh_eval_gf element, bool isAdded)
         {
             System.ArgumentNullException.ThrowIfNull(state, nameof(state));
 
             int x = state.eval_a() + deltaX;
             int y = state.eval_e() + deltaY;
-            gh_eval_oy current = new gh_eval_oy(state.Setting, y, x, 0);
+            PerformanceSettings current = new PerformanceSettings(state.Setting, y, x, 0);
             var division = current.ParallelCount / (y < 1 ? 1 : y);
             if (y > 1)
             {
-                current = new gh_eval_oy(state.Setting, y, x, division < 0 ? 1 : division);
+                current = new PerformanceSettings(state.Setting, y, x, division < 0 ? 1 : division);
             }
-            gh_eval_ow newState = state.eval_h();
-            gh_eval_ow changes = newState;
+            PerformanceSettingState newState = state.eval_h();
+            PerformanceSettingState changes = newState;
             ImmutableArray<gh_eval_gf> fragments;
             if (!isAdded)
             {
@@ -132,31 +132,31 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// 在左边添加新的配乐素材。
         /// </summary>
         /// <returns></returns>
-        public async Task<gh_eval_v9<gh_eval_ow>> eval_f()
+        public async Task<UndoableChange<PerformanceSettingState>> eval_f()
         {
             var element = new gh_eval_gf();
             var result = await this.JumpAsync(0, 1, element, true);
-            return new gh_eval_v9<gh_eval_ow>(result, () => this.JumpAsync(0, -1, element, false).GetAwaiter().GetResult());
+            return new UndoableChange<PerformanceSettingState>(result, () => this.JumpAsync(0, -1, element, false).GetAwaiter().GetResult());
         }
 
         /// <summary>
         /// 在底下添加新的配乐素材。
         /// </summary>
         /// <returns></returns>
-        public async Task<gh_eval_v9<gh_eval_ow>> eval_e()
+        public async Task<UndoableChange<PerformanceSettingState>> eval_e()
         {
             var element = new gh_eval_gf();
             var result = await this.JumpAsync(1, 0, element, true);
-            return new gh_eval_v9<gh_eval_ow>(result, () => this.JumpAsync(-1, 0, element, false).GetAwaiter().GetResult());
+            return new UndoableChange<PerformanceSettingState>(result, () => this.JumpAsync(-1, 0, element, false).GetAwaiter().GetResult());
         }
 
         /// <summary>
         /// 获取当前的矩阵状态。
         /// </summary>
         /// <returns></returns>
-        public gh_eval_oy a()
+        public PerformanceSettings a()
         {
-            return eval_ap().Current ?? gh_eval_oy.eval_a;
+            return eval_ap().Current ?? PerformanceSettings.eval_a;
         }
     }
 }

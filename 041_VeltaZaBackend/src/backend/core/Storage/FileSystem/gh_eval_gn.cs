@@ -4,10 +4,10 @@ using Priravio.Modular.Base;
 /// <summary>
 /// The back end's own tables in the session factory: the performance setting (tz_PerformanceSetting).
 /// </summary>
-internal class gh_eval_gn : IDataAccessConfigurationContributor
+internal class BackendDataAccessContributor : IDataAccessConfigurationContributor
 {
     public void eval_b0(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings)
     {
-        mappings.FluentMappings.Add<VeltaZa.FileSystem.gh_eval_ov>();
+        mappings.FluentMappings.Add<VeltaZa.FileSystem.PerformanceModeSettingMap>();
     }
 }

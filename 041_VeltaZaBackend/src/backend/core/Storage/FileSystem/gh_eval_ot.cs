@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using VeltaZa.Ddd.BasicLibrary.Vmd.Setting;
 
 namespace VeltaZa.FileSystem
 {
-    internal class gh_eval_ot : gh_eval_bie<gh_eval_ow>
+    internal class PerformanceSettingReducers : ReducerBase<PerformanceSettingState>
     {
-        public override IEnumerable<gh_eval_bhj<gh_eval_ow>> eval_dp()
+        public override IEnumerable<ReducerHandler<PerformanceSettingState>> eval_dp()
         {
             yield break;
         }

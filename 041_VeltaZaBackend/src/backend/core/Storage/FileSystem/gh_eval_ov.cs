@@ -2,9 +2,9 @@ using FluentNHibernate.Mapping;
 
 namespace VeltaZa.FileSystem
 {
-    internal class gh_eval_ov : ClassMap<gh_eval_ou>
+    internal class PerformanceModeSettingMap : ClassMap<gh_eval_ou>
     {
-        public gh_eval_ov()
+        public PerformanceModeSettingMap()
         {
             Table("tz_PerformanceSetting");
             this.Not.LazyLoad();

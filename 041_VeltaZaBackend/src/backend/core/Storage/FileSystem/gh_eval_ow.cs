@@ -7,7 +7,7 @@ namespace VeltaZa.Ddd.BasicLibrary.Vmd.Setting
     /// <summary>
     /// 性能设置状态：保存的设置、当前生效的性能配置，以及并行度矩阵（CPU 列数、IO 行数与其中的素材）。
     /// </summary>
-    internal class gh_eval_ow
+    internal class PerformanceSettingState
     {
         private int cpuCount;
         private int ioCount;
@@ -15,7 +15,7 @@ namespace VeltaZa.Ddd.BasicLibrary.Vmd.Setting
 
         public gh_eval_ou Setting { get; set; }
 
-        public gh_eval_oy Current { get; set; }
+        public PerformanceSettings Current { get; set; }
 
         public int eval_a() => cpuCount;
 
@@ -32,6 +32,6 @@ namespace VeltaZa.Ddd.BasicLibrary.Vmd.Setting
         /// <summary>
         /// 复制当前状态。
         /// </summary>
-        public gh_eval_ow eval_h() => (gh_eval_ow)MemberwiseClone();
+        public PerformanceSettingState eval_h() => (PerformanceSettingState)MemberwiseClone();
     }
 }

@@ -1,8 +1,8 @@
 /// <summary>
-/// The SQL dialect (gh_eval_bg) of the program's database, PostgreSQL: 041's gh_eval_bi with table and column names quoted
-/// by double quotes (gh_eval_bi quotes them with backticks, which PostgreSQL does not take).
+/// The SQL dialect (gh_eval_bg) of the program's database, PostgreSQL: 041's MySqlCompatibleDialect with table and column names quoted
+/// by double quotes (MySqlCompatibleDialect quotes them with backticks, which PostgreSQL does not take).
 /// </summary>
-internal class PostgreSqlDialect : gh_eval_bi, gh_eval_bg
+internal class PostgreSqlDialect : MySqlCompatibleDialect, gh_eval_bg
 {
     string gh_eval_bg.eval_bf(string value) => Quote(value);
 

@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-internal static class gh_eval_bf
+internal static class HtmlTagBlanker
 {
     private static readonly Regex TagPattern;
 
@@ -9,7 +9,7 @@ internal static class gh_eval_bf
         return TagPattern.Replace(text, match => new string(' ', match.Value.Length));
     }
 
-    static gh_eval_bf()
+    static HtmlTagBlanker()
     {
         TagPattern = new Regex("<.*?>", RegexOptions.Compiled);
     }

@@ -1,7 +1,7 @@
 using System;
 using Priravio.Internal;
 
-internal class gh_eval_bh
+internal class DatabaseExceptionMatcher
 {
     public static bool eval_c(Exception exception)
     {

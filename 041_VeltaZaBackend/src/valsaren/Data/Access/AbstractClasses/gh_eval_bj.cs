@@ -1,6 +1,6 @@
 using VeltaZa.Backend.FileSystem;
 
-internal class gh_eval_bj
+internal class MySqlDialectHelper
 {
     public static string eval_g(string value)
     {
@@ -9,12 +9,12 @@ internal class gh_eval_bj
 
     public static string eval_f(string value)
     {
-        return eval_d(gh_eval_ac4.eval_a(value, FileSystemInfoReader.asz)) + "%";
+        return eval_d(FilePathHelper.eval_a(value, FileSystemInfoReader.asz)) + "%";
     }
 
     public static string eval_e(string value)
     {
-        return "%" + eval_d(gh_eval_ac4.eval_a(value, FileSystemInfoReader.asz)) + "%";
+        return "%" + eval_d(FilePathHelper.eval_a(value, FileSystemInfoReader.asz)) + "%";
     }
 
     public static string eval_d(string value)

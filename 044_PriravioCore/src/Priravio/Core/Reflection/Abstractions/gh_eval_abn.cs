@@ -13,7 +13,7 @@ namespace Priravio
     /// </summary>
     /// <typeparam name="TKey">key type</typeparam>
     /// <typeparam name="TValue">value type</typeparam>
-    class gh_eval_abn<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>
+    class ThreadSafeDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>
     {
         Dictionary<TKey, TValue> _snapshot = new Dictionary<TKey, TValue>();
         readonly ConcurrentDictionary<TKey, TValue> _concurrent = new ConcurrentDictionary<TKey, TValue>();
@@ -28,7 +28,7 @@ namespace Priravio
         /// <summary>
         /// Creates a new empty instance of the <see cref="ThreadSafeDictionary{TKey,TValue}"/> class.
         /// </summary>
-        public gh_eval_abn()
+        public ThreadSafeDictionary()
         {
         }
 
@@ -37,7 +37,7 @@ namespace Priravio
         /// Creates a new instance of the <see cref="ThreadSafeDictionary{TKey,TValue}"/> class with the
         /// contents of the given <paramref name="dictionary"/>.
         /// </summary>
-        public gh_eval_abn( Dictionary<TKey, TValue> dictionary)
+        public ThreadSafeDictionary( Dictionary<TKey, TValue> dictionary)
         {
             _snapshot = new Dictionary<TKey, TValue>(dictionary);
             _concurrent = new ConcurrentDictionary<TKey, TValue>(dictionary);
@@ -48,7 +48,7 @@ namespace Priravio
         /// Creates a new instance of the <see cref="ThreadSafeDictionary{TKey,TValue}"/> class with the
         /// contents of the given <paramref name="collection"/>.
         /// </summary>
-        public gh_eval_abn( IEnumerable<KeyValuePair<TKey, TValue>> collection)
+        public ThreadSafeDictionary( IEnumerable<KeyValuePair<TKey, TValue>> collection)
         {
             _snapshot = new Dictionary<TKey, TValue>(collection);
             _concurrent = new ConcurrentDictionary<TKey, TValue>(_snapshot);

@@ -4,7 +4,7 @@ internal class ResultSource<T> where T : class
 {
 	private readonly TaskCompletionSource<T> completionSource;
 
-	private gh_eval_aai<T> awaitable;
+	private ResultAwaitable<T> awaitable;
 
 	public ResultSource() : this(new TaskCompletionSource<T>())
 	{
@@ -13,7 +13,7 @@ internal class ResultSource<T> where T : class
 	public ResultSource(TaskCompletionSource<T> completionSource)
 	{
 		this.completionSource = completionSource;
-		this.awaitable = new gh_eval_aai<T>(completionSource.Task);
+		this.awaitable = new ResultAwaitable<T>(completionSource.Task);
 	}
 
 	public TaskCompletionSource<T> GetCompletionSource()
@@ -21,7 +21,7 @@ internal class ResultSource<T> where T : class
 		return this.completionSource;
 	}
 
-	public gh_eval_aai<T> GetAwaitable()
+	public ResultAwaitable<T> GetAwaitable()
 	{
 		return this.awaitable;
 	}

@@ -4,11 +4,11 @@ using System.Threading.Tasks;
 /// <summary>
 /// An awaitable over a task's result (handed out by <see cref="ResultSource{T}"/>).
 /// </summary>
-internal readonly struct gh_eval_aai<T>
+internal readonly struct ResultAwaitable<T>
 {
 	private readonly Task<T> task;
 
-	public gh_eval_aai(Task<T> task)
+	public ResultAwaitable(Task<T> task)
 	{
 		this.task = task;
 	}

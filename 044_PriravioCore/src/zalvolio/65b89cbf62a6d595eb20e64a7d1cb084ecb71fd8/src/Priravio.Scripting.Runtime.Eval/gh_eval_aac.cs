@@ -2,10 +2,10 @@ using System;
 
 namespace Priravio.Scripting.Runtime;
 
-class gh_eval_aac : gh_eval_z7, IDisposable {
+class BroadcastLogWriter : gh_eval_z7, IDisposable {
     Action _onDispose;
     readonly gh_eval_z7[] _targets;
-    public gh_eval_aac( gh_eval_z7[] targets,  Action onDispose) {
+    public BroadcastLogWriter( gh_eval_z7[] targets,  Action onDispose) {
         _onDispose = onDispose;
         _targets = targets ?? Array.Empty<gh_eval_z7>();
     }
@@ -49,7 +49,7 @@ class gh_eval_aac : gh_eval_z7, IDisposable {
         foreach (var s in _targets)
             s.eval_f4(code, format, args);
     }
-    public IDisposable eval_f5(gh_eval_aae options = null) {
+    public IDisposable eval_f5(PriravioHook options = null) {
         var disposables = new IDisposable[_targets.Length];
         for (var i = 0; i < _targets.Length; i++)
             disposables[i] = _targets[i].eval_f5(options);

@@ -2,7 +2,7 @@ using System.Text.Json;
 
 namespace Priravio.Scripting.Runtime;
 
-static class gh_eval_aad {
+static class LogWriterJsonExtensions {
     public static string eval_b(this gh_eval_z7 output, object value) {
         return eval_a(output, value);
     }

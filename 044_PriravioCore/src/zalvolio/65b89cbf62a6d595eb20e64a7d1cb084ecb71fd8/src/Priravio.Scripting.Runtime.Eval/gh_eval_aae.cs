@@ -1,4 +1,4 @@
 namespace Priravio.Scripting.Runtime;
 
-class gh_eval_aae {
+class PriravioHook {
 }

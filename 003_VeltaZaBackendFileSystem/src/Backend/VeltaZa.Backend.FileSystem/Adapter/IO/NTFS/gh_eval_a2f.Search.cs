@@ -9,7 +9,7 @@ using VeltaZa.Backend.FileSystem.Services;
 
 namespace VeltaZa.Backend.FileSystem;
 
-internal partial class gh_eval_a2f
+internal partial class VolumeIndexAccessor
 {
     /// <summary>The first record number of the volume's own files: those below are NTFS metadata files ($MFT...).</summary>
     private const uint FirstUserRecord = 16;
@@ -19,30 +19,30 @@ internal partial class gh_eval_a2f
 
     /// <summary>
     /// The volume's files and folders whose names hold the query's text (case and width aside), best first
-    /// (<see cref="gh_eval_azm"/>), as the page asks; an empty page while the volume has no index.
+    /// (<see cref="NtfsHitComparer"/>), as the page asks; an empty page while the volume has no index.
     /// </summary>
-    private async ValueTask<PaginatedResult<gh_eval_jn<gh_eval_a17>>> SearchAsync(gh_eval_aut query, gh_eval_azt callback)
+    private async ValueTask<PaginatedResult<ScoredHit<UsnRecordListItem>>> SearchAsync(VolumeNameSearchRequest query, VolumeSearchScope callback)
     {
         var database = await _service.eval_n();
-        var text = gh_eval_a2n.eval_a(query.eval_a, true);
+        var text = VolumeNameNormalizer.eval_a(query.eval_a, true);
         if (database == null || string.IsNullOrEmpty(text))
         {
-            return new PaginatedResult<gh_eval_jn<gh_eval_a17>>(query.eval_b, 0, Array.Empty<gh_eval_jn<gh_eval_a17>>());
+            return new PaginatedResult<ScoredHit<UsnRecordListItem>>(query.eval_b, 0, Array.Empty<ScoredHit<UsnRecordListItem>>());
         }
 
         var hits = Find(text, callback);
-        hits.Sort(gh_eval_azm.eval_a);
+        hits.Sort(NtfsHitComparer.eval_a);
         hits.Reverse();
         var page = query.eval_b;
-        return new PaginatedResult<gh_eval_jn<gh_eval_a17>>(page, hits.Count, hits.Skip(page.SkipCount).Take(page.TakeCount).ToArray());
+        return new PaginatedResult<ScoredHit<UsnRecordListItem>>(page, hits.Count, hits.Skip(page.SkipCount).Take(page.TakeCount).ToArray());
     }
 
-    private unsafe List<gh_eval_jn<gh_eval_a17>> Find(string text, gh_eval_azt callback)
+    private unsafe List<ScoredHit<UsnRecordListItem>> Find(string text, VolumeSearchScope callback)
     {
-        var hits = new List<gh_eval_jn<gh_eval_a17>>();
-        var line = gh_eval_a2n.eval_b(text);
-        var query = new gh_eval_a2g(new gh_eval_iq(line), line.Replace(" ", ""), true);
-        using (var read = _service.eval_a(new gh_eval_a19()))
+        var hits = new List<ScoredHit<UsnRecordListItem>>();
+        var line = VolumeNameNormalizer.eval_b(text);
+        var query = new LineMatchQuery(new LinePattern(line), line.Replace(" ", ""), true);
+        using (var read = _service.eval_a(new VolumeIndexReadOptions()))
         using (var ancestors = new NtfsEntryStore())
         {
             var lines = read.c.eval_d;
@@ -52,7 +52,7 @@ internal partial class gh_eval_a2f
             {
                 callback.eval_a.ThrowIfCancellationRequested();
                 // the node's name line: the lines stand in record order, one a node
-                if (lineOffset + gh_eval_aze.eval_b > lines.eval_g())
+                if (lineOffset + LineEntryHeader.eval_b > lines.eval_g())
                 {
                     break;
                 }
@@ -63,7 +63,7 @@ internal partial class gh_eval_a2f
                     continue;
                 }
 
-                var bucket = new gh_eval_ay4(1, lineOffset);
+                var bucket = new LineBucket(1, lineOffset);
                 lineOffset += entry->eval_h();
                 var node = read.eval_b.a((uint)index);
                 if (node.eval_c() || node.a->eval_d < FirstUserRecord || node.a->eval_e == ExtendRecord)
@@ -77,9 +77,9 @@ internal partial class gh_eval_a2f
                     continue;
                 }
 
-                var file = new gh_eval_a17(node, read.eval_b.eval_a(node, ancestors), _entry.Name);
+                var file = new UsnRecordListItem(node, read.eval_b.eval_a(node, ancestors), _entry.Name);
                 file.Path = file.Path;
-                hits.Add(new gh_eval_jn<gh_eval_a17>(file, score));
+                hits.Add(new ScoredHit<UsnRecordListItem>(file, score));
             }
         }
 

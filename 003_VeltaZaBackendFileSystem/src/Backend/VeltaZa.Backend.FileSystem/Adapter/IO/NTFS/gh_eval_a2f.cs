@@ -11,23 +11,24 @@ using Priravio.Collections.Pagination;
 using VeltaZa.Backend.FileSystem.Contracts;
 using Collections.Pooled;
 using VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
+using VeltaZa.Backend.FileSystem.Services;
 
 namespace VeltaZa.Backend.FileSystem;
 
 [DebuggerDisplay("Volume={_drive.Name}")]
-internal partial class gh_eval_a2f(gh_eval_azw _service) : IDisposable
+internal partial class VolumeIndexAccessor(UsnIndex _service) : IDisposable
 {
     private bool _Started;
 
-    private readonly gh_eval_azw _service = _service;
+    private readonly UsnIndex _service = _service;
     private readonly DriveInfo _drive = _service.c;
     private readonly VolumeInfo _entry = _service.eval_d;
 
-    public gh_eval_azw eval_a => _service;
+    public UsnIndex eval_a => _service;
 
-    public async ValueTask<PaginatedResult<gh_eval_jn<gh_eval_a17>>> eval_c(
-        gh_eval_aut query,
-        gh_eval_azt callback)
+    public async ValueTask<PaginatedResult<ScoredHit<UsnRecordListItem>>> eval_c(
+        VolumeNameSearchRequest query,
+        VolumeSearchScope callback)
     {
         return await SearchAsync(query, callback);
     }
@@ -41,7 +42,7 @@ internal partial class gh_eval_a2f(gh_eval_azw _service) : IDisposable
     {
         var key = filter.eval_d();
         var terms = filter.eval_c()
-            ?.Select(term => new gh_eval_lo(term.a, gh_eval_a2n.eval_a(in term.b, true)))
+            ?.Select(term => new gh_eval_lo(term.a, VolumeNameNormalizer.eval_a(in term.b, true)))
             .ToArray();
         return new gh_eval_lp(key, terms);
     }
@@ -78,13 +79,13 @@ internal partial class gh_eval_a2f(gh_eval_azw _service) : IDisposable
     }
 }
 
-internal ref struct gh_eval_a2g
+internal ref struct LineMatchQuery
 {
-    public readonly gh_eval_iq a;
+    public readonly LinePattern a;
     public readonly ReadOnlySpan<char> eval_b;
     public readonly bool eval_c;
 
-    public gh_eval_a2g(gh_eval_iq _store, ReadOnlySpan<char> pattern, bool reverse)
+    public LineMatchQuery(LinePattern _store, ReadOnlySpan<char> pattern, bool reverse)
     {
         eval_c = reverse;
         a = _store;

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// Normalizes a search text the way the volume index compares names: compatibility form (full-width letters and digits
 /// as their plain forms), and lower case when asked.
 /// </summary>
-internal static class gh_eval_a2n
+internal static class VolumeNameNormalizer
 {
     public static string eval_a(in string text, bool lowerCase)
     {

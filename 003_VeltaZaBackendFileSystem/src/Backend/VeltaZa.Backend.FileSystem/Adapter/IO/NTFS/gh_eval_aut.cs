@@ -2,11 +2,11 @@
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// A file-name search of a volume index (<see cref="gh_eval_a2f"/>): the text the names hold and the page asked for.
+/// A file-name search of a volume index (<see cref="VolumeIndexAccessor"/>): the text the names hold and the page asked for.
 /// </summary>
-internal class gh_eval_aut
+internal class VolumeNameSearchRequest
 {
-    public gh_eval_aut(string text, Priravio.Collections.Pagination.Pagination pagination)
+    public VolumeNameSearchRequest(string text, Priravio.Collections.Pagination.Pagination pagination)
     {
         eval_a = text;
         eval_b = pagination;
@@ -16,6 +16,6 @@ internal class gh_eval_aut
 
     public Priravio.Collections.Pagination.Pagination eval_b { get; }
 
-    /// <summary>The directory filters the hits pass (the query service's, <see cref="gh_eval_aq8"/>); none: all pass.</summary>
-    public gh_eval_axv? eval_c { get; init; }
+    /// <summary>The directory filters the hits pass (the query service's, <see cref="VolumeQueryService"/>); none: all pass.</summary>
+    public SearchDirectoryFilters? eval_c { get; init; }
 }

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// <summary>
 /// The scope of a volume search: the search stops once the scope is disposed.
 /// </summary>
-internal sealed class gh_eval_azt : IDisposable
+internal sealed class VolumeSearchScope : IDisposable
 {
     private readonly CancellationTokenSource _cancellation = new();
 

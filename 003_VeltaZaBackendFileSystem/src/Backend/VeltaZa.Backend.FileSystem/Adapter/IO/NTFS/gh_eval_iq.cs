@@ -1,11 +1,11 @@
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// The pattern a line of the volume index is matched with (<see cref="gh_eval_a2g"/>): its text.
+/// The pattern a line of the volume index is matched with (<see cref="LineMatchQuery"/>): its text.
 /// </summary>
-internal sealed class gh_eval_iq
+internal sealed class LinePattern
 {
-    public gh_eval_iq(string text)
+    public LinePattern(string text)
     {
         eval_a = text;
     }

@@ -10,7 +10,7 @@ using VeltaZa.Backend.Startup.Database;
 namespace VeltaZa.Startup;
 
 /// <summary>
-///     The boot of the program's data store, started beside the host: runs the profile's database boot (006's gh_eval_bdb
+///     The boot of the program's data store, started beside the host: runs the profile's database boot (006's DatabaseBoot
 ///     flow: config files from the profile template, the profile's own PostgreSQL, database, schema and migrations) and
 ///     turns its outcome into the <see cref="BootStartupResult" /> that the start chain hands to what waits on it.
 /// </summary>
@@ -19,12 +19,12 @@ internal partial class BootStartupManager
     /// <summary>The setting that names the folder of the system's PostgreSQL programs (initdb, pg_ctl, postgres).</summary>
     public const string BinDirectoryKey = "Database:BinDirectory";
 
-    private readonly gh_eval_bdb _boot;
-    private readonly gh_eval_bdd _result;
+    private readonly DatabaseBoot _boot;
+    private readonly DatabaseBootResult _result;
 
     private readonly ILogger _logger;
 
-    private BootStartupManager(gh_eval_bdb boot, gh_eval_bdd result, ILogger logger)
+    private BootStartupManager(DatabaseBoot boot, DatabaseBootResult result, ILogger logger)
     {
         _boot = boot;
         _result = result;
@@ -45,13 +45,13 @@ internal partial class BootStartupManager
         NLogLoggerProvider loggerProvider)
     {
         var logger = loggerProvider.CreateLogger("DatabaseStartup");
-        gh_eval_bdb.SystemBinDirectory = configuration[BinDirectoryKey];
+        DatabaseBoot.SystemBinDirectory = configuration[BinDirectoryKey];
 
         BootStartupResult result;
         BootStartupManager manager = null;
         try
         {
-            var (boot, bootResult) = await gh_eval_bdb.PrepareStartupAsync(startupOption, loggerProvider, profileDirectory,
+            var (boot, bootResult) = await DatabaseBoot.PrepareStartupAsync(startupOption, loggerProvider, profileDirectory,
                 hostEnvironment, startupType, configuration);
             manager = new BootStartupManager(boot, bootResult, logger);
             AppDomain.CurrentDomain.ProcessExit += manager.OnProcessExit;
@@ -72,7 +72,7 @@ internal partial class BootStartupManager
     {
         AppDomain.CurrentDomain.ProcessExit -= OnProcessExit;
         await Database.Evaluator.StopAsync(Server.Process);
-        gh_eval_bdf.ClearConnectionPools();
+        DatabaseSessionFactoryBuilder.ClearConnectionPools();
     }
 
     private void OnProcessExit(object sender, EventArgs e)

@@ -4,18 +4,19 @@ using Microsoft.Extensions.DependencyInjection;
 using VeltaZa;
 using Priravio.Collections.Pagination;
 using VeltaZa.Backend.FileSystem.Search.Argument;
+using VeltaZa.Backend.Engine;
 
-internal class gh_eval_ap7 : gh_eval_aam
+internal class BoxService : gh_eval_aam
 {
-    private readonly gh_eval_aq8 _searchContextProvider;
-    private readonly gh_eval_a3d _searchOptions;
-    private readonly gh_eval_au1 _queryBuilder;
-    private readonly gh_eval_a5t _lexicalSearcher;
+    private readonly VolumeQueryService _searchContextProvider;
+    private readonly FileSystemFilterStore _searchOptions;
+    private readonly SearchQueryResolver _queryBuilder;
+    private readonly FileIndexEntryStore _lexicalSearcher;
     private readonly SearchResultComposer _resultMapper;
     private readonly Microsoft.Extensions.DependencyInjection.IServiceScopeFactory _scopeFactory;
-    private readonly gh_eval_apn _semanticSearcher;
+    private readonly SemanticFileSearcher _semanticSearcher;
 
-    public gh_eval_ap7(gh_eval_aq8 searchContextProvider, gh_eval_a3d searchOptions, gh_eval_au1 queryBuilder, gh_eval_a5t lexicalSearcher, SearchResultComposer resultMapper, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory, gh_eval_apn semanticSearcher)
+    public BoxService(VolumeQueryService searchContextProvider, FileSystemFilterStore searchOptions, SearchQueryResolver queryBuilder, FileIndexEntryStore lexicalSearcher, SearchResultComposer resultMapper, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory, SemanticFileSearcher semanticSearcher)
     {
         _searchContextProvider = searchContextProvider;
         _searchOptions = searchOptions;
@@ -26,17 +27,17 @@ internal class gh_eval_ap7 : gh_eval_aam
         _semanticSearcher = semanticSearcher;
     }
 
-    public async System.Threading.Tasks.Task<gh_eval_ab8<gh_eval_aup>> eval_a(PagedQuery input)
+    public async System.Threading.Tasks.Task<IPagedResult<FileSearchResultEntry>> eval_a(PagedQuery input)
     {
         return await this.eval_a(input, null);
     }
 
-    public async System.Threading.Tasks.Task<gh_eval_ab8<gh_eval_aup>> eval_a(PagedQuery input, Lucene.Net.Search.Query filter)
+    public async System.Threading.Tasks.Task<IPagedResult<FileSearchResultEntry>> eval_a(PagedQuery input, Lucene.Net.Search.Query filter)
     {
-        gh_eval_arc context = await _searchContextProvider.eval_a(input, _searchOptions);
+        SearchContextResult context = await _searchContextProvider.eval_a(input, _searchOptions);
         gh_eval_arb searchContext = context.eval_d();
         searchContext.eval_m().Start();
-        gh_eval_au0 request = await _searchContextProvider.eval_d(searchContext);
+        SearchQueryDefinition request = await _searchContextProvider.eval_d(searchContext);
         gh_eval_lk query = _queryBuilder.eval_mt(request);
         Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result = await SearchAsync(request, query, filter);
         if (result == null)
@@ -44,13 +45,13 @@ internal class gh_eval_ap7 : gh_eval_aam
             return null;
         }
         int total = result.Pagination?.Total ?? 0;
-        return await _resultMapper.ComposeAsync(new gh_eval_aur<FileSearchResult>(request, (gh_eval_ab8<FileSearchResult>)result, total), searchContext, null, false);
+        return await _resultMapper.ComposeAsync(new SearchResultPage<FileSearchResult>(request, (IPagedResult<FileSearchResult>)result, total), searchContext, null, false);
     }
 
-    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchAsync(gh_eval_au0 request, gh_eval_lk query, Lucene.Net.Search.Query filter)
+    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchAsync(SearchQueryDefinition request, gh_eval_lk query, Lucene.Net.Search.Query filter)
     {
         gh_eval_arb searchContext = request.eval_o();
-        bool lexicalEnabled = gh_eval_ap7.eval_a(searchContext);
+        bool lexicalEnabled = BoxService.eval_a(searchContext);
         if (filter != null)
         {
             if (!lexicalEnabled)
@@ -77,7 +78,7 @@ internal class gh_eval_ap7 : gh_eval_aam
 
     internal static bool eval_a(gh_eval_arb searchContext)
     {
-        return gh_eval_jz.eval_a(searchContext.eval_t(), SearchEngineSource.Lexical);
+        return QueryClauseExtensions.eval_a(searchContext.eval_t(), SearchEngineSource.Lexical);
     }
 
     private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchLexicalAsync(gh_eval_lk query, Lucene.Net.Search.Query filter)
@@ -91,11 +92,11 @@ internal class gh_eval_ap7 : gh_eval_aam
         }
         using (Microsoft.Extensions.DependencyInjection.IServiceScope scope = _scopeFactory.CreateScope())
         {
-            return await _lexicalSearcher.eval_a(gh_eval_aba.eval_a(scope), query);
+            return await _lexicalSearcher.eval_a(ServiceScopeContextExtensions.eval_a(scope), query);
         }
     }
 
-    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchHybridAsync(gh_eval_au0 request, gh_eval_lk query)
+    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchHybridAsync(SearchQueryDefinition request, gh_eval_lk query)
     {
         System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> lexicalTask = SearchLexicalAsync(query, null);
         System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> semanticTask = _semanticSearcher.eval_a(request);
@@ -110,7 +111,7 @@ internal class gh_eval_ap7 : gh_eval_aam
         {
             if (semanticTask.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
             {
-                return gh_eval_ap7.eval_a(request.eval_o().eval_o(), new Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>[]
+                return BoxService.eval_a(request.eval_o().eval_o(), new Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>[]
                 {
                     lexicalTask.Result,
                     semanticTask.Result

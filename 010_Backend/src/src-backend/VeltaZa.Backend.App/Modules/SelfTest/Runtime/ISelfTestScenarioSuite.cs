@@ -1,7 +1,7 @@
 namespace VeltaZa.Backend.App.Modules.SelfTest.Runtime;
 
 /// <summary>
-/// A suite of self-test scenarios of one category (registered as a service; the runner gh_eval_ao2 lists the scenarios
+/// A suite of self-test scenarios of one category (registered as a service; the runner SelfTestRunner lists the scenarios
 /// of all suites and runs each scenario through the suite of its category).
 /// </summary>
 internal interface ISelfTestScenarioSuite

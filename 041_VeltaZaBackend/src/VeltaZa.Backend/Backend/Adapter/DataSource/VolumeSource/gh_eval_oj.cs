@@ -12,7 +12,7 @@ internal static class VolumeHelper
 {
 	public const string SimulatedDriveFormat = "Simulated";
 
-	public static readonly Regex DrivePathRegex = gh_eval_ac4.eval_l;
+	public static readonly Regex DrivePathRegex = FilePathHelper.eval_l;
 
 	public static readonly bool IsWindows = RuntimeInformation.IsOSPlatform(OSPlatform.Windows);
 
@@ -20,17 +20,17 @@ internal static class VolumeHelper
 
 	public static bool IsSpecialPath(string path)
 	{
-		return gh_eval_ac4.eval_z(path);
+		return FilePathHelper.eval_z(path);
 	}
 
 	public static bool IsRootedVolumePath(string path)
 	{
-		return gh_eval_ac4.eval_y(path);
+		return FilePathHelper.eval_y(path);
 	}
 
 	public static bool IsVirtualVolumePath(string path)
 	{
-		return gh_eval_ac4.eval_v(path);
+		return FilePathHelper.eval_v(path);
 	}
 
 	public static bool IsSimulated(this VolumeInfo drive)
@@ -49,7 +49,7 @@ internal static class VolumeHelper
 
 	public static IntPtr eval_c(string drive)
 	{
-		IntPtr intPtr = gh_eval_qt.CreateFile($"\\\\.\\{drive.TrimEnd('\\', ':')}:", 2147483648u, 3u, IntPtr.Zero, 3u, 0u, IntPtr.Zero);
+		IntPtr intPtr = VolumeNativeMethods.CreateFile($"\\\\.\\{drive.TrimEnd('\\', ':')}:", 2147483648u, 3u, IntPtr.Zero, 3u, 0u, IntPtr.Zero);
 		if (intPtr.ToInt32() == -1)
 		{
 			throw new IOException("Drive returned invalid root handle", new Win32Exception(Marshal.GetLastWin32Error()));
@@ -110,7 +110,7 @@ internal static class VolumeHelper
 
 	public static string BuildPath(int extraSpaceCount, string name, RuntimePlatform bufferRecycler)
 	{
-		string text = new string(gh_eval_wh.eval_c(name, extraSpaceCount));
+		string text = new string(StringSpanExtensions.eval_c(name, extraSpaceCount));
 		if (bufferRecycler.eval_h())
 		{
 			return text.Replace("\\", "/");
@@ -144,12 +144,12 @@ internal static class VolumeHelper
 			.Replace('\\', '#');
 	}
 
-	public static VolumeInfo GetVolumeInfo(DirectoryInfo directory, gh_eval_bd6 logger)
+	public static VolumeInfo GetVolumeInfo(DirectoryInfo directory, IDiagnostics logger)
 	{
 		return GetVolumeInfo(new DriveInfo(directory.Root.Name), logger);
 	}
 
-	public static VolumeInfo GetVolumeInfo(DriveInfo drive, gh_eval_bd6 logger)
+	public static VolumeInfo GetVolumeInfo(DriveInfo drive, IDiagnostics logger)
 	{
 		string s = eval_b(drive.Name);
 		VolumeInfo volumeInfo = new VolumeInfo

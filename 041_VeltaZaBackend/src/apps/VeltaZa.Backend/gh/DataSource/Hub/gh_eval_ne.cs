@@ -1,6 +1,6 @@
 namespace gh;
 
-internal interface gh_eval_ne
+internal interface ITaskState
 {
     string Id { get; }
 

@@ -2,9 +2,9 @@ using System;
 
 namespace gh;
 
-internal class TaskStateSnapshot<TStatus>(string id, TStatus status) : gh_eval_ne
+internal class TaskStateSnapshot<TStatus>(string id, TStatus status) : ITaskState
 {
-    public TaskStateSnapshot(gh_eval_ne state, TStatus status) : this(state.Id, status)
+    public TaskStateSnapshot(ITaskState state, TStatus status) : this(state.Id, status)
     {
         TotalCount = state.TotalCount;
         RemainCount = state.RemainCount;

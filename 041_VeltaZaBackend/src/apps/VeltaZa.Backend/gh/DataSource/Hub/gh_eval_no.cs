@@ -3,15 +3,15 @@ using System.Threading;
 
 namespace gh;
 
-internal class TaskState<TStatus>(string id, TStatus status) : gh_eval_ne
+internal class TaskState<TStatus>(string id, TStatus status) : ITaskState
 {
     private int processingDoneCount;
 
-    public TaskState(TaskState<TStatus> state) : this((gh_eval_ne) state, state.Status)
+    public TaskState(TaskState<TStatus> state) : this((ITaskState) state, state.Status)
     {
     }
 
-    public TaskState(gh_eval_ne state, TStatus status) : this(state.Id, status)
+    public TaskState(ITaskState state, TStatus status) : this(state.Id, status)
     {
         TotalCount = state.TotalCount;
         RemainCount = state.RemainCount;

@@ -4,7 +4,7 @@ using System.Threading;
 namespace gh;
 
 [FlagAttribute]
-internal class StoredTaskState<TStatus> : gh_eval_ne
+internal class StoredTaskState<TStatus> : ITaskState
 {
     private int processingDoneCount;
 
@@ -12,7 +12,7 @@ internal class StoredTaskState<TStatus> : gh_eval_ne
     {
     }
 
-    public StoredTaskState(gh_eval_ne state, TStatus status) : this(state.Id, status)
+    public StoredTaskState(ITaskState state, TStatus status) : this(state.Id, status)
     {
         TotalCount = state.TotalCount;
         RemainCount = state.RemainCount;

@@ -2,7 +2,7 @@ using FluentNHibernate.Mapping;
 
 namespace gh;
 
-internal class TaskStateMap<TState> : ClassMap<TState> where TState : gh_eval_ne
+internal class TaskStateMap<TState> : ClassMap<TState> where TState : ITaskState
 {
     public TaskStateMap()
     {

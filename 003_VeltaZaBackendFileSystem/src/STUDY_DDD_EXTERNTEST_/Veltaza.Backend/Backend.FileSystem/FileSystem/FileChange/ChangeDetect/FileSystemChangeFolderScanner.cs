@@ -21,7 +21,7 @@ namespace VeltaZa.Backend.FileSystem.ChangeScan;
 /// </summary>
 internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
 {
-    private readonly gh_eval_a32 _ignoreRules;
+    private readonly FileSystemChangeIgnoreRules _ignoreRules;
     private readonly FileSystemChangeWatchQueue _changeQueue;
     private readonly FileSystemChangeTable _changeIds;
     private readonly ISessionFactory _sessionFactory;
@@ -29,7 +29,7 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
     private readonly ILogger<FileSystemChangeFolderScanner> _logger;
     private readonly SubscriptionFeatureGate _subscriptionGate;
 
-    public FileSystemChangeFolderScanner(gh_eval_a32 ignoreRules, FileSystemChangeWatchQueue changeQueue, FileSystemChangeTable changeIds, ISessionFactory sessionFactory,
+    public FileSystemChangeFolderScanner(FileSystemChangeIgnoreRules ignoreRules, FileSystemChangeWatchQueue changeQueue, FileSystemChangeTable changeIds, ISessionFactory sessionFactory,
         FileSystemChangeScanCenter center, ILogger<FileSystemChangeFolderScanner> logger, SubscriptionFeatureGate subscriptionGate)
     {
         _subscriptionGate = subscriptionGate;

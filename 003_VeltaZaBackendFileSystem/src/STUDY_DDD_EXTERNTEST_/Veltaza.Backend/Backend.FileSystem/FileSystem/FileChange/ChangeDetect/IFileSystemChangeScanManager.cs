@@ -16,7 +16,7 @@ internal interface IFileSystemChangeScanManager : IEntrySource
     IAsyncEnumerable<ITaskOperation> GetOperationsAsync(ITaskRestoreContext restoreContext, TaskRestoreOptions options);
 
     /// <summary>The FileSystemSource controller's ChangeScan starts a scan under this name.</summary>
-    async Task<gh_eval_be8> eval_c(string directory) => await CreateChangeScanAsync(directory);
+    async Task<ITaskOperation> eval_c(string directory) => await CreateChangeScanAsync(directory);
 
-    IAsyncEnumerable<gh_eval_be8> IEntrySource.eval_lw(gh_eval_abb context, BackgroundTaskOwner options) => GetOperationsAsync(context, options);
+    IAsyncEnumerable<ITaskOperation> IEntrySource.eval_lw(IServiceScopeContext context, BackgroundTaskOwner options) => GetOperationsAsync(context, options);
 }

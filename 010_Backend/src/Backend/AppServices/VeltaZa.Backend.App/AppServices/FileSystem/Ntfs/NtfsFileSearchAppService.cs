@@ -13,13 +13,13 @@ using Priravio.Windows;
 using VeltaZa.Backend.Application.Ref.FileSystem;
 using VeltaZa.Backend.FileSystem.Ntfs;
 using VeltaZa.Backend.Search.Contracts;
-using UsnIndex = VeltaZa.Backend.FileSystem.Services.gh_eval_azw;
-using UsnRecordListItem = VeltaZa.Backend.FileSystem.gh_eval_a17;
-using VolumeProvider = DordeTo.gh_eval_a2c;
+using UsnIndex = VeltaZa.Backend.FileSystem.Services.UsnIndex;
+using UsnRecordListItem = VeltaZa.Backend.FileSystem.UsnRecordListItem;
+using VolumeProvider = DordeTo.VolumeProvider;
 
 namespace VeltaZa.Backend.AppServices.FileSystem;
 
-internal class NtfsFileSearchAppService : gh_eval_v3 {
+internal class NtfsFileSearchAppService : IRemoteService {
     private readonly NtfsServiceClient ntfs;
     private readonly VolumeProvider volumeProvider;
     private readonly IServiceScopeFactory serviceScopeFactory;

@@ -7,13 +7,13 @@ using VeltaZa;
 using VeltaZa.Clients;
 using VeltaZa.Managers;
 
-internal class gh_eval_ea
+internal class CloudClient
 {
     private const string ClientId = "YOUR_CLIENT_ID";
 
     private const string OfficialHost = "userportal-v2.desk-search.example";
 
-    private readonly ILocalize<gh_eval_ea> _localizer;
+    private readonly ILocalize<CloudClient> _localizer;
     private IAccountApi _userApi;
     private IInvitationApi _tokenApi;
     private IClientAppApi _authApi;
@@ -23,8 +23,8 @@ internal class gh_eval_ea
 
     internal bool usesOtherHost;
 
-    public gh_eval_ea(
-        ILocalize<gh_eval_ea> aia,
+    public CloudClient(
+        ILocalize<CloudClient> aia,
         IAccountApi userApi,
         IInvitationApi tokenApi,
         IClientAppApi authApi,
@@ -176,7 +176,7 @@ internal class gh_eval_ea
     {
         var form = CreateHeaders(includeAuth: false);
 
-        await Execute(new gh_eval_b<string, string>(refreshToken, clientId),
+        await Execute(new RequestPair<string, string>(refreshToken, clientId),
             () => _authApi.AppAsync(form, refreshToken, clientId, default));
     }
 
@@ -234,7 +234,7 @@ internal class gh_eval_ea
     private Task<TResult> Execute<TState, TResult>(TState obj, Func<Task<TResult>> func, bool ensureAuth = true) =>
         _executor.ExecuteAsync(obj, func, ensureAuth);
 
-    public void eval_a(gh_eval_dc ticket, gh_eval_cl token)
+    public void eval_a(SignedInUser ticket, gh_eval_cl token)
     {
         switch (ticket)
         {

@@ -9,7 +9,7 @@ using TagLine = VeltaZa.AI.Semantic.Tagging.Projection.TagLine;
 
 namespace VeltaZa.AI.Semantic;
 
-internal class TagResolverAppService : ITagResolverAppService, gh_eval_v3
+internal class TagResolverAppService : ITagResolverAppService, IRemoteService
 {
     private readonly IImagePredictorProvider[] _imagePredictorProviders;
 

@@ -5,10 +5,10 @@ using Lucene.Net.Search;
 
 internal class TermVectorFilter : PredicateQueryFilter
 {
-    readonly gh_eval_j4[] sources;
+    readonly SearchFieldExpr[] sources;
     readonly string[] fieldNames;
 
-    public TermVectorFilter(gh_eval_j4[] a, Query b) : base(b)
+    public TermVectorFilter(SearchFieldExpr[] a, Query b) : base(b)
     {
         sources = a;
         fieldNames = a.SelectMany(source => source.FieldNames).Distinct().ToArray();

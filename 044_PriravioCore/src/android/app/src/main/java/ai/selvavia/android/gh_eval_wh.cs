@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Web;
 
-internal static class gh_eval_wh
+internal static class StringSpanExtensions
 {
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public static ReadOnlySpan<char> SliceSpan(this string value, int start)

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Priravio.Globalization;
 
-namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> : IModelBinder where TContent : class, gh_eval_abh {public async Task BindModelAsync(ModelBindingContext bindingContext)
+namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> : IModelBinder where TContent : class, IRemoteStreamContent {public async Task BindModelAsync(ModelBindingContext bindingContext)
     {
             var contents = GetCompatibleCollection<TContent>(bindingContext);
             await ReadContentsAsync(string.IsNullOrEmpty(bindingContext.ModelName) ? bindingContext.FieldName : bindingContext.ModelName, bindingContext, contents);
@@ -23,7 +23,7 @@ namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> 
             {
                 if (bindingContext.IsTopLevelObject)
                 {
-                    gh_eval_abi data2 = new gh_eval_abi(request.Body, null, request.ContentType, request.ContentLength, true);
+                    RemoteStreamContent data2 = new RemoteStreamContent(request.Body, null, request.ContentType, request.ContentLength, true);
                     contents.Add(gh_eval_wg.As<TContent>((object)data2));
                 }
 
@@ -44,7 +44,7 @@ namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> 
                     continue;
                 }
 
-                var data = new gh_eval_abi(item.OpenReadStream(), item.FileName, item.ContentType, item.Length, true);
+                var data = new RemoteStreamContent(item.OpenReadStream(), item.FileName, item.ContentType, item.Length, true);
                 contents.Add(gh_eval_wg.As<TContent>((object)data));
             }
         }
