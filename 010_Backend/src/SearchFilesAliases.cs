@@ -1,4 +1,3 @@
 // Aliases of part 010 for searching files: the searcher SearchAppService runs.
 global using gh_eval_brq = VeltaZa.Backend.Search.Contracts.Models.SearchRequest;
-global using gh_eval_bq1 = VeltaZa.FileSearchResultEntry;
 global using SearchTreeQueryInput = VeltaZa.Backend.Search.Contracts.Models.SearchRequest;

@@ -47,7 +47,7 @@ internal static class ReflectionHelper {
 
         if (typeInfo.IsGenericType) {
             if ((givenType.GetGenericTypeDefinition() == genericType)) {
-                eval_ad3.eval_a(result, givenType);
+                CollectionItemExtensions.eval_a(result, givenType);
             }
         }
 
@@ -58,7 +58,7 @@ internal static class ReflectionHelper {
             var interfaceType = interfaceTypes[index];
             if (System.Reflection.IntrospectionExtensions.GetTypeInfo(interfaceType).IsGenericType) {
                 if ((interfaceType.GetGenericTypeDefinition() == genericType)) {
-                    eval_ad3.eval_a(result, interfaceType);
+                    CollectionItemExtensions.eval_a(result, interfaceType);
                 }
             }
 

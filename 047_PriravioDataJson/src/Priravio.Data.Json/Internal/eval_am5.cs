@@ -129,13 +129,13 @@ internal static class JsonExtensions
 
         public static JsonSerializerSettings DefaultSettings { get; set; }
 
-        public static eval_anh ResolverSettings { get; set; }
+        public static FluentJsonSerializerSettings ResolverSettings { get; set; }
 
-        public static eval_anh IsoDateResolverSettings { get; set; }
+        public static FluentJsonSerializerSettings IsoDateResolverSettings { get; set; }
 
-        public static eval_anh CreateDefaultSettings()
+        public static FluentJsonSerializerSettings CreateDefaultSettings()
         {
-            return new eval_anh()
+            return new FluentJsonSerializerSettings()
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = Resolver,
@@ -157,19 +157,19 @@ internal static class JsonExtensions
                 MissingMemberHandling = MissingMemberHandling.Ignore
             };
             DefaultSettings = CreateDefaultSettings();
-            ResolverSettings = new eval_anh()
+            ResolverSettings = new FluentJsonSerializerSettings()
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = new CamelCaseContractResolver()
             }
-            .eval_a((JsonConverter)eval_ani.eval_a.eval_b);
-            IsoDateResolverSettings = new eval_anh()
+            .eval_a((JsonConverter)DataJsonConverters.eval_a.eval_b);
+            IsoDateResolverSettings = new FluentJsonSerializerSettings()
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = new CamelCaseContractResolver(),
                 DateFormatHandling = DateFormatHandling.IsoDateFormat
             }
-            .eval_a((JsonConverter)eval_ani.eval_a.a);
+            .eval_a((JsonConverter)DataJsonConverters.eval_a.a);
         }
     }
 }

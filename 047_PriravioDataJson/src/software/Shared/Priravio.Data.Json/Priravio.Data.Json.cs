@@ -69,7 +69,7 @@ internal sealed class CamelCaseContractResolver : JsonProxyContractResolver
             return value;
         }
 
-        eval_ajf stringBuilder = default;
+        PooledStringBuilder stringBuilder = default;
         for (int index = 0; index < value.Length; index++)
         {
             bool hasNext = index + 1 < value.Length;

@@ -14,5 +14,5 @@ internal static class SearchContextExtensions
 
     public static Func<SearchTreeNode, SearchPageRequest, Task<SearchQueryResult>> eval_m(this SearchContext context) => context.SearchQuery;
 
-    public static Func<gh_eval_bq1[], Task<FileSearchResultEntry[]>> eval_l(this SearchContext context) => context.ResolveResults;
+    public static Func<FileSearchResultEntry[], Task<FileSearchResultEntry[]>> eval_l(this SearchContext context) => context.ResolveResults;
 }

@@ -7,7 +7,7 @@ namespace VeltaZa.Backend.Search.Engine2;
 /// </summary>
 internal class SearchQueryResult
 {
-    public gh_eval_bq1[] Hits { get; set; }
+    public FileSearchResultEntry[] Hits { get; set; }
 
     public SearchPageRequest Pagination { get; set; }
 

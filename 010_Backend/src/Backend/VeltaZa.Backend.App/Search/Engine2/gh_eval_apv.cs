@@ -18,7 +18,7 @@ internal class SearchContext
 
 	public Func<SearchTreeNode, SearchPageRequest, Task<SearchQueryResult>> SearchQuery { get; set; }
 
-	public Func<gh_eval_bq1[], Task<FileSearchResultEntry[]>> ResolveResults { get; set; }
+	public Func<FileSearchResultEntry[], Task<FileSearchResultEntry[]>> ResolveResults { get; set; }
 
 	public SearchPageRequest Pagination => Request.Pagination ?? new SearchPageRequest();
 
