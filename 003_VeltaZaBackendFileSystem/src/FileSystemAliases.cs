@@ -8,4 +8,3 @@ global using JobDefinition = ITaskOperation;
 // The startup check of the index (FileSystemStartup): its items are the startup-check results, the index versions those of the sources.
 global using IndexInfoDto = VeltaZa.Backend.FileSystem.FileSystemSource;
 // Rows of tz_FileSystem and the folder browse (gh_eval_ax4 = FileSystemBrowseAppService).
-global using gh_eval_gl = VeltaZa.Backend.FileSystem.Entity;

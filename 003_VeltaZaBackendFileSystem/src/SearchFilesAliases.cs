@@ -3,4 +3,3 @@ global using gh_eval_ka = VeltaZa.FileSystem.Searching.SearchScope;
 global using gh_eval_axu = VeltaZa.FileSystem.Searching.DirectoryFilter;
 global using gh_eval_ix = global::SortField;
 global using gh_eval_aca = Priravio.Collections.Pagination.Pagination;
-global using gh_eval_e9 = VeltaZa.RecognitionTag;

@@ -90,7 +90,7 @@ internal class SearchResultComposer
             FileSearchResult current = item;
             var hit = (SearchHit<IFileSystemEntry, FileSearchDocument>)item;
             EntityFileSystem match = entries?.FirstOrDefault(entry =>
-                ((gh_eval_gl)entry).Path == ((IPathEntry)hit.b).Path);
+                ((Entity)entry).Path == ((IPathEntry)hit.b).Path);
 
             if (match != null)
             {

@@ -1,5 +1,4 @@
 // Names the callers of part 030 (Priravio.AspNetCore.Mvc.Conventions) use for classes of this part and of 044.
-global using gh_eval_ahk = global::ReflectionHelper;
 global using RemoteApiParameterLocation = Priravio.AspNetCore.Mvc.Conventions.Internal.Proxies.ProxyParameterSource;
 global using ServiceConventionControllerFeatureProvider = global::ServiceControllerFeatureProvider;
 global using Disposable = global::DelegateDisposable;

@@ -1,3 +1,2 @@
 // Names the callers of part 033 (Priravio.AspNetCore) use for classes of this part and of 044.
-global using gh_eval_wg = global::ObjectExtensions;
 global using SkipBasedPagination = Priravio.Collections.Pagination.OffsetPagination;

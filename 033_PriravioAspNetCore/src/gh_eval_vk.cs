@@ -32,7 +32,7 @@ internal class ApiExceptionFilterAttribute : ExceptionFilterAttribute
             base.OnException(context);
             return;
         }
-        ExceptionExtraInfo extraInfo = gh_eval_yx.GetExtraInfo(exception, false);
+        ExceptionExtraInfo extraInfo = ExceptionExtensions.GetExtraInfo(exception, false);
         HttpRequestException requestException = ExceptionUtil.FindMatching<HttpRequestException>(exception);
         int statusCode;
         if (IsUserFriendly(exception))

@@ -14,7 +14,7 @@ namespace VeltaZa.QueryLanguage
 	internal class CodeBuilder
 	{
 		private List<Block> blocks = new List<Block>();
-		private List<gh_eval_agm> symbols = new List<gh_eval_agm>();
+		private List<LabeledValue> symbols = new List<LabeledValue>();
 		private Block current;
 		private StringBuilder builder;
 
@@ -54,7 +54,7 @@ namespace VeltaZa.QueryLanguage
 			builder.Append(text);
 		}
 
-		public void Append(E token, string text, params gh_eval_agm[] items)
+		public void Append(E token, string text, params LabeledValue[] items)
 		{
 			builder.Append(text);
 			if (items != null && items.Length > 0)
@@ -76,7 +76,7 @@ namespace VeltaZa.QueryLanguage
 			get { return blocks; }
 		}
 
-		public List<gh_eval_agm> Symbols
+		public List<LabeledValue> Symbols
 		{
 			get { return symbols; }
 		}

@@ -14,13 +14,13 @@ internal class SubscriptionFeatureGate
 
     public async Task<bool> IsAllowedAsync()
     {
-        gh_eval_ct? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
+        Subscription? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
         return currentSubscription == null || await LicenseExtensions.IsSubscriptionExpiredAsync(currentSubscription);
     }
 
     public bool IsAllowed()
     {
-        gh_eval_ct? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
+        Subscription? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
         if (currentSubscription != null)
         {
             return LicenseExtensions.IsSubscriptionExpired(currentSubscription);

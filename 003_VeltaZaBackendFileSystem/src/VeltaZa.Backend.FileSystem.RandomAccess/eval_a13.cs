@@ -166,7 +166,7 @@ internal partial class VolumeIndexNodeResolver : IDisposable
 
         if ((*node).eval_e == nodeIndex)
         {
-            throw gh_eval_yx.WithExceptionId(new VeltaZaException("NTFS Database incorrect, ParentNodeIndex reference loop"), "NtfsDatabase.ParentNodeIndex_Loop_Reference");
+            throw ExceptionExtensions.WithExceptionId(new VeltaZaException("NTFS Database incorrect, ParentNodeIndex reference loop"), "NtfsDatabase.ParentNodeIndex_Loop_Reference");
         }
     }
 

@@ -35,27 +35,27 @@ internal static class ObjectCopyExtensions
 
     public static object Map(object source)
     {
-        return eval_ajh.Copy(source);
+        return ReflectionExtensions.Copy(source);
     }
 
     public static object Map(object source, object target)
     {
-        return eval_ajh.CopyPropertiesTo(source, target);
+        return ReflectionExtensions.CopyPropertiesTo(source, target);
     }
 
     public static TTarget MapTo<TSource, TTarget>(this TSource source, TTarget target)
     {
-        return eval_ajh.CopyToCheckNull<TSource, TTarget>(source, target);
+        return ReflectionExtensions.CopyToCheckNull<TSource, TTarget>(source, target);
     }
 
     public static T Populate<T>(this T source, T target)
     {
-        return eval_ajh.CopyToCheckNull<T>(source, target);
+        return ReflectionExtensions.CopyToCheckNull<T>(source, target);
     }
 
     public static TTarget CopyTo<TSource, TTarget>(this TSource source, TTarget target)
     {
-        return eval_ajh.CopyTo<TSource, TTarget>(source, target);
+        return ReflectionExtensions.CopyTo<TSource, TTarget>(source, target);
     }
 }
 

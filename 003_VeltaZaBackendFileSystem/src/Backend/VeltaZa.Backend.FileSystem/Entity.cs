@@ -3,7 +3,7 @@ using System;
 namespace VeltaZa.Backend.FileSystem;
 
 /// <summary>
-/// A row of tz_FileSystem (<c>gh_eval_gl</c>): the id, the row's version for optimistic locking, the file's version and
+/// A row of tz_FileSystem (<c>Entity</c>): the id, the row's version for optimistic locking, the file's version and
 /// latest version, its creation and setup times; the path is the entity's own (see <see cref="EntityFileSystem"/>).
 /// </summary>
 internal abstract class Entity

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem
 {
     [FlagAttribute]
     [System.Diagnostics.DebuggerDisplay("Id={Id},Name={Name},Directory={Directory},Version={Version}")]
-    internal partial class EntityFileSystem : gh_eval_gl, IFileObject, ISourceBound, IIdentifiable, IPathEntry, IFileIndexEntry, IFileEntry, IFileSystemEntry, IFileDocument
+    internal partial class EntityFileSystem : Entity, IFileObject, ISourceBound, IIdentifiable, IPathEntry, IFileIndexEntry, IFileEntry, IFileSystemEntry, IFileDocument
     {
         private FileEntryStatus _status;
         /// <summary>

@@ -19,7 +19,7 @@ internal class ServiceControllerInfo
 		ControllerType = controllerType;
 		Setting = setting;
 		ControllerModel = controllerModel;
-		RemoteServiceAttribute = gh_eval_ahk.GetSingleAttributeOfMemberOrDeclaringTypeOrDefault<RemoteServiceAttribute>((MemberInfo)controllerType, (RemoteServiceAttribute)null, true);
+		RemoteServiceAttribute = ReflectionHelper.GetSingleAttributeOfMemberOrDeclaringTypeOrDefault<RemoteServiceAttribute>((MemberInfo)controllerType, (RemoteServiceAttribute)null, true);
 	}
 
 	public RemoteServiceAttribute RemoteServiceAttribute { get; set; }

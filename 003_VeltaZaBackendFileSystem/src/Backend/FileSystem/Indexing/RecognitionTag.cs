@@ -1,7 +1,7 @@
 namespace VeltaZa;
 
 /// <summary>
-/// A tag recognized in a file, with how sure the recognition is (gh_eval_e9).
+/// A tag recognized in a file, with how sure the recognition is (RecognitionTag).
 /// </summary>
 internal class RecognitionTag
 {

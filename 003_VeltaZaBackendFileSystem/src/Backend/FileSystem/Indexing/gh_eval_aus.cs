@@ -4,7 +4,7 @@ namespace VeltaZa;
 
 internal static class SearchEvidenceFactory
 {
-    public static SearchEvidence[] eval_a(gh_eval_e9[] recognitions)
+    public static SearchEvidence[] eval_a(RecognitionTag[] recognitions)
     {
         if (recognitions is null) return null;
         if (!(recognitions.Length > 0)) return null;

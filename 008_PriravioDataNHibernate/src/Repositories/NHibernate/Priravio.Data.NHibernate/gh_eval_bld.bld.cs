@@ -33,26 +33,26 @@ internal static class CloneExtensions
 
     public static object Transform(object value)
     {
-        return gh_eval_w5.Copy(value);
+        return ReflectionExtensions.Copy(value);
     }
 
     public static object Transform(object value, object argument)
     {
-        return gh_eval_w5.CopyPropertiesTo(value, argument);
+        return ReflectionExtensions.CopyPropertiesTo(value, argument);
     }
 
     public static TTarget CopyPropertiesTo<TSource, TTarget>(this TSource source, TTarget target)
     {
-        return gh_eval_w5.CopyToCheckNull<TSource, TTarget>(source, target);
+        return ReflectionExtensions.CopyToCheckNull<TSource, TTarget>(source, target);
     }
 
     public static T MergeWith<T>(this T target, T source)
     {
-        return gh_eval_w5.CopyToCheckNull<T>(target, source);
+        return ReflectionExtensions.CopyToCheckNull<T>(target, source);
     }
 
     public static TTarget MapTo<TSource, TTarget>(this TSource source, TTarget target)
     {
-        return gh_eval_w5.CopyTo<TSource, TTarget>(source, target);
+        return ReflectionExtensions.CopyTo<TSource, TTarget>(source, target);
     }
 }

@@ -37,16 +37,16 @@ internal abstract class ApplicationServiceBase : IApplicationService, IRemoteSer
    }
 
    protected BusinessException eval_c(string message) {
-      return gh_eval_yx.MarkWarning(new BusinessException(message));
+      return ExceptionExtensions.MarkWarning(new BusinessException(message));
    }
 
    protected BusinessException eval_c(string message, Exception innerException) {
-      return gh_eval_yx.MarkWarning(new BusinessException(message, innerException));
+      return ExceptionExtensions.MarkWarning(new BusinessException(message, innerException));
    }
 
    protected BusinessException eval_c(string code, string message, Exception innerException) {
       string errorCode = code;
 
-      return gh_eval_yx.MarkWarning(new BusinessException(errorCode, message, null, innerException, LogLevel.Warning));
+      return ExceptionExtensions.MarkWarning(new BusinessException(errorCode, message, null, innerException, LogLevel.Warning));
    }
 }

@@ -55,7 +55,7 @@ internal class StartupServiceRegistration
             StateStoreRegistrations.c<IAlwaysReportedStartupCheck, gh_eval_bb1>().LifestyleSingleton(),
 #endif
             StateStoreRegistrations.eval_b<Install>(),
-            StateStoreRegistrations.eval_b<gh_eval_ct>(),
+            StateStoreRegistrations.eval_b<Subscription>(),
             a<HubMessenger>().LifestyleSingleton(),
             StateStoreRegistrations.eval_d<PerformanceSettingState>(),
             StateStoreRegistrations.eval_b<PerformanceSettingState, PerformanceSettingStore>(),

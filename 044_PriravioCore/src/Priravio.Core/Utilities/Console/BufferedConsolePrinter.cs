@@ -1,8 +1,8 @@
-internal abstract partial class PriravioLoggerBase : ILogContext, gh_eval_z7
+internal abstract partial class PriravioLoggerBase : ILogContext, ILogWriter
 {
 	string name;
 	int indentLevel;
-	gh_eval_z7 target;
+	ILogWriter target;
 
 	public abstract void eval_fq(int indent, string text);
 	public abstract void eval_fr(int indent, string format, params object[] args);

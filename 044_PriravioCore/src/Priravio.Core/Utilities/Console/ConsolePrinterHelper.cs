@@ -25,7 +25,7 @@ internal abstract partial class PriravioLoggerBase
 		return this.eval_f7(NullPriravioLogger.Instance);
 	}
 
-	public System.IDisposable eval_f7(gh_eval_z7 redirect)
+	public System.IDisposable eval_f7(ILogWriter redirect)
 	{
 		var scope = new RedirectScope();
 		scope.Owner = this;
@@ -44,7 +44,7 @@ internal abstract partial class PriravioLoggerBase
 	sealed class RedirectScope
 	{
 		public PriravioLoggerBase Owner;
-		public gh_eval_z7 Previous;
+		public ILogWriter Previous;
 
 		internal void Restore()
 		{

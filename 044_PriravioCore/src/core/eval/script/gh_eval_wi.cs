@@ -288,7 +288,7 @@ internal static class StringExtensions
 		if (typeInfo.a == TypeMetadataRegistry.ObjectType)
 		{
 			System.Type type = source.GetType();
-			properties = gh_eval_w5.GetAllProperties(type);
+			properties = ReflectionExtensions.GetAllProperties(type);
 			fields = type.GetFields();
 		}
 		else

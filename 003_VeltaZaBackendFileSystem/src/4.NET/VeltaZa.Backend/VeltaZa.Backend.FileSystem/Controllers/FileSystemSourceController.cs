@@ -106,7 +106,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 
 			if (_sourceRegistry.eval_c(model.Directory, false) == null)
 			{
-				throw gh_eval_yx.MarkWarning<InvalidOperationException>(new InvalidOperationException(this.a("此文件夹未加入索引")));
+				throw ExceptionExtensions.MarkWarning<InvalidOperationException>(new InvalidOperationException(this.a("此文件夹未加入索引")));
 			}
 
 			var source = (await _scanScheduler.eval_c(model.Directory)).eval_pd();

@@ -1,4 +1,4 @@
-// gh_eval_e9 (gh_eval_ayz.gh_eval_gt.gh_eval_e9): a global alias in SearchFilesAliases.cs
+// RecognitionTag (gh_eval_ayz.gh_eval_gt.gh_eval_e9): a global alias in SearchFilesAliases.cs
 
 
 
@@ -26,7 +26,7 @@ internal class FileSearchDocument : IFileDocument
 
     private readonly string[] _flags;
 
-    private gh_eval_e9[] _recognitionTags;
+    private RecognitionTag[] _recognitionTags;
 
     private SearchEvidence[] _evidences;
 
@@ -86,7 +86,7 @@ internal class FileSearchDocument : IFileDocument
 
 
 
-    public gh_eval_e9[] RecognitionTags
+    public RecognitionTag[] RecognitionTags
 
     {
 
@@ -132,7 +132,7 @@ internal class FileSearchDocument : IFileDocument
 
     public FileSearchDocument(string name, string directory, string path, string content, ContentReadStatus contentReadStatus, string[] flags = null,
 
-        gh_eval_e9[] recognitionTags = null)
+        RecognitionTag[] recognitionTags = null)
 
     {
 

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.Search.Engine2;
 /// </summary>
 internal class FileSearchExcerpts
 {
-    public FileSearchExcerpts(string name, string directory, string path, string content, ContentReadStatus contentStatus, gh_eval_e9[] recognitionTags, SearchEvidence[] evidences)
+    public FileSearchExcerpts(string name, string directory, string path, string content, ContentReadStatus contentStatus, RecognitionTag[] recognitionTags, SearchEvidence[] evidences)
     {
         Name = name;
         Directory = directory;
@@ -27,7 +27,7 @@ internal class FileSearchExcerpts
 
     public ContentReadStatus ContentStatus { get; set; }
 
-    public gh_eval_e9[] RecognitionTags { get; set; }
+    public RecognitionTag[] RecognitionTags { get; set; }
 
     public SearchEvidence[] Evidences { get; set; }
 }

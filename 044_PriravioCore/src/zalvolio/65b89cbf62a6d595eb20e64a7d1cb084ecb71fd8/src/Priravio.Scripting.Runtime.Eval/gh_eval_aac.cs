@@ -2,12 +2,12 @@ using System;
 
 namespace Priravio.Scripting.Runtime;
 
-class BroadcastLogWriter : gh_eval_z7, IDisposable {
+class BroadcastLogWriter : ILogWriter, IDisposable {
     Action _onDispose;
-    readonly gh_eval_z7[] _targets;
-    public BroadcastLogWriter( gh_eval_z7[] targets,  Action onDispose) {
+    readonly ILogWriter[] _targets;
+    public BroadcastLogWriter( ILogWriter[] targets,  Action onDispose) {
         _onDispose = onDispose;
-        _targets = targets ?? Array.Empty<gh_eval_z7>();
+        _targets = targets ?? Array.Empty<ILogWriter>();
     }
     public  void fv(object value) {
         foreach (var s in _targets)

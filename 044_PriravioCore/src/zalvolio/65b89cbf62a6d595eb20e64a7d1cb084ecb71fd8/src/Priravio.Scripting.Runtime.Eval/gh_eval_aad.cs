@@ -3,10 +3,10 @@ using System.Text.Json;
 namespace Priravio.Scripting.Runtime;
 
 static class LogWriterJsonExtensions {
-    public static string eval_b(this gh_eval_z7 output, object value) {
+    public static string eval_b(this ILogWriter output, object value) {
         return eval_a(output, value);
     }
-    public static string eval_a(this gh_eval_z7 output, object value) {
+    public static string eval_a(this ILogWriter output, object value) {
         string json; {
             json = eval_a(value);
             output.eval_fz(json);

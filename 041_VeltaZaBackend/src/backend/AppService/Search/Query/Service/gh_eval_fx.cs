@@ -28,7 +28,7 @@ class QueryCompiler
         }
         catch (QueryTransformException ex)
         {
-            gh_eval_yx.WithEx(ex, false).AsWarning().WithErrorCode("QueryStringCompilationError").WithCustomData(ex.Errors.
+            ExceptionExtensions.WithEx(ex, false).AsWarning().WithErrorCode("QueryStringCompilationError").WithCustomData(ex.Errors.
                 Select(a => new TransformTokenDto
                 {
                     TextOffset = a.TransformToken?.SourceRange,

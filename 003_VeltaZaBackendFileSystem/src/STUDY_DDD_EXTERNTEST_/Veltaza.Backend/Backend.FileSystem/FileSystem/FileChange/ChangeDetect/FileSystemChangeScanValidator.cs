@@ -23,7 +23,7 @@ internal class FileSystemChangeScanValidator : IFileSystemChangeScanValidator
         };
         if (message != null)
         {
-            throw gh_eval_yx.MarkWarning(new InvalidOperationException(message));
+            throw ExceptionExtensions.MarkWarning(new InvalidOperationException(message));
         }
     }
 }

@@ -212,7 +212,7 @@ internal class CloudClient
                     break;
                 }
 
-                throw gh_eval_yx.MarkWarning(new InvalidOperationException(_localizer.Localize("User not logged in")));
+                throw ExceptionExtensions.MarkWarning(new InvalidOperationException(_localizer.Localize("User not logged in")));
         }
 
         return CreateAuthHeaders(_session);
