@@ -8,7 +8,7 @@ namespace VeltaZa.Backend.FileSystem;
 internal partial class DefaultFileContentProvider : IFileContentProvider, IAsyncInitService {
     private async Task<string> ExtractTextAfterModifiedLineAsync(string text, FileIndexingProperties context)
     {
-        if (eval_d(text))
+        if (IsBlank(text))
         {
             return null;
         }
@@ -16,13 +16,13 @@ internal partial class DefaultFileContentProvider : IFileContentProvider, IAsync
         int modifiedIndex = text.IndexOf("Modified:", StringComparison.Ordinal);
         if (modifiedIndex == -1)
         {
-            return await eval_b(text, context);
+            return await TruncateTextAsync(text, context);
         }
 
         int lineEnd = text.IndexOf("\n", modifiedIndex, StringComparison.Ordinal);
         if (lineEnd == -1)
         {
-            return await eval_b(text, context);
+            return await TruncateTextAsync(text, context);
         }
 
         string remainder = text.Substring(lineEnd);
@@ -31,7 +31,7 @@ internal partial class DefaultFileContentProvider : IFileContentProvider, IAsync
             return null;
         }
 
-        return await eval_b(remainder, context);
+        return await TruncateTextAsync(remainder, context);
     }
 
     private async Task InitializeContentExtractHostAsync()
@@ -52,7 +52,7 @@ internal partial class DefaultFileContentProvider : IFileContentProvider, IAsync
             return;
         }
 
-        if (await eval_b())
+        if (await SelfTestAsync())
         {
             alm.LogInformation("[ContentExtractHost] successfully initialized.");
         }
@@ -64,7 +64,7 @@ internal partial class DefaultFileContentProvider : IFileContentProvider, IAsync
 
     private async Task<bool> SelfTestContentExtractHostAsync()
     {
-        string selfTestPath = DatabasePaths.eval_a(aln);
+        string selfTestPath = DatabasePaths.GetSelfTestFilePath(aln);
         (string content, Exception error) = await ContentExtractHostUtility.CheckAsync(selfTestPath, default(ExtractorType));
         if (string.IsNullOrEmpty(content))
         {

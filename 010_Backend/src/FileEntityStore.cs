@@ -18,7 +18,7 @@ internal class FileEntityStore
         _sessionFactory = sessionFactory;
     }
 
-    public async Task<IList<EntityFileSystem>> eval_a(IEnumerable<string> paths)
+    public async Task<IList<EntityFileSystem>> GetByPathsAsync(IEnumerable<string> paths)
     {
         string[] wanted = paths.Distinct().ToArray();
         using IStatelessSession session = _sessionFactory.OpenStatelessSession();

@@ -6,7 +6,7 @@ using Priravio.Collections.Pagination;
 /// </summary>
 internal static class PaginatedResultFactory
 {
-    public static PaginatedResult<T> eval_a<T>(IList<T> items, gh_eval_aca pagination, int total)
+    public static PaginatedResult<T> Create<T>(IList<T> items, gh_eval_aca pagination, int total)
     {
         return new PaginatedResult<T>(pagination, total, items);
     }

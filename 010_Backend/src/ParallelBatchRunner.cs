@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 /// </summary>
 internal static class ParallelBatchRunner
 {
-    public static async IAsyncEnumerable<TOut> eval_a<TIn, TOut>(IList<TIn> items,
+    public static async IAsyncEnumerable<TOut> RunBatchesAsync<TIn, TOut>(IList<TIn> items,
         Func<(IList<TIn> a, int b), Task<IAsyncEnumerable<TOut>>> run, int parallelism)
     {
         if (items.Count == 0)

@@ -11,17 +11,17 @@ using VeltaZa.FileSystem.Searching;
 /// </summary>
 internal static class SearchResultRules
 {
-    public static bool eval_b(gh_eval_arb context)
+    public static bool SupportsEnrichment(gh_eval_arb context)
     {
         return context != null;
     }
 
-    public static SearchPagingState eval_a(IPagedResult<FileSearchResult> page, gh_eval_arb context)
+    public static SearchPagingState GetPagingState(IPagedResult<FileSearchResult> page, gh_eval_arb context)
     {
         return new SearchPagingState();
     }
 
-    public static Task<FileSearchResultEntry> eval_a(FileSearchResult hit, SearchQueryDefinition options, gh_eval_lk searchContext,
+    public static Task<FileSearchResultEntry> CreateEntryAsync(FileSearchResult hit, SearchQueryDefinition options, gh_eval_lk searchContext,
         FileTextReader resultFactory, SearchResultHelper resultHelper, bool lightweight)
     {
         FileSearchResultEntry result = !lightweight && hit.b is IFileObject file

@@ -2,7 +2,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 /// <summary>
 /// The scope factory the search result composer (gpm.cs SearchResultComposer) opens its per-batch scope with
-/// (<see cref="eval_f9"/>: a new service scope of the program's container).
+/// (<see cref="CreateScope"/>: a new service scope of the program's container).
 /// </summary>
 internal class ServiceScopeOpener
 {
@@ -13,7 +13,7 @@ internal class ServiceScopeOpener
         _scopeFactory = scopeFactory;
     }
 
-    public IServiceScope eval_f9()
+    public IServiceScope CreateScope()
     {
         return _scopeFactory.CreateScope();
     }

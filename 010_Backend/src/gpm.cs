@@ -26,11 +26,11 @@ internal class SearchResultComposer
     public async ValueTask<IPagedResult<FileSearchResultEntry>> ComposeAsync(SearchResultPage<FileSearchResult> query, gh_eval_arb context, string source, bool lightweight)
     {
         Stopwatch totalWatch = ((ISearchPagingContext)context).eval_m();
-        SearchQueryDefinition options = query.eval_f();
-        bool supportsEnrichment = SearchResultRules.eval_b(options.eval_o());
+        SearchQueryDefinition options = query.GetSegment();
+        bool supportsEnrichment = SearchResultRules.SupportsEnrichment(options.GetSearchContext());
         bool skipEnrichment = lightweight || !supportsEnrichment;
-        IList<FileSearchResult> items = query.eval_e().Items;
-        gh_eval_lk searchContext = _contextFactory.eval_mt(options);
+        IList<FileSearchResult> items = query.GetValues().Items;
+        gh_eval_lk searchContext = _contextFactory.Resolve(options);
 
         ISearchResultPreprocessor[] preprocessors = _preprocessors;
         if (preprocessors != null && preprocessors.Length > 0)
@@ -46,31 +46,31 @@ internal class SearchResultComposer
             var hit = (SearchHit<IFileSystemEntry, FileSearchDocument>)item;
             if (hit.b is IFileObject)
             {
-                hit.eval_b();
+                hit.GetFile();
             }
         }
 
         int parallelism = skipEnrichment ? 1 : ProcessCpuLimit.eval_f().eval_c();
-        IAsyncEnumerable<FileSearchResultEntry> results = ParallelBatchRunner.eval_a<FileSearchResult, FileSearchResultEntry>(
+        IAsyncEnumerable<FileSearchResultEntry> results = ParallelBatchRunner.RunBatchesAsync<FileSearchResult, FileSearchResultEntry>(
             items,
             batch => Task.FromResult(EnumerateResultsAsync(batch.a, options, searchContext, skipEnrichment)),
             parallelism);
 
-        bool includeDetails = _settings.eval_h();
+        bool includeDetails = _settings.ShouldIncludeDetails();
         List<FileSearchResultEntry> resultList = await SequenceExtensions.eval_a<FileSearchResultEntry>(results);
-        SearchPagingState summary = SearchResultRules.eval_a(query.eval_e(), context);
-        return ResultSourceNamer.eval_a(
-            (IPagedResult<FileSearchResultEntry>)PaginatedResultFactory.eval_a<FileSearchResultEntry>(
+        SearchPagingState summary = SearchResultRules.GetPagingState(query.GetValues(), context);
+        return ResultSourceNamer.NameSources(
+            (IPagedResult<FileSearchResultEntry>)PaginatedResultFactory.Create<FileSearchResultEntry>(
                 resultList,
                 ((ISearchPagingContext)context).eval_o(),
-                query.eval_d()),
+                query.GetCount()),
             options, context, source, totalWatch.ElapsedMilliseconds, includeDetails, summary);
     }
 
     private async IAsyncEnumerable<FileSearchResultEntry> EnumerateResultsAsync(IList<FileSearchResult> items,
         SearchQueryDefinition options, gh_eval_lk searchContext, bool skipEnrichment)
     {
-        using IServiceScope scope = _scopeFactory.eval_f9();
+        using IServiceScope scope = _scopeFactory.CreateScope();
         FileTextReader resultFactory = scope.ServiceProvider.GetRequiredService<FileTextReader>();
         SearchResultHelper resultHelper = scope.ServiceProvider.GetRequiredService<SearchResultHelper>();
         FileEntityStore entryStore = scope.ServiceProvider.GetRequiredService<FileEntityStore>();
@@ -81,7 +81,7 @@ internal class SearchResultComposer
         IList<EntityFileSystem> entries = null;
         if (!skipEnrichment && missing.Length > 0)
         {
-            entries = await entryStore.eval_a(
+            entries = await entryStore.GetByPathsAsync(
                 missing.Select(item => ((IPathEntry)((SearchHit<IFileSystemEntry, FileSearchDocument>)item).b).Path));
         }
 
@@ -94,10 +94,10 @@ internal class SearchResultComposer
 
             if (match != null)
             {
-                current = new FileSearchResult((IFileEntry)match, ref hit.d, hit.a, hit.eval_b(), ref item.eval_a);
+                current = new FileSearchResult((IFileEntry)match, ref hit.d, hit.a, hit.GetFile(), ref item.MatchRef);
             }
 
-            yield return await SearchResultRules.eval_a(current, options, searchContext, resultFactory, resultHelper,
+            yield return await SearchResultRules.CreateEntryAsync(current, options, searchContext, resultFactory, resultHelper,
                 FileItemExtensions.b<IFileSystemEntry>(((SearchHit<IFileSystemEntry, FileSearchDocument>)current).b) == null | skipEnrichment);
         }
     }

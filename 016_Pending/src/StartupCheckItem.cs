@@ -13,7 +13,7 @@ internal class StartupCheckItem
 
     public Exception Exception;
 
-    public static StartupCheckItem eval_a(string message, Exception exception) => b(LogLevel.Error, message, exception);
+    public static StartupCheckItem CreateError(string message, Exception exception) => b(LogLevel.Error, message, exception);
 
     public static StartupCheckItem b(LogLevel level, string message, Exception exception) => new StartupCheckItem { a = level, Message = message, Exception = exception };
 

@@ -19,13 +19,13 @@ internal class StartupCheckRunner : IStartupMessageSink, IStartupCheckService, I
         this.checks = checks.ToArray<IPostStartupCheck>();
     }
 
-    public void eval_px(Exception exception)
+    public void AddException(Exception exception)
     {
-        this.messageBag.Add(StartupCheckItem.eval_a(exception.Message, exception));
+        this.messageBag.Add(StartupCheckItem.CreateError(exception.Message, exception));
         this.messages = this.messageBag.ToList<StartupCheckItem>();
     }
 
-    public void eval_a(StartupCheckItem message)
+    public void AddMessage(StartupCheckItem message)
     {
         this.messageBag.Add(message);
         this.messages = this.messageBag.ToList<StartupCheckItem>();
@@ -33,15 +33,15 @@ internal class StartupCheckRunner : IStartupMessageSink, IStartupCheckService, I
 
     void IStartupMessageSink.a(LogLevel level, string message, Exception exception)
     {
-        this.eval_a(StartupCheckItem.b(level, message, exception));
+        this.AddMessage(StartupCheckItem.b(level, message, exception));
     }
 
-    public StartupCheckItem[] eval_c()
+    public StartupCheckItem[] GetAllResults()
     {
         return this.allResults;
     }
 
-    public StartupCheckItem[] eval_b()
+    public StartupCheckItem[] GetReportedResults()
     {
         return this.reportedResults;
     }
@@ -65,7 +65,7 @@ internal class StartupCheckRunner : IStartupMessageSink, IStartupCheckService, I
         }
     }
 
-    public List<StartupCheckItem> eval_a()
+    public List<StartupCheckItem> GetMessages()
     {
         return this.messages;
     }

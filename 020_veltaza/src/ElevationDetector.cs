@@ -6,7 +6,7 @@ internal static class ElevationDetector
     [System.Runtime.InteropServices.DllImport("libc", EntryPoint = "geteuid")]
     private static extern uint geteuid();
 
-    public static bool eval_d()
+    public static bool IsElevated()
     {
         if (cachedIsElevated.HasValue)
         {
@@ -23,7 +23,7 @@ internal static class ElevationDetector
         {
             try
             {
-                return ProcessElevation.eval_b();
+                return ProcessElevation.IsElevated();
             }
             catch (System.Exception)
             {
@@ -54,7 +54,7 @@ internal static class ElevationDetector
             {
                 return false;
             }
-            return ProcessElevation.eval_b();
+            return ProcessElevation.IsElevated();
         }
         catch (System.Exception)
         {

@@ -23,7 +23,7 @@ internal static class ProcessElevation
     /// <summary>
     /// True when the process token is elevated; throws when the token cannot be read.
     /// </summary>
-    public static bool eval_b()
+    public static bool IsElevated()
     {
         using var process = Process.GetCurrentProcess();
         if (!OpenProcessToken(process.Handle, TokenQuery, out var token))

@@ -3,34 +3,34 @@ using System.Threading.Tasks;
 
 internal class StatusChangeRequest
 {
-	internal readonly BackgroundTaskStatus eval_a;
+	internal readonly BackgroundTaskStatus TargetStatus;
 
-	internal readonly BackgroundTaskPhase eval_b;
+	internal readonly BackgroundTaskPhase Phase;
 
-	internal readonly TimeSpan eval_c;
+	internal readonly TimeSpan Timeout;
 
-	internal readonly TaskCompletionSource<object> eval_d;
+	internal readonly TaskCompletionSource<object> Completion;
 
-	internal string eval_e;
+	internal string Reason;
 
 	public StatusChangeRequest(StatusChangeRequest source, BackgroundTaskPhase trigger)
 	{
-		eval_a = source.eval_a;
-		eval_c = source.eval_c;
-		eval_d = source.eval_d;
-		eval_b = trigger;
+		TargetStatus = source.TargetStatus;
+		Timeout = source.Timeout;
+		Completion = source.Completion;
+		Phase = trigger;
 	}
 
 	public StatusChangeRequest(BackgroundTaskStatus targetStatus, TimeSpan timeout, TaskCompletionSource<object> completion)
 	{
-		eval_a = targetStatus;
-		eval_c = timeout;
-		eval_d = completion;
+		TargetStatus = targetStatus;
+		Timeout = timeout;
+		Completion = completion;
 	}
 
 	public StatusChangeRequest(BackgroundTaskStatus targetStatus)
 	{
-		eval_a = targetStatus;
-		eval_c = default(TimeSpan);
+		TargetStatus = targetStatus;
+		Timeout = default(TimeSpan);
 	}
 }

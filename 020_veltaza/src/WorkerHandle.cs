@@ -17,12 +17,12 @@ internal readonly struct WorkerHandle
 
 	public DateTime? GetLastAliveTimeUtc()
 	{
-		return _worker.eval_i;
+		return _worker.LastAliveTimeUtc;
 	}
 
 	public string GetName()
 	{
-		return TaskName.eval_a(_worker.eval_ai());
+		return TaskName.eval_a(_worker.GetTaskName());
 	}
 
 	public bool IsActive()
@@ -32,42 +32,42 @@ internal readonly struct WorkerHandle
 
 	public bool IsStarted()
 	{
-		return _worker.eval_ac();
+		return _worker.IsRunning();
 	}
 
 	public bool IsStopped()
 	{
-		return _worker.eval_ab();
+		return _worker.IsPaused();
 	}
 
 	public BackgroundTaskStatus GetStatus()
 	{
-		return _worker.eval_af();
+		return _worker.GetStatus();
 	}
 
 	public Task GetCompletion()
 	{
-		return _worker.eval_ad();
+		return _worker.GetCompletion();
 	}
 
 	public CancellationToken GetCancellationToken()
 	{
-		return _worker.eval_ae();
+		return _worker.GetCancellationToken();
 	}
 
 	public void Cancel()
 	{
-		_worker.eval_v();
+		_worker.Cancel();
 	}
 
 	public OperationCanceledException CreateCanceledException()
 	{
-		return _worker.eval_u();
+		return _worker.CreateCancelledException();
 	}
 
 	public void Subscribe(Action<BackgroundTaskStatus> handler)
 	{
-		_worker.eval_d(handler);
+		_worker.OnStatusChanged(handler);
 	}
 
 	public static CancellationToken CancellationTokenOf(WorkerHandle handle)

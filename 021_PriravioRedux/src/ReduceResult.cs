@@ -2,11 +2,11 @@ internal struct ReduceResult<T>
 {
     public readonly T a;
 
-    public readonly int eval_b;
+    public readonly int AppliedCount;
 
     public ReduceResult(T value, int index)
     {
         this.a = value;
-        this.eval_b = index;
+        this.AppliedCount = index;
     }
 }

@@ -18,10 +18,10 @@ internal static class ValueProviderExtensions
         }
         value = default(T);
         ValueProviderResult result = vp.GetValue(key);
-        return eval_a(result, key, out value);
+        return TryGet(result, key, out value);
     }
 
-    public static bool eval_a<T>(this ValueProviderResult result, string key, out T value)
+    public static bool TryGet<T>(this ValueProviderResult result, string key, out T value)
     {
         value = default(T);
         StringValues values = result.Values;
@@ -45,14 +45,14 @@ internal static class ValueProviderExtensions
         }
     }
 
-    public static object eval_a(this IValueProvider vp, Type type, string key, out object value)
+    public static object TryGet(this IValueProvider vp, Type type, string key, out object value)
     {
         value = null;
         ValueProviderResult result = vp.GetValue(key);
-        return eval_a(result, type, key, out value);
+        return TryGet(result, type, key, out value);
     }
 
-    public static bool eval_a(this ValueProviderResult result, Type type, string key, out object value)
+    public static bool TryGet(this ValueProviderResult result, Type type, string key, out object value)
     {
         value = null;
         StringValues values = result.Values;

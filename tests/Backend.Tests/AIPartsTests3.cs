@@ -81,10 +81,10 @@ public class AIPartsTests3
 
         var first = pool.GetPredictor("wd-tiny")!;
         Assert.Same(first, pool.GetPredictor("wd-tiny"));
-        Assert.Equal(0, factory.eval_j());
+        Assert.Equal(0, factory.GetOptionsVersion());
 
         factory.Options = new ImageRecognitionPredictorOptions(new GpuInfo(1, 0));
-        Assert.Equal(1, factory.eval_j());
+        Assert.Equal(1, factory.GetOptionsVersion());
         Assert.False(((IVersionedPredictor)first).IsAlive());
         var second = pool.GetPredictor("wd-tiny")!;
         Assert.NotSame(first, second);
@@ -92,7 +92,7 @@ public class AIPartsTests3
 
         // The same options again: nothing changes.
         factory.Options = new ImageRecognitionPredictorOptions(new GpuInfo(1, 0));
-        Assert.Equal(1, factory.eval_j());
+        Assert.Equal(1, factory.GetOptionsVersion());
         Assert.Same(second, pool.GetPredictor("wd-tiny"));
 
         pool.Clear();
@@ -106,10 +106,10 @@ public class AIPartsTests3
         var factory = new SwitchableFactory([provider]);
         var assembly = typeof(Wd14PredictorProvider).Assembly;
 
-        Assert.Equal(assembly.GetName().Name + "/wd-tiny", TagModel.b(assembly, "wd-tiny").eval_a());
-        Assert.Equal("wd-tiny", TagModel.b("wd-tiny").eval_a());
-        Assert.NotNull(factory.eval_f(TagModel.b(assembly, "wd-tiny"), PredictorCreationMode.Shared));
-        Assert.Null(factory.eval_f(new TagModel("Other.Extension", "wd-tiny"), PredictorCreationMode.Shared));
+        Assert.Equal(assembly.GetName().Name + "/wd-tiny", TagModel.b(assembly, "wd-tiny").GetKey());
+        Assert.Equal("wd-tiny", TagModel.b("wd-tiny").GetKey());
+        Assert.NotNull(factory.CreatePooledPredictor(TagModel.b(assembly, "wd-tiny"), PredictorCreationMode.Shared));
+        Assert.Null(factory.CreatePooledPredictor(new TagModel("Other.Extension", "wd-tiny"), PredictorCreationMode.Shared));
 
         var shared = new Pool(factory).GetPredictor("wd-tiny")!;
         var dedicated = new Pool(factory, PredictorCreationMode.Dedicated).GetPredictor("wd-tiny")!;

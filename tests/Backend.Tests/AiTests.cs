@@ -377,7 +377,7 @@ public class AiTests
         await service.eval_bn(null!);
         await repository.SetAsync(new AISetting { Gpu = new GpuSetting { Enabled = true, DeviceId = 8 } });
 
-        Assert.Null(service.eval_b());
+        Assert.Null(service.GetConfiguredGpuInfo());
         var snapshot = new GpuDeviceInfoEnhancer(service).Enhance(new DeviceInfoSnapshot(4, MemorySize.Unknown, MemorySize.Unknown, true, new GpuResourceInfo(8, MemorySize.FromByte(1))));
         Assert.False(snapshot.GpuEnabled);
         Assert.Null(snapshot.WorkGpu);

@@ -126,10 +126,10 @@ public class AppLayerTests
         using var services = Services();
         var runner = services.GetRequiredService<SelfTestRunner>();
 
-        var scenarios = runner.eval_b();
+        var scenarios = runner.GetAvailableScenarios();
         Assert.Equal(new[] { "bad", "ok", "skip" }, scenarios.Select(s => s.Id).ToArray());
 
-        var summary = await runner.eval_b(new SelfTestRunRequest { ScenarioIds = new[] { "ok", "bad", "skip" } });
+        var summary = await runner.StartRunAsync(new SelfTestRunRequest { ScenarioIds = new[] { "ok", "bad", "skip" } });
         var run = await WaitForEnd(runner, summary.RunId);
 
         Assert.Equal(SelfTestRunStatus.Failed, run.Status);
@@ -145,15 +145,15 @@ public class AppLayerTests
         Assert.Contains(run.Logs, l => l.Message.Contains("[skip] skipped: not here"));
 
         // Only the good scenario: the run succeeds; "all" selects every scenario.
-        var good = await WaitForEnd(runner, (await runner.eval_b(new SelfTestRunRequest { ScenarioIds = new[] { "OK" } })).RunId);
+        var good = await WaitForEnd(runner, (await runner.StartRunAsync(new SelfTestRunRequest { ScenarioIds = new[] { "OK" } })).RunId);
         Assert.Equal(SelfTestRunStatus.Succeeded, good.Status);
         Assert.Equal(new[] { "ok" }, good.ScenarioIds);
-        var all = await runner.eval_b(new SelfTestRunRequest { ScenarioIds = new[] { "all" } });
+        var all = await runner.StartRunAsync(new SelfTestRunRequest { ScenarioIds = new[] { "all" } });
         Assert.Equal(3, all.ScenarioIds.Length);
         await WaitForEnd(runner, all.RunId);
 
-        Assert.Equal(3, runner.eval_a().Count);
-        Assert.Null(await runner.eval_a("no-such-run"));
+        Assert.Equal(3, runner.GetRecentRuns().Count);
+        Assert.Null(await runner.GetRunAsync("no-such-run"));
     }
 
     [Fact]
@@ -162,9 +162,9 @@ public class AppLayerTests
         using var services = Services();
         var runner = services.GetRequiredService<SelfTestRunner>();
         var error = await Assert.ThrowsAsync<InvalidOperationException>(() =>
-            runner.eval_b(new SelfTestRunRequest { ScenarioIds = new[] { "ok", "missing" } }));
+            runner.StartRunAsync(new SelfTestRunRequest { ScenarioIds = new[] { "ok", "missing" } }));
         Assert.Equal("Unknown self-test scenario: missing", error.Message);
-        Assert.Empty(runner.eval_a());
+        Assert.Empty(runner.GetRecentRuns());
     }
 
     [Fact]
@@ -215,7 +215,7 @@ public class AppLayerTests
     {
         for (var i = 0; i < 100; i++)
         {
-            var run = await runner.eval_a(runId);
+            var run = await runner.GetRunAsync(runId);
             if (run.CompletedAtUtc != null && run.Status is SelfTestRunStatus.Succeeded or SelfTestRunStatus.Failed)
             {
                 return run;

@@ -20,23 +20,23 @@ public class BackgroundTaskTests
     {
         using var owner = NewOwner();
         var changes = new List<BackgroundTaskStatus>();
-        owner.eval_d(changes.Add);
+        owner.OnStatusChanged(changes.Add);
 
-        Assert.True(owner.eval_ac());
-        Assert.Equal(BackgroundTaskStatus.eval_a, owner.eval_af());
+        Assert.True(owner.IsRunning());
+        Assert.Equal(BackgroundTaskStatus.eval_a, owner.GetStatus());
 
         owner.Pause();
-        Assert.True(owner.eval_ab());
-        Assert.False(owner.eval_ac());
+        Assert.True(owner.IsPaused());
+        Assert.False(owner.IsRunning());
         Assert.NotNull(owner.PauseTask);
         Assert.Throws<InvalidOperationException>(() => owner.Pause(TimeSpan.FromSeconds(5)));
 
         owner.Resume();
-        Assert.True(owner.eval_ac());
+        Assert.True(owner.IsRunning());
 
         owner.Cancel("stop");
         Assert.True(owner.eval_o9());
-        Assert.True(owner.eval_ae().IsCancellationRequested);
+        Assert.True(owner.GetCancellationToken().IsCancellationRequested);
         Assert.NotNull(owner.CancelledTimeUtc);
 
         Assert.Equal(new[] { BackgroundTaskStatus.eval_b, BackgroundTaskStatus.eval_a, BackgroundTaskStatus.eval_c }, changes);
@@ -53,7 +53,7 @@ public class BackgroundTaskTests
         owner.Pause();
         var pause = owner.PauseTask!;
 
-        owner.eval_v();
+        owner.Cancel();
 
         await Assert.ThrowsAnyAsync<OperationCanceledException>(() => pause);
         Assert.True(owner.eval_o9());
@@ -77,13 +77,13 @@ public class BackgroundTaskTests
         var scope = owner.g();
         Assert.NotNull(owner.EnteredTimeUtc);
         Assert.Throws<InvalidOperationException>(() => owner.g());
-        Assert.False(owner.eval_ad().IsCompleted);
+        Assert.False(owner.GetCompletion().IsCompleted);
 
         parent.Cancel();
         Assert.True(owner.eval_o9());
 
         scope.Dispose();
-        await owner.eval_ad().WaitAsync(TimeSpan.FromSeconds(5));
+        await owner.GetCompletion().WaitAsync(TimeSpan.FromSeconds(5));
         Assert.NotNull(owner.ExitedTimeUtc);
     }
 
@@ -94,15 +94,15 @@ public class BackgroundTaskTests
         var messages = new List<gh_eval_bes>();
         owner.StateChanged += (_, state) => messages.Add(state);
 
-        owner.eval_f("disk is slow");
+        owner.LogWarning("disk is slow");
 
         var message = Assert.Single(messages);
         Assert.Equal(TaskMessageLevel.Warning, message.Kind);
         Assert.Equal("disk is slow", message.Name);
-        Assert.NotNull(owner.eval_i);
+        Assert.NotNull(owner.LastAliveTimeUtc);
 
         var changes = 0;
-        owner.eval_d(_ => changes++);
+        owner.OnStatusChanged(_ => changes++);
         owner.Dispose();
         Assert.True(owner.IsDisposed);
         Assert.Throws<ObjectDisposedException>(() => owner.Cancel("late"));
@@ -133,19 +133,19 @@ public class BackgroundTaskTests
 
         var task = Registration<int>("Work", async context =>
         {
-            seenOwner = context.eval_e();
+            seenOwner = context.GetOwner();
             Assert.NotNull(context.Services);
             return await gate.Task;
         });
 
-        var run = runner.eval_d(task, task.eval_pb());
+        var run = runner.RunAsync(task, task.eval_pb());
 
         Assert.True(runner.TryGetRunning("Work", out var entry));
         Assert.NotNull(entry.Task.Tracker.StartedAtUtc);
         Assert.Null(entry.Task.Tracker.CompletedAtUtc);
         Assert.Equal("Work", seenOwner.ah());
-        Assert.True(seenOwner.eval_ac());
-        var duplicate = Record.Exception(() => { _ = runner.eval_d(task, task.eval_pb()); });
+        Assert.True(seenOwner.IsRunning());
+        var duplicate = Record.Exception(() => { _ = runner.RunAsync(task, task.eval_pb()); });
         Assert.IsType<InvalidOperationException>(duplicate);
 
         gate.SetResult(42);
@@ -178,13 +178,13 @@ public class BackgroundTaskTests
             return Task.FromResult(2);
         }, "A", "B");
 
-        var runA = runner.eval_d(a, a.eval_pb());
-        var runB = runner.eval_d(b, b.eval_pb());
+        var runA = runner.RunAsync(a, a.eval_pb());
+        var runB = runner.RunAsync(b, b.eval_pb());
         await Task.Delay(50);
         Assert.False(runB.IsCompleted);
 
         first.SetResult(1);
-        await runner.eval_h().WaitAsync(TimeSpan.FromSeconds(5));
+        await runner.WaitForRunningTasksAsync().WaitAsync(TimeSpan.FromSeconds(5));
 
         Assert.Equal(new[] { "A", "B" }, order);
         Assert.True(runA.IsCompletedSuccessfully);
@@ -199,17 +199,17 @@ public class BackgroundTaskTests
         runner.TaskFinished += (_, e) => finished.Add(e);
 
         var failing = Registration<int>("Fail", _ => Task.FromException<int>(new InvalidOperationException("boom")));
-        var failed = runner.eval_d(failing, failing.eval_pb());
+        var failed = runner.RunAsync(failing, failing.eval_pb());
         await Assert.ThrowsAsync<InvalidOperationException>(() => failed);
         Assert.Equal("boom", Assert.Single(finished).Exception!.Message);
         Assert.False(runner.TryGetRunning("Fail", out _));
 
         var waiting = Registration<int>("Wait", async context =>
         {
-            await Task.Delay(Timeout.Infinite, context.eval_e().eval_ae());
+            await Task.Delay(Timeout.Infinite, context.GetOwner().GetCancellationToken());
             return 0;
         });
-        var run = runner.eval_d(waiting, waiting.eval_pb());
+        var run = runner.RunAsync(waiting, waiting.eval_pb());
         runner.Dispose();
 
         await Assert.ThrowsAnyAsync<OperationCanceledException>(() => run.WaitAsync(TimeSpan.FromSeconds(5)));
@@ -343,7 +343,7 @@ public class StartupFlowTests
             yield return new DelegateTaskOperation<int>("Index", "Index", async task =>
             {
                 await Task.Delay(20);
-                journal.Add("task Index by " + task.eval_e().ah());
+                journal.Add("task Index by " + task.GetOwner().ah());
                 return 1;
             });
             var report = new DelegateTaskOperation<int>("Report", "Report", task =>
@@ -453,7 +453,7 @@ public class CommonHelperTests
         Assert.Equal("Scan.1.Scan（daily）", id.ToString());
         var built = (TaskIdentifier)TaskIdFactory.CreateBuilder("Job").WithTaskName("Job", "x").Full().Build();
         Assert.True(built.Options.Level.IsFull);
-        Assert.Equal("Scan", (string)TaskName.eval_a("Scan"));
+        Assert.Equal("Scan", (string)TaskName.FromShortName("Scan"));
     }
 }
 
@@ -624,18 +624,18 @@ public class BackgroundTaskQueueTests
         using var runner = new TaskRunner(new ServiceCollection().AddLogging().BuildServiceProvider(), logger);
         var task = new DelegateTaskOperation<int>("Index", (gh_eval_bfp)"Index", context =>
         {
-            var owner = context.eval_e();
-            owner.eval_f("slow disk");
-            owner.eval_e("bad file");
-            owner.eval_ap();
+            var owner = context.GetOwner();
+            owner.LogWarning("slow disk");
+            owner.LogError("bad file");
+            owner.NotifyAlive();
             owner.Pause();
-            Assert.True(owner.eval_ab());
+            Assert.True(owner.IsPaused());
             owner.Resume();
-            Assert.True(owner.eval_ac());
+            Assert.True(owner.IsRunning());
             return Task.FromResult(1);
         });
 
-        await runner.eval_d(task, task.eval_pb()).WaitAsync(TimeSpan.FromSeconds(5));
+        await runner.RunAsync(task, task.eval_pb()).WaitAsync(TimeSpan.FromSeconds(5));
 
         lock (logger.Entries)
         {
@@ -667,7 +667,7 @@ public class BackgroundTaskQueueTests
             Assert.Equal("磁盘挂载变更检测", entry.Task.Key.GetDisplayName());
             Assert.NotNull(entry.Task.Tracker.StartedAtUtc);
             Assert.Null(entry.Task.Tracker.CompletedAtUtc);
-            Assert.True(entry.Task.Tracker.Owner.eval_ac());
+            Assert.True(entry.Task.Tracker.Owner.IsRunning());
             Assert.False(entry.Completion.IsCompleted);
         }
         finally

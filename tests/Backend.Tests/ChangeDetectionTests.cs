@@ -75,7 +75,7 @@ public class ChangeDetectionTests : IDisposable
     {
         var (service, queue, _, source, _) = Watching(FilterStore());
         using var lifetime = new VeltaZa.BackgroundTaskOwner();
-        service.eval_a(lifetime);
+        service.UpdateWatchers(lifetime);
 
         var path = Path.Combine(_root, "note.txt");
         await File.WriteAllTextAsync(path, "hello");
@@ -94,7 +94,7 @@ public class ChangeDetectionTests : IDisposable
         await File.WriteAllTextAsync(path, "a");
         var (service, queue, _, _, _) = Watching(FilterStore());
         using var lifetime = new VeltaZa.BackgroundTaskOwner();
-        service.eval_a(lifetime);
+        service.UpdateWatchers(lifetime);
 
         var renamed = Path.Combine(_root, "b.txt");
         File.Move(path, renamed);
@@ -115,7 +115,7 @@ public class ChangeDetectionTests : IDisposable
         var rule = new FileSystemIgnore { Id = "r1", FilterType = "ExtensionName", Expression = ".log", FilterFlags = FilterFlags.Exclude };
         var (service, queue, subscriptions, _, _) = Watching(FilterStore(rule));
         using var lifetime = new VeltaZa.BackgroundTaskOwner();
-        service.eval_a(lifetime);
+        service.UpdateWatchers(lifetime);
 
         subscriptions.EndDateUtc = DateTime.UtcNow.AddDays(-1);
         await File.WriteAllTextAsync(Path.Combine(_root, "while-suspended.txt"), "x");
@@ -138,16 +138,16 @@ public class ChangeDetectionTests : IDisposable
         var rules = new FileSystemChangeIgnoreRules(FilterStore());
 
         // Modifications of database/lock/temp files are left out, their creation is not.
-        Assert.True(rules.eval_c(FileSystemChangeType.Modified, Path.Combine(_root, "cache.db")));
-        Assert.False(rules.eval_c(FileSystemChangeType.Created, Path.Combine(_root, "cache.db")));
+        Assert.True(rules.IsIgnored(FileSystemChangeType.Modified, Path.Combine(_root, "cache.db")));
+        Assert.False(rules.IsIgnored(FileSystemChangeType.Created, Path.Combine(_root, "cache.db")));
         // The program's own data: its profile directory, its folder, a database's WAL.
-        Assert.True(rules.eval_c(FileSystemChangeType.Created, Path.Combine(ProgramDataDirectory.eval_b(), "logs", "x.log")));
-        Assert.True(rules.eval_c(FileSystemChangeType.Created, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "x.dll")));
-        Assert.True(rules.eval_c(FileSystemChangeType.Created, "/srv/Database/data/pg_wal/000001"));
+        Assert.True(rules.IsIgnored(FileSystemChangeType.Created, Path.Combine(ProgramDataDirectory.GetPath(), "logs", "x.log")));
+        Assert.True(rules.IsIgnored(FileSystemChangeType.Created, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "x.dll")));
+        Assert.True(rules.IsIgnored(FileSystemChangeType.Created, "/srv/Database/data/pg_wal/000001"));
 
         // A path that changes more than 5 times a minute is left out, but every 100th change still comes.
         var busy = Path.Combine(_root, "busy-" + Guid.NewGuid().ToString("N") + ".txt");
-        var results = Enumerable.Range(1, 100).Select(_ => rules.eval_c(FileSystemChangeType.Created, busy)).ToArray();
+        var results = Enumerable.Range(1, 100).Select(_ => rules.IsIgnored(FileSystemChangeType.Created, busy)).ToArray();
         Assert.All(results.Take(5), Assert.False);
         Assert.All(results.Skip(5).Take(94), Assert.True);
         Assert.False(results[99]);
@@ -167,22 +167,22 @@ public class ChangeDetectionTests : IDisposable
         var rules = new FileSystemChangeIgnoreRules(store);
 
         // The broken regex is left out; the others are in.
-        Assert.Equal(6, store.eval_j().Length);
-        Assert.True(rules.eval_c(FileSystemChangeType.Created, "/data/web/node_modules/lib/a.js"));
-        Assert.False(rules.eval_c(FileSystemChangeType.Created, "/data/web/my_node_modules_notes.txt"));
-        Assert.True(rules.eval_c(FileSystemChangeType.Created, "/data/report.bak"));
-        Assert.True(rules.eval_c(FileSystemChangeType.Created, "/srv/private/a.txt"));
-        Assert.True(rules.eval_c(FileSystemChangeType.Created, "/data/~$draft.docx"));
-        Assert.False(rules.eval_c(FileSystemChangeType.Created, "/data/draft.docx"));
+        Assert.Equal(6, store.GetGlobalFilters().Length);
+        Assert.True(rules.IsIgnored(FileSystemChangeType.Created, "/data/web/node_modules/lib/a.js"));
+        Assert.False(rules.IsIgnored(FileSystemChangeType.Created, "/data/web/my_node_modules_notes.txt"));
+        Assert.True(rules.IsIgnored(FileSystemChangeType.Created, "/data/report.bak"));
+        Assert.True(rules.IsIgnored(FileSystemChangeType.Created, "/srv/private/a.txt"));
+        Assert.True(rules.IsIgnored(FileSystemChangeType.Created, "/data/~$draft.docx"));
+        Assert.False(rules.IsIgnored(FileSystemChangeType.Created, "/data/draft.docx"));
         // An include rule that matches before an exclude rule keeps the entry.
-        Assert.False(rules.eval_c(FileSystemChangeType.Created, "/data/keep/node_modules/a.js"));
+        Assert.False(rules.IsIgnored(FileSystemChangeType.Created, "/data/keep/node_modules/a.js"));
 
         var big = Path.Combine(_root, "big.bin");
         File.WriteAllBytes(big, new byte[2000]);
         var small = Path.Combine(_root, "small.bin");
         File.WriteAllBytes(small, new byte[10]);
-        Assert.True(rules.eval_a(FileSystemChangeType.Created, big, new FileInfo(big)));
-        Assert.False(rules.eval_a(FileSystemChangeType.Created, small, new FileInfo(small)));
+        Assert.True(rules.IsIgnored(FileSystemChangeType.Created, big, new FileInfo(big)));
+        Assert.False(rules.IsIgnored(FileSystemChangeType.Created, small, new FileInfo(small)));
     }
 
     [Fact]
@@ -190,10 +190,10 @@ public class ChangeDetectionTests : IDisposable
     {
         var (service, queue, _, _, registry) = Watching(FilterStore());
         using var lifetime = new VeltaZa.BackgroundTaskOwner();
-        service.eval_a(lifetime);
+        service.UpdateWatchers(lifetime);
 
         registry.SetState(new FileSystemSourceState { AllSources = [], Sources = [] });
-        service.eval_a(lifetime);
+        service.UpdateWatchers(lifetime);
 
         await File.WriteAllTextAsync(Path.Combine(_root, "after-removal.txt"), "x");
         await Task.Delay(1000);

@@ -46,15 +46,15 @@ public class BackgroundTaskListTests
 
         var a = Registration("A", async context =>
         {
-            ownerA = context.eval_e();
+            ownerA = context.GetOwner();
             return await gate.Task;
         });
         var b = Registration("B", _ => Task.FromResult(2), "A");
         var fail = Registration("Fail", _ => Task.FromException<int>(new InvalidOperationException("boom")));
 
-        var runA = runner.eval_d(a, a.eval_pb());
-        var runB = runner.eval_d(b, b.eval_pb());
-        await Assert.ThrowsAsync<InvalidOperationException>(() => runner.eval_d(fail, fail.eval_pb()));
+        var runA = runner.RunAsync(a, a.eval_pb());
+        var runB = runner.RunAsync(b, b.eval_pb());
+        await Assert.ThrowsAsync<InvalidOperationException>(() => runner.RunAsync(fail, fail.eval_pb()));
 
         Assert.Equal(new[] { "A", "B", "Fail" }, created);
         Assert.Equal(BackgroundTaskState.Running, Item(manager, "A").State);
@@ -67,7 +67,7 @@ public class BackgroundTaskListTests
         ownerA.Pause();
         Assert.Equal(BackgroundTaskState.Paused, Item(manager, "A").State);
         ownerA.Resume();
-        ownerA.eval_f("slow disk");
+        ownerA.LogWarning("slow disk");
         Assert.Equal(MessageLevel.Warning, Item(manager, "A").LastMessage?.MessageLevel);
         Assert.Equal("slow disk", Item(manager, "A").LastMessage?.Message);
 
@@ -91,15 +91,15 @@ public class BackgroundTaskListTests
         manager.TaskRemoved += (_, e) => removed.Add(e.CreatedArgs.TaskItem);
 
         var once = Registration("Job", _ => Task.FromResult(1));
-        await runner.eval_d(once, once.eval_pb());
+        await runner.RunAsync(once, once.eval_pb());
         var first = Item(manager, "Job");
 
         var forever = Registration("Job", async context =>
         {
-            await Task.Delay(Timeout.Infinite, context.eval_e().eval_ae());
+            await Task.Delay(Timeout.Infinite, context.GetOwner().GetCancellationToken());
             return 0;
         });
-        var run = runner.eval_d(forever, forever.eval_pb());
+        var run = runner.RunAsync(forever, forever.eval_pb());
 
         Assert.Same(first, Assert.Single(removed));
         var second = Assert.Single(manager.GetTasks());
@@ -154,10 +154,10 @@ public class BackgroundTaskListTests
 
         var task = Registration("Scan", context =>
         {
-            context.eval_e().eval_r("scanning");
+            context.GetOwner().LogInformation("scanning");
             return Task.FromResult(1);
         });
-        await runner.eval_d(task, task.eval_pb()).WaitAsync(TimeSpan.FromSeconds(5));
+        await runner.RunAsync(task, task.eval_pb()).WaitAsync(TimeSpan.FromSeconds(5));
 
         Assert.True(bus.Sent.TryTake(out var first, TimeSpan.FromSeconds(5)));
         Assert.Equal(("BackgroundTaskNotifyAlive", "Scan", "scanning", MessageLevel.Information), first);

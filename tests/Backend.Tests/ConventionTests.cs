@@ -315,8 +315,8 @@ public class ConventionTests(ConventionHostFixture fixture) : IClassFixture<Conv
     {
         using var scope = fixture.Services.CreateScope();
         var context = new RemoteApiProxyContext();
-        context.eval_b(fixture.BaseAddress);
-        scope.ServiceProvider.GetRequiredService<RemoteApiProxyContextAccessor>().eval_jw(context);
+        context.SetBaseAddress(fixture.BaseAddress);
+        scope.ServiceProvider.GetRequiredService<RemoteApiProxyContextAccessor>().SetCurrent(context);
 
         var proxy = scope.ServiceProvider.GetRequiredService<ServiceProxyFactory>().CreateProxy<IConventionTestAppService>();
         Assert.Equal(new[] { 1, 2 }, (await proxy.GetItems()).Select(i => i.Id));

@@ -183,7 +183,7 @@ public class DataTests
             var repository = new NHibernateDao<SettingItemEntity>(factory, scope.ServiceProvider.GetRequiredService<INHibernateDataContext>());
             Assert.Same(first, repository.Session);
             Assert.Equal(typeof(SettingItemEntity), repository.EntityType);
-            Assert.IsAssignableFrom<Priravio.Data.ISession>(repository.eval_f());
+            Assert.IsAssignableFrom<Priravio.Data.ISession>(repository.GetSessionWrapper());
 
             Assert.NotNull(scope.ServiceProvider.GetRequiredService<IStatelessSession>());
         }

@@ -243,7 +243,7 @@ public class FileSystemApiTests : IDisposable
         {
             Scanned.Add(directory);
             return Task.FromResult(new VeltaZa.Backend.Tasks.TaskOperation<VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeDetecting>("ChangeScan_" + directory,
-                VeltaZa.Core.TaskName.eval_a("scan"), _ => Task.FromResult(new VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeDetecting())));
+                VeltaZa.Core.TaskName.FromShortName("scan"), _ => Task.FromResult(new VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeDetecting())));
         }
 
         public IAsyncEnumerable<ITaskOperation> GetOperationsAsync(IServiceScopeContext restoreContext, VeltaZa.BackgroundTaskOwner options) => AsyncEnumerable.Empty<ITaskOperation>();

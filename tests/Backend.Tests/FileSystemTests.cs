@@ -71,15 +71,15 @@ public class FileSystemTests
         var count = service.eval_ap().Volumes.Length;
         var added = new VolumeInfo { Name = "/mnt/fs-test", Id = "mnt#fs-test", Status = VolumeStatus.Valid };
 
-        await service.eval_a(new VolumeChanged { Volume = added, Change = VolumeChangeKind.Added });
-        await service.eval_a(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/fs-test", Status = VolumeStatus.Valid }, Change = VolumeChangeKind.Mounted });
+        await service.ApplyVolumeChangeAsync(new VolumeChanged { Volume = added, Change = VolumeChangeKind.Added });
+        await service.ApplyVolumeChangeAsync(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/fs-test", Status = VolumeStatus.Valid }, Change = VolumeChangeKind.Mounted });
         Assert.Equal(count + 1, service.eval_ap().Volumes.Length);
 
-        await service.eval_a(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/fs-test", Status = VolumeStatus.Invalid }, Change = VolumeChangeKind.Updated });
+        await service.ApplyVolumeChangeAsync(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/fs-test", Status = VolumeStatus.Invalid }, Change = VolumeChangeKind.Updated });
         Assert.Equal(count + 1, service.eval_ap().Volumes.Length);
         Assert.Equal(VolumeStatus.Invalid, Find(service, "/mnt/fs-test").Status);
 
-        await service.eval_a(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/other", Status = VolumeStatus.Valid }, Change = VolumeChangeKind.Updated });
+        await service.ApplyVolumeChangeAsync(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/other", Status = VolumeStatus.Valid }, Change = VolumeChangeKind.Updated });
         Assert.Null(Find(service, "/mnt/other"));
     }
 
@@ -88,9 +88,9 @@ public class FileSystemTests
     {
         using var services = Services();
         var service = VolumeService(services);
-        await service.eval_a(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/fs-gone", Status = VolumeStatus.Valid }, Change = VolumeChangeKind.Added });
+        await service.ApplyVolumeChangeAsync(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/fs-gone", Status = VolumeStatus.Valid }, Change = VolumeChangeKind.Added });
 
-        await service.eval_c();
+        await service.DetectChangesAsync();
 
         Assert.Equal(VolumeStatus.Invalid, Find(service, "/mnt/fs-gone").Status);
         Assert.Equal(VolumeStatus.Valid, Find(service, "/").Status);

@@ -88,36 +88,36 @@ public class FileTextTests
     public async Task Reader_strips_empty_lines_unless_the_options_keep_them()
     {
         var path = NewFile("a.txt", Text);
-        Assert.Equal("first line\r\nthe zanzibar budget report\r\nlast line", (await Reader().eval_a(path, ContentResolveOptions.Default)).eval_c);
+        Assert.Equal("first line\r\nthe zanzibar budget report\r\nlast line", (await Reader().ReadTextAsync(path, ContentResolveOptions.Default)).Text);
         Assert.Equal("first line\r\n\r\nthe zanzibar budget report\r\nlast line",
-            (await Reader().eval_a(path, new ContentResolveOptions { StripEmptyLines = false })).eval_c);
+            (await Reader().ReadTextAsync(path, new ContentResolveOptions { StripEmptyLines = false })).Text);
     }
 
     [Fact]
     public async Task Reader_has_no_text_for_a_missing_file_or_an_office_lock_file()
     {
         var path = NewFile("~$report.txt", Text);
-        Assert.Null((await Reader().eval_a(path, ContentResolveOptions.Default)).eval_c);
-        Assert.Null((await Reader().eval_a(Path.Combine(Path.GetDirectoryName(path), "gone.txt"), ContentResolveOptions.Default)).eval_c);
-        Assert.Null((await Reader().eval_a(null, ContentResolveOptions.Default)).eval_c);
+        Assert.Null((await Reader().ReadTextAsync(path, ContentResolveOptions.Default)).Text);
+        Assert.Null((await Reader().ReadTextAsync(Path.Combine(Path.GetDirectoryName(path), "gone.txt"), ContentResolveOptions.Default)).Text);
+        Assert.Null((await Reader().ReadTextAsync(null, ContentResolveOptions.Default)).Text);
     }
 
     [Fact]
     public async Task Lines_are_taken_from_start_for_count_or_to_the_end()
     {
         var path = NewFile("a.txt", Text);
-        Assert.Equal(new[] { "", "the zanzibar budget report" }, await Searcher().eval_a(new FileLinesRequest { Path = path, Start = 1, Count = 2 }));
-        Assert.Equal(new[] { "last line" }, await Searcher().eval_a(new FileLinesRequest { Path = path, Start = 3 }));
-        Assert.Empty(await Searcher().eval_a(new FileLinesRequest { Path = path + ".gone", Start = 0, Count = 1 }));
+        Assert.Equal(new[] { "", "the zanzibar budget report" }, await Searcher().GetLinesAsync(new FileLinesRequest { Path = path, Start = 1, Count = 2 }));
+        Assert.Equal(new[] { "last line" }, await Searcher().GetLinesAsync(new FileLinesRequest { Path = path, Start = 3 }));
+        Assert.Empty(await Searcher().GetLinesAsync(new FileLinesRequest { Path = path + ".gone", Start = 0, Count = 1 }));
     }
 
     [Fact]
     public async Task Search_highlights_the_matches_with_the_fragment_tags_or_the_default_ones()
     {
         var path = NewFile("a.txt", Text);
-        var tagged = await Searcher().eval_c(Query(path, "budget", new HighlighterSettings { PreTags = "[", PostTags = "]" }));
+        var tagged = await Searcher().SearchTextAsync(Query(path, "budget", new HighlighterSettings { PreTags = "[", PostTags = "]" }));
         Assert.Contains("zanzibar [budget] report", tagged);
-        Assert.Contains("<B>budget</B>", await Searcher().eval_c(Query(path, "budget")));
+        Assert.Contains("<B>budget</B>", await Searcher().SearchTextAsync(Query(path, "budget")));
     }
 
     [Fact]
@@ -125,8 +125,8 @@ public class FileTextTests
     {
         var path = NewFile("a.txt", Text);
         var whole = "first line\r\nthe zanzibar budget report\r\nlast line";
-        Assert.Equal(whole, await Searcher().eval_c(Query(path, "platypus")));
-        Assert.Equal(whole, await Searcher().eval_c(new PagedQueryArgument(path, new PagedQuery { QueryTextGroup = new SearchTextGroup() })));
-        Assert.Null(await Searcher().eval_c(Query(path + ".gone", "budget")));
+        Assert.Equal(whole, await Searcher().SearchTextAsync(Query(path, "platypus")));
+        Assert.Equal(whole, await Searcher().SearchTextAsync(new PagedQueryArgument(path, new PagedQuery { QueryTextGroup = new SearchTextGroup() })));
+        Assert.Null(await Searcher().SearchTextAsync(Query(path + ".gone", "budget")));
     }
 }

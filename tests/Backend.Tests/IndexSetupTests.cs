@@ -72,7 +72,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
             var source = await Until(() => registry.eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
             // the startup checks ran after the start (BackendServicesModule's runner): no source then, nothing to report
-            Assert.Empty(host.Services.GetRequiredService<StartupCheckRunner>().eval_c());
+            Assert.Empty(host.Services.GetRequiredService<StartupCheckRunner>().GetAllResults());
             // the index maintenance task's service (003 LuceneIndexService) finds no duplicated id in the setup's index
             Assert.Equal((0, 0), host.Services.GetRequiredService<VeltaZa.Backend.FileSystem.Impl.LuceneIndexService>().DeleteDuplicateDocuments());
             // the setup recorded the folder's files: a change scan of the unchanged folder finds nothing
@@ -377,7 +377,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         }
         var runner = new StartupCheckRunner([new FileSystemStartup()]);
         await runner.eval_py(context);
-        Assert.Empty(runner.eval_b());
+        Assert.Empty(runner.GetReportedResults());
 
         var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = NewFolder("idx-old-"), Status = FileSystemSourceStatus.Completed, StatusText = "", IndexVersion = 3 };
         source.SetCreationTime(DateTime.UtcNow);
@@ -388,7 +388,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             await transaction.CommitAsync();
         }
         await runner.eval_py(context);
-        Assert.Equal("旧索引需要升级以支持排序搜索", Assert.Single(runner.eval_b()).Message);
+        Assert.Equal("旧索引需要升级以支持排序搜索", Assert.Single(runner.GetReportedResults()).Message);
         Directory.Delete(source.Directory);
     }
 

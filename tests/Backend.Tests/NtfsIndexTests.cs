@@ -27,7 +27,7 @@ public class NtfsIndexTests
             for (uint index = 0; index < reader.RecordCount; index++)
             {
                 var node = resolver.a(index);
-                if (!node.eval_c()) found[new string(node.eval_b())] = node;
+                if (!node.IsEmpty()) found[new string(node.GetNameSpan())] = node;
             }
 
             Assert.True(files >= Names.Length && entries > files);
@@ -35,8 +35,8 @@ public class NtfsIndexTests
             foreach (var name in Names)
             {
                 Assert.True(found.ContainsKey(name), name);
-                Assert.True(resolver.eval_b(found[name]).eval_c());
-                var record = new VeltaZa.Backend.FileSystem.UsnRecordListItem(found[name], resolver.eval_a(found[name], ancestors), "T:\\");
+                Assert.True(resolver.GetParent(found[name]).IsEmpty());
+                var record = new VeltaZa.Backend.FileSystem.UsnRecordListItem(found[name], resolver.GetAncestors(found[name], ancestors), "T:\\");
                 Assert.Equal((name, "T:\\" + name, FileEntryType.File, 17L), (record.Name, record.Path, record.FileType, record.Size));
                 Assert.InRange(record.CreatedAtUtc, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddMinutes(1));
             }
@@ -64,12 +64,12 @@ public class NtfsIndexTests
             ((TaskCompletionSource<NtfsVolumeHandle>)typeof(UsnIndex).GetField("_firstDatabase", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(index)!).SetResult(database);
             var accessor = new VeltaZa.Backend.FileSystem.VolumeIndexAccessor(index);
 
-            var hits = await accessor.eval_c(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("Photo", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
-            var report = await accessor.eval_c(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("Quarterly", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
+            var hits = await accessor.SearchByNameAsync(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("Photo", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
+            var report = await accessor.SearchByNameAsync(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("Quarterly", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
             // words apart in the name: its leading text holds them without the separator
-            var words = await accessor.eval_c(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("quarterly report", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
+            var words = await accessor.SearchByNameAsync(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("quarterly report", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
             // inside a word: no hit
-            var none = await accessor.eval_c(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("hoto", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
+            var none = await accessor.SearchByNameAsync(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("hoto", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
 
             Assert.Equal(["beach photo.jpg", "photo-index.md"], hits.Select(hit => hit.a.Name));
             Assert.Equal(("T:\\quarterly-report.txt", 17L), (report.Single().a.Path, report.Single().a.Size));
@@ -95,10 +95,10 @@ public class NtfsIndexTests
         using var volume = File.OpenRead(image);
         var reader = new MasterFileTableReader(volume);
         string Gdb(string name) => Path.Combine(directory, name);
-        var state = new VolumeIndexFiles(directory, MainBlockFile.eval_a(Gdb("Main.gdb"), "main", reader.RecordCount),
+        var state = new VolumeIndexFiles(directory, MainBlockFile.Create(Gdb("Main.gdb"), "main", reader.RecordCount),
             new NameBlockFile(Gdb("Name.gdb"), "name", reader.RecordCount * 64L), null,
             new LineBlockFile(Gdb("PinyinFull.gdb"), "PinyinFull", reader.RecordCount * 128u), new Azi2_Backend_v2_ExternalDependencies.MetaBlockFile(Gdb("PinyinAcronym.gdb"), "PinyinAcronym", 4096));
-        var (files, _, entries) = UsnIndex.eval_a(state, reader, reader.RecordCount);
+        var (files, _, entries) = UsnIndex.FillFromMasterFileTable(state, reader, reader.RecordCount);
         return (state, reader, files, entries);
     }
 
@@ -138,14 +138,14 @@ public class LastModifierTaskTests : IClassFixture<BootedProfile>
         {
             var command = new NtfsDatabaseStateHolder();
             command.SetState(new NtfsDatabaseState(id, "T:\\", date) { EntryCount = 40, FileCount = 30, DirectoryCount = 10 });
-            await task.eval_a(command);
+            await task.SaveVersionAsync(command);
         }
-        Assert.Equal("v2", store.eval_c("T:\\").Volume.Id);
+        Assert.Equal("v2", store.GetVolumeState("T:\\").Volume.Id);
 
         var restarted = new VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.LastModifierStore();
         await new VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifierTask(restarted, queue, sessions).eval_bn(null);
-        var version = restarted.eval_c("T:\\").eval_a;
+        var version = restarted.GetVolumeState("T:\\").eval_a;
         Assert.Equal(("v2", 40, 30, 10), (version.Id, version.EntryCount, version.FileCount, version.DirectoryCount));
-        Assert.Null(restarted.eval_c("U:\\"));
+        Assert.Null(restarted.GetVolumeState("U:\\"));
     }
 }

@@ -41,7 +41,7 @@ public class ReduxTests
     {
         var store = new AsyncStore<Counter>(new[] { IncrementReducer() }, new Counter());
         var before = store.eval_ar();
-        Assert.Equal(-1, before.eval_b);
+        Assert.Equal(-1, before.Version);
 
         var state = await store.eval_p4(new Increment(2), null);
         Assert.Equal(2, state.Count);
@@ -54,7 +54,7 @@ public class ReduxTests
 
         // The earlier snapshot is unchanged.
         Assert.Equal(0, before.a.Count);
-        Assert.Equal(-1, before.eval_b);
+        Assert.Equal(-1, before.Version);
 
         // An action no reducer handles leaves state and version alone.
         var same = await store.eval_p4(new Logged("x"), null);

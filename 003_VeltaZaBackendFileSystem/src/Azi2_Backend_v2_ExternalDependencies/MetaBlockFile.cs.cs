@@ -27,7 +27,7 @@ internal unsafe class MetaBlockFile : MappedBlockFile
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public MetaBlockHeader* GetHeaderPointer(in long meta_block_addr)
     {
-        return (MetaBlockHeader*)((byte*)eval_j + meta_block_addr);
+        return (MetaBlockHeader*)((byte*)BasePointer + meta_block_addr);
     }
 
     public MetaBlockHeader* eval_c(in long meta_block_addr) => GetHeaderPointer(in meta_block_addr);
@@ -37,21 +37,21 @@ internal unsafe class MetaBlockFile : MappedBlockFile
     {
         int size = (int)HeaderSize;
         MetaBlockHeader rst = new();
-        Buffer.MemoryCopy((byte*)eval_j + meta_block_addr, &rst, size, size);
+        Buffer.MemoryCopy((byte*)BasePointer + meta_block_addr, &rst, size, size);
         return rst;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void WriteEntry(in uint headerOffset, ref MetaBlockHeader head, char* start)
     {
-        eval_d();
-        uint headSize = MetaBlockHeader.eval_b;
-        byte* dest = (byte*)eval_j + headerOffset;
+        ThrowIfDisposed();
+        uint headSize = MetaBlockHeader.HeaderSize;
+        byte* dest = (byte*)BasePointer + headerOffset;
         fixed (MetaBlockHeader* headPtr = &head)
         {
             Buffer.MemoryCopy(headPtr, dest, headSize, headSize);
         }
-        int length = head.eval_d * 2;
+        int length = head.Length * 2;
         Buffer.MemoryCopy(start, dest + headSize, length, length);
     }
 }

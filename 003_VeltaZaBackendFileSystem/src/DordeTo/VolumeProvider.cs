@@ -112,41 +112,41 @@ internal partial class VolumeProvider : IAsyncInitService, IEntrySource
 				{
 					return;
 				}
-				existing.UpdateTask = gh_eval_wr.eval_a<Task>(existing.LoadTask, async () => await existing.Indexer.eval_p(), TaskContinuationOptions.None);
+				existing.UpdateTask = gh_eval_wr.eval_a<Task>(existing.LoadTask, async () => await existing.Indexer.StartRebuildAsync(), TaskContinuationOptions.None);
 				return;
 			}
 			VolumeEntry entry = CreateEntry(volume);
-			entry.LoadTask = Task.Run(async () => await entry.Indexer.eval_r());
+			entry.LoadTask = Task.Run(async () => await entry.Indexer.InitializeAsync());
 			if (_isElevated)
 			{
-				entry.UpdateTask = gh_eval_wr.eval_a<Task>(entry.LoadTask, async () => await entry.Indexer.eval_p(), TaskContinuationOptions.None);
+				entry.UpdateTask = gh_eval_wr.eval_a<Task>(entry.LoadTask, async () => await entry.Indexer.StartRebuildAsync(), TaskContinuationOptions.None);
 			}
 			_volumes.TryAdd(key, entry);
 			Interlocked.Exchange(ref _snapshot, new Dictionary<string, VolumeEntry>(_volumes));
 		}
 	}
 
-	public UsnIndex? eval_b(string name)
+	public UsnIndex? FindIndex(string name)
 	{
 		return FindEntry(name)?.Indexer;
 	}
 
-	public UsnIndex? eval_f(VolumeInfo volume)
+	public UsnIndex? FindIndex(VolumeInfo volume)
 	{
 		return FindEntry(volume)?.Indexer;
 	}
 
-	public VolumeIndexAccessor? eval_e(VolumeInfo volume)
+	public VolumeIndexAccessor? FindAccessor(VolumeInfo volume)
 	{
 		return FindEntry(volume)?.Accessor;
 	}
 
-	public VolumeIndexAccessor[] eval_b()
+	public VolumeIndexAccessor[] GetAccessors()
 	{
 		return _snapshot.Values.Select(entry => entry.Accessor).ToArray();
 	}
 
-	public UsnIndex[] eval_a()
+	public UsnIndex[] GetIndexes()
 	{
 		return _snapshot.Values.Select(entry => entry.Indexer).ToArray();
 	}
@@ -194,7 +194,7 @@ internal partial class VolumeProvider : IAsyncInitService, IEntrySource
 		}
 		if (_isElevated)
 		{
-			yield return new DelegateTaskOperation<NtfsVolumeHandle[]>("BuildNtfsFor_All_NTFS_Volume", TaskName.eval_a("定期重新生成所有 NTFS 表"), RebuildAllAsync);
+			yield return new DelegateTaskOperation<NtfsVolumeHandle[]>("BuildNtfsFor_All_NTFS_Volume", TaskName.FromShortName("定期重新生成所有 NTFS 表"), RebuildAllAsync);
 		}
 	}
 
@@ -203,10 +203,10 @@ internal partial class VolumeProvider : IAsyncInitService, IEntrySource
 		VolumeEntry entry = CreateEntry(volume);
 		entry.LoadTask = Task.Run(async () =>
 		{
-			await entry.Indexer.eval_r();
-			if (_isElevated && entry.Indexer.eval_m()?.eval_a == null)
+			await entry.Indexer.InitializeAsync();
+			if (_isElevated && entry.Indexer.GetVolumeState()?.eval_a == null)
 			{
-				await entry.Indexer.eval_p();
+				await entry.Indexer.StartRebuildAsync();
 			}
 		});
 		return entry;
@@ -216,17 +216,17 @@ internal partial class VolumeProvider : IAsyncInitService, IEntrySource
 	{
 		await Task.Delay(TimeSpan.FromSeconds(60));
 		List<NtfsVolumeHandle> results = new List<NtfsVolumeHandle>();
-		while (!job.eval_e().eval_o9())
+		while (!job.GetOwner().eval_o9())
 		{
 			foreach (KeyValuePair<string, VolumeEntry> pair in _volumes)
 			{
-				if (job.eval_e().eval_o9())
+				if (job.GetOwner().eval_o9())
 				{
 					return results.ToArray();
 				}
 				try
 				{
-					NtfsVolumeHandle? result = await pair.Value.Indexer.eval_p();
+					NtfsVolumeHandle? result = await pair.Value.Indexer.StartRebuildAsync();
 					if (result != null)
 					{
 						results.Add(result);

@@ -11,7 +11,7 @@ internal static class FilterExtensions
     /// <param name="filterer"></param>
     /// <param name="context"></param>
     /// <returns></returns>
-    public static bool eval_a(this IFileSystemFilter filterer, FilterEntry context) =>
+    public static bool IsExcluded(this IFileSystemFilter filterer, FilterEntry context) =>
         filterer.a(in context) == FilterResult.eval_c;
 
 
@@ -22,7 +22,7 @@ internal static class FilterExtensions
     /// <param name="filterer"></param>
     /// <param name="path"></param>
     /// <returns></returns>
-    public static bool eval_a(this IFileSystemFilter filterer, string path) =>
+    public static bool IsExcluded(this IFileSystemFilter filterer, string path) =>
         filterer.nk(path) == FilterResult.eval_c;
 
     /// <summary>
@@ -54,12 +54,12 @@ internal static class FilterExtensions
     internal static FilterResult b<TFilter>(FilterEntry context, TFilter[] filters)
         where TFilter : FilterDefinition
     {
-        var result = eval_a(context, filters);
+        var result = FindMatch(context, filters);
 
         return result.Result;
     }
 
-    internal static FilterMatch<TFilter> eval_a<TFilter>(FilterEntry context, TFilter[] filters)
+    internal static FilterMatch<TFilter> FindMatch<TFilter>(FilterEntry context, TFilter[] filters)
         where TFilter : FilterDefinition
     {
         if (filters == null)

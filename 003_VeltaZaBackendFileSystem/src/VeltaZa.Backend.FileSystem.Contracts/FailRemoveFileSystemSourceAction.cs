@@ -4,7 +4,7 @@ using VeltaZa.Backend.FileSystem;
 /// <summary>The removal of a source from the index failed (dispatched to the sources' store).</summary>
 internal class FailRemoveFileSystemSourceAction(FileSystemSource source, Exception error)
 {
-    public FileSystemSource eval_d() => source;
+    public FileSystemSource GetSource() => source;
 
-    public Exception eval_c() => error;
+    public Exception GetError() => error;
 }

@@ -36,7 +36,7 @@ internal class FileSystemSourceState : System.IEquatable<FileSystemSourceState> 
     }
 
     // the sources in use (not being removed), as the selectors read them (FileSystemSourceSelectors)
-    public System.Collections.Immutable.ImmutableArray<FileSystemSource> eval_a() => Sources;
+    public System.Collections.Immutable.ImmutableArray<FileSystemSource> GetSources() => Sources;
 
     // the sources as the loader sets them (FileSystemSourceStateLoader): those in use (not being removed), and all of them
     public void Directories_Set(System.Collections.Immutable.ImmutableArray<FileSystemSource> value) => Sources = value;

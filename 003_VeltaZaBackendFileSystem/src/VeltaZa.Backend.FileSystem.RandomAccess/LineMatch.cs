@@ -4,22 +4,22 @@
 /// </summary>
 internal struct LineMatch
 {
-    public int eval_a;
+    public int LineLength;
 
-    public float eval_b;
+    public float Score;
 
-    public int eval_c;
+    public int MatchedCount;
 
-    public int eval_d;
+    public int End;
 
-    public int eval_e;
+    public int PatternLength;
 
     public LineMatch(int length, ref float score, ref int matched, ref int end, ref int count)
     {
-        eval_a = length;
-        eval_b = score;
-        eval_c = matched;
-        eval_d = end;
-        eval_e = count;
+        LineLength = length;
+        Score = score;
+        MatchedCount = matched;
+        End = end;
+        PatternLength = count;
     }
 }

@@ -5,9 +5,9 @@ internal partial struct LineMatchFrame
     /// <summary>Clears the matches kept for the previous line.</summary>
     public unsafe void a()
     {
-        if (eval_c != null)
+        if (Matches != null)
         {
-            new Span<LineMatch>(eval_c, eval_b).Clear();
+            new Span<LineMatch>(Matches, Capacity).Clear();
         }
     }
 }

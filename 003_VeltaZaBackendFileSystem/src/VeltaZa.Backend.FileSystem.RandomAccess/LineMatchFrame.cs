@@ -1,26 +1,26 @@
 internal partial struct LineMatchFrame
 {
-    public int eval_a;
+    public int PatternLength;
 
-    public readonly int eval_b;
+    public readonly int Capacity;
 
-    public unsafe readonly LineMatch* eval_c;
+    public unsafe readonly LineMatch* Matches;
 
-    public unsafe readonly LineMatch* eval_d;
+    public unsafe readonly LineMatch* PreviousMatches;
 
     public unsafe LineMatchFrame(int A_0, LineMatch* A_1, int A_2)
     {
-        eval_a = A_2;
-        eval_b = A_0;
-        eval_c = A_1;
-        eval_d = null;
+        PatternLength = A_2;
+        Capacity = A_0;
+        Matches = A_1;
+        PreviousMatches = null;
     }
 
     public unsafe LineMatchFrame(int A_0, LineMatch* A_1, scoped in LineMatchFrame A_2)
     {
-        eval_b = A_0;
-        eval_c = A_1;
-        eval_d = A_2.eval_c;
-        eval_a = A_2.eval_a;
+        Capacity = A_0;
+        Matches = A_1;
+        PreviousMatches = A_2.Matches;
+        PatternLength = A_2.PatternLength;
     }
 }

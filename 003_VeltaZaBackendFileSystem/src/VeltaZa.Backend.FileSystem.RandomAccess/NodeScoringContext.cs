@@ -26,12 +26,12 @@ internal class NodeScoringContext
         eval_d = third;
     }
 
-    public string eval_a()
+    public string GetFullPath()
     {
         string path = _fullPath;
         if (path == null)
         {
-            _fullPath = path = _resolver.eval_a(in _entry);
+            _fullPath = path = _resolver.GetFullPath(in _entry);
         }
         return path;
     }

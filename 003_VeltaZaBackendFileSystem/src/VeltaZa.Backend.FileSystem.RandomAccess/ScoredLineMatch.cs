@@ -14,5 +14,5 @@ internal readonly struct ScoredLineMatch
     }
 
     /// <summary>Whether <paramref name="x"/> scores better than <paramref name="y"/>.</summary>
-    public static bool eval_d(in ScoredLineMatch x, in ScoredLineMatch y) => x.a > y.a;
+    public static bool IsBetter(in ScoredLineMatch x, in ScoredLineMatch y) => x.a > y.a;
 }

@@ -16,11 +16,11 @@ internal readonly unsafe struct VolumeIndexNode
     }
 
     /// <summary>No node (the default value).</summary>
-    public bool eval_c() => a == null;
+    public bool IsEmpty() => a == null;
 
     /// <summary>The node's name.</summary>
-    public System.ReadOnlySpan<char> eval_b() => new System.ReadOnlySpan<char>(b, (int)a->eval_i);
+    public System.ReadOnlySpan<char> GetNameSpan() => new System.ReadOnlySpan<char>(b, (int)a->NameLength);
 
     /// <summary>The node's name as a string.</summary>
-    public string eval_a() => new string(eval_b());
+    public string GetName() => new string(GetNameSpan());
 }

@@ -23,13 +23,13 @@ internal partial class VolumeIndexNodeResolver : IDisposable
         _volume = volume;
         _volumeName = volume.Name;
         _storageHandle = storageHandle;
-        _storage = storageHandle.eval_a;
+        _storage = storageHandle.Value;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe ListSegment<VolumeIndexNode> eval_a(in VolumeIndexNode entry, NtfsEntryStore pool)
+    public unsafe ListSegment<VolumeIndexNode> GetAncestors(in VolumeIndexNode entry, NtfsEntryStore pool)
     {
-        if ((*entry.a).eval_e <= 5u)
+        if ((*entry.a).ParentNodeIndex <= 5u)
         {
             return null;
         }
@@ -42,8 +42,8 @@ internal partial class VolumeIndexNodeResolver : IDisposable
 
         while (true)
         {
-            current = a((*current.a).eval_e);
-            if (current.eval_c())
+            current = a((*current.a).ParentNodeIndex);
+            if (current.IsEmpty())
             {
                 break;
             }
@@ -72,7 +72,7 @@ internal partial class VolumeIndexNodeResolver : IDisposable
                 capacity = newCapacity;
             }
 
-            if ((*current.a).eval_e <= 5u)
+            if ((*current.a).ParentNodeIndex <= 5u)
             {
                 break;
             }
@@ -92,43 +92,43 @@ internal partial class VolumeIndexNodeResolver : IDisposable
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe VolumeIndexNode eval_b(in VolumeIndexNode entry)
+    public unsafe VolumeIndexNode GetParent(in VolumeIndexNode entry)
     {
-        if (entry.eval_c())
+        if (entry.IsEmpty())
         {
             return default(VolumeIndexNode);
         }
 
-        return this.eval_a(in (*entry.a).eval_e);
+        return this.GetNode(in (*entry.a).ParentNodeIndex);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe VolumeIndexNode eval_a(in uint nodeIndex)
+    public unsafe VolumeIndexNode GetNode(in uint nodeIndex)
     {
         if (nodeIndex <= 5u)
         {
             return default(VolumeIndexNode);
         }
 
-        MainBlockRecord* node = _storage.a.eval_a(nodeIndex);
-        if ((*node).eval_d != nodeIndex)
+        MainBlockRecord* node = _storage.a.GetRecord(nodeIndex);
+        if ((*node).NodeIndex != nodeIndex)
         {
             return default(VolumeIndexNode);
         }
 
         ValidateNode(in nodeIndex, in node);
-        char* name = _storage.b.eval_a(in node);
+        char* name = _storage.b.GetNamePointer(in node);
         return new VolumeIndexNode(node, in name);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public VolumeIndexNode eval_a(in VolumeIndexNodeRef reference)
+    public VolumeIndexNode GetParent(in VolumeIndexNodeRef reference)
     {
-        if (reference.a.eval_e <= 0x5)
+        if (reference.a.ParentNodeIndex <= 0x5)
         {
             return default(VolumeIndexNode);
         }
-        return a(reference.a.eval_e);
+        return a(reference.a.ParentNodeIndex);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -139,45 +139,45 @@ internal partial class VolumeIndexNodeResolver : IDisposable
             return default(VolumeIndexNode);
         }
 
-        MainBlockRecord* node = _storage.a.eval_a(nodeIndex);
-        if ((*node).eval_d != nodeIndex)
+        MainBlockRecord* node = _storage.a.GetRecord(nodeIndex);
+        if ((*node).NodeIndex != nodeIndex)
         {
             return default(VolumeIndexNode);
         }
 
         ValidateNode(in nodeIndex, in node);
-        char* name = _storage.b.eval_a(in node);
+        char* name = _storage.b.GetNamePointer(in node);
         return new VolumeIndexNode(node, in name);
     }
 
     public unsafe void b(in uint nodeIndex, out MainBlockRecord* node)
     {
-        node = _storage.a.eval_a((long)nodeIndex);
+        node = _storage.a.GetRecord((long)nodeIndex);
         ValidateNode(in nodeIndex, in node);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private unsafe static void ValidateNode(in uint nodeIndex, in MainBlockRecord* node)
     {
-        if ((*node).eval_d != nodeIndex)
+        if ((*node).NodeIndex != nodeIndex)
         {
             return;
         }
 
-        if ((*node).eval_e == nodeIndex)
+        if ((*node).ParentNodeIndex == nodeIndex)
         {
             throw ExceptionExtensions.WithExceptionId(new VeltaZaException("NTFS Database incorrect, ParentNodeIndex reference loop"), "NtfsDatabase.ParentNodeIndex_Loop_Reference");
         }
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe int eval_a(in MainBlockRecord node, Span<MainBlockRecord> ancestors)
+    public unsafe int CollectAncestors(in MainBlockRecord node, Span<MainBlockRecord> ancestors)
     {
         int count = 0;
         MainBlockRecord current = node;
-        while (current.eval_e > 5u)
+        while (current.ParentNodeIndex > 5u)
         {
-            b(in current.eval_e, out MainBlockRecord* parent);
+            b(in current.ParentNodeIndex, out MainBlockRecord* parent);
             ancestors[count] = *parent;
             count++;
             current = *parent;

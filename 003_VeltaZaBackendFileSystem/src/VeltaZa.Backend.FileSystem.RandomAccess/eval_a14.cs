@@ -2,13 +2,13 @@ using Lucene.Net.QueryParsers.Classic;
 
 internal ref struct gh_eval_a14
 {
-    public readonly FileSearchClauses eval_a;
+    public readonly FileSearchClauses Clauses;
 
     public readonly gh_eval_kb eval_b;
 
     public gh_eval_a14(FileSearchClauses A_0, gh_eval_kb A_1 = null)
     {
-        eval_a = A_0;
+        Clauses = A_0;
         eval_b = A_1;
     }
 }

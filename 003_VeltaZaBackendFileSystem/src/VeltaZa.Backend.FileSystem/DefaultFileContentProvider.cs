@@ -70,12 +70,12 @@ internal partial class DefaultFileContentProvider
 
 	public Task eval_bn(IServiceScopeContext context) => InitializeContentExtractHostAsync();
 
-	private Task<bool> eval_b() => SelfTestContentExtractHostAsync();
+	private Task<bool> SelfTestAsync() => SelfTestContentExtractHostAsync();
 
-	private static bool eval_d(string text) => string.IsNullOrWhiteSpace(text);
+	private static bool IsBlank(string text) => string.IsNullOrWhiteSpace(text);
 
 	/// <summary>The text filter: a text longer than the default text length limit (TextFilter.TruncateGreaterThan, 500000) is cut there.</summary>
-	private Task<string> eval_b(string text, FileIndexingProperties context)
+	private Task<string> TruncateTextAsync(string text, FileIndexingProperties context)
 	{
 		const int truncateGreaterThan = 500000;
 		return Task.FromResult(text.Length > truncateGreaterThan ? text.Substring(0, truncateGreaterThan) : text);

@@ -45,7 +45,7 @@ internal class FileSystemFilterStateLoader : Object, IStateLoader<FileSystemFilt
         }
 
         FileSystemFilterState x = new FileSystemFilterState();
-        x.eval_d(list != null ? list.ToImmutableArray() : default(ImmutableArray<FileSystemIgnore>));
+        x.SetRules(list != null ? list.ToImmutableArray() : default(ImmutableArray<FileSystemIgnore>));
         return x;
     }
 
@@ -56,7 +56,7 @@ internal class FileSystemFilterStateLoader : Object, IStateLoader<FileSystemFilt
             yield return new FileSystemIgnore { Expression = "C:\\ProgramData", FilterType = "AbsolutePath" };
             yield return new FileSystemIgnore { Expression = "C:\\Program Files", FilterType = "AbsolutePath" };
             yield return new FileSystemIgnore { Expression = "C:\\Program Files (x86)", FilterType = "AbsolutePath" };
-            yield return RecycleBinFilter.eval_a.eval_b;
+            yield return RecycleBinFilter.Instance.Rule;
             yield return new FileSystemIgnore { Expression = "C:\\Windows\\", FilterType = "AbsolutePath" };
         }
         else if (OperatingSystemInfo.eval_c())

@@ -7,8 +7,8 @@ internal class FileTextReadResult
 {
     public FileTextReadResult(string text)
     {
-        eval_c = text;
+        Text = text;
     }
 
-    public string eval_c { get; }
+    public string Text { get; }
 }

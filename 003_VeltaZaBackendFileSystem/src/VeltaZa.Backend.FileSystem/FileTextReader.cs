@@ -20,7 +20,7 @@ internal class FileTextReader
         _contentProvider = contentProvider;
     }
 
-    public async Task<FileTextReadResult> eval_a(string path, ContentResolveOptions options)
+    public async Task<FileTextReadResult> ReadTextAsync(string path, ContentResolveOptions options)
     {
         if (IsSkipped(path))
         {

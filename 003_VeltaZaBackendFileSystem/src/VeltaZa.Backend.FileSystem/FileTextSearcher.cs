@@ -34,9 +34,9 @@ internal class FileTextSearcher
     }
 
     /// <summary>The lines of the file the request asks for; none when the file has no text.</summary>
-    public async Task<string[]> eval_a(FileLinesRequest request)
+    public async Task<string[]> GetLinesAsync(FileLinesRequest request)
     {
-        var text = (await _reader.eval_a(request.Path, new ContentResolveOptions { StripEmptyLines = false })).eval_c;
+        var text = (await _reader.ReadTextAsync(request.Path, new ContentResolveOptions { StripEmptyLines = false })).Text;
         if (text == null)
         {
             return Array.Empty<string>();
@@ -50,9 +50,9 @@ internal class FileTextSearcher
     /// The fragments of the file's text that the query's texts match, joined, with the matches between the fragment
     /// options' tags; the whole text when nothing matches; null when the file has no text.
     /// </summary>
-    public async Task<string> eval_c(PagedQueryArgument argument)
+    public async Task<string> SearchTextAsync(PagedQueryArgument argument)
     {
-        var text = (await _reader.eval_a(argument.Path, ContentResolveOptions.Default)).eval_c;
+        var text = (await _reader.ReadTextAsync(argument.Path, ContentResolveOptions.Default)).Text;
         if (string.IsNullOrEmpty(text))
         {
             return text;

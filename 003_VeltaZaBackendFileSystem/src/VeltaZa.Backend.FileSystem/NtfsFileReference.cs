@@ -9,13 +9,13 @@ namespace VeltaZa.Backend.FileSystem;
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 internal readonly struct NtfsFileReference
 {
-    public readonly ulong eval_a;
+    public readonly ulong FileReference;
 
-    public readonly ulong eval_b;
+    public readonly ulong ParentFileReference;
 
     public NtfsFileReference(ulong reference, ulong parentReference)
     {
-        eval_a = reference;
-        eval_b = parentReference;
+        FileReference = reference;
+        ParentFileReference = parentReference;
     }
 }

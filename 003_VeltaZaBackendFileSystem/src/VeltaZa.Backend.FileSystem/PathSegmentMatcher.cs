@@ -29,7 +29,7 @@ internal readonly struct PathSegmentMatcher
         if (segmentCount != 0)
         {
             var segments = _segments;
-            byte depth = (*node.a).eval_l;
+            byte depth = (*node.a).Depth;
             if (depth < segmentCount)
             {
                 return false;
@@ -39,23 +39,23 @@ internal readonly struct PathSegmentMatcher
             int level = depth;
             while (level > 0)
             {
-                if ((*current.a).eval_d <= 0u)
+                if ((*current.a).NodeIndex <= 0u)
                 {
                     return true;
                 }
                 
-                if ((*current.a).eval_e <= 5u)
+                if ((*current.a).ParentNodeIndex <= 5u)
                 {
                     return true;
                 }
                 
-                VolumeIndexNode parent = resolver.eval_b(in current);
+                VolumeIndexNode parent = resolver.GetParent(in current);
                 current = parent;
                 
                 if (level <= segmentCount)
                 {
                     var segment = segments[level - 1];
-                    if (!((ReadOnlySpan<char>)parent.eval_b()).SequenceEqual(segment.AsSpan()))
+                    if (!((ReadOnlySpan<char>)parent.GetNameSpan()).SequenceEqual(segment.AsSpan()))
                     {
                         return false;
                     }

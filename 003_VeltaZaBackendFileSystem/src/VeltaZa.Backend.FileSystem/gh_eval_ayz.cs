@@ -38,7 +38,7 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
         volumeSnapshot;
 
     internal bool
-        eval_j;
+        Disposed;
 
     public gh_eval_ayz(VolumeService driveStore, IDataDirectory context, IStore<NtfsChangeDatabaseState> eventBus,
         IServiceScopeFactory scopeFactory, ILoggerFactory loggerFactory, ILogger<gh_eval_ayz> logger)
@@ -122,12 +122,12 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
         return new gp(DateTime.UtcNow, []);
     }
 
-    public eval_a[] eval_c()
+    public eval_a[] GetVolumes()
     {
         return this.volumeSnapshot.Values.ToArray();
     }
 
-    internal eval_a eval_b(string volumeName)
+    internal eval_a FindVolume(string volumeName)
     {
         if (this.volumeSnapshot.TryGetValue(volumeName, out var entry))
         {
@@ -137,7 +137,7 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
         return null;
     }
 
-    internal eval_a eval_d(VolumeInfo drive)
+    internal eval_a FindVolume(VolumeInfo drive)
     {
         if (this.volumeSnapshot.TryGetValue(GetVolumeKey(drive), out var entry))
         {
@@ -152,7 +152,7 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
         return drive.Name;
     }
 
-    [System.Runtime.CompilerServices.SpecialName] public bool eval_b() => this.eval_j;
+    [System.Runtime.CompilerServices.SpecialName] public bool IsDisposed() => this.Disposed;
 
     public void Dispose()
     {
@@ -166,12 +166,12 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
             return;
         }
 
-        if (this.eval_j)
+        if (this.Disposed)
         {
             return;
         }
 
-        if (Volatile.Read(ref this.eval_j))
+        if (Volatile.Read(ref this.Disposed))
         {
             return;
         }
@@ -185,13 +185,13 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
                     var current = enumerator.Current;
                     if (current.Value.eval_b != null)
                     {
-                        current.Value.eval_b.eval_a.Dispose();
+                        current.Value.eval_b.Records.Dispose();
                     }
                 }
             }
         }
 
-        Volatile.Write(ref this.eval_j, true);
+        Volatile.Write(ref this.Disposed, true);
     }
 
     private eval_a ToEntry(VolumeInfo drive)
@@ -213,8 +213,8 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
         {
             try
             {
-                changeDb.eval_a?.Dispose();
-                (changeDb.eval_a?.eval_a as IDisposable)?.Dispose();
+                changeDb.Records?.Dispose();
+                (changeDb.Records?.Value as IDisposable)?.Dispose();
             }
             catch (Exception ex)
             {
@@ -238,7 +238,7 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
     internal class gp
     {
         public readonly ReferenceCountedValue<List<NtfsChangeRecord>>
-            eval_a;
+            Records;
 
         public DateTime
             b;
@@ -246,7 +246,7 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
         public gp(DateTime createdAtUtc, List<NtfsChangeRecord> records)
         {
             b = createdAtUtc;
-            eval_a = new ReferenceCountedValue<List<NtfsChangeRecord>>(records);
+            Records = new ReferenceCountedValue<List<NtfsChangeRecord>>(records);
         }
     }
 }

@@ -56,7 +56,7 @@ internal class DatabaseProcessController
             }
         }
 
-        if (ElevationDetector.eval_d())
+        if (ElevationDetector.IsElevated())
         {
             await this.KillExistingAsync();
         }
@@ -89,7 +89,7 @@ internal class DatabaseProcessController
 
     public async Task ShutdownExistingAsync()
     {
-        if (ElevationDetector.eval_d())
+        if (ElevationDetector.IsElevated())
         {
             var a = this.FindInstances();
             if (a == null || a.Length <= 0)
@@ -97,7 +97,7 @@ internal class DatabaseProcessController
                 return;
             }
 
-            await this.TryShutdownAsync(a.First().eval_a);
+            await this.TryShutdownAsync(a.First().Process);
             this.KillInstances(a);
         }
         else
@@ -117,12 +117,12 @@ internal class DatabaseProcessController
     {
         if (instances != null && instances.Length > 0)
         {
-            this.context.eval_k.LogWarning("Detected {ProcessesLength} database instance is already running", instances.Length);
+            this.context.Logger.LogWarning("Detected {ProcessesLength} database instance is already running", instances.Length);
             foreach (var c in instances)
             {
                 var d = c.b;
-                var a = c.eval_a;
-                this.context.eval_k.LogInformation("Kill database instance {Pn} {Id}", d, a.Id);
+                var a = c.Process;
+                this.context.Logger.LogInformation("Kill database instance {Pn} {Id}", d, a.Id);
                 if (a.HasExited)
                 {
                     continue;
@@ -137,7 +137,7 @@ internal class DatabaseProcessController
                 }
                 catch (Exception e)
                 {
-                    this.context.eval_k.LogWarning(e, "Failed kill exists database instance '{Pn}', {ExMessage}", d, e.Message);
+                    this.context.Logger.LogWarning(e, "Failed kill exists database instance '{Pn}', {ExMessage}", d, e.Message);
                 }
             }
         }
@@ -168,20 +168,20 @@ internal class DatabaseProcessController
 
     public async Task<gh_eval_zt> RunStopCommandAsync()
     {
-        if (!Directory.Exists(this.context.eval_a))
+        if (!Directory.Exists(this.context.DatabaseBaseDir))
         {
-            return new gh_eval_zt(-1, new ProcessOutput(null, "Data Directory '" + this.context.eval_b + "' not exist."));
+            return new gh_eval_zt(-1, new ProcessOutput(null, "Data Directory '" + this.context.DataDirectory + "' not exist."));
         }
 
-        if (!Directory.Exists(this.context.eval_b))
+        if (!Directory.Exists(this.context.DataDirectory))
         {
-            return new gh_eval_zt(-1, new ProcessOutput(null, "Data Directory '" + this.context.eval_b + "' not exist."));
+            return new gh_eval_zt(-1, new ProcessOutput(null, "Data Directory '" + this.context.DataDirectory + "' not exist."));
         }
 
         var d = this.context.GetExecutablePath("pg_ctl");
         return await new ProcessRunner(VeltaZa.Backend.Startup.Database.DatabaseProcessUser.Apply(new ProcessStartInfo
         {
-            WorkingDirectory = this.context.eval_a,
+            WorkingDirectory = this.context.DatabaseBaseDir,
             FileName = d,
             WindowStyle = ProcessWindowStyle.Hidden,
             CreateNoWindow = true,
@@ -189,7 +189,7 @@ internal class DatabaseProcessController
             {
                 "stop",
                 "-D",
-                this.context.eval_b,
+                this.context.DataDirectory,
                 "-p",
                 this.context.DatabaseServerQual
             }
@@ -204,6 +204,6 @@ internal class DatabaseProcessController
             return false;
         }
 
-        return a.StartsWith(FilePathHelper.eval_d(this.context.eval_a));
+        return a.StartsWith(FilePathHelper.eval_d(this.context.DatabaseBaseDir));
     }
 }

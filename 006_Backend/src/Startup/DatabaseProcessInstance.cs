@@ -5,13 +5,13 @@ using System.Diagnostics;
 /// </summary>
 internal class DatabaseProcessInstance
 {
-    public readonly Process eval_a;
+    public readonly Process Process;
 
     public readonly string b;
 
     public DatabaseProcessInstance(Process process, string path)
     {
-        eval_a = process;
+        Process = process;
         b = path;
     }
 }

@@ -29,7 +29,7 @@ internal class PostgreSqlDatabaseInitializer : DatabaseInitializer
         {
             try
             {
-                await eval_b(session);
+                await DropDatabaseAsync(session);
             }
             catch (Exception)
             {
@@ -39,7 +39,7 @@ internal class PostgreSqlDatabaseInitializer : DatabaseInitializer
         }
     }
 
-    public async Task eval_b(IStatelessSession session)
+    public async Task DropDatabaseAsync(IStatelessSession session)
     {
         var sql = "DROP Database drasatec;";
         await session.CreateSQLQuery(sql).ExecuteUpdateAsync();
@@ -63,7 +63,7 @@ internal class PostgreSqlDatabaseInitializer : DatabaseInitializer
     public override async Task eval_of(IStatelessSession session)
     {
         var sql = "CREATE Database drasatec ENCODING = 'UTF8';";
-        await DatabaseInitializer.eval_a(session, sql);
+        await DatabaseInitializer.ExecuteNonQueryAsync(session, sql);
     }
 
     private async Task SetupSchemaAsync(IStatelessSession session)
@@ -72,7 +72,7 @@ internal class PostgreSqlDatabaseInitializer : DatabaseInitializer
 
         var sql = all;
         sql += "CREATE EXTENSION IF NOT EXISTS vector SCHEMA public;\r\n";
-        await DatabaseInitializer.eval_a(session, sql);
+        await DatabaseInitializer.ExecuteNonQueryAsync(session, sql);
 
         var schemaPath = DatabasePaths.GetSchemaScriptPath(hostEnvironment);
         await ExecuteScriptAsync(session, schemaPath, all, "db-schema-setup");
@@ -94,7 +94,7 @@ internal class PostgreSqlDatabaseInitializer : DatabaseInitializer
         {
             try
             {
-                await DatabaseInitializer.eval_a(session, all + contents);
+                await DatabaseInitializer.ExecuteNonQueryAsync(session, all + contents);
 
                 await t.CommitAsync();
             }

@@ -32,48 +32,48 @@ internal partial class DatabaseBoot
             {
                 throw new ArgumentNullException("profileDirectory");
             }
-            string appDirectory = DatabaseBoot.eval_a(envType);
+            string appDirectory = DatabaseBoot.ResolveContentRootPath(envType);
             DirectoryPath dataDirectory = profileDirectory;
-            DatabaseBaseInfo databaseOption = DatabaseBoot.eval_a(userAppOption.Database, System.IO.Path.Combine(dataDirectory.Path, DatabaseBoot.eval_q));
-            gh_eval_bdp startupMode = DatabaseBoot.eval_a(startupTypeText, databaseOption, logger);
-            DatabaseRunInfo startupProfile = DatabaseInfo.GetRunInfo(startupMode.Type, System.IO.Path.Combine(appDirectory, DatabaseBoot.eval_q), databaseOption, DatabaseBoot.eval_i());
-            bool isAdmin = ElevationDetector.eval_d();
+            DatabaseBaseInfo databaseOption = DatabaseBoot.CreateBaseInfo(userAppOption.Database, System.IO.Path.Combine(dataDirectory.Path, DatabaseBoot.DataDirectoryName));
+            gh_eval_bdp startupMode = DatabaseBoot.ResolveStartupMode(startupTypeText, databaseOption, logger);
+            DatabaseRunInfo startupProfile = DatabaseInfo.GetRunInfo(startupMode.Type, System.IO.Path.Combine(appDirectory, DatabaseBoot.DataDirectoryName), databaseOption, DatabaseBoot.GetSystemPostgresDirectory());
+            bool isAdmin = ElevationDetector.IsElevated();
             DatabaseInfo startupType = new DatabaseInfo(databaseOption, isAdmin, startupProfile, logger);
             DatabaseBootContext startupContext = new DatabaseBootContext(userAppOption, startupTypeText, profileDirectory, dataDirectory, appDirectory, startupType);
-            startupType = startupContext.eval_f;
+            startupType = startupContext.Database;
             string version = AssemblyVersionInfo.GetFileVersion();
-            logger.LogInformation("Startup Version: {Ver},StartupType: {StartupType}, startupMode: {StartupMode}, isAdmin: {IsAdmin}, ProfileDirectory: {ProfileDirectory}, DataDirectory: {DataDirectory} Config:\\r\\n{ProfileJson}", version, startupTypeText, startupMode, ElevationDetector.eval_d(), profileDirectory.ToString(), dataDirectory.ToString(), settingJson);
+            logger.LogInformation("Startup Version: {Ver},StartupType: {StartupType}, startupMode: {StartupMode}, isAdmin: {IsAdmin}, ProfileDirectory: {ProfileDirectory}, DataDirectory: {DataDirectory} Config:\\r\\n{ProfileJson}", version, startupTypeText, startupMode, ElevationDetector.IsElevated(), profileDirectory.ToString(), dataDirectory.ToString(), settingJson);
             DatabaseBoot preStartup = new DatabaseBoot(startupContext, logger, configuration, envType, startupMode);
             if (startupMode.IsNew()) await preStartup.ReinitializeProfileAsync();
             DatabaseBootResult startupResult;
             if (startupMode.IsNew())
             {
-                preStartup.eval_b(false);
-                startupResult = await preStartup.eval_h();
+                preStartup.EnsureServiceRegistered(false);
+                startupResult = await preStartup.StartNewAsync();
             }
             else
             {
                 if (startupType.RunMode == default)
                 {
-                    DatabaseBoot.eval_a(startupType, logger);
+                    DatabaseBoot.CopyExe(startupType, logger);
                 }
                 try
                 {
-                    startupResult = await preStartup.eval_b();
+                    startupResult = await preStartup.StartAsync();
                 }
                 catch (DatabaseSchemaNotExistException schemaException)
                 {
                     ExceptionLogHelper.eval_a(logger, schemaException, null);
                     try
                     {
-                        startupResult = await preStartup.eval_g();
+                        startupResult = await preStartup.ReSetupSchemaAsync();
                     }
                     catch (Exception setupException)
                     {
                         logger.LogError(setupException, "DatabaseStartup  Start database process  failed , DatabaseSchemaNotExistException & ReSetupSchema fail");
                         try
                         {
-                            DatabaseBoot.eval_d(startupContext.eval_f);
+                            DatabaseBoot.DeleteDatabaseDirectory(startupContext.Database);
                         }
                         catch (Exception deleteException)
                         {
@@ -89,12 +89,12 @@ internal partial class DatabaseBoot
 
       internal async Task ReinitializeProfileAsync()
         {
-            await eval_a(cl, "ProfileInitialize");
+            await ShutdownExistingAsync(cl, "ProfileInitialize");
             string[] directories = new string[] {
                 System.IO.Path.Combine(cd.Path, "Ntfs"),
                 System.IO.Path.Combine(cd.Path, "FileIndex"),
                 System.IO.Path.Combine(cd.Path, "FastChange"),
-                cl.eval_a
+                cl.DatabaseBaseDir
             };
             foreach (string directory in directories)
             {
@@ -108,7 +108,7 @@ internal partial class DatabaseBoot
                 }
                 catch (Exception ex)
                 {
-                    var error = new StartupException(DatabaseBoot.eval_a(directory, ex), ex);
+                    var error = new StartupException(DatabaseBoot.GetDeleteDirectoryErrorMessage(directory, ex), ex);
                     ExceptionLogHelper.eval_a(ce, error, null);
                     throw error;
                 }

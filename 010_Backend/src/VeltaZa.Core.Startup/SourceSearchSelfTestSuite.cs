@@ -24,8 +24,8 @@ using VeltaZa.Backend.Search.Contracts.Models;
             searchOptions.WaitAll = true;
             searchOptions.PaginationState = paginationState;
 
-            var proxyContext = fl.eval_jv();
-            var baseAddress = proxyContext?.eval_b();
+            var proxyContext = fl.GetCurrent();
+            var baseAddress = proxyContext?.GetBaseAddress();
             if (baseAddress == null)
             {
                 throw new InvalidOperationException("Remote API proxy context is missing.");

@@ -14,7 +14,7 @@ internal class GpuDeviceInfoEnhancer : IDeviceInfoEnhancer
 
 	public DeviceInfoSnapshot Enhance(DeviceInfoSnapshot snapshot)
 	{
-		GpuInfo gpuInfo = _gpuInfoProvider.eval_b();
+		GpuInfo gpuInfo = _gpuInfoProvider.GetConfiguredGpuInfo();
 		if (gpuInfo == null)
 		{
 			return snapshot with

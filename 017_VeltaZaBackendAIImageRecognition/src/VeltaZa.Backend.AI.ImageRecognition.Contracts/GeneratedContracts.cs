@@ -53,8 +53,8 @@ namespace VeltaZa.Backend.AI.ImageRecognition.Contracts
 						throw new InvalidOperationException("Recognition tag document fields require a TF-IDF extractor.");
 					}
 					IList<ImageTag> snapshot = tags is IDisposable ? tags.ToArray() : tags;
-					yield return new Field("RecognitionTags_Raw", new RawTagTokenStream(snapshot), IndexFieldTypes.eval_b);
-					yield return new Field("RecognitionTags_Token", new SegmentedTagTokenStream(snapshot, tfIdfExtractor), IndexFieldTypes.eval_b);
+					yield return new Field("RecognitionTags_Raw", new RawTagTokenStream(snapshot), IndexFieldTypes.TokenStreamWithTermVectors);
+					yield return new Field("RecognitionTags_Token", new SegmentedTagTokenStream(snapshot, tfIdfExtractor), IndexFieldTypes.TokenStreamWithTermVectors);
 				}
 				IList<float> embedding = Embedding;
 				if (embedding == null || embedding.Count <= 0)
@@ -69,7 +69,7 @@ namespace VeltaZa.Backend.AI.ImageRecognition.Contracts
 				}
 				else
 				{
-					yield return new BinaryDocValuesField("RecognitionTags_Embedding", new BytesRef(eval_a(embedding)));
+					yield return new BinaryDocValuesField("RecognitionTags_Embedding", new BytesRef(GetEmbeddingBytes(embedding)));
 				}
 			}
 		}

@@ -7,7 +7,7 @@ namespace VeltaZa.Backend.Schemas
 	internal static class IndexFieldTypes
 	{
 		/// <summary>A field of tokens given as a token stream: indexed, not stored, with term vectors (a file's tags are read back from them).</summary>
-		public static readonly FieldType eval_b = new FieldType
+		public static readonly FieldType TokenStreamWithTermVectors = new FieldType
 		{
 			IsIndexed = true,
 			IsTokenized = true,

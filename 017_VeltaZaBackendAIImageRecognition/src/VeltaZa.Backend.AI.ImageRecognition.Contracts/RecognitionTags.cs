@@ -3,7 +3,7 @@ namespace VeltaZa.Backend.AI.ImageRecognition.Contracts
 	internal sealed partial class RecognitionTags
 	{
 		/// <summary>The bytes of an embedding that is no float array (the values one after another).</summary>
-		private static byte[] eval_a(IList<float> embedding)
+		private static byte[] GetEmbeddingBytes(IList<float> embedding)
 		{
 			var bytes = new byte[embedding.Count * sizeof(float)];
 			for (var i = 0; i < embedding.Count; i++)

@@ -7,8 +7,8 @@ namespace VeltaZa.WebApp
     /// </summary>
     internal static class RuntimeEnvironment
     {
-        public static float GetTotalMemorySizeGb() => HardwareInfo.eval_q();
+        public static float GetTotalMemorySizeGb() => HardwareInfo.GetTotalMemorySizeGb();
 
-        public static float GetAvailableMemorySizeGb() => HardwareInfo.eval_s();
+        public static float GetAvailableMemorySizeGb() => HardwareInfo.GetAvailableMemorySizeGb();
     }
 }

@@ -51,7 +51,7 @@ namespace VeltaZa
             _name = name;
             _controller = new WorkerHandle(this);
             _observer = new WorkerInfo(_controller);
-            _registration = ct.Register(eval_v);
+            _registration = ct.Register(Cancel);
         }
         #endregion
 
@@ -59,7 +59,7 @@ namespace VeltaZa
         /// Gets the <c>CancellationToken</c> associated with the running state source.
         /// </summary>
         /// <remarks>The CancellationToken is cancelled along with the external / global / parent token when one is provided.</remarks>
-        public CancellationToken eval_ae() => _cancellation.Token;
+        public CancellationToken GetCancellationToken() => _cancellation.Token;
 
         public CancellationToken CancellationToken => _cancellation.Token;
 
@@ -88,18 +88,18 @@ namespace VeltaZa
 
         private event Action<string>? CancelRequested;
 
-        public void eval_ap()
+        public void NotifyAlive()
         {
             _lastAliveTimeUtc = UtcClock.eval_b();
             StateChanged?.Invoke(this, default);
         }
 
         public void Log(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Information, message, source, data, notify);
-        public void eval_s(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Debug, message, source, data, notify);
-        public void eval_r(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Information, message, source, data, notify);
-        public void eval_f(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Warning, message, source, data, notify);
-        public void eval_e(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Error, message, source, data, notify);
-        public void eval_d(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Critical, message, source, data, notify);
+        public void LogDebug(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Debug, message, source, data, notify);
+        public void LogInformation(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Information, message, source, data, notify);
+        public void LogWarning(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Warning, message, source, data, notify);
+        public void LogError(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Error, message, source, data, notify);
+        public void LogCritical(string message, string? source = null, object? data = null, bool notify = false) => Log(TaskMessageLevel.Critical, message, source, data, notify);
 
         public void Log(in TaskMessageLevel level, string message, string? source = null, object? data = null, bool notify = false)
         {
@@ -127,29 +127,29 @@ namespace VeltaZa
             lock (this)
             {
                 ThrowIfCancelled(BackgroundTaskStatus.eval_b);
-                if (_actor.eval_a == BackgroundTaskStatus.eval_b)
+                if (_actor.TargetStatus == BackgroundTaskStatus.eval_b)
                 {
                     throw new InvalidOperationException("Pause fail, operation already Paused");
                 }
 
                 pauseState = new StatusChangeRequest(BackgroundTaskStatus.eval_b, delay ?? TimeSpan.FromSeconds(-1.0), new TaskCompletionSource<object?>());
                 _actor = pauseState;
-                if (pauseState.eval_c.TotalMilliseconds > 0d)
+                if (pauseState.Timeout.TotalMilliseconds > 0d)
                 {
-                    Task.Delay(pauseState.eval_c).ContinueWith(_ =>
+                    Task.Delay(pauseState.Timeout).ContinueWith(_ =>
                     {
                         lock (this)
                         {
-                            switch (_actor.eval_a)
+                            switch (_actor.TargetStatus)
                             {
                                 case BackgroundTaskStatus.eval_a:
-                                    pauseState.eval_d?.TrySetResult(null);
+                                    pauseState.Completion?.TrySetResult(null);
                                     break;
                                 case BackgroundTaskStatus.eval_b:
-                                    pauseState.eval_d?.TrySetResult(null);
+                                    pauseState.Completion?.TrySetResult(null);
                                     break;
                                 case BackgroundTaskStatus.eval_c:
-                                    pauseState.eval_d?.TrySetCanceled();
+                                    pauseState.Completion?.TrySetCanceled();
                                     break;
                             }
                         }
@@ -165,9 +165,9 @@ namespace VeltaZa
             lock (this)
             {
                 ThrowIfCancelled(BackgroundTaskStatus.eval_a);
-                if (_actor.eval_a == BackgroundTaskStatus.eval_b)
+                if (_actor.TargetStatus == BackgroundTaskStatus.eval_b)
                 {
-                    _actor.eval_d?.TrySetResult(null);
+                    _actor.Completion?.TrySetResult(null);
                 }
 
                 _actor = new StatusChangeRequest(BackgroundTaskStatus.eval_a);
@@ -176,7 +176,7 @@ namespace VeltaZa
             StatusChanged?.Invoke(BackgroundTaskStatus.eval_a);
         }
 
-        public void eval_v()
+        public void Cancel()
         {
             Cancel(null);
         }
@@ -187,18 +187,18 @@ namespace VeltaZa
             lock (this)
             {
                 ThrowIfDisposed();
-                if (_actor.eval_a == BackgroundTaskStatus.eval_c)
+                if (_actor.TargetStatus == BackgroundTaskStatus.eval_c)
                 {
                     return;
                 }
 
                 _cancelledTimeUtc = UtcClock.eval_b();
-                if (_actor.eval_a == BackgroundTaskStatus.eval_b)
+                if (_actor.TargetStatus == BackgroundTaskStatus.eval_b)
                 {
-                    _actor.eval_d?.TrySetCanceled(eval_ae());
+                    _actor.Completion?.TrySetCanceled(GetCancellationToken());
                 }
 
-                _actor = new StatusChangeRequest(BackgroundTaskStatus.eval_c) { eval_e = reason };
+                _actor = new StatusChangeRequest(BackgroundTaskStatus.eval_c) { Reason = reason };
                 if (!_cancellation.IsCancellationRequested)
                 {
                     _cancellation.Cancel();
@@ -216,13 +216,13 @@ namespace VeltaZa
         /// <exception cref="OperationCanceledException"></exception>
         private void ThrowIfCancelled(BackgroundTaskStatus operation)
         {
-            if (_actor.eval_a == BackgroundTaskStatus.eval_c)
+            if (_actor.TargetStatus == BackgroundTaskStatus.eval_c)
             {
-                throw new OperationCanceledException($"{operation} fail, '{_name}' operation already cancelled, Reason: {_actor.eval_e}");
+                throw new OperationCanceledException($"{operation} fail, '{_name}' operation already cancelled, Reason: {_actor.Reason}");
             }
         }
 
-        public void eval_d(Action<BackgroundTaskStatus>? handler) => StatusChanged += handler;
+        public void OnStatusChanged(Action<BackgroundTaskStatus>? handler) => StatusChanged += handler;
 
         public void OnCancelled(Action<string>? handler) => CancelRequested += handler;
 
@@ -232,29 +232,29 @@ namespace VeltaZa
 
         public WorkerHandle Controller => _controller;
 
-        public TaskIdentifier eval_aj() => _name;
+        public TaskIdentifier GetName() => _name;
 
-        public TaskName eval_ai() => _name.TaskName;
+        public TaskName GetTaskName() => _name.TaskName;
 
         public string ah() => _name.TaskId;
 
         public StatusChangeRequest Actor => Volatile.Read(ref _actor);
 
-        public BackgroundTaskStatus eval_af() => Actor.eval_a;
+        public BackgroundTaskStatus GetStatus() => Actor.TargetStatus;
 
-        public bool eval_o9() => Actor.eval_a == BackgroundTaskStatus.eval_c;
+        public bool eval_o9() => Actor.TargetStatus == BackgroundTaskStatus.eval_c;
 
-        public Task? PauseTask => Actor.eval_d?.Task;
+        public Task? PauseTask => Actor.Completion?.Task;
 
-        public bool eval_ac() => Actor.eval_a == BackgroundTaskStatus.eval_a;
+        public bool IsRunning() => Actor.TargetStatus == BackgroundTaskStatus.eval_a;
 
-        public bool eval_ab() => Actor.eval_a == BackgroundTaskStatus.eval_b;
+        public bool IsPaused() => Actor.TargetStatus == BackgroundTaskStatus.eval_b;
 
         public DateTime? EnteredTimeUtc => _enteredTimeUtc;
 
         public DateTime? ExitedTimeUtc => _exitedTimeUtc;
 
-        public DateTime? eval_i => _lastAliveTimeUtc;
+        public DateTime? LastAliveTimeUtc => _lastAliveTimeUtc;
 
         public DateTime? CancelledTimeUtc => _cancelledTimeUtc;
 
@@ -262,20 +262,20 @@ namespace VeltaZa
 
         public void ThrowIfCancellationRequested()
         {
-            if (Actor.eval_a == BackgroundTaskStatus.eval_c)
+            if (Actor.TargetStatus == BackgroundTaskStatus.eval_c)
             {
-                throw new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}");
+                throw new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.Reason}");
             }
         }
 
         public void eval_pa()
         {
-            throw new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}");
+            throw new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.Reason}");
         }
 
-        public OperationCanceledException eval_u() => new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}");
+        public OperationCanceledException CreateCancelledException() => new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.Reason}");
 
-        public OperationCanceledException CreateCancelledException(string detail) => new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.eval_e}, {detail}");
+        public OperationCanceledException CreateCancelledException(string detail) => new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.Reason}, {detail}");
 
         public void Dispose()
         {
@@ -332,13 +332,13 @@ namespace VeltaZa
 
         public static implicit operator CancellationMonitor(BackgroundTaskOwner owner) => new CancellationMonitor(owner._cancellation.Token);
 
-        public Task eval_ad() => _completion.Task;
+        public Task GetCompletion() => _completion.Task;
         public Task WaitForCompletionAsync(CancellationToken cancellationToken) => _completion.Task.WaitAsync(cancellationToken);
         public Task WaitForCompletionAsync(TimeSpan timeout) => _completion.Task.WaitAsync(timeout);
 
         public IDisposable g()
         {
-            BackgroundTaskPhase phase = _actor.eval_b;
+            BackgroundTaskPhase phase = _actor.Phase;
             if (phase != default)
             {
                 throw new InvalidOperationException($"BackgroundTaskOwner already in '{phase}' status, could not enter");

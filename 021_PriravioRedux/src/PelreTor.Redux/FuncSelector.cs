@@ -6,7 +6,7 @@ internal sealed class FuncSelector<TInput, TOutput> : IStateSelector<TInput, TOu
 {
     private readonly Func<TInput, TOutput> _function;
 
-    public Func<TInput, TOutput> eval_b()
+    public Func<TInput, TOutput> GetFunction()
     {
         return _function;
     }
@@ -18,6 +18,6 @@ internal sealed class FuncSelector<TInput, TOutput> : IStateSelector<TInput, TOu
 
     public TOutput qb(TInput input)
     {
-        return eval_b().Invoke(input);
+        return GetFunction().Invoke(input);
     }
 }

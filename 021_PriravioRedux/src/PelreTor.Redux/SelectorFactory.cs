@@ -4,7 +4,7 @@ namespace PelreTor.Redux;
 
 internal static class SelectorFactory
 {
-    public static IStateSelector<TInput, TOutput> eval_a<TInput, TOutput>(Func<TInput, TOutput> function)
+    public static IStateSelector<TInput, TOutput> Create<TInput, TOutput>(Func<TInput, TOutput> function)
     {
         return new FuncSelector<TInput, TOutput>(function);
     }

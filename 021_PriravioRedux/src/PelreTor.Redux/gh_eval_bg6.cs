@@ -6,12 +6,12 @@ internal abstract class gh_eval_bg6
 
     private readonly object _second;
 
-    public object eval_f()
+    public object GetFirst()
     {
         return _first;
     }
 
-    public object eval_e()
+    public object GetSecond()
     {
         return _second;
     }

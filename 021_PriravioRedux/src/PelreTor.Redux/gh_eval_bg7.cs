@@ -4,7 +4,7 @@ internal sealed class gh_eval_bg7 : gh_eval_bg6
 {
     private readonly IStateDifferenceDetail _detail;
 
-    public new IStateDifferenceDetail eval_e()
+    public new IStateDifferenceDetail GetDetail()
     {
         return _detail;
     }

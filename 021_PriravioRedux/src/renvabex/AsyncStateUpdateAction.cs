@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 internal class AsyncStateUpdateAction<TState> : IAsyncStateUpdateAction<TState>, IStateUpdateAction where TState : class
 {
-    public readonly StateUpdateConcurrency eval_a;
+    public readonly StateUpdateConcurrency Concurrency;
 
     private readonly Func<TState, Task<TState>> reducer;
 
@@ -12,13 +12,13 @@ internal class AsyncStateUpdateAction<TState> : IAsyncStateUpdateAction<TState>,
 
     public AsyncStateUpdateAction(Func<TState, Task<TState>> reducer, StateUpdateConcurrency descriptor)
     {
-        eval_a = descriptor;
+        Concurrency = descriptor;
         this.reducer = reducer ?? throw new ArgumentNullException("reducer");
     }
 
     public AsyncStateUpdateAction(Func<TState, object, Task<TState>> reducer, object payload, StateUpdateConcurrency descriptor)
     {
-        eval_a = descriptor;
+        Concurrency = descriptor;
         payloadReducer = reducer ?? throw new ArgumentNullException("reducer");
         this.payload = payload;
     }
@@ -32,7 +32,7 @@ internal class AsyncStateUpdateAction<TState> : IAsyncStateUpdateAction<TState>,
     [System.Runtime.CompilerServices.SpecialName]
     public StateUpdateConcurrency eval_qd()
     {
-        return eval_a;
+        return Concurrency;
     }
 
     public Task<TState> eval_qf(TState state)

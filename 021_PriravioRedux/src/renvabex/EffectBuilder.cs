@@ -51,7 +51,7 @@ internal class EffectBuilder<TState> where TState : class, new()
 
         internal void Invoke(TState state, EffectDispatchContext context)
         {
-            Handler((TAction)context.eval_b.eval_a);
+            Handler((TAction)context.Envelope.Payload);
         }
     }
 
@@ -61,7 +61,7 @@ internal class EffectBuilder<TState> where TState : class, new()
 
         internal void Invoke(TState state, EffectDispatchContext context)
         {
-            Handler(state, (TAction)context.eval_b.eval_a);
+            Handler(state, (TAction)context.Envelope.Payload);
         }
     }
 
@@ -71,7 +71,7 @@ internal class EffectBuilder<TState> where TState : class, new()
 
         internal void Invoke(TState state, EffectDispatchContext context)
         {
-            Handler(state, (TAction)context.eval_b.eval_a, context);
+            Handler(state, (TAction)context.Envelope.Payload, context);
         }
     }
 
@@ -81,7 +81,7 @@ internal class EffectBuilder<TState> where TState : class, new()
 
         internal ValueTask Invoke(TState state, EffectDispatchContext context)
         {
-            return Handler((TAction)context.eval_b.eval_a);
+            return Handler((TAction)context.Envelope.Payload);
         }
     }
 
@@ -91,7 +91,7 @@ internal class EffectBuilder<TState> where TState : class, new()
 
         internal ValueTask Invoke(TState state, EffectDispatchContext context)
         {
-            return Handler(state, (TAction)context.eval_b.eval_a);
+            return Handler(state, (TAction)context.Envelope.Payload);
         }
     }
 
@@ -101,7 +101,7 @@ internal class EffectBuilder<TState> where TState : class, new()
 
         internal ValueTask Invoke(TState state, EffectDispatchContext context)
         {
-            return Handler(state, (TAction)context.eval_b.eval_a, context);
+            return Handler(state, (TAction)context.Envelope.Payload, context);
         }
     }
 }

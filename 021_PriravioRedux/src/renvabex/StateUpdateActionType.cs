@@ -2,10 +2,10 @@ using Priravio;
 
 internal class StateUpdateActionType
 {
-    public static ActionType eval_a;
+    public static ActionType Value;
 
     static StateUpdateActionType()
     {
-        eval_a = new ActionType(typeof(StateUpdate));
+        Value = new ActionType(typeof(StateUpdate));
     }
 }

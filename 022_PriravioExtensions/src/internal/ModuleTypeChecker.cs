@@ -9,7 +9,7 @@ internal static class ModuleTypeChecker
 	/// <summary>
 	/// 类型不是模块时抛出异常
 	/// </summary>
-	public static void eval_a(Type moduleType)
+	public static void CheckModuleType(Type moduleType)
 	{
 		if (moduleType.IsAbstract || !typeof(IModule).IsAssignableFrom(moduleType))
 		{

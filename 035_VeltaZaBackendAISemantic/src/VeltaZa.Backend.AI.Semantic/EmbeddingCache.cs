@@ -37,7 +37,7 @@ internal class EmbeddingCache
     }
 
     public void Set(string key, TextEmbedding output) =>
-        Set(key, output.eval_b);
+        Set(key, output.Vector);
 
     public void Set(string key, float[] vector)
     {

@@ -8,10 +8,10 @@ internal sealed class TextEmbedding
     public TextEmbedding(string text, float[] vector)
     {
         Text = text;
-        eval_b = vector;
+        Vector = vector;
     }
 
     public string Text { get; }
 
-    public float[] eval_b { get; }
+    public float[] Vector { get; }
 }

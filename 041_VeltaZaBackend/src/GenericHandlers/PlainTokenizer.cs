@@ -49,7 +49,7 @@ internal sealed class PlainTokenizer : Tokenizer {
 			case TokenState.Initial:
 				if (keepCase) {
 					termAttribute.SetEmpty().Append(text);
-					state = gh_eval_agc.eval_a(text) ? TokenState.Repeat : TokenState.Done;
+					state = gh_eval_agc.ContainsUpper(text) ? TokenState.Repeat : TokenState.Done;
 				} else {
 					termAttribute.SetEmpty().Append(text.ToLowerInvariant());
 					state = TokenState.Done;

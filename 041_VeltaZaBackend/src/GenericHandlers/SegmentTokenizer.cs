@@ -50,7 +50,7 @@ internal sealed partial class SegmentTokenizer : Tokenizer {
 				return false;
 			}
 			termAttribute.SetEmpty().Append(get.c);
-			offsetAttribute.SetOffset(CorrectOffset(get.eval_a), CorrectOffset(get.eval_b));
+			offsetAttribute.SetOffset(CorrectOffset(get.Start), CorrectOffset(get.End));
 			typeAttribute.Type = "word";
 			return true;
 		}
@@ -64,7 +64,7 @@ internal sealed partial class SegmentTokenizer : Tokenizer {
 			lastToken = match;
 			if (match.c != null) {
 				termAttribute.SetEmpty().Append(match.c);
-				offsetAttribute.SetOffset(CorrectOffset(match.eval_a), CorrectOffset(match.eval_b));
+				offsetAttribute.SetOffset(CorrectOffset(match.Start), CorrectOffset(match.End));
 				typeAttribute.Type = "word";
 				return true;
 			}

@@ -7,32 +7,32 @@ internal sealed class SegmentWord {
 	public static readonly SegmentWord Empty = new SegmentWord(null, 0, 0);
 
 	public readonly string? c; //詞
-	public readonly int eval_a; //開始位置
-	public readonly int eval_b; //結束位置
+	public readonly int Start; //開始位置
+	public readonly int End; //結束位置
 
 	public SegmentWord(string? word, int start, int end) {
 		c = word;
-		eval_a = start;
-		eval_b = end;
+		Start = start;
+		End = end;
 	}
 
-	public int e => eval_b; //結束位置
+	public int e => End; //結束位置
 
 	/// <summary>
 	/// A text taken as one word, ending where the given end is.
 	/// </summary>
-	public static SegmentWord eval_c(string text, int end) {
+	public static SegmentWord EndingAt(string text, int end) {
 		return new SegmentWord(text, System.Math.Max(0, end - text.Length), end);
 	}
 
 	public override string ToString() {
-		return c + "(" + eval_a + "," + eval_b + ")";
+		return c + "(" + Start + "," + End + ")";
 	}
 
 	/// <summary>
 	/// The words found in a text, each where it first stands (the keyword query's terms).
 	/// </summary>
-	public static System.Collections.Generic.IEnumerable<SegmentWord> eval_c(string text, System.Collections.Generic.IEnumerable<string> words) {
+	public static System.Collections.Generic.IEnumerable<SegmentWord> FindWords(string text, System.Collections.Generic.IEnumerable<string> words) {
 		foreach(var word in words) {
 			var start = text.IndexOf(word, System.StringComparison.OrdinalIgnoreCase);
 			yield return new SegmentWord(word, System.Math.Max(0, start), System.Math.Max(0, start) + word.Length);

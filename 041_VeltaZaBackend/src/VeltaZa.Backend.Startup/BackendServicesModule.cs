@@ -19,7 +19,7 @@ namespace VeltaZa.Backend.Startup
         public override void eval_nz(ServiceConfigurationContext context)
         {
             base.eval_nz(context);
-            WindsorRegistrationDefaults.eval_a(context.eval_e()).Register(new IRegistration[] {
+            WindsorRegistrationDefaults.GetContainer(context.eval_e()).Register(new IRegistration[] {
                     BackendServicesModule.ComponentFor<gh_eval_bq>()
                     .Forward<Priravio.Startup.gh_eval_bg>().LifestyleSingleton(), ComponentFor<HumanReadableTextResolver>()
                     .LifestyleSingleton(), ComponentFor<ModulePaths>().LifestyleSingleton(),

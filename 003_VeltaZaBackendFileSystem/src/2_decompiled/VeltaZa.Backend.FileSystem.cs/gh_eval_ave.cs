@@ -65,22 +65,22 @@ internal class FileTextAppService : ApplicationServiceBase, IFileTextAppService
 
     public async Task<string> GetFileTextByPath([FromQuery] string path)
     {
-        var result = await fileTextReader.eval_a(path, ContentResolveOptions.Default);
-        return result.eval_c;
+        var result = await fileTextReader.ReadTextAsync(path, ContentResolveOptions.Default);
+        return result.Text;
     }
 
     public Task<string[]> GetFileTexts([FromBody] FileLinesRequest request)
     {
-        return textSearcher.eval_a(request);
+        return textSearcher.GetLinesAsync(request);
     }
 
     public Task<string> SearchFileText(CustomQueryArgument request)
     {
-        return textSearcher.eval_c(new PagedQueryArgument((PathArgument)request, PagedQuery.From(request.SearchArgument)));
+        return textSearcher.SearchTextAsync(new PagedQueryArgument((PathArgument)request, PagedQuery.From(request.SearchArgument)));
     }
 
     public Task<string> SearchFileTextByQuery(PagedQueryArgument query)
     {
-        return textSearcher.eval_c(query);
+        return textSearcher.SearchTextAsync(query);
     }
 }

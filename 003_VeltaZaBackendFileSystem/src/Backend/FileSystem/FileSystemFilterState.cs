@@ -9,7 +9,7 @@ internal class FileSystemFilterState
 {
     public ImmutableArray<FileSystemIgnore> Rules { get; set; } = ImmutableArray<FileSystemIgnore>.Empty;
 
-    public ImmutableArray<FileSystemIgnore> eval_d() => Rules;
+    public ImmutableArray<FileSystemIgnore> GetRules() => Rules;
 
-    public void eval_d(ImmutableArray<FileSystemIgnore> rules) => Rules = rules.IsDefault ? ImmutableArray<FileSystemIgnore>.Empty : rules;
+    public void SetRules(ImmutableArray<FileSystemIgnore> rules) => Rules = rules.IsDefault ? ImmutableArray<FileSystemIgnore>.Empty : rules;
 }

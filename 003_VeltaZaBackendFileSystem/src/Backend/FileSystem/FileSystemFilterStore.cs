@@ -25,21 +25,21 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 		base.eval_ai(new System.EventHandler<FileSystemFilterState>(this.OnStateReplaced));
 	}
 
-	public FilterDefinition[] eval_j() => this.globalFilters;
+	public FilterDefinition[] GetGlobalFilters() => this.globalFilters;
 
 	private void SetGlobalFilters(FilterDefinition[] filters) => this.globalFilters = filters;
 
-	public System.Collections.Generic.Dictionary<string, FilterDefinition[]> eval_i() => this.sourceFilters;
+	public System.Collections.Generic.Dictionary<string, FilterDefinition[]> GetSourceFilters() => this.sourceFilters;
 
 	private void SetSourceFilters(System.Collections.Generic.Dictionary<string, FilterDefinition[]> filters) => this.sourceFilters = filters;
 
 	private void OnStateChanged(object sender, StateChange<FileSystemFilterState> e)
 	{
-		System.Collections.Immutable.ImmutableArray<FileSystemIgnore> rules = e.State.eval_d();
-		this.eval_c(rules);
+		System.Collections.Immutable.ImmutableArray<FileSystemIgnore> rules = e.State.GetRules();
+		this.ApplyRules(rules);
 	}
 
-	internal void eval_c(System.Collections.Immutable.ImmutableArray<FileSystemIgnore> rules)
+	internal void ApplyRules(System.Collections.Immutable.ImmutableArray<FileSystemIgnore> rules)
 	{
 		var grouped = rules.ToLookup(r => r.SourceId);
 		this.SetGlobalFilters(Enumerable.ToArray<FilterDefinition>(this.CreateFilters(grouped[(string)null])));
@@ -90,15 +90,15 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 			case "Name":
 				if (segments.Length == 1)
 				{
-					return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, segments[0], new System.Func<FilterContext, FilterEvaluation>(eval_e));
+					return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, segments[0], new System.Func<FilterContext, FilterEvaluation>(MatchNameSegment));
 				}
-				return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, segments[0], new System.Func<FilterContext, FilterEvaluation>(eval_f));
+				return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, segments[0], new System.Func<FilterContext, FilterEvaluation>(MatchPathContains));
 			case "Regex":
 			case "RegexPath":
 				try
 				{
 					System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(expression, System.Text.RegularExpressions.RegexOptions.Compiled);
-					return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, regex, new System.Func<FilterContext, FilterEvaluation>(eval_i));
+					return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, regex, new System.Func<FilterContext, FilterEvaluation>(MatchRegexPath));
 				}
 				catch (System.Exception exception)
 				{
@@ -129,7 +129,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 				try
 				{
 					System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(expression, System.Text.RegularExpressions.RegexOptions.Compiled);
-					return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, regex, new System.Func<FilterContext, FilterEvaluation>(eval_g));
+					return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, regex, new System.Func<FilterContext, FilterEvaluation>(MatchRegexName));
 				}
 				catch (System.Exception exception)
 				{
@@ -138,14 +138,14 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 			case "AbsolutePath":
 				return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, joinedPath, new System.Func<FilterContext, FilterEvaluation>(MatchPathPrefix));
 			case "ExtensionName":
-				return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, joinedPath, new System.Func<FilterContext, FilterEvaluation>(eval_j));
+				return new FilterDefinition(entity, filterType, (FileEntryType)3, expression, joinedPath, new System.Func<FilterContext, FilterEvaluation>(MatchExtension));
 			case "FileTextLength":
 				return null;
 			case "RegexDirectory":
 				try
 				{
 					System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(expression, System.Text.RegularExpressions.RegexOptions.Compiled);
-					return new FilterDefinition(entity, filterType, (FileEntryType)1, expression, regex, new System.Func<FilterContext, FilterEvaluation>(eval_h));
+					return new FilterDefinition(entity, filterType, (FileEntryType)1, expression, regex, new System.Func<FilterContext, FilterEvaluation>(MatchRegexDirectory));
 				}
 				catch (System.Exception exception)
 				{
@@ -169,60 +169,60 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 		exception.Message
 	}), exception);
 
-	internal static FilterEvaluation eval_j(FilterContext A_0)
+	internal static FilterEvaluation MatchExtension(FilterContext A_0)
 	{
-		if (A_0.c.eval_b().EndsWith((string)A_0.eval_a, System.StringComparison.OrdinalIgnoreCase))
+		if (A_0.c.GetName().EndsWith((string)A_0.Value, System.StringComparison.OrdinalIgnoreCase))
 		{
 			return FilterEvaluation.b;
 		}
 		return FilterEvaluation.c;
 	}
 
-	internal static FilterEvaluation eval_i(FilterContext A_0)
+	internal static FilterEvaluation MatchRegexPath(FilterContext A_0)
 	{
-		if (((System.Text.RegularExpressions.Regex)A_0.eval_a).IsMatch(A_0.c.eval_g()))
+		if (((System.Text.RegularExpressions.Regex)A_0.Value).IsMatch(A_0.c.GetPath()))
 		{
 			return FilterEvaluation.b;
 		}
 		return FilterEvaluation.c;
 	}
 
-	internal static FilterEvaluation eval_h(FilterContext A_0)
+	internal static FilterEvaluation MatchRegexDirectory(FilterContext A_0)
 	{
-		string directory = A_0.c.eval_f();
+		string directory = A_0.c.GetDirectory();
 		if (directory == null)
 		{
 			return FilterEvaluation.a;
 		}
-		if (((System.Text.RegularExpressions.Regex)A_0.eval_a).IsMatch(directory))
+		if (((System.Text.RegularExpressions.Regex)A_0.Value).IsMatch(directory))
 		{
 			return FilterEvaluation.b;
 		}
 		return FilterEvaluation.c;
 	}
 
-	internal static FilterEvaluation eval_g(FilterContext A_0)
+	internal static FilterEvaluation MatchRegexName(FilterContext A_0)
 	{
-		if (((System.Text.RegularExpressions.Regex)A_0.eval_a).IsMatch(A_0.c.eval_d()))
+		if (((System.Text.RegularExpressions.Regex)A_0.Value).IsMatch(A_0.c.GetMatchName()))
 		{
 			return FilterEvaluation.b;
 		}
 		return FilterEvaluation.c;
 	}
 
-	internal static FilterEvaluation eval_f(FilterContext A_0)
+	internal static FilterEvaluation MatchPathContains(FilterContext A_0)
 	{
-		if (A_0.c.eval_g().Contains((string)A_0.eval_a, System.StringComparison.OrdinalIgnoreCase))
+		if (A_0.c.GetPath().Contains((string)A_0.Value, System.StringComparison.OrdinalIgnoreCase))
 		{
 			return FilterEvaluation.b;
 		}
 		return FilterEvaluation.c;
 	}
 
-	internal static FilterEvaluation eval_e(FilterContext A_0)
+	internal static FilterEvaluation MatchNameSegment(FilterContext A_0)
 	{
-		string str = A_0.c.eval_g();
-		string word = (string)A_0.eval_a;
+		string str = A_0.c.GetPath();
+		string word = (string)A_0.Value;
 		int start = 0;
 		while (true)
 		{
@@ -245,7 +245,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 
 	private static FilterEvaluation MatchPathPrefix(FilterContext A_0)
 	{
-		if (A_0.c.eval_g().StartsWith((string)A_0.eval_a, System.StringComparison.OrdinalIgnoreCase))
+		if (A_0.c.GetPath().StartsWith((string)A_0.Value, System.StringComparison.OrdinalIgnoreCase))
 		{
 			return FilterEvaluation.b;
 		}
@@ -254,8 +254,8 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 
 	private static FilterEvaluation MatchSize(FilterContext A_0)
 	{
-		FileSizeRange range = (FileSizeRange)A_0.eval_a;
-		System.Nullable<long> size = A_0.c.eval_a();
+		FileSizeRange range = (FileSizeRange)A_0.Value;
+		System.Nullable<long> size = A_0.c.GetSize();
 		if (!size.HasValue)
 		{
 			return FilterEvaluation.a;
@@ -284,7 +284,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 
 	public FilterResult a(in FilterEntry entry)
 	{
-		FilterDefinition[] filters = this.eval_j();
+		FilterDefinition[] filters = this.GetGlobalFilters();
 		if (filters == null || filters.Length == 0)
 		{
 			return FilterResult.eval_a;
@@ -292,23 +292,23 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 		return FilterExtensions.b<FilterDefinition>(entry, filters);
 	}
 
-	public VeltaZa.Backend.FileSystem.Eval.FilterMatch<FilterDefinition> eval_d(string path)
+	public VeltaZa.Backend.FileSystem.Eval.FilterMatch<FilterDefinition> FindMatch(string path)
 	{
 		if (path == null)
 		{
 			throw new System.ArgumentNullException("path");
 		}
-		return this.eval_c(new FilterEntry(default(FileEntryType), path));
+		return this.FindMatch(new FilterEntry(default(FileEntryType), path));
 	}
 
-	public VeltaZa.Backend.FileSystem.Eval.FilterMatch<FilterDefinition> eval_c(FilterEntry entry)
+	public VeltaZa.Backend.FileSystem.Eval.FilterMatch<FilterDefinition> FindMatch(FilterEntry entry)
 	{
-		FilterDefinition[] filters = this.eval_j();
+		FilterDefinition[] filters = this.GetGlobalFilters();
 		if (filters == null || filters.Length == 0)
 		{
 			return new VeltaZa.Backend.FileSystem.Eval.FilterMatch<FilterDefinition>(default(FilterResult));
 		}
-		return FilterExtensions.eval_a<FilterDefinition>(entry, filters);
+		return FilterExtensions.FindMatch<FilterDefinition>(entry, filters);
 	}
 
 	private static string[] SplitPath(string path) => path.Split(new char[]
@@ -319,7 +319,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 
 	public FileSystemFilterStore eval_h() => this;
 
-	private void OnStateReplaced(object sender, FileSystemFilterState state) => this.eval_c(state.eval_d());
+	private void OnStateReplaced(object sender, FileSystemFilterState state) => this.ApplyRules(state.GetRules());
 
 	protected override void eval_nl(bool A_0)
 	{

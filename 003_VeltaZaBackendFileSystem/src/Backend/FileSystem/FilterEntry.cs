@@ -26,17 +26,17 @@ internal readonly struct FilterEntry
     }
 
     /// <summary>The size of a file, when known.</summary>
-    public long? eval_a() => _size;
+    public long? GetSize() => _size;
 
     /// <summary>The name (last path segment).</summary>
-    public string eval_b() => Path.GetFileName(_path.TrimEnd('/', '\\'));
+    public string GetName() => Path.GetFileName(_path.TrimEnd('/', '\\'));
 
     /// <summary>The name (last path segment), as the name rules match it.</summary>
-    public string eval_d() => eval_b();
+    public string GetMatchName() => GetName();
 
     /// <summary>The folder the entry is in.</summary>
-    public string eval_f() => Path.GetDirectoryName(_path.TrimEnd('/', '\\'));
+    public string GetDirectory() => Path.GetDirectoryName(_path.TrimEnd('/', '\\'));
 
     /// <summary>The full path.</summary>
-    public string eval_g() => _path;
+    public string GetPath() => _path;
 }

@@ -5,7 +5,7 @@ using VeltaZa.Backend.FileSystem;
 /// </summary>
 internal class RecycleBinFilter
 {
-    public static readonly RecycleBinFilter eval_a = new();
+    public static readonly RecycleBinFilter Instance = new();
 
-    public FileSystemIgnore eval_b => new FileSystemIgnore { Expression = "$RECYCLE.BIN", FilterType = "Name" };
+    public FileSystemIgnore Rule => new FileSystemIgnore { Expression = "$RECYCLE.BIN", FilterType = "Name" };
 }

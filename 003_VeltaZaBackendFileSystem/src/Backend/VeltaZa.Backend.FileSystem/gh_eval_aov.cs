@@ -52,7 +52,7 @@ namespace VeltaZa.Backend.FileSystem
             var fileInfo = fsi as FileInfo;
             var fileType = fileInfo == null ? FileEntryType.Directory : FileEntryType.File;
             Name = fsi.Name;
-            Directory = FileSystemInfoReader.eval_a(fsi.FullName, fsi.Name);
+            Directory = FileSystemInfoReader.GetDirectoryPart(fsi.FullName, fsi.Name);
             _path = fsi.FullName;
             SetupAtUtc = DateTime.UtcNow;
             Extension = string.IsNullOrEmpty(fsi.Extension) || fsi.Extension.Length > MaximumExtensionLength ? null : fsi.Extension;

@@ -20,7 +20,7 @@ namespace VeltaZa.Backend.FileSystem
 
         public void SetPath(string path)
         {
-            FileSystemInfoReader.eval_a(path, out var directory, out var name);
+            FileSystemInfoReader.SplitPath(path, out var directory, out var name);
             Directory = directory;
             Name = name;
             Extension = System.IO.Path.GetExtension(name);

@@ -38,39 +38,39 @@ internal class gh_eval_arm
         }
     }
 
-    public SearchContextItem[] eval_a
+    public SearchContextItem[] Items
     {
         get => this._entries;
     }
 
-    public ParsedQueryExpression eval_b
+    public ParsedQueryExpression Query
     {
         get => this._source;
     }
 
-    public gh_eval_h6 eval_c
+    public gh_eval_h6 Mode
     {
-        get => this._settings.eval_j();
+        get => this._settings.GetMode();
     }
 
-    public SearchEngineSource eval_d
+    public SearchEngineSource EngineSource
     {
-        get => this._settings.eval_i();
+        get => this._settings.GetSource();
     }
 
-    public FileSystemSource[] eval_e
+    public FileSystemSource[] IncludedSources
     {
-        get => this._settings.eval_h();
+        get => this._settings.GetIncludedSources();
     }
 
-    public FileSystemSource[] eval_f
+    public FileSystemSource[] ExcludedSources
     {
-        get => this._settings.eval_g();
+        get => this._settings.GetExcludedSources();
     }
 
-    public ResultPrefer eval_g
+    public ResultPrefer ResultPrefer
     {
-        get => this._settings.eval_f();
+        get => this._settings.GetResultPrefer();
     }
 }
 #pragma warning restore

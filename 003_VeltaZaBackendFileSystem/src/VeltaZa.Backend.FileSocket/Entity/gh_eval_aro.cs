@@ -40,7 +40,7 @@ internal class gh_eval_aro
         this.eval_d = fourth;
     }
 
-    public void eval_e(gh_eval_aro other)
+    public void CopyFrom(gh_eval_aro other)
     {
         this.eval_a = other.eval_a;
         this.eval_b = other.eval_b;

@@ -14,7 +14,7 @@ internal sealed class NtfsEntryStore : IDisposable
         {
             throw new ObjectDisposedException(GetType().FullName);
         }
-        return _buffer.eval_a(count, out total);
+        return _buffer.Reserve(count, out total);
     }
 
     public void Commit(int count)
@@ -23,7 +23,7 @@ internal sealed class NtfsEntryStore : IDisposable
         {
             throw new ObjectDisposedException(GetType().FullName);
         }
-        _buffer.eval_a(count);
+        _buffer.Release(count);
     }
 
     public void Dispose()

@@ -14,7 +14,7 @@ internal class NtfsVolumeHandle : IDisposable
 
     public ReferenceCountedHandle<VolumeIndexFiles> Acquire()
     {
-        return Pool.eval_e();
+        return Pool.Acquire();
     }
 
     public bool IsDisposed()
@@ -24,7 +24,7 @@ internal class NtfsVolumeHandle : IDisposable
 
     public string GetName()
     {
-        return Volume?.eval_b();
+        return Volume?.GetDirectory();
     }
 
     public NtfsVolumeHandle(VolumeIndexFiles volume, ReferenceCountedValue<VolumeIndexFiles> pool, NtfsDatabaseState state)

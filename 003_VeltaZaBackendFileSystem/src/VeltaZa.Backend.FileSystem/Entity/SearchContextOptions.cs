@@ -38,27 +38,27 @@ internal class SearchContextOptions
         this._attributes = attributes;
     }
 
-    public gh_eval_h6 eval_j()
+    public gh_eval_h6 GetMode()
     {
         return this._mode;
     }
 
-    public SearchEngineSource eval_i()
+    public SearchEngineSource GetSource()
     {
         return this._source;
     }
 
-    public FileSystemSource[] eval_h()
+    public FileSystemSource[] GetIncludedSources()
     {
         return this._includeFilters;
     }
 
-    public FileSystemSource[] eval_g()
+    public FileSystemSource[] GetExcludedSources()
     {
         return this._excludeFilters;
     }
 
-    public ResultPrefer eval_f()
+    public ResultPrefer GetResultPrefer()
     {
         return this._attributes;
     }

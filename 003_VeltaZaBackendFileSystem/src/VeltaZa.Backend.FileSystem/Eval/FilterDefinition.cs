@@ -20,10 +20,10 @@ internal class FilterDefinition
     private System.Text.RegularExpressions.Regex _pattern;
 
     /// <summary>The rule's text (a path, a prefix or a name; the NTFS index compares paths with it).</summary>
-    public string eval_c => ParsedExpression ?? Expression;
+    public string Text => ParsedExpression ?? Expression;
 
     /// <summary>The rule's text as a pattern (the NTFS index matches paths with it).</summary>
-    public System.Text.RegularExpressions.Regex a => _pattern ??= new System.Text.RegularExpressions.Regex(eval_c, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+    public System.Text.RegularExpressions.Regex a => _pattern ??= new System.Text.RegularExpressions.Regex(Text, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
     /// <summary>
     ///     Creates a filter for the given entity.

@@ -23,7 +23,7 @@ class FileSystemBrowseAppService(
     private readonly IFileSystemSourceRegistry backend = backend;
     [NonSerialized] private string? directory;
     private FileSystemEntryStore autoCompleteHandler = autoCompleteHandler;
-    private gh_eval_bkg session = SessionWrapperFactory.eval_a(session);
+    private gh_eval_bkg session = SessionWrapperFactory.WrapStateless(session);
     private IObjectMapper suggestionsQueryHandler = suggestionsQueryHandler;
 
     public IEnumerable<FileItem> GetByDirectory(FileSystemBrowseQuery query)
@@ -54,7 +54,7 @@ class FileSystemBrowseAppService(
 
         var array = fileSystems.ToArray();
         
-        var sessionFilesUsingSqlServerFullText = autoCompleteHandler.eval_a(array.Select(x => x.FullName)).GetAwaiter().GetResult();
+        var sessionFilesUsingSqlServerFullText = autoCompleteHandler.GetByPathsAsync(array.Select(x => x.FullName)).GetAwaiter().GetResult();
 
         var mapByPath = sessionFilesUsingSqlServerFullText?.ToDictionary(x => x.Path, FilePathHelper.eval_e)
                         ?? new Dictionary<string, EntityFileSystem>(FilePathHelper.eval_e);
@@ -70,11 +70,11 @@ class FileSystemBrowseAppService(
 
             if (!map.TryGetValue(key, out var entry))
             {
-                yield return FileItemExtensions.eval_a(info, null, null);
+                yield return FileItemExtensions.FromFileSystemInfo(info, null, null);
                 continue;
             }
 
-            yield return FileItemExtensions.eval_a(info, entry.Id, entry.SourceId);
+            yield return FileItemExtensions.FromFileSystemInfo(info, entry.Id, entry.SourceId);
         }
     }
 }

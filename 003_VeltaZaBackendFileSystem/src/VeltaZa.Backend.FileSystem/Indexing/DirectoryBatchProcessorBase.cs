@@ -14,7 +14,7 @@ internal abstract class DirectoryBatchProcessorBase<TState, TResult> : Processor
 	public DirectoryBatchProcessorBase(NHibernate.IStatelessSession session, gh_eval_bg context)
 	{
 		_context = context;
-		DataAccess = SessionWrapperFactory.eval_a(session);
+		DataAccess = SessionWrapperFactory.WrapStateless(session);
 	}
 	public override IAsyncEnumerable<TResult> Process(TState state)
 	{

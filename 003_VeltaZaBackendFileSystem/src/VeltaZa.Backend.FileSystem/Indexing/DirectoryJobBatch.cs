@@ -5,7 +5,7 @@ using VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// One batch of a folder job (<c>DirectoryBatchProcessorBase</c>): the job's state, the batch's rows of tz_FileSystem and
-/// their writes. A row given to <see cref="s9"/> is written when the batch is flushed (<see cref="eval_r0"/>), so until
+/// their writes. A row given to <see cref="s9"/> is written when the batch is flushed (<see cref="FlushAsync"/>), so until
 /// then tz_FileSystem holds the row as the batch found it.
 /// </summary>
 internal class DirectoryJobBatch<TState, TResult>
@@ -23,13 +23,13 @@ internal class DirectoryJobBatch<TState, TResult>
     }
 
     /// <summary>The rows of the batch.</summary>
-    public IList<EntityFileSystem> eval_c() => _entries;
+    public IList<EntityFileSystem> GetEntries() => _entries;
 
     /// <summary>The job's state.</summary>
-    public TState eval_d() => _state;
+    public TState GetState() => _state;
 
     /// <summary>The batch's writes.</summary>
-    public DirectoryJobBatch<TState, TResult> eval_e() => this;
+    public DirectoryJobBatch<TState, TResult> GetWriter() => this;
 
     /// <summary>Updates the row when the batch is flushed.</summary>
     public void s9(object entity)
@@ -38,7 +38,7 @@ internal class DirectoryJobBatch<TState, TResult>
     }
 
     /// <summary>Writes the updated rows.</summary>
-    public async Task eval_r0(CancellationToken cancellationToken = default)
+    public async Task FlushAsync(CancellationToken cancellationToken = default)
     {
         foreach (var entity in _pending)
         {

@@ -1,6 +1,6 @@
 /// <summary>
 /// A folder move (<c>FolderMoveProcessor</c>): the rows under <see cref="DirectoryJobState.Directory"/> (the folder's former path) go
-/// to the target folder (<see cref="eval_a"/>).
+/// to the target folder (<see cref="GetTarget"/>).
 /// </summary>
 internal class DirectoryMoveState : DirectoryJobState
 {
@@ -13,5 +13,5 @@ internal class DirectoryMoveState : DirectoryJobState
     }
 
     /// <summary>The target folder.</summary>
-    public string eval_a() => _target;
+    public string GetTarget() => _target;
 }

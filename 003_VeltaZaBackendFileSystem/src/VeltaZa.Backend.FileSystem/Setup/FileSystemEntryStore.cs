@@ -30,7 +30,7 @@ internal class FileSystemEntryStore
     public Task ReplaceAsync(FileSystemSource source) => WriteAsync(source.Id, null, FileSystemSourceIndexer.Enumerate(source.Directory));
 
     /// <summary>The rows of the given paths.</summary>
-    public async Task<IList<EntityFileSystem>> eval_a(IEnumerable<string> paths)
+    public async Task<IList<EntityFileSystem>> GetByPathsAsync(IEnumerable<string> paths)
     {
         var list = paths.ToList();
         if (list.Count == 0)
@@ -39,7 +39,7 @@ internal class FileSystemEntryStore
         }
 
         using var session = _sessionFactory.OpenStatelessSession();
-        return await FileEntryQueries.GetByPathsAsync(SessionWrapperFactory.eval_a(session), list);
+        return await FileEntryQueries.GetByPathsAsync(SessionWrapperFactory.WrapStateless(session), list);
     }
 
     /// <summary>Deletes the source's rows.</summary>

@@ -152,7 +152,7 @@ internal class FileSystemSourceIndexer
 
     // a file the source's own ignore rules (tz_FileSystemIgnore rows of its SourceId, e.g. its excluded extensions) leave out
     private bool IsExcludedBySource(string sourceId, FileInfo info) =>
-        _filters?.eval_i() is { } sourceFilters && sourceFilters.TryGetValue(sourceId, out var filters)
+        _filters?.GetSourceFilters() is { } sourceFilters && sourceFilters.TryGetValue(sourceId, out var filters)
         && FilterExtensions.b(new FilterEntry(info), filters) == FilterResult.eval_c;
 
     // the files the index takes: what the watchers' ignore rules (FileSystemChangeIgnoreRules) leave out, a folder with all under it, stays out
@@ -174,8 +174,8 @@ internal class FileSystemSourceIndexer
 
         return new System.IO.Enumeration.FileSystemEnumerable<FileSystemInfo>(directory, (ref System.IO.Enumeration.FileSystemEntry entry) => entry.ToFileSystemInfo(), options)
         {
-            ShouldIncludePredicate = (ref System.IO.Enumeration.FileSystemEntry entry) => !ignore.eval_a(FileSystemChangeType.Created, entry.ToFullPath(), entry.ToFileSystemInfo()),
-            ShouldRecursePredicate = (ref System.IO.Enumeration.FileSystemEntry entry) => !ignore.eval_a(FileSystemChangeType.Created, entry.ToFullPath(), entry.ToFileSystemInfo())
+            ShouldIncludePredicate = (ref System.IO.Enumeration.FileSystemEntry entry) => !ignore.IsIgnored(FileSystemChangeType.Created, entry.ToFullPath(), entry.ToFileSystemInfo()),
+            ShouldRecursePredicate = (ref System.IO.Enumeration.FileSystemEntry entry) => !ignore.IsIgnored(FileSystemChangeType.Created, entry.ToFullPath(), entry.ToFileSystemInfo())
         };
     }
 }

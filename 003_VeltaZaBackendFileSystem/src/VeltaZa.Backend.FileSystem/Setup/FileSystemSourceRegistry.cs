@@ -35,7 +35,7 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
     /// <summary>The start task of the queue (after the store's "FileSystemSourceLoad"): queues the sources left pending.</summary>
     private ITaskOperation SetupTask()
     {
-        return new DelegateTaskOperation<Unit>("FileSystemSourceSetup", TaskName.eval_a("建立源文件夹索引"), _ =>
+        return new DelegateTaskOperation<Unit>("FileSystemSourceSetup", TaskName.FromShortName("建立源文件夹索引"), _ =>
         {
             QueuePending(eval_ap());
             return Task.FromResult<Unit>(default);
@@ -118,9 +118,9 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
         }
 
         var taskId = "FileSystemSource" + key + "_" + Interlocked.Increment(ref _sequence);
-        var task = new DelegateTaskOperation<int>(taskId, TaskName.eval_a(name + " " + source.Directory), context => Task.Run(async () =>
+        var task = new DelegateTaskOperation<int>(taskId, TaskName.FromShortName(name + " " + source.Directory), context => Task.Run(async () =>
         {
-            var cancellationToken = context.eval_e().eval_ae();
+            var cancellationToken = context.GetOwner().GetCancellationToken();
             await _gate.WaitAsync(cancellationToken);
             try
             {
@@ -139,7 +139,7 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
             return _queued.TryGetValue(key, out queued) ? queued : completion.Task;
         }
 
-        ((Task<int>)_runner.eval_d(task, typeof(int))).ContinueWith(run =>
+        ((Task<int>)_runner.RunAsync(task, typeof(int))).ContinueWith(run =>
         {
             if (run.IsCanceled)
             {

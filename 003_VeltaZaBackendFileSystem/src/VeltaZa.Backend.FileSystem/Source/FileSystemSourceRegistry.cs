@@ -59,7 +59,7 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
 
     public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, BackgroundTaskOwner options)
     {
-        yield return new DelegateTaskOperation<Unit>("FileSystemSourceLoad", TaskName.eval_a("加载源文件夹"), async _ =>
+        yield return new DelegateTaskOperation<Unit>("FileSystemSourceLoad", TaskName.FromShortName("加载源文件夹"), async _ =>
         {
             await LoadAsync();
             return default;

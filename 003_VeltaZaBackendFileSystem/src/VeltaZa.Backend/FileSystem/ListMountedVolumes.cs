@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 
 internal class ListMountedVolumes
 {
-    public static readonly IStateSelector<VolumeState, IEnumerable<Volume>> Reducer = SelectorFactory.eval_a<VolumeState, IEnumerable<Volume>>(
+    public static readonly IStateSelector<VolumeState, IEnumerable<Volume>> Reducer = SelectorFactory.Create<VolumeState, IEnumerable<Volume>>(
         state => state.Volumes.Where(v => v.IsReady())
     );
 }

@@ -62,9 +62,9 @@ internal sealed class FileSystemChangeWatchQueue : IEntrySource, IDisposable
 
     public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, BackgroundTaskOwner options)
     {
-        yield return new DelegateTaskOperation<Unit>(ProcessTaskId, TaskName.eval_a("处理文件变更"), async taskContext =>
+        yield return new DelegateTaskOperation<Unit>(ProcessTaskId, TaskName.FromShortName("处理文件变更"), async taskContext =>
         {
-            await RunAsync(taskContext.eval_e().eval_ae());
+            await RunAsync(taskContext.GetOwner().GetCancellationToken());
             return default;
         });
         await Task.CompletedTask;

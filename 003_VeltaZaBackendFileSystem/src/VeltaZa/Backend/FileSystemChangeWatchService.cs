@@ -60,9 +60,9 @@ internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
 
     public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, BackgroundTaskOwner options)
     {
-        yield return new DelegateTaskOperation<Unit>(WatchTaskId, TaskName.eval_a("监视源文件夹的变更"), async taskContext =>
+        yield return new DelegateTaskOperation<Unit>(WatchTaskId, TaskName.FromShortName("监视源文件夹的变更"), async taskContext =>
         {
-            await RunAsync(taskContext.eval_e());
+            await RunAsync(taskContext.GetOwner());
             return default;
         });
         await Task.CompletedTask;
@@ -71,10 +71,10 @@ internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
     /// <summary>Watches the sources until <paramref name="lifetime"/> is cancelled.</summary>
     public async Task RunAsync(BackgroundTaskOwner lifetime)
     {
-        var cancellation = lifetime.eval_ae();
+        var cancellation = lifetime.GetCancellationToken();
         while (!cancellation.IsCancellationRequested)
         {
-            eval_a(lifetime);
+            UpdateWatchers(lifetime);
             try
             {
                 await Task.Delay(SourceCheckInterval, cancellation);
@@ -89,7 +89,7 @@ internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
     }
 
     /// <summary>Starts a watcher for each source not watched yet and stops those of sources no longer there.</summary>
-    public void eval_a(BackgroundTaskOwner lifetime)
+    public void UpdateWatchers(BackgroundTaskOwner lifetime)
     {
         var sources = _sources.eval_h().Where(x => !string.IsNullOrEmpty(x.Directory)).ToArray();
         lock (_watches)

@@ -18,25 +18,25 @@ internal sealed class FileSystemChangeWatcher : IDisposable
     }
 
     /// <summary>The kinds of change to report.</summary>
-    public void eval_j(NotifyFilters filters) => _watcher.NotifyFilter = filters;
+    public void SetNotifyFilter(NotifyFilters filters) => _watcher.NotifyFilter = filters;
 
     /// <summary>Whether the sub-folders are watched too.</summary>
-    public void eval_l(bool includeSubdirectories) => _watcher.IncludeSubdirectories = includeSubdirectories;
+    public void SetIncludeSubdirectories(bool includeSubdirectories) => _watcher.IncludeSubdirectories = includeSubdirectories;
 
     /// <summary>Whether events are raised.</summary>
-    public void eval_m(bool enableRaisingEvents) => _watcher.EnableRaisingEvents = enableRaisingEvents;
+    public void SetEnableRaisingEvents(bool enableRaisingEvents) => _watcher.EnableRaisingEvents = enableRaisingEvents;
 
     /// <summary>The handler of changed files and folders.</summary>
-    public void eval_p(FileSystemEventHandler handler) => _watcher.Changed += handler;
+    public void AddChangedHandler(FileSystemEventHandler handler) => _watcher.Changed += handler;
 
     /// <summary>The handler of created files and folders.</summary>
-    public void eval_n(FileSystemEventHandler handler) => _watcher.Created += handler;
+    public void AddCreatedHandler(FileSystemEventHandler handler) => _watcher.Created += handler;
 
     /// <summary>The handler of deleted files and folders.</summary>
-    public void eval_l(FileSystemEventHandler handler) => _watcher.Deleted += handler;
+    public void AddDeletedHandler(FileSystemEventHandler handler) => _watcher.Deleted += handler;
 
     /// <summary>The handler of renamed (or moved within the folder) files and folders.</summary>
-    public void eval_l(RenamedEventHandler handler) => _watcher.Renamed += handler;
+    public void AddRenamedHandler(RenamedEventHandler handler) => _watcher.Renamed += handler;
 
     /// <summary>Starts or resumes raising events.</summary>
     public void r() => _watcher.EnableRaisingEvents = true;

@@ -10,7 +10,7 @@ internal static class FileSystemInfoReader
 {
     public static readonly char asz = Path.DirectorySeparatorChar;
 
-    public static FileSystemInfo? eval_b(string path)
+    public static FileSystemInfo? Read(string path)
     {
         if (string.IsNullOrEmpty(path))
         {
@@ -29,13 +29,13 @@ internal static class FileSystemInfoReader
 
     // the folder of a file row (EntityFileSystem): with its trailing separator, as the rows' folder queries (FileEntryQueries) and the
     // folder move (FolderMoveProcessor) read it
-    public static string? eval_a(string fullName, string name)
+    public static string? GetDirectoryPart(string fullName, string name)
     {
         var directory = fullName.Substring(0, fullName.Length - name.Length);
         return directory.Length == 0 ? null : directory;
     }
 
-    public static void eval_a(string path, out string? directory, out string name)
+    public static void SplitPath(string path, out string? directory, out string name)
     {
         directory = Path.GetDirectoryName(path);
         name = directory == null ? path : Path.GetFileName(path);

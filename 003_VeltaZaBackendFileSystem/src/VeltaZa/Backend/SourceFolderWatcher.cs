@@ -78,7 +78,7 @@ class SourceFolderWatcher :
                 SubscribeToLifetime(lifetime, watcher);
                 _watcher = watcher;
                 watcher.r();
-                CancellationToken cancellationFlag = lifetime.eval_ae();
+                CancellationToken cancellationFlag = lifetime.GetCancellationToken();
                 cancellationFlag.Register(Dispose);
             });
             return;
@@ -95,14 +95,14 @@ class SourceFolderWatcher :
         _logger.LogInformation("ChangeWatchStart {Directory}", (object)directory);
         FileSystemChangeWatcher c = CreateWatcher(directory, source, lifetime);
         SubscribeToLifetime(lifetime, c);
-        CancellationToken cancellationToken = lifetime.eval_ae();
+        CancellationToken cancellationToken = lifetime.GetCancellationToken();
         cancellationToken.Register(Dispose);
         c.r();
         _watcher = c;
     }
     private static void SubscribeToLifetime(BackgroundTaskOwner lifetime, FileSystemChangeWatcher watcher)
     {
-        lifetime.eval_d(((BackgroundTaskStatus arg) =>
+        lifetime.OnStatusChanged(((BackgroundTaskStatus arg) =>
         {
             if (arg != (BackgroundTaskStatus)0)
             {
@@ -125,9 +125,9 @@ class SourceFolderWatcher :
             throw new ArgumentNullException("source");
         }
         FileSystemChangeWatcher watcher = new FileSystemChangeWatcher(directory, null);
-        watcher.eval_j(NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Size | NotifyFilters.LastWrite | NotifyFilters.CreationTime);
-        watcher.eval_l(true);
-        watcher.eval_p(delegate (object sender, FileSystemEventArgs e)
+        watcher.SetNotifyFilter(NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Size | NotifyFilters.LastWrite | NotifyFilters.CreationTime);
+        watcher.SetIncludeSubdirectories(true);
+        watcher.AddChangedHandler(delegate (object sender, FileSystemEventArgs e)
         {
             if (lifetime.eval_o9())
             {
@@ -142,7 +142,7 @@ class SourceFolderWatcher :
             {
                 return;
             }
-            FileSystemInfo fileSystemInfo = FileSystemInfoReader.eval_b(e.FullPath);
+            FileSystemInfo fileSystemInfo = FileSystemInfoReader.Read(e.FullPath);
             if (fileSystemInfo == null)
             {
                 return;
@@ -163,7 +163,7 @@ class SourceFolderWatcher :
                 }
             }
         });
-        watcher.eval_n(delegate (object sender, FileSystemEventArgs e)
+        watcher.AddCreatedHandler(delegate (object sender, FileSystemEventArgs e)
         {
             if (lifetime.eval_o9())
             {
@@ -178,7 +178,7 @@ class SourceFolderWatcher :
             {
                 return;
             }
-            FileSystemInfo fileSystemInfo = FileSystemInfoReader.eval_b(e.FullPath);
+            FileSystemInfo fileSystemInfo = FileSystemInfoReader.Read(e.FullPath);
             if (fileSystemInfo == null)
             {
                 return;
@@ -199,7 +199,7 @@ class SourceFolderWatcher :
                 }
             }
         });
-        watcher.eval_l(delegate (object sender, FileSystemEventArgs e)
+        watcher.AddDeletedHandler(delegate (object sender, FileSystemEventArgs e)
         {
             if (lifetime.eval_o9())
             {
@@ -230,7 +230,7 @@ class SourceFolderWatcher :
                 }
             }
         });
-        watcher.eval_l(delegate (object sender, RenamedEventArgs e)
+        watcher.AddRenamedHandler(delegate (object sender, RenamedEventArgs e)
         {
             if (lifetime.eval_o9())
             {
@@ -255,7 +255,7 @@ class SourceFolderWatcher :
                 _activity.lv();
             }
             _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
-            FileIdentity renameKind = _renameResolver.eval_a(e.OldFullPath, e.FullPath);
+            FileIdentity renameKind = _renameResolver.ResolveRename(e.OldFullPath, e.FullPath);
             FileSystemChange change = FileSystemChange.ForRenamed(_changeIdSource.b(), source, renameKind, FileIdentityType.eval_b, e.OldFullPath, (IFileSystemIndexData?)null, e.FullPath, fileSystemInfo, null, null);
             _changeQueue.a(change);
             IFileSystemChangeListener[] listeners = _listeners;
@@ -271,11 +271,11 @@ class SourceFolderWatcher :
     }
     private bool IsIgnored(FileSystemChangeType kind, string path)
     {
-        return _ignoreRules.eval_c(kind, path);
+        return _ignoreRules.IsIgnored(kind, path);
     }
     private bool IsIgnored(FileSystemChangeType kind, string path, FileSystemInfo fileSystemInfo)
     {
-        return _ignoreRules.eval_a(kind, path, fileSystemInfo);
+        return _ignoreRules.IsIgnored(kind, path, fileSystemInfo);
     }
     private bool IsSuspended()
     {
@@ -286,7 +286,7 @@ class SourceFolderWatcher :
     {
         try
         {
-            return FileSystemInfoReader.eval_b(path);
+            return FileSystemInfoReader.Read(path);
         }
         catch (Exception ex)
         {
@@ -313,7 +313,7 @@ class SourceFolderWatcher :
 
         if (_watcher != null)
         {
-            _watcher.eval_m(false);
+            _watcher.SetEnableRaisingEvents(false);
             _watcher.Dispose();
         }
         _disposed = true;

@@ -13,7 +13,7 @@ class LineBlockFile: MappedBlockFile, ILineSource
     public LineBlockFile(FileInfo info, string library) : base(info, library) { }
     public LineBlockFile(string path, string library, uint capacity): base(path, library, capacity) { }
 
-    public static bool eval_a(FileInfo info, string lib, out LineBlockFile? result)
+    public static bool TryOpen(FileInfo info, string lib, out LineBlockFile? result)
     {
 
         result = null;
@@ -26,9 +26,9 @@ class LineBlockFile: MappedBlockFile, ILineSource
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe LineEntryHeader* eval_c(scoped in long offset)
+    public unsafe LineEntryHeader* GetEntry(scoped in long offset)
     {
-        void* address = ((byte*)eval_j) + offset;
+        void* address = ((byte*)BasePointer) + offset;
         LineEntryHeader* entry = (LineEntryHeader*)address;
         return entry;
     }
@@ -40,7 +40,7 @@ class LineBlockFile: MappedBlockFile, ILineSource
         LineEntryHeader result = default;
         void* x_ptr = Unsafe.AsPointer(ref result);
         long src_offset = offset;
-        Buffer.MemoryCopy((byte*)eval_j + src_offset, x_ptr, size, size);
+        Buffer.MemoryCopy((byte*)BasePointer + src_offset, x_ptr, size, size);
 
         return result;
     }
@@ -53,8 +53,8 @@ class LineBlockFile: MappedBlockFile, ILineSource
     }
 
     unsafe LineEntryHeader* ILineSource.eval_b(in long position)
-        => eval_c(in position);
+        => GetEntry(in position);
 
     ReadOnlySpan<char> ILineSource.eval_b(in uint content, in int variant)
-                => base.eval_a(in content, in variant);
+                => base.GetText(in content, in variant);
 }

@@ -8,11 +8,11 @@ readonly struct LineBucket
 {
     public readonly int a;
 
-    public readonly uint eval_b;
+    public readonly uint Offset;
 
     public LineBucket(int count, uint offset)
     {
         a = count;
-        eval_b = offset;
+        Offset = offset;
     }
 }

@@ -9,11 +9,11 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 struct LineEntryHeader
 {
-    public static readonly unsafe uint eval_b = (uint)sizeof(LineEntryHeader);
+    public static readonly unsafe uint HeaderSize = (uint)sizeof(LineEntryHeader);
 
-    public uint eval_a;
+    public uint Id;
 
-    public int eval_d;
+    public int PrimaryLength;
 
     public int ayu;
 
@@ -21,18 +21,18 @@ struct LineEntryHeader
 
     public LineEntryHeader(uint id, ushort primary, ushort secondary, ushort compact)
     {
-        eval_a = id;
-        eval_d = primary;
+        Id = id;
+        PrimaryLength = primary;
         ayu = secondary;
         ayv = compact;
     }
 
     /// <summary>Size in bytes of the leading text.</summary>
-    public uint eval_g() => (uint)eval_d * sizeof(char);
+    public uint GetPrimarySize() => (uint)PrimaryLength * sizeof(char);
 
     /// <summary>Size in bytes of the line.</summary>
-    public uint eval_f() => (uint)ayu * sizeof(char);
+    public uint GetSecondarySize() => (uint)ayu * sizeof(char);
 
     /// <summary>Size in bytes of the entry: the header and its three texts.</summary>
-    public unsafe uint eval_h() => (uint)(sizeof(LineEntryHeader) + (eval_d + ayu + ayv) * sizeof(char));
+    public unsafe uint GetEntrySize() => (uint)(sizeof(LineEntryHeader) + (PrimaryLength + ayu + ayv) * sizeof(char));
 }

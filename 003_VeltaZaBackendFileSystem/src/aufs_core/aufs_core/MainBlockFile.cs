@@ -13,20 +13,20 @@ unsafe class MainBlockFile : MappedBlockFile
     private MainBlockFile(FileInfo info, string library) : base(info, library) { }
 
     /// <summary>Opens the main file at <paramref name="info"/>; false when there is none.</summary>
-    public static bool eval_a(FileInfo info, string library, out MainBlockFile result)
+    public static bool TryOpen(FileInfo info, string library, out MainBlockFile result)
     {
         result = info.Exists && info.Length > 0 ? new MainBlockFile(info, library) : null!;
         return result != null;
     }
 
     /// <summary>The number of record numbers the file holds.</summary>
-    public new long eval_b => eval_g() / sizeof(MainBlockRecord);
+    public new long RecordCount => GetSize() / sizeof(MainBlockRecord);
 
     /// <summary>A new main file at <paramref name="path"/> for <paramref name="count"/> record numbers.</summary>
-    public static MainBlockFile eval_a(string path, string library, uint count) =>
+    public static MainBlockFile Create(string path, string library, uint count) =>
         new(path, library, (long)count * sizeof(MainBlockRecord));
 
     /// <summary>The record of MFT record number <paramref name="index"/>.</summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public MainBlockRecord* eval_a(long index) => (MainBlockRecord*)eval_j + index;
+    public MainBlockRecord* GetRecord(long index) => (MainBlockRecord*)BasePointer + index;
 }

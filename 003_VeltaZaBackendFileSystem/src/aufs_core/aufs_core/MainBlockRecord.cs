@@ -10,19 +10,19 @@ using VeltaZa.Backend.FileSystem.Implementations.Ntfs;
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 struct MainBlockRecord
 {
-    public uint eval_d;
+    public uint NodeIndex;
 
-    public uint eval_e;
+    public uint ParentNodeIndex;
 
-    public RecordAttributes eval_c;
+    public RecordAttributes Attributes;
 
-    public int eval_i;
+    public int NameLength;
 
-    public long eval_j;
+    public long NameOffset;
 
-    public byte eval_l;
+    public byte Depth;
 
-    public NtfsRecordTimes eval_g;
+    public NtfsRecordTimes Times;
 
     public ulong f;
 }

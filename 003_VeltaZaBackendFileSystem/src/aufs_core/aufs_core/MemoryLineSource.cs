@@ -9,22 +9,22 @@ class MemoryLineSource: ILineSource
     {
         public eval_b(string key, LineEntryHeader layout, string primary, string secondary, string? compact)
         {
-            eval_a = key;
+            Key = key;
             this.b = layout;
-            this.eval_c = primary;
-            this.eval_d = secondary;
-            this.eval_e = compact;
+            this.Primary = primary;
+            this.Secondary = secondary;
+            this.Compact = compact;
         }
 
-        public readonly string eval_a;
+        public readonly string Key;
 
         public LineEntryHeader b;
 
-        public string eval_c;
+        public string Primary;
 
-        public string eval_d;
+        public string Secondary;
 
-        public string? eval_e;
+        public string? Compact;
 
         [NonSerialized]
         internal string eval_f;
@@ -34,31 +34,31 @@ class MemoryLineSource: ILineSource
     {
         public gx(string name)
         {
-            this.eval_a = name;
+            this.Name = name;
         }
 
-        public readonly string eval_a;
+        public readonly string Name;
         [NonSerialized]
         internal string eval_c;
 
-        public readonly List<eval_b> eval_b = new();
+        public readonly List<eval_b> Entries = new();
 
         public void a(string key, string secondary, string primary, string? compact)
         {
             LineEntryHeader layout = new LineEntryHeader(0, (ushort)primary.Length, (ushort)secondary.Length, compact == null ? (ushort)0 : (ushort)compact.Length);
-            this.eval_b.Add(new eval_b(key, layout, primary.ToLowerInvariant(), secondary.ToLowerInvariant(), compact?.ToLowerInvariant()));
+            this.Entries.Add(new eval_b(key, layout, primary.ToLowerInvariant(), secondary.ToLowerInvariant(), compact?.ToLowerInvariant()));
         }
 
         public void a(string key, string secondary, string primary)
         {
             var compact = secondary.Replace(" ", "");
             LineEntryHeader layout = new LineEntryHeader(0, (ushort)primary.Length, (ushort)secondary.Length, (compact.Length == primary.Length) ? (ushort)0 : (ushort)compact.Length);
-            this.eval_b.Add(new eval_b(key, layout, primary.ToLowerInvariant(), secondary.ToLowerInvariant(), compact?.ToLowerInvariant()));
+            this.Entries.Add(new eval_b(key, layout, primary.ToLowerInvariant(), secondary.ToLowerInvariant(), compact?.ToLowerInvariant()));
         }
 
         public void a(string key, LineEntryHeader layout, string primary, string secondary, string? compact)
         {
-            this.eval_b.Add(new eval_b(key, layout, primary, secondary, compact));
+            this.Entries.Add(new eval_b(key, layout, primary, secondary, compact));
         }
     }
 
@@ -66,7 +66,7 @@ class MemoryLineSource: ILineSource
     int currentIndex, variantIndex;
     gx currentGroup=null!;
     IntPtr currentPointer;
-    public gx eval_a(string name, Action<gx> configure)
+    public gx AddGroup(string name, Action<gx> configure)
     {
         gx group = new(name);
         configure(group);
@@ -74,7 +74,7 @@ class MemoryLineSource: ILineSource
         return group;
     }
 
-    public void eval_a(gx group)
+    public void SelectGroup(gx group)
     {
         currentGroup = group;
         currentIndex = 0;
@@ -99,9 +99,9 @@ class MemoryLineSource: ILineSource
         {
             long total = 0;
 
-            for (int i = 0; i < currentGroup.eval_b.Count; i++)
+            for (int i = 0; i < currentGroup.Entries.Count; i++)
             {
-                total += currentGroup.eval_b[i].b.eval_h();
+                total += currentGroup.Entries[i].b.GetEntrySize();
 
                 if (total == position)
                 {
@@ -111,7 +111,7 @@ class MemoryLineSource: ILineSource
             }
         }
 
-        LineEntryHeader entry = currentGroup.eval_b[currentIndex].b;
+        LineEntryHeader entry = currentGroup.Entries[currentIndex].b;
 
         IntPtr pointer = Marshal.AllocHGlobal(Marshal.SizeOf<LineEntryHeader>(entry));
         Marshal.StructureToPtr(entry, pointer, false);
@@ -122,18 +122,18 @@ class MemoryLineSource: ILineSource
 
     public ReadOnlySpan<char> cah(scoped in uint content, scoped in int variant)
     {
-        eval_b entry = currentGroup.eval_b[currentIndex];
+        eval_b entry = currentGroup.Entries[currentIndex];
 
         switch (variantIndex++)
         {
             case 0:
-                return entry.eval_c;
+                return entry.Primary;
 
             case 1:
-                return entry.eval_d;
+                return entry.Secondary;
 
             case 2:
-                return entry.eval_e;
+                return entry.Compact;
 
             default:
                 throw new InvalidOperationException($"{variantIndex} out of range");

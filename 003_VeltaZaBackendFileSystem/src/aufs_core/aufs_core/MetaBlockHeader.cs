@@ -8,12 +8,12 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 struct MetaBlockHeader
 {
-    public static readonly unsafe uint eval_b = (uint)sizeof(MetaBlockHeader);
+    public static readonly unsafe uint HeaderSize = (uint)sizeof(MetaBlockHeader);
 
     public uint a;
 
-    public int eval_d;
+    public int Length;
 
     /// <summary>Size in bytes of the entry: the header and its text.</summary>
-    public uint eval_a() => eval_b + (uint)eval_d * sizeof(char);
+    public uint GetEntrySize() => HeaderSize + (uint)Length * sizeof(char);
 }

@@ -9,20 +9,20 @@ using System.Runtime.CompilerServices;
 class NameBlockFile : MappedBlockFile
 {
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe string eval_d(scoped in MainBlockRecord entry) =>
-            new((char*)(eval_j + entry.eval_j), 0, (int)entry.eval_i);
+    public unsafe string GetName(scoped in MainBlockRecord entry) =>
+            new((char*)(BasePointer + entry.NameOffset), 0, (int)entry.NameLength);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe Span<char> eval_c(scoped in MainBlockRecord entry) =>
-        new Span<char>((void*)(eval_j + entry.eval_j), (int)entry.eval_i);
+    public unsafe Span<char> GetNameSpan(scoped in MainBlockRecord entry) =>
+        new Span<char>((void*)(BasePointer + entry.NameOffset), (int)entry.NameLength);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe char* eval_a(scoped in MainBlockRecord entry) =>
-        (char*)(eval_j + entry.eval_j);
+    public unsafe char* GetNamePointer(scoped in MainBlockRecord entry) =>
+        (char*)(BasePointer + entry.NameOffset);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe char* eval_a(scoped in MainBlockRecord* entry) =>
-       (char*)(eval_j + entry->eval_j);
+    public unsafe char* GetNamePointer(scoped in MainBlockRecord* entry) =>
+       (char*)(BasePointer + entry->NameOffset);
 
     public NameBlockFile(FileInfo info, string library) : base(info, library) { }
     public NameBlockFile(string path, string library, long capacity) : base(path, library, capacity) { }

@@ -3,7 +3,7 @@ using VeltaZa.Backend.FileSystem;
 
 class NtfsHitComparer : IComparer<ScoredHit<UsnRecordListItem>>
 {
-    public static readonly NtfsHitComparer eval_a =new NtfsHitComparer();
+    public static readonly NtfsHitComparer Instance =new NtfsHitComparer();
 
     public int Compare(ScoredHit<UsnRecordListItem> x, ScoredHit<UsnRecordListItem> y)
     {

@@ -4,16 +4,16 @@
 /// </summary>
 internal readonly struct NtfsRecordTimes
 {
-    public readonly ulong eval_a;
+    public readonly ulong CreationTime;
 
-    public readonly ulong eval_c;
+    public readonly ulong LastWriteTime;
 
-    public readonly ulong eval_e;
+    public readonly ulong LastAccessTime;
 
     public NtfsRecordTimes(ulong creationTime, ulong lastWriteTime, ulong lastAccessTime)
     {
-        eval_a = creationTime;
-        eval_c = lastWriteTime;
-        eval_e = lastAccessTime;
+        CreationTime = creationTime;
+        LastWriteTime = lastWriteTime;
+        LastAccessTime = lastAccessTime;
     }
 }

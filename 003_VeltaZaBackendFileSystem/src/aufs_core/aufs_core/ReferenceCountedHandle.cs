@@ -8,11 +8,11 @@ internal sealed class ReferenceCountedHandle<T> : IDisposable where T : class
 {
     private ReferenceCountedValue<T> _owner;
 
-    public readonly T eval_a;
+    public readonly T Value;
 
     public ReferenceCountedHandle(T value, ReferenceCountedValue<T> owner)
     {
-        eval_a = value;
+        Value = value;
         _owner = owner;
     }
 

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 
 /// <summary>
-/// Shares a value among readers: each <see cref="eval_e"/> hands out a handle and counts it until the handle is disposed.
+/// Shares a value among readers: each <see cref="Acquire"/> hands out a handle and counts it until the handle is disposed.
 /// </summary>
 internal sealed class ReferenceCountedValue<T> : IDisposable where T : class
 {
@@ -16,9 +16,9 @@ internal sealed class ReferenceCountedValue<T> : IDisposable where T : class
     }
 
     /// <summary>The shared value.</summary>
-    public T eval_a => _value;
+    public T Value => _value;
 
-    public ReferenceCountedHandle<T> eval_e()
+    public ReferenceCountedHandle<T> Acquire()
     {
         ObjectDisposedException.ThrowIf(_disposed, this);
         Interlocked.Increment(ref _references);
@@ -26,7 +26,7 @@ internal sealed class ReferenceCountedValue<T> : IDisposable where T : class
     }
 
     /// <summary>The number of handles not yet disposed.</summary>
-    public int eval_f() => Volatile.Read(ref _references);
+    public int GetReferenceCount() => Volatile.Read(ref _references);
 
     internal void Release()
     {

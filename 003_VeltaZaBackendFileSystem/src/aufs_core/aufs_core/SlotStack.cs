@@ -1,15 +1,15 @@
 using System;
 
 /// <summary>
-/// A stack of slots in one array: <see cref="eval_a(int, out int)"/> takes <c>count</c> slots from the top (the array may
-/// grow, keeping what it holds), <see cref="eval_a(int)"/> gives the top <c>count</c> back.
+/// A stack of slots in one array: <see cref="Reserve(int, out int)"/> takes <c>count</c> slots from the top (the array may
+/// grow, keeping what it holds), <see cref="Release(int)"/> gives the top <c>count</c> back.
 /// </summary>
 internal sealed class SlotStack<T> : IDisposable
 {
     private T[] _items = new T[64];
     private int _top;
 
-    public T[] eval_a(int count, out int offset)
+    public T[] Reserve(int count, out int offset)
     {
         if (_top + count > _items.Length)
         {
@@ -20,7 +20,7 @@ internal sealed class SlotStack<T> : IDisposable
         return _items;
     }
 
-    public void eval_a(int count)
+    public void Release(int count)
     {
         _top = Math.Max(0, _top - count);
     }

@@ -16,9 +16,9 @@ class VolumeIndexFiles : IDisposable
 
     public readonly NameBlockFile? c;
 
-    public readonly LineBlockFile eval_d;
+    public readonly LineBlockFile PinyinFull;
 
-    public readonly MetaBlockFile eval_e;
+    public readonly MetaBlockFile PinyinAcronym;
 
     public VolumeIndexFiles(string directory, MainBlockFile main, NameBlockFile name, NameBlockFile? path, LineBlockFile pinyinFull, MetaBlockFile pinyinAcronym)
     {
@@ -26,18 +26,18 @@ class VolumeIndexFiles : IDisposable
         a = main;
         b = name;
         c = path;
-        eval_d = pinyinFull;
-        eval_e = pinyinAcronym;
+        PinyinFull = pinyinFull;
+        PinyinAcronym = pinyinAcronym;
     }
 
-    public string eval_b() => _directory;
+    public string GetDirectory() => _directory;
 
     public void Dispose()
     {
         a.Dispose();
         b.Dispose();
         c?.Dispose();
-        eval_d.Dispose();
-        eval_e.Dispose();
+        PinyinFull.Dispose();
+        PinyinAcronym.Dispose();
     }
 }

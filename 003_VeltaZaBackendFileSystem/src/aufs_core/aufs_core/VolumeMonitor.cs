@@ -6,11 +6,11 @@ using System.Buffers;
 
 class VolumeMonitor
 {
-    public SafeFileHandle eval_a;
-    public IntPtr eval_b;
+    public SafeFileHandle Handle;
+    public IntPtr HandlePointer;
 
-    public string eval_d() => stored;
-    internal void eval_d(string value) => stored = value;
+    public string GetDriveName() => stored;
+    internal void SetDriveName(string value) => stored = value;
 
     string? stored;
 }

@@ -17,17 +17,17 @@ internal class CustomSearchCondition : BoolSearchCondition
     {
     }
 
-    public static CustomSearchCondition eval_b(SearchTimeRange timeRange, string query, KeywordMatchOptions mode)
+    public static CustomSearchCondition Create(SearchTimeRange timeRange, string query, KeywordMatchOptions mode)
     {
-        return new CustomSearchCondition(SearchTextGroups.eval_a(timeRange, query, mode));
+        return new CustomSearchCondition(SearchTextGroups.CreateGroup(timeRange, query, mode));
     }
 
     /// <summary>
     /// The time range the texts ask for.
     /// </summary>
-    public SearchTimeRange eval_b()
+    public SearchTimeRange GetTimeRange()
     {
         var items = QueryTextGroup?.Items;
-        return items == null ? SearchTimeRange.Empty : SearchTextGroups.eval_a(items);
+        return items == null ? SearchTimeRange.Empty : SearchTextGroups.GetTimeRange(items);
     }
 }

@@ -101,7 +101,7 @@ internal class FileSearchCriteria
 
         if (items != null && items.Length > 0)
         {
-            return SearchTextGroups.eval_a(items);
+            return SearchTextGroups.GetTimeRange(items);
         }
         else
         {

@@ -11,7 +11,7 @@ internal static class SearchTextGroups
     /// <summary>
     /// The time range the texts ask for: the first one that asks for one.
     /// </summary>
-    public static SearchTimeRange eval_a(SearchTextItem[] items)
+    public static SearchTimeRange GetTimeRange(SearchTextItem[] items)
     {
         return items.Select(item => item.TimeRange).FirstOrDefault(range => range != SearchTimeRange.Empty);
     }
@@ -19,7 +19,7 @@ internal static class SearchTextGroups
     /// <summary>
     /// A group of one text.
     /// </summary>
-    public static SearchTextGroup eval_a(SearchTimeRange timeRange, string query, KeywordMatchOptions mode)
+    public static SearchTextGroup CreateGroup(SearchTimeRange timeRange, string query, KeywordMatchOptions mode)
     {
         return new SearchTextGroup(new[] { new SearchTextItem(query, mode, timeRange) });
     }

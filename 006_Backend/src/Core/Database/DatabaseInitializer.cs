@@ -19,7 +19,7 @@ internal abstract class DatabaseInitializer(IHostEnvironment context)
 
     public abstract Task eval_od(IStatelessSession session);
 
-    protected static async Task<int> eval_a(IStatelessSession session, string sql)
+    protected static async Task<int> ExecuteNonQueryAsync(IStatelessSession session, string sql)
     {
         using var command = session.Connection.CreateCommand();
         command.CommandText = sql;

@@ -11,21 +11,21 @@ namespace VeltaZa.Backend.Startup;
 
 internal partial class DatabaseBoot
 {
-    internal async Task<(ProcessRunner, ISessionFactory)> eval_a(string connectionString)
+    internal async Task<(ProcessRunner, ISessionFactory)> StartServerProcessAsync(string connectionString)
     {
         while (true)
         {
             ProcessStartInfo pro = new ProcessStartInfo
             {
-                WorkingDirectory = cl.eval_a,
-                FileName = cl.eval_h,
+                WorkingDirectory = cl.DatabaseBaseDir,
+                FileName = cl.DatabaseControlQual,
                 WindowStyle = ProcessWindowStyle.Hidden,
                 CreateNoWindow = true
             };
-            eval_a(pro, cl, ce);
+            SetLibraryPath(pro, cl, ce);
 
             var process = new ProcessRunner(pro, true, true);
-            var arguments = eval_c(cl);
+            var arguments = GetServerArguments(cl);
             SequenceExtensions.eval_a(process.StartInfo.ArgumentList, arguments);
             DatabaseProcessUser.Apply(process.StartInfo);
 
@@ -37,7 +37,7 @@ internal partial class DatabaseBoot
             var processExit = process.RunAsync();
 
             var connectCancellation = new CancellationTokenSource();
-            var firstConnect = eval_a(connectionString, connectCancellation);
+            var firstConnect = WaitForSessionFactoryAsync(connectionString, connectCancellation);
 
             var firstFinished = Task.WhenAny(firstConnect, processExit);
             if (await gh_eval_wr.eval_a(firstFinished, TimeSpan.FromSeconds(180L)))
@@ -53,19 +53,19 @@ internal partial class DatabaseBoot
             if (processExit.IsFaulted)
             {
                 var error = processExit.Exception;
-                throw eval_a("DatabaseStartup  Start database process  failed ", error?.InnerException ?? error, process, processExit);
+                throw CreateStartupError("DatabaseStartup  Start database process  failed ", error?.InnerException ?? error, process, processExit);
             }
 
             Task<ISessionFactory> connect;
             gh_eval_bdt startResult;
-            if (eval_a(firstConnect))
+            if (IsConnected(firstConnect))
             {
                 connect = firstConnect;
                 startResult = new gh_eval_bdt(false, false);
             }
             else
             {
-                connect = DatabaseSessionFactoryBuilder.eval_b(cl, connectionString);
+                connect = DatabaseSessionFactoryBuilder.ConnectAsync(cl, connectionString);
                 if (startResultSource.Task.IsCompleted)
                 {
                     startResult = await startResultSource.Task;
@@ -75,7 +75,7 @@ internal partial class DatabaseBoot
                     connectCancellation.Cancel();
                     if (await gh_eval_wr.eval_a(connect, TimeSpan.FromSeconds(10L)) || !connect.IsCompletedSuccessfully)
                     {
-                        throw eval_a("DatabaseStartup  Start database process  failed ", connect.Exception, process, processExit);
+                        throw CreateStartupError("DatabaseStartup  Start database process  failed ", connect.Exception, process, processExit);
                     }
                     ce.LogWarning("DatabaseStartup  Start database process  failed , but connection ok");
                     startResult = new gh_eval_bdt(false, false);
@@ -87,8 +87,8 @@ internal partial class DatabaseBoot
                 ce.LogError("DatabaseStartup  Start database process  failed ");
                 if (await gh_eval_wr.eval_a(connect, TimeSpan.FromSeconds(10L)))
                 {
-                    await eval_a(cl, process, "Timeout");
-                    throw eval_a("DatabaseStartup  Start database process  failed ", null, process, processExit);
+                    await StopProcessAsync(cl, process, "Timeout");
+                    throw CreateStartupError("DatabaseStartup  Start database process  failed ", null, process, processExit);
                 }
             }
 
@@ -97,11 +97,11 @@ internal partial class DatabaseBoot
                 if (startResult.Recovered)
                 {
                     ce.LogError("DatabaseStartup Connect database fail after a recovery --> auto shutdown & restart");
-                    await eval_a(cl, process, "Timeout.HasRecovery");
+                    await StopProcessAsync(cl, process, "Timeout.HasRecovery");
                     continue;
                 }
-                await eval_a(cl, process, "Timeout");
-                throw eval_a("Timeout", null, process, processExit);
+                await StopProcessAsync(cl, process, "Timeout");
+                throw CreateStartupError("Timeout", null, process, processExit);
             }
 
             try
@@ -116,26 +116,26 @@ internal partial class DatabaseBoot
                 }
                 catch (Exception ex)
                 {
-                    if (eval_a(ex))
+                    if (IsDatabaseMissing(ex))
                     {
-                        await eval_a(cl, process, "SchemaNotExists");
+                        await StopProcessAsync(cl, process, "SchemaNotExists");
                         ce.LogError(ex, "DatabaseStartup  Start database process  failed ,Database schema not exists --> auto shutdown & delete");
                         throw new DatabaseSchemaNotExistException(ex.Message, ex);
                     }
                     if (startResult.Recovered)
                     {
                         ce.LogError(ex, "Connect database fail after a recovery --> auto shutdown & restart");
-                        await eval_a(cl, process, "Timeout.HasRecovery");
+                        await StopProcessAsync(cl, process, "Timeout.HasRecovery");
                         continue;
                     }
                     if (SocketErrorHelper.IsAccessDenied(ex))
                     {
                         Debugger.Break();
-                        await eval_a(cl, process, "SocketErrorAccessDenied");
-                        throw eval_a(null, ex, process, processExit);
+                        await StopProcessAsync(cl, process, "SocketErrorAccessDenied");
+                        throw CreateStartupError(null, ex, process, processExit);
                     }
-                    await eval_a(cl, process, "UnknownError " + ex.Message);
-                    throw eval_a(null, ex, process, processExit);
+                    await StopProcessAsync(cl, process, "UnknownError " + ex.Message);
+                    throw CreateStartupError(null, ex, process, processExit);
                 }
             }
             finally

@@ -15,6 +15,6 @@ internal static class DataJsonConverters
         public static readonly JsonConverter a = new IsoDateTimeConverter();
 
         /// <summary>Writes dates as Unix time (seconds since 1970-01-01 UTC) and reads them back.</summary>
-        public static readonly JsonConverter eval_b = new UnixDateTimeConverter();
+        public static readonly JsonConverter UnixDateTime = new UnixDateTimeConverter();
     }
 }

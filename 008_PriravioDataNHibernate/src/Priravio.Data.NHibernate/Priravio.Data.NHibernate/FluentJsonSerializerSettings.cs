@@ -8,7 +8,7 @@ internal class FluentJsonSerializerSettings : JsonSerializerSettings
     /// <summary>
     /// Adds a converter to the settings and returns them.
     /// </summary>
-    public FluentJsonSerializerSettings eval_a(JsonConverter converter)
+    public FluentJsonSerializerSettings AddConverter(JsonConverter converter)
     {
         Converters.Add(converter);
         return this;

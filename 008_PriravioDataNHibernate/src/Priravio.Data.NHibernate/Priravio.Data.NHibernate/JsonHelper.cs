@@ -172,13 +172,13 @@ internal static class JsonHelper
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = new NHibernateJsonSerializationStrategy()
-            }.eval_a(DataJsonConverters.eval_a.eval_b);
+            }.AddConverter(DataJsonConverters.eval_a.UnixDateTime);
             customIsoDateSettings = new FluentJsonSerializerSettings
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = new NHibernateJsonSerializationStrategy(),
                 DateFormatHandling = DateFormatHandling.IsoDateFormat
-            }.eval_a(DataJsonConverters.eval_a.a);
+            }.AddConverter(DataJsonConverters.eval_a.a);
         }
     }
 }

@@ -9,13 +9,13 @@ internal static class WindsorRegistrationDefaults
     /// Gives the registration the lifestyle of the Microsoft DI scope: one instance per scope (request, job), released
     /// with the scope.
     /// </summary>
-    public static ComponentRegistration<T> eval_a<T>(ComponentRegistration<T> registration) where T : class
+    public static ComponentRegistration<T> LifestyleScoped<T>(ComponentRegistration<T> registration) where T : class
     {
         return registration.LifestyleMsScoped();
     }
 
     /// <summary>The Windsor container behind the service collection (as modules register into it).</summary>
-    public static Castle.Windsor.IWindsorContainer eval_a(Microsoft.Extensions.DependencyInjection.IServiceCollection services)
+    public static Castle.Windsor.IWindsorContainer GetContainer(Microsoft.Extensions.DependencyInjection.IServiceCollection services)
     {
         return ServiceLookupHelper.eval_a<Castle.Windsor.IWindsorContainer>(services);
     }

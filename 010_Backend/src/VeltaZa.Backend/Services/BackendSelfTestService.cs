@@ -8,26 +8,26 @@ namespace VeltaZa.Backend.Services;
 internal class SelfTestAppService(IServiceProvider serviceProvider, SelfTestRunner runner) : AppServiceBase(serviceProvider)
 {
 	public IReadOnlyList<SelfTestScenario> GetScenarios()
-		=> runner.eval_b();
+		=> runner.GetAvailableScenarios();
 
 	public Task<SelfTestRunResult> RunAsync(SelfTestRunRequest request)
-		=> runner.eval_b(request);
+		=> runner.StartRunAsync(request);
 
 	public Task<SelfTestScenarioResult> RunScenarioAsync(string scenarioName)
-		=> runner.eval_a(scenarioName);
+		=> runner.GetRunAsync(scenarioName);
 
 	public IReadOnlyList<SelfTestRunResult> GetRecentRuns()
-		=> runner.eval_a();
+		=> runner.GetRecentRuns();
 
 	// The root's explicit list (AppServiceConventionRegistration) names these actions so.
 	public IReadOnlyList<SelfTestScenario> GetAvailableScenarios()
-		=> runner.eval_b();
+		=> runner.GetAvailableScenarios();
 
 	public Task<SelfTestRunResult> StartRunAsync(SelfTestRunRequest request)
-		=> runner.eval_b(request);
+		=> runner.StartRunAsync(request);
 
 	public Task<SelfTestScenarioResult> GetRunAsync(string runId)
-		=> runner.eval_a(runId);
+		=> runner.GetRunAsync(runId);
 }
 
 internal class SelfTestTargetFactory(

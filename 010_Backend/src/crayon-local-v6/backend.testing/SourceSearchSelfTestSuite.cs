@@ -4,20 +4,20 @@ using VeltaZa.Backend.FileSystem.Domain.Model.Destination;
 
 internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 {
-    private async Task eval_b(z context, SelfTestScenarioContext reporter)
+    private async Task RemoveAddedSourcesAsync(z context, SelfTestScenarioContext reporter)
     {
-        foreach (var source in context.eval_g().ToArray())
+        foreach (var source in context.GetAddedSources().ToArray())
         {
             var sourceScope = new eval_n
             {
-                eval_b = this,
+                Suite = this,
                 hk = source
             };
             try
             {
                 var removed = await fk.eval_ju().RemoveSource(new RemoveSourceDto { Id = source.Id });
                 SelfTestScenarioContext.eval_a(removed.ActionStatusCode == 0, "RemoveSource failed for '" + source.Id + "'.");
-                await eval_b(sourceScope.eval_c, "Source '" + source.Directory + "' was not cleaned up within the expected time.");
+                await WaitForAsync(sourceScope.IsRemovedAsync, "Source '" + source.Directory + "' was not cleaned up within the expected time.");
             }
             catch (Exception ex)
             {
@@ -31,38 +31,38 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
         var scenarioScope = new eval_h
         {
             gz = scenarioKey,
-            eval_b = this,
-            eval_c = reporter
+            Suite = this,
+            Reporter = reporter
         };
-        var runScope = new eval_i { eval_c = scenarioScope };
-        runScope.hc = fp.Single(scenarioScope.eval_d);
-        runScope.eval_b = z.eval_e(scenarioScope.eval_c.eval_a(), runScope.hc);
-        runScope.eval_b.eval_f();
+        var runScope = new eval_i { Run = scenarioScope };
+        runScope.hc = fp.Single(scenarioScope.IsScenario);
+        runScope.Workspace = z.Create(scenarioScope.Reporter.GetRootDirectory(), runScope.hc);
+        runScope.Workspace.CreateSources();
         try
         {
-            var stepScope = new eval_j { eval_b = runScope };
-            await reporter.eval_a("startup", "Verify startup controller access", scenarioScope.eval_d);
-            stepScope.eval_a = 0;
-            foreach (var source in runScope.eval_b.eval_h())
+            var stepScope = new eval_j { Sources = runScope };
+            await reporter.eval_a("startup", "Verify startup controller access", scenarioScope.VerifyStartupAsync);
+            stepScope.AddedCount = 0;
+            foreach (var source in runScope.Workspace.GetSources())
             {
                 var sourceScope = new eval_k
                 {
-                    eval_b = stepScope,
+                    Step = stepScope,
                     hf = source
                 };
-                await reporter.eval_a("add-" + source.a, "Add source " + source.a, sourceScope.eval_c);
-                if (runScope.hc.eval_g > TimeSpan.Zero)
+                await reporter.eval_a("add-" + source.a, "Add source " + source.a, sourceScope.AddSourceAsync);
+                if (runScope.hc.SourceDelay > TimeSpan.Zero)
                 {
-                    await Task.Delay(runScope.hc.eval_g);
+                    await Task.Delay(runScope.hc.SourceDelay);
                 }
             }
 
-            await reporter.eval_a("search-preview", "Validate search, browse and preview", runScope.eval_d);
+            await reporter.eval_a("search-preview", "Validate search, browse and preview", runScope.VerifySearchesAsync);
         }
         finally
         {
-            await eval_b(runScope.eval_b, reporter);
-            runScope.eval_b.eval_e();
+            await RemoveAddedSourcesAsync(runScope.Workspace, reporter);
+            runScope.Workspace.DeleteRootDirectory();
         }
     }
 }

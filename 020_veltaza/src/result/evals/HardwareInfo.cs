@@ -1,18 +1,18 @@
 internal class HardwareInfo
 {
-    public static float eval_a(float A_0 = 0.5f)
+    public static float GetAvailableOrEstimatedMemorySizeGb(float A_0 = 0.5f)
     {
-        float num = eval_s();
+        float num = GetAvailableMemorySizeGb();
         if (num > 0f)
         {
             return num;
         }
-        return eval_q() * A_0;
+        return GetTotalMemorySizeGb() * A_0;
     }
 
-    public static float eval_s()
+    public static float GetAvailableMemorySizeGb()
     {
-        long num = eval_r();
+        long num = GetAvailableMemoryKb();
         if (!(num > 0L))
         {
             return -1f;
@@ -20,22 +20,22 @@ internal class HardwareInfo
         return (float)num / 1024f / 1024f;
     }
 
-    public static long eval_r()
+    public static long GetAvailableMemoryKb()
     {
         long result;
         try
         {
             if (System.OperatingSystem.IsWindows())
             {
-                result = WindowsPhysicalMemory.eval_c();
+                result = WindowsPhysicalMemory.GetAvailableKb();
             }
             else if (System.OperatingSystem.IsLinux())
             {
-                result = LinuxPhysicalMemory.eval_b();
+                result = LinuxPhysicalMemory.GetAvailableKb();
             }
             else
             {
-                result = MacPhysicalMemory.eval_a();
+                result = MacPhysicalMemory.GetAvailableKb();
             }
         }
         catch (System.Exception)
@@ -45,9 +45,9 @@ internal class HardwareInfo
         return result;
     }
 
-    public static float eval_q()
+    public static float GetTotalMemorySizeGb()
     {
-        long num = eval_p();
+        long num = GetTotalMemoryKb();
         if (!(num > 0L))
         {
             return -1f;
@@ -55,7 +55,7 @@ internal class HardwareInfo
         return (float)num / 1024f / 1024f;
     }
 
-    public static long eval_p()
+    public static long GetTotalMemoryKb()
     {
         long result;
         try
@@ -73,15 +73,15 @@ internal class HardwareInfo
     {
         if (System.OperatingSystem.IsWindows())
         {
-            return WindowsPhysicalMemory.eval_b();
+            return WindowsPhysicalMemory.GetTotalKb();
         }
         if (System.OperatingSystem.IsLinux())
         {
-            return LinuxPhysicalMemory.eval_a();
+            return LinuxPhysicalMemory.GetTotalKb();
         }
         if (System.OperatingSystem.IsMacOS())
         {
-            return MacPhysicalMemory.eval_b();
+            return MacPhysicalMemory.GetTotalKb();
         }
         return 0L;
     }

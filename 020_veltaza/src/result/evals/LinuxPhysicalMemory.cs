@@ -8,12 +8,12 @@ internal static class LinuxPhysicalMemory
     /// <summary>
     /// 物理内存总量（KB）
     /// </summary>
-    public static long eval_a() => ReadMemInfo("MemTotal:");
+    public static long GetTotalKb() => ReadMemInfo("MemTotal:");
 
     /// <summary>
     /// 可用物理内存（KB）
     /// </summary>
-    public static long eval_b() => ReadMemInfo("MemAvailable:");
+    public static long GetAvailableKb() => ReadMemInfo("MemAvailable:");
 
     private static long ReadMemInfo(string key)
     {

@@ -8,7 +8,7 @@ internal static class MacPhysicalMemory
     /// <summary>
     /// 可用物理内存（KB）：空闲页与可回收页
     /// </summary>
-    public static long eval_a()
+    public static long GetAvailableKb()
     {
         var text = ProcessHelper.b("/usr/bin/vm_stat", new string[0]).GetOutputText();
         var pageSize = Match(text, @"page size of (\d+) bytes");
@@ -21,7 +21,7 @@ internal static class MacPhysicalMemory
     /// <summary>
     /// 物理内存总量（KB）
     /// </summary>
-    public static long eval_b()
+    public static long GetTotalKb()
     {
         var text = ProcessHelper.b("/usr/sbin/sysctl", new[] { "-n", "hw.memsize" }).GetOutputText();
         return long.Parse(text.Trim()) / 1024;

@@ -36,10 +36,10 @@ internal static class WindowsPhysicalMemory
     /// <summary>
     /// 物理内存总量（KB）
     /// </summary>
-    public static long eval_b() => (long)(Read().ullTotalPhys / 1024);
+    public static long GetTotalKb() => (long)(Read().ullTotalPhys / 1024);
 
     /// <summary>
     /// 可用物理内存（KB）
     /// </summary>
-    public static long eval_c() => (long)(Read().ullAvailPhys / 1024);
+    public static long GetAvailableKb() => (long)(Read().ullAvailPhys / 1024);
 }

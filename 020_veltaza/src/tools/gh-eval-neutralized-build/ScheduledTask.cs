@@ -27,7 +27,7 @@ internal abstract partial class ScheduledTask {
     public System.Threading.Tasks.Task RunningTask { get; protected set; }
     public abstract System.Threading.Tasks.Task Completion { get; }
     public virtual System.Threading.Tasks.Task Cancel() {
-        Tracker.Owner.eval_v();
+        Tracker.Owner.Cancel();
         return RunningTask ?? System.Threading.Tasks.Task.CompletedTask;
     }
 }

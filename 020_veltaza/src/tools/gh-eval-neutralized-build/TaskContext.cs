@@ -12,8 +12,8 @@ internal class TaskContext {
     }
     public System.IServiceProvider Services { get; }
     public Microsoft.Extensions.Logging.ILogger Logger { get; }
-    public BackgroundTaskOwner eval_e() => tracker.Owner;
+    public BackgroundTaskOwner GetOwner() => tracker.Owner;
     /// <summary>The task's owner: its cancellation, stop state and log.</summary>
     public BackgroundTaskOwner Job => tracker.Owner;
-    public System.Threading.CancellationToken StoppingToken => tracker.Owner.eval_ae();
+    public System.Threading.CancellationToken StoppingToken => tracker.Owner.GetCancellationToken();
 }

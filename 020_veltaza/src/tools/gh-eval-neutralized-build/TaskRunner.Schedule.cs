@@ -4,6 +4,6 @@ internal partial class TaskRunner : ITaskOperationScheduler
 {
     public void Schedule<TResult>(TaskOperation<TResult> task)
     {
-        _ = eval_d(task, typeof(TResult));
+        _ = RunAsync(task, typeof(TResult));
     }
 }

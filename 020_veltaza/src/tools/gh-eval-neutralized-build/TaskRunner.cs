@@ -47,7 +47,7 @@ internal partial class TaskRunner : System.IDisposable, IBackgroundTaskManager {
     /// <summary>
     /// 运行一个后台任务，返回任务结束时完成的 Task
     /// </summary>
-    public System.Threading.Tasks.Task eval_d(ITaskOperation task, System.Type resultType) {
+    public System.Threading.Tasks.Task RunAsync(ITaskOperation task, System.Type resultType) {
         try {
             return (System.Threading.Tasks.Task)ScheduleMethod.MakeGenericMethod(resultType).Invoke(this, new object[] { task });
         } catch (TargetInvocationException ex) when (ex.InnerException != null) {
@@ -59,7 +59,7 @@ internal partial class TaskRunner : System.IDisposable, IBackgroundTaskManager {
     /// <summary>
     /// 等待所有正在运行的任务结束
     /// </summary>
-    public System.Threading.Tasks.Task eval_h() {
+    public System.Threading.Tasks.Task WaitForRunningTasksAsync() {
         System.Threading.Tasks.Task[] completions;
         lock (running) {
             completions = running.Values.Select(x => x.Completion).ToArray();

@@ -66,7 +66,7 @@ internal readonly struct TaskName
     public static implicit operator string(TaskName taskName) => taskName.DetailName ?? taskName.ShortName;
     public static implicit operator TaskName(string shortName) => new TaskName(shortName, null);
 
-    public static TaskName eval_a(string shortName) => shortName;
+    public static TaskName FromShortName(string shortName) => shortName;
     public static string eval_a(TaskName taskName) => taskName;
     public static string Format(TaskName taskName) => taskName;
 

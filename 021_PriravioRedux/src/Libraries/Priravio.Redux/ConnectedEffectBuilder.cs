@@ -15,19 +15,19 @@ internal class ConnectedEffectBuilder<T0, T1, T2> where T0 : class, new() where 
         this.host = host;
     }
 
-    public ConnectedEffectBuilder<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, EffectResult> handler)
+    public ConnectedEffectBuilder<T0, T1, T2> On(Func<T0, EffectDispatchContext, EffectResult> handler)
     {
         var subscription = new EffectHandler<T0>(host, async (item, context) =>
         {
             var reaction = handler(item, context);
             if (reaction != null)
-                await EffectDispatcher.DispatchEffectAction(source, target, context.eval_a!, host, reaction);
+                await EffectDispatcher.DispatchEffectAction(source, target, context.Dispatcher!, host, reaction);
         });
         source.eval_af(new[] { subscription });
         return this;
     }
 
-    public ConnectedEffectBuilder<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, ValueTask<EffectResult?>?> handler)
+    public ConnectedEffectBuilder<T0, T1, T2> On(Func<T0, EffectDispatchContext, ValueTask<EffectResult?>?> handler)
     {
         var subscription = new EffectHandler<T0>(host, async (item, context) =>
         {
@@ -36,21 +36,21 @@ internal class ConnectedEffectBuilder<T0, T1, T2> where T0 : class, new() where 
             {
                 var reaction = await pending.Value;
                 if (reaction != null)
-                    await EffectDispatcher.DispatchEffectAction(source, target, context.eval_a!, host, reaction);
+                    await EffectDispatcher.DispatchEffectAction(source, target, context.Dispatcher!, host, reaction);
             }
         });
         source.eval_af(new[] { subscription });
         return this;
     }
 
-    public ConnectedEffectBuilder<T0, T1, T2> eval_a(Action<T0, EffectDispatchContext> handler)
+    public ConnectedEffectBuilder<T0, T1, T2> On(Action<T0, EffectDispatchContext> handler)
     {
         var subscription = new EffectHandler<T0>(host, handler);
         source.eval_af(new[] { subscription });
         return this;
     }
 
-    public ConnectedEffectBuilder<T0, T1, T2> eval_a(Func<T0, EffectDispatchContext, ValueTask> handler)
+    public ConnectedEffectBuilder<T0, T1, T2> On(Func<T0, EffectDispatchContext, ValueTask> handler)
     {
         var subscription = new EffectHandler<T0>(host, async (item, context) =>
         {

@@ -55,7 +55,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
         }
 
         TState newState;
-        var scope = eval_j();
+        var scope = GetDispatchScope();
         if (scope != null && !ReferenceEquals(scope.eval_a, dispatcher))
         {
             ((ISuspendableDispatchScope)scope).eval_e();
@@ -85,7 +85,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
             Debug.Assert(ReferenceEquals(rawAction, action));
         }
 
-        var reducers = lambdaAction != null ? null : eval_h<ReducerHandler<TState>>(actionType, eval_e, eval_f);
+        var reducers = lambdaAction != null ? null : GetHandlers<ReducerHandler<TState>>(actionType, ReducerHandlers, ReducerHandlerCache);
         var context = new EffectDispatchContext(dispatcher, new ActionEnvelope(new ActionType(actionType), action), ct);
 
         DispatchState<TState> dispatchState;
@@ -95,20 +95,20 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
             if (lambdaAction != null && lambdaAction.eval_qd() == StateUpdateConcurrency.eval_b)
             {
                 var attempts = 0;
-                var stateRef = eval_d;
+                var stateRef = CurrentSnapshot;
                 while (true)
                 {
                     try
                     {
-                        dispatchState = eval_h(context, stateRef);
+                        dispatchState = CreateDispatchState(context, stateRef);
                         result = ExecuteReduceSync(dispatchState, reducers, lambdaAction);
                         break;
                     }
                     // 状态版本冲突时重放
                     catch (StoreException ex)
                     {
-                        Assertion.Assert(stateRef.eval_b != Volatile.Read(ref eval_d).eval_b);
-                        stateRef = Volatile.Read(ref eval_d);
+                        Assertion.Assert(stateRef.Version != Volatile.Read(ref CurrentSnapshot).Version);
+                        stateRef = Volatile.Read(ref CurrentSnapshot);
                         if (attempts++ == 100)
                         {
                             throw new InvalidOperationException("StateVersionConflictDeadReplay " + ex.Message, ex);
@@ -120,7 +120,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
             {
                 var gate = eval_mi(dispatcher, action);
                 gate.WaitOne();
-                dispatchState = eval_h(context, eval_d);
+                dispatchState = CreateDispatchState(context, CurrentSnapshot);
                 try
                 {
                     result = ExecuteReduceSync(dispatchState, reducers, lambdaAction);
@@ -132,33 +132,33 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
             }
             else
             {
-                var stateRef = eval_d;
-                dispatchState = eval_h(context, stateRef);
+                var stateRef = CurrentSnapshot;
+                dispatchState = CreateDispatchState(context, stateRef);
                 result = ExecuteReduceSync(dispatchState, reducers, lambdaAction);
             }
 
-            eval_i(this, dispatchState);
+            RaiseBeforeChange(this, dispatchState);
         }
         else
         {
-            var stateRef = eval_d;
-            dispatchState = eval_h(context, stateRef);
+            var stateRef = CurrentSnapshot;
+            dispatchState = CreateDispatchState(context, stateRef);
             result = new ReduceResult<TState>(stateRef.a, 0);
         }
 
-        var effects = eval_h<MiddlewareHandler<TState>>(actionType, ae, af);
+        var effects = GetHandlers<MiddlewareHandler<TState>>(actionType, ae, af);
         if (effects != null && effects.Length > 0)
         {
             RunEffects(dispatchState, effects);
         }
 
-        var listeners = eval_h<EffectHandler<TState>>(actionType, eval_g, ad);
+        var listeners = GetHandlers<EffectHandler<TState>>(actionType, EffectHandlers, ad);
         if (listeners != null && listeners.Length > 0)
         {
             NotifyListeners(dispatchState, listeners);
         }
 
-        eval_h(this, dispatchState);
+        RaiseAfterChange(this, dispatchState);
         return result;
     }
 
@@ -202,16 +202,16 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private ReduceResult<TState> ExecuteReduceSync(DispatchState<TState> dispatchState, ReducerHandler<TState>[]? reducers, IStateUpdateAction? lambdaAction)
     {
-        var result = dispatchState.eval_d == StateUpdateActionType.eval_a
-            ? eval_h(dispatchState)
+        var result = dispatchState.ActionType == StateUpdateActionType.Value
+            ? ReduceStateUpdate(dispatchState)
             : Reduce(dispatchState, reducers, lambdaAction);
 
         var newState = result.a;
         Assertion.Debug(newState != null);
-        dispatchState.eval_f = newState;
-        if (result.eval_b > 0)
+        dispatchState.NewState = newState;
+        if (result.AppliedCount > 0)
         {
-            eval_h(dispatchState.eval_i, in dispatchState.eval_a, newState);
+            CommitState(dispatchState.PreviousSnapshot, in dispatchState.Envelope, newState);
         }
 
         return result;
@@ -224,10 +224,10 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
     private ReduceResult<TState> Reduce(DispatchState<TState> dispatchState, ReducerHandler<TState>[]? reducers, IStateUpdateAction? lambdaAction)
     {
         var count = 0;
-        var state = dispatchState.eval_i.a;
+        var state = dispatchState.PreviousSnapshot.a;
         if (lambdaAction is ISyncStateUpdateAction<TState> syncLambda)
         {
-            state = syncLambda.qe(dispatchState.eval_i.a);
+            state = syncLambda.qe(dispatchState.PreviousSnapshot.a);
             count++;
         }
         else if (lambdaAction is IAsyncStateUpdateAction<TState>)
@@ -240,7 +240,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
             return new ReduceResult<TState>(state, count);
         }
 
-        if (eval_e == null || eval_e.Length == 0)
+        if (ReducerHandlers == null || ReducerHandlers.Length == 0)
         {
             return new ReduceResult<TState>(state, 0);
         }
@@ -249,7 +249,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
         {
             if (reducer.Reduce != null)
             {
-                state = reducer.Reduce(state, dispatchState.eval_g, dispatchState.eval_b);
+                state = reducer.Reduce(state, dispatchState.Context, dispatchState.Action);
                 count++;
             }
             else if (reducer.ReduceAsync != null)
@@ -281,7 +281,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
                 throw CreateAsyncNotSupportedException();
             }
 
-            listener.Handler(dispatchState.eval_f, dispatchState.eval_g);
+            listener.Handler(dispatchState.NewState, dispatchState.Context);
         }
     }
 
@@ -299,11 +299,11 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
                 throw CreateAsyncNotSupportedException();
             }
 
-            var result = effect.Handle!(dispatchState.eval_f, dispatchState.eval_g);
+            var result = effect.Handle!(dispatchState.NewState, dispatchState.Context);
             if (result != null && result.Action != null)
             {
-                eval_h(dispatchState, result.Action);
-                DispatchScoped(result.Action!, dispatchState.eval_e, dispatchState.eval_h, true, null);
+                ThrowIfParentAction(dispatchState, result.Action);
+                DispatchScoped(result.Action!, dispatchState.Dispatcher, dispatchState.CancellationToken, true, null);
             }
             else
             {
@@ -312,8 +312,8 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
                 {
                     foreach (var followUp in actions)
                     {
-                        eval_h(dispatchState, followUp);
-                        DispatchScoped(followUp, dispatchState.eval_e, dispatchState.eval_h, true, null);
+                        ThrowIfParentAction(dispatchState, followUp);
+                        DispatchScoped(followUp, dispatchState.Dispatcher, dispatchState.CancellationToken, true, null);
                     }
                 }
             }

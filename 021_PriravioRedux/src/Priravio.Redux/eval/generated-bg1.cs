@@ -6,19 +6,19 @@ namespace Priravio;
 [DebuggerDisplay("Metadata = {Metadata}, Payload = {Payload}")]
 internal struct ActionEnvelope
 {
-	public readonly object eval_a;
+	public readonly object Payload;
 
-	public readonly ActionType eval_b;
+	public readonly ActionType Metadata;
 
 	public ActionEnvelope(ActionType metadata, object payload)
 	{
-		this.eval_a = payload ?? throw new ArgumentNullException("payload");
-		this.eval_b = metadata;
+		this.Payload = payload ?? throw new ArgumentNullException("payload");
+		this.Metadata = metadata;
 	}
 
 	public ActionEnvelope(object payload)
 	{
-		this.eval_a = payload ?? throw new ArgumentNullException("payload");
-		this.eval_b = new ActionType(payload.GetType());
+		this.Payload = payload ?? throw new ArgumentNullException("payload");
+		this.Metadata = new ActionType(payload.GetType());
 	}
 }

@@ -13,7 +13,7 @@ internal abstract class Effects<TState>(IStore<TState> store) : IEffectHandlerPr
 	{
 		return new EffectHandler<TState>(typeof(TAction), new Action<TState, ActionContext>((state, context) =>
 		{
-			handler((TAction)context.eval_b.eval_a);
+			handler((TAction)context.Envelope.Payload);
 		}));
 	}
 
@@ -21,7 +21,7 @@ internal abstract class Effects<TState>(IStore<TState> store) : IEffectHandlerPr
 	{
 		return new EffectHandler<TState>(typeof(TAction), new Action<TState, ActionContext>((state, context) =>
 		{
-			handler((TAction)context.eval_b.eval_a, state);
+			handler((TAction)context.Envelope.Payload, state);
 		}));
 	}
 
@@ -29,7 +29,7 @@ internal abstract class Effects<TState>(IStore<TState> store) : IEffectHandlerPr
 	{
 		return new EffectHandler<TState>(typeof(TAction), new Action<TState, ActionContext>((state, context) =>
 		{
-			handler(context, (TAction)context.eval_b.eval_a, state);
+			handler(context, (TAction)context.Envelope.Payload, state);
 		}));
 	}
 
@@ -37,7 +37,7 @@ internal abstract class Effects<TState>(IStore<TState> store) : IEffectHandlerPr
 	{
 		return new EffectHandler<TState>(typeof(TAction), new Action<TState, ActionContext>((state, context) =>
 		{
-			var _ = handler((TAction)context.eval_b.eval_a);
+			var _ = handler((TAction)context.Envelope.Payload);
 		}));
 	}
 
@@ -45,7 +45,7 @@ internal abstract class Effects<TState>(IStore<TState> store) : IEffectHandlerPr
 	{
 		return new EffectHandler<TState>(typeof(TAction), new Action<TState, ActionContext>((state, context) =>
 		{
-			var _ = handler((TAction)context.eval_b.eval_a, state);
+			var _ = handler((TAction)context.Envelope.Payload, state);
 		}));
 	}
 
@@ -53,7 +53,7 @@ internal abstract class Effects<TState>(IStore<TState> store) : IEffectHandlerPr
 	{
 		return new EffectHandler<TState>(typeof(TAction), new Action<TState, ActionContext>((state, context) =>
 		{
-			var _ = handler(context, (TAction)context.eval_b.eval_a, state);
+			var _ = handler(context, (TAction)context.Envelope.Payload, state);
 		}));
 	}
 

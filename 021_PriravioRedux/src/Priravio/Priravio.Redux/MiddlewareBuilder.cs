@@ -8,14 +8,14 @@ internal class MiddlewareBuilder<TState> where TState : class, new()
     {
         return new MiddlewareHandler<TState>(typeof(TAction), (TState state, EffectDispatchContext context) =>
         {
-            return handler(state, (TAction)context.eval_b.eval_a, context);
+            return handler(state, (TAction)context.Envelope.Payload, context);
         });
     }
     public MiddlewareHandler<TState> OnAsync<TAction>(Func<TState, TAction, EffectDispatchContext, ValueTask<EffectResult>> handler)
     {
         return new MiddlewareHandler<TState>(typeof(TAction), (TState state, EffectDispatchContext context) =>
         {
-            return handler(state, (TAction)context.eval_b.eval_a, context);
+            return handler(state, (TAction)context.Envelope.Payload, context);
         });
     }
     private EffectResult NoEffect()

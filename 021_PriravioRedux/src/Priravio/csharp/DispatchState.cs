@@ -5,21 +5,21 @@ using Priravio.Redux;
 
 internal class DispatchState<T0>
 {
-	public ActionEnvelope eval_a;
+	public ActionEnvelope Envelope;
 
-	public object eval_b;
+	public object Action;
 
-	public Type eval_c;
+	public Type ActionClrType;
 
-	public ActionType eval_d;
+	public ActionType ActionType;
 
-	public IDispatcher eval_e;
+	public IDispatcher Dispatcher;
 
-	public T0 eval_f;
+	public T0 NewState;
 
-	public EffectDispatchContext eval_g;
+	public EffectDispatchContext Context;
 
-	public CancellationToken eval_h;
+	public CancellationToken CancellationToken;
 
-	public StateSnapshot<T0> eval_i;
+	public StateSnapshot<T0> PreviousSnapshot;
 }

@@ -5,16 +5,16 @@ using Priravio.Redux;
 
 internal class EffectDispatchContext
 {
-	public IDispatcher eval_a;
+	public IDispatcher Dispatcher;
 
-	public ActionEnvelope eval_b;
+	public ActionEnvelope Envelope;
 
-	public CancellationToken eval_c;
+	public CancellationToken CancellationToken;
 
 	public EffectDispatchContext(IDispatcher context, ActionEnvelope action, CancellationToken cancellationToken)
 	{
-		eval_a = context;
-		eval_b = action;
-		eval_c = cancellationToken;
+		Dispatcher = context;
+		Envelope = action;
+		CancellationToken = cancellationToken;
 	}
 }

@@ -10,23 +10,23 @@ internal class EffectDispatcher
     {
         TResult result;
 
-        bool c = action.eval_b == actionType;
+        bool c = action.Metadata == actionType;
         if (c)
         {
 	        throw new InvalidOperationException($"[{target.eval_ah()}] Effect should not dispatch parent Action type '{actionType.Type}' again");
         }
         try
         {
-	        result = await target.eval_p4(action.eval_a, context, default(CancellationToken));
+	        result = await target.eval_p4(action.Payload, context, default(CancellationToken));
         }
         catch (Exception exception)
         {
 	        if (ReferenceEquals(origin, target))
 	        {
-		        throw new ActionDispatchException(action, $"DispatchEffectAction from origin [{target.eval_ah()}]@'{actionType.Type}' to '{action.eval_b.Type}' error: {exception.Message}", exception);
+		        throw new ActionDispatchException(action, $"DispatchEffectAction from origin [{target.eval_ah()}]@'{actionType.Type}' to '{action.Metadata.Type}' error: {exception.Message}", exception);
 	        }
 
-	        throw new ActionDispatchException(action, $"Cross dispatchEffectAction from origin [{origin.eval_ah()}]@'{actionType.Type}' cross to [{target.eval_ah()}]@'{action.eval_b.Type}' error: {exception.Message}", exception);
+	        throw new ActionDispatchException(action, $"Cross dispatchEffectAction from origin [{origin.eval_ah()}]@'{actionType.Type}' cross to [{target.eval_ah()}]@'{action.Metadata.Type}' error: {exception.Message}", exception);
         }
 
         return result;

@@ -14,13 +14,13 @@ internal static class ModuleDependencyHelper
 
 	public static List<Type> GetDirectDependencies(Type moduleType)
 	{
-		ModuleTypeChecker.eval_a(moduleType);
+		ModuleTypeChecker.CheckModuleType(moduleType);
 		return AttributeTypeResolver.eval_a(moduleType).ToList();
 	}
 
 	private static void AddModuleAndDependencies(HashSet<Type> moduleTypes, Type moduleType, ILogger logger, int depth = 0)
 	{
-		ModuleTypeChecker.eval_a(moduleType);
+		ModuleTypeChecker.CheckModuleType(moduleType);
 		if (moduleTypes.Contains(moduleType))
 		{
 			return;

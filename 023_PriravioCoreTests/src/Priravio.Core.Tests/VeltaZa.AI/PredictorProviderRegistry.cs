@@ -36,7 +36,7 @@ internal abstract class PredictorProviderRegistry<TProvider, TPredictor, TOption
 
     public IEnumerable<PredictorInfo> GetPredictors()
     {
-        return eval_m()
+        return GetProviders()
             .SelectMany(provider =>
             {
                 var extensionName = GetExtensionName(provider);
@@ -49,13 +49,13 @@ internal abstract class PredictorProviderRegistry<TProvider, TPredictor, TOption
     /// <summary>The predictor of the model <paramref name="modelName"/>; none when no provider has that model.</summary>
     public TPredictor? GetPredictor(string modelName)
     {
-        var provider = eval_m().FirstOrDefault(item => item.GetDefinitions().Any(def => def.ModelName.Name == modelName));
+        var provider = GetProviders().FirstOrDefault(item => item.GetDefinitions().Any(def => def.ModelName.Name == modelName));
         if (provider == null)
         {
             return null;
         }
 
-        eval_j();
+        GetOptionsVersion();
         return provider.CreatePredictor(modelName);
     }
 

@@ -6,7 +6,7 @@ namespace VeltaZa.AI;
 /// A tagging model (TagModel): one of the models a search source tags its images or faces with (ModelTypes), and the
 /// key of a predictor model in a predictor pool: the name of the predictor's assembly (its extension), when known, and
 /// the model's name.
-/// <see cref="eval_a"/> is its text: <c>&lt;assembly&gt;/&lt;model&gt;</c>, or the model's name alone.
+/// <see cref="GetKey"/> is its text: <c>&lt;assembly&gt;/&lt;model&gt;</c>, or the model's name alone.
 /// </summary>
 public readonly record struct TagModel(string? Assembly, string Model)
 {
@@ -22,13 +22,13 @@ public readonly record struct TagModel(string? Assembly, string Model)
         return new TagModel(assembly.GetName().Name, modelName);
     }
 
-    public string eval_a()
+    public string GetKey()
     {
         return Assembly == null ? Model : Assembly + "/" + Model;
     }
 
     public override string ToString()
     {
-        return eval_a();
+        return GetKey();
     }
 }

@@ -12,7 +12,7 @@ internal class RegexMatchHelper
     [NonSerialized]
     String note;
 
-    public static bool eval_b(
+    public static bool GetMatchStrings(
         string input,
         string pattern,
         bool ignoreCase,
@@ -48,7 +48,7 @@ internal class RegexMatchHelper
         {
             expr = pattern.Substring(loc);
 
-            if( expr != "" && eval_b( input, expr, ignoreCase) == "" )      // Text following the group must be present
+            if( expr != "" && GetMatch( input, expr, ignoreCase) == "" )      // Text following the group must be present
             {
                 return false;
             }
@@ -86,7 +86,7 @@ internal class RegexMatchHelper
 
     }
 
-    public static bool eval_a(
+    public static bool GetSingleMatchStrings(
         string input,
         string pattern,
         bool ignoreCase,
@@ -122,7 +122,7 @@ internal class RegexMatchHelper
         {
             expr = pattern.Substring(loc);
 
-            if( expr != "" && eval_b( input, expr, ignoreCase) == "" )      // Text following the group must be present
+            if( expr != "" && GetMatch( input, expr, ignoreCase) == "" )      // Text following the group must be present
             {
                 return false;
             }
@@ -159,7 +159,7 @@ internal class RegexMatchHelper
 
     }
 
-    public static bool eval_a(
+    public static bool GetSplitWithoutFirstStrings(
         string input,
         string pattern,
         bool ignoreCase,
@@ -207,7 +207,7 @@ internal class RegexMatchHelper
 
     }
 
-    public static string eval_b(
+    public static string GetMatch(
         string input,
         string pattern,
         bool ignoreCase
@@ -240,7 +240,7 @@ internal class RegexMatchHelper
         {
             phrase = pattern.Substring(loc);
 
-            if( phrase != "" && eval_b( input, phrase, ignoreCase) == "" )      // Text following the group must be present
+            if( phrase != "" && GetMatch( input, phrase, ignoreCase) == "" )      // Text following the group must be present
             {
                 return "";
             }
@@ -267,7 +267,7 @@ internal class RegexMatchHelper
 
     }
 
-    public static string eval_a(
+    public static string GetMatchSum(
         string input,
         string pattern,
         bool ignoreCase
@@ -301,7 +301,7 @@ internal class RegexMatchHelper
         {
             phrase = pattern.Substring(loc);
 
-            if( phrase != "" && eval_b( input, phrase, ignoreCase) == "" )      // Text following the group must be present
+            if( phrase != "" && GetMatch( input, phrase, ignoreCase) == "" )      // Text following the group must be present
             {
                 return "";
             }
@@ -348,7 +348,7 @@ internal class RegexMatchHelper
         return re.Split( input );
     }
 
-    public static string eval_a(
+    public static string Replace(
         string input,
         string pattern,
         string replacement,

@@ -6,10 +6,10 @@ internal class RemoteApiProxyContext
     public Uri BaseAddress { get; private set; }
 
     /// <summary>The server's base address.</summary>
-    public Uri eval_b() => BaseAddress;
+    public Uri GetBaseAddress() => BaseAddress;
 
     /// <summary>Sets the server's base address.</summary>
-    public void eval_b(Uri baseAddress)
+    public void SetBaseAddress(Uri baseAddress)
     {
         BaseAddress = baseAddress;
     }

@@ -7,9 +7,9 @@ internal class RemoteApiProxyContextAccessor : IRemoteApiProxyContextAccessor
 
     /// <summary>Makes <paramref name="context"/> the context of the scope.</summary>
     /// <summary>The context of the scope (the name the self-test suites call).</summary>
-    public RemoteApiProxyContext? eval_jv() => Current;
+    public RemoteApiProxyContext? GetCurrent() => Current;
 
-    public void eval_jw(RemoteApiProxyContext context)
+    public void SetCurrent(RemoteApiProxyContext context)
     {
         Current = context;
     }

@@ -12,11 +12,11 @@ internal readonly struct MatchScore : IComparable<MatchScore>, IEquatable<MatchS
 		this.value = value;
 	}
 
-	public static MatchScore eval_a(double value) {
+	public static MatchScore FromDouble(double value) {
 		return new MatchScore(value);
 	}
 
-	public static double eval_a(MatchScore score) {
+	public static double ToDouble(MatchScore score) {
 		return score.value;
 	}
 

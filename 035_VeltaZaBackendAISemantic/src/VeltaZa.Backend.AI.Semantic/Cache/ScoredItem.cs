@@ -6,7 +6,7 @@ internal readonly struct ScoredItem<T> : IComparable<ScoredItem<T>>, IEquatable<
 	private readonly MatchScore score;
 	public ScoredItem(T value, double score) {
 		this.value = value;
-		this.score = MatchScore.eval_a(score);
+		this.score = MatchScore.FromDouble(score);
 	}
 
 	public T Value {
@@ -26,7 +26,7 @@ internal readonly struct ScoredItem<T> : IComparable<ScoredItem<T>>, IEquatable<
 	}
 
 	public static implicit operator double(ScoredItem<T> item) {
-		return MatchScore.eval_a(item.Score);
+		return MatchScore.ToDouble(item.Score);
 	}
 
 	public static implicit operator T(ScoredItem<T> item) {
@@ -81,6 +81,6 @@ internal readonly struct ScoredItem<T> : IComparable<ScoredItem<T>>, IEquatable<
 	}
 
 	internal static ScoredItem<T> CreateDefault() {
-		return new ScoredItem<T>(default(T), MatchScore.eval_a(MatchScore.b));
+		return new ScoredItem<T>(default(T), MatchScore.ToDouble(MatchScore.b));
 	}
 }

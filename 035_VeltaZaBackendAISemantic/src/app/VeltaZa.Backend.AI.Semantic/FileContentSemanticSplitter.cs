@@ -28,8 +28,8 @@ internal class FileContentSemanticSplitter : ISemanticSplitter, ISemanticSplitte
         return new SemanticSplitResult(fragments.Length, content.Length, CreateBatches(options, fragments));
     }
     private static IEnumerable<SemanticChunkBatch> CreateBatches(SemanticSplitOptions options, SemanticTextFragment[] fragments) {
-        for (var start = 0; start < fragments.Length; start += options.eval_b()) {
-            var batch = fragments.Skip(start).Take(options.eval_b()).ToArray();
+        for (var start = 0; start < fragments.Length; start += options.GetBatchSize()) {
+            var batch = fragments.Skip(start).Take(options.GetBatchSize()).ToArray();
             if (batch.Length == 0) {
                 continue;
             }
@@ -40,7 +40,7 @@ internal class FileContentSemanticSplitter : ISemanticSplitter, ISemanticSplitte
                 CreateResults = (IReadOnlyList<float[]> embeddings) => {
                     var results = new List<SemanticEmbedPayload>(embeddings.Count);
                     for (var i = 0; i < embeddings.Count; i++) {
-                        results.Add(SemanticEmbedPayloadFactory.eval_a(index + i, batch[i].a, embeddings[i]));
+                        results.Add(SemanticEmbedPayloadFactory.Create(index + i, batch[i].a, embeddings[i]));
                     }
                     return results;
                 }

@@ -22,7 +22,7 @@ internal class FileNameSemanticSplitter : ISemanticSplitter, ISemanticSplitterFa
             Fragments = new SingleItemList<SemanticTextFragment>(new SemanticTextFragment {
                 a = name
             }),
-            CreateResults = (IReadOnlyList<float[]> embeddings) => new SingleItemList<SemanticEmbedPayload>(SemanticEmbedPayloadFactory.eval_a(1, name, embeddings[0]))
+            CreateResults = (IReadOnlyList<float[]> embeddings) => new SingleItemList<SemanticEmbedPayload>(SemanticEmbedPayloadFactory.Create(1, name, embeddings[0]))
         }));
     }
 }

@@ -5,5 +5,5 @@ namespace VeltaZa.Backend.AI.Semantic;
 /// </summary>
 internal sealed class SemanticSplitOptions(int batchSize)
 {
-    public int eval_b() => batchSize;
+    public int GetBatchSize() => batchSize;
 }

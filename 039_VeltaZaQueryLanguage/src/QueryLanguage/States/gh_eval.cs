@@ -7,55 +7,55 @@ internal static class gh_eval_agc
 {
     [NonSerialized]
     private static string lineBreak;
-    public static string eval_h(string text)
+    public static string RemoveLineBreaks(string text)
     {
         string result = default; string[] lines = text.Split(["\r\n", "\r", "\n"], System.StringSplitOptions.RemoveEmptyEntries); PooledStringBuilder builder = new(text.Length + (lines.Length * "\r\n".Length));
         try { foreach (var line in lines) if (!string.IsNullOrWhiteSpace(line)) builder.eval_c(line); result = builder.ToString(); } finally { builder.eval_c(); }
         return result;
     }
-    public static bool eval_g(string text) { for (int index = default; index < text.Length;) { if (!char.IsWhiteSpace(text[index])) { return false; } index++; } return true; }
-    public static bool eval_f(string text) { if (text.Length == 1) { return eval_c(text[0]); } return false; }
-    public static bool eval_c(in char character) => character == System.IO.Path.DirectorySeparatorChar || character == System.IO.Path.AltDirectorySeparatorChar;
-    public static bool eval_e(string text) => text.Contains(System.IO.Path.DirectorySeparatorChar) || text.Contains(System.IO.Path.AltDirectorySeparatorChar);
+    public static bool IsWhiteSpace(string text) { for (int index = default; index < text.Length;) { if (!char.IsWhiteSpace(text[index])) { return false; } index++; } return true; }
+    public static bool IsDirectorySeparator(string text) { if (text.Length == 1) { return IsDirectorySeparator(text[0]); } return false; }
+    public static bool IsDirectorySeparator(in char character) => character == System.IO.Path.DirectorySeparatorChar || character == System.IO.Path.AltDirectorySeparatorChar;
+    public static bool ContainsDirectorySeparator(string text) => text.Contains(System.IO.Path.DirectorySeparatorChar) || text.Contains(System.IO.Path.AltDirectorySeparatorChar);
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static PooledStringBuilder eval_b(string[] parts)
+    public static PooledStringBuilder ConcatToBuilder(string[] parts)
     {
-        int length = eval_a(parts); PooledStringBuilder builder = new(length); foreach (var part in parts)
+        int length = GetTotalLength(parts); PooledStringBuilder builder = new(length); foreach (var part in parts)
         { builder.eval_c(part == null ? default : part.AsSpan()); } return builder;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static int eval_a(string[] parts)
+    public static int GetTotalLength(string[] parts)
     {
         int total = default; for (int index = default; index < parts.Length;) { total += parts[index]?.Length ?? 0; index++; } return total;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_b(in char first, in char second) => char.IsUpper(first) ? char.IsLower(second) : char.IsUpper(second);
+    public static bool IsCaseChange(in char first, in char second) => char.IsUpper(first) ? char.IsLower(second) : char.IsUpper(second);
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_a(in char first, in char second) => char.IsUpper(first) ? char.IsUpper(second) : char.IsLower(second);
+    public static bool IsSameCase(in char first, in char second) => char.IsUpper(first) ? char.IsUpper(second) : char.IsLower(second);
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_c(in string text)
+    public static bool IsAsciiAlphanumericOrSymbol(in string text)
     {
         for (int index = default; index < text.Length; index++)
-        { char current = text[index]; if (eval_a(in current) || eval_a(current)) continue; return false; }
+        { char current = text[index]; if (IsAsciiLetterOrDigit(in current) || IsSymbolPunctuationOrSpace(current)) continue; return false; }
         return true;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_b(in char character) => character >= 'A' && character <= 'Z' || character >= 'a' && character <= 'z';
+    public static bool IsAsciiLetter(in char character) => character >= 'A' && character <= 'Z' || character >= 'a' && character <= 'z';
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_a(in char character) => character >= 'A' && character <= 'Z' || character >= 'a' && character <= 'z' || character >= '0' && character <= '9';
+    public static bool IsAsciiLetterOrDigit(in char character) => character >= 'A' && character <= 'Z' || character >= 'a' && character <= 'z' || character >= '0' && character <= '9';
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_b(in string text)
+    public static bool IsAsciiLetters(in string text)
     {
         for (int index = default; index < text.Length; index++)
         {
             char current = text[index];
-            if (!eval_b(in current))
+            if (!IsAsciiLetter(in current))
             { return false; }
         }
         return true;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_d(string text)
+    public static bool IsSingleCaseAsciiWord(string text)
     {
         var hasUpper = false; var hasLower = false; for (int index = default; index < text.Length; index++)
         {
@@ -67,23 +67,23 @@ internal static class gh_eval_agc
         return true;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_a(in string text)
+    public static bool ContainsAsciiLetter(in string text)
     {
-        for (int index = default; index < text.Length; index++) { char current = text[index]; if (eval_b(in current)) { return true; } }
+        for (int index = default; index < text.Length; index++) { char current = text[index]; if (IsAsciiLetter(in current)) { return true; } }
         return false;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static string[] eval_c(this string text) => text.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+    public static string[] SplitLines(this string text) => text.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_a(char character) => StringExtensions.IsSymbolPunctuationOrSpace(character);
+    public static bool IsSymbolPunctuationOrSpace(char character) => StringExtensions.IsSymbolPunctuationOrSpace(character);
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_b(string text)
+    public static bool IsSymbolPunctuationOrSpace(string text)
     {
-        for (int index = default; index < text.Length; index++) { if (!eval_a(text[index])) { return false; } }
+        for (int index = default; index < text.Length; index++) { if (!IsSymbolPunctuationOrSpace(text[index])) { return false; } }
         return true;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static bool eval_a(string text)
+    public static bool ContainsUpper(string text)
     {
         for (int index = default; index < text.Length; index++) { if (char.IsUpper(text[index])) { return true; } }
         return false;

@@ -41,7 +41,7 @@ internal class ScriptHelper {
 	public static string StartsWith(IToken token, string text) => StartsWith(text);
 	public static string StartsWith(string text) => CallStringMethod("StartsWith", text);
 	public static string StartsWith(string text, StringComparison comparison) => CallStringMethod("StartsWith", text, comparison);
-	public static string CallStringMethod(string method, string text) => CallStringMethod(method, text, gh_eval_agc.eval_a(in text) ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+	public static string CallStringMethod(string method, string text) => CallStringMethod(method, text, gh_eval_agc.ContainsAsciiLetter(in text) ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
 	public static string CallStringMethod(string method, string text, StringComparison comparison) {
 		string str = Escape(text);
 		if (str.Length == 1 && method == "Contains") {

@@ -20,14 +20,14 @@ internal    class ImageTagFinder : IRecognitionTagFinder, IAsyncInitService {
     public ImageTagFinder(ImageRecognitionPredictorRegistry providerSource)
     {
 		this.providerSource = providerSource;
-		providers=providerSource.eval_m();
+		providers=providerSource.GetProviders();
     }
 
 
 	/// <inheritdoc />
     public Task eval_bn(IServiceScopeContext context)
 	{
-		providerSource.eval_j(); // the providers take the current options (they are initialized) before their tags are read
+		providerSource.GetOptionsVersion(); // the providers take the current options (they are initialized) before their tags are read
 		this.tagsByModel= BuildTagIndex(providers);
         return  Task.CompletedTask;
 	}
@@ -55,7 +55,7 @@ internal    class ImageTagFinder : IRecognitionTagFinder, IAsyncInitService {
                 }
 
                 var modelName= new TagModel(ImageRecognitionPredictorRegistry.GetExtensionName(imagePredictorProvider),(string)tagLineItem.Key);
-                index.Add(modelName.eval_a(), set);
+                index.Add(modelName.GetKey(), set);
 			}
 		}
 		return index;
@@ -79,7 +79,7 @@ internal    class ImageTagFinder : IRecognitionTagFinder, IAsyncInitService {
         // 先搜索特定模型的缓存
         if (searchContext != null)
         {
-            var configs = searchContext.eval_e;
+            var configs = searchContext.IncludedSources;
             if (configs != null && configs.Length > 0)
             {
                 var modelNames = GetModelTypes(configs)?.ToArray();
@@ -87,7 +87,7 @@ internal    class ImageTagFinder : IRecognitionTagFinder, IAsyncInitService {
                 {
                     foreach (var modelName in modelNames)
                     {
-                        if (tagsByModel.TryGetValue(modelName.eval_a(), out var imageRecognitionResultItems))
+                        if (tagsByModel.TryGetValue(modelName.GetKey(), out var imageRecognitionResultItems))
                         {
                             if (!imageRecognitionResultItems.Contains(tag))
                                 continue;

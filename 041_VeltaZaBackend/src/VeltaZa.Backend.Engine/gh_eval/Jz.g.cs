@@ -23,7 +23,7 @@ internal static class QueryClauseExtensions
 	{
 		{
 
-			return exp.eval_m().Any(e => eval_a(e));
+			return exp.GetTerms().Any(e => eval_a(e));
 		}
 	}
 	public static bool eval_b(ParsedQueryExpression exp)
@@ -188,12 +188,12 @@ internal static class QueryClauseExtensions
 
 	public static bool eval_a(this gh_eval_j0 exp)
 	{
-		return exp.eval_s().Any(x => ((IEnumerable<ParsedQueryTerm>)x.b.b).eval_a<ParsedQueryTerm>());
+		return exp.GetClauses().Any(x => ((IEnumerable<ParsedQueryTerm>)x.b.b).eval_a<ParsedQueryTerm>());
 	}
 
 	public static bool eval_a(this gh_eval_j0 exp, System.Func<ParsedQueryTerm, bool> call)
 	{
-		return exp.eval_s().Any(x => x.b.b.eval_a(call));
+		return exp.GetClauses().Any(x => x.b.b.eval_a(call));
 	}
 	public static bool eval_b(this QueryKeywordGroup exp)
 	{

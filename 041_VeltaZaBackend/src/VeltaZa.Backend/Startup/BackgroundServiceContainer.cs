@@ -16,7 +16,7 @@ internal class BackgroundServiceContainer
     /// </summary>
     public void eval_d(BackgroundTaskOwner owner)
     {
-        stopping.Token.Register(owner.eval_v);
+        stopping.Token.Register(owner.Cancel);
         lock (tasks)
         {
             tasks.Add(new BackgroundTaskItem(owner));

@@ -76,7 +76,7 @@ class StartupHostedService(
 
             var context = new BackgroundTaskOwner(
                 TaskIdFactory.Create("StartupInitializeManager",
-                    TaskName.eval_a("StartupInitializeManager")));
+                    TaskName.FromShortName("StartupInitializeManager")));
             appManager.eval_oi().eval_d(context);
 
             return initializeManager.StartupAsync(context, scopeContext);
@@ -171,7 +171,7 @@ class StartupHostedService(
                     cancellationToken.ThrowIfCancellationRequested();
                     /* 执行器 */
                     var task =
-                        executor.eval_d(
+                        executor.RunAsync(
                             executorTask,
                             executorTask.eval_pb());
                     backgroundTaskInfos.Add(
@@ -193,7 +193,7 @@ class StartupHostedService(
             try
             {
                 await Task.WhenAll(backgroundTaskInfos.Select(x => x.a));
-                await executor.eval_h();
+                await executor.WaitForRunningTasksAsync();
             }
             catch (Exception)
             {

@@ -13,7 +13,7 @@ internal static class LoggerExtension
         string message)
     {
         var taskNotifyId = disruptorType.ah();
-        var taskNotifyGroupTag = disruptorType.eval_ai();
+        var taskNotifyGroupTag = disruptorType.GetTaskName();
 
         switch (logType)
         {
@@ -47,7 +47,7 @@ internal static class LoggerExtension
             logger, LogLevel logLevel, Exception? exception, string? message,
         params object?[] args)
     {
-        logType.eval_e().LogAndNotify(logger, logLevel, exception, message, args);
+        logType.GetOwner().LogAndNotify(logger, logLevel, exception, message, args);
     }
 
     [Obsolete]
@@ -66,23 +66,23 @@ internal static class LoggerExtension
 
                 break;
             case LogLevel.Debug:
-                disruptorType.eval_s(formatted, null, null, false);
+                disruptorType.LogDebug(formatted, null, null, false);
 
                 break;
             case LogLevel.Information:
-                disruptorType.eval_r(formatted, null, null, false);
+                disruptorType.LogInformation(formatted, null, null, false);
 
                 break;
             case LogLevel.Warning:
-                disruptorType.eval_f(formatted, null, null, false);
+                disruptorType.LogWarning(formatted, null, null, false);
 
                 break;
             case LogLevel.Error:
-                disruptorType.eval_e(formatted, null, null, false);
+                disruptorType.LogError(formatted, null, null, false);
 
                 break;
             case LogLevel.Critical:
-                disruptorType.eval_d(formatted, null, null, false);
+                disruptorType.LogCritical(formatted, null, null, false);
 
                 break;
             case LogLevel.None:
@@ -98,7 +98,7 @@ internal static class LoggerExtension
             return;
 
         Progress = 0;
-        disruptorType.eval_ap();
+        disruptorType.NotifyAlive();
     }
 
     public static void NotifyTrace(
@@ -113,7 +113,7 @@ internal static class LoggerExtension
         this BackgroundTaskOwner disruptorType,
         string message)
     {
-        disruptorType.eval_s(message, null, null, false);
+        disruptorType.LogDebug(message, null, null, false);
     }
 
     public static void NotifyInformation(
@@ -128,16 +128,16 @@ internal static class LoggerExtension
         this BackgroundTaskOwner disruptorType,
         string message)
     {
-        disruptorType.eval_f(message, null, null, false);
+        disruptorType.LogWarning(message, null, null, false);
     }
 
     public static void NotifyError(this BackgroundTaskOwner disruptorType, string message)
     {
-        disruptorType.eval_e(message, null, null, false);
+        disruptorType.LogError(message, null, null, false);
     }
 
     public static void NotifyCritical(this BackgroundTaskOwner disruptorType, string message)
     {
-        disruptorType.eval_d(message, null, null, false);
+        disruptorType.LogCritical(message, null, null, false);
     }
 }

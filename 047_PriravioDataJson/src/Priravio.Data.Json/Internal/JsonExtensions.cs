@@ -162,14 +162,14 @@ internal static class JsonExtensions
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = new CamelCaseContractResolver()
             }
-            .eval_a((JsonConverter)DataJsonConverters.eval_a.eval_b);
+            .AddConverter((JsonConverter)DataJsonConverters.eval_a.UnixDateTime);
             IsoDateResolverSettings = new FluentJsonSerializerSettings()
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = new CamelCaseContractResolver(),
                 DateFormatHandling = DateFormatHandling.IsoDateFormat
             }
-            .eval_a((JsonConverter)DataJsonConverters.eval_a.a);
+            .AddConverter((JsonConverter)DataJsonConverters.eval_a.a);
         }
     }
 }

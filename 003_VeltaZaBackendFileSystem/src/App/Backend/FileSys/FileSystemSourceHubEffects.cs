@@ -18,11 +18,11 @@ internal class FileSystemSourceHubEffects(
             {
                 hubContext.Clients.All.SendAsync("Test/Test", new HubMessage<string>("test"));
 
-                if (message.eval_mz() == null)
+                if (message.GetError() == null)
                 {
                     hubContext.Clients.All.SendAsync(
                         "Source/AddFileSystemSource", 
-                        message.eval_f());
+                        message.GetSource());
                 }
             });
         yield return a<FailRemoveFileSystemSourceAction>(
@@ -31,16 +31,16 @@ internal class FileSystemSourceHubEffects(
                 hubContext.Clients.All.SendAsync(
                     "Source/FailRemoveFileSystemSource", 
                     new HubMessagePair<FileSystemSource, string>(
-                    message.eval_d(), ExceptionUtil.eval_b(message.eval_c())));
+                    message.GetSource(), ExceptionUtil.eval_b(message.GetError())));
             });
         yield return a<DoneRemoveFileSystemSourceAction>(
             (DoneRemoveFileSystemSourceAction message) =>
             {
-                if (message.eval_c() == null)
+                if (message.GetError() == null)
                 {
                     hubContext.Clients.All.SendAsync(
                         "Source/DoneRemoveFileSystemSource",
-                        message.eval_d());
+                        message.GetSource());
                 }
             });
     }

@@ -7,8 +7,8 @@ namespace gh_eval_a0x;
 
 internal class FileSystemSourceSelectors 
 {
-    public static readonly IStateSelector<FileSystemSourceState, IEnumerable<FileSystemSource>> eval_a = 
-        SelectorFactory.eval_a<FileSystemSourceState, IEnumerable<FileSystemSource>>(
-            static message => message.eval_a().Where(
+    public static readonly IStateSelector<FileSystemSourceState, IEnumerable<FileSystemSource>> FullAnalyzeSources = 
+        SelectorFactory.Create<FileSystemSourceState, IEnumerable<FileSystemSource>>(
+            static message => message.GetSources().Where(
                 source => (int)source.IndexingOptions.AnalyzeLevel >= 128));
 }

@@ -7,34 +7,34 @@ namespace ali
     internal class ArchiveEntryItem : System.IDisposable
     {
         public System.Func<System.IO.Stream> ana;
-        public readonly string eval_b;
-        public readonly string eval_c;
-        private readonly System.IO.FileSystemInfo eval_d;
-        private readonly bool eval_e;
+        public readonly string Name;
+        public readonly string RelativePath;
+        private readonly System.IO.FileSystemInfo fileInfo;
+        private readonly bool deleteOnDispose;
 
 
         public ArchiveEntryItem(System.String name, System.String relativePath, System.Func<System.IO.Stream>? openStream = null)
         {
             this.ana = openStream;
-            this.eval_b = name;
-            this.eval_c = relativePath;
+            this.Name = name;
+            this.RelativePath = relativePath;
         }
 
         public ArchiveEntryItem(System.String name, System.String relativePath, System.IO.FileSystemInfo info, System.Boolean deleteOnDispose = true)
         {
             System.IO.FileInfo file;
             this.ana = (file = info as System.IO.FileInfo) == null ? null : new System.Func<System.IO.Stream>(() => file.OpenRead());
-            this.eval_b = name;
-            this.eval_c = relativePath;
-            this.eval_d = info;
-            this.eval_e = deleteOnDispose;
+            this.Name = name;
+            this.RelativePath = relativePath;
+            this.fileInfo = info;
+            this.deleteOnDispose = deleteOnDispose;
         }
 
         public void Dispose()
         {
-            if (this.eval_d is not null)
-                if (this.eval_e)
-                    this.eval_d.Delete();
+            if (this.fileInfo is not null)
+                if (this.deleteOnDispose)
+                    this.fileInfo.Delete();
             this.ana = null;
         }
     }

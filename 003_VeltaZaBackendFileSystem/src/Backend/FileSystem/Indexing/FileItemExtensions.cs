@@ -10,7 +10,7 @@ internal static class FileItemExtensions
     /// <summary>
     /// The file item of a file or folder on the disk, with the id and source of its entry.
     /// </summary>
-    public static FileItem eval_a(FileSystemInfo info, string id, string sourceId)
+    public static FileItem FromFileSystemInfo(FileSystemInfo info, string id, string sourceId)
     {
         return new FileItem
         {
@@ -38,7 +38,7 @@ internal static class FileItemExtensions
     /// <summary>
     /// The full path of the item: its folder and name.
     /// </summary>
-    public static string eval_a<T>(T item) where T : IFileSystemEntry
+    public static string GetFullPath<T>(T item) where T : IFileSystemEntry
     {
         if (item is IPathEntry withPath && !string.IsNullOrEmpty(withPath.Path))
         {

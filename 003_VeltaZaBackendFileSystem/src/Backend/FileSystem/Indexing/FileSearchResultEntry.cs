@@ -26,7 +26,7 @@ internal class FileSearchResultEntry : IFileSystemEntry, IPathEntry, IFileDocume
         this.Directory = fileWithContent.Directory;
 
         this.FileType = fileWithContent.FileType;
-        this.Path = FileItemExtensions.eval_a<IFileSystemEntry>(fileWithContent);
+        this.Path = FileItemExtensions.GetFullPath<IFileSystemEntry>(fileWithContent);
 
         this.Excerpts = excerpt;
     }

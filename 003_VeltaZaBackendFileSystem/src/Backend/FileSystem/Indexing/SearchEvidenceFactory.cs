@@ -4,7 +4,7 @@ namespace VeltaZa;
 
 internal static class SearchEvidenceFactory
 {
-    public static SearchEvidence[] eval_a(RecognitionTag[] recognitions)
+    public static SearchEvidence[] FromRecognitionTags(RecognitionTag[] recognitions)
     {
         if (recognitions is null) return null;
         if (!(recognitions.Length > 0)) return null;

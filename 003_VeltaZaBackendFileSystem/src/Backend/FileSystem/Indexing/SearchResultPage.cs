@@ -23,9 +23,9 @@ internal class SearchResultPage<T>
 
     public int Count { get => this._count; set => this._count = value; }
 
-    public SearchQueryDefinition eval_f() => this.Segment;
+    public SearchQueryDefinition GetSegment() => this.Segment;
 
-    public IPagedResult<T> eval_e() => this.Values;
+    public IPagedResult<T> GetValues() => this.Values;
 
-    public int eval_d() => this.Count;
+    public int GetCount() => this.Count;
 }

@@ -5,5 +5,5 @@ namespace VeltaZa.Backend.FileSystem.Services;
 /// <summary>Display text of a task (<c>TaskName</c>).</summary>
 internal static class LocalText
 {
-    public static TaskName Of(string text) => TaskName.eval_a(text);
+    public static TaskName Of(string text) => TaskName.FromShortName(text);
 }

@@ -7,8 +7,8 @@ namespace Indexing.Engine.QueryEngine.Fuzzy;
 /// </summary>
 internal static class FuzzyScoreComparison
 {
-    public static int eval_a(float x, float y) => x.CompareTo(y);
+    public static int Compare(float x, float y) => x.CompareTo(y);
 
     /// <summary>The number of chars of the pattern to match.</summary>
-    public static int eval_a(in VeltaZa.Backend.FileSystem.LinePattern pattern) => pattern.d;
+    public static int GetPatternLength(in VeltaZa.Backend.FileSystem.LinePattern pattern) => pattern.d;
 }

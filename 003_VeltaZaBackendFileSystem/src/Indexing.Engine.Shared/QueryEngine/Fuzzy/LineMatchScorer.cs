@@ -26,28 +26,28 @@ internal static class LineMatchScorer
     public static unsafe ScoredLineMatch Score<TSource>(in LineMatchQuery query, in ReadOnlySpan<char> line, in LineBucket bucket, in TSource source)
         where TSource : ILineSource
     {
-        ReadOnlySpan<char> text = query.eval_b;
+        ReadOnlySpan<char> text = query.Pattern;
         ref readonly var pattern = ref query.a;
-        var patternLength = FuzzyScoreComparison.eval_a(in pattern);
+        var patternLength = FuzzyScoreComparison.GetPatternLength(in pattern);
         LineMatch* matches = stackalloc LineMatch[pattern.d];
-        var headerSize    = LineEntryHeader.eval_b;
-        var offset        = bucket.eval_b;
+        var headerSize    = LineEntryHeader.HeaderSize;
+        var offset        = bucket.Offset;
         var best          = default(ScoredLineMatch);
         LineEntryHeader* entry = null;
 
         // Iterate over all entries of the bucket
-        for (var i = 0; i < bucket.a; i++, offset += entry->eval_h())
+        for (var i = 0; i < bucket.a; i++, offset += entry->GetEntrySize())
         {
             long entryOffset = offset;
             entry = source.eval_b(in entryOffset);
 
             // The leading region follows the entry header
             uint afterOffset = offset + headerSize;
-            var afterLength = entry->eval_d;
+            var afterLength = entry->PrimaryLength;
             var after = source.eval_b(in afterOffset, in afterLength);
 
             // The line content follows the leading region
-            uint lineOffset = offset + headerSize + entry->eval_g();
+            uint lineOffset = offset + headerSize + entry->GetPrimarySize();
             var lineLength = entry->ayu;
             var lineContent = source.eval_b(in lineOffset, in lineLength);
 
@@ -74,21 +74,21 @@ internal static class LineMatchScorer
                 }
 
                 var afterResult = CreateResult(afterScore, text.Length);
-                if (ScoredLineMatch.eval_d(afterResult, best))
+                if (ScoredLineMatch.IsBetter(afterResult, best))
                 {
                     best = afterResult;
                 }
             }
 
-            if (query.eval_c)
+            if (query.AllowFuzzy)
             {
                 // Fuzzy matching of the line content
                 var context = new LineMatchFrame(pattern.d, matches, patternLength);
-                var fuzzy = QueryTextScorer.eval_a(in pattern, in lineContent, in context, PatternMatchMode.Substring);
-                if (fuzzy.eval_c > 0f)
+                var fuzzy = QueryTextScorer.MatchLine(in pattern, in lineContent, in context, PatternMatchMode.Substring);
+                if (fuzzy.MatchedCount > 0f)
                 {
                     var weight = CharWeight;
-                    var fuzzyScore = QueryTextScorer.eval_a(in weight, in fuzzy, in context, in pattern);
+                    var fuzzyScore = QueryTextScorer.ScoreMatch(in weight, in fuzzy, in context, in pattern);
                     if (fuzzyScore > best.a)
                     {
                         best = new ScoredLineMatch(ref fuzzyScore, ref fuzzy);
@@ -98,7 +98,7 @@ internal static class LineMatchScorer
             else if (entry->ayv > 0 && text.IndexOf(' ') == -1)
             {
                 // Single-word query: look for an exact hit in the remainder
-                uint remainderOffset = offset + headerSize + entry->eval_g() + entry->eval_f();
+                uint remainderOffset = offset + headerSize + entry->GetPrimarySize() + entry->GetSecondarySize();
                 var remainderLength = entry->ayv;
                 var remainderMatch = source.eval_b(in remainderOffset, in remainderLength).IndexOf(text);
                 if (remainderMatch == -1)
@@ -123,7 +123,7 @@ internal static class LineMatchScorer
                 }
 
                 var remainderResult = CreateResult(remainderScore, text.Length);
-                if (ScoredLineMatch.eval_d(remainderResult, best))
+                if (ScoredLineMatch.IsBetter(remainderResult, best))
                 {
                     best = remainderResult;
                 }
@@ -189,22 +189,22 @@ internal static class LineMatchScorer
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static unsafe ScoredLineMatch Score(in LineMatchQuery query, in ReadOnlySpan<char> line, in LineBucket bucket, in MetaBlockFile source)
     {
-        ReadOnlySpan<char> text = query.eval_b;
-        var headerSize    = MetaBlockHeader.eval_b;
-        var offset        = bucket.eval_b;
+        ReadOnlySpan<char> text = query.Pattern;
+        var headerSize    = MetaBlockHeader.HeaderSize;
+        var offset        = bucket.Offset;
 
         for (var i = 0; i < bucket.a; i++)
         {
             long entryOffset = offset;
             var entry     = source.eval_c(in entryOffset);
             uint afterOffset = offset + headerSize;
-            var afterLength = entry->eval_d;
-            var after     = source.eval_a(in afterOffset, in afterLength);
+            var afterLength = entry->Length;
+            var after     = source.GetText(in afterOffset, in afterLength);
             var matches   = after.IndexOf(text);
 
             if (matches == -1)
             {
-                offset += entry->eval_a();
+                offset += entry->GetEntrySize();
                 continue;
             }
 

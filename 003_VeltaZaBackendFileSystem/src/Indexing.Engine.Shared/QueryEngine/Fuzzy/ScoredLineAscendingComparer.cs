@@ -13,12 +13,12 @@ internal class ScoredLineAscendingComparer : IComparer<ScoredLine>
 
     public unsafe int Compare(ScoredLine x, ScoredLine y)
     {
-        var a             = FuzzyScoreComparison.eval_a(x.score, y.score);
+        var a             = FuzzyScoreComparison.Compare(x.score, y.score);
         if (a != 0)
         {
             return a;
         }
 
-        return x.line.a->eval_i.CompareTo(y.line.a->eval_i);
+        return x.line.a->NameLength.CompareTo(y.line.a->NameLength);
     }
 }

@@ -13,12 +13,12 @@ internal class ScoredLineDescendingComparer : IComparer<ScoredLine>
 
     public unsafe int Compare(ScoredLine x, ScoredLine y)
     {
-        var a             = FuzzyScoreComparison.eval_a(y.score, x.score);
+        var a             = FuzzyScoreComparison.Compare(y.score, x.score);
         if (a != 0)
         {
             return a;
         }
 
-        return y.line.a->eval_i.CompareTo(x.line.a->eval_i);
+        return y.line.a->NameLength.CompareTo(x.line.a->NameLength);
     }
 }

@@ -17,7 +17,7 @@ internal class FileSystemIgnoreAppService : RemoteApplicationService
     {
         if (string.IsNullOrWhiteSpace(input.Expression))
         {
-            throw eval_c(d("非法提交"));
+            throw CreateBusinessException(d("非法提交"));
         }
 
         var fileSystemIgnore = h.Map<CustomFilterModel, FileSystemIgnore>(input);

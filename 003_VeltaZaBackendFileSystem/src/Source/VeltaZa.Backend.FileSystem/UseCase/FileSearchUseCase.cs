@@ -22,12 +22,12 @@ namespace VeltaZa.Backend.FileSystem.UseCase
 			string query = request?.Query ?? "veltaza cmd.exe";
 			using (new VolumeSearchScope())
 			{
-				searchService.eval_e(new VolumeInfo
+				searchService.FindAccessor(new VolumeInfo
 				{
 					Name = "O:\\"
 				});
 				SearchTimeRange timeRange = (request?.TimeRange).GetValueOrDefault(SearchTimeRange.Day);
-				await queryService.eval_d(queryService.eval_a(query, new gh_eval_aca(0, 50, 1000), default(KeywordMatchOptions), timeRange, new SearchDirectoryFilters(new SearchDirectoryFilter[]
+				await queryService.SearchAsync(queryService.BuildQuery(query, new gh_eval_aca(0, 50, 1000), default(KeywordMatchOptions), timeRange, new SearchDirectoryFilters(new SearchDirectoryFilter[]
 				{
 					new SearchDirectoryFilter
 					{

@@ -9,9 +9,9 @@ namespace VeltaZa.Backend.FileSystem.Entities.Query
     internal partial class QueryTextScorer
     {
         /// <summary>The match of the pattern in the line as the mode asks (anywhere, at its start or its end); none when it is not there.</summary>
-        public static LineMatch eval_a(in LinePattern pattern, in ReadOnlySpan<char> line, in LineMatchFrame context, PatternMatchMode mode)
+        public static LineMatch MatchLine(in LinePattern pattern, in ReadOnlySpan<char> line, in LineMatchFrame context, PatternMatchMode mode)
         {
-            var text = pattern.eval_a.AsSpan();
+            var text = pattern.Text.AsSpan();
             int at;
             if ((mode & PatternMatchMode.Prefix) != 0)
                 at = line.StartsWith(text) ? 0 : -1;
@@ -25,18 +25,18 @@ namespace VeltaZa.Backend.FileSystem.Entities.Query
             var score = 0f;
             var matched = text.Length;
             var end = at + text.Length;
-            var count = context.eval_a;
+            var count = context.PatternLength;
             return new LineMatch(line.Length, ref score, ref matched, ref end, ref count);
         }
 
         /// <summary>The weighted share of the line the match covers, doubled when the line starts with it.</summary>
-        public static float eval_a(in float weight, in LineMatch stats, in LineMatchFrame context, in LinePattern pattern)
+        public static float ScoreMatch(in float weight, in LineMatch stats, in LineMatchFrame context, in LinePattern pattern)
         {
-            if (stats.eval_a == 0)
+            if (stats.LineLength == 0)
                 return 0f;
 
-            var share = weight * stats.eval_c / stats.eval_a;
-            return stats.eval_d == stats.eval_c ? share * 2f : share;
+            var share = weight * stats.MatchedCount / stats.LineLength;
+            return stats.End == stats.MatchedCount ? share * 2f : share;
         }
     }
 }

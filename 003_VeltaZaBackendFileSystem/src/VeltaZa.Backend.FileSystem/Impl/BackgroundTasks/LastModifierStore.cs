@@ -16,5 +16,5 @@ class LastModifierStore : AbstractRedisStore<LastModifierInfo>
     public LastModifierVolumeState? GetVolume(string folder)
         => State?.Values?.TryGetValue(folder, out var val) == true ? val : null;
 
-    public LastModifierVolumeState? eval_c(string volume) => GetVolume(volume);
+    public LastModifierVolumeState? GetVolumeState(string volume) => GetVolume(volume);
 }

@@ -42,7 +42,7 @@ partial class LastModifierTask : IAsyncInitService
         Logger.LogInformation("Task last-modifier ended: {Count} volume index versions", rows.Count);
     }
 
-    public Task eval_a(NtfsDatabaseStateHolder command)
+    public Task SaveVersionAsync(NtfsDatabaseStateHolder command)
     {
         return ComputeAsync(new ComputeArg { Volume = command.GetState() });
     }

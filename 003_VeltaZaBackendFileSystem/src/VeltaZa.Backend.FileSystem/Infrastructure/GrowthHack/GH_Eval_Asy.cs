@@ -22,8 +22,8 @@ namespace VeltaZa.Backend.FileSystem.Infrastructure.GrowthHack
         {
             var snapshot = new DeviceInfoSnapshot(
                 Environment.ProcessorCount,
-                MemorySize.FromGb(HardwareInfo.eval_s()),
-                MemorySize.FromGb(HardwareInfo.eval_q()),
+                MemorySize.FromGb(HardwareInfo.GetAvailableMemorySizeGb()),
+                MemorySize.FromGb(HardwareInfo.GetTotalMemorySizeGb()),
                 false,
                 null);
 

@@ -5,5 +5,5 @@ namespace VeltaZa.Backend.FileSystem;
 /// </summary>
 internal sealed class ChangeCounter
 {
-    public uint eval_a;
+    public uint Count;
 }

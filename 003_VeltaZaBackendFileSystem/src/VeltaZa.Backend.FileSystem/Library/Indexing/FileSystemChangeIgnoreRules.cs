@@ -23,11 +23,11 @@ internal class FileSystemChangeIgnoreRules
 	public FileSystemChangeIgnoreRules(IFileSystemFilter settings)
 	{
 		_settings = settings;
-		_excludedPrefix = ProgramDataDirectory.eval_b();
+		_excludedPrefix = ProgramDataDirectory.GetPath();
 		_baseDirectory = AppDomain.CurrentDomain.BaseDirectory ?? "";
 	}
 
-	public bool eval_c(FileSystemChangeType changeType, string path)
+	public bool IsIgnored(FileSystemChangeType changeType, string path)
 	{
 		if (IsIgnoredChange(changeType, path))
 		{
@@ -41,10 +41,10 @@ internal class FileSystemChangeIgnoreRules
 		{
 			return true;
 		}
-		return FilterExtensions.eval_a(_settings, path);
+		return FilterExtensions.IsExcluded(_settings, path);
 	}
 
-	public bool eval_a(FileSystemChangeType changeType, string path, FileSystemInfo info)
+	public bool IsIgnored(FileSystemChangeType changeType, string path, FileSystemInfo info)
 	{
 		if (IsIgnoredChange(changeType, path))
 		{
@@ -58,7 +58,7 @@ internal class FileSystemChangeIgnoreRules
 		{
 			return true;
 		}
-		return FilterExtensions.eval_a(_settings, new FilterEntry(info));
+		return FilterExtensions.IsExcluded(_settings, new FilterEntry(info));
 	}
 
 	private static bool IsIgnoredChange(FileSystemChangeType changeType, string path)
@@ -67,7 +67,7 @@ internal class FileSystemChangeIgnoreRules
 		{
 			return true;
 		}
-		if (OperatingSystemInfo.eval_e() && (WindowsSystemPaths.eval_a.bkh.IsMatch(path) || WindowsSystemPaths.eval_a.bki.IsMatch(path)))
+		if (OperatingSystemInfo.eval_e() && (WindowsSystemPaths.Instance.bkh.IsMatch(path) || WindowsSystemPaths.Instance.bki.IsMatch(path)))
 		{
 			return true;
 		}
@@ -101,16 +101,16 @@ internal class FileSystemChangeIgnoreRules
 		{
 			counter = new ChangeCounter
 			{
-				eval_a = 1u
+				Count = 1u
 			};
 			ChangeCounters.Set(path, counter, ChangeCounterOptions);
 		}
 		else
 		{
 			counter = (ChangeCounter)value!;
-			counter.eval_a++;
+			counter.Count++;
 		}
-		uint count = counter.eval_a;
+		uint count = counter.Count;
 		if (count % 100u == 0u)
 		{
 			return false;

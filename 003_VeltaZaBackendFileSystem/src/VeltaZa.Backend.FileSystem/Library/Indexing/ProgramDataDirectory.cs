@@ -10,7 +10,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// </summary>
 internal static class ProgramDataDirectory
 {
-    public static string eval_b()
+    public static string GetPath()
     {
         var profile = EnvironmentInfo.ProfileDirectory?.Path;
         if (string.IsNullOrEmpty(profile))

@@ -8,7 +8,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// </summary>
 internal sealed class WindowsSystemPaths
 {
-    public static readonly WindowsSystemPaths eval_a = new WindowsSystemPaths();
+    public static readonly WindowsSystemPaths Instance = new WindowsSystemPaths();
 
     public readonly Regex bkh = new Regex(@"^[A-Za-z]:\\Windows\\", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 

@@ -24,7 +24,7 @@ internal class FileIndexEntryStore
     }
 
     /// <summary>The index entry of the row; none when the row is unknown or its file is not in the index.</summary>
-    public IndexDocumentEntry? eval_b(string id)
+    public IndexDocumentEntry? FindEntry(string id)
     {
         var key = GetStoredPath(id);
         if (key == null)
@@ -39,21 +39,21 @@ internal class FileIndexEntryStore
     }
 
     /// <summary>Puts the row's new document in the place of its entry, under the path of the document's file.</summary>
-    public void eval_a(string id, FileIndexDocument<IFileObject> keywords, IndexingContext options, SourceIndexTarget index)
+    public void ReplaceEntry(string id, FileIndexDocument<IFileObject> keywords, IndexingContext options, SourceIndexTarget index)
     {
         var key = GetStoredPath(id);
-        var writer = index.eval_a.Writer;
+        var writer = index.WriterHost.Writer;
         if (key != null && key != keywords.Item.Path)
         {
             writer.DeleteDocuments(new Term("Id", key));
         }
 
         writer.UpdateDocument(new Term("Id", keywords.Item.Path), keywords.Document);
-        index.eval_a.RunAsync(new IndexWriteRequest("MoveEntry", keywords.Item.Path), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true });
+        index.WriterHost.RunAsync(new IndexWriteRequest("MoveEntry", keywords.Item.Path), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true });
     }
 
     /// <summary>The page of files the request's query (and filter) finds in the index, best first.</summary>
-    public Task<PaginatedResult<FileSearchResult>> eval_a(IServiceScopeContext context, gh_eval_lk request)
+    public Task<PaginatedResult<FileSearchResult>> SearchAsync(IServiceScopeContext context, gh_eval_lk request)
     {
         using var reader = _index.OpenNewReader();
         var searcher = new IndexSearcher(reader);
@@ -71,7 +71,7 @@ internal class FileIndexEntryStore
         var path = document.Get("Path");
         var info = new FileInfo(path);
         return info.Exists
-            ? FileItemExtensions.eval_a(info, document.Get("Id"), null)
+            ? FileItemExtensions.FromFileSystemInfo(info, document.Get("Id"), null)
             : new FileItem { Id = document.Get("Id"), Name = Path.GetFileName(path), Extension = Path.GetExtension(path), Directory = Path.GetDirectoryName(path), FileType = FileEntryType.File };
     }
 

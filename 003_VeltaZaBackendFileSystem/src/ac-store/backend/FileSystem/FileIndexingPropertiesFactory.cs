@@ -5,5 +5,5 @@ using VeltaZa.Backend.FileSystem;
 /// </summary>
 internal static class FileIndexingPropertiesFactory
 {
-    public static FileIndexingProperties eval_a(FileSystemSource source, EntityFileSystem item) => new FileIndexingProperties(source);
+    public static FileIndexingProperties Create(FileSystemSource source, EntityFileSystem item) => new FileIndexingProperties(source);
 }

@@ -18,33 +18,33 @@ internal class FolderMoveProcessor : VeltaZa.FileSystem.DirectoryBatchProcessorB
 {
 	protected override async IAsyncEnumerable<Unit> ProcessBatch(DirectoryJobBatch<DirectoryMoveState, Unit> A_0)
 	{
-		string text = DirectoryPathHelper.eval_a(A_0.eval_d().Directory);
-		string text2 = DirectoryPathHelper.eval_a(A_0.eval_d().eval_a());
-		FileSystemSource l = this._locationResolver.eval_a(text, false) ?? this._locationResolver.eval_a(text2, false);
-		foreach (EntityFileSystem item in A_0.eval_c())
+		string text = DirectoryPathHelper.eval_a(A_0.GetState().Directory);
+		string text2 = DirectoryPathHelper.eval_a(A_0.GetState().GetTarget());
+		FileSystemSource l = this._locationResolver.FindSource(text, false) ?? this._locationResolver.FindSource(text2, false);
+		foreach (EntityFileSystem item in A_0.GetEntries())
 		{
 			item.Path = text2 + item.Path.Substring(text.Length);
 			if (item.Directory != null)
 			{
 				item.Directory = text2 + item.Directory.Substring(text.Length);
 			}
-			A_0.eval_e().s9(item);
-			IndexDocumentEntry? entry = this._indexStore.eval_b(item.Id);
+			A_0.GetWriter().s9(item);
+			IndexDocumentEntry? entry = this._indexStore.FindEntry(item.Id);
 			if (entry.HasValue)
 			{
-				Document document = entry.GetValueOrDefault().eval_b;
+				Document document = entry.GetValueOrDefault().Document;
 				if (document != null)
 				{
-					string text3 = (await this._contentExtractor.eval_a(new FileContentReadRequest(item, entry), this._extractOptions)).eval_c;
-					FileIndexingProperties property = FileIndexingPropertiesFactory.eval_a(l, item);
+					string text3 = (await this._contentExtractor.ReadTextAsync(new FileContentReadRequest(item, entry), this._extractOptions)).Text;
+					FileIndexingProperties property = FileIndexingPropertiesFactory.Create(l, item);
 					FileIndexDocument<IFileObject> keywords = FileIndexDocumentFactory.a<IFileObject>(item, property, text3);
-					SourceIndexTarget index = this._indexProvider.eval_a(l);
-					this._indexStore.eval_a(item.Id, keywords, IndexingOptionsAccessor.eval_b(l), index);
+					SourceIndexTarget index = this._indexProvider.GetIndex(l);
+					this._indexStore.ReplaceEntry(item.Id, keywords, IndexingOptionsAccessor.GetIndexingOptions(l), index);
 				}
 			}
 			yield return default;
 		}
-		await A_0.eval_e().eval_r0(default(CancellationToken));
+		await A_0.GetWriter().FlushAsync(default(CancellationToken));
 	}
 
 	public FolderMoveProcessor(FileIndexEntryStore A_0, FileTextReader A_1, IStatelessSession A_2, gh_eval_bg A_3, FileDocumentConverter A_4, PathSourceResolver A_5, SourceIndexProvider A_6) : base(A_2, A_3)

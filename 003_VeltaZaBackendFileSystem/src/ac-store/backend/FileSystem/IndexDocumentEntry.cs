@@ -8,11 +8,11 @@ internal readonly struct IndexDocumentEntry
 {
     public IndexDocumentEntry(int doc, Document document)
     {
-        eval_a = doc;
-        eval_b = document;
+        Doc = doc;
+        Document = document;
     }
 
-    public readonly int eval_a;
+    public readonly int Doc;
 
-    public readonly Document eval_b;
+    public readonly Document Document;
 }

@@ -5,5 +5,5 @@ using VeltaZa.Backend.FileSystem;
 /// </summary>
 internal static class IndexingOptionsAccessor
 {
-    public static IndexingContext eval_b(FileSystemSource source) => source?.IndexingOptions;
+    public static IndexingContext GetIndexingOptions(FileSystemSource source) => source?.IndexingOptions;
 }

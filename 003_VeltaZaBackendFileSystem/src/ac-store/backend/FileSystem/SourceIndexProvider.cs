@@ -13,5 +13,5 @@ internal class SourceIndexProvider
         _index = new SourceIndexTarget(index);
     }
 
-    public SourceIndexTarget eval_a(FileSystemSource source) => _index;
+    public SourceIndexTarget GetIndex(FileSystemSource source) => _index;
 }

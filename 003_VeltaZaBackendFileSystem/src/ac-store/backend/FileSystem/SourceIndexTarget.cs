@@ -7,8 +7,8 @@ internal class SourceIndexTarget
 {
     public SourceIndexTarget(IndexWriterHost index)
     {
-        eval_a = index;
+        WriterHost = index;
     }
 
-    public IndexWriterHost eval_a { get; }
+    public IndexWriterHost WriterHost { get; }
 }

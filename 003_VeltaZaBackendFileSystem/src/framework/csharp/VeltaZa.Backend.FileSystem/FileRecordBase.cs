@@ -10,5 +10,5 @@ internal abstract class FileRecordBase
     public string SourceId { get; set; }
 
     /// <summary>The record's id.</summary>
-    public string eval_d() => Id;
+    public string GetId() => Id;
 }

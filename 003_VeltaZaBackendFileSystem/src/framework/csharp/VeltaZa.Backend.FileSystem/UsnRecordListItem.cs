@@ -93,7 +93,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
 
     internal UsnRecordListItem(in VolumeIndexNode node, IList<VolumeIndexNode> parentNodes, in string directory)
     {
-        l = node.eval_a();
+        l = node.GetName();
         a(in node, parentNodes, in directory);
     }
 
@@ -103,13 +103,13 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
         MainBlockRecord* ptr;
         baseDirectory = directory;
         nodes = parentNodes;
-        l = node.eval_a();
+        l = node.GetName();
         ptr = node.a;
-        metadata = ptr->eval_g;
-        creationTime = ptr->eval_d;
-        lastWriteTime = ptr->eval_e;
+        metadata = ptr->Times;
+        creationTime = ptr->NodeIndex;
+        lastWriteTime = ptr->ParentNodeIndex;
         size = (long)ptr->f;
-        attributes = ptr->eval_c;
+        attributes = ptr->Attributes;
     }
 
 
@@ -136,13 +136,13 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
     }
 
 
-    public string eval_f()
+    public string GetFileTypeName()
     {
         return fileType;
     }
 
 
-    public void eval_f(string value)
+    public void SetFileTypeName(string value)
     {
         fileType = value;
     }
@@ -258,7 +258,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
 
     public DateTime CreatedAtUtc
     {
-        get => createdAtUtc ?? (createdAtUtc = DateTime.FromFileTimeUtc((long)metadata.eval_a)).Value;
+        get => createdAtUtc ?? (createdAtUtc = DateTime.FromFileTimeUtc((long)metadata.CreationTime)).Value;
 
         set => createdAtUtc = value;
     }
@@ -276,7 +276,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
     {
         get
         {
-            var dateTime = lastWriteAtUtc ?? (lastWriteAtUtc = DateTime.FromFileTimeUtc((long)metadata.eval_c)).Value;
+            var dateTime = lastWriteAtUtc ?? (lastWriteAtUtc = DateTime.FromFileTimeUtc((long)metadata.LastWriteTime)).Value;
             return dateTime;
         }
 
@@ -300,7 +300,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
         {
             if ((nint)nodes[index].b != 0)
             {
-                length += nodes[index].a->eval_i;
+                length += nodes[index].a->NameLength;
             }
         }
 
@@ -314,7 +314,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
             if ((nint)nodes[index].b != 0)
             {
                 VolumeIndexNode node = nodes[index];
-                builder.eval_c((ReadOnlySpan<char>)node.eval_b());
+                builder.eval_c((ReadOnlySpan<char>)node.GetNameSpan());
                 builder.eval_e(FileSystemInfoReader.asz);
             }
         }
@@ -354,6 +354,6 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
 
     string IIdentifiable.Id
     {
-        get => base.eval_d();
+        get => base.GetId();
     }
 }

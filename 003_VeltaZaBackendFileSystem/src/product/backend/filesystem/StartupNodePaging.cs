@@ -10,7 +10,7 @@ using VeltaZa.Backend.FileSystem.UseCase;
 /// </summary>
 internal static class StartupNodePaging
 {
-    public static async Task<SourceTasks> eval_bsy(this IStartupInitializeManager startup, IList<Unit> nodes, PageRequest page, bool faceRecognition)
+    public static async Task<SourceTasks> GetNodePageAsync(this IStartupInitializeManager startup, IList<Unit> nodes, PageRequest page, bool faceRecognition)
     {
         await startup.eval_b4();
         var size = page.PageSize > 0 ? page.PageSize : nodes.Count;

@@ -70,7 +70,7 @@ partial class gh_eval_a0l: ApplicationServiceBase,IFolderAppService
 
    async Task<SourceTasks> LoadNodesAsync(FolderChildrenRequest request)
    {
-      IEnumerable<Unit> nodes = eval_c(request.eval_l);
+      IEnumerable<Unit> nodes = GetChildNodes(request.eval_l);
       if(nodes==null)
          return new SourceTasks { Source=new FileSystemSource
          {
@@ -82,7 +82,7 @@ partial class gh_eval_a0l: ApplicationServiceBase,IFolderAppService
 
          var faceRecognitionEnabled = source.ContentResolveOptions.FaceRecognition is { } faceRecognition
              && faceRecognition.Enabled;
-         var page = await _indexService.eval_bsy(source.Nodes,
+         var page = await _indexService.GetNodePageAsync(source.Nodes,
              request.PageRequest,
              faceRecognitionEnabled);
          return page;
@@ -93,7 +93,7 @@ partial class gh_eval_a0l: ApplicationServiceBase,IFolderAppService
    #region 名称查重
    Task<gh_eval_zt> CheckNameAsync(string name,NetworkShareCredential options)
    {
-      return NetworkShareConnector.eval_a(name,options);
+      return NetworkShareConnector.ConnectAsync(name,options);
    }
    #endregion
 }

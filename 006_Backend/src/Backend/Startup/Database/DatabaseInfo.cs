@@ -10,8 +10,8 @@ using VeltaZa.Startup;
 internal class DatabaseBaseInfo(string databaseBaseDir, string databaseName, int port, DatabaseType type) {
    public const DatabaseType DefaultDatabaseType = DatabaseType.PostgresDb;
 
-   public readonly string       eval_a = databaseBaseDir;
-   public readonly string       eval_b    = databaseName;
+   public readonly string       DatabaseBaseDir = databaseBaseDir;
+   public readonly string       DataDirectory    = databaseName;
    public readonly int          c            = port;
    public readonly DatabaseType Type            = type;
 
@@ -40,10 +40,10 @@ internal class DatabaseInfo : DatabaseBaseInfo {
    readonly DatabaseRunMode      databaseRunMode;
 
    public readonly string DatabaseBinDir;
-   public readonly string eval_h;
+   public readonly string DatabaseControlQual;
    public readonly string DatabaseServerQual;
    public readonly string RunBaseDir;
-   public readonly ILogger eval_k;
+   public readonly ILogger Logger;
    public readonly DatabaseEvaluator Evaluator;
 
    public bool UseControlTool {
@@ -60,9 +60,9 @@ internal class DatabaseInfo : DatabaseBaseInfo {
 
    public static DatabaseRunInfo GetRunInfo(PrepareStartupType startupType, string devDir, DatabaseBaseInfo info,
       string? systemDir) {
-      var integratedBin = Path.Combine(info.eval_a, "bin");
+      var integratedBin = Path.Combine(info.DatabaseBaseDir, "bin");
       if (Directory.Exists(integratedBin) || Directory.Exists(Path.Combine(devDir, "bin"))) {
-         return new DatabaseRunInfo(DatabaseRunMode.Integrated, info.eval_a, integratedBin);
+         return new DatabaseRunInfo(DatabaseRunMode.Integrated, info.DatabaseBaseDir, integratedBin);
       }
 
       if (systemDir != null) {
@@ -75,7 +75,7 @@ internal class DatabaseInfo : DatabaseBaseInfo {
    }
 
    public DatabaseInfo(DatabaseBaseInfo info, bool useControlTool, DatabaseRunInfo databaseRunInfo, ILogger logger) :
-         base(info.eval_a, info.eval_b, info.c, info.Type) {
+         base(info.DatabaseBaseDir, info.DataDirectory, info.c, info.Type) {
       var databaseServerQual  = GetExecutablePath(databaseRunInfo.BinDir,
          GetServerName(info.Type, databaseRunInfo.RunMode));
       var databaseControlQual = useControlTool
@@ -88,19 +88,19 @@ internal class DatabaseInfo : DatabaseBaseInfo {
 
       switch (databaseRunInfo.RunMode) {
          case DatabaseRunMode.Integrated:
-            Assertion.Assert(info.eval_a == databaseRunInfo.RunBaseDir);
+            Assertion.Assert(info.DatabaseBaseDir == databaseRunInfo.RunBaseDir);
             break;
          case DatabaseRunMode.System:
-            Assertion.Assert(info.eval_a != databaseRunInfo.RunBaseDir);
+            Assertion.Assert(info.DatabaseBaseDir != databaseRunInfo.RunBaseDir);
             break;
          default:
             throw new ArgumentOutOfRangeException(nameof(RunMode), databaseRunInfo.RunMode, null);
       }
 
-      eval_h = databaseControlQual;
+      DatabaseControlQual = databaseControlQual;
       DatabaseServerQual  = databaseServerQual;
       DatabaseBinDir      = databaseRunInfo.BinDir;
-      eval_k              = logger;
+      Logger              = logger;
       RunBaseDir          = databaseRunInfo.RunBaseDir;
       Evaluator           = new DatabaseEvaluator(this, logger);
    }

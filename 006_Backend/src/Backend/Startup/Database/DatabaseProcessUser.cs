@@ -12,7 +12,7 @@ using System.Diagnostics;
 internal static class DatabaseProcessUser {
    public const string UserName = "postgres";
 
-   public static bool IsNeeded => !OperatingSystem.IsWindows() && ElevationDetector.eval_d();
+   public static bool IsNeeded => !OperatingSystem.IsWindows() && ElevationDetector.IsElevated();
 
    /// <summary>
    /// Makes <paramref name="startInfo"/> start its program as <see cref="UserName"/> when <see cref="IsNeeded"/>.

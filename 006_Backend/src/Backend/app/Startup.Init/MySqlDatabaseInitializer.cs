@@ -49,7 +49,7 @@ internal class MySqlDatabaseInitializer : DatabaseInitializer
         string sql = UseSchemaSql + fileContent;
         try
         {
-            await eval_a(session, sql);
+            await ExecuteNonQueryAsync(session, sql);
         }
         catch (Exception ex)
         {

@@ -25,7 +25,7 @@ namespace VeltaZa.Backend.Startup;
 internal partial class DatabaseBoot
 {
     /// <summary>The name of the database directory in the profile (and of the prepared one in the profile template).</summary>
-    internal const string eval_q = PostgreSqlConstants.DataDirectoryName;
+    internal const string DataDirectoryName = PostgreSqlConstants.DataDirectoryName;
 
     private const string co = "DatabaseStartup";
 
@@ -56,7 +56,7 @@ internal partial class DatabaseBoot
         ch = context.Option;
         cf = context.ProfileDirectory;
         cd = context.DataDirectory;
-        cl = context.eval_f;
+        cl = context.Database;
         cj = environment;
         ck = startupMode;
         cm = Path.Combine(context.AppDirectory, "App_Data", ProfileTemplateDirectory);
@@ -66,13 +66,13 @@ internal partial class DatabaseBoot
     internal DatabaseInfo Database => cl;
 
     /// <summary>The program's directory: where App_Data (profile template, schema SQL) is.</summary>
-    private static string eval_a(IHostEnvironment environment)
+    private static string ResolveContentRootPath(IHostEnvironment environment)
     {
         return environment.ContentRootPath;
     }
 
     /// <summary>The profile's database: its directory, the server's data directory in it, the port of the settings.</summary>
-    private static DatabaseBaseInfo eval_a(DatabaseStartupOption option, string databaseDirectory)
+    private static DatabaseBaseInfo CreateBaseInfo(DatabaseStartupOption option, string databaseDirectory)
     {
         return new DatabaseBaseInfo(databaseDirectory, Path.Combine(databaseDirectory, "data"), option.Port,
             DatabaseBaseInfo.GetDatabaseType());
@@ -82,7 +82,7 @@ internal partial class DatabaseBoot
     /// The start mode: "fresh" and "reset" set the profile up anew; a profile without its database is set up again;
     /// "auto" and any other mode start the database that is there.
     /// </summary>
-    private static gh_eval_bdp eval_a(string startupType, DatabaseBaseInfo database, ILogger logger)
+    private static gh_eval_bdp ResolveStartupMode(string startupType, DatabaseBaseInfo database, ILogger logger)
     {
         if (StartupModeNames.Fresh.Equals(startupType, StringComparison.OrdinalIgnoreCase) ||
             StartupModeNames.Reset.Equals(startupType, StringComparison.OrdinalIgnoreCase))
@@ -90,9 +90,9 @@ internal partial class DatabaseBoot
             return new gh_eval_bdp(PrepareStartupType.New);
         }
 
-        if (!File.Exists(Path.Combine(database.eval_b, "PG_VERSION")))
+        if (!File.Exists(Path.Combine(database.DataDirectory, "PG_VERSION")))
         {
-            logger.LogWarning("Database work directory '{DatabaseBaseDir}' not exists, re-create!", database.eval_a);
+            logger.LogWarning("Database work directory '{DatabaseBaseDir}' not exists, re-create!", database.DatabaseBaseDir);
             return new gh_eval_bdp(PrepareStartupType.ReNew);
         }
 
@@ -107,7 +107,7 @@ internal partial class DatabaseBoot
     /// <summary>
     /// The system's PostgreSQL folder (the parent of its bin folder): the one the setting names, else the default one.
     /// </summary>
-    private static string eval_i()
+    private static string GetSystemPostgresDirectory()
     {
         if (!string.IsNullOrEmpty(SystemBinDirectory))
         {
@@ -118,7 +118,7 @@ internal partial class DatabaseBoot
     }
 
     /// <summary>Integrated database: copies the shipped server program to the name the profile's server runs under.</summary>
-    private static void eval_a(DatabaseInfo database, ILogger logger)
+    private static void CopyExe(DatabaseInfo database, ILogger logger)
     {
         Priravio.Diagnostics.Assertion.Assert(database.RunMode == DatabaseRunMode.Integrated);
         if (!File.Exists(database.DatabaseServerQual))
@@ -130,7 +130,7 @@ internal partial class DatabaseBoot
     }
 
     /// <summary>Copies the folder <paramref name="name"/> of <paramref name="sourceRoot"/> into <paramref name="targetRoot"/>.</summary>
-    private static void eval_a(ILogger logger, string sourceRoot, string targetRoot, string name)
+    private static void CopyDataDirectory(ILogger logger, string sourceRoot, string targetRoot, string name)
     {
         try
         {
@@ -157,19 +157,19 @@ internal partial class DatabaseBoot
         }
     }
 
-    private static string eval_a(string path, Exception e)
+    private static string GetDeleteDirectoryErrorMessage(string path, Exception e)
     {
         return "Delete existing database directory '" + path + "' fail " + e.Message;
     }
 
     /// <summary>Deletes the profile's database directory.</summary>
-    private static void eval_d(DatabaseInfo database)
+    private static void DeleteDatabaseDirectory(DatabaseInfo database)
     {
-        Directory.Delete(database.eval_a, true);
+        Directory.Delete(database.DatabaseBaseDir, true);
     }
 
     /// <summary>The NLog level name of the settings' automatic log sending (NLog.config's @(AutoSendLogLevel)).</summary>
-    private static string eval_a(StartupOption option)
+    private static string GetAutoSendLogLevel(StartupOption option)
     {
         return (option.DiagnosticOption?.AutoSendLogLevel ?? (option.IsPreview ? LogLevel.Warning : LogLevel.Error)) switch
         {
@@ -188,35 +188,35 @@ internal partial class DatabaseBoot
     /// Initializes the server's data directory with initdb (superuser root, UTF-8), unless it holds a database already
     /// (the integrated database comes prepared from the profile template).
     /// </summary>
-    private static async Task eval_a(DatabaseInfo database)
+    private static async Task InitializeDataDirectoryAsync(DatabaseInfo database)
     {
-        var logger = database.eval_k;
-        if (File.Exists(Path.Combine(database.eval_b, "PG_VERSION")))
+        var logger = database.Logger;
+        if (File.Exists(Path.Combine(database.DataDirectory, "PG_VERSION")))
         {
-            logger.LogInformation("DatabaseStartup database directory '{DataDirectory}' is initialized", database.eval_b);
+            logger.LogInformation("DatabaseStartup database directory '{DataDirectory}' is initialized", database.DataDirectory);
             return;
         }
 
-        Directory.CreateDirectory(database.eval_a);
-        await DatabaseProcessUser.GrantDirectoryAsync(database.eval_a);
+        Directory.CreateDirectory(database.DatabaseBaseDir);
+        await DatabaseProcessUser.GrantDirectoryAsync(database.DatabaseBaseDir);
         var startInfo = new ProcessStartInfo
         {
-            WorkingDirectory = database.eval_a,
+            WorkingDirectory = database.DatabaseBaseDir,
             FileName = database.GetExecutablePath(PostgreSqlConstants.InitDb),
             CreateNoWindow = true,
-            ArgumentList = { "-D", database.eval_b, "-U", "root", "-E", "UTF8", "--locale=C", "-A", "trust" }
+            ArgumentList = { "-D", database.DataDirectory, "-U", "root", "-E", "UTF8", "--locale=C", "-A", "trust" }
         };
         DatabaseProcessUser.Apply(startInfo);
         logger.LogInformation("DatabaseStartup initdb {FileName} {Arguments}", startInfo.FileName, string.Join(" ", startInfo.ArgumentList));
         var result = await ProcessHelper.eval_a(startInfo);
         if (result.ExitCode != 0)
         {
-            throw new StartupException($"Initialize database directory '{database.eval_b}' fail, ExitCode: {result.ExitCode}\r\n{result.OutputAll}");
+            throw new StartupException($"Initialize database directory '{database.DataDirectory}' fail, ExitCode: {result.ExitCode}\r\n{result.OutputAll}");
         }
     }
 
     /// <summary>Whether <paramref name="exception"/> (or one inside it) says that the program's database does not exist.</summary>
-    private static bool eval_a(Exception exception)
+    private static bool IsDatabaseMissing(Exception exception)
     {
         for (var e = exception; e != null; e = e.InnerException)
         {
@@ -230,17 +230,17 @@ internal partial class DatabaseBoot
     }
 
     /// <summary>Stops a server of <paramref name="database"/> that runs (one of an earlier start) before its files change.</summary>
-    private async Task eval_a(DatabaseInfo database, string reason)
+    private async Task ShutdownExistingAsync(DatabaseInfo database, string reason)
     {
         ce.LogInformation(co + " ShutdownOrFindKillByFind {reason}", reason);
-        if (File.Exists(database.eval_h))
+        if (File.Exists(database.DatabaseControlQual))
         {
             await database.Evaluator.ShutdownExistingAsync();
         }
     }
 
     /// <summary>Stops the server process this boot started.</summary>
-    private async Task eval_a(DatabaseInfo database, ProcessRunner process, string reason)
+    private async Task StopProcessAsync(DatabaseInfo database, ProcessRunner process, string reason)
     {
         ce.LogInformation(co + " Shutdown database process {reason}", reason);
         await database.Evaluator.StopAsync(process);
@@ -251,13 +251,13 @@ internal partial class DatabaseBoot
     /// The arguments of the server's start: through the control tool (pg_ctl start, waiting until the server is ready),
     /// or to the server itself; on the profile's port, on the loopback address only, without a Unix socket.
     /// </summary>
-    private static IEnumerable<string> eval_c(DatabaseInfo database)
+    private static IEnumerable<string> GetServerArguments(DatabaseInfo database)
     {
         if (database.UseControlTool)
         {
             return new[]
             {
-                "start", "-w", "-D", database.eval_b, "-o",
+                "start", "-w", "-D", database.DataDirectory, "-o",
                 $"-p {database.c} -c listen_addresses=127.0.0.1 -c unix_socket_directories=''",
                 "-p", database.DatabaseServerQual
             };
@@ -265,7 +265,7 @@ internal partial class DatabaseBoot
 
         return new[]
         {
-            "-D", database.eval_b, "-p", $"{database.c}", "-c", "listen_addresses=127.0.0.1", "-c",
+            "-D", database.DataDirectory, "-p", $"{database.c}", "-c", "listen_addresses=127.0.0.1", "-c",
             "unix_socket_directories="
         };
     }
@@ -274,21 +274,21 @@ internal partial class DatabaseBoot
     /// Connects with <paramref name="configFile"/> until the server accepts the connection, the program's database turns
     /// out missing, or <paramref name="cancellation"/> (at the latest after the connect timeout) ends the wait.
     /// </summary>
-    private Task<ISessionFactory> eval_a(string configFile, CancellationTokenSource cancellation)
+    private Task<ISessionFactory> WaitForSessionFactoryAsync(string configFile, CancellationTokenSource cancellation)
     {
         cancellation.CancelAfter(ConnectTimeout);
-        return Task.Run(new ae { a = cancellation, eval_b = this, eval_c = configFile }.eval_a);
+        return Task.Run(new ae { a = cancellation, Boot = this, ConfigFile = configFile }.ConnectUntilReady);
     }
 
-    private static bool eval_a(Task<ISessionFactory> connect)
+    private static bool IsConnected(Task<ISessionFactory> connect)
     {
         return connect.IsCompletedSuccessfully;
     }
 
     /// <summary>The boot's error for a server that did not start or could not be connected to.</summary>
-    private Exception eval_a(string message, Exception error, ProcessRunner process, Task<gh_eval_zt> processExit)
+    private Exception CreateStartupError(string message, Exception error, ProcessRunner process, Task<gh_eval_zt> processExit)
     {
-        var reason = $"Connect/Setup main database (Port: {cl.c}, Database Directory: {cl.eval_a}) fail: " +
+        var reason = $"Connect/Setup main database (Port: {cl.c}, Database Directory: {cl.DatabaseBaseDir}) fail: " +
                      (message ?? error?.Message ?? "Unknown error");
         var startInfo = process.StartInfo;
         var arguments = string.Join(" ", startInfo.ArgumentList);
@@ -303,40 +303,40 @@ internal partial class DatabaseBoot
     }
 
     /// <summary>The configuration file to connect with: the server's (db-setup.config) for a new database, else db.config.</summary>
-    private string eval_a(PrepareStartupType type)
+    private string GetConfigFile(PrepareStartupType type)
     {
         var name = type is PrepareStartupType.New or PrepareStartupType.ReNew ? "db-setup.config" : "db.config";
         return Path.Combine(cd.Path, name);
     }
 
     /// <summary>Starts the server and connects to it with <paramref name="configFile"/>.</summary>
-    private async Task<(DatabaseInterface, ISessionFactory)> eval_c(string configFile)
+    private async Task<(DatabaseInterface, ISessionFactory)> StartServerAsync(string configFile)
     {
-        var (process, sessionFactory) = await eval_a(configFile);
+        var (process, sessionFactory) = await StartServerProcessAsync(configFile);
         return (new DatabaseInterface(process, configFile), sessionFactory);
     }
 
     /// <summary>The server processes of the profile that run now.</summary>
-    private DBEvaluatorInfo[] eval_f()
+    private DBEvaluatorInfo[] GetInstances()
     {
-        return cl.Evaluator.FindInstances().Select(i => new DBEvaluatorInfo(i.eval_a, i.b)).ToArray();
+        return cl.Evaluator.FindInstances().Select(i => new DBEvaluatorInfo(i.Process, i.b)).ToArray();
     }
 
     /// <summary>Starts the profile's database.</summary>
-    private Task<DatabaseBootResult> eval_b()
+    private Task<DatabaseBootResult> StartAsync()
     {
         return ConnectDatabaseAsync();
     }
 
     /// <summary>Sets the program's database up again (after <see cref="DatabaseSchemaNotExistException"/>).</summary>
-    private Task<DatabaseBootResult> eval_g()
+    private Task<DatabaseBootResult> ReSetupSchemaAsync()
     {
         ce.LogWarning(co + " ReSetupSchema");
         return RenewDatabaseConnectionAsync();
     }
 
     /// <summary>Starts the database of a new profile: creates the program's database and its schema.</summary>
-    private Task<DatabaseBootResult> eval_h()
+    private Task<DatabaseBootResult> StartNewAsync()
     {
         return ConnectDatabaseAsync(true);
     }
@@ -344,7 +344,7 @@ internal partial class DatabaseBoot
     /// <summary>
     /// Windows: registers the database server as a service when the settings say the program runs as one.
     /// </summary>
-    private void eval_b(bool queryStatus)
+    private void EnsureServiceRegistered(bool queryStatus)
     {
         if (ch.Backend == null || !ch.Backend.InstallAsService || !OperatingSystem.IsWindows())
         {
@@ -364,7 +364,7 @@ internal partial class DatabaseBoot
 
         var register = ProcessHelper.eval_a(new ProcessStartInfo(cl.GetExecutablePath(PostgreSqlConstants.PgCtl))
         {
-            ArgumentList = { "register", "-N", serviceName, "-D", cl.eval_b, "-o", $"-p {cl.c}" }
+            ArgumentList = { "register", "-N", serviceName, "-D", cl.DataDirectory, "-o", $"-p {cl.c}" }
         }).GetAwaiter().GetResult();
         ce.LogInformation("CreateService, exitCode {ExitCode}, {Output}", register.ExitCode, register.OutputAll);
     }

@@ -5,7 +5,7 @@ namespace VeltaZa.Backend.Startup;
 
 /// <summary>
 /// What the database boot starts from: the profile's start settings, the start type, the profile and data directories,
-/// the program's directory and the profile's database (<see cref="eval_f"/>).
+/// the program's directory and the profile's database (<see cref="Database"/>).
 /// </summary>
 internal class DatabaseBootContext
 {
@@ -19,7 +19,7 @@ internal class DatabaseBootContext
 
     public readonly string AppDirectory;
 
-    public readonly DatabaseInfo eval_f;
+    public readonly DatabaseInfo Database;
 
     public DatabaseBootContext(StartupOption option, string startupType, DirectoryPath profileDirectory, DirectoryPath dataDirectory,
         string appDirectory, DatabaseInfo database)
@@ -29,6 +29,6 @@ internal class DatabaseBootContext
         ProfileDirectory = profileDirectory;
         DataDirectory = dataDirectory;
         AppDirectory = appDirectory;
-        eval_f = database;
+        Database = database;
     }
 }

@@ -28,7 +28,7 @@ internal static class DatabaseSessionFactoryBuilder
     /// Builds the session factory of <paramref name="configFile"/> and opens a connection with it; throws what the
     /// connection throws (the server not ready yet, the database missing).
     /// </summary>
-    public static ISessionFactory eval_a(DatabaseInfo database, string configFile)
+    public static ISessionFactory Connect(DatabaseInfo database, string configFile)
     {
         var factory = NHibernateRegistrationExtensions.BuildSessionFactory(new SessionFactory
         {
@@ -52,11 +52,11 @@ internal static class DatabaseSessionFactoryBuilder
     }
 
     /// <summary>
-    /// <see cref="eval_a(DatabaseInfo, string)"/> on the thread pool.
+    /// <see cref="Connect(DatabaseInfo, string)"/> on the thread pool.
     /// </summary>
-    public static Task<ISessionFactory> eval_b(DatabaseInfo database, string configFile)
+    public static Task<ISessionFactory> ConnectAsync(DatabaseInfo database, string configFile)
     {
-        return Task.Run(() => eval_a(database, configFile));
+        return Task.Run(() => Connect(database, configFile));
     }
 
     /// <summary>
@@ -64,12 +64,12 @@ internal static class DatabaseSessionFactoryBuilder
     /// server's initializer, <see cref="PostgreSqlDatabaseInitializer"/>); connects to it with <paramref name="configFile"/>, sets up its
     /// schema when it was just created, runs the database migrations and returns that session factory.
     /// </summary>
-    public static async Task<ISessionFactory> eval_a(IHostEnvironment environment, DatabaseInfo database,
+    public static async Task<ISessionFactory> BuildAsync(IHostEnvironment environment, DatabaseInfo database,
         string setupConfigFile, string configFile)
     {
-        var logger = database.eval_k;
+        var logger = database.Logger;
         var initializer = new PostgreSqlDatabaseInitializer(environment);
-        var factory = await eval_b(database, setupConfigFile);
+        var factory = await ConnectAsync(database, setupConfigFile);
         bool created;
         using (var session = factory.OpenStatelessSession())
         {
@@ -86,7 +86,7 @@ internal static class DatabaseSessionFactoryBuilder
         {
             factory.Dispose();
             ClearConnectionPools();
-            factory = await eval_b(database, configFile);
+            factory = await ConnectAsync(database, configFile);
         }
 
         try

@@ -26,7 +26,7 @@ internal partial class DatabaseBoot
             ["Database.Port"] = database.c,
             ["ProfileDirectory"] = cf,
             ["UserDataDirectory"] = cd,
-            ["AutoSendLogLevel"] = DatabaseBoot.eval_a(ch)
+            ["AutoSendLogLevel"] = DatabaseBoot.GetAutoSendLogLevel(ch)
         };
         var configFiles = new[] { "db-setup.config", "db.config", "NLog.config" }.ToArray();
 
@@ -47,42 +47,42 @@ internal partial class DatabaseBoot
         switch (database.RunMode)
         {
             case DatabaseRunMode.Integrated:
-                await eval_a(database, "ProfileInitialize");
-                if (Directory.Exists(database.eval_a) && new DirectoryInfo(database.eval_a).GetFileSystemInfos().Length != 0)
+                await ShutdownExistingAsync(database, "ProfileInitialize");
+                if (Directory.Exists(database.DatabaseBaseDir) && new DirectoryInfo(database.DatabaseBaseDir).GetFileSystemInfos().Length != 0)
                 {
                     Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(ce, "Main database directory already exists.", Array.Empty<object>());
-                    if (File.Exists(database.eval_h))
+                    if (File.Exists(database.DatabaseControlQual))
                     {
                         try
                         {
-                            File.Delete(database.eval_h);
+                            File.Delete(database.DatabaseControlQual);
                         }
                         catch (Exception deleteException)
                         {
-                            var deleteMessage = DatabaseBoot.eval_a(database.eval_a, deleteException);
+                            var deleteMessage = DatabaseBoot.GetDeleteDirectoryErrorMessage(database.DatabaseBaseDir, deleteException);
                             var failure = new StartupException(deleteMessage, deleteException);
                             Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, failure, deleteMessage, Array.Empty<object>());
                             throw failure;
                         }
                     }
 
-                    DatabaseBoot.eval_d(database);
+                    DatabaseBoot.DeleteDatabaseDirectory(database);
                 }
 
-                DatabaseBoot.eval_a(ce, cm, cd.Path, eval_q);
-                DatabaseBoot.eval_a(database, ce);
+                DatabaseBoot.CopyDataDirectory(ce, cm, cd.Path, DataDirectoryName);
+                DatabaseBoot.CopyExe(database, ce);
                 break;
             case DatabaseRunMode.System:
-                await eval_a(database, "ProfileInitialize");
-                if (!Directory.Exists(database.eval_a))
+                await ShutdownExistingAsync(database, "ProfileInitialize");
+                if (!Directory.Exists(database.DatabaseBaseDir))
                 {
-                    Directory.CreateDirectory(database.eval_a);
+                    Directory.CreateDirectory(database.DatabaseBaseDir);
                 }
-                else if (new DirectoryInfo(database.eval_a).GetFileSystemInfos().Length != 0)
+                else if (new DirectoryInfo(database.DatabaseBaseDir).GetFileSystemInfos().Length != 0)
                 {
                     Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(ce, "Main database directory already exists.", Array.Empty<object>());
-                    DatabaseBoot.eval_d(database);
-                    Directory.CreateDirectory(database.eval_a);
+                    DatabaseBoot.DeleteDatabaseDirectory(database);
+                    Directory.CreateDirectory(database.DatabaseBaseDir);
                 }
 
                 break;
@@ -90,9 +90,9 @@ internal partial class DatabaseBoot
                 throw new ArgumentOutOfRangeException();
         }
 
-        DatabaseBoot.eval_a(configFiles, settings, cm, cd.Path, true);
+        DatabaseBoot.CopyConfigTemplates(configFiles, settings, cm, cd.Path, true);
         Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(ce, "Initialize database...", Array.Empty<object>());
-        await DatabaseBoot.eval_a(database);
+        await DatabaseBoot.InitializeDataDirectoryAsync(database);
     }
 
     private async Task<DatabaseBootResult> ConnectDatabaseAsync(bool renew = false)
@@ -107,19 +107,19 @@ internal partial class DatabaseBoot
             prepareType = ck.Type;
         }
 
-        var databaseName = eval_a(prepareType);
-        var (databaseState, _) = await eval_c(databaseName);
+        var databaseName = GetConfigFile(prepareType);
+        var (databaseState, _) = await StartServerAsync(databaseName);
         Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(ce, "PrepareStartupDatabase.Initialize Done", Array.Empty<object>());
-        var parts = eval_f();
+        var parts = GetInstances();
         try
         {
-            var sessionFactory = await DatabaseSessionFactoryBuilder.eval_a(cj, cl, databaseName, eval_a(VeltaZa.Startup.PrepareStartupType.Normal));
+            var sessionFactory = await DatabaseSessionFactoryBuilder.BuildAsync(cj, cl, databaseName, GetConfigFile(VeltaZa.Startup.PrepareStartupType.Normal));
             return new DatabaseBootResult(
                 new DatabaseEvalResult(cl, sessionFactory, DatabaseConfigurator.eval_c, databaseState, parts));
         }
         catch (Exception connectException)
         {
-            throw new StartupException($"Connect database fail after start (Port: {cl.c}, Database Directory: {cl.eval_a})", connectException);
+            throw new StartupException($"Connect database fail after start (Port: {cl.c}, Database Directory: {cl.DatabaseBaseDir})", connectException);
         }
     }
 

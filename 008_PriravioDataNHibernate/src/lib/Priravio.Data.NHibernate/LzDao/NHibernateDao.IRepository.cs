@@ -19,20 +19,20 @@ internal partial class NHibernateDao<T0>
     #region ISessionAccessor
 
     /// <summary>当前作用域的 NHibernate 会话</summary>
-    public ISession Session => eval_ut();
+    public ISession Session => GetSession();
 
     /// <summary>提供会话的接口</summary>
-    public INHibernateDataContext Context => eval_uu();
+    public INHibernateDataContext Context => GetDataContext();
 
     /// <summary>会话工厂</summary>
-    public ISessionFactory SessionFactory => eval_uv();
+    public ISessionFactory SessionFactory => GetSessionFactory();
 
     #endregion ISessionAccessor
 
     #region IRepository
 
     /// <summary>所操作的实体类型</summary>
-    public System.Type EntityType => eval_qo();
+    public System.Type EntityType => GetEntityType();
 
     /// <summary>将数据库返回的标量值转换为整数（空值为 0）</summary>
     public int GetInt(object scalarObject) =>
@@ -43,7 +43,7 @@ internal partial class NHibernateDao<T0>
     {
         if(items is null) return 0;
 
-        ISession session = eval_ut();
+        ISession session = GetSession();
         int affected = 0;
 
         foreach(object item in items)
@@ -73,21 +73,21 @@ internal partial class NHibernateDao<T0>
 
     public bool Exists(Expression<System.Func<T0, bool>> whereClause) => ro(whereClause);
 
-    public T0 FirstOrDefault(Expression<System.Func<T0, bool>> whereClause) => eval_ut().Query<T0>().Where(whereClause).FirstOrDefault();
+    public T0 FirstOrDefault(Expression<System.Func<T0, bool>> whereClause) => GetSession().Query<T0>().Where(whereClause).FirstOrDefault();
 
-    public Task<T0> FirstOrDefaultAsync(Expression<System.Func<T0, bool>> whereClause) => eval_ut().Query<T0>().Where(whereClause).FirstOrDefaultAsync();
+    public Task<T0> FirstOrDefaultAsync(Expression<System.Func<T0, bool>> whereClause) => GetSession().Query<T0>().Where(whereClause).FirstOrDefaultAsync();
 
-    public Task<T0> GetAsync(object key) => eval_ra(key);
+    public Task<T0> GetAsync(object key) => GetByIdAsync(key);
 
-    public Task<T0> SingleOrDefaultAsync(Expression<System.Func<T0, bool>> whereClause) => eval_q9(whereClause);
+    public Task<T0> SingleOrDefaultAsync(Expression<System.Func<T0, bool>> whereClause) => QuerySingleOrDefaultAsync(whereClause);
 
-    public Task<T0> FindAsync(object key) => eval_ra(key);
+    public Task<T0> FindAsync(object key) => GetByIdAsync(key);
 
     public T0 Find(object key) => a(key);
 
-    public Task<List<T0>> ReadAllAsync(Expression<System.Func<T0, bool>> whereClause) => eval_rr(whereClause);
+    public Task<List<T0>> ReadAllAsync(Expression<System.Func<T0, bool>> whereClause) => ListAsync(whereClause);
 
-    public Task<IList<T0>> ReadAllAsync(IEnumerable scalarKeyValues) => eval_rq(scalarKeyValues);
+    public Task<IList<T0>> ReadAllAsync(IEnumerable scalarKeyValues) => GetByIdsAsync(scalarKeyValues);
 
     public Task<IList<T0>> ReadAllAsync() => eval_a0();
 
@@ -105,7 +105,7 @@ internal partial class NHibernateDao<T0>
     public void Update(T0 item, T0 original)
     {
         qp(item, original);
-        eval_q3(original);
+        SaveOrUpdate(original);
     }
 
     public void DeleteRange(IEnumerable<T0> items) => qq(items);
@@ -113,10 +113,10 @@ internal partial class NHibernateDao<T0>
     public void Delete(T0 item) => qr(item);
 
     /// <summary>将游离的实例重新关联到当前会话（不更新）</summary>
-    public void Attach(T0 item) => eval_ut().Lock(an, item, LockMode.None);
+    public void Attach(T0 item) => GetSession().Lock(an, item, LockMode.None);
 
     /// <summary>删除该类型的全部实体</summary>
-    public void DeleteAll() => eval_ut().Delete(_fromHql);
+    public void DeleteAll() => GetSession().Delete(_fromHql);
 
     public T0 DeleteByKey(object key)
     {
@@ -136,23 +136,23 @@ internal partial class NHibernateDao<T0>
 
     public T0 Save(T0 item)
     {
-        eval_q3(item);
+        SaveOrUpdate(item);
         return item;
     }
 
-    public T0 Refresh(T0 item) => eval_qx(item);
+    public T0 Refresh(T0 item) => RefreshEntity(item);
 
     public object Insert(T0 item) => q2(item);
 
-    public void SetKey(T0 item, object key) => eval_q0(item, key);
+    public void SetKey(T0 item, object key) => SetIdentifier(item, key);
 
     public void InsertRange(IEnumerable<T0> items) => q1(items);
 
     /// <summary>保存或更新，返回实例的标识</summary>
     public object Upsert(T0 item)
     {
-        eval_q3(item);
-        return eval_qz(item);
+        SaveOrUpdate(item);
+        return GetIdentifier(item);
     }
 
     public void Update(T0 item) => q5(item);
@@ -162,24 +162,24 @@ internal partial class NHibernateDao<T0>
     /// <summary>让当前会话跟踪该实例：游离的实例重新关联并在刷新时更新</summary>
     public void Track(T0 item)
     {
-        ISession session = eval_ut();
+        ISession session = GetSession();
         if(!session.Contains(item))
             session.Update(an, item);
     }
 
-    public Task DeleteAllAsync() => eval_ut().DeleteAsync(_fromHql);
+    public Task DeleteAllAsync() => GetSession().DeleteAsync(_fromHql);
 
     public async Task<T0> DeleteByKeyAsync(object key)
     {
-        T0 entity = await eval_ra(key);
+        T0 entity = await GetByIdAsync(key);
         if(entity is not null)
-            await eval_rj(entity);
+            await DeleteEntityAsync(entity);
         return entity;
     }
 
     public async Task<T0> UpdateByKeyAsync(object key, T0 values)
     {
-        T0 entity = await eval_ra(key);
+        T0 entity = await GetByIdAsync(key);
         if(entity is not null)
             qp(values, entity);
         return entity;
@@ -188,19 +188,19 @@ internal partial class NHibernateDao<T0>
     /// <summary>标记删除：在会话刷新时删除</summary>
     public void MarkDeleted(T0 item) => qr(item);
 
-    public Task DeleteRangeAsync(IEnumerable<T0> items) => eval_rk(items);
+    public Task DeleteRangeAsync(IEnumerable<T0> items) => DeleteEntitiesAsync(items);
 
-    public Task<object> InsertAsync(T0 item) => eval_rf(item);
+    public Task<object> InsertAsync(T0 item) => SaveEntityAsync(item);
 
-    public Task InsertRangeAsync(IEnumerable<T0> items) => eval_re(items);
+    public Task InsertRangeAsync(IEnumerable<T0> items) => SaveEntitiesAsync(items);
 
-    public Task UpdateAsync(T0 item) => eval_rh(item);
+    public Task UpdateAsync(T0 item) => UpdateEntityAsync(item);
 
-    public Task DeleteAsync(T0 item) => eval_rj(item);
+    public Task DeleteAsync(T0 item) => DeleteEntityAsync(item);
 
-    public Task SaveAsync(T0 item) => eval_ri(item);
+    public Task SaveAsync(T0 item) => SaveOrUpdateAsync(item);
 
-    public Task UpdateRangeAsync(IEnumerable<T0> items) => eval_rg(items);
+    public Task UpdateRangeAsync(IEnumerable<T0> items) => UpdateEntitiesAsync(items);
 
     #endregion IRepository<T0>
 

@@ -156,7 +156,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:NHibernate.AssertionFailure" />
-    protected global::NHibernate.IQuery eval_j(string hql) => eval_ut().CreateQuery(hql);
+    protected global::NHibernate.IQuery CreateQuery(string hql) => GetSession().CreateQuery(hql);
 
     /// <summary>
     ///     获取一个可由当前 NHibernate.ISession 管理的 SQL 查询
@@ -165,7 +165,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <returns> NHibernate.ISQLQuery </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:NHibernate.AssertionFailure" />
-    protected global::NHibernate.ISQLQuery eval_i(string sql) => eval_ut().CreateSQLQuery(sql);
+    protected global::NHibernate.ISQLQuery CreateSqlQuery(string sql) => GetSession().CreateSQLQuery(sql);
 
     /// <summary>
     ///     获取一个可由当前 NHibernate.ISession 管理的 SQL 查询
@@ -182,11 +182,11 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </exception>
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:NHibernate.AssertionFailure" />
-    protected global::NHibernate.ISQLQuery eval_f(string sql, string[] parameters, object[] parameterValues)
+    protected global::NHibernate.ISQLQuery CreateSqlQuery(string sql, string[] parameters, object[] parameterValues)
     {
         if(sql is null) throw new ArgumentException(nameof(sql));
 
-        ISQLQuery query = eval_i(sql);
+        ISQLQuery query = CreateSqlQuery(sql);
 
         if(parameters is null || parameters.Length == 0) return query;
         if(parameterValues is null) throw new ArgumentNullException(nameof(parameterValues));
@@ -206,14 +206,14 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 使指定的瞬时实例持久化
     /// </summary>
     /// <param name="entity"> 要持久化的实体 </param>
-    public void rd(T0 entity) => eval_ut().Persist(entity);
+    public void rd(T0 entity) => GetSession().Persist(entity);
 
     /// <summary>
     ///     创建一个 NHibernate.Criterion.ICriteria 查询实例
     /// </summary>
     /// <returns> NHibernate.Criterion.ICriteria </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
-    protected internal global::NHibernate.ICriteria eval_g() => eval_ut().CreateCriteria(eval_qo());
+    protected internal global::NHibernate.ICriteria CreateCriteria() => GetSession().CreateCriteria(GetEntityType());
 
     #region private
 
@@ -231,8 +231,8 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
         int num = NHibernateDao<T0>.IndexOfOrderBy(hql);
 
         return num == -1
-            ? eval_ut().CreateQuery("select count(*) " + hql)
-            : eval_ut().CreateQuery("select count(*) " + hql[..num]);
+            ? GetSession().CreateQuery("select count(*) " + hql)
+            : GetSession().CreateQuery("select count(*) " + hql[..num]);
     }
 
     /// <summary>
@@ -258,23 +258,23 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <summary>
     /// 提供 <see cref="T:NHibernate.ISession" /> 实例的接口
     /// </summary>
-    public global::NHibernate.ISession eval_ut() => aj.GetSession() ??
+    public global::NHibernate.ISession GetSession() => aj.GetSession() ??
             throw new System.InvalidOperationException($"[{GetType().FullName}] Could not get value from {typeof(INHibernateDataContext).FullName}");
 
     /// <summary>
     /// 缓存的 Session 包装器
     /// </summary>
-    public gh_eval_bkg eval_f() => _sessionWrapper ??= SessionWrapperFactory.eval_b(eval_ut());
+    public gh_eval_bkg GetSessionWrapper() => _sessionWrapper ??= SessionWrapperFactory.WrapSession(GetSession());
 
     /// <summary>
     /// 提供 ISession 实例的接口
     /// </summary>
-    public INHibernateDataContext eval_uu() => aj;
+    public INHibernateDataContext GetDataContext() => aj;
 
     /// <summary>
     /// 会话工厂接口
     /// </summary>
-    public global::NHibernate.ISessionFactory eval_uv() => ai;
+    public global::NHibernate.ISessionFactory GetSessionFactory() => ai;
 
     #endregion private
 
@@ -283,7 +283,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <summary>
     /// 要操作的实体类型
     /// </summary>
-    public System.Type eval_qo() => NHibernateDao<T0>.s_entityType;
+    public System.Type GetEntityType() => NHibernateDao<T0>.s_entityType;
 
     /// <summary>
     ///     获取单个实体
@@ -296,7 +296,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:System.ArgumentNullException" />
-    public T0 q8(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).SingleOrDefault();
+    public T0 q8(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).SingleOrDefault();
 
     /// <summary>
     ///     使用指定表达式异步获取单个实体
@@ -309,7 +309,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:System.ArgumentNullException" />
-    public System.Threading.Tasks.Task<T0> eval_q9(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).SingleOrDefaultAsync();
+    public System.Threading.Tasks.Task<T0> QuerySingleOrDefaultAsync(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).SingleOrDefaultAsync();
 
     /// <summary>
     ///     返回具有当前映射的指定实例 ID 的持久实例，如果不存在则返回 NULL
@@ -323,7 +323,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
-    public T0 a(object id) => (T0)eval_ut().Get(NHibernateDao<T0>.s_entityType, id);
+    public T0 a(object id) => (T0)GetSession().Get(NHibernateDao<T0>.s_entityType, id);
 
     /// <summary>
     ///     返回具有当前映射的指定实例 ID 的持久实例，如果不存在则返回 NULL
@@ -339,9 +339,9 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:System.ArgumentNullException" />
     /// <exception cref="T:System.Threading.Tasks.TaskCanceledException" />
-    public System.Threading.Tasks.Task<T0> eval_ra(object id) =>
+    public System.Threading.Tasks.Task<T0> GetByIdAsync(object id) =>
         id is null ? throw new System.ArgumentNullException(nameof(id)) :
-            eval_ut().GetAsync<T0>(id);
+            GetSession().GetAsync<T0>(id);
 
     /// <summary>获取指定表达式的第一个实体</summary>
     /// <param name="expression">提供获取该实体对象的标识及其实例内容</param>
@@ -351,7 +351,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:System.ArgumentNullException" />
     /// <exception cref="T:System.InvalidOperationException">没有满足条件的实体时</exception>
-    public System.Threading.Tasks.Task<T0> eval_q6(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).FirstAsync();
+    public System.Threading.Tasks.Task<T0> FirstAsync(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).FirstAsync();
 
     /// <summary>获取指定标识的单个实体</summary>
     /// <param name="id">要查询的实体类型关联的表的标识</param>
@@ -362,14 +362,14 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:System.ArgumentNullException" />
-    public System.Threading.Tasks.Task<T0> eval_q7(object id)
+    public System.Threading.Tasks.Task<T0> GetOrThrowAsync(object id)
     {
         if(id is null) throw new System.ArgumentNullException(nameof(id));
 
         return GetRequiredAsync();
 
         async System.Threading.Tasks.Task<T0> GetRequiredAsync() =>
-            await eval_ut().GetAsync<T0>(id) ?? throw new EntityNotFoundException(id, eval_qo(), null);
+            await GetSession().GetAsync<T0>(id) ?? throw new EntityNotFoundException(id, GetEntityType(), null);
     }
 
     /// <summary>获取指定标识的单个实体</summary>
@@ -380,12 +380,12 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
-    public T0 rp(object id) => ((T0)eval_ut().Get(NHibernateDao<T0>.s_entityType, id)) ?? throw new EntityNotFoundException(id, eval_qo(), null);
+    public T0 rp(object id) => ((T0)GetSession().Get(NHibernateDao<T0>.s_entityType, id)) ?? throw new EntityNotFoundException(id, GetEntityType(), null);
 
     /// <summary>
     ///     通过清理可缓存的数据并执行挂起的 SQL 语句来同步当前底层连接的状态。它不会正常提交底层事务。
     /// </summary>
-    public System.Threading.Tasks.Task eval_a1() => eval_ut().FlushAsync();
+    public System.Threading.Tasks.Task FlushAsync() => GetSession().FlushAsync();
 
     /// <summary>
     ///     获取具有当前映射的指定实例 ID 的持久实例
@@ -407,7 +407,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.HibernateException" />
     public T0 qv(object id) => id is null
         ? throw new System.ArgumentNullException(nameof(id))
-        : (T0)eval_ut().Load(eval_qo(), id);
+        : (T0)GetSession().Load(GetEntityType(), id);
 
     /// <summary>
     ///     获取具有当前映射的指定实例 ID 的持久实例
@@ -427,10 +427,10 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
-    public System.Threading.Tasks.Task<T0> eval_rb(object id) =>
+    public System.Threading.Tasks.Task<T0> LoadAsync(object id) =>
         id is null
             ? throw new System.ArgumentNullException(nameof(id))
-            : eval_ut().LoadAsync<T0>(id);
+            : GetSession().LoadAsync<T0>(id);
 
     /// <summary>
     ///     将具有指定标识的持久实例的状态加载到给定的实体中
@@ -456,7 +456,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     {
         if(id is null) throw new System.ArgumentNullException(nameof(id));
 
-        eval_ut().Load(entity, id);
+        GetSession().Load(entity, id);
 
         return entity;
     }
@@ -479,11 +479,11 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
-    public async System.Threading.Tasks.Task<T0> eval_rc(object id, T0 entity)
+    public async System.Threading.Tasks.Task<T0> LoadAsync(object id, T0 entity)
     {
         if(id is null) throw new System.ArgumentNullException(nameof(id));
 
-        await eval_ut().LoadAsync(entity, id);
+        await GetSession().LoadAsync(entity, id);
 
         return entity;
     }
@@ -503,9 +503,9 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:System.ObjectDisposedException" />
-    public T0 eval_qx(T0 entity)
+    public T0 RefreshEntity(T0 entity)
     {
-        eval_ut().Refresh(entity, global::NHibernate.LockMode.None);
+        GetSession().Refresh(entity, global::NHibernate.LockMode.None);
 
         return entity;
     }
@@ -526,7 +526,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     ///     如果查询返回超过1行结果
     /// </exception>
     protected internal T0 a(string hql, object value) =>
-            eval_ut().CreateQuery(hql).SetParameter(0, value).UniqueResult<T0>();
+            GetSession().CreateQuery(hql).SetParameter(0, value).UniqueResult<T0>();
 
     /// <summary>
     ///     通过query查询检索到的对象唯一性，如果没有查询到对象返回null.
@@ -545,7 +545,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </exception>
     protected internal T0 a(string hql, object[] parameterValues)
     {
-        ISession session = eval_ut();
+        ISession session = GetSession();
 
         IQuery query = session.CreateQuery(hql);
 
@@ -570,7 +570,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     {
         if(entities is null) return;
 
-        global::NHibernate.ISession session = eval_ut();
+        global::NHibernate.ISession session = GetSession();
 
         foreach(T0 item in entities)
             session.Save(an, item);
@@ -581,9 +581,9 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </summary>
     /// <param name="entities"> 将要控制的实例 </param>
     /// <returns> 异步操作 </returns>
-    public async System.Threading.Tasks.Task eval_re(System.Collections.Generic.IEnumerable<T0> entities)
+    public async System.Threading.Tasks.Task SaveEntitiesAsync(System.Collections.Generic.IEnumerable<T0> entities)
     {
-        global::NHibernate.ISession session = eval_ut();
+        global::NHibernate.ISession session = GetSession();
 
         foreach(T0 item in entities)
             await session.SaveAsync(item);
@@ -594,14 +594,14 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </summary>
     /// <param name="entity">将要控制的实例</param>
     /// <returns>如果成功则为已持久化的实例的标识</returns>
-    public object q2(T0 entity) => eval_ut().Save(an, (object)entity);
+    public object q2(T0 entity) => GetSession().Save(an, (object)entity);
 
     /// <summary>
     /// 持久化指定的实例
     /// </summary>
     /// <param name="entity">将要控制的实例</param>
     /// <returns>异步操作, 如果成功则为已持久化的实例的标识</returns>
-    public System.Threading.Tasks.Task<object> eval_rf(T0 entity) => eval_ut().SaveAsync(an, entity);
+    public System.Threading.Tasks.Task<object> SaveEntityAsync(T0 entity) => GetSession().SaveAsync(an, entity);
 
     /// <summary>
     ///  更新指定的实例 
@@ -611,7 +611,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     {
         if(entities is null) return;
 
-        global::NHibernate.ISession session = eval_ut();
+        global::NHibernate.ISession session = GetSession();
 
         foreach(T0 item in entities)
             session.Update(an, item);
@@ -622,9 +622,9 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </summary>
     /// <param name="entities"> 将要控制的实例 </param>
     /// <returns> 异步操作 </returns>
-    public async System.Threading.Tasks.Task eval_rg(System.Collections.Generic.IEnumerable<T0> entities)
+    public async System.Threading.Tasks.Task UpdateEntitiesAsync(System.Collections.Generic.IEnumerable<T0> entities)
     {
-        global::NHibernate.ISession session = eval_ut();
+        global::NHibernate.ISession session = GetSession();
 
         foreach(T0 item in entities)
             await session.UpdateAsync(item);
@@ -634,46 +634,46 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 更新指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
-    public void q5(T0 entity) => eval_ut().Update(an, (object)entity);
+    public void q5(T0 entity) => GetSession().Update(an, (object)entity);
 
     /// <summary>
     ///  更新指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
     /// <returns> 异步操作 </returns>
-    public System.Threading.Tasks.Task eval_rh(T0 entity) => eval_ut().UpdateAsync(an, entity);
+    public System.Threading.Tasks.Task UpdateEntityAsync(T0 entity) => GetSession().UpdateAsync(an, entity);
 
     /// <summary>
     /// 保存或更新指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
-    public void eval_q3(T0 entity) => eval_ut().SaveOrUpdate(an, entity);
+    public void SaveOrUpdate(T0 entity) => GetSession().SaveOrUpdate(an, entity);
 
     /// <summary>
     /// 保存或更新指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
     /// <returns> 异步操作 </returns>
-    public System.Threading.Tasks.Task eval_ri(T0 entity) => eval_ut().SaveOrUpdateAsync(an, entity);
+    public System.Threading.Tasks.Task SaveOrUpdateAsync(T0 entity) => GetSession().SaveOrUpdateAsync(an, entity);
 
     /// <summary>
     /// 从会话缓存中移除指定的实体
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
-    public void qt(T0 entity) => eval_ut().Evict(entity);
+    public void qt(T0 entity) => GetSession().Evict(entity);
 
     /// <summary>
     /// 删除指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
-    public void qr(T0 entity) => eval_ut().Delete(an, entity);
+    public void qr(T0 entity) => GetSession().Delete(an, entity);
 
     /// <summary>
     /// 删除指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
     /// <returns> 异步操作 </returns>
-    public System.Threading.Tasks.Task eval_rj(T0 entity) => eval_ut().DeleteAsync(an, entity);
+    public System.Threading.Tasks.Task DeleteEntityAsync(T0 entity) => GetSession().DeleteAsync(an, entity);
 
     /// <summary>
     ///  删除指定的实例 
@@ -683,7 +683,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     {
         if(entities is null) return;
 
-        ISession session = eval_ut();
+        ISession session = GetSession();
 
         using IEnumerator<T0> enumerator = entities.GetEnumerator();
 
@@ -700,11 +700,11 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </summary>
     /// <param name="entities"> 将要控制的实例 </param>
     /// <returns> 异步操作 </returns>
-    public async System.Threading.Tasks.Task eval_rk(System.Collections.Generic.IEnumerable<T0> entities)
+    public async System.Threading.Tasks.Task DeleteEntitiesAsync(System.Collections.Generic.IEnumerable<T0> entities)
     {
         if(entities is null) return;
 
-        ISession session = eval_ut();
+        ISession session = GetSession();
 
         foreach(T0 entry in entities)
             await session.DeleteAsync(an, entry);
@@ -724,7 +724,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:System.ArgumentNullException">
     /// </exception>
-    public int eval_f(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression)
+    public int DeleteWhere(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression)
     {
         int result;
         System.Collections.Generic.IList<T0> list = a(expression);
@@ -737,13 +737,13 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
         {
             if(list.Count == 1)
             {
-                eval_ut().Delete(an, list[0]);
+                GetSession().Delete(an, list[0]);
 
                 result = 1;
             }
             else
             {
-                ISession session = eval_ut();
+                ISession session = GetSession();
 
                 for(int i = 0; i < list.Count; ++i)
                     session.Delete(an, list[i]);
@@ -771,7 +771,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     ///     idStr 无法转换 id 类型时
     /// </exception>
     /// <exception cref="T:NHibernate.HibernateException" />
-    public int eval_h(string idStr)
+    public int DeleteByIdText(string idStr)
     {
         object id = null;
 
@@ -787,7 +787,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
                 $"Can not convert idStr '{idStr}' to {al.ReturnedClass.FullName}");
         }
 
-        return eval_ut().Delete(
+        return GetSession().Delete(
             string.Format("from {0} where {1} = ? ", an, am),
             id, al);
     }
@@ -802,7 +802,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     ///     受影响的条数
     /// </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
-    public int eval_ry(object id) => eval_ut().Delete(string.Format("from {0} where {1} = ? ", an, am), id, al);
+    public int DeleteById(object id) => GetSession().Delete(string.Format("from {0} where {1} = ? ", an, am), id, al);
 
     /// <summary>
     ///     移除指定标识的实体
@@ -814,7 +814,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     ///     受影响的行数
     /// </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
-    public int eval_rz(System.Collections.IEnumerable ids)
+    public int DeleteByIds(System.Collections.IEnumerable ids)
     {
         int result;
 
@@ -824,7 +824,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
         }
         else
         {
-            ISession session = eval_ut();
+            ISession session = GetSession();
 
             string databaseSqlL = string.Format("from {0} where {1} = ? ", an, am);
 
@@ -852,7 +852,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:NHibernate.AssertionFailure" />
     /// <exception cref="T:NHibernate.QueryException" />
-    public virtual System.Collections.Generic.IList<T0> h() => _findAllQuery.GetExecutableQuery(eval_ut()).List<T0>();
+    public virtual System.Collections.Generic.IList<T0> h() => _findAllQuery.GetExecutableQuery(GetSession()).List<T0>();
 
     /// <summary>
     ///     使用指定的 HQL 语句，返回查询的结果列表
@@ -861,21 +861,21 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <returns> 查询结果 </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:NHibernate.AssertionFailure" />
-    protected internal virtual System.Collections.Generic.IList<T0> k(string hql) => eval_ut().CreateQuery(hql).List<T0>();
+    protected internal virtual System.Collections.Generic.IList<T0> k(string hql) => GetSession().CreateQuery(hql).List<T0>();
 
     /// <summary>
     /// 获取指定标识集合对应的持久化对象
     /// </summary>
     /// <param name="ids"> 查询标识 </param>
     /// <returns> 持久化对象列表 </returns>
-    public System.Collections.Generic.IList<T0> eval_f(System.Collections.IEnumerable ids)
+    public System.Collections.Generic.IList<T0> GetByIds(System.Collections.IEnumerable ids)
     {
         System.Collections.Generic.IList<T0> result;
 
         if(ids is null)
             result = new System.Collections.Generic.List<T0>();
         else
-            result = _findByIdsQuery.GetExecutableQuery(eval_ut()).SetParameterList("identities", ids).List<T0>();
+            result = _findByIdsQuery.GetExecutableQuery(GetSession()).SetParameterList("identities", ids).List<T0>();
 
         return result;
     }
@@ -885,45 +885,45 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </summary>
     /// <param name="ids"> 查询标识 </param>
     /// <returns> 异步操作。持久化对象列表 </returns>
-    public async System.Threading.Tasks.Task<System.Collections.Generic.IList<T0>> eval_rq(System.Collections.IEnumerable ids)
+    public async System.Threading.Tasks.Task<System.Collections.Generic.IList<T0>> GetByIdsAsync(System.Collections.IEnumerable ids)
     {
         if(ids is null) return new System.Collections.Generic.List<T0>();
 
-        return await _findByIdsQuery.GetExecutableQuery(eval_ut()).SetParameterList("identities", ids).ListAsync<T0>();
+        return await _findByIdsQuery.GetExecutableQuery(GetSession()).SetParameterList("identities", ids).ListAsync<T0>();
     }
 
     /// <summary>
     /// 查询所有数据
     /// </summary>
     /// <returns> 异步操作。持久化对象列表 </returns>
-    public virtual System.Threading.Tasks.Task<System.Collections.Generic.IList<T0>> eval_a0() => _findAllQuery.GetExecutableQuery(eval_ut()).ListAsync<T0>();
+    public virtual System.Threading.Tasks.Task<System.Collections.Generic.IList<T0>> eval_a0() => _findAllQuery.GetExecutableQuery(GetSession()).ListAsync<T0>();
 
     /// <summary>
     /// 获取实体总数。
     /// </summary>
     /// <returns> 实体总数。 </returns>
-    public virtual int rl() => (int)_countQuery.GetExecutableQuery(eval_ut()).UniqueResult<long>();
+    public virtual int rl() => (int)_countQuery.GetExecutableQuery(GetSession()).UniqueResult<long>();
 
     /// <summary>
     /// 获取满足给定表达式的实体总数。
     /// </summary>
     /// <param name="expression"> 表达式，用于获取该实体对象的标识及其实例内容 </param>
     /// <returns> 满足条件的实体总数。 </returns>
-    public int rm(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).Count();
+    public int rm(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).Count();
 
     /// <summary>
     /// 查询满足给定表达式的持久化对象
     /// </summary>
     /// <param name="expression"> 表达式，用于获取该实体对象的标识及其实例内容 </param>
     /// <returns> 满足条件的实例列表 </returns>
-    public System.Collections.Generic.IList<T0> a(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).ToList();
+    public System.Collections.Generic.IList<T0> a(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).ToList();
 
     /// <summary>
     /// 异步查询满足给定表达式的持久化对象
     /// </summary>
     /// <param name="expression"> 表达式，用于获取该实体对象的标识及其实例内容 </param>
     /// <returns> 异步操作。满足条件的实例列表 </returns>
-    public System.Threading.Tasks.Task<System.Collections.Generic.List<T0>> eval_rr(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression).ToListAsync();
+    public System.Threading.Tasks.Task<System.Collections.Generic.List<T0>> ListAsync(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).ToListAsync();
 
     /// <summary>
     /// 查询是否存在指定的实体
@@ -943,7 +943,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 查询所有数据
     /// </summary>
     /// <returns>持久化对象列表</returns>
-    public virtual System.Linq.IQueryable<T0> eval_rs() => eval_ut().Query<T0>();
+    public virtual System.Linq.IQueryable<T0> eval_rs() => GetSession().Query<T0>();
 
     /// <summary>
     /// 查询所有数据
@@ -955,7 +955,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 查询满足指定表达式的持久化对象
     /// </summary>
     /// <returns> 满足条件的实例列表 </returns>
-    public virtual System.Linq.IQueryable<T0> rv(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_ut().Query<T0>().Where(expression);
+    public virtual System.Linq.IQueryable<T0> rv(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression);
 
     /// <summary>
     /// 移除满足给定表达式的实体。
@@ -966,7 +966,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <returns>
     /// 受影响的条数。
     /// </returns>
-    int IRepository<T0>.Delete(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => eval_f(expression);
+    int IRepository<T0>.Delete(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => DeleteWhere(expression);
 
     /// <summary>
     /// 获取HQL分项查询的结果
@@ -981,7 +981,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <returns>持久化对象列表</returns>
     protected internal System.Collections.Generic.IList<T0> a(string hql, int firstResult, int maxResults)
     {
-        global::NHibernate.IQuery query = eval_ut().CreateQuery(hql);
+        global::NHibernate.IQuery query = GetSession().CreateQuery(hql);
 
         QueryPagingExtensions.Range(query, firstResult, maxResults);
 
@@ -996,7 +996,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <returns> 持久化对象列表 </returns>
     public virtual System.Collections.Generic.IList<T0> a(int firstResult, int maxResults)
     {
-        global::NHibernate.IQuery query = eval_ut().CreateQuery(_fromHql);
+        global::NHibernate.IQuery query = GetSession().CreateQuery(_fromHql);
         QueryPagingExtensions.Range(query, firstResult, maxResults);
 
         return query.List<T0>();
@@ -1010,7 +1010,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// Priravio.Collections.Pagination.PaginatedResult&lt;T&gt;
     /// </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
-    public Priravio.Collections.Pagination.PaginatedResult<T0> eval_f(Priravio.Collections.Pagination.IPagination pagination) => this.eval_f(_fromHql, pagination);
+    public Priravio.Collections.Pagination.PaginatedResult<T0> GetPage(Priravio.Collections.Pagination.IPagination pagination) => this.GetPage(_fromHql, pagination);
 
     /// <summary>
     /// 使用指定的表达式和条件，进行分页查询
@@ -1023,14 +1023,14 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:System.ArgumentNullException">
     /// </exception>
     /// <exception cref="T:NHibernate.HibernateException" />
-    public Priravio.Collections.Pagination.PaginatedResult<T0> eval_f(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression, Priravio.Collections.Pagination.IPagination pagination)
+    public Priravio.Collections.Pagination.PaginatedResult<T0> GetPage(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression, Priravio.Collections.Pagination.IPagination pagination)
     {
         if(expression is null) throw new System.ArgumentNullException(nameof(expression));
 
         int pageIndex = new PagingPagination(pagination).PageNumber;
         int pageSize = new PagingPagination(pagination).PageSize;
 
-        System.Linq.IQueryable<T0> query = eval_ut().Query<T0>().Where(expression);
+        System.Linq.IQueryable<T0> query = GetSession().Query<T0>().Where(expression);
 
         int resultCount = query.Count();
 
@@ -1053,7 +1053,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:System.ArgumentNullException">
     /// </exception>
     /// <exception cref="T:NHibernate.HibernateException" />
-    public Priravio.Collections.Pagination.PaginatedResult<T0> eval_f(string queryString, Priravio.Collections.Pagination.IPagination pagination) =>
+    public Priravio.Collections.Pagination.PaginatedResult<T0> GetPage(string queryString, Priravio.Collections.Pagination.IPagination pagination) =>
         queryString is null
             ? throw new System.ArgumentNullException(nameof(queryString))
             : QueryPaginated(queryString, pagination);
@@ -1081,7 +1081,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
         if(resultCount == 0L)
             return new Priravio.Collections.Pagination.PaginatedResult<T0>(pageIndex, pageSize, (int)resultCount, null);
 
-        global::NHibernate.IQuery query = eval_ut().CreateQuery(hql).SetFirstResult(firstResult).SetMaxResults(pageSize);
+        global::NHibernate.IQuery query = GetSession().CreateQuery(hql).SetFirstResult(firstResult).SetMaxResults(pageSize);
         global::NHibernate.IFutureEnumerable<T0> result = query.Future<T0>();
 
         return result is null
@@ -1108,14 +1108,14 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </summary>
     /// <param name="entity"> 指定的目标对象 </param>
     /// <returns> <code>entity</code> 的持久化实例 </returns>
-    public T0 qy(T0 entity) => eval_ut().Merge(an, entity);
+    public T0 qy(T0 entity) => GetSession().Merge(an, entity);
 
     /// <summary>
     /// 获取指定对象的标识
     /// </summary>
     /// <param name="entity"> 指定对象 </param>
     /// <returns> 指定对象的标识 </returns>
-    public object eval_qz(T0 entity) => eval_ut().GetIdentifier(entity);
+    public object GetIdentifier(T0 entity) => GetSession().GetIdentifier(entity);
 
     /// <summary>
     /// 手动将指定对象分配给指定的标识对象
@@ -1127,18 +1127,18 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:System.ArgumentNullException">
     ///     当参数 obj 为 null 时
     /// </exception>
-    public void eval_q0(T0 obj, object id)
+    public void SetIdentifier(T0 obj, object id)
     {
         if(obj is null) throw new System.ArgumentNullException(nameof(obj));
 
-        eval_ut().GetSessionImplementation().GetEntityPersister(an, obj).SetIdentifier(obj, id);
+        GetSession().GetSessionImplementation().GetEntityPersister(an, obj).SetIdentifier(obj, id);
     }
 
     /// <summary>
     /// 强制一次将所有挂起的数据提交到持久化中心，这仅在使用显式flush模式时有效
     /// 更多信息可查看NHibernate.FlushMode
     /// </summary>
-    public void qu() => eval_ut().Flush();
+    public void qu() => GetSession().Flush();
 
     #endregion implement
 

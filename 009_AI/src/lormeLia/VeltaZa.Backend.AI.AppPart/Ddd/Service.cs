@@ -15,11 +15,11 @@ internal abstract class Service : ApplicationServiceBase
 
     protected BusinessException Error(string message)
     {
-        return eval_c(message);
+        return CreateBusinessException(message);
     }
 
     protected BusinessException Error(string message, Exception innerException)
     {
-        return eval_c(message, innerException);
+        return CreateBusinessException(message, innerException);
     }
 }

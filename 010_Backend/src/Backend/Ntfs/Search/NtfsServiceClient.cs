@@ -7,5 +7,5 @@ namespace VeltaZa.Backend.FileSystem.Ntfs;
 /// VolumeProvider; no volume until its start has listed them.</summary>
 internal class NtfsServiceClient(VolumeProvider volumes)
 {
-    public NtfsServiceState State => new(volumes.GetUsnIndexes().Select(x => new NtfsVolumeState(x.eval_d)).ToArray());
+    public NtfsServiceState State => new(volumes.GetUsnIndexes().Select(x => new NtfsVolumeState(x.Volume)).ToArray());
 }

@@ -10,7 +10,7 @@ internal partial class UsnIndex
 {
     public static string GetFileName(VolumeInfo volume)
     {
-        return VolumeIndexAccessor.eval_b(volume);
+        return VolumeIndexAccessor.GetFileName(volume);
     }
 
     public Task<PaginatedResult<ScoredItem<UsnRecordListItem>>?> SearchAsync(UsnSearchRequest request, IUsnSearcher searcher)

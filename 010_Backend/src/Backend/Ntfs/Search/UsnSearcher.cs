@@ -16,11 +16,11 @@ internal sealed class UsnSearcher(VolumeProvider volumes) : IUsnSearcher
 
     public async Task<PaginatedResult<ScoredItem<UsnRecordListItem>>?> SearchAsync(UsnIndex index, UsnSearchRequest request)
     {
-        var accessor = volumes.eval_e(index.eval_d);
+        var accessor = volumes.FindAccessor(index.Volume);
         if (accessor is null)
             return null;
         var query = new VolumeNameSearchRequest(request.Filter.Query.Keyword ?? "", request.Pagination);
-        var page = await accessor.eval_c(query, _scope);
+        var page = await accessor.SearchByNameAsync(query, _scope);
         var items = page
             .Where(hit => request.Scope is null || request.Scope.Contains(hit.a.Path))
             .Select(hit => new ScoredItem<UsnRecordListItem>(hit.a, hit.b))

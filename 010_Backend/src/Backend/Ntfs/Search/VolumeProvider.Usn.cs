@@ -8,12 +8,12 @@ internal partial class VolumeProvider
 {
     public UsnIndex? GetUsnIndex(VolumeInfo volume)
     {
-        return eval_f(volume);
+        return FindIndex(volume);
     }
 
     /// <summary>The volumes' indexes; none before the start (eval_bn) has listed the volumes.</summary>
     public UsnIndex[] GetUsnIndexes()
     {
-        return _snapshot is null ? [] : eval_a();
+        return _snapshot is null ? [] : GetIndexes();
     }
 }

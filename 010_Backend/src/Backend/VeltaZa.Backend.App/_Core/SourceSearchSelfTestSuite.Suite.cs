@@ -31,23 +31,23 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
         new x
         {
             a = "source-search",
-            eval_b = "Source and search",
-            eval_c = "Adds a source folder, finds its words with SearchV2 and removes the source.",
-            eval_d = 1,
-            eval_f = eval_a.a,
-            eval_g = TimeSpan.Zero,
-            eval_j = "rankingtoken",
+            Name = "Source and search",
+            Description = "Adds a source folder, finds its words with SearchV2 and removes the source.",
+            SourceCount = 1,
+            Kind = eval_a.a,
+            SourceDelay = TimeSpan.Zero,
+            RankingWord = "rankingtoken",
         },
         new x
         {
             a = "source-search-multi",
-            eval_b = "Several sources and search",
-            eval_c = "Adds three source folders (with files of an excluded kind), finds each one's words with SearchV2 and removes them.",
-            eval_d = 3,
-            eval_f = eval_a.eval_b,
-            eval_g = TimeSpan.FromSeconds(1),
-            eval_j = "rankingtoken",
-            eval_k = true,
+            Name = "Several sources and search",
+            Description = "Adds three source folders (with files of an excluded kind), finds each one's words with SearchV2 and removes them.",
+            SourceCount = 3,
+            Kind = eval_a.eval_b,
+            SourceDelay = TimeSpan.FromSeconds(1),
+            RankingWord = "rankingtoken",
+            IsExtended = true,
         },
     ];
 
@@ -65,10 +65,10 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
         {
             Id = scenario.a,
             Category = "source-search",
-            DisplayName = scenario.eval_b,
-            Description = scenario.eval_c,
-            IsRecommended = !scenario.eval_k,
-            IsExtended = scenario.eval_k
+            DisplayName = scenario.Name,
+            Description = scenario.Description,
+            IsRecommended = !scenario.IsExtended,
+            IsExtended = scenario.IsExtended
         });
     }
 
@@ -83,14 +83,14 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
         return (kind + sourceKey + scenarioKey).Replace("-", string.Empty).ToLowerInvariant();
     }
 
-    private Task eval_b(Func<Task<bool>> condition, string timeoutMessage)
+    private Task WaitForAsync(Func<Task<bool>> condition, string timeoutMessage)
     {
         return WaitUntilAsync(condition, timeoutMessage);
     }
 
     private async Task<JsonElement> PostAsync(string route, object body)
     {
-        var baseAddress = fl.eval_jv()?.eval_b() ?? throw new InvalidOperationException("Remote API proxy context is missing.");
+        var baseAddress = fl.GetCurrent()?.GetBaseAddress() ?? throw new InvalidOperationException("Remote API proxy context is missing.");
         using var client = new HttpClient();
         using var response = await client.PostAsJsonAsync(new Uri(baseAddress, route), body, fo);
         var content = await response.Content.ReadAsStringAsync();
@@ -120,19 +120,19 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     {
         public required string a { get; init; }
 
-        public required string eval_b { get; init; }
+        public required string Name { get; init; }
 
-        public required string eval_c { get; init; }
+        public required string Description { get; init; }
 
-        public required int eval_d { get; init; }
+        public required int SourceCount { get; init; }
 
-        public eval_a eval_f { get; init; }
+        public eval_a Kind { get; init; }
 
-        public TimeSpan eval_g { get; init; }
+        public TimeSpan SourceDelay { get; init; }
 
-        public required string eval_j { get; init; }
+        public required string RankingWord { get; init; }
 
-        public bool eval_k { get; init; }
+        public bool IsExtended { get; init; }
     }
 
     /// <summary>A source folder written for a scenario and the words of its files.</summary>
@@ -148,21 +148,21 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 
         public required string a { get; init; }
 
-        public required string eval_b { get; init; }
+        public required string RootDirectory { get; init; }
 
-        public required string eval_c { get; init; }
+        public required string PathSegment { get; init; }
 
-        public required string eval_d { get; init; }
+        public required string FileName { get; init; }
 
-        public required string eval_e { get; init; }
+        public required string ContentWord { get; init; }
 
-        public required string eval_f { get; init; }
+        public required string NameContentWord { get; init; }
 
-        public required string eval_g { get; init; }
+        public required string PathContentWord { get; init; }
 
-        public required string eval_h { get; init; }
+        public required string PrimaryFile { get; init; }
 
-        public required string eval_i { get; init; }
+        public required string NestedFile { get; init; }
     }
 
     /// <summary>A scenario's run: its key, the suite and the reporter.</summary>
@@ -170,22 +170,22 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     {
         public string gz;
 
-        public SourceSearchSelfTestSuite eval_b;
+        public SourceSearchSelfTestSuite Suite;
 
-        public SelfTestScenarioContext eval_c;
+        public SelfTestScenarioContext Reporter;
 
-        public bool eval_d(x scenario)
+        public bool IsScenario(x scenario)
         {
             return scenario.a == gz;
         }
 
         /// <summary>The back end's start is complete (its startup status).</summary>
-        public async Task eval_d()
+        public async Task VerifyStartupAsync()
         {
             JsonElement state = default;
-            await eval_b.eval_b(async () =>
+            await Suite.WaitForAsync(async () =>
             {
-                state = (await eval_b.PostAsync("api/Startup/GetStartupStatusDetail", new { })).GetProperty("startupState");
+                state = (await Suite.PostAsync("api/Startup/GetStartupStatusDetail", new { })).GetProperty("startupState");
                 return state.GetProperty("status").GetString() != "Starting";
             }, "The back end is still starting.");
             SelfTestScenarioContext.eval_a(state.GetProperty("status").GetString() == "Completed", "The back end's start did not complete: " + state.GetRawText());
@@ -195,19 +195,19 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     /// <summary>A scenario's sources and what their searches find.</summary>
     private sealed class eval_i
     {
-        public eval_h eval_c;
+        public eval_h Run;
 
         public x hc;
 
-        public z eval_b;
+        public z Workspace;
 
-        public async Task eval_d()
+        public async Task VerifySearchesAsync()
         {
-            foreach (var source in eval_b.eval_h())
+            foreach (var source in Workspace.GetSources())
             {
-                foreach (var word in new[] { source.eval_e, source.eval_g })
+                foreach (var word in new[] { source.ContentWord, source.PathContentWord })
                 {
-                    var result = await eval_c.eval_b.PollRemoteAsync(default, word, null, null, found => found != null);
+                    var result = await Run.Suite.PollRemoteAsync(default, word, null, null, found => found != null);
                     SelfTestScenarioContext.eval_a(result != null, "SearchV2 found nothing for '" + word + "' (source " + source.a + ").");
                 }
             }
@@ -216,39 +216,39 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 
     private sealed class eval_j
     {
-        public eval_i eval_b;
+        public eval_i Sources;
 
-        public int eval_a;
+        public int AddedCount;
     }
 
     /// <summary>Adds one source folder to the back end.</summary>
     private sealed class eval_k
     {
-        public eval_j eval_b;
+        public eval_j Step;
 
         public y hf;
 
-        public async Task eval_c()
+        public async Task AddSourceAsync()
         {
-            var suite = eval_b.eval_b.eval_c.eval_b;
-            await suite.PostAsync("api/search-sources/add", new { path = hf.eval_b });
-            var source = await suite.FindSourceAsync(hf.eval_b);
-            SelfTestScenarioContext.eval_a(source != null, "Source '" + hf.eval_b + "' is not listed after it was added.");
-            eval_b.eval_b.eval_b.eval_g().Add(source);
-            eval_b.eval_a++;
+            var suite = Step.Sources.Run.Suite;
+            await suite.PostAsync("api/search-sources/add", new { path = hf.RootDirectory });
+            var source = await suite.FindSourceAsync(hf.RootDirectory);
+            SelfTestScenarioContext.eval_a(source != null, "Source '" + hf.RootDirectory + "' is not listed after it was added.");
+            Step.Sources.Workspace.GetAddedSources().Add(source);
+            Step.AddedCount++;
         }
     }
 
     /// <summary>Whether a removed source is gone from the back end's list.</summary>
     private sealed class eval_n
     {
-        public SourceSearchSelfTestSuite eval_b;
+        public SourceSearchSelfTestSuite Suite;
 
         public FileSystemSource hk;
 
-        public async Task<bool> eval_c()
+        public async Task<bool> IsRemovedAsync()
         {
-            return await eval_b.FindSourceAsync(hk.Directory) == null;
+            return await Suite.FindSourceAsync(hk.Directory) == null;
         }
     }
 }

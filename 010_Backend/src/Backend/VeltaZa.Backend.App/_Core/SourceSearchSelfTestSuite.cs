@@ -10,7 +10,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
  private sealed partial class y
 {
 
-  public required string eval_j
+  public required string RankingFile
   {
     get
     {
@@ -23,7 +23,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     }
   }
 
-  public required int eval_k
+  public required int RankingCount
   {
     get
     {
@@ -36,7 +36,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     }
   }
 
-  public string eval_l
+  public string ExcludedFile
   {
     get
     {
@@ -49,7 +49,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     }
   }
 
-  public string eval_m
+  public string ExcludedWord
   {
     get
     {
@@ -71,26 +71,26 @@ private  sealed class z
   private readonly System.Collections.Generic.List<SourceSearchSelfTestSuite.y> sources = new System.Collections.Generic.List<SourceSearchSelfTestSuite.y>();
   private readonly System.Collections.Generic.List<FileSystemSource> results = new System.Collections.Generic.List<FileSystemSource>();
 
-  public void eval_f()
+  public void CreateSources()
   {
-    System.IO.Directory.CreateDirectory(this.eval_j());
+    System.IO.Directory.CreateDirectory(this.GetRootPath());
 
-    for (int index = 0; index < this.eval_i().eval_d; index++)
+    for (int index = 0; index < this.GetScenario().SourceCount; index++)
     {
-      this.eval_h().Add(this.CreateSource(index));
+      this.GetSources().Add(this.CreateSource(index));
     }
   }
 
-  public void eval_e()
+  public void DeleteRootDirectory()
   {
-    if (!System.IO.Directory.Exists(this.eval_j()))
+    if (!System.IO.Directory.Exists(this.GetRootPath()))
     {
       return;
     }
 
     try
     {
-      System.IO.Directory.Delete(this.eval_j(), true);
+      System.IO.Directory.Delete(this.GetRootPath(), true);
     }
 
     catch
@@ -102,28 +102,28 @@ private  sealed class z
   private SourceSearchSelfTestSuite.y CreateSource(int index)
   {
     string sourceKey = $"source{index + 1}";
-    string pathSegment = SourceSearchSelfTestSuite.a(sourceKey, "path", this.eval_i().a);
-    string fileName = SourceSearchSelfTestSuite.a(sourceKey, "name", this.eval_i().a);
-    string content = SourceSearchSelfTestSuite.a(sourceKey, "content", this.eval_i().a);
-    string nameContent = SourceSearchSelfTestSuite.a(sourceKey, "namecontent", this.eval_i().a);
-    string pathContent = SourceSearchSelfTestSuite.a(sourceKey, "pathcontent", this.eval_i().a);
-    string excluded = SourceSearchSelfTestSuite.a(sourceKey, "excluded", this.eval_i().a);
-    string rootDirectory = System.IO.Path.Combine(this.eval_j(), sourceKey + "_" + SourceSearchSelfTestSuite.a(sourceKey, "root", this.eval_i().a));
+    string pathSegment = SourceSearchSelfTestSuite.a(sourceKey, "path", this.GetScenario().a);
+    string fileName = SourceSearchSelfTestSuite.a(sourceKey, "name", this.GetScenario().a);
+    string content = SourceSearchSelfTestSuite.a(sourceKey, "content", this.GetScenario().a);
+    string nameContent = SourceSearchSelfTestSuite.a(sourceKey, "namecontent", this.GetScenario().a);
+    string pathContent = SourceSearchSelfTestSuite.a(sourceKey, "pathcontent", this.GetScenario().a);
+    string excluded = SourceSearchSelfTestSuite.a(sourceKey, "excluded", this.GetScenario().a);
+    string rootDirectory = System.IO.Path.Combine(this.GetRootPath(), sourceKey + "_" + SourceSearchSelfTestSuite.a(sourceKey, "root", this.GetScenario().a));
     System.IO.Directory.CreateDirectory(rootDirectory);
     string primaryFile = System.IO.Path.Combine(rootDirectory, fileName + ".txt");
     string nestedDirectory = System.IO.Path.Combine(rootDirectory, pathSegment);
     System.IO.Directory.CreateDirectory(nestedDirectory);
     string nestedFile = System.IO.Path.Combine(nestedDirectory, sourceKey + ".md");
     string rankingFile = System.IO.Path.Combine(rootDirectory, "ranking_" + sourceKey + ".md");
-    System.IO.File.WriteAllText(primaryFile, string.Join(System.Environment.NewLine, "workflow primary file for " + this.eval_i().a, "token " + content, "token " + nameContent, "preview anchor " + content, "combined anchor " + nameContent), System.Text.Encoding.UTF8);
-    System.IO.File.WriteAllText(nestedFile, string.Join(System.Environment.NewLine, "workflow nested file for " + this.eval_i().a, "token " + pathContent, "path anchor " + pathContent), System.Text.Encoding.UTF8);
-    int rankingCount = System.Math.Max(1, this.eval_i().eval_d - index) * 5;
-    System.IO.File.WriteAllText(rankingFile, string.Join(" ", System.Linq.Enumerable.Repeat(this.eval_i().eval_j, rankingCount)), System.Text.Encoding.UTF8);
+    System.IO.File.WriteAllText(primaryFile, string.Join(System.Environment.NewLine, "workflow primary file for " + this.GetScenario().a, "token " + content, "token " + nameContent, "preview anchor " + content, "combined anchor " + nameContent), System.Text.Encoding.UTF8);
+    System.IO.File.WriteAllText(nestedFile, string.Join(System.Environment.NewLine, "workflow nested file for " + this.GetScenario().a, "token " + pathContent, "path anchor " + pathContent), System.Text.Encoding.UTF8);
+    int rankingCount = System.Math.Max(1, this.GetScenario().SourceCount - index) * 5;
+    System.IO.File.WriteAllText(rankingFile, string.Join(" ", System.Linq.Enumerable.Repeat(this.GetScenario().RankingWord, rankingCount)), System.Text.Encoding.UTF8);
     string excludedFile = null;
-    if (this.eval_i().eval_f == SourceSearchSelfTestSuite.eval_a.eval_b)
+    if (this.GetScenario().Kind == SourceSearchSelfTestSuite.eval_a.eval_b)
     {
       excludedFile = System.IO.Path.Combine(rootDirectory, "excluded_" + pathSegment + ".log");
-      System.IO.File.WriteAllText(excludedFile, string.Join(System.Environment.NewLine, "workflow excluded file for " + this.eval_i().a, "token " + excluded), System.Text.Encoding.UTF8);
+      System.IO.File.WriteAllText(excludedFile, string.Join(System.Environment.NewLine, "workflow excluded file for " + this.GetScenario().a, "token " + excluded), System.Text.Encoding.UTF8);
     }
 
     return new SourceSearchSelfTestSuite.y
@@ -131,67 +131,67 @@ private  sealed class z
 
       a = sourceKey,
 
-      eval_b = rootDirectory,
+      RootDirectory = rootDirectory,
 
-      eval_c = pathSegment,
+      PathSegment = pathSegment,
 
-      eval_d = fileName,
+      FileName = fileName,
 
-      eval_e = content,
+      ContentWord = content,
 
-      eval_f = nameContent,
+      NameContentWord = nameContent,
 
-      eval_g = pathContent,
+      PathContentWord = pathContent,
 
-      eval_h = primaryFile,
+      PrimaryFile = primaryFile,
 
-      eval_i = nestedFile,
+      NestedFile = nestedFile,
 
-      eval_j = rankingFile,
+      RankingFile = rankingFile,
 
-      eval_k = rankingCount,
+      RankingCount = rankingCount,
 
-      eval_l = excludedFile,
+      ExcludedFile = excludedFile,
 
-      eval_m = excludedFile == null ? null : excluded
+      ExcludedWord = excludedFile == null ? null : excluded
     };
   }
 
-  public string eval_j()
+  public string GetRootPath()
   {
     return this.rootPath;
   }
 
-  public void eval_e(string A_0)
+  public void SetRootPath(string A_0)
   {
      {this.rootPath = A_0;}
   }
 
-  public SourceSearchSelfTestSuite.x eval_i()
+  public SourceSearchSelfTestSuite.x GetScenario()
   {
     return this.scenario;
   }
 
-  public void eval_e(SourceSearchSelfTestSuite.x A_0)
+  public void SetScenario(SourceSearchSelfTestSuite.x A_0)
   {
      {this.scenario = A_0;}
   }
 
-  public System.Collections.Generic.List<SourceSearchSelfTestSuite.y> eval_h()
+  public System.Collections.Generic.List<SourceSearchSelfTestSuite.y> GetSources()
   {
     return this.sources;
   }
 
-  public System.Collections.Generic.List<FileSystemSource> eval_g()
+  public System.Collections.Generic.List<FileSystemSource> GetAddedSources()
   {
     return this.results;
   }
 
-  public static SourceSearchSelfTestSuite.z eval_e(string A_0, SourceSearchSelfTestSuite.x A_1)
+  public static SourceSearchSelfTestSuite.z Create(string A_0, SourceSearchSelfTestSuite.x A_1)
   {
     SourceSearchSelfTestSuite.z result = new SourceSearchSelfTestSuite.z();
-    result.eval_e(A_0);
-    result.eval_e(A_1);
+    result.SetRootPath(A_0);
+    result.SetScenario(A_1);
     return result;
   }
 }
@@ -208,27 +208,27 @@ private  sealed class eval_e
     return this.entries;
   }
 
-  public void eval_a(System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> A_0)
+  public void SetEntries(System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> A_0)
   {
      {this.entries = A_0;}
   }
 
-  public System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement> eval_d()
+  public System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement> GetProperties()
   {
     return this.properties;
   }
 
-  public void eval_a(System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement> A_0)
+  public void SetProperties(System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement> A_0)
   {
      {this.properties = A_0;}
   }
 
-  public gh_eval_acc eval_a()
+  public gh_eval_acc GetPagination()
   {
     return this.context;
   }
 
-  public void eval_a(gh_eval_acc A_0)
+  public void SetPagination(gh_eval_acc A_0)
   {
      {this.context = A_0;}
   }
@@ -268,14 +268,14 @@ private  sealed class eval_f
     SourceSearchSelfTestSuite.aa.gu = new SourceSearchSelfTestSuite.aa();
   }
 
- internal int eval_b(SourceSearchSelfTestSuite.y A_0)
+ internal int GetRankingCount(SourceSearchSelfTestSuite.y A_0)
   {
-    return A_0.eval_k;
+    return A_0.RankingCount;
   }
 
- internal string eval_a(SourceSearchSelfTestSuite.y A_0)
+ internal string GetRankingFile(SourceSearchSelfTestSuite.y A_0)
   {
-    return A_0.eval_j;
+    return A_0.RankingFile;
   }
 }
 }

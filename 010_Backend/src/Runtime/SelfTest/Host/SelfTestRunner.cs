@@ -34,7 +34,7 @@ internal class SelfTestRunner(
 
     private readonly object syncRoot = new object();
 
-    public IReadOnlyList<SelfTestScenarioInfo> eval_b()
+    public IReadOnlyList<SelfTestScenarioInfo> GetAvailableScenarios()
     {
         using (IServiceScope scope = this.scopeFactory.CreateScope())
         {
@@ -42,7 +42,7 @@ internal class SelfTestRunner(
         }
     }
 
-    public async Task<EvalRunSummary> eval_b(SelfTestRunRequest request)
+    public async Task<EvalRunSummary> StartRunAsync(SelfTestRunRequest request)
     {
         IReadOnlyList<SelfTestScenarioInfo> scenarios = this.ResolveScenarios(request);
         string runId = Guid.NewGuid().ToString("N");
@@ -67,7 +67,7 @@ internal class SelfTestRunner(
         return CloneSummary(run);
     }
 
-    public Task<EvalRunDetail> eval_a(string runId)
+    public Task<EvalRunDetail> GetRunAsync(string runId)
     {
         lock (this.syncRoot)
         {
@@ -75,14 +75,14 @@ internal class SelfTestRunner(
         }
     }
 
-    public IReadOnlyList<EvalRunSummary> eval_a()
+    public IReadOnlyList<EvalRunSummary> GetRecentRuns()
     {
         return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Take(System.Linq.Enumerable.OrderByDescending(this.runs.Values, run => run.StartedAtUtc), 20), run => CloneSummary(run)));
     }
 
     private IReadOnlyList<SelfTestScenarioInfo> ResolveScenarios(SelfTestRunRequest request)
     {
-        IReadOnlyList<SelfTestScenarioInfo> available = this.eval_b();
+        IReadOnlyList<SelfTestScenarioInfo> available = this.GetAvailableScenarios();
         if (request.ScenarioIds == null || request.ScenarioIds.Length == 0)
         {
             return available;
@@ -147,8 +147,8 @@ internal class SelfTestRunner(
             {
                 RemoteApiProxyContextAccessor target = ServiceProviderServiceExtensions.GetRequiredService<RemoteApiProxyContextAccessor>(scope.ServiceProvider);
                 RemoteApiProxyContext targetOptions = new RemoteApiProxyContext();
-                targetOptions.eval_b(baseUrl);
-                target.eval_jw(targetOptions);
+                targetOptions.SetBaseAddress(baseUrl);
+                target.SetCurrent(targetOptions);
                 ISelfTestScenarioSuite suite = System.Linq.Enumerable.Single(ServiceProviderServiceExtensions.GetServices<ISelfTestScenarioSuite>(scope.ServiceProvider), candidate => candidate.eval_a.Equals(scenario.Category, StringComparison.OrdinalIgnoreCase));
                 this.UpdateRun(runId, run =>
                 {
@@ -198,7 +198,7 @@ internal class SelfTestRunner(
                 scenario.Steps.Add(step);
             }
         });
-        this.eventPublisher.eval_a(eventName, new EvalRunEvent
+        this.eventPublisher.PublishAsync(eventName, new EvalRunEvent
         {
             EventName = eventName,
             RunId = runId,
@@ -224,7 +224,7 @@ internal class SelfTestRunner(
 
     private Task PublishScenarioEventAsync(string eventName, string runId, string scenarioId, SelfTestScenarioStatus status, string message)
     {
-        return this.eventPublisher.eval_a(eventName, new EvalRunEvent
+        return this.eventPublisher.PublishAsync(eventName, new EvalRunEvent
         {
             EventName = eventName,
             RunId = runId,
@@ -251,7 +251,7 @@ internal class SelfTestRunner(
                 run.Logs.RemoveRange(0, run.Logs.Count - 400);
             }
         });
-        this.eventPublisher.eval_a("RunLogAppended", new EvalRunEvent
+        this.eventPublisher.PublishAsync("RunLogAppended", new EvalRunEvent
         {
             EventName = "RunLogAppended",
             RunId = runId,
@@ -263,7 +263,7 @@ internal class SelfTestRunner(
 
     private async Task PublishRunEventAsync(string eventName, EvalRunDetail run, string message)
     {
-        await this.eventPublisher.eval_a(eventName, new EvalRunEvent
+        await this.eventPublisher.PublishAsync(eventName, new EvalRunEvent
         {
             EventName = eventName,
             RunId = run.RunId,

@@ -61,9 +61,9 @@ internal partial class WorkflowAiCatalog
         this.proxyContextAccessor = proxyContextAccessor;
     }
 
-    string ISelfTestScenarioSuite.eval_a => this.eval_lm();
+    string ISelfTestScenarioSuite.eval_a => this.GetCategory();
 
-    private string eval_lm()
+    private string GetCategory()
     {
         return "ai-workflow";
     }

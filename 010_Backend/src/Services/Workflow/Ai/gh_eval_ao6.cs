@@ -17,7 +17,7 @@ internal partial class WorkflowAiCatalog : ISelfTestScenarioSuite
       return new SelfTestScenarioInfo()
       {
         Id = template.Id,
-        Category = this.eval_lm(),
+        Category = this.GetCategory(),
         DisplayName = template.DisplayName,
         Description = template.Description,
         IsRecommended = template.IsRecommended

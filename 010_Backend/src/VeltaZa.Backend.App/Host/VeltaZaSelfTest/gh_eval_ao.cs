@@ -98,7 +98,7 @@ internal sealed class SelfTestScenarioContext : IDisposable
     // The names the source/search suite (SourceSearchSelfTestSuite) and the face suite call.
     public string WorkDirectory => _rootDirectory;
 
-    public string eval_a() => _rootDirectory;
+    public string GetRootDirectory() => _rootDirectory;
 
     public Task eval_a(string stepId, string title, Func<Task> step) => RunStepAsync(stepId, title, step);
 

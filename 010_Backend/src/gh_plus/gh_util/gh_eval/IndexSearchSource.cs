@@ -21,13 +21,13 @@ class IndexSearchSource : ISearchSource, gh_eval_aam
 
 	public async Task<IPagedResult<FileSearchResultEntry>> eval_ls(SearchContext context)
 	{
-		SearchTreeQueries.eval_d(context.eval_q().Query);
-		SearchQueryResult searchResult = await context.eval_m().Invoke(context.eval_q().Query, context.eval_q().Pagination);
+		SearchTreeQueries.eval_d(context.GetRequest().Query);
+		SearchQueryResult searchResult = await context.GetSearchQuery().Invoke(context.GetRequest().Query, context.GetRequest().Pagination);
 		if (searchResult == null)
 		{
 			return null;
 		}
-		FileSearchResultEntry[] items = await context.eval_l().Invoke(searchResult.Hits);
+		FileSearchResultEntry[] items = await context.GetResolveResults().Invoke(searchResult.Hits);
 		return new PaginatedResult<FileSearchResultEntry>(new gh_eval_aca(searchResult.Pagination.SkipCount, searchResult.Pagination.TakeCount, 1000), searchResult.TotalCount, items);
 	}
 }

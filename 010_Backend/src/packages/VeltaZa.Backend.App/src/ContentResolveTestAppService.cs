@@ -8,7 +8,7 @@ internal class ContentResolveTestAppService(IServiceProvider serviceProvider, Fi
     public async Task<string> ResolveByPath(ContentResolveTestInput model)
     {
         ArgumentNullException.ThrowIfNull(model);
-        var result = await fileTextReader.eval_a(model.Path, ContentResolveOptions.Default);
-        return result.eval_c;
+        var result = await fileTextReader.ReadTextAsync(model.Path, ContentResolveOptions.Default);
+        return result.Text;
     }
 }

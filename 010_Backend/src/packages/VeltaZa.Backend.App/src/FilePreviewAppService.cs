@@ -26,8 +26,8 @@ internal class FilePreviewAppService(IServiceProvider serviceProvider, FileTextR
 
     public async Task<string> GetFileTextByPath(string path)
     {
-        var result = await fileTextReader.eval_a(path, ContentResolveOptions.Default);
-        return result.eval_c;
+        var result = await fileTextReader.ReadTextAsync(path, ContentResolveOptions.Default);
+        return result.Text;
     }
 
     /// <summary>The keywords marked by the text highlighter of the span search (TextHighlighter); a text without them as it is.</summary>

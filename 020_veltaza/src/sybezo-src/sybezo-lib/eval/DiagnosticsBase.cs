@@ -10,17 +10,17 @@ namespace VeltaZa.Chronicle.Auth;
 
 internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnosticsProvider, ICloneable, ILogger
 {
-    protected readonly int eval_a;
-    protected readonly IServiceScopeContext eval_b;
-    protected List<IDiagnostics> eval_c;
-    protected readonly Type eval_d;
+    protected readonly int Level;
+    protected readonly IServiceScopeContext Context;
+    protected List<IDiagnostics> Children;
+    protected readonly Type OwnerType;
 
-    protected readonly string eval_e;
-    protected readonly string eval_f;
+    protected readonly string Name;
+    protected readonly string TracePath;
 
-    protected readonly ILoggerFactory eval_g;
-    protected readonly DiagnosticsBase? eval_h;
-    protected readonly ILogger eval_i;
+    protected readonly ILoggerFactory LoggerFactory;
+    protected readonly DiagnosticsBase? Parent;
+    protected readonly ILogger Logger;
 
     private string _serviceName;
     private TraceCollection? _baseTraces = null;
@@ -28,58 +28,58 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     private TraceCollection? _warningTraces = null;
     private TraceCollection? _errorTraces = null;
 
-    protected int eval_o = 0;
+    protected int FinishCount = 0;
     private bool _finished = false;
 
     protected DiagnosticsBase(object? value, string? name, string serviceName, int level, DiagnosticsBase? parent, IServiceScopeContext context, ILoggerFactory loggerFactory, ILogger logger)
     {
-        eval_a = level;
-        eval_b = context;
-        eval_g = loggerFactory;
-        eval_e = name;
-        eval_i = logger;
-        eval_h = parent;
+        Level = level;
+        Context = context;
+        LoggerFactory = loggerFactory;
+        Name = name;
+        Logger = logger;
+        Parent = parent;
         _serviceName = serviceName;
 
-        eval_e = name;
-        eval_f = "";
+        Name = name;
+        TracePath = "";
 
-        eval_d = value?.GetType();
+        OwnerType = value?.GetType();
 
         if (level > 0)
         {
             var ancestor = parent;
             if (ancestor == null)
             {
-                eval_f += $"<<{level}>>/";
+                TracePath += $"<<{level}>>/";
             }
             else
             {
-                eval_f += "<<";
+                TracePath += "<<";
                 while (ancestor != null)
                 {
-                    if (ancestor.eval_ow() != null)
+                    if (ancestor.GetName() != null)
                     {
-                        eval_f = $"{eval_f}{ancestor.eval_ow()}>";
+                        TracePath = $"{TracePath}{ancestor.GetName()}>";
                     }
-                    else if (ancestor.eval_d != null && ancestor.eval_d != eval_d)
+                    else if (ancestor.OwnerType != null && ancestor.OwnerType != OwnerType)
                     {
-                        eval_f = $"{eval_f}{ancestor.eval_d.Name}>";
+                        TracePath = $"{TracePath}{ancestor.OwnerType.Name}>";
                     }
 
-                    ancestor = ancestor.eval_h;
+                    ancestor = ancestor.Parent;
                 }
 
-                eval_f = $"{eval_f}>";
+                TracePath = $"{TracePath}>";
             }
         }
 
-        eval_f = name == null ? eval_f : $"{eval_f}@{name}";
+        TracePath = name == null ? TracePath : $"{TracePath}@{name}";
 
-        eval_m(new TraceCollection(level, name, serviceName, TraceLevel.Info, eval_f, logger, 20));
-        eval_n(new TraceCollection(level, name, serviceName, TraceLevel.Debug, eval_f, logger, 20));
-        eval_k(new TraceCollection(level, name, serviceName, TraceLevel.Error, eval_f, logger, 20));
-        eval_l(new TraceCollection(level, name, serviceName, TraceLevel.Warning, eval_f, logger, 20));
+        SetMessageTraces(new TraceCollection(level, name, serviceName, TraceLevel.Info, TracePath, logger, 20));
+        SetBaseTraces(new TraceCollection(level, name, serviceName, TraceLevel.Debug, TracePath, logger, 20));
+        SetErrorTraces(new TraceCollection(level, name, serviceName, TraceLevel.Error, TracePath, logger, 20));
+        SetWarningTraces(new TraceCollection(level, name, serviceName, TraceLevel.Warning, TracePath, logger, 20));
     }
 
     /// <summary>
@@ -92,61 +92,61 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
 
     public IDiagnostics eval_on<T>(T value, string? name)
     {
-        var result = new Priravio.TypedDiagnostics<T>(value, name, eval_oo(), eval_a + 1, this, eval_b, eval_g, null);
+        var result = new Priravio.TypedDiagnostics<T>(value, name, eval_oo(), Level + 1, this, Context, LoggerFactory, null);
 
-        if (eval_c == null)
+        if (Children == null)
         {
-            eval_c = new List<IDiagnostics>();
+            Children = new List<IDiagnostics>();
         }
 
         // add it to the collection
-        eval_c.Add(result);
+        Children.Add(result);
 
         return result;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public void eval_l(string message)
+    public void TraceWarning(string message)
     {
         eval_oq().a(new TraceEntry(message));
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public Exception eval_k(Exception exception, string message)
+    public Exception TraceError(Exception exception, string message)
     {
         eval_or().a(new TraceEntry(message, exception, null));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public Exception eval_k(Exception exception, string message, string detail)
+    public Exception TraceError(Exception exception, string message, string detail)
     {
         eval_or().a(new TraceEntry(message, exception, detail));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public Exception eval_k(Exception exception)
+    public Exception TraceError(Exception exception)
     {
         eval_or().a(new TraceEntry(exception));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public Exception eval_k(TraceEntry entry)
+    public Exception TraceError(TraceEntry entry)
     {
         eval_or().a(entry);
         return entry.Exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public void eval_l(string message, Exception? exception = null)
+    public void TraceWarning(string message, Exception? exception = null)
     {
         eval_oq().a(new TraceEntry(message, exception, null));
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public void eval_k(string message, Exception? exception = null)
+    public void TraceMessage(string message, Exception? exception = null)
     {
         eval_op().a(new TraceEntry(message, exception, null));
     }
@@ -157,7 +157,7 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
         _finished = true;
 
         if (!disposing) { return; }
-        if (eval_o != 0) { return; }
+        if (FinishCount != 0) { return; }
 
         a();
     }
@@ -169,19 +169,19 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void eval_k(string serviceName)
+    public void SetServiceName(string serviceName)
     {
         _serviceName = serviceName;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public TraceCollection eval_k()
+    public TraceCollection GetBaseTraces()
     {
         return _baseTraces;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void eval_n(TraceCollection traces)
+    public void SetBaseTraces(TraceCollection traces)
     {
         _baseTraces = traces;
     }
@@ -193,7 +193,7 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void eval_m(TraceCollection traces)
+    public void SetMessageTraces(TraceCollection traces)
     {
         _messageTraces = traces;
     }
@@ -205,7 +205,7 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void eval_l(TraceCollection traces)
+    public void SetWarningTraces(TraceCollection traces)
     {
         _warningTraces = traces;
     }
@@ -217,27 +217,27 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void eval_k(TraceCollection traces)
+    public void SetErrorTraces(TraceCollection traces)
     {
         _errorTraces = traces;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public bool eval_os()
+    public bool HasWarnings()
     {
         if (eval_oq() == null) { return false; }
         else { return eval_oq()!.HasData; }
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public bool eval_ot()
+    public bool HasErrors()
     {
         if (eval_or() == null) { return false; }
         else { return eval_or()!.HasData; }
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public bool eval_ou()
+    public bool HasMessages()
     {
         if (eval_op() == null) { return false; }
         else { return eval_op()!.HasData; }
@@ -245,19 +245,19 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
 
     public void a() 
     {
-        eval_o++;
+        FinishCount++;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     public IList<IDiagnostics> eval_ov()
     {
-        return eval_c;
+        return Children;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public string eval_ow()
+    public string GetName()
     {
-        return eval_e;
+        return Name;
     }
 
     object ICloneable.Clone()
@@ -268,17 +268,17 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     public abstract IDiagnostics ox();
     public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception? exception, Func<TState, Exception?, string> formatter)
     {
-        eval_i.Log(logLevel, eventId, state, exception, formatter);
+        Logger.Log(logLevel, eventId, state, exception, formatter);
     }
 
     public bool IsEnabled(LogLevel logLevel)
     {
-        return eval_i.IsEnabled(logLevel);
+        return Logger.IsEnabled(logLevel);
     }
 
     public IDisposable? BeginScope<TState>(TState state) where TState : notnull
     {
-        return eval_i.BeginScope<TState>(state);
+        return Logger.BeginScope<TState>(state);
     }
 
     public void Dispose()

@@ -9,10 +9,10 @@ internal class StateChange<TState> {
     }
 
     public StateChange(DispatchState<TState> context) {
-        Source = context.eval_d;
-        Action = context.eval_b;
-        State = context.eval_f;
-        PreviousState = context.eval_i.a;
+        Source = context.ActionType;
+        Action = context.Action;
+        State = context.NewState;
+        PreviousState = context.PreviousSnapshot.a;
     }
 
     public object Action { get; init; }

@@ -4,10 +4,10 @@ using System.Diagnostics;
 internal class StateSnapshot<TState> {
     public readonly TState a;
 
-    public readonly int eval_b;
+    public readonly int Version;
 
     public StateSnapshot(TState state, int version) {
         a = state;
-        eval_b = version;
+        Version = version;
     }
 }

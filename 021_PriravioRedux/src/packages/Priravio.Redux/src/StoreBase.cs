@@ -12,7 +12,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
     internal readonly string y;
     private StoreDispatchMode _mode;
     private TState _initialState;
-    protected StateSnapshot<TState> eval_d;
+    protected StateSnapshot<TState> CurrentSnapshot;
     protected readonly bool ag;
     private IDispatchScope _subscription;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -21,7 +21,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
     private EventHandler<StateChange<TState>> _actionDispatching;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private EventHandler<StateChange<TState>> _actionDispatched;
-    internal bool eval_q;
+    internal bool Disposed;
 
     public StoreBase()
         : this(Activator.CreateInstance<TState>(), StoreDispatchMode.b)
@@ -33,9 +33,9 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
     {
     }
 
-    protected ReducerHandler<TState>[] eval_e = Array.Empty<ReducerHandler<TState>>();
-    protected readonly ThreadSafeDictionary<Type, ReducerHandler<TState>[]> eval_f = new ThreadSafeDictionary<Type, ReducerHandler<TState>[]>();
-    protected EffectHandler<TState>[] eval_g = Array.Empty<EffectHandler<TState>>();
+    protected ReducerHandler<TState>[] ReducerHandlers = Array.Empty<ReducerHandler<TState>>();
+    protected readonly ThreadSafeDictionary<Type, ReducerHandler<TState>[]> ReducerHandlerCache = new ThreadSafeDictionary<Type, ReducerHandler<TState>[]>();
+    protected EffectHandler<TState>[] EffectHandlers = Array.Empty<EffectHandler<TState>>();
     protected readonly ThreadSafeDictionary<Type, EffectHandler<TState>[]> ad = new ThreadSafeDictionary<Type, EffectHandler<TState>[]>();
     protected MiddlewareHandler<TState>[] ae = Array.Empty<MiddlewareHandler<TState>>();
     protected readonly ThreadSafeDictionary<Type, MiddlewareHandler<TState>[]> af = new ThreadSafeDictionary<Type, MiddlewareHandler<TState>[]>();
@@ -49,25 +49,25 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         _initialState = initialState;
         _mode = mode;
         ag = mode != default(StoreDispatchMode);
-        eval_d = new StateSnapshot<TState>(initialState, -1);
+        CurrentSnapshot = new StateSnapshot<TState>(initialState, -1);
         eval_ad(this);
     }
 
     public StateSnapshot<TState> eval_ar()
     {
-        return ag ? Volatile.Read(ref eval_d) : eval_d;
+        return ag ? Volatile.Read(ref CurrentSnapshot) : CurrentSnapshot;
     }
 
-    public StateSnapshot<TState> eval_k()
+    public StateSnapshot<TState> PeekSnapshot()
     {
-        return eval_d;
+        return CurrentSnapshot;
     }
 
     public void ac(TState state, StoreDispatchMode mode = StoreDispatchMode.b)
     {
         _mode = mode;
         _initialState = state;
-        eval_d = new StateSnapshot<TState>(state, -1);
+        CurrentSnapshot = new StateSnapshot<TState>(state, -1);
         eval_h(state);
         _stateReset?.Invoke(this, state);
     }
@@ -113,8 +113,8 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
             throw new ArgumentNullException("handlers");
         }
         ReducerHandler<TState>[] added = handlers.ToArray();
-        eval_e = (eval_e == null || eval_e.Length == 0) ? added.ToArray() : eval_e.Concat(added).ToArray();
-        eval_f.Clear();
+        ReducerHandlers = (ReducerHandlers == null || ReducerHandlers.Length == 0) ? added.ToArray() : ReducerHandlers.Concat(added).ToArray();
+        ReducerHandlerCache.Clear();
     }
 
     public void eval_af(IEnumerable<EffectHandler<TState>> handlers)
@@ -124,7 +124,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
             throw new ArgumentNullException("handlers");
         }
         EffectHandler<TState>[] added = handlers.ToArray();
-        eval_g = (eval_g == null || eval_g.Length == 0) ? added.ToArray() : eval_g.Concat(added).ToArray();
+        EffectHandlers = (EffectHandlers == null || EffectHandlers.Length == 0) ? added.ToArray() : EffectHandlers.Concat(added).ToArray();
         ad.Clear();
     }
 
@@ -146,36 +146,36 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
 
     public IDisposable eval_x()
     {
-        return eval_j();
+        return GetDispatchScope();
     }
 
     public IDisposable eval_y(IDispatcher dispatcher)
     {
-        return eval_j();
+        return GetDispatchScope();
     }
 
-    protected IDispatchScope eval_j()
+    protected IDispatchScope GetDispatchScope()
     {
         return null;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    protected static DispatchState<TState> eval_h(EffectDispatchContext dispatch, StateSnapshot<TState> current)
+    protected static DispatchState<TState> CreateDispatchState(EffectDispatchContext dispatch, StateSnapshot<TState> current)
     {
         return new DispatchState<TState>
         {
-            eval_a = dispatch.eval_b,
-            eval_h = dispatch.eval_c,
-            eval_b = dispatch.eval_b.eval_a,
-            eval_c = dispatch.eval_b.eval_b.Type,
-            eval_d = dispatch.eval_b.eval_b,
-            eval_e = dispatch.eval_a,
-            eval_g = dispatch,
-            eval_i = current
+            Envelope = dispatch.Envelope,
+            CancellationToken = dispatch.CancellationToken,
+            Action = dispatch.Envelope.Payload,
+            ActionClrType = dispatch.Envelope.Metadata.Type,
+            ActionType = dispatch.Envelope.Metadata,
+            Dispatcher = dispatch.Dispatcher,
+            Context = dispatch,
+            PreviousSnapshot = current
         };
     }
 
-    protected THandler[] eval_h<THandler>(Type actionType, THandler[] handlers, ThreadSafeDictionary<Type, THandler[]> cache) where THandler : IActionHandler
+    protected THandler[] GetHandlers<THandler>(Type actionType, THandler[] handlers, ThreadSafeDictionary<Type, THandler[]> cache) where THandler : IActionHandler
     {
         THandler[] cached = default(THandler[]);
         if (cache.TryGetValue(actionType, out cached))
@@ -201,34 +201,34 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         return handledType.IsAssignableFrom(actionType);
     }
 
-    protected static void eval_h(DispatchState<TState> context, object action)
+    protected static void ThrowIfParentAction(DispatchState<TState> context, object action)
     {
-        if (action.GetType() == context.eval_c)
+        if (action.GetType() == context.ActionClrType)
         {
             throw new InvalidOperationException("Effect should not dispatch parent Action type '" + action.GetType().FullName + "' again");
         }
     }
 
-    protected static ReduceResult<TState> eval_h(DispatchState<TState> context)
+    protected static ReduceResult<TState> ReduceStateUpdate(DispatchState<TState> context)
     {
-        return new ReduceResult<TState>((TState)((StateUpdate)context.eval_a.eval_a).GetCallback().Invoke(context.eval_i.a), 1);
+        return new ReduceResult<TState>((TState)((StateUpdate)context.Envelope.Payload).GetCallback().Invoke(context.PreviousSnapshot.a), 1);
     }
 
-    protected StateSnapshot<TState> eval_h(IDispatcher action, Func<TState, TState> update)
+    protected StateSnapshot<TState> UpdateState(IDispatcher action, Func<TState, TState> update)
     {
         StateSnapshot<TState> current = eval_ar();
         TState next = update(current.a);
         ActionEnvelope check = default(ActionEnvelope);
-        return eval_h(current, in check, next);
+        return CommitState(current, in check, next);
     }
 
-    protected StateSnapshot<TState> eval_h(StateSnapshot<TState> expected, in ActionEnvelope check, TState state)
+    protected StateSnapshot<TState> CommitState(StateSnapshot<TState> expected, in ActionEnvelope check, TState state)
     {
-        StateSnapshot<TState> next = new StateSnapshot<TState>(state, expected.eval_b + 1);
-        StateSnapshot<TState> actual = Interlocked.CompareExchange(ref eval_d, next, expected);
+        StateSnapshot<TState> next = new StateSnapshot<TState>(state, expected.Version + 1);
+        StateSnapshot<TState> actual = Interlocked.CompareExchange(ref CurrentSnapshot, next, expected);
         if (!ReferenceEquals(actual, expected))
         {
-            string message = $"[{y}] Update state for Action '{check.eval_b.Type?.FullName}' fail with concurrent conflict check, excepted version:{expected.eval_b}, actual version:{actual.eval_b}";
+            string message = $"[{y}] Update state for Action '{check.Metadata.Type?.FullName}' fail with concurrent conflict check, excepted version:{expected.Version}, actual version:{actual.Version}";
             throw new StoreException(check, message, null);
         }
         return next;
@@ -236,16 +236,16 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
 
     private int VerifyVersion(StateSnapshot<TState> expected, StateSnapshot<TState> actual, in ActionEnvelope check)
     {
-        int actualVersion = actual.eval_b;
-        int expectedVersion = expected.eval_b;
+        int actualVersion = actual.Version;
+        int expectedVersion = expected.Version;
         if (actualVersion != expectedVersion)
         {
-            string message = $"[{y}] Update state for Action '{check.eval_b.Type?.FullName}' fail with concurrent conflict check, excepted version:{expectedVersion}, actual version:{actualVersion}";
+            string message = $"[{y}] Update state for Action '{check.Metadata.Type?.FullName}' fail with concurrent conflict check, excepted version:{expectedVersion}, actual version:{actualVersion}";
             throw new StoreException(check, message, null);
         }
         if (!ReferenceEquals(actual, expected))
         {
-            string message = $"[{y}] Update state for Action '{check.eval_b.Type?.FullName}' fail with concurrent conflict check, reference invalid";
+            string message = $"[{y}] Update state for Action '{check.Metadata.Type?.FullName}' fail with concurrent conflict check, reference invalid";
             throw new StoreException(check, message, null);
         }
         return expectedVersion;
@@ -261,14 +261,14 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         return eval_ar().a;
     }
 
-    public TState eval_i()
+    public TState PeekState()
     {
-        return eval_k().a;
+        return PeekSnapshot().a;
     }
 
     public int eval_aq()
     {
-        return eval_ar().eval_b;
+        return eval_ar().Version;
     }
 
     public void eval_ai(EventHandler<TState> handler)
@@ -349,12 +349,12 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         while (!ReferenceEquals(current, previous));
     }
 
-    protected void eval_i(object sender, DispatchState<TState> context)
+    protected void RaiseBeforeChange(object sender, DispatchState<TState> context)
     {
         _actionDispatching?.Invoke(this, new StateChange<TState>(context));
     }
 
-    protected void eval_h(object sender, DispatchState<TState> context)
+    protected void RaiseAfterChange(object sender, DispatchState<TState> context)
     {
         _actionDispatched?.Invoke(this, new StateChange<TState>(context));
     }
@@ -397,7 +397,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         return default(TResult);
     }
 
-    public TResult eval_h<TArg, TResult>(IArgumentSelector<TState, TArg, TResult> selector, TArg argument)
+    public TResult Select<TArg, TResult>(IArgumentSelector<TState, TArg, TResult> selector, TArg argument)
     {
         TState state = eval_ap();
         if (state != null)
@@ -417,9 +417,9 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         return default(TResult);
     }
 
-    public bool eval_h()
+    public bool IsDisposed()
     {
-        return eval_q;
+        return Disposed;
     }
 
     public void Dispose()
@@ -433,13 +433,13 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         {
             return;
         }
-        bool disposed = eval_q || Volatile.Read(ref eval_q);
+        bool disposed = Disposed || Volatile.Read(ref Disposed);
         if (disposed)
         {
             return;
         }
         eval_l();
-        Volatile.Write(ref eval_q, true);
+        Volatile.Write(ref Disposed, true);
     }
 
     protected virtual void eval_l()

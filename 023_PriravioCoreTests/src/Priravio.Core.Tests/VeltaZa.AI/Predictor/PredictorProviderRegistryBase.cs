@@ -8,8 +8,8 @@ namespace VeltaZa.AI.Predictor;
 
 /// <summary>
 /// Makes the pooled predictors of a <see cref="PredictorPool{TProvider,TPredictor,TOptions}"/> from the installed providers:
-/// the providers (<see cref="eval_m"/>), their models' keys (<see cref="eval_l"/>), a model's pooled predictor, shared or
-/// dedicated (<see cref="eval_f"/>), and the version of the providers' options (<see cref="eval_j"/>): when the options
+/// the providers (<see cref="GetProviders"/>), their models' keys (<see cref="GetModelKeys"/>), a model's pooled predictor, shared or
+/// dedicated (<see cref="CreatePooledPredictor"/>), and the version of the providers' options (<see cref="GetOptionsVersion"/>): when the options
 /// change (e.g. the AI setting's GPU) the providers are rebuilt, the version goes up and the predictors made before are
 /// no longer valid.
 /// </summary>
@@ -31,12 +31,12 @@ internal abstract class PredictorProviderRegistryBase<TProvider, TPredictor, TOp
     /// <summary>The options the providers run with now (null: the providers' defaults, the CPU).</summary>
     protected abstract TOptions? CreateOptions();
 
-    public TProvider[] eval_m()
+    public TProvider[] GetProviders()
     {
         return _providers;
     }
 
-    public TagModel[] eval_l()
+    public TagModel[] GetModelKeys()
     {
         return _providers
             .SelectMany(provider => provider.GetDefinitions().Select(def => TagModel.b(provider.GetType().Assembly, def.ModelName)))
@@ -44,7 +44,7 @@ internal abstract class PredictorProviderRegistryBase<TProvider, TPredictor, TOp
     }
 
     /// <summary>The version of the providers' options; it goes up when the options have changed since the last call.</summary>
-    public int eval_j()
+    public int GetOptionsVersion()
     {
         var options = CreateOptions();
         lock (_locker)
@@ -55,7 +55,7 @@ internal abstract class PredictorProviderRegistryBase<TProvider, TPredictor, TOp
     }
 
     /// <summary>The pooled predictor of the model <paramref name="key"/>; none when no provider has that model.</summary>
-    public IPooledPredictor<TPredictor>? eval_f(TagModel key, PredictorCreationMode mode)
+    public IPooledPredictor<TPredictor>? CreatePooledPredictor(TagModel key, PredictorCreationMode mode)
     {
         var provider = FindProvider(key);
         if (provider == null)

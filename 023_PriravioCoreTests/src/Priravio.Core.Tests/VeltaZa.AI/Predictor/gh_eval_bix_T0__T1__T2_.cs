@@ -17,7 +17,7 @@ abstract class PredictorPool<TProvider, TPredictor, TOptions> : gh_eval_aam wher
 	}
 	public TagModel[] ModelKeys {
 		get {
-			return factory.eval_l();
+			return factory.GetModelKeys();
 		}
 	}
 	public void Clear() {
@@ -46,7 +46,7 @@ abstract class PredictorPool<TProvider, TPredictor, TOptions> : gh_eval_aam wher
 				predictors.TryRemove(key, out _);
 				(existing as IDisposable)?.Dispose();
 			}
-			IPooledPredictor<TPredictor>? pooledPredictor = factory.eval_f(key, creationMode);
+			IPooledPredictor<TPredictor>? pooledPredictor = factory.CreatePooledPredictor(key, creationMode);
 			if (pooledPredictor == null) {
 				return null;
 			}
@@ -59,10 +59,10 @@ abstract class PredictorPool<TProvider, TPredictor, TOptions> : gh_eval_aam wher
 		}
 	}
 	private ConcurrentDictionary<TagModel, IPooledPredictor<TPredictor>> CreateStorage() {
-		return new ConcurrentDictionary<TagModel, IPooledPredictor<TPredictor>>(Environment.ProcessorCount, factory.eval_m().Length * 4);
+		return new ConcurrentDictionary<TagModel, IPooledPredictor<TPredictor>>(Environment.ProcessorCount, factory.GetProviders().Length * 4);
 	}
 	private bool IsValid(IPooledPredictor<TPredictor> predictor) {
-		if (predictor is IVersionedPredictor versioned && versioned.Version == factory.eval_j()) {
+		if (predictor is IVersionedPredictor versioned && versioned.Version == factory.GetOptionsVersion()) {
 			return versioned.IsAlive();
 		}
 		return false;

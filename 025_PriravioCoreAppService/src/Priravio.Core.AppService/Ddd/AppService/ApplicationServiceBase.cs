@@ -36,15 +36,15 @@ internal abstract class ApplicationServiceBase : IApplicationService, IRemoteSer
       return localizer.GetString(key, args);
    }
 
-   protected BusinessException eval_c(string message) {
+   protected BusinessException CreateBusinessException(string message) {
       return ExceptionExtensions.MarkWarning(new BusinessException(message));
    }
 
-   protected BusinessException eval_c(string message, Exception innerException) {
+   protected BusinessException CreateBusinessException(string message, Exception innerException) {
       return ExceptionExtensions.MarkWarning(new BusinessException(message, innerException));
    }
 
-   protected BusinessException eval_c(string code, string message, Exception innerException) {
+   protected BusinessException CreateBusinessException(string code, string message, Exception innerException) {
       string errorCode = code;
 
       return ExceptionExtensions.MarkWarning(new BusinessException(errorCode, message, null, innerException, LogLevel.Warning));

@@ -15,7 +15,7 @@ internal sealed class ReaderExposingTokenizer : Tokenizer
 	{
 	}
 
-	public TextReader eval_b()
+	public TextReader GetReader()
 	{
 		return m_input;
 	}

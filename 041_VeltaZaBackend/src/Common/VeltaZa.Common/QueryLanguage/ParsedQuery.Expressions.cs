@@ -19,12 +19,12 @@ namespace VeltaZa.Common.QueryLanguage
         /// <summary>The query text it was read from.</summary>
         public string Source { get; init; }
 
-        public IEnumerable<HandlerBinding<ParsedQueryExpression>> eval_s()
+        public IEnumerable<HandlerBinding<ParsedQueryExpression>> GetClauses()
         {
             return Clauses;
         }
 
-        public IEnumerable<ParsedQueryTerm> eval_m()
+        public IEnumerable<ParsedQueryTerm> GetTerms()
         {
             return EnumerateTerms();
         }
@@ -34,7 +34,7 @@ namespace VeltaZa.Common.QueryLanguage
             return GetQueryText();
         }
 
-        public string eval_l()
+        public string GetQueryString()
         {
             return Source ?? GetQueryText();
         }

@@ -18,7 +18,7 @@ internal class BackgroundTaskItem
 
     public BackgroundTaskItem(BackgroundTaskOwner owner) {
         _owner = owner;
-        _taskInfo = owner.eval_aj();
+        _taskInfo = owner.GetName();
         CreatedTimeUtc = DateTime.UtcNow;
         owner.StateChanged += OnOwnerStateChanged;
     }
@@ -37,7 +37,7 @@ internal class BackgroundTaskItem
 
     public DateTime? EndedTimeUtc => _endedTimeUtc ?? _owner.ExitedTimeUtc;
 
-    public DateTime? LastAliveTimeUtc => _owner.eval_i;
+    public DateTime? LastAliveTimeUtc => _owner.LastAliveTimeUtc;
 
     public BackgroundTaskMessage? LastMessage => _lastMessage;
 
@@ -59,7 +59,7 @@ internal class BackgroundTaskItem
             if (_owner.ExitedTimeUtc != null) {
                 return BackgroundTaskState.Completed;
             }
-            if (_owner.eval_ab()) {
+            if (_owner.IsPaused()) {
                 return BackgroundTaskState.Paused;
             }
             return _owner.EnteredTimeUtc != null ? BackgroundTaskState.Running : BackgroundTaskState.Waiting;

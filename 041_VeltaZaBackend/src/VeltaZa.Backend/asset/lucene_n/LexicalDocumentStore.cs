@@ -21,6 +21,6 @@ internal class LexicalDocumentStore : ILexicalDocumentStore
     private static FileItem ReadFile(LocalSearchHit hit)
     {
         var info = new FileInfo(hit.Path!);
-        return FileItemExtensions.eval_a(info, hit.Id, null);
+        return FileItemExtensions.FromFileSystemInfo(info, hit.Id, null);
     }
 }

@@ -152,7 +152,7 @@ internal class LocalSearchService
     internal static Query BuildQuery(gh_eval_j0 parsed)
     {
         var parts = new List<BooleanQuery>();
-        foreach (var clause in parsed.eval_s())
+        foreach (var clause in parsed.GetClauses())
         {
             if (parts.Count == 0 || clause.eval_a.Occur == SearchOccurrence.Should)
             {

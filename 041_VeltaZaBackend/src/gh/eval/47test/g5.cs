@@ -45,7 +45,7 @@ internal class BackgroundTaskNotifier : IInit, IDisposable
         long sequence = ringBuffer.Next();
 
         BackgroundTaskNotifyEvent log = ringBuffer[sequence];
-        log.SetAlive(actionMsg.eval_aj(), in logContent, suid);
+        log.SetAlive(actionMsg.GetName(), in logContent, suid);
 
         ringBuffer.Publish(sequence);
     }

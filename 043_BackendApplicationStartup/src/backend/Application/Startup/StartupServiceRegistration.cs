@@ -26,8 +26,8 @@ internal class StartupServiceRegistration
         WindsorContainer windsorContainer = (WindsorContainer)ServiceLookupHelper.eval_a<IWindsorContainer>(services);
 
         windsorContainer.Register(
-            WindsorRegistrationDefaults.eval_a<IServiceScopeContext>(a<IServiceScopeContext>().ImplementedBy<ServiceScopeContext>()),
-            WindsorRegistrationDefaults.eval_a<IServiceScopeContextAccessor>(a<IServiceScopeContextAccessor>().ImplementedBy<ServiceScopeContextAccessor>()),
+            WindsorRegistrationDefaults.LifestyleScoped<IServiceScopeContext>(a<IServiceScopeContext>().ImplementedBy<ServiceScopeContext>()),
+            WindsorRegistrationDefaults.LifestyleScoped<IServiceScopeContextAccessor>(a<IServiceScopeContextAccessor>().ImplementedBy<ServiceScopeContextAccessor>()),
 #if PENDING_PARTS
             a<gh_eval_amz>(),
 #endif
@@ -43,7 +43,7 @@ internal class StartupServiceRegistration
             StateStoreRegistrations.eval_g<gh_eval_gd, gh_eval_ge>(),
 #endif
             a<IDataAccessConfigurationContributor>().ImplementedBy<BackendDataAccessContributor>(),
-            a<IDataDirectory>().UsingFactoryMethod<DataDirectory>(kernel => new DataDirectory(ProgramDataDirectory.eval_b())).LifestyleSingleton(),
+            a<IDataDirectory>().UsingFactoryMethod<DataDirectory>(kernel => new DataDirectory(ProgramDataDirectory.GetPath())).LifestyleSingleton(),
             a<AllStoresInitializer>().LifestyleSingleton(),
 #if PENDING_PARTS
             WindsorRegistrationDefaults.eval_a<gh_eval_hd>(a<gh_eval_hd>().Forward<gh_eval_he>()),
@@ -59,7 +59,7 @@ internal class StartupServiceRegistration
             a<HubMessenger>().LifestyleSingleton(),
             StateStoreRegistrations.eval_d<PerformanceSettingState>(),
             StateStoreRegistrations.eval_b<PerformanceSettingState, PerformanceSettingStore>(),
-            WindsorRegistrationDefaults.eval_a<PerformanceModeManager>(StateStoreRegistrations.eval_e<PerformanceSettingState, PerformanceModeManager>().Forward<IPerformanceModeManager>()),
+            WindsorRegistrationDefaults.LifestyleScoped<PerformanceModeManager>(StateStoreRegistrations.eval_e<PerformanceSettingState, PerformanceModeManager>().Forward<IPerformanceModeManager>()),
 #if PENDING_PARTS
             StateStoreRegistrations.eval_f<gh_eval_b6, gh_eval_oc>(),
 #endif

@@ -34,7 +34,7 @@ internal abstract class FileSystemApiControllerBase : AppControllerBase
         return new ApiActionResultBuilder<object>(ControllerContext).WithMessage(message.Value);
     }
 
-    protected IServiceScopeContext eval_b()
+    protected IServiceScopeContext GetServiceContext()
     {
         return (HttpContext?.RequestServices ?? Services).eval_a();
     }

@@ -101,7 +101,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 
 		private async Task<ChangeScanResultDto> ChangeScanCore(ChangeScanDto model)
 		{
-			await _scanService.eval_b();
+			await _scanService.RefreshAsync();
 			this.Logger.LogInformation("ChangeScan {ModelDirectory}", model.Directory);
 
 			if (_sourceRegistry.eval_c(model.Directory, false) == null)
@@ -137,7 +137,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 				return ((ApiActionResultBuilder<object>)this.a(this.a("找不到源 " + sourceId))).Build();
 			}
 
-			await _setupQueue.eval_mw(source, this.eval_b());
+			await _setupQueue.eval_mw(source, this.GetServiceContext());
 
 			return ((ApiActionResultBuilder<object>)this.b(this.a("已添加到删除队列"))).Build();
 		}
@@ -162,7 +162,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 				return ((ApiActionResultBuilder<object>)this.a(this.a("找不到源 " + sourceId))).Build();
 			}
 
-			await _setupQueue.eval_mv(source, eval_b());
+			await _setupQueue.eval_mv(source, GetServiceContext());
 
 			return ((ApiActionResultBuilder<object>)this.b(this.a("已添加到重试队列"))).Build();
 		}

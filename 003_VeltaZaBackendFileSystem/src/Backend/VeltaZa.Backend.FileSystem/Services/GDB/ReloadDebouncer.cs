@@ -17,7 +17,7 @@ internal sealed class ReloadDebouncer
         _delay = delay;
     }
 
-    public void eval_a(Func<CancellationToken, Task> work)
+    public void Schedule(Func<CancellationToken, Task> work)
     {
         var pending = new CancellationTokenSource();
         Interlocked.Exchange(ref _pending, pending)?.Cancel();

@@ -11,7 +11,7 @@ internal partial class UsnIndex
    /// node's depth under the root.
    /// </summary>
    /// <returns>The numbers of files, of directories and of all records.</returns>
-   internal static unsafe (int, int, int) eval_a(VolumeIndexFiles state, MasterFileTableReader reader, uint recordCount)
+   internal static unsafe (int, int, int) FillFromMasterFileTable(VolumeIndexFiles state, MasterFileTableReader reader, uint recordCount)
    {
       int files = 0, directories = 0, entries = 0;
       long nameOffset = 0;
@@ -22,21 +22,21 @@ internal partial class UsnIndex
       {
          if (record.NodeIndex >= recordCount) return;
          var name = record.Name;
-         var node = main.eval_a(record.NodeIndex);
-         node->eval_d = record.NodeIndex;
-         node->eval_e = record.ParentNodeIndex;
-         node->eval_c = record.Attributes;
+         var node = main.GetRecord(record.NodeIndex);
+         node->NodeIndex = record.NodeIndex;
+         node->ParentNodeIndex = record.ParentNodeIndex;
+         node->Attributes = record.Attributes;
          node->f = record.Size;
          if (record.StandardInfo != null)
-            node->eval_g = new NtfsRecordTimes(record.StandardInfo->CreationTime, record.StandardInfo->LastWriteTime, record.StandardInfo->LastAccessTime);
-         node->eval_i = name.Length;
-         node->eval_j = nameOffset;
+            node->Times = new NtfsRecordTimes(record.StandardInfo->CreationTime, record.StandardInfo->LastWriteTime, record.StandardInfo->LastAccessTime);
+         node->NameLength = name.Length;
+         node->NameOffset = nameOffset;
          fixed (char* chars = name)
          {
-            Unsafe.CopyBlockUnaligned(names.eval_j + nameOffset, chars, (uint)name.Length * 2u);
+            Unsafe.CopyBlockUnaligned(names.BasePointer + nameOffset, chars, (uint)name.Length * 2u);
          }
          nameOffset += name.Length * 2;
-         WriteLine(state.eval_d, ref lineOffset, record.NodeIndex, VolumeNameNormalizer.eval_a(new string(name), true));
+         WriteLine(state.PinyinFull, ref lineOffset, record.NodeIndex, VolumeNameNormalizer.Normalize(new string(name), true));
          entries++;
          if (record.Attributes.HasFlag(RecordAttributes.Directory)) directories++;
          else files++;
@@ -44,16 +44,16 @@ internal partial class UsnIndex
 
       for (uint index = 0; index < recordCount; index++)
       {
-         var node = main.eval_a(index);
-         if (node->eval_d != index || index <= VolumeIndexNodeResolver.bhr) continue;
+         var node = main.GetRecord(index);
+         if (node->NodeIndex != index || index <= VolumeIndexNodeResolver.bhr) continue;
          byte depth = 1;
-         var parent = node->eval_e;
-         while (parent > VolumeIndexNodeResolver.bhr && depth < byte.MaxValue && main.eval_a(parent)->eval_d == parent)
+         var parent = node->ParentNodeIndex;
+         while (parent > VolumeIndexNodeResolver.bhr && depth < byte.MaxValue && main.GetRecord(parent)->NodeIndex == parent)
          {
             depth++;
-            parent = main.eval_a(parent)->eval_e;
+            parent = main.GetRecord(parent)->ParentNodeIndex;
          }
-         node->eval_l = depth;
+         node->Depth = depth;
       }
 
       return (files, directories, entries);
@@ -61,13 +61,13 @@ internal partial class UsnIndex
 
    /// <summary>
    /// Writes a node's name line (<see cref="LineEntryHeader"/>: the name's words without spaces as leading text, then the
-   /// name with its word separators as spaces as line; <see cref="VolumeNameNormalizer.eval_b"/>) at <paramref name="offset"/> of
+   /// name with its word separators as spaces as line; <see cref="VolumeNameNormalizer.ToIndexLine"/>) at <paramref name="offset"/> of
    /// the line file, which <c>LineMatchScorer</c> scores; skipped once the file is full. The pinyin of Chinese names is
    /// not made here.
    /// </summary>
    private static unsafe void WriteLine(LineBlockFile lines, ref uint offset, uint id, string name)
    {
-      var line = VolumeNameNormalizer.eval_b(name).ToCharArray();
+      var line = VolumeNameNormalizer.ToIndexLine(name).ToCharArray();
       var leading = new char[line.Length];
       var leadingLength = RemoveSpaces(line, leading);
       if (leadingLength == 0)
@@ -77,11 +77,11 @@ internal partial class UsnIndex
       }
 
       var entry = new LineEntryHeader(id, (ushort)leadingLength, (ushort)line.Length, 0);
-      if (offset + entry.eval_h() > lines.eval_g()) return;
-      *lines.eval_c(offset) = entry;
-      var text = new Span<char>(lines.eval_j + offset + LineEntryHeader.eval_b, leadingLength + line.Length);
+      if (offset + entry.GetEntrySize() > lines.GetSize()) return;
+      *lines.GetEntry(offset) = entry;
+      var text = new Span<char>(lines.BasePointer + offset + LineEntryHeader.HeaderSize, leadingLength + line.Length);
       leading.AsSpan(0, leadingLength).CopyTo(text);
       line.CopyTo(text.Slice(leadingLength));
-      offset += entry.eval_h();
+      offset += entry.GetEntrySize();
    }
 }

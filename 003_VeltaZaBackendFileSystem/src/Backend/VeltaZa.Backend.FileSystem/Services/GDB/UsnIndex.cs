@@ -42,7 +42,7 @@ internal partial class UsnIndex : IDisposable
    internal static uint bah;
    internal static long bai;
    private const int RetryDelayMilliseconds = 1000;
-   internal bool eval_w;
+   internal bool Disposed;
 
    public UsnIndex(VolumeInfo volume, IDataDirectory diskDbBaseDirectory, IServiceScopeFactory scopeFactory, LastModifierStore entryStore, NtfsIndexSettings options, IStore<FileSystemFilterState> eventBus, ILogger logger)
    {
@@ -53,17 +53,17 @@ internal partial class UsnIndex : IDisposable
       _eventBus = eventBus;
       _entryStore = entryStore;
       _drive = volume.Drive;
-      _dbBaseDirectory = eval_a(diskDbBaseDirectory, volume);
+      _dbBaseDirectory = GetDatabaseBaseDirectory(diskDbBaseDirectory, volume);
    }
 
    public static string OnlyDriveName { get; set; }
 
-   internal static string eval_a(IDataDirectory diskDbBaseDirectory, VolumeInfo volume)
+   internal static string GetDatabaseBaseDirectory(IDataDirectory diskDbBaseDirectory, VolumeInfo volume)
    {
       return Path.Combine(diskDbBaseDirectory.eval_bm("Ntfs", NtfsDbVersion), VolumeHelper.eval_b(volume.Name));
    }
 
-   public Task eval_r()
+   public Task InitializeAsync()
    {
       return LoadAsync();
    }
@@ -72,18 +72,18 @@ internal partial class UsnIndex : IDisposable
    {
       if (_drive == null) throw new ArgumentNullException(nameof(_drive));
 
-      if (eval_w) throw new ObjectDisposedException(GetType().FullName);
+      if (Disposed) throw new ObjectDisposedException(GetType().FullName);
 
       if (OnlyDriveName != null && _drive.Name != OnlyDriveName) return Task.CompletedTask;
 
       _hasVolumeAccess = VolumeHelper.eval_b();
       if (_hasVolumeAccess)
       {
-         var handlePointer = VolumeHelper.eval_c(eval_b);
+         var handlePointer = VolumeHelper.eval_c(DriveName);
          var handle = new SafeFileHandle(handlePointer, true);
          _volumeHandle = handle;
-         var monitor = new VolumeMonitor { eval_b = handlePointer, eval_a = handle };
-         monitor.eval_d(eval_b);
+         var monitor = new VolumeMonitor { HandlePointer = handlePointer, Handle = handle };
+         monitor.SetDriveName(DriveName);
          _volumeMonitor = monitor;
 
          var debouncer = new ReloadDebouncer(TimeSpan.FromSeconds(60));
@@ -92,7 +92,7 @@ internal partial class UsnIndex : IDisposable
          ((gh_eval_bhu)_eventBus).eval_ao<gh_eval_a29>(_ => ScheduleReload(debouncer));
       }
 
-      var entry = eval_m();
+      var entry = GetVolumeState();
       var version = entry?.eval_a;
       var database = version != null ? LoadDatabase(_logger, entry.eval_a) : null;
       _currentDatabase = database;
@@ -117,7 +117,7 @@ internal partial class UsnIndex : IDisposable
       return Task.CompletedTask;
    }
 
-   public Task<NtfsVolumeHandle> eval_p()
+   public Task<NtfsVolumeHandle> StartRebuildAsync()
    {
       if (OnlyDriveName != null && _drive.Name != OnlyDriveName) return Task.FromResult<NtfsVolumeHandle>(null);
 
@@ -126,7 +126,7 @@ internal partial class UsnIndex : IDisposable
 
    private async Task<NtfsVolumeHandle> RebuildAsync()
    {
-      var entry = eval_m() ?? new LastModifierVolumeState();
+      var entry = GetVolumeState() ?? new LastModifierVolumeState();
       return await CreateOrReplaceDatabaseAsync(entry);
    }
 
@@ -164,7 +164,7 @@ internal partial class UsnIndex : IDisposable
       return database;
    }
 
-   public Task<NtfsVolumeHandle> eval_n()
+   public Task<NtfsVolumeHandle> GetDatabaseAsync()
    {
       if (_firstDatabase.Task.IsCompletedSuccessfully)
       {
@@ -174,15 +174,15 @@ internal partial class UsnIndex : IDisposable
       return Task.FromResult<NtfsVolumeHandle>(null);
    }
 
-   public LastModifierVolumeState eval_m()
+   public LastModifierVolumeState GetVolumeState()
    {
-      return _entryStore.eval_c(eval_d.Name);
+      return _entryStore.GetVolumeState(Volume.Name);
    }
 
    internal async Task<NtfsVolumeHandle> eval_a(IServiceScopeContext request)
    {
       var now = DateTime.UtcNow;
-      var entry = eval_m() ?? new LastModifierVolumeState();
+      var entry = GetVolumeState() ?? new LastModifierVolumeState();
       var version = CreateVersion(now);
       return await ReplaceDatabaseAsync(entry, version, _currentDatabase);
    }
@@ -199,7 +199,7 @@ internal partial class UsnIndex : IDisposable
       var store = ServiceLookupHelper.eval_b<LastModifierTask>(scope);
       var command = new NtfsDatabaseStateHolder();
       command.SetState(version);
-      await store.eval_a(command);
+      await store.SaveVersionAsync(command);
    }
 
    private async Task<NtfsVolumeHandle> ReplaceDatabaseAsync(LastModifierVolumeState entry, NtfsDatabaseState version, NtfsVolumeHandle oldDatabase)
@@ -226,7 +226,7 @@ internal partial class UsnIndex : IDisposable
 
    private bool TryDeleteOldDatabase(NtfsVolumeHandle oldDatabase, LastModifierVolumeState entry)
    {
-      var references = oldDatabase.Pool?.eval_f() ?? 0;
+      var references = oldDatabase.Pool?.GetReferenceCount() ?? 0;
       if (references == 0)
       {
          try
@@ -345,7 +345,7 @@ internal partial class UsnIndex : IDisposable
          var mainDirectory = GetMainDirectory(dbDirectory);
          try
          {
-            mainDb = MainBlockFile.eval_a(mainDirectory, prefix + ".main", size.RecordCount + 1u);
+            mainDb = MainBlockFile.Create(mainDirectory, prefix + ".main", size.RecordCount + 1u);
             opened.Add(mainDb);
          }
          catch (Exception ex)
@@ -396,7 +396,7 @@ internal partial class UsnIndex : IDisposable
          var mainDirectory = GetMainDirectory(dbDirectory);
          try
          {
-            if (!MainBlockFile.eval_a(new FileInfo(mainDirectory), prefix + ".main", out mainDb))
+            if (!MainBlockFile.TryOpen(new FileInfo(mainDirectory), prefix + ".main", out mainDb))
             {
                return null;
             }
@@ -473,11 +473,11 @@ internal partial class UsnIndex : IDisposable
    {
       if (recreate)
       {
-         eval_a(_logger, GetDatabaseDirectory(dbDirectory, version));
+         DestroyDirectory(_logger, GetDatabaseDirectory(dbDirectory, version));
       }
 
       using var volume = CreateVolumeReader();
-      var reader = volume.eval_f();
+      var reader = volume.OpenReader();
       try
       {
          var recordCount = reader.RecordCount;
@@ -500,27 +500,27 @@ internal partial class UsnIndex : IDisposable
 
          try
          {
-            var counts = eval_a(state, reader, recordCount);
+            var counts = FillFromMasterFileTable(state, reader, recordCount);
 
-            if (state.b.eval_g() > 0)
+            if (state.b.GetSize() > 0)
             {
-               state.b.eval_c();
+               state.b.Flush();
             }
 
             var nameDb = state.c;
-            if (nameDb != null && nameDb.eval_g() > 0)
+            if (nameDb != null && nameDb.GetSize() > 0)
             {
-               state.c.eval_c();
+               state.c.Flush();
             }
 
-            if (state.eval_d.eval_g() > 0)
+            if (state.PinyinFull.GetSize() > 0)
             {
-               state.eval_d.eval_c();
+               state.PinyinFull.Flush();
             }
 
-            if (state.eval_e.eval_g() > 0)
+            if (state.PinyinAcronym.GetSize() > 0)
             {
-               state.eval_e.eval_c();
+               state.PinyinAcronym.Flush();
             }
 
             version.DirectoryCount = counts.Item2;
@@ -563,7 +563,7 @@ internal partial class UsnIndex : IDisposable
       return written;
    }
 
-   public static void eval_a(ILogger logger, string directory)
+   public static void DestroyDirectory(ILogger logger, string directory)
    {
       Policy.Handle<IOException>().Retry(0).Wrap(Policy.Handle<IOException>().Fallback(
          () =>
@@ -597,19 +597,19 @@ internal partial class UsnIndex : IDisposable
          return false;
       }
 
-      var pathPatterns = rules.eval_j();
+      var pathPatterns = rules.GetPathPatterns();
       if (pathPatterns != null && pathPatterns.Length > 0)
       {
          return true;
       }
 
-      var prefixes = rules.eval_g();
+      var prefixes = rules.GetPrefixes();
       if (prefixes != null && prefixes.Length > 0)
       {
          return true;
       }
 
-      var directoryPatterns = rules.eval_l();
+      var directoryPatterns = rules.GetDirectoryPatterns();
       return directoryPatterns != null && directoryPatterns.Length > 0;
    }
 
@@ -617,15 +617,15 @@ internal partial class UsnIndex : IDisposable
    private byte MatchesPathRules(in Span<char> path, in int nameStart, VolumeIndexFilterRules rules)
    {
       byte matched = 0;
-      var exactPaths = rules.eval_h();
-      var names = rules.eval_i();
-      var patterns = rules.eval_k();
+      var exactPaths = rules.GetPaths();
+      var names = rules.GetNames();
+      var patterns = rules.GetNamePatterns();
 
       if (exactPaths != null && exactPaths.Length > 0)
       {
          for (var i = 0; i < exactPaths.Length; i++)
          {
-            if (exactPaths[i].eval_c.AsSpan().SequenceEqual(path))
+            if (exactPaths[i].Text.AsSpan().SequenceEqual(path))
             {
                matched = 1;
                break;
@@ -638,7 +638,7 @@ internal partial class UsnIndex : IDisposable
          ReadOnlySpan<char> name = path.Slice(nameStart, path.Length - nameStart);
          for (var i = 0; i < names.Length; i++)
          {
-            if (names[i].eval_c.AsSpan().Equals(name, StringComparison.OrdinalIgnoreCase))
+            if (names[i].Text.AsSpan().Equals(name, StringComparison.OrdinalIgnoreCase))
             {
                matched = 1;
                break;
@@ -673,16 +673,16 @@ internal partial class UsnIndex : IDisposable
    private unsafe byte MatchesEntryRules(in MainBlockRecord entry, in char* path, in int length, VolumeIndexFilterRules rules)
    {
       byte matched = 0;
-      var directoryPatterns = rules?.eval_l();
-      var prefixes = rules?.eval_g()?.Where(IsOnThisVolume).ToArray();
-      var pathPatterns = rules?.eval_j();
+      var directoryPatterns = rules?.GetDirectoryPatterns();
+      var prefixes = rules?.GetPrefixes()?.Where(IsOnThisVolume).ToArray();
+      var pathPatterns = rules?.GetPathPatterns();
 
       if (prefixes != null && prefixes.Length > 0)
       {
          var span = new ReadOnlySpan<char>(path, length);
          for (var i = 0; i < prefixes.Length; i++)
          {
-            if (span.StartsWith(prefixes[i].eval_c.AsSpan()))
+            if (span.StartsWith(prefixes[i].Text.AsSpan()))
             {
                matched = 1;
                break;
@@ -713,7 +713,7 @@ internal partial class UsnIndex : IDisposable
          return matched;
       }
 
-      if (((int)entry.eval_c & 16) == 0)
+      if (((int)entry.Attributes & 16) == 0)
       {
          return matched;
       }
@@ -747,7 +747,7 @@ internal partial class UsnIndex : IDisposable
 
    private static unsafe void CopyChars(NameBlockFile nameDb, int offset, char* chars, uint length)
    {
-      Unsafe.CopyBlockUnaligned(&nameDb.eval_j[offset], chars, length * 2u);
+      Unsafe.CopyBlockUnaligned(&nameDb.BasePointer[offset], chars, length * 2u);
    }
 
    private string GetFilePrefix(string versionName)
@@ -780,38 +780,38 @@ internal partial class UsnIndex : IDisposable
       return Path.Combine(dbDirectory, "PinyinAcronym.gdb");
    }
 
-   public VolumeIndexNodeResolver eval_k()
+   public VolumeIndexNodeResolver CreateNodeResolver()
    {
       return new VolumeIndexNodeResolver(_volume, _currentDatabase.Acquire());
    }
 
    [MethodImpl(MethodImplOptions.AggressiveInlining)]
-   public VolumeIndexReadScope eval_a(VolumeIndexReadOptions option)
+   public VolumeIndexReadScope OpenRead(VolumeIndexReadOptions option)
    {
-      if (eval_w) throw new ObjectDisposedException(GetType().FullName);
+      if (Disposed) throw new ObjectDisposedException(GetType().FullName);
 
       if (option == null) throw new ArgumentNullException(nameof(option));
 
       var database = _currentDatabase;
       if (database == null) throw new InvalidOperationException("No NTFS entry database");
 
-      if (option.eval_b().a == 0 && option.eval_b().b == 0)
+      if (option.GetRange().a == 0 && option.GetRange().b == 0)
       {
-         option.eval_b(new RecordNumberRange(0, (int)database.Volume.a.eval_b - 1));
+         option.SetRange(new RecordNumberRange(0, (int)database.Volume.a.RecordCount - 1));
       }
 
       return new VolumeIndexReadScope(option, _volume, database.Acquire());
    }
 
-   public string eval_b => _drive.Name;
+   public string DriveName => _drive.Name;
 
    public DriveInfo c => _drive;
 
-   public VolumeInfo eval_d => _volume;
+   public VolumeInfo Volume => _volume;
 
-   public int eval_e => _currentDatabase?.State?.EntryCount ?? 0;
+   public int EntryCount => _currentDatabase?.State?.EntryCount ?? 0;
 
-   public bool eval_f => eval_w;
+   public bool IsDisposed => Disposed;
 
    public void Dispose()
    {
@@ -825,12 +825,12 @@ internal partial class UsnIndex : IDisposable
          return;
       }
 
-      if (eval_w)
+      if (Disposed)
       {
          return;
       }
 
-      if (Volatile.Read(in eval_w))
+      if (Volatile.Read(in Disposed))
       {
          return;
       }
@@ -850,10 +850,10 @@ internal partial class UsnIndex : IDisposable
 
       _currentDatabase?.Dispose();
 
-      Volatile.Write(ref eval_w, true);
+      Volatile.Write(ref Disposed, true);
    }
 
-   public static NtfsIndexSupport eval_a(VolumeInfo volume, IDiagnostics settings = null)
+   public static NtfsIndexSupport GetIndexSupport(VolumeInfo volume, IDiagnostics settings = null)
    {
       if (!VolumeHelper.eval_c())
       {
@@ -871,12 +871,12 @@ internal partial class UsnIndex : IDisposable
 
    private void ScheduleReload(ReloadDebouncer debouncer)
    {
-      debouncer.eval_a(ReloadAsync);
+      debouncer.Schedule(ReloadAsync);
    }
 
    private async Task ReloadAsync(CancellationToken cancellationToken)
    {
-      await eval_p();
+      await StartRebuildAsync();
    }
 
    private async Task<NtfsVolumeHandle> RebuildInBackgroundAsync()
@@ -886,7 +886,7 @@ internal partial class UsnIndex : IDisposable
 
    private bool IsOnThisVolume(FilterDefinition prefix)
    {
-      return DirectoryPathHelper.eval_g(_volume.Name, prefix.eval_c);
+      return DirectoryPathHelper.eval_g(_volume.Name, prefix.Text);
    }
 
    private struct NameCursor

@@ -26,15 +26,15 @@ internal class VolumeIndexFilterRules
         _directoryPatterns = directoryPatterns;
     }
 
-    public FilterDefinition[] eval_g() => _prefixes;
+    public FilterDefinition[] GetPrefixes() => _prefixes;
 
-    public FilterDefinition[] eval_h() => _paths;
+    public FilterDefinition[] GetPaths() => _paths;
 
-    public FilterDefinition[] eval_i() => _names;
+    public FilterDefinition[] GetNames() => _names;
 
-    public FilterDefinition[] eval_j() => _pathPatterns;
+    public FilterDefinition[] GetPathPatterns() => _pathPatterns;
 
-    public FilterDefinition[] eval_k() => _namePatterns;
+    public FilterDefinition[] GetNamePatterns() => _namePatterns;
 
-    public FilterDefinition[] eval_l() => _directoryPatterns;
+    public FilterDefinition[] GetDirectoryPatterns() => _directoryPatterns;
 }

@@ -7,7 +7,7 @@ internal class VolumeIndexReadOptions
 {
     private RecordNumberRange _range;
 
-    public RecordNumberRange eval_b() => _range;
+    public RecordNumberRange GetRange() => _range;
 
-    public void eval_b(RecordNumberRange range) => _range = range;
+    public void SetRange(RecordNumberRange range) => _range = range;
 }

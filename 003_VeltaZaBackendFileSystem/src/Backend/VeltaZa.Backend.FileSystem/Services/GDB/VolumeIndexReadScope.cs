@@ -9,18 +9,18 @@ namespace VeltaZa.Backend.FileSystem;
 /// </summary>
 internal sealed class VolumeIndexReadScope : IDisposable
 {
-    public readonly VolumeIndexReadOptions eval_a;
+    public readonly VolumeIndexReadOptions Options;
 
-    public readonly VolumeIndexNodeResolver eval_b;
+    public readonly VolumeIndexNodeResolver Resolver;
 
     public readonly VolumeIndexFiles c;
 
     public VolumeIndexReadScope(VolumeIndexReadOptions option, VolumeInfo volume, ReferenceCountedHandle<VolumeIndexFiles> handle)
     {
-        eval_a = option;
-        eval_b = new VolumeIndexNodeResolver(volume, handle);
-        c = handle.eval_a;
+        Options = option;
+        Resolver = new VolumeIndexNodeResolver(volume, handle);
+        c = handle.Value;
     }
 
-    public void Dispose() => eval_b.Dispose();
+    public void Dispose() => Resolver.Dispose();
 }

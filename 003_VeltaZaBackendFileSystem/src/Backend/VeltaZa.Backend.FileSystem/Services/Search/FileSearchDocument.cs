@@ -150,7 +150,7 @@ internal class FileSearchDocument : IFileDocument
 
         RecognitionTags = recognitionTags;
 
-        Evidences = SearchEvidenceFactory.eval_a(recognitionTags);
+        Evidences = SearchEvidenceFactory.FromRecognitionTags(recognitionTags);
 
     }
 

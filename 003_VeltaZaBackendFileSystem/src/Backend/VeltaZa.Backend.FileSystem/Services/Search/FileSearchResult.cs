@@ -15,7 +15,7 @@ internal class FileSearchResult : SearchHit<IFileSystemEntry, FileSearchDocument
 
     internal string Identifier;
 
-    internal ref IndexDocumentEntry eval_a => ref Match;
+    internal ref IndexDocumentEntry MatchRef => ref Match;
 
     private int? _matchIndex;
 
@@ -49,7 +49,7 @@ internal class FileSearchResult : SearchHit<IFileSystemEntry, FileSearchDocument
 
         Match = match;
 
-        MatchIndex = match.eval_a;
+        MatchIndex = match.Doc;
 
     }
 

@@ -20,5 +20,5 @@ internal class SearchHit<TModel, TFile>
         a = excerpt;
     }
 
-    public TFile eval_b() => c;
+    public TFile GetFile() => c;
 }

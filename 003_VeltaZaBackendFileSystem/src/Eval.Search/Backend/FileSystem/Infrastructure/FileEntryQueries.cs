@@ -121,13 +121,13 @@ internal class FileEntryQueries
     public ValueTask<int> CountFromAsync(FileSystemSource entry, string lastFileId,
        NHibernate.IStatelessSession statelessSession)
     {
-        return CountFromAsync(entry, lastFileId, SessionWrapperFactory.eval_a(statelessSession));
+        return CountFromAsync(entry, lastFileId, SessionWrapperFactory.WrapStateless(statelessSession));
     }
 
     public ValueTask<int> CountFromAsync(FileSystemSource entry, string lastFileId,
         NHibernate.ISession nhSession)
     {
-        return CountFromAsync(entry, lastFileId, SessionWrapperFactory.eval_b(nhSession));
+        return CountFromAsync(entry, lastFileId, SessionWrapperFactory.WrapSession(nhSession));
     }
 
     public async ValueTask<int> CountFromAsync(FileSystemSource entry, string lastFileId,

@@ -44,7 +44,7 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 
 		public static CustomQuery Create(SearchTimeRange timeRange, string query, KeywordMatchOptions mode = default)
 		{
-			return new CustomQuery(CustomSearchCondition.eval_b(timeRange, query, mode), null);
+			return new CustomQuery(CustomSearchCondition.Create(timeRange, query, mode), null);
 		}
 
 		public static CustomQuery Create(CustomSearchCondition custom)
@@ -59,7 +59,7 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 
 		public SearchTimeRange GetTimeRange()
 		{
-			return Custom.eval_b();
+			return Custom.GetTimeRange();
 		}
 
 		private gh_eval_aca pagination;

@@ -49,7 +49,7 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 
 		public static PagedQuery Create(SearchTimeRange timeRange, string query, KeywordMatchOptions mode = default, gh_eval_aca pagination = null)
 		{
-			return new PagedQuery(SearchTextGroups.eval_a(timeRange, query, mode), pagination);
+			return new PagedQuery(SearchTextGroups.CreateGroup(timeRange, query, mode), pagination);
 		}
 
 		private gh_eval_aca pagination;

@@ -15,7 +15,7 @@ internal class SearchDirectoryFilters
 
 	public SearchDirectoryFilter[] Filters { get; }
 
-	public bool eval_a(string path)
+	public bool Passes(string path)
 	{
 		bool Under(SearchDirectoryFilter filter)
 		{

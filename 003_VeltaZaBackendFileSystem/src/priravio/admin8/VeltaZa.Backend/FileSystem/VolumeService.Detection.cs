@@ -18,14 +18,14 @@ internal partial class VolumeService : IStateLoader<VolumeState>
 
     internal static readonly TimeSpan DetectionInterval = TimeSpan.FromSeconds(5);
 
-    private async Task<Unit> eval_b(TaskContext A_0)
+    private async Task<Unit> DetectChangesLoopAsync(TaskContext A_0)
     {
-        var cancellation = A_0.eval_e().eval_ae();
+        var cancellation = A_0.GetOwner().GetCancellationToken();
         while (!cancellation.IsCancellationRequested)
         {
             try
             {
-                await eval_c();
+                await DetectChangesAsync();
             }
             catch (Exception ex)
             {
@@ -44,9 +44,9 @@ internal partial class VolumeService : IStateLoader<VolumeState>
     }
 
     /// <summary>Reads the drives again now (a change scan does so first).</summary>
-    public Task eval_b() => eval_c();
+    public Task RefreshAsync() => DetectChangesAsync();
 
-    internal async Task eval_c()
+    internal async Task DetectChangesAsync()
     {
         var current = OsVolumeStore.CreateVolumes(OsVolumeStore.GetDrives(), null).ToArray();
         var known = eval_ap().Volumes;
@@ -55,17 +55,17 @@ internal partial class VolumeService : IStateLoader<VolumeState>
             var existing = known.FirstOrDefault(i => i.Name == volume.Name);
             if (existing is null)
             {
-                await eval_a(new VolumeChanged { Volume = volume, Change = VolumeChangeKind.Added });
+                await ApplyVolumeChangeAsync(new VolumeChanged { Volume = volume, Change = VolumeChangeKind.Added });
             }
             else if (existing.Status != volume.Status)
             {
-                await eval_a(new VolumeChanged { Volume = volume, Change = VolumeChangeKind.Updated });
+                await ApplyVolumeChangeAsync(new VolumeChanged { Volume = volume, Change = VolumeChangeKind.Updated });
             }
         }
         foreach (var gone in known.Where(i => i.Status == VolumeStatus.Valid && current.All(c => c.Name != i.Name)))
         {
             var volume = new VolumeInfo { Name = gone.Name, Id = gone.Id, DriveType = gone.DriveType, Status = VolumeStatus.Invalid };
-            await eval_a(new VolumeChanged { Volume = volume, Change = VolumeChangeKind.Updated });
+            await ApplyVolumeChangeAsync(new VolumeChanged { Volume = volume, Change = VolumeChangeKind.Updated });
         }
     }
 }

@@ -26,7 +26,7 @@ internal partial class VolumeService(OsVolumeStore A_0, IDispatcher A_1, Microso
     {
     }
 
-    public Task<VolumeState> eval_a(VolumeChanged A_0) => base.Update(A_0, state => {
+    public Task<VolumeState> ApplyVolumeChangeAsync(VolumeChanged A_0) => base.Update(A_0, state => {
         hubContext.Clients.All.SendAsync("Volume/VolumeChanged", (object)A_0);
 
         var volume = A_0.Volume;
@@ -59,7 +59,7 @@ internal partial class VolumeService(OsVolumeStore A_0, IDispatcher A_1, Microso
 
     public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext A_0, BackgroundTaskOwner A_1)
     {
-        yield return new DelegateTaskOperation<Unit>("VolumeChangeDetect", TaskName.eval_a("磁盘挂载变更检测"), RunDetectionAsync);
+        yield return new DelegateTaskOperation<Unit>("VolumeChangeDetect", TaskName.FromShortName("磁盘挂载变更检测"), RunDetectionAsync);
     }
 
     public VolumeInfo? eval_a(DirectoryInfo A_0) => eval_a(A_0.FullName);
@@ -74,7 +74,7 @@ internal partial class VolumeService(OsVolumeStore A_0, IDispatcher A_1, Microso
 
     public VolumeInfo[] a() => eval_ap().Volumes.Where(item => item.IsReady() && item.DriveFormat.ToUpper() == "NTFS").ToArray();
 
-    private Task<Unit> RunDetectionAsync(TaskContext A_0) => Task.Run(async () => await eval_b(A_0), A_0.eval_e().eval_ae());
+    private Task<Unit> RunDetectionAsync(TaskContext A_0) => Task.Run(async () => await DetectChangesLoopAsync(A_0), A_0.GetOwner().GetCancellationToken());
 
     internal static void eval_a(VolumeInfo[] A_0)
     {

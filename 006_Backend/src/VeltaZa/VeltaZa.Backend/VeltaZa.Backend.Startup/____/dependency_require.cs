@@ -18,11 +18,11 @@ internal partial class DatabaseBoot
     {
         public CancellationTokenSource a;
 
-        public DatabaseBoot eval_b;
+        public DatabaseBoot Boot;
 
-        public string eval_c;
+        public string ConfigFile;
 
-        internal ISessionFactory eval_a()
+        internal ISessionFactory ConnectUntilReady()
         {
             int num = 0;
             DateTime now = DateTime.Now;
@@ -36,7 +36,7 @@ internal partial class DatabaseBoot
                 a.Token.ThrowIfCancellationRequested();
                 try
                 {
-                    ISessionFactory iSessionFactory = DatabaseSessionFactoryBuilder.eval_a(eval_b.cl, eval_c);
+                    ISessionFactory iSessionFactory = DatabaseSessionFactoryBuilder.Connect(Boot.cl, ConfigFile);
                     using (iSessionFactory.OpenStatelessSession())
                     {
                         return iSessionFactory;
@@ -44,7 +44,7 @@ internal partial class DatabaseBoot
                 }
                 catch (Exception ex)
                 {
-                    if (DatabaseBoot.eval_a(ex))
+                    if (DatabaseBoot.IsDatabaseMissing(ex))
                     {
                         throw;
                     }
@@ -52,11 +52,11 @@ internal partial class DatabaseBoot
                     {
                         if (ex is NpgsqlException ex2 && ex2.SqlState == "57P03" && ex2.Message.Contains("the database system is starting up"))
                         {
-                            eval_b.ce.LogInformation("DatabaseStartup [DatabaseDetectReady] not ready --> is starting up (tryCount: {TryIndex})", new object[] { num });
+                            Boot.ce.LogInformation("DatabaseStartup [DatabaseDetectReady] not ready --> is starting up (tryCount: {TryIndex})", new object[] { num });
                         }
                         else
                         {
-                            eval_b.ce.LogInformation("DatabaseStartup [DatabaseDetectReady] not ready --> connect fail (tryCount: {TryIndex}): {ExceptionMessage}", new object[]
+                            Boot.ce.LogInformation("DatabaseStartup [DatabaseDetectReady] not ready --> connect fail (tryCount: {TryIndex}): {ExceptionMessage}", new object[]
                             {
                                 num,
                                 ex.Message
@@ -70,7 +70,7 @@ internal partial class DatabaseBoot
         }
     }
 
-    private static void eval_a(IEnumerable<string> fileNames, Dictionary<string, object> variables, string sourceDirectory, string targetDirectory, bool overwrite)
+    private static void CopyConfigTemplates(IEnumerable<string> fileNames, Dictionary<string, object> variables, string sourceDirectory, string targetDirectory, bool overwrite)
     {
         foreach (string file in fileNames)
         {
@@ -98,9 +98,9 @@ internal partial class DatabaseBoot
         cn = TimeSpan.FromSeconds(30.0);
     }
 
-    private static void eval_a(ProcessStartInfo startInfo, DatabaseInfo context, ILogger logger)
+    private static void SetLibraryPath(ProcessStartInfo startInfo, DatabaseInfo context, ILogger logger)
     {
-        string text = Path.Combine(context.eval_a, "lib");
+        string text = Path.Combine(context.DatabaseBaseDir, "lib");
         if (startInfo.EnvironmentVariables.ContainsKey("LD_LIBRARY_PATH"))
         {
             string obj = startInfo.EnvironmentVariables["LD_LIBRARY_PATH"];

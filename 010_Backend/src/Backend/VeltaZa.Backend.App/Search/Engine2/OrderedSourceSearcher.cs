@@ -15,7 +15,7 @@ internal class OrderedSourceSearcher : gh_eval_aam
 			select x).ToArray();
 	}
 
-	public async Task<IPagedResult<FileSearchResultEntry>> eval_a(SearchContext context)
+	public async Task<IPagedResult<FileSearchResultEntry>> SearchAsync(SearchContext context)
 	{
 		SearchTreeQueries.eval_h(context.Request);
 		ISearchSource[] array = _sources;

@@ -10,9 +10,9 @@ using VeltaZa;
 /// </summary>
 internal static class SearchContextExtensions
 {
-    public static VeltaZa.Backend.Search.Contracts.Models.SearchRequest eval_q(this SearchContext context) => context.Request;
+    public static VeltaZa.Backend.Search.Contracts.Models.SearchRequest GetRequest(this SearchContext context) => context.Request;
 
-    public static Func<SearchTreeNode, SearchPageRequest, Task<SearchQueryResult>> eval_m(this SearchContext context) => context.SearchQuery;
+    public static Func<SearchTreeNode, SearchPageRequest, Task<SearchQueryResult>> GetSearchQuery(this SearchContext context) => context.SearchQuery;
 
-    public static Func<FileSearchResultEntry[], Task<FileSearchResultEntry[]>> eval_l(this SearchContext context) => context.ResolveResults;
+    public static Func<FileSearchResultEntry[], Task<FileSearchResultEntry[]>> GetResolveResults(this SearchContext context) => context.ResolveResults;
 }

@@ -259,7 +259,7 @@ internal class SearchV2Service
         var info = new FileInfo(hit.Path);
         if (info.Exists)
         {
-            return FileItemExtensions.eval_a(info, hit.Id, null);
+            return FileItemExtensions.FromFileSystemInfo(info, hit.Id, null);
         }
 
         return new FileItem

@@ -10,7 +10,7 @@ internal class SearchContextResult
         _context = context;
     }
 
-    public gh_eval_arb eval_d()
+    public gh_eval_arb GetSearchContext()
     {
         return _context;
     }

@@ -70,7 +70,7 @@ internal partial class SearchController
             SearchQuery = (query, pagination) => SearchTreeQueryAsync(input, query, pagination, searcher),
             ResolveResults = hits => Task.FromResult(hits)
         };
-        var page = await _groupMapper.eval_a(context);
+        var page = await _groupMapper.SearchAsync(context);
         if (page == null)
         {
             return BadRequest(AllExcludedConditionsMessage);
@@ -261,7 +261,7 @@ internal partial class SearchController
         var similar = await _serviceProvider.GetRequiredService<ISemanticQueryManager>().QuerySimilarAsync(info.FullName, take);
         if (similar.Count > 0)
         {
-            var nearest = similar.Select(span => new FileSearchResultEntry(ReadFile(span.Element.Path, span.Element.KnowledgeId), null, SemanticTagging.eval_a(), (float)span.Score)).ToArray();
+            var nearest = similar.Select(span => new FileSearchResultEntry(ReadFile(span.Element.Path, span.Element.KnowledgeId), null, SemanticTagging.GetSourceName(), (float)span.Score)).ToArray();
             return Ok(new SearchTopicResultDto(new PaginatedResult<FileSearchResultEntry>(new gh_eval_aca(new gh_eval_aca(0, take), nearest.Length), nearest))
             {
                 FieldWords = new Dictionary<string, string[]>()
@@ -275,7 +275,7 @@ internal partial class SearchController
             return BadRequest("无法从抽取文件内容");
         }
 
-        var page = await _similarSearch.eval_a(PagedQuery.Create(SearchTimeRange.Empty, keywordQuery.ToQueryText(), default, new gh_eval_aca(0, take + 1)));
+        var page = await _similarSearch.FindAsync(PagedQuery.Create(SearchTimeRange.Empty, keywordQuery.ToQueryText(), default, new gh_eval_aca(0, take + 1)));
         var items = page.Items
             .Where(item => item.Path != null && !string.Equals(Path.GetFullPath(item.Path), info.FullName, StringComparison.Ordinal))
             .Take(take)
@@ -291,7 +291,7 @@ internal partial class SearchController
     {
         var info = new FileInfo(path);
         return info.Exists
-            ? FileItemExtensions.eval_a(info, id, null)
+            ? FileItemExtensions.FromFileSystemInfo(info, id, null)
             : new FileItem { Id = id, Name = Path.GetFileName(path), Extension = Path.GetExtension(path), Directory = Path.GetDirectoryName(path), FileType = FileEntryType.File };
     }
 }

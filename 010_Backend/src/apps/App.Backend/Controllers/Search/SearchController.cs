@@ -115,7 +115,7 @@ internal partial class SearchController : SystemAppService
 
     private static string GetSemanticSourceName()
     {
-        return SemanticTagging.eval_a();
+        return SemanticTagging.GetSourceName();
     }
 
     private static string GetRealtimeSourceName()
@@ -125,7 +125,7 @@ internal partial class SearchController : SystemAppService
 
     private bool IsConditionMatched(gh_eval_arb argument)
     {
-        return SemanticFileSearcher.eval_b(argument, true);
+        return SemanticFileSearcher.IsConditionMatched(argument, true);
     }
 
     private static KeywordFieldQuery BuildKeywordQuery(FrequencyKeywordExtractor extractor, string text)
@@ -133,7 +133,7 @@ internal partial class SearchController : SystemAppService
         System.Collections.Generic.IEnumerable<string> keywords;
         NamedItemList terms;
         keywords = ((KeywordExtractor)extractor).eval_gv(text, 20, (System.Collections.Generic.IEnumerable<string>)null);
-        terms = new NamedItemList(System.Linq.Enumerable.ToArray<SegmentWord>(SegmentWord.eval_c(text, keywords)));
+        terms = new NamedItemList(System.Linq.Enumerable.ToArray<SegmentWord>(SegmentWord.FindWords(text, keywords)));
         return new KeywordFieldQuery(new SearchFieldExpr(text, new string[] {
                     "Content"}, default(KeywordMatchOptions), default(SearchOccurrence), false, false, false), terms);
     }

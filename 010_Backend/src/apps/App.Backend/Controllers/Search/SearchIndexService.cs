@@ -4,7 +4,7 @@
 /// </summary>
 internal class SearchIndexService
 {
-    public bool eval_h()
+    public bool ShouldIncludeDetails()
     {
         return false;
     }

@@ -11,7 +11,7 @@ internal class SearchQueryDefinition
         _context = context;
     }
 
-    public gh_eval_arb eval_o()
+    public gh_eval_arb GetSearchContext()
     {
         return _context;
     }

@@ -9,9 +9,9 @@ using VeltaZa.Backend.asset.lucene_n;
 /// </summary>
 internal class SearchQueryResolver
 {
-    public gh_eval_lk eval_mt(SearchQueryDefinition request)
+    public gh_eval_lk Resolve(SearchQueryDefinition request)
     {
-        var context = request.eval_o();
+        var context = request.GetSearchContext();
         var query = new BooleanQuery();
         foreach (var item in context.Query.QueryTextGroup?.Items?.Where(item => !string.IsNullOrWhiteSpace(item?.Text)) ?? Enumerable.Empty<VeltaZa.FileSystem.Searching.SearchTextItem>())
         {

@@ -10,18 +10,18 @@ using Priravio.Collections.Pagination;
 /// </summary>
 internal class SemanticFileSearcher
 {
-    public static bool eval_b(gh_eval_arb argument, bool requireIncluded)
+    public static bool IsConditionMatched(gh_eval_arb argument, bool requireIncluded)
     {
         var items = argument.Query?.QueryTextGroup?.Items;
         return !requireIncluded || items != null && items.Any(item => !string.IsNullOrWhiteSpace(item?.Text));
     }
 
-    public bool eval_a(gh_eval_arb context, bool includeDefault)
+    public bool IsEnabled(gh_eval_arb context, bool includeDefault)
     {
         return false;
     }
 
-    public Task<PaginatedResult<FileSearchResult>> eval_a(SearchQueryDefinition request)
+    public Task<PaginatedResult<FileSearchResult>> SearchAsync(SearchQueryDefinition request)
     {
         throw new NotSupportedException("no semantic index of files is built");
     }

@@ -4,7 +4,7 @@
 /// </summary>
 internal class SemanticTagging
 {
-    public static string eval_a()
+    public static string GetSourceName()
     {
         return "Semantic";
     }

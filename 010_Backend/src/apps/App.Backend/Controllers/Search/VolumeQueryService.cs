@@ -23,29 +23,29 @@ internal class VolumeQueryService
 		_volumes = volumes;
 	}
 
-	public VolumeNameSearchRequest eval_a(string query, gh_eval_aca pagination, KeywordMatchOptions mode, SearchTimeRange timeRange, SearchDirectoryFilters filters, FileQueryOptions options)
+	public VolumeNameSearchRequest BuildQuery(string query, gh_eval_aca pagination, KeywordMatchOptions mode, SearchTimeRange timeRange, SearchDirectoryFilters filters, FileQueryOptions options)
 	{
-		return new VolumeNameSearchRequest(query, pagination) { eval_c = filters };
+		return new VolumeNameSearchRequest(query, pagination) { DirectoryFilters = filters };
 	}
 
-	public Task<SearchContextResult> eval_a(PagedQuery input, FileSystemFilterStore options)
+	public Task<SearchContextResult> GetSearchContextAsync(PagedQuery input, FileSystemFilterStore options)
 	{
 		return Task.FromResult(new SearchContextResult(new gh_eval_arb(input)));
 	}
 
-	public Task<SearchQueryDefinition> eval_d(gh_eval_arb context)
+	public Task<SearchQueryDefinition> CreateSearchRequestAsync(gh_eval_arb context)
 	{
 		return Task.FromResult(new SearchQueryDefinition(context));
 	}
 
-	public async Task<ScoredHit<UsnRecordListItem>[]> eval_d(VolumeNameSearchRequest query)
+	public async Task<ScoredHit<UsnRecordListItem>[]> SearchAsync(VolumeNameSearchRequest query)
 	{
 		var hits = new List<ScoredHit<UsnRecordListItem>>();
 		using var scope = new VolumeSearchScope();
-		foreach (var accessor in _volumes.eval_b())
+		foreach (var accessor in _volumes.GetAccessors())
 		{
-			var page = await accessor.eval_c(query, scope);
-			hits.AddRange(page.Where(hit => query.eval_c == null || query.eval_c.eval_a(hit.a.Path)));
+			var page = await accessor.SearchByNameAsync(query, scope);
+			hits.AddRange(page.Where(hit => query.DirectoryFilters == null || query.DirectoryFilters.Passes(hit.a.Path)));
 		}
 		return hits.OrderByDescending(hit => hit.b).ToArray();
 	}

@@ -25,7 +25,7 @@ internal class gh_eval_arb : ISearchPagingContext
     }
 
     /// <summary>The engines the query asks (Default: all).</summary>
-    public SearchEngineSource eval_t()
+    public SearchEngineSource GetSearchEngines()
     {
         return Query.SearchEngineSources?.Aggregate(SearchEngineSource.Default, (all, source) => all | source) ?? SearchEngineSource.Default;
     }

@@ -12,7 +12,7 @@ internal class SelfTestProgressPublisher
         _hubContext = hubContext;
     }
 
-    public async Task eval_a(string methodName, SelfTestProgressEvent evt)
+    public async Task PublishAsync(string methodName, SelfTestProgressEvent evt)
     {
         await _hubContext.Clients.Group(SelfTestHubGroups.RunPrefix(evt.RunId)).SendAsync(methodName, evt);
         await _hubContext.Clients.Group(SelfTestHubGroups.AllRuns).SendAsync(methodName, evt);

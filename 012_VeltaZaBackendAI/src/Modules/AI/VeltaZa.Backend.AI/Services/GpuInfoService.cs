@@ -27,7 +27,7 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
         _settingSubscription = _settingProvider?.Subscribe(OnSettingChanged);
     }
 
-    public GpuInfo? eval_le(int deviceId)
+    public GpuInfo? TryGetGpuInfo(int deviceId)
     {
         return OperatingSystem.IsWindows() ? GpuDeviceQuery.TryGetDevice(deviceId) : null;
     }
@@ -55,7 +55,7 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
             return;
         }
             
-        if (!gh_eval_any.eval_a())
+        if (!gh_eval_any.HasGpu())
         {
             _logger.LogInformation("[ExecutionDeviceInit] Gpu {0} not exists", gpu.DeviceId);
 
@@ -76,16 +76,16 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
         await Task.CompletedTask;
     }
 
-    public GpuInfo? GetGpuInfo() => eval_b();
+    public GpuInfo? GetGpuInfo() => GetConfiguredGpuInfo();
 
-    public GpuInfo? eval_b()
+    public GpuInfo? GetConfiguredGpuInfo()
     {
-        var setting = eval_a();
+        var setting = GetSetting();
 
-        return eval_a(setting);
+        return GetConfiguredGpuInfo(setting);
     }
 
-    public GpuInfo? eval_a(AISetting? setting)
+    public GpuInfo? GetConfiguredGpuInfo(AISetting? setting)
     {
         GpuSetting? gpu = setting?.Gpu;
             
@@ -99,10 +99,10 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
             return null;
         }
 
-        return eval_a(gpu);
+        return GetConfiguredGpuInfo(gpu);
     }
 
-    public GpuInfo? eval_a(GpuSetting? gpu)
+    public GpuInfo? GetConfiguredGpuInfo(GpuSetting? gpu)
     {
         int? gpuDeviceId = gpu?.DeviceId;
 
@@ -120,12 +120,12 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
             
             default:
                 
-                return this.eval_le(gpuDeviceId.Value);
+                return this.TryGetGpuInfo(gpuDeviceId.Value);
         }
     }
     
     
-    public AISetting? eval_a()
+    public AISetting? GetSetting()
     {
         return _settingProvider?.GetSetting();
     }
@@ -139,7 +139,7 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
         return _settingProvider.Subscribe(callback);
     }
 
-    public GpuAllocationResult eval_lf(bool createIfMissing = false)
+    public GpuAllocationResult GetAllocation(bool createIfMissing = false)
     {
         if (_aiPredicationTester != null)
         {
@@ -148,24 +148,24 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
 
         if (!createIfMissing)
         {
-            return gh_eval_any.eval_a(_logger);
+            return gh_eval_any.AllocateUntested(_logger);
         }
             
         GpuAllocationResult? aiPredicationTester = _aiPredicationTester;
         if (aiPredicationTester == null)
         {
-            _aiPredicationTester = aiPredicationTester = eval_lh();
+            _aiPredicationTester = aiPredicationTester = TestAndAllocate();
         }
 
         return aiPredicationTester;
     }
 
-    public GpuAllocationResult? eval_lg()
+    public GpuAllocationResult? GetCurrentAllocation()
     {
         return _aiPredicationTester;
     }
 
-    public GpuAllocationResult eval_lh()
+    public GpuAllocationResult TestAndAllocate()
     {
         var predicationTester = _predicationTester;
 
@@ -196,7 +196,7 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
 
     private GpuInfo GetRequiredGpuInfo(int deviceId)
     {
-        GpuInfo? gpuHardwareInfo = this.eval_le(deviceId);
+        GpuInfo? gpuHardwareInfo = this.TryGetGpuInfo(deviceId);
 
         if (gpuHardwareInfo == null)
         {
@@ -224,7 +224,7 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
             return;
         }
             
-        if (gpu != null && gh_eval_any.eval_a())
+        if (gpu != null && gh_eval_any.HasGpu())
         {
             int? deviceId = gpu.DeviceId;
 

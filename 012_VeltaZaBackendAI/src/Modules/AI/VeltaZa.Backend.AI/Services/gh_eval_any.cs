@@ -16,13 +16,13 @@ internal static class gh_eval_any
     private const int TestBatchSize = 1;
 
     /// <summary>Whether the machine has a GPU.</summary>
-    public static bool eval_a()
+    public static bool HasGpu()
     {
         return GetGpus().Count > 0;
     }
 
     /// <summary>The GPU to run on, untested: the one with the most memory; none (the CPU) when there is no GPU.</summary>
-    public static GpuAllocationResult eval_a(ILogger logger)
+    public static GpuAllocationResult AllocateUntested(ILogger logger)
     {
         var cpu = CreateCpu();
         var best = GetGpus().OrderByDescending(gpu => gpu.DedicatedVideoMemory).FirstOrDefault();

@@ -7,7 +7,7 @@ namespace Priravio
 {
     internal static class DiagnosticsExtensions
     {
-        public static IDiagnostics eval_a<T>(this IServiceScopeContext services, T owner)
+        public static IDiagnostics GetDiagnostics<T>(this IServiceScopeContext services, T owner)
         {
             return ServiceScopeContextExtensions.eval_b<IDiagnosticsProvider>(services).eval_om(owner);
         }
@@ -17,7 +17,7 @@ namespace Priravio
             return ServiceScopeContextExtensions.eval_b<IDiagnosticsProvider>(services).eval_on(owner, name);
         }
 
-        public static TraceObject eval_b(IDiagnostics diagnostics)
+        public static TraceObject CreateTraceObject(IDiagnostics diagnostics)
         {
             var trace = new TraceObject($"Aggregate.{diagnostics.eval_oo()}");
             var current = diagnostics;

@@ -10,8 +10,8 @@ namespace Priravio
 
         public override IDiagnostics ox()
         {
-            return new TypedDiagnostics<T>(default, eval_e, eval_oo(), eval_a,
-                eval_h, eval_b, eval_g, (ILogger<T>)eval_i);
+            return new TypedDiagnostics<T>(default, Name, eval_oo(), Level,
+                Parent, Context, LoggerFactory, (ILogger<T>)Logger);
         }
 
         private static ILogger CreateLogger(in ILoggerFactory factory, in T owner)

@@ -28,7 +28,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
     /// <summary>
     /// 不带 action 意图调度 action，等待执行完成后返回最终状态。
     /// </summary>
-    public Task<T> eval_p2(object action, CancellationToken ct = default)
+    public Task<T> DispatchAsync(object action, CancellationToken ct = default)
         => eval_p4(action, null, ct);
 
     /// <summary>
@@ -54,7 +54,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
         if (action is null)
             throw new ArgumentNullException(nameof(action));
 
-        var scope = eval_j();
+        var scope = GetDispatchScope();
         if (scope is null || ReferenceEquals(scope.eval_a, actionIntent))
         {
             return (await DispatchAsyncCore(actionIntent, action, ct, isReentrant, generatedAction)).a;
@@ -143,7 +143,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
 
         var reducers = generatedAction != null
             ? null
-            : eval_h<ReducerHandler<T>>(actionType, eval_e, eval_f);
+            : GetHandlers<ReducerHandler<T>>(actionType, ReducerHandlers, ReducerHandlerCache);
         var requestContext = new EffectDispatchContext(actionIntent,
             new ActionEnvelope(new ActionType(actionType), action),
             ct);
@@ -156,19 +156,19 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
             {
                 // 版本冲突时基于最新状态重放，超过上限视为死循环
                 var retryCount = 0;
-                var stateRef = eval_d;
+                var stateRef = CurrentSnapshot;
                 while (true)
                 {
                     try
                     {
-                        pluginContext = StoreBase<T>.eval_h(requestContext, stateRef);
+                        pluginContext = StoreBase<T>.CreateDispatchState(requestContext, stateRef);
                         result = await ExecuteReduceAsync(pluginContext, reducers, generatedAction);
                         break;
                     }
                     catch (StoreException ex)
                     {
-                        Assertion.Assert(stateRef.eval_b != Volatile.Read(ref eval_d).eval_b);
-                        stateRef = Volatile.Read(ref eval_d);
+                        Assertion.Assert(stateRef.Version != Volatile.Read(ref CurrentSnapshot).Version);
+                        stateRef = Volatile.Read(ref CurrentSnapshot);
                         if (retryCount++ == 100)
                             throw new InvalidOperationException("StateVersionConflictDeadReplay " + ex.Message, ex);
                     }
@@ -178,7 +178,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
             {
                 var gate = eval_mi(actionIntent, action);
                 gate.WaitOne();
-                pluginContext = StoreBase<T>.eval_h(requestContext, eval_d);
+                pluginContext = StoreBase<T>.CreateDispatchState(requestContext, CurrentSnapshot);
                 try
                 {
                     result = await ExecuteReduceAsync(pluginContext, reducers, generatedAction);
@@ -190,32 +190,32 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
             }
             else
             {
-                pluginContext = StoreBase<T>.eval_h(requestContext, eval_d);
+                pluginContext = StoreBase<T>.CreateDispatchState(requestContext, CurrentSnapshot);
                 result = await ExecuteReduceAsync(pluginContext, reducers, generatedAction);
             }
 
-            eval_i(this, pluginContext);
+            RaiseBeforeChange(this, pluginContext);
         }
         else
         {
-            var stateRef = eval_d;
-            pluginContext = StoreBase<T>.eval_h(requestContext, stateRef);
+            var stateRef = CurrentSnapshot;
+            pluginContext = StoreBase<T>.CreateDispatchState(requestContext, stateRef);
             result = new ReduceResult<T>(stateRef.a, 0);
         }
 
-        var reactors = eval_h<MiddlewareHandler<T>>(actionType, ae, af);
+        var reactors = GetHandlers<MiddlewareHandler<T>>(actionType, ae, af);
         if (reactors is { Length: > 0 })
         {
             await ReactAsync(pluginContext, reactors);
         }
 
-        var observers = eval_h<EffectHandler<T>>(actionType, eval_g, ad);
+        var observers = GetHandlers<EffectHandler<T>>(actionType, EffectHandlers, ad);
         if (observers is { Length: > 0 })
         {
             await ObserveAsync(pluginContext, observers);
         }
 
-        eval_h(this, pluginContext);
+        RaiseAfterChange(this, pluginContext);
         return result;
     }
 
@@ -225,16 +225,16 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private async Task<ReduceResult<T>> ExecuteReduceAsync(DispatchState<T> pluginContext, ReducerHandler<T>[]? reducers, IStateUpdateAction? generatedAction)
     {
-        var result = pluginContext.eval_d == StateUpdateActionType.eval_a
-            ? StoreBase<T>.eval_h(pluginContext)
+        var result = pluginContext.ActionType == StateUpdateActionType.Value
+            ? StoreBase<T>.ReduceStateUpdate(pluginContext)
             : await ReduceAsync(pluginContext, reducers, generatedAction);
 
         var newState = result.a;
         Assertion.Debug(newState != null);
-        pluginContext.eval_f = newState;
-        if (result.eval_b > 0)
+        pluginContext.NewState = newState;
+        if (result.AppliedCount > 0)
         {
-            eval_h(pluginContext.eval_i, in pluginContext.eval_a, newState);
+            CommitState(pluginContext.PreviousSnapshot, in pluginContext.Envelope, newState);
         }
 
         return result;
@@ -247,15 +247,15 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
     private async ValueTask<ReduceResult<T>> ReduceAsync(DispatchState<T> pluginContext, ReducerHandler<T>[]? reducers, IStateUpdateAction? generatedAction)
     {
         var appliedCount = 0;
-        var state = pluginContext.eval_i.a;
+        var state = pluginContext.PreviousSnapshot.a;
         if (generatedAction is ISyncStateUpdateAction<T> generator)
         {
-            state = generator.qe(pluginContext.eval_i.a);
+            state = generator.qe(pluginContext.PreviousSnapshot.a);
             appliedCount++;
         }
         else if (generatedAction is IAsyncStateUpdateAction<T> asyncGenerator)
         {
-            state = await asyncGenerator.eval_qf(pluginContext.eval_i.a);
+            state = await asyncGenerator.eval_qf(pluginContext.PreviousSnapshot.a);
             appliedCount++;
         }
 
@@ -264,7 +264,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
             return new ReduceResult<T>(state, appliedCount);
         }
 
-        if (eval_e is not { Length: > 0 })
+        if (ReducerHandlers is not { Length: > 0 })
         {
             return new ReduceResult<T>(state, 0);
         }
@@ -273,12 +273,12 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
         {
             if (reducer.Reduce != null)
             {
-                state = reducer.Reduce.Invoke(state, pluginContext.eval_g, pluginContext.eval_b);
+                state = reducer.Reduce.Invoke(state, pluginContext.Context, pluginContext.Action);
                 appliedCount++;
             }
             else if (reducer.ReduceAsync != null)
             {
-                state = await reducer.ReduceAsync.Invoke(state, pluginContext.eval_g, pluginContext.eval_b);
+                state = await reducer.ReduceAsync.Invoke(state, pluginContext.Context, pluginContext.Action);
                 appliedCount++;
             }
         }
@@ -299,20 +299,20 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
         foreach (var reactor in reactors)
         {
             var followUp = reactor.Handle != null
-                ? reactor.Handle.Invoke(pluginContext.eval_f, pluginContext.eval_g)
-                : await reactor.HandleAsync.Invoke(pluginContext.eval_f, pluginContext.eval_g);
+                ? reactor.Handle.Invoke(pluginContext.NewState, pluginContext.Context)
+                : await reactor.HandleAsync.Invoke(pluginContext.NewState, pluginContext.Context);
 
             if (followUp != null && followUp.Action != null)
             {
-                StoreBase<T>.eval_h(pluginContext, followUp.Action);
-                await DispatchAsync(pluginContext.eval_e, followUp.Action, pluginContext.eval_h, true);
+                StoreBase<T>.ThrowIfParentAction(pluginContext, followUp.Action);
+                await DispatchAsync(pluginContext.Dispatcher, followUp.Action, pluginContext.CancellationToken, true);
             }
             else if (followUp?.Actions is { Length: > 0 } followUpActions)
             {
                 foreach (var followUpAction in followUpActions)
                 {
-                    StoreBase<T>.eval_h(pluginContext, followUpAction);
-                    await DispatchAsync(pluginContext.eval_e, followUpAction, pluginContext.eval_h, true);
+                    StoreBase<T>.ThrowIfParentAction(pluginContext, followUpAction);
+                    await DispatchAsync(pluginContext.Dispatcher, followUpAction, pluginContext.CancellationToken, true);
                 }
             }
         }
@@ -332,11 +332,11 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
         {
             if (observer.Handler != null)
             {
-                observer.Handler.Invoke(pluginContext.eval_f, pluginContext.eval_g);
+                observer.Handler.Invoke(pluginContext.NewState, pluginContext.Context);
             }
             else
             {
-                await observer.AsyncHandler.Invoke(pluginContext.eval_f, pluginContext.eval_g);
+                await observer.AsyncHandler.Invoke(pluginContext.NewState, pluginContext.Context);
             }
         }
     }

@@ -2,7 +2,7 @@ namespace VeltaZa.Backend.AI.Semantic;
 
 internal static class SemanticEmbedPayloadFactory
 {
-    public static SemanticEmbedPayload eval_a(int index, string text, float[] embedding)
+    public static SemanticEmbedPayload Create(int index, string text, float[] embedding)
     {
         var payload = new SemanticEmbedPayload();
         payload.Write(index);

@@ -81,6 +81,6 @@ internal class SearchQuery(gh_eval_j0 qlAst, IPagination pagingOptions, SearchEn
 
     public string GetQueryString()
     {
-        return QueryAggregated.eval_l();
+        return QueryAggregated.GetQueryString();
     }
 }

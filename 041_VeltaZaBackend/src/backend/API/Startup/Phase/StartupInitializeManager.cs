@@ -60,7 +60,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 	/// </summary>
 	public Task<TaskErrorAuditLog> StartupAsync(BackgroundTaskOwner sender, IServiceScopeContext e)
 	{
-		sender.eval_d(state =>
+		sender.OnStatusChanged(state =>
 		{
 			if (state == BackgroundTaskStatus.Stopping)
 			{
@@ -84,14 +84,14 @@ internal class StartupInitializeManager : IStartupInitializeManager
 				Logger.LogError(ex, "Error startup application, {Message}", ex.Message);
 				throw;
 			}
-		}, sender.eval_ae());
+		}, sender.GetCancellationToken());
 	}
 
 	private async Task<TaskErrorAuditLog> StartupAsync(ICancellationCheck scope, IServiceScopeContext context)
 	{
 		var ret = new TaskErrorAuditLog();
 		await ServiceProvider.GetRequiredService<AllStoresInitializer>().eval_a(context);
-		var trace = DiagnosticsExtensions.eval_a<StartupInitializeManager>(context, this);
+		var trace = DiagnosticsExtensions.GetDiagnostics<StartupInitializeManager>(context, this);
 		try
 		{
 			ServiceScopeContextExtensions.eval_b<IStatelessSession>(context);
@@ -99,13 +99,13 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		}
 		catch (Exception ex)
 		{
-			ret.TraceObject = DiagnosticsExtensions.eval_b(trace);
+			ret.TraceObject = DiagnosticsExtensions.CreateTraceObject(trace);
 			ret.Exception = ex;
 			this.Global = ret;
 			this.Logger.LogError(ex, "Startup initialize error {Message}", ex.Message);
 			throw;
 		}
-		ret.TraceObject = DiagnosticsExtensions.eval_b(trace);
+		ret.TraceObject = DiagnosticsExtensions.CreateTraceObject(trace);
 		this.Global = ret;
 		return ret;
 	}

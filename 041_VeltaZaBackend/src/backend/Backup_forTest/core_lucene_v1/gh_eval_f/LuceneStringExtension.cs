@@ -7,7 +7,7 @@ namespace VeltaZa.Core.Lucene
 	{
 		public static bool Check(string text)
 		{
-			return gh_eval_agc.eval_e(text);
+			return gh_eval_agc.ContainsDirectorySeparator(text);
 		}
 
 		public static bool TryGetTildeNumber(this IToken token, out int number)

@@ -7,11 +7,11 @@ internal sealed class LinePattern
 {
     public LinePattern(string text)
     {
-        eval_a = text;
+        Text = text;
     }
 
-    public string eval_a { get; }
+    public string Text { get; }
 
     /// <summary>The pattern's length.</summary>
-    public int d => eval_a.Length;
+    public int d => Text.Length;
 }

@@ -23,61 +23,61 @@ internal partial class VolumeIndexAccessor
     /// </summary>
     private async ValueTask<PaginatedResult<ScoredHit<UsnRecordListItem>>> SearchAsync(VolumeNameSearchRequest query, VolumeSearchScope callback)
     {
-        var database = await _service.eval_n();
-        var text = VolumeNameNormalizer.eval_a(query.eval_a, true);
+        var database = await _service.GetDatabaseAsync();
+        var text = VolumeNameNormalizer.Normalize(query.Text, true);
         if (database == null || string.IsNullOrEmpty(text))
         {
-            return new PaginatedResult<ScoredHit<UsnRecordListItem>>(query.eval_b, 0, Array.Empty<ScoredHit<UsnRecordListItem>>());
+            return new PaginatedResult<ScoredHit<UsnRecordListItem>>(query.Pagination, 0, Array.Empty<ScoredHit<UsnRecordListItem>>());
         }
 
         var hits = Find(text, callback);
-        hits.Sort(NtfsHitComparer.eval_a);
+        hits.Sort(NtfsHitComparer.Instance);
         hits.Reverse();
-        var page = query.eval_b;
+        var page = query.Pagination;
         return new PaginatedResult<ScoredHit<UsnRecordListItem>>(page, hits.Count, hits.Skip(page.SkipCount).Take(page.TakeCount).ToArray());
     }
 
     private unsafe List<ScoredHit<UsnRecordListItem>> Find(string text, VolumeSearchScope callback)
     {
         var hits = new List<ScoredHit<UsnRecordListItem>>();
-        var line = VolumeNameNormalizer.eval_b(text);
+        var line = VolumeNameNormalizer.ToIndexLine(text);
         var query = new LineMatchQuery(new LinePattern(line), line.Replace(" ", ""), true);
-        using (var read = _service.eval_a(new VolumeIndexReadOptions()))
+        using (var read = _service.OpenRead(new VolumeIndexReadOptions()))
         using (var ancestors = new NtfsEntryStore())
         {
-            var lines = read.c.eval_d;
+            var lines = read.c.PinyinFull;
             uint lineOffset = 0;
-            var range = read.eval_a.eval_b();
+            var range = read.Options.GetRange();
             for (var index = range.a; index <= range.b; index++)
             {
-                callback.eval_a.ThrowIfCancellationRequested();
+                callback.CancellationToken.ThrowIfCancellationRequested();
                 // the node's name line: the lines stand in record order, one a node
-                if (lineOffset + LineEntryHeader.eval_b > lines.eval_g())
+                if (lineOffset + LineEntryHeader.HeaderSize > lines.GetSize())
                 {
                     break;
                 }
 
-                var entry = lines.eval_c(lineOffset);
-                if (entry->eval_d == 0 || entry->eval_a != (uint)index)
+                var entry = lines.GetEntry(lineOffset);
+                if (entry->PrimaryLength == 0 || entry->Id != (uint)index)
                 {
                     continue;
                 }
 
                 var bucket = new LineBucket(1, lineOffset);
-                lineOffset += entry->eval_h();
-                var node = read.eval_b.a((uint)index);
-                if (node.eval_c() || node.a->eval_d < FirstUserRecord || node.a->eval_e == ExtendRecord)
+                lineOffset += entry->GetEntrySize();
+                var node = read.Resolver.a((uint)index);
+                if (node.IsEmpty() || node.a->NodeIndex < FirstUserRecord || node.a->ParentNodeIndex == ExtendRecord)
                 {
                     continue;
                 }
 
-                var score = LineMatchScorer.Score(in query, node.eval_b(), in bucket, in lines).a;
+                var score = LineMatchScorer.Score(in query, node.GetNameSpan(), in bucket, in lines).a;
                 if (score <= 0f)
                 {
                     continue;
                 }
 
-                var file = new UsnRecordListItem(node, read.eval_b.eval_a(node, ancestors), _entry.Name);
+                var file = new UsnRecordListItem(node, read.Resolver.GetAncestors(node, ancestors), _entry.Name);
                 file.Path = file.Path;
                 hits.Add(new ScoredHit<UsnRecordListItem>(file, score));
             }

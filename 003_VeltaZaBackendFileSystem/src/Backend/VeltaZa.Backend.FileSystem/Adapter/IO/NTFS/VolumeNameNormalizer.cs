@@ -8,7 +8,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// </summary>
 internal static class VolumeNameNormalizer
 {
-    public static string eval_a(in string text, bool lowerCase)
+    public static string Normalize(in string text, bool lowerCase)
     {
         if (string.IsNullOrEmpty(text)) return text;
         var normalized = text.Normalize(System.Text.NormalizationForm.FormKC);
@@ -16,7 +16,7 @@ internal static class VolumeNameNormalizer
     }
 
     /// <summary>The text as a line of the volume index: its word separators ('-', '_', '.') as spaces.</summary>
-    public static string eval_b(string text)
+    public static string ToIndexLine(string text)
     {
         var line = text.ToCharArray();
         for (var i = 0; i < line.Length; i++)

@@ -8,14 +8,14 @@ internal class VolumeNameSearchRequest
 {
     public VolumeNameSearchRequest(string text, Priravio.Collections.Pagination.Pagination pagination)
     {
-        eval_a = text;
-        eval_b = pagination;
+        Text = text;
+        Pagination = pagination;
     }
 
-    public string eval_a { get; }
+    public string Text { get; }
 
-    public Priravio.Collections.Pagination.Pagination eval_b { get; }
+    public Priravio.Collections.Pagination.Pagination Pagination { get; }
 
     /// <summary>The directory filters the hits pass (the query service's, <see cref="VolumeQueryService"/>); none: all pass.</summary>
-    public SearchDirectoryFilters? eval_c { get; init; }
+    public SearchDirectoryFilters? DirectoryFilters { get; init; }
 }

@@ -10,7 +10,7 @@ internal sealed class VolumeSearchScope : IDisposable
 {
     private readonly CancellationTokenSource _cancellation = new();
 
-    public CancellationToken eval_a => _cancellation.Token;
+    public CancellationToken CancellationToken => _cancellation.Token;
 
     public void Dispose() => _cancellation.Cancel();
 }

@@ -22,11 +22,11 @@ internal partial class VolumeIndexAccessor(UsnIndex _service) : IDisposable
 
     private readonly UsnIndex _service = _service;
     private readonly DriveInfo _drive = _service.c;
-    private readonly VolumeInfo _entry = _service.eval_d;
+    private readonly VolumeInfo _entry = _service.Volume;
 
-    public UsnIndex eval_a => _service;
+    public UsnIndex Index => _service;
 
-    public async ValueTask<PaginatedResult<ScoredHit<UsnRecordListItem>>> eval_c(
+    public async ValueTask<PaginatedResult<ScoredHit<UsnRecordListItem>>> SearchByNameAsync(
         VolumeNameSearchRequest query,
         VolumeSearchScope callback)
     {
@@ -35,14 +35,14 @@ internal partial class VolumeIndexAccessor(UsnIndex _service) : IDisposable
 
     private static gh_eval_kb Normalize(gh_eval_kb query)
     {
-        return new gh_eval_kb(Normalize(query.eval_ai()), query);
+        return new gh_eval_kb(Normalize(query.GetFilter()), query);
     }
 
     private static gh_eval_lp Normalize(gh_eval_lp filter)
     {
-        var key = filter.eval_d();
-        var terms = filter.eval_c()
-            ?.Select(term => new gh_eval_lo(term.a, VolumeNameNormalizer.eval_a(in term.b, true)))
+        var key = filter.GetKey();
+        var terms = filter.GetTerms()
+            ?.Select(term => new gh_eval_lo(term.a, VolumeNameNormalizer.Normalize(in term.b, true)))
             .ToArray();
         return new gh_eval_lp(key, terms);
     }
@@ -56,7 +56,7 @@ internal partial class VolumeIndexAccessor(UsnIndex _service) : IDisposable
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static string eval_b(VolumeInfo entry)
+    public static string GetFileName(VolumeInfo entry)
     {
         return "NTFS_" + VolumeHelper.eval_b(entry.Name);
     }
@@ -82,13 +82,13 @@ internal partial class VolumeIndexAccessor(UsnIndex _service) : IDisposable
 internal ref struct LineMatchQuery
 {
     public readonly LinePattern a;
-    public readonly ReadOnlySpan<char> eval_b;
-    public readonly bool eval_c;
+    public readonly ReadOnlySpan<char> Pattern;
+    public readonly bool AllowFuzzy;
 
     public LineMatchQuery(LinePattern _store, ReadOnlySpan<char> pattern, bool reverse)
     {
-        eval_c = reverse;
+        AllowFuzzy = reverse;
         a = _store;
-        eval_b = pattern;
+        Pattern = pattern;
     }
 }

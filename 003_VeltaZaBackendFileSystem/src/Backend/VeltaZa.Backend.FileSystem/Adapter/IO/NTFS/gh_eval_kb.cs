@@ -10,10 +10,10 @@ internal class gh_eval_kb
     public gh_eval_kb(gh_eval_lp filter, gh_eval_kb source)
     {
         _filter = filter;
-        eval_a = source;
+        Source = source;
     }
 
-    public gh_eval_kb eval_a { get; }
+    public gh_eval_kb Source { get; }
 
-    public gh_eval_lp eval_ai() => _filter;
+    public gh_eval_lp GetFilter() => _filter;
 }

@@ -14,7 +14,7 @@ internal class gh_eval_lp
         _terms = terms;
     }
 
-    public string eval_d() => _key;
+    public string GetKey() => _key;
 
-    public gh_eval_lo[] eval_c() => _terms;
+    public gh_eval_lo[] GetTerms() => _terms;
 }

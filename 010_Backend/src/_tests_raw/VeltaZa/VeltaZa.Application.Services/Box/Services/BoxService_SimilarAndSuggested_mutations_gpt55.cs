@@ -27,18 +27,18 @@ internal class BoxService : gh_eval_aam
         _semanticSearcher = semanticSearcher;
     }
 
-    public async System.Threading.Tasks.Task<IPagedResult<FileSearchResultEntry>> eval_a(PagedQuery input)
+    public async System.Threading.Tasks.Task<IPagedResult<FileSearchResultEntry>> FindAsync(PagedQuery input)
     {
-        return await this.eval_a(input, null);
+        return await this.FindAsync(input, null);
     }
 
-    public async System.Threading.Tasks.Task<IPagedResult<FileSearchResultEntry>> eval_a(PagedQuery input, Lucene.Net.Search.Query filter)
+    public async System.Threading.Tasks.Task<IPagedResult<FileSearchResultEntry>> FindAsync(PagedQuery input, Lucene.Net.Search.Query filter)
     {
-        SearchContextResult context = await _searchContextProvider.eval_a(input, _searchOptions);
-        gh_eval_arb searchContext = context.eval_d();
+        SearchContextResult context = await _searchContextProvider.GetSearchContextAsync(input, _searchOptions);
+        gh_eval_arb searchContext = context.GetSearchContext();
         searchContext.eval_m().Start();
-        SearchQueryDefinition request = await _searchContextProvider.eval_d(searchContext);
-        gh_eval_lk query = _queryBuilder.eval_mt(request);
+        SearchQueryDefinition request = await _searchContextProvider.CreateSearchRequestAsync(searchContext);
+        gh_eval_lk query = _queryBuilder.Resolve(request);
         Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result = await SearchAsync(request, query, filter);
         if (result == null)
         {
@@ -50,8 +50,8 @@ internal class BoxService : gh_eval_aam
 
     private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchAsync(SearchQueryDefinition request, gh_eval_lk query, Lucene.Net.Search.Query filter)
     {
-        gh_eval_arb searchContext = request.eval_o();
-        bool lexicalEnabled = BoxService.eval_a(searchContext);
+        gh_eval_arb searchContext = request.GetSearchContext();
+        bool lexicalEnabled = BoxService.IsLexicalEnabled(searchContext);
         if (filter != null)
         {
             if (!lexicalEnabled)
@@ -60,7 +60,7 @@ internal class BoxService : gh_eval_aam
             }
             return await SearchLexicalAsync(query, filter);
         }
-        bool semanticEnabled = _semanticSearcher.eval_a(searchContext, true);
+        bool semanticEnabled = _semanticSearcher.IsEnabled(searchContext, true);
         if (lexicalEnabled && semanticEnabled)
         {
             return await SearchHybridAsync(request, query);
@@ -73,12 +73,12 @@ internal class BoxService : gh_eval_aam
         {
             throw ExceptionExtensions.eval_a<InvalidOperationException>(new InvalidOperationException("当前 SearchTree 查询没有匹配到可用的搜索引擎"));
         }
-        return await _semanticSearcher.eval_a(request);
+        return await _semanticSearcher.SearchAsync(request);
     }
 
-    internal static bool eval_a(gh_eval_arb searchContext)
+    internal static bool IsLexicalEnabled(gh_eval_arb searchContext)
     {
-        return QueryClauseExtensions.eval_a(searchContext.eval_t(), SearchEngineSource.Lexical);
+        return QueryClauseExtensions.eval_a(searchContext.GetSearchEngines(), SearchEngineSource.Lexical);
     }
 
     private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchLexicalAsync(gh_eval_lk query, Lucene.Net.Search.Query filter)
@@ -92,14 +92,14 @@ internal class BoxService : gh_eval_aam
         }
         using (Microsoft.Extensions.DependencyInjection.IServiceScope scope = _scopeFactory.CreateScope())
         {
-            return await _lexicalSearcher.eval_a(ServiceScopeContextExtensions.eval_a(scope), query);
+            return await _lexicalSearcher.SearchAsync(ServiceScopeContextExtensions.eval_a(scope), query);
         }
     }
 
     private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchHybridAsync(SearchQueryDefinition request, gh_eval_lk query)
     {
         System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> lexicalTask = SearchLexicalAsync(query, null);
-        System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> semanticTask = _semanticSearcher.eval_a(request);
+        System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> semanticTask = _semanticSearcher.SearchAsync(request);
         try
         {
             await System.Threading.Tasks.Task.WhenAll(lexicalTask, semanticTask);
@@ -111,7 +111,7 @@ internal class BoxService : gh_eval_aam
         {
             if (semanticTask.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
             {
-                return BoxService.eval_a(request.eval_o().eval_o(), new Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>[]
+                return BoxService.MergeResults(request.GetSearchContext().eval_o(), new Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>[]
                 {
                     lexicalTask.Result,
                     semanticTask.Result
@@ -126,7 +126,7 @@ internal class BoxService : gh_eval_aam
         return null;
     }
 
-    internal static Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> eval_a(Priravio.Collections.Pagination.IPagination pagination, params Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>[] results)
+    internal static Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> MergeResults(Priravio.Collections.Pagination.IPagination pagination, params Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>[] results)
     {
         results = results
             .Where((Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result) => result != null)
@@ -151,6 +151,6 @@ internal class BoxService : gh_eval_aam
 
     private static string GetItemKey(FileSearchResult item)
     {
-        return FileItemExtensions.b(item.b) ?? FileItemExtensions.eval_a(item.b);
+        return FileItemExtensions.b(item.b) ?? FileItemExtensions.GetFullPath(item.b);
     }
 }

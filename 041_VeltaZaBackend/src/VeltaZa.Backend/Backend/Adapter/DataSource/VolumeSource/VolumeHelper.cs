@@ -83,7 +83,7 @@ internal static class VolumeHelper
 	{
 		try
 		{
-			return ElevationDetector.eval_d();
+			return ElevationDetector.IsElevated();
 		}
 		catch (Exception)
 		{

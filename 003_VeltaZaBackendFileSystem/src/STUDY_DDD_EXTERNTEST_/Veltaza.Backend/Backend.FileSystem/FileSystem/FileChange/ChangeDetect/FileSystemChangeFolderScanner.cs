@@ -43,9 +43,9 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
 
     public void Register(FileSystemChangeScanRequest request) => _center.Begin(request);
 
-    public Task<FileSystemChangeDetecting> ScanAsync(TaskContext context, FileSystemChangeScanRequest request) => RunAsync(request, context.eval_e().eval_ae());
+    public Task<FileSystemChangeDetecting> ScanAsync(TaskContext context, FileSystemChangeScanRequest request) => RunAsync(request, context.GetOwner().GetCancellationToken());
 
-    public Task<FileSystemChangeDetecting> ResumeAsync(TaskContext context, FileSystemChangeScanResumeRequest request) => RunAsync(request, context.eval_e().eval_ae());
+    public Task<FileSystemChangeDetecting> ResumeAsync(TaskContext context, FileSystemChangeScanResumeRequest request) => RunAsync(request, context.GetOwner().GetCancellationToken());
 
     private async Task<FileSystemChangeDetecting> RunAsync(FileSystemChangeScanRequest request, CancellationToken cancellationToken)
     {
@@ -106,14 +106,14 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
             seen.Add(info.FullName);
             if (!stored.TryGetValue(info.FullName, out var lastWrite))
             {
-                if (!_ignoreRules.eval_a(FileSystemChangeType.Created, info.FullName, info))
+                if (!_ignoreRules.IsIgnored(FileSystemChangeType.Created, info.FullName, info))
                 {
                     changes.Add(FileSystemChange.ForCreated(_changeIds.b(), source, FileIdentityType.eval_b, info, null, null));
                 }
             }
             else if (info is FileInfo && !SameTime(lastWrite, info.LastWriteTimeUtc))
             {
-                if (!_ignoreRules.eval_a(FileSystemChangeType.Modified, info.FullName, info))
+                if (!_ignoreRules.IsIgnored(FileSystemChangeType.Modified, info.FullName, info))
                 {
                     changes.Add(FileSystemChange.ForModified(_changeIds.b(), source, FileIdentityType.eval_b, info, null, null));
                 }
@@ -122,7 +122,7 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
 
         foreach (var path in stored.Keys.Where(x => !seen.Contains(x)))
         {
-            if (!_ignoreRules.eval_c(FileSystemChangeType.Deleted, path))
+            if (!_ignoreRules.IsIgnored(FileSystemChangeType.Deleted, path))
             {
                 changes.Add(FileSystemChange.ForDeleted(_changeIds.b(), source, FileIdentityType.eval_b, path, (IFileSystemIndexData?)null, null, null));
             }
