@@ -25,7 +25,7 @@ internal class SearchResultComposer
 
     public async ValueTask<IPagedResult<FileSearchResultEntry>> ComposeAsync(SearchResultPage<FileSearchResult> query, gh_eval_arb context, string source, bool lightweight)
     {
-        Stopwatch totalWatch = ((ISearchPagingContext)context).eval_m();
+        Stopwatch totalWatch = ((ISearchPagingContext)context).GetStopwatch();
         SearchQueryDefinition options = query.GetSegment();
         bool supportsEnrichment = SearchResultRules.SupportsEnrichment(options.GetSearchContext());
         bool skipEnrichment = lightweight || !supportsEnrichment;
@@ -37,7 +37,7 @@ internal class SearchResultComposer
         {
             for (var index = 0; index < preprocessors.Length; index++)
             {
-                await preprocessors[index].eval_kn(items, context);
+                await preprocessors[index].PreprocessAsync(items, context);
             }
         }
 
@@ -62,7 +62,7 @@ internal class SearchResultComposer
         return ResultSourceNamer.NameSources(
             (IPagedResult<FileSearchResultEntry>)PaginatedResultFactory.Create<FileSearchResultEntry>(
                 resultList,
-                ((ISearchPagingContext)context).eval_o(),
+                ((ISearchPagingContext)context).GetPagination(),
                 query.GetCount()),
             options, context, source, totalWatch.ElapsedMilliseconds, includeDetails, summary);
     }

@@ -7,5 +7,5 @@ namespace Priravio.Startup.Init;
 /// </summary>
 internal interface IPostInit {
 	/// <summary>Initialization method.</summary>
-	Task eval_py(UnhandledAsyncException context);
+	Task AfterInitAsync(UnhandledAsyncException context);
 }

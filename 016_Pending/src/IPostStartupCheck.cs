@@ -6,5 +6,5 @@ using System.Threading.Tasks;
 /// </summary>
 internal interface IPostStartupCheck
 {
-    Task<IEnumerable<StartupCheckItem>> eval_nd(IServiceScopeContext context);
+    Task<IEnumerable<StartupCheckItem>> CheckAsync(IServiceScopeContext context);
 }

@@ -7,5 +7,5 @@ namespace Priravio.Startup.Init;
 /// </summary>
 internal interface IPreInit {
 	/// <summary>Initialization method.</summary>
-	Task eval_pi(UnhandledAsyncException context);
+	Task PreInitAsync(UnhandledAsyncException context);
 }

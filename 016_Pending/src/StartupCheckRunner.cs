@@ -57,7 +57,7 @@ internal class StartupCheckRunner : IStartupMessageSink, IStartupCheckService, I
     {
         foreach (TCheck check in this.checks.OfType<TCheck>())
         {
-            IEnumerable<StartupCheckItem> checkResults = await check.eval_nd(context);
+            IEnumerable<StartupCheckItem> checkResults = await check.CheckAsync(context);
             if (checkResults != null)
             {
                 list.AddRange(checkResults.Select<StartupCheckItem, StartupCheckRunner.SourcedResult<StartupCheckItem>>(x => new StartupCheckRunner.SourcedResult<StartupCheckItem>(x, check.GetType())));
@@ -70,7 +70,7 @@ internal class StartupCheckRunner : IStartupMessageSink, IStartupCheckService, I
         return this.messages;
     }
 
-    public async Task eval_py(IServiceScopeContext context)
+    public async Task AfterInitAsync(IServiceScopeContext context)
     {
         this.results = await this.RunChecksAsync<IPostStartupCheck>(context);
         this.allResults = this.results.Select<StartupCheckRunner.SourcedResult<StartupCheckItem>, StartupCheckItem>(x => x.Value).ToArray<StartupCheckItem>();

@@ -32,12 +32,12 @@ internal class DelegateTaskOperation<TResult> : IResultTaskOperation<TResult>, I
 		_handler = handler ?? throw new ArgumentNullException("handler");
 	}
 
-	public Type eval_pb()
+	public Type GetResultType()
 	{
 		return typeof(TResult);
 	}
 
-	public TaskIdentifier[] eval_pc()
+	public TaskIdentifier[] GetDependencies()
 	{
 		return _dependencies;
 	}
@@ -47,12 +47,12 @@ internal class DelegateTaskOperation<TResult> : IResultTaskOperation<TResult>, I
 		_dependencies = dependencies;
 	}
 
-	public TaskIdentifier eval_pd()
+	public TaskIdentifier GetTaskDescriptor()
 	{
 		return _descriptor;
 	}
 
-	public Task eval_pe(TaskContext context)
+	public Task ExecuteAsync(TaskContext context)
 	{
 		return _handler(context);
 	}

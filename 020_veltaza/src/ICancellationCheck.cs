@@ -6,10 +6,10 @@ internal interface ICancellationCheck
     /// <summary>
     /// 是否已取消
     /// </summary>
-    bool eval_o9();
+    bool IsCancelled();
 
     /// <summary>
     /// 抛出任务已取消的异常
     /// </summary>
-    void eval_pa();
+    void ThrowCancelled();
 }

@@ -7,11 +7,11 @@ using VeltaZa.Core;
 /// </summary>
 internal interface ITaskOperation
 {
-    Type eval_pb();
+    Type GetResultType();
 
-    TaskIdentifier[] eval_pc();
+    TaskIdentifier[] GetDependencies();
 
-    TaskIdentifier eval_pd();
+    TaskIdentifier GetTaskDescriptor();
 
-    Task eval_pe(TaskContext context);
+    Task ExecuteAsync(TaskContext context);
 }

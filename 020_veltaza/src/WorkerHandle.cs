@@ -27,7 +27,7 @@ internal readonly struct WorkerHandle
 
 	public bool IsActive()
 	{
-		return _worker.eval_o9();
+		return _worker.IsCancelled();
 	}
 
 	public bool IsStarted()

@@ -6,5 +6,5 @@ using Priravio.Redux;
 /// </summary>
 internal interface IDispatchScope : IDisposable
 {
-    IDispatcher eval_a { get; }
+    IDispatcher Dispatcher { get; }
 }

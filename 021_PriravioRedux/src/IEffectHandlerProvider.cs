@@ -6,5 +6,5 @@ using Priravio;
 /// </summary>
 internal interface IEffectHandlerProvider<TState> where TState : class, new()
 {
-    IEnumerable<EffectHandler<TState>> eval_dn();
+    IEnumerable<EffectHandler<TState>> GetEffects();
 }

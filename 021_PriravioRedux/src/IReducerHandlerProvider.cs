@@ -5,5 +5,5 @@ using System.Collections.Generic;
 /// </summary>
 internal interface IReducerHandlerProvider<TState> where TState : class
 {
-    IEnumerable<ReducerHandler<TState>> eval_dp();
+    IEnumerable<ReducerHandler<TState>> GetReducers();
 }

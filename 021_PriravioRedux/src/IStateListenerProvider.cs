@@ -6,5 +6,5 @@ using Priravio;
 /// </summary>
 internal interface IStateListenerProvider<TState> where TState : class, new()
 {
-    IEnumerable<MiddlewareHandler<TState>> eval_a();
+    IEnumerable<MiddlewareHandler<TState>> GetMiddlewares();
 }

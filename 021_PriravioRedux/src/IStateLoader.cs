@@ -5,5 +5,5 @@ using System.Threading.Tasks;
 /// </summary>
 internal interface IStateLoader<TState>
 {
-    Task<TState> eval_dq();
+    Task<TState> LoadStateAsync();
 }

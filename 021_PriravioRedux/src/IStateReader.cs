@@ -3,5 +3,5 @@
 /// </summary>
 internal interface IStateReader<TState>
 {
-    TState eval_ap();
+    TState GetState();
 }

@@ -10,39 +10,39 @@ internal interface IStore<TState> where TState : class, new()
 {
     void ac(TState state, StoreDispatchMode mode = StoreDispatchMode.b);
 
-    void eval_ad(IStoreExtension<TState> provider);
+    void AddExtension(IStoreExtension<TState> provider);
 
-    void eval_ae(IEnumerable<ReducerHandler<TState>> handlers);
+    void AddReducers(IEnumerable<ReducerHandler<TState>> handlers);
 
-    void eval_af(IEnumerable<EffectHandler<TState>> handlers);
+    void AddEffects(IEnumerable<EffectHandler<TState>> handlers);
 
-    void eval_ag(IEnumerable<MiddlewareHandler<TState>> handlers);
+    void AddMiddlewares(IEnumerable<MiddlewareHandler<TState>> handlers);
 
-    string eval_ah();
+    string GetName();
 
-    TState eval_ap();
+    TState GetState();
 
-    int eval_aq();
+    int GetVersion();
 
-    StateSnapshot<TState> eval_ar();
+    StateSnapshot<TState> GetSnapshot();
 
     IDisposable eval_y(IDispatcher dispatcher);
 
     IDisposable eval_z<TAction>(Action<TAction, TState> callback);
 
-    TResult eval_aa<TResult>(IStateSelector<TState, TResult> selector);
+    TResult Select<TResult>(IStateSelector<TState, TResult> selector);
 
-    TResult eval_ab<TResult>(Func<TState, TResult> selector);
+    TResult Select<TResult>(Func<TState, TResult> selector);
 
-    void eval_ai(EventHandler<TState> handler);
+    void AddStateChangedHandler(EventHandler<TState> handler);
 
-    void eval_aj(EventHandler<TState> handler);
+    void RemoveStateChangedHandler(EventHandler<TState> handler);
 
-    void eval_ak(EventHandler<StateChange<TState>> handler);
+    void AddBeforeChangeHandler(EventHandler<StateChange<TState>> handler);
 
-    void eval_al(EventHandler<StateChange<TState>> handler);
+    void RemoveBeforeChangeHandler(EventHandler<StateChange<TState>> handler);
 
-    void eval_am(EventHandler<StateChange<TState>> handler);
+    void AddAfterChangeHandler(EventHandler<StateChange<TState>> handler);
 
-    void eval_an(EventHandler<StateChange<TState>> handler);
+    void RemoveAfterChangeHandler(EventHandler<StateChange<TState>> handler);
 }

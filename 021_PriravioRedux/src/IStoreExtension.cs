@@ -6,9 +6,9 @@ using Priravio;
 /// </summary>
 internal interface IStoreExtension<TState> where TState : class, new()
 {
-    IEnumerable<ReducerHandler<TState>> eval_p0(ReducerBuilder<TState> context);
+    IEnumerable<ReducerHandler<TState>> GetReducers(ReducerBuilder<TState> context);
 
-    IEnumerable<MiddlewareHandler<TState>> eval_p1(MiddlewareBuilder<TState> context);
+    IEnumerable<MiddlewareHandler<TState>> GetMiddlewares(MiddlewareBuilder<TState> context);
 
-    IEnumerable<EffectHandler<TState>> eval_md(EffectBuilder<TState> context);
+    IEnumerable<EffectHandler<TState>> GetEffects(EffectBuilder<TState> context);
 }

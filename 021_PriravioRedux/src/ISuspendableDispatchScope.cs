@@ -3,7 +3,7 @@
 /// </summary>
 internal interface ISuspendableDispatchScope
 {
-    void eval_e();
+    void Suspend();
 
     void a();
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal abstract class ReducerBase<TState> : IReducerHandlerProvider<TState> where TState : class, new()
 {
-    public abstract IEnumerable<ReducerHandler<TState>> eval_dp();
+    public abstract IEnumerable<ReducerHandler<TState>> GetReducers();
 
     #pragma warning disable CS1591
     public static ReducerHandler<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, TState> reducer) where TAction : class

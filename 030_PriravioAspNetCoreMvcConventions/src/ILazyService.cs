@@ -4,5 +4,5 @@
 /// </summary>
 internal interface ILazyService<TService> : ILazyServiceAccessor<TService> where TService : class
 {
-    TService Value => eval_ju();
+    TService Value => GetValue();
 }

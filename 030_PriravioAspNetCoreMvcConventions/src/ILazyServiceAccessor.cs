@@ -3,5 +3,5 @@
 /// </summary>
 internal interface ILazyServiceAccessor<TService> where TService : class
 {
-    TService eval_ju();
+    TService GetValue();
 }

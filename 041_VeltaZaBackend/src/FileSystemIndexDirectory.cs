@@ -14,17 +14,17 @@ namespace VeltaZa.Backend.Searching.Domain
             _indexDirectory = indexDirectory;
         }
 
-        public string eval_c0()
+        public string GetPath()
         {
             return _indexDirectory.FullName;
         }
 
-        public Directory eval_c1()
+        public Directory OpenForReading()
         {
             return FSDirectory.Open(_indexDirectory, NoLockFactory.GetNoLockFactory());
         }
 
-        public Directory eval_c2(out bool created)
+        public Directory OpenForWriting(out bool created)
         {
             while (true)
             {

@@ -9,12 +9,12 @@ namespace VeltaZa.Backend.Searching.Domain
     internal interface IndexDirectory
     {
         /// <summary>The location of the index (a folder), or null when it has none.</summary>
-        string eval_c0();
+        string GetPath();
 
         /// <summary>The directory opened for reading.</summary>
-        Directory eval_c1();
+        Directory OpenForReading();
 
         /// <summary>The directory opened for writing; <paramref name="created"/> tells whether the index is still to be created.</summary>
-        Directory eval_c2(out bool created);
+        Directory OpenForWriting(out bool created);
     }
 }

@@ -15,17 +15,17 @@ namespace VeltaZa.Backend.Searching.Domain
             _created = created;
         }
 
-        public string eval_c0()
+        public string GetPath()
         {
             return null;
         }
 
-        public Directory eval_c1()
+        public Directory OpenForReading()
         {
             return _directory;
         }
 
-        public Directory eval_c2(out bool created)
+        public Directory OpenForWriting(out bool created)
         {
             created = _created;
             return _directory;

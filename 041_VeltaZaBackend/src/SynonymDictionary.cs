@@ -13,7 +13,7 @@ internal class SynonymDictionary: IAsyncInitService
     private readonly string synonymFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data/Resource/PanGu/Dictionaries/Synonym.txt");
     private Dictionary<string, string[]> synonyms;
 
-    public Task eval_bn(IServiceScopeContext context)
+    public Task InitAsync(IServiceScopeContext context)
       => Task.Run(() => Load(context));
 
     private void Load(IServiceScopeContext context)

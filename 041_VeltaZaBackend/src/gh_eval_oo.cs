@@ -59,7 +59,7 @@ internal class PerformanceSettingStore(
         return Task.CompletedTask;
     }
 
-    public System.Threading.Tasks.Task<PerformanceSettingState> eval_dq()
+    public System.Threading.Tasks.Task<PerformanceSettingState> LoadStateAsync()
     {
         var setting = LoadSetting();
         if (setting == null)

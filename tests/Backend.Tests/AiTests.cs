@@ -374,7 +374,7 @@ public class AiTests
         await repository.SetAsync(new AISetting { Gpu = new GpuSetting { Enabled = true, DeviceId = 7 } });
         using var service = new GpuInfoService(new ServiceCollection().BuildServiceProvider(), new AiSettingsAccessor(repository), NullLogger<GpuInfoService>.Instance);
 
-        await service.eval_bn(null!);
+        await service.InitAsync(null!);
         await repository.SetAsync(new AISetting { Gpu = new GpuSetting { Enabled = true, DeviceId = 8 } });
 
         Assert.Null(service.GetConfiguredGpuInfo());

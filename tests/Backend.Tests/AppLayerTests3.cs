@@ -298,9 +298,9 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
             await transaction.CommitAsync();
         }
 
-        Assert.Null(registry.eval_d(source.Id));
+        Assert.Null(registry.FindSourceById(source.Id));
         service.Reload(source.Id);
-        Assert.Equal(source.Directory, registry.eval_d(source.Id).Directory);
+        Assert.Equal(source.Directory, registry.FindSourceById(source.Id).Directory);
         Assert.Throws<UserFriendlyException>(() => service.Reload("unknown"));
     }
 

@@ -35,7 +35,7 @@ public class BackgroundTaskTests
         Assert.True(owner.IsRunning());
 
         owner.Cancel("stop");
-        Assert.True(owner.eval_o9());
+        Assert.True(owner.IsCancelled());
         Assert.True(owner.GetCancellationToken().IsCancellationRequested);
         Assert.NotNull(owner.CancelledTimeUtc);
 
@@ -43,7 +43,7 @@ public class BackgroundTaskTests
 
         var ex = Assert.Throws<OperationCanceledException>(() => owner.Pause());
         Assert.Contains("stop", ex.Message);
-        Assert.Throws<OperationCanceledException>(() => owner.eval_pa());
+        Assert.Throws<OperationCanceledException>(() => owner.ThrowCancelled());
     }
 
     [Fact]
@@ -56,7 +56,7 @@ public class BackgroundTaskTests
         owner.Cancel();
 
         await Assert.ThrowsAnyAsync<OperationCanceledException>(() => pause);
-        Assert.True(owner.eval_o9());
+        Assert.True(owner.IsCancelled());
     }
 
     [Fact]
@@ -80,7 +80,7 @@ public class BackgroundTaskTests
         Assert.False(owner.GetCompletion().IsCompleted);
 
         parent.Cancel();
-        Assert.True(owner.eval_o9());
+        Assert.True(owner.IsCancelled());
 
         scope.Dispose();
         await owner.GetCompletion().WaitAsync(TimeSpan.FromSeconds(5));
@@ -138,14 +138,14 @@ public class BackgroundTaskTests
             return await gate.Task;
         });
 
-        var run = runner.RunAsync(task, task.eval_pb());
+        var run = runner.RunAsync(task, task.GetResultType());
 
         Assert.True(runner.TryGetRunning("Work", out var entry));
         Assert.NotNull(entry.Task.Tracker.StartedAtUtc);
         Assert.Null(entry.Task.Tracker.CompletedAtUtc);
         Assert.Equal("Work", seenOwner.ah());
         Assert.True(seenOwner.IsRunning());
-        var duplicate = Record.Exception(() => { _ = runner.RunAsync(task, task.eval_pb()); });
+        var duplicate = Record.Exception(() => { _ = runner.RunAsync(task, task.GetResultType()); });
         Assert.IsType<InvalidOperationException>(duplicate);
 
         gate.SetResult(42);
@@ -178,8 +178,8 @@ public class BackgroundTaskTests
             return Task.FromResult(2);
         }, "A", "B");
 
-        var runA = runner.RunAsync(a, a.eval_pb());
-        var runB = runner.RunAsync(b, b.eval_pb());
+        var runA = runner.RunAsync(a, a.GetResultType());
+        var runB = runner.RunAsync(b, b.GetResultType());
         await Task.Delay(50);
         Assert.False(runB.IsCompleted);
 
@@ -199,7 +199,7 @@ public class BackgroundTaskTests
         runner.TaskFinished += (_, e) => finished.Add(e);
 
         var failing = Registration<int>("Fail", _ => Task.FromException<int>(new InvalidOperationException("boom")));
-        var failed = runner.RunAsync(failing, failing.eval_pb());
+        var failed = runner.RunAsync(failing, failing.GetResultType());
         await Assert.ThrowsAsync<InvalidOperationException>(() => failed);
         Assert.Equal("boom", Assert.Single(finished).Exception!.Message);
         Assert.False(runner.TryGetRunning("Fail", out _));
@@ -209,7 +209,7 @@ public class BackgroundTaskTests
             await Task.Delay(Timeout.Infinite, context.GetOwner().GetCancellationToken());
             return 0;
         });
-        var run = runner.RunAsync(waiting, waiting.eval_pb());
+        var run = runner.RunAsync(waiting, waiting.GetResultType());
         runner.Dispose();
 
         await Assert.ThrowsAnyAsync<OperationCanceledException>(() => run.WaitAsync(TimeSpan.FromSeconds(5)));
@@ -635,7 +635,7 @@ public class BackgroundTaskQueueTests
             return Task.FromResult(1);
         });
 
-        await runner.RunAsync(task, task.eval_pb()).WaitAsync(TimeSpan.FromSeconds(5));
+        await runner.RunAsync(task, task.GetResultType()).WaitAsync(TimeSpan.FromSeconds(5));
 
         lock (logger.Entries)
         {

@@ -270,11 +270,11 @@ public class ChangeDetectionTests : IDisposable
     {
         var (_, _, _, source, registry) = Watching(FilterStore());
 
-        var error = await Assert.ThrowsAsync<InvalidOperationException>(() => Manager(registry).eval_c("/no/such/source"));
+        var error = await Assert.ThrowsAsync<InvalidOperationException>(() => Manager(registry).StartChangeScanAsync("/no/such/source"));
         Assert.Contains("/no/such/source", error.Message);
         // a source still in its setup is not scanned either (the validator's rule)
         source.Status = VeltaZa.FileSystem.FileSystemSourceStatus.Setup;
-        error = await Assert.ThrowsAsync<InvalidOperationException>(() => Manager(registry).eval_c(_root));
+        error = await Assert.ThrowsAsync<InvalidOperationException>(() => Manager(registry).StartChangeScanAsync(_root));
         Assert.Equal("索引尚未完成，不能执行变更检测", error.Message);
     }
 
@@ -283,14 +283,14 @@ public class ChangeDetectionTests : IDisposable
     {
         var (service, queue, _, _, _) = Watching(FilterStore());
         var ids = new List<string>();
-        await foreach (var task in ((IEntrySource)service).eval_lw(null!, null!))
+        await foreach (var task in ((IEntrySource)service).GetTasksAsync(null!, null!))
         {
-            ids.Add(task.eval_pd().TaskId);
+            ids.Add(task.GetTaskDescriptor().TaskId);
         }
 
-        await foreach (var task in ((IEntrySource)queue).eval_lw(null!, null!))
+        await foreach (var task in ((IEntrySource)queue).GetTasksAsync(null!, null!))
         {
-            ids.Add(task.eval_pd().TaskId);
+            ids.Add(task.GetTaskDescriptor().TaskId);
         }
 
         Assert.Equal(["FileSystemChangeWatch", "FileSystemChangeProcess"], ids);
@@ -301,7 +301,7 @@ public class ChangeDetectionTests : IDisposable
     {
         var ids = new EmptyChangeTable();
         using var context = new ServiceScopeContext(_services.GetRequiredService<IServiceScopeFactory>());
-        ids.eval_bn(context).GetAwaiter().GetResult();
+        ids.InitAsync(context).GetAwaiter().GetResult();
         return ids;
     }
 

@@ -52,9 +52,9 @@ public class BackgroundTaskListTests
         var b = Registration("B", _ => Task.FromResult(2), "A");
         var fail = Registration("Fail", _ => Task.FromException<int>(new InvalidOperationException("boom")));
 
-        var runA = runner.RunAsync(a, a.eval_pb());
-        var runB = runner.RunAsync(b, b.eval_pb());
-        await Assert.ThrowsAsync<InvalidOperationException>(() => runner.RunAsync(fail, fail.eval_pb()));
+        var runA = runner.RunAsync(a, a.GetResultType());
+        var runB = runner.RunAsync(b, b.GetResultType());
+        await Assert.ThrowsAsync<InvalidOperationException>(() => runner.RunAsync(fail, fail.GetResultType()));
 
         Assert.Equal(new[] { "A", "B", "Fail" }, created);
         Assert.Equal(BackgroundTaskState.Running, Item(manager, "A").State);
@@ -91,7 +91,7 @@ public class BackgroundTaskListTests
         manager.TaskRemoved += (_, e) => removed.Add(e.CreatedArgs.TaskItem);
 
         var once = Registration("Job", _ => Task.FromResult(1));
-        await runner.RunAsync(once, once.eval_pb());
+        await runner.RunAsync(once, once.GetResultType());
         var first = Item(manager, "Job");
 
         var forever = Registration("Job", async context =>
@@ -99,7 +99,7 @@ public class BackgroundTaskListTests
             await Task.Delay(Timeout.Infinite, context.GetOwner().GetCancellationToken());
             return 0;
         });
-        var run = runner.RunAsync(forever, forever.eval_pb());
+        var run = runner.RunAsync(forever, forever.GetResultType());
 
         Assert.Same(first, Assert.Single(removed));
         var second = Assert.Single(manager.GetTasks());
@@ -157,7 +157,7 @@ public class BackgroundTaskListTests
             context.GetOwner().LogInformation("scanning");
             return Task.FromResult(1);
         });
-        await runner.RunAsync(task, task.eval_pb()).WaitAsync(TimeSpan.FromSeconds(5));
+        await runner.RunAsync(task, task.GetResultType()).WaitAsync(TimeSpan.FromSeconds(5));
 
         Assert.True(bus.Sent.TryTake(out var first, TimeSpan.FromSeconds(5)));
         Assert.Equal(("BackgroundTaskNotifyAlive", "Scan", "scanning", MessageLevel.Information), first);

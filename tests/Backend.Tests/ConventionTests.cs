@@ -339,7 +339,7 @@ public class ConventionTests(ConventionHostFixture fixture) : IClassFixture<Conv
 
         // The lazy proxy makes the same proxy when it is first used.
         var lazy = scope.ServiceProvider.GetRequiredService<ILazyServiceAccessor<IConventionTestAppService>>();
-        Assert.Equal(6, (await lazy.eval_ju().GetItemAsync(6)).Id);
+        Assert.Equal(6, (await lazy.GetValue().GetItemAsync(6)).Id);
     }
 }
 

@@ -93,7 +93,7 @@ public class FaceIndexingTests
                 }
             });
             var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
-            for (var i = 0; i < 150 && new[] { folder, plain }.Any(f => registry.eval_c(f, false)?.Status != FileSystemSourceStatus.Completed); i++)
+            for (var i = 0; i < 150 && new[] { folder, plain }.Any(f => registry.FindSourceByDirectory(f, false)?.Status != FileSystemSourceStatus.Completed); i++)
             {
                 await Task.Delay(200);
             }

@@ -134,20 +134,20 @@ public class FileSystemSourceTests : IClassFixture<BootedProfile>
         }
 
         var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), factory, null!, null!, null!, Microsoft.Extensions.Logging.Abstractions.NullLogger<FileSystemSourceRegistry>.Instance);
-        Assert.Empty(registry.eval_h());
+        Assert.Empty(registry.GetSources());
         await registry.LoadAsync();
 
-        Assert.Contains(registry.eval_h(), x => x.Id == kept.Id);
-        Assert.DoesNotContain(registry.eval_h(), x => x.Id == removing.Id);
-        Assert.Contains(registry.eval_ap().AllSources, x => x.Id == removing.Id);
-        Assert.Equal(kept.Id, registry.eval_c(prefix + "/docs/", false).Id);
-        Assert.Null(registry.eval_c(prefix + "/old", false));
-        Assert.Equal(removing.Id, registry.eval_c(prefix + "/old", true).Id);
-        Assert.Null(registry.eval_c(prefix + "/docs/sub", false));
-        Assert.Equal(kept.Id, registry.eval_d(kept.Id).Id);
-        Assert.Null(registry.eval_d(removing.Id));
+        Assert.Contains(registry.GetSources(), x => x.Id == kept.Id);
+        Assert.DoesNotContain(registry.GetSources(), x => x.Id == removing.Id);
+        Assert.Contains(registry.GetState().AllSources, x => x.Id == removing.Id);
+        Assert.Equal(kept.Id, registry.FindSourceByDirectory(prefix + "/docs/", false).Id);
+        Assert.Null(registry.FindSourceByDirectory(prefix + "/old", false));
+        Assert.Equal(removing.Id, registry.FindSourceByDirectory(prefix + "/old", true).Id);
+        Assert.Null(registry.FindSourceByDirectory(prefix + "/docs/sub", false));
+        Assert.Equal(kept.Id, registry.FindSourceById(kept.Id).Id);
+        Assert.Null(registry.FindSourceById(removing.Id));
         // the loader gives each source its volume: one not mounted (none here) is offline, under the source's volume id
-        var volume = registry.eval_d(kept.Id).Volume;
+        var volume = registry.FindSourceById(kept.Id).Volume;
         Assert.Equal(("/", VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeStatus.Offline), (volume.Name, volume.Status));
     }
 

@@ -37,7 +37,7 @@ public class FileSystemTests
             services.GetRequiredService<IHubContext<AutoStartupHub>>());
 
     private static VolumeInfo Find(VolumeService service, string name) =>
-        service.eval_ap().Volumes.FirstOrDefault(v => v.Name == name);
+        service.GetState().Volumes.FirstOrDefault(v => v.Name == name);
 
     [Fact]
     public void GetVolumes_answers_the_mounted_volumes_with_the_root_volume()
@@ -59,8 +59,8 @@ public class FileSystemTests
         using var services = Services();
         var service = VolumeService(services);
 
-        Assert.Equal("/", service.eval_a(Path.GetTempPath())?.Name);
-        Assert.Equal("/", service.eval_a(new DirectoryInfo(Path.GetTempPath()))?.Name);
+        Assert.Equal("/", service.FindVolume(Path.GetTempPath())?.Name);
+        Assert.Equal("/", service.FindVolume(new DirectoryInfo(Path.GetTempPath()))?.Name);
     }
 
     [Fact]
@@ -68,15 +68,15 @@ public class FileSystemTests
     {
         using var services = Services();
         var service = VolumeService(services);
-        var count = service.eval_ap().Volumes.Length;
+        var count = service.GetState().Volumes.Length;
         var added = new VolumeInfo { Name = "/mnt/fs-test", Id = "mnt#fs-test", Status = VolumeStatus.Valid };
 
         await service.ApplyVolumeChangeAsync(new VolumeChanged { Volume = added, Change = VolumeChangeKind.Added });
         await service.ApplyVolumeChangeAsync(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/fs-test", Status = VolumeStatus.Valid }, Change = VolumeChangeKind.Mounted });
-        Assert.Equal(count + 1, service.eval_ap().Volumes.Length);
+        Assert.Equal(count + 1, service.GetState().Volumes.Length);
 
         await service.ApplyVolumeChangeAsync(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/fs-test", Status = VolumeStatus.Invalid }, Change = VolumeChangeKind.Updated });
-        Assert.Equal(count + 1, service.eval_ap().Volumes.Length);
+        Assert.Equal(count + 1, service.GetState().Volumes.Length);
         Assert.Equal(VolumeStatus.Invalid, Find(service, "/mnt/fs-test").Status);
 
         await service.ApplyVolumeChangeAsync(new VolumeChanged { Volume = new VolumeInfo { Name = "/mnt/other", Status = VolumeStatus.Valid }, Change = VolumeChangeKind.Updated });
@@ -101,13 +101,13 @@ public class FileSystemTests
     {
         using var services = Services();
         var tasks = new List<ITaskOperation>();
-        await foreach (var task in ((IEntrySource)VolumeService(services)).eval_lw(null, null))
+        await foreach (var task in ((IEntrySource)VolumeService(services)).GetTasksAsync(null, null))
         {
             tasks.Add(task);
         }
 
         var detection = Assert.Single(tasks);
-        Assert.Equal("VolumeChangeDetect", detection.eval_pd().TaskId);
+        Assert.Equal("VolumeChangeDetect", detection.GetTaskDescriptor().TaskId);
     }
 
     [Fact]
@@ -129,7 +129,7 @@ public class FileSystemTests
         configuration.SetProperty(NHibernate.Cfg.Environment.ConnectionString, "Host=127.0.0.1;Port=1;Database=none");
         configuration.SetProperty(NHibernate.Cfg.Environment.Hbm2ddlKeyWords, "none");
         Fluently.Configure(configuration)
-            .Mappings(m => new FileSystemDataAccessContributor().eval_b0(configuration, m))
+            .Mappings(m => new FileSystemDataAccessContributor().Configure(configuration, m))
             .BuildConfiguration();
         using var factory = configuration.BuildSessionFactory();
 

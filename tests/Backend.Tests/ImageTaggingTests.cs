@@ -104,13 +104,13 @@ public class ImageTaggingTests
 
             // at the start ImageTagFinder gathered the tags the models give (a tag's translations where it has them)
             var tagFinder = host.Services.GetRequiredService<IRecognitionTagFinder>();
-            Assert.True(tagFinder.eval_e1("海洋", null));
-            Assert.False(tagFinder.eval_e1("海豚", null));
+            Assert.True(tagFinder.HasTag("海洋", null));
+            Assert.False(tagFinder.HasTag("海豚", null));
             // among the models of a search context's sources (a source names its models by their extension)
-            var source = host.Services.GetRequiredService<FileSystemSourceRegistry>().eval_c(tagged, false);
+            var source = host.Services.GetRequiredService<FileSystemSourceRegistry>().FindSourceByDirectory(tagged, false);
             var context = new gh_eval_arm(new ParsedQueryExpression([]), new SearchContextOptions(default, SearchEngineSource.Default, [source]));
-            Assert.True(tagFinder.eval_e1("海洋", context));
-            Assert.False(tagFinder.eval_e1("海豚", context));
+            Assert.True(tagFinder.HasTag("海洋", context));
+            Assert.False(tagFinder.HasTag("海豚", context));
 
             // a picture added later is tagged by the change processor (the folder's watcher)
             var later = Path.Combine(tagged, "later.png");

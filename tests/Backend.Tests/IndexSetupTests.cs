@@ -70,7 +70,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             var domain = await Until(() => search.SearchDomain("zanzibarquartz", context, null), d => d.TotalHits > 0);
             Assert.Equal(Path.Combine(folder, "budget.txt"), Assert.Single(domain.Hits).Path);
             var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
-            var source = await Until(() => registry.eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
+            var source = await Until(() => registry.FindSourceByDirectory(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
             // the startup checks ran after the start (BackendServicesModule's runner): no source then, nothing to report
             Assert.Empty(host.Services.GetRequiredService<StartupCheckRunner>().GetAllResults());
             // the index maintenance task's service (003 LuceneIndexService) finds no duplicated id in the setup's index
@@ -108,7 +108,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             (status, _) = await Post(client, "remove", new { id = source.Id });
             Assert.Equal(HttpStatusCode.OK, status);
             await Until(() => search.SearchDomain("zanzibarquartz", context, null), d => d.TotalHits == 0);
-            await Until(() => registry.eval_c(folder, true), s => s.Status == FileSystemSourceStatus.Removed);
+            await Until(() => registry.FindSourceByDirectory(folder, true), s => s.Status == FileSystemSourceStatus.Removed);
             // the removed source is kept for the quarantine's search sources
             (status, body) = await Post(client, "../quarantine/searchsource/list");
             Assert.True(status == HttpStatusCode.OK && body.Contains(source.Id), body);
@@ -134,7 +134,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
                 using var client = new HttpClient { BaseAddress = new Uri(args[1][6..]) };
                 await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
                 await AddSource(client, folder);
-                var source = await Until(() => host.Services.GetRequiredService<FileSystemSourceRegistry>().eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
+                var source = await Until(() => host.Services.GetRequiredService<FileSystemSourceRegistry>().FindSourceByDirectory(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
                 // a scan of the folder that the stop cancels stays in tz_FileSystemChangeScanState
                 var center = host.Services.GetRequiredService<VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeScanCenter>();
                 center.Begin(new VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeScanRequest(source.Id + ".stopped", source, folder));
@@ -182,7 +182,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             Assert.True(status == HttpStatusCode.OK, body);
 
             var registry = host.Services.GetRequiredService<FileSystemSourceRegistry>();
-            await Until(() => registry.eval_c(folder, false), s => s?.Status == FileSystemSourceStatus.Completed);
+            await Until(() => registry.FindSourceByDirectory(folder, false), s => s?.Status == FileSystemSourceStatus.Completed);
             var hits = host.Services.GetRequiredService<LocalSearchService>().SearchDomain("quillwombat", new SearchRequestContext(10), null);
             Assert.Equal(Path.Combine(folder, "keep.txt"), Assert.Single(hits.Hits).Path);
         }
@@ -348,13 +348,13 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         }
         var services = new ServiceCollection().AddSingleton(new VeltaZa.Backend.FileSystem.Services.FileRecordService(factory)).BuildServiceProvider();
         var jobs = new List<ITaskOperation>();
-        await foreach (var job in new VeltaZa.Backend.FileSystem.Services.IndexMaintenanceJobs().eval_lw(null, null))
+        await foreach (var job in new VeltaZa.Backend.FileSystem.Services.IndexMaintenanceJobs().GetTasksAsync(null, null))
         {
             jobs.Add(job);
         }
-        Assert.Equal(["DeleteDuplicateRecord", "DeleteDuplicateIndexDocument"], jobs.Select(x => x.eval_pd().TaskId));
-        using var tracker = new TaskTracker(jobs[0].eval_pd());
-        await jobs[0].eval_pe(new TaskContext(services, NullLogger.Instance, tracker));
+        Assert.Equal(["DeleteDuplicateRecord", "DeleteDuplicateIndexDocument"], jobs.Select(x => x.GetTaskDescriptor().TaskId));
+        using var tracker = new TaskTracker(jobs[0].GetTaskDescriptor());
+        await jobs[0].ExecuteAsync(new TaskContext(services, NullLogger.Instance, tracker));
         using (var session = factory.OpenSession())
         {
             var ids = session.CreateSQLQuery("select \"Id\" from \"tz_FileSystem\" where \"SourceId\" = :id").SetParameter("id", source.Id).List<string>();
@@ -376,7 +376,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             session.CreateSQLQuery("update \"tz_FileSystemSource\" set \"IndexVersion\" = 5").ExecuteUpdate();
         }
         var runner = new StartupCheckRunner([new FileSystemStartup()]);
-        await runner.eval_py(context);
+        await runner.AfterInitAsync(context);
         Assert.Empty(runner.GetReportedResults());
 
         var source = new FileSystemSource { Id = Guid.NewGuid().ToString("N"), VolumeId = "", Directory = NewFolder("idx-old-"), Status = FileSystemSourceStatus.Completed, StatusText = "", IndexVersion = 3 };
@@ -387,7 +387,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             await session.SaveAsync(source);
             await transaction.CommitAsync();
         }
-        await runner.eval_py(context);
+        await runner.AfterInitAsync(context);
         Assert.Equal("旧索引需要升级以支持排序搜索", Assert.Single(runner.GetReportedResults()).Message);
         Directory.Delete(source.Directory);
     }
@@ -404,7 +404,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
     {
         var ids = new FileSystemIdGenerator(new PostgreSqlDialect());
         var services = new ServiceCollection().AddScoped(_ => factory.OpenSession()).BuildServiceProvider();
-        ids.eval_bn(new ServiceScopeContext(services.GetRequiredService<IServiceScopeFactory>())).GetAwaiter().GetResult();
+        ids.InitAsync(new ServiceScopeContext(services.GetRequiredService<IServiceScopeFactory>())).GetAwaiter().GetResult();
         return ids;
     }
 
@@ -556,16 +556,16 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             await registry.LoadAsync();
             Directory.Delete(source.Directory);
 
-            await queue.eval_mv(registry.eval_d(source.Id), null);
-            var failed = await Until(() => registry.eval_d(source.Id), s => s.Status == FileSystemSourceStatus.SetupFail);
+            await queue.RetrySetupAsync(registry.FindSourceById(source.Id), null);
+            var failed = await Until(() => registry.FindSourceById(source.Id), s => s.Status == FileSystemSourceStatus.SetupFail);
             Assert.Contains("不存在", failed.StatusText);
 
             var removing = new FileSystemSource { Id = source.Id, Directory = source.Directory, Status = FileSystemSourceStatus.Removing };
-            await Assert.ThrowsAsync<InvalidOperationException>(() => queue.eval_mv(removing, null));
-            await Assert.ThrowsAsync<InvalidOperationException>(() => queue.eval_mw(removing, null));
+            await Assert.ThrowsAsync<InvalidOperationException>(() => queue.RetrySetupAsync(removing, null));
+            await Assert.ThrowsAsync<InvalidOperationException>(() => queue.RemoveSourceAsync(removing, null));
 
-            await queue.eval_mw(failed, null);
-            await Until(() => registry.eval_c(source.Directory, true), s => s.Status == FileSystemSourceStatus.Removed);
+            await queue.RemoveSourceAsync(failed, null);
+            await Until(() => registry.FindSourceByDirectory(source.Directory, true), s => s.Status == FileSystemSourceStatus.Removed);
         }
         finally
         {
@@ -592,7 +592,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             await AddSource(client, folder);
             var search = host.Services.GetRequiredService<LocalSearchService>();
             var context = new SearchRequestContext(10);
-            await Until(() => host.Services.GetRequiredService<FileSystemSourceRegistry>().eval_c(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
+            await Until(() => host.Services.GetRequiredService<FileSystemSourceRegistry>().FindSourceByDirectory(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
 
             // the source folder itself is moved (its watcher sees nothing of it); the folder service moves its rows and entries
             Directory.Move(folder, moved);

@@ -143,7 +143,7 @@ public class LastModifierTaskTests : IClassFixture<BootedProfile>
         Assert.Equal("v2", store.GetVolumeState("T:\\").Volume.Id);
 
         var restarted = new VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.LastModifierStore();
-        await new VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifierTask(restarted, queue, sessions).eval_bn(null);
+        await new VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifierTask(restarted, queue, sessions).InitAsync(null);
         var version = restarted.GetVolumeState("T:\\").eval_a;
         Assert.Equal(("v2", 40, 30, 10), (version.Id, version.EntryCount, version.FileCount, version.DirectoryCount));
         Assert.Null(restarted.GetVolumeState("U:\\"));

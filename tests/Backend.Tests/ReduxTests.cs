@@ -40,17 +40,17 @@ public class ReduxTests
     public async Task Dispatch_reduces_matching_actions_into_a_new_versioned_state_and_keeps_old_snapshots()
     {
         var store = new AsyncStore<Counter>(new[] { IncrementReducer() }, new Counter());
-        var before = store.eval_ar();
+        var before = store.GetSnapshot();
         Assert.Equal(-1, before.Version);
 
         var state = await store.eval_p4(new Increment(2), null);
         Assert.Equal(2, state.Count);
-        Assert.Equal(0, store.eval_aq());
+        Assert.Equal(0, store.GetVersion());
 
         // A derived action type is handled by the reducer of its base type.
         state = await store.eval_p4(new Doubled(3), null);
         Assert.Equal(5, state.Count);
-        Assert.Equal(1, store.eval_aq());
+        Assert.Equal(1, store.GetVersion());
 
         // The earlier snapshot is unchanged.
         Assert.Equal(0, before.a.Count);
@@ -59,7 +59,7 @@ public class ReduxTests
         // An action no reducer handles leaves state and version alone.
         var same = await store.eval_p4(new Logged("x"), null);
         Assert.Same(state, same);
-        Assert.Equal(1, store.eval_aq());
+        Assert.Equal(1, store.GetVersion());
     }
 
     [Fact]
@@ -67,7 +67,7 @@ public class ReduxTests
     {
         var store = new AsyncStore<Counter>(new[] { IncrementReducer(), LogReducer() }, new Counter());
         var seen = new List<int>();
-        store.eval_ag(new[]
+        store.AddMiddlewares(new[]
         {
             new MiddlewareBuilder<Counter>().On<Increment>((state, action, context) =>
             {
@@ -79,22 +79,22 @@ public class ReduxTests
         // an action dispatched before the handlers are added (as the sources' add may come before the store's start)
         await store.eval_p4(new Logged("early"), null);
         var handled = new List<string>();
-        store.eval_af(new[] { new EffectBuilder<Counter>().a<Logged>((state, action) => handled.Add(action.Text + "/" + state.Log.Count)) });
+        store.AddEffects(new[] { new EffectBuilder<Counter>().a<Logged>((state, action) => handled.Add(action.Text + "/" + state.Log.Count)) });
 
         var reduced = await store.eval_p4(new Increment(4), null);
 
         Assert.Equal(4, reduced.Count);
         Assert.Equal(new[] { 4 }, seen);
-        Assert.Equal(new[] { "early", "count 4" }, store.eval_ap().Log);
+        Assert.Equal(new[] { "early", "count 4" }, store.GetState().Log);
         Assert.Equal(new[] { "count 4/2" }, handled);
-        Assert.Equal(2, store.eval_aq()); // three reduces: the early action, the action and its follow-up
+        Assert.Equal(2, store.GetVersion()); // three reduces: the early action, the action and its follow-up
     }
 
     [Fact]
     public async Task An_effect_may_not_dispatch_the_action_type_it_handles_again()
     {
         var store = new AsyncStore<Counter>(new[] { IncrementReducer() }, new Counter());
-        store.eval_ag(new[] { new MiddlewareBuilder<Counter>().On<Increment>((state, action, context) => new EffectResult(new Increment(1))) });
+        store.AddMiddlewares(new[] { new MiddlewareBuilder<Counter>().On<Increment>((state, action, context) => new EffectResult(new Increment(1))) });
 
         var error = await Assert.ThrowsAsync<InvalidOperationException>(() => store.eval_p4(new Increment(1), null));
         Assert.Contains("should not dispatch parent Action type", error.Message);
@@ -105,14 +105,14 @@ public class ReduxTests
     {
         var store = new AsyncStore<Counter>(new Counter());
 
-        var state = await store.eval_p5(s => new Counter { Count = s.Count + 10 }, null);
+        var state = await store.UpdateAsync(s => new Counter { Count = s.Count + 10 }, null);
         Assert.Equal(10, state.Count);
 
         await Task.WhenAll(Enumerable.Range(0, 64).Select(_ => Task.Run(() =>
-            store.eval_p5(s => new Counter { Count = s.Count + 1 }, null, StateUpdateConcurrency.eval_b))));
+            store.UpdateAsync(s => new Counter { Count = s.Count + 1 }, null, StateUpdateConcurrency.eval_b))));
 
-        Assert.Equal(74, store.eval_ap().Count);
-        Assert.Equal(64, store.eval_aq());
+        Assert.Equal(74, store.GetState().Count);
+        Assert.Equal(64, store.GetVersion());
     }
 
     [Fact]
@@ -125,7 +125,7 @@ public class ReduxTests
 
         var subscription = store.eval_z<Increment>((action, state) => received.Add((action.By, state.Count)));
         using var actionSubscription = ((gh_eval_bhu)store).eval_ao<Increment>(action => actions.Add(action.By));
-        store.eval_ak((_, e) => changes.Add((e.PreviousState.Count, e.State.Count)));
+        store.AddBeforeChangeHandler((_, e) => changes.Add((e.PreviousState.Count, e.State.Count)));
 
         await store.eval_p4(new Increment(2), null);
         subscription.Dispose();
@@ -142,27 +142,27 @@ public class ReduxTests
         var store = new AsyncStore<Counter>(new[] { IncrementReducer() }, new Counter());
         await store.eval_p4(new Increment(1), null);
         Counter? replaced = null;
-        store.eval_ai((_, state) => replaced = state);
+        store.AddStateChangedHandler((_, state) => replaced = state);
 
         var reset = new Counter { Count = 100 };
         store.ac(reset);
 
         Assert.Same(reset, replaced);
-        Assert.Same(reset, store.eval_ap());
-        Assert.Equal(-1, store.eval_aq());
+        Assert.Same(reset, store.GetState());
+        Assert.Equal(-1, store.GetVersion());
     }
 
     [Fact]
     public async Task Store_features_contribute_reducers_and_the_store_accessor_updates_through_its_dispatcher()
     {
         var store = new AsyncStore<Counter>(new Counter());
-        store.eval_ad(new CounterFeature(store));
+        store.AddExtension(new CounterFeature(store));
         var accessor = new AsyncStoreAccessor<Counter>(store, new TestDispatcher());
 
         await accessor.Dispatch(new Increment(5));
         await accessor.Update(s => new Counter { Count = s.Count * 2 });
 
-        Assert.Equal(10, accessor.eval_ap().Count);
+        Assert.Equal(10, accessor.GetState().Count);
         Assert.Equal(1, accessor.Version);
         Assert.Equal(10, accessor.GetSnapshot().a.Count);
         Assert.Equal(20, accessor.Select(s => s.Count * 2));
@@ -180,11 +180,11 @@ public class ReduxTests
     public void The_sync_store_reduces_runs_effects_and_refuses_async_reducers()
     {
         var store = new SyncStore<Counter>(new[] { IncrementReducer(), LogReducer() }, new Counter());
-        store.eval_ag(new[] { new MiddlewareBuilder<Counter>().On<Increment>((state, action, context) => new EffectResult(new Logged("+" + action.By))) });
+        store.AddMiddlewares(new[] { new MiddlewareBuilder<Counter>().On<Increment>((state, action, context) => new EffectResult(new Logged("+" + action.By))) });
 
         var state = store.Dispatch(new Increment(3));
         Assert.Equal(3, state.Count);
-        Assert.Equal(new[] { "+3" }, store.eval_ap().Log);
+        Assert.Equal(new[] { "+3" }, store.GetState().Log);
 
         state = store.Dispatch((Func<Counter, Counter>)(s => new Counter { Count = s.Count + 1, Log = s.Log }));
         Assert.Equal(4, state.Count);

@@ -228,7 +228,7 @@ public class SearchEngineTests
         {
             File.WriteAllText(Path.Combine(folder.FullName, "leftover.tmp"), "x");
 
-            using var directory = new FileSystemIndexDirectory(folder).eval_c2(out var created);
+            using var directory = new FileSystemIndexDirectory(folder).OpenForWriting(out var created);
 
             Assert.True(created);
             Assert.False(File.Exists(Path.Combine(folder.FullName, "leftover.tmp")));
@@ -317,8 +317,8 @@ public class SearchEngineTests
         {
             var synonyms = new SynonymDictionary();
             var engine = new SearchEngineCore(synonyms);
-            await synonyms.eval_bn(null!);
-            await engine.eval_bn(null!);
+            await synonyms.InitAsync(null!);
+            await engine.InitAsync(null!);
 
             using var query = await new QueryCompiler(engine).CompileAsync("电脑");
 

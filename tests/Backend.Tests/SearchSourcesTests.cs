@@ -93,14 +93,14 @@ public class SearchSourcesTests : IClassFixture<BootedProfile>
 
             Assert.True(await service.AddAsync(new AddSearchSourceInput { Path = folder }));
             var added = Assert.Single(await service.GetAllAsync(), x => x.Path == folder);
-            Assert.Equal(folder, registry.eval_d(added.Id).Directory);
+            Assert.Equal(folder, registry.FindSourceById(added.Id).Directory);
 
             var again = await Assert.ThrowsAsync<UserFriendlyException>(() => service.AddAsync(new AddSearchSourceInput { Path = folder + "/" }));
             Assert.Contains("已存在", again.Message);
 
             Assert.True(await service.RemoveAsync(new RemoveSearchSourceInput { Id = added.Id }));
             Assert.Null(await service.GetAsync(new GetSearchSourceInput { Id = added.Id }));
-            Assert.Equal(FileSystemSourceStatus.Removing, registry.eval_c(folder, true).Status);
+            Assert.Equal(FileSystemSourceStatus.Removing, registry.FindSourceByDirectory(folder, true).Status);
 
             var removing = await Assert.ThrowsAsync<UserFriendlyException>(() => service.AddAsync(new AddSearchSourceInput { Path = folder }));
             Assert.Contains("正在移除", removing.Message);

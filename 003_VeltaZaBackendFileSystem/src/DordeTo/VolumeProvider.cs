@@ -69,7 +69,7 @@ internal partial class VolumeProvider : IAsyncInitService, IEntrySource
 		_scopeFactory = scopeFactory;
 	}
 
-	public Task eval_bn(IServiceScopeContext context)
+	public Task InitAsync(IServiceScopeContext context)
 	{
 		_isElevated = VolumeHelper.eval_b();
 		IEnumerable<VolumeEntry> entries = _driveMonitor.Select(ListMountedVolumes.Reducer)
@@ -186,7 +186,7 @@ internal partial class VolumeProvider : IAsyncInitService, IEntrySource
 		};
 	}
 
-	public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, BackgroundTaskOwner options)
+	public async IAsyncEnumerable<ITaskOperation> GetTasksAsync(IServiceScopeContext context, BackgroundTaskOwner options)
 	{
 		if (_snapshot == null)
 		{
@@ -216,11 +216,11 @@ internal partial class VolumeProvider : IAsyncInitService, IEntrySource
 	{
 		await Task.Delay(TimeSpan.FromSeconds(60));
 		List<NtfsVolumeHandle> results = new List<NtfsVolumeHandle>();
-		while (!job.GetOwner().eval_o9())
+		while (!job.GetOwner().IsCancelled())
 		{
 			foreach (KeyValuePair<string, VolumeEntry> pair in _volumes)
 			{
-				if (job.GetOwner().eval_o9())
+				if (job.GetOwner().IsCancelled())
 				{
 					return results.ToArray();
 				}

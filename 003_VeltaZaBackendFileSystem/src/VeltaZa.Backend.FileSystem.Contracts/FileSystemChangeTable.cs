@@ -8,7 +8,7 @@ internal class FileSystemChangeTable : LongTableIdGenerator
       : base(source)
     {
     }
-    protected override string eval_ku()
+    protected override string GetTableName()
     {
         return "tz_FileSystemChange";
     }

@@ -8,9 +8,9 @@ namespace VeltaZa.Backend.FileSystem.Contracts;
 /// </summary>
 internal interface IVolumeService
 {
-    VolumeInfo? eval_a(DirectoryInfo A_0);
+    VolumeInfo? FindVolume(DirectoryInfo A_0);
 
-    VolumeInfo? eval_a(string? A_0);
+    VolumeInfo? FindVolume(string? A_0);
 
     VolumeInfo[] a();
 }

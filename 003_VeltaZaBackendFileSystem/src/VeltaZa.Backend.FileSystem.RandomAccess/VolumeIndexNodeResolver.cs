@@ -188,10 +188,10 @@ internal partial class VolumeIndexNodeResolver : IDisposable
 
     public void Dispose()
     {
-        this.eval_a(disposing: true);
+        this.Dispose(disposing: true);
     }
 
-    protected virtual void eval_a(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         if (!disposing)
         {

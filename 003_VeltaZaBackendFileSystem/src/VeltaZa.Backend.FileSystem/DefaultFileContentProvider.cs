@@ -68,7 +68,7 @@ internal partial class DefaultFileContentProvider
 		return text;
 	}
 
-	public Task eval_bn(IServiceScopeContext context) => InitializeContentExtractHostAsync();
+	public Task InitAsync(IServiceScopeContext context) => InitializeContentExtractHostAsync();
 
 	private Task<bool> SelfTestAsync() => SelfTestContentExtractHostAsync();
 

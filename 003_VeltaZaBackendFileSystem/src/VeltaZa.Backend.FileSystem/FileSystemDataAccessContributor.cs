@@ -11,7 +11,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// </summary>
 internal class FileSystemDataAccessContributor : IDataAccessConfigurationContributor
 {
-    public void eval_b0(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings)
+    public void Configure(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings)
     {
         mappings.FluentMappings.Add<StorageDeviceMap>();
         mappings.FluentMappings.Add<NtfsDatabaseInfoMap>();

@@ -16,7 +16,7 @@ internal class FileSystemFilterStateLoader : Object, IStateLoader<FileSystemFilt
         this.session = session;
     }
 
-    public async Task<FileSystemFilterState> eval_dq()
+    public async Task<FileSystemFilterState> LoadStateAsync()
     {
         List<FileSystemIgnore> list = await session.Query<FileSystemIgnore>().ToListAsync();
         if (list == null || list.Count == 0)

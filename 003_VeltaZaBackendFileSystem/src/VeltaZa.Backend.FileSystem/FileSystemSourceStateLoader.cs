@@ -34,7 +34,7 @@ internal class FileSystemSourceStateLoader : IStateLoader<FileSystemSourceState>
         return Task.CompletedTask;
     }
 
-    public async Task<FileSystemSourceState> eval_dq()
+    public async Task<FileSystemSourceState> LoadStateAsync()
     {
         var sources = await db.Query<FileSystemSource>().ToListAsync() ?? new List<FileSystemSource>();
         var directories = sources

@@ -7,8 +7,8 @@ using VeltaZa.Backend.FileSystem;
 internal interface ISourceSetupQueue
 {
     /// <summary>Queues the source's index setup again (retry after a failure, or a rebuild).</summary>
-    Task eval_mv(FileSystemSource source, IServiceScopeContext context);
+    Task RetrySetupAsync(FileSystemSource source, IServiceScopeContext context);
 
     /// <summary>Queues the removal of the source: its documents leave the index, then the source itself.</summary>
-    Task eval_mw(FileSystemSource source, IServiceScopeContext context);
+    Task RemoveSourceAsync(FileSystemSource source, IServiceScopeContext context);
 }

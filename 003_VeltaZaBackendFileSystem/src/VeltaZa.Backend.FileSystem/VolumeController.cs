@@ -23,7 +23,7 @@ internal class VolumeController : ResultControllerBase
 
     public IActionResult GetVolumes()
     {
-        ImmutableArray<VolumeInfo> volumes = _volumeService.eval_ap().Volumes;
+        ImmutableArray<VolumeInfo> volumes = _volumeService.GetState().Volumes;
 
         return base.a(volumes).a();
     }

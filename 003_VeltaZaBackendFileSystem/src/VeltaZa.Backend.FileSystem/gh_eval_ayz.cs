@@ -52,7 +52,7 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
         this.scopeFactory = scopeFactory;
     }
 
-    public Task eval_bn(IServiceScopeContext startupContext)
+    public Task InitAsync(IServiceScopeContext startupContext)
     {
         if (!Environment.Is64BitOperatingSystem)
         {
@@ -156,10 +156,10 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
 
     public void Dispose()
     {
-        this.eval_b(true);
+        this.Dispose(true);
     }
 
-    protected virtual void eval_b(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         if (!disposing)
         {

@@ -30,7 +30,7 @@ class FileSystemIdGenerator : IAsyncInitService
 		return $"select {this._dialect.eval_bg("Id")} from {this._dialect.eval_bf(this.GetTableName())} order by {this._dialect.eval_bg("SetupAtUtc")} desc LIMIT 1";
 	}
 
-	public async Task eval_bn(IServiceScopeContext context)
+	public async Task InitAsync(IServiceScopeContext context)
 	{
 		ISession session = ServiceScopeContextExtensions.eval_b<ISession>(context);
 		string lastId = await this.QueryLastIdAsync(session);

@@ -107,6 +107,6 @@ internal class FaceRecognitionAppService : ApplicationServiceBase
 
     private IStatelessSession OpenSession()
     {
-        return eval_c().GetRequiredService<ISessionFactory>().OpenStatelessSession();
+        return GetServiceProvider().GetRequiredService<ISessionFactory>().OpenStatelessSession();
     }
 }

@@ -19,7 +19,7 @@ internal class PostgreSqlDatabaseInitializer : DatabaseInitializer
         hostEnvironment = env;
     }
 
-    public override async Task eval_oe(IStatelessSession session)
+    public override async Task InitializeSchemaAsync(IStatelessSession session)
     {
         try
         {
@@ -45,12 +45,12 @@ internal class PostgreSqlDatabaseInitializer : DatabaseInitializer
         await session.CreateSQLQuery(sql).ExecuteUpdateAsync();
     }
 
-    public override async Task eval_od(IStatelessSession session)
+    public override async Task ResetRootPasswordAsync(IStatelessSession session)
     {
         await session.CreateSQLQuery(AlterUserSql).ExecuteUpdateAsync();
     }
 
-    public override async Task<bool> eval_og(IStatelessSession session)
+    public override async Task<bool> DatabaseExistsAsync(IStatelessSession session)
     {
         var hasDb = await gh_eval_wr.eval_c(session.CreateSQLQuery("SELECT datname FROM pg_database where datname = ?")
             .SetParameter(0, "drasatec")
@@ -60,7 +60,7 @@ internal class PostgreSqlDatabaseInitializer : DatabaseInitializer
         return !string.IsNullOrEmpty(result);
     }
 
-    public override async Task eval_of(IStatelessSession session)
+    public override async Task CreateDatabaseAsync(IStatelessSession session)
     {
         var sql = "CREATE Database drasatec ENCODING = 'UTF8';";
         await DatabaseInitializer.ExecuteNonQueryAsync(session, sql);

@@ -48,7 +48,7 @@ internal class SearchAppService : ApplicationServiceBase
   public IEnumerable<FileSystemSource> GetAllSearchableDirectoryList()
   {
     VolumeInfo[] volumes = this.volumeProvider.a();
-    FileSystemSource[] indexSettings = this.indexSettingProvider.eval_h();
+    FileSystemSource[] indexSettings = this.indexSettingProvider.GetSources();
     IEnumerable<FileSystemSource> unindexedVolumes = volumes.Where(volume => indexSettings.All(smartIndexSetting => !DirectoryPathHelper.eval_e(smartIndexSetting.Directory, volume.Name))).Select(volume => new FileSystemSource()
     {
       Directory = volume.Name,

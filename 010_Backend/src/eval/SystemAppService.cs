@@ -59,7 +59,7 @@ internal class SystemAppService : ResultControllerBase
   [HttpPost]
   public IEnumerable<VolumeInfo> GetVolumes()
   {
-    return System.Linq.Enumerable.Where(this.volumeProvider.eval_ap().Volumes, v => v.IsReady()); // as ListMountedVolumes (gh_eval_a1k, which does not compile)
+    return System.Linq.Enumerable.Where(this.volumeProvider.GetState().Volumes, v => v.IsReady()); // as ListMountedVolumes (gh_eval_a1k, which does not compile)
   }
 
   protected static volatile bool sharedFlag;

@@ -242,7 +242,7 @@ namespace VeltaZa
 
         public BackgroundTaskStatus GetStatus() => Actor.TargetStatus;
 
-        public bool eval_o9() => Actor.TargetStatus == BackgroundTaskStatus.eval_c;
+        public bool IsCancelled() => Actor.TargetStatus == BackgroundTaskStatus.eval_c;
 
         public Task? PauseTask => Actor.Completion?.Task;
 
@@ -268,7 +268,7 @@ namespace VeltaZa
             }
         }
 
-        public void eval_pa()
+        public void ThrowCancelled()
         {
             throw new OperationCanceledException($"'{_name}' operation cancelled, Reason: {_actor.Reason}");
         }

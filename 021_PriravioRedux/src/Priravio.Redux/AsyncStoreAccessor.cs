@@ -20,32 +20,32 @@ namespace LCU.State.API.Priravio
 
 		public Task<T> Update(Func<T, T> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
-			return this.root.eval_p5(reducer, this.scope, mode);
+			return this.root.UpdateAsync(reducer, this.scope, mode);
 		}
 
 		public Task<T> Update(Func<T, Task<T>> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
-			return this.root.eval_p8(reducer, this.scope, mode);
+			return this.root.UpdateAsync(reducer, this.scope, mode);
 		}
 
 		public Task<T> Update<TPayload>(TPayload payload, Func<T, TPayload, T> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
-			return this.root.eval_p7<TPayload>(payload, reducer, this.scope, mode);
+			return this.root.UpdateAsync<TPayload>(payload, reducer, this.scope, mode);
 		}
 
 		public Task<T> Update<TPayload>(TPayload payload, Func<T, T> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
-			return this.root.eval_p6<TPayload>(payload, reducer, this.scope, mode);
+			return this.root.UpdateAsync<TPayload>(payload, reducer, this.scope, mode);
 		}
 
 		public Task<T> Update<TPayload>(TPayload payload, Func<T, Task<T>> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
-			return this.root.eval_p9<TPayload>(payload, reducer, this.scope, mode);
+			return this.root.UpdateAsync<TPayload>(payload, reducer, this.scope, mode);
 		}
 
 		public Task<T> Update<TPayload>(TPayload payload, Func<T, TPayload, Task<T>> reducer, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
 		{
-			return this.root.eval_qa<TPayload>(payload, reducer, this.scope, mode);
+			return this.root.UpdateAsync<TPayload>(payload, reducer, this.scope, mode);
 		}
 
 		public Task<T> Dispatch(object action, CancellationToken cancellationToken = default(CancellationToken))

@@ -14,17 +14,17 @@ namespace LCU.State.API.Priravio
 			this.store = store;
 		}
 
-		public virtual IEnumerable<ReducerHandler<T>> eval_p0(ReducerBuilder<T> context)
+		public virtual IEnumerable<ReducerHandler<T>> GetReducers(ReducerBuilder<T> context)
 		{
 			return null;
 		}
 
-		public virtual IEnumerable<MiddlewareHandler<T>> eval_p1(MiddlewareBuilder<T> context)
+		public virtual IEnumerable<MiddlewareHandler<T>> GetMiddlewares(MiddlewareBuilder<T> context)
 		{
 			return null;
 		}
 
-		public virtual IEnumerable<EffectHandler<T>> eval_md(EffectBuilder<T> context)
+		public virtual IEnumerable<EffectHandler<T>> GetEffects(EffectBuilder<T> context)
 		{
 			return null;
 		}

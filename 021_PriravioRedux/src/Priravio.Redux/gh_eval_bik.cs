@@ -19,12 +19,12 @@ namespace LCU.State.API.Priravio
 
 		public int Version
 		{
-			get { return this.source.eval_aq(); }
+			get { return this.source.GetVersion(); }
 		}
 
 		public StateSnapshot<T> GetSnapshot()
 		{
-			return this.source.eval_ar();
+			return this.source.GetSnapshot();
 		}
 
 		public IDisposable Subscribe()
@@ -44,40 +44,40 @@ namespace LCU.State.API.Priravio
 
 		public TResult Select<TResult>(IStateSelector<T, TResult> selector)
 		{
-			return this.source.eval_aa<TResult>(selector);
+			return this.source.Select<TResult>(selector);
 		}
 
 		public TResult Select<TResult>(Func<T, TResult> selector)
 		{
-			return this.source.eval_ab<TResult>(selector);
+			return this.source.Select<TResult>(selector);
 		}
 
 		public string Name
 		{
-			get { return this.source.eval_ah(); }
+			get { return this.source.GetName(); }
 		}
 
-		public T eval_ap()
+		public T GetState()
 		{
-			return this.source.eval_ap();
+			return this.source.GetState();
 		}
 
 		public event EventHandler<T> StateChanged
 		{
-			add { this.source.eval_ai(value); }
-			remove { this.source.eval_aj(value); }
+			add { this.source.AddStateChangedHandler(value); }
+			remove { this.source.RemoveStateChangedHandler(value); }
 		}
 
 		public event EventHandler<StateChange<T>> BeforeChange
 		{
-			add { this.source.eval_ak(value); }
-			remove { this.source.eval_al(value); }
+			add { this.source.AddBeforeChangeHandler(value); }
+			remove { this.source.RemoveBeforeChangeHandler(value); }
 		}
 
 		public event EventHandler<StateChange<T>> AfterChange
 		{
-			add { this.source.eval_am(value); }
-			remove { this.source.eval_an(value); }
+			add { this.source.AddAfterChangeHandler(value); }
+			remove { this.source.RemoveAfterChangeHandler(value); }
 		}
 
 		protected readonly IDispatcher scope;

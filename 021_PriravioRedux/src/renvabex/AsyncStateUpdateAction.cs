@@ -24,18 +24,18 @@ internal class AsyncStateUpdateAction<TState> : IAsyncStateUpdateAction<TState>,
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public object eval_qc()
+    public object GetPayload()
     {
         return payload;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public StateUpdateConcurrency eval_qd()
+    public StateUpdateConcurrency GetConcurrency()
     {
         return Concurrency;
     }
 
-    public Task<TState> eval_qf(TState state)
+    public Task<TState> ApplyAsync(TState state)
     {
         if (payloadReducer != null)
         {

@@ -5,5 +5,5 @@ using System.Threading.Tasks;
 /// </summary>
 internal interface IAsyncStateUpdateAction<TState>
 {
-    Task<TState> eval_qf(TState state);
+    Task<TState> ApplyAsync(TState state);
 }

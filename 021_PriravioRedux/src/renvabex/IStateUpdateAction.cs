@@ -3,7 +3,7 @@
 /// </summary>
 internal interface IStateUpdateAction
 {
-    object eval_qc();
+    object GetPayload();
 
-    StateUpdateConcurrency eval_qd();
+    StateUpdateConcurrency GetConcurrency();
 }

@@ -23,13 +23,13 @@ internal class StateUpdateAction<TState> : ISyncStateUpdateAction<TState>, IStat
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public object eval_qc()
+    public object GetPayload()
     {
         return payload;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public StateUpdateConcurrency eval_qd()
+    public StateUpdateConcurrency GetConcurrency()
     {
         return descriptor;
     }

@@ -61,7 +61,7 @@ internal class LazyServiceProxy<TService> : ILazyService<TService> where TServic
 	}
 
 	[SpecialName]
-	public TService eval_ju()
+	public TService GetValue()
 	{
 		return this._lazyProxy.Value;
 	}

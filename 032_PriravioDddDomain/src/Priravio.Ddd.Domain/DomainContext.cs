@@ -4,7 +4,7 @@ namespace Priravio.Ddd.Domain;
 
 internal sealed class DomainContext : IDomainContext
 {
-	public Guid eval_ky()
+	public Guid NewId()
 	{
 		return GuidGenerator.NewId();
 	}

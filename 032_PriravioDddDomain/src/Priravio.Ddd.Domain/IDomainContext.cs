@@ -7,5 +7,5 @@ namespace Priravio.Ddd.Domain;
 /// </summary>
 internal interface IDomainContext
 {
-	Guid eval_ky();
+	Guid NewId();
 }

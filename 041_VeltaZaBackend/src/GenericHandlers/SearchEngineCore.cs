@@ -18,7 +18,7 @@ internal sealed class SearchEngineCore : QueryCompileOptions, IAsyncInitService 
 		get { return segmenter; }
 	}
 
-	public Task eval_bn(IServiceScopeContext context) {
+	public Task InitAsync(IServiceScopeContext context) {
 		return Task.Run(() => segmenter.Split("搜索引擎"));
 	}
 

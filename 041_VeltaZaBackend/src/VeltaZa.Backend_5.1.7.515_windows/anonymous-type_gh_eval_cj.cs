@@ -35,7 +35,7 @@ internal class WebAppManager : IAsyncInitService, IWebAppManager
         this.startupConfiguration = startupConfiguration;
     }
 
-    public Task eval_bn(IServiceScopeContext index)
+    public Task InitAsync(IServiceScopeContext index)
     {
         Task.Run(InitializeWebAppAsync);
         return Task.CompletedTask;

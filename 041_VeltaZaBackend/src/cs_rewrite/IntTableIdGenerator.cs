@@ -12,7 +12,7 @@ protected IntTableIdGenerator(gh_eval_bg dialect) : base(dialect)
 {
 this.dialect = dialect;
 }
-public async Task eval_bn(IServiceScopeContext context)
+public async Task InitAsync(IServiceScopeContext context)
 {
 int maxId = checked((int)await this.eval_c(ServiceScopeContextExtensions.eval_b<ISession>(context)));
 this.lastStoredId = maxId;

@@ -12,7 +12,7 @@ protected LongTableIdGenerator(gh_eval_bg dialect) : base(dialect)
 {
 this.dialect = dialect;
 }
-public async Task eval_bn(IServiceScopeContext context)
+public async Task InitAsync(IServiceScopeContext context)
 {
 long maxId = await this.eval_c(ServiceScopeContextExtensions.eval_b<ISession>(context));
 this.lastStoredId = maxId;

@@ -10,7 +10,7 @@ protected TableIdGeneratorBase(gh_eval_bg dialect)
 {
 this.dialect = dialect;
 }
-protected abstract string eval_ku();
+protected abstract string GetTableName();
 protected async ValueTask<long> eval_c(ISession session)
 {
 object? result = await this.eval_m4(session);
@@ -45,6 +45,6 @@ return await session.CreateSQLQuery(this.eval_m3()).UniqueResultAsync();
 }
 protected virtual string eval_m3()
 {
-return "select " + this.dialect.eval_bg("Id") + " from " + this.dialect.eval_bf(this.eval_ku()) + " order by " + this.dialect.eval_bg("Id") + " desc LIMIT 1";
+return "select " + this.dialect.eval_bg("Id") + " from " + this.dialect.eval_bf(this.GetTableName()) + " order by " + this.dialect.eval_bg("Id") + " desc LIMIT 1";
 }
 }

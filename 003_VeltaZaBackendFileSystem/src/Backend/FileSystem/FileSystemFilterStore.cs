@@ -21,8 +21,8 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 	{
 		this.logger = logger;
 		this.localizer = localizer;
-		base.eval_am(new System.EventHandler<StateChange<FileSystemFilterState>>(this.OnStateChanged));
-		base.eval_ai(new System.EventHandler<FileSystemFilterState>(this.OnStateReplaced));
+		base.AddAfterChangeHandler(new System.EventHandler<StateChange<FileSystemFilterState>>(this.OnStateChanged));
+		base.AddStateChangedHandler(new System.EventHandler<FileSystemFilterState>(this.OnStateReplaced));
 	}
 
 	public FilterDefinition[] GetGlobalFilters() => this.globalFilters;
@@ -324,8 +324,8 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 	protected override void eval_nl(bool A_0)
 	{
 		base.eval_nl(A_0);
-		base.eval_an(new System.EventHandler<StateChange<FileSystemFilterState>>(this.OnStateChanged));
-		base.eval_aj(new System.EventHandler<FileSystemFilterState>(this.OnStateReplaced));
+		base.RemoveAfterChangeHandler(new System.EventHandler<StateChange<FileSystemFilterState>>(this.OnStateChanged));
+		base.RemoveStateChangedHandler(new System.EventHandler<FileSystemFilterState>(this.OnStateReplaced));
 	}
 
 	FilterResult IFileSystemFilter.a(in FilterEntry A_0) => this.a(in A_0);

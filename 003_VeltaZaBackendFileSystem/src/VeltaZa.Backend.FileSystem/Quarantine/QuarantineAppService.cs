@@ -66,7 +66,7 @@ internal class QuarantineAppService : IQuarantineAppService
                 return false;
             }
 
-            if (_registry.eval_c(row.Directory, false) != null)
+            if (_registry.FindSourceByDirectory(row.Directory, false) != null)
             {
                 throw new UserFriendlyException(string.Format("文件夹 '{0}' 已存在", row.Directory));
             }

@@ -40,13 +40,13 @@ internal class SearchSourceService : ISearchSourceService
 
     public Task<IList<SearchSourceDto>> GetAllAsync()
     {
-        IList<SearchSourceDto> list = _registry.eval_h().Select(ToDto).ToList();
+        IList<SearchSourceDto> list = _registry.GetSources().Select(ToDto).ToList();
         return Task.FromResult(list);
     }
 
     public Task<SearchSourceDto?> GetAsync(GetSearchSourceInput input)
     {
-        var source = string.IsNullOrEmpty(input?.Id) ? null : _registry.eval_d(input.Id);
+        var source = string.IsNullOrEmpty(input?.Id) ? null : _registry.FindSourceById(input.Id);
         return Task.FromResult(source == null ? null : ToDto(source));
     }
 
@@ -63,7 +63,7 @@ internal class SearchSourceService : ISearchSourceService
             throw new UserFriendlyException(string.Format("文件夹 '{0}' 不存在", directory));
         }
 
-        var existing = _registry.eval_c(directory, true);
+        var existing = _registry.FindSourceByDirectory(directory, true);
         if (existing != null)
         {
             throw new UserFriendlyException(IsRemoving(existing)
@@ -71,7 +71,7 @@ internal class SearchSourceService : ISearchSourceService
                 : string.Format("文件夹 '{0}' 已存在", existing.Directory));
         }
 
-        var volume = _volumes.eval_a(directory);
+        var volume = _volumes.FindVolume(directory);
         var id = Guid.NewGuid();
         var source = new FileSystemSource
         {
@@ -123,7 +123,7 @@ internal class SearchSourceService : ISearchSourceService
 
     public async Task<bool> RemoveAsync(RemoveSearchSourceInput input)
     {
-        var source = string.IsNullOrEmpty(input?.Id) ? null : _registry.eval_d(input.Id);
+        var source = string.IsNullOrEmpty(input?.Id) ? null : _registry.FindSourceById(input.Id);
         if (source == null)
         {
             throw new UserFriendlyException(string.Format("搜索库 '{0}' 不存在", input?.Id));

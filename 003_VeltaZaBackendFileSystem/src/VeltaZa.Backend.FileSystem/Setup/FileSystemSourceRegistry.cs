@@ -37,12 +37,12 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
     {
         return new DelegateTaskOperation<Unit>("FileSystemSourceSetup", TaskName.FromShortName("建立源文件夹索引"), _ =>
         {
-            QueuePending(eval_ap());
+            QueuePending(GetState());
             return Task.FromResult<Unit>(default);
         });
     }
 
-    public Task eval_mv(FileSystemSource source, IServiceScopeContext context)
+    public Task RetrySetupAsync(FileSystemSource source, IServiceScopeContext context)
     {
         if (source.Status == FileSystemSourceStatus.Removing || source.Status == FileSystemSourceStatus.Removed)
         {
@@ -53,7 +53,7 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
         return Task.CompletedTask;
     }
 
-    public async Task eval_mw(FileSystemSource source, IServiceScopeContext context)
+    public async Task RemoveSourceAsync(FileSystemSource source, IServiceScopeContext context)
     {
         if (source.Status == FileSystemSourceStatus.Removing)
         {
@@ -83,7 +83,7 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
 
     private void OnSourcesChanged(object sender, StateChange<FileSystemSourceState> change)
     {
-        QueuePending(eval_ap());
+        QueuePending(GetState());
     }
 
     private void QueuePending(FileSystemSourceState state)
@@ -159,7 +159,7 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
 
     private async Task<int> SetupAsync(FileSystemSource queued, CancellationToken cancellationToken)
     {
-        var source = eval_d(queued.Id);
+        var source = FindSourceById(queued.Id);
         if (source == null)
         {
             return 0;

@@ -57,7 +57,7 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
     /// <summary>The store of the sources, to which their add and remove outcomes are dispatched (the hub notifications FileSystemSourceHubEffects).</summary>
     public IStore<FileSystemSourceState> Store => (IStore<FileSystemSourceState>)Root;
 
-    public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, BackgroundTaskOwner options)
+    public async IAsyncEnumerable<ITaskOperation> GetTasksAsync(IServiceScopeContext context, BackgroundTaskOwner options)
     {
         yield return new DelegateTaskOperation<Unit>("FileSystemSourceLoad", TaskName.FromShortName("加载源文件夹"), async _ =>
         {
@@ -73,29 +73,29 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
         FileSystemSourceState state;
         using (var session = _sessionFactory.OpenSession())
         {
-            state = await new FileSystemSourceStateLoader(session, _volumes, _loaderLogger).eval_dq();
+            state = await new FileSystemSourceStateLoader(session, _volumes, _loaderLogger).LoadStateAsync();
         }
 
         return await Update(_ => state);
     }
 
     /// <summary>The store's state, as the sources' state service reads it.</summary>
-    public Task<FileSystemSourceState> eval_dq() => Task.FromResult(eval_ap());
+    public Task<FileSystemSourceState> LoadStateAsync() => Task.FromResult(GetState());
 
     // each lookup reads the store's state now (LazyReload)
-    public FileSystemSource[] eval_h()
+    public FileSystemSource[] GetSources()
     {
         _sources.Reload();
         return _sources.GetDirectories();
     }
 
-    public FileSystemSource eval_c(string directory, bool includeRemoving)
+    public FileSystemSource FindSourceByDirectory(string directory, bool includeRemoving)
     {
         _sources.Reload();
         return _sources.GetDirectoryByPath(directory, includeRemoving);
     }
 
-    public FileSystemSource eval_d(string id)
+    public FileSystemSource FindSourceById(string id)
     {
         _sources.Reload();
         return _sources.GetDirectoryById(id);
@@ -107,7 +107,7 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
     /// </summary>
     public FileSystemSource GetSourceOrNull(string id)
     {
-        var source = eval_d(id);
+        var source = FindSourceById(id);
         if (source != null)
         {
             return source;

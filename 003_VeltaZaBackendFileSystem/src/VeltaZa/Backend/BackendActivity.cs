@@ -14,7 +14,7 @@ internal sealed class BackendActivity : IBackendActivity
 
     public DateTime LastActiveUtc => new DateTime(Interlocked.Read(ref _lastActiveTicks), DateTimeKind.Utc);
 
-    public bool eval_lt() => DateTime.UtcNow - LastActiveUtc > IdleAfter;
+    public bool IsIdle() => DateTime.UtcNow - LastActiveUtc > IdleAfter;
 
     public void lv() => Interlocked.Exchange(ref _lastActiveTicks, DateTime.UtcNow.Ticks);
 }

@@ -60,7 +60,7 @@ internal sealed class FileSystemChangeWatchQueue : IEntrySource, IDisposable
         }
     }
 
-    public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, BackgroundTaskOwner options)
+    public async IAsyncEnumerable<ITaskOperation> GetTasksAsync(IServiceScopeContext context, BackgroundTaskOwner options)
     {
         yield return new DelegateTaskOperation<Unit>(ProcessTaskId, TaskName.FromShortName("处理文件变更"), async taskContext =>
         {

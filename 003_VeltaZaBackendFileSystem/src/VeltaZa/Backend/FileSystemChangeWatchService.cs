@@ -58,7 +58,7 @@ internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
         _logger = loggerFactory.CreateLogger<FileSystemChangeWatchService>();
     }
 
-    public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, BackgroundTaskOwner options)
+    public async IAsyncEnumerable<ITaskOperation> GetTasksAsync(IServiceScopeContext context, BackgroundTaskOwner options)
     {
         yield return new DelegateTaskOperation<Unit>(WatchTaskId, TaskName.FromShortName("监视源文件夹的变更"), async taskContext =>
         {
@@ -91,7 +91,7 @@ internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
     /// <summary>Starts a watcher for each source not watched yet and stops those of sources no longer there.</summary>
     public void UpdateWatchers(BackgroundTaskOwner lifetime)
     {
-        var sources = _sources.eval_h().Where(x => !string.IsNullOrEmpty(x.Directory)).ToArray();
+        var sources = _sources.GetSources().Where(x => !string.IsNullOrEmpty(x.Directory)).ToArray();
         lock (_watches)
         {
             foreach (var removed in _watches.Keys.Where(id => sources.All(x => x.Id != id)).ToArray())

@@ -69,7 +69,7 @@ class SourceFolderWatcher :
             _logger.LogWarning("ChangeWatchDirectoryNotExists {Directory}", (object)directory);
             Task.Factory.StartNew(async delegate
             {
-                while (!Directory.Exists(directory) && !lifetime.eval_o9())
+                while (!Directory.Exists(directory) && !lifetime.IsCancelled())
                 {
                     await Task.Delay(TimeSpan.FromSeconds(30.0));
                 }
@@ -129,7 +129,7 @@ class SourceFolderWatcher :
         watcher.SetIncludeSubdirectories(true);
         watcher.AddChangedHandler(delegate (object sender, FileSystemEventArgs e)
         {
-            if (lifetime.eval_o9())
+            if (lifetime.IsCancelled())
             {
                 return;
             }
@@ -147,7 +147,7 @@ class SourceFolderWatcher :
             {
                 return;
             }
-            if (_activity.eval_lt())
+            if (_activity.IsIdle())
             {
                 _activity.lv();
             }
@@ -165,7 +165,7 @@ class SourceFolderWatcher :
         });
         watcher.AddCreatedHandler(delegate (object sender, FileSystemEventArgs e)
         {
-            if (lifetime.eval_o9())
+            if (lifetime.IsCancelled())
             {
                 return;
             }
@@ -183,7 +183,7 @@ class SourceFolderWatcher :
             {
                 return;
             }
-            if (_activity.eval_lt())
+            if (_activity.IsIdle())
             {
                 _activity.lv();
             }
@@ -201,7 +201,7 @@ class SourceFolderWatcher :
         });
         watcher.AddDeletedHandler(delegate (object sender, FileSystemEventArgs e)
         {
-            if (lifetime.eval_o9())
+            if (lifetime.IsCancelled())
             {
                 return;
             }
@@ -214,7 +214,7 @@ class SourceFolderWatcher :
             {
                 return;
             }
-            if (_activity.eval_lt())
+            if (_activity.IsIdle())
             {
                 _activity.lv();
             }
@@ -232,7 +232,7 @@ class SourceFolderWatcher :
         });
         watcher.AddRenamedHandler(delegate (object sender, RenamedEventArgs e)
         {
-            if (lifetime.eval_o9())
+            if (lifetime.IsCancelled())
             {
                 return;
             }
@@ -250,7 +250,7 @@ class SourceFolderWatcher :
             {
                 return;
             }
-            if (_activity.eval_lt())
+            if (_activity.IsIdle())
             {
                 _activity.lv();
             }

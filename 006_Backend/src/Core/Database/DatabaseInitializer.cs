@@ -11,13 +11,13 @@ internal abstract class DatabaseInitializer(IHostEnvironment context)
 
     private readonly IHostEnvironment environment = context;
 
-    public abstract Task<bool> eval_og(IStatelessSession session);
+    public abstract Task<bool> DatabaseExistsAsync(IStatelessSession session);
 
-    public abstract Task eval_of(IStatelessSession session);
+    public abstract Task CreateDatabaseAsync(IStatelessSession session);
 
-    public abstract Task eval_oe(IStatelessSession session);
+    public abstract Task InitializeSchemaAsync(IStatelessSession session);
 
-    public abstract Task eval_od(IStatelessSession session);
+    public abstract Task ResetRootPasswordAsync(IStatelessSession session);
 
     protected static async Task<int> ExecuteNonQueryAsync(IStatelessSession session, string sql)
     {

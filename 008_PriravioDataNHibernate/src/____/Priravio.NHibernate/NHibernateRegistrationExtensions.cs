@@ -118,7 +118,7 @@ internal static class NHibernateRegistrationExtensions {
         }
         if (b) {
             foreach (var i in options.Registrations) {
-                i.eval_b0(configuration, a);
+                i.Configure(configuration, a);
             }
         }
 

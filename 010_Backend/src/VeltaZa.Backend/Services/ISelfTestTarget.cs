@@ -11,5 +11,5 @@ internal interface ISelfTestTarget : IAsyncDisposable
 	string WorkDirectory { get; }
 
 	/// <summary>The base address (the name the runner SelfTestRunner calls).</summary>
-	Uri eval_lk() => BaseAddress;
+	Uri GetBaseAddress() => BaseAddress;
 }

@@ -15,7 +15,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
             };
             try
             {
-                var removed = await fk.eval_ju().RemoveSource(new RemoveSourceDto { Id = source.Id });
+                var removed = await fk.GetValue().RemoveSource(new RemoveSourceDto { Id = source.Id });
                 SelfTestScenarioContext.eval_a(removed.ActionStatusCode == 0, "RemoveSource failed for '" + source.Id + "'.");
                 await WaitForAsync(sourceScope.IsRemovedAsync, "Source '" + source.Directory + "' was not cleaned up within the expected time.");
             }

@@ -11,7 +11,7 @@ class PdbFileCleaner : IAsyncInitService
         _env = env;
     }
 
-    public Task eval_bn(IServiceScopeContext request)
+    public Task InitAsync(IServiceScopeContext request)
     {
         return Task.Run(CleanProject);
     }

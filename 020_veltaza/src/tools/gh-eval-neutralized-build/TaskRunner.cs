@@ -68,9 +68,9 @@ internal partial class TaskRunner : System.IDisposable, IBackgroundTaskManager {
     }
 
     private System.Threading.Tasks.Task<TResult> Schedule<TResult>(ITaskOperation task) {
-        var scheduled = new ScheduledTask<TResult>(task.eval_pd(),
-            context => (System.Threading.Tasks.Task<TResult>)task.eval_pe(context),
-            new TaskOptions(), task.eval_pc());
+        var scheduled = new ScheduledTask<TResult>(task.GetTaskDescriptor(),
+            context => (System.Threading.Tasks.Task<TResult>)task.ExecuteAsync(context),
+            new TaskOptions(), task.GetDependencies());
         return Run(scheduled);
     }
 

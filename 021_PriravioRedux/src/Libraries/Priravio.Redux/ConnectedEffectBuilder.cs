@@ -23,7 +23,7 @@ internal class ConnectedEffectBuilder<T0, T1, T2> where T0 : class, new() where 
             if (reaction != null)
                 await EffectDispatcher.DispatchEffectAction(source, target, context.Dispatcher!, host, reaction);
         });
-        source.eval_af(new[] { subscription });
+        source.AddEffects(new[] { subscription });
         return this;
     }
 
@@ -39,14 +39,14 @@ internal class ConnectedEffectBuilder<T0, T1, T2> where T0 : class, new() where 
                     await EffectDispatcher.DispatchEffectAction(source, target, context.Dispatcher!, host, reaction);
             }
         });
-        source.eval_af(new[] { subscription });
+        source.AddEffects(new[] { subscription });
         return this;
     }
 
     public ConnectedEffectBuilder<T0, T1, T2> On(Action<T0, EffectDispatchContext> handler)
     {
         var subscription = new EffectHandler<T0>(host, handler);
-        source.eval_af(new[] { subscription });
+        source.AddEffects(new[] { subscription });
         return this;
     }
 
@@ -57,7 +57,7 @@ internal class ConnectedEffectBuilder<T0, T1, T2> where T0 : class, new() where 
             ValueTask pending = handler(item, context);
             await pending;
         });
-        source.eval_af(new[] { subscription });
+        source.AddEffects(new[] { subscription });
         return this;
     }
 }

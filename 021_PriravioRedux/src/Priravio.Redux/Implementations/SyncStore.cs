@@ -56,9 +56,9 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
 
         TState newState;
         var scope = GetDispatchScope();
-        if (scope != null && !ReferenceEquals(scope.eval_a, dispatcher))
+        if (scope != null && !ReferenceEquals(scope.Dispatcher, dispatcher))
         {
-            ((ISuspendableDispatchScope)scope).eval_e();
+            ((ISuspendableDispatchScope)scope).Suspend();
             try
             {
                 newState = DispatchCore(dispatcher, action, ct, nested, lambdaAction).a;
@@ -79,7 +79,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
     private ReduceResult<TState> DispatchCore(IDispatcher? dispatcher, object action, CancellationToken ct, bool nested, IStateUpdateAction? lambdaAction)
     {
         var actionType = action.GetType();
-        var rawAction = lambdaAction?.eval_qc();
+        var rawAction = lambdaAction?.GetPayload();
         if (rawAction != null)
         {
             Debug.Assert(ReferenceEquals(rawAction, action));
@@ -92,7 +92,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
         ReduceResult<TState> result;
         if ((reducers != null && reducers.Length > 0) || lambdaAction != null)
         {
-            if (lambdaAction != null && lambdaAction.eval_qd() == StateUpdateConcurrency.eval_b)
+            if (lambdaAction != null && lambdaAction.GetConcurrency() == StateUpdateConcurrency.eval_b)
             {
                 var attempts = 0;
                 var stateRef = CurrentSnapshot;

@@ -57,5 +57,5 @@ internal abstract class Effects<TState>(IStore<TState> store) : IEffectHandlerPr
 		}));
 	}
 
-	public abstract IEnumerable<EffectHandler<TState>> eval_dn();
+	public abstract IEnumerable<EffectHandler<TState>> GetEffects();
 }

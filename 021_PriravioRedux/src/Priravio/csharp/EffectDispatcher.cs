@@ -13,7 +13,7 @@ internal class EffectDispatcher
         bool c = action.Metadata == actionType;
         if (c)
         {
-	        throw new InvalidOperationException($"[{target.eval_ah()}] Effect should not dispatch parent Action type '{actionType.Type}' again");
+	        throw new InvalidOperationException($"[{target.GetName()}] Effect should not dispatch parent Action type '{actionType.Type}' again");
         }
         try
         {
@@ -23,10 +23,10 @@ internal class EffectDispatcher
         {
 	        if (ReferenceEquals(origin, target))
 	        {
-		        throw new ActionDispatchException(action, $"DispatchEffectAction from origin [{target.eval_ah()}]@'{actionType.Type}' to '{action.Metadata.Type}' error: {exception.Message}", exception);
+		        throw new ActionDispatchException(action, $"DispatchEffectAction from origin [{target.GetName()}]@'{actionType.Type}' to '{action.Metadata.Type}' error: {exception.Message}", exception);
 	        }
 
-	        throw new ActionDispatchException(action, $"Cross dispatchEffectAction from origin [{origin.eval_ah()}]@'{actionType.Type}' cross to [{target.eval_ah()}]@'{action.Metadata.Type}' error: {exception.Message}", exception);
+	        throw new ActionDispatchException(action, $"Cross dispatchEffectAction from origin [{origin.GetName()}]@'{actionType.Type}' cross to [{target.GetName()}]@'{action.Metadata.Type}' error: {exception.Message}", exception);
         }
 
         return result;
@@ -35,7 +35,7 @@ internal class EffectDispatcher
 	{
 		if (achieved == null)
 		{
-			throw new ArgumentNullException("effectResult", $"Invalid EffectResult for {origin.eval_ah()}@{actionType.Name} -> {target.eval_ah()}, EffectResult is null");
+			throw new ArgumentNullException("effectResult", $"Invalid EffectResult for {origin.GetName()}@{actionType.Name} -> {target.GetName()}, EffectResult is null");
 		}
 
 		if (achieved.Action != null)
@@ -56,6 +56,6 @@ internal class EffectDispatcher
 			}
 		}
 
-		return target.eval_ap();
+		return target.GetState();
 	}
 }

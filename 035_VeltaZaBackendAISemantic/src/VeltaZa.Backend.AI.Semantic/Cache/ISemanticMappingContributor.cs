@@ -3,5 +3,5 @@
 /// </summary>
 internal interface ISemanticMappingContributor
 {
-	void eval_b0(NHibernate.Cfg.Configuration configuration, FluentNHibernate.Cfg.MappingConfiguration mappings);
+	void Configure(NHibernate.Cfg.Configuration configuration, FluentNHibernate.Cfg.MappingConfiguration mappings);
 }

@@ -3,7 +3,7 @@ using Priravio.Modular.Base;
 using VeltaZa.Backend.AI.Semantic;
 
 internal class SemanticMappingContributor : ISemanticMappingContributor, IDataAccessConfigurationContributor {
-	public void eval_b0(NHibernate.Cfg.Configuration configuration, FluentNHibernate.Cfg.MappingConfiguration mappings) {
+	public void Configure(NHibernate.Cfg.Configuration configuration, FluentNHibernate.Cfg.MappingConfiguration mappings) {
 		SemanticMappingContributor.AddMappings(mappings);
 	}
 

@@ -4,9 +4,9 @@
 /// </summary>
 internal interface IRecognitionTagFinder
 {
-    bool eval_e1(string tag, gh_eval_arm searchContext);
+    bool HasTag(string tag, gh_eval_arm searchContext);
 
-    bool eval_e2(IEnumerable<string> tags, gh_eval_arm searchContext);
+    bool HasAllTags(IEnumerable<string> tags, gh_eval_arm searchContext);
 
-    bool eval_e3(IEnumerable<string> tags, gh_eval_arm searchContext);
+    bool HasAnyTag(IEnumerable<string> tags, gh_eval_arm searchContext);
 }

@@ -25,7 +25,7 @@ internal    class ImageTagFinder : IRecognitionTagFinder, IAsyncInitService {
 
 
 	/// <inheritdoc />
-    public Task eval_bn(IServiceScopeContext context)
+    public Task InitAsync(IServiceScopeContext context)
 	{
 		providerSource.GetOptionsVersion(); // the providers take the current options (they are initialized) before their tags are read
 		this.tagsByModel= BuildTagIndex(providers);
@@ -69,7 +69,7 @@ internal    class ImageTagFinder : IRecognitionTagFinder, IAsyncInitService {
 
 
     /// <inheritdoc />
-    public bool eval_e1(
+    public bool HasTag(
         string tag,
         gh_eval_arm searchContext)
     {
@@ -115,22 +115,22 @@ internal    class ImageTagFinder : IRecognitionTagFinder, IAsyncInitService {
     }
 
     /// <inheritdoc />
-    public bool eval_e2(
+    public bool HasAllTags(
         IEnumerable<string> tags,
         gh_eval_arm searchContext)
     {
         if (this.tagsByModel == null)
             throw new ComponentNotInitializedException(this.GetType(), "TagFinder not initialized");
-        return tags.All(x => this.eval_e1(x, searchContext));
+        return tags.All(x => this.HasTag(x, searchContext));
     }
 
     /// <inheritdoc />
-    public bool eval_e3(
+    public bool HasAnyTag(
         IEnumerable<string> tags,
         gh_eval_arm searchContext)
     {
         if (this.tagsByModel == null)
             throw new ComponentNotInitializedException(this.GetType(), "TagFinder not initialized");
-        return tags.Any(x => this.eval_e1(x, searchContext));
+        return tags.Any(x => this.HasTag(x, searchContext));
     }
 }

@@ -158,7 +158,7 @@ class StartupHostedService(
 
                 // 异步开启任务
                 var executorChannel =
-                    postProcessTaskFactory.eval_lw(
+                    postProcessTaskFactory.GetTasksAsync(
                         scopeContext,
                         new BackgroundTaskOwner(TaskIdFactory.Create(
                             samplingTaskId),
@@ -173,7 +173,7 @@ class StartupHostedService(
                     var task =
                         executor.RunAsync(
                             executorTask,
-                            executorTask.eval_pb());
+                            executorTask.GetResultType());
                     backgroundTaskInfos.Add(
                         new RunningBackgroundTask
                         {
@@ -224,7 +224,7 @@ class StartupHostedService(
                             $"运行后台任务 {
                                 firstExecutorTaskInfoTaskWrapper // 第一个异常任务
                                     .BackgroundTask // 后台任务信息
-                                    .eval_pd()
+                                    .GetTaskDescriptor()
                                     .TaskId
                             } 时发生异常",
                             firstExecutorTaskInfoTaskWrapper // 第一个异常任务
@@ -243,7 +243,7 @@ class StartupHostedService(
                                 string.Join(
                                     ",",
                                     executorTaskInfoTaskWrappers.Select(c =>
-                                        c.BackgroundTask.eval_pd().TaskId)
+                                        c.BackgroundTask.GetTaskDescriptor().TaskId)
                                 )
                             } 时发生异常",
                             // 基本异常
@@ -286,6 +286,6 @@ class StartupHostedService(
     static string JoinTaskIds(List<RunningBackgroundTask> backgroundTaskInfos)
     {
         return string.Join(",",
-            backgroundTaskInfos.Select(c => c.eval_b.eval_pd().TaskId));
+            backgroundTaskInfos.Select(c => c.eval_b.GetTaskDescriptor().TaskId));
     }
 }

@@ -41,29 +41,29 @@ class StoreInitializer
         var extension = serviceProvider.GetService<IStoreExtension<T>>();
 
         T state = stateProvider != null
-            ? await stateProvider.eval_dq()
-            : ((IStateReader<T>)store).eval_ap() ?? Activator.CreateInstance<T>();
+            ? await stateProvider.LoadStateAsync()
+            : ((IStateReader<T>)store).GetState() ?? Activator.CreateInstance<T>();
 
         store.ac(state, StoreDispatchMode.eval_a);
 
         if (extension != null)
         {
-            store.eval_ad(extension);
+            store.AddExtension(extension);
         }
 
         if (handlerProvider != null)
         {
-            store.eval_ae(handlerProvider.eval_dp() ?? Array.Empty<ReducerHandler<T>>());
+            store.AddReducers(handlerProvider.GetReducers() ?? Array.Empty<ReducerHandler<T>>());
         }
 
         if (middlewareProvider != null)
         {
-            store.eval_af(middlewareProvider.eval_dn() ?? Array.Empty<EffectHandler<T>>());
+            store.AddEffects(middlewareProvider.GetEffects() ?? Array.Empty<EffectHandler<T>>());
         }
 
         if (listenerProvider != null)
         {
-            store.eval_ag(listenerProvider.eval_a().ToArray());
+            store.AddMiddlewares(listenerProvider.GetMiddlewares().ToArray());
         }
     }
 

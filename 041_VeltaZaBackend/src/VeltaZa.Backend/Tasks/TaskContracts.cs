@@ -61,7 +61,7 @@ internal interface IConcurrencyLimiter : IDisposable
 
 internal interface IEntrySource
 {
-    IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext request, BackgroundTaskOwner context);
+    IAsyncEnumerable<ITaskOperation> GetTasksAsync(IServiceScopeContext request, BackgroundTaskOwner context);
 }
 
 internal enum BinaryState : byte

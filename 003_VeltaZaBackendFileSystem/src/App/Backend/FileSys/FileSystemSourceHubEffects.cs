@@ -11,7 +11,7 @@ internal class FileSystemSourceHubEffects(
     IStore<FileSystemSourceState> bus) : EffectsBase<FileSystemSourceState>(
         bus) 
 {
-    public override IEnumerable<EffectHandler<FileSystemSourceState>> eval_dn()
+    public override IEnumerable<EffectHandler<FileSystemSourceState>> GetEffects()
     {
         yield return a<AddFileSystemSourceAction>(
             (AddFileSystemSourceAction message) =>

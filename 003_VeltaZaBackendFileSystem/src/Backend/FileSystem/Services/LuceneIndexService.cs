@@ -10,7 +10,7 @@ namespace VeltaZa.Backend.FileSystem.Services;
 /// </summary>
 internal class IndexMaintenanceJobs : JobProviderBase
 {
-    public async IAsyncEnumerable<JobDefinition> eval_lw(JobHost host, JobOptions options)
+    public async IAsyncEnumerable<JobDefinition> GetTasksAsync(JobHost host, JobOptions options)
     {
         if (!RuntimeSwitches.IsStandalone())
             yield return DeleteDuplicateRecordJob();

@@ -19,7 +19,7 @@ partial class LastModifierTask : IAsyncInitService
 {
     public ILogger<LastModifierTask> Logger { get; set; } = NullLogger<LastModifierTask>.Instance;
 
-    public async Task eval_bn(IServiceScopeContext context)
+    public async Task InitAsync(IServiceScopeContext context)
     {
         Logger.LogInformation("Task last-modifier started");
         var session = ((IProvider<ISession>)_SessionFactory).Get();

@@ -51,18 +51,18 @@ partial class gh_eval_a0l: ApplicationServiceBase,IFolderAppService
    /// </summary>
    public async Task ChangeDirectoryAsync(FolderMoveInput dto)
    {
-      await foreach(var node in eval_c().GetRequiredService<FolderMoveProcessor>().Process(new DirectoryMoveState(dto.From,dto.To)))
+      await foreach(var node in GetServiceProvider().GetRequiredService<FolderMoveProcessor>().Process(new DirectoryMoveState(dto.From,dto.To)))
       {
 
       }
 
    }
 
-   public async Task<FileSystemSource> eval_nj(FolderChildrenRequest request)
-       => (await eval_b(request)).Source;
+   public async Task<FileSystemSource> GetChildrenSourceAsync(FolderChildrenRequest request)
+       => (await GetChildrenAsync(request)).Source;
 
    #region 获取指定虚拟继承路径下子项列表和原信息,分页
-   public async Task<SourceTasks> eval_b(FolderChildrenRequest request)
+   public async Task<SourceTasks> GetChildrenAsync(FolderChildrenRequest request)
    {
       await _indexService.eval_b4();
       return await LoadNodesAsync(request);

@@ -30,13 +30,13 @@ internal class MySqlDatabaseInitializer : DatabaseInitializer
         hostEnvironment = environment;
     }
 
-    public override async Task eval_od(IStatelessSession session)
+    public override async Task ResetRootPasswordAsync(IStatelessSession session)
     {
         await session.CreateSQLQuery(ResetRootPasswordSql)
             .ExecuteUpdateAsync(default(System.Threading.CancellationToken));
     }
 
-    public override async Task eval_oe(IStatelessSession session)
+    public override async Task InitializeSchemaAsync(IStatelessSession session)
     {
         string sqlFilePath =
             Path.Combine(hostEnvironment.ContentRootPath, "App_Data", "db-schema-setup-10.sql");
@@ -59,7 +59,7 @@ internal class MySqlDatabaseInitializer : DatabaseInitializer
         }
     }
 
-    public override async Task eval_of(IStatelessSession session)
+    public override async Task CreateDatabaseAsync(IStatelessSession session)
     {
         string sql = "CREATE SCHEMA `drasatec` DEFAULT CHARACTER SET utf8mb4;\r\n";
         sql += UseSchemaSql;
@@ -68,7 +68,7 @@ internal class MySqlDatabaseInitializer : DatabaseInitializer
             .ExecuteUpdateAsync(default(System.Threading.CancellationToken));
     }
 
-    public override async Task<bool> eval_og(IStatelessSession session)
+    public override async Task<bool> DatabaseExistsAsync(IStatelessSession session)
     {
         System.Collections.Generic.IList<string> databases =
             await session.CreateSQLQuery("SHOW DATABASES LIKE ?")

@@ -73,12 +73,12 @@ internal static class DatabaseSessionFactoryBuilder
         bool created;
         using (var session = factory.OpenStatelessSession())
         {
-            created = !await initializer.eval_og(session);
+            created = !await initializer.DatabaseExistsAsync(session);
             if (created)
             {
                 logger.LogInformation("DatabaseStartup create database ({ConfigFile})", setupConfigFile);
-                await initializer.eval_of(session);
-                await initializer.eval_od(session);
+                await initializer.CreateDatabaseAsync(session);
+                await initializer.ResetRootPasswordAsync(session);
             }
         }
 
@@ -96,7 +96,7 @@ internal static class DatabaseSessionFactoryBuilder
                 logger.LogInformation("DatabaseStartup setup database schema ({ConfigFile})", configFile);
                 using (var session = factory.OpenStatelessSession())
                 {
-                    await initializer.eval_oe(session);
+                    await initializer.InitializeSchemaAsync(session);
                 }
             }
 

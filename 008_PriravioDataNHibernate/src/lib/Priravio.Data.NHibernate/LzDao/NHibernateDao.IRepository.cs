@@ -89,9 +89,9 @@ internal partial class NHibernateDao<T0>
 
     public Task<IList<T0>> ReadAllAsync(IEnumerable scalarKeyValues) => GetByIdsAsync(scalarKeyValues);
 
-    public Task<IList<T0>> ReadAllAsync() => eval_a0();
+    public Task<IList<T0>> ReadAllAsync() => ListAllAsync();
 
-    public IQueryable<T0> All() => eval_rs();
+    public IQueryable<T0> All() => QueryAll();
 
     public IQueryable<T0> Query() => ru();
 

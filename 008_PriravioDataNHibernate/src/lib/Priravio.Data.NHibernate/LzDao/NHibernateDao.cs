@@ -896,7 +896,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 查询所有数据
     /// </summary>
     /// <returns> 异步操作。持久化对象列表 </returns>
-    public virtual System.Threading.Tasks.Task<System.Collections.Generic.IList<T0>> eval_a0() => _findAllQuery.GetExecutableQuery(GetSession()).ListAsync<T0>();
+    public virtual System.Threading.Tasks.Task<System.Collections.Generic.IList<T0>> ListAllAsync() => _findAllQuery.GetExecutableQuery(GetSession()).ListAsync<T0>();
 
     /// <summary>
     /// 获取实体总数。
@@ -943,13 +943,13 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 查询所有数据
     /// </summary>
     /// <returns>持久化对象列表</returns>
-    public virtual System.Linq.IQueryable<T0> eval_rs() => GetSession().Query<T0>();
+    public virtual System.Linq.IQueryable<T0> QueryAll() => GetSession().Query<T0>();
 
     /// <summary>
     /// 查询所有数据
     /// </summary>
     /// <returns> 持久化对象列表 </returns>
-    public virtual System.Linq.IQueryable<T0> ru() => eval_rs();
+    public virtual System.Linq.IQueryable<T0> ru() => QueryAll();
 
     /// <summary>
     /// 查询满足指定表达式的持久化对象

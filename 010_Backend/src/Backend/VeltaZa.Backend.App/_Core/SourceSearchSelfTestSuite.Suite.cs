@@ -59,7 +59,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 
     string ISelfTestScenarioSuite.eval_a => "source-search";
 
-    public IEnumerable<SelfTestScenarioInfo> eval_ln()
+    public IEnumerable<SelfTestScenarioInfo> GetScenarios()
     {
         return fp.Select(scenario => new SelfTestScenarioInfo
         {
@@ -72,7 +72,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
         });
     }
 
-    public Task eval_lo(string scenarioId, SelfTestScenarioContext context)
+    public Task RunScenarioAsync(string scenarioId, SelfTestScenarioContext context)
     {
         return RunSourceScenarioAsync(scenarioId, context);
     }

@@ -38,7 +38,7 @@ internal class SelfTestRunner(
     {
         using (IServiceScope scope = this.scopeFactory.CreateScope())
         {
-            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.ThenBy(System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.SelectMany(ServiceProviderServiceExtensions.GetServices<ISelfTestScenarioSuite>(scope.ServiceProvider), suite => suite.eval_ln()), scenario => scenario.IsExtended), scenario => scenario.Id, StringComparer.OrdinalIgnoreCase));
+            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.ThenBy(System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.SelectMany(ServiceProviderServiceExtensions.GetServices<ISelfTestScenarioSuite>(scope.ServiceProvider), suite => suite.GetScenarios()), scenario => scenario.IsExtended), scenario => scenario.Id, StringComparer.OrdinalIgnoreCase));
         }
     }
 
@@ -109,13 +109,13 @@ internal class SelfTestRunner(
             await this.PublishRunEventAsync("RunStatusChanged", run, "SelfTest run started.");
             await using (ISelfTestTarget host = await this.hostProvider.CreateAsync(run.RunId, run.Mode, message => this.AppendLog(runId, "Host", message)))
             {
-                this.UpdateRun(runId, current => current.BaseUrl = host.eval_lk().ToString());
-                this.AppendLog(runId, "Information", $"Target base URL: {host.eval_lk()}");
+                this.UpdateRun(runId, current => current.BaseUrl = host.GetBaseAddress().ToString());
+                this.AppendLog(runId, "Information", $"Target base URL: {host.GetBaseAddress()}");
                 foreach (SelfTestScenarioInfo scenario in scenarios)
                 {
                     string artifactDirectory = SelfTestPaths.Resolve(runId, scenario.Id);
                     Directory.CreateDirectory(artifactDirectory);
-                    await this.RunScenarioAsync(runId, scenario, artifactDirectory, host.eval_lk());
+                    await this.RunScenarioAsync(runId, scenario, artifactDirectory, host.GetBaseAddress());
                 }
                 this.UpdateRun(runId, current =>
                 {
@@ -158,7 +158,7 @@ internal class SelfTestRunner(
                 });
                 await this.PublishScenarioEventAsync("ScenarioStarted", runId, scenario.Id, SelfTestScenarioStatus.Running, scenario.DisplayName);
                 context = new SelfTestScenarioContext(runId, scenario, artifactDirectory, this.ReportStep, this.CompleteScenario, this.AppendLog);
-                await suite.eval_lo(scenario.Id, context);
+                await suite.RunScenarioAsync(scenario.Id, context);
                 this.CompleteScenario(runId, scenario.Id, SelfTestScenarioStatus.Succeeded, null);
             }
         }

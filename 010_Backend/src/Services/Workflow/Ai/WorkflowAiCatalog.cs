@@ -68,12 +68,12 @@ internal partial class WorkflowAiCatalog
         return "ai-workflow";
     }
 
-    public IEnumerable<SelfTestScenarioInfo> eval_ln()
+    public IEnumerable<SelfTestScenarioInfo> GetScenarios()
     {
         return templates.OrderBy(template => template.Order).Select(this.ToDescriptor);
     }
 
-    public async Task eval_lo(string scenarioId, SelfTestScenarioContext context)
+    public async Task RunScenarioAsync(string scenarioId, SelfTestScenarioContext context)
     {
         var template = templates.Single(candidate => candidate.Id == scenarioId);
         var baseAddress = this.proxyContextAccessor.Current?.BaseAddress ?? throw new InvalidOperationException("Remote API proxy context is missing.");

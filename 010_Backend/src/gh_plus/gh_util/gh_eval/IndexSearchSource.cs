@@ -9,17 +9,17 @@ class IndexSearchSource : ISearchSource, gh_eval_aam
 	[NonSerialized]
 	private string _tag;
 
-	public int eval_lq()
+	public int GetOrder()
 	{
 		return int.MaxValue;
 	}
 
-	public bool eval_lr(SearchContext context)
+	public bool CanSearch(SearchContext context)
 	{
 		return true;
 	}
 
-	public async Task<IPagedResult<FileSearchResultEntry>> eval_ls(SearchContext context)
+	public async Task<IPagedResult<FileSearchResultEntry>> SearchAsync(SearchContext context)
 	{
 		SearchTreeQueries.eval_d(context.GetRequest().Query);
 		SearchQueryResult searchResult = await context.GetSearchQuery().Invoke(context.GetRequest().Query, context.GetRequest().Pagination);

@@ -85,14 +85,14 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     /// <summary>
     /// Specifies a start of an evaluation object.
     /// </summary>
-    public IDiagnostics eval_om<T>(T value)
+    public IDiagnostics CreateDiagnostics<T>(T value)
     {
-        return eval_on(value, null);
+        return CreateDiagnostics(value, null);
     }
 
-    public IDiagnostics eval_on<T>(T value, string? name)
+    public IDiagnostics CreateDiagnostics<T>(T value, string? name)
     {
-        var result = new Priravio.TypedDiagnostics<T>(value, name, eval_oo(), Level + 1, this, Context, LoggerFactory, null);
+        var result = new Priravio.TypedDiagnostics<T>(value, name, GetServiceName(), Level + 1, this, Context, LoggerFactory, null);
 
         if (Children == null)
         {
@@ -108,47 +108,47 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void TraceWarning(string message)
     {
-        eval_oq().a(new TraceEntry(message));
+        GetWarningTraces().a(new TraceEntry(message));
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public Exception TraceError(Exception exception, string message)
     {
-        eval_or().a(new TraceEntry(message, exception, null));
+        GetErrorTraces().a(new TraceEntry(message, exception, null));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public Exception TraceError(Exception exception, string message, string detail)
     {
-        eval_or().a(new TraceEntry(message, exception, detail));
+        GetErrorTraces().a(new TraceEntry(message, exception, detail));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public Exception TraceError(Exception exception)
     {
-        eval_or().a(new TraceEntry(exception));
+        GetErrorTraces().a(new TraceEntry(exception));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public Exception TraceError(TraceEntry entry)
     {
-        eval_or().a(entry);
+        GetErrorTraces().a(entry);
         return entry.Exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void TraceWarning(string message, Exception? exception = null)
     {
-        eval_oq().a(new TraceEntry(message, exception, null));
+        GetWarningTraces().a(new TraceEntry(message, exception, null));
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void TraceMessage(string message, Exception? exception = null)
     {
-        eval_op().a(new TraceEntry(message, exception, null));
+        GetMessageTraces().a(new TraceEntry(message, exception, null));
     }
 
     private void Dispose(bool disposing)
@@ -163,7 +163,7 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public string eval_oo()
+    public string GetServiceName()
     {
         return _serviceName;
     }
@@ -187,7 +187,7 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public TraceCollection eval_op()
+    public TraceCollection GetMessageTraces()
     {
         return _messageTraces;
     }
@@ -199,7 +199,7 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public TraceCollection eval_oq()
+    public TraceCollection GetWarningTraces()
     {
         return _warningTraces;
     }
@@ -211,7 +211,7 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public TraceCollection eval_or()
+    public TraceCollection GetErrorTraces()
     {
         return _errorTraces;
     }
@@ -225,22 +225,22 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     [System.Runtime.CompilerServices.SpecialName]
     public bool HasWarnings()
     {
-        if (eval_oq() == null) { return false; }
-        else { return eval_oq()!.HasData; }
+        if (GetWarningTraces() == null) { return false; }
+        else { return GetWarningTraces()!.HasData; }
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     public bool HasErrors()
     {
-        if (eval_or() == null) { return false; }
-        else { return eval_or()!.HasData; }
+        if (GetErrorTraces() == null) { return false; }
+        else { return GetErrorTraces()!.HasData; }
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     public bool HasMessages()
     {
-        if (eval_op() == null) { return false; }
-        else { return eval_op()!.HasData; }
+        if (GetMessageTraces() == null) { return false; }
+        else { return GetMessageTraces()!.HasData; }
     }
 
     public void a() 
@@ -249,7 +249,7 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public IList<IDiagnostics> eval_ov()
+    public IList<IDiagnostics> GetChildren()
     {
         return Children;
     }

@@ -6,13 +6,13 @@ using Priravio.Diagnostics.Trace;
 /// </summary>
 internal interface IDiagnostics
 {
-    string eval_oo();
+    string GetServiceName();
 
-    IList<IDiagnostics> eval_ov();
+    IList<IDiagnostics> GetChildren();
 
-    TraceCollection eval_or();
+    TraceCollection GetErrorTraces();
 
-    TraceCollection eval_oq();
+    TraceCollection GetWarningTraces();
 
-    TraceCollection eval_op();
+    TraceCollection GetMessageTraces();
 }

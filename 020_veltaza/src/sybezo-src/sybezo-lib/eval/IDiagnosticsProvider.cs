@@ -3,7 +3,7 @@
 /// </summary>
 internal interface IDiagnosticsProvider
 {
-    IDiagnostics eval_om<T>(T value);
+    IDiagnostics CreateDiagnostics<T>(T value);
 
-    IDiagnostics eval_on<T>(T value, string? name);
+    IDiagnostics CreateDiagnostics<T>(T value, string? name);
 }

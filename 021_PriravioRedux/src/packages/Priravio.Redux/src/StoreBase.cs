@@ -44,16 +44,16 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
     internal StoreBase(IEnumerable<ReducerHandler<TState>> handlers, TState initialState, StoreDispatchMode mode = StoreDispatchMode.b)
     {
         if (handlers != null)
-            eval_ae(handlers.ToArray());
+            AddReducers(handlers.ToArray());
         y = GetType().ToString();
         _initialState = initialState;
         _mode = mode;
         ag = mode != default(StoreDispatchMode);
         CurrentSnapshot = new StateSnapshot<TState>(initialState, -1);
-        eval_ad(this);
+        AddExtension(this);
     }
 
-    public StateSnapshot<TState> eval_ar()
+    public StateSnapshot<TState> GetSnapshot()
     {
         return ag ? Volatile.Read(ref CurrentSnapshot) : CurrentSnapshot;
     }
@@ -76,37 +76,37 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
     {
     }
 
-    public void eval_ad(IStoreExtension<TState> provider)
+    public void AddExtension(IStoreExtension<TState> provider)
     {
-        IEnumerable<ReducerHandler<TState>> reducers = provider.eval_p0(new ReducerBuilder<TState>());
+        IEnumerable<ReducerHandler<TState>> reducers = provider.GetReducers(new ReducerBuilder<TState>());
         if (reducers != null)
-            eval_ae(reducers);
+            AddReducers(reducers);
 
-        IEnumerable<MiddlewareHandler<TState>> middlewares = provider.eval_p1(new MiddlewareBuilder<TState>());
+        IEnumerable<MiddlewareHandler<TState>> middlewares = provider.GetMiddlewares(new MiddlewareBuilder<TState>());
         if (middlewares != null)
-            eval_ag(middlewares);
+            AddMiddlewares(middlewares);
 
-        IEnumerable<EffectHandler<TState>> effects = provider.eval_md(new EffectBuilder<TState>());
+        IEnumerable<EffectHandler<TState>> effects = provider.GetEffects(new EffectBuilder<TState>());
         if (effects != null)
-            eval_af(effects);
+            AddEffects(effects);
     }
 
-    public virtual IEnumerable<ReducerHandler<TState>> eval_p0(ReducerBuilder<TState> context)
+    public virtual IEnumerable<ReducerHandler<TState>> GetReducers(ReducerBuilder<TState> context)
     {
         return null;
     }
 
-    public virtual IEnumerable<MiddlewareHandler<TState>> eval_p1(MiddlewareBuilder<TState> context)
+    public virtual IEnumerable<MiddlewareHandler<TState>> GetMiddlewares(MiddlewareBuilder<TState> context)
     {
         return null;
     }
 
-    public virtual IEnumerable<EffectHandler<TState>> eval_md(EffectBuilder<TState> context)
+    public virtual IEnumerable<EffectHandler<TState>> GetEffects(EffectBuilder<TState> context)
     {
         return null;
     }
 
-    public void eval_ae(IEnumerable<ReducerHandler<TState>> handlers)
+    public void AddReducers(IEnumerable<ReducerHandler<TState>> handlers)
     {
         if (handlers == null)
         {
@@ -117,7 +117,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         ReducerHandlerCache.Clear();
     }
 
-    public void eval_af(IEnumerable<EffectHandler<TState>> handlers)
+    public void AddEffects(IEnumerable<EffectHandler<TState>> handlers)
     {
         if (handlers == null)
         {
@@ -128,7 +128,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         ad.Clear();
     }
 
-    public void eval_ag(IEnumerable<MiddlewareHandler<TState>> handlers)
+    public void AddMiddlewares(IEnumerable<MiddlewareHandler<TState>> handlers)
     {
         if (handlers == null)
         {
@@ -216,7 +216,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
 
     protected StateSnapshot<TState> UpdateState(IDispatcher action, Func<TState, TState> update)
     {
-        StateSnapshot<TState> current = eval_ar();
+        StateSnapshot<TState> current = GetSnapshot();
         TState next = update(current.a);
         ActionEnvelope check = default(ActionEnvelope);
         return CommitState(current, in check, next);
@@ -251,14 +251,14 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         return expectedVersion;
     }
 
-    public string eval_ah()
+    public string GetName()
     {
         return y;
     }
 
-    public TState eval_ap()
+    public TState GetState()
     {
-        return eval_ar().a;
+        return GetSnapshot().a;
     }
 
     public TState PeekState()
@@ -266,12 +266,12 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         return PeekSnapshot().a;
     }
 
-    public int eval_aq()
+    public int GetVersion()
     {
-        return eval_ar().Version;
+        return GetSnapshot().Version;
     }
 
-    public void eval_ai(EventHandler<TState> handler)
+    public void AddStateChangedHandler(EventHandler<TState> handler)
     {
         EventHandler<TState> current = _stateReset;
         EventHandler<TState> previous;
@@ -284,7 +284,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         while (!ReferenceEquals(current, previous));
     }
 
-    public void eval_aj(EventHandler<TState> handler)
+    public void RemoveStateChangedHandler(EventHandler<TState> handler)
     {
         EventHandler<TState> current = _stateReset;
         EventHandler<TState> previous;
@@ -297,7 +297,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         while (!ReferenceEquals(current, previous));
     }
 
-    public void eval_ak(EventHandler<StateChange<TState>> handler)
+    public void AddBeforeChangeHandler(EventHandler<StateChange<TState>> handler)
     {
         EventHandler<StateChange<TState>> current = _actionDispatching;
         EventHandler<StateChange<TState>> previous;
@@ -310,7 +310,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         while (!ReferenceEquals(current, previous));
     }
 
-    public void eval_al(EventHandler<StateChange<TState>> handler)
+    public void RemoveBeforeChangeHandler(EventHandler<StateChange<TState>> handler)
     {
         EventHandler<StateChange<TState>> current = _actionDispatching;
         EventHandler<StateChange<TState>> previous;
@@ -323,7 +323,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         while (!ReferenceEquals(current, previous));
     }
 
-    public void eval_am(EventHandler<StateChange<TState>> handler)
+    public void AddAfterChangeHandler(EventHandler<StateChange<TState>> handler)
     {
         EventHandler<StateChange<TState>> current = _actionDispatched;
         EventHandler<StateChange<TState>> previous;
@@ -336,7 +336,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         while (!ReferenceEquals(current, previous));
     }
 
-    public void eval_an(EventHandler<StateChange<TState>> handler)
+    public void RemoveAfterChangeHandler(EventHandler<StateChange<TState>> handler)
     {
         EventHandler<StateChange<TState>> current = _actionDispatched;
         EventHandler<StateChange<TState>> previous;
@@ -369,8 +369,8 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
             }
         }
 
-        eval_am(OnDispatched);
-        return new DelegateDisposable(() => eval_an(OnDispatched));
+        AddAfterChangeHandler(OnDispatched);
+        return new DelegateDisposable(() => RemoveAfterChangeHandler(OnDispatched));
     }
 
     public IDisposable eval_z<TAction>(Action<TAction, TState> callback)
@@ -383,13 +383,13 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
             }
         }
 
-        eval_am(OnDispatched);
-        return new DelegateDisposable(() => eval_an(OnDispatched));
+        AddAfterChangeHandler(OnDispatched);
+        return new DelegateDisposable(() => RemoveAfterChangeHandler(OnDispatched));
     }
 
-    public TResult eval_aa<TResult>(IStateSelector<TState, TResult> selector)
+    public TResult Select<TResult>(IStateSelector<TState, TResult> selector)
     {
-        TState state = eval_ap();
+        TState state = GetState();
         if (state != null)
         {
             return selector.qb(state);
@@ -399,7 +399,7 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
 
     public TResult Select<TArg, TResult>(IArgumentSelector<TState, TArg, TResult> selector, TArg argument)
     {
-        TState state = eval_ap();
+        TState state = GetState();
         if (state != null)
         {
             return selector.a(state, argument);
@@ -407,9 +407,9 @@ class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, ISt
         return default(TResult);
     }
 
-    public TResult eval_ab<TResult>(Func<TState, TResult> selector)
+    public TResult Select<TResult>(Func<TState, TResult> selector)
     {
-        TState state = eval_ap();
+        TState state = GetState();
         if (state != null)
         {
             return selector(state);

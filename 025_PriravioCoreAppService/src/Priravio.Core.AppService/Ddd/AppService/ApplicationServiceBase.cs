@@ -20,7 +20,7 @@ internal abstract class ApplicationServiceBase : IApplicationService, IRemoteSer
       h = serviceProvider.GetRequiredService<IObjectMapper>();
    }
 
-   public IServiceProvider eval_c() {
+   public IServiceProvider GetServiceProvider() {
       return serviceProvider;
    }
 

@@ -4,5 +4,5 @@ using System;
 /// Gives access to the service provider the object was built with.
 /// </summary>
 internal interface IServiceProviderAccessor {
-   IServiceProvider eval_c();
+   IServiceProvider GetServiceProvider();
 }

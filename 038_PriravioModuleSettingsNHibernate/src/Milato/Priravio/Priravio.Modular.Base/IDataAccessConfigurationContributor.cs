@@ -9,6 +9,6 @@ namespace Priravio.Modular.Base
 	/// </summary>
 	internal interface IDataAccessConfigurationContributor
 	{
-		void eval_b0(Configuration configuration, MappingConfiguration mappings);
+		void Configure(Configuration configuration, MappingConfiguration mappings);
 	}
 }

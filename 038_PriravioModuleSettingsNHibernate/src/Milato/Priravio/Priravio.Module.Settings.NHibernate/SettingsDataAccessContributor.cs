@@ -8,7 +8,7 @@ namespace Priravio.Module.Settings.NHibernate
 	[ExcludeFromCodeCoverage]
 	internal class SettingsDataAccessContributor : IDataAccessConfigurationContributor
 	{
-		public void eval_b0(Configuration cfgOptions, MappingConfiguration mappingOptions)
+		public void Configure(Configuration cfgOptions, MappingConfiguration mappingOptions)
 		{
 			mappingOptions.FluentMappings.Add< SettingItemEntityMapping>();
 		}

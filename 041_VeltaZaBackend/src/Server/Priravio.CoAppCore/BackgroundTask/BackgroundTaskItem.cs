@@ -53,7 +53,7 @@ internal class BackgroundTaskItem
                 }
                 return ExceptionCancellationEx.IsCanceled(_exception) ? BackgroundTaskState.Cancelled : BackgroundTaskState.Failed;
             }
-            if (_owner.eval_o9()) {
+            if (_owner.IsCancelled()) {
                 return BackgroundTaskState.Cancelled;
             }
             if (_owner.ExitedTimeUtc != null) {

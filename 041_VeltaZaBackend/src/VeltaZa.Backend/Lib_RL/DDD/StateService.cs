@@ -41,7 +41,7 @@ namespace Priravio.Ddd.AppService
                 return;
             }
 
-            state = _loader.eval_dq().GetAwaiter().GetResult();
+            state = _loader.LoadStateAsync().GetAwaiter().GetResult();
             OnReloadAsync?.Invoke(this, state).GetAwaiter().GetResult();
         }
     }

@@ -31,7 +31,7 @@ internal class DemoModeService : IAsyncInitService, IDemoModeService
         return _demoOptions;
     }
 
-    public Task eval_bn(IServiceScopeContext agent)
+    public Task InitAsync(IServiceScopeContext agent)
     {
         return Task.CompletedTask;
     }

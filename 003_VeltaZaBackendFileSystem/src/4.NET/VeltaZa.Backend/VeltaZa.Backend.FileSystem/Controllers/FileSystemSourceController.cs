@@ -104,12 +104,12 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 			await _scanService.RefreshAsync();
 			this.Logger.LogInformation("ChangeScan {ModelDirectory}", model.Directory);
 
-			if (_sourceRegistry.eval_c(model.Directory, false) == null)
+			if (_sourceRegistry.FindSourceByDirectory(model.Directory, false) == null)
 			{
 				throw ExceptionExtensions.MarkWarning<InvalidOperationException>(new InvalidOperationException(this.a("此文件夹未加入索引")));
 			}
 
-			var source = (await _scanScheduler.eval_c(model.Directory)).eval_pd();
+			var source = (await _scanScheduler.StartChangeScanAsync(model.Directory)).GetTaskDescriptor();
 
 			return new ChangeScanResultDto
 			{
@@ -130,14 +130,14 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 				return ((ApiActionResultBuilder<object>)this.a(this.a("找不到 DataSource " + sourceId))).Build();
 			}
 
-			var source = _sourceRegistry.eval_d(sourceId);
+			var source = _sourceRegistry.FindSourceById(sourceId);
 
 			if (source == null)
 			{
 				return ((ApiActionResultBuilder<object>)this.a(this.a("找不到源 " + sourceId))).Build();
 			}
 
-			await _setupQueue.eval_mw(source, this.GetServiceContext());
+			await _setupQueue.RemoveSourceAsync(source, this.GetServiceContext());
 
 			return ((ApiActionResultBuilder<object>)this.b(this.a("已添加到删除队列"))).Build();
 		}
@@ -155,14 +155,14 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 				return ((ApiActionResultBuilder<object>)this.a(this.a("找不到 DataSource " + sourceId))).Build();
 			}
 
-			var source = _sourceRegistry.eval_d(sourceId);
+			var source = _sourceRegistry.FindSourceById(sourceId);
 
 			if (source == null)
 			{
 				return ((ApiActionResultBuilder<object>)this.a(this.a("找不到源 " + sourceId))).Build();
 			}
 
-			await _setupQueue.eval_mv(source, GetServiceContext());
+			await _setupQueue.RetrySetupAsync(source, GetServiceContext());
 
 			return ((ApiActionResultBuilder<object>)this.b(this.a("已添加到重试队列"))).Build();
 		}

@@ -14,6 +14,6 @@ internal class SourceRepository : ISourceRepository
 
     public SourceState GetState()
     {
-        return new SourceState(_registry.eval_h());
+        return new SourceState(_registry.GetSources());
     }
 }

@@ -815,10 +815,10 @@ internal partial class UsnIndex : IDisposable
 
    public void Dispose()
    {
-      this.eval_a(true);
+      this.Dispose(true);
    }
 
-   protected virtual void eval_a(bool disposing)
+   protected virtual void Dispose(bool disposing)
    {
       if (!disposing)
       {

@@ -11,7 +11,7 @@ internal interface IStartupCheck : IPostStartupCheck
 {
     ValueTask<IEnumerable<StartupCheckItem>> GetInvalidIndexReport(IIocResolver ioc);
 
-    async Task<IEnumerable<StartupCheckItem>> IPostStartupCheck.eval_nd(IServiceScopeContext context)
+    async Task<IEnumerable<StartupCheckItem>> IPostStartupCheck.CheckAsync(IServiceScopeContext context)
     {
         return await GetInvalidIndexReport(new ServiceProviderIocResolver(context.eval_gg()));
     }

@@ -14,7 +14,7 @@ using VeltaZa.Backend.FileSystem.Actions;
 /// </summary>
 internal partial class VolumeService : IStateLoader<VolumeState>
 {
-    public Task<VolumeState> eval_dq() => Task.FromResult(eval_ap());
+    public Task<VolumeState> LoadStateAsync() => Task.FromResult(GetState());
 
     internal static readonly TimeSpan DetectionInterval = TimeSpan.FromSeconds(5);
 
@@ -49,7 +49,7 @@ internal partial class VolumeService : IStateLoader<VolumeState>
     internal async Task DetectChangesAsync()
     {
         var current = OsVolumeStore.CreateVolumes(OsVolumeStore.GetDrives(), null).ToArray();
-        var known = eval_ap().Volumes;
+        var known = GetState().Volumes;
         foreach (var volume in current)
         {
             var existing = known.FirstOrDefault(i => i.Name == volume.Name);

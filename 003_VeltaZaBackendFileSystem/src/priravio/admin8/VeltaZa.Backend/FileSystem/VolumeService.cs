@@ -57,22 +57,22 @@ internal partial class VolumeService(OsVolumeStore A_0, IDispatcher A_1, Microso
         }
     }, default);
 
-    public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext A_0, BackgroundTaskOwner A_1)
+    public async IAsyncEnumerable<ITaskOperation> GetTasksAsync(IServiceScopeContext A_0, BackgroundTaskOwner A_1)
     {
         yield return new DelegateTaskOperation<Unit>("VolumeChangeDetect", TaskName.FromShortName("磁盘挂载变更检测"), RunDetectionAsync);
     }
 
-    public VolumeInfo? eval_a(DirectoryInfo A_0) => eval_a(A_0.FullName);
+    public VolumeInfo? FindVolume(DirectoryInfo A_0) => FindVolume(A_0.FullName);
 
-    public VolumeInfo? eval_a(string? A_0)
+    public VolumeInfo? FindVolume(string? A_0)
     {
         var root = Path.GetPathRoot(A_0);
-        return eval_ap()
+        return GetState()
             .Volumes
             .FirstOrDefault(new Func<VolumeInfo, bool>((item) => FilePathHelper.eval_b(item.Name, root) == 0));
     }
 
-    public VolumeInfo[] a() => eval_ap().Volumes.Where(item => item.IsReady() && item.DriveFormat.ToUpper() == "NTFS").ToArray();
+    public VolumeInfo[] a() => GetState().Volumes.Where(item => item.IsReady() && item.DriveFormat.ToUpper() == "NTFS").ToArray();
 
     private Task<Unit> RunDetectionAsync(TaskContext A_0) => Task.Run(async () => await DetectChangesLoopAsync(A_0), A_0.GetOwner().GetCancellationToken());
 

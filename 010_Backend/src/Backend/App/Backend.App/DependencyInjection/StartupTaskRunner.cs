@@ -7,7 +7,7 @@ namespace VeltaZa.Backend.AppService.DependencyInjection;
 /// </summary>
 internal class StartupTaskRunner : IAsyncInitService
 {
-    public async Task eval_bn(IServiceScopeContext context)
+    public async Task InitAsync(IServiceScopeContext context)
     {
         var startupContext = context.eval_b<IStartupContext>();
         foreach (var task in Eval.TopologicalSort(context.eval_a<IStartupTask>(), x => x.GetType()))

@@ -9,9 +9,9 @@ namespace VeltaZa.Backend.Search.Engine2;
 /// </summary>
 internal interface ISearchSource
 {
-    int eval_lq();
+    int GetOrder();
 
-    bool eval_lr(SearchContext context);
+    bool CanSearch(SearchContext context);
 
-    Task<IPagedResult<FileSearchResultEntry>> eval_ls(SearchContext context);
+    Task<IPagedResult<FileSearchResultEntry>> SearchAsync(SearchContext context);
 }

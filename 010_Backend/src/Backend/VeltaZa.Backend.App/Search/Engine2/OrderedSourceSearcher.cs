@@ -11,7 +11,7 @@ internal class OrderedSourceSearcher : gh_eval_aam
 	public OrderedSourceSearcher(ISearchSource[] sources)
 	{
 		_sources = (from x in sources
-			orderby x.eval_lq()
+			orderby x.GetOrder()
 			select x).ToArray();
 	}
 
@@ -21,9 +21,9 @@ internal class OrderedSourceSearcher : gh_eval_aam
 		ISearchSource[] array = _sources;
 		foreach (ISearchSource item in array)
 		{
-			if (item.eval_lr(context))
+			if (item.CanSearch(context))
 			{
-				return await item.eval_ls(context);
+				return await item.SearchAsync(context);
 			}
 		}
 		return null;

@@ -16,8 +16,8 @@ namespace VeltaZa.Backend.App.SelfTests
 
         string ISelfTestScenarioSuite.eval_a => Category;
 
-        IEnumerable<SelfTestDefinition> ISelfTestScenarioSuite.eval_ln() => GetTests();
+        IEnumerable<SelfTestDefinition> ISelfTestScenarioSuite.GetScenarios() => GetTests();
 
-        Task ISelfTestScenarioSuite.eval_lo(string scenarioId, SelfTestContext context) => RunAsync(scenarioId, context);
+        Task ISelfTestScenarioSuite.RunScenarioAsync(string scenarioId, SelfTestContext context) => RunAsync(scenarioId, context);
     }
 }

@@ -17,7 +17,7 @@ internal class FrequencyKeywordExtractor : KeywordExtractor
         _analyzer = analyzer;
     }
 
-    public override IEnumerable<string> eval_gv(string text, int count, IEnumerable<string> excluded)
+    public override IEnumerable<string> ExtractKeywords(string text, int count, IEnumerable<string> excluded)
     {
         var skip = new HashSet<string>(excluded ?? Array.Empty<string>(), StringComparer.OrdinalIgnoreCase);
         var counts = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);

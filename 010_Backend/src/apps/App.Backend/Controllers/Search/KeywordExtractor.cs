@@ -5,5 +5,5 @@ using System.Collections.Generic;
 /// </summary>
 internal abstract class KeywordExtractor
 {
-    public abstract IEnumerable<string> eval_gv(string text, int count, IEnumerable<string> excluded);
+    public abstract IEnumerable<string> ExtractKeywords(string text, int count, IEnumerable<string> excluded);
 }

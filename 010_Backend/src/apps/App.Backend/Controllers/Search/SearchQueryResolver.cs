@@ -18,6 +18,6 @@ internal class SearchQueryResolver
             query.Add(LocalSearchService.BuildQuery(LocalSearchService.Parse(item.Text, null)), Occur.MUST);
         }
 
-        return new gh_eval_lk(query.Clauses.Count == 0 ? new MatchAllDocsQuery() : query, context.eval_o());
+        return new gh_eval_lk(query.Clauses.Count == 0 ? new MatchAllDocsQuery() : query, context.GetPagination());
     }
 }

@@ -19,7 +19,7 @@ internal class gh_eval_arb : ISearchPagingContext
 
     public PagedQuery Query { get; }
 
-    public Stopwatch eval_m()
+    public Stopwatch GetStopwatch()
     {
         return _watch;
     }
@@ -31,7 +31,7 @@ internal class gh_eval_arb : ISearchPagingContext
     }
 
     /// <summary>The page the query asks (the first 20 when it asks none).</summary>
-    public gh_eval_aca eval_o()
+    public gh_eval_aca GetPagination()
     {
         var pagination = Query.Pagination;
         return new gh_eval_aca(pagination?.SkipCount ?? 0, pagination?.TakeCount > 0 ? pagination.TakeCount : DefaultTakeCount);

@@ -32,7 +32,7 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
         return OperatingSystem.IsWindows() ? GpuDeviceQuery.TryGetDevice(deviceId) : null;
     }
     
-    public async Task eval_bn(IServiceScopeContext setting)
+    public async Task InitAsync(IServiceScopeContext setting)
     {
         IAISettingProvider? settingProvider = _settingProvider;
             

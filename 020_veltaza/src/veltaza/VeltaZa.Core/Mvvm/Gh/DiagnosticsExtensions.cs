@@ -9,25 +9,25 @@ namespace Priravio
     {
         public static IDiagnostics GetDiagnostics<T>(this IServiceScopeContext services, T owner)
         {
-            return ServiceScopeContextExtensions.eval_b<IDiagnosticsProvider>(services).eval_om(owner);
+            return ServiceScopeContextExtensions.eval_b<IDiagnosticsProvider>(services).CreateDiagnostics(owner);
         }
 
         public static IDiagnostics GetDiagnostics<T>(this IServiceScopeContext services, T owner, string name)
         {
-            return ServiceScopeContextExtensions.eval_b<IDiagnosticsProvider>(services).eval_on(owner, name);
+            return ServiceScopeContextExtensions.eval_b<IDiagnosticsProvider>(services).CreateDiagnostics(owner, name);
         }
 
         public static TraceObject CreateTraceObject(IDiagnostics diagnostics)
         {
-            var trace = new TraceObject($"Aggregate.{diagnostics.eval_oo()}");
+            var trace = new TraceObject($"Aggregate.{diagnostics.GetServiceName()}");
             var current = diagnostics;
             AddTraces(current, trace);
-            var children = current.eval_ov();
+            var children = current.GetChildren();
             if (children is not { Count: > 0 })
             {
                 return trace;
             }
-            foreach (var child in current.eval_ov())
+            foreach (var child in current.GetChildren())
             {
                 AddTraces(child, trace);
             }
@@ -36,15 +36,15 @@ namespace Priravio
 
         private static void AddTraces(IDiagnostics diagnostics, TraceObject trace)
         {
-            var errorCollection = diagnostics.eval_or();
+            var errorCollection = diagnostics.GetErrorTraces();
             var errors = errorCollection?.Items;
             var errorTarget = trace.Errors;
             AddEntries(errors, errorTarget);
-            var warningCollection = diagnostics.eval_oq();
+            var warningCollection = diagnostics.GetWarningTraces();
             var warnings = warningCollection?.Items;
             var warningTarget = trace.Warnings;
             AddEntries(warnings, warningTarget);
-            var debugCollection = diagnostics.eval_op();
+            var debugCollection = diagnostics.GetMessageTraces();
             var debugs = debugCollection?.Items;
             var debugTarget = trace.Debugs;
             AddEntries(debugs, debugTarget);
@@ -55,10 +55,10 @@ namespace Priravio
             var entries = new List<TraceItem>();
             var current = diagnostics;
             AddErrors(current, entries);
-            var children = current.eval_ov();
+            var children = current.GetChildren();
             if (children != null)
             {
-                foreach (var child in current.eval_ov())
+                foreach (var child in current.GetChildren())
                 {
                     AddErrors(child, entries);
                 }
@@ -69,7 +69,7 @@ namespace Priravio
 
         private static void AddErrors(IDiagnostics diagnostics, List<TraceItem> entries)
         {
-            var errors = diagnostics.eval_or()?.Items;
+            var errors = diagnostics.GetErrorTraces()?.Items;
             if (errors == null || errors.Count <= 0)
             {
                 return;

@@ -13,12 +13,12 @@ namespace Priravio
             loggerFactory = factory;
         }
 
-        public IDiagnostics eval_om<T>(T owner)
+        public IDiagnostics CreateDiagnostics<T>(T owner)
         {
             return DiagnosticsExtensions.CreateDiagnostics(owner, loggerFactory);
         }
 
-        public IDiagnostics eval_on<T>(T owner, string name)
+        public IDiagnostics CreateDiagnostics<T>(T owner, string name)
         {
             return DiagnosticsExtensions.CreateDiagnostics(owner, name, loggerFactory);
         }

@@ -10,7 +10,7 @@ namespace Priravio
 
         public override IDiagnostics ox()
         {
-            return new TypedDiagnostics<T>(default, Name, eval_oo(), Level,
+            return new TypedDiagnostics<T>(default, Name, GetServiceName(), Level,
                 Parent, Context, LoggerFactory, (ILogger<T>)Logger);
         }
 

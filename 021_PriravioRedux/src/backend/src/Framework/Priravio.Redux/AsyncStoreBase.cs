@@ -55,12 +55,12 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
             throw new ArgumentNullException(nameof(action));
 
         var scope = GetDispatchScope();
-        if (scope is null || ReferenceEquals(scope.eval_a, actionIntent))
+        if (scope is null || ReferenceEquals(scope.Dispatcher, actionIntent))
         {
             return (await DispatchAsyncCore(actionIntent, action, ct, isReentrant, generatedAction)).a;
         }
 
-        ((ISuspendableDispatchScope)scope).eval_e();
+        ((ISuspendableDispatchScope)scope).Suspend();
         try
         {
             return (await DispatchAsyncCore(actionIntent, action, ct, isReentrant, generatedAction)).a;
@@ -74,7 +74,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
     /// <summary>
     /// 基于源状态同步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p5(Func<T, T> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
+    public Task<T> UpdateAsync(Func<T, T> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         var generatedAction = StateUpdate.Create(generator, generatedExecutionMode);
         return DispatchAsync(actionIntent, generatedAction, default, false, generatedAction);
@@ -83,7 +83,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
     /// <summary>
     /// 以给定 action 为载荷，基于源状态同步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p6<TAction>(TAction action, Func<T, T> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
+    public Task<T> UpdateAsync<TAction>(TAction action, Func<T, T> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
         var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
@@ -93,7 +93,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
     /// <summary>
     /// 基于源状态与 action 同步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p7<TAction>(TAction action, Func<T, TAction, T> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
+    public Task<T> UpdateAsync<TAction>(TAction action, Func<T, TAction, T> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
         var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
@@ -103,7 +103,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
     /// <summary>
     /// 基于源状态异步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p8(Func<T, Task<T>> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
+    public Task<T> UpdateAsync(Func<T, Task<T>> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         var generatedAction = StateUpdate.Create(generator, generatedExecutionMode);
         return DispatchAsync(actionIntent, generatedAction, default, false, generatedAction);
@@ -112,7 +112,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
     /// <summary>
     /// 以给定 action 为载荷，基于源状态异步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_p9<TAction>(TAction action, Func<T, Task<T>> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
+    public Task<T> UpdateAsync<TAction>(TAction action, Func<T, Task<T>> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
         var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
@@ -122,7 +122,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
     /// <summary>
     /// 基于源状态与 action 异步生成新状态并调度，等待执行完成后返回。
     /// </summary>
-    public Task<T> eval_qa<TAction>(TAction action, Func<T, TAction, Task<T>> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
+    public Task<T> UpdateAsync<TAction>(TAction action, Func<T, TAction, Task<T>> generator, IDispatcher actionIntent, StateUpdateConcurrency generatedExecutionMode = StateUpdateConcurrency.a)
     {
         if (action is null) throw new ArgumentNullException(nameof(action));
         var generatedAction = StateUpdate.Create(generator, action, generatedExecutionMode);
@@ -135,7 +135,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
     private async Task<ReduceResult<T>> DispatchAsyncCore(IDispatcher? actionIntent, object action, CancellationToken ct, bool isReentrant, IStateUpdateAction? generatedAction)
     {
         var actionType = action.GetType();
-        var rawAction = generatedAction?.eval_qc();
+        var rawAction = generatedAction?.GetPayload();
         if (rawAction != null)
         {
             Debug.Assert(ReferenceEquals(rawAction, action));
@@ -152,7 +152,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
         ReduceResult<T> result;
         if (reducers is { Length: > 0 } || generatedAction != null)
         {
-            if (generatedAction != null && generatedAction.eval_qd() == StateUpdateConcurrency.eval_b)
+            if (generatedAction != null && generatedAction.GetConcurrency() == StateUpdateConcurrency.eval_b)
             {
                 // 版本冲突时基于最新状态重放，超过上限视为死循环
                 var retryCount = 0;
@@ -255,7 +255,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_
         }
         else if (generatedAction is IAsyncStateUpdateAction<T> asyncGenerator)
         {
-            state = await asyncGenerator.eval_qf(pluginContext.PreviousSnapshot.a);
+            state = await asyncGenerator.ApplyAsync(pluginContext.PreviousSnapshot.a);
             appliedCount++;
         }
 

@@ -24,7 +24,7 @@ namespace VeltaZa.eval
             bool created = false;
             if (this.directory == null)
             {
-                this.directory = this.provider.eval_c2(out created);
+                this.directory = this.provider.OpenForWriting(out created);
             }
             config.OpenMode = created ? OpenMode.CREATE_OR_APPEND : OpenMode.APPEND;
             this.writer = IndexWriterHost.CreateWriter(this.directory, config);
@@ -34,7 +34,7 @@ namespace VeltaZa.eval
         {
             get
             {
-                return this.provider.eval_c0();
+                return this.provider.GetPath();
             }
         }
         public DirectoryReader Reader

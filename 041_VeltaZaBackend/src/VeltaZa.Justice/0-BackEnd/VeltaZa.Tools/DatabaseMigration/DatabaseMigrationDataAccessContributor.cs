@@ -8,7 +8,7 @@ namespace VeltaZa.DatabaseMigration;
 /// </summary>
 class DatabaseMigrationDataAccessContributor : Priravio.Modular.Base.IDataAccessConfigurationContributor
 {
-	public void eval_b0(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings)
+	public void Configure(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings)
 	{
 		mappings.FluentMappings.Add<MigrationModelMap>();
 	}

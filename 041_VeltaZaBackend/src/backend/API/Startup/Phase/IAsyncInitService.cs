@@ -5,5 +5,5 @@ using System.Threading.Tasks;
 /// </summary>
 internal interface IAsyncInitService
 {
-	Task eval_bn(IServiceScopeContext context);
+	Task InitAsync(IServiceScopeContext context);
 }

@@ -119,9 +119,9 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		{
 			for (int i = 0; i < list.Count; i++)
 			{
-				if (scope.eval_o9())
+				if (scope.IsCancelled())
 				{
-					scope.eval_pa();
+					scope.ThrowCancelled();
 				}
 				InitService(trace, list[i].eval_e(), i, list.Count);
 			}
@@ -140,7 +140,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		IDisposable context = null;
 		try
 		{
-			span = ((IDiagnosticsProvider)trace).eval_on<IInit>(service, "InitAsync");
+			span = ((IDiagnosticsProvider)trace).CreateDiagnostics<IInit>(service, "InitAsync");
 			scope = ScopeFactory.CreateScope();
 			context = (IDisposable)ServiceScopeContextExtensions.eval_a(scope);
 			service.b5((IServiceScopeContext)context);
@@ -181,7 +181,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 			{
 				try
 				{
-					await item.eval_e().eval_bn(context);
+					await item.eval_e().InitAsync(context);
 				}
 				catch (Exception ex)
 				{
@@ -206,7 +206,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 			{
 				try
 				{
-					await item.eval_e().eval_pi(context);
+					await item.eval_e().PreInitAsync(context);
 				}
 				catch (Exception ex)
 				{
@@ -228,7 +228,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 			{
 				try
 				{
-					await item.eval_e().eval_py(context);
+					await item.eval_e().AfterInitAsync(context);
 				}
 				catch (Exception ex)
 				{
@@ -258,9 +258,9 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		{
 			for (int i = 0; i < list.Count; i++)
 			{
-				if (scope.eval_o9())
+				if (scope.IsCancelled())
 				{
-					scope.eval_pa();
+					scope.ThrowCancelled();
 				}
 				var item = list[i];
 				try

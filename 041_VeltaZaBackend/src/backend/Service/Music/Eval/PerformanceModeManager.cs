@@ -42,7 +42,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// <returns></returns>
         public gh_eval_ou eval_bv()
         {
-            return eval_ap().Setting ?? new gh_eval_ou();
+            return GetState().Setting ?? new gh_eval_ou();
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
                 newState.Current = new PerformanceSettings(setting, state.eval_e(), state.eval_a(), 0);
                 return newState;
             }, default(StateUpdateConcurrency));
-            await _msst.eval_dr(eval_ap());
+            await _msst.eval_dr(GetState());
         }
 
         /// <summary>
@@ -156,7 +156,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// <returns></returns>
         public PerformanceSettings a()
         {
-            return eval_ap().Current ?? PerformanceSettings.eval_a;
+            return GetState().Current ?? PerformanceSettings.eval_a;
         }
     }
 }

@@ -6,7 +6,7 @@ using Priravio.Modular.Base;
 /// </summary>
 internal class BackendDataAccessContributor : IDataAccessConfigurationContributor
 {
-    public void eval_b0(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings)
+    public void Configure(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings)
     {
         mappings.FluentMappings.Add<VeltaZa.FileSystem.PerformanceModeSettingMap>();
     }

@@ -5,7 +5,7 @@ namespace VeltaZa.FileSystem
 {
     internal class PerformanceSettingReducers : ReducerBase<PerformanceSettingState>
     {
-        public override IEnumerable<ReducerHandler<PerformanceSettingState>> eval_dp()
+        public override IEnumerable<ReducerHandler<PerformanceSettingState>> GetReducers()
         {
             yield break;
         }

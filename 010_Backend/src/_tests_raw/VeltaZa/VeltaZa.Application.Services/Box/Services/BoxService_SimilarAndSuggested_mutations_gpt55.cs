@@ -36,7 +36,7 @@ internal class BoxService : gh_eval_aam
     {
         SearchContextResult context = await _searchContextProvider.GetSearchContextAsync(input, _searchOptions);
         gh_eval_arb searchContext = context.GetSearchContext();
-        searchContext.eval_m().Start();
+        searchContext.GetStopwatch().Start();
         SearchQueryDefinition request = await _searchContextProvider.CreateSearchRequestAsync(searchContext);
         gh_eval_lk query = _queryBuilder.Resolve(request);
         Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result = await SearchAsync(request, query, filter);
@@ -111,7 +111,7 @@ internal class BoxService : gh_eval_aam
         {
             if (semanticTask.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
             {
-                return BoxService.MergeResults(request.GetSearchContext().eval_o(), new Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>[]
+                return BoxService.MergeResults(request.GetSearchContext().GetPagination(), new Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>[]
                 {
                     lexicalTask.Result,
                     semanticTask.Result

@@ -10,8 +10,8 @@ internal interface ISelfTestScenarioSuite
     string eval_a { get; }
 
     /// <summary>The suite's scenarios.</summary>
-    IEnumerable<SelfTestScenarioInfo> eval_ln();
+    IEnumerable<SelfTestScenarioInfo> GetScenarios();
 
     /// <summary>Runs one scenario; its steps and log go through the context.</summary>
-    Task eval_lo(string scenarioId, VeltaZaSelfTest.SelfTestScenarioContext context);
+    Task RunScenarioAsync(string scenarioId, VeltaZaSelfTest.SelfTestScenarioContext context);
 }

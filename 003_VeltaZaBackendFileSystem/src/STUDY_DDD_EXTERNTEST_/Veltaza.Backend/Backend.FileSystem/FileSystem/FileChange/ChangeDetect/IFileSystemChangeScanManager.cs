@@ -16,7 +16,7 @@ internal interface IFileSystemChangeScanManager : IEntrySource
     IAsyncEnumerable<ITaskOperation> GetOperationsAsync(ITaskRestoreContext restoreContext, TaskRestoreOptions options);
 
     /// <summary>The FileSystemSource controller's ChangeScan starts a scan under this name.</summary>
-    async Task<ITaskOperation> eval_c(string directory) => await CreateChangeScanAsync(directory);
+    async Task<ITaskOperation> StartChangeScanAsync(string directory) => await CreateChangeScanAsync(directory);
 
-    IAsyncEnumerable<ITaskOperation> IEntrySource.eval_lw(IServiceScopeContext context, BackgroundTaskOwner options) => GetOperationsAsync(context, options);
+    IAsyncEnumerable<ITaskOperation> IEntrySource.GetTasksAsync(IServiceScopeContext context, BackgroundTaskOwner options) => GetOperationsAsync(context, options);
 }
