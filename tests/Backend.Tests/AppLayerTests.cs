@@ -249,12 +249,12 @@ public class AppLayerTests
     {
         public string eval_a => "test";
 
-        public IEnumerable<SelfTestScenarioInfo> eval_ln() => new[] { "ok", "bad", "skip" }.Select(id => new SelfTestScenarioInfo
+        public IEnumerable<SelfTestScenarioInfo> GetScenarios() => new[] { "ok", "bad", "skip" }.Select(id => new SelfTestScenarioInfo
         {
             Id = id, Category = "test", DisplayName = id, Description = id,
         });
 
-        public Task eval_lo(string scenarioId, SelfTestScenarioContext context) => scenarioId switch
+        public Task RunScenarioAsync(string scenarioId, SelfTestScenarioContext context) => scenarioId switch
         {
             "ok" => context.RunStepAsync("s1", "step one", () => Task.CompletedTask),
             "bad" => context.RunStepAsync("s1", "step one", () => throw new InvalidOperationException("broken")),

@@ -330,9 +330,9 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
 
     private sealed class NoVolumes : VeltaZa.Backend.FileSystem.Contracts.IVolumeService
     {
-        public VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo? eval_a(DirectoryInfo A_0) => null;
+        public VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo? FindVolume(DirectoryInfo A_0) => null;
 
-        public VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo? eval_a(string? A_0) => null;
+        public VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo? FindVolume(string? A_0) => null;
 
         public VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo[] a() => [];
     }

@@ -295,7 +295,7 @@ public class StartupFlowTests
 
     private sealed class PreInit(Journal journal) : Priravio.Startup.Init.IPreInit
     {
-        public Task eval_pi(IServiceScopeContext context)
+        public Task PreInitAsync(IServiceScopeContext context)
         {
             journal.Add("pre-init");
             return Task.CompletedTask;
@@ -307,9 +307,9 @@ public class StartupFlowTests
         public void b5(IServiceScopeContext context) => journal.Add("init");
     }
 
-    private sealed class InitAsync(Journal journal) : IAsyncInitService
+    private sealed class AsyncInit(Journal journal) : IAsyncInitService
     {
-        public async Task eval_bn(IServiceScopeContext context)
+        public async Task InitAsync(IServiceScopeContext context)
         {
             await Task.Yield();
             Assert.NotNull(context.eval_gg());
@@ -328,7 +328,7 @@ public class StartupFlowTests
 
     private sealed class AfterInit(Journal journal) : Priravio.Startup.Init.IPostInit
     {
-        public Task eval_py(IServiceScopeContext context)
+        public Task AfterInitAsync(IServiceScopeContext context)
         {
             journal.Add("after-init");
             return Task.CompletedTask;
@@ -337,7 +337,7 @@ public class StartupFlowTests
 
     private sealed class TaskSource(Journal journal) : IEntrySource
     {
-        public async IAsyncEnumerable<ITaskOperation> eval_lw(IServiceScopeContext context, gh_eval_be0 options)
+        public async IAsyncEnumerable<ITaskOperation> GetTasksAsync(IServiceScopeContext context, gh_eval_be0 options)
         {
             await Task.Yield();
             yield return new DelegateTaskOperation<int>("Index", "Index", async task =>
@@ -387,7 +387,7 @@ public class StartupFlowTests
             Component.For<Journal>().Instance(journal),
             Component.For<Priravio.Startup.Init.IPreInit>().ImplementedBy<PreInit>(),
             Component.For<Priravio.Startup.Init.IInit>().ImplementedBy<Init>(),
-            Component.For<IAsyncInitService>().ImplementedBy<InitAsync>(),
+            Component.For<IAsyncInitService>().ImplementedBy<AsyncInit>(),
             Component.For<IInitWithContext<NamedValue>>().ImplementedBy<ResourceInit>(),
             Component.For<Priravio.Startup.Init.IPostInit>().ImplementedBy<AfterInit>(),
             Component.For<IEntrySource>().ImplementedBy<TaskSource>());

@@ -284,7 +284,7 @@ public class FaceRecognitionAppServiceTests(BootedProfile profile) : IClassFixtu
 {
     private sealed class TextSpanMappingContributor : IDataAccessConfigurationContributor
     {
-        public void eval_b0(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings) => mappings.FluentMappings.Add<TextSpanEmbeddingMap>();
+        public void Configure(NHibernate.Cfg.Configuration configuration, MappingConfiguration mappings) => mappings.FluentMappings.Add<TextSpanEmbeddingMap>();
     }
 
     [Fact]

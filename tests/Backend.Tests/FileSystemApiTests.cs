@@ -222,11 +222,11 @@ public class FileSystemApiTests : IDisposable
 
     private sealed class FakeSources(params FileSystemSource[] sources) : VeltaZa.Backend.FileSystem.Contracts.IFileSystemSourceRegistry
     {
-        public FileSystemSource[] eval_h() => sources;
+        public FileSystemSource[] GetSources() => sources;
 
-        public FileSystemSource eval_c(string directory, bool includeRemoving) => sources.FirstOrDefault(s => s.Directory == directory);
+        public FileSystemSource FindSourceByDirectory(string directory, bool includeRemoving) => sources.FirstOrDefault(s => s.Directory == directory);
 
-        public FileSystemSource eval_d(string id) => sources.FirstOrDefault(s => s.Id == id);
+        public FileSystemSource FindSourceById(string id) => sources.FirstOrDefault(s => s.Id == id);
     }
 
     private sealed class FakeQueue : ISourceSetupQueue, VeltaZa.Backend.FileSystem.ChangeScan.IFileSystemChangeScanManager
@@ -235,9 +235,9 @@ public class FileSystemApiTests : IDisposable
         public List<FileSystemSource> Retried { get; } = [];
         public List<string> Scanned { get; } = [];
 
-        public Task eval_mw(FileSystemSource source, IServiceScopeContext context) { Removed.Add(source); return Task.CompletedTask; }
+        public Task RemoveSourceAsync(FileSystemSource source, IServiceScopeContext context) { Removed.Add(source); return Task.CompletedTask; }
 
-        public Task eval_mv(FileSystemSource source, IServiceScopeContext context) { Retried.Add(source); return Task.CompletedTask; }
+        public Task RetrySetupAsync(FileSystemSource source, IServiceScopeContext context) { Retried.Add(source); return Task.CompletedTask; }
 
         public Task<VeltaZa.Backend.Tasks.TaskOperation<VeltaZa.Backend.FileSystem.ChangeScan.FileSystemChangeDetecting>> CreateChangeScanAsync(string directory)
         {
@@ -320,11 +320,11 @@ public class FileSystemApiDatabaseTests(BootedProfile profile) : IClassFixture<B
 
     private sealed class KnownSources(params FileSystemSource[] sources) : VeltaZa.Backend.FileSystem.Contracts.IFileSystemSourceRegistry
     {
-        public FileSystemSource[] eval_h() => sources;
+        public FileSystemSource[] GetSources() => sources;
 
-        public FileSystemSource eval_c(string directory, bool includeRemoving) => null;
+        public FileSystemSource FindSourceByDirectory(string directory, bool includeRemoving) => null;
 
-        public FileSystemSource eval_d(string id) => null;
+        public FileSystemSource FindSourceById(string id) => null;
     }
 }
 

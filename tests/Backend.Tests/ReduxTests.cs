@@ -170,7 +170,7 @@ public class ReduxTests
 
     private sealed class CounterFeature(IAsyncStore<Counter> store) : StoreFeature<Counter>(store)
     {
-        public override IEnumerable<ReducerHandler<Counter>> eval_p0(ReducerBuilder<Counter> context)
+        public override IEnumerable<ReducerHandler<Counter>> GetReducers(ReducerBuilder<Counter> context)
         {
             yield return context.On<Increment>((state, action) => new Counter { Count = state.Count + action.By });
         }
