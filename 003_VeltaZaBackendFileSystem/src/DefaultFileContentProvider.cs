@@ -36,7 +36,7 @@ internal partial class DefaultFileContentProvider : IFileContentProvider, IAsync
 
     private async Task InitializeContentExtractHostAsync()
     {
-        if (!OperatingSystemInfo.eval_e())
+        if (!OperatingSystemInfo.IsRunningOnWindows())
         {
             return;
         }

@@ -63,7 +63,7 @@ internal class SystemServiceManager {
     }
 
     private static global::System.Threading.Tasks.Task<gh_eval_zt> RunAsync(string fileName, string[] arguments) {
-        return ProcessHelper.eval_a(fileName, arguments);
+        return ProcessHelper.RunAsync(fileName, arguments);
     }
 }
 #pragma warning restore 1591

@@ -67,7 +67,7 @@ internal static class ProcessExtensions
         }
         catch
         {
-            return OperatingSystemInfo.eval_e() ? process.QueryImageName(1024) : null;
+            return OperatingSystemInfo.IsRunningOnWindows() ? process.QueryImageName(1024) : null;
         }
     }
 

@@ -17,7 +17,7 @@ internal static class DisplayAttributeExtensions
 
         static EnumDisplayCache()
         {
-            FieldInfo[] fields = TypeInfoCache<TEnum>.eval_g.eval_e;
+            FieldInfo[] fields = TypeInfoCache<TEnum>.Entry.Fields;
             if (fields == null)
             {
                 s_names = new Dictionary<string, string>();
@@ -66,7 +66,7 @@ internal static class DisplayAttributeExtensions
         {
             throw new ArgumentNullException("memberInfo");
         }
-        return ReflectionExtensions.eval_b<DisplayAttribute>(memberInfo, true);
+        return ReflectionExtensions.GetAttribute<DisplayAttribute>(memberInfo, true);
     }
 
     public static DisplayAttribute GetDisplay(this FieldInfo fieldInfo)
@@ -75,7 +75,7 @@ internal static class DisplayAttributeExtensions
         {
             throw new ArgumentNullException("fieldInfo");
         }
-        return ReflectionExtensions.eval_b<DisplayAttribute>((MemberInfo)fieldInfo, true);
+        return ReflectionExtensions.GetAttribute<DisplayAttribute>((MemberInfo)fieldInfo, true);
     }
 
     public static DisplayAttribute GetDisplay(this MethodInfo methodInfo)
@@ -84,7 +84,7 @@ internal static class DisplayAttributeExtensions
         {
             throw new ArgumentNullException("methodInfo");
         }
-        return ReflectionExtensions.eval_b<DisplayAttribute>((MemberInfo)methodInfo, true);
+        return ReflectionExtensions.GetAttribute<DisplayAttribute>((MemberInfo)methodInfo, true);
     }
 
     public static DisplayAttribute GetDisplay(this PropertyInfo propertyInfo)
@@ -93,7 +93,7 @@ internal static class DisplayAttributeExtensions
         {
             throw new ArgumentNullException("propertyInfo");
         }
-        return ReflectionExtensions.eval_b<DisplayAttribute>((MemberInfo)propertyInfo, true);
+        return ReflectionExtensions.GetAttribute<DisplayAttribute>((MemberInfo)propertyInfo, true);
     }
 
     public static DisplayAttribute GetDisplay<TEnum>(this TEnum value) where TEnum : struct
@@ -107,7 +107,7 @@ internal static class DisplayAttributeExtensions
         {
             throw new ArgumentNullException("methodInfo");
         }
-        DisplayAttribute displayAttribute = ReflectionExtensions.eval_b<DisplayAttribute>(memberInfo, true);
+        DisplayAttribute displayAttribute = ReflectionExtensions.GetAttribute<DisplayAttribute>(memberInfo, true);
         if (displayAttribute == null)
         {
             return null;
@@ -146,7 +146,7 @@ internal static class DisplayAttributeExtensions
         {
             throw new ArgumentNullException("type");
         }
-        TypeNameFormatAttribute attribute = ReflectionExtensions.eval_b<TypeNameFormatAttribute>((MemberInfo)type, true);
+        TypeNameFormatAttribute attribute = ReflectionExtensions.GetAttribute<TypeNameFormatAttribute>((MemberInfo)type, true);
         if (attribute == null)
         {
             return type.Name;

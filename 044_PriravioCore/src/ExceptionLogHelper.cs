@@ -10,7 +10,7 @@ internal static class ExceptionLogHelper
     /// Logs <paramref name="exception"/> as an error with <paramref name="message"/>, or with the exception's own message
     /// (and those of its inner exceptions) when no message is given.
     /// </summary>
-    public static void eval_a(ILogger logger, Exception exception, string message)
+    public static void LogException(ILogger logger, Exception exception, string message)
     {
         if (logger == null || exception == null)
         {

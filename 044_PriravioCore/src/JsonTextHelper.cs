@@ -15,15 +15,15 @@ internal static class JsonTextHelper
     /// <summary>
     /// The indented JSON text of <paramref name="value"/> (enum values by name).
     /// </summary>
-    public static string eval_a<T>(T value)
+    public static string Serialize<T>(T value)
     {
         return JsonSerializer.Serialize(value, IndentedOptions);
     }
 
     /// <summary>
-    /// The JSON text of <paramref name="value"/>, as <see cref="eval_a{T}(T)"/> writes it.
+    /// The JSON text of <paramref name="value"/>, as <see cref="Serialize{T}(T)"/> writes it.
     /// </summary>
-    public static string eval_b<T>(T value)
+    public static string ToJson<T>(T value)
     {
         return JsonSerializer.Serialize(value, IndentedOptions);
     }
@@ -31,7 +31,7 @@ internal static class JsonTextHelper
     /// <summary>
     /// The object that <paramref name="json"/> describes.
     /// </summary>
-    public static T eval_a<T>(string json)
+    public static T Deserialize<T>(string json)
     {
         return JsonSerializer.Deserialize<T>(json, IndentedOptions);
     }

@@ -8,22 +8,22 @@ using Microsoft.Extensions.Logging;
 static class LoggerHelper
 {
     /// <summary>The logger category of <typeparamref name="T"/>: its full name, generic arguments left out, nested types joined by '.'.</summary>
-    public static string eval_a<T>()
+    public static string GetCategoryName<T>()
     {
         return TypeNameFormatter.GetTypeDisplayName(typeof(T), includeGenericParameters: false, nestedTypeDelimiter: '.');
     }
 
-    public static ILogger eval_a(Type type, ILoggerFactory factory)
+    public static ILogger CreateLogger(Type type, ILoggerFactory factory)
     {
         return factory.CreateLogger(type);
     }
 
-    public static ILogger<T> eval_a<T>(ILoggerFactory factory)
+    public static ILogger<T> CreateLogger<T>(ILoggerFactory factory)
     {
         return new TypedLogger<T>(factory);
     }
 
-    public static ILogger<T> eval_a<T>(ILoggerFactory factory, string name)
+    public static ILogger<T> CreateLogger<T>(ILoggerFactory factory, string name)
     {
         return new TypedLogger<T>(factory, name);
     }

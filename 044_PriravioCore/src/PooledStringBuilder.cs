@@ -17,10 +17,10 @@ internal struct PooledStringBuilder : IDisposable
     }
 
     /// <summary>The number of characters appended so far.</summary>
-    public int eval_i() => length;
+    public int GetLength() => length;
 
     /// <summary>Appends a character.</summary>
-    public void eval_e(char c)
+    public void Append(char c)
     {
         EnsureCapacity(1);
         buffer[length++] = c;
@@ -31,11 +31,11 @@ internal struct PooledStringBuilder : IDisposable
     {
         if (string.IsNullOrEmpty(s))
             return;
-        eval_c(s.AsSpan());
+        Append(s.AsSpan());
     }
 
     /// <summary>Appends a character <paramref name="count"/> times.</summary>
-    public void eval_c(char c, int count)
+    public void Append(char c, int count)
     {
         EnsureCapacity(count);
         buffer.AsSpan(length, count).Fill(c);
@@ -43,7 +43,7 @@ internal struct PooledStringBuilder : IDisposable
     }
 
     /// <summary>Appends characters.</summary>
-    public void eval_c(ReadOnlySpan<char> value)
+    public void Append(ReadOnlySpan<char> value)
     {
         EnsureCapacity(value.Length);
         value.CopyTo(buffer.AsSpan(length));
@@ -53,7 +53,7 @@ internal struct PooledStringBuilder : IDisposable
     public override string ToString() => buffer == null ? string.Empty : new string(buffer, 0, length);
 
     /// <summary>Gives the buffer back to the pool (as <see cref="Dispose"/>).</summary>
-    public void eval_c() => Dispose();
+    public void Free() => Dispose();
 
     public void Dispose()
     {

@@ -7,7 +7,7 @@ internal static class ProcessHelper {
     [System.Runtime.InteropServices.DllImport("kernel32.dll", SetLastError = true)]
     private static extern bool GenerateConsoleCtrlEvent(ProcessHelper.ConsoleCtrlEvent ctrlEvent, int processGroupId);
 
-    public static bool eval_a(System.Diagnostics.Process process) {
+    public static bool TrySendCtrlC(System.Diagnostics.Process process) {
         if (process == null) {
             throw new System.ArgumentNullException("process");
         }
@@ -60,7 +60,7 @@ internal static class ProcessHelper {
         return runner.RunAsync().GetAwaiter().GetResult();
     }
 
-    public static async System.Threading.Tasks.Task<gh_eval_zt> eval_a(string fileName, string[] arguments) {
+    public static async System.Threading.Tasks.Task<gh_eval_zt> RunAsync(string fileName, string[] arguments) {
         ProcessRunner runner = new ProcessRunner(new System.Diagnostics.ProcessStartInfo {
             FileName = fileName
         }, redirectOutput: true, redirectError: true);
@@ -68,13 +68,13 @@ internal static class ProcessHelper {
         return await runner.RunAsync();
     }
 
-    public static System.Threading.Tasks.Task<gh_eval_zt> eval_a(System.Diagnostics.ProcessStartInfo startInfo, System.TimeSpan timeout = default(System.TimeSpan)) {
+    public static System.Threading.Tasks.Task<gh_eval_zt> RunAsync(System.Diagnostics.ProcessStartInfo startInfo, System.TimeSpan timeout = default(System.TimeSpan)) {
         ProcessRunner runner = new ProcessRunner(startInfo, redirectOutput: true, redirectError: true);
         runner.TimeoutInMilliSeconds = timeout;
         return runner.RunAsync();
     }
 
-    public static System.Diagnostics.ProcessStartInfo eval_a(string workingDirectory, string fileName, string arguments) {
+    public static System.Diagnostics.ProcessStartInfo CreateStartInfo(string workingDirectory, string fileName, string arguments) {
         return new System.Diagnostics.ProcessStartInfo(fileName, arguments) {
             WorkingDirectory = workingDirectory
         };
@@ -168,8 +168,8 @@ internal static class ProcessHelper {
             return;
         }
 
-        if (builder.eval_i() > 0) {
-            builder.eval_e(' ');
+        if (builder.GetLength() > 0) {
+            builder.Append(' ');
         }
 
         builder.eval_f(startInfoScope.StartInfo.Arguments);

@@ -30,13 +30,13 @@ internal static class StringHelper
     }
 
     /// <summary>Whether <paramref name="value"/> is null, empty or only white space.</summary>
-    public static bool eval_g(string value)
+    public static bool IsNullOrWhiteSpace(string value)
     {
         return string.IsNullOrWhiteSpace(value);
     }
 
     /// <summary>Whether <paramref name="value"/> is null or empty.</summary>
-    public static bool eval_h(string value)
+    public static bool IsNullOrEmpty(string value)
     {
         return string.IsNullOrEmpty(value);
     }

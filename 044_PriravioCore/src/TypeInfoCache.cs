@@ -10,7 +10,7 @@ class TypeInfoCache<T>
     public static readonly PropertyInfo[] Properties;
     public static readonly FieldInfo[] Fields;
     public static readonly TypeCode Code;
-    public static readonly TypeInfoEntry eval_g;
+    public static readonly TypeInfoEntry Entry;
 
     [NonSerialized]
     private string label;
@@ -55,7 +55,7 @@ class TypeInfoCache<T>
 
         AllProperties = allProperties.ToArray();
 
-        eval_g = new TypeInfoEntry(
+        Entry = new TypeInfoEntry(
             a,
             GenericArguments,
             Properties,
@@ -67,7 +67,7 @@ class TypeInfoCache<T>
 
         if (TypeInfoRegistry.Entries != null)
         {
-            TypeInfoRegistry.Entries[a] = eval_g;
+            TypeInfoRegistry.Entries[a] = Entry;
         }
     }
 }

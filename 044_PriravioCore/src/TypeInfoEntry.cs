@@ -6,9 +6,9 @@ struct TypeInfoEntry
 {
     public readonly Type a;
     public readonly Type[] GenericArguments;
-    public readonly PropertyInfo[] eval_c;
+    public readonly PropertyInfo[] AllProperties;
     public readonly PropertyInfo[] Properties;
-    public readonly FieldInfo[] eval_e;
+    public readonly FieldInfo[] Fields;
     public readonly TypeCode Code;
     public readonly object DefaultValue;
 
@@ -25,8 +25,8 @@ struct TypeInfoEntry
         a = targetType;
         GenericArguments = genericArguments;
         Properties = properties;
-        eval_c = allProperties;
-        eval_e = fields;
+        AllProperties = allProperties;
+        Fields = fields;
         Code = code;
         DefaultValue = defaultValue;
     }

@@ -12,7 +12,7 @@ internal static class gh_eval_wr
     /// Waits for <paramref name="task"/> at most <paramref name="timeout"/>; true when the time ran out first. The task itself
     /// is not observed: its outcome stays on it.
     /// </summary>
-    public static async Task<bool> eval_a(Task task, TimeSpan timeout)
+    public static async Task<bool> HasTimedOutAsync(Task task, TimeSpan timeout)
     {
         if (task == null)
         {
@@ -31,7 +31,7 @@ internal static class gh_eval_wr
     /// <summary>
     /// Awaits <paramref name="task"/> without coming back to the caller's synchronization context.
     /// </summary>
-    public static ConfiguredTaskAwaitable<T> eval_c<T>(Task<T> task)
+    public static ConfiguredTaskAwaitable<T> WithoutContext<T>(Task<T> task)
     {
         return task.ConfigureAwait(false);
     }
@@ -61,7 +61,7 @@ internal static class gh_eval_wr
     /// <summary>
     /// Completes <paramref name="source"/> with <paramref name="result"/>, unless it is already completed.
     /// </summary>
-    public static bool eval_a<T>(TaskCompletionSource<T> source, T result)
+    public static bool TrySetResult<T>(TaskCompletionSource<T> source, T result)
     {
         return source.TrySetResult(result);
     }
@@ -69,7 +69,7 @@ internal static class gh_eval_wr
     /// <summary>
     /// Fails <paramref name="source"/> with <paramref name="exception"/> (cancels it for a cancellation), unless it is already completed.
     /// </summary>
-    public static bool eval_a<T>(TaskCompletionSource<T> source, Exception exception)
+    public static bool TrySetException<T>(TaskCompletionSource<T> source, Exception exception)
     {
         if (exception is OperationCanceledException canceled)
         {
@@ -81,13 +81,13 @@ internal static class gh_eval_wr
     /// <summary>
     /// A token source cancelled when either token is cancelled.
     /// </summary>
-    public static CancellationTokenSource eval_a(CancellationToken first, CancellationToken second)
+    public static CancellationTokenSource CreateLinkedTokenSource(CancellationToken first, CancellationToken second)
     {
         return CancellationTokenSource.CreateLinkedTokenSource(first, second);
     }
 
     /// <summary>Runs <paramref name="next"/> after <paramref name="task"/> ends and hands on the task it starts.</summary>
-    public static Task eval_a<T>(Task task, Func<T> next, TaskContinuationOptions options) where T : Task
+    public static Task ContinueWithTask<T>(Task task, Func<T> next, TaskContinuationOptions options) where T : Task
     {
         return task.ContinueWith(_ => (Task)next(), options).Unwrap();
     }

@@ -6,7 +6,7 @@ namespace VeltaZa.Common
     {
         public string BasePath => ResourcePaths.ResourceRoot;
 
-        public NamedValue eval_b() => new(BasePath);
+        public NamedValue CreateRoot() => new(BasePath);
 
         public bool IsModuleAvailable(string name) => name switch
         {
@@ -15,8 +15,8 @@ namespace VeltaZa.Common
             _ => Directory.Exists(GetPath(name)),
         };
         public bool IsExtensionInstalled(string name) => Directory.Exists(GetPath("Extensions", name));
-        public string GetPath(string name) => ResourcePaths.eval_a(name);
-        public string GetPath(params string[] parts) => ResourcePaths.eval_a(parts);
+        public string GetPath(string name) => ResourcePaths.GetPath(name);
+        public string GetPath(params string[] parts) => ResourcePaths.GetPath(parts);
     }
 
     /// <summary>

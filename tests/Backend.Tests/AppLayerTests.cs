@@ -178,7 +178,7 @@ public class AppLayerTests
         query.QueryString = new QueryString("?!lang=zh-CN");
         Assert.Equal(new[] { "zh-CN" }, RequestLanguageResolver.GetRequestedLanguages(query));
 
-        Assert.Null(Culture.eval_a("%%"));
+        Assert.Null(Culture.GetOrNull("%%"));
         Assert.Equal("en-US", CultureLookup.GetFirstAvailable("%%", "en-US").Name);
     }
 

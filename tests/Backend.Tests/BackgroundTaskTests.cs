@@ -312,7 +312,7 @@ public class StartupFlowTests
         public async Task InitAsync(IServiceScopeContext context)
         {
             await Task.Yield();
-            Assert.NotNull(context.eval_gg());
+            Assert.NotNull(context.GetServiceProvider());
             journal.Add("async-init");
         }
     }
@@ -425,10 +425,10 @@ public class CommonHelperTests
     [Fact]
     public void Json_text_round_trips_and_writes_enums_by_name()
     {
-        var json = JsonTextHelper.eval_b(new Marker { HasPured = true, Mode = VeltaZa.FileSystem.PerformanceMode.Normal });
+        var json = JsonTextHelper.ToJson(new Marker { HasPured = true, Mode = VeltaZa.FileSystem.PerformanceMode.Normal });
         Assert.Contains("\"Normal\"", json);
 
-        var back = JsonTextHelper.eval_a<Marker>(json);
+        var back = JsonTextHelper.Deserialize<Marker>(json);
         Assert.True(back.HasPured);
         Assert.Equal(VeltaZa.FileSystem.PerformanceMode.Normal, back.Mode);
     }

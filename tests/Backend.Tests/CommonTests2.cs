@@ -210,33 +210,33 @@ public class SqlDialectTests
     public void Like_patterns_escape_backslashes_and_match_under_a_directory()
     {
         var sep = System.IO.Path.DirectorySeparatorChar;
-        Assert.Equal("%abc%", Dialect.eval_a7("abc"));
-        Assert.Equal(@"a\\b", Dialect.eval_bb(@"a\b"));
-        Assert.Equal($"docs{sep}%", Dialect.eval_bc("docs"));
-        Assert.Equal($"docs{sep}%", Dialect.eval_bc($"docs{sep}"));
-        Assert.Equal($"%docs{sep}%", Dialect.eval_bd("docs"));
+        Assert.Equal("%abc%", Dialect.ContainsPattern("abc"));
+        Assert.Equal(@"a\\b", Dialect.EscapeLikeEscapeChar(@"a\b"));
+        Assert.Equal($"docs{sep}%", Dialect.UnderDirectoryPattern("docs"));
+        Assert.Equal($"docs{sep}%", Dialect.UnderDirectoryPattern($"docs{sep}"));
+        Assert.Equal($"%docs{sep}%", Dialect.ContainsDirectoryPattern("docs"));
     }
 
     [Fact]
     public void Names_are_quoted_once()
     {
-        Assert.Equal("`tz_File`", Dialect.eval_bf("tz_File"));
-        Assert.Equal("`tz_File`", Dialect.eval_bf("`tz_File`"));
-        Assert.Equal("`a``b`", Dialect.eval_bg("a`b"));
+        Assert.Equal("`tz_File`", Dialect.QuoteTable("tz_File"));
+        Assert.Equal("`tz_File`", Dialect.QuoteTable("`tz_File`"));
+        Assert.Equal("`a``b`", Dialect.QuoteColumn("a`b"));
     }
 
     [Fact]
     public void Timeouts_unique_violations_and_duplicate_paths_are_recognised_through_inner_exceptions()
     {
-        Assert.True(Dialect.eval_a8(new Exception("outer", new Exception("x", new TimeoutException()))));
-        Assert.True(Dialect.eval_a8(new Exception("The Command Timeout expired before the operation completed.")));
-        Assert.False(Dialect.eval_a8(new InvalidOperationException("other")));
+        Assert.True(Dialect.IsTimeout(new Exception("outer", new Exception("x", new TimeoutException()))));
+        Assert.True(Dialect.IsTimeout(new Exception("The Command Timeout expired before the operation completed.")));
+        Assert.False(Dialect.IsTimeout(new InvalidOperationException("other")));
 
-        Assert.True(Dialect.eval_a9(new Exception("outer", new Exception("Duplicate entry 'x' for key 'PRIMARY'"))));
-        Assert.True(Dialect.eval_a9(new Exception("constraint failed: UNIQUE")));
-        Assert.False(Dialect.eval_a9(new Exception("deadlock")));
+        Assert.True(Dialect.IsUniqueViolation(new Exception("outer", new Exception("Duplicate entry 'x' for key 'PRIMARY'"))));
+        Assert.True(Dialect.IsUniqueViolation(new Exception("constraint failed: UNIQUE")));
+        Assert.False(Dialect.IsUniqueViolation(new Exception("deadlock")));
 
-        Assert.True(Dialect.eval_ba(new Exception("Duplicate entry '/a' for key 'idx_tz_FileSystem_Path'")));
-        Assert.False(Dialect.eval_ba(new Exception("Duplicate entry '1' for key 'PRIMARY'")));
+        Assert.True(Dialect.IsDuplicatePath(new Exception("Duplicate entry '/a' for key 'idx_tz_FileSystem_Path'")));
+        Assert.False(Dialect.IsDuplicatePath(new Exception("Duplicate entry '1' for key 'PRIMARY'")));
     }
 }

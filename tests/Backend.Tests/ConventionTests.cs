@@ -100,8 +100,8 @@ internal class ConventionTestAppService(IServiceProvider serviceProvider) : Appl
 
     public async Task<string> Upload(IRemoteStreamContent file)
     {
-        using var reader = new StreamReader(file.eval_gn());
-        return file.eval_gk() + ":" + await reader.ReadToEndAsync();
+        using var reader = new StreamReader(file.GetStream());
+        return file.GetFileName() + ":" + await reader.ReadToEndAsync();
     }
 
     public IRemoteStreamContent GetFile() => new RemoteStreamContent(new MemoryStream("hello"u8.ToArray()), "hello.txt", "text/plain");

@@ -75,7 +75,7 @@ public sealed class BootedProfile : IAsyncLifetime
             {
                 ArgumentList = { "stop", "-D", data, "-m", "immediate" }
             };
-            await ProcessHelper.eval_a(DatabaseProcessUser.Apply(startInfo));
+            await ProcessHelper.RunAsync(DatabaseProcessUser.Apply(startInfo));
         }
 
         NpgsqlConnection.ClearAllPools();

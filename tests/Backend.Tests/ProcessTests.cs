@@ -53,7 +53,7 @@ public class ProcessTests
     [Fact]
     public async Task The_async_helper_gives_the_exit_code_and_error_output_of_a_failing_command()
     {
-        var result = await ProcessHelper.eval_a("ls", ["/no/such/path/for/the/process/test"]);
+        var result = await ProcessHelper.RunAsync("ls", ["/no/such/path/for/the/process/test"]);
 
         Assert.NotEqual(0, result.ExitCode);
         Assert.False(string.IsNullOrEmpty(result.OutputError));

@@ -112,14 +112,14 @@ internal partial class VolumeProvider : IAsyncInitService, IEntrySource
 				{
 					return;
 				}
-				existing.UpdateTask = gh_eval_wr.eval_a<Task>(existing.LoadTask, async () => await existing.Indexer.StartRebuildAsync(), TaskContinuationOptions.None);
+				existing.UpdateTask = gh_eval_wr.ContinueWithTask<Task>(existing.LoadTask, async () => await existing.Indexer.StartRebuildAsync(), TaskContinuationOptions.None);
 				return;
 			}
 			VolumeEntry entry = CreateEntry(volume);
 			entry.LoadTask = Task.Run(async () => await entry.Indexer.InitializeAsync());
 			if (_isElevated)
 			{
-				entry.UpdateTask = gh_eval_wr.eval_a<Task>(entry.LoadTask, async () => await entry.Indexer.StartRebuildAsync(), TaskContinuationOptions.None);
+				entry.UpdateTask = gh_eval_wr.ContinueWithTask<Task>(entry.LoadTask, async () => await entry.Indexer.StartRebuildAsync(), TaskContinuationOptions.None);
 			}
 			_volumes.TryAdd(key, entry);
 			Interlocked.Exchange(ref _snapshot, new Dictionary<string, VolumeEntry>(_volumes));

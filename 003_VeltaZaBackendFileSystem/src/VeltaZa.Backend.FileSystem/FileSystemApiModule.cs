@@ -13,7 +13,7 @@ internal class FileSystemApiModule : PriravioModule
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         base.ConfigureServices(context);
-        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.GetSingletonInstanceOrNull<IWindsorContainer>(context.Services);
         container.Register(
             Component.For(typeof(IServiceAccessor<>)).ImplementedBy(typeof(ServiceAccessor<>)).LifestyleTransient(),
             Component.For<DataFileManager>().LifestyleSingleton(),

@@ -37,7 +37,7 @@ internal class FileSystemFilterStateLoader : Object, IStateLoader<FileSystemFilt
             {
                 filter.Id = Guid.NewGuid().ToString();
                 filter.CreatedAt = filter.CreatedAt == default(DateTime)
-                    ? UtcClock.eval_b()
+                    ? UtcClock.GetAccurateDateTime()
                     : DateTimeCheck.Require(filter.CreatedAt, "CreatedAt");
                 await session.SaveAsync(filter);
                 await session.FlushAsync();
@@ -51,7 +51,7 @@ internal class FileSystemFilterStateLoader : Object, IStateLoader<FileSystemFilt
 
     private IEnumerable<FileSystemIgnore> GetPlatformFilters()
     {
-        if (OperatingSystemInfo.eval_e())
+        if (OperatingSystemInfo.IsRunningOnWindows())
         {
             yield return new FileSystemIgnore { Expression = "C:\\ProgramData", FilterType = "AbsolutePath" };
             yield return new FileSystemIgnore { Expression = "C:\\Program Files", FilterType = "AbsolutePath" };
@@ -59,7 +59,7 @@ internal class FileSystemFilterStateLoader : Object, IStateLoader<FileSystemFilt
             yield return RecycleBinFilter.Instance.Rule;
             yield return new FileSystemIgnore { Expression = "C:\\Windows\\", FilterType = "AbsolutePath" };
         }
-        else if (OperatingSystemInfo.eval_c())
+        else if (OperatingSystemInfo.IsRunningOnLinux())
         {
             yield return new FileSystemIgnore { Expression = ".wine", FilterType = "Name" };
             yield return new FileSystemIgnore { Expression = ".deepinwine", FilterType = "Name" };

@@ -28,7 +28,7 @@ internal class FileSystemIndexModule : PriravioModule
         base.ConfigureServices(context);
         var profileDirectory = EnvironmentInfo.GetProfileDirectory(context.Configuration);
         var indexDirectory = Path.Combine(profileDirectory.Path, IndexFolderName);
-        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.GetSingletonInstanceOrNull<IWindsorContainer>(context.Services);
         container.Register(
             Component.For<IndexWriterHost>()
                 .UsingFactoryMethod(kernel => OpenIndex(indexDirectory, kernel.Resolve<SearchEngineCore>()))

@@ -22,7 +22,7 @@ internal class FileSystemServicesModule : PriravioModule
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         base.ConfigureServices(context);
-        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.GetSingletonInstanceOrNull<IWindsorContainer>(context.Services);
         container.Register(
             Component.For<IDataAccessConfigurationContributor>().ImplementedBy<FileSystemDataAccessContributor>(),
             Component.For<VeltaZa.Backend.FileSystem.Services.IFileSystemIgnoreRepository>().ImplementedBy<VeltaZa.Backend.FileSystem.Services.FileSystemIgnoreRepository>().LifestyleSingleton(),
@@ -82,7 +82,7 @@ internal class FileSystemServicesModule : PriravioModule
                 .ImplementedBy<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.BackgroundTaskQueue>().LifestyleSingleton(),
             Component.For<LastModifierStore>().Forward<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.IReduxStore<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models.LastModifierInfo>>().LifestyleSingleton(),
             Component.For<NtfsIndexSettings>().LifestyleSingleton(),
-            StateStoreRegistrations.eval_d<NtfsChangeDatabaseState>(),
+            StateStoreRegistrations.Store<NtfsChangeDatabaseState>(),
             Component.For<gh_eval_ayz>().Forward<IAsyncInitService>().LifestyleSingleton(),
             Component.For<DordeTo.VolumeProvider>().Forward<IAsyncInitService>().Forward<IEntrySource>().LifestyleSingleton(),
             Component.For<LastModifierTask>().Forward<IAsyncInitService>().LifestyleSingleton());

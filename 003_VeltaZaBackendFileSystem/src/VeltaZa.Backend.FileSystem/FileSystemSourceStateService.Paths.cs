@@ -13,7 +13,7 @@ internal partial class FileSystemSourceStateService
             return null;
         }
 
-        var path = FilePathHelper.eval_d(directory);
-        return items.FirstOrDefault(x => x.Directory != null && FilePathHelper.eval_b(FilePathHelper.eval_d(x.Directory), path) == 0);
+        var path = FilePathHelper.TrimEndSeparators(directory);
+        return items.FirstOrDefault(x => x.Directory != null && FilePathHelper.ComparePaths(FilePathHelper.TrimEndSeparators(x.Directory), path) == 0);
     }
 }

@@ -27,12 +27,12 @@ class FileSystemIdGenerator : IAsyncInitService
 
 	private string BuildLastIdQuery()
 	{
-		return $"select {this._dialect.eval_bg("Id")} from {this._dialect.eval_bf(this.GetTableName())} order by {this._dialect.eval_bg("SetupAtUtc")} desc LIMIT 1";
+		return $"select {this._dialect.QuoteColumn("Id")} from {this._dialect.QuoteTable(this.GetTableName())} order by {this._dialect.QuoteColumn("SetupAtUtc")} desc LIMIT 1";
 	}
 
 	public async Task InitAsync(IServiceScopeContext context)
 	{
-		ISession session = ServiceScopeContextExtensions.eval_b<ISession>(context);
+		ISession session = ServiceScopeContextExtensions.GetRequiredService<ISession>(context);
 		string lastId = await this.QueryLastIdAsync(session);
 		long last = lastId == null ? 0L : long.Parse(lastId.Substring(0, lastId.Length - 1));
 		this.LastId = lastId;

@@ -29,7 +29,7 @@ internal class DatabaseProcessController
             if (!stopped)
             {
                 this.logger.LogInformation("Kill database process...");
-                if (!ProcessHelper.eval_a(databaseProcess.Process))
+                if (!ProcessHelper.TrySendCtrlC(databaseProcess.Process))
                 {
                     databaseProcess.Process.Kill();
                 }
@@ -130,7 +130,7 @@ internal class DatabaseProcessController
 
                 try
                 {
-                    if (!ProcessHelper.eval_a(a))
+                    if (!ProcessHelper.TrySendCtrlC(a))
                     {
                         a.Kill();
                     }
@@ -204,6 +204,6 @@ internal class DatabaseProcessController
             return false;
         }
 
-        return a.StartsWith(FilePathHelper.eval_d(this.context.DatabaseBaseDir));
+        return a.StartsWith(FilePathHelper.TrimEndSeparators(this.context.DatabaseBaseDir));
     }
 }

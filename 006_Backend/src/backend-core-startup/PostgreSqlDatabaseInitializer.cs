@@ -52,7 +52,7 @@ internal class PostgreSqlDatabaseInitializer : DatabaseInitializer
 
     public override async Task<bool> DatabaseExistsAsync(IStatelessSession session)
     {
-        var hasDb = await gh_eval_wr.eval_c(session.CreateSQLQuery("SELECT datname FROM pg_database where datname = ?")
+        var hasDb = await gh_eval_wr.WithoutContext(session.CreateSQLQuery("SELECT datname FROM pg_database where datname = ?")
             .SetParameter(0, "drasatec")
             .ListAsync<string>());
 

@@ -23,7 +23,7 @@ internal partial class DatabaseBoot
                 throw new ArgumentNullException("userAppOption");
             }
             var logger = loggerProvider.CreateLogger("PrepareStartup");
-            string settingJson = userAppOption != null ? JsonTextHelper.eval_a<StartupOption>(userAppOption) : null;
+            string settingJson = userAppOption != null ? JsonTextHelper.Serialize<StartupOption>(userAppOption) : null;
             if (userAppOption == null || userAppOption.Backend == null || userAppOption.Database == null || string.IsNullOrEmpty(userAppOption.DataDirectory))
             {
                 throw new StartupException($"Invalid ProfileSetting '{profileDirectory}': {(string.IsNullOrEmpty(settingJson) ? "setting is null" : "\r\n" + settingJson)}");
@@ -63,7 +63,7 @@ internal partial class DatabaseBoot
                 }
                 catch (DatabaseSchemaNotExistException schemaException)
                 {
-                    ExceptionLogHelper.eval_a(logger, schemaException, null);
+                    ExceptionLogHelper.LogException(logger, schemaException, null);
                     try
                     {
                         startupResult = await preStartup.ReSetupSchemaAsync();
@@ -109,7 +109,7 @@ internal partial class DatabaseBoot
                 catch (Exception ex)
                 {
                     var error = new StartupException(DatabaseBoot.GetDeleteDirectoryErrorMessage(directory, ex), ex);
-                    ExceptionLogHelper.eval_a(ce, error, null);
+                    ExceptionLogHelper.LogException(ce, error, null);
                     throw error;
                 }
             }

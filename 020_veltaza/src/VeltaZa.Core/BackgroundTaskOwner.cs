@@ -90,7 +90,7 @@ namespace VeltaZa
 
         public void NotifyAlive()
         {
-            _lastAliveTimeUtc = UtcClock.eval_b();
+            _lastAliveTimeUtc = UtcClock.GetAccurateDateTime();
             StateChanged?.Invoke(this, default);
         }
 
@@ -119,7 +119,7 @@ namespace VeltaZa
         /// Refreshes the last-alive timestamp, so that diagnostics reflect the latest activity.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public void MarkAlive() => _lastAliveTimeUtc = UtcClock.eval_b();
+        public void MarkAlive() => _lastAliveTimeUtc = UtcClock.GetAccurateDateTime();
 
         public void Pause(TimeSpan? delay = null)
         {
@@ -192,7 +192,7 @@ namespace VeltaZa
                     return;
                 }
 
-                _cancelledTimeUtc = UtcClock.eval_b();
+                _cancelledTimeUtc = UtcClock.GetAccurateDateTime();
                 if (_actor.TargetStatus == BackgroundTaskStatus.eval_b)
                 {
                     _actor.Completion?.TrySetCanceled(GetCancellationToken());
@@ -294,8 +294,8 @@ namespace VeltaZa
                 return;
             }
 
-            EventFieldHelper.eval_a<Action<BackgroundTaskStatus>>(ref StatusChanged);
-            EventFieldHelper.eval_a<Action<string>>(ref CancelRequested);
+            EventFieldHelper.ClearHandlers<Action<BackgroundTaskStatus>>(ref StatusChanged);
+            EventFieldHelper.ClearHandlers<Action<string>>(ref CancelRequested);
             _disposed = true;
 
             if (!_completion.Task.IsCompleted)
@@ -344,14 +344,14 @@ namespace VeltaZa
                 throw new InvalidOperationException($"BackgroundTaskOwner already in '{phase}' status, could not enter");
             }
 
-            _enteredTimeUtc = UtcClock.eval_b();
+            _enteredTimeUtc = UtcClock.GetAccurateDateTime();
             _actor = new StatusChangeRequest(_actor, BackgroundTaskPhase.eval_b);
             return new DelegateDisposable(Exit);
         }
 
         private void Exit()
         {
-            _exitedTimeUtc = UtcClock.eval_b();
+            _exitedTimeUtc = UtcClock.GetAccurateDateTime();
             _completion.TrySetResult();
             _actor = new StatusChangeRequest(_actor, BackgroundTaskPhase.eval_c);
         }

@@ -16,7 +16,7 @@ internal static class ExtensionDependencyExtensions
 
     private static void AddDependExtensions(HashSet<Type> extensionTypes, Type type, ILogger? logger, int depth)
     {
-        foreach (var dependedType in AttributeTypeResolver.eval_a(type))
+        foreach (var dependedType in AttributeTypeResolver.GetDependedTypes(type))
         {
             if (!extensionTypes.Add(dependedType))
             {

@@ -9,10 +9,10 @@ namespace Priravio.Utilities
 {
 	internal class AspNetCoreModule : PriravioModule
 	{
-		public override void eval_nz (ServiceConfigurationContext A_0)
+		public override void ConfigureModuleServices (ServiceConfigurationContext A_0)
 		{
-			RegisterServices(A_0.eval_e());
-			ObjectAccessorRegistration.eval_c<IApplicationBuilder>(A_0.eval_e());
+			RegisterServices(A_0.GetServiceCollection());
+			ObjectAccessorRegistration.AddObjectAccessor<IApplicationBuilder>(A_0.GetServiceCollection());
 		}
 
 		static void RegisterServices (IServiceCollection services)

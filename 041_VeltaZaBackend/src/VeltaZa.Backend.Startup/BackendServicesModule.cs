@@ -16,10 +16,10 @@ namespace VeltaZa.Backend.Startup
         {
         }
 
-        public override void eval_nz(ServiceConfigurationContext context)
+        public override void ConfigureModuleServices(ServiceConfigurationContext context)
         {
-            base.eval_nz(context);
-            WindsorRegistrationDefaults.GetContainer(context.eval_e()).Register(new IRegistration[] {
+            base.ConfigureModuleServices(context);
+            WindsorRegistrationDefaults.GetContainer(context.GetServiceCollection()).Register(new IRegistration[] {
                     BackendServicesModule.ComponentFor<gh_eval_bq>()
                     .Forward<Priravio.Startup.gh_eval_bg>().LifestyleSingleton(), ComponentFor<HumanReadableTextResolver>()
                     .LifestyleSingleton(), ComponentFor<ModulePaths>().LifestyleSingleton(),
@@ -28,10 +28,10 @@ namespace VeltaZa.Backend.Startup
                     .LifestyleSingleton() });
         }
 
-        public override void eval_b1(ApplicationInitializationContext context)
+        public override void InitializeModule(ApplicationInitializationContext context)
         {
-            base.eval_b1(context);
-            context.eval_vo();
+            base.InitializeModule(context);
+            context.GetServiceProvider();
         }
 
         public static ComponentRegistration<TService> ComponentFor<TService>() where TService : class

@@ -47,7 +47,7 @@ internal class WebAppManager : IAsyncInitService, IWebAppManager
         var webRootPath = webHostEnvironment.WebRootPath ?? Path.Combine(webHostEnvironment.ContentRootPath, "wwwroot");
         var webAppDir = Path.Combine(webRootPath, WebAppConstants.WebAppDirName);
 
-        if (OperatingSystemInfo.eval_c())
+        if (OperatingSystemInfo.IsRunningOnLinux())
         {
             return;
         }

@@ -45,6 +45,6 @@ return await session.CreateSQLQuery(this.eval_m3()).UniqueResultAsync();
 }
 protected virtual string eval_m3()
 {
-return "select " + this.dialect.eval_bg("Id") + " from " + this.dialect.eval_bf(this.GetTableName()) + " order by " + this.dialect.eval_bg("Id") + " desc LIMIT 1";
+return "select " + this.dialect.QuoteColumn("Id") + " from " + this.dialect.QuoteTable(this.GetTableName()) + " order by " + this.dialect.QuoteColumn("Id") + " desc LIMIT 1";
 }
 }

@@ -27,14 +27,14 @@ internal sealed class Culture : IEquatable<Culture>
 
     public CultureInfo CultureInfo { get; }
 
-    public static Culture eval_a() => Current;
+    public static Culture GetCurrent() => Current;
 
     public static Culture Get(string name) => s_cultures.GetOrAdd(name, n => new Culture(CultureInfo.GetCultureInfo(n)));
 
     public static Culture GetCulture(string name) => Get(name);
 
     /// <summary>The culture of that name, or null when there is none (CultureLookup.GetFirstAvailable tries names in turn).</summary>
-    public static Culture eval_a(string name)
+    public static Culture GetOrNull(string name)
     {
         try
         {

@@ -4,18 +4,18 @@ using Microsoft.Extensions.Configuration;
 
 internal static class ConfigurationHelper
 {
-    public static IConfigurationRoot eval_a(ConfigurationOptions options = null, Action<IConfigurationBuilder> configure = null)
+    public static IConfigurationRoot BuildConfiguration(ConfigurationOptions options = null, Action<IConfigurationBuilder> configure = null)
     {
         IConfigurationBuilder configurationBuilder;
         if (options == null)
             options = new ConfigurationOptions();
 
-        if (StringHelper.eval_h(options.BasePath))
+        if (StringHelper.IsNullOrEmpty(options.BasePath))
             options.BasePath = Directory.GetCurrentDirectory();
 
         configurationBuilder = new ConfigurationBuilder().SetBasePath(options.BasePath).AddJsonFile(options.FileName + ".json", true, true);
 
-        if (!StringHelper.eval_h(options.EnvironmentName))
+        if (!StringHelper.IsNullOrEmpty(options.EnvironmentName))
             configurationBuilder = configurationBuilder.AddJsonFile(options.FileName + "." + options.EnvironmentName + ".json", true, true);
 
         if (options.EnvironmentName == "Development")

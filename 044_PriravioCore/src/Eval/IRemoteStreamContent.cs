@@ -5,11 +5,11 @@ using System.IO;
 /// </summary>
 internal interface IRemoteStreamContent : IDisposable
 {
-    string eval_gk();
+    string GetFileName();
 
-    string eval_gl();
+    string GetContentType();
 
-    long? eval_gm();
+    long? GetContentLength();
 
-    Stream eval_gn();
+    Stream GetStream();
 }

@@ -10,13 +10,13 @@ internal class RemoteStreamContent(Stream stream, string fileName = null, string
     private readonly string contentType = contentType ?? "application/octet-stream";
     private readonly long? length = length ?? (stream.CanSeek ? new long?(stream.Length - stream.Position) : default(long?));
 
-    public virtual string eval_gk() => fileName;
+    public virtual string GetFileName() => fileName;
 
-    public virtual string eval_gl() => contentType;
+    public virtual string GetContentType() => contentType;
 
-    public virtual long? eval_gm() => length;
+    public virtual long? GetContentLength() => length;
 
-    public virtual Stream eval_gn() => stream;
+    public virtual Stream GetStream() => stream;
 
     public virtual void Dispose()
     {

@@ -15,14 +15,14 @@ internal class ServiceScopeContext : IServiceScopeContext, IDisposable
     public ServiceScopeContext(IServiceScopeFactory scopeFactory)
     {
         this.scopeFactory = scopeFactory;
-        eval_gj(Culture.Default);
+        SetCulture(Culture.Default);
     }
 
     public ServiceScopeContext(IServiceProvider serviceProvider, IServiceScopeFactory scopeFactory)
     {
         this.scopeFactory = scopeFactory;
         this.serviceProvider = serviceProvider;
-        eval_gj(Culture.Default);
+        SetCulture(Culture.Default);
     }
 
     public ServiceScopeContext(IServiceScope scope, IServiceScopeFactory scopeFactory)
@@ -30,14 +30,14 @@ internal class ServiceScopeContext : IServiceScopeContext, IDisposable
         this.scope = scope;
         this.scopeFactory = scopeFactory;
         this.serviceProvider = scope.ServiceProvider;
-        eval_gj(Culture.Default);
+        SetCulture(Culture.Default);
     }
 
-    public IDictionary<object, object> eval_ge() => items;
+    public IDictionary<object, object> GetItems() => items;
 
-    public void eval_gf(IDictionary<object, object> value) => items = value;
+    public void SetItems(IDictionary<object, object> value) => items = value;
 
-    public IServiceProvider eval_gg()
+    public IServiceProvider GetServiceProvider()
     {
         if (this.serviceProvider == null)
         {
@@ -47,18 +47,18 @@ internal class ServiceScopeContext : IServiceScopeContext, IDisposable
         return this.serviceProvider;
     }
 
-    public IServiceScopeContext eval_gh() => new ServiceScopeContext(this.scopeFactory);
+    public IServiceScopeContext CreateContext() => new ServiceScopeContext(this.scopeFactory);
 
-    public Culture eval_gi() => culture;
+    public Culture GetCulture() => culture;
 
-    public void eval_gj(Culture value) => culture = value;
+    public void SetCulture(Culture value) => culture = value;
 
     public void Dispose()
     {
-        this.eval_a(true);
+        this.Dispose(true);
     }
 
-    protected virtual void eval_a(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         if (disposing)
         {

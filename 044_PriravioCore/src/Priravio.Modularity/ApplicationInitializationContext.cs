@@ -12,5 +12,5 @@ public class ApplicationInitializationContext
 
     public IServiceProvider ServiceProvider { get; }
 
-    public IServiceProvider eval_vo() => ServiceProvider;
+    public IServiceProvider GetServiceProvider() => ServiceProvider;
 }

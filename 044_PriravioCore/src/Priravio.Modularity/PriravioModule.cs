@@ -4,8 +4,8 @@ namespace Priravio.Modularity;
 
 /// <summary>
 ///     Base of the program's modules. The module system calls, for every module in dependency order:
-///     <see cref="PreConfigureServices" />, then <see cref="eval_nz" /> (which goes on to both <c>ConfigureServices</c>);
-///     once the services are built, <see cref="eval_b1" /> (which goes on to <see cref="ConfigureModule" /> and
+///     <see cref="PreConfigureServices" />, then <see cref="ConfigureModuleServices" /> (which goes on to both <c>ConfigureServices</c>);
+///     once the services are built, <see cref="InitializeModule" /> (which goes on to <see cref="ConfigureModule" /> and
 ///     <see cref="OnApplicationInitialization" />), then <see cref="ConfigurePipeline" />.
 /// </summary>
 public abstract class PriravioModule : IModule
@@ -14,7 +14,7 @@ public abstract class PriravioModule : IModule
     {
     }
 
-    public virtual void eval_nz(ServiceConfigurationContext context)
+    public virtual void ConfigureModuleServices(ServiceConfigurationContext context)
     {
         ConfigureServices(context);
         Initialize(context);
@@ -30,7 +30,7 @@ public abstract class PriravioModule : IModule
     {
     }
 
-    public virtual void eval_b1(ApplicationInitializationContext context) => ConfigureModule(context);
+    public virtual void InitializeModule(ApplicationInitializationContext context) => ConfigureModule(context);
 
     public virtual void ConfigureModule(ApplicationInitializationContext context) => OnApplicationInitialization(context);
 

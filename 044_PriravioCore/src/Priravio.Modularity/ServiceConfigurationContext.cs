@@ -24,5 +24,5 @@ public class ServiceConfigurationContext : IModuleContext
 
     public IServiceCollection GetServices() => Services;
 
-    public IServiceCollection eval_e() => Services;
+    public IServiceCollection GetServiceCollection() => Services;
 }

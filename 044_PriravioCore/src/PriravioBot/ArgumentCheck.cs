@@ -8,7 +8,7 @@ internal static class ArgumentCheck
     /// <summary>
     /// Throws <see cref="ArgumentNullException"/> when <paramref name="value"/> is null.
     /// </summary>
-    public static void eval_a<T>(T value, string parameterName)
+    public static void NotNull<T>(T value, string parameterName)
     {
         if (value == null)
         {

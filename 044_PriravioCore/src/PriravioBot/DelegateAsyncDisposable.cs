@@ -5,7 +5,7 @@ internal class DelegateAsyncDisposable : IAsyncDisposable {
   private readonly Func<Task> _func;
 
   public DelegateAsyncDisposable(Func<Task> func) {
-    ArgumentCheck.eval_a(func, "func");
+    ArgumentCheck.NotNull(func, "func");
     _func = func;
   }
 

@@ -4,7 +4,7 @@ internal class DelegateDisposable : IDisposable {
   private readonly Action _action;
 
   public DelegateDisposable(Action action) {
-    ArgumentCheck.eval_a(action, "action");
+    ArgumentCheck.NotNull(action, "action");
     _action = action;
   }
 

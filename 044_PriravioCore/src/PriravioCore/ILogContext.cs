@@ -2,9 +2,9 @@ using Priravio.Core.logging;
 
 internal interface ILogContext : ILogWriter
 {
-    public BufferedPriravioLogger eval_f8();
+    public BufferedPriravioLogger BeginParagraph();
 
-    public IDisposable eval_f6();
+    public IDisposable Suppress();
 
-    public IDisposable eval_f7(ILogWriter writer);
+    public IDisposable Redirect(ILogWriter writer);
 }

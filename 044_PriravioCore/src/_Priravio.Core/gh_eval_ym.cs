@@ -44,10 +44,10 @@ namespace Priravio.Core
         void IUntypedValueHolder.a(object newValue) => value = (T)newValue;
 
         [System.Runtime.CompilerServices.SpecialName]
-        public bool eval_fe() => true;
+        public bool IsValueCreated() => true;
 
         [System.Runtime.CompilerServices.SpecialName]
-        public Exception eval_ff() => null;
+        public Exception GetCreationException() => null;
     }
     #endregion
 }

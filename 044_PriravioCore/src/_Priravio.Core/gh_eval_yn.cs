@@ -9,9 +9,9 @@ namespace Priravio.Core
         {
             private T value;
             [System.Runtime.CompilerServices.SpecialName]
-            public T eval_b() => value;
+            public T GetValue() => value;
             [System.Runtime.CompilerServices.SpecialName]
-            public void eval_b(T newValue) => value = newValue;
+            public void SetValue(T newValue) => value = newValue;
 
             [NonSerialized]
             internal string label;
@@ -37,7 +37,7 @@ namespace Priravio.Core
         private bool disposed;
 
         [System.Runtime.CompilerServices.SpecialName]
-        public bool eval_fe() => isCreated;
+        public bool IsValueCreated() => isCreated;
 
         private bool isCreated;
         [System.Runtime.CompilerServices.SpecialName]
@@ -48,7 +48,7 @@ namespace Priravio.Core
 
         private Exception fault;
         [System.Runtime.CompilerServices.SpecialName]
-        public Exception eval_ff() => fault;
+        public Exception GetCreationException() => fault;
         [System.Runtime.CompilerServices.SpecialName]
         private void SetFault(Exception exception)
         {
@@ -72,7 +72,7 @@ namespace Priravio.Core
                 throw new ObjectDisposedException(typeof(T).FullName);
             }
 
-            if (cached.eval_d)
+            if (cached.HasValue)
             {
                 return cached.f;
             }
@@ -83,7 +83,7 @@ namespace Priravio.Core
                 if (factory(holder))
                 {
                     SetCreated(true);
-                    cached = new gh_eval_yl<T>(holder.eval_b());
+                    cached = new gh_eval_yl<T>(holder.GetValue());
                 }
             }
             catch (Exception e)
@@ -92,7 +92,7 @@ namespace Priravio.Core
                 throw;
             }
 
-            return holder.eval_b();
+            return holder.GetValue();
         }
 
         public void fd(T newValue)

@@ -174,7 +174,7 @@ internal static class ExceptionExtensions
   /// <summary>
   /// 将异常标记为提示类别（MarkWarning 的另一调用名，各版本的调用方以 eval_a 调用）。
   /// </summary>
-  public static T eval_a<T>(this T ex) where T : Exception => ex.MarkWarning();
+  public static T AsWarning<T>(this T ex) where T : Exception => ex.MarkWarning();
 
   /// <summary>
   /// 获取异常的严重级别，没有额外信息时返回 Error。

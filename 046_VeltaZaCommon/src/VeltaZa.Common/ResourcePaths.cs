@@ -29,12 +29,12 @@ class ResourcePaths
     /// <summary>
     /// 统一构建资源路径（拼接目录名）
     /// </summary>
-    public static string eval_a(string fileRelativePath)
+    public static string GetPath(string fileRelativePath)
         => Path.Combine(ResourceRoot, fileRelativePath);
 
     /// <summary>
     /// 统一构建资源路径（父目录 + 文件名）
     /// </summary>
-    public static string eval_a(params string[] parts)
+    public static string GetPath(params string[] parts)
         => Path.Combine(new[] { ResourceRoot }.Concat(parts).ToArray());
 }

@@ -32,7 +32,7 @@ class FileSystemBrowseAppService(
 
         if (directory == null)
         {
-            var sessions = FileEntryQueries.QueryWithoutDirectory(session).ToDictionary(x => x.Path, FilePathHelper.eval_e);
+            var sessions = FileEntryQueries.QueryWithoutDirectory(session).ToDictionary(x => x.Path, FilePathHelper.PathComparer);
             var drives = DriveInfo.GetDrives().Select(x => new DirectoryInfo(x.Name));
             return Enumerate(drives, sessions);
         }
@@ -56,8 +56,8 @@ class FileSystemBrowseAppService(
         
         var sessionFilesUsingSqlServerFullText = autoCompleteHandler.GetByPathsAsync(array.Select(x => x.FullName)).GetAwaiter().GetResult();
 
-        var mapByPath = sessionFilesUsingSqlServerFullText?.ToDictionary(x => x.Path, FilePathHelper.eval_e)
-                        ?? new Dictionary<string, EntityFileSystem>(FilePathHelper.eval_e);
+        var mapByPath = sessionFilesUsingSqlServerFullText?.ToDictionary(x => x.Path, FilePathHelper.PathComparer)
+                        ?? new Dictionary<string, EntityFileSystem>(FilePathHelper.PathComparer);
 
         return Enumerate(array, mapByPath);
     }

@@ -40,7 +40,7 @@ internal partial class DatabaseBoot
             var firstConnect = WaitForSessionFactoryAsync(connectionString, connectCancellation);
 
             var firstFinished = Task.WhenAny(firstConnect, processExit);
-            if (await gh_eval_wr.eval_a(firstFinished, TimeSpan.FromSeconds(180L)))
+            if (await gh_eval_wr.HasTimedOutAsync(firstFinished, TimeSpan.FromSeconds(180L)))
             {
                 ce.LogWarning("DatabaseStartup Wait database process ready timeout..");
                 await firstFinished;
@@ -73,7 +73,7 @@ internal partial class DatabaseBoot
                 else
                 {
                     connectCancellation.Cancel();
-                    if (await gh_eval_wr.eval_a(connect, TimeSpan.FromSeconds(10L)) || !connect.IsCompletedSuccessfully)
+                    if (await gh_eval_wr.HasTimedOutAsync(connect, TimeSpan.FromSeconds(10L)) || !connect.IsCompletedSuccessfully)
                     {
                         throw CreateStartupError("DatabaseStartup  Start database process  failed ", connect.Exception, process, processExit);
                     }
@@ -85,14 +85,14 @@ internal partial class DatabaseBoot
             if (startResult.ShutDown)
             {
                 ce.LogError("DatabaseStartup  Start database process  failed ");
-                if (await gh_eval_wr.eval_a(connect, TimeSpan.FromSeconds(10L)))
+                if (await gh_eval_wr.HasTimedOutAsync(connect, TimeSpan.FromSeconds(10L)))
                 {
                     await StopProcessAsync(cl, process, "Timeout");
                     throw CreateStartupError("DatabaseStartup  Start database process  failed ", null, process, processExit);
                 }
             }
 
-            if (await gh_eval_wr.eval_a(connect, cn))
+            if (await gh_eval_wr.HasTimedOutAsync(connect, cn))
             {
                 if (startResult.Recovered)
                 {

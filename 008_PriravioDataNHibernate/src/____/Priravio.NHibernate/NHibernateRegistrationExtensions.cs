@@ -19,7 +19,7 @@ using ISession = global::NHibernate.ISession;
 /// </summary>
 internal static class NHibernateRegistrationExtensions {
     public static void AddNHibernate(this IServiceCollection services, string configFile) {
-        if (ServiceLookupHelper.eval_a<IWindsorContainer>(services) is WindsorContainer container) {
+        if (ServiceLookupHelper.GetSingletonInstanceOrNull<IWindsorContainer>(services) is WindsorContainer container) {
             container.Register(Castle.MicroKernel.Registration.Component.For<ISessionFactory>().UsingFactoryMethod(kernel => {
                 var mappingProviders = kernel.ResolveAll<IMappingProvider>();
                 var configurators = kernel.ResolveAll<IDataAccessConfigurationContributor>();

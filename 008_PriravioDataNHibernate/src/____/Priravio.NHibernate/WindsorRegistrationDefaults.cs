@@ -17,6 +17,6 @@ internal static class WindsorRegistrationDefaults
     /// <summary>The Windsor container behind the service collection (as modules register into it).</summary>
     public static Castle.Windsor.IWindsorContainer GetContainer(Microsoft.Extensions.DependencyInjection.IServiceCollection services)
     {
-        return ServiceLookupHelper.eval_a<Castle.Windsor.IWindsorContainer>(services);
+        return ServiceLookupHelper.GetSingletonInstanceOrNull<Castle.Windsor.IWindsorContainer>(services);
     }
 }

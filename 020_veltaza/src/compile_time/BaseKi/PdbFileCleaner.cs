@@ -18,7 +18,7 @@ class PdbFileCleaner : IAsyncInitService
 
     static void WriteObj(FileInfo file, PdbPurgeRecord obj)
     {
-        File.WriteAllText(file.FullName, JsonTextHelper.eval_b<PdbPurgeRecord>(obj));
+        File.WriteAllText(file.FullName, JsonTextHelper.ToJson<PdbPurgeRecord>(obj));
     }
 
     static PdbPurgeRecord? ReadObj(FileInfo file)
@@ -26,7 +26,7 @@ class PdbFileCleaner : IAsyncInitService
         try
         {
             if (file.Exists)
-                return JsonTextHelper.eval_a<PdbPurgeRecord>(File.ReadAllText(file.FullName));
+                return JsonTextHelper.Deserialize<PdbPurgeRecord>(File.ReadAllText(file.FullName));
         }
         catch (Exception ex)
         {

@@ -15,7 +15,7 @@ internal static class ModuleDependencyHelper
 	public static List<Type> GetDirectDependencies(Type moduleType)
 	{
 		ModuleTypeChecker.CheckModuleType(moduleType);
-		return AttributeTypeResolver.eval_a(moduleType).ToList();
+		return AttributeTypeResolver.GetDependedTypes(moduleType).ToList();
 	}
 
 	private static void AddModuleAndDependencies(HashSet<Type> moduleTypes, Type moduleType, ILogger logger, int depth = 0)

@@ -51,7 +51,7 @@ internal static class AppModuleSystemStartup
         foreach (var module in modules.OfType<PriravioModule>())
         {
             logger.LogInformation("ConfigureServices {Module}", module.GetType().FullName);
-            module.eval_nz(context);
+            module.ConfigureModuleServices(context);
         }
 
         var startup = new AppStartup(modules, logger);

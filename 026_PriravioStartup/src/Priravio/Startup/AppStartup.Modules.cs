@@ -25,7 +25,7 @@ internal class AppStartup
         foreach (var module in Modules.OfType<PriravioModule>())
         {
             _logger.LogInformation("Initialize {Module}", module.GetType().FullName);
-            module.eval_b1(context);
+            module.InitializeModule(context);
         }
     }
 

@@ -8,26 +8,26 @@ internal static class ApplicationContextExtensions
 {
 	public static IApplicationBuilder GetApplicationBuilder(this ApplicationInitializationContext context)
 	{
-		return context.eval_vo().GetRequiredService<ObjectAccessor<IApplicationBuilder>>().eval_ga();
+		return context.GetServiceProvider().GetRequiredService<ObjectAccessor<IApplicationBuilder>>().GetValue();
 	}
 
 	public static IWebHostEnvironment GetEnvironment(this ApplicationInitializationContext context)
 	{
-		return context.eval_vo().GetRequiredService<IWebHostEnvironment>();
+		return context.GetServiceProvider().GetRequiredService<IWebHostEnvironment>();
 	}
 
 	public static IWebHostEnvironment GetEnvironmentOrNull(this ApplicationInitializationContext context)
 	{
-		return context.eval_vo().GetService<IWebHostEnvironment>();
+		return context.GetServiceProvider().GetService<IWebHostEnvironment>();
 	}
 
 	public static IConfiguration GetConfiguration(this ApplicationInitializationContext context)
 	{
-		return context.eval_vo().GetRequiredService<IConfiguration>();
+		return context.GetServiceProvider().GetRequiredService<IConfiguration>();
 	}
 
 	public static ILoggerFactory GetLoggerFactory(this ApplicationInitializationContext context)
 	{
-		return context.eval_vo().GetRequiredService<ILoggerFactory>();
+		return context.GetServiceProvider().GetRequiredService<ILoggerFactory>();
 	}
 }

@@ -47,7 +47,7 @@ static class ReflectionHelper
         TypeInfo givenTypeInfo = givenType.GetTypeInfo();
         if (givenTypeInfo.IsGenericType && givenType.GetGenericTypeDefinition() == genericType)
         {
-            CollectionItemExtensions.eval_a(types, givenType);
+            CollectionItemExtensions.AddIfNotContains(types, givenType);
         }
 
         Type[] interfaceTypes = givenTypeInfo.GetInterfaces();
@@ -56,7 +56,7 @@ static class ReflectionHelper
             Type interfaceType = interfaceTypes[i];
             if (interfaceType.GetTypeInfo().IsGenericType && interfaceType.GetGenericTypeDefinition() == genericType)
             {
-                CollectionItemExtensions.eval_a(types, interfaceType);
+                CollectionItemExtensions.AddIfNotContains(types, interfaceType);
             }
         }
 

@@ -20,20 +20,20 @@ namespace Priravio.AspNetCore{internal class StreamContentOutputFormatter : Outp
             }
 
             var response = context.HttpContext.Response;
-            response.ContentType = data.eval_gl();
-            response.ContentLength = data.eval_gm();
+            response.ContentType = data.GetContentType();
+            response.ContentLength = data.GetContentLength();
 
-            if (!StringHelper.eval_g(data.eval_gk()))
+            if (!StringHelper.IsNullOrWhiteSpace(data.GetFileName()))
             {
                 var header =
                     new ContentDispositionHeaderValue("attachment");
-                header.SetHttpFileName(data.eval_gk());
+                header.SetHttpFileName(data.GetFileName());
                 response.Headers[HeaderNames.ContentDisposition] = header.ToString();
             }
 
             using (data)
             {
-                await data.eval_gn().CopyToAsync(response.Body);
+                await data.GetStream().CopyToAsync(response.Body);
             }
         }
     }}

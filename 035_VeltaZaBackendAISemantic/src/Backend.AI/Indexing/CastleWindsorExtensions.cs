@@ -10,9 +10,9 @@ namespace Priravio.DependencyInjection.Castle;
 /// </summary>
 internal static class CastleWindsorExtensions
 {
-    public static IWindsorContainer GetWindsorContainer(IServiceCollection services) => ServiceLookupHelper.eval_a<IWindsorContainer>(services);
+    public static IWindsorContainer GetWindsorContainer(IServiceCollection services) => ServiceLookupHelper.GetSingletonInstanceOrNull<IWindsorContainer>(services);
 
-    public static T GetObjectContainer<T>(this IServiceCollection services) => ServiceLookupHelper.eval_a<T>(services);
+    public static T GetObjectContainer<T>(this IServiceCollection services) => ServiceLookupHelper.GetSingletonInstanceOrNull<T>(services);
 
     public static ComponentRegistration<T> LifestyleHostScoped<T>(ComponentRegistration<T> registration) where T : class =>
         registration.LifestyleSingleton();

@@ -71,7 +71,7 @@ internal class ParsedQuery : IDisposable
 		EvaluationFlag obj = new EvaluationFlag();
 		obj.Value = true;
 		settings = obj;
-		bool e = FilePathHelper.eval_s(query);
+		bool e = FilePathHelper.IsRootedPath(query);
 		queryText = query;
 		source = new QuerySource(query);
 		AntlrInputStream antlrInputStream = new AntlrInputStream(source.GetFormattedText() ?? source.GetText());
@@ -125,7 +125,7 @@ internal class ParsedQuery : IDisposable
 		{
 			return false;
 		}
-		if (!FilePathHelper.eval_g(token.Text))
+		if (!FilePathHelper.IsVolumeSeparator(token.Text))
 		{
 			return false;
 		}
@@ -134,7 +134,7 @@ internal class ParsedQuery : IDisposable
 		{
 			return false;
 		}
-		return FilePathHelper.eval_z(first.Text);
+		return FilePathHelper.IsDriveRooted(first.Text);
 	}
 
 	public bool IsValid

@@ -10,7 +10,7 @@ internal static class gh_eval_agc
     public static string RemoveLineBreaks(string text)
     {
         string result = default; string[] lines = text.Split(["\r\n", "\r", "\n"], System.StringSplitOptions.RemoveEmptyEntries); PooledStringBuilder builder = new(text.Length + (lines.Length * "\r\n".Length));
-        try { foreach (var line in lines) if (!string.IsNullOrWhiteSpace(line)) builder.eval_c(line); result = builder.ToString(); } finally { builder.eval_c(); }
+        try { foreach (var line in lines) if (!string.IsNullOrWhiteSpace(line)) builder.Append(line); result = builder.ToString(); } finally { builder.Free(); }
         return result;
     }
     public static bool IsWhiteSpace(string text) { for (int index = default; index < text.Length;) { if (!char.IsWhiteSpace(text[index])) { return false; } index++; } return true; }
@@ -21,7 +21,7 @@ internal static class gh_eval_agc
     public static PooledStringBuilder ConcatToBuilder(string[] parts)
     {
         int length = GetTotalLength(parts); PooledStringBuilder builder = new(length); foreach (var part in parts)
-        { builder.eval_c(part == null ? default : part.AsSpan()); } return builder;
+        { builder.Append(part == null ? default : part.AsSpan()); } return builder;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static int GetTotalLength(string[] parts)

@@ -27,7 +27,7 @@ internal class AllStoresInitializer
             .ToArray();
         foreach (Type stateType in stateTypes)
         {
-            await storeInitializer.eval_a(stateType, context.eval_gg(), typeof(AllStoresInitializer));
+            await storeInitializer.eval_a(stateType, context.GetServiceProvider(), typeof(AllStoresInitializer));
         }
     }
 }

@@ -65,7 +65,7 @@ class StartupHostedService(
         try
         {
             var serviceScope = _serviceScope;
-            var scopeContext = ServiceScopeContextExtensions.eval_a(_serviceScope);
+            var scopeContext = ServiceScopeContextExtensions.GetServiceScopeContext(_serviceScope);
 
             // 监听框架启动
             await appManager.eval_bn(scopeContext);
@@ -83,7 +83,7 @@ class StartupHostedService(
         }
         catch (Exception ex)
         {
-            gh_eval_wr.eval_a<TaskErrorAuditLog>(startupContext.eval_b, ex);
+            gh_eval_wr.TrySetException<TaskErrorAuditLog>(startupContext.eval_b, ex);
             throw;
         }
     }
@@ -121,7 +121,7 @@ class StartupHostedService(
 
         var options = appManager.eval_oi();
         var backgroundCancellationToken =
-            gh_eval_wr.eval_a(stoppingToken, options.eval_pf()).Token;
+            gh_eval_wr.CreateLinkedTokenSource(stoppingToken, options.eval_pf()).Token;
 
         if (!BackgroundTasksStarted)
             await Task.Run(() => RunBackgroundTasksAsync(backgroundCancellationToken),
@@ -132,10 +132,10 @@ class StartupHostedService(
     {
         var backgroundTaskInfos = new List<RunningBackgroundTask>();
 
-        var scopeContext = ServiceScopeContextExtensions.eval_a(_serviceScope);
+        var scopeContext = ServiceScopeContextExtensions.GetServiceScopeContext(_serviceScope);
         // 获取所有的后台任务工厂
         var postProcessTaskFactories =
-            ServiceScopeContextExtensions.eval_a<IEntrySource>(
+            ServiceScopeContextExtensions.GetServices<IEntrySource>(
                 scopeContext);
         var postProcessTasks = postProcessTaskFactories != null
             ? postProcessTaskFactories.ToArray()
@@ -143,7 +143,7 @@ class StartupHostedService(
         if (postProcessTasks == null)
             return;
 
-        var executor = ServiceScopeContextExtensions.eval_b<TaskRunner>(scopeContext);
+        var executor = ServiceScopeContextExtensions.GetRequiredService<TaskRunner>(scopeContext);
 
         try
         {
@@ -231,7 +231,7 @@ class StartupHostedService(
                                 .BaseException // 基本异常
                         );
                         // 记录日志
-                        ExceptionLogHelper.eval_a(logger, aggregateException, null);
+                        ExceptionLogHelper.LogException(logger, aggregateException, null);
                         // 抛出异常
                         throw aggregateException;
                     }
@@ -252,7 +252,7 @@ class StartupHostedService(
                         );
 
                         // 记录日志
-                        ExceptionLogHelper.eval_a(logger, aggregateException, null);
+                        ExceptionLogHelper.LogException(logger, aggregateException, null);
                         // 抛出异常
                         throw aggregateException;
                     }

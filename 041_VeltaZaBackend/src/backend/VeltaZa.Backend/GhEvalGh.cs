@@ -89,7 +89,7 @@ internal static class CpuLimitHelper
         {
             logger.LogInformation("[CpuLimit] usageLimit: {usageLimit}%, allowedProcessorCount: {allowedProcessorCount}", allowedCpuPercentage, num);
         }
-        if (OperatingSystemInfo.eval_e() || OperatingSystemInfo.eval_c())
+        if (OperatingSystemInfo.IsRunningOnWindows() || OperatingSystemInfo.IsRunningOnLinux())
         {
             ProcessorAffinityHelper.eval_a(num);
         }

@@ -13,7 +13,7 @@ namespace VeltaZa.Backend.Application.Startup
     {
         public static void RegisterAspectProxy(IServiceCollection services, ProxyGenerationOptions bindingOptions)
         {
-            var container = ServiceLookupHelper.eval_a<IWindsorContainer>(services);
+            var container = ServiceLookupHelper.GetSingletonInstanceOrNull<IWindsorContainer>(services);
             container.Kernel.ComponentModelCreated += model =>
             {
                 if (!model.HasInterceptors)

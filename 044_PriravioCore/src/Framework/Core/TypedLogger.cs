@@ -11,7 +11,7 @@ internal class TypedLogger<T> : ILogger<T>, ILogger
     /// <summary>
     /// 源
     /// </summary>
-    public TypedLogger(ILoggerFactory factory) : this(factory, LoggerHelper.eval_a<T>())
+    public TypedLogger(ILoggerFactory factory) : this(factory, LoggerHelper.GetCategoryName<T>())
     {
     }
 

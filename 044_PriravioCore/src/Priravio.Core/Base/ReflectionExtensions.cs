@@ -5,14 +5,14 @@ namespace Priravio.Base;
 internal static class ReflectionExtensions
 {
     private static readonly ServiceTypesAttribute DefaultServiceTypes =
-        new ServiceTypesAttribute(Array.Empty<Type>()) { eval_d = true, eval_e = true };
+        new ServiceTypesAttribute(Array.Empty<Type>()) { IncludeSelf = true, IncludeDefaults = true };
 
     public static List<Type> GetInterfacesAndAttributes(this Type type)
     {
         return type.GetCustomAttributes(true)
             .OfType<IServiceTypesProvider>()
             .DefaultIfEmpty(DefaultServiceTypes)
-            .SelectMany(provider => provider.eval_gb(type))
+            .SelectMany(provider => provider.GetExposedServiceTypes(type))
             .Distinct().ToList();
     }
 }

@@ -6,8 +6,8 @@ namespace Priravio.Core.DependencyInjection;
 /// <remarks>类型未声明任何服务特性时，使用注册自身及其实现接口的默认特性。</remarks>
 internal static class PriravioServiceDescriptors {
     private static readonly PriravioServiceCompileLoadAttribute DefaultAttribute = new PriravioServiceCompileLoadAttribute() {
-        eval_d = true,
-        eval_e = true
+        IncludeSelf = true,
+        IncludeDefaults = true
     };
 
     /// <summary>
@@ -19,7 +19,7 @@ internal static class PriravioServiceDescriptors {
         serviceType.GetCustomAttributes(inherit: true)
             .OfType<PriravioServiceAttribute>()
             .DefaultIfEmpty(DefaultAttribute)
-            .SelectMany(attribute => attribute.eval_gb(serviceType))
+            .SelectMany(attribute => attribute.GetExposedServiceTypes(serviceType))
             .Distinct()
             .ToList();
 }

@@ -14,7 +14,7 @@ namespace Priravio.Globalization
 			}
 			for (int num = 0; num < cultureNames.Length; num++)
 			{
-				Culture culture = Culture.eval_a(cultureNames[num]);
+				Culture culture = Culture.GetOrNull(cultureNames[num]);
 				if (culture != null)
 				{
 					return culture;

@@ -27,7 +27,7 @@ namespace Priravio
 			{
 				throw new ObjectDisposedException(typeof(T).FullName);
 			}
-			if (valueHolder.eval_d)
+			if (valueHolder.HasValue)
 			{
 				return valueHolder.f;
 			}

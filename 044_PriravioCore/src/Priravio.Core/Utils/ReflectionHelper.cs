@@ -47,7 +47,7 @@ internal static class ReflectionHelper {
 
         if (typeInfo.IsGenericType) {
             if ((givenType.GetGenericTypeDefinition() == genericType)) {
-                CollectionItemExtensions.eval_a(result, givenType);
+                CollectionItemExtensions.AddIfNotContains(result, givenType);
             }
         }
 
@@ -58,7 +58,7 @@ internal static class ReflectionHelper {
             var interfaceType = interfaceTypes[index];
             if (System.Reflection.IntrospectionExtensions.GetTypeInfo(interfaceType).IsGenericType) {
                 if ((interfaceType.GetGenericTypeDefinition() == genericType)) {
-                    CollectionItemExtensions.eval_a(result, interfaceType);
+                    CollectionItemExtensions.AddIfNotContains(result, interfaceType);
                 }
             }
 

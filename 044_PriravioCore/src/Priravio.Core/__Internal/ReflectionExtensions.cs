@@ -226,7 +226,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(target));
         }
 
-        CopyProperties(source, target, TypeInfoCache<T>.eval_g.eval_c, false);
+        CopyProperties(source, target, TypeInfoCache<T>.Entry.AllProperties, false);
         return target;
     }
 
@@ -255,7 +255,7 @@ internal static class ReflectionExtensions
         }
         else
         {
-            CopyProperties(source, target, TypeInfoCache<TSource>.eval_g.eval_c, TypeInfoCache<TTarget>.eval_g.eval_c, false);
+            CopyProperties(source, target, TypeInfoCache<TSource>.Entry.AllProperties, TypeInfoCache<TTarget>.Entry.AllProperties, false);
         }
 
         return target;
@@ -307,7 +307,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(target));
         }
 
-        CopyProperties(source, target, TypeInfoCache<T>.eval_g.eval_c, true);
+        CopyProperties(source, target, TypeInfoCache<T>.Entry.AllProperties, true);
         return target;
     }
 
@@ -336,7 +336,7 @@ internal static class ReflectionExtensions
         }
         else
         {
-            CopyProperties(source, target, TypeInfoCache<TSource>.eval_g.eval_c, TypeInfoCache<TTarget>.eval_g.eval_c, true);
+            CopyProperties(source, target, TypeInfoCache<TSource>.Entry.AllProperties, TypeInfoCache<TTarget>.Entry.AllProperties, true);
         }
 
         return target;
@@ -405,7 +405,7 @@ internal static class ReflectionExtensions
     /// <param name="inherit"></param>
     /// <returns>特性 or Null</returns>
     /// <date>2018-10-16 14:35:40</date>
-    public static TAttribute eval_b<TAttribute>(this MemberInfo memberInfo, bool inherit = true) where TAttribute : Attribute
+    public static TAttribute GetAttribute<TAttribute>(this MemberInfo memberInfo, bool inherit = true) where TAttribute : Attribute
     {
         if (memberInfo == null)
         {

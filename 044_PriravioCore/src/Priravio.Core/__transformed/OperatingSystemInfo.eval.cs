@@ -1,6 +1,6 @@
 internal static partial class OperatingSystemInfo
 {
-    public static bool eval_c() => IsLinux;
+    public static bool IsRunningOnLinux() => IsLinux;
 
-    public static bool eval_e() => IsWindows;
+    public static bool IsRunningOnWindows() => IsWindows;
 }

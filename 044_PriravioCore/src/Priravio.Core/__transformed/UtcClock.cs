@@ -1,6 +1,6 @@
 internal static partial class UtcClock
 {
-    public static DateTime eval_b() => DateTime.UtcNow;
+    public static DateTime GetAccurateDateTime() => DateTime.UtcNow;
 
     public static DateTimeOffset GetAccurateDateTimeOffset() => DateTimeOffset.UtcNow;
 }

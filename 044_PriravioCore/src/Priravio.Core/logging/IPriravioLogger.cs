@@ -3,7 +3,7 @@ namespace Priravio.Core.logging;
 internal static class PriravioLoggerExtensions
 {
     public static void LogLine(this IHasPriravioLogger logger, string message)
-        => logger.Logger.eval_fz(message);
+        => logger.Logger.WriteLine(message);
 
     public static void Log(this IHasPriravioLogger logger, string message)
         => logger.Logger.fw(message);

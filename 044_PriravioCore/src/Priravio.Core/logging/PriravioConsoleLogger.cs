@@ -10,14 +10,14 @@ internal class NullPriravioLogger : IIndentedPriravioLogger
     public void fv(object? data) { }
     public void fw(string message) { }
     public void fx(string message, params object[] data) { }
-    public void eval_fy(object? data) { }
-    public void eval_fz(string message) { }
-    public void eval_f0(string message, params object[] data) { }
-    public void eval_f1(int indent, string? message) { }
-    public void eval_f2(int indent, string? message, params object[] data) { }
-    public void eval_f3(int indent, string? message) { }
-    public void eval_f4(int indent, string message, params object[] data) { }
-    public IDisposable eval_f5(IPriravioHook? hook = null) => new AnonymousDisposable(() => { });
+    public void WriteLine(object? data) { }
+    public void WriteLine(string message) { }
+    public void WriteLine(string message, params object[] data) { }
+    public void Write(int indent, string? message) { }
+    public void Write(int indent, string? message, params object[] data) { }
+    public void WriteLine(int indent, string? message) { }
+    public void WriteLine(int indent, string message, params object[] data) { }
+    public IDisposable Indent(IPriravioHook? hook = null) => new AnonymousDisposable(() => { });
 }
 
 internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
@@ -30,36 +30,36 @@ internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
     public virtual void fv(Object? data)
     {
         if (data != null)
-            eval_f1(indent, data.ToString());
+            Write(indent, data.ToString());
     }
     
     public virtual void fw(String message)
     {
-        eval_f1(indent, message);
+        Write(indent, message);
     }
     
     public virtual void fx(String message, params Object[] data)
     {
-        eval_f2(indent, message, data);
+        Write(indent, message, data);
     }
     
-    public virtual void eval_fy(Object? data)
+    public virtual void WriteLine(Object? data)
     {
         if (data != null)
-            eval_f3(indent, data.ToString());
+            WriteLine(indent, data.ToString());
     }
     
-    public virtual void eval_fz(String message)
+    public virtual void WriteLine(String message)
     {
-        eval_f3(indent, message);
+        WriteLine(indent, message);
     }
     
-    public virtual void eval_f0(String message, params Object[] data)
+    public virtual void WriteLine(String message, params Object[] data)
     {
-        eval_f4(indent, message, data);
+        WriteLine(indent, message, data);
     }
 
-    public virtual void eval_f1(Int32 indent, String? message)
+    public virtual void Write(Int32 indent, String? message)
     {
         if (message == null)
             return;
@@ -67,7 +67,7 @@ internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
         buffer.Append(Indentation.Prefix(indent) + message);
     }
     
-    public virtual void eval_f2(Int32 indent, String? message, params Object[] data)
+    public virtual void Write(Int32 indent, String? message, params Object[] data)
     {
         buffer.Append(Indentation.Prefix(indent));
 
@@ -77,7 +77,7 @@ internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
             buffer.Append(message);
     }
     
-    public virtual void eval_f3(Int32 indent, String? message)
+    public virtual void WriteLine(Int32 indent, String? message)
     {
         if (message == null)
             return;
@@ -85,7 +85,7 @@ internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
         buffer.AppendLine(Indentation.Prefix(indent) + message);
     }
     
-    public virtual void eval_f4(Int32 indent, String message, params Object[] data)
+    public virtual void WriteLine(Int32 indent, String message, params Object[] data)
     {
         buffer.Append(Indentation.Prefix(indent));
 
@@ -94,7 +94,7 @@ internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
             : message);
     }
     
-    public IDisposable eval_f5(IPriravioHook? hook = null)
+    public IDisposable Indent(IPriravioHook? hook = null)
     {
         indent++;
         return new DisposableAction(Unindent);

@@ -85,7 +85,7 @@ internal static class ExceptionUtil
         return e is System.Runtime.InteropServices.SEHException;
     }
 
-    public static string? eval_b(Exception? e) => GetBaseExceptionMessage(e);
+    public static string? GetTrueExceptionMessage(Exception? e) => GetBaseExceptionMessage(e);
 
     /// <summary>
     ///     Gets the message of the true exception of an exception

@@ -28,27 +28,27 @@ internal interface ILogWriter
     ///     Writes a debug log message.
     /// </summary>
     /// <param name="message">The message to log.</param>
-    public void eval_fy(object message);
+    public void WriteLine(object message);
 
     /// <summary>
     ///     Writes a debug log message.
     /// </summary>
     /// <param name="message">The message template to log.</param>
-    public void eval_fz(string message);
+    public void WriteLine(string message);
 
     /// <summary>
     ///     Writes a formatted debug log message.
     /// </summary>
     /// <param name="format">The message template/format.</param>
     /// <param name="args">The arguments to format into the message.</param>
-    public void eval_f0(string format, params object[] args);
+    public void WriteLine(string format, params object[] args);
 
     /// <summary>
     ///     Writes a debug log message when the specified log level is enabled.
     /// </summary>
     /// <param name="level">The log level to check.</param>
     /// <param name="message">The message to log.</param>
-    public void eval_f1(int level, string message);
+    public void Write(int level, string message);
 
     /// <summary>
     ///     Writes a formatted debug log message when the specified log level is enabled.
@@ -56,14 +56,14 @@ internal interface ILogWriter
     /// <param name="level">The log level to check.</param>
     /// <param name="format">The message template/format.</param>
     /// <param name="args">The arguments to format into the message.</param>
-    public void eval_f2(int level, string format, params object[] args);
+    public void Write(int level, string format, params object[] args);
 
     /// <summary>
     ///     Writes a warning log message when the specified log level is enabled.
     /// </summary>
     /// <param name="level">The log level to check.</param>
     /// <param name="message">The message to log.</param>
-    public void eval_f3(int level, string message);
+    public void WriteLine(int level, string message);
 
     /// <summary>
     ///     Writes a formatted warning log message when the specified log level is enabled.
@@ -71,7 +71,7 @@ internal interface ILogWriter
     /// <param name="level">The log level to check.</param>
     /// <param name="format">The message template/format.</param>
     /// <param name="args">The arguments to format into the message.</param>
-    public void eval_f4(int level, string format, params object[] args);
+    public void WriteLine(int level, string format, params object[] args);
 
     /// <summary>
     ///     Begins a logical logging scope.
@@ -81,5 +81,5 @@ internal interface ILogWriter
     ///     An <see cref="System.IDisposable" /> token that should be disposed to end the scope,
     ///     or <c>null</c> if scope creation is not supported.
     /// </returns>
-    public IDisposable eval_f5(PriravioHook scopeData = null);
+    public IDisposable Indent(PriravioHook scopeData = null);
 }

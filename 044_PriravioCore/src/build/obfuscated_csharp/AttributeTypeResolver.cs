@@ -5,7 +5,7 @@ using Priravio.Utilities;
 
 internal static class AttributeTypeResolver
 {
-    public static IReadOnlyList<Type> eval_a(Type type)
+    public static IReadOnlyList<Type> GetDependedTypes(Type type)
     {
         return type.GetCustomAttributes(inherit: true)
             .OfType<IDependsOnAttribute>()

@@ -25,11 +25,11 @@ internal static class ConfigurationActionServiceCollectionExtensions
     public static ConfigurationActions<T> GetConfigurationActions<T>(this IServiceCollection services)
     {
         var accessor = ServiceCollectionLookup.FindInstance<ObjectAccessor<ConfigurationActions<T>>>(services);
-        ConfigurationActions<T> result = accessor == null ? null : accessor.eval_ga();
+        ConfigurationActions<T> result = accessor == null ? null : accessor.GetValue();
         if (result == null)
         {
             result = new ConfigurationActions<T>();
-            ObjectAccessorRegistration.eval_a<ConfigurationActions<T>>(services, result);
+            ObjectAccessorRegistration.AddObjectAccessor<ConfigurationActions<T>>(services, result);
         }
         return result;
     }

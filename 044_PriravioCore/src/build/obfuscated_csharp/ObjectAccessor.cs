@@ -15,7 +15,7 @@ internal class ObjectAccessor<T>
     }
 
     /// <summary>The object held.</summary>
-    public T eval_ga()
+    public T GetValue()
     {
         return this.value;
     }

@@ -6,13 +6,13 @@ using Microsoft.Extensions.DependencyInjection;
 internal static class ObjectAccessorRegistration
 {
     /// <summary>Registers a holder of <paramref name="obj"/> as a singleton and returns it.</summary>
-    public static ObjectAccessor<T> eval_a<T>(IServiceCollection services, T obj)
+    public static ObjectAccessor<T> AddObjectAccessor<T>(IServiceCollection services, T obj)
     {
         return Add(services, new ObjectAccessor<T>(obj));
     }
 
     /// <summary>Registers an empty holder of <typeparamref name="T"/> as a singleton and returns it.</summary>
-    public static ObjectAccessor<T> eval_c<T>(IServiceCollection services)
+    public static ObjectAccessor<T> AddObjectAccessor<T>(IServiceCollection services)
     {
         return Add(services, new ObjectAccessor<T>());
     }

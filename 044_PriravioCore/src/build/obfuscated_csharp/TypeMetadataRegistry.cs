@@ -11,17 +11,17 @@ internal class TypeMetadataRegistry
     {
         TypeInfoRegistry.Entries = new System.Collections.Concurrent.ConcurrentDictionary<System.Type, TypeInfoEntry>(new System.Collections.Generic.Dictionary<System.Type, TypeInfoEntry>
         {
-            { TypeInfoCache<int>.a, TypeInfoCache<int>.eval_g },
-            { TypeInfoCache<long>.a, TypeInfoCache<long>.eval_g },
-            { TypeInfoCache<string>.a, TypeInfoCache<string>.eval_g },
-            { TypeInfoCache<bool>.a, TypeInfoCache<bool>.eval_g },
-            { TypeInfoCache<System.DateTime>.a, TypeInfoCache<System.DateTime>.eval_g },
+            { TypeInfoCache<int>.a, TypeInfoCache<int>.Entry },
+            { TypeInfoCache<long>.a, TypeInfoCache<long>.Entry },
+            { TypeInfoCache<string>.a, TypeInfoCache<string>.Entry },
+            { TypeInfoCache<bool>.a, TypeInfoCache<bool>.Entry },
+            { TypeInfoCache<System.DateTime>.a, TypeInfoCache<System.DateTime>.Entry },
         });
     }
 
     public static TypeInfoEntry Get<T>()
     {
-        return TypeInfoCache<T>.eval_g;
+        return TypeInfoCache<T>.Entry;
     }
 
     public static TypeInfoEntry Get(System.Type type)
@@ -38,7 +38,7 @@ internal class TypeMetadataRegistry
             return result;
         }
         
-        result = (TypeInfoEntry)typeof(TypeInfoCache<>).MakeGenericType(type).GetField(nameof(TypeInfoCache<object>.eval_g), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
+        result = (TypeInfoEntry)typeof(TypeInfoCache<>).MakeGenericType(type).GetField(nameof(TypeInfoCache<object>.Entry), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
         return result;
     }
 }

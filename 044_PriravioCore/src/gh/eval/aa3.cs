@@ -12,7 +12,7 @@ internal class ServiceTypesAttribute
 
 	bool self;
 
-	public Type[] eval_f
+	public Type[] ServiceTypes
 	{
 		get
 		{
@@ -20,7 +20,7 @@ internal class ServiceTypesAttribute
 		}
 	}
 
-	public bool eval_e
+	public bool IncludeDefaults
 	{
 		get
 		{
@@ -32,7 +32,7 @@ internal class ServiceTypesAttribute
 		}
 	}
 
-	public bool eval_d
+	public bool IncludeSelf
 	{
 		get
 		{
@@ -49,19 +49,19 @@ internal class ServiceTypesAttribute
 		this.serviceTypes = (types ?? Type.EmptyTypes);
 	}
 
-	public Type[] eval_gb(Type implementationType)
+	public Type[] GetExposedServiceTypes(Type implementationType)
 	{
-		List<Type> list = this.eval_f.ToList<Type>();
-		if (this.eval_e)
+		List<Type> list = this.ServiceTypes.ToList<Type>();
+		if (this.IncludeDefaults)
 		{
 			foreach (Type type in ServiceTypesAttribute.GetMatchingInterfaces(implementationType))
 			{
-				CollectionItemExtensions.eval_a<Type>(list, type);
+				CollectionItemExtensions.AddIfNotContains<Type>(list, type);
 			}
 		}
-		if (this.eval_d)
+		if (this.IncludeSelf)
 		{
-			CollectionItemExtensions.eval_a<Type>(list, implementationType);
+			CollectionItemExtensions.AddIfNotContains<Type>(list, implementationType);
 		}
 		return list.ToArray();
 	}

@@ -5,5 +5,5 @@ using System;
 /// </summary>
 internal interface IServiceTypesProvider
 {
-	Type[] eval_gb(Type implementationType);
+	Type[] GetExposedServiceTypes(Type implementationType);
 }

@@ -1,8 +1,8 @@
 internal class HttpParameterSources
 {
-	public const string eval_a = "HttpQueryString";
+	public const string QueryString = "HttpQueryString";
 
-	public const string eval_b = "HttpBody";
+	public const string Body = "HttpBody";
 
 	public const string c = "*";
 }

@@ -5,7 +5,7 @@ internal class gh_eval_aa8
 {
 	string[] names;
 
-	public string[] eval_b
+	public string[] Names
 	{
 		get
 		{

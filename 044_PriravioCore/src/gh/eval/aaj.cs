@@ -10,7 +10,7 @@ internal static class StartupPhaseHelper
 	/// <summary>
 	/// Takes the services of a phase once, reporting their count and then each service with its index.
 	/// </summary>
-	public static IEnumerable<T> eval_a<T>(IEnumerable<T> services, Action<int> onCount, Action<int, T> onService)
+	public static IEnumerable<T> EnumeratePhaseServices<T>(IEnumerable<T> services, Action<int> onCount, Action<int, T> onService)
 	{
 		var list = services?.ToList() ?? new List<T>();
 		onCount?.Invoke(list.Count);

@@ -4,38 +4,38 @@ using Microsoft.Extensions.DependencyInjection;
 
 internal static class ServiceScopeContextExtensions
 {
-	public static T eval_c<T>(this IServiceScopeContext context)
+	public static T GetService<T>(this IServiceScopeContext context)
 	{
-		return context.eval_gg().GetService<T>();
+		return context.GetServiceProvider().GetService<T>();
 	}
 
-	public static T eval_b<T>(this IServiceScopeContext context)
+	public static T GetRequiredService<T>(this IServiceScopeContext context)
 	{
-		return context.eval_gg().GetRequiredService<T>();
+		return context.GetServiceProvider().GetRequiredService<T>();
 	}
 
-	public static IServiceScopeFactory eval_b(this IServiceScopeContext context)
+	public static IServiceScopeFactory GetScopeFactory(this IServiceScopeContext context)
     {
-        return context.eval_gg().GetRequiredService<IServiceScopeFactory>();
+        return context.GetServiceProvider().GetRequiredService<IServiceScopeFactory>();
 	}
 
-	public static IServiceScope eval_a(this IServiceScopeContext context)
+	public static IServiceScope CreateScope(this IServiceScopeContext context)
 	{
-		return context.eval_b().CreateScope();
+		return context.GetScopeFactory().CreateScope();
 	}
 
-	public static IEnumerable<T> eval_a<T>(this IServiceScopeContext context)
+	public static IEnumerable<T> GetServices<T>(this IServiceScopeContext context)
 	{
-		return context.eval_gg().GetServices<T>();
+		return context.GetServiceProvider().GetServices<T>();
 	}
 
-	public static IServiceScopeContext eval_a(this IServiceProvider provider)
+	public static IServiceScopeContext GetServiceScopeContext(this IServiceProvider provider)
 	{
 		return provider.GetRequiredService<IServiceScopeContext>();
 	}
 
-	public static IServiceScopeContext eval_a(this IServiceScope scope)
+	public static IServiceScopeContext GetServiceScopeContext(this IServiceScope scope)
 	{
-		return scope.ServiceProvider.eval_a();
+		return scope.ServiceProvider.GetServiceScopeContext();
 	}
 }

@@ -5,5 +5,5 @@ using System;
 /// </summary>
 internal interface IServiceScopeContext
 {
-	IServiceProvider eval_gg();
+	IServiceProvider GetServiceProvider();
 }

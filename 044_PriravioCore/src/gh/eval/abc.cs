@@ -3,5 +3,5 @@
 /// </summary>
 internal interface IServiceScopeContextAccessor
 {
-	IServiceScopeContext eval_gc();
+	IServiceScopeContext GetContext();
 }

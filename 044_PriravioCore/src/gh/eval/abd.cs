@@ -8,9 +8,9 @@ internal class ServiceScopeContextAccessor : IServiceScopeContextAccessor
 		this.serviceProvider = provider;
 	}
 
-	public IServiceScopeContext eval_gc()
+	public IServiceScopeContext GetContext()
 	{
-		return this.serviceProvider.eval_a();
+		return this.serviceProvider.GetServiceScopeContext();
 	}
 
 	readonly IServiceProvider serviceProvider;

@@ -3,5 +3,5 @@
 /// </summary>
 internal interface IServiceScopeContextFactory
 {
-	IServiceScopeContext eval_gd();
+	IServiceScopeContext CreateContext();
 }

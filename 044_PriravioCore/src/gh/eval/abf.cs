@@ -10,13 +10,13 @@ internal class ServiceScopeContextFactory : IServiceScopeContextFactory
 		this.scopeFactory = factory;
 	}
 
-	public IServiceScopeContext eval_gd()
+	public IServiceScopeContext CreateContext()
 	{
         IServiceScope serviceScope = this.scopeFactory.CreateScope();
 		IServiceScopeContext result;
 		try
 		{
-			result = ServiceLookupHelper.eval_b<IServiceScopeContext>(serviceScope);
+			result = ServiceLookupHelper.GetRequiredService<IServiceScopeContext>(serviceScope);
 		}
         catch (Exception)
 		{

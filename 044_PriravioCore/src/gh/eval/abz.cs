@@ -8,7 +8,7 @@ using System.Linq;
 internal static class CollectionItemExtensions
 {
 	/// <summary>Adds <paramref name="item"/> unless the collection already contains it; tells whether it was added.</summary>
-	public static bool eval_a<T>(ICollection<T> source, T item)
+	public static bool AddIfNotContains<T>(ICollection<T> source, T item)
 	{
 		if (source == null)
 		{
@@ -32,7 +32,7 @@ internal static class CollectionItemExtensions
 		List<T> added = new List<T>();
 		foreach (T item in items)
 		{
-			if (eval_a(source, item))
+			if (AddIfNotContains(source, item))
 			{
 				added.Add(item);
 			}

@@ -8,7 +8,7 @@ internal static class EventFieldHelper
 	/// <summary>
 	/// Removes every handler of an event field, atomically.
 	/// </summary>
-	public static void eval_a<T>(ref T handlers) where T : class
+	public static void ClearHandlers<T>(ref T handlers) where T : class
 	{
 		Interlocked.Exchange(ref handlers, null);
 	}

@@ -76,7 +76,7 @@ internal class TesseractOcr : ITextRecognizer, IOcrEngine<NamedValue>, IDisposab
     { 
     }
 
-    internal readonly string TessDataPath = ResourcePaths.eval_a("Tesseract");
+    internal readonly string TessDataPath = ResourcePaths.GetPath("Tesseract");
 
 
 } 

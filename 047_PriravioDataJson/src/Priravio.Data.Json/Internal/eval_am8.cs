@@ -10,7 +10,7 @@ internal static class eval_am8
     /// A deep copy of <paramref name="source"/>: its own <see cref="ICloneable.Clone"/> when it has one, else a JSON round trip
     /// to the same runtime type.
     /// </summary>
-    public static object eval_b(object source)
+    public static object DeepCopy(object source)
     {
         if (source == null)
         {

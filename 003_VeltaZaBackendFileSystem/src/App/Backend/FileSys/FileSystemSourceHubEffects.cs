@@ -31,7 +31,7 @@ internal class FileSystemSourceHubEffects(
                 hubContext.Clients.All.SendAsync(
                     "Source/FailRemoveFileSystemSource", 
                     new HubMessagePair<FileSystemSource, string>(
-                    message.GetSource(), ExceptionUtil.eval_b(message.GetError())));
+                    message.GetSource(), ExceptionUtil.GetTrueExceptionMessage(message.GetError())));
             });
         yield return a<DoneRemoveFileSystemSourceAction>(
             (DoneRemoveFileSystemSourceAction message) =>

@@ -67,7 +67,7 @@ internal class FileSystemChangeIgnoreRules
 		{
 			return true;
 		}
-		if (OperatingSystemInfo.eval_e() && (WindowsSystemPaths.Instance.bkh.IsMatch(path) || WindowsSystemPaths.Instance.bki.IsMatch(path)))
+		if (OperatingSystemInfo.IsRunningOnWindows() && (WindowsSystemPaths.Instance.bkh.IsMatch(path) || WindowsSystemPaths.Instance.bki.IsMatch(path)))
 		{
 			return true;
 		}

@@ -314,8 +314,8 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
             if ((nint)nodes[index].b != 0)
             {
                 VolumeIndexNode node = nodes[index];
-                builder.eval_c((ReadOnlySpan<char>)node.GetNameSpan());
-                builder.eval_e(FileSystemInfoReader.asz);
+                builder.Append((ReadOnlySpan<char>)node.GetNameSpan());
+                builder.Append(FileSystemInfoReader.asz);
             }
         }
 

@@ -45,7 +45,7 @@ internal static class DatabaseProcessUser {
       }
 
       var startInfo = new ProcessStartInfo("chown") { ArgumentList = { "-R", UserName + ":", directory } };
-      var result = await ProcessHelper.eval_a(startInfo);
+      var result = await ProcessHelper.RunAsync(startInfo);
       if (result.ExitCode != 0) {
          throw new InvalidOperationException(
             $"Could not hand '{directory}' to the database user '{UserName}': {result.OutputAll}");

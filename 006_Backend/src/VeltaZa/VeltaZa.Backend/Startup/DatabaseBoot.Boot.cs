@@ -208,7 +208,7 @@ internal partial class DatabaseBoot
         };
         DatabaseProcessUser.Apply(startInfo);
         logger.LogInformation("DatabaseStartup initdb {FileName} {Arguments}", startInfo.FileName, string.Join(" ", startInfo.ArgumentList));
-        var result = await ProcessHelper.eval_a(startInfo);
+        var result = await ProcessHelper.RunAsync(startInfo);
         if (result.ExitCode != 0)
         {
             throw new StartupException($"Initialize database directory '{database.DataDirectory}' fail, ExitCode: {result.ExitCode}\r\n{result.OutputAll}");
@@ -354,7 +354,7 @@ internal partial class DatabaseBoot
         var serviceName = (ch.Backend.ServiceName ?? "DrasaTec_Backend") + "_Database";
         if (queryStatus)
         {
-            var query = ProcessHelper.eval_a(new ProcessStartInfo("sc.exe") { ArgumentList = { "query", serviceName } })
+            var query = ProcessHelper.RunAsync(new ProcessStartInfo("sc.exe") { ArgumentList = { "query", serviceName } })
                 .GetAwaiter().GetResult();
             if (query.ExitCode == 0)
             {
@@ -362,7 +362,7 @@ internal partial class DatabaseBoot
             }
         }
 
-        var register = ProcessHelper.eval_a(new ProcessStartInfo(cl.GetExecutablePath(PostgreSqlConstants.PgCtl))
+        var register = ProcessHelper.RunAsync(new ProcessStartInfo(cl.GetExecutablePath(PostgreSqlConstants.PgCtl))
         {
             ArgumentList = { "register", "-N", serviceName, "-D", cl.DataDirectory, "-o", $"-p {cl.c}" }
         }).GetAwaiter().GetResult();

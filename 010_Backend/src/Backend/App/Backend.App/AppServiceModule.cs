@@ -17,7 +17,7 @@ internal class AppServiceModule : PriravioModule
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         base.ConfigureServices(context);
-        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.GetSingletonInstanceOrNull<IWindsorContainer>(context.Services);
         container.Register(
             Component.For<QuarantineFileStore>().LifestyleSingleton(),
             Component.For<QuarantineAuditLog>().Forward<IQuarantineAuditLogQueryService>().LifestyleSingleton(),

@@ -17,7 +17,7 @@ internal class FileSystemStartupModule : PriravioModule
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         base.ConfigureServices(context);
-        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.GetSingletonInstanceOrNull<IWindsorContainer>(context.Services);
         container.Register(
             Component.For<IPaddleOcrEngine>().Forward<IInitWithContext<NamedValue>>().ImplementedBy<VeltaZa.Backend.OCR.QueuedPaddleOcrEngine>().LifestyleSingleton(),
             Component.For<VeltaZa.Backend.OCR.StorageManager>().LifestyleSingleton());

@@ -23,7 +23,7 @@ internal class StartupInitModule : PriravioModule
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         base.ConfigureServices(context);
-        var container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
+        var container = ServiceLookupHelper.GetSingletonInstanceOrNull<IWindsorContainer>(context.Services);
         container.Register(
             Component.For<IShutdownHandler>().ImplementedBy<ShutdownHandler>().LifestyleSingleton(),
             Component.For<IRuntimeStatisticsProvider>().ImplementedBy<RuntimeStatisticsProvider>().LifestyleSingleton(),

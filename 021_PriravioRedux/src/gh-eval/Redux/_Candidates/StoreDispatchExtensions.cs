@@ -16,12 +16,12 @@ internal static class StoreDispatchExtensions {
 
     public static Task<TState> DispatchAsync<TState>(this IAsyncStore<TState> store, IServiceScope scope, object action)
         where TState : class, new() {
-        return store.eval_p4(action, ServiceLookupHelper.eval_b<IDispatcher>(scope), default(CancellationToken));
+        return store.eval_p4(action, ServiceLookupHelper.GetRequiredService<IDispatcher>(scope), default(CancellationToken));
     }
 
     public static Task<TState> DispatchAsync<TState, TAction>(this IAsyncStore<TState> store, IServiceScope scope, TAction action)
         where TState : class, new() where TAction : IScopedDispatchAction {
-        return store.eval_p3(action, ServiceLookupHelper.eval_b<IDispatcher>(scope), default(CancellationToken));
+        return store.eval_p3(action, ServiceLookupHelper.GetRequiredService<IDispatcher>(scope), default(CancellationToken));
     }
 
     public static Task<TState> DispatchAsync<TState>(this IAsyncStore<TState> store, IServiceProvider services, object action)

@@ -16,7 +16,7 @@ internal abstract class ApplicationServiceBase : IApplicationService, IRemoteSer
 
    public ApplicationServiceBase(IServiceProvider serviceProvider) {
       this.serviceProvider = serviceProvider;
-      localizer = serviceProvider.GetRequiredService<ILocalizerFactory>().CreateLocalizer(Culture.eval_a(), GetType());
+      localizer = serviceProvider.GetRequiredService<ILocalizerFactory>().CreateLocalizer(Culture.GetCurrent(), GetType());
       h = serviceProvider.GetRequiredService<IObjectMapper>();
    }
 

@@ -9,7 +9,7 @@ class Localizer<T> : ILocalizer<T>
 
 	public Localizer(ILocalizerFactory factory)
 	{
-		_localizer = factory.CreateLocalizer(Culture.eval_a(), typeof(T));
+		_localizer = factory.CreateLocalizer(Culture.GetCurrent(), typeof(T));
 	}
 
 	public string Text(string format, params object[] arguments)

@@ -129,7 +129,7 @@ namespace VeltaZa.Common.QueryLanguage
 
         public bool IsSimple()
         {
-            return !SequenceExtensions.eval_a(Terms, 1);
+            return !SequenceExtensions.HasAtMost(Terms, 1);
         }
 
         public IEnumerator<HandlerBinding<ParsedQueryExpression>> GetEnumerator()

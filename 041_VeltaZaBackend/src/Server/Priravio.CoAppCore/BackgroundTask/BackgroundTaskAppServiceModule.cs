@@ -21,7 +21,7 @@ internal class BackgroundTaskAppServiceModule : PriravioModule
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         base.ConfigureServices(context);
-        var container = _container = ServiceLookupHelper.eval_a<IWindsorContainer>(context.Services);
+        var container = _container = ServiceLookupHelper.GetSingletonInstanceOrNull<IWindsorContainer>(context.Services);
         container.Register(
             Component.For<IBackgroundTaskManager>().UsingFactoryMethod(kernel => kernel.Resolve<TaskRunner>(), managedExternally: true).LifestyleSingleton(),
             Component.For<IEventBus>().ImplementedBy<EventBus>().LifestyleSingleton(),

@@ -23,7 +23,7 @@ internal class StartupServiceRegistration
     public static void Registrar(IServiceCollection services, IConfiguration configuration, IHostEnvironment environment)
     {
         services.AddHostedService<StartupHostedService>();
-        WindsorContainer windsorContainer = (WindsorContainer)ServiceLookupHelper.eval_a<IWindsorContainer>(services);
+        WindsorContainer windsorContainer = (WindsorContainer)ServiceLookupHelper.GetSingletonInstanceOrNull<IWindsorContainer>(services);
 
         windsorContainer.Register(
             WindsorRegistrationDefaults.LifestyleScoped<IServiceScopeContext>(a<IServiceScopeContext>().ImplementedBy<ServiceScopeContext>()),
@@ -54,12 +54,12 @@ internal class StartupServiceRegistration
 #if PENDING_PARTS
             StateStoreRegistrations.c<IAlwaysReportedStartupCheck, gh_eval_bb1>().LifestyleSingleton(),
 #endif
-            StateStoreRegistrations.eval_b<Install>(),
-            StateStoreRegistrations.eval_b<Subscription>(),
+            StateStoreRegistrations.Transient<Install>(),
+            StateStoreRegistrations.Transient<Subscription>(),
             a<HubMessenger>().LifestyleSingleton(),
-            StateStoreRegistrations.eval_d<PerformanceSettingState>(),
-            StateStoreRegistrations.eval_b<PerformanceSettingState, PerformanceSettingStore>(),
-            WindsorRegistrationDefaults.LifestyleScoped<PerformanceModeManager>(StateStoreRegistrations.eval_e<PerformanceSettingState, PerformanceModeManager>().Forward<IPerformanceModeManager>()),
+            StateStoreRegistrations.Store<PerformanceSettingState>(),
+            StateStoreRegistrations.StateLoader<PerformanceSettingState, PerformanceSettingStore>(),
+            WindsorRegistrationDefaults.LifestyleScoped<PerformanceModeManager>(StateStoreRegistrations.StateHandler<PerformanceSettingState, PerformanceModeManager>().Forward<IPerformanceModeManager>()),
 #if PENDING_PARTS
             StateStoreRegistrations.eval_f<gh_eval_b6, gh_eval_oc>(),
 #endif

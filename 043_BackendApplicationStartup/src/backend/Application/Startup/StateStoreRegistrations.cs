@@ -10,7 +10,7 @@ internal static class StateStoreRegistrations
     /// <summary>
     /// The store of <typeparamref name="TState"/> (one for the program) with the reducer groups of the state's assembly.
     /// </summary>
-    public static IRegistration eval_d<TState>() where TState : class, new()
+    public static IRegistration Store<TState>() where TState : class, new()
     {
         return new Registrations(
             Component.For<IStore<TState>, IAsyncStore<TState>>().ImplementedBy<AsyncStore<TState>>().LifestyleSingleton(),
@@ -20,7 +20,7 @@ internal static class StateStoreRegistrations
     /// <summary>
     /// The provider that loads (and saves) the state of the store, in the scope of its caller.
     /// </summary>
-    public static ComponentRegistration<IStateLoader<TState>> eval_b<TState, TProvider>() where TProvider : class, IStateLoader<TState>
+    public static ComponentRegistration<IStateLoader<TState>> StateLoader<TState, TProvider>() where TProvider : class, IStateLoader<TState>
     {
         return Component.For<IStateLoader<TState>, TProvider>().ImplementedBy<TProvider>().LifestyleMsScoped();
     }
@@ -28,7 +28,7 @@ internal static class StateStoreRegistrations
     /// <summary>
     /// A component the startup hands on as it is.
     /// </summary>
-    public static ComponentRegistration<T> eval_b<T>() where T : class
+    public static ComponentRegistration<T> Transient<T>() where T : class
     {
         return Component.For<T>().LifestyleTransient();
     }
@@ -36,7 +36,7 @@ internal static class StateStoreRegistrations
     /// <summary>
     /// The state handler of the store of <typeparamref name="TState"/>.
     /// </summary>
-    public static ComponentRegistration<THandler> eval_e<TState, THandler>() where TState : class, new() where THandler : AsyncStoreAccessor<TState>
+    public static ComponentRegistration<THandler> StateHandler<TState, THandler>() where TState : class, new() where THandler : AsyncStoreAccessor<TState>
     {
         return Component.For<THandler>();
     }

@@ -19,10 +19,10 @@ internal class BucketListSegment<T> : IList<T>, IList {
 
         this.mode = mode;
         position = startIndex;
-        eval_d = startIndex;
-        eval_e = count;
+        StartIndex = startIndex;
+        SegmentLength = count;
         int length = bucket.Count;
-        eval_f = bucket;
+        Bucket = bucket;
         bucketLength = length;
         if (startIndex >= length) {
             throw new System.ArgumentOutOfRangeException(nameof(startIndex));
@@ -43,7 +43,7 @@ internal class BucketListSegment<T> : IList<T>, IList {
 
     /// <inheritdoc />
     public IEnumerator<T> GetEnumerator() {
-        return new ListSegmentEnumerator<T>(eval_f, eval_d, eval_a());
+        return new ListSegmentEnumerator<T>(Bucket, StartIndex, GetCount());
     }
 
     #endregion
@@ -61,16 +61,16 @@ internal class BucketListSegment<T> : IList<T>, IList {
 
     /// <inheritdoc />
     public void Add(T item) {
-        eval_f[position] = item;
+        Bucket[position] = item;
         position++;
     }
 
     /// <inheritdoc />
     public void Clear() {
-        int end = mode == BucketCountMode.b ? eval_a() : eval_d + eval_a();
-        int index = eval_d;
+        int end = mode == BucketCountMode.b ? GetCount() : StartIndex + GetCount();
+        int index = StartIndex;
         while (index < end) {
-            eval_f[index] = default;
+            Bucket[index] = default;
             index++;
         }
     }
@@ -82,11 +82,11 @@ internal class BucketListSegment<T> : IList<T>, IList {
 
     /// <inheritdoc />
     public void CopyTo(T[] array, int arrayIndex) {
-        eval_a(array, arrayIndex);
+        CopyToCore(array, arrayIndex);
     }
 
     /// <inheritdoc />
-    public int Count => eval_a();
+    public int Count => GetCount();
 
     /// <inheritdoc />
     public bool IsReadOnly => false;
@@ -102,11 +102,11 @@ internal class BucketListSegment<T> : IList<T>, IList {
 
     /// <inheritdoc />
     public int IndexOf(T item) {
-        if (eval_d != 0 || span != eval_f.Count) {
-            return SequenceExtensions.eval_a<T>(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(eval_f, eval_d), eval_e),
+        if (StartIndex != 0 || span != Bucket.Count) {
+            return SequenceExtensions.FindIndex<T>(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(Bucket, StartIndex), SegmentLength),
                 element => EqualityComparer<T>.Default.Equals(element, item));
         } else {
-            return eval_f.IndexOf(item);
+            return Bucket.IndexOf(item);
         }
     }
 
@@ -121,10 +121,10 @@ internal class BucketListSegment<T> : IList<T>, IList {
         }
 
         if (index < position) {
-            SequenceExtensions.eval_a<T>(eval_f, index, eval_f, (index + 1), (position - index));
+            SequenceExtensions.Copy<T>(Bucket, index, Bucket, (index + 1), (position - index));
         }
 
-        eval_f[index] = item;
+        Bucket[index] = item;
         position++;
     }
 
@@ -135,8 +135,8 @@ internal class BucketListSegment<T> : IList<T>, IList {
 
     /// <inheritdoc />
     public T this[int index] {
-        get => eval_f[(eval_d + index)];
-        set => eval_f[(eval_d + index)] = value;
+        get => Bucket[(StartIndex + index)];
+        set => Bucket[(StartIndex + index)] = value;
     }
 
     #endregion
@@ -158,7 +158,7 @@ internal class BucketListSegment<T> : IList<T>, IList {
 
     public int Add(object value) {
         int num = position;
-        eval_f[position] = (T) value;
+        Bucket[position] = (T) value;
         position++;
         return num;
     }
@@ -168,11 +168,11 @@ internal class BucketListSegment<T> : IList<T>, IList {
     }
 
     public int IndexOf(object value) {
-        if (eval_d != 0 || span != eval_f.Count) {
-            return SequenceExtensions.eval_a<T>(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(eval_f, eval_d), eval_e),
+        if (StartIndex != 0 || span != Bucket.Count) {
+            return SequenceExtensions.FindIndex<T>(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(Bucket, StartIndex), SegmentLength),
                 element => object.Equals(element, value));
         } else {
-            return eval_f.IndexOf((T) value);
+            return Bucket.IndexOf((T) value);
         }
     }
 
@@ -188,19 +188,19 @@ internal class BucketListSegment<T> : IList<T>, IList {
     }
 
     object IList.this[int index] {
-        get => eval_f[(eval_d + index)];
-        set => eval_f[(eval_d + index)] = (T) value;
+        get => Bucket[(StartIndex + index)];
+        set => Bucket[(StartIndex + index)] = (T) value;
     }
 
     #endregion
 
     #region 扩展函数（其中元素可添加或移动）
-    public void eval_a(System.Collections.Generic.IEnumerable<T> collection)
+    public void AddRange(System.Collections.Generic.IEnumerable<T> collection)
     {
-        eval_a(position, collection);
+        InsertRange(position, collection);
     }
 
-    public void eval_a(int index, System.Collections.Generic.IEnumerable<T> collection)
+    public void InsertRange(int index, System.Collections.Generic.IEnumerable<T> collection)
     {
         if (collection == null)
         {
@@ -221,10 +221,10 @@ internal class BucketListSegment<T> : IList<T>, IList {
         {
             if (index < position)
             {
-                SequenceExtensions.eval_a<T>(eval_f, index, eval_f, (index + list.Count), (position - index));
+                SequenceExtensions.Copy<T>(Bucket, index, Bucket, (index + list.Count), (position - index));
             }
 
-            SequenceExtensions.eval_a<T>(list, 0, eval_f, index, list.Count);
+            SequenceExtensions.Copy<T>(list, 0, Bucket, index, list.Count);
             position += list.Count;
             return;
         }
@@ -253,20 +253,20 @@ internal class BucketListSegment<T> : IList<T>, IList {
     #region solidarity
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
         
-    protected int eval_a()
+    protected int GetCount()
     {
         if (mode == BucketCountMode.b)
         {
             return position;
         }
 
-        return eval_e;
+        return SegmentLength;
     }
 
-    protected void eval_a(T[] array, int arrayIndex)
+    protected void CopyToCore(T[] array, int arrayIndex)
     {
-        int length = System.Math.Min(array.Length, eval_a());
-        SequenceExtensions.eval_a<T>(eval_f, eval_d, array, arrayIndex, length);
+        int length = System.Math.Min(array.Length, GetCount());
+        SequenceExtensions.Copy<T>(Bucket, StartIndex, array, arrayIndex, length);
     }
 
     #endregion
@@ -281,16 +281,16 @@ internal class BucketListSegment<T> : IList<T>, IList {
     /// <summary>
     /// 当前容器整体切片的 起始位置
     /// </summary>
-    protected int eval_d;
+    protected int StartIndex;
     /// <summary>
     /// 当前容器整体切片的 总长度
     /// </summary>
-    protected int eval_e;
+    protected int SegmentLength;
 
     /// <summary>
     /// 多个 BucketListSegment 共用的一个<see cref="System.Array"/>对象
     /// </summary>
-    protected internal System.Collections.Generic.IList<T> eval_f;
+    protected internal System.Collections.Generic.IList<T> Bucket;
 
     private int bucketLength;
     #endregion

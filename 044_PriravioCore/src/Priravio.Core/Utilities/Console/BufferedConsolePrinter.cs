@@ -4,10 +4,10 @@ internal abstract partial class PriravioLoggerBase : ILogContext, ILogWriter
 	int indentLevel;
 	ILogWriter target;
 
-	public abstract void eval_fq(int indent, string text);
-	public abstract void eval_fr(int indent, string format, params object[] args);
-	public abstract void eval_fs(int indent, string text);
-	public abstract void eval_ft(int indent, string format, params object[] args);
+	public abstract void WriteCore(int indent, string text);
+	public abstract void WriteCore(int indent, string format, params object[] args);
+	public abstract void WriteLineCore(int indent, string text);
+	public abstract void WriteLineCore(int indent, string format, params object[] args);
 
 	protected PriravioLoggerBase(string name = null, int? indentLevel = default)
 	{
@@ -15,13 +15,13 @@ internal abstract partial class PriravioLoggerBase : ILogContext, ILogWriter
 		this.indentLevel = indentLevel.GetValueOrDefault();
 	}
 
-	public virtual void eval_a(string name, int indentLevel)
+	public virtual void Configure(string name, int indentLevel)
 	{
 		this.name = name;
 		this.indentLevel = indentLevel;
 	}
 
-	public virtual void eval_f1(int indent, string text)
+	public virtual void Write(int indent, string text)
 	{
 		if (text == null)
 		{
@@ -30,23 +30,23 @@ internal abstract partial class PriravioLoggerBase : ILogContext, ILogWriter
 
 		if (target != null)
 		{
-			target.eval_f1(indent, text);
+			target.Write(indent, text);
 			return;
 		}
-		eval_fq(indent, text);
+		WriteCore(indent, text);
 	}
 
-	public virtual void eval_f2(int indent, string format, params object[] args)
+	public virtual void Write(int indent, string format, params object[] args)
 	{
 		if (target != null)
 		{
-			target.eval_f2(indent, format, args);
+			target.Write(indent, format, args);
 			return;
 		}
-		eval_fr(indent, format, args);
+		WriteCore(indent, format, args);
 	}
 
-	public virtual void eval_f3(int indent, string text)
+	public virtual void WriteLine(int indent, string text)
 	{
 		if (text == null)
 		{
@@ -55,20 +55,20 @@ internal abstract partial class PriravioLoggerBase : ILogContext, ILogWriter
 
 		if (target != null)
 		{
-			target.eval_f3(indent, text);
+			target.WriteLine(indent, text);
 			return;
 		}
-		eval_fs(indent, text);
+		WriteLineCore(indent, text);
 	}
 
-	public virtual void eval_f4(int indent, string format, params object[] args)
+	public virtual void WriteLine(int indent, string format, params object[] args)
 	{
 		if (target != null)
 		{
-			target.eval_f4(indent, format, args);
+			target.WriteLine(indent, format, args);
 			return;
 		}
-		eval_ft(indent, format, args);
+		WriteLineCore(indent, format, args);
 	}
 
 	public virtual void fv(object value)
@@ -77,35 +77,35 @@ internal abstract partial class PriravioLoggerBase : ILogContext, ILogWriter
 		{
 			return;
 		}
-		eval_f1(indentLevel, value.ToString());
+		Write(indentLevel, value.ToString());
 	}
 
 	public virtual void fw(string text)
 	{
-		eval_f1(indentLevel, text);
+		Write(indentLevel, text);
 	}
 
 	public virtual void fx(string format, params object[] args)
 	{
-		eval_f2(indentLevel, format, args);
+		Write(indentLevel, format, args);
 	}
 
-	public virtual void eval_fy(object value)
+	public virtual void WriteLine(object value)
 	{
 		if (value == null)
 		{
 			return;
 		}
-		eval_f3(indentLevel, value.ToString());
+		WriteLine(indentLevel, value.ToString());
 	}
 
-	public virtual void eval_fz(string text)
+	public virtual void WriteLine(string text)
 	{
-		eval_f3(indentLevel, text);
+		WriteLine(indentLevel, text);
 	}
 
-	public virtual void eval_f0(string format, params object[] args)
+	public virtual void WriteLine(string format, params object[] args)
 	{
-		eval_f4(indentLevel, format, args);
+		WriteLine(indentLevel, format, args);
 	}
 }

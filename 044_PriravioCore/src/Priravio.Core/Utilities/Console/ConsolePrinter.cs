@@ -5,33 +5,33 @@ internal class PriravioConsoleLogger : PriravioLoggerBase
 	{
 	}
 
-	public override void eval_fq(int indent, string text)
+	public override void WriteCore(int indent, string text)
 	{
 		if (text == null)
 		{
 			return;
 		}
 
-		System.Console.Write(PriravioLoggerBase.eval_a(indent) + text);
+		System.Console.Write(PriravioLoggerBase.GetIndentPrefix(indent) + text);
 	}
 
-	public override void eval_fr(int indent, string format, params object[] args)
+	public override void WriteCore(int indent, string format, params object[] args)
 	{
-		System.Console.Write(PriravioLoggerBase.eval_a(indent) + string.Format(format, args));
+		System.Console.Write(PriravioLoggerBase.GetIndentPrefix(indent) + string.Format(format, args));
 	}
 
-	public override void eval_fs(int indent, string text)
+	public override void WriteLineCore(int indent, string text)
 	{
 		if (text == null)
 		{
 			return;
 		}
 
-		System.Console.WriteLine(PriravioLoggerBase.eval_a(indent) + text);
+		System.Console.WriteLine(PriravioLoggerBase.GetIndentPrefix(indent) + text);
 	}
 
-	public override void eval_ft(int indent, string format, params object[] args)
+	public override void WriteLineCore(int indent, string format, params object[] args)
 	{
-		System.Console.WriteLine(PriravioLoggerBase.eval_a(indent) + string.Format(format, args));
+		System.Console.WriteLine(PriravioLoggerBase.GetIndentPrefix(indent) + string.Format(format, args));
 	}
 }

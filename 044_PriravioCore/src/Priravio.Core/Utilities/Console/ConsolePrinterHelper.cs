@@ -3,12 +3,12 @@ using Priravio.Scripting.Runtime;
 
 internal abstract partial class PriravioLoggerBase
 {
-	protected static string eval_a(int indent)
+	protected static string GetIndentPrefix(int indent)
 	{
 		return Indentation.Prefix(indent);
 	}
 
-	public System.IDisposable eval_f5(PriravioHook context = null)
+	public System.IDisposable Indent(PriravioHook context = null)
 	{
 		indentLevel++;
 
@@ -20,12 +20,12 @@ internal abstract partial class PriravioLoggerBase
 		indentLevel--;
 	}
 
-	public System.IDisposable eval_f6()
+	public System.IDisposable Suppress()
 	{
-		return this.eval_f7(NullPriravioLogger.Instance);
+		return this.Redirect(NullPriravioLogger.Instance);
 	}
 
-	public System.IDisposable eval_f7(ILogWriter redirect)
+	public System.IDisposable Redirect(ILogWriter redirect)
 	{
 		var scope = new RedirectScope();
 		scope.Owner = this;

@@ -3,7 +3,7 @@ using Priravio.Scripting.Runtime;
 
 internal abstract partial class PriravioLoggerBase
 {
-	public BufferedPriravioLogger eval_f8()
+	public BufferedPriravioLogger BeginParagraph()
 	{
 		var state = new ParagraphState();
 		state.Owner = this;
@@ -20,7 +20,7 @@ internal abstract partial class PriravioLoggerBase
 	}
 
 	[System.Obsolete]
-	public BufferedPriravioLogger eval_a(PriravioHook context = null)
+	public BufferedPriravioLogger OpenParagraph(PriravioHook context = null)
 	{
 		if (target != null)
 		{
@@ -53,7 +53,7 @@ internal abstract partial class PriravioLoggerBase
 
 			if (flush)
 			{
-				Owner.eval_f1(IndentLevel, buffer.ToString());
+				Owner.Write(IndentLevel, buffer.ToString());
 			}
 		}
 	}

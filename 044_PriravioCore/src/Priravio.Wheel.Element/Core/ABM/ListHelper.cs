@@ -7,7 +7,7 @@ using System.Collections.Generic;
 internal static class ListHelper
 {
     /// <summary>The index of the first item of <paramref name="list"/> that matches, or -1.</summary>
-    public static int eval_a<T>(IList<T> list, Predicate<T> match)
+    public static int FindIndex<T>(IList<T> list, Predicate<T> match)
     {
         ArgumentNullException.ThrowIfNull(list, "list");
         ArgumentNullException.ThrowIfNull(match, "match");

@@ -28,7 +28,7 @@ internal static class SequenceExtensions
         return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(source, converter));
     }
 
-    public static bool eval_a<T>(this IEnumerable<T> source, int maximum)
+    public static bool HasAtMost<T>(this IEnumerable<T> source, int maximum)
     {
         int seen = 0;
         using (IEnumerator<T> enumerator = source.GetEnumerator())
@@ -59,7 +59,7 @@ internal static class SequenceExtensions
         }
     }
 
-    public static void eval_a<T>(IList<T> source, int sourceIndex, IList<T> destination, int destinationIndex, int length)
+    public static void Copy<T>(IList<T> source, int sourceIndex, IList<T> destination, int destinationIndex, int length)
     {
         int count = source.Count;
         T[] destinationArray = GetUnderlyingArray(destination);
@@ -112,7 +112,7 @@ internal static class SequenceExtensions
         BucketListSegment<T> nested;
         while ((nested = inner as BucketListSegment<T>) != null)
         {
-            inner = nested.eval_f;
+            inner = nested.Bucket;
         }
         return inner as T[];
     }
@@ -137,7 +137,7 @@ internal static class SequenceExtensions
         return list;
     }
 
-    public static int eval_a<T>(this IEnumerable<T> source, Predicate<T> match)
+    public static int FindIndex<T>(this IEnumerable<T> source, Predicate<T> match)
     {
         int index = 0;
         using (IEnumerator<T> enumerator = source.GetEnumerator())
@@ -186,7 +186,7 @@ internal static class SequenceExtensions
 
     public static void AddOrReplace<T>(this IList<T> list, Predicate<T> match, T item, int insertIndex)
     {
-        int index = ListHelper.eval_a(list, match);
+        int index = ListHelper.FindIndex(list, match);
         if (index != -1)
         {
             list[index] = item;

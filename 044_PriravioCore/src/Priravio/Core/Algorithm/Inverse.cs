@@ -153,7 +153,7 @@ namespace Priravio.Core.Algorithm
                 {
                     return value;
                 }
-                return eval_f[eval_d + index];
+                return Bucket[StartIndex + index];
             }
             set
             {
@@ -179,9 +179,9 @@ namespace Priravio.Core.Algorithm
         {
             if (dictionary != null && dictionary.Count != 0)
             {
-                return new ListSegmentEnumerator<T>(this, 0, eval_a());
+                return new ListSegmentEnumerator<T>(this, 0, GetCount());
             }
-            return new ListSegmentEnumerator<T>(eval_f, eval_d, eval_a());
+            return new ListSegmentEnumerator<T>(Bucket, StartIndex, GetCount());
         }
     }
 }

@@ -85,7 +85,7 @@ namespace Priravio.Core
         private void CopyToArray(T[] array, int arrayIndex)
         {
             int count = Math.Min(array.Length, _count);
-            Bottleneck.eval_a(_bucket, _offset, array, arrayIndex, count);
+            Bottleneck.Copy(_bucket, _offset, array, arrayIndex, count);
         }
 
         public bool Remove(T item)
@@ -142,7 +142,7 @@ namespace Priravio.Core
         {
             if (_offset != 0 || _length != _bucket.Count)
             {
-                return Bottleneck.eval_a(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(_bucket, _offset), _count), e => { return Equals(e, item); });
+                return Bottleneck.FindIndex(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(_bucket, _offset), _count), e => { return Equals(e, item); });
             }
 
             return this._bucket.IndexOf(item);
@@ -152,7 +152,7 @@ namespace Priravio.Core
         {
             if (_offset != 0 || _length != _bucket.Count)
             {
-                return Bottleneck.eval_a(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(_bucket, _offset), _count), e => { return Equals(e, value); });
+                return Bottleneck.FindIndex(System.Linq.Enumerable.Take(System.Linq.Enumerable.Skip(_bucket, _offset), _count), e => { return Equals(e, value); });
             }
 
             return this._bucket.IndexOf((T)value);

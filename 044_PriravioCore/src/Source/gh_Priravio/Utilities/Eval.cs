@@ -35,7 +35,7 @@ internal static class Eval
 
         IEnumerable<TItem> Selector(TItem item)
         {
-            var types = AttributeTypeResolver.eval_a(typeSelector(item));
+            var types = AttributeTypeResolver.GetDependedTypes(typeSelector(item));
 
             if (!ignoreMissing)
             {

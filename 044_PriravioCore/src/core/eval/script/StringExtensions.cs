@@ -284,7 +284,7 @@ internal static class StringExtensions
 
 		System.Reflection.PropertyInfo[] properties;
 		System.Reflection.FieldInfo[] fields;
-		TypeInfoEntry typeInfo = TypeInfoCache<T>.eval_g;
+		TypeInfoEntry typeInfo = TypeInfoCache<T>.Entry;
 		if (typeInfo.a == TypeMetadataRegistry.ObjectType)
 		{
 			System.Type type = source.GetType();
@@ -293,8 +293,8 @@ internal static class StringExtensions
 		}
 		else
 		{
-			properties = typeInfo.eval_c;
-			fields = typeInfo.eval_e;
+			properties = typeInfo.AllProperties;
+			fields = typeInfo.Fields;
 		}
 
 		System.Text.StringBuilder builder = new System.Text.StringBuilder(template);

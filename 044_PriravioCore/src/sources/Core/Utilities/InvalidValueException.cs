@@ -8,9 +8,9 @@ internal static class ArgumentQuoting
 
 	internal static void AppendArgument(ref PooledStringBuilder builder, string argument)
     {
-		if (builder.eval_i() != 0)
+		if (builder.GetLength() != 0)
 		{
-			builder.eval_e(' ');
+			builder.Append(' ');
 		}
 
 		if (argument.Length != 0 && ContainsNoWhitespaceOrQuotes(argument))
@@ -19,7 +19,7 @@ internal static class ArgumentQuoting
 			return;
 		}
 
-		builder.eval_e(Quote);
+		builder.Append(Quote);
 		int index = 0;
 		while (index < argument.Length)
 		{
@@ -35,30 +35,30 @@ internal static class ArgumentQuoting
 
 				if (index == argument.Length)
 				{
-					builder.eval_c(Backslash, backslashCount * 2);
+					builder.Append(Backslash, backslashCount * 2);
 				}
 				else if (argument[index] == Quote)
 				{
-					builder.eval_c(Backslash, backslashCount * 2 + 1);
-					builder.eval_e(Quote);
+					builder.Append(Backslash, backslashCount * 2 + 1);
+					builder.Append(Quote);
 					index++;
 				}
 				else
 				{
-					builder.eval_c(Backslash, backslashCount);
+					builder.Append(Backslash, backslashCount);
 				}
 			}
 			else if (c == Quote)
 			{
-				builder.eval_e(Backslash);
-				builder.eval_e(Quote);
+				builder.Append(Backslash);
+				builder.Append(Quote);
 			}
 			else
 			{
-				builder.eval_e(c);
+				builder.Append(c);
 			}
 		}
-		builder.eval_e(Quote);
+		builder.Append(Quote);
 	}
 
     private static bool ContainsNoWhitespaceOrQuotes(string value)

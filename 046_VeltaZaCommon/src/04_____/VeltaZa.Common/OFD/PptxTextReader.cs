@@ -31,7 +31,7 @@ namespace NPOI_Comm
                     while (enumerator.MoveNext())
                     {
                         string current = enumerator.Current;
-                        collector.eval_c(current);
+                        collector.Append(current);
                     }
                 }
             }

@@ -57,7 +57,7 @@ class PaddleOcrTextRecognizer : ITextRecognizer, IInitWithContext<NamedValue>, I
         };
     }
 
-    public static bool eval_d()
+    public static bool IsPlatformSupported()
     {
         return IsSupportedPlatform();
     }
@@ -79,7 +79,7 @@ class PaddleOcrTextRecognizer : ITextRecognizer, IInitWithContext<NamedValue>, I
         return RuntimeInformation.IsOSPlatform(OSPlatform.Linux);
     }
 
-    public static bool eval_b()
+    public static bool IsAvxSupported()
     {
         return System.Runtime.Intrinsics.X86.Avx.IsSupported;
     }

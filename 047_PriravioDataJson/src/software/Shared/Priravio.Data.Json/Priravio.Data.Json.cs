@@ -80,7 +80,7 @@ internal sealed class CamelCaseContractResolver : JsonProxyContractResolver
             }
 
             char c = char.ToLower(value[index], CultureInfo.InvariantCulture);
-            stringBuilder.eval_e(c);
+            stringBuilder.Append(c);
         }
 
         return stringBuilder.ToString();
@@ -175,7 +175,7 @@ internal sealed class JsonCollectionUserType<T> : IUserType where T : ICollectio
             return null;
         }
 
-        return eval_am8.eval_b(source);
+        return eval_am8.DeepCopy(source);
     }
 
     public object Replace(object original, object target, object owner)

@@ -19,7 +19,7 @@ internal abstract class FileSystemApiControllerBase : AppControllerBase
 
     protected LocalizedString a(string text)
     {
-        localizer ??= Services.GetRequiredService<ILocalizerFactory>().CreateLocalizer(Culture.eval_a(), GetType());
+        localizer ??= Services.GetRequiredService<ILocalizerFactory>().CreateLocalizer(Culture.GetCurrent(), GetType());
         var value = localizer.GetString(text);
         return new LocalizedString(text, value ?? text, value == null);
     }
@@ -36,6 +36,6 @@ internal abstract class FileSystemApiControllerBase : AppControllerBase
 
     protected IServiceScopeContext GetServiceContext()
     {
-        return (HttpContext?.RequestServices ?? Services).eval_a();
+        return (HttpContext?.RequestServices ?? Services).GetServiceScopeContext();
     }
 }

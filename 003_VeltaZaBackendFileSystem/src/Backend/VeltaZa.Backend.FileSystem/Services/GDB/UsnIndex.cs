@@ -155,7 +155,7 @@ internal partial class UsnIndex : IDisposable
       {
          if (!_firstDatabase.Task.IsCompleted)
          {
-            gh_eval_wr.eval_a(_firstDatabase, ex);
+            gh_eval_wr.TrySetException(_firstDatabase, ex);
          }
 
          throw;
@@ -196,7 +196,7 @@ internal partial class UsnIndex : IDisposable
    {
       entry.eval_a = version;
       using var scope = _scopeFactory.CreateScope();
-      var store = ServiceLookupHelper.eval_b<LastModifierTask>(scope);
+      var store = ServiceLookupHelper.GetRequiredService<LastModifierTask>(scope);
       var command = new NtfsDatabaseStateHolder();
       command.SetState(version);
       await store.SaveVersionAsync(command);

@@ -13,6 +13,6 @@ internal interface IStartupCheck : IPostStartupCheck
 
     async Task<IEnumerable<StartupCheckItem>> IPostStartupCheck.CheckAsync(IServiceScopeContext context)
     {
-        return await GetInvalidIndexReport(new ServiceProviderIocResolver(context.eval_gg()));
+        return await GetInvalidIndexReport(new ServiceProviderIocResolver(context.GetServiceProvider()));
     }
 }

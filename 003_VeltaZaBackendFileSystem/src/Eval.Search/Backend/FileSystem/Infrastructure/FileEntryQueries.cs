@@ -38,7 +38,7 @@ internal class FileEntryQueries
 
     public IQueryable<EntityFileSystem> WhereUnderDirectory(IQueryable<EntityFileSystem> query, string directory)
     {
-        var directoryLike = pathHelper.eval_bc(directory);
+        var directoryLike = pathHelper.UnderDirectoryPattern(directory);
         return query.Where(change => change.Path.StartsWith(directoryLike));
     }
 
@@ -88,7 +88,7 @@ internal class FileEntryQueries
             query = query.Where(filter);
         }
 
-        var directoryLike = helper.eval_bc(directory);
+        var directoryLike = helper.UnderDirectoryPattern(directory);
         return query.Where(x => x.Directory.StartsWith(directoryLike));
     }
 
@@ -177,7 +177,7 @@ internal class FileEntryQueries
         }
 
         var orderBy = paggingClause ? "" : "order by length(a.Id) desc,a.Id";
-        var directoryLike = pathHelper.eval_bc(directory);
+        var directoryLike = pathHelper.UnderDirectoryPattern(directory);
 
         if (lastFileId is null)
         {

@@ -69,7 +69,7 @@ internal partial class VolumeService(OsVolumeStore A_0, IDispatcher A_1, Microso
         var root = Path.GetPathRoot(A_0);
         return GetState()
             .Volumes
-            .FirstOrDefault(new Func<VolumeInfo, bool>((item) => FilePathHelper.eval_b(item.Name, root) == 0));
+            .FirstOrDefault(new Func<VolumeInfo, bool>((item) => FilePathHelper.ComparePaths(item.Name, root) == 0));
     }
 
     public VolumeInfo[] a() => GetState().Volumes.Where(item => item.IsReady() && item.DriveFormat.ToUpper() == "NTFS").ToArray();

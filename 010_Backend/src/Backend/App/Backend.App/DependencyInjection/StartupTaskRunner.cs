@@ -9,8 +9,8 @@ internal class StartupTaskRunner : IAsyncInitService
 {
     public async Task InitAsync(IServiceScopeContext context)
     {
-        var startupContext = context.eval_b<IStartupContext>();
-        foreach (var task in Eval.TopologicalSort(context.eval_a<IStartupTask>(), x => x.GetType()))
+        var startupContext = context.GetRequiredService<IStartupContext>();
+        foreach (var task in Eval.TopologicalSort(context.GetServices<IStartupTask>(), x => x.GetType()))
         {
             await task.ExecuteAsync(startupContext);
         }

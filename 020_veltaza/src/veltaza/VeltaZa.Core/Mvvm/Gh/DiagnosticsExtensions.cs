@@ -9,12 +9,12 @@ namespace Priravio
     {
         public static IDiagnostics GetDiagnostics<T>(this IServiceScopeContext services, T owner)
         {
-            return ServiceScopeContextExtensions.eval_b<IDiagnosticsProvider>(services).CreateDiagnostics(owner);
+            return ServiceScopeContextExtensions.GetRequiredService<IDiagnosticsProvider>(services).CreateDiagnostics(owner);
         }
 
         public static IDiagnostics GetDiagnostics<T>(this IServiceScopeContext services, T owner, string name)
         {
-            return ServiceScopeContextExtensions.eval_b<IDiagnosticsProvider>(services).CreateDiagnostics(owner, name);
+            return ServiceScopeContextExtensions.GetRequiredService<IDiagnosticsProvider>(services).CreateDiagnostics(owner, name);
         }
 
         public static TraceObject CreateTraceObject(IDiagnostics diagnostics)
@@ -96,18 +96,18 @@ namespace Priravio
 
         internal static ILogger CreateLogger(Type type, ILoggerFactory factory)
         {
-            return LoggerHelper.eval_a(type, factory);
+            return LoggerHelper.CreateLogger(type, factory);
         }
 
         internal static ILogger<T> CreateLogger<T>(ILoggerFactory factory)
         {
-            return LoggerHelper.eval_a<T>(factory);
+            return LoggerHelper.CreateLogger<T>(factory);
         }
 
         internal static ILogger<T> CreateLogger<T>(ILoggerFactory factory, string name)
         {
-            var categoryName = $"{LoggerHelper.eval_a<T>()}_{name}";
-            return LoggerHelper.eval_a<T>(factory, categoryName);
+            var categoryName = $"{LoggerHelper.GetCategoryName<T>()}_{name}";
+            return LoggerHelper.CreateLogger<T>(factory, categoryName);
         }
 
         public static string CreateUniqueName(Type type)

@@ -75,12 +75,12 @@ internal class StartupInitializeManager : IStartupInitializeManager
 			{
 				var ret = await this.StartupAsync((ICancellationCheck)sender, e);
 				this.Global = ret;
-				gh_eval_wr.eval_a<TaskErrorAuditLog>(mStartupSource, ret);
+				gh_eval_wr.TrySetResult<TaskErrorAuditLog>(mStartupSource, ret);
 				return ret;
 			}
 			catch (Exception ex)
 			{
-				gh_eval_wr.eval_a<TaskErrorAuditLog>(mStartupSource, ex);
+				gh_eval_wr.TrySetException<TaskErrorAuditLog>(mStartupSource, ex);
 				Logger.LogError(ex, "Error startup application, {Message}", ex.Message);
 				throw;
 			}
@@ -94,7 +94,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		var trace = DiagnosticsExtensions.GetDiagnostics<StartupInitializeManager>(context, this);
 		try
 		{
-			ServiceScopeContextExtensions.eval_b<IStatelessSession>(context);
+			ServiceScopeContextExtensions.GetRequiredService<IStatelessSession>(context);
 			await this.InitializeAsync(scope, context, trace);
 		}
 		catch (Exception ex)
@@ -114,7 +114,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 	{
 		await this.PreInitAsync(context);
 
-		var list = ResolveServices<IInit>(context, "Init", ServiceScopeContextExtensions.eval_a<IInit>(context));
+		var list = ResolveServices<IInit>(context, "Init", ServiceScopeContextExtensions.GetServices<IInit>(context));
 		if (list.Count > 0)
 		{
 			for (int i = 0; i < list.Count; i++)
@@ -128,7 +128,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		}
 
 		await this.InitAsync(context);
-		await this.ProcessInitAsync<NamedValue>(scope, context, DatabaseSessionScopeFactory.eval_b());
+		await this.ProcessInitAsync<NamedValue>(scope, context, DatabaseSessionScopeFactory.CreateRoot());
 		await this.AfterInitAsync(context);
 	}
 
@@ -142,7 +142,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		{
 			span = ((IDiagnosticsProvider)trace).CreateDiagnostics<IInit>(service, "InitAsync");
 			scope = ScopeFactory.CreateScope();
-			context = (IDisposable)ServiceScopeContextExtensions.eval_a(scope);
+			context = (IDisposable)ServiceScopeContextExtensions.GetServiceScopeContext(scope);
 			service.b5((IServiceScopeContext)context);
 		}
 		catch (Exception ex)
@@ -173,7 +173,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 	private async Task InitAsync(IServiceScopeContext context)
 	{
 		var list = ResolveServices<IAsyncInitService>(context, "InitAsync",
-			StartupPhaseHelper.eval_a<IAsyncInitService>(ServiceScopeContextExtensions.eval_a<IAsyncInitService>(context),
+			StartupPhaseHelper.EnumeratePhaseServices<IAsyncInitService>(ServiceScopeContextExtensions.GetServices<IAsyncInitService>(context),
 				InitSub1("InitAsync"), ProcessInitSub1<IAsyncInitService>("InitAsync")));
 		if (list.Count > 0)
 		{
@@ -198,7 +198,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 	private async Task PreInitAsync(IServiceScopeContext context)
 	{
 		var list = ResolveServices<IPreInit>(context, "PreInitAsync",
-			StartupPhaseHelper.eval_a<IPreInit>(ServiceScopeContextExtensions.eval_a<IPreInit>(context),
+			StartupPhaseHelper.EnumeratePhaseServices<IPreInit>(ServiceScopeContextExtensions.GetServices<IPreInit>(context),
 				InitSub1("PreInitAsync"), ProcessInitSub1<IPreInit>("PreInitAsync")));
 		if (list.Count > 0)
 		{
@@ -220,7 +220,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 	private async Task AfterInitAsync(IServiceScopeContext context)
 	{
 		var list = ResolveServices<IPostInit>(context, "AfterInitAsync",
-			StartupPhaseHelper.eval_a<IPostInit>(ServiceScopeContextExtensions.eval_a<IPostInit>(context),
+			StartupPhaseHelper.EnumeratePhaseServices<IPostInit>(ServiceScopeContextExtensions.GetServices<IPostInit>(context),
 				InitSub1("AfterInitAsync"), ProcessInitSub1<IPostInit>("AfterInitAsync")));
 		if (list.Count > 0)
 		{
@@ -253,7 +253,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		where TContext : IInitContext
 	{
 		var name = "InitAsync<" + typeof(TContext).FullName + ">";
-		var list = ResolveServices<IInitWithContext<TContext>>(context, name, ServiceScopeContextExtensions.eval_a<IInitWithContext<TContext>>(context));
+		var list = ResolveServices<IInitWithContext<TContext>>(context, name, ServiceScopeContextExtensions.GetServices<IInitWithContext<TContext>>(context));
 		if (list.Count > 0)
 		{
 			for (int i = 0; i < list.Count; i++)

@@ -2,52 +2,52 @@ using System;
 
 internal class MySqlCompatibleDialect : gh_eval_bg
 {
-    public string eval_a7(string value)
+    public string ContainsPattern(string value)
     {
         return "%" + value + "%";
     }
 
-    public bool eval_a8(Exception exception)
+    public bool IsTimeout(Exception exception)
     {
         return DatabaseExceptionMatcher.eval_c(exception);
     }
 
-    public bool eval_a9(Exception exception)
+    public bool IsUniqueViolation(Exception exception)
     {
         return DatabaseExceptionMatcher.eval_b(exception);
     }
 
-    public bool eval_ba(Exception exception)
+    public bool IsDuplicatePath(Exception exception)
     {
         return DatabaseExceptionMatcher.eval_a(exception);
     }
 
-    public string eval_bb(string value)
+    public string EscapeLikeEscapeChar(string value)
     {
         return MySqlDialectHelper.eval_g(value);
     }
 
-    public string eval_bc(string value)
+    public string UnderDirectoryPattern(string value)
     {
         return MySqlDialectHelper.eval_f(value);
     }
 
-    public string eval_bd(string value)
+    public string ContainsDirectoryPattern(string value)
     {
         return MySqlDialectHelper.eval_e(value);
     }
 
-    public string eval_be(string value)
+    public string EscapeLikeValue(string value)
     {
         return MySqlDialectHelper.eval_d(value);
     }
 
-    public string eval_bf(string value)
+    public string QuoteTable(string value)
     {
         return MySqlDialectHelper.eval_b(value);
     }
 
-    public string eval_bg(string value)
+    public string QuoteColumn(string value)
     {
         return MySqlDialectHelper.eval_a(value);
     }

@@ -9,12 +9,12 @@ internal class MySqlDialectHelper
 
     public static string eval_f(string value)
     {
-        return eval_d(FilePathHelper.eval_a(value, FileSystemInfoReader.asz)) + "%";
+        return eval_d(FilePathHelper.EnsureEndsWith(value, FileSystemInfoReader.asz)) + "%";
     }
 
     public static string eval_e(string value)
     {
-        return "%" + eval_d(FilePathHelper.eval_a(value, FileSystemInfoReader.asz)) + "%";
+        return "%" + eval_d(FilePathHelper.EnsureEndsWith(value, FileSystemInfoReader.asz)) + "%";
     }
 
     public static string eval_d(string value)

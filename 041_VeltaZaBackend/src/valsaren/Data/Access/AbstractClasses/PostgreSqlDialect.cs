@@ -4,9 +4,9 @@
 /// </summary>
 internal class PostgreSqlDialect : MySqlCompatibleDialect, gh_eval_bg
 {
-    string gh_eval_bg.eval_bf(string value) => Quote(value);
+    string gh_eval_bg.QuoteTable(string value) => Quote(value);
 
-    string gh_eval_bg.eval_bg(string value) => Quote(value);
+    string gh_eval_bg.QuoteColumn(string value) => Quote(value);
 
     private static string Quote(string value) => value.StartsWith('"') ? value : $"\"{value.Replace("\"", "\"\"")}\"";
 }

@@ -7,32 +7,32 @@ using System;
 internal interface gh_eval_bg
 {
     /// <summary>LIKE pattern: contains the value</summary>
-    string eval_a7(string value);
+    string ContainsPattern(string value);
 
     /// <summary>The exception is a command timeout</summary>
-    bool eval_a8(Exception exception);
+    bool IsTimeout(Exception exception);
 
     /// <summary>The exception is a unique-key violation</summary>
-    bool eval_a9(Exception exception);
+    bool IsUniqueViolation(Exception exception);
 
     /// <summary>The exception is a duplicate file-system path</summary>
-    bool eval_ba(Exception exception);
+    bool IsDuplicatePath(Exception exception);
 
     /// <summary>Escapes the LIKE escape character</summary>
-    string eval_bb(string value);
+    string EscapeLikeEscapeChar(string value);
 
     /// <summary>LIKE pattern: the entries under a directory</summary>
-    string eval_bc(string value);
+    string UnderDirectoryPattern(string value);
 
     /// <summary>LIKE pattern: contains the directory</summary>
-    string eval_bd(string value);
+    string ContainsDirectoryPattern(string value);
 
     /// <summary>Escapes the value for a LIKE pattern</summary>
-    string eval_be(string value);
+    string EscapeLikeValue(string value);
 
     /// <summary>Quotes a table name</summary>
-    string eval_bf(string value);
+    string QuoteTable(string value);
 
     /// <summary>Quotes a column name</summary>
-    string eval_bg(string value);
+    string QuoteColumn(string value);
 }

@@ -35,7 +35,7 @@ internal class TypeNameFormatAttribute : System.Attribute
         for (int index = 0; index < arguments.Length; index++)
         {
             System.Type argument = arguments[index];
-            TypeNameFormatAttribute attribute = ReflectionExtensions.eval_b<TypeNameFormatAttribute>(argument, true);
+            TypeNameFormatAttribute attribute = ReflectionExtensions.GetAttribute<TypeNameFormatAttribute>(argument, true);
             string name = attribute != null ? attribute.GetTypeName(argument) : argument.Name;
             text = text.Replace("<`" + (index + 1).ToString() + ">", name);
         }

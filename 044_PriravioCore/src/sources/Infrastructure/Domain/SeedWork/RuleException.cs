@@ -4,7 +4,7 @@ internal static class CultureHelper
 {
     public static System.IDisposable Use(string culture, string uiCulture = null)
     {
-		ArgumentCheck.eval_a<string>(culture, "culture");
+		ArgumentCheck.NotNull<string>(culture, "culture");
 		System.Globalization.CultureInfo cultureInfo = new System.Globalization.CultureInfo(culture);
 		System.Globalization.CultureInfo uICulture = uiCulture != null
 			? new System.Globalization.CultureInfo(uiCulture)
@@ -14,7 +14,7 @@ internal static class CultureHelper
 
     public static System.IDisposable Use(System.Globalization.CultureInfo culture, System.Globalization.CultureInfo uiCulture = null)
     {
-		ArgumentCheck.eval_a<System.Globalization.CultureInfo>(culture, "culture");
+		ArgumentCheck.NotNull<System.Globalization.CultureInfo>(culture, "culture");
 		System.Globalization.CultureInfo previousCulture = System.Globalization.CultureInfo.CurrentCulture;
 		System.Globalization.CultureInfo previousUICulture = System.Globalization.CultureInfo.CurrentUICulture;
 		System.Globalization.CultureInfo.CurrentCulture = culture;
@@ -36,7 +36,7 @@ internal static class CultureHelper
 
     public static bool IsValidCulture(string name)
     {
-		if (StringHelper.eval_g(name))
+		if (StringHelper.IsNullOrWhiteSpace(name))
 		{
 			return false;
 		}

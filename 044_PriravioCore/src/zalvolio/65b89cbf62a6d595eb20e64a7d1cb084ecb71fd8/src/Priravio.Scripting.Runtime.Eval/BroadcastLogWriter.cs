@@ -21,38 +21,38 @@ class BroadcastLogWriter : ILogWriter, IDisposable {
         foreach (var s in _targets)
             s.fx(format, args);
     }
-    public void eval_fy(object value) {
+    public void WriteLine(object value) {
         foreach (var s in _targets)
-            s.eval_fy(value);
+            s.WriteLine(value);
     }
-    public void eval_fz(string message) {
+    public void WriteLine(string message) {
         foreach (var s in _targets)
-            s.eval_fz(message);
+            s.WriteLine(message);
     }
-    public void eval_f0(string format, params object[] args) {
+    public void WriteLine(string format, params object[] args) {
         foreach (var s in _targets)
-            s.eval_f0(format, args);
+            s.WriteLine(format, args);
     }
-    public void eval_f1(int code, string message) {
+    public void Write(int code, string message) {
         foreach (var s in _targets)
-            s.eval_f1(code, message);
+            s.Write(code, message);
     }
-    public void eval_f2(int code, string format,  params object[] args) {
+    public void Write(int code, string format,  params object[] args) {
         foreach (var s in _targets)
-            s.eval_f2(code, format, args);
+            s.Write(code, format, args);
     }
-    public void eval_f3(int code, string message) {
+    public void WriteLine(int code, string message) {
         foreach (var s in _targets)
-            s.eval_f3(code, message);
+            s.WriteLine(code, message);
     }
-    public void eval_f4(int code, string format,  params object[] args) {
+    public void WriteLine(int code, string format,  params object[] args) {
         foreach (var s in _targets)
-            s.eval_f4(code, format, args);
+            s.WriteLine(code, format, args);
     }
-    public IDisposable eval_f5(PriravioHook options = null) {
+    public IDisposable Indent(PriravioHook options = null) {
         var disposables = new IDisposable[_targets.Length];
         for (var i = 0; i < _targets.Length; i++)
-            disposables[i] = _targets[i].eval_f5(options);
+            disposables[i] = _targets[i].Indent(options);
         return new CompositeDisposable(disposables);
     }
     public  void Dispose()

@@ -4,15 +4,15 @@ namespace Priravio.Scripting.Runtime;
 
 static class LogWriterJsonExtensions {
     public static string eval_b(this ILogWriter output, object value) {
-        return eval_a(output, value);
+        return WriteJson(output, value);
     }
-    public static string eval_a(this ILogWriter output, object value) {
+    public static string WriteJson(this ILogWriter output, object value) {
         string json; {
-            json = eval_a(value);
-            output.eval_fz(json);
+            json = ToJson(value);
+            output.WriteLine(json);
             return json;
         }
     }
-    public static string eval_a(object value)
+    public static string ToJson(object value)
          => JsonSerializer.Serialize(value, new JsonSerializerOptions { WriteIndented = true });
 }

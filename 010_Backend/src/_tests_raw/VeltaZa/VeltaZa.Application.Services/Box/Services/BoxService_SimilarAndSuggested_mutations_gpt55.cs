@@ -56,7 +56,7 @@ internal class BoxService : gh_eval_aam
         {
             if (!lexicalEnabled)
             {
-                throw ExceptionExtensions.eval_a<InvalidOperationException>(new InvalidOperationException("当前 SearchTree 查询需要 Lucene 过滤器，但 searchEngineSources 未启用 Lexical"));
+                throw ExceptionExtensions.AsWarning<InvalidOperationException>(new InvalidOperationException("当前 SearchTree 查询需要 Lucene 过滤器，但 searchEngineSources 未启用 Lexical"));
             }
             return await SearchLexicalAsync(query, filter);
         }
@@ -71,7 +71,7 @@ internal class BoxService : gh_eval_aam
         }
         if (!semanticEnabled)
         {
-            throw ExceptionExtensions.eval_a<InvalidOperationException>(new InvalidOperationException("当前 SearchTree 查询没有匹配到可用的搜索引擎"));
+            throw ExceptionExtensions.AsWarning<InvalidOperationException>(new InvalidOperationException("当前 SearchTree 查询没有匹配到可用的搜索引擎"));
         }
         return await _semanticSearcher.SearchAsync(request);
     }
@@ -92,7 +92,7 @@ internal class BoxService : gh_eval_aam
         }
         using (Microsoft.Extensions.DependencyInjection.IServiceScope scope = _scopeFactory.CreateScope())
         {
-            return await _lexicalSearcher.SearchAsync(ServiceScopeContextExtensions.eval_a(scope), query);
+            return await _lexicalSearcher.SearchAsync(ServiceScopeContextExtensions.GetServiceScopeContext(scope), query);
         }
     }
 

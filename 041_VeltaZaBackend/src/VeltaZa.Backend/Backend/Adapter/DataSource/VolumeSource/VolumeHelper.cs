@@ -12,7 +12,7 @@ internal static class VolumeHelper
 {
 	public const string SimulatedDriveFormat = "Simulated";
 
-	public static readonly Regex DrivePathRegex = FilePathHelper.eval_l;
+	public static readonly Regex DrivePathRegex = FilePathHelper.DriveRootRegex;
 
 	public static readonly bool IsWindows = RuntimeInformation.IsOSPlatform(OSPlatform.Windows);
 
@@ -20,17 +20,17 @@ internal static class VolumeHelper
 
 	public static bool IsSpecialPath(string path)
 	{
-		return FilePathHelper.eval_z(path);
+		return FilePathHelper.IsDriveRooted(path);
 	}
 
 	public static bool IsRootedVolumePath(string path)
 	{
-		return FilePathHelper.eval_y(path);
+		return FilePathHelper.IsVolumeRoot(path);
 	}
 
 	public static bool IsVirtualVolumePath(string path)
 	{
-		return FilePathHelper.eval_v(path);
+		return FilePathHelper.IsNetworkPath(path);
 	}
 
 	public static bool IsSimulated(this VolumeInfo drive)
@@ -110,7 +110,7 @@ internal static class VolumeHelper
 
 	public static string BuildPath(int extraSpaceCount, string name, RuntimePlatform bufferRecycler)
 	{
-		string text = new string(StringSpanExtensions.eval_c(name, extraSpaceCount));
+		string text = new string(StringSpanExtensions.CreatePathBuffer(name, extraSpaceCount));
 		if (bufferRecycler.eval_h())
 		{
 			return text.Replace("\\", "/");

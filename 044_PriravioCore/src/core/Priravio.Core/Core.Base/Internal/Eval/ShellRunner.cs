@@ -16,12 +16,12 @@ namespace Priravio.Core.Base.Internal.Eval
 
     public static async Task<gh_eval_zt> RunCmdAsync(string workingDirectory, string command, TimeSpan timeout)
     {
-      return await ProcessHelper.eval_a(ShellRunner.CreateCmdStartInfo(workingDirectory, command), timeout);
+      return await ProcessHelper.RunAsync(ShellRunner.CreateCmdStartInfo(workingDirectory, command), timeout);
     }
 
     public static ProcessStartInfo CreateCmdStartInfo(string workingDirectory, string command)
     {
-      return ProcessHelper.eval_a(workingDirectory, "cmd.exe", "/c \"" + command + "\"");
+      return ProcessHelper.CreateStartInfo(workingDirectory, "cmd.exe", "/c \"" + command + "\"");
     }
 
     public static async Task<gh_eval_zt> RunBashAsync(
@@ -29,8 +29,8 @@ namespace Priravio.Core.Base.Internal.Eval
       string command,
       TimeSpan timeout)
     {
-      ProcessStartInfo startInfo = ProcessHelper.eval_a(workingDirectory, "bash", "-c \"" + command + "\"");
-      return await ProcessHelper.eval_a(startInfo, timeout);
+      ProcessStartInfo startInfo = ProcessHelper.CreateStartInfo(workingDirectory, "bash", "-c \"" + command + "\"");
+      return await ProcessHelper.RunAsync(startInfo, timeout);
     }
 
     public static async Task<gh_eval_zt> RunAsync(
@@ -42,7 +42,7 @@ namespace Priravio.Core.Base.Internal.Eval
       {
         WorkingDirectory = workingDirectory
       };
-      return await ProcessHelper.eval_a(startInfo, System.TimeSpan.Zero);
+      return await ProcessHelper.RunAsync(startInfo, System.TimeSpan.Zero);
     }
   }
 }

@@ -27,14 +27,14 @@ internal static class StringSpanExtensions
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public static string eval_a(this string value, int start, int length)
+	public static string SliceString(this string value, int start, int length)
 	{
 		ReadOnlySpan<char> span = value.AsSpan();
 		return new string(span.Slice(start, length));
 	}
 
 	/// <summary>A path buffer: <paramref name="start"/> free places (for the parent folder and its separator) and then the value.</summary>
-	public static char[] eval_c(string value, int start)
+	public static char[] CreatePathBuffer(string value, int start)
 	{
 		char[] chars = new char[start + value.Length];
 		value.CopyTo(0, chars, start, value.Length);
