@@ -65,7 +65,7 @@ internal class StartupService : IStartupService
     private void Fill(StartupStatusInformation status)
     {
         var initialization = _tracker.BootTask.IsCompletedSuccessfully && _tracker.BootTask.Result.IsSuccess
-            ? _serviceProvider.GetService<IStartupInitializeManager>()?.eval_b4()
+            ? _serviceProvider.GetService<IStartupInitializeManager>()?.WaitForStartupAsync()
             : null;
         status.StartupState = GetStartupState(_tracker.BootTask, _bootResult.Instance?.Result, initialization);
         status.StartupOptionInfo = _optionInfo.Instance;

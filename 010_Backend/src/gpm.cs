@@ -50,7 +50,7 @@ internal class SearchResultComposer
             }
         }
 
-        int parallelism = skipEnrichment ? 1 : ProcessCpuLimit.eval_f().eval_c();
+        int parallelism = skipEnrichment ? 1 : ProcessCpuLimit.GetCurrent().GetProcessorCount();
         IAsyncEnumerable<FileSearchResultEntry> results = ParallelBatchRunner.RunBatchesAsync<FileSearchResult, FileSearchResultEntry>(
             items,
             batch => Task.FromResult(EnumerateResultsAsync(batch.a, options, searchContext, skipEnrichment)),

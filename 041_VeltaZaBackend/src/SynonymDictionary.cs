@@ -42,7 +42,7 @@ internal class SynonymDictionary: IAsyncInitService
         return dictionary;
     }
 
-    public string[] eval_a(string key)
+    public string[] GetSynonyms(string key)
     {
         if (synonyms == null)
         {

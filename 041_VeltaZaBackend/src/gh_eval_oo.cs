@@ -24,7 +24,7 @@ internal class PerformanceSettingStore(
     private readonly IStatelessSession session = statelessSession;
     private Microsoft.Extensions.Logging.ILogger logger = contextLogger;
 
-    public System.Threading.Tasks.Task eval_dr(PerformanceSettingState model)
+    public System.Threading.Tasks.Task SaveAsync(PerformanceSettingState model)
     {
         var setting = model.Setting;
         var existing = LoadSetting();
@@ -83,7 +83,7 @@ internal class PerformanceSettingStore(
         }
         else
         {
-            PerformanceModeManager.eval_a(setting, logger);
+            PerformanceModeManager.ApplyCpuLimit(setting, logger);
         }
         return Task.FromResult(new PerformanceSettingState
         {
@@ -135,7 +135,7 @@ internal class PerformanceSettingStore(
 [DebuggerDisplay("Mode = {Mode}, ParallelCount = {ParallelCount}")]
 internal class PerformanceSettings : IEquatable<PerformanceSettings>
 {
-    public static readonly PerformanceSettings eval_a = new(new gh_eval_ou(PerformanceMode.Normal));
+    public static readonly PerformanceSettings Default = new(new gh_eval_ou(PerformanceMode.Normal));
     private PerformanceMode mode;
     private System.Threading.ThreadPriority threadPriority;
     private readonly int parallelCount;
@@ -159,9 +159,9 @@ internal class PerformanceSettings : IEquatable<PerformanceSettings>
 
     public int ParallelCount { get => parallelCount; init => parallelCount = value; }
 
-    public int eval_e() => ioParallelCount;
+    public int GetIoParallelCount() => ioParallelCount;
 
-    public int eval_d() => cpuParallelCount;
+    public int GetCpuParallelCount() => cpuParallelCount;
 
     public PerformanceSettings(gh_eval_ou setting, int ioParallelCount = 0, int cpuParallelCount = 0, int parallelCount = 0)
     {
@@ -179,7 +179,7 @@ internal class PerformanceSettings : IEquatable<PerformanceSettings>
     /// <summary>
     /// 返回上下文性能配置缩放因子
     /// </summary>
-    public float eval_c() => CpuLimitHelper.ToFactor(Mode);
+    public float GetScaleFactor() => CpuLimitHelper.ToFactor(Mode);
 
     public bool Equals(PerformanceSettings other)
     {

@@ -319,7 +319,7 @@ public class StartupFlowTests
 
     private sealed class ResourceInit(Journal journal) : IInitWithContext<NamedValue>
     {
-        public Task eval_bz(NamedValue context)
+        public Task InitAsync(NamedValue context)
         {
             journal.Add("resource-init " + Path.GetFileName(context.GetValue().TrimEnd('/')));
             return Task.CompletedTask;
@@ -398,7 +398,7 @@ public class StartupFlowTests
         await hosted.StartAsync(CancellationToken.None);
         await hosted.ExecuteTask!.WaitAsync(TimeSpan.FromSeconds(10));
 
-        var startup = await provider.GetRequiredService<IStartupInitializeManager>().eval_b4();
+        var startup = await provider.GetRequiredService<IStartupInitializeManager>().WaitForStartupAsync();
         Assert.Null(startup.Exception);
         Assert.NotNull(startup.TraceObject);
         Assert.Equal(new[]
@@ -516,10 +516,10 @@ public class BackgroundTaskQueueTests
         notifier.b5(null);
         using var owner = new gh_eval_be0(TaskIdFactory.Create("Scan", TaskIdFactory.CreateTaskName("Scan", "daily")));
 
-        notifier.eval_a(owner, new gh_eval_bes(TaskMessageLevel.Warning, "disk is slow", null, null, false));
-        notifier.eval_a(owner, new gh_eval_bes(TaskMessageLevel.Information, "done", null, null, false), "Scan/Alive");
-        notifier.eval_a("plain text");
-        notifier.eval_a("Progress", TaskMessageLevel.Error, "x");
+        notifier.Publish(owner, new gh_eval_bes(TaskMessageLevel.Warning, "disk is slow", null, null, false));
+        notifier.Publish(owner, new gh_eval_bes(TaskMessageLevel.Information, "done", null, null, false), "Scan/Alive");
+        notifier.Publish("plain text");
+        notifier.Publish("Progress", TaskMessageLevel.Error, "x");
 
         Assert.Equal(new Sent("BackgroundTaskNotifyAlive", "Scan", "Scan（daily）", TaskMessageLevel.Warning, "disk is slow"), Next(clients));
         Assert.Equal(new Sent("Scan/Alive", "Scan", "Scan（daily）", TaskMessageLevel.Information, "done"), Next(clients));

@@ -307,7 +307,7 @@ public class ChangeDetectionTests : IDisposable
 
     private sealed class EmptyChangeTable() : FileSystemChangeTable(new MySqlCompatibleDialect())
     {
-        protected override Task<object?> eval_m4(NHibernate.ISession session) => Task.FromResult<object?>(null);
+        protected override Task<object?> QueryMaxIdAsync(NHibernate.ISession session) => Task.FromResult<object?>(null);
     }
 
     public class NoSession : System.Reflection.DispatchProxy

@@ -116,7 +116,7 @@ public class BackgroundTaskListTests
     {
         var container = new VeltaZa.Backend.Startup.BackgroundServiceContainer();
         var owner = new gh_eval_be0(TaskIdFactory.Create("StartupInitializeManager"));
-        container.eval_d(owner);
+        container.Register(owner);
         var item = Assert.Single(container.GetTasks());
         Assert.Equal(BackgroundTaskState.Waiting, item.State);
 
@@ -126,7 +126,7 @@ public class BackgroundTaskListTests
         Assert.Equal(BackgroundTaskState.Completed, item.State);
 
         var other = new gh_eval_be0(TaskIdFactory.Create("Other"));
-        container.eval_d(other);
+        container.Register(other);
         container.Stop();
         Assert.Equal(BackgroundTaskState.Cancelled, container.GetTasks()[1].State);
     }

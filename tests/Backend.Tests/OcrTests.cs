@@ -48,7 +48,7 @@ public class OcrTests
         byte[] png = image.ImEncode(".png");
 
         // the awaited initialization ends with the model loaded, so recognition can follow at once
-        await recognizer.eval_bz(new NamedValue(Path.GetTempPath()));
+        await recognizer.InitAsync(new NamedValue(Path.GetTempPath()));
         var error = await Record.ExceptionAsync(() => recognizer.RecognizeStreamAsync(new MemoryStream(png)));
         var notSupported = Assert.IsType<NotSupportedException>(error);
         Assert.Equal(PaddleOcrAll.NoEngineMessage, notSupported.Message);

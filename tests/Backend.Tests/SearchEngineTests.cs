@@ -167,7 +167,7 @@ public class SearchEngineTests
                 host.Writer.AddDocument(FileDocument("/docs/invoice.txt", "invoice 42 for the budget"));
                 IndexWriteOperation done = null;
                 host.OperationCompleted += (_, operation) => done = operation;
-                await host.RunAsync(new IndexWriteRequest("Commit", "test"), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true });
+                await host.RunAsync(new IndexWriteRequest("Commit", "test"), new IndexWriteOptions { TriggerMerge = true, ApplyAllDeletes = true, Commit = true });
                 Assert.Equal(0, host.PendingCount);
                 Assert.False(host.IsRunning);
                 Assert.NotNull(host.LastFinished);

@@ -207,8 +207,8 @@ public class SearchFilesTests
     [InlineData("/data/a.txt", "", false)]
     public void A_path_is_within_a_folder_only_at_a_separator(string path, string folder, bool within)
     {
-        Assert.Equal(within, DirectoryPathHelper.eval_e(path, folder));
-        Assert.Equal(within, DirectoryPathHelper.eval_g(path, folder));
+        Assert.Equal(within, DirectoryPathHelper.IsInDirectory(path, folder));
+        Assert.Equal(within, DirectoryPathHelper.IsInFilterDirectory(path, folder));
     }
 
     [Fact]

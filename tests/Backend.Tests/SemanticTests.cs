@@ -263,7 +263,7 @@ public class SemanticSearchRouteTests
 
             // The start's init phase ran the startup tasks in their order: the file system store's folder, then in it the
             // state SemanticStoreStartupInitializer makes.
-            await host.Services.GetRequiredService<IStartupInitializeManager>().eval_b4().WaitAsync(TimeSpan.FromSeconds(60));
+            await host.Services.GetRequiredService<IStartupInitializeManager>().WaitForStartupAsync().WaitAsync(TimeSpan.FromSeconds(60));
             Assert.Equal("{}", File.ReadAllText(Path.Combine(profile, "Store", "VeltaZa.Backend.AI.Semantic.Model.SemanticAggregatedIndexState.json")));
         }
         finally

@@ -71,7 +71,7 @@ internal partial class VolumeProvider : IAsyncInitService, IEntrySource
 
 	public Task InitAsync(IServiceScopeContext context)
 	{
-		_isElevated = VolumeHelper.eval_b();
+		_isElevated = VolumeHelper.IsElevated();
 		IEnumerable<VolumeEntry> entries = _driveMonitor.Select(ListMountedVolumes.Reducer)
 			.Where(volume => volume.DriveFormat == "NTFS" && volume.DriveType != DriveType.Network)
 			.Select(CreateAndStart);
@@ -89,7 +89,7 @@ internal partial class VolumeProvider : IAsyncInitService, IEntrySource
 		{
 			return;
 		}
-		if (!VolumeHelper.eval_a(volume.Drive))
+		if (!VolumeHelper.IsNtfs(volume.Drive))
 		{
 			return;
 		}

@@ -49,7 +49,7 @@ internal class SearchAppService : ApplicationServiceBase
   {
     VolumeInfo[] volumes = this.volumeProvider.a();
     FileSystemSource[] indexSettings = this.indexSettingProvider.GetSources();
-    IEnumerable<FileSystemSource> unindexedVolumes = volumes.Where(volume => indexSettings.All(smartIndexSetting => !DirectoryPathHelper.eval_e(smartIndexSetting.Directory, volume.Name))).Select(volume => new FileSystemSource()
+    IEnumerable<FileSystemSource> unindexedVolumes = volumes.Where(volume => indexSettings.All(smartIndexSetting => !DirectoryPathHelper.IsInDirectory(smartIndexSetting.Directory, volume.Name))).Select(volume => new FileSystemSource()
     {
       Directory = volume.Name,
       IndexType = FileSemanticIndexHeat.Index,

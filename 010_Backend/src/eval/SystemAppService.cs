@@ -64,5 +64,5 @@ internal class SystemAppService : ResultControllerBase
 
   protected static volatile bool sharedFlag;
 
-  protected async Task<TaskErrorAuditLog> GetSystemInfoAsync() => await this.systemInfoProvider.eval_b4();
+  protected async Task<TaskErrorAuditLog> GetSystemInfoAsync() => await this.systemInfoProvider.WaitForStartupAsync();
 }

@@ -23,6 +23,6 @@ internal sealed class SearchEngineCore : QueryCompileOptions, IAsyncInitService 
 	}
 
 	public string[]? GetSynonyms(string word) {
-		return synonyms.eval_a(word);
+		return synonyms.GetSynonyms(word);
 	}
 }

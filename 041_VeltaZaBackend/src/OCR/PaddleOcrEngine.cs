@@ -19,7 +19,7 @@ namespace VeltaZa.Backend.OCR
 
         public Task InitializeAsync(ResourceDirectory resourceDirectory)
         {
-            return eval_bz(resourceDirectory);
+            return InitAsync(resourceDirectory);
         }
 
         public Task<string> RecognizeAsync(string imagePath, CancellationToken cancellationToken = default)

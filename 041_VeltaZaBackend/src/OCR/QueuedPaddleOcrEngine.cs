@@ -114,7 +114,7 @@ namespace VeltaZa.Backend.OCR
             return paddleOcrEngine;
         }
 
-        public Task eval_bz(ResourceDirectory resourceDirectory)
+        public Task InitAsync(ResourceDirectory resourceDirectory)
         {
             _resourceDirectoryInfo = resourceDirectory;
             return Task.CompletedTask;

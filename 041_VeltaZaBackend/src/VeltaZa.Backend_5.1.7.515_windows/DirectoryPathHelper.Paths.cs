@@ -10,7 +10,7 @@ internal static partial class DirectoryPathHelper
     /// Whether <paramref name="path"/> is <paramref name="directory"/> itself or lies inside it (the volume or source a path
     /// is on).
     /// </summary>
-    public static bool eval_e(string path, string directory)
+    public static bool IsInDirectory(string path, string directory)
     {
         if (string.IsNullOrEmpty(path) || string.IsNullOrEmpty(directory))
         {
@@ -38,8 +38,8 @@ internal static partial class DirectoryPathHelper
     /// <summary>
     /// Whether <paramref name="path"/> (a file or folder) is within <paramref name="directory"/> (a filter folder).
     /// </summary>
-    public static bool eval_g(string path, string directory)
+    public static bool IsInFilterDirectory(string path, string directory)
     {
-        return eval_e(path, directory);
+        return IsInDirectory(path, directory);
     }
 }

@@ -4,5 +4,5 @@
 internal static partial class DirectoryPathHelper
 {
     /// <summary>Whether <paramref name="c"/> separates the segments of a path.</summary>
-    public static bool eval_a(char c) => c == '/' || c == '\\';
+    public static bool IsDirectorySeparator(char c) => c == '/' || c == '\\';
 }

@@ -8,7 +8,7 @@ internal static partial class DirectoryPathHelper
     /// <summary>
     /// 将目录及其内容复制到目标目录
     /// </summary>
-    public static void eval_c(string sourceDirectory, string targetDirectory)
+    public static void CopyDirectory(string sourceDirectory, string targetDirectory)
     {
         Directory.CreateDirectory(targetDirectory);
         foreach (var file in Directory.GetFiles(sourceDirectory))
@@ -18,7 +18,7 @@ internal static partial class DirectoryPathHelper
 
         foreach (var directory in Directory.GetDirectories(sourceDirectory))
         {
-            eval_c(directory, Path.Combine(targetDirectory, Path.GetFileName(directory)));
+            CopyDirectory(directory, Path.Combine(targetDirectory, Path.GetFileName(directory)));
         }
     }
 }

@@ -118,7 +118,7 @@ internal class WebAppManager : IAsyncInitService, IWebAppManager
         {
             logger.LogWarning(moveError, "[WebAppManager] failed move '{TempFrontendDir}' to {WebAppDir}, fallback to copy",
                 tempFrontendDir, webAppDir);
-            DirectoryPathHelper.eval_c(tempFrontendDir, webAppDir);
+            DirectoryPathHelper.CopyDirectory(tempFrontendDir, webAppDir);
         }
 
         logger.LogInformation("[WebAppManager] successfully init web-app form asar");

@@ -7,33 +7,33 @@ namespace VeltaZa.QueryLanguage
     [System.Diagnostics.DebuggerDisplay("Name={BaseDirectory},Version={Version}")]
     internal class DataDirectory : IDataDirectory
     {
-        public static readonly string eval_a = "4.0";
+        public static readonly string CurrentVersion = "4.0";
 
-        public string eval_d { get; set; }
+        public string Version { get; set; }
 
         public DataDirectory(string baseDir)
         {
-            eval_bj(baseDir ?? throw new ArgumentNullException("baseDir"));
-            eval_d = eval_a;
-            eval_bl(baseDir);
+            SetBaseDirectory(baseDir ?? throw new ArgumentNullException("baseDir"));
+            Version = CurrentVersion;
+            SetRootDirectory(baseDir);
         }
 
-        public string eval_bi { get; private set; }
+        public string BaseDirectory { get; private set; }
 
-        public void eval_bj(string value)
+        public void SetBaseDirectory(string value)
         {
-            eval_bi = value;
+            BaseDirectory = value;
         }
 
-        public string eval_bk { get; private set; }
-        public void eval_bl(string value)
+        public string RootDirectory { get; private set; }
+        public void SetRootDirectory(string value)
         {
-            eval_bk = value;
+            RootDirectory = value;
         }
 
-        public string eval_bm(string name, double value)
+        public string GetStoreDirectory(string name, double value)
         {
-            return Path.Combine(eval_bk, name, StringExtensions.ToInvariantString<double>(value));
+            return Path.Combine(RootDirectory, name, StringExtensions.ToInvariantString<double>(value));
         }
     }
 }

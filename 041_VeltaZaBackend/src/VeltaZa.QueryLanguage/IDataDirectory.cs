@@ -6,6 +6,6 @@ namespace VeltaZa.QueryLanguage
     internal interface IDataDirectory
     {
         /// <summary>The folder of the store <paramref name="name"/> at version <paramref name="value"/>.</summary>
-        string eval_bm(string name, double value);
+        string GetStoreDirectory(string name, double value);
     }
 }

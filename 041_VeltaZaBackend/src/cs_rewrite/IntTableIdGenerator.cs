@@ -14,7 +14,7 @@ this.dialect = dialect;
 }
 public async Task InitAsync(IServiceScopeContext context)
 {
-int maxId = checked((int)await this.eval_c(ServiceScopeContextExtensions.GetRequiredService<ISession>(context)));
+int maxId = checked((int)await this.GetMaxIdAsync(ServiceScopeContextExtensions.GetRequiredService<ISession>(context)));
 this.lastStoredId = maxId;
 this.currentId = maxId + 1000;
 this.initialized = true;

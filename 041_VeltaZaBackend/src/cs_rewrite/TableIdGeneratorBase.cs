@@ -11,9 +11,9 @@ protected TableIdGeneratorBase(gh_eval_bg dialect)
 this.dialect = dialect;
 }
 protected abstract string GetTableName();
-protected async ValueTask<long> eval_c(ISession session)
+protected async ValueTask<long> GetMaxIdAsync(ISession session)
 {
-object? result = await this.eval_m4(session);
+object? result = await this.QueryMaxIdAsync(session);
 var value = result;
 if (value is int)
 		{
@@ -39,11 +39,11 @@ if (value is int)
 			return 0;
 		}
 }
-protected virtual async Task<object?> eval_m4(ISession session)
+protected virtual async Task<object?> QueryMaxIdAsync(ISession session)
 {
-return await session.CreateSQLQuery(this.eval_m3()).UniqueResultAsync();
+return await session.CreateSQLQuery(this.GetMaxIdSql()).UniqueResultAsync();
 }
-protected virtual string eval_m3()
+protected virtual string GetMaxIdSql()
 {
 return "select " + this.dialect.QuoteColumn("Id") + " from " + this.dialect.QuoteTable(this.GetTableName()) + " order by " + this.dialect.QuoteColumn("Id") + " desc LIMIT 1";
 }

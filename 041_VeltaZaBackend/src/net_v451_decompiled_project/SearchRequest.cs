@@ -24,12 +24,12 @@ internal class SearchRequest
         Filter = filter;
     }
 
-    public Query eval_h()
+    public Query GetQuery()
     {
         return Query;
     }
 
-    public void eval_b(Query query)
+    public void SetQuery(Query query)
     {
         Query = query;
     }

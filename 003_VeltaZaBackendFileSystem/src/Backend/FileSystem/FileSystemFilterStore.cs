@@ -232,11 +232,11 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 				return FilterEvaluation.c;
 			}
 			start = index + word.Length;
-			if (index > 0 && !DirectoryPathHelper.eval_a(str[index - 1]))
+			if (index > 0 && !DirectoryPathHelper.IsDirectorySeparator(str[index - 1]))
 			{
 				continue;
 			}
-			if (index + word.Length == str.Length || DirectoryPathHelper.eval_a(str[index + word.Length]))
+			if (index + word.Length == str.Length || DirectoryPathHelper.IsDirectorySeparator(str[index + word.Length]))
 			{
 				return FilterEvaluation.b;
 			}

@@ -31,10 +31,10 @@ internal class gh_eval_arm
     {
         this._settings = settings;
         this._source = source;
-        this._entries = new SearchContextItem[source.eval_ch().Length];
+        this._entries = new SearchContextItem[source.GetTerms().Length];
         for (int index = 0; index < this._entries.Length; index++)
         {
-            this._entries[index] = new SearchContextItem(source.eval_ch()[index]);
+            this._entries[index] = new SearchContextItem(source.GetTerms()[index]);
         }
     }
 

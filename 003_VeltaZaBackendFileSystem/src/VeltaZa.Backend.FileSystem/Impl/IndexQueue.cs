@@ -16,7 +16,7 @@ internal class IndexQueue
     /// <summary>Flushes (letting merges run when asked) and commits; waits for it unless <paramref name="background"/>.</summary>
     public Task EnqueueAsync(IndexQueueRequest request, bool merge, bool background)
     {
-        var run = _host.RunAsync(new IndexWriteRequest(request.Reason), new IndexWriteOptions { eval_a = merge, eval_b = true, eval_e = true });
+        var run = _host.RunAsync(new IndexWriteRequest(request.Reason), new IndexWriteOptions { TriggerMerge = merge, ApplyAllDeletes = true, Commit = true });
         return background ? Task.CompletedTask : run;
     }
 }

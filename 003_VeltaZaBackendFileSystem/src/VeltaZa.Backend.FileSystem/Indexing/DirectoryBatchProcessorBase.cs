@@ -22,7 +22,7 @@ internal abstract class DirectoryBatchProcessorBase<TState, TResult> : Processor
 		async IAsyncEnumerable<TResult> ProcessCore(TState current)
 		{
 			var (entries, _) = await FileEntryQueries.QueryWithCountAsync(current.Directory, DataAccess, _context, (Expression<Func<EntityFileSystem, bool>>)null);
-			await foreach (var result in EnumerableBatching.eval_a<EntityFileSystem, TResult>(entries, batch =>
+			await foreach (var result in EnumerableBatching.SelectManyInBatchesAsync<EntityFileSystem, TResult>(entries, batch =>
 			{
 				var batchState = new DirectoryJobBatch<TState, TResult>(current, batch, DataAccess);
 				return ProcessBatch(batchState);

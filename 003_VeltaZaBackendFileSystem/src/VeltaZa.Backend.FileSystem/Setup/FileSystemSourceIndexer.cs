@@ -129,7 +129,7 @@ internal class FileSystemSourceIndexer
 
     private Task CommitAsync(string name, string detail)
     {
-        return _index.RunAsync(new IndexWriteRequest(name, detail), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true });
+        return _index.RunAsync(new IndexWriteRequest(name, detail), new IndexWriteOptions { TriggerMerge = true, ApplyAllDeletes = true, Commit = true });
     }
 
     internal async Task<string> ReadContentAsync(SourceFile file)

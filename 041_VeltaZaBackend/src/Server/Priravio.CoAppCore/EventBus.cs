@@ -12,6 +12,6 @@ internal class EventBus : IEventBus
     }
 
     public void Queue(string method, object[] args) {
-        _queue.eval_a(method, args.Length == 1 ? args[0] : args);
+        _queue.Publish(method, args.Length == 1 ? args[0] : args);
     }
 }

@@ -12,44 +12,44 @@ using System.Linq;
 
 internal static class QueryClauseExtensions
 {
-	public static SearchFieldExpr eval_a(QueryTextItem exp)
+	public static SearchFieldExpr CreateFieldExpr(QueryTextItem exp)
 	{
 		{
 
 			return new SearchFieldExpr((ParsedQueryNode)exp);
 		}
 	}
-	public static bool eval_b(gh_eval_j0 exp)
+	public static bool HasRequiredContentTerm(gh_eval_j0 exp)
 	{
 		{
 
-			return exp.GetTerms().Any(e => eval_a(e));
+			return exp.GetTerms().Any(e => IsRequiredContentTerm(e));
 		}
 	}
-	public static bool eval_b(ParsedQueryExpression exp)
+	public static bool HasRequiredContentTerm(ParsedQueryExpression exp)
 	{
 		{
 
-			return exp.eval_c.Any(e => eval_a(e));
+			return exp.Conditions.Any(e => IsRequiredContentTerm(e));
 		}
 	}
-	public static bool eval_a(ParsedQueryTerm exp)
+	public static bool IsRequiredContentTerm(ParsedQueryTerm exp)
 	{
-		if (exp.s != SearchOccurrence.Must || !exp.eval_i)
+		if (exp.s != SearchOccurrence.Must || !exp.SearchesContent)
 		{
 
 			return false;
 		}
 
-		if (exp.eval_f || exp.eval_g)
+		if (exp.SearchesName || exp.SearchesFolder)
 		{
 
 			return false;
 		}
 
-		return !exp.eval_h;
+		return !exp.SearchesFullPath;
 	}
-	public static bool eval_a(this SearchEngineSource v, SearchEngineSource r)
+	public static bool Includes(this SearchEngineSource v, SearchEngineSource r)
 	{
 		if (v != SearchEngineSource.Default)
 		{
@@ -60,33 +60,33 @@ internal static class QueryClauseExtensions
 		return true;
 	}
 
-	public static SearchEngineSource eval_a(this ParsedQueryExpression exp)
+	public static SearchEngineSource GetSearchEngineSource(this ParsedQueryExpression exp)
 	{
 		{
 
-			return eval_a(exp.b);
+			return GetSearchEngineSource(exp.b);
 		}
 	}
 
-	public static SearchEngineSource eval_a<T>(this T[] items) where T : ParsedQueryNode
+	public static SearchEngineSource GetSearchEngineSource<T>(this T[] items) where T : ParsedQueryNode
 	{
 		SearchEngineSource ret = SearchEngineSource.Default;
 		for (int i = 0; i < items.Length; i++)
 		{
 
-			eval_a(items[i].eval_c, ref ret);
+			AddSearchEngineSource(items[i].MatchOptions, ref ret);
 		}
 
 		return ret;
 	}
 
-	public static SearchEngineSource eval_a(this KeywordMatchOptions x)
+	public static SearchEngineSource GetSearchEngineSource(this KeywordMatchOptions x)
 	{
 		SearchEngineSource ret = SearchEngineSource.Default;
-		eval_a(x, ref ret);
+		AddSearchEngineSource(x, ref ret);
 		return ret;
 	}
-	public static SearchEngineSource eval_a(this KeywordMatchOptions x, ref SearchEngineSource ret)
+	public static SearchEngineSource AddSearchEngineSource(this KeywordMatchOptions x, ref SearchEngineSource ret)
 	{
 		switch (x)
 		{
@@ -120,7 +120,7 @@ internal static class QueryClauseExtensions
 		return ret;
 	}
 
-	public static SearchEngineSource eval_a(SearchEngineSource[] items)
+	public static SearchEngineSource Combine(SearchEngineSource[] items)
 	{
 		SearchEngineSource ret = SearchEngineSource.Default;
 		if (items != null)
@@ -142,7 +142,7 @@ internal static class QueryClauseExtensions
 		return SearchEngineSource.Default;
 	}
 
-	public static SearchEngineSource eval_b(string[] items)
+	public static SearchEngineSource ParseSearchEngineSources(string[] items)
 	{
 		if (items == null || items.Length == 0)
 		{
@@ -150,10 +150,10 @@ internal static class QueryClauseExtensions
 			return SearchEngineSource.Default;
 		}
 
-		return eval_a(items);
+		return ParseAndCombine(items);
 	}
 
-	private static SearchEngineSource eval_a(string[] items)
+	private static SearchEngineSource ParseAndCombine(string[] items)
 	{
 		SearchEngineSource ret = SearchEngineSource.Default;
 		foreach (string item in items)
@@ -169,12 +169,12 @@ internal static class QueryClauseExtensions
 		return ret;
 	}
 
-	public static bool eval_a<T>(this System.Collections.Generic.IEnumerable<T> list) where T : ParsedQueryNode
+	public static bool HasIncluded<T>(this System.Collections.Generic.IEnumerable<T> list) where T : ParsedQueryNode
 	{
-		return list.eval_a(x => x.b == SearchOccurrence.Default || x.b == SearchOccurrence.Should || x.b == SearchOccurrence.Must);
+		return list.AnyMatch(x => x.b == SearchOccurrence.Default || x.b == SearchOccurrence.Should || x.b == SearchOccurrence.Must);
 	}
 
-	public static bool eval_a<T>(this System.Collections.Generic.IEnumerable<T> list, Func<T, bool> func) where T : ParsedQueryNode
+	public static bool AnyMatch<T>(this System.Collections.Generic.IEnumerable<T> list, Func<T, bool> func) where T : ParsedQueryNode
 	{
 		if (list != null)
 		{
@@ -186,26 +186,26 @@ internal static class QueryClauseExtensions
 	}
 
 
-	public static bool eval_a(this gh_eval_j0 exp)
+	public static bool HasIncluded(this gh_eval_j0 exp)
 	{
-		return exp.GetClauses().Any(x => ((IEnumerable<ParsedQueryTerm>)x.b.b).eval_a<ParsedQueryTerm>());
+		return exp.GetClauses().Any(x => ((IEnumerable<ParsedQueryTerm>)x.b.b).HasIncluded<ParsedQueryTerm>());
 	}
 
-	public static bool eval_a(this gh_eval_j0 exp, System.Func<ParsedQueryTerm, bool> call)
+	public static bool AnyTerm(this gh_eval_j0 exp, System.Func<ParsedQueryTerm, bool> call)
 	{
-		return exp.GetClauses().Any(x => x.b.b.eval_a(call));
+		return exp.GetClauses().Any(x => x.b.b.AnyMatch(call));
 	}
-	public static bool eval_b(this QueryKeywordGroup exp)
+	public static bool HasIncluded(this QueryKeywordGroup exp)
 	{
-		return ((IEnumerable<QueryTextGroupItem>)exp.Items).eval_a();
-	}
-
-	public static bool eval_a(this QueryKeywordGroup exp)
-	{
-		return exp.eval_a(KeywordMatchOptions.UltraQuery);
+		return ((IEnumerable<QueryTextGroupItem>)exp.Items).HasIncluded();
 	}
 
-	public static bool eval_a(this QueryKeywordGroup exp, KeywordMatchOptions search_mode)
+	public static bool HasUltraQuery(this QueryKeywordGroup exp)
+	{
+		return exp.HasSearchMode(KeywordMatchOptions.UltraQuery);
+	}
+
+	public static bool HasSearchMode(this QueryKeywordGroup exp, KeywordMatchOptions search_mode)
 	{
 		if (exp.Items != null && exp.Items.Length > 0)
 		{
@@ -216,23 +216,23 @@ internal static class QueryClauseExtensions
 		return false;
 	}
 
-	public static bool eval_a(this IEnumerable<QueryTextItem> items, KeywordMatchOptions search_mode)
+	public static bool HasSearchMode(this IEnumerable<QueryTextItem> items, KeywordMatchOptions search_mode)
 	{
 		return items.Any(x => x.SearchMode == search_mode || x.SearchMode.HasFlag(search_mode));
 	}
-	public static string eval_a(this IEnumerable<QueryTextItem> resource)
+	public static string JoinTexts(this IEnumerable<QueryTextItem> resource)
 	{
 		return string.Join(' ', resource.Select(v => v.Text));
 	}
 
-	public static string eval_a(this IEnumerable<ParsedQueryTerm> resource)
+	public static string JoinTexts(this IEnumerable<ParsedQueryTerm> resource)
 	{
 		return string.Join(' ', resource.Select(v => v.r));
 	}
 
 
 
-	public static bool eval_e(this SearchOccurrence ks)
+	public static bool IsOptional(this SearchOccurrence ks)
 	{
 		switch (ks)
 		{
@@ -247,7 +247,7 @@ internal static class QueryClauseExtensions
 		return false;
 	}
 
-	public static bool eval_d(this SearchOccurrence ks)
+	public static bool IsMustOrNot(this SearchOccurrence ks)
 	{
 		switch (ks)
 		{
@@ -272,12 +272,12 @@ internal static class QueryClauseExtensions
 
 
 
-	public static bool eval_c(this SearchOccurrence ks)
+	public static bool IsMust(this SearchOccurrence ks)
 	{
 		return ks == SearchOccurrence.Must;
 	}
 
-	public static bool eval_b(this SearchOccurrence ks)
+	public static bool IsIncluded(this SearchOccurrence ks)
 	{
 		switch (ks)
 		{
@@ -292,58 +292,58 @@ internal static class QueryClauseExtensions
 		return false;
 	}
 
-	public static bool eval_a(this SearchOccurrence ks)
+	public static bool IsNot(this SearchOccurrence ks)
 	{
 		return ks == SearchOccurrence.Not;
 	}
-	public static IEnumerable<ParsedQueryCondition> eval_a(this IEnumerable<ParsedQueryNode> exp)
+	public static IEnumerable<ParsedQueryCondition> GetConditions(this IEnumerable<ParsedQueryNode> exp)
 	{
 		return exp.Where(v => v is ParsedQueryCondition).Cast<ParsedQueryCondition>();
 	}
 
-	public static FileSearchClauses eval_a(ICollection<ParsedQueryCondition> expressions)
+	public static FileSearchClauses CompileClauses(ICollection<ParsedQueryCondition> expressions)
 	{
 		ClauseSet and = null;
 		ClauseSet should = null;
 		ClauseSet not = null;
-		ParsedQueryCondition[] setBooleanClauses = expressions.Where(v => v.eval_f || v.eval_h).ToArray();
-		ParsedQueryCondition[] setBool2Clauses = expressions.Where(v => v.eval_g || v.eval_h).ToArray();
-		ParsedQueryCondition[] setMustNotBooleanClauses = expressions.Where(v => v.eval_i).ToArray();
+		ParsedQueryCondition[] setBooleanClauses = expressions.Where(v => v.SearchesName || v.SearchesFullPath).ToArray();
+		ParsedQueryCondition[] setBool2Clauses = expressions.Where(v => v.SearchesFolder || v.SearchesFullPath).ToArray();
+		ParsedQueryCondition[] setMustNotBooleanClauses = expressions.Where(v => v.SearchesContent).ToArray();
 		if (setBooleanClauses.Length != 0)
 		{
 
-			and = eval_b(setBooleanClauses);
+			and = CreateClauseSet(setBooleanClauses);
 		}
 
 		if (setBool2Clauses.Length != 0)
 		{
 
-			should = eval_b(setBool2Clauses);
+			should = CreateClauseSet(setBool2Clauses);
 		}
 
 		if (setMustNotBooleanClauses.Length != 0)
 		{
 
-			not = eval_b(setMustNotBooleanClauses);
+			not = CreateClauseSet(setMustNotBooleanClauses);
 		}
 
 		return new FileSearchClauses(and, should, not);
 	}
-	public static ClauseSet eval_b(IEnumerable<ParsedQueryCondition> items)
+	public static ClauseSet CreateClauseSet(IEnumerable<ParsedQueryCondition> items)
 	{
-		var lb = items.ToLookup(c => c.eval_s.s);
-		var rq = eval_a(lb[SearchOccurrence.Default].Concat(lb[SearchOccurrence.Should])).ToArray();
-		SearchClause[] c = eval_a(lb[SearchOccurrence.Must]).ToArray();
-		SearchClause[] n = eval_a(lb[SearchOccurrence.Not]).ToArray();
+		var lb = items.ToLookup(c => c.Term.s);
+		var rq = ToSearchClauses(lb[SearchOccurrence.Default].Concat(lb[SearchOccurrence.Should])).ToArray();
+		SearchClause[] c = ToSearchClauses(lb[SearchOccurrence.Must]).ToArray();
+		SearchClause[] n = ToSearchClauses(lb[SearchOccurrence.Not]).ToArray();
 		return new ClauseSet(new SearchClauseList(rq), new SearchClauseList(c), new SearchClauseList(n));
 	}
 
-	internal static IEnumerable<SearchClause> eval_a(IEnumerable<ParsedQueryCondition> expressions)
+	internal static IEnumerable<SearchClause> ToSearchClauses(IEnumerable<ParsedQueryCondition> expressions)
 	{
 		foreach (ParsedQueryCondition item in expressions)
 		{
 
-			yield return new SearchClause(item.r, item.eval_z, item.s, item.eval_u, item.eval_t, item.eval_w, item.eval_q);
+			yield return new SearchClause(item.r, item.Words, item.s, item.IsQuoted, item.MatchWhole, item.Pattern, item.SearchMode);
 		}
 
 		yield break;

@@ -11,21 +11,21 @@ internal class ParsedQueryCondition : ParsedQueryTerm
     public ParsedQueryCondition(string text, string[] fieldNames, KeywordMatchOptions searchMode, SearchOccurrence occur, NamedItemList words, bool quoted, Regex pattern)
         : base(text, fieldNames, searchMode, occur)
     {
-        eval_z = words;
-        eval_u = quoted;
-        eval_w = pattern;
+        Words = words;
+        IsQuoted = quoted;
+        Pattern = pattern;
     }
 
     /// <summary>The term the condition is on.</summary>
-    public ParsedQueryTerm eval_s => this;
+    public ParsedQueryTerm Term => this;
 
-    public NamedItemList eval_z { get; }
+    public NamedItemList Words { get; }
 
-    public bool eval_u { get; }
+    public bool IsQuoted { get; }
 
-    public bool eval_t => eval_u || eval_c.HasFlag(KeywordMatchOptions.FullMatch);
+    public bool MatchWhole => IsQuoted || MatchOptions.HasFlag(KeywordMatchOptions.FullMatch);
 
-    public Regex eval_w { get; }
+    public Regex Pattern { get; }
 
-    public KeywordMatchOptions eval_q => eval_c;
+    public KeywordMatchOptions SearchMode => MatchOptions;
 }

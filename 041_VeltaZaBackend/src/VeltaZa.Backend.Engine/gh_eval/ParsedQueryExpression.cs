@@ -10,39 +10,39 @@ internal class ParsedQueryExpression
     public ParsedQueryExpression(ParsedQueryTerm[] terms)
     {
         b = terms;
-        eval_c = terms.OfType<ParsedQueryCondition>().ToArray();
+        Conditions = terms.OfType<ParsedQueryCondition>().ToArray();
     }
 
     public ParsedQueryTerm[] b { get; }
 
-    public ParsedQueryCondition[] eval_c { get; }
+    public ParsedQueryCondition[] Conditions { get; }
 
-    public ParsedQueryTerm[] eval_ch() => b;
+    public ParsedQueryTerm[] GetTerms() => b;
 
-    public IEnumerable<T> eval_h<T>() where T : ParsedQueryNode
+    public IEnumerable<T> GetNodes<T>() where T : ParsedQueryNode
     {
         return b.OfType<T>();
     }
 
     /// <summary>The expression as text: its terms with their operators.</summary>
-    public string eval_f()
+    public string ToQueryText()
     {
         return string.Join(" ", b.Select(term => term.s == SearchOccurrence.Not ? "NOT " + term.r : term.s == SearchOccurrence.Must ? "+" + term.r : term.r));
     }
 
     /// <summary>The words of the terms that are not excluded.</summary>
-    public string eval_e()
+    public string GetIncludedText()
     {
         return string.Join(' ', b.Where(term => term.s != SearchOccurrence.Not).Select(term => term.r));
     }
 
-    public string[] eval_d()
+    public string[] GetFieldNames()
     {
-        return b.SelectMany(term => term.eval_p).Distinct().ToArray();
+        return b.SelectMany(term => term.FieldNames).Distinct().ToArray();
     }
 
-    public bool eval_b(string fieldName)
+    public bool HasField(string fieldName)
     {
-        return b.Any(term => term.eval_p.Contains(fieldName));
+        return b.Any(term => term.FieldNames.Contains(fieldName));
     }
 }

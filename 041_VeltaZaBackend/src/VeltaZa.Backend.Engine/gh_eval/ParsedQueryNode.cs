@@ -9,10 +9,10 @@ internal abstract class ParsedQueryNode
     protected ParsedQueryNode(SearchOccurrence occur, KeywordMatchOptions searchMode)
     {
         b = occur;
-        eval_c = searchMode;
+        MatchOptions = searchMode;
     }
 
     public SearchOccurrence b { get; }
 
-    public KeywordMatchOptions eval_c { get; }
+    public KeywordMatchOptions MatchOptions { get; }
 }

@@ -10,23 +10,23 @@ internal class ParsedQueryTerm : ParsedQueryNode
         : base(occur, searchMode)
     {
         r = text;
-        eval_p = fieldNames;
+        FieldNames = fieldNames;
     }
 
     public string r { get; }
 
     public SearchOccurrence s => b;
 
-    public string[] eval_p { get; }
+    public string[] FieldNames { get; }
 
-    public bool eval_f => eval_p.Contains("Name");
+    public bool SearchesName => FieldNames.Contains("Name");
 
-    public bool eval_g => eval_p.Contains("Path") && !eval_f;
+    public bool SearchesFolder => FieldNames.Contains("Path") && !SearchesName;
 
-    public bool eval_h => eval_p.Contains("Path") && eval_f;
+    public bool SearchesFullPath => FieldNames.Contains("Path") && SearchesName;
 
-    public bool eval_i => eval_p.Contains("Content") || eval_p.Contains("RecognitionTags_Token");
+    public bool SearchesContent => FieldNames.Contains("Content") || FieldNames.Contains("RecognitionTags_Token");
 
     /// <summary>Whether the term asks more than a word: a regex or a semantic match.</summary>
-    public bool eval_x => eval_c.HasFlag(KeywordMatchOptions.Regex) || eval_c.HasFlag(KeywordMatchOptions.Semantic);
+    public bool IsRegexOrSemantic => MatchOptions.HasFlag(KeywordMatchOptions.Regex) || MatchOptions.HasFlag(KeywordMatchOptions.Semantic);
 }

@@ -9,5 +9,5 @@ internal class QueryTextGroupItem : ParsedQueryNode
     {
     }
 
-    public KeywordMatchOptions SearchMode => eval_c;
+    public KeywordMatchOptions SearchMode => MatchOptions;
 }

@@ -12,5 +12,5 @@ internal class QueryTextItem : ParsedQueryNode
 
     public string Text { get; }
 
-    public KeywordMatchOptions SearchMode => eval_c;
+    public KeywordMatchOptions SearchMode => MatchOptions;
 }

@@ -17,7 +17,7 @@ internal class AllStoresInitializer
         this.container = container;
     }
 
-    public async Task eval_a(IServiceScopeContext context)
+    public async Task InitializeAllAsync(IServiceScopeContext context)
     {
         var stateTypes = container.Kernel.GetAssignableHandlers(typeof(object))
             .SelectMany(handler => handler.ComponentModel.Services)
@@ -27,7 +27,7 @@ internal class AllStoresInitializer
             .ToArray();
         foreach (Type stateType in stateTypes)
         {
-            await storeInitializer.eval_a(stateType, context.GetServiceProvider(), typeof(AllStoresInitializer));
+            await storeInitializer.InitializeStoreAsync(stateType, context.GetServiceProvider(), typeof(AllStoresInitializer));
         }
     }
 }

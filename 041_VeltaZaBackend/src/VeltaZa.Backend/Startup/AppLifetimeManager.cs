@@ -19,12 +19,12 @@ internal class AppLifetimeManager : IApplicationLifetimeManager, gh_eval_bfw
         this.logger = logger;
     }
 
-    public BackgroundServiceContainer eval_oi() => backgroundServices;
+    public BackgroundServiceContainer GetBackgroundServices() => backgroundServices;
 
     /// <summary>
     /// 登记停止令牌：令牌取消时停止后台服务
     /// </summary>
-    public void eval_c(CancellationToken cancellationToken)
+    public void RegisterStoppingToken(CancellationToken cancellationToken)
     {
         cancellationToken.Register(backgroundServices.Stop);
     }
@@ -32,7 +32,7 @@ internal class AppLifetimeManager : IApplicationLifetimeManager, gh_eval_bfw
     /// <summary>
     /// 监听框架启动：宿主停止时停止后台服务
     /// </summary>
-    public Task eval_bn(IServiceScopeContext context)
+    public Task InitAsync(IServiceScopeContext context)
     {
         hostApplicationLifetime.ApplicationStopping.Register(OnApplicationStopping);
         return Task.CompletedTask;

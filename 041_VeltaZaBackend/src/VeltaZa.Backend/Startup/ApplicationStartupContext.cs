@@ -15,12 +15,12 @@ internal class ApplicationStartupContext
     /// <summary>
     /// 启动初始化的结果
     /// </summary>
-    public readonly TaskCompletionSource<TaskErrorAuditLog> eval_b = new TaskCompletionSource<TaskErrorAuditLog>();
+    public readonly TaskCompletionSource<TaskErrorAuditLog> StartupResult = new TaskCompletionSource<TaskErrorAuditLog>();
 
     /// <summary>
     /// 获取尚未完成的前置任务
     /// </summary>
-    public List<Task> eval_d()
+    public List<Task> GetPendingTasks()
     {
         lock (pendingTasks)
         {

@@ -14,7 +14,7 @@ internal class BackgroundServiceContainer
     /// <summary>
     /// 登记后台任务所有者：应用停止时取消它
     /// </summary>
-    public void eval_d(BackgroundTaskOwner owner)
+    public void Register(BackgroundTaskOwner owner)
     {
         stopping.Token.Register(owner.Cancel);
         lock (tasks)
@@ -37,7 +37,7 @@ internal class BackgroundServiceContainer
     /// <summary>
     /// 应用停止时取消的令牌
     /// </summary>
-    public CancellationToken eval_pf() => stopping.Token;
+    public CancellationToken GetStoppingToken() => stopping.Token;
 
     /// <summary>
     /// 停止：取消全部后台任务

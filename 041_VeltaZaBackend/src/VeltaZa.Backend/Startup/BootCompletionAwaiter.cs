@@ -17,7 +17,7 @@ internal class BootCompletionAwaiter
     /// <summary>
     /// 等待引导结束；引导失败时抛出异常
     /// </summary>
-    public async Task eval_a()
+    public async Task WaitForBootAsync()
     {
         var result = await tracker.BootTask;
         if (!result.IsSuccess)

@@ -5,5 +5,5 @@ using VeltaZa.Backend.Startup;
 /// </summary>
 internal interface IApplicationLifetimeManager
 {
-    BackgroundServiceContainer eval_oi();
+    BackgroundServiceContainer GetBackgroundServices();
 }

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 /// </summary>
 internal class RunningBackgroundTask
 {
-    public ITaskOperation eval_b;
+    public ITaskOperation Operation;
 
     public Task a;
 }

@@ -29,16 +29,16 @@ class StartupHostedService(
     public override async Task StartAsync(
         CancellationToken cancellationToken)
     {
-        appManager.eval_c(cancellationToken);
+        appManager.RegisterStoppingToken(cancellationToken);
 
         // 获取尚未完成的前置任务
-        var pendingTasks = _startupContext.eval_d();
+        var pendingTasks = _startupContext.GetPendingTasks();
         if (pendingTasks != null && pendingTasks.Count > 0)
         {
             // 等待前置任务完成后再执行初始化
             _initializeTask = Task.Run(async () =>
             {
-                await Task.WhenAll(_startupContext.eval_d());
+                await Task.WhenAll(_startupContext.GetPendingTasks());
 
                 var initializeTask = await InitializeAsync(cancellationToken);
 
@@ -50,7 +50,7 @@ class StartupHostedService(
             _initializeTask = await InitializeAsync(cancellationToken);
         }
 
-        gh_eval_wr.a(_startupContext.eval_b, _initializeTask);
+        gh_eval_wr.a(_startupContext.StartupResult, _initializeTask);
 
         await base.StartAsync(cancellationToken);
     }
@@ -68,7 +68,7 @@ class StartupHostedService(
             var scopeContext = ServiceScopeContextExtensions.GetServiceScopeContext(_serviceScope);
 
             // 监听框架启动
-            await appManager.eval_bn(scopeContext);
+            await appManager.InitAsync(scopeContext);
 
             /* 从IoC容器中获取前后端初始化实例 */
             var initializeManager =
@@ -77,20 +77,20 @@ class StartupHostedService(
             var context = new BackgroundTaskOwner(
                 TaskIdFactory.Create("StartupInitializeManager",
                     TaskName.FromShortName("StartupInitializeManager")));
-            appManager.eval_oi().eval_d(context);
+            appManager.GetBackgroundServices().Register(context);
 
             return initializeManager.StartupAsync(context, scopeContext);
         }
         catch (Exception ex)
         {
-            gh_eval_wr.TrySetException<TaskErrorAuditLog>(startupContext.eval_b, ex);
+            gh_eval_wr.TrySetException<TaskErrorAuditLog>(startupContext.StartupResult, ex);
             throw;
         }
     }
 
     public override Task StopAsync(CancellationToken cancellationToken)
     {
-        appManager.eval_c(cancellationToken);
+        appManager.RegisterStoppingToken(cancellationToken);
 
         return base.StopAsync(cancellationToken);
     }
@@ -105,7 +105,7 @@ class StartupHostedService(
 
     protected override async Task ExecuteAsync(CancellationToken stoppingToken)
     {
-        appManager.eval_c(stoppingToken);
+        appManager.RegisterStoppingToken(stoppingToken);
 
         try
         {
@@ -119,9 +119,9 @@ class StartupHostedService(
             throw;
         }
 
-        var options = appManager.eval_oi();
+        var options = appManager.GetBackgroundServices();
         var backgroundCancellationToken =
-            gh_eval_wr.CreateLinkedTokenSource(stoppingToken, options.eval_pf()).Token;
+            gh_eval_wr.CreateLinkedTokenSource(stoppingToken, options.GetStoppingToken()).Token;
 
         if (!BackgroundTasksStarted)
             await Task.Run(() => RunBackgroundTasksAsync(backgroundCancellationToken),
@@ -177,7 +177,7 @@ class StartupHostedService(
                     backgroundTaskInfos.Add(
                         new RunningBackgroundTask
                         {
-                            eval_b = executorTask,
+                            Operation = executorTask,
                             a = task
                         });
                 }
@@ -205,7 +205,7 @@ class StartupHostedService(
                             {
                                 Task = x.a,
                                 /* 后台任务 */
-                                BackgroundTask = x.eval_b,
+                                BackgroundTask = x.Operation,
                                 Exception = x.a.Exception,
                                 /* 基本异常 */
                                 BaseException =
@@ -286,6 +286,6 @@ class StartupHostedService(
     static string JoinTaskIds(List<RunningBackgroundTask> backgroundTaskInfos)
     {
         return string.Join(",",
-            backgroundTaskInfos.Select(c => c.eval_b.GetTaskDescriptor().TaskId));
+            backgroundTaskInfos.Select(c => c.Operation.GetTaskDescriptor().TaskId));
     }
 }

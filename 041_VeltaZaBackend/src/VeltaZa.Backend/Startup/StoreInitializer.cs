@@ -20,7 +20,7 @@ class StoreInitializer
     {
         this.logger = logger;
     }
-    public Task eval_a(Type stateType, IServiceProvider serviceProvider, Type requester)
+    public Task InitializeStoreAsync(Type stateType, IServiceProvider serviceProvider, Type requester)
     {
         if (stateType == null) throw new ArgumentNullException("stateType");
         if (serviceProvider == null) throw new ArgumentNullException("serviceProvider");

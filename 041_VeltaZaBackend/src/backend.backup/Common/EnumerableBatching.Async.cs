@@ -9,7 +9,7 @@ internal partial class EnumerableBatching
     /// source is read whole first, so a batch that changes what the source's query selects leaves the later batches as
     /// they were.
     /// </summary>
-    internal static async IAsyncEnumerable<TResult> eval_a<TSource, TResult>(IEnumerable<TSource> source,
+    internal static async IAsyncEnumerable<TResult> SelectManyInBatchesAsync<TSource, TResult>(IEnumerable<TSource> source,
         Func<IList<TSource>, IAsyncEnumerable<TResult>> selector, int batchSize = 500)
     {
         var items = source.ToList();

@@ -13,5 +13,5 @@ internal readonly struct CpuUsageLimit
 
     public int ProcessorCount { get; }
 
-    public int eval_c() => ProcessorCount;
+    public int GetProcessorCount() => ProcessorCount;
 }

@@ -83,15 +83,15 @@ internal static class CpuLimitHelper
     /// </summary>
     public static void Apply(float allowedCpuPercentage, ILogger logger = null)
     {
-        int num = ProcessorAffinityHelper.eval_a((double)allowedCpuPercentage);
-        ProcessCpuLimit.eval_a(new CpuUsageLimit(allowedCpuPercentage, num));
+        int num = ProcessorAffinityHelper.GetProcessorCount((double)allowedCpuPercentage);
+        ProcessCpuLimit.SetCurrent(new CpuUsageLimit(allowedCpuPercentage, num));
         if (logger != null)
         {
             logger.LogInformation("[CpuLimit] usageLimit: {usageLimit}%, allowedProcessorCount: {allowedProcessorCount}", allowedCpuPercentage, num);
         }
         if (OperatingSystemInfo.IsRunningOnWindows() || OperatingSystemInfo.IsRunningOnLinux())
         {
-            ProcessorAffinityHelper.eval_a(num);
+            ProcessorAffinityHelper.SetProcessorAffinity(num);
         }
     }
 
@@ -109,7 +109,7 @@ internal static class CpuLimitHelper
             int processorCount = Environment.ProcessorCount;
             return new CpuUsageLimit(100f, processorCount);
         }
-        int num = ProcessorAffinityHelper.eval_a((double)allowedCpuPercentage);
+        int num = ProcessorAffinityHelper.GetProcessorCount((double)allowedCpuPercentage);
         num = Math.Max(1, num);
         return new CpuUsageLimit(allowedCpuPercentage, num);
     }
@@ -183,8 +183,8 @@ internal static class CpuLimitHelper
     /// </summary>
     public static int ToMaxCpuPercentage(PerformanceMode mode)
     {
-        CpuUsageLimit usage = ProcessCpuLimit.eval_f();
-        int value = usage.eval_c();
+        CpuUsageLimit usage = ProcessCpuLimit.GetCurrent();
+        int value = usage.GetProcessorCount();
         float result;
         switch (mode)
         {

@@ -7,7 +7,7 @@ internal static class ProcessCpuLimit
 {
     private static CpuUsageLimit s_current = new CpuUsageLimit(100f, Environment.ProcessorCount);
 
-    public static void eval_a(CpuUsageLimit usage) => s_current = usage;
+    public static void SetCurrent(CpuUsageLimit usage) => s_current = usage;
 
-    public static CpuUsageLimit eval_f() => s_current;
+    public static CpuUsageLimit GetCurrent() => s_current;
 }

@@ -19,5 +19,5 @@ internal struct HandlerBinding<T>
 
     public readonly T b => _state;
 
-    public readonly ClauseJoinOperator eval_a => _handler;
+    public readonly ClauseJoinOperator Operator => _handler;
 }

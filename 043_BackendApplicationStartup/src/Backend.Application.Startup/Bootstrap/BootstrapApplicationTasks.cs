@@ -16,6 +16,6 @@ namespace VeltaZa.Backend.Application.Startup
             _startupContext = startupContext;
         }
 
-        public Task WhenCompleted() => _startupContext.eval_b.Task;
+        public Task WhenCompleted() => _startupContext.StartupResult.Task;
     }
 }

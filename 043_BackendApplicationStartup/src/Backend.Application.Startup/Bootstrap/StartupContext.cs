@@ -14,7 +14,7 @@ namespace VeltaZa.Backend.Application.Startup
             _session = session;
         }
 
-        public Task<TaskErrorAuditLog> StartupTask => _startup.eval_b4();
+        public Task<TaskErrorAuditLog> StartupTask => _startup.WaitForStartupAsync();
 
         public string GetIdentity() => _session.AppInstanceId;
     }

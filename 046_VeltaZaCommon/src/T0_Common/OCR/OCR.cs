@@ -6,7 +6,7 @@ namespace VeltaZa;
 /// </summary>
 public interface IOcrEngine<TOptions>
 {
-    Task eval_bz(TOptions options);
+    Task InitAsync(TOptions options);
 
     /// <summary>
     /// 根据文件路径识别文本
@@ -29,7 +29,7 @@ public interface IOcrEngine<TOptions>
 /// <summary> TesseractOcr  OCR调用 </summary>
 internal class TesseractOcr : ITextRecognizer, IOcrEngine<NamedValue>, IDisposable
 {
-    public Task eval_bz(NamedValue options) => Task.CompletedTask;
+    public Task InitAsync(NamedValue options) => Task.CompletedTask;
 
     public Task<string> RecognizeFileAsync(string imagePath, CancellationToken cancellationToken = default) => Task.FromResult(RecognizeFile(imagePath, "chi_sim", cancellationToken));
 

@@ -49,7 +49,7 @@ internal class FileIndexEntryStore
         }
 
         writer.UpdateDocument(new Term("Id", keywords.Item.Path), keywords.Document);
-        index.WriterHost.RunAsync(new IndexWriteRequest("MoveEntry", keywords.Item.Path), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true });
+        index.WriterHost.RunAsync(new IndexWriteRequest("MoveEntry", keywords.Item.Path), new IndexWriteOptions { TriggerMerge = true, ApplyAllDeletes = true, Commit = true });
     }
 
     /// <summary>The page of files the request's query (and filter) finds in the index, best first.</summary>

@@ -18,8 +18,8 @@ internal class FolderMoveProcessor : VeltaZa.FileSystem.DirectoryBatchProcessorB
 {
 	protected override async IAsyncEnumerable<Unit> ProcessBatch(DirectoryJobBatch<DirectoryMoveState, Unit> A_0)
 	{
-		string text = DirectoryPathHelper.eval_a(A_0.GetState().Directory);
-		string text2 = DirectoryPathHelper.eval_a(A_0.GetState().GetTarget());
+		string text = DirectoryPathHelper.NormalizeDirectoryPath(A_0.GetState().Directory);
+		string text2 = DirectoryPathHelper.NormalizeDirectoryPath(A_0.GetState().GetTarget());
 		FileSystemSource l = this._locationResolver.FindSource(text, false) ?? this._locationResolver.FindSource(text2, false);
 		foreach (EntityFileSystem item in A_0.GetEntries())
 		{

@@ -12,7 +12,7 @@ internal static class StartupNodePaging
 {
     public static async Task<SourceTasks> GetNodePageAsync(this IStartupInitializeManager startup, IList<Unit> nodes, PageRequest page, bool faceRecognition)
     {
-        await startup.eval_b4();
+        await startup.WaitForStartupAsync();
         var size = page.PageSize > 0 ? page.PageSize : nodes.Count;
         return new SourceTasks { Source = new FileSystemSource { Nodes = nodes.Skip(page.PageIndex * size).Take(size).ToList() } };
     }

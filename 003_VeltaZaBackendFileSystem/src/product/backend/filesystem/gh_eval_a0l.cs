@@ -64,7 +64,7 @@ partial class gh_eval_a0l: ApplicationServiceBase,IFolderAppService
    #region 获取指定虚拟继承路径下子项列表和原信息,分页
    public async Task<SourceTasks> GetChildrenAsync(FolderChildrenRequest request)
    {
-      await _indexService.eval_b4();
+      await _indexService.WaitForStartupAsync();
       return await LoadNodesAsync(request);
    }
 

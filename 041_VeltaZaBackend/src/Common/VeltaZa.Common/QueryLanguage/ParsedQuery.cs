@@ -30,7 +30,7 @@ namespace VeltaZa.Common.QueryLanguage
         {
             Clauses = clauses;
             _terms = clauses.SelectMany(clause => clause.b.b).ToArray();
-            _conditions = clauses.SelectMany(clause => clause.b.eval_c).ToArray();
+            _conditions = clauses.SelectMany(clause => clause.b.Conditions).ToArray();
         }
 
         public ParsedQueryTerm[] Terms
@@ -73,7 +73,7 @@ namespace VeltaZa.Common.QueryLanguage
 
         public bool HasFlaggedTerms()
         {
-            return Clauses.Any(clause => QueryClauseExtensions.eval_a(clause.b.b, term => term.eval_x));
+            return Clauses.Any(clause => QueryClauseExtensions.AnyMatch(clause.b.b, term => term.IsRegexOrSemantic));
         }
 
         public IEnumerable<ParsedQueryTerm> EnumerateTerms()
@@ -83,10 +83,10 @@ namespace VeltaZa.Common.QueryLanguage
 
         public IEnumerable<ParsedQueryTerm> EnumerateConditions()
         {
-            return Clauses.SelectMany(clause => clause.b.eval_c);
+            return Clauses.SelectMany(clause => clause.b.Conditions);
         }
 
-        public IEnumerable<T> GetNodes<T>() where T : ParsedQueryNode { return Clauses.SelectMany(clause => clause.b.eval_h<T>()); }
+        public IEnumerable<T> GetNodes<T>() where T : ParsedQueryNode { return Clauses.SelectMany(clause => clause.b.GetNodes<T>()); }
 
         /// <summary>
         /// 查询所有子 Node 表达式，以 <tt>Or</tt> 及 <tt>And</tt> 运算符连接。
@@ -94,25 +94,25 @@ namespace VeltaZa.Common.QueryLanguage
         /// <returns>返回字符串，包含了所有信息。</returns>
         public string GetQueryText()
         {
-            return string.Join(" ", Clauses.Select(clause => $" {clause.eval_a} ({clause.b.eval_f()})"));
+            return string.Join(" ", Clauses.Select(clause => $" {clause.Operator} ({clause.b.ToQueryText()})"));
         }
 
         public string GetPrimaryText()
         {
             var node = Clauses.First();
-            return node.b.eval_e();
+            return node.b.GetIncludedText();
         }
 
         public string[] GetFieldNames()
         {
-            return _fieldNames ?? (_fieldNames = Clauses.SelectMany(clause => clause.b.eval_d()).Distinct().ToArray());
+            return _fieldNames ?? (_fieldNames = Clauses.SelectMany(clause => clause.b.GetFieldNames()).Distinct().ToArray());
         }
 
         public FileSearchClauses Compile()
         {
-            using (var conditions = QueryClauseExtensions.eval_a((IEnumerable<ParsedQueryNode>)Clauses.SelectMany(clause => clause.b.b)).ToPooledList())
+            using (var conditions = QueryClauseExtensions.GetConditions((IEnumerable<ParsedQueryNode>)Clauses.SelectMany(clause => clause.b.b)).ToPooledList())
             {
-                return _compiledQuery ?? (_compiledQuery = QueryClauseExtensions.eval_a(conditions));
+                return _compiledQuery ?? (_compiledQuery = QueryClauseExtensions.CompileClauses(conditions));
             }
         }
 
@@ -124,7 +124,7 @@ namespace VeltaZa.Common.QueryLanguage
             }
 
             var clauses = Clauses;
-            return clauses.Any(clause => clause.b.eval_b(fieldName));
+            return clauses.Any(clause => clause.b.HasField(fieldName));
         }
 
         public bool IsSimple()

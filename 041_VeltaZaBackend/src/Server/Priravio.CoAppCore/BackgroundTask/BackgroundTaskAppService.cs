@@ -18,7 +18,7 @@ internal class BackgroundTaskAppService : ApplicationServiceBase
     }
 
     public BackgroundTaskStateInfo[] GetBackgroundTasks() {
-        return _appManager.eval_oi().GetTasks()
+        return _appManager.GetBackgroundServices().GetTasks()
             .Concat(_taskManager.GetTasks())
             .Select(BackgroundTaskStateInfo.From)
             .ToArray();

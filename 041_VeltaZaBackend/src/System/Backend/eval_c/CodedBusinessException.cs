@@ -12,7 +12,7 @@ class CodedBusinessException : Exception
     private readonly object _details;
     private readonly object _trueMessage;
 
-    public string eval_f()
+    public string GetErrorCode()
     {
         return _errorCode;
     }
@@ -34,12 +34,12 @@ class CodedBusinessException : Exception
         _trueMessage = trueMessage;
     }
 
-    public object eval_e()
+    public object GetDetails()
     {
         return _details;
     }
 
-    public object eval_d()
+    public object GetTrueMessage()
     {
         return _trueMessage;
     }

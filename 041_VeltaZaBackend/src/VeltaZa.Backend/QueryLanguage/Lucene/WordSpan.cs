@@ -2,19 +2,19 @@ internal readonly struct WordSpan
 {
 	public readonly string a;
 
-	public readonly int eval_b;
+	public readonly int Start;
 
-	public readonly int eval_c;
+	public readonly int End;
 
 	public WordSpan(string text, int start, int end)
 	{
 		a = text;
-		eval_b = start;
-		eval_c = end;
+		Start = start;
+		End = end;
 	}
 
 	public override string ToString()
 	{
-		return string.Format("[{0}, ({1}, {2})]", a, eval_b, eval_c);
+		return string.Format("[{0}, ({1}, {2})]", a, Start, End);
 	}
 }

@@ -73,12 +73,12 @@ internal class LexicalSearchIntegration : ISearchIntegration
         }
 
         var filters = condition.DirectoryFilters ?? [];
-        if (filters.Any(filter => filter.FilterType == VeltaZa.FileSystem.Searching.DirectoryFilterType.Exclude && DirectoryPathHelper.eval_g(path, filter.Directory)))
+        if (filters.Any(filter => filter.FilterType == VeltaZa.FileSystem.Searching.DirectoryFilterType.Exclude && DirectoryPathHelper.IsInFilterDirectory(path, filter.Directory)))
         {
             return false;
         }
 
         var includes = filters.Where(filter => filter.FilterType == VeltaZa.FileSystem.Searching.DirectoryFilterType.Include).ToArray();
-        return includes.Length == 0 || includes.Any(filter => DirectoryPathHelper.eval_g(path, filter.Directory));
+        return includes.Length == 0 || includes.Any(filter => DirectoryPathHelper.IsInFilterDirectory(path, filter.Directory));
     }
 }

@@ -154,12 +154,12 @@ internal class LocalSearchService
         var parts = new List<BooleanQuery>();
         foreach (var clause in parsed.GetClauses())
         {
-            if (parts.Count == 0 || clause.eval_a.Occur == SearchOccurrence.Should)
+            if (parts.Count == 0 || clause.Operator.Occur == SearchOccurrence.Should)
             {
                 parts.Add(new BooleanQuery());
             }
 
-            parts[^1].Add(Build(clause.b), clause.eval_a.Occur == SearchOccurrence.Not ? Occur.MUST_NOT : Occur.MUST);
+            parts[^1].Add(Build(clause.b), clause.Operator.Occur == SearchOccurrence.Not ? Occur.MUST_NOT : Occur.MUST);
         }
 
         if (parts.Count == 0)
@@ -191,8 +191,8 @@ internal class LocalSearchService
     /// </summary>
     private static Query Build(ParsedQueryExpression expression)
     {
-        var compiled = QueryClauseExtensions.eval_a((ICollection<ParsedQueryCondition>)expression.eval_c);
-        var contentFields = expression.eval_d().Where(name => name is "Content" or "RecognitionTags_Token").ToArray();
+        var compiled = QueryClauseExtensions.CompileClauses((ICollection<ParsedQueryCondition>)expression.Conditions);
+        var contentFields = expression.GetFieldNames().Where(name => name is "Content" or "RecognitionTags_Token").ToArray();
         var sets = new[] { (compiled.Name, new[] { "Name" }), (compiled.Directory, new[] { "Path" }), (compiled.Content, contentFields) };
         var query = new BooleanQuery();
         foreach (var term in sets

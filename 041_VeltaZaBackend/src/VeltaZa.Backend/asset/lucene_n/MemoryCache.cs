@@ -11,7 +11,7 @@ internal class MemoryCache : IDisposable
 
     internal IMemoryCache _cache = CreateCache();
 
-    public IMemoryCache eval_a => _cache;
+    public IMemoryCache Cache => _cache;
 
     public readonly MemoryCacheEntryOptions SlidingWindowPolicy =
         new MemoryCacheEntryOptions().SetSlidingExpiration(TimeSpan.FromMinutes(3));

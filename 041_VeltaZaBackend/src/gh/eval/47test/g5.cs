@@ -39,7 +39,7 @@ internal class BackgroundTaskNotifier : IInit, IDisposable
     /// <summary>
     /// 发布消息（简化方式，支持字符串日志）
     /// </summary>
-    public void eval_a(BackgroundTaskOwner actionMsg, StatusItem logContent, string suid = null)
+    public void Publish(BackgroundTaskOwner actionMsg, StatusItem logContent, string suid = null)
     {
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
@@ -53,24 +53,24 @@ internal class BackgroundTaskNotifier : IInit, IDisposable
     /// <summary>
     /// 发布消息（简化方式，支持字符串日志）
     /// </summary>
-    public void eval_a(string logContent)
+    public void Publish(string logContent)
     {
-        eval_a(TaskMessageLevel.CommonMessage, logContent);
+        Publish(TaskMessageLevel.CommonMessage, logContent);
     }
 
     /// <summary>
     /// 发布消息（简化方式，支持字符串日志）
     /// </summary>
-    public void eval_a(TaskMessageLevel module, string logContent)
+    public void Publish(TaskMessageLevel module, string logContent)
     {
         var content = new StatusItem(ref module, logContent, null, null, false);
-        eval_a(in content);
+        Publish(in content);
     }
 
     /// <summary>
     /// 发布消息（简化方式，支持字符串日志）
     /// </summary>
-    public void eval_a(in StatusItem logContent)
+    public void Publish(in StatusItem logContent)
     {
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
@@ -81,7 +81,7 @@ internal class BackgroundTaskNotifier : IInit, IDisposable
         ringBuffer.Publish(sequence);
     }
 
-    public void eval_a(string processName, in StatusItem logContent)
+    public void Publish(string processName, in StatusItem logContent)
     {
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
@@ -92,7 +92,7 @@ internal class BackgroundTaskNotifier : IInit, IDisposable
         ringBuffer.Publish(sequence);
     }
 
-    public void eval_a(string processName, in TaskMessageLevel module, string login = null, string postData = null, object result = null)
+    public void Publish(string processName, in TaskMessageLevel module, string login = null, string postData = null, object result = null)
     {
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
@@ -103,7 +103,7 @@ internal class BackgroundTaskNotifier : IInit, IDisposable
         ringBuffer.Publish(sequence);
     }
 
-    public void eval_a(string processName, BackgroundTaskLogMessage curUser)
+    public void Publish(string processName, BackgroundTaskLogMessage curUser)
     {
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();
@@ -114,7 +114,7 @@ internal class BackgroundTaskNotifier : IInit, IDisposable
         ringBuffer.Publish(sequence);
     }
 
-    public void eval_a(string processName, object result)
+    public void Publish(string processName, object result)
     {
         var ringBuffer = _disruptor.RingBuffer;
         long sequence = ringBuffer.Next();

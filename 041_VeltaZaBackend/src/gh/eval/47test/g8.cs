@@ -6,17 +6,17 @@ internal interface IDemoModeService
     /// <summary>
     /// 演示模式配置
     /// </summary>
-    DemoModeOptions eval_b6();
+    DemoModeOptions GetOptions();
 
     /// <summary>
     /// 演示模式下抛出业务异常
     /// </summary>
-    void eval_b7();
+    void ThrowIfDemoMode();
 
     /// <summary>
     /// 是否演示模式
     /// </summary>
-    bool eval_b8();
+    bool IsDemoMode();
 
     bool eval_b9();
 
@@ -27,5 +27,5 @@ internal interface IDemoModeService
     /// <summary>
     /// 程序集是否来自应用之外
     /// </summary>
-    bool eval_cc(string assemblyName);
+    bool IsExternalAssembly(string assemblyName);
 }

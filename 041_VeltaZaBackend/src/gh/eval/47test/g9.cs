@@ -26,7 +26,7 @@ internal class DemoModeService : IAsyncInitService, IDemoModeService
     }
 
     /// <inheritdoc />
-    public DemoModeOptions eval_b6()
+    public DemoModeOptions GetOptions()
     {
         return _demoOptions;
     }
@@ -37,13 +37,13 @@ internal class DemoModeService : IAsyncInitService, IDemoModeService
     }
 
     /// <inheritdoc />
-    public void eval_b7()
+    public void ThrowIfDemoMode()
     {
-        if (eval_b8()) throw new BusinessException(_L.GetString("演示模式，无法执行此操作"));
+        if (IsDemoMode()) throw new BusinessException(_L.GetString("演示模式，无法执行此操作"));
     }
 
     /// <inheritdoc />
-    public bool eval_b8()
+    public bool IsDemoMode()
     {
         return _demoOptions?.Mode == DemoMode.Default;
     }
@@ -51,23 +51,23 @@ internal class DemoModeService : IAsyncInitService, IDemoModeService
     /// <inheritdoc />
     public bool eval_b9()
     {
-        return eval_b8();
+        return IsDemoMode();
     }
 
     /// <inheritdoc />
     public bool eval_ca()
     {
-        return eval_b8();
+        return IsDemoMode();
     }
 
     /// <inheritdoc />
     public bool eval_cb()
     {
-        return eval_b8();
+        return IsDemoMode();
     }
 
     /// <inheritdoc />
-    public bool eval_cc(string assemblyName)
+    public bool IsExternalAssembly(string assemblyName)
     {
         if (assemblyName.StartsWith(AppDomain.CurrentDomain.BaseDirectory)) return false;
         if (assemblyName.StartsWith(AppContext.BaseDirectory)) return false;

@@ -24,11 +24,11 @@ internal class StartupReadyFilter : IAsyncActionFilter
             await next();
             return;
         }
-        if (!s_isReady && !_startupService.eval_b4().IsCompleted)
+        if (!s_isReady && !_startupService.WaitForStartupAsync().IsCompleted)
         {
             try
             {
-                await _startupService.eval_b4();
+                await _startupService.WaitForStartupAsync();
             }
             catch (Exception)
             {

@@ -28,7 +28,7 @@ class PaddleOcrTextRecognizer : ITextRecognizer, IInitWithContext<NamedValue>, I
     {
     }
 
-    public Task eval_bz(NamedValue options)
+    public Task InitAsync(NamedValue options)
     {
         var task = Task.Run(async delegate
         {

@@ -85,13 +85,13 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 
 		public async Task<ChangeScanResultDto> ChangeScan(ChangeScanDto model)
 		{
-			if (_featureGuard.eval_b8())
+			if (_featureGuard.IsDemoMode())
 			{
-				var architecture = _featureGuard.eval_b6();
+				var architecture = _featureGuard.GetOptions();
 
 				if (architecture != null && !architecture.AllowChangeScan)
 				{
-					_featureGuard.eval_b7();
+					_featureGuard.ThrowIfDemoMode();
 				}
 			}
 
@@ -121,7 +121,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 		[HttpPost]
 		public async Task<ApiActionResult<object>> RemoveSource([Required][FromBody] RemoveSourceDto model)
 		{
-			_featureGuard.eval_b7();
+			_featureGuard.ThrowIfDemoMode();
 
 			var sourceId = model?.Id;
 
@@ -146,7 +146,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 		[HttpPost]
 		public async Task<ApiActionResult<object>> RetrySetup([FromBody][Required] RetrySetupDto model)
 		{
-			_featureGuard.eval_b7();
+			_featureGuard.ThrowIfDemoMode();
 
 			var sourceId = model?.Id;
 

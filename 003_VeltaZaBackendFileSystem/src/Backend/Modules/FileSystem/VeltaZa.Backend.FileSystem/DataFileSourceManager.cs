@@ -15,6 +15,6 @@ internal class DataFileSourceManager : IDataFileSourceManager
 
     public void ReleaseResources()
     {
-        _index.RunAsync(new IndexOperation("ReleaseResources"), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true }).GetAwaiter().GetResult();
+        _index.RunAsync(new IndexOperation("ReleaseResources"), new IndexWriteOptions { TriggerMerge = true, ApplyAllDeletes = true, Commit = true }).GetAwaiter().GetResult();
     }
 }

@@ -45,11 +45,11 @@ internal class IndexMetadataRepository : IIndexMetadataRepository
     public Task DeleteBySourceAsync(string sourceId)
     {
         _index.Writer.DeleteDocuments(new Term("SourceId", sourceId));
-        return _index.RunAsync(new IndexOperation("DeleteBySourceId", sourceId), new IndexWriteOptions { eval_a = true, eval_b = true, eval_e = true });
+        return _index.RunAsync(new IndexOperation("DeleteBySourceId", sourceId), new IndexWriteOptions { TriggerMerge = true, ApplyAllDeletes = true, Commit = true });
     }
 
     public Task OptimizeAsync(IndexOperation operation, InfoStream infoStream)
     {
-        return _index.RunAsync(operation, new IndexWriteOptions { eval_a = true, eval_b = true, eval_d = true, eval_e = true });
+        return _index.RunAsync(operation, new IndexWriteOptions { TriggerMerge = true, ApplyAllDeletes = true, ForceMerge = true, Commit = true });
     }
 }

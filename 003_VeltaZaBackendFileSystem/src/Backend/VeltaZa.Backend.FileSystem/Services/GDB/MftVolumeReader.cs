@@ -22,7 +22,7 @@ internal sealed class MftVolumeReader : IDisposable
     /// <summary>The reader of the volume's master file table.</summary>
     public MasterFileTableReader OpenReader()
     {
-        _stream = new FileStream(VolumeHelper.eval_d(_drive.Name), FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 4096 * Math.Max(_bufferCount, 1));
+        _stream = new FileStream(VolumeHelper.GetVolumeDevicePath(_drive.Name), FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 4096 * Math.Max(_bufferCount, 1));
         return new MasterFileTableReader(_stream);
     }
 

@@ -60,7 +60,7 @@ internal partial class UsnIndex : IDisposable
 
    internal static string GetDatabaseBaseDirectory(IDataDirectory diskDbBaseDirectory, VolumeInfo volume)
    {
-      return Path.Combine(diskDbBaseDirectory.eval_bm("Ntfs", NtfsDbVersion), VolumeHelper.eval_b(volume.Name));
+      return Path.Combine(diskDbBaseDirectory.GetStoreDirectory("Ntfs", NtfsDbVersion), VolumeHelper.GetDriveId(volume.Name));
    }
 
    public Task InitializeAsync()
@@ -76,10 +76,10 @@ internal partial class UsnIndex : IDisposable
 
       if (OnlyDriveName != null && _drive.Name != OnlyDriveName) return Task.CompletedTask;
 
-      _hasVolumeAccess = VolumeHelper.eval_b();
+      _hasVolumeAccess = VolumeHelper.IsElevated();
       if (_hasVolumeAccess)
       {
-         var handlePointer = VolumeHelper.eval_c(DriveName);
+         var handlePointer = VolumeHelper.OpenVolumeHandle(DriveName);
          var handle = new SafeFileHandle(handlePointer, true);
          _volumeHandle = handle;
          var monitor = new VolumeMonitor { HandlePointer = handlePointer, Handle = handle };
@@ -752,7 +752,7 @@ internal partial class UsnIndex : IDisposable
 
    private string GetFilePrefix(string versionName)
    {
-      return "Volume" + VolumeHelper.eval_b(_drive.Name) + "_" + versionName;
+      return "Volume" + VolumeHelper.GetDriveId(_drive.Name) + "_" + versionName;
    }
 
    private static string GetMainDirectory(string dbDirectory)
@@ -855,7 +855,7 @@ internal partial class UsnIndex : IDisposable
 
    public static NtfsIndexSupport GetIndexSupport(VolumeInfo volume, IDiagnostics settings = null)
    {
-      if (!VolumeHelper.eval_c())
+      if (!VolumeHelper.IsWindowsPlatform())
       {
          return NtfsIndexSupport.eval_c;
       }
@@ -866,7 +866,7 @@ internal partial class UsnIndex : IDisposable
          return NtfsIndexSupport.eval_c;
       }
 
-      return VolumeHelper.eval_b() ? NtfsIndexSupport.eval_b : NtfsIndexSupport.eval_c;
+      return VolumeHelper.IsElevated() ? NtfsIndexSupport.eval_b : NtfsIndexSupport.eval_c;
    }
 
    private void ScheduleReload(ReloadDebouncer debouncer)
@@ -886,7 +886,7 @@ internal partial class UsnIndex : IDisposable
 
    private bool IsOnThisVolume(FilterDefinition prefix)
    {
-      return DirectoryPathHelper.eval_g(_volume.Name, prefix.Text);
+      return DirectoryPathHelper.IsInFilterDirectory(_volume.Name, prefix.Text);
    }
 
    private struct NameCursor

@@ -246,7 +246,7 @@ internal class SearchV2Service
             return false;
         }
 
-        if (query.DirectoryFilters?.Length > 0 && !query.DirectoryFilters.Any(filter => DirectoryPathHelper.eval_g(path, filter.Directory)))
+        if (query.DirectoryFilters?.Length > 0 && !query.DirectoryFilters.Any(filter => DirectoryPathHelper.IsInFilterDirectory(path, filter.Directory)))
         {
             return false;
         }

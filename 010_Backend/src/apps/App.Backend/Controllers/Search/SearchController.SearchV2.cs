@@ -46,7 +46,7 @@ internal partial class SearchController
     {
         _lastSearchId = Guid.NewGuid().ToString("N");
         var result = await new SearchV2Service(_serviceProvider).SearchV2Async(query);
-        _searchCache.eval_a.Set(_lastSearchId, result, _searchCache.SlidingWindowPolicy);
+        _searchCache.Cache.Set(_lastSearchId, result, _searchCache.SlidingWindowPolicy);
         return result;
     }
 

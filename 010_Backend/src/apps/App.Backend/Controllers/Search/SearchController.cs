@@ -70,7 +70,7 @@ internal partial class SearchController : SystemAppService
     
     private bool TryGetCachedResult(string searchId, out IPagedResult<FileSearchResultEntry> result)
     {
-        if (!_searchCache.eval_a.TryGetValue(searchId, out object cached))
+        if (!_searchCache.Cache.TryGetValue(searchId, out object cached))
         {
             result = null;
             return false;
@@ -108,7 +108,7 @@ internal partial class SearchController : SystemAppService
         _vectorStore = vectorStore;
         SearchEngine = searchEngine;
         _searchCache = searchCache;
-        _memoryCache = searchCache.eval_a;
+        _memoryCache = searchCache.Cache;
         _predictor = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<FileIndexEntryStore>(serviceProvider);
         _imageRecognition = imageRecognition;
     }

@@ -24,27 +24,27 @@ namespace VeltaZa.eval
         public IndexWriteRequest Request { get; }
 
         /// <summary>Whether the operation is running.</summary>
-        public volatile bool eval_d;
+        public volatile bool IsRunning;
 
         public Exception Error { get; private set; }
 
         public DateTime? Started => started;
 
         /// <summary>Marks the start.</summary>
-        public void eval_g(DateTime time) => started = time;
+        public void MarkStarted(DateTime time) => started = time;
 
         /// <summary>Marks the failure.</summary>
-        public void eval_g(Exception error)
+        public void MarkFailed(Exception error)
         {
             Error = error;
-            eval_d = false;
+            IsRunning = false;
             finished = DateTime.Now;
         }
 
         /// <summary>Marks the end.</summary>
-        public void eval_h(DateTime time) => finished = time;
+        public void MarkFinished(DateTime time) => finished = time;
 
         /// <summary>When it finished, if it has.</summary>
-        public DateTime? eval_i() => finished;
+        public DateTime? GetFinished() => finished;
     }
 }

@@ -6,18 +6,18 @@ namespace VeltaZa.eval
     internal class IndexWriteOptions
     {
         /// <summary>Flush: let the flush trigger merges.</summary>
-        public bool eval_a;
+        public bool TriggerMerge;
 
         /// <summary>Flush: apply all buffered deletes.</summary>
-        public bool eval_b;
+        public bool ApplyAllDeletes;
 
         /// <summary>Only merge away deleted documents (instead of a flush).</summary>
-        public bool eval_c;
+        public bool ForceMergeDeletes;
 
         /// <summary>Merge the index down to one segment.</summary>
-        public bool eval_d;
+        public bool ForceMerge;
 
         /// <summary>Commit when done.</summary>
-        public bool eval_e;
+        public bool Commit;
     }
 }

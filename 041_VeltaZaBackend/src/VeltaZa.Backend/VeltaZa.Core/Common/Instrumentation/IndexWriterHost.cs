@@ -67,7 +67,7 @@ namespace VeltaZa.eval
         {
             get
             {
-                return this.current?.eval_d ?? false;
+                return this.current?.IsRunning ?? false;
             }
         }
         public int PendingCount
@@ -81,7 +81,7 @@ namespace VeltaZa.eval
         {
             get
             {
-                return this.current?.eval_i();
+                return this.current?.GetFinished();
             }
         }
         #endregion 属性
@@ -118,26 +118,26 @@ namespace VeltaZa.eval
                 lock (this.syncRoot)
                 {
                     this.current = operation;
-                    operation.eval_d = true;
-                    operation.eval_g(DateTime.Now);
-                    if (options.eval_c)
+                    operation.IsRunning = true;
+                    operation.MarkStarted(DateTime.Now);
+                    if (options.ForceMergeDeletes)
                     {
                         writer.ForceMergeDeletes(true);
                     }
                     else
                     {
-                        writer.Flush(options.eval_a, options.eval_b);
+                        writer.Flush(options.TriggerMerge, options.ApplyAllDeletes);
                     }
-                    if (options.eval_d)
+                    if (options.ForceMerge)
                     {
                         writer.ForceMerge(1, true);
                     }
-                    if (options.eval_e)
+                    if (options.Commit)
                     {
                         writer.Commit();
                     }
-                    operation.eval_h(DateTime.Now);
-                    operation.eval_d = false;
+                    operation.MarkFinished(DateTime.Now);
+                    operation.IsRunning = false;
                 }
                 Interlocked.Decrement(ref this.pendingCount);
                 return Task.Run(() => this.OperationCompleted?.Invoke(this, operation));
@@ -145,7 +145,7 @@ namespace VeltaZa.eval
             catch (Exception ex)
             {
                 Interlocked.Decrement(ref this.pendingCount);
-                operation.eval_g(ex);
+                operation.MarkFailed(ex);
                 throw;
             }
         }

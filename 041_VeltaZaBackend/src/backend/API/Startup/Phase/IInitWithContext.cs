@@ -5,5 +5,5 @@ using System.Threading.Tasks;
 /// </summary>
 internal interface IInitWithContext<TContext> where TContext : IInitContext
 {
-	Task eval_bz(TContext context);
+	Task InitAsync(TContext context);
 }

@@ -9,5 +9,5 @@ internal interface IStartupInitializeManager
 	/// <summary>
 	/// 启动初始化完成时结束的任务
 	/// </summary>
-	Task<TaskErrorAuditLog> eval_b4();
+	Task<TaskErrorAuditLog> WaitForStartupAsync();
 }

@@ -5,5 +5,5 @@ using System.Collections.Generic;
 /// </summary>
 internal interface IStartupServiceListBuilder
 {
-	IReadOnlyList<StartupServiceEntry<TService>> eval_vu<TService>(List<TService> services, bool distinct) where TService : class;
+	IReadOnlyList<StartupServiceEntry<TService>> BuildList<TService>(List<TService> services, bool distinct) where TService : class;
 }

@@ -51,7 +51,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		this.TransientEntityFactory = transientEntityFactory;
 	}
 
-	public Task<TaskErrorAuditLog> eval_b4() => mInitTask ?? mStartupSource.Task;
+	public Task<TaskErrorAuditLog> WaitForStartupAsync() => mInitTask ?? mStartupSource.Task;
 
 	public TaskErrorAuditLog Global { get; set; }
 
@@ -69,7 +69,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		});
 		return mInitTask = Task.Run(async () =>
 		{
-			await AppLifetime.eval_a();
+			await AppLifetime.WaitForBootAsync();
 			using var context = sender.g();
 			try
 			{
@@ -90,7 +90,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 	private async Task<TaskErrorAuditLog> StartupAsync(ICancellationCheck scope, IServiceScopeContext context)
 	{
 		var ret = new TaskErrorAuditLog();
-		await ServiceProvider.GetRequiredService<AllStoresInitializer>().eval_a(context);
+		await ServiceProvider.GetRequiredService<AllStoresInitializer>().InitializeAllAsync(context);
 		var trace = DiagnosticsExtensions.GetDiagnostics<StartupInitializeManager>(context, this);
 		try
 		{
@@ -123,7 +123,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 				{
 					scope.ThrowCancelled();
 				}
-				InitService(trace, list[i].eval_e(), i, list.Count);
+				InitService(trace, list[i].GetService(), i, list.Count);
 			}
 		}
 
@@ -181,11 +181,11 @@ internal class StartupInitializeManager : IStartupInitializeManager
 			{
 				try
 				{
-					await item.eval_e().InitAsync(context);
+					await item.GetService().InitAsync(context);
 				}
 				catch (Exception ex)
 				{
-					Logger.LogError(ex, "Error InitAsync for {Name}", item.eval_d().FullName);
+					Logger.LogError(ex, "Error InitAsync for {Name}", item.GetServiceType().FullName);
 					throw;
 				}
 			}
@@ -206,11 +206,11 @@ internal class StartupInitializeManager : IStartupInitializeManager
 			{
 				try
 				{
-					await item.eval_e().PreInitAsync(context);
+					await item.GetService().PreInitAsync(context);
 				}
 				catch (Exception ex)
 				{
-					Logger.LogError(ex, "Error PreInitAsync for {Name}", item.eval_d().FullName);
+					Logger.LogError(ex, "Error PreInitAsync for {Name}", item.GetServiceType().FullName);
 					throw;
 				}
 			}
@@ -228,11 +228,11 @@ internal class StartupInitializeManager : IStartupInitializeManager
 			{
 				try
 				{
-					await item.eval_e().AfterInitAsync(context);
+					await item.GetService().AfterInitAsync(context);
 				}
 				catch (Exception ex)
 				{
-					Logger.LogError(ex, "Error AfterInitAsync for {Name}", item.eval_d().FullName);
+					Logger.LogError(ex, "Error AfterInitAsync for {Name}", item.GetServiceType().FullName);
 					throw;
 				}
 			}
@@ -265,11 +265,11 @@ internal class StartupInitializeManager : IStartupInitializeManager
 				var item = list[i];
 				try
 				{
-					await item.eval_e().eval_bz(initContext);
+					await item.GetService().InitAsync(initContext);
 				}
 				catch (Exception ex)
 				{
-					Logger.LogError(ex, "Error InitAsync for {Name}", item.eval_d().Name);
+					Logger.LogError(ex, "Error InitAsync for {Name}", item.GetServiceType().Name);
 					throw;
 				}
 			}
@@ -282,7 +282,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		var list = services != null ? services.ToList() : null;
 		if (list != null && list.Count > 0)
 		{
-			return TransientEntityFactory.eval_vu<TService>(list, true);
+			return TransientEntityFactory.BuildList<TService>(list, true);
 		}
 		return Array.Empty<StartupServiceEntry<TService>>();
 	}

@@ -14,7 +14,7 @@ internal class StartupServiceEntry<TService> where TService : class
 		this.service = service;
 	}
 
-	public Type eval_d() => type;
+	public Type GetServiceType() => type;
 
-	public TService eval_e() => service;
+	public TService GetService() => service;
 }

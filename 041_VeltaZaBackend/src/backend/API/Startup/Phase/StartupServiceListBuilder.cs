@@ -14,16 +14,16 @@ internal class StartupServiceListBuilder : IStartupServiceListBuilder
 		this.logger = logger;
 	}
 
-	public IReadOnlyList<StartupServiceEntry<TService>> eval_vu<TService>(List<TService> services, bool distinct) where TService : class
+	public IReadOnlyList<StartupServiceEntry<TService>> BuildList<TService>(List<TService> services, bool distinct) where TService : class
 	{
 		var items = services.Where(x => x != null).Select(x => new StartupServiceEntry<TService>(x.GetType(), x));
 		if (distinct)
 		{
-			items = items.GroupBy(x => x.eval_d()).Select(x => x.First());
+			items = items.GroupBy(x => x.GetServiceType()).Select(x => x.First());
 		}
 		var list = items.ToList();
 		logger.LogInformation("Startup services ({Phase}): {Services}", typeof(TService).Name,
-			string.Join(", ", list.Select(x => x.eval_d().FullName)));
+			string.Join(", ", list.Select(x => x.GetServiceType().FullName)));
 		return list;
 	}
 }

@@ -40,7 +40,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// 获取当前配置，没有配置时返回空白配置。
         /// </summary>
         /// <returns></returns>
-        public gh_eval_ou eval_bv()
+        public gh_eval_ou GetSetting()
         {
             return GetState().Setting ?? new gh_eval_ou();
         }
@@ -50,23 +50,23 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// </summary>
         /// <param name="setting"></param>
         /// <returns></returns>
-        public async Task eval_bw(gh_eval_ou setting)
+        public async Task ApplySettingAsync(gh_eval_ou setting)
         {
             await this.Update<VolumeSourceReference>(new VolumeSourceReference(setting), state =>
             {
-                PerformanceModeManager.eval_a(setting, _logger);
-                PerformanceSettingState newState = state.eval_h();
+                PerformanceModeManager.ApplyCpuLimit(setting, _logger);
+                PerformanceSettingState newState = state.Clone();
                 newState.Setting = setting;
-                newState.Current = new PerformanceSettings(setting, state.eval_e(), state.eval_a(), 0);
+                newState.Current = new PerformanceSettings(setting, state.GetIoCount(), state.GetCpuCount(), 0);
                 return newState;
             }, default(StateUpdateConcurrency));
-            await _msst.eval_dr(GetState());
+            await _msst.SaveAsync(GetState());
         }
 
         /// <summary>
         /// 处理配置。
         /// </summary>
-        public static void eval_a(gh_eval_ou profile, Microsoft.Extensions.Logging.ILogger logger)
+        public static void ApplyCpuLimit(gh_eval_ou profile, Microsoft.Extensions.Logging.ILogger logger)
         {
             var duration = CpuLimitHelper.ToPercentage(profile);
             CpuLimitHelper.SetCpuLimitPercent(duration, logger);
@@ -100,30 +100,30 @@ namespace VeltaZa.Backend.Service.Music.Eval
         {
             System.ArgumentNullException.ThrowIfNull(state, nameof(state));
 
-            int x = state.eval_a() + deltaX;
-            int y = state.eval_e() + deltaY;
+            int x = state.GetCpuCount() + deltaX;
+            int y = state.GetIoCount() + deltaY;
             PerformanceSettings current = new PerformanceSettings(state.Setting, y, x, 0);
             var division = current.ParallelCount / (y < 1 ? 1 : y);
             if (y > 1)
             {
                 current = new PerformanceSettings(state.Setting, y, x, division < 0 ? 1 : division);
             }
-            PerformanceSettingState newState = state.eval_h();
+            PerformanceSettingState newState = state.Clone();
             PerformanceSettingState changes = newState;
             ImmutableArray<gh_eval_gf> fragments;
             if (!isAdded)
             {
-                fragments = state.eval_f();
-                changes.eval_a(fragments.Remove(element));
+                fragments = state.GetFragments();
+                changes.SetFragments(fragments.Remove(element));
             }
             else
             {
-                fragments = state.eval_f();
-                changes.eval_a(fragments.Add(element));
+                fragments = state.GetFragments();
+                changes.SetFragments(fragments.Add(element));
             }
            
-            changes.eval_a(x);
-            changes.eval_e(y);
+            changes.SetCpuCount(x);
+            changes.SetIoCount(y);
             changes.Current = current;
             return newState;
         }
@@ -156,7 +156,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// <returns></returns>
         public PerformanceSettings a()
         {
-            return GetState().Current ?? PerformanceSettings.eval_a;
+            return GetState().Current ?? PerformanceSettings.Default;
         }
     }
 }

@@ -17,21 +17,21 @@ namespace VeltaZa.Ddd.BasicLibrary.Vmd.Setting
 
         public PerformanceSettings Current { get; set; }
 
-        public int eval_a() => cpuCount;
+        public int GetCpuCount() => cpuCount;
 
-        public void eval_a(int value) => cpuCount = value;
+        public void SetCpuCount(int value) => cpuCount = value;
 
-        public int eval_e() => ioCount;
+        public int GetIoCount() => ioCount;
 
-        public void eval_e(int value) => ioCount = value;
+        public void SetIoCount(int value) => ioCount = value;
 
-        public ImmutableArray<gh_eval_gf> eval_f() => fragments;
+        public ImmutableArray<gh_eval_gf> GetFragments() => fragments;
 
-        public void eval_a(ImmutableArray<gh_eval_gf> value) => fragments = value;
+        public void SetFragments(ImmutableArray<gh_eval_gf> value) => fragments = value;
 
         /// <summary>
         /// 复制当前状态。
         /// </summary>
-        public PerformanceSettingState eval_h() => (PerformanceSettingState)MemberwiseClone();
+        public PerformanceSettingState Clone() => (PerformanceSettingState)MemberwiseClone();
     }
 }

@@ -16,7 +16,7 @@ internal class DatabaseExceptionMatcher
         }) != null;
     }
 
-    public static bool eval_b(Exception exception)
+    public static bool IsUniqueKeyViolation(Exception exception)
     {
         return ExceptionUtil.FindMatching(exception, ex =>
         {
@@ -30,7 +30,7 @@ internal class DatabaseExceptionMatcher
         }) != null;
     }
 
-    public static bool eval_a(Exception exception)
+    public static bool IsDuplicatePath(Exception exception)
     {
         return ExceptionUtil.FindMatching(exception, ex =>
         {

@@ -14,41 +14,41 @@ internal class MySqlCompatibleDialect : gh_eval_bg
 
     public bool IsUniqueViolation(Exception exception)
     {
-        return DatabaseExceptionMatcher.eval_b(exception);
+        return DatabaseExceptionMatcher.IsUniqueKeyViolation(exception);
     }
 
     public bool IsDuplicatePath(Exception exception)
     {
-        return DatabaseExceptionMatcher.eval_a(exception);
+        return DatabaseExceptionMatcher.IsDuplicatePath(exception);
     }
 
     public string EscapeLikeEscapeChar(string value)
     {
-        return MySqlDialectHelper.eval_g(value);
+        return MySqlDialectHelper.EscapeLikeEscapeCharacter(value);
     }
 
     public string UnderDirectoryPattern(string value)
     {
-        return MySqlDialectHelper.eval_f(value);
+        return MySqlDialectHelper.DirectoryEntriesPattern(value);
     }
 
     public string ContainsDirectoryPattern(string value)
     {
-        return MySqlDialectHelper.eval_e(value);
+        return MySqlDialectHelper.ContainsDirectoryPattern(value);
     }
 
     public string EscapeLikeValue(string value)
     {
-        return MySqlDialectHelper.eval_d(value);
+        return MySqlDialectHelper.EscapeLikeValue(value);
     }
 
     public string QuoteTable(string value)
     {
-        return MySqlDialectHelper.eval_b(value);
+        return MySqlDialectHelper.QuoteTableName(value);
     }
 
     public string QuoteColumn(string value)
     {
-        return MySqlDialectHelper.eval_a(value);
+        return MySqlDialectHelper.QuoteColumnName(value);
     }
 }

@@ -2,34 +2,34 @@ using VeltaZa.Backend.FileSystem;
 
 internal class MySqlDialectHelper
 {
-    public static string eval_g(string value)
+    public static string EscapeLikeEscapeCharacter(string value)
     {
         return value.Replace("\\", "\\\\");
     }
 
-    public static string eval_f(string value)
+    public static string DirectoryEntriesPattern(string value)
     {
-        return eval_d(FilePathHelper.EnsureEndsWith(value, FileSystemInfoReader.asz)) + "%";
+        return EscapeLikeValue(FilePathHelper.EnsureEndsWith(value, FileSystemInfoReader.asz)) + "%";
     }
 
-    public static string eval_e(string value)
+    public static string ContainsDirectoryPattern(string value)
     {
-        return "%" + eval_d(FilePathHelper.EnsureEndsWith(value, FileSystemInfoReader.asz)) + "%";
+        return "%" + EscapeLikeValue(FilePathHelper.EnsureEndsWith(value, FileSystemInfoReader.asz)) + "%";
     }
 
-    public static string eval_d(string value)
+    public static string EscapeLikeValue(string value)
     {
         return value.Replace("\\", "\\\\");
     }
 
-    public static bool eval_c(string value)
+    public static bool IsQuoted(string value)
     {
         return value.StartsWith('`');
     }
 
-    public static string eval_b(string value)
+    public static string QuoteTableName(string value)
     {
-        if (eval_c(value))
+        if (IsQuoted(value))
         {
             return value;
         }
@@ -37,9 +37,9 @@ internal class MySqlDialectHelper
         return $"`{value.Replace("`", "``")}`";
     }
 
-    public static string eval_a(string value)
+    public static string QuoteColumnName(string value)
     {
-        if (eval_c(value))
+        if (IsQuoted(value))
         {
             return value;
         }

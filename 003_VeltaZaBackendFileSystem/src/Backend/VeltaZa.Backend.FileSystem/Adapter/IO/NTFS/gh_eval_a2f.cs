@@ -58,7 +58,7 @@ internal partial class VolumeIndexAccessor(UsnIndex _service) : IDisposable
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static string GetFileName(VolumeInfo entry)
     {
-        return "NTFS_" + VolumeHelper.eval_b(entry.Name);
+        return "NTFS_" + VolumeHelper.GetDriveId(entry.Name);
     }
 
     public void Dispose()

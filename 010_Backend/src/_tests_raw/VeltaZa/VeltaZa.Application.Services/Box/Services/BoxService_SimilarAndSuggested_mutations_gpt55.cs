@@ -78,7 +78,7 @@ internal class BoxService : gh_eval_aam
 
     internal static bool IsLexicalEnabled(gh_eval_arb searchContext)
     {
-        return QueryClauseExtensions.eval_a(searchContext.GetSearchEngines(), SearchEngineSource.Lexical);
+        return QueryClauseExtensions.Includes(searchContext.GetSearchEngines(), SearchEngineSource.Lexical);
     }
 
     private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchLexicalAsync(gh_eval_lk query, Lucene.Net.Search.Query filter)
@@ -86,9 +86,9 @@ internal class BoxService : gh_eval_aam
         if (filter != null)
         {
             Lucene.Net.Search.BooleanQuery combined = new Lucene.Net.Search.BooleanQuery();
-            combined.Add(query.eval_h(), Lucene.Net.Search.Occur.MUST);
+            combined.Add(query.GetQuery(), Lucene.Net.Search.Occur.MUST);
             combined.Add(filter, Lucene.Net.Search.Occur.MUST);
-            query.eval_b(combined);
+            query.SetQuery(combined);
         }
         using (Microsoft.Extensions.DependencyInjection.IServiceScope scope = _scopeFactory.CreateScope())
         {

@@ -47,7 +47,7 @@ internal static class VolumeHelper
 		return true;
 	}
 
-	public static IntPtr eval_c(string drive)
+	public static IntPtr OpenVolumeHandle(string drive)
 	{
 		IntPtr intPtr = VolumeNativeMethods.CreateFile($"\\\\.\\{drive.TrimEnd('\\', ':')}:", 2147483648u, 3u, IntPtr.Zero, 3u, 0u, IntPtr.Zero);
 		if (intPtr.ToInt32() == -1)
@@ -57,18 +57,18 @@ internal static class VolumeHelper
 		return intPtr;
 	}
 
-	/// <summary>The device path of a volume (\\.\C: for C:\), as <see cref="eval_c(string)"/> opens it.</summary>
-	public static string eval_d(string drive)
+	/// <summary>The device path of a volume (\\.\C: for C:\), as <see cref="OpenVolumeHandle(string)"/> opens it.</summary>
+	public static string GetVolumeDevicePath(string drive)
 	{
 		return $"\\\\.\\{drive.TrimEnd('\\', ':')}:";
 	}
 
-	public static bool eval_c()
+	public static bool IsWindowsPlatform()
 	{
 		return IsWindows;
 	}
 
-	public static bool eval_b()
+	public static bool IsElevated()
 	{
 		if (!capabilitySupported.HasValue)
 		{
@@ -91,27 +91,27 @@ internal static class VolumeHelper
 		}
 	}
 
-	public static bool eval_a(DriveInfo drive)
+	public static bool IsNtfs(DriveInfo drive)
 	{
 		return (drive.DriveFormat ?? "").ToUpper() == "NTFS";
 	}
 
 	public static int GetChildNameOffset(string folderPath, RuntimePlatform bufferRecycler = null)
 	{
-		RuntimePlatform recycler = bufferRecycler ?? RuntimePlatform.eval_j();
-		return folderPath.Length + ((!recycler.eval_h() && !folderPath.EndsWith('/')) ? 1 : 0);
+		RuntimePlatform recycler = bufferRecycler ?? RuntimePlatform.GetCurrent();
+		return folderPath.Length + ((!recycler.IsUnix() && !folderPath.EndsWith('/')) ? 1 : 0);
 	}
 
 	public static string CombinePath(string basePath, string name, RuntimePlatform bufferRecycler = null)
 	{
-		RuntimePlatform recycler = bufferRecycler ?? RuntimePlatform.eval_j();
+		RuntimePlatform recycler = bufferRecycler ?? RuntimePlatform.GetCurrent();
 		return BuildPath(GetChildNameOffset(basePath, recycler), name, recycler);
 	}
 
 	public static string BuildPath(int extraSpaceCount, string name, RuntimePlatform bufferRecycler)
 	{
 		string text = new string(StringSpanExtensions.CreatePathBuffer(name, extraSpaceCount));
-		if (bufferRecycler.eval_h())
+		if (bufferRecycler.IsUnix())
 		{
 			return text.Replace("\\", "/");
 		}
@@ -123,7 +123,7 @@ internal static class VolumeHelper
 		return NormalizeDriveName(drive.Name);
 	}
 
-	public static string eval_b(string drive)
+	public static string GetDriveId(string drive)
 	{
 		return NormalizeDriveName(drive);
 	}
@@ -151,7 +151,7 @@ internal static class VolumeHelper
 
 	public static VolumeInfo GetVolumeInfo(DriveInfo drive, IDiagnostics logger)
 	{
-		string s = eval_b(drive.Name);
+		string s = GetDriveId(drive.Name);
 		VolumeInfo volumeInfo = new VolumeInfo
 		{
 			Drive = drive,

@@ -21,7 +21,7 @@ internal class RuntimePlatform
         SetCurrent(new RuntimePlatform(){isWindowsOrOsx = windowsOrOsx, isWindows = windows, isOsx = osx, isLinux = linux, isUnix = unix});
     }
 
-    public static RuntimePlatform eval_j() => current;
+    public static RuntimePlatform GetCurrent() => current;
 
     private static void SetCurrent(RuntimePlatform platform) => current = platform;
 
@@ -33,5 +33,5 @@ internal class RuntimePlatform
 
     public bool IsLinux() => isLinux;
 
-    public bool eval_h() => isUnix;
+    public bool IsUnix() => isUnix;
 }
