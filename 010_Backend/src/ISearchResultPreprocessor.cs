@@ -7,5 +7,5 @@ using VeltaZa;
 /// </summary>
 internal interface ISearchResultPreprocessor
 {
-    Task PreprocessAsync(IList<FileSearchResult> items, gh_eval_arb context);
+    Task PreprocessAsync(IList<FileSearchResult> items, FileSearchContext context);
 }

@@ -11,7 +11,7 @@ internal static class ResultSourceNamer
 {
     private const string IndexSourceName = "Index";
 
-    public static IPagedResult<FileSearchResultEntry> NameSources(IPagedResult<FileSearchResultEntry> page, SearchQueryDefinition options, gh_eval_arb context,
+    public static IPagedResult<FileSearchResultEntry> NameSources(IPagedResult<FileSearchResultEntry> page, SearchQueryDefinition options, FileSearchContext context,
         string source, long elapsedMilliseconds, bool includeDetails, SearchPagingState summary)
     {
         foreach (FileSearchResultEntry result in page.Items.Where(result => result.From == null))

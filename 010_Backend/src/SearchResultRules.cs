@@ -11,12 +11,12 @@ using VeltaZa.FileSystem.Searching;
 /// </summary>
 internal static class SearchResultRules
 {
-    public static bool SupportsEnrichment(gh_eval_arb context)
+    public static bool SupportsEnrichment(FileSearchContext context)
     {
         return context != null;
     }
 
-    public static SearchPagingState GetPagingState(IPagedResult<FileSearchResult> page, gh_eval_arb context)
+    public static SearchPagingState GetPagingState(IPagedResult<FileSearchResult> page, FileSearchContext context)
     {
         return new SearchPagingState();
     }

@@ -23,7 +23,7 @@ internal class SearchResultComposer
         _preprocessors = preprocessors;
     }
 
-    public async ValueTask<IPagedResult<FileSearchResultEntry>> ComposeAsync(SearchResultPage<FileSearchResult> query, gh_eval_arb context, string source, bool lightweight)
+    public async ValueTask<IPagedResult<FileSearchResultEntry>> ComposeAsync(SearchResultPage<FileSearchResult> query, FileSearchContext context, string source, bool lightweight)
     {
         Stopwatch totalWatch = ((ISearchPagingContext)context).GetStopwatch();
         SearchQueryDefinition options = query.GetSegment();

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Subscription to the actions a store dispatches.
 /// </summary>
-internal interface gh_eval_bhu
+internal interface IActionObservable
 {
     IDisposable eval_ao<TAction>(Action<TAction> callback);
 }

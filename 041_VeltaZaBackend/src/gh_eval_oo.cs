@@ -76,7 +76,7 @@ internal class PerformanceSettingStore(
         var level = CpuLimitHelper.CurrentPercentage;
         if (level.HasValue)
         {
-            var detected = new gh_eval_ou(CpuLimitHelper.ToPerformanceMode(level.GetValueOrDefault()));
+            var detected = new PerformanceModeSetting(CpuLimitHelper.ToPerformanceMode(level.GetValueOrDefault()));
             setting.OnBattery = detected.OnBattery;
             setting.OnPower = detected.OnPower;
             this.session.Update(setting);
@@ -92,7 +92,7 @@ internal class PerformanceSettingStore(
         });
     }
 
-    private gh_eval_ou LoadSetting()
+    private PerformanceModeSetting LoadSetting()
     {
         var row = this.session.CreateSQLQuery(
             "SELECT " +
@@ -135,7 +135,7 @@ internal class PerformanceSettingStore(
 [DebuggerDisplay("Mode = {Mode}, ParallelCount = {ParallelCount}")]
 internal class PerformanceSettings : IEquatable<PerformanceSettings>
 {
-    public static readonly PerformanceSettings Default = new(new gh_eval_ou(PerformanceMode.Normal));
+    public static readonly PerformanceSettings Default = new(new PerformanceModeSetting(PerformanceMode.Normal));
     private PerformanceMode mode;
     private System.Threading.ThreadPriority threadPriority;
     private readonly int parallelCount;
@@ -163,7 +163,7 @@ internal class PerformanceSettings : IEquatable<PerformanceSettings>
 
     public int GetCpuParallelCount() => cpuParallelCount;
 
-    public PerformanceSettings(gh_eval_ou setting, int ioParallelCount = 0, int cpuParallelCount = 0, int parallelCount = 0)
+    public PerformanceSettings(PerformanceModeSetting setting, int ioParallelCount = 0, int cpuParallelCount = 0, int parallelCount = 0)
     {
         var performanceMode = CpuLimitHelper.GetBatteryMode(setting);
         var priority = CpuLimitHelper.ToThreadPriority(performanceMode);

@@ -204,7 +204,7 @@ public class BackgroundTaskListTests
 /// </summary>
 public class SqlDialectTests
 {
-    private static readonly gh_eval_bg Dialect = new MySqlCompatibleDialect();
+    private static readonly ISqlDialect Dialect = new MySqlCompatibleDialect();
 
     [Fact]
     public void Like_patterns_escape_backslashes_and_match_under_a_directory()

@@ -124,7 +124,7 @@ public class ReduxTests
         var changes = new List<(int Previous, int State)>();
 
         var subscription = store.eval_z<Increment>((action, state) => received.Add((action.By, state.Count)));
-        using var actionSubscription = ((gh_eval_bhu)store).eval_ao<Increment>(action => actions.Add(action.By));
+        using var actionSubscription = ((IActionObservable)store).eval_ao<Increment>(action => actions.Add(action.By));
         store.AddBeforeChangeHandler((_, e) => changes.Add((e.PreviousState.Count, e.State.Count)));
 
         await store.eval_p4(new Increment(2), null);

@@ -4,7 +4,7 @@ internal class FileSystemChangeTable : LongTableIdGenerator
 {
     [NonSerialized]
     private string reserved;
-    public FileSystemChangeTable(gh_eval_bg source)
+    public FileSystemChangeTable(ISqlDialect source)
       : base(source)
     {
     }

@@ -56,7 +56,7 @@ internal class FileSystemServicesModule : PriravioModule
                 .LifestyleTransient(),
             Component.For<FileSystemChangeIgnoreRules>().LifestyleSingleton(),
             Component.For<SubscriptionFeatureGate>().LifestyleSingleton(),
-            Component.For<gh_eval_bg>().ImplementedBy<PostgreSqlDialect>().LifestyleSingleton(),
+            Component.For<ISqlDialect>().ImplementedBy<PostgreSqlDialect>().LifestyleSingleton(),
             Component.For<IPostStartupCheck>().ImplementedBy<FileSystemStartup>().LifestyleSingleton(),
             Component.For<FileSystemChangeTable>().Forward<IAsyncInitService>().LifestyleSingleton(),
             Component.For<PathSourceResolver>().LifestyleSingleton(),
@@ -83,7 +83,7 @@ internal class FileSystemServicesModule : PriravioModule
             Component.For<LastModifierStore>().Forward<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.IReduxStore<VeltaZa.Backend.FileSystem.Impl.BackgroundTasks.LastModifier.Models.LastModifierInfo>>().LifestyleSingleton(),
             Component.For<NtfsIndexSettings>().LifestyleSingleton(),
             StateStoreRegistrations.Store<NtfsChangeDatabaseState>(),
-            Component.For<gh_eval_ayz>().Forward<IAsyncInitService>().LifestyleSingleton(),
+            Component.For<NtfsChangeDatabaseManager>().Forward<IAsyncInitService>().LifestyleSingleton(),
             Component.For<DordeTo.VolumeProvider>().Forward<IAsyncInitService>().Forward<IEntrySource>().LifestyleSingleton(),
             Component.For<LastModifierTask>().Forward<IAsyncInitService>().LifestyleSingleton());
     }

@@ -8,7 +8,7 @@ using VeltaZa.QueryLanguage;
 
 namespace VeltaZa.Backend.FileSystem;
 
-internal class gh_eval_ayz : IAsyncInitService, IDisposable
+internal class NtfsChangeDatabaseManager : IAsyncInitService, IDisposable
 {
     private readonly VolumeService
         driveStore;
@@ -28,7 +28,7 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
     private readonly IServiceScopeFactory
         serviceScopeFactory;
 
-    private readonly ILogger<gh_eval_ayz>
+    private readonly ILogger<NtfsChangeDatabaseManager>
         logger;
 
     private ConcurrentDictionary<string, eval_a>
@@ -40,8 +40,8 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
     internal bool
         Disposed;
 
-    public gh_eval_ayz(VolumeService driveStore, IDataDirectory context, IStore<NtfsChangeDatabaseState> eventBus,
-        IServiceScopeFactory scopeFactory, ILoggerFactory loggerFactory, ILogger<gh_eval_ayz> logger)
+    public NtfsChangeDatabaseManager(VolumeService driveStore, IDataDirectory context, IStore<NtfsChangeDatabaseState> eventBus,
+        IServiceScopeFactory scopeFactory, ILoggerFactory loggerFactory, ILogger<NtfsChangeDatabaseManager> logger)
     {
         this.loggerFactory = loggerFactory;
         this.logger = logger;
@@ -65,7 +65,7 @@ internal class gh_eval_ayz : IAsyncInitService, IDisposable
         this.volumeSnapshot = new Dictionary<string, eval_a>(entries.Select(entry => new KeyValuePair<string, eval_a>(GetVolumeKey(entry.axq), entry)));
         this.volumes = new ConcurrentDictionary<string, eval_a>(this.volumeSnapshot);
         this.driveStore.Subscribe<VolumeChanged>(OnDriveChanged);
-        ((gh_eval_bhu)this.eventBus).eval_ao<NtfsDatabaseStateHolder>(OnChangeDbExpired);
+        ((IActionObservable)this.eventBus).eval_ao<NtfsDatabaseStateHolder>(OnChangeDbExpired);
         return Task.CompletedTask;
     }
 

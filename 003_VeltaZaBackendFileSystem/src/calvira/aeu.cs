@@ -7,7 +7,7 @@ using NHibernate;
 
 class FileSystemIdGenerator : IAsyncInitService
 {
-	private gh_eval_bg _dialect;
+	private ISqlDialect _dialect;
 
 	internal string LastId;
 
@@ -15,7 +15,7 @@ class FileSystemIdGenerator : IAsyncInitService
 
 	internal bool Initialized;
 
-	public FileSystemIdGenerator(gh_eval_bg dialect)
+	public FileSystemIdGenerator(ISqlDialect dialect)
 	{
 		this._dialect = dialect;
 	}

@@ -34,7 +34,7 @@ namespace LCU.State.API.Priravio
 
 		public IDisposable Subscribe<TAction>(Action<TAction> handler)
 		{
-			return ((gh_eval_bhu)this.source).eval_ao<TAction>(handler);
+			return ((IActionObservable)this.source).eval_ao<TAction>(handler);
 		}
 
 		public IDisposable Subscribe<TAction>(Action<TAction, T> handler)

@@ -7,8 +7,8 @@ internal abstract class IntTableIdGenerator:TableIdGeneratorBase,IAsyncInitServi
 {
 private int currentId = 0;
 private bool initialized = false;
-private gh_eval_bg dialect;
-protected IntTableIdGenerator(gh_eval_bg dialect) : base(dialect)
+private ISqlDialect dialect;
+protected IntTableIdGenerator(ISqlDialect dialect) : base(dialect)
 {
 this.dialect = dialect;
 }

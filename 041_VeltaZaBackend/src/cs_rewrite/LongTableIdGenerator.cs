@@ -7,8 +7,8 @@ internal abstract class LongTableIdGenerator:TableIdGeneratorBase,IAsyncInitServ
 {
 private long lastStoredId = 0;
 private long currentId = 0;
-private gh_eval_bg dialect;
-protected LongTableIdGenerator(gh_eval_bg dialect) : base(dialect)
+private ISqlDialect dialect;
+protected LongTableIdGenerator(ISqlDialect dialect) : base(dialect)
 {
 this.dialect = dialect;
 }

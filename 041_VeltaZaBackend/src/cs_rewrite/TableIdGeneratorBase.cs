@@ -5,8 +5,8 @@ using System.Linq;
 
 internal abstract class TableIdGeneratorBase
 {
-private gh_eval_bg dialect;
-protected TableIdGeneratorBase(gh_eval_bg dialect)
+private ISqlDialect dialect;
+protected TableIdGeneratorBase(ISqlDialect dialect)
 {
 this.dialect = dialect;
 }

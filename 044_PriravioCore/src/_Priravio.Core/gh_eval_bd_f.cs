@@ -3,14 +3,14 @@ using System;
 namespace Priravio.Core
 {
     #region  struct gh_eval_yl
-    internal struct gh_eval_yl<T0>
+    internal struct CachedValue<T0>
     {
         public readonly bool HasNonNullValue;
         public readonly bool HasValue;
         public readonly bool eval_c;
         public readonly T0 f;
 
-        public override bool Equals(object obj) => obj != null && obj.GetType() == ownType && this.Equals((gh_eval_yl<T0>)obj);
+        public override bool Equals(object obj) => obj != null && obj.GetType() == ownType && this.Equals((CachedValue<T0>)obj);
 
         private int cachedHashCode;
         public override int GetHashCode()
@@ -22,19 +22,19 @@ namespace Priravio.Core
             return cachedHashCode;
         }
 
-        public static readonly gh_eval_yl<T0> b = new gh_eval_yl<T0>(default(T0));
+        public static readonly CachedValue<T0> b = new CachedValue<T0>(default(T0));
 
         [System.Runtime.CompilerServices.SpecialName]
-        public static bool AreEqual(gh_eval_yl<T0> lhs, gh_eval_yl<T0> rhs) => lhs.Equals(rhs);
+        public static bool AreEqual(CachedValue<T0> lhs, CachedValue<T0> rhs) => lhs.Equals(rhs);
 
         [System.Runtime.CompilerServices.SpecialName]
-        public static bool AreNotEqual(gh_eval_yl<T0> lhs, gh_eval_yl<T0> rhs) => !lhs.Equals(rhs);
+        public static bool AreNotEqual(CachedValue<T0> lhs, CachedValue<T0> rhs) => !lhs.Equals(rhs);
 
-        public bool Equals(gh_eval_yl<T0> other) => other.HasNonNullValue == HasNonNullValue && other.HasValue == HasValue ? (other.f == null ? f == null : f != null && f.Equals((object)other.f)) : false;
+        public bool Equals(CachedValue<T0> other) => other.HasNonNullValue == HasNonNullValue && other.HasValue == HasValue ? (other.f == null ? f == null : f != null && f.Equals((object)other.f)) : false;
 
-        private static readonly Type ownType = typeof(gh_eval_yl<T0>);
+        private static readonly Type ownType = typeof(CachedValue<T0>);
 
-        public gh_eval_yl(T0 value)
+        public CachedValue(T0 value)
         {
             this.f = value;
             this.HasNonNullValue = value != null;

@@ -3,7 +3,7 @@ using System;
 namespace Priravio.Core
 {
     #region  class gh_eval_ym<T>
-    internal sealed class gh_eval_ym<T> : ITypedValueHolder<T>, IUntypedValueHolder, IDisposable
+    internal sealed class SimpleValueHolder<T> : ITypedValueHolder<T>, IUntypedValueHolder, IDisposable
     {
         private T value;
         private readonly bool canWrite;
@@ -21,7 +21,7 @@ namespace Priravio.Core
         [NonSerialized]
         private string label;
 
-        public gh_eval_ym(T initialValue, bool writable = true)
+        public SimpleValueHolder(T initialValue, bool writable = true)
         {
             value = initialValue;
             canWrite = writable;

@@ -3,7 +3,7 @@ using System;
 namespace Priravio.Core
 {
     #region  class gh_eval_yn<T>
-    internal sealed class gh_eval_yn<T> : ITypedValueHolder<T>, IUntypedValueHolder, IDisposable
+    internal sealed class LazyValueHolder<T> : ITypedValueHolder<T>, IUntypedValueHolder, IDisposable
     {
         public class eval_a
         {
@@ -29,11 +29,11 @@ namespace Priravio.Core
                 disposableValue.Dispose();
             }
 
-            cached = default(gh_eval_yl<T>);
+            cached = default(CachedValue<T>);
             disposed = true;
         }
 
-        private gh_eval_yl<T> cached;
+        private CachedValue<T> cached;
         private bool disposed;
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -58,7 +58,7 @@ namespace Priravio.Core
         [NonSerialized]
         private string label;
 
-        public gh_eval_yn(Func<eval_a, bool> valueFactory, Action<T> setCallback = null)
+        public LazyValueHolder(Func<eval_a, bool> valueFactory, Action<T> setCallback = null)
         {
             factory = valueFactory;
             onSet = setCallback;
@@ -83,7 +83,7 @@ namespace Priravio.Core
                 if (factory(holder))
                 {
                     SetCreated(true);
-                    cached = new gh_eval_yl<T>(holder.GetValue());
+                    cached = new CachedValue<T>(holder.GetValue());
                 }
             }
             catch (Exception e)
@@ -97,7 +97,7 @@ namespace Priravio.Core
 
         public void fd(T newValue)
         {
-            cached = new gh_eval_yl<T>(newValue);
+            cached = new CachedValue<T>(newValue);
             if (onSet != null)
             {
                 onSet(newValue);

@@ -10,8 +10,8 @@ internal abstract class DirectoryBatchProcessorBase<TState, TResult> : Processor
 	where TState : DirectoryJobState
 {
 	protected readonly gh_eval_bkg DataAccess;
-	private gh_eval_bg _context;
-	public DirectoryBatchProcessorBase(NHibernate.IStatelessSession session, gh_eval_bg context)
+	private ISqlDialect _context;
+	public DirectoryBatchProcessorBase(NHibernate.IStatelessSession session, ISqlDialect context)
 	{
 		_context = context;
 		DataAccess = SessionWrapperFactory.WrapStateless(session);

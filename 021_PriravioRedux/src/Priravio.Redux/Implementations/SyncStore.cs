@@ -7,7 +7,7 @@ using Priravio.Diagnostics;
 
 namespace Priravio.Redux;
 
-internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore<TState>, gh_eval_bhu, IDisposable, IStateReader<TState>
+internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore<TState>, IActionObservable, IDisposable, IStateReader<TState>
     where TState : class, new()
 {
     public SyncStore():base(new TState(), StoreDispatchMode.eval_a) { }

@@ -145,7 +145,7 @@ internal static class CpuLimitHelper
     /// <summary>
     /// 将 <see cref="T:VeltaZa.Configuration.Config.CpuLimitMode" /> 枚举值转换为对应的 CPU 百分比（0-100）
     /// </summary>
-    public static float ToPercentage(gh_eval_ou policy)
+    public static float ToPercentage(PerformanceModeSetting policy)
     {
         return ToPercentage(GetBatteryMode(policy));
     }
@@ -267,7 +267,7 @@ internal static class CpuLimitHelper
     /// <summary>
     /// 取电池策略中电池供电时使用的 CPU 模式
     /// </summary>
-    public static PerformanceMode GetBatteryMode(this gh_eval_ou policy)
+    public static PerformanceMode GetBatteryMode(this PerformanceModeSetting policy)
     {
         return policy.OnBattery;
     }

@@ -5,7 +5,7 @@ namespace Priravio
 {
 	internal abstract class LazyValueHolderBase<T> : ITypedValueHolder<T>, IUntypedValueHolder, IDisposable
 	{
-		private gh_eval_yl<T> valueHolder;
+		private CachedValue<T> valueHolder;
 		private bool isDisposed;
 
 		public void Dispose()
@@ -18,7 +18,7 @@ namespace Priravio
 			{
 				result.Dispose();
 			}
-			valueHolder = default(gh_eval_yl<T>);
+			valueHolder = default(CachedValue<T>);
 			isDisposed = true;
 		}
 		public T GetValue()
@@ -37,7 +37,7 @@ namespace Priravio
 				if (TryCreateValue(out val))
 				{
 					IsValueCreated = true;
-					valueHolder = new gh_eval_yl<T>(val);
+					valueHolder = new CachedValue<T>(val);
 					return val;
 				}
 				return default(T);
@@ -57,7 +57,7 @@ namespace Priravio
 		protected abstract void HandleValue(T value);
 		public virtual void SetValue(T value)
 		{
-			valueHolder = new gh_eval_yl<T>(value);
+			valueHolder = new CachedValue<T>(value);
 		}
 		object IUntypedValueHolder.a()
 		{

@@ -47,7 +47,7 @@ internal class FolderMoveProcessor : VeltaZa.FileSystem.DirectoryBatchProcessorB
 		await A_0.GetWriter().FlushAsync(default(CancellationToken));
 	}
 
-	public FolderMoveProcessor(FileIndexEntryStore A_0, FileTextReader A_1, IStatelessSession A_2, gh_eval_bg A_3, FileDocumentConverter A_4, PathSourceResolver A_5, SourceIndexProvider A_6) : base(A_2, A_3)
+	public FolderMoveProcessor(FileIndexEntryStore A_0, FileTextReader A_1, IStatelessSession A_2, ISqlDialect A_3, FileDocumentConverter A_4, PathSourceResolver A_5, SourceIndexProvider A_6) : base(A_2, A_3)
 	{
 		_indexStore = A_0;
 		_contentExtractor = A_1;

@@ -32,9 +32,9 @@ internal partial class WorkflowAiCatalog
             IsRecommended = true,
             Steps =
             [
-                new gh_eval_ou { Id = "devices", Title = "List the AI devices", Route = "api/app/ai/device/gpu-device-eval?runTest=false" },
-                new gh_eval_ou { Id = "setting", Title = "Read the AI device setting", Method = HttpMethod.Get, Route = "api/app/ai/setting/device" },
-                new gh_eval_ou { Id = "trial", Title = "Test the devices with a trial inference", Route = "api/app/ai/device/eval", FailurePath = "cpu.result.exception.message" },
+                new AiWorkflowStep { Id = "devices", Title = "List the AI devices", Route = "api/app/ai/device/gpu-device-eval?runTest=false" },
+                new AiWorkflowStep { Id = "setting", Title = "Read the AI device setting", Method = HttpMethod.Get, Route = "api/app/ai/setting/device" },
+                new AiWorkflowStep { Id = "trial", Title = "Test the devices with a trial inference", Route = "api/app/ai/device/eval", FailurePath = "cpu.result.exception.message" },
             ],
         },
         new WorkflowTemplate
@@ -48,8 +48,8 @@ internal partial class WorkflowAiCatalog
             Timeout = TimeSpan.FromSeconds(30),
             Steps =
             [
-                new gh_eval_ou { Id = "face-models", Title = "List the face recognition models", Method = HttpMethod.Get, Route = "api/app/face-recognition/model-defs" },
-                new gh_eval_ou { Id = "tagging-models", Title = "List the image tagging models", Method = HttpMethod.Get, Route = "api/app/image-recognition/model-defs" },
+                new AiWorkflowStep { Id = "face-models", Title = "List the face recognition models", Method = HttpMethod.Get, Route = "api/app/face-recognition/model-defs" },
+                new AiWorkflowStep { Id = "tagging-models", Title = "List the image tagging models", Method = HttpMethod.Get, Route = "api/app/image-recognition/model-defs" },
             ],
         },
     ];

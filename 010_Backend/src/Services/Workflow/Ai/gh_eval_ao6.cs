@@ -33,7 +33,7 @@ internal partial class WorkflowAiCatalog : ISelfTestScenarioSuite
       private readonly AiWorkflowKind kind;
       private readonly WorkflowAiCatalog.eval_a mode;
       private readonly TimeSpan timeout;
-      private readonly IReadOnlyList<gh_eval_ou> steps;
+      private readonly IReadOnlyList<AiWorkflowStep> steps;
       private readonly bool isRecommended;
       [NonSerialized]
       internal string marker;
@@ -122,7 +122,7 @@ internal partial class WorkflowAiCatalog : ISelfTestScenarioSuite
         }
       }
 
-      public required IReadOnlyList<gh_eval_ou> Steps
+      public required IReadOnlyList<AiWorkflowStep> Steps
       {
         get
         {

@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.AI.Semantic.Execution;
 /// A step of an AI workflow of the self-test: one call of a back-end route, which must answer with success (and, where the
 /// step names one, without a failure in its answer).
 /// </summary>
-internal class gh_eval_ou
+internal class AiWorkflowStep
 {
     public required string Id { get; init; }
 

@@ -7,7 +7,7 @@ using System.Diagnostics;
 using Priravio;
 using Priravio.Redux;
 
-class StoreBase<TState> : IStore<TState>, gh_eval_bhu, IStateReader<TState>, IStoreExtension<TState>, IDisposable where TState : class, new()
+class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState>, IStoreExtension<TState>, IDisposable where TState : class, new()
 {
     internal readonly string y;
     private StoreDispatchMode _mode;

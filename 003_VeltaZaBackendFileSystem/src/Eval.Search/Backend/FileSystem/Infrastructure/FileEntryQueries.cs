@@ -11,9 +11,9 @@ namespace VeltaZa.Backend.FileSystem.FileCrud.Repositories;
 
 internal class FileEntryQueries
 {
-    private gh_eval_bg pathHelper;
+    private ISqlDialect pathHelper;
 
-    public FileEntryQueries(gh_eval_bg helper)
+    public FileEntryQueries(ISqlDialect helper)
     {
        pathHelper = helper;
     }
@@ -70,7 +70,7 @@ internal class FileEntryQueries
     }
 
     public static async Task<(IQueryable<EntityFileSystem> query, int count)> QueryWithCountAsync(string directory,
-        gh_eval_bkg session, gh_eval_bg helper, Expression<Func<EntityFileSystem, bool>> filter = null)
+        gh_eval_bkg session, ISqlDialect helper, Expression<Func<EntityFileSystem, bool>> filter = null)
     {
         var query = QueryInDirectory(directory, session, helper, filter);
         int count = await query.CountAsync().ConfigureAwait(false);
@@ -79,7 +79,7 @@ internal class FileEntryQueries
 
 
     public static IQueryable<EntityFileSystem> QueryInDirectory(string directory,
-        gh_eval_bkg session, gh_eval_bg helper, Expression<Func<EntityFileSystem, bool>> filter = null)
+        gh_eval_bkg session, ISqlDialect helper, Expression<Func<EntityFileSystem, bool>> filter = null)
     {
         var query = session.Query<EntityFileSystem>();
 

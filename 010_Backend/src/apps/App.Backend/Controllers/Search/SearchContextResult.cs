@@ -3,14 +3,14 @@
 /// </summary>
 internal class SearchContextResult
 {
-    private readonly gh_eval_arb _context;
+    private readonly FileSearchContext _context;
 
-    public SearchContextResult(gh_eval_arb context)
+    public SearchContextResult(FileSearchContext context)
     {
         _context = context;
     }
 
-    public gh_eval_arb GetSearchContext()
+    public FileSearchContext GetSearchContext()
     {
         return _context;
     }

@@ -31,7 +31,7 @@ internal partial class SearchController
     [HttpPost]
     public async Task<ActionResult<IPagedResult<FileSearchResultEntry>>> SearchV2(PagedQuery query)
     {
-        if (!IsConditionMatched(new gh_eval_arb(query)))
+        if (!IsConditionMatched(new FileSearchContext(query)))
         {
             return BadRequest(AllExcludedConditionsMessage);
         }

@@ -123,7 +123,7 @@ internal partial class SearchController : SystemAppService
         return "Realtime";
     }
 
-    private bool IsConditionMatched(gh_eval_arb argument)
+    private bool IsConditionMatched(FileSearchContext argument)
     {
         return SemanticFileSearcher.IsConditionMatched(argument, true);
     }

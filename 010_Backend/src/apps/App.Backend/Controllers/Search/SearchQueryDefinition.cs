@@ -4,14 +4,14 @@
 /// </summary>
 internal class SearchQueryDefinition
 {
-    private readonly gh_eval_arb _context;
+    private readonly FileSearchContext _context;
 
-    public SearchQueryDefinition(gh_eval_arb context)
+    public SearchQueryDefinition(FileSearchContext context)
     {
         _context = context;
     }
 
-    public gh_eval_arb GetSearchContext()
+    public FileSearchContext GetSearchContext()
     {
         return _context;
     }

@@ -10,13 +10,13 @@ using Priravio.Collections.Pagination;
 /// </summary>
 internal class SemanticFileSearcher
 {
-    public static bool IsConditionMatched(gh_eval_arb argument, bool requireIncluded)
+    public static bool IsConditionMatched(FileSearchContext argument, bool requireIncluded)
     {
         var items = argument.Query?.QueryTextGroup?.Items;
         return !requireIncluded || items != null && items.Any(item => !string.IsNullOrWhiteSpace(item?.Text));
     }
 
-    public bool IsEnabled(gh_eval_arb context, bool includeDefault)
+    public bool IsEnabled(FileSearchContext context, bool includeDefault)
     {
         return false;
     }

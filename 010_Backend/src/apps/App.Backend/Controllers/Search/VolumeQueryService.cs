@@ -30,10 +30,10 @@ internal class VolumeQueryService
 
 	public Task<SearchContextResult> GetSearchContextAsync(PagedQuery input, FileSystemFilterStore options)
 	{
-		return Task.FromResult(new SearchContextResult(new gh_eval_arb(input)));
+		return Task.FromResult(new SearchContextResult(new FileSearchContext(input)));
 	}
 
-	public Task<SearchQueryDefinition> CreateSearchRequestAsync(gh_eval_arb context)
+	public Task<SearchQueryDefinition> CreateSearchRequestAsync(FileSearchContext context)
 	{
 		return Task.FromResult(new SearchQueryDefinition(context));
 	}

@@ -6,13 +6,13 @@ using VeltaZa.Backend.FileSystem.Search.Argument;
 /// A search's context (gh_eval_arb): the query it runs for, the page it asks, the engines it asks and the watch of its
 /// time.
 /// </summary>
-internal class gh_eval_arb : ISearchPagingContext
+internal class FileSearchContext : ISearchPagingContext
 {
     private const int DefaultTakeCount = 20;
 
     private readonly Stopwatch _watch = new();
 
-    public gh_eval_arb(PagedQuery query)
+    public FileSearchContext(PagedQuery query)
     {
         Query = query;
     }

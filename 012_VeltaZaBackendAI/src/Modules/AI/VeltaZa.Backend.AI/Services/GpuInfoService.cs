@@ -55,7 +55,7 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
             return;
         }
             
-        if (!gh_eval_any.HasGpu())
+        if (!GpuDeviceSelector.HasGpu())
         {
             _logger.LogInformation("[ExecutionDeviceInit] Gpu {0} not exists", gpu.DeviceId);
 
@@ -148,7 +148,7 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
 
         if (!createIfMissing)
         {
-            return gh_eval_any.AllocateUntested(_logger);
+            return GpuDeviceSelector.AllocateUntested(_logger);
         }
             
         GpuAllocationResult? aiPredicationTester = _aiPredicationTester;
@@ -174,7 +174,7 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
             throw new BusinessException("PredicationTesterNotFound", "未找到合适的 AI 推理性能测试器", null, null, LogLevel.Warning);
         }
             
-        var aiPredicationTester = gh_eval_any.eval_b(predicationTester, _logger);
+        var aiPredicationTester = GpuDeviceSelector.eval_b(predicationTester, _logger);
             
         _aiPredicationTester = aiPredicationTester;
             
@@ -185,7 +185,7 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
     {
         GpuInfo gpuHardwareInfo = GetRequiredGpuInfo(deviceId);
             
-        var result = gh_eval_any.eval_a(gpuHardwareInfo, _predicationTester);
+        var result = GpuDeviceSelector.eval_a(gpuHardwareInfo, _predicationTester);
 
         EvalResult abs = result.TestResult!;
 
@@ -224,7 +224,7 @@ internal class GpuInfoService: IAsyncInitService, IDisposable, IGpuInfoProvider
             return;
         }
             
-        if (gpu != null && gh_eval_any.HasGpu())
+        if (gpu != null && GpuDeviceSelector.HasGpu())
         {
             int? deviceId = gpu.DeviceId;
 

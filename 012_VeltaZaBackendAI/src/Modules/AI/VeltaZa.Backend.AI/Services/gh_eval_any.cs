@@ -11,7 +11,7 @@ using VeltaZa.Backend.AI;
 /// The GPUs of the GPU info service (<see cref="GpuInfoService"/>): whether the machine has one (DXGI lists them on Windows;
 /// elsewhere there are none), the GPU to run on, untested or tested with a trial inference, and the trial of one GPU.
 /// </summary>
-internal static class gh_eval_any
+internal static class GpuDeviceSelector
 {
     private const int TestBatchSize = 1;
 

@@ -14,7 +14,7 @@ namespace Priravio.Redux;
 /// reactor 返回的后续 action 以重入方式继续调度。
 /// </summary>
 /// <typeparam name="T">Store 状态类型（引用类型）</typeparam>
-internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, gh_eval_bhu, IDisposable, IStateReader<T>
+internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, IActionObservable, IDisposable, IStateReader<T>
     where T : class, new()
 {
     public AsyncStore() : base(new T(), StoreDispatchMode.b) { }

@@ -16,7 +16,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
 
         public async Task<ApiActionResult<object>> ChangePerformanceModeAsync(PerformanceModes mode)
         {
-            await ApplySettingAsync(new gh_eval_ou(mode));
+            await ApplySettingAsync(new PerformanceModeSetting(mode));
             return ApiActionResult.Success();
         }
     }

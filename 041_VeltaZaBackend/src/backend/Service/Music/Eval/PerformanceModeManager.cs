@@ -40,9 +40,9 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// 获取当前配置，没有配置时返回空白配置。
         /// </summary>
         /// <returns></returns>
-        public gh_eval_ou GetSetting()
+        public PerformanceModeSetting GetSetting()
         {
-            return GetState().Setting ?? new gh_eval_ou();
+            return GetState().Setting ?? new PerformanceModeSetting();
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// </summary>
         /// <param name="setting"></param>
         /// <returns></returns>
-        public async Task ApplySettingAsync(gh_eval_ou setting)
+        public async Task ApplySettingAsync(PerformanceModeSetting setting)
         {
             await this.Update<VolumeSourceReference>(new VolumeSourceReference(setting), state =>
             {
@@ -66,7 +66,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// <summary>
         /// 处理配置。
         /// </summary>
-        public static void ApplyCpuLimit(gh_eval_ou profile, Microsoft.Extensions.Logging.ILogger logger)
+        public static void ApplyCpuLimit(PerformanceModeSetting profile, Microsoft.Extensions.Logging.ILogger logger)
         {
             var duration = CpuLimitHelper.ToPercentage(profile);
             CpuLimitHelper.SetCpuLimitPercent(duration, logger);

@@ -2,7 +2,7 @@ using FluentNHibernate.Mapping;
 
 namespace VeltaZa.FileSystem
 {
-    internal class PerformanceModeSettingMap : ClassMap<gh_eval_ou>
+    internal class PerformanceModeSettingMap : ClassMap<PerformanceModeSetting>
     {
         public PerformanceModeSettingMap()
         {

@@ -13,7 +13,7 @@ namespace VeltaZa.Ddd.BasicLibrary.Vmd.Setting
         private int ioCount;
         private ImmutableArray<gh_eval_gf> fragments = ImmutableArray<gh_eval_gf>.Empty;
 
-        public gh_eval_ou Setting { get; set; }
+        public PerformanceModeSetting Setting { get; set; }
 
         public PerformanceSettings Current { get; set; }
 

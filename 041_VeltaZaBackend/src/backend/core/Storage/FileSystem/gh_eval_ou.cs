@@ -4,27 +4,27 @@ using System;
 namespace VeltaZa.FileSystem
 {
     [System.Diagnostics.DebuggerDisplay("OnBattery = {OnBattery}, OnPower = {OnPower}")]
-    internal class gh_eval_ou : IEquatable<gh_eval_ou>
+    internal class PerformanceModeSetting : IEquatable<PerformanceModeSetting>
     {
         public string Id { get; set; }
 
         public PerformanceMode OnBattery { get; set; }
         public PerformanceMode OnPower { get; set; }
 
-        public gh_eval_ou()
+        public PerformanceModeSetting()
         {
 
         }
-        public gh_eval_ou(gh_eval_ou setting) : this(setting.OnPower, setting.OnBattery) { }
-        public gh_eval_ou(PerformanceMode mode) : this(mode, mode) { }
+        public PerformanceModeSetting(PerformanceModeSetting setting) : this(setting.OnPower, setting.OnBattery) { }
+        public PerformanceModeSetting(PerformanceMode mode) : this(mode, mode) { }
 
-        public gh_eval_ou(PerformanceMode mode_onPower, PerformanceMode mode_onBattery)
+        public PerformanceModeSetting(PerformanceMode mode_onPower, PerformanceMode mode_onBattery)
         {
             this.OnPower = mode_onPower == PerformanceMode.Unset ? PerformanceMode.Normal : mode_onPower;
             this.OnBattery = mode_onBattery == PerformanceMode.Unset ? PerformanceMode.Normal : mode_onBattery;
         }
 
-        public bool Equals(gh_eval_ou other)
+        public bool Equals(PerformanceModeSetting other)
         {
             if (null == other)
                 return false;
@@ -41,7 +41,7 @@ namespace VeltaZa.FileSystem
             else if (ReferenceEquals(this, obj))
                 return true;
             else
-                return Equals((gh_eval_ou)obj);
+                return Equals((PerformanceModeSetting)obj);
         }
 
         public override int GetHashCode()
@@ -49,8 +49,8 @@ namespace VeltaZa.FileSystem
             return HashCode.Combine((int)this.OnBattery, (int)this.OnPower);
         }
 
-        public static bool operator ==(gh_eval_ou left, gh_eval_ou right) => Equals(left, right);
+        public static bool operator ==(PerformanceModeSetting left, PerformanceModeSetting right) => Equals(left, right);
 
-        public static bool operator !=(gh_eval_ou left, gh_eval_ou right) => !Equals(left, right);
+        public static bool operator !=(PerformanceModeSetting left, PerformanceModeSetting right) => !Equals(left, right);
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-internal class MySqlCompatibleDialect : gh_eval_bg
+internal class MySqlCompatibleDialect : ISqlDialect
 {
     public string ContainsPattern(string value)
     {

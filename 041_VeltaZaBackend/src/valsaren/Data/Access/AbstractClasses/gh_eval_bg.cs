@@ -4,7 +4,7 @@ using System;
 /// The database's SQL dialect: LIKE patterns and identifier quoting, and which exceptions mean a timeout, a unique-key
 /// violation or a duplicate path.
 /// </summary>
-internal interface gh_eval_bg
+internal interface ISqlDialect
 {
     /// <summary>LIKE pattern: contains the value</summary>
     string ContainsPattern(string value);

@@ -35,7 +35,7 @@ internal class BoxService : gh_eval_aam
     public async System.Threading.Tasks.Task<IPagedResult<FileSearchResultEntry>> FindAsync(PagedQuery input, Lucene.Net.Search.Query filter)
     {
         SearchContextResult context = await _searchContextProvider.GetSearchContextAsync(input, _searchOptions);
-        gh_eval_arb searchContext = context.GetSearchContext();
+        FileSearchContext searchContext = context.GetSearchContext();
         searchContext.GetStopwatch().Start();
         SearchQueryDefinition request = await _searchContextProvider.CreateSearchRequestAsync(searchContext);
         gh_eval_lk query = _queryBuilder.Resolve(request);
@@ -50,7 +50,7 @@ internal class BoxService : gh_eval_aam
 
     private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchAsync(SearchQueryDefinition request, gh_eval_lk query, Lucene.Net.Search.Query filter)
     {
-        gh_eval_arb searchContext = request.GetSearchContext();
+        FileSearchContext searchContext = request.GetSearchContext();
         bool lexicalEnabled = BoxService.IsLexicalEnabled(searchContext);
         if (filter != null)
         {
@@ -76,7 +76,7 @@ internal class BoxService : gh_eval_aam
         return await _semanticSearcher.SearchAsync(request);
     }
 
-    internal static bool IsLexicalEnabled(gh_eval_arb searchContext)
+    internal static bool IsLexicalEnabled(FileSearchContext searchContext)
     {
         return QueryClauseExtensions.Includes(searchContext.GetSearchEngines(), SearchEngineSource.Lexical);
     }

@@ -3,18 +3,18 @@ namespace VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource;
 
 internal class VolumeSourceReference
 {
-	private gh_eval_ou source;
+	private PerformanceModeSetting source;
 
 	public VolumeSourceReference()
 	{
 	}
 
-	public VolumeSourceReference(gh_eval_ou source)
+	public VolumeSourceReference(PerformanceModeSetting source)
 	{
 		Source = source;
 	}
 
-	public gh_eval_ou Source
+	public PerformanceModeSetting Source
 	{
 		get
 		{
