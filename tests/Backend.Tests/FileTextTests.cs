@@ -27,7 +27,7 @@ public class FileTextTests
 
     private static string NewFile(string name, string text)
     {
-        var folder = Directory.CreateTempSubdirectory("ftext-").FullName;
+        var folder = Directory.CreateTempSubdirectory("file-text-").FullName;
         var path = Path.Combine(folder, name);
         File.WriteAllText(path, text);
         return path;

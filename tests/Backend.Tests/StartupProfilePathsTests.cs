@@ -9,7 +9,7 @@ public class StartupProfilePathsTests
     [Fact]
     public void GetConfig_takes_the_ProfileDirectory_setting_without_quotes_and_SetConfig_creates_it()
     {
-        var dir = Path.Combine(Path.GetTempPath(), "w010-profile-" + Guid.NewGuid().ToString("N"));
+        var dir = Path.Combine(Path.GetTempPath(), "startup-profile-" + Guid.NewGuid().ToString("N"));
         var configuration = new ConfigurationBuilder()
             .AddInMemoryCollection(new Dictionary<string, string?> { ["ProfileDirectory"] = "\"" + dir + "\"" })
             .Build();

@@ -24,11 +24,11 @@ namespace Backend.Tests;
 /// when expired, the log of it; removed search sources restored from the quarantine. The search quality evaluation
 /// (api/search-quality-evaluation): a labelled CSV's queries run with each method over a local index, and measured.
 /// </summary>
-public class AppLayerTests3 : IClassFixture<BootedProfile>
+public class QuarantineEvaluationTests : IClassFixture<BootedProfile>
 {
     private readonly BootedProfile _profile;
 
-    public AppLayerTests3(BootedProfile profile)
+    public QuarantineEvaluationTests(BootedProfile profile)
     {
         _profile = profile;
     }
@@ -213,7 +213,7 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
     [Fact]
     public async Task Evaluation_runs_each_method_over_the_index_and_measures_the_expected_files()
     {
-        var folder = Directory.CreateTempSubdirectory("app3-eval-");
+        var folder = Directory.CreateTempSubdirectory("evaluation-");
         try
         {
             var engine = new SearchEngineCore(new SynonymDictionary());
@@ -306,7 +306,7 @@ public class AppLayerTests3 : IClassFixture<BootedProfile>
 
     private static string NewFolder()
     {
-        return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "app3-test-" + Guid.NewGuid().ToString("N"))).FullName;
+        return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "quarantine-test-" + Guid.NewGuid().ToString("N"))).FullName;
     }
 
     private ISessionFactory SessionFactory()

@@ -18,7 +18,7 @@ namespace Backend.Tests;
 /// map in the program's NHibernate configuration (035 SemanticMappingContributor).
 /// </summary>
 [Collection(nameof(ProcessStateCollection))]
-public class AIPartsTests3
+public class PredictorPoolTests
 {
     private const string ModelName = "wd-ai3-tests";
 
