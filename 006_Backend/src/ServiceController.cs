@@ -59,7 +59,7 @@ internal class SystemServiceManager {
     }
     
     private static gh_eval_zt Run(string fileName, string[] arguments) {
-        return ProcessHelper.b(fileName, arguments);
+        return ProcessHelper.Run(fileName, arguments);
     }
 
     private static global::System.Threading.Tasks.Task<gh_eval_zt> RunAsync(string fileName, string[] arguments) {

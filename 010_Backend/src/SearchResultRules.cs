@@ -24,9 +24,9 @@ internal static class SearchResultRules
     public static Task<FileSearchResultEntry> CreateEntryAsync(FileSearchResult hit, SearchQueryDefinition options, gh_eval_lk searchContext,
         FileTextReader resultFactory, SearchResultHelper resultHelper, bool lightweight)
     {
-        FileSearchResultEntry result = !lightweight && hit.b is IFileObject file
-            ? new FileSearchResultEntry(file, hit.c, null, hit.d)
-            : new FileSearchResultEntry(hit.b, hit.c, null, hit.d);
+        FileSearchResultEntry result = !lightweight && hit.Model is IFileObject file
+            ? new FileSearchResultEntry(file, hit.Document, null, hit.Score)
+            : new FileSearchResultEntry(hit.Model, hit.Document, null, hit.Score);
         return Task.FromResult(result);
     }
 }

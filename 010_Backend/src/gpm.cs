@@ -44,7 +44,7 @@ internal class SearchResultComposer
         foreach (FileSearchResult item in items)
         {
             var hit = (SearchHit<IFileSystemEntry, FileSearchDocument>)item;
-            if (hit.b is IFileObject)
+            if (hit.Model is IFileObject)
             {
                 hit.GetFile();
             }
@@ -76,13 +76,13 @@ internal class SearchResultComposer
         FileEntityStore entryStore = scope.ServiceProvider.GetRequiredService<FileEntityStore>();
 
         FileSearchResult[] missing = items
-            .Where(item => FileItemExtensions.b<IFileSystemEntry>(((SearchHit<IFileSystemEntry, FileSearchDocument>)item).b) == null)
+            .Where(item => FileItemExtensions.b<IFileSystemEntry>(((SearchHit<IFileSystemEntry, FileSearchDocument>)item).Model) == null)
             .ToArray();
         IList<EntityFileSystem> entries = null;
         if (!skipEnrichment && missing.Length > 0)
         {
             entries = await entryStore.GetByPathsAsync(
-                missing.Select(item => ((IPathEntry)((SearchHit<IFileSystemEntry, FileSearchDocument>)item).b).Path));
+                missing.Select(item => ((IPathEntry)((SearchHit<IFileSystemEntry, FileSearchDocument>)item).Model).Path));
         }
 
         foreach (FileSearchResult item in items)
@@ -90,15 +90,15 @@ internal class SearchResultComposer
             FileSearchResult current = item;
             var hit = (SearchHit<IFileSystemEntry, FileSearchDocument>)item;
             EntityFileSystem match = entries?.FirstOrDefault(entry =>
-                ((Entity)entry).Path == ((IPathEntry)hit.b).Path);
+                ((Entity)entry).Path == ((IPathEntry)hit.Model).Path);
 
             if (match != null)
             {
-                current = new FileSearchResult((IFileEntry)match, ref hit.d, hit.a, hit.GetFile(), ref item.MatchRef);
+                current = new FileSearchResult((IFileEntry)match, ref hit.Score, hit.Excerpt, hit.GetFile(), ref item.MatchRef);
             }
 
             yield return await SearchResultRules.CreateEntryAsync(current, options, searchContext, resultFactory, resultHelper,
-                FileItemExtensions.b<IFileSystemEntry>(((SearchHit<IFileSystemEntry, FileSearchDocument>)current).b) == null | skipEnrichment);
+                FileItemExtensions.b<IFileSystemEntry>(((SearchHit<IFileSystemEntry, FileSearchDocument>)current).Model) == null | skipEnrichment);
         }
     }
 }

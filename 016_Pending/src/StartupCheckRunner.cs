@@ -33,7 +33,7 @@ internal class StartupCheckRunner : IStartupMessageSink, IStartupCheckService, I
 
     void IStartupMessageSink.a(LogLevel level, string message, Exception exception)
     {
-        this.AddMessage(StartupCheckItem.b(level, message, exception));
+        this.AddMessage(StartupCheckItem.CreateWithLevel(level, message, exception));
     }
 
     public StartupCheckItem[] GetAllResults()
@@ -74,7 +74,7 @@ internal class StartupCheckRunner : IStartupMessageSink, IStartupCheckService, I
     {
         this.results = await this.RunChecksAsync<IPostStartupCheck>(context);
         this.allResults = this.results.Select<StartupCheckRunner.SourcedResult<StartupCheckItem>, StartupCheckItem>(x => x.Value).ToArray<StartupCheckItem>();
-        this.reportedResults = this.results.Where<StartupCheckRunner.SourcedResult<StartupCheckItem>>(x => typeof(IAlwaysReportedStartupCheck).IsAssignableFrom(x.Source) || (int)x.Value.a >= 3).Select<StartupCheckRunner.SourcedResult<StartupCheckItem>, StartupCheckItem>(x => x.Value).ToArray<StartupCheckItem>();
+        this.reportedResults = this.results.Where<StartupCheckRunner.SourcedResult<StartupCheckItem>>(x => typeof(IAlwaysReportedStartupCheck).IsAssignableFrom(x.Source) || (int)x.Value.Level >= 3).Select<StartupCheckRunner.SourcedResult<StartupCheckItem>, StartupCheckItem>(x => x.Value).ToArray<StartupCheckItem>();
     }
 
     private struct SourcedResult<T0>

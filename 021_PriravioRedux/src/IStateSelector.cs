@@ -3,5 +3,5 @@
 /// </summary>
 internal interface IStateSelector<TInput, TOutput>
 {
-    TOutput qb(TInput input);
+    TOutput Select(TInput input);
 }

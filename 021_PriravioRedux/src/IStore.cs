@@ -8,7 +8,7 @@ using Priravio.Redux;
 /// </summary>
 internal interface IStore<TState> where TState : class, new()
 {
-    void ac(TState state, StoreDispatchMode mode = StoreDispatchMode.b);
+    void SetState(TState state, StoreDispatchMode mode = StoreDispatchMode.b);
 
     void AddExtension(IStoreExtension<TState> provider);
 

@@ -1,12 +1,12 @@
 internal struct ReduceResult<T>
 {
-    public readonly T a;
+    public readonly T State;
 
     public readonly int AppliedCount;
 
     public ReduceResult(T value, int index)
     {
-        this.a = value;
+        this.State = value;
         this.AppliedCount = index;
     }
 }

@@ -36,7 +36,7 @@ internal static class ValueProviderExtensions
         }
         try
         {
-            value = (T)Convert.ChangeType(text, TypeInfoCache<T>.a);
+            value = (T)Convert.ChangeType(text, TypeInfoCache<T>.TargetType);
             return true;
         }
         catch

@@ -29,7 +29,7 @@ static class LoggerHelper
     }
 
     /// <summary>Writes a debug message.</summary>
-    public static void b(ILogger logger, string message, params object[] args)
+    public static void LogDebug(ILogger logger, string message, params object[] args)
     {
         logger.LogDebug(message, args);
     }

@@ -52,7 +52,7 @@ internal static class ProcessHelper {
         e.Cancel = SuppressCancelKeyPress;
     }
 
-    public static gh_eval_zt b(string fileName, string[] arguments) {
+    public static gh_eval_zt Run(string fileName, string[] arguments) {
         ProcessRunner runner = new ProcessRunner(new System.Diagnostics.ProcessStartInfo {
             FileName = fileName
         }, redirectOutput: true, redirectError: true);

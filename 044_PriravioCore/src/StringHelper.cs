@@ -6,7 +6,7 @@ using System;
 internal static class StringHelper
 {
     /// <summary>Takes the last <paramref name="length"/> characters of <paramref name="value"/>.</summary>
-    public static string d(string value, int length)
+    public static string Right(string value, int length)
     {
         if (value == null)
             throw new ArgumentNullException(nameof(value));
@@ -18,7 +18,7 @@ internal static class StringHelper
     }
 
     /// <summary>Takes the first <paramref name="length"/> characters of <paramref name="value"/>.</summary>
-    public static string e(string value, int length)
+    public static string Left(string value, int length)
     {
         if (value == null)
             throw new ArgumentNullException(nameof(value));

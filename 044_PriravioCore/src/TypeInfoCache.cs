@@ -4,7 +4,7 @@ using System.Reflection;
 
 class TypeInfoCache<T>
 {
-    public static readonly Type a;
+    public static readonly Type TargetType;
     public static readonly Type[] GenericArguments;
     public static readonly PropertyInfo[] AllProperties;
     public static readonly PropertyInfo[] Properties;
@@ -17,26 +17,26 @@ class TypeInfoCache<T>
 
     static TypeInfoCache()
     {
-        a = typeof(T);
-        GenericArguments = a.GetGenericArguments();
+        TargetType = typeof(T);
+        GenericArguments = TargetType.GetGenericArguments();
 
-        var properties = a.GetProperties();
+        var properties = TargetType.GetProperties();
         if (properties == null)
         {
             properties = new PropertyInfo[0];
         }
         Properties = properties;
 
-        var fields = a.GetFields();
+        var fields = TargetType.GetFields();
         if (fields == null)
         {
             fields = new FieldInfo[0];
         }
         Fields = fields;
-        Code = Type.GetTypeCode(a);
+        Code = Type.GetTypeCode(TargetType);
 
         var allProperties = new List<PropertyInfo>(Properties);
-        var baseType = a.BaseType;
+        var baseType = TargetType.BaseType;
         while (baseType != null)
         {
             var baseProperties = baseType.GetProperties();
@@ -56,7 +56,7 @@ class TypeInfoCache<T>
         AllProperties = allProperties.ToArray();
 
         Entry = new TypeInfoEntry(
-            a,
+            TargetType,
             GenericArguments,
             Properties,
             AllProperties,
@@ -67,7 +67,7 @@ class TypeInfoCache<T>
 
         if (TypeInfoRegistry.Entries != null)
         {
-            TypeInfoRegistry.Entries[a] = Entry;
+            TypeInfoRegistry.Entries[TargetType] = Entry;
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Reflection;
 
 struct TypeInfoEntry
 {
-    public readonly Type a;
+    public readonly Type TargetType;
     public readonly Type[] GenericArguments;
     public readonly PropertyInfo[] AllProperties;
     public readonly PropertyInfo[] Properties;
@@ -22,7 +22,7 @@ struct TypeInfoEntry
         object defaultValue
     )
     {
-        a = targetType;
+        TargetType = targetType;
         GenericArguments = genericArguments;
         Properties = properties;
         AllProperties = allProperties;
@@ -33,6 +33,6 @@ struct TypeInfoEntry
 
     public object CreateInstance()
     {
-        return Activator.CreateInstance(a);
+        return Activator.CreateInstance(TargetType);
     }
 }

@@ -120,7 +120,7 @@ public class BackgroundTaskListTests
         var item = Assert.Single(container.GetTasks());
         Assert.Equal(BackgroundTaskState.Waiting, item.State);
 
-        var scope = owner.g();
+        var scope = owner.Enter();
         Assert.Equal(BackgroundTaskState.Running, item.State);
         scope.Dispose();
         Assert.Equal(BackgroundTaskState.Completed, item.State);

@@ -74,9 +74,9 @@ public class BackgroundTaskTests
         using var parent = new CancellationTokenSource();
         using var owner = new gh_eval_be0(TaskIdFactory.Create("Child"), parent.Token);
 
-        var scope = owner.g();
+        var scope = owner.Enter();
         Assert.NotNull(owner.EnteredTimeUtc);
-        Assert.Throws<InvalidOperationException>(() => owner.g());
+        Assert.Throws<InvalidOperationException>(() => owner.Enter());
         Assert.False(owner.GetCompletion().IsCompleted);
 
         parent.Cancel();
@@ -143,7 +143,7 @@ public class BackgroundTaskTests
         Assert.True(runner.TryGetRunning("Work", out var entry));
         Assert.NotNull(entry.Task.Tracker.StartedAtUtc);
         Assert.Null(entry.Task.Tracker.CompletedAtUtc);
-        Assert.Equal("Work", seenOwner.ah());
+        Assert.Equal("Work", seenOwner.GetTaskId());
         Assert.True(seenOwner.IsRunning());
         var duplicate = Record.Exception(() => { _ = runner.RunAsync(task, task.GetResultType()); });
         Assert.IsType<InvalidOperationException>(duplicate);
@@ -343,7 +343,7 @@ public class StartupFlowTests
             yield return new DelegateTaskOperation<int>("Index", "Index", async task =>
             {
                 await Task.Delay(20);
-                journal.Add("task Index by " + task.GetOwner().ah());
+                journal.Add("task Index by " + task.GetOwner().GetTaskId());
                 return 1;
             });
             var report = new DelegateTaskOperation<int>("Report", "Report", task =>

@@ -42,7 +42,7 @@ public class ChangeDetectionTests : IDisposable
     {
         var scope = _services.CreateScope();
         var store = new FileSystemFilterStore(NullLogger<FileSystemFilterStore>.Instance, scope.ServiceProvider.GetRequiredService<ILocalize<FileSystemFilterStore>>());
-        store.ac(new FileSystemFilterState { Rules = rules.ToImmutableArray() });
+        store.SetState(new FileSystemFilterState { Rules = rules.ToImmutableArray() });
         return store;
     }
 

@@ -116,8 +116,8 @@ public class FileSystemTests
         using var services = Services();
         var service = VolumeService(services);
 
-        Assert.All(service.a(), v => Assert.Equal("NTFS", v.DriveFormat, ignoreCase: true));
-        Assert.DoesNotContain(service.a(), v => v.Name == "/");
+        Assert.All(service.GetNtfsVolumes(), v => Assert.Equal("NTFS", v.DriveFormat, ignoreCase: true));
+        Assert.DoesNotContain(service.GetNtfsVolumes(), v => v.Name == "/");
     }
 
     [Fact]

@@ -26,7 +26,7 @@ public class NtfsIndexTests
             var found = new Dictionary<string, VolumeIndexNode>();
             for (uint index = 0; index < reader.RecordCount; index++)
             {
-                var node = resolver.a(index);
+                var node = resolver.GetNode(index);
                 if (!node.IsEmpty()) found[new string(node.GetNameSpan())] = node;
             }
 
@@ -71,9 +71,9 @@ public class NtfsIndexTests
             // inside a word: no hit
             var none = await accessor.SearchByNameAsync(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("hoto", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
 
-            Assert.Equal(["beach photo.jpg", "photo-index.md"], hits.Select(hit => hit.a.Name));
-            Assert.Equal(("T:\\quarterly-report.txt", 17L), (report.Single().a.Path, report.Single().a.Size));
-            Assert.Equal("quarterly-report.txt", words.Single().a.Name);
+            Assert.Equal(["beach photo.jpg", "photo-index.md"], hits.Select(hit => hit.Item.Name));
+            Assert.Equal(("T:\\quarterly-report.txt", 17L), (report.Single().Item.Path, report.Single().Item.Size));
+            Assert.Equal("quarterly-report.txt", words.Single().Item.Name);
             Assert.Empty(none);
         }
         finally

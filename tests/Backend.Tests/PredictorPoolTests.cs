@@ -35,7 +35,7 @@ public class PredictorPoolTests
         try
         {
             var pool = host.Services.GetRequiredService<ImageRecognitionPredictorHost>();
-            Assert.Contains(TagModel.b(typeof(Wd14PredictorProvider).Assembly, ModelName), pool.ModelKeys);
+            Assert.Contains(TagModel.Create(typeof(Wd14PredictorProvider).Assembly, ModelName), pool.ModelKeys);
             var pooled = pool.GetPredictor(ModelName);
             Assert.NotNull(pooled);
             Assert.Same(pooled, pool.GetPredictor(ModelName));
@@ -106,9 +106,9 @@ public class PredictorPoolTests
         var factory = new SwitchableFactory([provider]);
         var assembly = typeof(Wd14PredictorProvider).Assembly;
 
-        Assert.Equal(assembly.GetName().Name + "/wd-tiny", TagModel.b(assembly, "wd-tiny").GetKey());
-        Assert.Equal("wd-tiny", TagModel.b("wd-tiny").GetKey());
-        Assert.NotNull(factory.CreatePooledPredictor(TagModel.b(assembly, "wd-tiny"), PredictorCreationMode.Shared));
+        Assert.Equal(assembly.GetName().Name + "/wd-tiny", TagModel.Create(assembly, "wd-tiny").GetKey());
+        Assert.Equal("wd-tiny", TagModel.Create("wd-tiny").GetKey());
+        Assert.NotNull(factory.CreatePooledPredictor(TagModel.Create(assembly, "wd-tiny"), PredictorCreationMode.Shared));
         Assert.Null(factory.CreatePooledPredictor(new TagModel("Other.Extension", "wd-tiny"), PredictorCreationMode.Shared));
 
         var shared = new Pool(factory).GetPredictor("wd-tiny")!;
@@ -120,7 +120,7 @@ public class PredictorPoolTests
     [Fact]
     public void A_sources_image_recognition_names_its_tag_models_and_turns_on_file_name_semantics()
     {
-        var model = TagModel.b(typeof(Wd14PredictorProvider).Assembly, "wd-tiny");
+        var model = TagModel.Create(typeof(Wd14PredictorProvider).Assembly, "wd-tiny");
         var options = new VeltaZa.FileSystem.Contracts.FileResolveContentOptions
         {
             ImageRecognition = new VeltaZa.FileSystem.Contracts.ImageRecognitionResolveOptions { Enabled = true, ModelTypes = [model] },

@@ -44,7 +44,7 @@ public class ProcessTests
     [Fact]
     public void The_helper_passes_each_argument_as_one_argument()
     {
-        var result = ProcessHelper.b("printf", ["%s|", "two words", "x\"y"]);
+        var result = ProcessHelper.Run("printf", ["%s|", "two words", "x\"y"]);
 
         Assert.Equal(0, result.ExitCode);
         Assert.Equal("two words|x\"y|", result.OutputStandard.Trim());

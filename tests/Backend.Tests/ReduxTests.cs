@@ -53,7 +53,7 @@ public class ReduxTests
         Assert.Equal(1, store.GetVersion());
 
         // The earlier snapshot is unchanged.
-        Assert.Equal(0, before.a.Count);
+        Assert.Equal(0, before.State.Count);
         Assert.Equal(-1, before.Version);
 
         // An action no reducer handles leaves state and version alone.
@@ -145,7 +145,7 @@ public class ReduxTests
         store.AddStateChangedHandler((_, state) => replaced = state);
 
         var reset = new Counter { Count = 100 };
-        store.ac(reset);
+        store.SetState(reset);
 
         Assert.Same(reset, replaced);
         Assert.Same(reset, store.GetState());
@@ -164,7 +164,7 @@ public class ReduxTests
 
         Assert.Equal(10, accessor.GetState().Count);
         Assert.Equal(1, accessor.Version);
-        Assert.Equal(10, accessor.GetSnapshot().a.Count);
+        Assert.Equal(10, accessor.GetSnapshot().State.Count);
         Assert.Equal(20, accessor.Select(s => s.Count * 2));
     }
 

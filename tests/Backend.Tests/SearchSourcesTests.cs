@@ -137,6 +137,6 @@ public class SearchSourcesTests : IClassFixture<BootedProfile>
 
         public VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo? FindVolume(string? A_0) => null;
 
-        public VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo[] a() => [];
+        public VeltaZa.Backend.Backend.Adapter.DataSource.VolumeSource.VolumeInfo[] GetNtfsVolumes() => [];
     }
 }

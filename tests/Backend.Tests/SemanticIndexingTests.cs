@@ -131,11 +131,11 @@ public class SemanticIndexingTests
         Assert.True(split.FragmentCount > 2);
         Assert.Equal(Enumerable.Range(0, batches.Count).Select(i => 1000 + 2 * i), batches.Select(b => b.Index));
         Assert.All(batches, b => Assert.InRange(b.Fragments.Count, 1, 2));
-        Assert.Equal(text.Replace(" ", ""), string.Concat(batches.SelectMany(b => b.Fragments).Select(f => f.a)).Replace(" ", ""));
-        Assert.Same(SemanticSplitResult.b, content.Split(new SemanticSplitOptions(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = " ", Metadata = metadata }, item, both));
+        Assert.Equal(text.Replace(" ", ""), string.Concat(batches.SelectMany(b => b.Fragments).Select(f => f.Text)).Replace(" ", ""));
+        Assert.Same(SemanticSplitResult.Empty, content.Split(new SemanticSplitOptions(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = " ", Metadata = metadata }, item, both));
 
         var named = Assert.Single(name.Split(new SemanticSplitOptions(2), new VeltaZa.FileSystem.Contracts.FileResolveArtifact { Content = text, Metadata = metadata }, item, both).Batches);
-        Assert.Equal((1, "notes.txt"), (named.Index, Assert.Single(named.Fragments).a));
+        Assert.Equal((1, "notes.txt"), (named.Index, Assert.Single(named.Fragments).Text));
     }
 
     [Fact]

@@ -23,7 +23,7 @@ internal static class FilterExtensions
     /// <param name="path"></param>
     /// <returns></returns>
     public static bool IsExcluded(this IFileSystemFilter filterer, string path) =>
-        filterer.nk(path) == FilterResult.eval_c;
+        filterer.Evaluate(path) == FilterResult.eval_c;
 
     /// <summary>
     ///     Evaluates whether the <see cref="FilterDefinition" /> matches the context.
@@ -38,7 +38,7 @@ internal static class FilterExtensions
     /// </returns>
     public static bool Matches(FilterEntry context, FilterDefinition filter)
     {
-        if (context.a != 0 && (filter.SupportedFileSystemSystemType & context.a) == 0)
+        if (context.Kind != 0 && (filter.SupportedFileSystemSystemType & context.Kind) == 0)
         {
             return false;
         }
@@ -76,7 +76,7 @@ internal static class FilterExtensions
         {
             var filter = filters[index];
 
-            if (context.a != 0 && (filter.SupportedFileSystemSystemType & context.a) == 0)
+            if (context.Kind != 0 && (filter.SupportedFileSystemSystemType & context.Kind) == 0)
             {
                 continue;
             }

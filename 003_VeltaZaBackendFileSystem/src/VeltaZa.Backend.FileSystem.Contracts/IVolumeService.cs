@@ -12,5 +12,5 @@ internal interface IVolumeService
 
     VolumeInfo? FindVolume(string? A_0);
 
-    VolumeInfo[] a();
+    VolumeInfo[] GetNtfsVolumes();
 }

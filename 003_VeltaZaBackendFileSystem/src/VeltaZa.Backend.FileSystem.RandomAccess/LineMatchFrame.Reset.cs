@@ -3,7 +3,7 @@ using System;
 internal partial struct LineMatchFrame
 {
     /// <summary>Clears the matches kept for the previous line.</summary>
-    public unsafe void a()
+    public unsafe void Clear()
     {
         if (Matches != null)
         {

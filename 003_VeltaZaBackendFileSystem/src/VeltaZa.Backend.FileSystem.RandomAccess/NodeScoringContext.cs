@@ -5,7 +5,7 @@ internal class NodeScoringContext
 {
     private readonly VolumeIndexNodeResolver _resolver;
 
-    public LineMatchFrame b;
+    public LineMatchFrame First;
 
     public LineMatchFrame eval_c;
 
@@ -21,7 +21,7 @@ internal class NodeScoringContext
     public NodeScoringContext(VolumeIndexNodeResolver resolver, LineMatchFrame first, LineMatchFrame second, LineMatchFrame third)
     {
         _resolver = resolver;
-        b = first;
+        First = first;
         eval_c = second;
         eval_d = third;
     }
@@ -36,11 +36,11 @@ internal class NodeScoringContext
         return path;
     }
 
-    public void a(VolumeIndexNode entry)
+    public void SetEntry(VolumeIndexNode entry)
     {
         _entry = entry;
         _fullPath = null;
-        Reset(ref b);
+        Reset(ref First);
         Reset(ref eval_c);
         Reset(ref eval_d);
     }
@@ -48,6 +48,6 @@ internal class NodeScoringContext
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private static void Reset(ref LineMatchFrame cursor)
     {
-        cursor.a();
+        cursor.Clear();
     }
 }

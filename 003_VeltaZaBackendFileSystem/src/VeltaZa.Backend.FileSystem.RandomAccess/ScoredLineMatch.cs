@@ -3,16 +3,16 @@
 /// </summary>
 internal readonly struct ScoredLineMatch
 {
-    public readonly float a;
+    public readonly float Score;
 
-    public readonly LineMatch b;
+    public readonly LineMatch Match;
 
     public ScoredLineMatch(in float score, in LineMatch match)
     {
-        a = score;
-        b = match;
+        Score = score;
+        Match = match;
     }
 
     /// <summary>Whether <paramref name="x"/> scores better than <paramref name="y"/>.</summary>
-    public static bool IsBetter(in ScoredLineMatch x, in ScoredLineMatch y) => x.a > y.a;
+    public static bool IsBetter(in ScoredLineMatch x, in ScoredLineMatch y) => x.Score > y.Score;
 }

@@ -3,10 +3,10 @@
 /// </summary>
 internal readonly struct VolumeIndexNodeRef
 {
-    public readonly MainBlockRecord a;
+    public readonly MainBlockRecord Record;
 
     public VolumeIndexNodeRef(MainBlockRecord node)
     {
-        a = node;
+        Record = node;
     }
 }

@@ -42,7 +42,7 @@ internal partial class VolumeIndexNodeResolver : IDisposable
 
         while (true)
         {
-            current = a((*current.a).ParentNodeIndex);
+            current = GetNode((*current.a).ParentNodeIndex);
             if (current.IsEmpty())
             {
                 break;
@@ -110,49 +110,49 @@ internal partial class VolumeIndexNodeResolver : IDisposable
             return default(VolumeIndexNode);
         }
 
-        MainBlockRecord* node = _storage.a.GetRecord(nodeIndex);
+        MainBlockRecord* node = _storage.Main.GetRecord(nodeIndex);
         if ((*node).NodeIndex != nodeIndex)
         {
             return default(VolumeIndexNode);
         }
 
         ValidateNode(in nodeIndex, in node);
-        char* name = _storage.b.GetNamePointer(in node);
+        char* name = _storage.Names.GetNamePointer(in node);
         return new VolumeIndexNode(node, in name);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public VolumeIndexNode GetParent(in VolumeIndexNodeRef reference)
     {
-        if (reference.a.ParentNodeIndex <= 0x5)
+        if (reference.Record.ParentNodeIndex <= 0x5)
         {
             return default(VolumeIndexNode);
         }
-        return a(reference.a.ParentNodeIndex);
+        return GetNode(reference.Record.ParentNodeIndex);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public unsafe VolumeIndexNode a(uint nodeIndex)
+    public unsafe VolumeIndexNode GetNode(uint nodeIndex)
     {
         if (nodeIndex <= 5u)
         {
             return default(VolumeIndexNode);
         }
 
-        MainBlockRecord* node = _storage.a.GetRecord(nodeIndex);
+        MainBlockRecord* node = _storage.Main.GetRecord(nodeIndex);
         if ((*node).NodeIndex != nodeIndex)
         {
             return default(VolumeIndexNode);
         }
 
         ValidateNode(in nodeIndex, in node);
-        char* name = _storage.b.GetNamePointer(in node);
+        char* name = _storage.Names.GetNamePointer(in node);
         return new VolumeIndexNode(node, in name);
     }
 
-    public unsafe void b(in uint nodeIndex, out MainBlockRecord* node)
+    public unsafe void GetRecord(in uint nodeIndex, out MainBlockRecord* node)
     {
-        node = _storage.a.GetRecord((long)nodeIndex);
+        node = _storage.Main.GetRecord((long)nodeIndex);
         ValidateNode(in nodeIndex, in node);
     }
 
@@ -177,7 +177,7 @@ internal partial class VolumeIndexNodeResolver : IDisposable
         MainBlockRecord current = node;
         while (current.ParentNodeIndex > 5u)
         {
-            b(in current.ParentNodeIndex, out MainBlockRecord* parent);
+            GetRecord(in current.ParentNodeIndex, out MainBlockRecord* parent);
             ancestors[count] = *parent;
             count++;
             current = *parent;

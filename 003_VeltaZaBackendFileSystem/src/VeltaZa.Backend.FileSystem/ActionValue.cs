@@ -9,5 +9,5 @@ internal readonly struct ActionValue(object? value)
 {
     public object? Value { get; } = value;
 
-    public IActionResult a() => new OkObjectResult(Value);
+    public IActionResult ToActionResult() => new OkObjectResult(Value);
 }

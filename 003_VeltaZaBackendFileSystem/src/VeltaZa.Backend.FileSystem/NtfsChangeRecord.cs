@@ -15,14 +15,14 @@ internal struct NtfsChangeRecord
     public readonly RecordAttributes
         eval_c;
 
-    public readonly long d;
+    public readonly long Size;
 
     public readonly NtfsRecordTimes
         eval_e;
 
     public NtfsChangeRecord(NtfsFileReference reference, EntityFileSystem entry)
     {
-        d = ((entry != null) ? entry.Size : 0L);
+        Size = ((entry != null) ? entry.Size : 0L);
         eval_b = reference;
         eval_c = ((entry == null) ? 0 : ((entry.FileType == FileEntryType.Directory) ? RecordAttributes.Directory : ((RecordAttributes)128)));
         eval_e = new NtfsRecordTimes((ulong)((entry != null) ? entry.CreatedAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastWriteAtUtc.ToFileTime() : 0L), (ulong)((entry != null) ? entry.LastAccessAtUtc.ToFileTime() : 0L));

@@ -12,5 +12,5 @@ internal abstract class ResultControllerBase : AppControllerBase
     {
     }
 
-    protected ActionValue a(object? value) => new(value);
+    protected ActionValue Wrap(object? value) => new(value);
 }

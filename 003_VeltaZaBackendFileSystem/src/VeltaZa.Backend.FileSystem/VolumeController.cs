@@ -25,6 +25,6 @@ internal class VolumeController : ResultControllerBase
     {
         ImmutableArray<VolumeInfo> volumes = _volumeService.GetState().Volumes;
 
-        return base.a(volumes).a();
+        return base.Wrap(volumes).ToActionResult();
     }
 }

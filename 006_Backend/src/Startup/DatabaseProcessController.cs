@@ -120,7 +120,7 @@ internal class DatabaseProcessController
             this.context.Logger.LogWarning("Detected {ProcessesLength} database instance is already running", instances.Length);
             foreach (var c in instances)
             {
-                var d = c.b;
+                var d = c.ExecutablePath;
                 var a = c.Process;
                 this.context.Logger.LogInformation("Kill database instance {Pn} {Id}", d, a.Id);
                 if (a.HasExited)
@@ -198,7 +198,7 @@ internal class DatabaseProcessController
 
     private bool IsOwnedInstance(DatabaseProcessInstance instance)
     {
-        var a = instance.b;
+        var a = instance.ExecutablePath;
         if (a == null)
         {
             return false;

@@ -7,11 +7,11 @@ internal class DatabaseProcessInstance
 {
     public readonly Process Process;
 
-    public readonly string b;
+    public readonly string ExecutablePath;
 
     public DatabaseProcessInstance(Process process, string path)
     {
         Process = process;
-        b = path;
+        ExecutablePath = path;
     }
 }

@@ -89,12 +89,12 @@ internal partial class DatabaseBoot
 
       internal async Task ReinitializeProfileAsync()
         {
-            await ShutdownExistingAsync(cl, "ProfileInitialize");
+            await ShutdownExistingAsync(_database, "ProfileInitialize");
             string[] directories = new string[] {
-                System.IO.Path.Combine(cd.Path, "Ntfs"),
-                System.IO.Path.Combine(cd.Path, "FileIndex"),
-                System.IO.Path.Combine(cd.Path, "FastChange"),
-                cl.DatabaseBaseDir
+                System.IO.Path.Combine(_dataDirectory.Path, "Ntfs"),
+                System.IO.Path.Combine(_dataDirectory.Path, "FileIndex"),
+                System.IO.Path.Combine(_dataDirectory.Path, "FastChange"),
+                _database.DatabaseBaseDir
             };
             foreach (string directory in directories)
             {
@@ -109,11 +109,11 @@ internal partial class DatabaseBoot
                 catch (Exception ex)
                 {
                     var error = new StartupException(DatabaseBoot.GetDeleteDirectoryErrorMessage(directory, ex), ex);
-                    ExceptionLogHelper.LogException(ce, error, null);
+                    ExceptionLogHelper.LogException(_logger, error, null);
                     throw error;
                 }
             }
-            await InitializeProfileAsync(cl);
+            await InitializeProfileAsync(_database);
         }
 }
 }

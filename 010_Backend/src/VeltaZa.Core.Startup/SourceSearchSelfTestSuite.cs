@@ -24,7 +24,7 @@ using VeltaZa.Backend.Search.Contracts.Models;
             searchOptions.WaitAll = true;
             searchOptions.PaginationState = paginationState;
 
-            var proxyContext = fl.GetCurrent();
+            var proxyContext = remoteApiProxyContextAccessor.GetCurrent();
             var baseAddress = proxyContext?.GetBaseAddress();
             if (baseAddress == null)
             {
@@ -33,7 +33,7 @@ using VeltaZa.Backend.Search.Contracts.Models;
 
             using var client = new HttpClient();
             var requestUri = new Uri(baseAddress, "api/Search/SearchV2");
-            using var response = await client.PostAsJsonAsync(requestUri, request, fo);
+            using var response = await client.PostAsJsonAsync(requestUri, request, jsonOptions);
             response.EnsureSuccessStatusCode();
 
             if (response.Content.Headers.ContentLength == 0)
@@ -47,7 +47,7 @@ using VeltaZa.Backend.Search.Contracts.Models;
                 return null;
             }
 
-            return JsonSerializer.Deserialize<eval_e>(content, fo);
+            return JsonSerializer.Deserialize<eval_e>(content, jsonOptions);
         }
 
         /// <summary>

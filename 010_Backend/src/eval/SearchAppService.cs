@@ -47,7 +47,7 @@ internal class SearchAppService : ApplicationServiceBase
 
   public IEnumerable<FileSystemSource> GetAllSearchableDirectoryList()
   {
-    VolumeInfo[] volumes = this.volumeProvider.a();
+    VolumeInfo[] volumes = this.volumeProvider.GetNtfsVolumes();
     FileSystemSource[] indexSettings = this.indexSettingProvider.GetSources();
     IEnumerable<FileSystemSource> unindexedVolumes = volumes.Where(volume => indexSettings.All(smartIndexSetting => !DirectoryPathHelper.IsInDirectory(smartIndexSetting.Directory, volume.Name))).Select(volume => new FileSystemSource()
     {

@@ -236,7 +236,7 @@ namespace VeltaZa
 
         public TaskName GetTaskName() => _name.TaskName;
 
-        public string ah() => _name.TaskId;
+        public string GetTaskId() => _name.TaskId;
 
         public StatusChangeRequest Actor => Volatile.Read(ref _actor);
 
@@ -336,7 +336,7 @@ namespace VeltaZa
         public Task WaitForCompletionAsync(CancellationToken cancellationToken) => _completion.Task.WaitAsync(cancellationToken);
         public Task WaitForCompletionAsync(TimeSpan timeout) => _completion.Task.WaitAsync(timeout);
 
-        public IDisposable g()
+        public IDisposable Enter()
         {
             BackgroundTaskPhase phase = _actor.Phase;
             if (phase != default)

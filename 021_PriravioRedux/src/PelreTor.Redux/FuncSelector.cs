@@ -16,7 +16,7 @@ internal sealed class FuncSelector<TInput, TOutput> : IStateSelector<TInput, TOu
         _function = function;
     }
 
-    public TOutput qb(TInput input)
+    public TOutput Select(TInput input)
     {
         return GetFunction().Invoke(input);
     }

@@ -14,7 +14,7 @@ namespace LCU.State.API.Priravio
 
 		public void SetState(T state, StoreDispatchMode mode = StoreDispatchMode.b)
 		{
-			this.source.ac(state, mode);
+			this.source.SetState(state, mode);
 		}
 
 		public int Version

@@ -3,5 +3,5 @@
 /// </summary>
 internal interface ISyncStateUpdateAction<TState>
 {
-    TState qe(TState state);
+    TState Apply(TState state);
 }

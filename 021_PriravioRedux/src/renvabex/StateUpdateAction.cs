@@ -34,7 +34,7 @@ internal class StateUpdateAction<TState> : ISyncStateUpdateAction<TState>, IStat
         return descriptor;
     }
 
-    public TState qe(TState state)
+    public TState Apply(TState state)
     {
         if (payloadReducer != null)
         {

@@ -118,14 +118,14 @@ internal static class ResolveTaskMapper {
 				? new Contracts.ImageRecognitionResolveOptions {
 					Enabled = options.ImageRecognition.Enabled,
 					Threshold = options.ImageRecognition.Threshold,
-					ModelTypes = options.ImageRecognition.ModelTypes?.Select(model => VeltaZa.AI.TagModel.b(model.ModelType)).ToArray()
+					ModelTypes = options.ImageRecognition.ModelTypes?.Select(model => VeltaZa.AI.TagModel.Create(model.ModelType)).ToArray()
 				}
 				: null,
 			FaceRecognition = options.FaceRecognition != null
 				? new Contracts.FaceRecognitionResolveOptions {
 					Enabled = options.FaceRecognition.Enabled,
 					DetectionThreshold = options.FaceRecognition.DetectionThreshold,
-					ModelTypes = options.FaceRecognition.ModelTypes?.Select(model => VeltaZa.AI.TagModel.b(model.ModelType)).ToArray()
+					ModelTypes = options.FaceRecognition.ModelTypes?.Select(model => VeltaZa.AI.TagModel.Create(model.ModelType)).ToArray()
 				}
 				: null,
 			FileSemantic = options.FileSemantic != null

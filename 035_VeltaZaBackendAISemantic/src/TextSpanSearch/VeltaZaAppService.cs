@@ -6,5 +6,5 @@ namespace VeltaZa.AI.Semantic;
 /// </summary>
 internal abstract class VeltaZaAppService(IServiceProvider serviceProvider) : ApplicationServiceBase(serviceProvider)
 {
-    protected IObjectMapper ObjectMapper => h;
+    protected IObjectMapper ObjectMapper => objectMapper;
 }

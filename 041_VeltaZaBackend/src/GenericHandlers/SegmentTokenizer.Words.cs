@@ -8,7 +8,7 @@ using System.Collections.Generic;
 internal sealed partial class SegmentTokenizer {
 	private List<SegmentWord>? words; //當前文本的分詞結果
 
-	private SegmentWord a(in string? text, in int offset) {
+	private SegmentWord NextWord(in string? text, in int offset) {
 		if (text == null) return SegmentWord.Empty;
 
 		if (startPosition == 0 || words == null) {
@@ -17,7 +17,7 @@ internal sealed partial class SegmentTokenizer {
 
 		while (startPosition < words.Count) {
 			SegmentWord word = words[startPosition++];
-			if (word.c!.Length == 1 && IsSeparator(word.c[0])) continue;
+			if (word.Word!.Length == 1 && IsSeparator(word.Word[0])) continue;
 			return word;
 		}
 		return SegmentWord.Empty;

@@ -42,14 +42,14 @@ internal sealed partial class SegmentTokenizer : Tokenizer {
 
 		if (readMode == 0) {
 			int start = 0;
-			SegmentWord? get = a(in fullText, in start);
+			SegmentWord? get = NextWord(in fullText, in start);
 			lastToken = get;
-			if (get.c == null) {
+			if (get.Word == null) {
 				this.End();
 				base.Dispose();
 				return false;
 			}
-			termAttribute.SetEmpty().Append(get.c);
+			termAttribute.SetEmpty().Append(get.Word);
 			offsetAttribute.SetOffset(CorrectOffset(get.Start), CorrectOffset(get.End));
 			typeAttribute.Type = "word";
 			return true;
@@ -60,10 +60,10 @@ internal sealed partial class SegmentTokenizer : Tokenizer {
 			return false;
 
 		while (true) {
-			SegmentWord? match = a(in text, in lineOffset);
+			SegmentWord? match = NextWord(in text, in lineOffset);
 			lastToken = match;
-			if (match.c != null) {
-				termAttribute.SetEmpty().Append(match.c);
+			if (match.Word != null) {
+				termAttribute.SetEmpty().Append(match.Word);
 				offsetAttribute.SetOffset(CorrectOffset(match.Start), CorrectOffset(match.End));
 				typeAttribute.Type = "word";
 				return true;

@@ -6,17 +6,17 @@
 internal sealed class SegmentWord {
 	public static readonly SegmentWord Empty = new SegmentWord(null, 0, 0);
 
-	public readonly string? c; //詞
+	public readonly string? Word; //詞
 	public readonly int Start; //開始位置
 	public readonly int End; //結束位置
 
 	public SegmentWord(string? word, int start, int end) {
-		c = word;
+		Word = word;
 		Start = start;
 		End = end;
 	}
 
-	public int e => End; //結束位置
+	public int EndPosition => End; //結束位置
 
 	/// <summary>
 	/// A text taken as one word, ending where the given end is.
@@ -26,7 +26,7 @@ internal sealed class SegmentWord {
 	}
 
 	public override string ToString() {
-		return c + "(" + Start + "," + End + ")";
+		return Word + "(" + Start + "," + End + ")";
 	}
 
 	/// <summary>

@@ -19,13 +19,13 @@ this.lastStoredId = maxId;
 this.currentId = maxId + 1000;
 this.initialized = true;
 }
-public int b()
+public int NextId()
 {
 if (this.currentId == 0 && this.initialized == false)
 { throw new InvalidOperationException("id sequence not initialized"); }
 return Interlocked.Increment(ref this.currentId);
 }
-public int a()
+public int GetCurrentId()
 {
 return Volatile.Read(ref this.currentId);
 }

@@ -19,13 +19,13 @@ this.lastStoredId = maxId;
 this.currentId = maxId + 1000;
 this.initialized = true;
 }
-public long b()
+public long NextId()
 {
 if (this.currentId == 0L && this.initialized == false)
 { throw new InvalidOperationException("id sequence not initialized"); }
 return Interlocked.Increment(ref this.currentId);
 }
-public long a()
+public long GetCurrentId()
 {
 return Interlocked.Read(ref this.currentId);
 }

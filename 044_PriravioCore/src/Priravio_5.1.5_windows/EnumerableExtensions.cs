@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 
 internal static class EnumerableExtensions {
-	public static int a(this IEnumerable source)
+	public static int GetCount(this IEnumerable source)
 	{
 		if (source == null) {
 			return 0;

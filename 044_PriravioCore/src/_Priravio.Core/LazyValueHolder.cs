@@ -23,7 +23,7 @@ namespace Priravio.Core
         public void Dispose() => DisposeCore(false);
         private void DisposeCore(bool disposing)
         {
-            var disposableValue = cached.f as IDisposable;
+            var disposableValue = cached.Value as IDisposable;
             if (disposableValue != null)
             {
                 disposableValue.Dispose();
@@ -65,7 +65,7 @@ namespace Priravio.Core
         }
 
 
-        public T fc()
+        public T GetValue()
         {
             if (disposed)
             {
@@ -74,7 +74,7 @@ namespace Priravio.Core
 
             if (cached.HasValue)
             {
-                return cached.f;
+                return cached.Value;
             }
 
             var holder = new eval_a();
@@ -95,7 +95,7 @@ namespace Priravio.Core
             return holder.GetValue();
         }
 
-        public void fd(T newValue)
+        public void SetValue(T newValue)
         {
             cached = new CachedValue<T>(newValue);
             if (onSet != null)
@@ -104,9 +104,9 @@ namespace Priravio.Core
             }
         }
 
-        object IUntypedValueHolder.a() => fc();
+        object IUntypedValueHolder.a() => GetValue();
 
-        void IUntypedValueHolder.a(object newValue) => fd((T)newValue);
+        void IUntypedValueHolder.a(object newValue) => SetValue((T)newValue);
     }
     #endregion
 }

@@ -27,9 +27,9 @@ namespace Priravio.Core
             canWrite = writable;
         }
 
-        public T fc() => value;
+        public T GetValue() => value;
 
-        public void fd(T newValue)
+        public void SetValue(T newValue)
         {
             if (!canWrite)
             {

@@ -8,7 +8,7 @@ namespace Priravio.Core
         public readonly bool HasNonNullValue;
         public readonly bool HasValue;
         public readonly bool eval_c;
-        public readonly T0 f;
+        public readonly T0 Value;
 
         public override bool Equals(object obj) => obj != null && obj.GetType() == ownType && this.Equals((CachedValue<T0>)obj);
 
@@ -17,12 +17,12 @@ namespace Priravio.Core
         {
             if (cachedHashCode == 0)
             {
-                cachedHashCode = f != null ? f.GetHashCode() : ownType.GetHashCode();
+                cachedHashCode = Value != null ? Value.GetHashCode() : ownType.GetHashCode();
             }
             return cachedHashCode;
         }
 
-        public static readonly CachedValue<T0> b = new CachedValue<T0>(default(T0));
+        public static readonly CachedValue<T0> Default = new CachedValue<T0>(default(T0));
 
         [System.Runtime.CompilerServices.SpecialName]
         public static bool AreEqual(CachedValue<T0> lhs, CachedValue<T0> rhs) => lhs.Equals(rhs);
@@ -30,13 +30,13 @@ namespace Priravio.Core
         [System.Runtime.CompilerServices.SpecialName]
         public static bool AreNotEqual(CachedValue<T0> lhs, CachedValue<T0> rhs) => !lhs.Equals(rhs);
 
-        public bool Equals(CachedValue<T0> other) => other.HasNonNullValue == HasNonNullValue && other.HasValue == HasValue ? (other.f == null ? f == null : f != null && f.Equals((object)other.f)) : false;
+        public bool Equals(CachedValue<T0> other) => other.HasNonNullValue == HasNonNullValue && other.HasValue == HasValue ? (other.Value == null ? Value == null : Value != null && Value.Equals((object)other.Value)) : false;
 
         private static readonly Type ownType = typeof(CachedValue<T0>);
 
         public CachedValue(T0 value)
         {
-            this.f = value;
+            this.Value = value;
             this.HasNonNullValue = value != null;
             this.HasValue = true;
             this.eval_c = true;

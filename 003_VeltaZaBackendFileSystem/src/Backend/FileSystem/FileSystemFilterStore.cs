@@ -53,7 +53,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 			FilterDefinition filter;
 			try
 			{
-				filter = FileSystemFilterStore.a(rule, this.localizer);
+				filter = FileSystemFilterStore.ParseFilter(rule, this.localizer);
 			}
 			catch (System.Exception exception)
 			{
@@ -71,7 +71,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 		}
 	}
 
-	internal static FilterDefinition a(FileSystemIgnore entity, ILocalize localizer)
+	internal static FilterDefinition ParseFilter(FileSystemIgnore entity, ILocalize localizer)
 	{
 		if (entity == null)
 		{
@@ -171,7 +171,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 
 	internal static FilterEvaluation MatchExtension(FilterContext A_0)
 	{
-		if (A_0.c.GetName().EndsWith((string)A_0.Value, System.StringComparison.OrdinalIgnoreCase))
+		if (A_0.Entry.GetName().EndsWith((string)A_0.Value, System.StringComparison.OrdinalIgnoreCase))
 		{
 			return FilterEvaluation.b;
 		}
@@ -180,7 +180,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 
 	internal static FilterEvaluation MatchRegexPath(FilterContext A_0)
 	{
-		if (((System.Text.RegularExpressions.Regex)A_0.Value).IsMatch(A_0.c.GetPath()))
+		if (((System.Text.RegularExpressions.Regex)A_0.Value).IsMatch(A_0.Entry.GetPath()))
 		{
 			return FilterEvaluation.b;
 		}
@@ -189,7 +189,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 
 	internal static FilterEvaluation MatchRegexDirectory(FilterContext A_0)
 	{
-		string directory = A_0.c.GetDirectory();
+		string directory = A_0.Entry.GetDirectory();
 		if (directory == null)
 		{
 			return FilterEvaluation.a;
@@ -203,7 +203,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 
 	internal static FilterEvaluation MatchRegexName(FilterContext A_0)
 	{
-		if (((System.Text.RegularExpressions.Regex)A_0.Value).IsMatch(A_0.c.GetMatchName()))
+		if (((System.Text.RegularExpressions.Regex)A_0.Value).IsMatch(A_0.Entry.GetMatchName()))
 		{
 			return FilterEvaluation.b;
 		}
@@ -212,7 +212,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 
 	internal static FilterEvaluation MatchPathContains(FilterContext A_0)
 	{
-		if (A_0.c.GetPath().Contains((string)A_0.Value, System.StringComparison.OrdinalIgnoreCase))
+		if (A_0.Entry.GetPath().Contains((string)A_0.Value, System.StringComparison.OrdinalIgnoreCase))
 		{
 			return FilterEvaluation.b;
 		}
@@ -221,7 +221,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 
 	internal static FilterEvaluation MatchNameSegment(FilterContext A_0)
 	{
-		string str = A_0.c.GetPath();
+		string str = A_0.Entry.GetPath();
 		string word = (string)A_0.Value;
 		int start = 0;
 		while (true)
@@ -245,7 +245,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 
 	private static FilterEvaluation MatchPathPrefix(FilterContext A_0)
 	{
-		if (A_0.c.GetPath().StartsWith((string)A_0.Value, System.StringComparison.OrdinalIgnoreCase))
+		if (A_0.Entry.GetPath().StartsWith((string)A_0.Value, System.StringComparison.OrdinalIgnoreCase))
 		{
 			return FilterEvaluation.b;
 		}
@@ -255,7 +255,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 	private static FilterEvaluation MatchSize(FilterContext A_0)
 	{
 		FileSizeRange range = (FileSizeRange)A_0.Value;
-		System.Nullable<long> size = A_0.c.GetSize();
+		System.Nullable<long> size = A_0.Entry.GetSize();
 		if (!size.HasValue)
 		{
 			return FilterEvaluation.a;
@@ -272,17 +272,17 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 		return FilterEvaluation.c;
 	}
 
-	public FilterResult nk(string path)
+	public FilterResult Evaluate(string path)
 	{
 		if (path == null)
 		{
 			throw new System.ArgumentNullException("path");
 		}
 		FilterEntry entry = new FilterEntry(default(FileEntryType), path);
-		return this.a(in entry);
+		return this.Evaluate(in entry);
 	}
 
-	public FilterResult a(in FilterEntry entry)
+	public FilterResult Evaluate(in FilterEntry entry)
 	{
 		FilterDefinition[] filters = this.GetGlobalFilters();
 		if (filters == null || filters.Length == 0)
@@ -328,7 +328,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 		base.RemoveStateChangedHandler(new System.EventHandler<FileSystemFilterState>(this.OnStateReplaced));
 	}
 
-	FilterResult IFileSystemFilter.a(in FilterEntry A_0) => this.a(in A_0);
+	FilterResult IFileSystemFilter.a(in FilterEntry A_0) => this.Evaluate(in A_0);
 
 	private FilterDefinition[] CreateFilterArray(System.Linq.IGrouping<string, FileSystemIgnore> group) => Enumerable.ToArray<FilterDefinition>(this.CreateFilters(group));
 }

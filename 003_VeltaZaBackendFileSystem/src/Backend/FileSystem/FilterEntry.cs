@@ -1,11 +1,11 @@
 using System.IO;
 
 /// <summary>
-/// A file or folder as the filter rules see it (<c>FilterEntry</c>): its kind <see cref="a"/>, path, name, folder and size.
+/// A file or folder as the filter rules see it (<c>FilterEntry</c>): its kind <see cref="Kind"/>, path, name, folder and size.
 /// </summary>
 internal readonly struct FilterEntry
 {
-    public readonly FileEntryType a;
+    public readonly FileEntryType Kind;
 
     private readonly string _path;
 
@@ -13,14 +13,14 @@ internal readonly struct FilterEntry
 
     public FilterEntry(FileSystemInfo info)
     {
-        a = info is DirectoryInfo ? FileEntryType.Directory : FileEntryType.File;
+        Kind = info is DirectoryInfo ? FileEntryType.Directory : FileEntryType.File;
         _path = info.FullName;
         _size = info is FileInfo file && file.Exists ? file.Length : null;
     }
 
     public FilterEntry(FileEntryType kind, string path)
     {
-        a = kind;
+        Kind = kind;
         _path = path;
         _size = null;
     }

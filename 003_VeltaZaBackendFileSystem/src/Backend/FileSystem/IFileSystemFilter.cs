@@ -6,5 +6,5 @@ internal interface IFileSystemFilter
 {
     FilterResult a(in FilterEntry entry);
 
-    FilterResult nk(string path);
+    FilterResult Evaluate(string path);
 }

@@ -23,7 +23,7 @@ internal class FilterDefinition
     public string Text => ParsedExpression ?? Expression;
 
     /// <summary>The rule's text as a pattern (the NTFS index matches paths with it).</summary>
-    public System.Text.RegularExpressions.Regex a => _pattern ??= new System.Text.RegularExpressions.Regex(Text, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+    public System.Text.RegularExpressions.Regex Pattern => _pattern ??= new System.Text.RegularExpressions.Regex(Text, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
     /// <summary>
     ///     Creates a filter for the given entity.
@@ -49,7 +49,7 @@ internal class FilterDefinition
 
     public FilterEvaluation Evaluate(FilterEntry context)
     {
-        if (context.a != 0 && (SupportedFileSystemSystemType & context.a) == 0)
+        if (context.Kind != 0 && (SupportedFileSystemSystemType & context.Kind) == 0)
         {
             return FilterEvaluation.c;
         }

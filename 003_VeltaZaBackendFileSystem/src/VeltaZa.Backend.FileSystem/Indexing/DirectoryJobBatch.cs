@@ -5,7 +5,7 @@ using VeltaZa.Backend.FileSystem;
 
 /// <summary>
 /// One batch of a folder job (<c>DirectoryBatchProcessorBase</c>): the job's state, the batch's rows of tz_FileSystem and
-/// their writes. A row given to <see cref="s9"/> is written when the batch is flushed (<see cref="FlushAsync"/>), so until
+/// their writes. A row given to <see cref="Update"/> is written when the batch is flushed (<see cref="FlushAsync"/>), so until
 /// then tz_FileSystem holds the row as the batch found it.
 /// </summary>
 internal class DirectoryJobBatch<TState, TResult>
@@ -32,7 +32,7 @@ internal class DirectoryJobBatch<TState, TResult>
     public DirectoryJobBatch<TState, TResult> GetWriter() => this;
 
     /// <summary>Updates the row when the batch is flushed.</summary>
-    public void s9(object entity)
+    public void Update(object entity)
     {
         _pending.Add(entity);
     }

@@ -63,7 +63,7 @@ internal class SourceResolveProviders
                 {
                     Enabled = image.Enabled,
                     Threshold = image.Threshold,
-                    ModelTypes = image.ModelTypes?.Select(model => TagModel.b(model.ModelType)).ToArray()
+                    ModelTypes = image.ModelTypes?.Select(model => TagModel.Create(model.ModelType)).ToArray()
                 }
             }
         };

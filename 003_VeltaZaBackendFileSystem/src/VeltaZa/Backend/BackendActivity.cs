@@ -16,5 +16,5 @@ internal sealed class BackendActivity : IBackendActivity
 
     public bool IsIdle() => DateTime.UtcNow - LastActiveUtc > IdleAfter;
 
-    public void lv() => Interlocked.Exchange(ref _lastActiveTicks, DateTime.UtcNow.Ticks);
+    public void MarkActive() => Interlocked.Exchange(ref _lastActiveTicks, DateTime.UtcNow.Ticks);
 }

@@ -40,7 +40,7 @@ internal sealed class FileSystemChangeWatchQueue : IEntrySource, IDisposable
     }
 
     /// <summary>Queues a change.</summary>
-    public void a(FileSystemChange change)
+    public void Add(FileSystemChange change)
     {
         if (change == null)
         {

@@ -112,7 +112,7 @@ internal sealed class FileSystemChangeWatchService : IEntrySource, IDisposable
                     _changeQueue, _suspension, _changeIds, _sourceResolver);
                 try
                 {
-                    watcher.b(source.Directory, source, lifetime);
+                    watcher.Start(source.Directory, source, lifetime);
                 }
                 catch (Exception ex)
                 {

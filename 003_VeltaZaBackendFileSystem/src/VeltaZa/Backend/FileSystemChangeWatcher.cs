@@ -6,7 +6,7 @@ namespace VeltaZa.Backend.FileSystem;
 /// <summary>
 /// The file system watcher of one source's folder (<c>FileSystemChangeWatcher</c>), over <see cref="FileSystemWatcher"/> (inotify on
 /// Linux, ReadDirectoryChangesW on Windows). <see cref="SourceFolderWatcher"/> sets it up: filters, sub-folders, the handlers of
-/// changed/created/deleted/renamed; <see cref="r"/> starts (or resumes) raising events, <see cref="q"/> pauses them.
+/// changed/created/deleted/renamed; <see cref="Start"/> starts (or resumes) raising events, <see cref="Pause"/> pauses them.
 /// </summary>
 internal sealed class FileSystemChangeWatcher : IDisposable
 {
@@ -39,10 +39,10 @@ internal sealed class FileSystemChangeWatcher : IDisposable
     public void AddRenamedHandler(RenamedEventHandler handler) => _watcher.Renamed += handler;
 
     /// <summary>Starts or resumes raising events.</summary>
-    public void r() => _watcher.EnableRaisingEvents = true;
+    public void Start() => _watcher.EnableRaisingEvents = true;
 
     /// <summary>Pauses raising events.</summary>
-    public void q() => _watcher.EnableRaisingEvents = false;
+    public void Pause() => _watcher.EnableRaisingEvents = false;
 
     public void Dispose() => _watcher.Dispose();
 }

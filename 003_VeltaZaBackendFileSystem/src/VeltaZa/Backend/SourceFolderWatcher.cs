@@ -58,7 +58,7 @@ class SourceFolderWatcher :
         _renameResolver = renameResolver;
         _changeQueue = changeQueue;
     }
-    public void b(string directory, FileSystemSource source, BackgroundTaskOwner lifetime)
+    public void Start(string directory, FileSystemSource source, BackgroundTaskOwner lifetime)
     {
         if (source == null)
         {
@@ -77,7 +77,7 @@ class SourceFolderWatcher :
                 FileSystemChangeWatcher watcher = CreateWatcher(directory, source, lifetime);
                 SubscribeToLifetime(lifetime, watcher);
                 _watcher = watcher;
-                watcher.r();
+                watcher.Start();
                 CancellationToken cancellationFlag = lifetime.GetCancellationToken();
                 cancellationFlag.Register(Dispose);
             });
@@ -97,7 +97,7 @@ class SourceFolderWatcher :
         SubscribeToLifetime(lifetime, c);
         CancellationToken cancellationToken = lifetime.GetCancellationToken();
         cancellationToken.Register(Dispose);
-        c.r();
+        c.Start();
         _watcher = c;
     }
     private static void SubscribeToLifetime(BackgroundTaskOwner lifetime, FileSystemChangeWatcher watcher)
@@ -110,11 +110,11 @@ class SourceFolderWatcher :
                 {
                     return;
                 }
-                watcher.q();
+                watcher.Pause();
             }
             else
             {
-                watcher.r();
+                watcher.Start();
             }
         }));
     }
@@ -149,11 +149,11 @@ class SourceFolderWatcher :
             }
             if (_activity.IsIdle())
             {
-                _activity.lv();
+                _activity.MarkActive();
             }
             _logger.LogDebug("Detected modified: {FullPath}", (object)e.FullPath);
-            FileSystemChange change = FileSystemChange.ForModified(_changeIdSource.b(), source, FileIdentityType.eval_b, fileSystemInfo, null, null);
-            _changeQueue.a(change);
+            FileSystemChange change = FileSystemChange.ForModified(_changeIdSource.NextId(), source, FileIdentityType.eval_b, fileSystemInfo, null, null);
+            _changeQueue.Add(change);
             IFileSystemChangeListener[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
             {
@@ -185,11 +185,11 @@ class SourceFolderWatcher :
             }
             if (_activity.IsIdle())
             {
-                _activity.lv();
+                _activity.MarkActive();
             }
             _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
-            FileSystemChange change = FileSystemChange.ForCreated(_changeIdSource.b(), source, FileIdentityType.eval_b, fileSystemInfo, null, null);
-            _changeQueue.a(change);
+            FileSystemChange change = FileSystemChange.ForCreated(_changeIdSource.NextId(), source, FileIdentityType.eval_b, fileSystemInfo, null, null);
+            _changeQueue.Add(change);
             IFileSystemChangeListener[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
             {
@@ -216,11 +216,11 @@ class SourceFolderWatcher :
             }
             if (_activity.IsIdle())
             {
-                _activity.lv();
+                _activity.MarkActive();
             }
             _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
-            FileSystemChange change = FileSystemChange.ForDeleted(_changeIdSource.b(), source, FileIdentityType.eval_b, e.FullPath, (IFileSystemIndexData?)null, null, null);
-            _changeQueue.a(change);
+            FileSystemChange change = FileSystemChange.ForDeleted(_changeIdSource.NextId(), source, FileIdentityType.eval_b, e.FullPath, (IFileSystemIndexData?)null, null, null);
+            _changeQueue.Add(change);
             IFileSystemChangeListener[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
             {
@@ -252,12 +252,12 @@ class SourceFolderWatcher :
             }
             if (_activity.IsIdle())
             {
-                _activity.lv();
+                _activity.MarkActive();
             }
             _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
             FileIdentity renameKind = _renameResolver.ResolveRename(e.OldFullPath, e.FullPath);
-            FileSystemChange change = FileSystemChange.ForRenamed(_changeIdSource.b(), source, renameKind, FileIdentityType.eval_b, e.OldFullPath, (IFileSystemIndexData?)null, e.FullPath, fileSystemInfo, null, null);
-            _changeQueue.a(change);
+            FileSystemChange change = FileSystemChange.ForRenamed(_changeIdSource.NextId(), source, renameKind, FileIdentityType.eval_b, e.OldFullPath, (IFileSystemIndexData?)null, e.FullPath, fileSystemInfo, null, null);
+            _changeQueue.Add(change);
             IFileSystemChangeListener[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
             {

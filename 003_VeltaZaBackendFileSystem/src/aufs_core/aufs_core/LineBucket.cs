@@ -6,13 +6,13 @@
 /// </summary>
 readonly struct LineBucket
 {
-    public readonly int a;
+    public readonly int Count;
 
     public readonly uint Offset;
 
     public LineBucket(int count, uint offset)
     {
-        a = count;
+        Count = count;
         Offset = offset;
     }
 }

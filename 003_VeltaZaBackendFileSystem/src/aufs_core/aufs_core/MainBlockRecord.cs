@@ -24,5 +24,5 @@ struct MainBlockRecord
 
     public NtfsRecordTimes Times;
 
-    public ulong f;
+    public ulong Size;
 }

@@ -10,7 +10,7 @@ class MemoryLineSource: ILineSource
         public eval_b(string key, LineEntryHeader layout, string primary, string secondary, string? compact)
         {
             Key = key;
-            this.b = layout;
+            this.Header = layout;
             this.Primary = primary;
             this.Secondary = secondary;
             this.Compact = compact;
@@ -18,7 +18,7 @@ class MemoryLineSource: ILineSource
 
         public readonly string Key;
 
-        public LineEntryHeader b;
+        public LineEntryHeader Header;
 
         public string Primary;
 
@@ -43,20 +43,20 @@ class MemoryLineSource: ILineSource
 
         public readonly List<eval_b> Entries = new();
 
-        public void a(string key, string secondary, string primary, string? compact)
+        public void Add(string key, string secondary, string primary, string? compact)
         {
             LineEntryHeader layout = new LineEntryHeader(0, (ushort)primary.Length, (ushort)secondary.Length, compact == null ? (ushort)0 : (ushort)compact.Length);
             this.Entries.Add(new eval_b(key, layout, primary.ToLowerInvariant(), secondary.ToLowerInvariant(), compact?.ToLowerInvariant()));
         }
 
-        public void a(string key, string secondary, string primary)
+        public void Add(string key, string secondary, string primary)
         {
             var compact = secondary.Replace(" ", "");
             LineEntryHeader layout = new LineEntryHeader(0, (ushort)primary.Length, (ushort)secondary.Length, (compact.Length == primary.Length) ? (ushort)0 : (ushort)compact.Length);
             this.Entries.Add(new eval_b(key, layout, primary.ToLowerInvariant(), secondary.ToLowerInvariant(), compact?.ToLowerInvariant()));
         }
 
-        public void a(string key, LineEntryHeader layout, string primary, string secondary, string? compact)
+        public void Add(string key, LineEntryHeader layout, string primary, string secondary, string? compact)
         {
             this.Entries.Add(new eval_b(key, layout, primary, secondary, compact));
         }
@@ -101,7 +101,7 @@ class MemoryLineSource: ILineSource
 
             for (int i = 0; i < currentGroup.Entries.Count; i++)
             {
-                total += currentGroup.Entries[i].b.GetEntrySize();
+                total += currentGroup.Entries[i].Header.GetEntrySize();
 
                 if (total == position)
                 {
@@ -111,7 +111,7 @@ class MemoryLineSource: ILineSource
             }
         }
 
-        LineEntryHeader entry = currentGroup.Entries[currentIndex].b;
+        LineEntryHeader entry = currentGroup.Entries[currentIndex].Header;
 
         IntPtr pointer = Marshal.AllocHGlobal(Marshal.SizeOf<LineEntryHeader>(entry));
         Marshal.StructureToPtr(entry, pointer, false);

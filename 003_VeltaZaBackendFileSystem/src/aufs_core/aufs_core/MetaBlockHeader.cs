@@ -10,7 +10,7 @@ struct MetaBlockHeader
 {
     public static readonly unsafe uint HeaderSize = (uint)sizeof(MetaBlockHeader);
 
-    public uint a;
+    public uint Id;
 
     public int Length;
 

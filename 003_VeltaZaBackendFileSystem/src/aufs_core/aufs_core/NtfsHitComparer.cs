@@ -7,31 +7,31 @@ class NtfsHitComparer : IComparer<ScoredHit<UsnRecordListItem>>
 
     public int Compare(ScoredHit<UsnRecordListItem> x, ScoredHit<UsnRecordListItem> y)
     {
-        int valueCmp = x.b.CompareTo(y.b);
+        int valueCmp = x.Score.CompareTo(y.Score);
 
         if (valueCmp != 0)
             return valueCmp;
 
-        int nameLengthCmp = y.a.Name.Length.CompareTo(x.a.Name.Length);
+        int nameLengthCmp = y.Item.Name.Length.CompareTo(x.Item.Name.Length);
 
         if (nameLengthCmp != 0)
             return nameLengthCmp;
 
-        int pathLengthCmp = y.a.Path.Length.CompareTo(x.a.Path.Length);
+        int pathLengthCmp = y.Item.Path.Length.CompareTo(x.Item.Path.Length);
 
         if (pathLengthCmp != 0)
             return pathLengthCmp;
 
-        int lastAccessCmp = x.a.LastAccessAtUtc.CompareTo(y.a.LastAccessAtUtc);
+        int lastAccessCmp = x.Item.LastAccessAtUtc.CompareTo(y.Item.LastAccessAtUtc);
 
         if (lastAccessCmp != 0)
             return lastAccessCmp;
 
-        int lastWriteCmp = x.a.LastWriteAtUtc.CompareTo(y.a.LastWriteAtUtc);
+        int lastWriteCmp = x.Item.LastWriteAtUtc.CompareTo(y.Item.LastWriteAtUtc);
 
         if (lastWriteCmp != 0)
             return lastWriteCmp;
 
-        return x.a.CreatedAtUtc.CompareTo(y.a.CreatedAtUtc);
+        return x.Item.CreatedAtUtc.CompareTo(y.Item.CreatedAtUtc);
     }
 }

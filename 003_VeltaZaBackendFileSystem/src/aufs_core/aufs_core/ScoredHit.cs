@@ -3,13 +3,13 @@
 /// </summary>
 internal readonly struct ScoredHit<T>
 {
-    public readonly T a;
+    public readonly T Item;
 
-    public readonly float b;
+    public readonly float Score;
 
     public ScoredHit(T item, float score)
     {
-        a = item;
-        b = score;
+        Item = item;
+        Score = score;
     }
 }

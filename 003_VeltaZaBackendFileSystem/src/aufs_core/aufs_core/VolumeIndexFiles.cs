@@ -10,11 +10,11 @@ class VolumeIndexFiles : IDisposable
 {
     private readonly string _directory;
 
-    public readonly MainBlockFile a;
+    public readonly MainBlockFile Main;
 
-    public readonly NameBlockFile b;
+    public readonly NameBlockFile Names;
 
-    public readonly NameBlockFile? c;
+    public readonly NameBlockFile? Paths;
 
     public readonly LineBlockFile PinyinFull;
 
@@ -23,9 +23,9 @@ class VolumeIndexFiles : IDisposable
     public VolumeIndexFiles(string directory, MainBlockFile main, NameBlockFile name, NameBlockFile? path, LineBlockFile pinyinFull, MetaBlockFile pinyinAcronym)
     {
         _directory = directory;
-        a = main;
-        b = name;
-        c = path;
+        Main = main;
+        Names = name;
+        Paths = path;
         PinyinFull = pinyinFull;
         PinyinAcronym = pinyinAcronym;
     }
@@ -34,9 +34,9 @@ class VolumeIndexFiles : IDisposable
 
     public void Dispose()
     {
-        a.Dispose();
-        b.Dispose();
-        c?.Dispose();
+        Main.Dispose();
+        Names.Dispose();
+        Paths?.Dispose();
         PinyinFull.Dispose();
         PinyinAcronym.Dispose();
     }

@@ -17,21 +17,21 @@ internal partial class DatabaseBoot
         {
             ProcessStartInfo pro = new ProcessStartInfo
             {
-                WorkingDirectory = cl.DatabaseBaseDir,
-                FileName = cl.DatabaseControlQual,
+                WorkingDirectory = _database.DatabaseBaseDir,
+                FileName = _database.DatabaseControlQual,
                 WindowStyle = ProcessWindowStyle.Hidden,
                 CreateNoWindow = true
             };
-            SetLibraryPath(pro, cl, ce);
+            SetLibraryPath(pro, _database, _logger);
 
             var process = new ProcessRunner(pro, true, true);
-            var arguments = GetServerArguments(cl);
+            var arguments = GetServerArguments(_database);
             SequenceExtensions.eval_a(process.StartInfo.ArgumentList, arguments);
             DatabaseProcessUser.Apply(process.StartInfo);
 
-            ce.LogInformation("DatabaseStartup Start database process ...\\r\\n{FileName} {Arguments}", process.StartInfo.FileName, process.StartInfo.Arguments);
+            _logger.LogInformation("DatabaseStartup Start database process ...\\r\\n{FileName} {Arguments}", process.StartInfo.FileName, process.StartInfo.Arguments);
 
-            var outputReader = new gh_eval_bds(process, ce);
+            var outputReader = new gh_eval_bds(process, _logger);
 
             var startResultSource = gh_eval_bds.WaitForStartup(process);
             var processExit = process.RunAsync();
@@ -42,7 +42,7 @@ internal partial class DatabaseBoot
             var firstFinished = Task.WhenAny(firstConnect, processExit);
             if (await gh_eval_wr.HasTimedOutAsync(firstFinished, TimeSpan.FromSeconds(180L)))
             {
-                ce.LogWarning("DatabaseStartup Wait database process ready timeout..");
+                _logger.LogWarning("DatabaseStartup Wait database process ready timeout..");
                 await firstFinished;
             }
             else
@@ -65,7 +65,7 @@ internal partial class DatabaseBoot
             }
             else
             {
-                connect = DatabaseSessionFactoryBuilder.ConnectAsync(cl, connectionString);
+                connect = DatabaseSessionFactoryBuilder.ConnectAsync(_database, connectionString);
                 if (startResultSource.Task.IsCompleted)
                 {
                     startResult = await startResultSource.Task;
@@ -77,30 +77,30 @@ internal partial class DatabaseBoot
                     {
                         throw CreateStartupError("DatabaseStartup  Start database process  failed ", connect.Exception, process, processExit);
                     }
-                    ce.LogWarning("DatabaseStartup  Start database process  failed , but connection ok");
+                    _logger.LogWarning("DatabaseStartup  Start database process  failed , but connection ok");
                     startResult = new gh_eval_bdt(false, false);
                 }
             }
 
             if (startResult.ShutDown)
             {
-                ce.LogError("DatabaseStartup  Start database process  failed ");
+                _logger.LogError("DatabaseStartup  Start database process  failed ");
                 if (await gh_eval_wr.HasTimedOutAsync(connect, TimeSpan.FromSeconds(10L)))
                 {
-                    await StopProcessAsync(cl, process, "Timeout");
+                    await StopProcessAsync(_database, process, "Timeout");
                     throw CreateStartupError("DatabaseStartup  Start database process  failed ", null, process, processExit);
                 }
             }
 
-            if (await gh_eval_wr.HasTimedOutAsync(connect, cn))
+            if (await gh_eval_wr.HasTimedOutAsync(connect, ConnectFailureLogDelay))
             {
                 if (startResult.Recovered)
                 {
-                    ce.LogError("DatabaseStartup Connect database fail after a recovery --> auto shutdown & restart");
-                    await StopProcessAsync(cl, process, "Timeout.HasRecovery");
+                    _logger.LogError("DatabaseStartup Connect database fail after a recovery --> auto shutdown & restart");
+                    await StopProcessAsync(_database, process, "Timeout.HasRecovery");
                     continue;
                 }
-                await StopProcessAsync(cl, process, "Timeout");
+                await StopProcessAsync(_database, process, "Timeout");
                 throw CreateStartupError("Timeout", null, process, processExit);
             }
 
@@ -118,23 +118,23 @@ internal partial class DatabaseBoot
                 {
                     if (IsDatabaseMissing(ex))
                     {
-                        await StopProcessAsync(cl, process, "SchemaNotExists");
-                        ce.LogError(ex, "DatabaseStartup  Start database process  failed ,Database schema not exists --> auto shutdown & delete");
+                        await StopProcessAsync(_database, process, "SchemaNotExists");
+                        _logger.LogError(ex, "DatabaseStartup  Start database process  failed ,Database schema not exists --> auto shutdown & delete");
                         throw new DatabaseSchemaNotExistException(ex.Message, ex);
                     }
                     if (startResult.Recovered)
                     {
-                        ce.LogError(ex, "Connect database fail after a recovery --> auto shutdown & restart");
-                        await StopProcessAsync(cl, process, "Timeout.HasRecovery");
+                        _logger.LogError(ex, "Connect database fail after a recovery --> auto shutdown & restart");
+                        await StopProcessAsync(_database, process, "Timeout.HasRecovery");
                         continue;
                     }
                     if (SocketErrorHelper.IsAccessDenied(ex))
                     {
                         Debugger.Break();
-                        await StopProcessAsync(cl, process, "SocketErrorAccessDenied");
+                        await StopProcessAsync(_database, process, "SocketErrorAccessDenied");
                         throw CreateStartupError(null, ex, process, processExit);
                     }
-                    await StopProcessAsync(cl, process, "UnknownError " + ex.Message);
+                    await StopProcessAsync(_database, process, "UnknownError " + ex.Message);
                     throw CreateStartupError(null, ex, process, processExit);
                 }
             }

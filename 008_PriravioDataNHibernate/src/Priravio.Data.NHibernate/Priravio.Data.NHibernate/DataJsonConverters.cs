@@ -12,7 +12,7 @@ internal static class DataJsonConverters
     internal static class eval_a
     {
         /// <summary>Writes dates as ISO 8601 text and reads them back.</summary>
-        public static readonly JsonConverter a = new IsoDateTimeConverter();
+        public static readonly JsonConverter IsoDateTime = new IsoDateTimeConverter();
 
         /// <summary>Writes dates as Unix time (seconds since 1970-01-01 UTC) and reads them back.</summary>
         public static readonly JsonConverter UnixDateTime = new UnixDateTimeConverter();

@@ -178,7 +178,7 @@ internal static class JsonHelper
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = new NHibernateJsonSerializationStrategy(),
                 DateFormatHandling = DateFormatHandling.IsoDateFormat
-            }.AddConverter(DataJsonConverters.eval_a.a);
+            }.AddConverter(DataJsonConverters.eval_a.IsoDateTime);
         }
     }
 }

@@ -11,11 +11,11 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
             var sourceScope = new eval_n
             {
                 Suite = this,
-                hk = source
+                Source = source
             };
             try
             {
-                var removed = await fk.GetValue().RemoveSource(new RemoveSourceDto { Id = source.Id });
+                var removed = await sourceControllerAccessor.GetValue().RemoveSource(new RemoveSourceDto { Id = source.Id });
                 SelfTestScenarioContext.eval_a(removed.ActionStatusCode == 0, "RemoveSource failed for '" + source.Id + "'.");
                 await WaitForAsync(sourceScope.IsRemovedAsync, "Source '" + source.Directory + "' was not cleaned up within the expected time.");
             }
@@ -30,13 +30,13 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     {
         var scenarioScope = new eval_h
         {
-            gz = scenarioKey,
+            ScenarioKey = scenarioKey,
             Suite = this,
             Reporter = reporter
         };
         var runScope = new eval_i { Run = scenarioScope };
-        runScope.hc = fp.Single(scenarioScope.IsScenario);
-        runScope.Workspace = z.Create(scenarioScope.Reporter.GetRootDirectory(), runScope.hc);
+        runScope.Scenario = scenarios.Single(scenarioScope.IsScenario);
+        runScope.Workspace = z.Create(scenarioScope.Reporter.GetRootDirectory(), runScope.Scenario);
         runScope.Workspace.CreateSources();
         try
         {
@@ -48,12 +48,12 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
                 var sourceScope = new eval_k
                 {
                     Step = stepScope,
-                    hf = source
+                    Source = source
                 };
-                await reporter.eval_a("add-" + source.a, "Add source " + source.a, sourceScope.AddSourceAsync);
-                if (runScope.hc.SourceDelay > TimeSpan.Zero)
+                await reporter.eval_a("add-" + source.Key, "Add source " + source.Key, sourceScope.AddSourceAsync);
+                if (runScope.Scenario.SourceDelay > TimeSpan.Zero)
                 {
-                    await Task.Delay(runScope.hc.SourceDelay);
+                    await Task.Delay(runScope.Scenario.SourceDelay);
                 }
             }
 

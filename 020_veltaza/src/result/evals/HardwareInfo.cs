@@ -166,7 +166,7 @@ internal class HardwareInfo
 
     private static string RunProcess(string fileName, params string[] arguments)
     {
-        return ProcessHelper.b(fileName, arguments).GetOutputText();
+        return ProcessHelper.Run(fileName, arguments).GetOutputText();
     }
 
     private static string[] GetMacProcessor()

@@ -10,7 +10,7 @@ internal static class MacPhysicalMemory
     /// </summary>
     public static long GetAvailableKb()
     {
-        var text = ProcessHelper.b("/usr/bin/vm_stat", new string[0]).GetOutputText();
+        var text = ProcessHelper.Run("/usr/bin/vm_stat", new string[0]).GetOutputText();
         var pageSize = Match(text, @"page size of (\d+) bytes");
         var free = Match(text, @"Pages free:\s+(\d+)");
         var inactive = Match(text, @"Pages inactive:\s+(\d+)");
@@ -23,7 +23,7 @@ internal static class MacPhysicalMemory
     /// </summary>
     public static long GetTotalKb()
     {
-        var text = ProcessHelper.b("/usr/sbin/sysctl", new[] { "-n", "hw.memsize" }).GetOutputText();
+        var text = ProcessHelper.Run("/usr/sbin/sysctl", new[] { "-n", "hw.memsize" }).GetOutputText();
         return long.Parse(text.Trim()) / 1024;
     }
 

@@ -140,7 +140,7 @@ internal partial class TaskRunner : System.IDisposable, IBackgroundTaskManager {
             return;
         }
         var owner = (BackgroundTaskOwner)sender;
-        Logger.Log(ToLogLevel(state.Kind), "Background task {TaskId}: {Message}", owner.ah(), state.Name);
+        Logger.Log(ToLogLevel(state.Kind), "Background task {TaskId}: {Message}", owner.GetTaskId(), state.Name);
     }
 
     private void OnTaskFinished(object sender, TaskFinishedEventArgs e) {

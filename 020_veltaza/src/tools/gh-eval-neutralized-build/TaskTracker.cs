@@ -20,7 +20,7 @@ internal sealed class TaskTracker : System.IDisposable {
         get => startedAtUtc;
         set {
             startedAtUtc = value;
-            entered ??= owner.g();
+            entered ??= owner.Enter();
         }
     }
     public System.DateTime? CompletedAtUtc { get; private set; }

@@ -61,7 +61,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
             ((ISuspendableDispatchScope)scope).Suspend();
             try
             {
-                newState = DispatchCore(dispatcher, action, ct, nested, lambdaAction).a;
+                newState = DispatchCore(dispatcher, action, ct, nested, lambdaAction).State;
             }
             finally
             {
@@ -70,7 +70,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
         }
         else
         {
-            newState = DispatchCore(dispatcher, action, ct, nested, lambdaAction).a;
+            newState = DispatchCore(dispatcher, action, ct, nested, lambdaAction).State;
         }
 
         return newState;
@@ -116,7 +116,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
                     }
                 }
             }
-            else if (!nested && ag)
+            else if (!nested && IsQueued)
             {
                 var gate = eval_mi(dispatcher, action);
                 gate.WaitOne();
@@ -143,16 +143,16 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
         {
             var stateRef = CurrentSnapshot;
             dispatchState = CreateDispatchState(context, stateRef);
-            result = new ReduceResult<TState>(stateRef.a, 0);
+            result = new ReduceResult<TState>(stateRef.State, 0);
         }
 
-        var effects = GetHandlers<MiddlewareHandler<TState>>(actionType, ae, af);
+        var effects = GetHandlers<MiddlewareHandler<TState>>(actionType, MiddlewareHandlers, MiddlewareHandlerCache);
         if (effects != null && effects.Length > 0)
         {
             RunEffects(dispatchState, effects);
         }
 
-        var listeners = GetHandlers<EffectHandler<TState>>(actionType, EffectHandlers, ad);
+        var listeners = GetHandlers<EffectHandler<TState>>(actionType, EffectHandlers, EffectHandlerCache);
         if (listeners != null && listeners.Length > 0)
         {
             NotifyListeners(dispatchState, listeners);
@@ -206,7 +206,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
             ? ReduceStateUpdate(dispatchState)
             : Reduce(dispatchState, reducers, lambdaAction);
 
-        var newState = result.a;
+        var newState = result.State;
         Assertion.Debug(newState != null);
         dispatchState.NewState = newState;
         if (result.AppliedCount > 0)
@@ -224,10 +224,10 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
     private ReduceResult<TState> Reduce(DispatchState<TState> dispatchState, ReducerHandler<TState>[]? reducers, IStateUpdateAction? lambdaAction)
     {
         var count = 0;
-        var state = dispatchState.PreviousSnapshot.a;
+        var state = dispatchState.PreviousSnapshot.State;
         if (lambdaAction is ISyncStateUpdateAction<TState> syncLambda)
         {
-            state = syncLambda.qe(dispatchState.PreviousSnapshot.a);
+            state = syncLambda.Apply(dispatchState.PreviousSnapshot.State);
             count++;
         }
         else if (lambdaAction is IAsyncStateUpdateAction<TState>)

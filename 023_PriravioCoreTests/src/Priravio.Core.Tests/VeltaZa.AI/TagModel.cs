@@ -11,13 +11,13 @@ namespace VeltaZa.AI;
 public readonly record struct TagModel(string? Assembly, string Model)
 {
     /// <summary>The key of a model named without its assembly.</summary>
-    public static TagModel b(string modelName)
+    public static TagModel Create(string modelName)
     {
         return new TagModel(null, modelName);
     }
 
     /// <summary>The key of a model of the predictors in <paramref name="assembly"/>.</summary>
-    public static TagModel b(Assembly assembly, string modelName)
+    public static TagModel Create(Assembly assembly, string modelName)
     {
         return new TagModel(assembly.GetName().Name, modelName);
     }

@@ -327,7 +327,7 @@ internal class RegexMatchHelper
         return phrase;
     }
 
-    public static string[] a(
+    public static string[] Split(
         string input,
         string pattern
     )
@@ -337,7 +337,7 @@ internal class RegexMatchHelper
         return re.Split(input);
     }
 
-    public static string[] a(
+    public static string[] Split(
         string input,
         string pattern,
         RegexOptions options

@@ -4,7 +4,7 @@ using System;
 /// A match score (ScoredItem): made from and turned back into a double by eval_a, ordered by its value; b is the zero score.
 /// </summary>
 internal readonly struct MatchScore : IComparable<MatchScore>, IEquatable<MatchScore> {
-	public static readonly MatchScore b = new MatchScore(0d);
+	public static readonly MatchScore Zero = new MatchScore(0d);
 
 	private readonly double value;
 

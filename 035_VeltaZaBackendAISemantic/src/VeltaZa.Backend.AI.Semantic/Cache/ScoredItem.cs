@@ -81,6 +81,6 @@ internal readonly struct ScoredItem<T> : IComparable<ScoredItem<T>>, IEquatable<
 	}
 
 	internal static ScoredItem<T> CreateDefault() {
-		return new ScoredItem<T>(default(T), MatchScore.ToDouble(MatchScore.b));
+		return new ScoredItem<T>(default(T), MatchScore.ToDouble(MatchScore.Zero));
 	}
 }

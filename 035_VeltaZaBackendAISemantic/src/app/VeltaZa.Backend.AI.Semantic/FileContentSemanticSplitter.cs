@@ -20,10 +20,10 @@ internal class FileContentSemanticSplitter : ISemanticSplitter, ISemanticSplitte
     public SemanticSplitResult Split(SemanticSplitOptions options, FileResolveArtifact artifact, IndexedFileItem item, FileSystemSourceDescriptor source) {
         var content = artifact.Content;
         if (content == null || content.Length <= 0 || string.IsNullOrWhiteSpace(content)) {
-            return SemanticSplitResult.b;
+            return SemanticSplitResult.Empty;
         }
         var fragments = TextSplitUtility.Split(content, SplitOption.Default).Select((StringFragment fragment) => new SemanticTextFragment {
-            a = fragment.Text
+            Text = fragment.Text
         }).ToArray();
         return new SemanticSplitResult(fragments.Length, content.Length, CreateBatches(options, fragments));
     }
@@ -40,7 +40,7 @@ internal class FileContentSemanticSplitter : ISemanticSplitter, ISemanticSplitte
                 CreateResults = (IReadOnlyList<float[]> embeddings) => {
                     var results = new List<SemanticEmbedPayload>(embeddings.Count);
                     for (var i = 0; i < embeddings.Count; i++) {
-                        results.Add(SemanticEmbedPayloadFactory.Create(index + i, batch[i].a, embeddings[i]));
+                        results.Add(SemanticEmbedPayloadFactory.Create(index + i, batch[i].Text, embeddings[i]));
                     }
                     return results;
                 }

@@ -20,7 +20,7 @@ internal class FileNameSemanticSplitter : ISemanticSplitter, ISemanticSplitterFa
         return new SemanticSplitResult(1, name.Length, new SingleItemList<SemanticChunkBatch>(new SemanticChunkBatch {
             Index = 1,
             Fragments = new SingleItemList<SemanticTextFragment>(new SemanticTextFragment {
-                a = name
+                Text = name
             }),
             CreateResults = (IReadOnlyList<float[]> embeddings) => new SingleItemList<SemanticEmbedPayload>(SemanticEmbedPayloadFactory.Create(1, name, embeddings[0]))
         }));

@@ -5,11 +5,11 @@ namespace VeltaZa.Backend.AI.Semantic;
 
 /// <summary>
 /// What a splitter cut from a file: how many fragments, the length of the text cut and the fragments in batches;
-/// <see cref="b"/> is the empty split.
+/// <see cref="Empty"/> is the empty split.
 /// </summary>
 internal sealed class SemanticSplitResult(int fragmentCount, int length, IEnumerable<SemanticChunkBatch> batches)
 {
-    public static readonly SemanticSplitResult b = new(0, 0, Array.Empty<SemanticChunkBatch>());
+    public static readonly SemanticSplitResult Empty = new(0, 0, Array.Empty<SemanticChunkBatch>());
 
     public int FragmentCount { get; } = fragmentCount;
 

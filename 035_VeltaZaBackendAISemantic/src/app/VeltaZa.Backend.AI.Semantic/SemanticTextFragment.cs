@@ -5,5 +5,5 @@ namespace VeltaZa.Backend.AI.Semantic;
 /// </summary>
 internal sealed class SemanticTextFragment
 {
-    public string a { get; set; }
+    public string Text { get; set; }
 }

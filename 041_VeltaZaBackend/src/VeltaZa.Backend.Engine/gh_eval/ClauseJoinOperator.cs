@@ -5,7 +5,7 @@ using VeltaZa.Backend.Search.Contracts.Models;
 /// </summary>
 internal sealed class ClauseJoinOperator
 {
-    public static readonly ClauseJoinOperator a = new(SearchOccurrence.Must);
+    public static readonly ClauseJoinOperator Must = new(SearchOccurrence.Must);
     public static readonly ClauseJoinOperator Should = new(SearchOccurrence.Should);
     public static readonly ClauseJoinOperator Not = new(SearchOccurrence.Not);
 

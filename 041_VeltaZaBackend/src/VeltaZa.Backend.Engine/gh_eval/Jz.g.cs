@@ -35,7 +35,7 @@ internal static class QueryClauseExtensions
 	}
 	public static bool IsRequiredContentTerm(ParsedQueryTerm exp)
 	{
-		if (exp.s != SearchOccurrence.Must || !exp.SearchesContent)
+		if (exp.Occurrence != SearchOccurrence.Must || !exp.SearchesContent)
 		{
 
 			return false;
@@ -64,7 +64,7 @@ internal static class QueryClauseExtensions
 	{
 		{
 
-			return GetSearchEngineSource(exp.b);
+			return GetSearchEngineSource(exp.Terms);
 		}
 	}
 
@@ -171,7 +171,7 @@ internal static class QueryClauseExtensions
 
 	public static bool HasIncluded<T>(this System.Collections.Generic.IEnumerable<T> list) where T : ParsedQueryNode
 	{
-		return list.AnyMatch(x => x.b == SearchOccurrence.Default || x.b == SearchOccurrence.Should || x.b == SearchOccurrence.Must);
+		return list.AnyMatch(x => x.Occur == SearchOccurrence.Default || x.Occur == SearchOccurrence.Should || x.Occur == SearchOccurrence.Must);
 	}
 
 	public static bool AnyMatch<T>(this System.Collections.Generic.IEnumerable<T> list, Func<T, bool> func) where T : ParsedQueryNode
@@ -188,12 +188,12 @@ internal static class QueryClauseExtensions
 
 	public static bool HasIncluded(this gh_eval_j0 exp)
 	{
-		return exp.GetClauses().Any(x => ((IEnumerable<ParsedQueryTerm>)x.b.b).HasIncluded<ParsedQueryTerm>());
+		return exp.GetClauses().Any(x => ((IEnumerable<ParsedQueryTerm>)x.Value.Terms).HasIncluded<ParsedQueryTerm>());
 	}
 
 	public static bool AnyTerm(this gh_eval_j0 exp, System.Func<ParsedQueryTerm, bool> call)
 	{
-		return exp.GetClauses().Any(x => x.b.b.AnyMatch(call));
+		return exp.GetClauses().Any(x => x.Value.Terms.AnyMatch(call));
 	}
 	public static bool HasIncluded(this QueryKeywordGroup exp)
 	{
@@ -227,7 +227,7 @@ internal static class QueryClauseExtensions
 
 	public static string JoinTexts(this IEnumerable<ParsedQueryTerm> resource)
 	{
-		return string.Join(' ', resource.Select(v => v.r));
+		return string.Join(' ', resource.Select(v => v.Text));
 	}
 
 
@@ -331,7 +331,7 @@ internal static class QueryClauseExtensions
 	}
 	public static ClauseSet CreateClauseSet(IEnumerable<ParsedQueryCondition> items)
 	{
-		var lb = items.ToLookup(c => c.Term.s);
+		var lb = items.ToLookup(c => c.Term.Occurrence);
 		var rq = ToSearchClauses(lb[SearchOccurrence.Default].Concat(lb[SearchOccurrence.Should])).ToArray();
 		SearchClause[] c = ToSearchClauses(lb[SearchOccurrence.Must]).ToArray();
 		SearchClause[] n = ToSearchClauses(lb[SearchOccurrence.Not]).ToArray();
@@ -343,7 +343,7 @@ internal static class QueryClauseExtensions
 		foreach (ParsedQueryCondition item in expressions)
 		{
 
-			yield return new SearchClause(item.r, item.Words, item.s, item.IsQuoted, item.MatchWhole, item.Pattern, item.SearchMode);
+			yield return new SearchClause(item.Text, item.Words, item.Occurrence, item.IsQuoted, item.MatchWhole, item.Pattern, item.SearchMode);
 		}
 
 		yield break;

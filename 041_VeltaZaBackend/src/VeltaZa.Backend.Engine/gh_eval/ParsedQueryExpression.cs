@@ -9,40 +9,40 @@ internal class ParsedQueryExpression
 {
     public ParsedQueryExpression(ParsedQueryTerm[] terms)
     {
-        b = terms;
+        Terms = terms;
         Conditions = terms.OfType<ParsedQueryCondition>().ToArray();
     }
 
-    public ParsedQueryTerm[] b { get; }
+    public ParsedQueryTerm[] Terms { get; }
 
     public ParsedQueryCondition[] Conditions { get; }
 
-    public ParsedQueryTerm[] GetTerms() => b;
+    public ParsedQueryTerm[] GetTerms() => Terms;
 
     public IEnumerable<T> GetNodes<T>() where T : ParsedQueryNode
     {
-        return b.OfType<T>();
+        return Terms.OfType<T>();
     }
 
     /// <summary>The expression as text: its terms with their operators.</summary>
     public string ToQueryText()
     {
-        return string.Join(" ", b.Select(term => term.s == SearchOccurrence.Not ? "NOT " + term.r : term.s == SearchOccurrence.Must ? "+" + term.r : term.r));
+        return string.Join(" ", Terms.Select(term => term.Occurrence == SearchOccurrence.Not ? "NOT " + term.Text : term.Occurrence == SearchOccurrence.Must ? "+" + term.Text : term.Text));
     }
 
     /// <summary>The words of the terms that are not excluded.</summary>
     public string GetIncludedText()
     {
-        return string.Join(' ', b.Where(term => term.s != SearchOccurrence.Not).Select(term => term.r));
+        return string.Join(' ', Terms.Where(term => term.Occurrence != SearchOccurrence.Not).Select(term => term.Text));
     }
 
     public string[] GetFieldNames()
     {
-        return b.SelectMany(term => term.FieldNames).Distinct().ToArray();
+        return Terms.SelectMany(term => term.FieldNames).Distinct().ToArray();
     }
 
     public bool HasField(string fieldName)
     {
-        return b.Any(term => term.FieldNames.Contains(fieldName));
+        return Terms.Any(term => term.FieldNames.Contains(fieldName));
     }
 }

@@ -8,11 +8,11 @@ internal abstract class ParsedQueryNode
 {
     protected ParsedQueryNode(SearchOccurrence occur, KeywordMatchOptions searchMode)
     {
-        b = occur;
+        Occur = occur;
         MatchOptions = searchMode;
     }
 
-    public SearchOccurrence b { get; }
+    public SearchOccurrence Occur { get; }
 
     public KeywordMatchOptions MatchOptions { get; }
 }

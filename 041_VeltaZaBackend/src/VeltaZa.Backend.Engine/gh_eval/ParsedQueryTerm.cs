@@ -9,13 +9,13 @@ internal class ParsedQueryTerm : ParsedQueryNode
     public ParsedQueryTerm(string text, string[] fieldNames, KeywordMatchOptions searchMode, SearchOccurrence occur)
         : base(occur, searchMode)
     {
-        r = text;
+        Text = text;
         FieldNames = fieldNames;
     }
 
-    public string r { get; }
+    public string Text { get; }
 
-    public SearchOccurrence s => b;
+    public SearchOccurrence Occurrence => Occur;
 
     public string[] FieldNames { get; }
 

@@ -8,7 +8,7 @@ using DrasaTec.Backend.Application.Host;
 /// </summary>
 internal class ApplicationStartupContext
 {
-    public static readonly ApplicationStartupContext nm = new ApplicationStartupContext();
+    public static readonly ApplicationStartupContext Instance = new ApplicationStartupContext();
 
     private readonly List<Task> pendingTasks = new List<Task>();
 

@@ -7,5 +7,5 @@ internal class RunningBackgroundTask
 {
     public ITaskOperation Operation;
 
-    public Task a;
+    public Task Execution;
 }

@@ -16,7 +16,7 @@ class StartupHostedService(
     readonly TaskCompletionSource<object> _startupTaskCompletionSource =
         new TaskCompletionSource<object>();
     Task<TaskErrorAuditLog>? _initializeTask;
-    ApplicationStartupContext _startupContext = ApplicationStartupContext.nm;
+    ApplicationStartupContext _startupContext = ApplicationStartupContext.Instance;
 
     readonly IServiceScope _serviceScope = serviceScopeFactory.CreateScope();
 
@@ -60,7 +60,7 @@ class StartupHostedService(
     {
         cancellationToken.ThrowIfCancellationRequested();
 
-        var startupContext = ApplicationStartupContext.nm;
+        var startupContext = ApplicationStartupContext.Instance;
 
         try
         {
@@ -178,7 +178,7 @@ class StartupHostedService(
                         new RunningBackgroundTask
                         {
                             Operation = executorTask,
-                            a = task
+                            Execution = task
                         });
                 }
             }
@@ -192,24 +192,24 @@ class StartupHostedService(
 
             try
             {
-                await Task.WhenAll(backgroundTaskInfos.Select(x => x.a));
+                await Task.WhenAll(backgroundTaskInfos.Select(x => x.Execution));
                 await executor.WaitForRunningTasksAsync();
             }
             catch (Exception)
             {
                 /* 获取执行异常的任务信息 */
                 var executorTaskInfoTaskWrappers =
-                    backgroundTaskInfos.Where(x => x.a.Exception != null)
+                    backgroundTaskInfos.Where(x => x.Execution.Exception != null)
                         .Select(x =>
                             new
                             {
-                                Task = x.a,
+                                Task = x.Execution,
                                 /* 后台任务 */
                                 BackgroundTask = x.Operation,
-                                Exception = x.a.Exception,
+                                Exception = x.Execution.Exception,
                                 /* 基本异常 */
                                 BaseException =
-                                    ExceptionUtil.GetTrueException(x.a.Exception!)
+                                    ExceptionUtil.GetTrueException(x.Execution.Exception!)
                             })
                         .ToArray();
 

@@ -44,7 +44,7 @@ class StoreInitializer
             ? await stateProvider.LoadStateAsync()
             : ((IStateReader<T>)store).GetState() ?? Activator.CreateInstance<T>();
 
-        store.ac(state, StoreDispatchMode.eval_a);
+        store.SetState(state, StoreDispatchMode.eval_a);
 
         if (extension != null)
         {

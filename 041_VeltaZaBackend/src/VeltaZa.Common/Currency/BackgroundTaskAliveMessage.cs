@@ -15,7 +15,7 @@ internal class BackgroundTaskAliveMessage
 
     public string Message { get; set; }
 
-    public void a(TaskIdentifier task, in StatusItem state)
+    public void Set(TaskIdentifier task, in StatusItem state)
     {
         TaskId = task.TaskId;
         TaskName = task.GetDisplayName();

@@ -16,12 +16,12 @@ internal class BackgroundTaskLogMessage
     /// <summary>
     /// 取后台任务状态消息的内容
     /// </summary>
-    public void a(in StatusItem state)
+    public void Set(in StatusItem state)
     {
-        a(state.Kind, state.Name, state.Text, state.Value);
+        Set(state.Kind, state.Name, state.Text, state.Value);
     }
 
-    public void a(in TaskMessageLevel level, string message, string extra, object state)
+    public void Set(in TaskMessageLevel level, string message, string extra, object state)
     {
         Level = level;
         Message = message;

@@ -30,7 +30,7 @@ internal class BackgroundTaskNotifyEvent
         in StatusItem notifyState,
         string? taskId = null)
     {
-        aliveMessage.a(notifyType, notifyState);
+        aliveMessage.Set(notifyType, notifyState);
         Set(taskId ?? BackgroundTaskNotifyMethods.BackgroundTaskNotifyAlive, aliveMessage);
     }
 
@@ -41,7 +41,7 @@ internal class BackgroundTaskNotifyEvent
     {
         Method = tag;
         BackgroundTaskLogMessage message = logMessage;
-        logMessage.a(notifyState);
+        logMessage.Set(notifyState);
         Arguments[0] = message;
     }
 
@@ -53,7 +53,7 @@ internal class BackgroundTaskNotifyEvent
         string? extra = null,
         object? state = null)
     {
-        logMessage.a(logType, message, extra, state);
+        logMessage.Set(logType, message, extra, state);
         Set(tag, logMessage);
     }
 

@@ -12,7 +12,7 @@ internal static class LoggerExtension
         this ILogger logger, BackgroundTaskOwner disruptorType, TaskMessageLevel logType,
         string message)
     {
-        var taskNotifyId = disruptorType.ah();
+        var taskNotifyId = disruptorType.GetTaskId();
         var taskNotifyGroupTag = disruptorType.GetTaskName();
 
         switch (logType)

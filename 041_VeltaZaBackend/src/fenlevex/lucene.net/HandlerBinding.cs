@@ -17,7 +17,7 @@ internal struct HandlerBinding<T>
 
     public readonly T State => _state;
 
-    public readonly T b => _state;
+    public readonly T Value => _state;
 
     public readonly ClauseJoinOperator Operator => _handler;
 }

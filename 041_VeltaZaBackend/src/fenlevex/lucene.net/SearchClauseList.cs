@@ -30,7 +30,7 @@ internal class SearchClauseList
 			{
 				return t.Terms;
 			}
-			return new SegmentWord[1] { SegmentWord.EndingAt(t.Text, t.Terms.Max((SegmentWord w) => w.e)) };
+			return new SegmentWord[1] { SegmentWord.EndingAt(t.Text, t.Terms.Max((SegmentWord w) => w.EndPosition)) };
 		}).ToArray());
 	}
 

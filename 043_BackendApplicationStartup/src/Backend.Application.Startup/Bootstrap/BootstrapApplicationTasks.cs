@@ -7,7 +7,7 @@ namespace VeltaZa.Backend.Application.Startup
     /// </summary>
     internal class BootstrapApplicationTasks
     {
-        public static BootstrapApplicationTasks Current { get; } = new BootstrapApplicationTasks(ApplicationStartupContext.nm);
+        public static BootstrapApplicationTasks Current { get; } = new BootstrapApplicationTasks(ApplicationStartupContext.Instance);
 
         private readonly ApplicationStartupContext _startupContext;
 

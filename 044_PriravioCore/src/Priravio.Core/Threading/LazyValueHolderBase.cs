@@ -14,7 +14,7 @@ namespace Priravio
 		}
 		private void Dispose(bool disposing)
 		{
-			if (valueHolder.f is IDisposable result)
+			if (valueHolder.Value is IDisposable result)
 			{
 				result.Dispose();
 			}
@@ -29,7 +29,7 @@ namespace Priravio
 			}
 			if (valueHolder.HasValue)
 			{
-				return valueHolder.f;
+				return valueHolder.Value;
 			}
 			try
 			{

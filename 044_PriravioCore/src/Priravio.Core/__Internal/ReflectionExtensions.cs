@@ -249,7 +249,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(target));
         }
 
-        if (TypeInfoCache<TSource>.a == TypeInfoCache<object>.a || TypeInfoCache<TTarget>.a == TypeInfoCache<object>.a)
+        if (TypeInfoCache<TSource>.TargetType == TypeInfoCache<object>.TargetType || TypeInfoCache<TTarget>.TargetType == TypeInfoCache<object>.TargetType)
         {
             CopyPropertiesTo(source, target);
         }
@@ -330,7 +330,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(target));
         }
 
-        if (TypeInfoCache<TSource>.a == TypeInfoCache<object>.a || TypeInfoCache<TTarget>.a == TypeInfoCache<object>.a)
+        if (TypeInfoCache<TSource>.TargetType == TypeInfoCache<object>.TargetType || TypeInfoCache<TTarget>.TargetType == TypeInfoCache<object>.TargetType)
         {
             CopyPropertiesTo(source, target);
         }
@@ -412,7 +412,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(memberInfo));
         }
 
-        var customAttributes = memberInfo.GetCustomAttributes(TypeInfoCache<TAttribute>.a, inherit);
+        var customAttributes = memberInfo.GetCustomAttributes(TypeInfoCache<TAttribute>.TargetType, inherit);
         if (customAttributes == null || customAttributes.Length == 0)
         {
             return default;
@@ -420,7 +420,7 @@ internal static class ReflectionExtensions
 
         if (customAttributes.Length > 1)
         {
-            throw new InvalidOperationException("Get more than one " + TypeInfoCache<TAttribute>.a.Name + " from " + memberInfo.Name);
+            throw new InvalidOperationException("Get more than one " + TypeInfoCache<TAttribute>.TargetType.Name + " from " + memberInfo.Name);
         }
 
         return (TAttribute)customAttributes[0];
@@ -440,7 +440,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(memberInfo));
         }
 
-        var customAttributes = memberInfo.GetCustomAttributes(TypeInfoCache<TAttribute>.a, inherit);
+        var customAttributes = memberInfo.GetCustomAttributes(TypeInfoCache<TAttribute>.TargetType, inherit);
         if (customAttributes == null || customAttributes.Length == 0)
         {
             return [];
@@ -470,7 +470,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(assembly));
         }
 
-        var customAttributes = assembly.GetCustomAttributes(TypeInfoCache<TAttribute>.a, inherit);
+        var customAttributes = assembly.GetCustomAttributes(TypeInfoCache<TAttribute>.TargetType, inherit);
         if (customAttributes == null || customAttributes.Length == 0)
         {
             return default;
@@ -478,7 +478,7 @@ internal static class ReflectionExtensions
 
         if (customAttributes.Length > 1)
         {
-            throw new InvalidOperationException("Get more than one " + TypeInfoCache<TAttribute>.a.Name + " from " + assembly.GetName().Name);
+            throw new InvalidOperationException("Get more than one " + TypeInfoCache<TAttribute>.TargetType.Name + " from " + assembly.GetName().Name);
         }
 
         return (TAttribute)customAttributes[0];
@@ -498,7 +498,7 @@ internal static class ReflectionExtensions
             throw new ArgumentNullException(nameof(assembly));
         }
 
-        var customAttributes = assembly.GetCustomAttributes(TypeInfoCache<TAttribute>.a, inherit);
+        var customAttributes = assembly.GetCustomAttributes(TypeInfoCache<TAttribute>.TargetType, inherit);
         if (customAttributes == null || customAttributes.Length == 0)
         {
             return [];

@@ -6,7 +6,7 @@ internal static class PriravioLoggerExtensions
         => logger.Logger.WriteLine(message);
 
     public static void Log(this IHasPriravioLogger logger, string message)
-        => logger.Logger.fw(message);
+        => logger.Logger.Write(message);
 }
 
 internal class DefaultLoggerHolder : IHasPriravioLogger

@@ -7,9 +7,9 @@ namespace Priravio.Core.logging;
 internal class NullPriravioLogger : IIndentedPriravioLogger
 {
     public static readonly NullPriravioLogger Instance = new();
-    public void fv(object? data) { }
-    public void fw(string message) { }
-    public void fx(string message, params object[] data) { }
+    public void Write(object? data) { }
+    public void Write(string message) { }
+    public void Write(string message, params object[] data) { }
     public void WriteLine(object? data) { }
     public void WriteLine(string message) { }
     public void WriteLine(string message, params object[] data) { }
@@ -27,18 +27,18 @@ internal class BufferedPriravioLogger : IIndentedPriravioLogger, IDisposable
     readonly Action<Boolean, StringBuilder> emit;
     Boolean emitted = false;
     
-    public virtual void fv(Object? data)
+    public virtual void Write(Object? data)
     {
         if (data != null)
             Write(indent, data.ToString());
     }
     
-    public virtual void fw(String message)
+    public virtual void Write(String message)
     {
         Write(indent, message);
     }
     
-    public virtual void fx(String message, params Object[] data)
+    public virtual void Write(String message, params Object[] data)
     {
         Write(indent, message, data);
     }

@@ -9,20 +9,20 @@ internal interface ILogWriter
     ///     Writes an information log message.
     /// </summary>
     /// <param name="message">The message to log.</param>
-    public void fv(object message);
+    public void Write(object message);
 
     /// <summary>
     ///     Writes an information log message.
     /// </summary>
     /// <param name="message">The message template to log.</param>
-    public void fw(string message);
+    public void Write(string message);
 
     /// <summary>
     ///     Writes a formatted information log message.
     /// </summary>
     /// <param name="format">The message template/format.</param>
     /// <param name="args">The arguments to format into the message.</param>
-    public void fx(string format, params object[] args);
+    public void Write(string format, params object[] args);
 
     /// <summary>
     ///     Writes a debug log message.

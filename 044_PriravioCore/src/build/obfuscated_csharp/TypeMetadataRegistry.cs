@@ -1,21 +1,21 @@
 internal class TypeMetadataRegistry
 {
-    public static readonly System.Type ShortType = TypeInfoCache<short>.a;
-    public static readonly System.Type IntType = TypeInfoCache<int>.a;
-    public static readonly System.Type LongType = TypeInfoCache<long>.a;
-    public static readonly System.Type StringType = TypeInfoCache<string>.a;
-    public static readonly System.Type BoolType = TypeInfoCache<bool>.a;
-    public static readonly System.Type ObjectType = TypeInfoCache<object>.a;
+    public static readonly System.Type ShortType = TypeInfoCache<short>.TargetType;
+    public static readonly System.Type IntType = TypeInfoCache<int>.TargetType;
+    public static readonly System.Type LongType = TypeInfoCache<long>.TargetType;
+    public static readonly System.Type StringType = TypeInfoCache<string>.TargetType;
+    public static readonly System.Type BoolType = TypeInfoCache<bool>.TargetType;
+    public static readonly System.Type ObjectType = TypeInfoCache<object>.TargetType;
 
     static TypeMetadataRegistry()
     {
         TypeInfoRegistry.Entries = new System.Collections.Concurrent.ConcurrentDictionary<System.Type, TypeInfoEntry>(new System.Collections.Generic.Dictionary<System.Type, TypeInfoEntry>
         {
-            { TypeInfoCache<int>.a, TypeInfoCache<int>.Entry },
-            { TypeInfoCache<long>.a, TypeInfoCache<long>.Entry },
-            { TypeInfoCache<string>.a, TypeInfoCache<string>.Entry },
-            { TypeInfoCache<bool>.a, TypeInfoCache<bool>.Entry },
-            { TypeInfoCache<System.DateTime>.a, TypeInfoCache<System.DateTime>.Entry },
+            { TypeInfoCache<int>.TargetType, TypeInfoCache<int>.Entry },
+            { TypeInfoCache<long>.TargetType, TypeInfoCache<long>.Entry },
+            { TypeInfoCache<string>.TargetType, TypeInfoCache<string>.Entry },
+            { TypeInfoCache<bool>.TargetType, TypeInfoCache<bool>.Entry },
+            { TypeInfoCache<System.DateTime>.TargetType, TypeInfoCache<System.DateTime>.Entry },
         });
     }
 

@@ -76,11 +76,11 @@ internal class ServiceTypesAttribute
 			string value = type.Name;
 			if (type.IsGenericType)
 			{
-				value = StringHelper.e(type.Name, type.Name.IndexOf('`'));
+				value = StringHelper.Left(type.Name, type.Name.IndexOf('`'));
 			}
 			if (value.StartsWith("I"))
 			{
-				value = StringHelper.d(value, value.Length - 1);
+				value = StringHelper.Right(value, value.Length - 1);
 			}
 			if (implementationType.Name.EndsWith(value))
 			{

@@ -4,5 +4,5 @@ internal class HttpParameterSources
 
 	public const string Body = "HttpBody";
 
-	public const string c = "*";
+	public const string Any = "*";
 }

@@ -28,7 +28,7 @@ internal static class DefaultConverter
         {
             return true;
         }
-        return TypeInfoCache<System.Guid>.a == type;
+        return TypeInfoCache<System.Guid>.TargetType == type;
     }
 
     /// <summary>使用指定类型编码的默认转换方法来转换指定参数值。</summary>
@@ -238,7 +238,7 @@ internal static class DefaultConverter
             result = value;
             return true;
         }
-        if (TypeInfoCache<System.Guid>.a == type)
+        if (TypeInfoCache<System.Guid>.TargetType == type)
         {
             System.Guid guid;
             if (!System.Guid.TryParse(value, out guid))
@@ -248,7 +248,7 @@ internal static class DefaultConverter
             result = guid;
             return true;
         }
-        MethodInfo tryParse = type.GetMethod("TryParse", new System.Type[] { TypeInfoCache<string>.a, type.MakeByRefType() });
+        MethodInfo tryParse = type.GetMethod("TryParse", new System.Type[] { TypeInfoCache<string>.TargetType, type.MakeByRefType() });
         if (tryParse == null)
         {
             throw new Priravio.Utility.ConvertException(string.Format((System.IFormatProvider)CultureInfo.InvariantCulture, "不支持到类型\"{0}\"的转换，只能转换基元类型。", type.FullName));
@@ -268,7 +268,7 @@ internal static class DefaultConverter
     public static bool TryConvert<T>(string value, out T result)
     {
         object converted;
-        if (TryConvert(TypeInfoCache<T>.a, value, out converted))
+        if (TryConvert(TypeInfoCache<T>.TargetType, value, out converted))
         {
             result = (T)converted;
             return true;
@@ -287,7 +287,7 @@ internal static class DefaultConverter
         {
             return false;
         }
-        System.Type elementType = TypeInfoCache<T>.a;
+        System.Type elementType = TypeInfoCache<T>.TargetType;
         if (elementType.IsArray)
         {
             elementType = elementType.GetElementType();
@@ -354,7 +354,7 @@ internal static class DefaultConverter
             result = values;
             return true;
         }
-        if (!(TypeInfoCache<System.Guid>.a == elementType))
+        if (!(TypeInfoCache<System.Guid>.TargetType == elementType))
         {
             throw new Priravio.Utility.ConvertException(string.Format((System.IFormatProvider)CultureInfo.InvariantCulture, "不支持到类型\"{0}\"的转换，只能转换基元类型。", elementType.FullName));
         }

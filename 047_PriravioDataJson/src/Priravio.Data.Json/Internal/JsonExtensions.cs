@@ -169,7 +169,7 @@ internal static class JsonExtensions
                 ContractResolver = new CamelCaseContractResolver(),
                 DateFormatHandling = DateFormatHandling.IsoDateFormat
             }
-            .AddConverter((JsonConverter)DataJsonConverters.eval_a.a);
+            .AddConverter((JsonConverter)DataJsonConverters.eval_a.IsoDateTime);
         }
     }
 }

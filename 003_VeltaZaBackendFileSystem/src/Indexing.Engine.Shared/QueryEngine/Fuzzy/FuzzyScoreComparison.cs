@@ -10,5 +10,5 @@ internal static class FuzzyScoreComparison
     public static int Compare(float x, float y) => x.CompareTo(y);
 
     /// <summary>The number of chars of the pattern to match.</summary>
-    public static int GetPatternLength(in VeltaZa.Backend.FileSystem.LinePattern pattern) => pattern.d;
+    public static int GetPatternLength(in VeltaZa.Backend.FileSystem.LinePattern pattern) => pattern.Length;
 }

@@ -27,16 +27,16 @@ internal static class LineMatchScorer
         where TSource : ILineSource
     {
         ReadOnlySpan<char> text = query.Pattern;
-        ref readonly var pattern = ref query.a;
+        ref readonly var pattern = ref query.LinePattern;
         var patternLength = FuzzyScoreComparison.GetPatternLength(in pattern);
-        LineMatch* matches = stackalloc LineMatch[pattern.d];
+        LineMatch* matches = stackalloc LineMatch[pattern.Length];
         var headerSize    = LineEntryHeader.HeaderSize;
         var offset        = bucket.Offset;
         var best          = default(ScoredLineMatch);
         LineEntryHeader* entry = null;
 
         // Iterate over all entries of the bucket
-        for (var i = 0; i < bucket.a; i++, offset += entry->GetEntrySize())
+        for (var i = 0; i < bucket.Count; i++, offset += entry->GetEntrySize())
         {
             long entryOffset = offset;
             entry = source.eval_b(in entryOffset);
@@ -83,13 +83,13 @@ internal static class LineMatchScorer
             if (query.AllowFuzzy)
             {
                 // Fuzzy matching of the line content
-                var context = new LineMatchFrame(pattern.d, matches, patternLength);
+                var context = new LineMatchFrame(pattern.Length, matches, patternLength);
                 var fuzzy = QueryTextScorer.MatchLine(in pattern, in lineContent, in context, PatternMatchMode.Substring);
                 if (fuzzy.MatchedCount > 0f)
                 {
                     var weight = CharWeight;
                     var fuzzyScore = QueryTextScorer.ScoreMatch(in weight, in fuzzy, in context, in pattern);
-                    if (fuzzyScore > best.a)
+                    if (fuzzyScore > best.Score)
                     {
                         best = new ScoredLineMatch(ref fuzzyScore, ref fuzzy);
                     }
@@ -193,7 +193,7 @@ internal static class LineMatchScorer
         var headerSize    = MetaBlockHeader.HeaderSize;
         var offset        = bucket.Offset;
 
-        for (var i = 0; i < bucket.a; i++)
+        for (var i = 0; i < bucket.Count; i++)
         {
             long entryOffset = offset;
             var entry     = source.eval_c(in entryOffset);

@@ -17,15 +17,15 @@ internal class FileSystemIgnoreAppService : RemoteApplicationService
     {
         if (string.IsNullOrWhiteSpace(input.Expression))
         {
-            throw CreateBusinessException(d("非法提交"));
+            throw CreateBusinessException(Localize("非法提交"));
         }
 
-        var fileSystemIgnore = h.Map<CustomFilterModel, FileSystemIgnore>(input);
+        var fileSystemIgnore = objectMapper.Map<CustomFilterModel, FileSystemIgnore>(input);
         fileSystemIgnore.Id = Guid.NewGuid().ToString("N");
         fileSystemIgnore.CreatedAt = DateTimeCheck.Require(DomainClock.UtcNow(), "CreatedAt");
         var changes = new FileSystemIgnoreChanges();
         changes.Add(fileSystemIgnore);
         await _repository.AddImmediateAsync(changes);
-        return h.Map<FileSystemIgnore, CustomFilterModel>(fileSystemIgnore);
+        return objectMapper.Map<FileSystemIgnore, CustomFilterModel>(fileSystemIgnore);
     }
 }

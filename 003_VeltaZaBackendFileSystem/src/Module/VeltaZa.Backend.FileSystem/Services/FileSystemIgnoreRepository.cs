@@ -18,6 +18,6 @@ internal class FileSystemIgnoreRepository(ISessionFactory sessionFactory, FileSy
             await session.InsertAsync(ignore);
         }
         await transaction.CommitAsync();
-        filters?.ac(new FileSystemFilterState { Rules = filters.GetState().Rules.AddRange(changes.Added) });
+        filters?.SetState(new FileSystemFilterState { Rules = filters.GetState().Rules.AddRange(changes.Added) });
     }
 }

@@ -28,7 +28,7 @@ internal class FolderMoveProcessor : VeltaZa.FileSystem.DirectoryBatchProcessorB
 			{
 				item.Directory = text2 + item.Directory.Substring(text.Length);
 			}
-			A_0.GetWriter().s9(item);
+			A_0.GetWriter().Update(item);
 			IndexDocumentEntry? entry = this._indexStore.FindEntry(item.Id);
 			if (entry.HasValue)
 			{

@@ -52,7 +52,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
     /// <summary>
     ///     File name
     /// </summary>
-    internal string l;
+    internal string name;
 
     private string extension;
     private long size;
@@ -70,7 +70,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
     internal UsnRecordListItem(UsnRecordListItem source)
     {
         baseDirectory = source.baseDirectory;
-        l = source.l;
+        name = source.name;
         path = source.path;
         directoryPath = source.directoryPath;
         nodes = source.nodes;
@@ -93,30 +93,30 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
 
     internal UsnRecordListItem(in VolumeIndexNode node, IList<VolumeIndexNode> parentNodes, in string directory)
     {
-        l = node.GetName();
-        a(in node, parentNodes, in directory);
+        name = node.GetName();
+        Load(in node, parentNodes, in directory);
     }
 
 
-    internal unsafe void a(in VolumeIndexNode node, IList<VolumeIndexNode> parentNodes, in string directory)
+    internal unsafe void Load(in VolumeIndexNode node, IList<VolumeIndexNode> parentNodes, in string directory)
     {
         MainBlockRecord* ptr;
         baseDirectory = directory;
         nodes = parentNodes;
-        l = node.GetName();
+        name = node.GetName();
         ptr = node.a;
         metadata = ptr->Times;
         creationTime = ptr->NodeIndex;
         lastWriteTime = ptr->ParentNodeIndex;
-        size = (long)ptr->f;
+        size = (long)ptr->Size;
         attributes = ptr->Attributes;
     }
 
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public void i()
+    public void Reset()
     {
-        l = null;
+        name = null;
         nodes = null;
         createdAtUtc = null;
         lastWriteAtUtc = null;
@@ -130,7 +130,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
 
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal UsnRecordListItem h()
+    internal UsnRecordListItem Clone()
     {
         return new UsnRecordListItem(this);
     }
@@ -171,11 +171,11 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
 
-        get => l;
+        get => name;
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
 
-        set => l = value;
+        set => name = value;
     }
 
     /// <summary>
@@ -183,7 +183,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
     /// </summary>
     public string Extension
     {
-        get => extension ?? (extension = System.IO.Path.GetExtension(l));
+        get => extension ?? (extension = System.IO.Path.GetExtension(name));
         set => extension = value;
     }
 
@@ -335,15 +335,15 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
             string text = directoryPath;
             if (text != null)
             {
-                return System.IO.Path.Combine(text, l);
+                return System.IO.Path.Combine(text, name);
             }
 
             if (nodes != null)
             {
-                return nodes.Count != 0 ? CombinePath(l) : baseDirectory + l;
+                return nodes.Count != 0 ? CombinePath(name) : baseDirectory + name;
             }
 
-            return baseDirectory + l;
+            return baseDirectory + name;
         }
         catch (Exception ex)
         {

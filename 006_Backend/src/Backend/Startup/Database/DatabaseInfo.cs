@@ -12,7 +12,7 @@ internal class DatabaseBaseInfo(string databaseBaseDir, string databaseName, int
 
    public readonly string       DatabaseBaseDir = databaseBaseDir;
    public readonly string       DataDirectory    = databaseName;
-   public readonly int          c            = port;
+   public readonly int          Port            = port;
    public readonly DatabaseType Type            = type;
 
    public static DatabaseType GetDatabaseType() {
@@ -75,7 +75,7 @@ internal class DatabaseInfo : DatabaseBaseInfo {
    }
 
    public DatabaseInfo(DatabaseBaseInfo info, bool useControlTool, DatabaseRunInfo databaseRunInfo, ILogger logger) :
-         base(info.DatabaseBaseDir, info.DataDirectory, info.c, info.Type) {
+         base(info.DatabaseBaseDir, info.DataDirectory, info.Port, info.Type) {
       var databaseServerQual  = GetExecutablePath(databaseRunInfo.BinDir,
          GetServerName(info.Type, databaseRunInfo.RunMode));
       var databaseControlQual = useControlTool

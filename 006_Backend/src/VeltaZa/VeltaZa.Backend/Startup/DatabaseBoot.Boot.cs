@@ -20,14 +20,14 @@ namespace VeltaZa.Backend.Startup;
 
 /// <summary>
 /// The database boot's state and steps that its other parts call: the profile's directories and settings, the database
-/// (<see cref="cl"/>), its start mode, the server's arguments, initdb, and stopping the server.
+/// (<see cref="_database"/>), its start mode, the server's arguments, initdb, and stopping the server.
 /// </summary>
 internal partial class DatabaseBoot
 {
     /// <summary>The name of the database directory in the profile (and of the prepared one in the profile template).</summary>
     internal const string DataDirectoryName = PostgreSqlConstants.DataDirectoryName;
 
-    private const string co = "DatabaseStartup";
+    private const string LogPrefix = "DatabaseStartup";
 
     private const string ProfileTemplateDirectory = "Profile-Template";
 
@@ -35,35 +35,35 @@ internal partial class DatabaseBoot
     private static readonly TimeSpan ConnectTimeout = TimeSpan.FromSeconds(180);
 
     /// <summary>How long a connection may fail before each failure is logged.</summary>
-    private static readonly TimeSpan cn;
+    private static readonly TimeSpan ConnectFailureLogDelay;
 
     /// <summary>The folder of the system's PostgreSQL programs (setting Database:BinDirectory); null: the default one.</summary>
     internal static string SystemBinDirectory { get; set; }
 
-    private readonly ILogger ce;
-    private readonly DirectoryPath cd;
-    private readonly DirectoryPath cf;
-    private readonly StartupOption ch;
-    private readonly IHostEnvironment cj;
-    private readonly gh_eval_bdp ck;
-    private readonly DatabaseInfo cl;
-    private readonly string cm;
+    private readonly ILogger _logger;
+    private readonly DirectoryPath _dataDirectory;
+    private readonly DirectoryPath _profileDirectory;
+    private readonly StartupOption _option;
+    private readonly IHostEnvironment _environment;
+    private readonly gh_eval_bdp _startupMode;
+    private readonly DatabaseInfo _database;
+    private readonly string _profileTemplateDirectory;
 
     public DatabaseBoot(DatabaseBootContext context, ILogger logger, IConfiguration configuration, IHostEnvironment environment,
         gh_eval_bdp startupMode)
     {
-        ce = logger;
-        ch = context.Option;
-        cf = context.ProfileDirectory;
-        cd = context.DataDirectory;
-        cl = context.Database;
-        cj = environment;
-        ck = startupMode;
-        cm = Path.Combine(context.AppDirectory, "App_Data", ProfileTemplateDirectory);
+        _logger = logger;
+        _option = context.Option;
+        _profileDirectory = context.ProfileDirectory;
+        _dataDirectory = context.DataDirectory;
+        _database = context.Database;
+        _environment = environment;
+        _startupMode = startupMode;
+        _profileTemplateDirectory = Path.Combine(context.AppDirectory, "App_Data", ProfileTemplateDirectory);
     }
 
     /// <summary>The profile's database.</summary>
-    internal DatabaseInfo Database => cl;
+    internal DatabaseInfo Database => _database;
 
     /// <summary>The program's directory: where App_Data (profile template, schema SQL) is.</summary>
     private static string ResolveContentRootPath(IHostEnvironment environment)
@@ -232,7 +232,7 @@ internal partial class DatabaseBoot
     /// <summary>Stops a server of <paramref name="database"/> that runs (one of an earlier start) before its files change.</summary>
     private async Task ShutdownExistingAsync(DatabaseInfo database, string reason)
     {
-        ce.LogInformation(co + " ShutdownOrFindKillByFind {reason}", reason);
+        _logger.LogInformation(LogPrefix + " ShutdownOrFindKillByFind {reason}", reason);
         if (File.Exists(database.DatabaseControlQual))
         {
             await database.Evaluator.ShutdownExistingAsync();
@@ -242,7 +242,7 @@ internal partial class DatabaseBoot
     /// <summary>Stops the server process this boot started.</summary>
     private async Task StopProcessAsync(DatabaseInfo database, ProcessRunner process, string reason)
     {
-        ce.LogInformation(co + " Shutdown database process {reason}", reason);
+        _logger.LogInformation(LogPrefix + " Shutdown database process {reason}", reason);
         await database.Evaluator.StopAsync(process);
         DatabaseSessionFactoryBuilder.ClearConnectionPools();
     }
@@ -258,14 +258,14 @@ internal partial class DatabaseBoot
             return new[]
             {
                 "start", "-w", "-D", database.DataDirectory, "-o",
-                $"-p {database.c} -c listen_addresses=127.0.0.1 -c unix_socket_directories=''",
+                $"-p {database.Port} -c listen_addresses=127.0.0.1 -c unix_socket_directories=''",
                 "-p", database.DatabaseServerQual
             };
         }
 
         return new[]
         {
-            "-D", database.DataDirectory, "-p", $"{database.c}", "-c", "listen_addresses=127.0.0.1", "-c",
+            "-D", database.DataDirectory, "-p", $"{database.Port}", "-c", "listen_addresses=127.0.0.1", "-c",
             "unix_socket_directories="
         };
     }
@@ -277,7 +277,7 @@ internal partial class DatabaseBoot
     private Task<ISessionFactory> WaitForSessionFactoryAsync(string configFile, CancellationTokenSource cancellation)
     {
         cancellation.CancelAfter(ConnectTimeout);
-        return Task.Run(new ae { a = cancellation, Boot = this, ConfigFile = configFile }.ConnectUntilReady);
+        return Task.Run(new ae { Cancellation = cancellation, Boot = this, ConfigFile = configFile }.ConnectUntilReady);
     }
 
     private static bool IsConnected(Task<ISessionFactory> connect)
@@ -288,7 +288,7 @@ internal partial class DatabaseBoot
     /// <summary>The boot's error for a server that did not start or could not be connected to.</summary>
     private Exception CreateStartupError(string message, Exception error, ProcessRunner process, Task<gh_eval_zt> processExit)
     {
-        var reason = $"Connect/Setup main database (Port: {cl.c}, Database Directory: {cl.DatabaseBaseDir}) fail: " +
+        var reason = $"Connect/Setup main database (Port: {_database.Port}, Database Directory: {_database.DatabaseBaseDir}) fail: " +
                      (message ?? error?.Message ?? "Unknown error");
         var startInfo = process.StartInfo;
         var arguments = string.Join(" ", startInfo.ArgumentList);
@@ -306,7 +306,7 @@ internal partial class DatabaseBoot
     private string GetConfigFile(PrepareStartupType type)
     {
         var name = type is PrepareStartupType.New or PrepareStartupType.ReNew ? "db-setup.config" : "db.config";
-        return Path.Combine(cd.Path, name);
+        return Path.Combine(_dataDirectory.Path, name);
     }
 
     /// <summary>Starts the server and connects to it with <paramref name="configFile"/>.</summary>
@@ -319,7 +319,7 @@ internal partial class DatabaseBoot
     /// <summary>The server processes of the profile that run now.</summary>
     private DBEvaluatorInfo[] GetInstances()
     {
-        return cl.Evaluator.FindInstances().Select(i => new DBEvaluatorInfo(i.Process, i.b)).ToArray();
+        return _database.Evaluator.FindInstances().Select(i => new DBEvaluatorInfo(i.Process, i.ExecutablePath)).ToArray();
     }
 
     /// <summary>Starts the profile's database.</summary>
@@ -331,7 +331,7 @@ internal partial class DatabaseBoot
     /// <summary>Sets the program's database up again (after <see cref="DatabaseSchemaNotExistException"/>).</summary>
     private Task<DatabaseBootResult> ReSetupSchemaAsync()
     {
-        ce.LogWarning(co + " ReSetupSchema");
+        _logger.LogWarning(LogPrefix + " ReSetupSchema");
         return RenewDatabaseConnectionAsync();
     }
 
@@ -346,12 +346,12 @@ internal partial class DatabaseBoot
     /// </summary>
     private void EnsureServiceRegistered(bool queryStatus)
     {
-        if (ch.Backend == null || !ch.Backend.InstallAsService || !OperatingSystem.IsWindows())
+        if (_option.Backend == null || !_option.Backend.InstallAsService || !OperatingSystem.IsWindows())
         {
             return;
         }
 
-        var serviceName = (ch.Backend.ServiceName ?? "DrasaTec_Backend") + "_Database";
+        var serviceName = (_option.Backend.ServiceName ?? "DrasaTec_Backend") + "_Database";
         if (queryStatus)
         {
             var query = ProcessHelper.RunAsync(new ProcessStartInfo("sc.exe") { ArgumentList = { "query", serviceName } })
@@ -362,10 +362,10 @@ internal partial class DatabaseBoot
             }
         }
 
-        var register = ProcessHelper.RunAsync(new ProcessStartInfo(cl.GetExecutablePath(PostgreSqlConstants.PgCtl))
+        var register = ProcessHelper.RunAsync(new ProcessStartInfo(_database.GetExecutablePath(PostgreSqlConstants.PgCtl))
         {
-            ArgumentList = { "register", "-N", serviceName, "-D", cl.DataDirectory, "-o", $"-p {cl.c}" }
+            ArgumentList = { "register", "-N", serviceName, "-D", _database.DataDirectory, "-o", $"-p {_database.Port}" }
         }).GetAwaiter().GetResult();
-        ce.LogInformation("CreateService, exitCode {ExitCode}, {Output}", register.ExitCode, register.OutputAll);
+        _logger.LogInformation("CreateService, exitCode {ExitCode}, {Output}", register.ExitCode, register.OutputAll);
     }
 }

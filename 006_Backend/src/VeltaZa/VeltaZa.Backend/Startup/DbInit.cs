@@ -17,30 +17,30 @@ internal partial class DatabaseBoot
 {
     private async Task InitializeProfileAsync(DatabaseInfo database)
     {
-        Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(ce, "Profile initialize to '{DataDirectory}'", new object[]
+        Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(_logger, "Profile initialize to '{DataDirectory}'", new object[]
         {
-            cd.ToString()
+            _dataDirectory.ToString()
         });
         var settings = new Dictionary<string, object>
         {
-            ["Database.Port"] = database.c,
-            ["ProfileDirectory"] = cf,
-            ["UserDataDirectory"] = cd,
-            ["AutoSendLogLevel"] = DatabaseBoot.GetAutoSendLogLevel(ch)
+            ["Database.Port"] = database.Port,
+            ["ProfileDirectory"] = _profileDirectory,
+            ["UserDataDirectory"] = _dataDirectory,
+            ["AutoSendLogLevel"] = DatabaseBoot.GetAutoSendLogLevel(_option)
         };
         var configFiles = new[] { "db-setup.config", "db.config", "NLog.config" }.ToArray();
 
-        if (!Directory.Exists(cm))
+        if (!Directory.Exists(_profileTemplateDirectory))
         {
-            var missingMessage = "Profile template directory '" + cm + "' not exists!";
-            Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, missingMessage, Array.Empty<object>());
+            var missingMessage = "Profile template directory '" + _profileTemplateDirectory + "' not exists!";
+            Microsoft.Extensions.Logging.LoggerExtensions.LogError(_logger, missingMessage, Array.Empty<object>());
             throw new StartupException(missingMessage);
         }
 
-        if (cm == cf.Path)
+        if (_profileTemplateDirectory == _profileDirectory.Path)
         {
-            var sameMessage = "Profile template directory should not same to data directory '" + cm + "'!";
-            Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, sameMessage, Array.Empty<object>());
+            var sameMessage = "Profile template directory should not same to data directory '" + _profileTemplateDirectory + "'!";
+            Microsoft.Extensions.Logging.LoggerExtensions.LogError(_logger, sameMessage, Array.Empty<object>());
             throw new StartupException(sameMessage);
         }
 
@@ -50,7 +50,7 @@ internal partial class DatabaseBoot
                 await ShutdownExistingAsync(database, "ProfileInitialize");
                 if (Directory.Exists(database.DatabaseBaseDir) && new DirectoryInfo(database.DatabaseBaseDir).GetFileSystemInfos().Length != 0)
                 {
-                    Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(ce, "Main database directory already exists.", Array.Empty<object>());
+                    Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(_logger, "Main database directory already exists.", Array.Empty<object>());
                     if (File.Exists(database.DatabaseControlQual))
                     {
                         try
@@ -61,7 +61,7 @@ internal partial class DatabaseBoot
                         {
                             var deleteMessage = DatabaseBoot.GetDeleteDirectoryErrorMessage(database.DatabaseBaseDir, deleteException);
                             var failure = new StartupException(deleteMessage, deleteException);
-                            Microsoft.Extensions.Logging.LoggerExtensions.LogError(ce, failure, deleteMessage, Array.Empty<object>());
+                            Microsoft.Extensions.Logging.LoggerExtensions.LogError(_logger, failure, deleteMessage, Array.Empty<object>());
                             throw failure;
                         }
                     }
@@ -69,8 +69,8 @@ internal partial class DatabaseBoot
                     DatabaseBoot.DeleteDatabaseDirectory(database);
                 }
 
-                DatabaseBoot.CopyDataDirectory(ce, cm, cd.Path, DataDirectoryName);
-                DatabaseBoot.CopyExe(database, ce);
+                DatabaseBoot.CopyDataDirectory(_logger, _profileTemplateDirectory, _dataDirectory.Path, DataDirectoryName);
+                DatabaseBoot.CopyExe(database, _logger);
                 break;
             case DatabaseRunMode.System:
                 await ShutdownExistingAsync(database, "ProfileInitialize");
@@ -80,7 +80,7 @@ internal partial class DatabaseBoot
                 }
                 else if (new DirectoryInfo(database.DatabaseBaseDir).GetFileSystemInfos().Length != 0)
                 {
-                    Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(ce, "Main database directory already exists.", Array.Empty<object>());
+                    Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(_logger, "Main database directory already exists.", Array.Empty<object>());
                     DatabaseBoot.DeleteDatabaseDirectory(database);
                     Directory.CreateDirectory(database.DatabaseBaseDir);
                 }
@@ -90,8 +90,8 @@ internal partial class DatabaseBoot
                 throw new ArgumentOutOfRangeException();
         }
 
-        DatabaseBoot.CopyConfigTemplates(configFiles, settings, cm, cd.Path, true);
-        Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(ce, "Initialize database...", Array.Empty<object>());
+        DatabaseBoot.CopyConfigTemplates(configFiles, settings, _profileTemplateDirectory, _dataDirectory.Path, true);
+        Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(_logger, "Initialize database...", Array.Empty<object>());
         await DatabaseBoot.InitializeDataDirectoryAsync(database);
     }
 
@@ -104,22 +104,22 @@ internal partial class DatabaseBoot
         }
         else
         {
-            prepareType = ck.Type;
+            prepareType = _startupMode.Type;
         }
 
         var databaseName = GetConfigFile(prepareType);
         var (databaseState, _) = await StartServerAsync(databaseName);
-        Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(ce, "PrepareStartupDatabase.Initialize Done", Array.Empty<object>());
+        Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(_logger, "PrepareStartupDatabase.Initialize Done", Array.Empty<object>());
         var parts = GetInstances();
         try
         {
-            var sessionFactory = await DatabaseSessionFactoryBuilder.BuildAsync(cj, cl, databaseName, GetConfigFile(VeltaZa.Startup.PrepareStartupType.Normal));
+            var sessionFactory = await DatabaseSessionFactoryBuilder.BuildAsync(_environment, _database, databaseName, GetConfigFile(VeltaZa.Startup.PrepareStartupType.Normal));
             return new DatabaseBootResult(
-                new DatabaseEvalResult(cl, sessionFactory, DatabaseConfigurator.eval_c, databaseState, parts));
+                new DatabaseEvalResult(_database, sessionFactory, DatabaseConfigurator.eval_c, databaseState, parts));
         }
         catch (Exception connectException)
         {
-            throw new StartupException($"Connect database fail after start (Port: {cl.c}, Database Directory: {cl.DatabaseBaseDir})", connectException);
+            throw new StartupException($"Connect database fail after start (Port: {_database.Port}, Database Directory: {_database.DatabaseBaseDir})", connectException);
         }
     }
 

@@ -67,11 +67,11 @@ internal partial class NHibernateDao<T0>
 
     #region IReadRepository<T0>
 
-    public bool Exists(object scalarKeyValue) => rn(scalarKeyValue);
+    public bool Exists(object scalarKeyValue) => ExistsById(scalarKeyValue);
 
-    public int Count(Expression<System.Func<T0, bool>> whereClause) => rm(whereClause);
+    public int Count(Expression<System.Func<T0, bool>> whereClause) => CountWhere(whereClause);
 
-    public bool Exists(Expression<System.Func<T0, bool>> whereClause) => ro(whereClause);
+    public bool Exists(Expression<System.Func<T0, bool>> whereClause) => ExistsWhere(whereClause);
 
     public T0 FirstOrDefault(Expression<System.Func<T0, bool>> whereClause) => GetSession().Query<T0>().Where(whereClause).FirstOrDefault();
 
@@ -83,7 +83,7 @@ internal partial class NHibernateDao<T0>
 
     public Task<T0> FindAsync(object key) => GetByIdAsync(key);
 
-    public T0 Find(object key) => a(key);
+    public T0 Find(object key) => GetById(key);
 
     public Task<List<T0>> ReadAllAsync(Expression<System.Func<T0, bool>> whereClause) => ListAsync(whereClause);
 
@@ -93,9 +93,9 @@ internal partial class NHibernateDao<T0>
 
     public IQueryable<T0> All() => QueryAll();
 
-    public IQueryable<T0> Query() => ru();
+    public IQueryable<T0> Query() => GetQueryable();
 
-    public IQueryable<T0> Where(Expression<System.Func<T0, bool>> whereClause) => rv(whereClause);
+    public IQueryable<T0> Where(Expression<System.Func<T0, bool>> whereClause) => QueryWhere(whereClause);
 
     #endregion IReadRepository<T0>
 
@@ -104,33 +104,33 @@ internal partial class NHibernateDao<T0>
     /// <summary>将 <paramref name="item"/> 的属性值写入 <paramref name="original"/> 并保存</summary>
     public void Update(T0 item, T0 original)
     {
-        qp(item, original);
+        CopyProperties(item, original);
         SaveOrUpdate(original);
     }
 
-    public void DeleteRange(IEnumerable<T0> items) => qq(items);
+    public void DeleteRange(IEnumerable<T0> items) => DeleteEntities(items);
 
-    public void Delete(T0 item) => qr(item);
+    public void Delete(T0 item) => DeleteEntity(item);
 
     /// <summary>将游离的实例重新关联到当前会话（不更新）</summary>
-    public void Attach(T0 item) => GetSession().Lock(an, item, LockMode.None);
+    public void Attach(T0 item) => GetSession().Lock(_entityName, item, LockMode.None);
 
     /// <summary>删除该类型的全部实体</summary>
     public void DeleteAll() => GetSession().Delete(_fromHql);
 
     public T0 DeleteByKey(object key)
     {
-        T0 entity = a(key);
+        T0 entity = GetById(key);
         if(entity is not null)
-            qr(entity);
+            DeleteEntity(entity);
         return entity;
     }
 
     public T0 UpdateByKey(object key, T0 values)
     {
-        T0 entity = a(key);
+        T0 entity = GetById(key);
         if(entity is not null)
-            qp(values, entity);
+            CopyProperties(values, entity);
         return entity;
     }
 
@@ -142,11 +142,11 @@ internal partial class NHibernateDao<T0>
 
     public T0 Refresh(T0 item) => RefreshEntity(item);
 
-    public object Insert(T0 item) => q2(item);
+    public object Insert(T0 item) => SaveEntity(item);
 
     public void SetKey(T0 item, object key) => SetIdentifier(item, key);
 
-    public void InsertRange(IEnumerable<T0> items) => q1(items);
+    public void InsertRange(IEnumerable<T0> items) => SaveEntities(items);
 
     /// <summary>保存或更新，返回实例的标识</summary>
     public object Upsert(T0 item)
@@ -155,16 +155,16 @@ internal partial class NHibernateDao<T0>
         return GetIdentifier(item);
     }
 
-    public void Update(T0 item) => q5(item);
+    public void Update(T0 item) => UpdateEntity(item);
 
-    public void UpdateRange(IEnumerable<T0> items) => q4(items);
+    public void UpdateRange(IEnumerable<T0> items) => UpdateEntities(items);
 
     /// <summary>让当前会话跟踪该实例：游离的实例重新关联并在刷新时更新</summary>
     public void Track(T0 item)
     {
         ISession session = GetSession();
         if(!session.Contains(item))
-            session.Update(an, item);
+            session.Update(_entityName, item);
     }
 
     public Task DeleteAllAsync() => GetSession().DeleteAsync(_fromHql);
@@ -181,12 +181,12 @@ internal partial class NHibernateDao<T0>
     {
         T0 entity = await GetByIdAsync(key);
         if(entity is not null)
-            qp(values, entity);
+            CopyProperties(values, entity);
         return entity;
     }
 
     /// <summary>标记删除：在会话刷新时删除</summary>
-    public void MarkDeleted(T0 item) => qr(item);
+    public void MarkDeleted(T0 item) => DeleteEntity(item);
 
     public Task DeleteRangeAsync(IEnumerable<T0> items) => DeleteEntitiesAsync(items);
 

@@ -34,32 +34,32 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <summary>
     ///     会话工厂接口
     /// </summary>
-    protected readonly global::NHibernate.ISessionFactory ai;
+    protected readonly global::NHibernate.ISessionFactory _sessionFactory;
 
     /// <summary>
     /// 提供 ISession 实例的接口
     /// </summary>
-    protected readonly INHibernateDataContext aj;
+    protected readonly INHibernateDataContext _dataContext;
 
     /// <summary>
     /// 实体类型的元数据
     /// </summary>
-    protected internal readonly IClassMetadata ak;
+    protected internal readonly IClassMetadata _classMetadata;
 
     /// <summary>
     /// 标识列的类型
     /// </summary>
-    protected readonly IType al;
+    protected readonly IType _identifierType;
 
     /// <summary>
     /// 标识列的名字
     /// </summary>
-    protected readonly string am;
+    protected readonly string _identifierName;
 
     /// <summary>
     /// 实体名称
     /// </summary>
-    protected readonly string an;
+    protected readonly string _entityName;
 
     /// <summary>
     ///     用于查询的 HQL 语句
@@ -99,9 +99,9 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <param name="sessionAccessor">提供 NHibernate <see cref="T:NHibernate.ISession" /> 实例的访问接口</param>
     public NHibernateDao(global::NHibernate.ISessionFactory sessionFactory, INHibernateDataContext sessionAccessor)
     {
-        aj = sessionAccessor ?? throw new System.ArgumentNullException(nameof(sessionAccessor));
+        _dataContext = sessionAccessor ?? throw new System.ArgumentNullException(nameof(sessionAccessor));
 
-        ai = sessionFactory ??
+        _sessionFactory = sessionFactory ??
             throw new System.ArgumentNullException(nameof(sessionFactory), "仓储层需要根据 ISessionFactory 获取Session，但未能获取 ISessionFactory 的实例。");
 
         global::NHibernate.Metadata.IClassMetadata meta = sessionFactory.GetClassMetadata(NHibernateDao<T0>.s_entityType);
@@ -109,14 +109,14 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
         if(meta is null)
             throw new global::NHibernate.HibernateException($"未能在 NHibernate SessionFactory 中找到实体类型 \"{NHibernateDao<T0>.s_entityType.FullName}\" 的信息，请确认您是否为此类配置了 Mapping。");
 
-        ak = meta;
-        am = ak.IdentifierPropertyName;
-        al = ak.IdentifierType;
-        an = ak.EntityName;
-        _fromHql = $"from {an}";
+        _classMetadata = meta;
+        _identifierName = _classMetadata.IdentifierPropertyName;
+        _identifierType = _classMetadata.IdentifierType;
+        _entityName = _classMetadata.EntityName;
+        _fromHql = $"from {_entityName}";
         _findAllQuery = new global::NHibernate.Impl.DetachedQuery(_fromHql);
-        _countQuery = new global::NHibernate.Impl.DetachedQuery($"select count(*) from {an}");
-        _findByIdsQuery = new global::NHibernate.Impl.DetachedQuery($"from {an} where {am} in (:identities)");
+        _countQuery = new global::NHibernate.Impl.DetachedQuery($"select count(*) from {_entityName}");
+        _findByIdsQuery = new global::NHibernate.Impl.DetachedQuery($"from {_entityName} where {_identifierName} in (:identities)");
     }
 
     /// <summary>
@@ -206,7 +206,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 使指定的瞬时实例持久化
     /// </summary>
     /// <param name="entity"> 要持久化的实体 </param>
-    public void rd(T0 entity) => GetSession().Persist(entity);
+    public void Persist(T0 entity) => GetSession().Persist(entity);
 
     /// <summary>
     ///     创建一个 NHibernate.Criterion.ICriteria 查询实例
@@ -258,7 +258,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <summary>
     /// 提供 <see cref="T:NHibernate.ISession" /> 实例的接口
     /// </summary>
-    public global::NHibernate.ISession GetSession() => aj.GetSession() ??
+    public global::NHibernate.ISession GetSession() => _dataContext.GetSession() ??
             throw new System.InvalidOperationException($"[{GetType().FullName}] Could not get value from {typeof(INHibernateDataContext).FullName}");
 
     /// <summary>
@@ -269,12 +269,12 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <summary>
     /// 提供 ISession 实例的接口
     /// </summary>
-    public INHibernateDataContext GetDataContext() => aj;
+    public INHibernateDataContext GetDataContext() => _dataContext;
 
     /// <summary>
     /// 会话工厂接口
     /// </summary>
-    public global::NHibernate.ISessionFactory GetSessionFactory() => ai;
+    public global::NHibernate.ISessionFactory GetSessionFactory() => _sessionFactory;
 
     #endregion private
 
@@ -296,7 +296,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:System.ArgumentNullException" />
-    public T0 q8(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).SingleOrDefault();
+    public T0 QuerySingleOrDefault(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).SingleOrDefault();
 
     /// <summary>
     ///     使用指定表达式异步获取单个实体
@@ -323,7 +323,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
-    public T0 a(object id) => (T0)GetSession().Get(NHibernateDao<T0>.s_entityType, id);
+    public T0 GetById(object id) => (T0)GetSession().Get(NHibernateDao<T0>.s_entityType, id);
 
     /// <summary>
     ///     返回具有当前映射的指定实例 ID 的持久实例，如果不存在则返回 NULL
@@ -380,7 +380,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
-    public T0 rp(object id) => ((T0)GetSession().Get(NHibernateDao<T0>.s_entityType, id)) ?? throw new EntityNotFoundException(id, GetEntityType(), null);
+    public T0 GetOrThrow(object id) => ((T0)GetSession().Get(NHibernateDao<T0>.s_entityType, id)) ?? throw new EntityNotFoundException(id, GetEntityType(), null);
 
     /// <summary>
     ///     通过清理可缓存的数据并执行挂起的 SQL 语句来同步当前底层连接的状态。它不会正常提交底层事务。
@@ -405,7 +405,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
-    public T0 qv(object id) => id is null
+    public T0 Load(object id) => id is null
         ? throw new System.ArgumentNullException(nameof(id))
         : (T0)GetSession().Load(GetEntityType(), id);
 
@@ -452,7 +452,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.TransientObjectException" />
     /// <exception cref="T:NHibernate.ObjectDeletedException" />
     /// <exception cref="T:NHibernate.HibernateException" />
-    public T0 qw(object id, T0 entity)
+    public T0 Load(object id, T0 entity)
     {
         if(id is null) throw new System.ArgumentNullException(nameof(id));
 
@@ -525,7 +525,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.HibernateException">
     ///     如果查询返回超过1行结果
     /// </exception>
-    protected internal T0 a(string hql, object value) =>
+    protected internal T0 UniqueByHql(string hql, object value) =>
             GetSession().CreateQuery(hql).SetParameter(0, value).UniqueResult<T0>();
 
     /// <summary>
@@ -543,7 +543,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.HibernateException">
     ///     如果查询返回超过1行结果
     /// </exception>
-    protected internal T0 a(string hql, object[] parameterValues)
+    protected internal T0 UniqueByHql(string hql, object[] parameterValues)
     {
         ISession session = GetSession();
 
@@ -566,14 +566,14 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     ///  持久化指定的实例
     /// </summary>
     /// <param name="entities"> 将要控制的实例 </param>
-    public void q1(System.Collections.Generic.IEnumerable<T0> entities)
+    public void SaveEntities(System.Collections.Generic.IEnumerable<T0> entities)
     {
         if(entities is null) return;
 
         global::NHibernate.ISession session = GetSession();
 
         foreach(T0 item in entities)
-            session.Save(an, item);
+            session.Save(_entityName, item);
     }
 
     /// <summary>
@@ -594,27 +594,27 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </summary>
     /// <param name="entity">将要控制的实例</param>
     /// <returns>如果成功则为已持久化的实例的标识</returns>
-    public object q2(T0 entity) => GetSession().Save(an, (object)entity);
+    public object SaveEntity(T0 entity) => GetSession().Save(_entityName, (object)entity);
 
     /// <summary>
     /// 持久化指定的实例
     /// </summary>
     /// <param name="entity">将要控制的实例</param>
     /// <returns>异步操作, 如果成功则为已持久化的实例的标识</returns>
-    public System.Threading.Tasks.Task<object> SaveEntityAsync(T0 entity) => GetSession().SaveAsync(an, entity);
+    public System.Threading.Tasks.Task<object> SaveEntityAsync(T0 entity) => GetSession().SaveAsync(_entityName, entity);
 
     /// <summary>
     ///  更新指定的实例 
     /// </summary>
     /// <param name="entities"> 将要控制的实例 </param>
-    public void q4(System.Collections.Generic.IEnumerable<T0> entities)
+    public void UpdateEntities(System.Collections.Generic.IEnumerable<T0> entities)
     {
         if(entities is null) return;
 
         global::NHibernate.ISession session = GetSession();
 
         foreach(T0 item in entities)
-            session.Update(an, item);
+            session.Update(_entityName, item);
     }
 
     /// <summary>
@@ -634,52 +634,52 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 更新指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
-    public void q5(T0 entity) => GetSession().Update(an, (object)entity);
+    public void UpdateEntity(T0 entity) => GetSession().Update(_entityName, (object)entity);
 
     /// <summary>
     ///  更新指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
     /// <returns> 异步操作 </returns>
-    public System.Threading.Tasks.Task UpdateEntityAsync(T0 entity) => GetSession().UpdateAsync(an, entity);
+    public System.Threading.Tasks.Task UpdateEntityAsync(T0 entity) => GetSession().UpdateAsync(_entityName, entity);
 
     /// <summary>
     /// 保存或更新指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
-    public void SaveOrUpdate(T0 entity) => GetSession().SaveOrUpdate(an, entity);
+    public void SaveOrUpdate(T0 entity) => GetSession().SaveOrUpdate(_entityName, entity);
 
     /// <summary>
     /// 保存或更新指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
     /// <returns> 异步操作 </returns>
-    public System.Threading.Tasks.Task SaveOrUpdateAsync(T0 entity) => GetSession().SaveOrUpdateAsync(an, entity);
+    public System.Threading.Tasks.Task SaveOrUpdateAsync(T0 entity) => GetSession().SaveOrUpdateAsync(_entityName, entity);
 
     /// <summary>
     /// 从会话缓存中移除指定的实体
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
-    public void qt(T0 entity) => GetSession().Evict(entity);
+    public void Evict(T0 entity) => GetSession().Evict(entity);
 
     /// <summary>
     /// 删除指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
-    public void qr(T0 entity) => GetSession().Delete(an, entity);
+    public void DeleteEntity(T0 entity) => GetSession().Delete(_entityName, entity);
 
     /// <summary>
     /// 删除指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
     /// <returns> 异步操作 </returns>
-    public System.Threading.Tasks.Task DeleteEntityAsync(T0 entity) => GetSession().DeleteAsync(an, entity);
+    public System.Threading.Tasks.Task DeleteEntityAsync(T0 entity) => GetSession().DeleteAsync(_entityName, entity);
 
     /// <summary>
     ///  删除指定的实例 
     /// </summary>
     /// <param name="entities"> 将要控制的实例 </param>
-    public void qq(System.Collections.Generic.IEnumerable<T0> entities)
+    public void DeleteEntities(System.Collections.Generic.IEnumerable<T0> entities)
     {
         if(entities is null) return;
 
@@ -691,7 +691,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
         {
             T0 entry = enumerator.Current;
 
-            session.Delete(an, entry);
+            session.Delete(_entityName, entry);
         }
     }
 
@@ -707,7 +707,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
         ISession session = GetSession();
 
         foreach(T0 entry in entities)
-            await session.DeleteAsync(an, entry);
+            await session.DeleteAsync(_entityName, entry);
     }
 
     /// <summary>
@@ -727,7 +727,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     public int DeleteWhere(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression)
     {
         int result;
-        System.Collections.Generic.IList<T0> list = a(expression);
+        System.Collections.Generic.IList<T0> list = List(expression);
 
         if(list is null || list.Count == 0)
         {
@@ -737,7 +737,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
         {
             if(list.Count == 1)
             {
-                GetSession().Delete(an, list[0]);
+                GetSession().Delete(_entityName, list[0]);
 
                 result = 1;
             }
@@ -746,7 +746,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
                 ISession session = GetSession();
 
                 for(int i = 0; i < list.Count; ++i)
-                    session.Delete(an, list[i]);
+                    session.Delete(_entityName, list[i]);
 
                 result = list.Count;
             }
@@ -777,19 +777,19 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
 
         if(idStr is null) throw new System.ArgumentNullException(nameof(idStr));
 
-        if(al.ReturnedClass == TypeInfoCache<string>.a)
+        if(_identifierType.ReturnedClass == TypeInfoCache<string>.TargetType)
         {
             id = idStr;
         }
-        else if(!TryConvertId(al.ReturnedClass, idStr, ref id))
+        else if(!TryConvertId(_identifierType.ReturnedClass, idStr, ref id))
         {
             throw new System.ArgumentException(
-                $"Can not convert idStr '{idStr}' to {al.ReturnedClass.FullName}");
+                $"Can not convert idStr '{idStr}' to {_identifierType.ReturnedClass.FullName}");
         }
 
         return GetSession().Delete(
-            string.Format("from {0} where {1} = ? ", an, am),
-            id, al);
+            string.Format("from {0} where {1} = ? ", _entityName, _identifierName),
+            id, _identifierType);
     }
 
     /// <summary>
@@ -802,7 +802,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     ///     受影响的条数
     /// </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
-    public int DeleteById(object id) => GetSession().Delete(string.Format("from {0} where {1} = ? ", an, am), id, al);
+    public int DeleteById(object id) => GetSession().Delete(string.Format("from {0} where {1} = ? ", _entityName, _identifierName), id, _identifierType);
 
     /// <summary>
     ///     移除指定标识的实体
@@ -826,12 +826,12 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
         {
             ISession session = GetSession();
 
-            string databaseSqlL = string.Format("from {0} where {1} = ? ", an, am);
+            string databaseSqlL = string.Format("from {0} where {1} = ? ", _entityName, _identifierName);
 
             int affectedCount = 0;
 
             foreach(object id in ids)
-                affectedCount += session.Delete(databaseSqlL, id, al);
+                affectedCount += session.Delete(databaseSqlL, id, _identifierType);
 
             result = affectedCount;
         }
@@ -852,7 +852,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:NHibernate.AssertionFailure" />
     /// <exception cref="T:NHibernate.QueryException" />
-    public virtual System.Collections.Generic.IList<T0> h() => _findAllQuery.GetExecutableQuery(GetSession()).List<T0>();
+    public virtual System.Collections.Generic.IList<T0> ListAll() => _findAllQuery.GetExecutableQuery(GetSession()).List<T0>();
 
     /// <summary>
     ///     使用指定的 HQL 语句，返回查询的结果列表
@@ -861,7 +861,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <returns> 查询结果 </returns>
     /// <exception cref="T:NHibernate.HibernateException" />
     /// <exception cref="T:NHibernate.AssertionFailure" />
-    protected internal virtual System.Collections.Generic.IList<T0> k(string hql) => GetSession().CreateQuery(hql).List<T0>();
+    protected internal virtual System.Collections.Generic.IList<T0> ListByHql(string hql) => GetSession().CreateQuery(hql).List<T0>();
 
     /// <summary>
     /// 获取指定标识集合对应的持久化对象
@@ -902,21 +902,21 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 获取实体总数。
     /// </summary>
     /// <returns> 实体总数。 </returns>
-    public virtual int rl() => (int)_countQuery.GetExecutableQuery(GetSession()).UniqueResult<long>();
+    public virtual int CountAll() => (int)_countQuery.GetExecutableQuery(GetSession()).UniqueResult<long>();
 
     /// <summary>
     /// 获取满足给定表达式的实体总数。
     /// </summary>
     /// <param name="expression"> 表达式，用于获取该实体对象的标识及其实例内容 </param>
     /// <returns> 满足条件的实体总数。 </returns>
-    public int rm(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).Count();
+    public int CountWhere(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).Count();
 
     /// <summary>
     /// 查询满足给定表达式的持久化对象
     /// </summary>
     /// <param name="expression"> 表达式，用于获取该实体对象的标识及其实例内容 </param>
     /// <returns> 满足条件的实例列表 </returns>
-    public System.Collections.Generic.IList<T0> a(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).ToList();
+    public System.Collections.Generic.IList<T0> List(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression).ToList();
 
     /// <summary>
     /// 异步查询满足给定表达式的持久化对象
@@ -930,14 +930,14 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </summary>
     /// <param name="expression"> 表达式，用于获取该实体对象的标识及其实例内容 </param>
     /// <returns> 如果至少有一个符合给定表达式的实例则为 true </returns>
-    public bool ro(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => rm(expression) > 0;
+    public bool ExistsWhere(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => CountWhere(expression) > 0;
 
     /// <summary>
     /// 查询是否存在指定的实体
     /// </summary>
     /// <param name="id">要查询的实体类型关联的表的标识</param>
     /// <returns>如果存在具有该标识的实例则为true</returns>
-    public bool rn(object id) => a(id) is not null;
+    public bool ExistsById(object id) => GetById(id) is not null;
 
     /// <summary>
     /// 查询所有数据
@@ -949,13 +949,13 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 查询所有数据
     /// </summary>
     /// <returns> 持久化对象列表 </returns>
-    public virtual System.Linq.IQueryable<T0> ru() => QueryAll();
+    public virtual System.Linq.IQueryable<T0> GetQueryable() => QueryAll();
 
     /// <summary>
     /// 查询满足指定表达式的持久化对象
     /// </summary>
     /// <returns> 满足条件的实例列表 </returns>
-    public virtual System.Linq.IQueryable<T0> rv(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression);
+    public virtual System.Linq.IQueryable<T0> QueryWhere(System.Linq.Expressions.Expression<System.Func<T0, bool>> expression) => GetSession().Query<T0>().Where(expression);
 
     /// <summary>
     /// 移除满足给定表达式的实体。
@@ -979,7 +979,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 分项查询的结果数
     /// </param>
     /// <returns>持久化对象列表</returns>
-    protected internal System.Collections.Generic.IList<T0> a(string hql, int firstResult, int maxResults)
+    protected internal System.Collections.Generic.IList<T0> ListByHql(string hql, int firstResult, int maxResults)
     {
         global::NHibernate.IQuery query = GetSession().CreateQuery(hql);
 
@@ -994,7 +994,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <param name="firstResult">范围查询的起始索引(第一个结果索引值从0开始)</param>
     /// <param name="maxResults"> 分项查询的结果数 </param>
     /// <returns> 持久化对象列表 </returns>
-    public virtual System.Collections.Generic.IList<T0> a(int firstResult, int maxResults)
+    public virtual System.Collections.Generic.IList<T0> ListAll(int firstResult, int maxResults)
     {
         global::NHibernate.IQuery query = GetSession().CreateQuery(_fromHql);
         QueryPagingExtensions.Range(query, firstResult, maxResults);
@@ -1101,14 +1101,14 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </summary>
     /// <param name="source"> 被复制的源对象 </param>
     /// <param name="target"> 复制的目标对象 </param>
-    public void qp(T0 source, T0 target) => ak.SetPropertyValues(target, ak.GetPropertyValues(source));
+    public void CopyProperties(T0 source, T0 target) => _classMetadata.SetPropertyValues(target, _classMetadata.GetPropertyValues(source));
 
     /// <summary>
     /// 更新与指定对象具有相同标识符的持久对象。 如果指定对象是暂时的，则保存它。
     /// </summary>
     /// <param name="entity"> 指定的目标对象 </param>
     /// <returns> <code>entity</code> 的持久化实例 </returns>
-    public T0 qy(T0 entity) => GetSession().Merge(an, entity);
+    public T0 Merge(T0 entity) => GetSession().Merge(_entityName, entity);
 
     /// <summary>
     /// 获取指定对象的标识
@@ -1131,14 +1131,14 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     {
         if(obj is null) throw new System.ArgumentNullException(nameof(obj));
 
-        GetSession().GetSessionImplementation().GetEntityPersister(an, obj).SetIdentifier(obj, id);
+        GetSession().GetSessionImplementation().GetEntityPersister(_entityName, obj).SetIdentifier(obj, id);
     }
 
     /// <summary>
     /// 强制一次将所有挂起的数据提交到持久化中心，这仅在使用显式flush模式时有效
     /// 更多信息可查看NHibernate.FlushMode
     /// </summary>
-    public void qu() => GetSession().Flush();
+    public void Flush() => GetSession().Flush();
 
     #endregion implement
 
@@ -1149,7 +1149,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </summary>
     static NHibernateDao()
     {
-        NHibernateDao<T0>.s_entityType = TypeInfoCache<T0>.a;
+        NHibernateDao<T0>.s_entityType = TypeInfoCache<T0>.TargetType;
         NHibernateDao<T0>.s_properties = NHibernateDao<T0>.GetAccessibleProperties(NHibernateDao<T0>.s_entityType);
         NHibernateDao<T0>.s_orderByRegex =
             new System.Text.RegularExpressions.Regex("ORDER\\s+BY",

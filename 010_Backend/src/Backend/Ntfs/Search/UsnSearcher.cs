@@ -22,8 +22,8 @@ internal sealed class UsnSearcher(VolumeProvider volumes) : IUsnSearcher
         var query = new VolumeNameSearchRequest(request.Filter.Query.Keyword ?? "", request.Pagination);
         var page = await accessor.SearchByNameAsync(query, _scope);
         var items = page
-            .Where(hit => request.Scope is null || request.Scope.Contains(hit.a.Path))
-            .Select(hit => new ScoredItem<UsnRecordListItem>(hit.a, hit.b))
+            .Where(hit => request.Scope is null || request.Scope.Contains(hit.Item.Path))
+            .Select(hit => new ScoredItem<UsnRecordListItem>(hit.Item, hit.Score))
             .ToList();
         return new PaginatedResult<ScoredItem<UsnRecordListItem>>(request.Pagination, page.Pagination.Total, items);
     }

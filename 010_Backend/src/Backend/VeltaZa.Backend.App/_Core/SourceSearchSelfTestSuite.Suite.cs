@@ -20,17 +20,17 @@ using VeltaZaSelfTest;
 /// </summary>
 internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 {
-    private readonly ILazyServiceAccessor<IFileSystemSourceAppService> fk;
+    private readonly ILazyServiceAccessor<IFileSystemSourceAppService> sourceControllerAccessor;
 
-    private readonly RemoteApiProxyContextAccessor fl;
+    private readonly RemoteApiProxyContextAccessor remoteApiProxyContextAccessor;
 
-    private static readonly JsonSerializerOptions fo = new JsonSerializerOptions(JsonSerializerDefaults.Web);
+    private static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions(JsonSerializerDefaults.Web);
 
-    private static readonly IReadOnlyList<x> fp =
+    private static readonly IReadOnlyList<x> scenarios =
     [
         new x
         {
-            a = "source-search",
+            Key = "source-search",
             Name = "Source and search",
             Description = "Adds a source folder, finds its words with SearchV2 and removes the source.",
             SourceCount = 1,
@@ -40,7 +40,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
         },
         new x
         {
-            a = "source-search-multi",
+            Key = "source-search-multi",
             Name = "Several sources and search",
             Description = "Adds three source folders (with files of an excluded kind), finds each one's words with SearchV2 and removes them.",
             SourceCount = 3,
@@ -53,17 +53,17 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 
     public SourceSearchSelfTestSuite(ILazyServiceAccessor<IFileSystemSourceAppService> sourceController, RemoteApiProxyContextAccessor proxyContextAccessor)
     {
-        fk = sourceController;
-        fl = proxyContextAccessor;
+        sourceControllerAccessor = sourceController;
+        remoteApiProxyContextAccessor = proxyContextAccessor;
     }
 
     string ISelfTestScenarioSuite.eval_a => "source-search";
 
     public IEnumerable<SelfTestScenarioInfo> GetScenarios()
     {
-        return fp.Select(scenario => new SelfTestScenarioInfo
+        return scenarios.Select(scenario => new SelfTestScenarioInfo
         {
-            Id = scenario.a,
+            Id = scenario.Key,
             Category = "source-search",
             DisplayName = scenario.Name,
             Description = scenario.Description,
@@ -78,7 +78,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     }
 
     /// <summary>A word of a scenario's source: unique to the scenario, the source and what it marks.</summary>
-    private static string a(string sourceKey, string kind, string scenarioKey)
+    private static string CreateSourceWord(string sourceKey, string kind, string scenarioKey)
     {
         return (kind + sourceKey + scenarioKey).Replace("-", string.Empty).ToLowerInvariant();
     }
@@ -90,9 +90,9 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 
     private async Task<JsonElement> PostAsync(string route, object body)
     {
-        var baseAddress = fl.GetCurrent()?.GetBaseAddress() ?? throw new InvalidOperationException("Remote API proxy context is missing.");
+        var baseAddress = remoteApiProxyContextAccessor.GetCurrent()?.GetBaseAddress() ?? throw new InvalidOperationException("Remote API proxy context is missing.");
         using var client = new HttpClient();
-        using var response = await client.PostAsJsonAsync(new Uri(baseAddress, route), body, fo);
+        using var response = await client.PostAsJsonAsync(new Uri(baseAddress, route), body, jsonOptions);
         var content = await response.Content.ReadAsStringAsync();
         SelfTestScenarioContext.eval_a(response.IsSuccessStatusCode, route + " answered " + (int)response.StatusCode + ": " + content);
         return string.IsNullOrWhiteSpace(content) ? default : JsonDocument.Parse(content).RootElement;
@@ -118,7 +118,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     /// <summary>A scenario: its key, name, description, number of sources, kind, pause between sources, ranking word.</summary>
     private sealed class x
     {
-        public required string a { get; init; }
+        public required string Key { get; init; }
 
         public required string Name { get; init; }
 
@@ -138,15 +138,15 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     /// <summary>A source folder written for a scenario and the words of its files.</summary>
     private sealed partial class y
     {
-        private string gk;
+        private string rankingFile;
 
-        private int gl;
+        private int rankingCount;
 
-        private string gm;
+        private string excludedFile;
 
-        private string gn;
+        private string excludedWord;
 
-        public required string a { get; init; }
+        public required string Key { get; init; }
 
         public required string RootDirectory { get; init; }
 
@@ -168,7 +168,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     /// <summary>A scenario's run: its key, the suite and the reporter.</summary>
     private sealed class eval_h
     {
-        public string gz;
+        public string ScenarioKey;
 
         public SourceSearchSelfTestSuite Suite;
 
@@ -176,7 +176,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 
         public bool IsScenario(x scenario)
         {
-            return scenario.a == gz;
+            return scenario.Key == ScenarioKey;
         }
 
         /// <summary>The back end's start is complete (its startup status).</summary>
@@ -197,7 +197,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     {
         public eval_h Run;
 
-        public x hc;
+        public x Scenario;
 
         public z Workspace;
 
@@ -208,7 +208,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
                 foreach (var word in new[] { source.ContentWord, source.PathContentWord })
                 {
                     var result = await Run.Suite.PollRemoteAsync(default, word, null, null, found => found != null);
-                    SelfTestScenarioContext.eval_a(result != null, "SearchV2 found nothing for '" + word + "' (source " + source.a + ").");
+                    SelfTestScenarioContext.eval_a(result != null, "SearchV2 found nothing for '" + word + "' (source " + source.Key + ").");
                 }
             }
         }
@@ -226,14 +226,14 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     {
         public eval_j Step;
 
-        public y hf;
+        public y Source;
 
         public async Task AddSourceAsync()
         {
             var suite = Step.Sources.Run.Suite;
-            await suite.PostAsync("api/search-sources/add", new { path = hf.RootDirectory });
-            var source = await suite.FindSourceAsync(hf.RootDirectory);
-            SelfTestScenarioContext.eval_a(source != null, "Source '" + hf.RootDirectory + "' is not listed after it was added.");
+            await suite.PostAsync("api/search-sources/add", new { path = Source.RootDirectory });
+            var source = await suite.FindSourceAsync(Source.RootDirectory);
+            SelfTestScenarioContext.eval_a(source != null, "Source '" + Source.RootDirectory + "' is not listed after it was added.");
             Step.Sources.Workspace.GetAddedSources().Add(source);
             Step.AddedCount++;
         }
@@ -244,11 +244,11 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     {
         public SourceSearchSelfTestSuite Suite;
 
-        public FileSystemSource hk;
+        public FileSystemSource Source;
 
         public async Task<bool> IsRemovedAsync()
         {
-            return await Suite.FindSourceAsync(hk.Directory) == null;
+            return await Suite.FindSourceAsync(Source.Directory) == null;
         }
     }
 }

@@ -14,12 +14,12 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
   {
     get
     {
-      return this.gk;
+      return this.rankingFile;
     }
 
     init
     {
-      this.gk = value;
+      this.rankingFile = value;
     }
   }
 
@@ -27,12 +27,12 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
   {
     get
     {
-      return this.gl;
+      return this.rankingCount;
     }
 
     init
     {
-      this.gl = value;
+      this.rankingCount = value;
     }
   }
 
@@ -40,12 +40,12 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
   {
     get
     {
-      return this.gm;
+      return this.excludedFile;
     }
 
     init
     {
-      this.gm = value;
+      this.excludedFile = value;
     }
   }
 
@@ -53,12 +53,12 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
   {
     get
     {
-      return this.gn;
+      return this.excludedWord;
     }
 
     init
     {
-      this.gn = value;
+      this.excludedWord = value;
     }
   }
 }
@@ -102,34 +102,34 @@ private  sealed class z
   private SourceSearchSelfTestSuite.y CreateSource(int index)
   {
     string sourceKey = $"source{index + 1}";
-    string pathSegment = SourceSearchSelfTestSuite.a(sourceKey, "path", this.GetScenario().a);
-    string fileName = SourceSearchSelfTestSuite.a(sourceKey, "name", this.GetScenario().a);
-    string content = SourceSearchSelfTestSuite.a(sourceKey, "content", this.GetScenario().a);
-    string nameContent = SourceSearchSelfTestSuite.a(sourceKey, "namecontent", this.GetScenario().a);
-    string pathContent = SourceSearchSelfTestSuite.a(sourceKey, "pathcontent", this.GetScenario().a);
-    string excluded = SourceSearchSelfTestSuite.a(sourceKey, "excluded", this.GetScenario().a);
-    string rootDirectory = System.IO.Path.Combine(this.GetRootPath(), sourceKey + "_" + SourceSearchSelfTestSuite.a(sourceKey, "root", this.GetScenario().a));
+    string pathSegment = SourceSearchSelfTestSuite.CreateSourceWord(sourceKey, "path", this.GetScenario().Key);
+    string fileName = SourceSearchSelfTestSuite.CreateSourceWord(sourceKey, "name", this.GetScenario().Key);
+    string content = SourceSearchSelfTestSuite.CreateSourceWord(sourceKey, "content", this.GetScenario().Key);
+    string nameContent = SourceSearchSelfTestSuite.CreateSourceWord(sourceKey, "namecontent", this.GetScenario().Key);
+    string pathContent = SourceSearchSelfTestSuite.CreateSourceWord(sourceKey, "pathcontent", this.GetScenario().Key);
+    string excluded = SourceSearchSelfTestSuite.CreateSourceWord(sourceKey, "excluded", this.GetScenario().Key);
+    string rootDirectory = System.IO.Path.Combine(this.GetRootPath(), sourceKey + "_" + SourceSearchSelfTestSuite.CreateSourceWord(sourceKey, "root", this.GetScenario().Key));
     System.IO.Directory.CreateDirectory(rootDirectory);
     string primaryFile = System.IO.Path.Combine(rootDirectory, fileName + ".txt");
     string nestedDirectory = System.IO.Path.Combine(rootDirectory, pathSegment);
     System.IO.Directory.CreateDirectory(nestedDirectory);
     string nestedFile = System.IO.Path.Combine(nestedDirectory, sourceKey + ".md");
     string rankingFile = System.IO.Path.Combine(rootDirectory, "ranking_" + sourceKey + ".md");
-    System.IO.File.WriteAllText(primaryFile, string.Join(System.Environment.NewLine, "workflow primary file for " + this.GetScenario().a, "token " + content, "token " + nameContent, "preview anchor " + content, "combined anchor " + nameContent), System.Text.Encoding.UTF8);
-    System.IO.File.WriteAllText(nestedFile, string.Join(System.Environment.NewLine, "workflow nested file for " + this.GetScenario().a, "token " + pathContent, "path anchor " + pathContent), System.Text.Encoding.UTF8);
+    System.IO.File.WriteAllText(primaryFile, string.Join(System.Environment.NewLine, "workflow primary file for " + this.GetScenario().Key, "token " + content, "token " + nameContent, "preview anchor " + content, "combined anchor " + nameContent), System.Text.Encoding.UTF8);
+    System.IO.File.WriteAllText(nestedFile, string.Join(System.Environment.NewLine, "workflow nested file for " + this.GetScenario().Key, "token " + pathContent, "path anchor " + pathContent), System.Text.Encoding.UTF8);
     int rankingCount = System.Math.Max(1, this.GetScenario().SourceCount - index) * 5;
     System.IO.File.WriteAllText(rankingFile, string.Join(" ", System.Linq.Enumerable.Repeat(this.GetScenario().RankingWord, rankingCount)), System.Text.Encoding.UTF8);
     string excludedFile = null;
     if (this.GetScenario().Kind == SourceSearchSelfTestSuite.eval_a.eval_b)
     {
       excludedFile = System.IO.Path.Combine(rootDirectory, "excluded_" + pathSegment + ".log");
-      System.IO.File.WriteAllText(excludedFile, string.Join(System.Environment.NewLine, "workflow excluded file for " + this.GetScenario().a, "token " + excluded), System.Text.Encoding.UTF8);
+      System.IO.File.WriteAllText(excludedFile, string.Join(System.Environment.NewLine, "workflow excluded file for " + this.GetScenario().Key, "token " + excluded), System.Text.Encoding.UTF8);
     }
 
     return new SourceSearchSelfTestSuite.y
     {
 
-      a = sourceKey,
+      Key = sourceKey,
 
       RootDirectory = rootDirectory,
 
@@ -203,7 +203,7 @@ private  sealed class eval_e
   private System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement> properties = new System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement>();
   private gh_eval_acc context;
 
-  public System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> gs()
+  public System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> GetEntries()
   {
     return this.entries;
   }
@@ -239,7 +239,7 @@ private  sealed class eval_f
 
   private string text;
 
-  public string a
+  public string Text
   {
 
     get
@@ -258,14 +258,14 @@ private  sealed class eval_f
   private sealed partial class aa
   {
     
-  public static readonly SourceSearchSelfTestSuite.aa gu;
-  public static System.Func<SourceSearchSelfTestSuite.y, int> gv;
-  public static System.Func<SourceSearchSelfTestSuite.y, string> gw;
+  public static readonly SourceSearchSelfTestSuite.aa Instance;
+  public static System.Func<SourceSearchSelfTestSuite.y, int> RankingCountSelector;
+  public static System.Func<SourceSearchSelfTestSuite.y, string> RankingFileSelector;
   public static System.Func<FileItem, bool> gx;
 
    static aa()
   {
-    SourceSearchSelfTestSuite.aa.gu = new SourceSearchSelfTestSuite.aa();
+    SourceSearchSelfTestSuite.aa.Instance = new SourceSearchSelfTestSuite.aa();
   }
 
  internal int GetRankingCount(SourceSearchSelfTestSuite.y A_0)

@@ -108,47 +108,47 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void TraceWarning(string message)
     {
-        GetWarningTraces().a(new TraceEntry(message));
+        GetWarningTraces().AddEntry(new TraceEntry(message));
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public Exception TraceError(Exception exception, string message)
     {
-        GetErrorTraces().a(new TraceEntry(message, exception, null));
+        GetErrorTraces().AddEntry(new TraceEntry(message, exception, null));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public Exception TraceError(Exception exception, string message, string detail)
     {
-        GetErrorTraces().a(new TraceEntry(message, exception, detail));
+        GetErrorTraces().AddEntry(new TraceEntry(message, exception, detail));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public Exception TraceError(Exception exception)
     {
-        GetErrorTraces().a(new TraceEntry(exception));
+        GetErrorTraces().AddEntry(new TraceEntry(exception));
         return exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public Exception TraceError(TraceEntry entry)
     {
-        GetErrorTraces().a(entry);
+        GetErrorTraces().AddEntry(entry);
         return entry.Exception;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void TraceWarning(string message, Exception? exception = null)
     {
-        GetWarningTraces().a(new TraceEntry(message, exception, null));
+        GetWarningTraces().AddEntry(new TraceEntry(message, exception, null));
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void TraceMessage(string message, Exception? exception = null)
     {
-        GetMessageTraces().a(new TraceEntry(message, exception, null));
+        GetMessageTraces().AddEntry(new TraceEntry(message, exception, null));
     }
 
     private void Dispose(bool disposing)
@@ -159,7 +159,7 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
         if (!disposing) { return; }
         if (FinishCount != 0) { return; }
 
-        a();
+        Finish();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -243,7 +243,7 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
         else { return GetMessageTraces()!.HasData; }
     }
 
-    public void a() 
+    public void Finish() 
     {
         FinishCount++;
     }
@@ -262,10 +262,10 @@ internal abstract class DiagnosticsBase : IDiagnostics, IDisposable, IDiagnostic
 
     object ICloneable.Clone()
     {
-        return ox();
+        return CloneDiagnostics();
     }
 
-    public abstract IDiagnostics ox();
+    public abstract IDiagnostics CloneDiagnostics();
     public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception? exception, Func<TState, Exception?, string> formatter)
     {
         Logger.Log(logLevel, eventId, state, exception, formatter);

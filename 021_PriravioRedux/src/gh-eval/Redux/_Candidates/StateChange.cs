@@ -12,7 +12,7 @@ internal class StateChange<TState> {
         Source = context.ActionType;
         Action = context.Action;
         State = context.NewState;
-        PreviousState = context.PreviousSnapshot.a;
+        PreviousState = context.PreviousSnapshot.State;
     }
 
     public object Action { get; init; }

@@ -2,12 +2,12 @@ using System.Diagnostics;
 
 [DebuggerDisplay("Version = {Version}, State = {State}")]
 internal class StateSnapshot<TState> {
-    public readonly TState a;
+    public readonly TState State;
 
     public readonly int Version;
 
     public StateSnapshot(TState state, int version) {
-        a = state;
+        State = state;
         Version = version;
     }
 }

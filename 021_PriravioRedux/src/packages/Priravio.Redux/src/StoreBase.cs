@@ -9,11 +9,11 @@ using Priravio.Redux;
 
 class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState>, IStoreExtension<TState>, IDisposable where TState : class, new()
 {
-    internal readonly string y;
+    internal readonly string StoreName;
     private StoreDispatchMode _mode;
     private TState _initialState;
     protected StateSnapshot<TState> CurrentSnapshot;
-    protected readonly bool ag;
+    protected readonly bool IsQueued;
     private IDispatchScope _subscription;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private EventHandler<TState> _stateReset;
@@ -36,26 +36,26 @@ class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState
     protected ReducerHandler<TState>[] ReducerHandlers = Array.Empty<ReducerHandler<TState>>();
     protected readonly ThreadSafeDictionary<Type, ReducerHandler<TState>[]> ReducerHandlerCache = new ThreadSafeDictionary<Type, ReducerHandler<TState>[]>();
     protected EffectHandler<TState>[] EffectHandlers = Array.Empty<EffectHandler<TState>>();
-    protected readonly ThreadSafeDictionary<Type, EffectHandler<TState>[]> ad = new ThreadSafeDictionary<Type, EffectHandler<TState>[]>();
-    protected MiddlewareHandler<TState>[] ae = Array.Empty<MiddlewareHandler<TState>>();
-    protected readonly ThreadSafeDictionary<Type, MiddlewareHandler<TState>[]> af = new ThreadSafeDictionary<Type, MiddlewareHandler<TState>[]>();
-    protected readonly AutoResetEvent ah = new AutoResetEvent(true);
+    protected readonly ThreadSafeDictionary<Type, EffectHandler<TState>[]> EffectHandlerCache = new ThreadSafeDictionary<Type, EffectHandler<TState>[]>();
+    protected MiddlewareHandler<TState>[] MiddlewareHandlers = Array.Empty<MiddlewareHandler<TState>>();
+    protected readonly ThreadSafeDictionary<Type, MiddlewareHandler<TState>[]> MiddlewareHandlerCache = new ThreadSafeDictionary<Type, MiddlewareHandler<TState>[]>();
+    protected readonly AutoResetEvent DispatchGate = new AutoResetEvent(true);
 
     internal StoreBase(IEnumerable<ReducerHandler<TState>> handlers, TState initialState, StoreDispatchMode mode = StoreDispatchMode.b)
     {
         if (handlers != null)
             AddReducers(handlers.ToArray());
-        y = GetType().ToString();
+        StoreName = GetType().ToString();
         _initialState = initialState;
         _mode = mode;
-        ag = mode != default(StoreDispatchMode);
+        IsQueued = mode != default(StoreDispatchMode);
         CurrentSnapshot = new StateSnapshot<TState>(initialState, -1);
         AddExtension(this);
     }
 
     public StateSnapshot<TState> GetSnapshot()
     {
-        return ag ? Volatile.Read(ref CurrentSnapshot) : CurrentSnapshot;
+        return IsQueued ? Volatile.Read(ref CurrentSnapshot) : CurrentSnapshot;
     }
 
     public StateSnapshot<TState> PeekSnapshot()
@@ -63,7 +63,7 @@ class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState
         return CurrentSnapshot;
     }
 
-    public void ac(TState state, StoreDispatchMode mode = StoreDispatchMode.b)
+    public void SetState(TState state, StoreDispatchMode mode = StoreDispatchMode.b)
     {
         _mode = mode;
         _initialState = state;
@@ -125,7 +125,7 @@ class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState
         }
         EffectHandler<TState>[] added = handlers.ToArray();
         EffectHandlers = (EffectHandlers == null || EffectHandlers.Length == 0) ? added.ToArray() : EffectHandlers.Concat(added).ToArray();
-        ad.Clear();
+        EffectHandlerCache.Clear();
     }
 
     public void AddMiddlewares(IEnumerable<MiddlewareHandler<TState>> handlers)
@@ -135,13 +135,13 @@ class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState
             throw new ArgumentNullException("handlers");
         }
         MiddlewareHandler<TState>[] added = handlers.ToArray();
-        ae = (ae == null || ae.Length == 0) ? added.ToArray() : ae.Concat(added).ToArray();
-        af.Clear();
+        MiddlewareHandlers = (MiddlewareHandlers == null || MiddlewareHandlers.Length == 0) ? added.ToArray() : MiddlewareHandlers.Concat(added).ToArray();
+        MiddlewareHandlerCache.Clear();
     }
 
     protected virtual AutoResetEvent eval_mi(IDispatcher action, object state)
     {
-        return ah;
+        return DispatchGate;
     }
 
     public IDisposable eval_x()
@@ -211,13 +211,13 @@ class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState
 
     protected static ReduceResult<TState> ReduceStateUpdate(DispatchState<TState> context)
     {
-        return new ReduceResult<TState>((TState)((StateUpdate)context.Envelope.Payload).GetCallback().Invoke(context.PreviousSnapshot.a), 1);
+        return new ReduceResult<TState>((TState)((StateUpdate)context.Envelope.Payload).GetCallback().Invoke(context.PreviousSnapshot.State), 1);
     }
 
     protected StateSnapshot<TState> UpdateState(IDispatcher action, Func<TState, TState> update)
     {
         StateSnapshot<TState> current = GetSnapshot();
-        TState next = update(current.a);
+        TState next = update(current.State);
         ActionEnvelope check = default(ActionEnvelope);
         return CommitState(current, in check, next);
     }
@@ -228,7 +228,7 @@ class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState
         StateSnapshot<TState> actual = Interlocked.CompareExchange(ref CurrentSnapshot, next, expected);
         if (!ReferenceEquals(actual, expected))
         {
-            string message = $"[{y}] Update state for Action '{check.Metadata.Type?.FullName}' fail with concurrent conflict check, excepted version:{expected.Version}, actual version:{actual.Version}";
+            string message = $"[{StoreName}] Update state for Action '{check.Metadata.Type?.FullName}' fail with concurrent conflict check, excepted version:{expected.Version}, actual version:{actual.Version}";
             throw new StoreException(check, message, null);
         }
         return next;
@@ -240,12 +240,12 @@ class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState
         int expectedVersion = expected.Version;
         if (actualVersion != expectedVersion)
         {
-            string message = $"[{y}] Update state for Action '{check.Metadata.Type?.FullName}' fail with concurrent conflict check, excepted version:{expectedVersion}, actual version:{actualVersion}";
+            string message = $"[{StoreName}] Update state for Action '{check.Metadata.Type?.FullName}' fail with concurrent conflict check, excepted version:{expectedVersion}, actual version:{actualVersion}";
             throw new StoreException(check, message, null);
         }
         if (!ReferenceEquals(actual, expected))
         {
-            string message = $"[{y}] Update state for Action '{check.Metadata.Type?.FullName}' fail with concurrent conflict check, reference invalid";
+            string message = $"[{StoreName}] Update state for Action '{check.Metadata.Type?.FullName}' fail with concurrent conflict check, reference invalid";
             throw new StoreException(check, message, null);
         }
         return expectedVersion;
@@ -253,17 +253,17 @@ class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState
 
     public string GetName()
     {
-        return y;
+        return StoreName;
     }
 
     public TState GetState()
     {
-        return GetSnapshot().a;
+        return GetSnapshot().State;
     }
 
     public TState PeekState()
     {
-        return PeekSnapshot().a;
+        return PeekSnapshot().State;
     }
 
     public int GetVersion()
@@ -392,7 +392,7 @@ class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState
         TState state = GetState();
         if (state != null)
         {
-            return selector.qb(state);
+            return selector.Select(state);
         }
         return default(TResult);
     }

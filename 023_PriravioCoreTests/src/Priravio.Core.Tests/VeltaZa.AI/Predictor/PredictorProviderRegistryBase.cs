@@ -39,7 +39,7 @@ internal abstract class PredictorProviderRegistryBase<TProvider, TPredictor, TOp
     public TagModel[] GetModelKeys()
     {
         return _providers
-            .SelectMany(provider => provider.GetDefinitions().Select(def => TagModel.b(provider.GetType().Assembly, def.ModelName)))
+            .SelectMany(provider => provider.GetDefinitions().Select(def => TagModel.Create(provider.GetType().Assembly, def.ModelName)))
             .ToArray();
     }
 

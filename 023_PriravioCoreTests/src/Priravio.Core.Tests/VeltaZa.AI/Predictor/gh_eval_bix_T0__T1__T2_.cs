@@ -31,7 +31,7 @@ abstract class PredictorPool<TProvider, TPredictor, TOptions> : gh_eval_aam wher
 		}
 	}
 	public IPooledPredictor<TPredictor>? GetPredictor(string modelName) {
-		return GetPredictor(TagModel.b(modelName));
+		return GetPredictor(TagModel.Create(modelName));
 	}
 	public IPooledPredictor<TPredictor>? GetPredictor(TagModel key) {
 		if (Volatile.Read(ref pooledPredictors).TryGetValue(key, out var cached) && IsValid(cached)) {

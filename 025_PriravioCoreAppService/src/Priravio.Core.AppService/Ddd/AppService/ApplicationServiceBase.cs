@@ -9,7 +9,7 @@ internal abstract class ApplicationServiceBase : IApplicationService, IRemoteSer
 
    private readonly IServiceProvider serviceProvider;
 
-   protected readonly IObjectMapper h;
+   protected readonly IObjectMapper objectMapper;
 
    [NonSerialized]
    private string cachedValue;
@@ -17,7 +17,7 @@ internal abstract class ApplicationServiceBase : IApplicationService, IRemoteSer
    public ApplicationServiceBase(IServiceProvider serviceProvider) {
       this.serviceProvider = serviceProvider;
       localizer = serviceProvider.GetRequiredService<ILocalizerFactory>().CreateLocalizer(Culture.GetCurrent(), GetType());
-      h = serviceProvider.GetRequiredService<IObjectMapper>();
+      objectMapper = serviceProvider.GetRequiredService<IObjectMapper>();
    }
 
    public IServiceProvider GetServiceProvider() {
@@ -28,11 +28,11 @@ internal abstract class ApplicationServiceBase : IApplicationService, IRemoteSer
       return localizer;
    }
 
-   protected string d(string key) {
+   protected string Localize(string key) {
       return localizer.GetString(key);
    }
 
-   protected string a(string key, params object[] args) {
+   protected string Localize(string key, params object[] args) {
       return localizer.GetString(key, args);
    }
 

@@ -105,11 +105,11 @@ internal class SemanticIndexingProcessor(
         {
             foreach (var batch in splitter.Split(SplitOptions, artifact, item, descriptor).Batches)
             {
-                var vectors = await generator.GenerateAsync(batch.Fragments.Select(fragment => fragment.a).ToArray());
+                var vectors = await generator.GenerateAsync(batch.Fragments.Select(fragment => fragment.Text).ToArray());
                 for (var i = 0; i < vectors.Length; i++)
                 {
                     var sequence = batch.Index + i;
-                    spans.Add(new TextSpanEmbedding(file.Id + "_sp_" + sequence, file.Path, sequence, file.Id, file.SourceId, batch.Fragments[i].a,
+                    spans.Add(new TextSpanEmbedding(file.Id + "_sp_" + sequence, file.Path, sequence, file.Id, file.SourceId, batch.Fragments[i].Text,
                         vectors[i], file.Extension));
                 }
             }

@@ -47,7 +47,7 @@ namespace VeltaZa.Backend.AI.ImageRecognition
             _logger = logger;
             _predictorPool = new ObjectPool<BehavioralPredictorDescriptor>(() => new BehavioralPredictorDescriptor(semanticTagPredictor, _batchStrategy));
             _supportedExtensions = new HashSet<string>(new[] { ".jpg", ".jpeg", ".png", ".bmp", ".gif", ".webp", ".tiff" }, StringComparer.OrdinalIgnoreCase);
-            _defaultModelTypes = new[] { ImageModelType.b(VeltaZa.AI.ImageRecognition.ImageRecognitionConstants.DefaultModelName) };
+            _defaultModelTypes = new[] { ImageModelType.Create(VeltaZa.AI.ImageRecognition.ImageRecognitionConstants.DefaultModelName) };
         }
 
         public override async Task ResolveProviderRunAsync(IPreparedFileBatch<IndexedFile, TPath> preparedFileBatch)

@@ -42,14 +42,14 @@ internal class ImageRecognitionAppService(IServiceProvider serviceProvider, Imag
         stream.Position = 0;
         
         using ImagePredictResult result = predictor.Predict(stream, threshold ?? .2f);
-        return h.Map<ImagePredictResult, ImagePredictResult>(result);
+        return objectMapper.Map<ImagePredictResult, ImagePredictResult>(result);
     }
     
     public async Task<ImagePredictResult> GenerateTags(EmbeddingModel model)
     {
         IImageTagPredictor predictor = GetPredictor(model.Type);
         using ImagePredictResult result = predictor.Predict(model.Path, model.Threshold ?? .2f);
-        return h.Map<ImagePredictResult, ImagePredictResult>(result);
+        return objectMapper.Map<ImagePredictResult, ImagePredictResult>(result);
     }
     
     private IImageTagPredictor GetPredictor(string? type)

@@ -23,14 +23,14 @@ namespace VeltaZa.Common.QueryLanguage
 
         [SetsRequiredMembers]
         public ParsedQuery(ParsedQueryExpression expression)
-            : this(new ParsedQueryExpression[] { expression }, ClauseJoinOperator.a) { }
+            : this(new ParsedQueryExpression[] { expression }, ClauseJoinOperator.Must) { }
 
         [SetsRequiredMembers]
         public ParsedQuery(HandlerBinding<ParsedQueryExpression>[] clauses)
         {
             Clauses = clauses;
-            _terms = clauses.SelectMany(clause => clause.b.b).ToArray();
-            _conditions = clauses.SelectMany(clause => clause.b.Conditions).ToArray();
+            _terms = clauses.SelectMany(clause => clause.Value.Terms).ToArray();
+            _conditions = clauses.SelectMany(clause => clause.Value.Conditions).ToArray();
         }
 
         public ParsedQueryTerm[] Terms
@@ -45,7 +45,7 @@ namespace VeltaZa.Common.QueryLanguage
 
         public ParsedQueryExpression FirstExpression
         {
-            get { return Clauses[0].b; }
+            get { return Clauses[0].Value; }
         }
 
         public HandlerBinding<ParsedQueryExpression>[] Clauses
@@ -56,7 +56,7 @@ namespace VeltaZa.Common.QueryLanguage
 
         public ParsedQueryExpression[] Expressions
         {
-            get { return _expressions ?? (_expressions = Clauses.Select(clause => clause.b).ToArray()); }
+            get { return _expressions ?? (_expressions = Clauses.Select(clause => clause.Value).ToArray()); }
         }
 
         public gh_eval_kb Settings
@@ -73,20 +73,20 @@ namespace VeltaZa.Common.QueryLanguage
 
         public bool HasFlaggedTerms()
         {
-            return Clauses.Any(clause => QueryClauseExtensions.AnyMatch(clause.b.b, term => term.IsRegexOrSemantic));
+            return Clauses.Any(clause => QueryClauseExtensions.AnyMatch(clause.Value.Terms, term => term.IsRegexOrSemantic));
         }
 
         public IEnumerable<ParsedQueryTerm> EnumerateTerms()
         {
-            return Clauses.SelectMany(clause => clause.b.b);
+            return Clauses.SelectMany(clause => clause.Value.Terms);
         }
 
         public IEnumerable<ParsedQueryTerm> EnumerateConditions()
         {
-            return Clauses.SelectMany(clause => clause.b.Conditions);
+            return Clauses.SelectMany(clause => clause.Value.Conditions);
         }
 
-        public IEnumerable<T> GetNodes<T>() where T : ParsedQueryNode { return Clauses.SelectMany(clause => clause.b.GetNodes<T>()); }
+        public IEnumerable<T> GetNodes<T>() where T : ParsedQueryNode { return Clauses.SelectMany(clause => clause.Value.GetNodes<T>()); }
 
         /// <summary>
         /// 查询所有子 Node 表达式，以 <tt>Or</tt> 及 <tt>And</tt> 运算符连接。
@@ -94,23 +94,23 @@ namespace VeltaZa.Common.QueryLanguage
         /// <returns>返回字符串，包含了所有信息。</returns>
         public string GetQueryText()
         {
-            return string.Join(" ", Clauses.Select(clause => $" {clause.Operator} ({clause.b.ToQueryText()})"));
+            return string.Join(" ", Clauses.Select(clause => $" {clause.Operator} ({clause.Value.ToQueryText()})"));
         }
 
         public string GetPrimaryText()
         {
             var node = Clauses.First();
-            return node.b.GetIncludedText();
+            return node.Value.GetIncludedText();
         }
 
         public string[] GetFieldNames()
         {
-            return _fieldNames ?? (_fieldNames = Clauses.SelectMany(clause => clause.b.GetFieldNames()).Distinct().ToArray());
+            return _fieldNames ?? (_fieldNames = Clauses.SelectMany(clause => clause.Value.GetFieldNames()).Distinct().ToArray());
         }
 
         public FileSearchClauses Compile()
         {
-            using (var conditions = QueryClauseExtensions.GetConditions((IEnumerable<ParsedQueryNode>)Clauses.SelectMany(clause => clause.b.b)).ToPooledList())
+            using (var conditions = QueryClauseExtensions.GetConditions((IEnumerable<ParsedQueryNode>)Clauses.SelectMany(clause => clause.Value.Terms)).ToPooledList())
             {
                 return _compiledQuery ?? (_compiledQuery = QueryClauseExtensions.CompileClauses(conditions));
             }
@@ -124,7 +124,7 @@ namespace VeltaZa.Common.QueryLanguage
             }
 
             var clauses = Clauses;
-            return clauses.Any(clause => clause.b.HasField(fieldName));
+            return clauses.Any(clause => clause.Value.HasField(fieldName));
         }
 
         public bool IsSimple()

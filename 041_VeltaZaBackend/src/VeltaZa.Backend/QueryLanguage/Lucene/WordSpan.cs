@@ -1,6 +1,6 @@
 internal readonly struct WordSpan
 {
-	public readonly string a;
+	public readonly string Text;
 
 	public readonly int Start;
 
@@ -8,13 +8,13 @@ internal readonly struct WordSpan
 
 	public WordSpan(string text, int start, int end)
 	{
-		a = text;
+		Text = text;
 		Start = start;
 		End = end;
 	}
 
 	public override string ToString()
 	{
-		return string.Format("[{0}, ({1}, {2})]", a, Start, End);
+		return string.Format("[{0}, ({1}, {2})]", Text, Start, End);
 	}
 }

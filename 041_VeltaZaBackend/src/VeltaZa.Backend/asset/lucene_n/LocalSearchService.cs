@@ -130,7 +130,7 @@ internal class LocalSearchService
 
         var clauses = root.Items.Where(node => node.Token != null || node.Items.Count > 0).Select(node => new HandlerBinding<ParsedQueryExpression>(
             new ParsedQueryExpression((node.Token != null ? new[] { new Node(node.Fields) { Token = node.Token, Occur = SearchOccurrence.Must } } : node.Items.ToArray()).Select(term => Term(term, analyzer ?? s_analyzer)).ToArray()),
-            node.Occur switch { SearchOccurrence.Should => ClauseJoinOperator.Should, SearchOccurrence.Not => ClauseJoinOperator.Not, _ => ClauseJoinOperator.a }));
+            node.Occur switch { SearchOccurrence.Should => ClauseJoinOperator.Should, SearchOccurrence.Not => ClauseJoinOperator.Not, _ => ClauseJoinOperator.Must }));
         return new gh_eval_j0(clauses.ToArray()) { Source = text, Options = element };
     }
 
@@ -159,7 +159,7 @@ internal class LocalSearchService
                 parts.Add(new BooleanQuery());
             }
 
-            parts[^1].Add(Build(clause.b), clause.Operator.Occur == SearchOccurrence.Not ? Occur.MUST_NOT : Occur.MUST);
+            parts[^1].Add(Build(clause.Value), clause.Operator.Occur == SearchOccurrence.Not ? Occur.MUST_NOT : Occur.MUST);
         }
 
         if (parts.Count == 0)
@@ -240,7 +240,7 @@ internal class LocalSearchService
             var phrase = new PhraseQuery();
             foreach (var word in clause.Terms)
             {
-                phrase.Add(new Term(field, word.c));
+                phrase.Add(new Term(field, word.Word));
             }
 
             return phrase;
@@ -249,7 +249,7 @@ internal class LocalSearchService
         var words = new BooleanQuery();
         foreach (var word in clause.Terms)
         {
-            words.Add(new TermQuery(new Term(field, word.c)), Occur.MUST);
+            words.Add(new TermQuery(new Term(field, word.Word)), Occur.MUST);
         }
 
         return words;

@@ -71,7 +71,7 @@ internal abstract partial class PriravioLoggerBase : ILogContext, ILogWriter
 		WriteLineCore(indent, format, args);
 	}
 
-	public virtual void fv(object value)
+	public virtual void Write(object value)
 	{
 		if (value == null)
 		{
@@ -80,12 +80,12 @@ internal abstract partial class PriravioLoggerBase : ILogContext, ILogWriter
 		Write(indentLevel, value.ToString());
 	}
 
-	public virtual void fw(string text)
+	public virtual void Write(string text)
 	{
 		Write(indentLevel, text);
 	}
 
-	public virtual void fx(string format, params object[] args)
+	public virtual void Write(string format, params object[] args)
 	{
 		Write(indentLevel, format, args);
 	}

@@ -38,7 +38,7 @@ internal abstract partial class PriravioLoggerBase
 
 		if (flush)
 		{
-			fw(buffer.ToString());
+			Write(buffer.ToString());
 		}
 	}
 

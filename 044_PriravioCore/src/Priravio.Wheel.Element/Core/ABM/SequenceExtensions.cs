@@ -230,7 +230,7 @@ internal static class SequenceExtensions
 
     public static Dictionary<TKey, TValue> BuildDictionary<TSource, TKey, TValue>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, Func<TSource, TValue> valueSelector, IEqualityComparer<TKey> comparer)
     {
-        Dictionary<TKey, TValue> dictionary = new Dictionary<TKey, TValue>(EnumerableExtensions.a(source), comparer);
+        Dictionary<TKey, TValue> dictionary = new Dictionary<TKey, TValue>(EnumerableExtensions.GetCount(source), comparer);
         using (IEnumerator<TSource> enumerator = source.GetEnumerator())
         {
             while (enumerator.MoveNext())
@@ -244,7 +244,7 @@ internal static class SequenceExtensions
 
     public static Dictionary<TKey, TSource> BuildDictionary<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, IEqualityComparer<TKey> comparer)
     {
-        Dictionary<TKey, TSource> dictionary = new Dictionary<TKey, TSource>(EnumerableExtensions.a(source), comparer);
+        Dictionary<TKey, TSource> dictionary = new Dictionary<TKey, TSource>(EnumerableExtensions.GetCount(source), comparer);
         using (IEnumerator<TSource> enumerator = source.GetEnumerator())
         {
             while (enumerator.MoveNext())
@@ -258,7 +258,7 @@ internal static class SequenceExtensions
 
     public static Dictionary<TKey, TSource> BuildDictionary<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
     {
-        Dictionary<TKey, TSource> dictionary = new Dictionary<TKey, TSource>(EnumerableExtensions.a(source));
+        Dictionary<TKey, TSource> dictionary = new Dictionary<TKey, TSource>(EnumerableExtensions.GetCount(source));
         using (IEnumerator<TSource> enumerator = source.GetEnumerator())
         {
             while (enumerator.MoveNext())
@@ -285,7 +285,7 @@ internal static class SequenceExtensions
             for (i = 0; i < sequences.Length; i++)
             {
                 int previous = total;
-                int current = ((sequences[i] != null) ? EnumerableExtensions.a(sequences[i]) : 0);
+                int current = ((sequences[i] != null) ? EnumerableExtensions.GetCount(sequences[i]) : 0);
                 total = previous + current;
             }
             return total;

@@ -285,7 +285,7 @@ internal static class StringExtensions
 		System.Reflection.PropertyInfo[] properties;
 		System.Reflection.FieldInfo[] fields;
 		TypeInfoEntry typeInfo = TypeInfoCache<T>.Entry;
-		if (typeInfo.a == TypeMetadataRegistry.ObjectType)
+		if (typeInfo.TargetType == TypeMetadataRegistry.ObjectType)
 		{
 			System.Type type = source.GetType();
 			properties = ReflectionExtensions.GetAllProperties(type);

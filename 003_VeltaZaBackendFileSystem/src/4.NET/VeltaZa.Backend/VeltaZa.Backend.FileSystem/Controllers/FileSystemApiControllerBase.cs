@@ -17,19 +17,19 @@ internal abstract class FileSystemApiControllerBase : AppControllerBase
     {
     }
 
-    protected LocalizedString a(string text)
+    protected LocalizedString Localize(string text)
     {
         localizer ??= Services.GetRequiredService<ILocalizerFactory>().CreateLocalizer(Culture.GetCurrent(), GetType());
         var value = localizer.GetString(text);
         return new LocalizedString(text, value ?? text, value == null);
     }
 
-    protected ApiActionResultBuilder<object> a(LocalizedString message)
+    protected ApiActionResultBuilder<object> FailResult(LocalizedString message)
     {
         return new ApiActionResultBuilder<object>(ControllerContext).WithErrorCode(message.Value);
     }
 
-    protected ApiActionResultBuilder<object> b(LocalizedString message)
+    protected ApiActionResultBuilder<object> SuccessResult(LocalizedString message)
     {
         return new ApiActionResultBuilder<object>(ControllerContext).WithMessage(message.Value);
     }

@@ -5,13 +5,13 @@ namespace VeltaZa.Backend.FileSystem;
 /// </summary>
 internal readonly struct RecordNumberRange
 {
-    public readonly int a;
+    public readonly int First;
 
-    public readonly int b;
+    public readonly int Last;
 
     public RecordNumberRange(int first, int last)
     {
-        a = first;
-        b = last;
+        First = first;
+        Last = last;
     }
 }

@@ -16,8 +16,8 @@ internal partial class UsnIndex
       int files = 0, directories = 0, entries = 0;
       long nameOffset = 0;
       uint lineOffset = 0;
-      var main = state.a;
-      var names = state.b;
+      var main = state.Main;
+      var names = state.Names;
       reader.Read((in RawFileRecord record) =>
       {
          if (record.NodeIndex >= recordCount) return;
@@ -26,7 +26,7 @@ internal partial class UsnIndex
          node->NodeIndex = record.NodeIndex;
          node->ParentNodeIndex = record.ParentNodeIndex;
          node->Attributes = record.Attributes;
-         node->f = record.Size;
+         node->Size = record.Size;
          if (record.StandardInfo != null)
             node->Times = new NtfsRecordTimes(record.StandardInfo->CreationTime, record.StandardInfo->LastWriteTime, record.StandardInfo->LastAccessTime);
          node->NameLength = name.Length;

@@ -502,15 +502,15 @@ internal partial class UsnIndex : IDisposable
          {
             var counts = FillFromMasterFileTable(state, reader, recordCount);
 
-            if (state.b.GetSize() > 0)
+            if (state.Names.GetSize() > 0)
             {
-               state.b.Flush();
+               state.Names.Flush();
             }
 
-            var nameDb = state.c;
+            var nameDb = state.Paths;
             if (nameDb != null && nameDb.GetSize() > 0)
             {
-               state.c.Flush();
+               state.Paths.Flush();
             }
 
             if (state.PinyinFull.GetSize() > 0)
@@ -659,7 +659,7 @@ internal partial class UsnIndex : IDisposable
       var text = new string(path);
       for (var i = 0; i < patterns.Length; i++)
       {
-         if (patterns[i].a.IsMatch(text))
+         if (patterns[i].Pattern.IsMatch(text))
          {
             matched = 1;
             break;
@@ -695,7 +695,7 @@ internal partial class UsnIndex : IDisposable
          var text = new string(path, 0, length);
          for (var i = 0; i < pathPatterns.Length; i++)
          {
-            if (pathPatterns[i].a.IsMatch(text))
+            if (pathPatterns[i].Pattern.IsMatch(text))
             {
                matched = 1;
                break;
@@ -721,7 +721,7 @@ internal partial class UsnIndex : IDisposable
       var directoryText = new string(path, 0, length);
       for (var i = 0; i < directoryPatterns.Length; i++)
       {
-         if (directoryPatterns[i].a.IsMatch(directoryText))
+         if (directoryPatterns[i].Pattern.IsMatch(directoryText))
          {
             matched = 1;
             break;
@@ -795,9 +795,9 @@ internal partial class UsnIndex : IDisposable
       var database = _currentDatabase;
       if (database == null) throw new InvalidOperationException("No NTFS entry database");
 
-      if (option.GetRange().a == 0 && option.GetRange().b == 0)
+      if (option.GetRange().First == 0 && option.GetRange().Last == 0)
       {
-         option.SetRange(new RecordNumberRange(0, (int)database.Volume.a.RecordCount - 1));
+         option.SetRange(new RecordNumberRange(0, (int)database.Volume.Main.RecordCount - 1));
       }
 
       return new VolumeIndexReadScope(option, _volume, database.Acquire());
@@ -805,7 +805,7 @@ internal partial class UsnIndex : IDisposable
 
    public string DriveName => _drive.Name;
 
-   public DriveInfo c => _drive;
+   public DriveInfo Drive => _drive;
 
    public VolumeInfo Volume => _volume;
 

@@ -13,13 +13,13 @@ internal sealed class VolumeIndexReadScope : IDisposable
 
     public readonly VolumeIndexNodeResolver Resolver;
 
-    public readonly VolumeIndexFiles c;
+    public readonly VolumeIndexFiles Files;
 
     public VolumeIndexReadScope(VolumeIndexReadOptions option, VolumeInfo volume, ReferenceCountedHandle<VolumeIndexFiles> handle)
     {
         Options = option;
         Resolver = new VolumeIndexNodeResolver(volume, handle);
-        c = handle.Value;
+        Files = handle.Value;
     }
 
     public void Dispose() => Resolver.Dispose();

@@ -4,21 +4,21 @@
 /// </summary>
 internal class SearchHit<TModel, TFile>
 {
-    public TModel b;
+    public TModel Model;
 
-    public TFile c;
+    public TFile Document;
 
-    public float d;
+    public float Score;
 
-    public string a;
+    public string Excerpt;
 
     public SearchHit(TModel model, TFile file, float score, string excerpt)
     {
-        b = model;
-        c = file;
-        d = score;
-        a = excerpt;
+        Model = model;
+        Document = file;
+        Score = score;
+        Excerpt = excerpt;
     }
 
-    public TFile GetFile() => c;
+    public TFile GetFile() => Document;
 }

@@ -72,7 +72,7 @@ internal partial class VolumeService(OsVolumeStore A_0, IDispatcher A_1, Microso
             .FirstOrDefault(new Func<VolumeInfo, bool>((item) => FilePathHelper.ComparePaths(item.Name, root) == 0));
     }
 
-    public VolumeInfo[] a() => GetState().Volumes.Where(item => item.IsReady() && item.DriveFormat.ToUpper() == "NTFS").ToArray();
+    public VolumeInfo[] GetNtfsVolumes() => GetState().Volumes.Where(item => item.IsReady() && item.DriveFormat.ToUpper() == "NTFS").ToArray();
 
     private Task<Unit> RunDetectionAsync(TaskContext A_0) => Task.Run(async () => await DetectChangesLoopAsync(A_0), A_0.GetOwner().GetCancellationToken());
 

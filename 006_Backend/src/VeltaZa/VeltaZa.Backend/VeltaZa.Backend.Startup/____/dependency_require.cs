@@ -16,7 +16,7 @@ internal partial class DatabaseBoot
 {
     private sealed class ae
     {
-        public CancellationTokenSource a;
+        public CancellationTokenSource Cancellation;
 
         public DatabaseBoot Boot;
 
@@ -29,14 +29,14 @@ internal partial class DatabaseBoot
             Thread.Sleep(1000);
             while (true)
             {
-                if (a.Token.IsCancellationRequested)
+                if (Cancellation.Token.IsCancellationRequested)
                 {
                     throw new OperationCanceledException();
                 }
-                a.Token.ThrowIfCancellationRequested();
+                Cancellation.Token.ThrowIfCancellationRequested();
                 try
                 {
-                    ISessionFactory iSessionFactory = DatabaseSessionFactoryBuilder.Connect(Boot.cl, ConfigFile);
+                    ISessionFactory iSessionFactory = DatabaseSessionFactoryBuilder.Connect(Boot._database, ConfigFile);
                     using (iSessionFactory.OpenStatelessSession())
                     {
                         return iSessionFactory;
@@ -48,15 +48,15 @@ internal partial class DatabaseBoot
                     {
                         throw;
                     }
-                    if (num > 30 || now.Add(DatabaseBoot.cn) < DateTime.Now)
+                    if (num > 30 || now.Add(DatabaseBoot.ConnectFailureLogDelay) < DateTime.Now)
                     {
                         if (ex is NpgsqlException ex2 && ex2.SqlState == "57P03" && ex2.Message.Contains("the database system is starting up"))
                         {
-                            Boot.ce.LogInformation("DatabaseStartup [DatabaseDetectReady] not ready --> is starting up (tryCount: {TryIndex})", new object[] { num });
+                            Boot._logger.LogInformation("DatabaseStartup [DatabaseDetectReady] not ready --> is starting up (tryCount: {TryIndex})", new object[] { num });
                         }
                         else
                         {
-                            Boot.ce.LogInformation("DatabaseStartup [DatabaseDetectReady] not ready --> connect fail (tryCount: {TryIndex}): {ExceptionMessage}", new object[]
+                            Boot._logger.LogInformation("DatabaseStartup [DatabaseDetectReady] not ready --> connect fail (tryCount: {TryIndex}): {ExceptionMessage}", new object[]
                             {
                                 num,
                                 ex.Message
@@ -95,7 +95,7 @@ internal partial class DatabaseBoot
 
     static DatabaseBoot()
     {
-        cn = TimeSpan.FromSeconds(30.0);
+        ConnectFailureLogDelay = TimeSpan.FromSeconds(30.0);
     }
 
     private static void SetLibraryPath(ProcessStartInfo startInfo, DatabaseInfo context, ILogger logger)

@@ -21,7 +21,7 @@ internal class KeywordFieldQuery
     /// </summary>
     public string ToQueryText()
     {
-        var words = Terms.Select(term => term.c).Where(word => !string.IsNullOrWhiteSpace(word)).Distinct()
+        var words = Terms.Select(term => term.Word).Where(word => !string.IsNullOrWhiteSpace(word)).Distinct()
             .Select(QueryParserBase.Escape).ToArray();
         return string.Join(" OR ", Field.FieldNames.SelectMany(field => words.Select(word => field + ":" + word)));
     }

@@ -283,7 +283,7 @@ internal partial class SearchController
         var total = Math.Max(items.Length, page.Pagination.Total - (page.Items.Count > items.Length ? 1 : 0));
         return Ok(new SearchTopicResultDto(new PaginatedResult<FileSearchResultEntry>(new gh_eval_aca(new gh_eval_aca(0, take), total), items))
         {
-            FieldWords = new Dictionary<string, string[]> { ["Content"] = keywordQuery.Terms.Select(term => term.c).ToArray() }
+            FieldWords = new Dictionary<string, string[]> { ["Content"] = keywordQuery.Terms.Select(term => term.Word).ToArray() }
         });
     }
 

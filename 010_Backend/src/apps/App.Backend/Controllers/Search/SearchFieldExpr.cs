@@ -14,7 +14,7 @@ internal class SearchFieldExpr
     }
 
     public SearchFieldExpr(ParsedQueryNode expression)
-        : this((expression as ParsedQueryTerm)?.r, (expression as ParsedQueryTerm)?.FieldNames, expression.MatchOptions, default, false, false, false)
+        : this((expression as ParsedQueryTerm)?.Text, (expression as ParsedQueryTerm)?.FieldNames, expression.MatchOptions, default, false, false, false)
     {
     }
 

@@ -45,8 +45,8 @@ internal class VolumeQueryService
 		foreach (var accessor in _volumes.GetAccessors())
 		{
 			var page = await accessor.SearchByNameAsync(query, scope);
-			hits.AddRange(page.Where(hit => query.DirectoryFilters == null || query.DirectoryFilters.Passes(hit.a.Path)));
+			hits.AddRange(page.Where(hit => query.DirectoryFilters == null || query.DirectoryFilters.Passes(hit.Item.Path)));
 		}
-		return hits.OrderByDescending(hit => hit.b).ToArray();
+		return hits.OrderByDescending(hit => hit.Score).ToArray();
 	}
 }

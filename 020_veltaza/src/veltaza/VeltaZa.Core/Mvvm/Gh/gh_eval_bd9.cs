@@ -8,7 +8,7 @@ namespace Priravio
     {
         private static ILogger<T> cachedLogger;
 
-        public override IDiagnostics ox()
+        public override IDiagnostics CloneDiagnostics()
         {
             return new TypedDiagnostics<T>(default, Name, GetServiceName(), Level,
                 Parent, Context, LoggerFactory, (ILogger<T>)Logger);

@@ -57,13 +57,13 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, IActionO
         var scope = GetDispatchScope();
         if (scope is null || ReferenceEquals(scope.Dispatcher, actionIntent))
         {
-            return (await DispatchAsyncCore(actionIntent, action, ct, isReentrant, generatedAction)).a;
+            return (await DispatchAsyncCore(actionIntent, action, ct, isReentrant, generatedAction)).State;
         }
 
         ((ISuspendableDispatchScope)scope).Suspend();
         try
         {
-            return (await DispatchAsyncCore(actionIntent, action, ct, isReentrant, generatedAction)).a;
+            return (await DispatchAsyncCore(actionIntent, action, ct, isReentrant, generatedAction)).State;
         }
         finally
         {
@@ -174,7 +174,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, IActionO
                     }
                 }
             }
-            else if (!isReentrant && ag)
+            else if (!isReentrant && IsQueued)
             {
                 var gate = eval_mi(actionIntent, action);
                 gate.WaitOne();
@@ -200,16 +200,16 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, IActionO
         {
             var stateRef = CurrentSnapshot;
             pluginContext = StoreBase<T>.CreateDispatchState(requestContext, stateRef);
-            result = new ReduceResult<T>(stateRef.a, 0);
+            result = new ReduceResult<T>(stateRef.State, 0);
         }
 
-        var reactors = GetHandlers<MiddlewareHandler<T>>(actionType, ae, af);
+        var reactors = GetHandlers<MiddlewareHandler<T>>(actionType, MiddlewareHandlers, MiddlewareHandlerCache);
         if (reactors is { Length: > 0 })
         {
             await ReactAsync(pluginContext, reactors);
         }
 
-        var observers = GetHandlers<EffectHandler<T>>(actionType, EffectHandlers, ad);
+        var observers = GetHandlers<EffectHandler<T>>(actionType, EffectHandlers, EffectHandlerCache);
         if (observers is { Length: > 0 })
         {
             await ObserveAsync(pluginContext, observers);
@@ -229,7 +229,7 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, IActionO
             ? StoreBase<T>.ReduceStateUpdate(pluginContext)
             : await ReduceAsync(pluginContext, reducers, generatedAction);
 
-        var newState = result.a;
+        var newState = result.State;
         Assertion.Debug(newState != null);
         pluginContext.NewState = newState;
         if (result.AppliedCount > 0)
@@ -247,15 +247,15 @@ internal class AsyncStore<T> : StoreBase<T>, IAsyncStore<T>, IStore<T>, IActionO
     private async ValueTask<ReduceResult<T>> ReduceAsync(DispatchState<T> pluginContext, ReducerHandler<T>[]? reducers, IStateUpdateAction? generatedAction)
     {
         var appliedCount = 0;
-        var state = pluginContext.PreviousSnapshot.a;
+        var state = pluginContext.PreviousSnapshot.State;
         if (generatedAction is ISyncStateUpdateAction<T> generator)
         {
-            state = generator.qe(pluginContext.PreviousSnapshot.a);
+            state = generator.Apply(pluginContext.PreviousSnapshot.State);
             appliedCount++;
         }
         else if (generatedAction is IAsyncStateUpdateAction<T> asyncGenerator)
         {
-            state = await asyncGenerator.ApplyAsync(pluginContext.PreviousSnapshot.a);
+            state = await asyncGenerator.ApplyAsync(pluginContext.PreviousSnapshot.State);
             appliedCount++;
         }
 

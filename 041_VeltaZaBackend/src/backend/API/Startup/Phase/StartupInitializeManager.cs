@@ -70,7 +70,7 @@ internal class StartupInitializeManager : IStartupInitializeManager
 		return mInitTask = Task.Run(async () =>
 		{
 			await AppLifetime.WaitForBootAsync();
-			using var context = sender.g();
+			using var context = sender.Enter();
 			try
 			{
 				var ret = await this.StartupAsync((ICancellationCheck)sender, e);

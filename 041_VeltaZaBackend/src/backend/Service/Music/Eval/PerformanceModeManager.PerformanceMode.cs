@@ -11,7 +11,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
     {
         public Task<PerformanceModes> GetPerformanceModeAsync()
         {
-            return Task.FromResult(a().Mode);
+            return Task.FromResult(GetCurrentSettings().Mode);
         }
 
         public async Task<ApiActionResult<object>> ChangePerformanceModeAsync(PerformanceModes mode)

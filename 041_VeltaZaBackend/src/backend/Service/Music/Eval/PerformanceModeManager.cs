@@ -154,7 +154,7 @@ namespace VeltaZa.Backend.Service.Music.Eval
         /// 获取当前的矩阵状态。
         /// </summary>
         /// <returns></returns>
-        public PerformanceSettings a()
+        public PerformanceSettings GetCurrentSettings()
         {
             return GetState().Current ?? PerformanceSettings.Default;
         }

@@ -9,17 +9,17 @@ class BroadcastLogWriter : ILogWriter, IDisposable {
         _onDispose = onDispose;
         _targets = targets ?? Array.Empty<ILogWriter>();
     }
-    public  void fv(object value) {
+    public  void Write(object value) {
         foreach (var s in _targets)
-            s.fv(value);
+            s.Write(value);
     }
-    public  void fw(string message) {
+    public  void Write(string message) {
         foreach (var s in _targets)
-            s.fw(message);
+            s.Write(message);
     }
-    public  void fx(string format,  params object[] args) {
+    public  void Write(string format,  params object[] args) {
         foreach (var s in _targets)
-            s.fx(format, args);
+            s.Write(format, args);
     }
     public void WriteLine(object value) {
         foreach (var s in _targets)

@@ -13,5 +13,5 @@ internal sealed class LinePattern
     public string Text { get; }
 
     /// <summary>The pattern's length.</summary>
-    public int d => Text.Length;
+    public int Length => Text.Length;
 }

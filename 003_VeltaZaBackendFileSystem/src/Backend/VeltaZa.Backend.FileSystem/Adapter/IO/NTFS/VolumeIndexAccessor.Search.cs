@@ -45,10 +45,10 @@ internal partial class VolumeIndexAccessor
         using (var read = _service.OpenRead(new VolumeIndexReadOptions()))
         using (var ancestors = new NtfsEntryStore())
         {
-            var lines = read.c.PinyinFull;
+            var lines = read.Files.PinyinFull;
             uint lineOffset = 0;
             var range = read.Options.GetRange();
-            for (var index = range.a; index <= range.b; index++)
+            for (var index = range.First; index <= range.Last; index++)
             {
                 callback.CancellationToken.ThrowIfCancellationRequested();
                 // the node's name line: the lines stand in record order, one a node
@@ -65,13 +65,13 @@ internal partial class VolumeIndexAccessor
 
                 var bucket = new LineBucket(1, lineOffset);
                 lineOffset += entry->GetEntrySize();
-                var node = read.Resolver.a((uint)index);
+                var node = read.Resolver.GetNode((uint)index);
                 if (node.IsEmpty() || node.a->NodeIndex < FirstUserRecord || node.a->ParentNodeIndex == ExtendRecord)
                 {
                     continue;
                 }
 
-                var score = LineMatchScorer.Score(in query, node.GetNameSpan(), in bucket, in lines).a;
+                var score = LineMatchScorer.Score(in query, node.GetNameSpan(), in bucket, in lines).Score;
                 if (score <= 0f)
                 {
                     continue;

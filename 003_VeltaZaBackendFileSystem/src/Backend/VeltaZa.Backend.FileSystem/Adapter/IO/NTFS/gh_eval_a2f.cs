@@ -21,7 +21,7 @@ internal partial class VolumeIndexAccessor(UsnIndex _service) : IDisposable
     private bool _Started;
 
     private readonly UsnIndex _service = _service;
-    private readonly DriveInfo _drive = _service.c;
+    private readonly DriveInfo _drive = _service.Drive;
     private readonly VolumeInfo _entry = _service.Volume;
 
     public UsnIndex Index => _service;
@@ -42,7 +42,7 @@ internal partial class VolumeIndexAccessor(UsnIndex _service) : IDisposable
     {
         var key = filter.GetKey();
         var terms = filter.GetTerms()
-            ?.Select(term => new gh_eval_lo(term.a, VolumeNameNormalizer.Normalize(in term.b, true)))
+            ?.Select(term => new gh_eval_lo(term.Kind, VolumeNameNormalizer.Normalize(in term.Text, true)))
             .ToArray();
         return new gh_eval_lp(key, terms);
     }
@@ -81,14 +81,14 @@ internal partial class VolumeIndexAccessor(UsnIndex _service) : IDisposable
 
 internal ref struct LineMatchQuery
 {
-    public readonly LinePattern a;
+    public readonly LinePattern LinePattern;
     public readonly ReadOnlySpan<char> Pattern;
     public readonly bool AllowFuzzy;
 
     public LineMatchQuery(LinePattern _store, ReadOnlySpan<char> pattern, bool reverse)
     {
         AllowFuzzy = reverse;
-        a = _store;
+        LinePattern = _store;
         Pattern = pattern;
     }
 }

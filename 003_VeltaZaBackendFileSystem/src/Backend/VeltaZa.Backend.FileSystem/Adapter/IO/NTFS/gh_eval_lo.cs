@@ -5,13 +5,13 @@ namespace VeltaZa.Backend.FileSystem;
 /// </summary>
 internal readonly struct gh_eval_lo
 {
-    public readonly int a;
+    public readonly int Kind;
 
-    public readonly string b;
+    public readonly string Text;
 
     public gh_eval_lo(int kind, string text)
     {
-        a = kind;
-        b = text;
+        Kind = kind;
+        Text = text;
     }
 }

@@ -140,9 +140,9 @@ internal class BoxService : gh_eval_aam
             .SelectMany((Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result) => result.Items)
             .GroupBy(new System.Func<FileSearchResult, string>(GetItemKey), System.StringComparer.OrdinalIgnoreCase)
             .Select((System.Linq.IGrouping<string, FileSearchResult> group) => group
-                .OrderByDescending((FileSearchResult item) => item.d)
+                .OrderByDescending((FileSearchResult item) => item.Score)
                 .First())
-            .OrderByDescending((FileSearchResult item) => item.d)
+            .OrderByDescending((FileSearchResult item) => item.Score)
             .Take(((Priravio.Collections.Pagination.IHasTakeCount)pagination).TakeCount)
             .ToArray();
         int total = results.Max((Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result) => result.Pagination?.Total ?? 0);
@@ -151,6 +151,6 @@ internal class BoxService : gh_eval_aam
 
     private static string GetItemKey(FileSearchResult item)
     {
-        return FileItemExtensions.b(item.b) ?? FileItemExtensions.GetFullPath(item.b);
+        return FileItemExtensions.b(item.Model) ?? FileItemExtensions.GetFullPath(item.Model);
     }
 }

@@ -87,7 +87,7 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
         var changes = Compare(source, stored, onDisk);
         foreach (var change in changes)
         {
-            _changeQueue.a(change);
+            _changeQueue.Add(change);
         }
 
         _logger.LogInformation("ChangeScanEnd {Directory}: {Stored} stored, {Count} changes", directory, stored.Count, changes.Count);
@@ -108,14 +108,14 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
             {
                 if (!_ignoreRules.IsIgnored(FileSystemChangeType.Created, info.FullName, info))
                 {
-                    changes.Add(FileSystemChange.ForCreated(_changeIds.b(), source, FileIdentityType.eval_b, info, null, null));
+                    changes.Add(FileSystemChange.ForCreated(_changeIds.NextId(), source, FileIdentityType.eval_b, info, null, null));
                 }
             }
             else if (info is FileInfo && !SameTime(lastWrite, info.LastWriteTimeUtc))
             {
                 if (!_ignoreRules.IsIgnored(FileSystemChangeType.Modified, info.FullName, info))
                 {
-                    changes.Add(FileSystemChange.ForModified(_changeIds.b(), source, FileIdentityType.eval_b, info, null, null));
+                    changes.Add(FileSystemChange.ForModified(_changeIds.NextId(), source, FileIdentityType.eval_b, info, null, null));
                 }
             }
         }
@@ -124,7 +124,7 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
         {
             if (!_ignoreRules.IsIgnored(FileSystemChangeType.Deleted, path))
             {
-                changes.Add(FileSystemChange.ForDeleted(_changeIds.b(), source, FileIdentityType.eval_b, path, (IFileSystemIndexData?)null, null, null));
+                changes.Add(FileSystemChange.ForDeleted(_changeIds.NextId(), source, FileIdentityType.eval_b, path, (IFileSystemIndexData?)null, null, null));
             }
         }
 

@@ -53,7 +53,7 @@ internal class DeferredLoggerProvider : ILoggerProvider
     {
         if (actions is not null && actions.Length > 0)
         {
-            LoggerHelper.b(logger, $"async Log acquired,now start saving queued log (count:{actions.Length}" + ')', Array.Empty<object>());
+            LoggerHelper.LogDebug(logger, $"async Log acquired,now start saving queued log (count:{actions.Length}" + ')', Array.Empty<object>());
             for (var i = 0; i < actions.Length; i++)
             {
                 try

@@ -117,7 +117,7 @@ namespace Priravio.Diagnostics.Trace
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public void a(TraceEntry entry)
+        public void AddEntry(TraceEntry entry)
         {
             this.Add(new TraceItem(entry.Message, entry.Exception, entry.Details));
         }
