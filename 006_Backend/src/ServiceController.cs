@@ -5,7 +5,7 @@ internal class SystemServiceManager {
     public const int ServiceDoesNotExistErrorCode = 1060;
     public const string ServiceControlExecutable = "sc.exe";
 
-    public static global::System.Threading.Tasks.Task<gh_eval_zt> StopServiceAsync(string serviceName) {
+    public static global::System.Threading.Tasks.Task<Priravio.Core.Private.ProcessResult> StopServiceAsync(string serviceName) {
         return RunAsync("sc.exe", new string[2]
         {
             "stop",
@@ -13,7 +13,7 @@ internal class SystemServiceManager {
         });
     }
 
-    public static global::System.Threading.Tasks.Task<gh_eval_zt> StartServiceAsync(string serviceName) {
+    public static global::System.Threading.Tasks.Task<Priravio.Core.Private.ProcessResult> StartServiceAsync(string serviceName) {
         return RunAsync("sc.exe", new string[2]
         {
             "start",
@@ -21,7 +21,7 @@ internal class SystemServiceManager {
         });
     }
 
-    public static gh_eval_zt QueryService(string profileDirectory, StartupOption options, Microsoft.Extensions.Logging.ILogger logger) {
+    public static Priravio.Core.Private.ProcessResult QueryService(string profileDirectory, StartupOption options, Microsoft.Extensions.Logging.ILogger logger) {
         return Run("sc.exe", new string[2]
         {
             "query",
@@ -29,7 +29,7 @@ internal class SystemServiceManager {
         });
     }
 
-    public static gh_eval_zt CreateService(string profileDirectory, StartupOption options, Microsoft.Extensions.Logging.ILogger logger) {
+    public static Priravio.Core.Private.ProcessResult CreateService(string profileDirectory, StartupOption options, Microsoft.Extensions.Logging.ILogger logger) {
         Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(logger, "Create system service...", global::System.Array.Empty<object>());
         Run("sc.exe", new string[2]
         {
@@ -41,7 +41,7 @@ internal class SystemServiceManager {
             "delete",
             options.Backend.ServiceName
         });
-        gh_eval_zt result = Run("sc.exe", new string[5]
+        Priravio.Core.Private.ProcessResult result = Run("sc.exe", new string[5]
         {
             "create",
             options.Backend.ServiceName,
@@ -58,11 +58,11 @@ internal class SystemServiceManager {
         return result;
     }
     
-    private static gh_eval_zt Run(string fileName, string[] arguments) {
+    private static Priravio.Core.Private.ProcessResult Run(string fileName, string[] arguments) {
         return ProcessHelper.Run(fileName, arguments);
     }
 
-    private static global::System.Threading.Tasks.Task<gh_eval_zt> RunAsync(string fileName, string[] arguments) {
+    private static global::System.Threading.Tasks.Task<Priravio.Core.Private.ProcessResult> RunAsync(string fileName, string[] arguments) {
         return ProcessHelper.RunAsync(fileName, arguments);
     }
 }

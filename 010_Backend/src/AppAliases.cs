@@ -3,7 +3,6 @@
 // Self-test (J8): the runner SelfTestRunner, its run/scenario/step records and states, the hub's publisher, the target factory.
 // The source/search suite SourceSearchSelfTestSuite: its search result's paging (Pagination, as PaginatedResult takes it with the total)
 // the file items its predicates take and the source it removes (003 FileSystemSourceController).
-global using gh_eval_acc = Priravio.Collections.Pagination.Pagination;
 // The face suite (SelfTests/FaceRecognitionSelfTestSuite.cs, another generation): its test, context, the source controller
 // and what it removes, the content options of its source, its search's subject kind and page.
 global using SelfTestDefinition = VeltaZa.Backend.App.Modules.SelfTest.SelfTestScenarioInfo;

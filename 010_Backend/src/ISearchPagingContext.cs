@@ -8,5 +8,5 @@ internal interface ISearchPagingContext
 {
     Stopwatch GetStopwatch();
 
-    gh_eval_aca GetPagination();
+    Priravio.Collections.Pagination.Pagination GetPagination();
 }

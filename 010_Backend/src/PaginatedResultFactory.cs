@@ -6,7 +6,7 @@ using Priravio.Collections.Pagination;
 /// </summary>
 internal static class PaginatedResultFactory
 {
-    public static PaginatedResult<T> Create<T>(IList<T> items, gh_eval_aca pagination, int total)
+    public static PaginatedResult<T> Create<T>(IList<T> items, Pagination pagination, int total)
     {
         return new PaginatedResult<T>(pagination, total, items);
     }

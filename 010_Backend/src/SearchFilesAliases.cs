@@ -1,3 +1,2 @@
 // Aliases of part 010 for searching files: the searcher SearchAppService runs.
-global using gh_eval_brq = VeltaZa.Backend.Search.Contracts.Models.SearchRequest;
 global using SearchTreeQueryInput = VeltaZa.Backend.Search.Contracts.Models.SearchRequest;

@@ -21,7 +21,7 @@ internal static class SearchResultRules
         return new SearchPagingState();
     }
 
-    public static Task<FileSearchResultEntry> CreateEntryAsync(FileSearchResult hit, SearchQueryDefinition options, gh_eval_lk searchContext,
+    public static Task<FileSearchResultEntry> CreateEntryAsync(FileSearchResult hit, SearchQueryDefinition options, SearchRequest searchContext,
         FileTextReader resultFactory, SearchResultHelper resultHelper, bool lightweight)
     {
         FileSearchResultEntry result = !lightweight && hit.Model is IFileObject file

@@ -30,7 +30,7 @@ internal class SearchResultComposer
         bool supportsEnrichment = SearchResultRules.SupportsEnrichment(options.GetSearchContext());
         bool skipEnrichment = lightweight || !supportsEnrichment;
         IList<FileSearchResult> items = query.GetValues().Items;
-        gh_eval_lk searchContext = _contextFactory.Resolve(options);
+        SearchRequest searchContext = _contextFactory.Resolve(options);
 
         ISearchResultPreprocessor[] preprocessors = _preprocessors;
         if (preprocessors != null && preprocessors.Length > 0)
@@ -68,7 +68,7 @@ internal class SearchResultComposer
     }
 
     private async IAsyncEnumerable<FileSearchResultEntry> EnumerateResultsAsync(IList<FileSearchResult> items,
-        SearchQueryDefinition options, gh_eval_lk searchContext, bool skipEnrichment)
+        SearchQueryDefinition options, SearchRequest searchContext, bool skipEnrichment)
     {
         using IServiceScope scope = _scopeFactory.CreateScope();
         FileTextReader resultFactory = scope.ServiceProvider.GetRequiredService<FileTextReader>();

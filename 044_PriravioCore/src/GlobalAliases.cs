@@ -1,5 +1,4 @@
 // Build-wide aliases of part 044 (Priravio.Core): obfuscated names used by callers for the readable classes of this part.
-global using eval_aki = Priravio.Core.Processes.ProcessResult;
 global using ExceptionSeverity = Priravio.ErrorHandling.ErrorSeverity;
 global using PagingPagination = Priravio.Collections.Pagination.PaginationSpecification;
 global using PaginationRequest = Priravio.Collections.Pagination.PaginationSpecification;
@@ -7,7 +6,6 @@ global using PagedList = Priravio.Collections.Pagination.OffsetPagination;
 global using ExceptionFinder = Priravio.Internal.ExceptionUtil;
 global using ExceptionInfoFactory = global::ExceptionExtensions;
 global using ExceptionIdGenerator = Priravio.StringUtils.IdGenerator;
-global using gh_eval_zt = Priravio.Core.Private.ProcessResult;
 global using IIndentedPriravioLogger = global::ILogWriter;
 global using IPriravioLogger = global::ILogWriter;
 global using IPriravioHook = Priravio.Scripting.Runtime.PriravioHook;

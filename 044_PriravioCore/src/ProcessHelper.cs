@@ -52,7 +52,7 @@ internal static class ProcessHelper {
         e.Cancel = SuppressCancelKeyPress;
     }
 
-    public static gh_eval_zt Run(string fileName, string[] arguments) {
+    public static Priravio.Core.Private.ProcessResult Run(string fileName, string[] arguments) {
         ProcessRunner runner = new ProcessRunner(new System.Diagnostics.ProcessStartInfo {
             FileName = fileName
         }, redirectOutput: true, redirectError: true);
@@ -60,7 +60,7 @@ internal static class ProcessHelper {
         return runner.RunAsync().GetAwaiter().GetResult();
     }
 
-    public static async System.Threading.Tasks.Task<gh_eval_zt> RunAsync(string fileName, string[] arguments) {
+    public static async System.Threading.Tasks.Task<Priravio.Core.Private.ProcessResult> RunAsync(string fileName, string[] arguments) {
         ProcessRunner runner = new ProcessRunner(new System.Diagnostics.ProcessStartInfo {
             FileName = fileName
         }, redirectOutput: true, redirectError: true);
@@ -68,7 +68,7 @@ internal static class ProcessHelper {
         return await runner.RunAsync();
     }
 
-    public static System.Threading.Tasks.Task<gh_eval_zt> RunAsync(System.Diagnostics.ProcessStartInfo startInfo, System.TimeSpan timeout = default(System.TimeSpan)) {
+    public static System.Threading.Tasks.Task<Priravio.Core.Private.ProcessResult> RunAsync(System.Diagnostics.ProcessStartInfo startInfo, System.TimeSpan timeout = default(System.TimeSpan)) {
         ProcessRunner runner = new ProcessRunner(startInfo, redirectOutput: true, redirectError: true);
         runner.TimeoutInMilliSeconds = timeout;
         return runner.RunAsync();

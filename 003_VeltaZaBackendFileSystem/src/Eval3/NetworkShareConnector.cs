@@ -8,7 +8,7 @@ namespace VeltaZa.Backend.FileSystem.Service;
 
 internal class NetworkShareConnector
 {
-    public static async Task<gh_eval_zt> ConnectAsync(string sharePath, NetworkShareCredential credential)
+    public static async Task<Priravio.Core.Private.ProcessResult> ConnectAsync(string sharePath, NetworkShareCredential credential)
     {
         List<string> list = new List<string> { "use", sharePath ?? "" };
         if (credential != null)

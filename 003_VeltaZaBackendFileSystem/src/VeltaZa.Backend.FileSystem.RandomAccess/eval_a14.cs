@@ -4,9 +4,9 @@ internal ref struct gh_eval_a14
 {
     public readonly FileSearchClauses Clauses;
 
-    public readonly gh_eval_kb eval_b;
+    public readonly PathHierarchyQuery eval_b;
 
-    public gh_eval_a14(FileSearchClauses A_0, gh_eval_kb A_1 = null)
+    public gh_eval_a14(FileSearchClauses A_0, PathHierarchyQuery A_1 = null)
     {
         Clauses = A_0;
         eval_b = A_1;

@@ -156,7 +156,7 @@ internal class DatabaseProcessController
         string a;
         try
         {
-            a = gh_eval_bdq.GetMainModuleFileName(process);
+            a = ProcessExtensions.GetMainModuleFileName(process);
         }
         catch (Exception)
         {
@@ -166,16 +166,16 @@ internal class DatabaseProcessController
         return a;
     }
 
-    public async Task<gh_eval_zt> RunStopCommandAsync()
+    public async Task<ProcessResult> RunStopCommandAsync()
     {
         if (!Directory.Exists(this.context.DatabaseBaseDir))
         {
-            return new gh_eval_zt(-1, new ProcessOutput(null, "Data Directory '" + this.context.DataDirectory + "' not exist."));
+            return new ProcessResult(-1, new ProcessOutput(null, "Data Directory '" + this.context.DataDirectory + "' not exist."));
         }
 
         if (!Directory.Exists(this.context.DataDirectory))
         {
-            return new gh_eval_zt(-1, new ProcessOutput(null, "Data Directory '" + this.context.DataDirectory + "' not exist."));
+            return new ProcessResult(-1, new ProcessOutput(null, "Data Directory '" + this.context.DataDirectory + "' not exist."));
         }
 
         var d = this.context.GetExecutablePath("pg_ctl");

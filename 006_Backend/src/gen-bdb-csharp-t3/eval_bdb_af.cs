@@ -35,7 +35,7 @@ internal partial class DatabaseBoot
             string appDirectory = DatabaseBoot.ResolveContentRootPath(envType);
             DirectoryPath dataDirectory = profileDirectory;
             DatabaseBaseInfo databaseOption = DatabaseBoot.CreateBaseInfo(userAppOption.Database, System.IO.Path.Combine(dataDirectory.Path, DatabaseBoot.DataDirectoryName));
-            gh_eval_bdp startupMode = DatabaseBoot.ResolveStartupMode(startupTypeText, databaseOption, logger);
+            StartupPreparation startupMode = DatabaseBoot.ResolveStartupMode(startupTypeText, databaseOption, logger);
             DatabaseRunInfo startupProfile = DatabaseInfo.GetRunInfo(startupMode.Type, System.IO.Path.Combine(appDirectory, DatabaseBoot.DataDirectoryName), databaseOption, DatabaseBoot.GetSystemPostgresDirectory());
             bool isAdmin = ElevationDetector.IsElevated();
             DatabaseInfo startupType = new DatabaseInfo(databaseOption, isAdmin, startupProfile, logger);

@@ -7,13 +7,13 @@ using NHibernate;
 internal static class SessionWrapperFactory
 {
     /// <summary>Wraps a stateless session (no first-level cache: operations go to the database at once).</summary>
-    public static gh_eval_bkg WrapStateless(IStatelessSession session)
+    public static Priravio.Data.ISession WrapStateless(IStatelessSession session)
     {
         return new Priravio.Data.StatelessSessionWrapper(session);
     }
 
     /// <summary>Wraps a stateful session.</summary>
-    public static gh_eval_bkg WrapSession(ISession session)
+    public static Priravio.Data.ISession WrapSession(ISession session)
     {
         return new Priravio.Data.Internal.Session(session);
     }

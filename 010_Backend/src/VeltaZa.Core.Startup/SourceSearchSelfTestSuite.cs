@@ -16,7 +16,7 @@ using VeltaZa.Backend.Search.Contracts.Models;
         private async Task<eval_e> SearchRemoteAsync(
             SearchTimeRange context,
             string searchText,
-            gh_eval_aca scope,
+            Priravio.Collections.Pagination.Pagination scope,
             SearchPagingState paginationState)
         {
             PagedQuery request = PagedQuery.Create(context, searchText, default(KeywordMatchOptions), scope);
@@ -56,7 +56,7 @@ using VeltaZa.Backend.Search.Contracts.Models;
         private async Task<eval_e> PollRemoteAsync(
             SearchTimeRange context,
             string searchText,
-            gh_eval_aca scope,
+            Priravio.Collections.Pagination.Pagination scope,
             SearchPagingState paginationState,
             Func<eval_e, bool> isDone)
         {

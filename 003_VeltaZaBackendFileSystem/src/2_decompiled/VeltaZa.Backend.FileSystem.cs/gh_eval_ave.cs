@@ -38,7 +38,7 @@ internal class ExceptionRecord : IScopedDispatchAction
 {
     public IServiceScopeContext Item { get; set; }
 
-    public gh_eval_bkg Context { get; set; }
+    public Priravio.Data.ISession Context { get; set; }
 
     public Exception Error { get; set; }
 }

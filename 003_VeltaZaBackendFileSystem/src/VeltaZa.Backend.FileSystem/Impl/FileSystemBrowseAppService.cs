@@ -23,7 +23,7 @@ class FileSystemBrowseAppService(
     private readonly IFileSystemSourceRegistry backend = backend;
     [NonSerialized] private string? directory;
     private FileSystemEntryStore autoCompleteHandler = autoCompleteHandler;
-    private gh_eval_bkg session = SessionWrapperFactory.WrapStateless(session);
+    private Priravio.Data.ISession session = SessionWrapperFactory.WrapStateless(session);
     private IObjectMapper suggestionsQueryHandler = suggestionsQueryHandler;
 
     public IEnumerable<FileItem> GetByDirectory(FileSystemBrowseQuery query)

@@ -9,7 +9,7 @@ namespace VeltaZa.FileSystem;
 internal abstract class DirectoryBatchProcessorBase<TState, TResult> : ProcessorBase<TState, TResult>
 	where TState : DirectoryJobState
 {
-	protected readonly gh_eval_bkg DataAccess;
+	protected readonly Priravio.Data.ISession DataAccess;
 	private ISqlDialect _context;
 	public DirectoryBatchProcessorBase(NHibernate.IStatelessSession session, ISqlDialect context)
 	{

@@ -12,10 +12,10 @@ internal class DirectoryJobBatch<TState, TResult>
 {
     private readonly TState _state;
     private readonly IList<EntityFileSystem> _entries;
-    private readonly gh_eval_bkg _session;
+    private readonly Priravio.Data.ISession _session;
     private readonly List<object> _pending = new List<object>();
 
-    public DirectoryJobBatch(TState state, IList<EntityFileSystem> entries, gh_eval_bkg session)
+    public DirectoryJobBatch(TState state, IList<EntityFileSystem> entries, Priravio.Data.ISession session)
     {
         _state = state;
         _entries = entries;

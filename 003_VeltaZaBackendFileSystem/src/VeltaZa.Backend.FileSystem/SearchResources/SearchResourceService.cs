@@ -43,11 +43,11 @@ internal class SearchResourceService : ISearchResourceService
             return ApiActionResult.Failed<IReadOnlyList<SearchResultDto>>(null, string.Format("无效的搜索模式 '{0}'", input.SearchMode));
         }
 
-        var query = new PagedQuery(new SearchTextGroup([new SearchTextItem(input.Query, mode)]), new gh_eval_aca(input.SkipCount, input.TakeCount))
+        var query = new PagedQuery(new SearchTextGroup([new SearchTextItem(input.Query, mode)]), new Priravio.Collections.Pagination.Pagination(input.SkipCount, input.TakeCount))
         {
             SearchEngineSources = [input.SearchContent ? SearchEngineSource.Lexical : SearchEngineSource.FileName],
             AllowExtensions = input.AllowExtensions,
-            DirectoryFilters = input.Directories?.Select(directory => new gh_eval_axu { Directory = directory }).ToArray()
+            DirectoryFilters = input.Directories?.Select(directory => new VeltaZa.FileSystem.Searching.DirectoryFilter { Directory = directory }).ToArray()
         };
 
         using var cancellation = new CancellationTokenSource();

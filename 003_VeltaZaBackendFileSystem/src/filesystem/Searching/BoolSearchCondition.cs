@@ -52,13 +52,13 @@ internal class BoolSearchCondition
 
     public SearchTextGroup ExtraQueryGroup { get; init; }
 
-    public gh_eval_ka Scope { get; set; }
+    public SearchScope Scope { get; set; }
 
     public string[] AllowExtensions { get; set; }
 
-    public gh_eval_axu[] DirectoryFilters { get; set; }
+    public DirectoryFilter[] DirectoryFilters { get; set; }
 
-    public gh_eval_ix Sort { get; set; }
+    public global::SortField Sort { get; set; }
 
     public ResultPrefer ResultPrefer { get; set; }
 

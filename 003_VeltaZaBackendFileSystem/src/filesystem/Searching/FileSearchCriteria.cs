@@ -9,7 +9,7 @@ internal class FileSearchCriteria
     private readonly SearchTextGroup _queryTextGroup;
     private readonly SearchTextGroup _extraQueryGroup;
 
-    private gh_eval_ka _scope;
+    private VeltaZa.FileSystem.Searching.SearchScope _scope;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="FileSearchCriteria"/> class.
@@ -57,7 +57,7 @@ internal class FileSearchCriteria
         }
     }
 
-    public gh_eval_ka Scope
+    public VeltaZa.FileSystem.Searching.SearchScope Scope
     {
         get
         {
@@ -72,13 +72,13 @@ internal class FileSearchCriteria
 
     public string[] AllowExtensions { get; set; }
 
-    public gh_eval_axu[] DirectoryFilters { get; set; }
+    public DirectoryFilter[] DirectoryFilters { get; set; }
 
     /// <summary>
     /// Gets or sets the sort.
     /// </summary>
     /// <value>The sort.</value>
-    public gh_eval_ix Sort { get; set; }
+    public global::SortField Sort { get; set; }
 
     /// <summary>
     /// Gets or sets the result prefer.

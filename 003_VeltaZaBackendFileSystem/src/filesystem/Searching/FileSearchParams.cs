@@ -9,7 +9,7 @@ namespace VeltaZa.Backend.FileSystem.Searching;
 [MarkerAttribute]
 internal class FileSearchParams : FileSearchCriteria
 {
-    private gh_eval_aca _pagination;
+    private Priravio.Collections.Pagination.Pagination _pagination;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="FileSearchParams"/> class.
@@ -31,7 +31,7 @@ internal class FileSearchParams : FileSearchCriteria
     /// Gets or sets the pagination.
     /// </summary>
     /// <value>The pagination.</value>
-    public gh_eval_aca Pagination
+    public Priravio.Collections.Pagination.Pagination Pagination
     {
         get
         {

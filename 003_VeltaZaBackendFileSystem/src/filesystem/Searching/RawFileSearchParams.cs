@@ -8,17 +8,17 @@ namespace VeltaZa.Backend.FileSystem.Searching;
 internal class RawFileSearchParams
 {
     private readonly SearchContextOptions _options;
-    private gh_eval_j0 _query;
+    private VeltaZa.Common.QueryLanguage.ParsedQuery _query;
     private gh_eval_arm[] _filters;
 
-    public RawFileSearchParams(gh_eval_j0 query, gh_eval_arm[] filters, SearchContextOptions options)
+    public RawFileSearchParams(VeltaZa.Common.QueryLanguage.ParsedQuery query, gh_eval_arm[] filters, SearchContextOptions options)
     {
         Query = query;
         Filters = filters;
         _options = options;
     }
 
-    public gh_eval_j0 Query
+    public VeltaZa.Common.QueryLanguage.ParsedQuery Query
     {
         get
         {

@@ -31,9 +31,9 @@ internal partial class DatabaseBoot
 
             _logger.LogInformation("DatabaseStartup Start database process ...\\r\\n{FileName} {Arguments}", process.StartInfo.FileName, process.StartInfo.Arguments);
 
-            var outputReader = new gh_eval_bds(process, _logger);
+            var outputReader = new PostgreSqlOutputLogger(process, _logger);
 
-            var startResultSource = gh_eval_bds.WaitForStartup(process);
+            var startResultSource = PostgreSqlOutputLogger.WaitForStartup(process);
             var processExit = process.RunAsync();
 
             var connectCancellation = new CancellationTokenSource();
@@ -57,11 +57,11 @@ internal partial class DatabaseBoot
             }
 
             Task<ISessionFactory> connect;
-            gh_eval_bdt startResult;
+            StartupResult startResult;
             if (IsConnected(firstConnect))
             {
                 connect = firstConnect;
-                startResult = new gh_eval_bdt(false, false);
+                startResult = new StartupResult(false, false);
             }
             else
             {
@@ -78,7 +78,7 @@ internal partial class DatabaseBoot
                         throw CreateStartupError("DatabaseStartup  Start database process  failed ", connect.Exception, process, processExit);
                     }
                     _logger.LogWarning("DatabaseStartup  Start database process  failed , but connection ok");
-                    startResult = new gh_eval_bdt(false, false);
+                    startResult = new StartupResult(false, false);
                 }
             }
 

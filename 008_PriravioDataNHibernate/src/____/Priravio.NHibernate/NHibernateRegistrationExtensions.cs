@@ -30,7 +30,7 @@ internal static class NHibernateRegistrationExtensions {
                 return BuildSessionFactory(options);
             }).LifestyleSingleton(), Castle.MicroKernel.Registration.Component.For<DataAccessBehavior>().LifestyleSingleton(),
                 WindsorRegistrationDefaults.LifestyleScoped<IDataContext>(Castle.MicroKernel.Registration.Component.For<IDataContext>().ImplementedBy<DataContext>()),
-                WindsorRegistrationDefaults.LifestyleScoped<NHibernateDataContext>(Castle.MicroKernel.Registration.Component.For<NHibernateDataContext>().Forward<INHibernateDataContext>()), WindsorRegistrationDefaults.LifestyleScoped<NHibernateStatelessSession>(Castle.MicroKernel.Registration.Component.For<NHibernateStatelessSession>().Forward<gh_eval_bkk>()), WindsorRegistrationDefaults.LifestyleScoped<ISession>(Castle.MicroKernel.Registration.Component.For<ISession>().UsingFactoryMethod(kernel => kernel.Resolve<INHibernateDataContext>().GetSession())), WindsorRegistrationDefaults.LifestyleScoped<IStatelessSession>(Castle.MicroKernel.Registration.Component.For<IStatelessSession>().UsingFactoryMethod(kernel => kernel.Resolve<NHibernateStatelessSession>().CreateOrGetSession())));
+                WindsorRegistrationDefaults.LifestyleScoped<NHibernateDataContext>(Castle.MicroKernel.Registration.Component.For<NHibernateDataContext>().Forward<INHibernateDataContext>()), WindsorRegistrationDefaults.LifestyleScoped<NHibernateStatelessSession>(Castle.MicroKernel.Registration.Component.For<NHibernateStatelessSession>().Forward<ISessionFactoryShared<IStatelessSession>>()), WindsorRegistrationDefaults.LifestyleScoped<ISession>(Castle.MicroKernel.Registration.Component.For<ISession>().UsingFactoryMethod(kernel => kernel.Resolve<INHibernateDataContext>().GetSession())), WindsorRegistrationDefaults.LifestyleScoped<IStatelessSession>(Castle.MicroKernel.Registration.Component.For<IStatelessSession>().UsingFactoryMethod(kernel => kernel.Resolve<NHibernateStatelessSession>().CreateOrGetSession())));
             return;
         }
 
@@ -49,7 +49,7 @@ internal static class NHibernateRegistrationExtensions {
         services.AddScoped<NHibernateDataContext>();
         services.AddScoped<INHibernateDataContext>(provider => provider.GetRequiredService<NHibernateDataContext>());
         services.AddScoped<NHibernateStatelessSession>();
-        services.AddScoped<gh_eval_bkk>(provider => provider.GetRequiredService<NHibernateStatelessSession>());
+        services.AddScoped<ISessionFactoryShared<IStatelessSession>>(provider => provider.GetRequiredService<NHibernateStatelessSession>());
         services.AddScoped<ISession>(provider => provider.GetRequiredService<INHibernateDataContext>().GetSession());
         services.AddScoped<IStatelessSession>(provider => provider.GetRequiredService<NHibernateStatelessSession>().CreateOrGetSession());
     }
@@ -105,7 +105,7 @@ internal static class NHibernateRegistrationExtensions {
     }
 
     public static Configuration ConfigureMappings(SessionFactory options, Configuration configuration) {
-        configuration.SetProperty("sql_exception_converter", typeof(gh_eval_bkd).AssemblyQualifiedName);
+        configuration.SetProperty("sql_exception_converter", typeof(Exceptions).AssemblyQualifiedName);
 
         var b = options.Registrations is not null;
         var a = new MappingConfiguration();

@@ -19,7 +19,7 @@ internal static class QueryClauseExtensions
 			return new SearchFieldExpr((ParsedQueryNode)exp);
 		}
 	}
-	public static bool HasRequiredContentTerm(gh_eval_j0 exp)
+	public static bool HasRequiredContentTerm(VeltaZa.Common.QueryLanguage.ParsedQuery exp)
 	{
 		{
 
@@ -186,12 +186,12 @@ internal static class QueryClauseExtensions
 	}
 
 
-	public static bool HasIncluded(this gh_eval_j0 exp)
+	public static bool HasIncluded(this VeltaZa.Common.QueryLanguage.ParsedQuery exp)
 	{
 		return exp.GetClauses().Any(x => ((IEnumerable<ParsedQueryTerm>)x.Value.Terms).HasIncluded<ParsedQueryTerm>());
 	}
 
-	public static bool AnyTerm(this gh_eval_j0 exp, System.Func<ParsedQueryTerm, bool> call)
+	public static bool AnyTerm(this VeltaZa.Common.QueryLanguage.ParsedQuery exp, System.Func<ParsedQueryTerm, bool> call)
 	{
 		return exp.GetClauses().Any(x => x.Value.Terms.AnyMatch(call));
 	}

@@ -21,7 +21,7 @@ class ProcessRunner : IDisposable {
 	Process process;
 	TimeSpan timeout;
 
-	TaskCompletionSource<gh_eval_zt>? completion;
+	TaskCompletionSource<ProcessResult>? completion;
 
 	StringBuilder? readAll, readOutput, readError;
 
@@ -51,7 +51,7 @@ class ProcessRunner : IDisposable {
 
 	public TimeSpan TimeoutInMilliSeconds { get => this.timeout; set => this.timeout = value; }
 
-	public async Task<gh_eval_zt> RunAsync(Process process) {
+	public async Task<ProcessResult> RunAsync(Process process) {
 		process.StartInfo = this.process.StartInfo;
 		var previous = this.process;
 		previous?.Dispose();
@@ -60,7 +60,7 @@ class ProcessRunner : IDisposable {
 		return await this.RunAsync();
 	}
 
-	public async Task<gh_eval_zt> RunAsync() {
+	public async Task<ProcessResult> RunAsync() {
 		var startInfo = this.StartInfo;
 		var process = this.process;
 		this.Prepare(startInfo, process);
@@ -91,13 +91,13 @@ class ProcessRunner : IDisposable {
 				try {
 					process.Dispose();
 				} catch (Exception) { }
-				return new gh_eval_zt(exit, partial);
+				return new ProcessResult(exit, partial);
 			}
 
 			throw;
 		}
 
-		return new gh_eval_zt(exit, await this.CollectAsync());
+		return new ProcessResult(exit, await this.CollectAsync());
 	}
 
 	void Prepare(ProcessStartInfo start, Process process) {
@@ -177,7 +177,7 @@ class ProcessRunner : IDisposable {
 		this.exited = true;
 
 		var result = this.CollectAsync().GetAwaiter().GetResult();
-		this.completion?.SetResult(new gh_eval_zt(process.ExitCode, result));
+		this.completion?.SetResult(new ProcessResult(process.ExitCode, result));
 	}
 
 	public void AddEnvironment(IDictionary<string, string> environment) {

@@ -27,7 +27,7 @@ namespace VeltaZa.Backend.FileSystem.UseCase
 					Name = "O:\\"
 				});
 				SearchTimeRange timeRange = (request?.TimeRange).GetValueOrDefault(SearchTimeRange.Day);
-				await queryService.SearchAsync(queryService.BuildQuery(query, new gh_eval_aca(0, 50, 1000), default(KeywordMatchOptions), timeRange, new SearchDirectoryFilters(new SearchDirectoryFilter[]
+				await queryService.SearchAsync(queryService.BuildQuery(query, new Priravio.Collections.Pagination.Pagination(0, 50, 1000), default(KeywordMatchOptions), timeRange, new SearchDirectoryFilters(new SearchDirectoryFilter[]
 				{
 					new SearchDirectoryFilter
 					{

@@ -53,7 +53,7 @@ internal class FileIndexEntryStore
     }
 
     /// <summary>The page of files the request's query (and filter) finds in the index, best first.</summary>
-    public Task<PaginatedResult<FileSearchResult>> SearchAsync(IServiceScopeContext context, gh_eval_lk request)
+    public Task<PaginatedResult<FileSearchResult>> SearchAsync(IServiceScopeContext context, SearchRequest request)
     {
         using var reader = _index.OpenNewReader();
         var searcher = new IndexSearcher(reader);

@@ -91,7 +91,7 @@ partial class gh_eval_a0l: ApplicationServiceBase,IFolderAppService
    }
    #endregion
    #region 名称查重
-   Task<gh_eval_zt> CheckNameAsync(string name,NetworkShareCredential options)
+   Task<Priravio.Core.Private.ProcessResult> CheckNameAsync(string name,NetworkShareCredential options)
    {
       return NetworkShareConnector.ConnectAsync(name,options);
    }

@@ -45,12 +45,12 @@ internal partial class DatabaseBoot
     private readonly DirectoryPath _profileDirectory;
     private readonly StartupOption _option;
     private readonly IHostEnvironment _environment;
-    private readonly gh_eval_bdp _startupMode;
+    private readonly StartupPreparation _startupMode;
     private readonly DatabaseInfo _database;
     private readonly string _profileTemplateDirectory;
 
     public DatabaseBoot(DatabaseBootContext context, ILogger logger, IConfiguration configuration, IHostEnvironment environment,
-        gh_eval_bdp startupMode)
+        StartupPreparation startupMode)
     {
         _logger = logger;
         _option = context.Option;
@@ -82,26 +82,26 @@ internal partial class DatabaseBoot
     /// The start mode: "fresh" and "reset" set the profile up anew; a profile without its database is set up again;
     /// "auto" and any other mode start the database that is there.
     /// </summary>
-    private static gh_eval_bdp ResolveStartupMode(string startupType, DatabaseBaseInfo database, ILogger logger)
+    private static StartupPreparation ResolveStartupMode(string startupType, DatabaseBaseInfo database, ILogger logger)
     {
         if (StartupModeNames.Fresh.Equals(startupType, StringComparison.OrdinalIgnoreCase) ||
             StartupModeNames.Reset.Equals(startupType, StringComparison.OrdinalIgnoreCase))
         {
-            return new gh_eval_bdp(PrepareStartupType.New);
+            return new StartupPreparation(PrepareStartupType.New);
         }
 
         if (!File.Exists(Path.Combine(database.DataDirectory, "PG_VERSION")))
         {
             logger.LogWarning("Database work directory '{DatabaseBaseDir}' not exists, re-create!", database.DatabaseBaseDir);
-            return new gh_eval_bdp(PrepareStartupType.ReNew);
+            return new StartupPreparation(PrepareStartupType.ReNew);
         }
 
         if (StartupModeNames.Auto.Equals(startupType, StringComparison.OrdinalIgnoreCase))
         {
-            return new gh_eval_bdp(PrepareStartupType.Auto);
+            return new StartupPreparation(PrepareStartupType.Auto);
         }
 
-        return new gh_eval_bdp(PrepareStartupType.Normal);
+        return new StartupPreparation(PrepareStartupType.Normal);
     }
 
     /// <summary>
@@ -286,7 +286,7 @@ internal partial class DatabaseBoot
     }
 
     /// <summary>The boot's error for a server that did not start or could not be connected to.</summary>
-    private Exception CreateStartupError(string message, Exception error, ProcessRunner process, Task<gh_eval_zt> processExit)
+    private Exception CreateStartupError(string message, Exception error, ProcessRunner process, Task<Priravio.Core.Private.ProcessResult> processExit)
     {
         var reason = $"Connect/Setup main database (Port: {_database.Port}, Database Directory: {_database.DatabaseBaseDir}) fail: " +
                      (message ?? error?.Message ?? "Unknown error");

@@ -12,7 +12,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <summary>
         /// The evaluator
         /// </summary>
-        protected readonly gh_eval_bkg evaluator;
+        protected readonly ISession evaluator;
 
         private int queryCount;
         private readonly Dictionary<object, OperationEntry> operations = new Dictionary<object, OperationEntry>();
@@ -21,7 +21,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// Initializes a new instance of the <see cref="SessionOperationTracker"/> class.
         /// </summary>
         /// <param name="evaluator">The evaluator.</param>
-        public SessionOperationTracker(gh_eval_bkg evaluator)
+        public SessionOperationTracker(ISession evaluator)
         {
             this.evaluator = evaluator;
         }
@@ -29,7 +29,7 @@ namespace Priravio.Data.NHibernate.Visitors
         /// <summary>
         /// Gets the evaluator.
         /// </summary>
-        public gh_eval_bkg Evaluator => evaluator;
+        public ISession Evaluator => evaluator;
 
         /// <summary>
         /// Gets the entity operations <see cref="Dictionary{TKey,TValue}"/>.

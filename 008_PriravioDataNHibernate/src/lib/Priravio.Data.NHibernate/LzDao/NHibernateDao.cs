@@ -90,7 +90,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     ///     缓存的 Session 包装器
     /// </summary>
     [System.Diagnostics.CodeAnalysis.AllowNull, System.Diagnostics.CodeAnalysis.MaybeNull, System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private gh_eval_bkg _sessionWrapper;
+    private Priravio.Data.ISession _sessionWrapper;
 
     /// <summary>
     /// 初始化 <see cref="NHibernateDao{T0}"/> 类型的新实例
@@ -264,7 +264,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// <summary>
     /// 缓存的 Session 包装器
     /// </summary>
-    public gh_eval_bkg GetSessionWrapper() => _sessionWrapper ??= SessionWrapperFactory.WrapSession(GetSession());
+    public Priravio.Data.ISession GetSessionWrapper() => _sessionWrapper ??= SessionWrapperFactory.WrapSession(GetSession());
 
     /// <summary>
     /// 提供 ISession 实例的接口

@@ -201,7 +201,7 @@ private  sealed class eval_e
 
   private System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> entries = new System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f>();
   private System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement> properties = new System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement>();
-  private gh_eval_acc context;
+  private Priravio.Collections.Pagination.Pagination context;
 
   public System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> GetEntries()
   {
@@ -223,12 +223,12 @@ private  sealed class eval_e
      {this.properties = A_0;}
   }
 
-  public gh_eval_acc GetPagination()
+  public Priravio.Collections.Pagination.Pagination GetPagination()
   {
     return this.context;
   }
 
-  public void SetPagination(gh_eval_acc A_0)
+  public void SetPagination(Priravio.Collections.Pagination.Pagination A_0)
   {
      {this.context = A_0;}
   }

@@ -28,6 +28,6 @@ class IndexSearchSource : ISearchSource, gh_eval_aam
 			return null;
 		}
 		FileSearchResultEntry[] items = await context.GetResolveResults().Invoke(searchResult.Hits);
-		return new PaginatedResult<FileSearchResultEntry>(new gh_eval_aca(searchResult.Pagination.SkipCount, searchResult.Pagination.TakeCount, 1000), searchResult.TotalCount, items);
+		return new PaginatedResult<FileSearchResultEntry>(new Pagination(searchResult.Pagination.SkipCount, searchResult.Pagination.TakeCount, 1000), searchResult.TotalCount, items);
 	}
 }

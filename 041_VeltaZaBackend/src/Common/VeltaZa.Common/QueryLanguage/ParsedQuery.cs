@@ -16,7 +16,7 @@ namespace VeltaZa.Common.QueryLanguage
         private readonly ParsedQueryCondition[] _conditions;
         private HandlerBinding<ParsedQueryExpression>[] _clauses;
         private ParsedQueryExpression[] _expressions;
-        private readonly gh_eval_kb _settings;
+        private readonly PathHierarchyQuery _settings;
         private readonly UltraQueryElement _options;
         private string[] _fieldNames;
         private FileSearchClauses _compiledQuery;
@@ -59,7 +59,7 @@ namespace VeltaZa.Common.QueryLanguage
             get { return _expressions ?? (_expressions = Clauses.Select(clause => clause.Value).ToArray()); }
         }
 
-        public gh_eval_kb Settings
+        public PathHierarchyQuery Settings
         {
             get { return _settings; }
             init { _settings = value; }

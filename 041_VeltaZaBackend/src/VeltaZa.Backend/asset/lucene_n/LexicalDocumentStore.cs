@@ -15,7 +15,7 @@ internal class LexicalDocumentStore : ILexicalDocumentStore
             .Select(hit => new LexicalDocument(ReadFile(hit), hit.Score, query.From, null))
             .ToArray();
         return Task.FromResult<PaginatedResult<LexicalDocument>?>(
-            new PaginatedResult<LexicalDocument>(new gh_eval_aca(0, Math.Max(1, documents.Length)), documents.Length, documents));
+            new PaginatedResult<LexicalDocument>(new Priravio.Collections.Pagination.Pagination(0, Math.Max(1, documents.Length)), documents.Length, documents));
     }
 
     private static FileItem ReadFile(LocalSearchHit hit)

@@ -43,7 +43,7 @@ internal class LocalSearchService
 
     public LocalSearchDomain SearchDomain(SearchQuery query, LocalSearchCursor? cursor)
     {
-        var request = new gh_eval_lk(BuildQuery(query.QueryAggregated), query.Pagination);
+        var request = new SearchRequest(BuildQuery(query.QueryAggregated), query.Pagination);
         using DirectoryReader reader = _index.OpenNewReader();
         var searcher = new IndexSearcher(reader);
         var take = request.Pagination.TakeCount;
@@ -71,7 +71,7 @@ internal class LocalSearchService
     /// set the one before). A word before a colon names the field(s) of what follows; a group without words is no clause
     /// (a text without any, such as *:*, matches all files).
     /// </summary>
-    internal static gh_eval_j0 Parse(string text, string[]? fields, DictionaryAnalyzer? analyzer = null)
+    internal static VeltaZa.Common.QueryLanguage.ParsedQuery Parse(string text, string[]? fields, DictionaryAnalyzer? analyzer = null)
     {
         var element = new UltraQueryElement(new UltraQuery(text), new QueryParseContext(text));
         var tokens = element.LexResult.Tokens;
@@ -131,7 +131,7 @@ internal class LocalSearchService
         var clauses = root.Items.Where(node => node.Token != null || node.Items.Count > 0).Select(node => new HandlerBinding<ParsedQueryExpression>(
             new ParsedQueryExpression((node.Token != null ? new[] { new Node(node.Fields) { Token = node.Token, Occur = SearchOccurrence.Must } } : node.Items.ToArray()).Select(term => Term(term, analyzer ?? s_analyzer)).ToArray()),
             node.Occur switch { SearchOccurrence.Should => ClauseJoinOperator.Should, SearchOccurrence.Not => ClauseJoinOperator.Not, _ => ClauseJoinOperator.Must }));
-        return new gh_eval_j0(clauses.ToArray()) { Source = text, Options = element };
+        return new VeltaZa.Common.QueryLanguage.ParsedQuery(clauses.ToArray()) { Source = text, Options = element };
     }
 
     private static ParsedQueryTerm Term(Node node, DictionaryAnalyzer analyzer)
@@ -149,7 +149,7 @@ internal class LocalSearchService
     /// The Lucene query of a parsed query: its clauses split at each "or" handler, each part all of its clauses (less its
     /// "not" ones; all files when it has no other), any part matching.
     /// </summary>
-    internal static Query BuildQuery(gh_eval_j0 parsed)
+    internal static Query BuildQuery(VeltaZa.Common.QueryLanguage.ParsedQuery parsed)
     {
         var parts = new List<BooleanQuery>();
         foreach (var clause in parsed.GetClauses())

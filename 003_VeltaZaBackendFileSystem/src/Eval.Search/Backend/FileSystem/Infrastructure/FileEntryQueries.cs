@@ -42,19 +42,19 @@ internal class FileEntryQueries
         return query.Where(change => change.Path.StartsWith(directoryLike));
     }
 
-    public static async Task<List<EntityFileSystem>> GetByIdsAsync(gh_eval_bkg session, IEnumerable<string> paths)
+    public static async Task<List<EntityFileSystem>> GetByIdsAsync(Priravio.Data.ISession session, IEnumerable<string> paths)
     {
         return await session.Query<EntityFileSystem>()
             .Where(x => paths.Contains(x.Id))
             .ToListAsync();
     }
 
-    public static async Task<IList<EntityFileSystem>> GetByPathsAsync<T>(gh_eval_bkg session, IEnumerable<T> paths) where T : IFileObject
+    public static async Task<IList<EntityFileSystem>> GetByPathsAsync<T>(Priravio.Data.ISession session, IEnumerable<T> paths) where T : IFileObject
     {
         return await GetByPathsAsync(session, paths.Select(p => p.Path));
     }
 
-    public static async Task<IList<EntityFileSystem>> GetByPathsAsync(gh_eval_bkg session, IEnumerable<string> paths)
+    public static async Task<IList<EntityFileSystem>> GetByPathsAsync(Priravio.Data.ISession session, IEnumerable<string> paths)
     {
         var query = session.CreateQuery("FROM " + typeof(EntityFileSystem).FullName + " where Path IN (:paths)");
         using (var pathList = paths.ToPooledList())
@@ -64,13 +64,13 @@ internal class FileEntryQueries
         }
     }
 
-    public static async Task<int> CountInDirectoryAsync(string directory, gh_eval_bkg session)
+    public static async Task<int> CountInDirectoryAsync(string directory, Priravio.Data.ISession session)
     {
         return await QueryInDirectory(directory, session, null).CountAsync().ConfigureAwait(false);
     }
 
     public static async Task<(IQueryable<EntityFileSystem> query, int count)> QueryWithCountAsync(string directory,
-        gh_eval_bkg session, ISqlDialect helper, Expression<Func<EntityFileSystem, bool>> filter = null)
+        Priravio.Data.ISession session, ISqlDialect helper, Expression<Func<EntityFileSystem, bool>> filter = null)
     {
         var query = QueryInDirectory(directory, session, helper, filter);
         int count = await query.CountAsync().ConfigureAwait(false);
@@ -79,7 +79,7 @@ internal class FileEntryQueries
 
 
     public static IQueryable<EntityFileSystem> QueryInDirectory(string directory,
-        gh_eval_bkg session, ISqlDialect helper, Expression<Func<EntityFileSystem, bool>> filter = null)
+        Priravio.Data.ISession session, ISqlDialect helper, Expression<Func<EntityFileSystem, bool>> filter = null)
     {
         var query = session.Query<EntityFileSystem>();
 
@@ -92,19 +92,19 @@ internal class FileEntryQueries
         return query.Where(x => x.Directory.StartsWith(directoryLike));
     }
 
-    public static IQueryable<EntityFileSystem> QueryWithoutDirectory(gh_eval_bkg session)
+    public static IQueryable<EntityFileSystem> QueryWithoutDirectory(Priravio.Data.ISession session)
     {
         return session.Query<EntityFileSystem>().Where(x => x.Directory == null);
     }
 
     public static IQueryable<EntityFileSystem> QueryDirectChildren(string directory,
-        gh_eval_bkg session)
+        Priravio.Data.ISession session)
     {
         return session.Query<EntityFileSystem>().Where(x => x.Directory == directory);
     }
 
     public async ValueTask<int> CountDescendantsAsync(string directory,
-        gh_eval_bkg session)
+        Priravio.Data.ISession session)
     {
         try
         {
@@ -131,7 +131,7 @@ internal class FileEntryQueries
     }
 
     public async ValueTask<int> CountFromAsync(FileSystemSource entry, string lastFileId,
-        gh_eval_bkg session)
+        Priravio.Data.ISession session)
     {
         try
         {
@@ -145,7 +145,7 @@ internal class FileEntryQueries
         }
     }
 
-    public Task<IList<EntityFileSystem>> ListPageAsync(in FileSystemSource entry, in string lastFileId, in gh_eval_bkg session,
+    public Task<IList<EntityFileSystem>> ListPageAsync(in FileSystemSource entry, in string lastFileId, in Priravio.Data.ISession session,
         in int pageSize)
     {
         return CreatePageQuery(entry, lastFileId,
@@ -156,13 +156,13 @@ internal class FileEntryQueries
     }
 
     private NHibernate.IQuery CreatePageQuery(FileSystemSource entry, string lastFileId,
-        gh_eval_bkg session)
+        Priravio.Data.ISession session)
     {
         return CreateQuery(entry.Directory, lastFileId, session, selectClause: null, paggingClause: false);
     }
 
     private NHibernate.IQuery CreateQuery(string directory, string lastFileId,
-        gh_eval_bkg session, string selectClause, bool paggingClause)
+        Priravio.Data.ISession session, string selectClause, bool paggingClause)
     {
         var hql =
             $"from {typeof(EntityFileSystem).FullName} a where (a.Path = :directory or a.Directory like :directoryLike) ";

@@ -7,7 +7,7 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 	[MarkerAttribute]
 	internal class CustomQuery
 	{
-		public gh_eval_aca Pagination
+		public Priravio.Collections.Pagination.Pagination Pagination
 		{
 			get
 			{
@@ -36,7 +36,7 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 		}
 
 		[SetsRequiredMembers]
-		public CustomQuery(CustomSearchCondition custom, gh_eval_aca pagination = null)
+		public CustomQuery(CustomSearchCondition custom, Priravio.Collections.Pagination.Pagination pagination = null)
 		{
 			Custom = custom;
 			Pagination = pagination;
@@ -62,7 +62,7 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 			return Custom.GetTimeRange();
 		}
 
-		private gh_eval_aca pagination;
+		private Priravio.Collections.Pagination.Pagination pagination;
 
 		private CustomSearchCondition custom;
 	}

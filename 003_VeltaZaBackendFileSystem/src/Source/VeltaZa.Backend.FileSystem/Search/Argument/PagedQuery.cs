@@ -8,7 +8,7 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 	[MarkerAttribute]
 	internal class PagedQuery : BoolSearchCondition
 	{
-		public gh_eval_aca Pagination
+		public Priravio.Collections.Pagination.Pagination Pagination
 		{
 			get
 			{
@@ -25,19 +25,19 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 		}
 
 		[SetsRequiredMembers]
-		public PagedQuery(BoolSearchCondition query, gh_eval_aca pagination = null) : base(query)
+		public PagedQuery(BoolSearchCondition query, Priravio.Collections.Pagination.Pagination pagination = null) : base(query)
 		{
 			Pagination = pagination;
 		}
 
 		[SetsRequiredMembers]
-		public PagedQuery(FileSearchCriteria query, gh_eval_aca pagination = null) : base(query)
+		public PagedQuery(FileSearchCriteria query, Priravio.Collections.Pagination.Pagination pagination = null) : base(query)
 		{
 			Pagination = pagination;
 		}
 
 		[SetsRequiredMembers]
-		public PagedQuery(SearchTextGroup query, gh_eval_aca pagination = null) : base(query)
+		public PagedQuery(SearchTextGroup query, Priravio.Collections.Pagination.Pagination pagination = null) : base(query)
 		{
 			Pagination = pagination;
 		}
@@ -47,11 +47,11 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 			return new PagedQuery((BoolSearchCondition)query.Custom, query.Pagination);
 		}
 
-		public static PagedQuery Create(SearchTimeRange timeRange, string query, KeywordMatchOptions mode = default, gh_eval_aca pagination = null)
+		public static PagedQuery Create(SearchTimeRange timeRange, string query, KeywordMatchOptions mode = default, Priravio.Collections.Pagination.Pagination pagination = null)
 		{
 			return new PagedQuery(SearchTextGroups.CreateGroup(timeRange, query, mode), pagination);
 		}
 
-		private gh_eval_aca pagination;
+		private Priravio.Collections.Pagination.Pagination pagination;
 	}
 }

@@ -7,7 +7,7 @@ namespace VeltaZa.Backend.Search.Engine2;
 /// </summary>
 internal class PaginationState
 {
-    public gh_eval_aca Pagination { get; set; }
+    public Priravio.Collections.Pagination.Pagination Pagination { get; set; }
 
     public Dictionary<string, PaginationSourceState> States { get; set; }
 }

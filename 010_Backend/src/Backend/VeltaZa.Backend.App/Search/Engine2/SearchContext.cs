@@ -8,13 +8,13 @@ namespace VeltaZa.Backend.Search.Engine2;
 
 internal class SearchContext
 {
-	public gh_eval_brq Request { get; set; }
+	public VeltaZa.Backend.Search.Contracts.Models.SearchRequest Request { get; set; }
 
 	public Func<PagedQuery, Task<IPagedResult<FileSearchResultEntry>>> SearchSource { get; set; }
 
 	public Func<PagedQuery, Lucene.Net.Search.Query, Task<IPagedResult<FileSearchResultEntry>>> SearchSourceWithQuery { get; set; }
 
-	public Func<gh_eval_brq, Task<IPagedResult<FileSearchResultEntry>>> SearchRequest { get; set; }
+	public Func<VeltaZa.Backend.Search.Contracts.Models.SearchRequest, Task<IPagedResult<FileSearchResultEntry>>> SearchRequest { get; set; }
 
 	public Func<SearchTreeNode, SearchPageRequest, Task<SearchQueryResult>> SearchQuery { get; set; }
 
@@ -29,9 +29,9 @@ internal class SearchContext
 		return Math.Max(200, Pagination.SkipCount + Pagination.TakeCount + 200);
 	}
 
-	public gh_eval_brq CreateRequest(SearchTreeNode query, SearchPageRequest pagination = null)
+	public VeltaZa.Backend.Search.Contracts.Models.SearchRequest CreateRequest(SearchTreeNode query, SearchPageRequest pagination = null)
 	{
-		return new gh_eval_brq
+		return new VeltaZa.Backend.Search.Contracts.Models.SearchRequest
 		{
 			Id = Request.Id,
 			Query = query,

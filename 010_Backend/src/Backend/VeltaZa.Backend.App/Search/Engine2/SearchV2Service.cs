@@ -46,7 +46,7 @@ internal class SearchV2Service
     {
         var skip = Math.Max(0, query.Pagination?.SkipCount ?? 0);
         var take = query.Pagination?.TakeCount > 0 ? query.Pagination.TakeCount : DefaultTakeCount;
-        var pagination = new gh_eval_aca(skip, take);
+        var pagination = new Priravio.Collections.Pagination.Pagination(skip, take);
 
         var items = query.QueryTextGroup?.Items?
             .Where(item => !string.IsNullOrWhiteSpace(item?.Text))

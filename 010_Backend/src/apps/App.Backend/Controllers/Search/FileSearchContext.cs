@@ -31,9 +31,9 @@ internal class FileSearchContext : ISearchPagingContext
     }
 
     /// <summary>The page the query asks (the first 20 when it asks none).</summary>
-    public gh_eval_aca GetPagination()
+    public Priravio.Collections.Pagination.Pagination GetPagination()
     {
         var pagination = Query.Pagination;
-        return new gh_eval_aca(pagination?.SkipCount ?? 0, pagination?.TakeCount > 0 ? pagination.TakeCount : DefaultTakeCount);
+        return new Priravio.Collections.Pagination.Pagination(pagination?.SkipCount ?? 0, pagination?.TakeCount > 0 ? pagination.TakeCount : DefaultTakeCount);
     }
 }

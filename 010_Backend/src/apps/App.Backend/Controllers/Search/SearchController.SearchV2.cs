@@ -77,7 +77,7 @@ internal partial class SearchController
         }
 
         var items = page.Items.Select(item => new SearchTreeResultItem { Id = item.Id, Name = item.Name, FullPath = item.Path, Score = item.Score }).ToArray();
-        return Ok(new PaginatedResult<SearchTreeResultItem>(new gh_eval_aca(page.Pagination, page.Pagination.Total), items));
+        return Ok(new PaginatedResult<SearchTreeResultItem>(new Pagination(page.Pagination, page.Pagination.Total), items));
     }
 
     /// <summary>
@@ -97,7 +97,7 @@ internal partial class SearchController
             return null;
         }
 
-        var query = PagedQuery.Create(SearchTimeRange.Empty, text, default, new gh_eval_aca(pagination.SkipCount, pagination.TakeCount));
+        var query = PagedQuery.Create(SearchTimeRange.Empty, text, default, new Pagination(pagination.SkipCount, pagination.TakeCount));
         query.AllowExtensions = input.AllowExtensions;
         query.SearchEngineSources = input.SearchEngineSources?
             .Select(name => Enum.TryParse<SearchEngineSource>(name, true, out var source) ? source : (SearchEngineSource?)null)
@@ -152,7 +152,7 @@ internal partial class SearchController
                     return FindIndexedFiles(tagged.Hits.Keys);
                 }
 
-                var page = await searcher.SearchV2Async(PagedQuery.Create(SearchTimeRange.Empty, node.Keyword.Text.Trim(), node.Keyword.SearchMode, new gh_eval_aca(0, 1000)));
+                var page = await searcher.SearchV2Async(PagedQuery.Create(SearchTimeRange.Empty, node.Keyword.Text.Trim(), node.Keyword.SearchMode, new Pagination(0, 1000)));
                 return page.Items.GroupBy(item => item.Path).ToDictionary(group => group.Key, group => group.First().Id);
         }
 
@@ -262,7 +262,7 @@ internal partial class SearchController
         if (similar.Count > 0)
         {
             var nearest = similar.Select(span => new FileSearchResultEntry(ReadFile(span.Element.Path, span.Element.KnowledgeId), null, SemanticTagging.GetSourceName(), (float)span.Score)).ToArray();
-            return Ok(new SearchTopicResultDto(new PaginatedResult<FileSearchResultEntry>(new gh_eval_aca(new gh_eval_aca(0, take), nearest.Length), nearest))
+            return Ok(new SearchTopicResultDto(new PaginatedResult<FileSearchResultEntry>(new Pagination(new Pagination(0, take), nearest.Length), nearest))
             {
                 FieldWords = new Dictionary<string, string[]>()
             });
@@ -275,13 +275,13 @@ internal partial class SearchController
             return BadRequest("无法从抽取文件内容");
         }
 
-        var page = await _similarSearch.FindAsync(PagedQuery.Create(SearchTimeRange.Empty, keywordQuery.ToQueryText(), default, new gh_eval_aca(0, take + 1)));
+        var page = await _similarSearch.FindAsync(PagedQuery.Create(SearchTimeRange.Empty, keywordQuery.ToQueryText(), default, new Pagination(0, take + 1)));
         var items = page.Items
             .Where(item => item.Path != null && !string.Equals(Path.GetFullPath(item.Path), info.FullName, StringComparison.Ordinal))
             .Take(take)
             .ToArray();
         var total = Math.Max(items.Length, page.Pagination.Total - (page.Items.Count > items.Length ? 1 : 0));
-        return Ok(new SearchTopicResultDto(new PaginatedResult<FileSearchResultEntry>(new gh_eval_aca(new gh_eval_aca(0, take), total), items))
+        return Ok(new SearchTopicResultDto(new PaginatedResult<FileSearchResultEntry>(new Pagination(new Pagination(0, take), total), items))
         {
             FieldWords = new Dictionary<string, string[]> { ["Content"] = keywordQuery.Terms.Select(term => term.Word).ToArray() }
         });

@@ -9,7 +9,7 @@ using VeltaZa.Backend.asset.lucene_n;
 /// </summary>
 internal class SearchQueryResolver
 {
-    public gh_eval_lk Resolve(SearchQueryDefinition request)
+    public SearchRequest Resolve(SearchQueryDefinition request)
     {
         var context = request.GetSearchContext();
         var query = new BooleanQuery();
@@ -18,6 +18,6 @@ internal class SearchQueryResolver
             query.Add(LocalSearchService.BuildQuery(LocalSearchService.Parse(item.Text, null)), Occur.MUST);
         }
 
-        return new gh_eval_lk(query.Clauses.Count == 0 ? new MatchAllDocsQuery() : query, context.GetPagination());
+        return new SearchRequest(query.Clauses.Count == 0 ? new MatchAllDocsQuery() : query, context.GetPagination());
     }
 }

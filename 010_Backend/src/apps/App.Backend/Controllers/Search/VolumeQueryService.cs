@@ -23,7 +23,7 @@ internal class VolumeQueryService
 		_volumes = volumes;
 	}
 
-	public VolumeNameSearchRequest BuildQuery(string query, gh_eval_aca pagination, KeywordMatchOptions mode, SearchTimeRange timeRange, SearchDirectoryFilters filters, FileQueryOptions options)
+	public VolumeNameSearchRequest BuildQuery(string query, Priravio.Collections.Pagination.Pagination pagination, KeywordMatchOptions mode, SearchTimeRange timeRange, SearchDirectoryFilters filters, FileQueryOptions options)
 	{
 		return new VolumeNameSearchRequest(query, pagination) { DirectoryFilters = filters };
 	}

@@ -5,20 +5,20 @@ using VeltaZa.FileSystem.Searching;
 namespace VeltaZa.Backend;
 
 [System.Diagnostics.DebuggerDisplay("Query = {GetQueryText()}, Fields = {QueryAggregated.GetFieldNames()}")]
-internal class SearchQuery(gh_eval_j0 qlAst, IPagination pagingOptions, SearchEngineSource sortOptions, ResultPrefer qualityMode = ResultPrefer.Precision)
+internal class SearchQuery(VeltaZa.Common.QueryLanguage.ParsedQuery qlAst, IPagination pagingOptions, SearchEngineSource sortOptions, ResultPrefer qualityMode = ResultPrefer.Precision)
 {
-    private gh_eval_j0 queryAggregated = qlAst;
+    private VeltaZa.Common.QueryLanguage.ParsedQuery queryAggregated = qlAst;
     private SearchEngineSource sorting = sortOptions;
     private readonly ResultPrefer quality = qualityMode;
     private bool isPrepared;
     private IPagination pagination = pagingOptions;
     private SearchPagingState context;
     private Stopwatch stopwatch = new Stopwatch();
-    private gh_eval_ix result;
+    private global::SortField result;
     private int hitCount;
     private bool isExecuted;
 
-    public gh_eval_j0 QueryAggregated
+    public VeltaZa.Common.QueryLanguage.ParsedQuery QueryAggregated
     {
         get => queryAggregated;
         set => queryAggregated = value;
@@ -56,7 +56,7 @@ internal class SearchQuery(gh_eval_j0 qlAst, IPagination pagingOptions, SearchEn
         set => stopwatch = value;
     }
 
-    public gh_eval_ix Result
+    public global::SortField Result
     {
         get => result;
         set => result = value;

@@ -38,7 +38,7 @@ internal class BoxService : gh_eval_aam
         FileSearchContext searchContext = context.GetSearchContext();
         searchContext.GetStopwatch().Start();
         SearchQueryDefinition request = await _searchContextProvider.CreateSearchRequestAsync(searchContext);
-        gh_eval_lk query = _queryBuilder.Resolve(request);
+        SearchRequest query = _queryBuilder.Resolve(request);
         Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result = await SearchAsync(request, query, filter);
         if (result == null)
         {
@@ -48,7 +48,7 @@ internal class BoxService : gh_eval_aam
         return await _resultMapper.ComposeAsync(new SearchResultPage<FileSearchResult>(request, (IPagedResult<FileSearchResult>)result, total), searchContext, null, false);
     }
 
-    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchAsync(SearchQueryDefinition request, gh_eval_lk query, Lucene.Net.Search.Query filter)
+    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchAsync(SearchQueryDefinition request, SearchRequest query, Lucene.Net.Search.Query filter)
     {
         FileSearchContext searchContext = request.GetSearchContext();
         bool lexicalEnabled = BoxService.IsLexicalEnabled(searchContext);
@@ -81,7 +81,7 @@ internal class BoxService : gh_eval_aam
         return QueryClauseExtensions.Includes(searchContext.GetSearchEngines(), SearchEngineSource.Lexical);
     }
 
-    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchLexicalAsync(gh_eval_lk query, Lucene.Net.Search.Query filter)
+    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchLexicalAsync(SearchRequest query, Lucene.Net.Search.Query filter)
     {
         if (filter != null)
         {
@@ -96,7 +96,7 @@ internal class BoxService : gh_eval_aam
         }
     }
 
-    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchHybridAsync(SearchQueryDefinition request, gh_eval_lk query)
+    private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchHybridAsync(SearchQueryDefinition request, SearchRequest query)
     {
         System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> lexicalTask = SearchLexicalAsync(query, null);
         System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> semanticTask = _semanticSearcher.SearchAsync(request);
@@ -146,7 +146,7 @@ internal class BoxService : gh_eval_aam
             .Take(((Priravio.Collections.Pagination.IHasTakeCount)pagination).TakeCount)
             .ToArray();
         int total = results.Max((Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result) => result.Pagination?.Total ?? 0);
-        return new Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>(new gh_eval_acc(pagination, total), items);
+        return new Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>(new Pagination(pagination, total), items);
     }
 
     private static string GetItemKey(FileSearchResult item)

@@ -2,19 +2,19 @@ using System;
 
 class CompiledQuery : IDisposable
 {
-    private readonly gh_eval_agr _query;
+    private readonly VeltaZa.QueryLanguage.ParsedQuery _query;
 
 
     private readonly QueryMatcher _matcher;
 
-    public CompiledQuery(gh_eval_agr query, QueryMatcher matcher)
+    public CompiledQuery(VeltaZa.QueryLanguage.ParsedQuery query, QueryMatcher matcher)
     {
         _query = query;
         _matcher = matcher;
     }
 
 
-    public gh_eval_agr Query
+    public VeltaZa.QueryLanguage.ParsedQuery Query
     {
         get { return _query; }
     }

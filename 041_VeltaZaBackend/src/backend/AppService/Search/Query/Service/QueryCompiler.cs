@@ -21,7 +21,7 @@ class QueryCompiler
     {
         try
         {
-            var query = new gh_eval_agr(queryText);
+            var query = new ParsedQuery(queryText);
             var matcher = await BuildMatcherAsync(query);
             return new CompiledQuery(query, matcher);
 
@@ -45,12 +45,12 @@ class QueryCompiler
 
     }
 
-    public Task<QueryMatcher> BuildMatcherAsync(gh_eval_agr query)
+    public Task<QueryMatcher> BuildMatcherAsync(ParsedQuery query)
     {
         return BuildMatcherAsync(query, _context);
     }
 
-    public async Task<QueryMatcher> BuildMatcherAsync(gh_eval_agr query, QueryCompileOptions context)
+    public async Task<QueryMatcher> BuildMatcherAsync(ParsedQuery query, QueryCompileOptions context)
     {
         if (query == null || !query.IsValid)
             throw new ArgumentException("query not valid", nameof(query));

@@ -7,14 +7,14 @@ namespace Priravio.Core.Base.Internal.Eval
 {
   internal class ShellRunner
   {
-    public static async Task<gh_eval_zt> RunBatchAsync(ScriptBatch batch, TimeSpan timeout = default (TimeSpan))
+    public static async Task<Priravio.Core.Private.ProcessResult> RunBatchAsync(ScriptBatch batch, TimeSpan timeout = default (TimeSpan))
     {
       string workingDirectory = batch.WorkingDirectory;
       string separator = " >> " + batch.LogFile + ";";
       return await ShellRunner.RunBashAsync(workingDirectory, string.Join(separator, batch.Commands) + separator, timeout);
     }
 
-    public static async Task<gh_eval_zt> RunCmdAsync(string workingDirectory, string command, TimeSpan timeout)
+    public static async Task<Priravio.Core.Private.ProcessResult> RunCmdAsync(string workingDirectory, string command, TimeSpan timeout)
     {
       return await ProcessHelper.RunAsync(ShellRunner.CreateCmdStartInfo(workingDirectory, command), timeout);
     }
@@ -24,7 +24,7 @@ namespace Priravio.Core.Base.Internal.Eval
       return ProcessHelper.CreateStartInfo(workingDirectory, "cmd.exe", "/c \"" + command + "\"");
     }
 
-    public static async Task<gh_eval_zt> RunBashAsync(
+    public static async Task<Priravio.Core.Private.ProcessResult> RunBashAsync(
       string workingDirectory,
       string command,
       TimeSpan timeout)
@@ -33,7 +33,7 @@ namespace Priravio.Core.Base.Internal.Eval
       return await ProcessHelper.RunAsync(startInfo, timeout);
     }
 
-    public static async Task<gh_eval_zt> RunAsync(
+    public static async Task<Priravio.Core.Private.ProcessResult> RunAsync(
       string workingDirectory,
       string fileName,
       string arguments)
