@@ -13,7 +13,7 @@ using VeltaZa.Backend.Search.Contracts.Models;
         /// <summary>
         /// 异步执行远程多模态搜索，并返回远程 API 的搜索结果。
         /// </summary>
-        private async Task<eval_e> SearchRemoteAsync(
+        private async Task<RemoteSearchResult> SearchRemoteAsync(
             SearchTimeRange context,
             string searchText,
             Priravio.Collections.Pagination.Pagination scope,
@@ -47,20 +47,20 @@ using VeltaZa.Backend.Search.Contracts.Models;
                 return null;
             }
 
-            return JsonSerializer.Deserialize<eval_e>(content, jsonOptions);
+            return JsonSerializer.Deserialize<RemoteSearchResult>(content, jsonOptions);
         }
 
         /// <summary>
         /// 反复执行远程搜索，直到结果满足条件或达到最大次数。
         /// </summary>
-        private async Task<eval_e> PollRemoteAsync(
+        private async Task<RemoteSearchResult> PollRemoteAsync(
             SearchTimeRange context,
             string searchText,
             Priravio.Collections.Pagination.Pagination scope,
             SearchPagingState paginationState,
-            Func<eval_e, bool> isDone)
+            Func<RemoteSearchResult, bool> isDone)
         {
-            eval_e result = null;
+            RemoteSearchResult result = null;
             for (var attempt = 0; attempt < 60; attempt++)
             {
                 result = await SearchRemoteAsync(context, searchText, scope, paginationState);

@@ -4,7 +4,7 @@ using VeltaZa.Backend.FileSystem.Domain.Model.Destination;
 
 internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 {
-    private async Task RemoveAddedSourcesAsync(z context, SelfTestScenarioContext reporter)
+    private async Task RemoveAddedSourcesAsync(ScenarioWorkspace context, SelfTestScenarioContext reporter)
     {
         foreach (var source in context.GetAddedSources().ToArray())
         {
@@ -28,15 +28,15 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 
     private async Task RunSourceScenarioAsync(string scenarioKey, SelfTestScenarioContext reporter)
     {
-        var scenarioScope = new eval_h
+        var scenarioScope = new ScenarioRun
         {
             ScenarioKey = scenarioKey,
             Suite = this,
             Reporter = reporter
         };
-        var runScope = new eval_i { Run = scenarioScope };
+        var runScope = new ScenarioSources { Run = scenarioScope };
         runScope.Scenario = scenarios.Single(scenarioScope.IsScenario);
-        runScope.Workspace = z.Create(scenarioScope.Reporter.GetRootDirectory(), runScope.Scenario);
+        runScope.Workspace = ScenarioWorkspace.Create(scenarioScope.Reporter.GetRootDirectory(), runScope.Scenario);
         runScope.Workspace.CreateSources();
         try
         {

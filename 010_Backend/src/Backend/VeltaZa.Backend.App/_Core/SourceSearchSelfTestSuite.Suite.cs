@@ -26,25 +26,25 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 
     private static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions(JsonSerializerDefaults.Web);
 
-    private static readonly IReadOnlyList<x> scenarios =
+    private static readonly IReadOnlyList<ScenarioDefinition> scenarios =
     [
-        new x
+        new ScenarioDefinition
         {
             Key = "source-search",
             Name = "Source and search",
             Description = "Adds a source folder, finds its words with SearchV2 and removes the source.",
             SourceCount = 1,
-            Kind = eval_a.a,
+            Kind = SourceKind.Plain,
             SourceDelay = TimeSpan.Zero,
             RankingWord = "rankingtoken",
         },
-        new x
+        new ScenarioDefinition
         {
             Key = "source-search-multi",
             Name = "Several sources and search",
             Description = "Adds three source folders (with files of an excluded kind), finds each one's words with SearchV2 and removes them.",
             SourceCount = 3,
-            Kind = eval_a.eval_b,
+            Kind = SourceKind.WithExcludedFile,
             SourceDelay = TimeSpan.FromSeconds(1),
             RankingWord = "rankingtoken",
             IsExtended = true,
@@ -108,15 +108,15 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     }
 
     /// <summary>How a scenario's sources are written.</summary>
-    private enum eval_a
+    private enum SourceKind
     {
-        a = 0,
+        Plain = 0,
         /// <summary>Each source also holds a file of a kind the index leaves out.</summary>
-        eval_b = 1,
+        WithExcludedFile = 1,
     }
 
     /// <summary>A scenario: its key, name, description, number of sources, kind, pause between sources, ranking word.</summary>
-    private sealed class x
+    private sealed class ScenarioDefinition
     {
         public required string Key { get; init; }
 
@@ -126,7 +126,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 
         public required int SourceCount { get; init; }
 
-        public eval_a Kind { get; init; }
+        public SourceKind Kind { get; init; }
 
         public TimeSpan SourceDelay { get; init; }
 
@@ -136,7 +136,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     }
 
     /// <summary>A source folder written for a scenario and the words of its files.</summary>
-    private sealed partial class y
+    private sealed partial class SourceFolder
     {
         private string rankingFile;
 
@@ -166,7 +166,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     }
 
     /// <summary>A scenario's run: its key, the suite and the reporter.</summary>
-    private sealed class eval_h
+    private sealed class ScenarioRun
     {
         public string ScenarioKey;
 
@@ -174,7 +174,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 
         public SelfTestScenarioContext Reporter;
 
-        public bool IsScenario(x scenario)
+        public bool IsScenario(ScenarioDefinition scenario)
         {
             return scenario.Key == ScenarioKey;
         }
@@ -193,13 +193,13 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     }
 
     /// <summary>A scenario's sources and what their searches find.</summary>
-    private sealed class eval_i
+    private sealed class ScenarioSources
     {
-        public eval_h Run;
+        public ScenarioRun Run;
 
-        public x Scenario;
+        public ScenarioDefinition Scenario;
 
-        public z Workspace;
+        public ScenarioWorkspace Workspace;
 
         public async Task VerifySearchesAsync()
         {
@@ -216,7 +216,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 
     private sealed class eval_j
     {
-        public eval_i Sources;
+        public ScenarioSources Sources;
 
         public int AddedCount;
     }
@@ -226,7 +226,7 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
     {
         public eval_j Step;
 
-        public y Source;
+        public SourceFolder Source;
 
         public async Task AddSourceAsync()
         {

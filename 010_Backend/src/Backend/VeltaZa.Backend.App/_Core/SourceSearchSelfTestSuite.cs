@@ -7,7 +7,7 @@ using VeltaZa.Backend.FileSystem;
 internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
 {
 
- private sealed partial class y
+ private sealed partial class SourceFolder
 {
 
   public required string RankingFile
@@ -63,12 +63,12 @@ internal partial class SourceSearchSelfTestSuite : ISelfTestScenarioSuite
   }
 }
 
-private  sealed class z
+private  sealed class ScenarioWorkspace
 {
 
   private string rootPath;
-  private SourceSearchSelfTestSuite.x scenario;
-  private readonly System.Collections.Generic.List<SourceSearchSelfTestSuite.y> sources = new System.Collections.Generic.List<SourceSearchSelfTestSuite.y>();
+  private SourceSearchSelfTestSuite.ScenarioDefinition scenario;
+  private readonly System.Collections.Generic.List<SourceSearchSelfTestSuite.SourceFolder> sources = new System.Collections.Generic.List<SourceSearchSelfTestSuite.SourceFolder>();
   private readonly System.Collections.Generic.List<FileSystemSource> results = new System.Collections.Generic.List<FileSystemSource>();
 
   public void CreateSources()
@@ -99,7 +99,7 @@ private  sealed class z
     }
   }
 
-  private SourceSearchSelfTestSuite.y CreateSource(int index)
+  private SourceSearchSelfTestSuite.SourceFolder CreateSource(int index)
   {
     string sourceKey = $"source{index + 1}";
     string pathSegment = SourceSearchSelfTestSuite.CreateSourceWord(sourceKey, "path", this.GetScenario().Key);
@@ -120,13 +120,13 @@ private  sealed class z
     int rankingCount = System.Math.Max(1, this.GetScenario().SourceCount - index) * 5;
     System.IO.File.WriteAllText(rankingFile, string.Join(" ", System.Linq.Enumerable.Repeat(this.GetScenario().RankingWord, rankingCount)), System.Text.Encoding.UTF8);
     string excludedFile = null;
-    if (this.GetScenario().Kind == SourceSearchSelfTestSuite.eval_a.eval_b)
+    if (this.GetScenario().Kind == SourceSearchSelfTestSuite.SourceKind.WithExcludedFile)
     {
       excludedFile = System.IO.Path.Combine(rootDirectory, "excluded_" + pathSegment + ".log");
       System.IO.File.WriteAllText(excludedFile, string.Join(System.Environment.NewLine, "workflow excluded file for " + this.GetScenario().Key, "token " + excluded), System.Text.Encoding.UTF8);
     }
 
-    return new SourceSearchSelfTestSuite.y
+    return new SourceSearchSelfTestSuite.SourceFolder
     {
 
       Key = sourceKey,
@@ -167,17 +167,17 @@ private  sealed class z
      {this.rootPath = A_0;}
   }
 
-  public SourceSearchSelfTestSuite.x GetScenario()
+  public SourceSearchSelfTestSuite.ScenarioDefinition GetScenario()
   {
     return this.scenario;
   }
 
-  public void SetScenario(SourceSearchSelfTestSuite.x A_0)
+  public void SetScenario(SourceSearchSelfTestSuite.ScenarioDefinition A_0)
   {
      {this.scenario = A_0;}
   }
 
-  public System.Collections.Generic.List<SourceSearchSelfTestSuite.y> GetSources()
+  public System.Collections.Generic.List<SourceSearchSelfTestSuite.SourceFolder> GetSources()
   {
     return this.sources;
   }
@@ -187,28 +187,28 @@ private  sealed class z
     return this.results;
   }
 
-  public static SourceSearchSelfTestSuite.z Create(string A_0, SourceSearchSelfTestSuite.x A_1)
+  public static SourceSearchSelfTestSuite.ScenarioWorkspace Create(string A_0, SourceSearchSelfTestSuite.ScenarioDefinition A_1)
   {
-    SourceSearchSelfTestSuite.z result = new SourceSearchSelfTestSuite.z();
+    SourceSearchSelfTestSuite.ScenarioWorkspace result = new SourceSearchSelfTestSuite.ScenarioWorkspace();
     result.SetRootPath(A_0);
     result.SetScenario(A_1);
     return result;
   }
 }
 
-private  sealed class eval_e
+private  sealed class RemoteSearchResult
 {
 
-  private System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> entries = new System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f>();
+  private System.Collections.Generic.List<SourceSearchSelfTestSuite.RemoteSearchEntry> entries = new System.Collections.Generic.List<SourceSearchSelfTestSuite.RemoteSearchEntry>();
   private System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement> properties = new System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement>();
   private Priravio.Collections.Pagination.Pagination context;
 
-  public System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> GetEntries()
+  public System.Collections.Generic.List<SourceSearchSelfTestSuite.RemoteSearchEntry> GetEntries()
   {
     return this.entries;
   }
 
-  public void SetEntries(System.Collections.Generic.List<SourceSearchSelfTestSuite.eval_f> A_0)
+  public void SetEntries(System.Collections.Generic.List<SourceSearchSelfTestSuite.RemoteSearchEntry> A_0)
   {
      {this.entries = A_0;}
   }
@@ -234,7 +234,7 @@ private  sealed class eval_e
   }
 }
 
-private  sealed class eval_f
+private  sealed class RemoteSearchEntry
 {
 
   private string text;
@@ -259,8 +259,8 @@ private  sealed class eval_f
   {
     
   public static readonly SourceSearchSelfTestSuite.aa Instance;
-  public static System.Func<SourceSearchSelfTestSuite.y, int> RankingCountSelector;
-  public static System.Func<SourceSearchSelfTestSuite.y, string> RankingFileSelector;
+  public static System.Func<SourceSearchSelfTestSuite.SourceFolder, int> RankingCountSelector;
+  public static System.Func<SourceSearchSelfTestSuite.SourceFolder, string> RankingFileSelector;
   public static System.Func<FileItem, bool> gx;
 
    static aa()
@@ -268,12 +268,12 @@ private  sealed class eval_f
     SourceSearchSelfTestSuite.aa.Instance = new SourceSearchSelfTestSuite.aa();
   }
 
- internal int GetRankingCount(SourceSearchSelfTestSuite.y A_0)
+ internal int GetRankingCount(SourceSearchSelfTestSuite.SourceFolder A_0)
   {
     return A_0.RankingCount;
   }
 
- internal string GetRankingFile(SourceSearchSelfTestSuite.y A_0)
+ internal string GetRankingFile(SourceSearchSelfTestSuite.SourceFolder A_0)
   {
     return A_0.RankingFile;
   }
