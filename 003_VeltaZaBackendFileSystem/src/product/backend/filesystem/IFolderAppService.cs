@@ -12,8 +12,8 @@ internal interface IFolderAppService
     Task ChangeDirectoryAsync(FolderMoveInput dto);
 
     /// <summary>The source with the children of the folder.</summary>
-    Task<FileSystemSource> GetChildrenSourceAsync(FolderChildrenRequest request);
+    Task<FileSystemSource> eval_nj(FolderChildrenRequest request);
 
     /// <summary>The children of the folder, a page when one is asked for.</summary>
-    Task<SourceTasks> GetChildrenAsync(FolderChildrenRequest request);
+    Task<SourceTasks> eval_b(FolderChildrenRequest request);
 }

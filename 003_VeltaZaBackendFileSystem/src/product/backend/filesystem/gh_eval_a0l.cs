@@ -58,11 +58,11 @@ partial class gh_eval_a0l: ApplicationServiceBase,IFolderAppService
 
    }
 
-   public async Task<FileSystemSource> GetChildrenSourceAsync(FolderChildrenRequest request)
-       => (await GetChildrenAsync(request)).Source;
+   public async Task<FileSystemSource> eval_nj(FolderChildrenRequest request)
+       => (await eval_b(request)).Source;
 
    #region 获取指定虚拟继承路径下子项列表和原信息,分页
-   public async Task<SourceTasks> GetChildrenAsync(FolderChildrenRequest request)
+   public async Task<SourceTasks> eval_b(FolderChildrenRequest request)
    {
       await _indexService.WaitForStartupAsync();
       return await LoadNodesAsync(request);
