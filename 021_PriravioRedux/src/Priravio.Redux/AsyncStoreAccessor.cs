@@ -6,7 +6,7 @@ using Priravio.Redux;
 
 namespace LCU.State.API.Priravio
 {
-	internal class AsyncStoreAccessor<T> : gh_eval_bik<T> where T : class, new()
+	internal class AsyncStoreAccessor<T> : StoreAccessorBase<T> where T : class, new()
 	{
 		protected IAsyncStore<T> Root
 		{

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using Priravio.Redux;
 
-internal class StoreAccessor<TState> : gh_eval_bik<TState> where TState : class, new() {
+internal class StoreAccessor<TState> : StoreAccessorBase<TState> where TState : class, new() {
     private readonly ISyncStore<TState> innerStore;
 
     protected ISyncStore<TState> InnerStore => innerStore;

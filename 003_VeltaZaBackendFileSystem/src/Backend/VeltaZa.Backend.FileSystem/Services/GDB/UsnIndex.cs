@@ -88,8 +88,8 @@ internal partial class UsnIndex : IDisposable
 
          var debouncer = new ReloadDebouncer(TimeSpan.FromSeconds(60));
 
-         ((IActionObservable)_eventBus).eval_ao<gh_eval_a28>(_ => ScheduleReload(debouncer));
-         ((IActionObservable)_eventBus).eval_ao<gh_eval_a29>(_ => ScheduleReload(debouncer));
+         ((IActionObservable)_eventBus).eval_ao<FileSystemIgnoreAddedEvent>(_ => ScheduleReload(debouncer));
+         ((IActionObservable)_eventBus).eval_ao<FileSystemIgnoreRemovedEvent>(_ => ScheduleReload(debouncer));
       }
 
       var entry = GetVolumeState();

@@ -4,9 +4,9 @@ using Priravio.Redux;
 
 namespace LCU.State.API.Priravio
 {
-	internal class gh_eval_bik<T> : IStoreView<T>, IStateReader<T> where T : class, new()
+	internal class StoreAccessorBase<T> : IStoreView<T>, IStateReader<T> where T : class, new()
 	{
-		public gh_eval_bik(IStore<T> source, IDispatcher scope)
+		public StoreAccessorBase(IStore<T> source, IDispatcher scope)
 		{
 			this.source = source;
 			this.scope = scope;

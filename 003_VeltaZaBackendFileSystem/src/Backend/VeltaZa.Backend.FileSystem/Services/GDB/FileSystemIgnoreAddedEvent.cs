@@ -3,6 +3,6 @@ namespace VeltaZa.Backend.FileSystem;
 /// <summary>
 /// An ignore rule was added to the filter store (<c>FileSystemFilterState</c>): the NTFS index of each volume rebuilds after it.
 /// </summary>
-internal class gh_eval_a28
+internal class FileSystemIgnoreAddedEvent
 {
 }
