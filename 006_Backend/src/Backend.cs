@@ -8,7 +8,7 @@ internal class PortChecker {
     
     public static void EnsurePortAvailable(global::System.Net.IPEndPoint endPoint) {
         using (global::System.Net.Sockets.Socket socket = new global::System.Net.Sockets.Socket(endPoint.AddressFamily, global::System.Net.Sockets.SocketType.Stream, global::System.Net.Sockets.ProtocolType.Tcp)) {
-            socket.Bind((global::System.Net.EndPoint)endPoint);
+            socket.Bind(endPoint);
         }
     }
     

@@ -6,7 +6,7 @@ internal class SocketErrorHelper {
     public const string AccessDeniedErrorName = "SocketErrorAccessDenied";
 
     public static bool IsAccessDenied(global::System.Exception exception) {
-        return ExceptionUtil.Has(exception, (global::System.Predicate<global::System.Exception>)((global::System.Exception ex) => ex is global::System.Net.Sockets.SocketException socketException && socketException.ErrorCode == AccessDeniedErrorCode));
+        return ExceptionUtil.Has(exception, (global::System.Exception ex) => ex is global::System.Net.Sockets.SocketException socketException && socketException.ErrorCode == AccessDeniedErrorCode);
     }
 }
 #pragma warning restore 1591

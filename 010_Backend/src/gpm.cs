@@ -60,7 +60,7 @@ internal class SearchResultComposer
         List<FileSearchResultEntry> resultList = await SequenceExtensions.eval_a<FileSearchResultEntry>(results);
         SearchPagingState summary = SearchResultRules.GetPagingState(query.GetValues(), context);
         return ResultSourceNamer.NameSources(
-            (IPagedResult<FileSearchResultEntry>)PaginatedResultFactory.Create<FileSearchResultEntry>(
+            PaginatedResultFactory.Create<FileSearchResultEntry>(
                 resultList,
                 ((ISearchPagingContext)context).GetPagination(),
                 query.GetCount()),
@@ -76,13 +76,13 @@ internal class SearchResultComposer
         FileEntityStore entryStore = scope.ServiceProvider.GetRequiredService<FileEntityStore>();
 
         FileSearchResult[] missing = items
-            .Where(item => FileItemExtensions.b<IFileSystemEntry>(((SearchHit<IFileSystemEntry, FileSearchDocument>)item).Model) == null)
+            .Where(item => FileItemExtensions.b<IFileSystemEntry>(item.Model) == null)
             .ToArray();
         IList<EntityFileSystem> entries = null;
         if (!skipEnrichment && missing.Length > 0)
         {
             entries = await entryStore.GetByPathsAsync(
-                missing.Select(item => ((IPathEntry)((SearchHit<IFileSystemEntry, FileSearchDocument>)item).Model).Path));
+                missing.Select(item => ((IPathEntry)item.Model).Path));
         }
 
         foreach (FileSearchResult item in items)
@@ -90,15 +90,15 @@ internal class SearchResultComposer
             FileSearchResult current = item;
             var hit = (SearchHit<IFileSystemEntry, FileSearchDocument>)item;
             EntityFileSystem match = entries?.FirstOrDefault(entry =>
-                ((Entity)entry).Path == ((IPathEntry)hit.Model).Path);
+                entry.Path == ((IPathEntry)hit.Model).Path);
 
             if (match != null)
             {
-                current = new FileSearchResult((IFileEntry)match, ref hit.Score, hit.Excerpt, hit.GetFile(), ref item.MatchRef);
+                current = new FileSearchResult(match, ref hit.Score, hit.Excerpt, hit.GetFile(), ref item.MatchRef);
             }
 
             yield return await SearchResultRules.CreateEntryAsync(current, options, searchContext, resultFactory, resultHelper,
-                FileItemExtensions.b<IFileSystemEntry>(((SearchHit<IFileSystemEntry, FileSearchDocument>)current).Model) == null | skipEnrichment);
+                FileItemExtensions.b<IFileSystemEntry>(current.Model) == null | skipEnrichment);
         }
     }
 }

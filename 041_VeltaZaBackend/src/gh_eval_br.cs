@@ -112,7 +112,7 @@ internal class DbErrorClassifier
         if (postgresException == null) {
             return false;
         }
-        return ((System.Data.Common.DbException)postgresException).SqlState == UniqueViolationSqlState;
+        return postgresException.SqlState == UniqueViolationSqlState;
     }
 
     private static bool IsTimeoutException(System.Exception exception) {

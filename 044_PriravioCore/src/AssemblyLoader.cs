@@ -115,7 +115,7 @@ internal static class AssemblyLoader
     private static void AddToCache(string key, Assembly assembly)
     {
         s_loadedAssemblies.TryAdd(key, assembly);
-        s_assemblySnapshot = new Dictionary<string, Assembly>((IDictionary<string, Assembly>)s_loadedAssemblies);
+        s_assemblySnapshot = new Dictionary<string, Assembly>(s_loadedAssemblies);
     }
 
     static AssemblyLoader()

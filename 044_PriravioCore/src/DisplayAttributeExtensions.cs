@@ -75,7 +75,7 @@ internal static class DisplayAttributeExtensions
         {
             throw new ArgumentNullException("fieldInfo");
         }
-        return ReflectionExtensions.GetAttribute<DisplayAttribute>((MemberInfo)fieldInfo, true);
+        return ReflectionExtensions.GetAttribute<DisplayAttribute>(fieldInfo, true);
     }
 
     public static DisplayAttribute GetDisplay(this MethodInfo methodInfo)
@@ -84,7 +84,7 @@ internal static class DisplayAttributeExtensions
         {
             throw new ArgumentNullException("methodInfo");
         }
-        return ReflectionExtensions.GetAttribute<DisplayAttribute>((MemberInfo)methodInfo, true);
+        return ReflectionExtensions.GetAttribute<DisplayAttribute>(methodInfo, true);
     }
 
     public static DisplayAttribute GetDisplay(this PropertyInfo propertyInfo)
@@ -93,7 +93,7 @@ internal static class DisplayAttributeExtensions
         {
             throw new ArgumentNullException("propertyInfo");
         }
-        return ReflectionExtensions.GetAttribute<DisplayAttribute>((MemberInfo)propertyInfo, true);
+        return ReflectionExtensions.GetAttribute<DisplayAttribute>(propertyInfo, true);
     }
 
     public static DisplayAttribute GetDisplay<TEnum>(this TEnum value) where TEnum : struct
@@ -146,7 +146,7 @@ internal static class DisplayAttributeExtensions
         {
             throw new ArgumentNullException("type");
         }
-        TypeNameFormatAttribute attribute = ReflectionExtensions.GetAttribute<TypeNameFormatAttribute>((MemberInfo)type, true);
+        TypeNameFormatAttribute attribute = ReflectionExtensions.GetAttribute<TypeNameFormatAttribute>(type, true);
         if (attribute == null)
         {
             return type.Name;

@@ -62,7 +62,7 @@ class TypeInfoCache<T>
             AllProperties,
             Fields,
             Code,
-            (object)default(T)
+            default(T)
         );
 
         if (TypeInfoRegistry.Entries != null)

@@ -27,7 +27,7 @@ internal unsafe class MetaBlockFile : MappedBlockFile
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public MetaBlockHeader* GetHeaderPointer(in long meta_block_addr)
     {
-        return (MetaBlockHeader*)((byte*)BasePointer + meta_block_addr);
+        return (MetaBlockHeader*)(BasePointer + meta_block_addr);
     }
 
     public MetaBlockHeader* eval_c(in long meta_block_addr) => GetHeaderPointer(in meta_block_addr);
@@ -37,7 +37,7 @@ internal unsafe class MetaBlockFile : MappedBlockFile
     {
         int size = (int)HeaderSize;
         MetaBlockHeader rst = new();
-        Buffer.MemoryCopy((byte*)BasePointer + meta_block_addr, &rst, size, size);
+        Buffer.MemoryCopy(BasePointer + meta_block_addr, &rst, size, size);
         return rst;
     }
 
@@ -46,7 +46,7 @@ internal unsafe class MetaBlockFile : MappedBlockFile
     {
         ThrowIfDisposed();
         uint headSize = MetaBlockHeader.HeaderSize;
-        byte* dest = (byte*)BasePointer + headerOffset;
+        byte* dest = BasePointer + headerOffset;
         fixed (MetaBlockHeader* headPtr = &head)
         {
             Buffer.MemoryCopy(headPtr, dest, headSize, headSize);

@@ -19,7 +19,7 @@ internal readonly unsafe struct VolumeIndexNode
     public bool IsEmpty() => a == null;
 
     /// <summary>The node's name.</summary>
-    public System.ReadOnlySpan<char> GetNameSpan() => new System.ReadOnlySpan<char>(b, (int)a->NameLength);
+    public System.ReadOnlySpan<char> GetNameSpan() => new System.ReadOnlySpan<char>(b, a->NameLength);
 
     /// <summary>The node's name as a string.</summary>
     public string GetName() => new string(GetNameSpan());

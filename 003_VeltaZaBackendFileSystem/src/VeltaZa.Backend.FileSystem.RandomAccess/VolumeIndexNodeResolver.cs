@@ -85,7 +85,7 @@ internal partial class VolumeIndexNodeResolver : IDisposable
 
         if (count != 0)
         {
-            return new ListSegment<VolumeIndexNode>((IList<VolumeIndexNode>)buffer, offset, count);
+            return new ListSegment<VolumeIndexNode>(buffer, offset, count);
         }
 
         return null;
@@ -152,7 +152,7 @@ internal partial class VolumeIndexNodeResolver : IDisposable
 
     public unsafe void GetRecord(in uint nodeIndex, out MainBlockRecord* node)
     {
-        node = _storage.Main.GetRecord((long)nodeIndex);
+        node = _storage.Main.GetRecord(nodeIndex);
         ValidateNode(in nodeIndex, in node);
     }
 

@@ -55,7 +55,7 @@ internal readonly struct PathSegmentMatcher
                 if (level <= segmentCount)
                 {
                     var segment = segments[level - 1];
-                    if (!((ReadOnlySpan<char>)parent.GetNameSpan()).SequenceEqual(segment.AsSpan()))
+                    if (!parent.GetNameSpan().SequenceEqual(segment.AsSpan()))
                     {
                         return false;
                     }

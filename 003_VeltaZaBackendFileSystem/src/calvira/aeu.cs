@@ -42,7 +42,7 @@ class FileSystemIdGenerator : IAsyncInitService
 
 	private async ValueTask<string> QueryLastIdAsync(ISession session)
 	{
-		return await ((IQuery)session.CreateSQLQuery(this.BuildLastIdQuery())).UniqueResultAsync<string>(default(CancellationToken));
+		return await session.CreateSQLQuery(this.BuildLastIdQuery()).UniqueResultAsync<string>(default(CancellationToken));
 	}
 
 	public string NextId(FileEntryType kind)

@@ -46,7 +46,7 @@ internal class DisposableValueHolder<T> : IValueHolder<T>, IValueHolder, IDispos
         SetValue((T)value);
     }
 
-    public bool HasError => ((IValueHolder)_inner!).HasError;
+    public bool HasError => _inner!.HasError;
 
-    public Exception Error => ((IValueHolder)_inner!).Error;
+    public Exception Error => _inner!.Error;
 }

@@ -21,7 +21,7 @@ namespace VeltaZa.Backend.AI.ImageRecognition.Contracts
 			Embedding = embedding;
 		}
 		public RecognitionTags()
-			: this((IList<ImageTag>)null, (IList<float>)null)
+			: this(null, null)
 		{
 		}
 		internal RecognitionTags(IList<ImageTag> tags, SearchEngineCore tfIdfExtractor, IList<float> embedding = null)

@@ -233,7 +233,7 @@ public class WdPredictor : IImageTagPredictor, IDisposable
 		var outputMetadata = session.OutputMetadata[OutputNames[0]];
 		var outputDimensions = outputMetadata.Dimensions
 			.Select(d => d == -1 ? inputShape[0] : d)
-			.Select(x => (long)x)
+			.Select(x => x)
 			.ToArray();
 		using var outputValue = OrtValue.CreateAllocatedTensorValue(
 			OrtAllocator.DefaultInstance,

@@ -5,7 +5,7 @@ using VeltaZa.Common;
 internal class IndexOptimizer {
 
   public static void Optimize(Lucene.Net.Index.DirectoryReader reader, bool useCompoundFile, bool keepAllCommits, bool onlyExpungeDeletes, int maxSegmentCount, Lucene.Net.Util.InfoStream infoStream) {
-    Lucene.Net.Index.IndexWriter writer = IndexOptimizer.CreateWriter(reader.Directory, (Lucene.Net.Analysis.Analyzer)null, useCompoundFile, keepAllCommits, infoStream);
+    Lucene.Net.Index.IndexWriter writer = IndexOptimizer.CreateWriter(reader.Directory, null, useCompoundFile, keepAllCommits, infoStream);
     try {
       IndexOptimizer.Optimize(writer, onlyExpungeDeletes, maxSegmentCount);
     } finally {

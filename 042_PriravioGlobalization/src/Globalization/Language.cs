@@ -108,12 +108,12 @@ namespace Priravio.Globalization
 
         public static Language Create(Culture culture)
         {
-            return new Language(culture, (LanguageDictionary) null, (Language) null, (string) null);
+            return new Language(culture, null, null, null);
         }
 
         static Language()
         {
-            Language.Default = new Language(Culture.GetCulture("en-US"), (LanguageDictionary) null, (Language) null, (string) null);
+            Language.Default = new Language(Culture.GetCulture("en-US"), null, null, null);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Priravio.Core
         [System.Runtime.CompilerServices.SpecialName]
         public static bool AreNotEqual(CachedValue<T0> lhs, CachedValue<T0> rhs) => !lhs.Equals(rhs);
 
-        public bool Equals(CachedValue<T0> other) => other.HasNonNullValue == HasNonNullValue && other.HasValue == HasValue ? (other.Value == null ? Value == null : Value != null && Value.Equals((object)other.Value)) : false;
+        public bool Equals(CachedValue<T0> other) => other.HasNonNullValue == HasNonNullValue && other.HasValue == HasValue ? (other.Value == null ? Value == null : Value != null && Value.Equals(other.Value)) : false;
 
         private static readonly Type ownType = typeof(CachedValue<T0>);
 

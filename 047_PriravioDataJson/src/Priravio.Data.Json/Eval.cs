@@ -2,7 +2,7 @@ internal static class ObjectCopyExtensions
 {
     public static T DeepClone<T>(T source)
     {
-        if ((object)source == null)
+        if (source == null)
         {
             return default(T);
         }
@@ -13,7 +13,7 @@ internal static class ObjectCopyExtensions
             return (T)cloneable.Clone();
         }
 
-        return JsonExtensions.Deserialize<T>(JsonExtensions.Serialize((object)source));
+        return JsonExtensions.Deserialize<T>(JsonExtensions.Serialize(source));
     }
 
     public static object CloneObject(object source)

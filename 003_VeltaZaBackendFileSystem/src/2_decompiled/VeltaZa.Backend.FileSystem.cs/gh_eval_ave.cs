@@ -76,7 +76,7 @@ internal class FileTextAppService : ApplicationServiceBase, IFileTextAppService
 
     public Task<string> SearchFileText(CustomQueryArgument request)
     {
-        return textSearcher.SearchTextAsync(new PagedQueryArgument((PathArgument)request, PagedQuery.From(request.SearchArgument)));
+        return textSearcher.SearchTextAsync(new PagedQueryArgument(request, PagedQuery.From(request.SearchArgument)));
     }
 
     public Task<string> SearchFileTextByQuery(PagedQueryArgument query)

@@ -42,7 +42,7 @@ internal class FileSystemFilterStore : AsyncStore<FileSystemFilterState>, IFileS
 	internal void ApplyRules(System.Collections.Immutable.ImmutableArray<FileSystemIgnore> rules)
 	{
 		var grouped = rules.ToLookup(r => r.SourceId);
-		this.SetGlobalFilters(Enumerable.ToArray<FilterDefinition>(this.CreateFilters(grouped[(string)null])));
+		this.SetGlobalFilters(Enumerable.ToArray<FilterDefinition>(this.CreateFilters(grouped[null])));
 		this.SetSourceFilters(grouped.Where(g => g.Key != null).ToDictionary(g => g.Key, new System.Func<System.Linq.IGrouping<string, FileSystemIgnore>, FilterDefinition[]>(this.CreateFilterArray)));
 	}
 

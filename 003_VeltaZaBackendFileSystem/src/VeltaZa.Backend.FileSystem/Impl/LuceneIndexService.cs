@@ -174,7 +174,7 @@ internal partial class LuceneIndexService : IndexServiceBase {
         NotifyIndexChanged("RealtimeBuildDone-ForceReload", true);
 
         var searchRequest = _requestFactory.CreateForJob(job);
-        searchRequest.SetFilter((Filter)null);
+        searchRequest.SetFilter(null);
 
         return await RealtimeSearchAsync(new LuceneSearchRequest(searchRequest));
     }

@@ -21,7 +21,7 @@ internal abstract class DirectoryBatchProcessorBase<TState, TResult> : Processor
 		return ProcessCore(state);
 		async IAsyncEnumerable<TResult> ProcessCore(TState current)
 		{
-			var (entries, _) = await FileEntryQueries.QueryWithCountAsync(current.Directory, DataAccess, _context, (Expression<Func<EntityFileSystem, bool>>)null);
+			var (entries, _) = await FileEntryQueries.QueryWithCountAsync(current.Directory, DataAccess, _context, null);
 			await foreach (var result in EnumerableBatching.SelectManyInBatchesAsync<EntityFileSystem, TResult>(entries, batch =>
 			{
 				var batchState = new DirectoryJobBatch<TState, TResult>(current, batch, DataAccess);

@@ -77,7 +77,7 @@ internal class SearchSourceService : ISearchSourceService
         {
             Id = id.ToString("N"),
             VolumeId = volume?.Id ?? string.Empty,
-            VolumeType = (VolumeKind?)volume?.VolumeType,
+            VolumeType = (volume?.VolumeType),
             Directory = directory,
             ContentResolveOptions = input.ContentResolveOptions,
             Status = FileSystemSourceStatus.None,

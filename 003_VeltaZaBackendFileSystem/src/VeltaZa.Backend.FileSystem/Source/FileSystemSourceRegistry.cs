@@ -55,7 +55,7 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
     }
 
     /// <summary>The store of the sources, to which their add and remove outcomes are dispatched (the hub notifications FileSystemSourceHubEffects).</summary>
-    public IStore<FileSystemSourceState> Store => (IStore<FileSystemSourceState>)Root;
+    public IStore<FileSystemSourceState> Store => Root;
 
     public async IAsyncEnumerable<ITaskOperation> GetTasksAsync(IServiceScopeContext context, BackgroundTaskOwner options)
     {

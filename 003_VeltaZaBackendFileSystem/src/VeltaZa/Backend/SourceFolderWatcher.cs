@@ -66,14 +66,14 @@ class SourceFolderWatcher :
         }
         if (!Directory.Exists(directory))
         {
-            _logger.LogWarning("ChangeWatchDirectoryNotExists {Directory}", (object)directory);
+            _logger.LogWarning("ChangeWatchDirectoryNotExists {Directory}", directory);
             Task.Factory.StartNew(async delegate
             {
                 while (!Directory.Exists(directory) && !lifetime.IsCancelled())
                 {
                     await Task.Delay(TimeSpan.FromSeconds(30.0));
                 }
-                _logger.LogInformation("ChangeWatchDirectoryNotExists {Directory} -> Directory loaded", (object)directory);
+                _logger.LogInformation("ChangeWatchDirectoryNotExists {Directory} -> Directory loaded", directory);
                 FileSystemChangeWatcher watcher = CreateWatcher(directory, source, lifetime);
                 SubscribeToLifetime(lifetime, watcher);
                 _watcher = watcher;
@@ -89,10 +89,10 @@ class SourceFolderWatcher :
         }
         catch (Exception ex)
         {
-            _logger.LogError(ex, "ChangeWatchStart -> ErrorEnumerateFileSystemInfos, {Directory}", (object)directory);
+            _logger.LogError(ex, "ChangeWatchStart -> ErrorEnumerateFileSystemInfos, {Directory}", directory);
             throw;
         }
-        _logger.LogInformation("ChangeWatchStart {Directory}", (object)directory);
+        _logger.LogInformation("ChangeWatchStart {Directory}", directory);
         FileSystemChangeWatcher c = CreateWatcher(directory, source, lifetime);
         SubscribeToLifetime(lifetime, c);
         CancellationToken cancellationToken = lifetime.GetCancellationToken();
@@ -104,7 +104,7 @@ class SourceFolderWatcher :
     {
         lifetime.OnStatusChanged(((BackgroundTaskStatus arg) =>
         {
-            if (arg != (BackgroundTaskStatus)0)
+            if (arg != 0)
             {
                 if ((uint)((int)arg - 1) > 1u)
                 {
@@ -151,7 +151,7 @@ class SourceFolderWatcher :
             {
                 _activity.MarkActive();
             }
-            _logger.LogDebug("Detected modified: {FullPath}", (object)e.FullPath);
+            _logger.LogDebug("Detected modified: {FullPath}", e.FullPath);
             FileSystemChange change = FileSystemChange.ForModified(_changeIdSource.NextId(), source, FileIdentityType.eval_b, fileSystemInfo, null, null);
             _changeQueue.Add(change);
             IFileSystemChangeListener[] listeners = _listeners;
@@ -187,7 +187,7 @@ class SourceFolderWatcher :
             {
                 _activity.MarkActive();
             }
-            _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
+            _logger.LogDebug("Detected create: {FullPath}", e.FullPath);
             FileSystemChange change = FileSystemChange.ForCreated(_changeIdSource.NextId(), source, FileIdentityType.eval_b, fileSystemInfo, null, null);
             _changeQueue.Add(change);
             IFileSystemChangeListener[] listeners = _listeners;
@@ -218,8 +218,8 @@ class SourceFolderWatcher :
             {
                 _activity.MarkActive();
             }
-            _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
-            FileSystemChange change = FileSystemChange.ForDeleted(_changeIdSource.NextId(), source, FileIdentityType.eval_b, e.FullPath, (IFileSystemIndexData?)null, null, null);
+            _logger.LogDebug("Detected create: {FullPath}", e.FullPath);
+            FileSystemChange change = FileSystemChange.ForDeleted(_changeIdSource.NextId(), source, FileIdentityType.eval_b, e.FullPath, null, null, null);
             _changeQueue.Add(change);
             IFileSystemChangeListener[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)
@@ -254,9 +254,9 @@ class SourceFolderWatcher :
             {
                 _activity.MarkActive();
             }
-            _logger.LogDebug("Detected create: {FullPath}", (object)e.FullPath);
+            _logger.LogDebug("Detected create: {FullPath}", e.FullPath);
             FileIdentity renameKind = _renameResolver.ResolveRename(e.OldFullPath, e.FullPath);
-            FileSystemChange change = FileSystemChange.ForRenamed(_changeIdSource.NextId(), source, renameKind, FileIdentityType.eval_b, e.OldFullPath, (IFileSystemIndexData?)null, e.FullPath, fileSystemInfo, null, null);
+            FileSystemChange change = FileSystemChange.ForRenamed(_changeIdSource.NextId(), source, renameKind, FileIdentityType.eval_b, e.OldFullPath, null, e.FullPath, fileSystemInfo, null, null);
             _changeQueue.Add(change);
             IFileSystemChangeListener[] listeners = _listeners;
             if (listeners != null && listeners.Length > 0)

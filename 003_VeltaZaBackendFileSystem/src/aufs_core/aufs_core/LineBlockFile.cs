@@ -28,7 +28,7 @@ class LineBlockFile: MappedBlockFile, ILineSource
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public unsafe LineEntryHeader* GetEntry(scoped in long offset)
     {
-        void* address = ((byte*)BasePointer) + offset;
+        void* address = BasePointer + offset;
         LineEntryHeader* entry = (LineEntryHeader*)address;
         return entry;
     }
@@ -40,7 +40,7 @@ class LineBlockFile: MappedBlockFile, ILineSource
         LineEntryHeader result = default;
         void* x_ptr = Unsafe.AsPointer(ref result);
         long src_offset = offset;
-        Buffer.MemoryCopy((byte*)BasePointer + src_offset, x_ptr, size, size);
+        Buffer.MemoryCopy(BasePointer + src_offset, x_ptr, size, size);
 
         return result;
     }

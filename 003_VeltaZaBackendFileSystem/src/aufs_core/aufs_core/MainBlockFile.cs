@@ -24,7 +24,7 @@ unsafe class MainBlockFile : MappedBlockFile
 
     /// <summary>A new main file at <paramref name="path"/> for <paramref name="count"/> record numbers.</summary>
     public static MainBlockFile Create(string path, string library, uint count) =>
-        new(path, library, (long)count * sizeof(MainBlockRecord));
+        new(path, library, count * sizeof(MainBlockRecord));
 
     /// <summary>The record of MFT record number <paramref name="index"/>.</summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -10,11 +10,11 @@ class NameBlockFile : MappedBlockFile
 {
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public unsafe string GetName(scoped in MainBlockRecord entry) =>
-            new((char*)(BasePointer + entry.NameOffset), 0, (int)entry.NameLength);
+            new((char*)(BasePointer + entry.NameOffset), 0, entry.NameLength);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public unsafe Span<char> GetNameSpan(scoped in MainBlockRecord entry) =>
-        new Span<char>((void*)(BasePointer + entry.NameOffset), (int)entry.NameLength);
+        new Span<char>(BasePointer + entry.NameOffset, entry.NameLength);
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public unsafe char* GetNamePointer(scoped in MainBlockRecord entry) =>

@@ -30,7 +30,7 @@ internal unsafe class MappedRecordStore<T> : IDisposable where T : unmanaged
         Name = name;
         var directory = Path.GetDirectoryName(Path.GetFullPath(path));
         if (!string.IsNullOrEmpty(directory)) Directory.CreateDirectory(directory);
-        _file = MemoryMappedFile.CreateFromFile(path, FileMode.Create, null, HeaderSize + (long)capacity * sizeof(T),
+        _file = MemoryMappedFile.CreateFromFile(path, FileMode.Create, null, HeaderSize + capacity * sizeof(T),
             MemoryMappedFileAccess.ReadWrite);
         _view = _file.CreateViewAccessor();
         _view.SafeMemoryMappedViewHandle.AcquirePointer(ref _start);

@@ -17,29 +17,29 @@ internal static class JsonHelper
 
     public static string ToJson<T>(T value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             return null;
         }
-        return JsonConvert.SerializeObject((object)value, Defaults.SerializerSettings);
+        return JsonConvert.SerializeObject(value, Defaults.SerializerSettings);
     }
 
     public static string Serialize<T>(T value, JsonSerializerSettings settings)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             return null;
         }
-        return JsonConvert.SerializeObject((object)value, settings);
+        return JsonConvert.SerializeObject(value, settings);
     }
 
     public static string Serialize<T>(T value, Formatting formatting)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             return null;
         }
-        return JsonConvert.SerializeObject((object)value, new JsonSerializerSettings
+        return JsonConvert.SerializeObject(value, new JsonSerializerSettings
         {
             Formatting = formatting
         });
@@ -47,11 +47,11 @@ internal static class JsonHelper
 
     public static string SerializeIndented<T>(T value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             return null;
         }
-        return JsonConvert.SerializeObject((object)value, new JsonSerializerSettings
+        return JsonConvert.SerializeObject(value, new JsonSerializerSettings
         {
             Formatting = Formatting.Indented
         });
@@ -104,7 +104,7 @@ internal static class JsonHelper
 
     public static object Deserialize(string json, JsonSerializerSettings settings)
     {
-        return JsonConvert.DeserializeObject(json, (Type)null, settings);
+        return JsonConvert.DeserializeObject(json, null, settings);
     }
 
     public static object Deserialize(string json, Type type)

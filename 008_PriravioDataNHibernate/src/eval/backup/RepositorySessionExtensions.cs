@@ -41,7 +41,7 @@ internal static class RepositorySessionExtensions{
                 // the Session-- NHibernate does not allow changes
                 // to Id values.  Therefore, we will return the
                 // currently cached object.
-                result=((IReadRepository<TEntity>) repository).Find(id);
+                result= repository.Find(id);
             }
         }
         return result;

@@ -17,7 +17,7 @@ internal class HardwareInfo
         {
             return -1f;
         }
-        return (float)num / 1024f / 1024f;
+        return num / 1024f / 1024f;
     }
 
     public static long GetAvailableMemoryKb()
@@ -52,7 +52,7 @@ internal class HardwareInfo
         {
             return -1f;
         }
-        return (float)num / 1024f / 1024f;
+        return num / 1024f / 1024f;
     }
 
     public static long GetTotalMemoryKb()

@@ -7,8 +7,8 @@ internal class XmlSerialization
 {
     public static Stream Serialize(object obj, Encoding encoding, Stream stream)
     {
-        TextWriter textWriter = (TextWriter) null;
-        textWriter = (TextWriter) new StreamWriter(stream, encoding);
+        TextWriter textWriter = null;
+        textWriter = new StreamWriter(stream, encoding);
         XmlSerializer xmlSerializer = new XmlSerializer(obj.GetType());
         xmlSerializer.Serialize(textWriter, obj);
         return stream;
@@ -17,7 +17,7 @@ internal class XmlSerialization
     public static MemoryStream Serialize(object obj, Encoding encoding)
     {
         MemoryStream memoryStream = new MemoryStream();
-        Serialize(obj, encoding, (Stream) memoryStream);
+        Serialize(obj, encoding, memoryStream);
         memoryStream.Position = 0L;
         return memoryStream;
     }

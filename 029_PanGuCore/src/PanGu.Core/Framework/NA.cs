@@ -42,10 +42,10 @@ internal class StreamHelper
     public static Stream StringToStream(string text, Encoding encoding)
     {
         MemoryStream memoryStream = new MemoryStream();
-        StreamWriter streamWriter = new StreamWriter((Stream) memoryStream, encoding);
+        StreamWriter streamWriter = new StreamWriter(memoryStream, encoding);
         streamWriter.Write(text);
         streamWriter.Flush();
         memoryStream.Position = 0L;
-        return (Stream) memoryStream;
+        return memoryStream;
     }
 }

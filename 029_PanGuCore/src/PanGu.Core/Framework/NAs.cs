@@ -6,17 +6,17 @@ internal class XmlSerialization<T>
 {
     public static Stream Serialize(T obj, Encoding encoding, Stream stream)
     {
-        TextWriter textWriter = (TextWriter) null;
-        textWriter = (TextWriter) new StreamWriter(stream, encoding);
+        TextWriter textWriter = null;
+        textWriter = new StreamWriter(stream, encoding);
         XmlSerializer xmlSerializer = new XmlSerializer(typeof (T));
-        xmlSerializer.Serialize(textWriter, (object) obj);
+        xmlSerializer.Serialize(textWriter, obj);
         return stream;
     }
 
     public static MemoryStream Serialize(T obj, Encoding encoding)
     {
         MemoryStream memoryStream = new MemoryStream();
-        XmlSerialization<T>.Serialize(obj, encoding, (Stream) memoryStream);
+        XmlSerialization<T>.Serialize(obj, encoding, memoryStream);
         memoryStream.Position = 0L;
         return memoryStream;
     }

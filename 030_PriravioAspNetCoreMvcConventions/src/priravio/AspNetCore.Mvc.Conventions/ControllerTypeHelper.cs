@@ -21,12 +21,12 @@ internal static class ControllerTypeHelper
 
 	public static bool IsController<T>(TypeInfo typeInfo)
 	{
-		return typeof(T).IsAssignableFrom((Type)typeInfo) && Checker.Check(typeInfo);
+		return typeof(T).IsAssignableFrom(typeInfo) && Checker.Check(typeInfo);
 	}
 
 	public static bool IsServiceType(TypeInfo typeInfo)
 	{
-		return !typeInfo.IsAbstract && typeof(IRemoteService).IsAssignableFrom((Type)typeInfo);
+		return !typeInfo.IsAbstract && typeof(IRemoteService).IsAssignableFrom(typeInfo);
 	}
 
 	static ControllerTypeHelper()

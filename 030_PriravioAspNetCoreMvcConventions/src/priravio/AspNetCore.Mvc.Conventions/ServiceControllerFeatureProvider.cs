@@ -26,7 +26,7 @@ internal class ServiceControllerFeatureProvider : IApplicationFeatureProvider<Co
 		}
 		if (types != null && types.Count > 0)
 		{
-			SequenceExtensions.eval_a<TypeInfo>(feature.Controllers, types.Select((Func<Type, TypeInfo>)IntrospectionExtensions.GetTypeInfo));
+			SequenceExtensions.eval_a<TypeInfo>(feature.Controllers, types.Select(IntrospectionExtensions.GetTypeInfo));
 		}
 		foreach (IApplicationPartTypeProvider part in parts.OfType<IApplicationPartTypeProvider>())
 		{

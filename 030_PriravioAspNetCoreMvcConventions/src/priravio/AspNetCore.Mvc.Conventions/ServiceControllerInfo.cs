@@ -19,7 +19,7 @@ internal class ServiceControllerInfo
 		ControllerType = controllerType;
 		Setting = setting;
 		ControllerModel = controllerModel;
-		RemoteServiceAttribute = ReflectionHelper.GetSingleAttributeOfMemberOrDeclaringTypeOrDefault<RemoteServiceAttribute>((MemberInfo)controllerType, (RemoteServiceAttribute)null, true);
+		RemoteServiceAttribute = ReflectionHelper.GetSingleAttributeOfMemberOrDeclaringTypeOrDefault<RemoteServiceAttribute>(controllerType, null, true);
 	}
 
 	public RemoteServiceAttribute RemoteServiceAttribute { get; set; }

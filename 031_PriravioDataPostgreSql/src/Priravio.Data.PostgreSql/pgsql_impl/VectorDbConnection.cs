@@ -39,12 +39,12 @@ internal class VectorDbConnection : DbConnection
 
     public override void ChangeDatabase(string databaseName)
     {
-        ((DbConnection)connection).ChangeDatabase(databaseName);
+        connection.ChangeDatabase(databaseName);
     }
 
     public override void Close()
     {
-        ((DbConnection)connection).Close();
+        connection.Close();
     }
 
     public override void Open()
@@ -96,7 +96,7 @@ internal class VectorDbConnection : DbConnection
     {
         get
         {
-            return ((DbConnection)connection).Database;
+            return connection.Database;
         }
     }
 
@@ -104,7 +104,7 @@ internal class VectorDbConnection : DbConnection
     {
         get
         {
-            return ((DbConnection)connection).State;
+            return connection.State;
         }
     }
 
@@ -112,7 +112,7 @@ internal class VectorDbConnection : DbConnection
     {
         get
         {
-            return ((DbConnection)connection).DataSource;
+            return connection.DataSource;
         }
     }
 
@@ -120,7 +120,7 @@ internal class VectorDbConnection : DbConnection
     {
         get
         {
-            return ((DbConnection)connection).ServerVersion;
+            return connection.ServerVersion;
         }
     }
 

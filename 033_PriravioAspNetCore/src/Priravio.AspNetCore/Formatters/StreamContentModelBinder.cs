@@ -24,7 +24,7 @@ namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> 
                 if (bindingContext.IsTopLevelObject)
                 {
                     RemoteStreamContent data2 = new RemoteStreamContent(request.Body, null, request.ContentType, request.ContentLength, true);
-                    contents.Add(ObjectExtensions.As<TContent>((object)data2));
+                    contents.Add(ObjectExtensions.As<TContent>(data2));
                 }
 
                 return;
@@ -45,7 +45,7 @@ namespace Priravio.AspNetCore{internal class StreamContentModelBinder<TContent> 
                 }
 
                 var data = new RemoteStreamContent(item.OpenReadStream(), item.FileName, item.ContentType, item.Length, true);
-                contents.Add(ObjectExtensions.As<TContent>((object)data));
+                contents.Add(ObjectExtensions.As<TContent>(data));
             }
         }
 

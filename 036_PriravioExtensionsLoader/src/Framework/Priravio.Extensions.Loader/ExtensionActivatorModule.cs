@@ -18,7 +18,7 @@ internal class ExtensionActivatorModule : ModuleBase
     public override void ConfigureServices(ModuleConfigurationContext context)
     {
         base.ConfigureServices(context);
-        ILogger logger = ((ILoggerProvider)_loggerProvider).CreateLogger("ExtensionActivator");
+        ILogger logger = _loggerProvider.CreateLogger("ExtensionActivator");
         IServiceCollection services = context.GetServices();
         _activator.Activate(services, logger);
     }

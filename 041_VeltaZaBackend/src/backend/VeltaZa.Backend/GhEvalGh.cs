@@ -189,26 +189,26 @@ internal static class CpuLimitHelper
         switch (mode)
         {
             case PerformanceMode.Lowest:
-                result = (float)value * 0.1f;
+                result = value * 0.1f;
                 break;
             case PerformanceMode.Low:
-                result = (float)value * 0.2f;
+                result = value * 0.2f;
                 break;
             case PerformanceMode.BelowNormal:
-                result = (float)value * 0.3f;
+                result = value * 0.3f;
                 break;
             case PerformanceMode.Normal:
             case PerformanceMode.Auto:
-                result = (float)value * 0.4f;
+                result = value * 0.4f;
                 break;
             case PerformanceMode.AboveNormal:
-                result = (float)value * 0.5f;
+                result = value * 0.5f;
                 break;
             case PerformanceMode.High:
-                result = (float)value * 0.7f;
+                result = value * 0.7f;
                 break;
             default:
-                result = (float)value;
+                result = value;
                 break;
         }
         if (result < 1f)

@@ -68,7 +68,7 @@ internal static class TaskFactoryExtensions
         case TaskStatus.RanToCompletion:
           return task.Result;
         default:
-          throw new Priravio.Threading.Tasks.TaskException((Task) task);
+          throw new Priravio.Threading.Tasks.TaskException(task);
       }
     }
 
@@ -92,7 +92,7 @@ internal static class TaskFactoryExtensions
           result = task.Result;
           return true;
         default:
-          throw new Priravio.Threading.Tasks.TaskException((Task) task);
+          throw new Priravio.Threading.Tasks.TaskException(task);
       }
     }
 

@@ -251,7 +251,7 @@ internal static class DefaultConverter
         MethodInfo tryParse = type.GetMethod("TryParse", new System.Type[] { TypeInfoCache<string>.TargetType, type.MakeByRefType() });
         if (tryParse == null)
         {
-            throw new Priravio.Utility.ConvertException(string.Format((System.IFormatProvider)CultureInfo.InvariantCulture, "不支持到类型\"{0}\"的转换，只能转换基元类型。", type.FullName));
+            throw new Priravio.Utility.ConvertException(string.Format(CultureInfo.InvariantCulture, "不支持到类型\"{0}\"的转换，只能转换基元类型。", type.FullName));
         }
         object[] arguments = new object[] { value, null };
         object returned = tryParse.Invoke(null, arguments);
@@ -356,7 +356,7 @@ internal static class DefaultConverter
         }
         if (!(TypeInfoCache<System.Guid>.TargetType == elementType))
         {
-            throw new Priravio.Utility.ConvertException(string.Format((System.IFormatProvider)CultureInfo.InvariantCulture, "不支持到类型\"{0}\"的转换，只能转换基元类型。", elementType.FullName));
+            throw new Priravio.Utility.ConvertException(string.Format(CultureInfo.InvariantCulture, "不支持到类型\"{0}\"的转换，只能转换基元类型。", elementType.FullName));
         }
         System.Guid[] guids = new System.Guid[count];
         for (int index = 0; index < count; index++)

@@ -17,32 +17,32 @@ internal static class JsonExtensions
 
     public static string ToJson<T>(this T value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             return null;
         }
 
-        return JsonConvert.SerializeObject((object)value, JsonExtensions.Settings.DefaultSettings);
+        return JsonConvert.SerializeObject(value, JsonExtensions.Settings.DefaultSettings);
     }
 
     public static string ToJson<T>(this T value, JsonSerializerSettings settings)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             return null;
         }
 
-        return JsonConvert.SerializeObject((object)value, settings);
+        return JsonConvert.SerializeObject(value, settings);
     }
 
     public static string ToJson<T>(this T value, Formatting formatting)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             return null;
         }
 
-        return JsonConvert.SerializeObject((object)value, new JsonSerializerSettings()
+        return JsonConvert.SerializeObject(value, new JsonSerializerSettings()
         {
             Formatting = formatting
         });
@@ -50,12 +50,12 @@ internal static class JsonExtensions
 
     public static string ToIndentedJson<T>(this T value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             return null;
         }
 
-        return JsonConvert.SerializeObject((object)value, new JsonSerializerSettings()
+        return JsonConvert.SerializeObject(value, new JsonSerializerSettings()
         {
             Formatting = Formatting.Indented
         });
@@ -113,7 +113,7 @@ internal static class JsonExtensions
 
     public static object Deserialize(string json, JsonSerializerSettings settings)
     {
-        return JsonConvert.DeserializeObject(json, (Type)null, settings);
+        return JsonConvert.DeserializeObject(json, null, settings);
     }
 
     public static object Deserialize(string json, Type type)
@@ -162,14 +162,14 @@ internal static class JsonExtensions
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = new CamelCaseContractResolver()
             }
-            .AddConverter((JsonConverter)DataJsonConverters.eval_a.UnixDateTime);
+            .AddConverter(DataJsonConverters.eval_a.UnixDateTime);
             IsoDateResolverSettings = new FluentJsonSerializerSettings()
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 ContractResolver = new CamelCaseContractResolver(),
                 DateFormatHandling = DateFormatHandling.IsoDateFormat
             }
-            .AddConverter((JsonConverter)DataJsonConverters.eval_a.IsoDateTime);
+            .AddConverter(DataJsonConverters.eval_a.IsoDateTime);
         }
     }
 }

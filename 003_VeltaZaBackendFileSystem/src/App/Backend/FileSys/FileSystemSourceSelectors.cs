@@ -10,5 +10,5 @@ internal class FileSystemSourceSelectors
     public static readonly IStateSelector<FileSystemSourceState, IEnumerable<FileSystemSource>> FullAnalyzeSources = 
         SelectorFactory.Create<FileSystemSourceState, IEnumerable<FileSystemSource>>(
             static message => message.GetSources().Where(
-                source => (int)source.IndexingOptions.AnalyzeLevel >= 128));
+                source => source.IndexingOptions.AnalyzeLevel >= 128));
 }

@@ -244,7 +244,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
     {
         get
         {
-            if (!((System.Enum)attributes).HasFlag((System.Enum)RecordAttributes.Directory))
+            if (!attributes.HasFlag(RecordAttributes.Directory))
             {
                 return FileEntryType.File;
             }
@@ -314,7 +314,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
             if ((nint)nodes[index].b != 0)
             {
                 VolumeIndexNode node = nodes[index];
-                builder.Append((ReadOnlySpan<char>)node.GetNameSpan());
+                builder.Append(node.GetNameSpan());
                 builder.Append(FileSystemInfoReader.asz);
             }
         }

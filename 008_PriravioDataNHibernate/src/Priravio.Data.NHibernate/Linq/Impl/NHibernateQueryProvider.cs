@@ -30,7 +30,7 @@ namespace Priravio.Data.NHibernate.Linq.Impl
         public static IQuery CopyParametersTo(this IQuery query, IQuery target)
         {
             var source = (QueryImpl)query;
-            var parameters = ((AbstractQueryImpl)source).GetQueryParameters();
+            var parameters = source.GetQueryParameters();
 
             var positionalValues = parameters.PositionalParameterValues;
             if (positionalValues != null && positionalValues.Length > 0)
@@ -43,7 +43,7 @@ namespace Priravio.Data.NHibernate.Linq.Impl
             if (namedParameters != null && namedParameters.Count > 0)
             {
                 foreach (var item in namedParameters)
-                    target.SetParameter(item.Key, (object)item.Value.Value);
+                    target.SetParameter(item.Key, item.Value.Value);
             }
 
             return target;

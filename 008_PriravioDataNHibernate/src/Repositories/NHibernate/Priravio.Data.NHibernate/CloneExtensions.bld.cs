@@ -4,7 +4,7 @@ internal static class CloneExtensions
 {
     public static T DeepClone<T>(T value)
     {
-        if ((object)value == null)
+        if (value == null)
         {
             return default(T);
         }
@@ -13,7 +13,7 @@ internal static class CloneExtensions
         {
             return (T)cloneable.Clone();
         }
-        return JsonHelper.Deserialize<T>(JsonHelper.Serialize((object)value));
+        return JsonHelper.Deserialize<T>(JsonHelper.Serialize(value));
     }
 
     public static object DeepCloneObject(object value)

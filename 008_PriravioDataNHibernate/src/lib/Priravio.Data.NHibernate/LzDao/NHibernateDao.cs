@@ -594,7 +594,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// </summary>
     /// <param name="entity">将要控制的实例</param>
     /// <returns>如果成功则为已持久化的实例的标识</returns>
-    public object SaveEntity(T0 entity) => GetSession().Save(_entityName, (object)entity);
+    public object SaveEntity(T0 entity) => GetSession().Save(_entityName, entity);
 
     /// <summary>
     /// 持久化指定的实例
@@ -634,7 +634,7 @@ internal partial class NHibernateDao<T0> : INHibernateDao<T0>, ISessionAccessor,
     /// 更新指定的实例 
     /// </summary>
     /// <param name="entity"> 将要控制的实例 </param>
-    public void UpdateEntity(T0 entity) => GetSession().Update(_entityName, (object)entity);
+    public void UpdateEntity(T0 entity) => GetSession().Update(_entityName, entity);
 
     /// <summary>
     ///  更新指定的实例 

@@ -29,7 +29,7 @@ class StoreBase<TState> : IStore<TState>, IActionObservable, IStateReader<TState
     }
 
     public StoreBase(TState initialState, StoreDispatchMode mode = StoreDispatchMode.b)
-        : this((IEnumerable<ReducerHandler<TState>>)null, initialState, mode)
+        : this(null, initialState, mode)
     {
     }
 

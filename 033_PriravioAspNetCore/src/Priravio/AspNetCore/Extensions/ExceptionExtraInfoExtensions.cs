@@ -34,7 +34,7 @@ namespace Priravio.AspNetCore.Extensions
             {
                 info.Items = new global::System.Collections.Generic.Dictionary<object, object>();
             }
-            ((global::System.Collections.Generic.IDictionary<object, object>)(info.Items))[HttpStatusCodeKey] = statusCode;
+            info.Items[HttpStatusCodeKey] = statusCode;
             return info;
         }
     }

@@ -38,15 +38,15 @@ namespace Microsoft.AspNetCore.Mvc
         }
         public ApiActionResultBuilder<T> WithError(Exception exception)
         {
-            return this.WithError((string)null, exception, 500);
+            return this.WithError(null, exception, 500);
         }
         public ApiActionResultBuilder<T> WithError(int statusCode, Exception exception)
         {
-            return this.WithError((string)null, exception, statusCode);
+            return this.WithError(null, exception, statusCode);
         }
         public ApiActionResultBuilder<T> WithError(string messageContent)
         {
-            return this.WithError(messageContent, (Exception)null, 500);
+            return this.WithError(messageContent, null, 500);
         }
         public ApiActionResultBuilder<T> WithError(string messageContent, Exception exception, int statusCode = 500)
         {

@@ -193,7 +193,7 @@ namespace VeltaZa.Backend.AI.Semantic.Embedding.SentenceTransformers.MiniLM
                 OrtValue.CreateAllocatedTensorValue(
                     OrtAllocator.DefaultInstance,
                     TensorElementType.Float,
-                    [batchCount, maxTokenLength, (long)Dim]);
+                    [batchCount, maxTokenLength, Dim]);
 
             await localSession.RunAsync(runOptions, run_input_tensor_names, inputs, captrue_output_tensor_name, new ReadOnlyList<OrtValue>(destination));
 

@@ -67,7 +67,7 @@ namespace VeltaZa.Backend.AI.ImageRecognition
 
             bool ShouldPrepare(FileResolvePreparedResult<IndexedFile, TPath> file)
             {
-                var path = ((IFileEntry)file.Data).Path;
+                var path = file.Data.Path;
                 if (string.IsNullOrEmpty(path))
                     return false;
                 var extension = file.Data.Extension;
@@ -96,19 +96,19 @@ namespace VeltaZa.Backend.AI.ImageRecognition
 
         private bool IsImageRequired(IndexedFile file)
         {
-            return !string.IsNullOrWhiteSpace(((IFileEntry)file).Path) && !string.IsNullOrWhiteSpace(file.Extension) && _supportedExtensions.Contains(file.Extension);
+            return !string.IsNullOrWhiteSpace(file.Path) && !string.IsNullOrWhiteSpace(file.Extension) && _supportedExtensions.Contains(file.Extension);
         }
 
         private async Task ProcessFileAsync(IndexedFile file, int workerIndex, FileResolvePreparedResult<IndexedFile, TPath> preparedFile)
         {
             var startTimestamp = Stopwatch.GetTimestamp();
-            var tags = await PredictTagsAsync(((IFileEntry)file).Path, _imageRecognitionOptions, _predictorPool.GetPooledSlot(workerIndex), workerIndex);
+            var tags = await PredictTagsAsync(file.Path, _imageRecognitionOptions, _predictorPool.GetPooledSlot(workerIndex), workerIndex);
             var elapsedMilliseconds = (long)Stopwatch.GetElapsedTime(startTimestamp).TotalMilliseconds;
 
             if (tags != null && tags.Count > 0)
             {
-                var changeVersion = ((IMetadataOwner)preparedFile.Artifact).Metadata.GetVersion();
-                BehaviorTagMetadataExtensions.ApplyBehaviorTags(((IMetadataOwner)preparedFile.Artifact).Metadata, new BehaviorTagData(tags, _behaviorService, null));
+                var changeVersion = preparedFile.Artifact.Metadata.GetVersion();
+                BehaviorTagMetadataExtensions.ApplyBehaviorTags(preparedFile.Artifact.Metadata, new BehaviorTagData(tags, _behaviorService, null));
                 preparedFile.MarkChanged(changeVersion);
             }
 
@@ -116,13 +116,13 @@ namespace VeltaZa.Backend.AI.ImageRecognition
 
             if (ElapsedTimeHelper.ShouldLog(elapsedMilliseconds, 15000, _logger))
             {
-                LogTime("image prepare file", ((IFileEntry)file).Path, workerIndex, elapsedMilliseconds, tags?.Count ?? 0, null);
+                LogTime("image prepare file", file.Path, workerIndex, elapsedMilliseconds, tags?.Count ?? 0, null);
             }
         }
 
         private void LogPrepareSkipped(IPreparedFileBatch<IndexedFile, TPath> preparedFileBatch, FileResolvePreparedResult<IndexedFile, TPath> file, Exception exception)
         {
-            _logger.LogWarning(exception, "Skipping image recognition prepare for source {SourceId} batch {BatchIndex} file {FileId} '{Path}': {Message}", Source.Id, preparedFileBatch.BatchIndex, ((IFileEntry)file.Data).Id, ((IFileEntry)file.Data).Path, exception.Message);
+            _logger.LogWarning(exception, "Skipping image recognition prepare for source {SourceId} batch {BatchIndex} file {FileId} '{Path}': {Message}", Source.Id, preparedFileBatch.BatchIndex, file.Data.Id, file.Data.Path, exception.Message);
         }
 
         private static bool IsCancellation(Exception exception)

@@ -110,7 +110,7 @@ namespace VeltaZa.Common.QueryLanguage
 
         public FileSearchClauses Compile()
         {
-            using (var conditions = QueryClauseExtensions.GetConditions((IEnumerable<ParsedQueryNode>)Clauses.SelectMany(clause => clause.Value.Terms)).ToPooledList())
+            using (var conditions = QueryClauseExtensions.GetConditions(Clauses.SelectMany(clause => clause.Value.Terms)).ToPooledList())
             {
                 return _compiledQuery ?? (_compiledQuery = QueryClauseExtensions.CompileClauses(conditions));
             }

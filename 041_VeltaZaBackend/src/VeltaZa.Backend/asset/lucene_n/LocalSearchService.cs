@@ -191,7 +191,7 @@ internal class LocalSearchService
     /// </summary>
     private static Query Build(ParsedQueryExpression expression)
     {
-        var compiled = QueryClauseExtensions.CompileClauses((ICollection<ParsedQueryCondition>)expression.Conditions);
+        var compiled = QueryClauseExtensions.CompileClauses(expression.Conditions);
         var contentFields = expression.GetFieldNames().Where(name => name is "Content" or "RecognitionTags_Token").ToArray();
         var sets = new[] { (compiled.Name, new[] { "Name" }), (compiled.Directory, new[] { "Path" }), (compiled.Content, contentFields) };
         var query = new BooleanQuery();

@@ -25,9 +25,9 @@ internal static class AttributeLookupExtensions
   /// </returns>
   public static T GetFirstAttribute<T>(this MemberInfo memberInfo, bool inherited = true) where T : Attribute
   {
-    if (memberInfo == (MemberInfo) null)
+    if (memberInfo == null)
       throw new ArgumentNullException("memberInfo");
-    object[] objArray = ((IEnumerable<object>) memberInfo.GetCustomAttributes(typeof (T), inherited)).ToArray<object>();
+    object[] objArray = memberInfo.GetCustomAttributes(typeof(T), inherited).ToArray<object>();
     if (objArray.Length == 0)
       return default (T);
     return (T) objArray[0];
@@ -50,9 +50,9 @@ internal static class AttributeLookupExtensions
   public static T GetFirstAttribute<T>(this Type type, bool inherited = true) where T : Attribute
   {
     T obj = AttributeLookupExtensions.GetFirstAttribute<T>((MemberInfo) IntrospectionExtensions.GetTypeInfo(type), true);
-    if ((object) obj != null)
+    if (obj != null)
       return obj;
-    if (IntrospectionExtensions.GetTypeInfo(type).BaseType == (Type) null)
+    if (IntrospectionExtensions.GetTypeInfo(type).BaseType == null)
       return default (T);
     return AttributeLookupExtensions.GetFirstAttribute<T>(IntrospectionExtensions.GetTypeInfo(type).BaseType, inherited);
   }

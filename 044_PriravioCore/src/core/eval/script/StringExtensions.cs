@@ -277,7 +277,7 @@ internal static class StringExtensions
 			throw new System.ArgumentNullException("format");
 		}
 
-		if ((object)source == null)
+		if (source == null)
 		{
 			return template;
 		}
@@ -298,8 +298,8 @@ internal static class StringExtensions
 		}
 
 		System.Text.StringBuilder builder = new System.Text.StringBuilder(template);
-		StringExtensions.ReplaceMembers((object)source, builder, properties, prefix);
-		StringExtensions.ReplaceMembers((object)source, builder, fields, prefix);
+		StringExtensions.ReplaceMembers(source, builder, properties, prefix);
+		StringExtensions.ReplaceMembers(source, builder, fields, prefix);
 		return builder.ToString();
 	}
 

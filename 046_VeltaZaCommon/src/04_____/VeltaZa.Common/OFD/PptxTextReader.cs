@@ -78,7 +78,7 @@ namespace NPOI_Comm
                 {
                     DocumentFormat.OpenXml.Drawing.Paragraph current = enumerator.Current;
                     StringBuilder stringBuilder = new StringBuilder();
-                    IEnumerator<DocumentFormat.OpenXml.Drawing.Text> enumerator2 = (current as OpenXmlElement).Descendants<DocumentFormat.OpenXml.Drawing.Text>().GetEnumerator();
+                    IEnumerator<DocumentFormat.OpenXml.Drawing.Text> enumerator2 = current.Descendants<DocumentFormat.OpenXml.Drawing.Text>().GetEnumerator();
                     try
                     {
                         while (enumerator2.MoveNext())

@@ -127,19 +127,19 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 
 			if (sourceId == null)
 			{
-				return ((ApiActionResultBuilder<object>)this.FailResult(this.Localize("找不到 DataSource " + sourceId))).Build();
+				return this.FailResult(this.Localize("找不到 DataSource " + sourceId)).Build();
 			}
 
 			var source = _sourceRegistry.FindSourceById(sourceId);
 
 			if (source == null)
 			{
-				return ((ApiActionResultBuilder<object>)this.FailResult(this.Localize("找不到源 " + sourceId))).Build();
+				return this.FailResult(this.Localize("找不到源 " + sourceId)).Build();
 			}
 
 			await _setupQueue.RemoveSourceAsync(source, this.GetServiceContext());
 
-			return ((ApiActionResultBuilder<object>)this.SuccessResult(this.Localize("已添加到删除队列"))).Build();
+			return this.SuccessResult(this.Localize("已添加到删除队列")).Build();
 		}
 
 
@@ -152,19 +152,19 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 
 			if (sourceId == null)
 			{
-				return ((ApiActionResultBuilder<object>)this.FailResult(this.Localize("找不到 DataSource " + sourceId))).Build();
+				return this.FailResult(this.Localize("找不到 DataSource " + sourceId)).Build();
 			}
 
 			var source = _sourceRegistry.FindSourceById(sourceId);
 
 			if (source == null)
 			{
-				return ((ApiActionResultBuilder<object>)this.FailResult(this.Localize("找不到源 " + sourceId))).Build();
+				return this.FailResult(this.Localize("找不到源 " + sourceId)).Build();
 			}
 
 			await _setupQueue.RetrySetupAsync(source, GetServiceContext());
 
-			return ((ApiActionResultBuilder<object>)this.SuccessResult(this.Localize("已添加到重试队列"))).Build();
+			return this.SuccessResult(this.Localize("已添加到重试队列")).Build();
 		}
 	}
 }

@@ -73,7 +73,7 @@ internal partial class DataDirectoryCleanAppService
     {
         if (!IsCleaning())
         {
-            return ((IKeyedRepository<string, IndexMetadata>)_indexMetadataRepository).Count() > 0;
+            return _indexMetadataRepository.Count() > 0;
         }
 
         return true;
@@ -92,14 +92,14 @@ internal partial class DataDirectoryCleanAppService
         string[] indexedSourceIds = _indexMetadataRepository.GetTerms("SourceId", 1000)?.Select(x => x.GetText())?.ToArray();
         if (indexedSourceIds != null && indexedSourceIds.Length > 0)
         {
-            string[] sourceIds = ((IStateStore<SourceState>)_sourceRepository).GetState().GetSources().Select(x => x.Id).ToArray();
+            string[] sourceIds = _sourceRepository.GetState().GetSources().Select(x => x.Id).ToArray();
             string[] lostSourceIds = indexedSourceIds.Except(sourceIds).ToArray();
             if (lostSourceIds.Length > 0)
             {
                 foreach (var lostSourceId in lostSourceIds)
                 {
                     await _indexMetadataRepository.DeleteBySourceAsync(lostSourceId);
-                    await MetadataVersionUpdater.UpdateAsync((IMetadataSession)SessionUnwrapper.Unwrap(_session), lostSourceId);
+                    await MetadataVersionUpdater.UpdateAsync(SessionUnwrapper.Unwrap(_session), lostSourceId);
                 }
             }
         }

@@ -44,7 +44,7 @@ namespace VeltaZa.Backend.FileSystem.Search.Argument
 
 		public static PagedQuery From(CustomQuery query)
 		{
-			return new PagedQuery((BoolSearchCondition)query.Custom, query.Pagination);
+			return new PagedQuery(query.Custom, query.Pagination);
 		}
 
 		public static PagedQuery Create(SearchTimeRange timeRange, string query, KeywordMatchOptions mode = default, Priravio.Collections.Pagination.Pagination pagination = null)

@@ -16,7 +16,7 @@ using VeltaZa.Backend.FileSystem.Actions;
 using VeltaZa.Backend.FileSystem.Contracts;
 using VeltaZa.Core;
 
-internal partial class VolumeService(OsVolumeStore A_0, IDispatcher A_1, Microsoft.Extensions.Logging.ILogger<VolumeService> A_2, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory A_3, Microsoft.AspNetCore.SignalR.IHubContext<AutoStartupHub> A_4) : AsyncStoreAccessor<VolumeState>((IAsyncStore<VolumeState>)A_0, A_1), IVolumeService, IInit, IEntrySource {
+internal partial class VolumeService(OsVolumeStore A_0, IDispatcher A_1, Microsoft.Extensions.Logging.ILogger<VolumeService> A_2, Microsoft.Extensions.DependencyInjection.IServiceScopeFactory A_3, Microsoft.AspNetCore.SignalR.IHubContext<AutoStartupHub> A_4) : AsyncStoreAccessor<VolumeState>(A_0, A_1), IVolumeService, IInit, IEntrySource {
     private readonly Microsoft.Extensions.DependencyInjection.IServiceScopeFactory scopeFactory = A_3;
     private readonly OsVolumeStore store = A_0;
     private readonly Microsoft.Extensions.Logging.ILogger<VolumeService> logger = A_2;
@@ -27,7 +27,7 @@ internal partial class VolumeService(OsVolumeStore A_0, IDispatcher A_1, Microso
     }
 
     public Task<VolumeState> ApplyVolumeChangeAsync(VolumeChanged A_0) => base.Update(A_0, state => {
-        hubContext.Clients.All.SendAsync("Volume/VolumeChanged", (object)A_0);
+        hubContext.Clients.All.SendAsync("Volume/VolumeChanged", A_0);
 
         var volume = A_0.Volume;
         var existing = state?.Volumes.FirstOrDefault(i => i.Name == volume.Name);

@@ -132,7 +132,7 @@ internal partial class SearchController : SystemAppService
     {
         System.Collections.Generic.IEnumerable<string> keywords;
         NamedItemList terms;
-        keywords = ((KeywordExtractor)extractor).ExtractKeywords(text, 20, (System.Collections.Generic.IEnumerable<string>)null);
+        keywords = extractor.ExtractKeywords(text, 20, null);
         terms = new NamedItemList(System.Linq.Enumerable.ToArray<SegmentWord>(SegmentWord.FindWords(text, keywords)));
         return new KeywordFieldQuery(new SearchFieldExpr(text, new string[] {
                     "Content"}, default(KeywordMatchOptions), default(SearchOccurrence), false, false, false), terms);

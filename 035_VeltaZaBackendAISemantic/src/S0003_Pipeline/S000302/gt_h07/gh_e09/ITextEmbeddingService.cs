@@ -94,7 +94,7 @@ interface ITextEmbeddingService
     public static List<string> SplitText( string text, char separator = ' ', int chunkSize = 500, int overlap = 100, int maxChunks = 2147483647 )
     {
         string[] words = text.Split( [ '\n', '\r', ' ' ], StringSplitOptions.RemoveEmptyEntries );
-        return SplitWords( ( IEnumerable<string> )words, separator, chunkSize, overlap, maxChunks );
+        return SplitWords(words, separator, chunkSize, overlap, maxChunks );
     }
 
     private static List<string> SplitWords( IEnumerable<string> words, char separator, int chunkSize, int overlap, int maxChunks )

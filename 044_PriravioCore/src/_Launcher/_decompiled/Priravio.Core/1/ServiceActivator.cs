@@ -17,15 +17,15 @@ internal class ServiceActivator
 
 	public T Create<T>(params object[] arguments)
 	{
-		return (T)((object)ActivatorUtilities.CreateInstance(this.provider, typeof(T), arguments));
+		return (T)ActivatorUtilities.CreateInstance(this.provider, typeof(T), arguments);
 	}
 
 	public T Create<T, TArgument>(TArgument argument)
 	{
-		return (T)((object)ActivatorUtilities.CreateInstance(this.provider, typeof(T), new object[]
-		{
-			argument
-		}));
+		return (T)ActivatorUtilities.CreateInstance(this.provider, typeof(T), new object[]
+        {
+            argument
+        });
 	}
 
 	private bool CanResolveParameters(ParameterInfo[] parameters, Type assignableType)

@@ -45,7 +45,7 @@ internal class BoxService : gh_eval_aam
             return null;
         }
         int total = result.Pagination?.Total ?? 0;
-        return await _resultMapper.ComposeAsync(new SearchResultPage<FileSearchResult>(request, (IPagedResult<FileSearchResult>)result, total), searchContext, null, false);
+        return await _resultMapper.ComposeAsync(new SearchResultPage<FileSearchResult>(request, result, total), searchContext, null, false);
     }
 
     private async System.Threading.Tasks.Task<Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>> SearchAsync(SearchQueryDefinition request, SearchRequest query, Lucene.Net.Search.Query filter)
@@ -143,7 +143,7 @@ internal class BoxService : gh_eval_aam
                 .OrderByDescending((FileSearchResult item) => item.Score)
                 .First())
             .OrderByDescending((FileSearchResult item) => item.Score)
-            .Take(((Priravio.Collections.Pagination.IHasTakeCount)pagination).TakeCount)
+            .Take(pagination.TakeCount)
             .ToArray();
         int total = results.Max((Priravio.Collections.Pagination.PaginatedResult<FileSearchResult> result) => result.Pagination?.Total ?? 0);
         return new Priravio.Collections.Pagination.PaginatedResult<FileSearchResult>(new Pagination(pagination, total), items);

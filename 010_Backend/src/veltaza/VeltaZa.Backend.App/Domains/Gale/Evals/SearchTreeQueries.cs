@@ -232,9 +232,9 @@ static partial class SearchTreeQueries {
 			SearchEngineSources = GetSearchEngineSourceList(input),
 			PaginationState = ConvertPaginationState(input.PaginationState)
 		};
-		((FileSearchInputBase)searchInput).ResultPrefer = (ResultPreference)(byte)input.ResultPrefer.GetValueOrDefault();
-		((FileSearchInputBase)searchInput).AllowExtensions = input.AllowExtensions;
-		((FileSearchInputBase)searchInput).DirectoryFilters = input.DirectoryFilters?.Select(ConvertDirectoryFilter).ToArray();
+        searchInput.ResultPrefer = (ResultPreference)(byte)input.ResultPrefer.GetValueOrDefault();
+        searchInput.AllowExtensions = input.AllowExtensions;
+        searchInput.DirectoryFilters = input.DirectoryFilters?.Select(ConvertDirectoryFilter).ToArray();
 		searchInput.IgnoreTrashBin = input.IgnoreTrashBin;
 		searchInput.WaitAll = true;
 		return new FileSearchRequest(searchInput, new PaginationRequest(input.Pagination?.SkipCount ?? 0, input.Pagination?.TakeCount ?? 20, 1000));

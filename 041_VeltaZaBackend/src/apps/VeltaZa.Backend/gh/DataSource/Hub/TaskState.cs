@@ -7,7 +7,7 @@ internal class TaskState<TStatus>(string id, TStatus status) : ITaskState
 {
     private int processingDoneCount;
 
-    public TaskState(TaskState<TStatus> state) : this((ITaskState) state, state.Status)
+    public TaskState(TaskState<TStatus> state) : this(state, state.Status)
     {
     }
 

@@ -124,7 +124,7 @@ internal sealed class FileSystemChangeFolderScanner : IFileSystemChangeScanner
         {
             if (!_ignoreRules.IsIgnored(FileSystemChangeType.Deleted, path))
             {
-                changes.Add(FileSystemChange.ForDeleted(_changeIds.NextId(), source, FileIdentityType.eval_b, path, (IFileSystemIndexData?)null, null, null));
+                changes.Add(FileSystemChange.ForDeleted(_changeIds.NextId(), source, FileIdentityType.eval_b, path, null, null, null));
             }
         }
 
