@@ -193,6 +193,11 @@ public class SemanticSearchRouteTests
         {
             // The database the boot starts.
             await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(60));
+            // Rows written before the start is complete would meet the start's own reads (the file id sequence reads the
+            // last file id), so the test waits for the startup status, as a client does.
+            using (var status = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") })
+                for (var i = 0; i < 240 && !(await (await status.PostAsync("api/Startup/GetStartupStatusDetail", null)).Content.ReadAsStringAsync()).Contains("\"Completed\""); i++)
+                    await Task.Delay(250);
             var builder = new NpgsqlDataSourceBuilder(BootedProfile.ReadConnectionString(Path.Combine(profile, "db.config")));
             builder.UseVector();
             await using (var dataSource = builder.Build())
