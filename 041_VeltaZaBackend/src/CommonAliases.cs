@@ -1,15 +1,23 @@
 // Names 041's account, licence and cloud code uses for classes that stand under their readable names.
-// The user portal's Refit clients (IAccountApi..c4) and their requests/answers.
+// The user portal's requests and answers.
 global using LoginRequest = VeltaZa.PasswordTokenRequest;
 global using RefreshTokenRequest = VeltaZa.Managers.OAuthClientRefreshTokenRequest;
 global using TokenResponse = VeltaZa.Managers.TokenResponse;
-// The app service of the account (AccountAppService, the first commit's AccountAppService).
-// AddHttpClients (HttpClientServiceExtensions) and what it registers: Refit's settings and System.Text.Json serializer, the base64 helper.
-// The trial subscription kept on this machine (SubscriptionStore, SubscriptionStore) and the subscription model it keeps.
-// The installation and its current subscription (Install, Subscription); the licence manager that hands it out is the
-// account (gh_eval_cz), and LicenseExtensions (LicenseExtensions) tell whether it has expired.
+// The current subscription (gh_eval_ct) that the licence manager (the account, gh_eval_cz) hands out, and
+// LicenseExtensions (gh_eval_dw), which tell whether it has expired.
+global using gh_eval_ct = API.Query.DataModels.Subscription;
 global using ISubscription = API.Query.DataModels.Subscription;
 global using ILicenseManager = global::gh_eval_cz;
+global using gh_eval_dw = global::LicenseExtensions;
 global using Subscription = API.Query.DataModels.Subscription;
+// The licence manager (gh_eval_cz) keeps the first commit's names of what it uses: the cloud client, the installation,
+// the sign-up and sign-in requests and answers.
+global using gh_eval_ea = global::CloudClient;
+global using gh_eval_cp = API.Query.DataModels.Install;
+global using gh_eval_d7 = VeltaZa.Managers.TokenResponse;
+global using gh_eval_d8 = VeltaZa.PasswordTokenRequest;
+global using gh_eval_d9 = VeltaZa.StartupPair;
+global using gh_eval_dl = VeltaZa.Clients.UserInfo;
+global using gh_eval_dn = VeltaZa.Clients.SignUpRequest;
 global using IStartupContext = VeltaZa.Backend.Application.Startup.IStartupContext;
 // The kite service (the server clock kept with the current subscription), registered by StartupServiceRegistration.

@@ -14,16 +14,16 @@ internal class SubscriptionFeatureGate
 
     public async Task<bool> IsAllowedAsync()
     {
-        Subscription? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
-        return currentSubscription == null || await LicenseExtensions.IsSubscriptionExpiredAsync(currentSubscription);
+        gh_eval_ct? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
+        return currentSubscription == null || await gh_eval_dw.IsSubscriptionExpiredAsync(currentSubscription);
     }
 
     public bool IsAllowed()
     {
-        Subscription? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
+        gh_eval_ct? currentSubscription = subscriptionSource.GetValidLicense().CurrentSubscription;
         if (currentSubscription != null)
         {
-            return LicenseExtensions.IsSubscriptionExpired(currentSubscription);
+            return gh_eval_dw.IsSubscriptionExpired(currentSubscription);
         }
         return true;
     }

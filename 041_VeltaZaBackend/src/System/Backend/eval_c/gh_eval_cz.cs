@@ -1,55 +1,52 @@
 using System.Threading.Tasks;
-using API.Query.DataModels;
-using VeltaZa;
-using VeltaZa.Clients;
 
 /// <summary>
 /// The account of this installation on the user portal: sign-up, sign-in, the current user, token refresh and sign-out,
-/// through the cloud client (<see cref="CloudClient"/>), which keeps the signed-in session; and, as the licence manager, this
+/// through the cloud client (<see cref="gh_eval_ea"/>), which keeps the signed-in session; and, as the licence manager, this
 /// installation with its current subscription (the one kept on this machine, <see cref="ISubscriptionStore"/>).
 /// </summary>
 internal class gh_eval_cz
 {
-    private readonly CloudClient _cloudClient;
+    private readonly gh_eval_ea _cloudClient;
     private readonly ISubscriptionStore _subscriptions;
 
-    public gh_eval_cz(CloudClient cloudClient, ISubscriptionStore subscriptions)
+    public gh_eval_cz(gh_eval_ea cloudClient, ISubscriptionStore subscriptions)
     {
         _cloudClient = cloudClient;
         _subscriptions = subscriptions;
     }
 
-    public Install GetValidLicense()
+    public gh_eval_cp GetValidLicense()
     {
         if (_subscriptions.GetSubscription() == null)
         {
             _subscriptions.InitializeAsync(null!).GetAwaiter().GetResult();
         }
 
-        return new Install { CurrentSubscription = _subscriptions.GetSubscription() };
+        return new gh_eval_cp { CurrentSubscription = _subscriptions.GetSubscription() };
     }
 
-    public Task<UserInfo> eval_a(SignUpRequest request)
+    public Task<gh_eval_dl> eval_a(gh_eval_dn request)
     {
         return _cloudClient.eval_a(request);
     }
 
-    public Task<StartupPair> eval_a(PasswordTokenRequest request)
+    public Task<gh_eval_d9> eval_a(gh_eval_d8 request)
     {
         return _cloudClient.eval_a(request);
     }
 
-    public Task<UserInfo> eval_a(bool refresh)
+    public Task<gh_eval_dl> eval_a(bool refresh)
     {
         return _cloudClient.eval_b(refresh);
     }
 
-    public Task<TokenResponse> eval_h()
+    public Task<gh_eval_d7> eval_h()
     {
         return _cloudClient.eval_c();
     }
 
-    public Task<StartupPair> eval_g()
+    public Task<gh_eval_d9> eval_g()
     {
         return _cloudClient.eval_e();
     }

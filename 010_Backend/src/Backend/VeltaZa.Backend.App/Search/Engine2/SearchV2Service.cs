@@ -111,7 +111,7 @@ internal class SearchV2Service
     private async Task CheckSubscriptionAsync(bool content)
     {
         var subscription = _serviceProvider.GetRequiredService<gh_eval_cz>().GetValidLicense().CurrentSubscription;
-        var expired = subscription == null || await LicenseExtensions.IsSubscriptionExpiredAsync(subscription);
+        var expired = subscription == null || await gh_eval_dw.IsSubscriptionExpiredAsync(subscription);
         if (expired && content)
         {
             throw new InvalidOperationException("此订阅已到期，内容搜索功不可用");
