@@ -3,3 +3,4 @@ global using AppServiceBase = ApplicationServiceBase;
 global using BackendApplicationServiceBase = ApplicationServiceBase;
 global using RemoteApplicationService = ApplicationServiceBase;
 global using AppServiceWithUow = ApplicationServiceBase;
+global using gh_eval_blg = ApplicationServiceBase;

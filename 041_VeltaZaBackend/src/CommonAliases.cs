@@ -10,9 +10,19 @@ global using ISubscription = API.Query.DataModels.Subscription;
 global using ILicenseManager = global::gh_eval_cz;
 global using gh_eval_dw = global::LicenseExtensions;
 global using Subscription = API.Query.DataModels.Subscription;
-// The licence manager (gh_eval_cz) keeps the first commit's names of what it uses: the cloud client, the installation,
-// the sign-up and sign-in requests and answers.
-global using gh_eval_ea = global::CloudClient;
+// The licence manager (gh_eval_cz), the cloud client (gh_eval_ea) and the client app service keep the first commit's
+// names of what they use: the user portal's Refit clients, the installation, the requests and answers.
+global using gh_eval_c1 = VeltaZa.Clients.IAccountApi;
+global using gh_eval_c2 = VeltaZa.Clients.IClientAppApi;
+global using gh_eval_c3 = VeltaZa.Clients.IInvitationApi;
+global using gh_eval_c4 = VeltaZa.Clients.ISubscriptionApi;
+global using gh_eval_c5 = global::ApiRequestExecutor;
+global using gh_eval_c7 = VeltaZa.Clients.LicenseKeyRequest;
+global using gh_eval_c8 = VeltaZa.Clients.ClientInfo;
+global using gh_eval_d6 = VeltaZa.Managers.OAuthClientRefreshTokenRequest;
+global using gh_eval_df = VeltaZa.Clients.MyInfo;
+global using gh_eval_dh = VeltaZa.Clients.InvitationCodeRequest;
+global using gh_eval_dq = VeltaZa.Clients.SubscriptionStatus;
 global using gh_eval_cp = API.Query.DataModels.Install;
 global using gh_eval_d7 = VeltaZa.Managers.TokenResponse;
 global using gh_eval_d8 = VeltaZa.PasswordTokenRequest;

@@ -16,3 +16,4 @@ global using PriravioServiceAttribute = global::IServiceTypesProvider;
 global using Bottleneck = global::SequenceExtensions;
 global using RegisteredServicesExtForRegisteredParser = Priravio.Core.DependencyInjection.PriravioServiceRegistrationBuilder;
 global using LogEventBuilder = Priravio._.util.DeferredLogEntry;
+global using gh_eval_yx = global::ExceptionExtensions;

@@ -7,8 +7,8 @@ namespace VeltaZa.WebApp
     /// </summary>
     internal static class RuntimeEnvironment
     {
-        public static float GetTotalMemorySizeGb() => HardwareInfo.GetTotalMemorySizeGb();
+        public static float GetTotalMemorySizeGb() => gh_eval_bek.GetTotalMemorySizeGb();
 
-        public static float GetAvailableMemorySizeGb() => HardwareInfo.GetAvailableMemorySizeGb();
+        public static float GetAvailableMemorySizeGb() => gh_eval_bek.GetAvailableMemorySizeGb();
     }
 }

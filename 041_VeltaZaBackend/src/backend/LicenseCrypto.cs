@@ -101,7 +101,7 @@ internal class LicenseCrypto
 
     public string GetPrimaryId()
     {
-        gh_eval_bej info = HardwareInfo.n();
+        gh_eval_bej info = gh_eval_bek.n();
         Func<string[]>[] sources = { info.eval_j, info.eval_f, info.eval_i, info.eval_h, info.eval_g };
         foreach (Func<string[]> source in sources)
         {

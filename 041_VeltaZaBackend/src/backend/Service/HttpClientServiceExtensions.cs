@@ -52,7 +52,7 @@ internal static class HttpClientServiceExtensions
             });
 
         services.AddSingleton<ApiRequestExecutor>();
-        services.AddSingleton<CloudClient>();
+        services.AddSingleton<gh_eval_ea>();
         services.AddScoped<gh_eval_cz>();
         services.AddScoped<SubscriptionStore>();
         services.AddScoped<ISubscriptionStore>(serviceProvider => serviceProvider.GetRequiredService<SubscriptionStore>());

@@ -22,8 +22,8 @@ namespace VeltaZa.Backend.FileSystem.Infrastructure.GrowthHack
         {
             var snapshot = new DeviceInfoSnapshot(
                 Environment.ProcessorCount,
-                MemorySize.FromGb(HardwareInfo.GetAvailableMemorySizeGb()),
-                MemorySize.FromGb(HardwareInfo.GetTotalMemorySizeGb()),
+                MemorySize.FromGb(gh_eval_bek.GetAvailableMemorySizeGb()),
+                MemorySize.FromGb(gh_eval_bek.GetTotalMemorySizeGb()),
                 false,
                 null);
 

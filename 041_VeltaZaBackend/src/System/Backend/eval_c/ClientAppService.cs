@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
-using VeltaZa.Clients;
 
 namespace VeltaZa.Backend;
 
@@ -10,25 +9,25 @@ namespace VeltaZa.Backend;
 /// This installation on the user portal: the signed-in user's account, the installation's own information (its machine
 /// fingerprint as client id), invitation codes, licence keys and the subscription status, through the cloud client.
 /// </summary>
-class ClientAppService : ApplicationServiceBase
+class ClientAppService : gh_eval_blg
 {
-    private readonly CloudClient _cloudClient;
+    private readonly gh_eval_ea _cloudClient;
 
-    public ClientAppService(CloudClient cloudClient, IServiceProvider serviceProvider) : base(serviceProvider)
+    public ClientAppService(gh_eval_ea cloudClient, IServiceProvider serviceProvider) : base(serviceProvider)
     {
         _cloudClient = cloudClient;
     }
 
-    public Task<MyInfo> GetMyInfoAsync()
+    public Task<gh_eval_df> GetMyInfoAsync()
     {
         return _cloudClient.eval_b();
     }
 
-    public Task<ClientInfo> GetClientAppInfoAsync()
+    public Task<gh_eval_c8> GetClientAppInfoAsync()
     {
-        var info = new ClientInfo
+        var info = new gh_eval_c8
         {
-            ClientId = LicenseCrypto.GetFingerprintHash(HardwareInfo.n()),
+            ClientId = LicenseCrypto.GetFingerprintHash(gh_eval_bek.n()),
             Version = typeof(ClientAppService).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion
                       ?? typeof(ClientAppService).Assembly.GetName().Version?.ToString(),
             OSPlatformName = RuntimeInformation.OSDescription
@@ -36,7 +35,7 @@ class ClientAppService : ApplicationServiceBase
         return Task.FromResult(info);
     }
 
-    public Task<string> SetFromInvitationCodeAsync(InvitationCodeRequest request)
+    public Task<string> SetFromInvitationCodeAsync(gh_eval_dh request)
     {
         return _cloudClient.eval_a(request);
     }
@@ -46,12 +45,12 @@ class ClientAppService : ApplicationServiceBase
         return _cloudClient.eval_a(clientId, clientVersion);
     }
 
-    public Task<SubscriptionStatus> ApplySubscriptionKeyAsync(LicenseKeyRequest request)
+    public Task<gh_eval_dq> ApplySubscriptionKeyAsync(gh_eval_c7 request)
     {
         return _cloudClient.eval_a(request);
     }
 
-    public Task<SubscriptionStatus> SubscriptionStatusAsync(ClientInfo client)
+    public Task<gh_eval_dq> SubscriptionStatusAsync(gh_eval_c8 client)
     {
         return _cloudClient.eval_a(client);
     }

@@ -3,39 +3,36 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Priravio.Globalization;
-using VeltaZa;
-using VeltaZa.Clients;
-using VeltaZa.Managers;
 
-internal class CloudClient
+internal class gh_eval_ea
 {
     private const string ClientId = "YOUR_CLIENT_ID";
 
     private const string OfficialHost = "userportal-v2.desk-search.example";
 
-    private readonly ILocalize<CloudClient> _localizer;
-    private IAccountApi _userApi;
-    private IInvitationApi _tokenApi;
-    private IClientAppApi _authApi;
-    private ISubscriptionApi _workApi;
-    private StartupPair _session;
-    private readonly ApiRequestExecutor _executor;
+    private readonly ILocalize<gh_eval_ea> _localizer;
+    private gh_eval_c1 _userApi;
+    private gh_eval_c3 _tokenApi;
+    private gh_eval_c2 _authApi;
+    private gh_eval_c4 _workApi;
+    private gh_eval_d9 _session;
+    private readonly gh_eval_c5 _executor;
 
     internal bool usesOtherHost;
 
-    public CloudClient(
-        ILocalize<CloudClient> aia,
-        IAccountApi userApi,
-        IInvitationApi tokenApi,
-        IClientAppApi authApi,
-        ISubscriptionApi workApi)
+    public gh_eval_ea(
+        ILocalize<gh_eval_ea> aia,
+        gh_eval_c1 userApi,
+        gh_eval_c3 tokenApi,
+        gh_eval_c2 authApi,
+        gh_eval_c4 workApi)
     {
         _localizer = aia;
         _userApi = userApi;
         _tokenApi = tokenApi;
         _authApi = authApi;
         _workApi = workApi;
-        _executor = new ApiRequestExecutor(NullLogger<ApiRequestExecutor>.Instance);
+        _executor = new gh_eval_c5(NullLogger<gh_eval_c5>.Instance);
 
         if (workApi.GetType().GetProperty("Client")?.GetValue(workApi) is System.Net.Http.HttpClient httpService &&
             httpService.BaseAddress is { } uri)
@@ -50,7 +47,7 @@ internal class CloudClient
         return !string.Equals(host, OfficialHost, StringComparison.Ordinal);
     }
 
-    public async Task<UserInfo> eval_a(SignUpRequest request)
+    public async Task<gh_eval_dl> eval_a(gh_eval_dn request)
     {
         var result = await Execute(request, () => _userApi.SignUpAsync(request, default));
 
@@ -58,7 +55,7 @@ internal class CloudClient
     }
 
 
-    public async Task<StartupPair> eval_a(PasswordTokenRequest request)
+    public async Task<gh_eval_d9> eval_a(gh_eval_d8 request)
     {
         if (string.IsNullOrEmpty(request.clientId))
             request.clientId = ClientId;
@@ -68,33 +65,33 @@ internal class CloudClient
         return _session;
     }
 
-    private async Task<StartupPair> BuildSession(TokenResponse dto)
+    private async Task<gh_eval_d9> BuildSession(gh_eval_d7 dto)
     {
         var models = await Execute(dto, () => _userApi.GetCurrentUserAsync("Bearer " + dto.access_token, default));
-        var result = new StartupPair(CreateToken(dto), models);
+        var result = new gh_eval_d9(CreateToken(dto), models);
 
         return result;
     }
 
-    public async Task<UserInfo> eval_b(bool refresh = false)
+    public async Task<gh_eval_dl> eval_b(bool refresh = false)
     {
         if (_session == null)
             return null;
 
         if (refresh)
-            return await Execute<UserInfo>(FetchCurrentUser);
+            return await Execute<gh_eval_dl>(FetchCurrentUser);
 
         return _session.b;
     }
 
-    public Task<StartupPair> eval_e()
+    public Task<gh_eval_d9> eval_e()
     {
         var previous = _session;
         _session = null;
         return Task.FromResult(previous);
     }
 
-    public async Task<StartupPair> eval_d()
+    public async Task<gh_eval_d9> eval_d()
     {
         var token = _session?.a;
         if (token == null)
@@ -106,12 +103,12 @@ internal class CloudClient
 
         var session = _session;
         var refresh = await _executor.ExecuteAsync(() => eval_a(CreateRefreshRequest(session.a.RefreshToken)), true);
-        _session = new StartupPair(CreateToken(refresh), session.b);
+        _session = new gh_eval_d9(CreateToken(refresh), session.b);
 
         return _session;
     }
 
-    private gh_eval_cl CreateToken(TokenResponse result)
+    private gh_eval_cl CreateToken(gh_eval_d7 result)
     {
         var string_value = result.access_token;
         var string_value_two = result.refresh_token;
@@ -122,7 +119,7 @@ internal class CloudClient
         return at;
     }
 
-    public async Task<TokenResponse> eval_c()
+    public async Task<gh_eval_d7> eval_c()
     {
         var refreshToken = _session?.a?.RefreshToken;
         if (refreshToken == null)
@@ -132,16 +129,16 @@ internal class CloudClient
         return dto;
     }
 
-    private static OAuthClientRefreshTokenRequest CreateRefreshRequest(string refreshToken)
+    private static gh_eval_d6 CreateRefreshRequest(string refreshToken)
     {
-        var dto = new OAuthClientRefreshTokenRequest();
+        var dto = new gh_eval_d6();
         dto.refresh_token = refreshToken;
         dto.grant_type = "refresh_token";
         dto.clientId = ClientId;
         return dto;
     }
 
-    public async Task<TokenResponse> eval_a(OAuthClientRefreshTokenRequest dto)
+    public async Task<gh_eval_d7> eval_a(gh_eval_d6 dto)
     {
         if (dto.refresh_token == null)
             throw new InvalidOperationException("refresh_token is null");
@@ -151,21 +148,21 @@ internal class CloudClient
         return result;
     }
 
-    public Task<MyInfo> eval_b()
+    public Task<gh_eval_df> eval_b()
     {
         var form = CreateHeaders(includeAuth: true);
 
         return Execute(() => _authApi.GetMyInfoAsync(form, default));
     }
 
-    public Task<int> eval_b(ClientInfo dto)
+    public Task<int> eval_b(gh_eval_c8 dto)
     {
         var form = CreateHeaders(includeAuth: false);
 
         return Execute(dto, () => _authApi.SaveClientAsync(form, dto, default));
     }
 
-    public Task<string> eval_a(InvitationCodeRequest model)
+    public Task<string> eval_a(gh_eval_dh model)
     {
         var form = CreateHeaders(includeAuth: true);
 
@@ -176,12 +173,12 @@ internal class CloudClient
     {
         var form = CreateHeaders(includeAuth: false);
 
-        await Execute(new RequestPair<string, string>(refreshToken, clientId),
+        await Execute(new gh_eval_b<string, string>(refreshToken, clientId),
             () => _authApi.AppAsync(form, refreshToken, clientId, default));
     }
 
 
-    public Task<SubscriptionStatus> eval_a(LicenseKeyRequest primaryFactor)
+    public Task<gh_eval_dq> eval_a(gh_eval_c7 primaryFactor)
     {
         var form = CreateHeaders(includeAuth: true);
 
@@ -191,7 +188,7 @@ internal class CloudClient
         return result;
     }
 
-    public Task<SubscriptionStatus> eval_a(ClientInfo extra)
+    public Task<gh_eval_dq> eval_a(gh_eval_c8 extra)
     {
         var form = CreateHeaders(includeAuth: true);
 
@@ -212,13 +209,13 @@ internal class CloudClient
                     break;
                 }
 
-                throw ExceptionExtensions.MarkWarning(new InvalidOperationException(_localizer.Localize("User not logged in")));
+                throw gh_eval_yx.MarkWarning(new InvalidOperationException(_localizer.Localize("User not logged in")));
         }
 
         return CreateAuthHeaders(_session);
     }
 
-    private Dictionary<string, string> CreateAuthHeaders(StartupPair result)
+    private Dictionary<string, string> CreateAuthHeaders(gh_eval_d9 result)
     {
         var dictionary = new Dictionary<string, string>();
         dictionary["Authorization"] = "Bearer " + result.a.AccessToken;
@@ -234,7 +231,7 @@ internal class CloudClient
     private Task<TResult> Execute<TState, TResult>(TState obj, Func<Task<TResult>> func, bool ensureAuth = true) =>
         _executor.ExecuteAsync(obj, func, ensureAuth);
 
-    public void eval_a(SignedInUser ticket, gh_eval_cl token)
+    public void eval_a(gh_eval_dc ticket, gh_eval_cl token)
     {
         switch (ticket)
         {
@@ -247,7 +244,7 @@ internal class CloudClient
                     break;
                 }
 
-                eval_a(new StartupPair(token, new UserInfo
+                eval_a(new gh_eval_d9(token, new gh_eval_dl
                 {
                     Email = ticket.Email,
                     Username = ticket.Username,
@@ -259,7 +256,7 @@ internal class CloudClient
         throw new ArgumentNullException("user");
     }
 
-    public void eval_a(StartupPair result) => _session = result ?? throw new ArgumentNullException("result");
+    public void eval_a(gh_eval_d9 result) => _session = result ?? throw new ArgumentNullException("result");
 
-    private Task<UserInfo> FetchCurrentUser() => _userApi.GetCurrentUserAsync("Bearer " + _session.a.AccessToken, default);
+    private Task<gh_eval_dl> FetchCurrentUser() => _userApi.GetCurrentUserAsync("Bearer " + _session.a.AccessToken, default);
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// The user a stored sign-in belongs to.
 /// </summary>
-internal class SignedInUser
+internal class gh_eval_dc
 {
     public string Email { get; set; }
 

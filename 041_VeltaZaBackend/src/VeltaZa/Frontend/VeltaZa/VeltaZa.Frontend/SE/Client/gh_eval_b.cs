@@ -1,9 +1,9 @@
 /// <summary>
 /// Two values logged together as one request.
 /// </summary>
-internal class RequestPair<T1, T2>
+internal class gh_eval_b<T1, T2>
 {
-    public RequestPair(T1 first, T2 second)
+    public gh_eval_b(T1 first, T2 second)
     {
         First = first;
         Second = second;

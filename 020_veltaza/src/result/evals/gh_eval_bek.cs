@@ -1,4 +1,4 @@
-internal class HardwareInfo
+internal class gh_eval_bek
 {
     public static float GetAvailableOrEstimatedMemorySizeGb(float A_0 = 0.5f)
     {
