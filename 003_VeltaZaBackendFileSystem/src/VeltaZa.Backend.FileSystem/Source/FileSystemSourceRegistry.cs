@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -30,6 +31,7 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
     private readonly IStateService<FileSystemTopologyState> _volumes;
     private readonly ILogger<FileSystemSourceStateLoader> _loaderLogger;
     private readonly FileSystemSourceStateService _sources;
+    private readonly SemaphoreSlim _loading = new SemaphoreSlim(1, 1);
 
     /// <param name="runner">The task runner of the setup queue; without it (a store read by a test) nothing is queued.</param>
     /// <param name="volumes">The volumes the loader gives the sources (none: each source's volume is offline).</param>
@@ -70,13 +72,22 @@ internal partial class FileSystemSourceRegistry : AsyncStoreAccessor<FileSystemS
     /// <summary>Reads the sources from tz_FileSystemSource into the state (<see cref="FileSystemSourceStateLoader"/>).</summary>
     public async Task<FileSystemSourceState> LoadAsync()
     {
-        FileSystemSourceState state;
-        using (var session = _sessionFactory.OpenSession())
+        // one load at a time: a load that read the table before a status change does not put its rows over a later load's
+        await _loading.WaitAsync();
+        try
         {
-            state = await new FileSystemSourceStateLoader(session, _volumes, _loaderLogger).LoadStateAsync();
-        }
+            FileSystemSourceState state;
+            using (var session = _sessionFactory.OpenSession())
+            {
+                state = await new FileSystemSourceStateLoader(session, _volumes, _loaderLogger).LoadStateAsync();
+            }
 
-        return await Update(_ => state);
+            return await Update(_ => state);
+        }
+        finally
+        {
+            _loading.Release();
+        }
     }
 
     /// <summary>The store's state, as the sources' state service reads it.</summary>
