@@ -62,7 +62,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         try
         {
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
-            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+            await Started(host);
             await AddSource(client, folder);
 
             var search = host.Services.GetRequiredService<LocalSearchService>();
@@ -132,7 +132,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             {
                 await host.StartAsync();
                 using var client = new HttpClient { BaseAddress = new Uri(args[1][6..]) };
-                await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+                await Started(host);
                 await AddSource(client, folder);
                 var source = await Until(() => host.Services.GetRequiredService<FileSystemSourceRegistry>().FindSourceByDirectory(folder, false), s => s.Status == FileSystemSourceStatus.Completed);
                 // a scan of the folder that the stop cancels stays in tz_FileSystemChangeScanState
@@ -174,7 +174,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         try
         {
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
-            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+            await Started(host);
             using var rule = new StringContent(JsonSerializer.Serialize(new { expression = ".skipme", filterType = "ExtensionName" }), System.Text.Encoding.UTF8, "application/json");
             var added = await client.PostAsync("api/app/file-system-ignore", rule);
             Assert.True(added.StatusCode == HttpStatusCode.OK, await added.Content.ReadAsStringAsync());
@@ -206,7 +206,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         try
         {
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
-            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+            await Started(host);
             // added during the start (its sources' load and setup running): the source's filter is in before its setup
             var (status, body) = await Post(client, "add", new { path = folder, customFileFilter = new { excludeExtensions = new[] { ".md" } } });
             Assert.True(status == HttpStatusCode.OK, body);
@@ -588,7 +588,7 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
         try
         {
             using var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}") };
-            await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+            await Started(host);
             await AddSource(client, folder);
             var search = host.Services.GetRequiredService<LocalSearchService>();
             var context = new SearchRequestContext(10);
@@ -612,6 +612,16 @@ public class IndexSetupTests : IClassFixture<BootedProfile>
             await host.StopAsync();
             Directory.Delete(Directory.Exists(moved) ? moved : folder, true);
         }
+    }
+
+    /// <summary>
+    /// The boot, then the start's initialization: the program's StartupReadyFilter holds each request until then, but only
+    /// the first host of a process (its "ready" flag is static), so a test host waits itself.
+    /// </summary>
+    private static async Task Started(IHost host)
+    {
+        await host.Services.GetRequiredService<HostInitializationTracker>().BootTask.WaitAsync(TimeSpan.FromSeconds(30));
+        await host.Services.GetRequiredService<IStartupInitializeManager>().WaitForStartupAsync().WaitAsync(TimeSpan.FromSeconds(60));
     }
 
     private static async Task<T> Until<T>(Func<T> read, Func<T, bool> done)
