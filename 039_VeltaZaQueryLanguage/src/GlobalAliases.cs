@@ -1,1 +1,0 @@
-// Obfuscated names used in 039 (and by its callers) for the readable classes declared in this part.
