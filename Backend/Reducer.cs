@@ -9,8 +9,7 @@ internal static class Reducer
     {
         var handler = new Handler<TAction, TState>();
         handler.Reducer = reducer;
-        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
-        return returnValue;
+        return new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
     }
 
     private sealed class Handler<TAction, TState> where TAction : class where TState : class

@@ -10,8 +10,7 @@ internal abstract class ReducerBase<TState> : IReducerHandlerProvider<TState> wh
     {
         var handler = new ContextHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
-        return returnValue;
+        return new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
     }
 
     public static ReducerHandler<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, System.Threading.Tasks.ValueTask<TState>> reducer)
@@ -19,16 +18,14 @@ internal abstract class ReducerBase<TState> : IReducerHandlerProvider<TState> wh
     {
         var handler = new AsyncContextHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
-        return returnValue;
+        return new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
     }
 
     public static ReducerHandler<TState> On<TAction>(Func<TState, TAction, TState> reducer) where TAction : class
     {
         var handler = new SimpleHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
-        return returnValue;
+        return new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
     }
     #pragma warning restore CS1591
 

@@ -13,24 +13,21 @@ internal class ReducerBuilder<TState> where TState : class, new()
     {
         var handler = new ContextHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
-        return returnValue;
+        return new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
     }
 
     public ReducerHandler<TState> On<TAction>(Func<TState, TAction, TState> reducer) where TAction : class
     {
         var handler = new SimpleHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
-        return returnValue;
+        return new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
     }
 
     public ReducerHandler<TState> On<TAction>(Func<TState, TAction, EffectDispatchContext, ValueTask<TState>> reducer)
     {
         var handler = new AsyncContextHandler<TAction>();
         handler.Reducer = reducer;
-        var returnValue = new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
-        return returnValue;
+        return new ReducerHandler<TState>(typeof(TAction), handler.Reduce);
     }
 
     private sealed class ContextHandler<TAction> where TAction : class

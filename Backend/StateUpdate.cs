@@ -27,8 +27,7 @@ internal class StateUpdate
     {
         var handler = new Transform<TState>();
         handler.Callback = callback;
-        var returnValue = new StateUpdateAction<TState>(handler.Apply, mode);
-        return returnValue;
+        return new StateUpdateAction<TState>(handler.Apply, mode);
     }
 
     public static StateUpdateAction<TState> Create<TState, TArgument>(Func<TState, TState> callback, TArgument argument,
@@ -36,8 +35,7 @@ internal class StateUpdate
     {
         var handler = new ArgumentIgnoringTransform<TState, TArgument>();
         handler.Callback = callback;
-        var returnValue = new StateUpdateAction<TState>(handler.Apply, argument, mode);
-        return returnValue;
+        return new StateUpdateAction<TState>(handler.Apply, argument, mode);
     }
 
     public static StateUpdateAction<TState> Create<TState, TArgument>(Func<TState, TArgument, TState> callback, TArgument argument,
@@ -45,8 +43,7 @@ internal class StateUpdate
     {
         var handler = new ArgumentTransform<TState, TArgument>();
         handler.Callback = callback;
-        var returnValue = new StateUpdateAction<TState>(handler.Apply, argument, mode);
-        return returnValue;
+        return new StateUpdateAction<TState>(handler.Apply, argument, mode);
     }
 
     public static AsyncStateUpdateAction<TState> Create<TState>(Func<TState, Task<TState>> callback, StateUpdateConcurrency mode = StateUpdateConcurrency.a)
@@ -54,8 +51,7 @@ internal class StateUpdate
     {
         var handler = new AsyncTransform<TState>();
         handler.Callback = callback;
-        var returnValue = new AsyncStateUpdateAction<TState>(handler.Apply, mode);
-        return returnValue;
+        return new AsyncStateUpdateAction<TState>(handler.Apply, mode);
     }
 
     public static AsyncStateUpdateAction<TState> Create<TState, TArgument>(Func<TState, Task<TState>> callback, TArgument argument,
@@ -63,8 +59,7 @@ internal class StateUpdate
     {
         var handler = new ArgumentIgnoringAsyncTransform<TState, TArgument>();
         handler.Callback = callback;
-        var returnValue = new AsyncStateUpdateAction<TState>(handler.Apply, argument, mode);
-        return returnValue;
+        return new AsyncStateUpdateAction<TState>(handler.Apply, argument, mode);
     }
 
     public static AsyncStateUpdateAction<TState> Create<TState, TArgument>(Func<TState, TArgument, Task<TState>> callback, TArgument argument,
@@ -72,8 +67,7 @@ internal class StateUpdate
     {
         var handler = new ArgumentAsyncTransform<TState, TArgument>();
         handler.Callback = callback;
-        var returnValue = new AsyncStateUpdateAction<TState>(handler.Apply, argument, mode);
-        return returnValue;
+        return new AsyncStateUpdateAction<TState>(handler.Apply, argument, mode);
     }
 
     private sealed class Transform<TState> where TState : class

@@ -17,13 +17,11 @@ object? result = await this.QueryMaxIdAsync(session);
 var value = result;
 if (value is int)
 		{
-			var intId = (int)value;
-			return intId;
+			return (int)value;
 		}
 		else if (value is long)
 		{
-			var longId = (long)value;
-			return longId;
+			return (long)value;
 		}
 		else if (value is string)
 		{

@@ -48,8 +48,7 @@ internal partial class VolumeService(OsVolumeStore A_0, IDispatcher A_1, Microso
             {
                 if (existing is not null) return state;
 
-                var updated = new VolumeState { Volumes = state.Volumes.Add(volume) };
-                return updated;
+                return new VolumeState { Volumes = state.Volumes.Add(volume) };
             }
 
             default:

@@ -82,10 +82,9 @@ partial class gh_eval_a0l: ApplicationServiceBase,IFolderAppService
 
          var faceRecognitionEnabled = source.ContentResolveOptions.FaceRecognition is { } faceRecognition
              && faceRecognition.Enabled;
-         var page = await _indexService.GetNodePageAsync(source.Nodes,
+         return await _indexService.GetNodePageAsync(source.Nodes,
              request.PageRequest,
              faceRecognitionEnabled);
-         return page;
       }
       return new SourceTasks { Source=source };
    }

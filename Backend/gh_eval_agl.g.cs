@@ -48,8 +48,7 @@ internal class gh_eval_agl
             ? body.eval_c
             : $"({body.eval_a.eval_e().Begin},{body.eval_a.eval_e().End}) '{body.eval_a.a.Text}' 语法不正确,{body.eval_c}\r\n {query.eval_d()}");
         var message = string.Join(", ", lines);
-        var info = new gh_eval_agj(message, exception, bodies);
-        return info;
+        return new gh_eval_agj(message, exception, bodies);
     }
 
     public static void eval_a(gh_eval_agn builder, IToken token, char value)

@@ -31,8 +31,7 @@ internal static class gh_eval_kk
 		var mlt = new MoreLikeThis(reader);
 		mlt.Analyzer = analyzer;
 		using var input = new StringReader(text);
-		var query = mlt.Like(input, fieldName);
-		return query;
+		return mlt.Like(input, fieldName);
 	}
 
 	// more conditions

@@ -112,8 +112,7 @@ namespace Priravio
 
         public static string CreateUniqueName(Type type)
         {
-            var uniqueName = $"{type.Name}.{Guid.NewGuid():N}";
-            return uniqueName;
+            return $"{type.Name}.{Guid.NewGuid():N}";
         }
 
         internal static void AddEntries(IList<TraceItem> entries, TraceCollection target)

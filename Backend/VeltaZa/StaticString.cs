@@ -37,7 +37,6 @@ internal struct StaticString
         var nist = new List<byte> { (byte)exp.Length };
         nist.AddRange(exp);
         nist.AddRange(mod);
-        var hash = Convert.ToBase64String(nist.ToArray());
-        return hash;
+        return Convert.ToBase64String(nist.ToArray());
     }
 }

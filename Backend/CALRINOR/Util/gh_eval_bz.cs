@@ -78,8 +78,7 @@ namespace CALRINOR.Util
             codeDetect.ep();
             if (string.IsNullOrEmpty(detector.eval_a) == false)
             {
-                var chart = Encoding.GetEncoding(detector.eval_a);
-                return chart;
+                return Encoding.GetEncoding(detector.eval_a);
             }
             return DetectByProber(data) ?? charset;
         }

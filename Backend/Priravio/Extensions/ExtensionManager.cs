@@ -174,8 +174,7 @@ internal class ExtensionManager
 
     protected virtual ExtensionDescriptor CreateExtension(Type extensionType, bool isJustSomeBucket = false)
     {
-        var extension = new ExtensionDescriptor(extensionType, isJustSomeBucket);
-        return extension;
+        return new ExtensionDescriptor(extensionType, isJustSomeBucket);
     }
 
     protected virtual Priravio.Extensions.IExtension CreateExtensionInstance(ServiceProvider serviceProvider,

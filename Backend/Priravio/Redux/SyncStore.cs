@@ -263,8 +263,7 @@ internal class SyncStore<TState> : StoreBase<TState>, ISyncStore<TState>, IStore
 
     private static StoreException CreateAsyncNotSupportedException()
     {
-        var exception = new StoreException(default, "Async Reduce actions are not supported in Sync mode", null);
-        return exception;
+        return new StoreException(default, "Async Reduce actions are not supported in Sync mode", null);
     }
 
     private void NotifyListeners(DispatchState<TState> dispatchState, EffectHandler<TState>[]? listeners)

@@ -38,7 +38,6 @@ public static class ContentExtractApi
             return null;
         }
 
-        var s = IFilterExtractor.GetContentFromGumbo(file);
-        return s;
+        return IFilterExtractor.GetContentFromGumbo(file);
     }
 }

@@ -26,8 +26,7 @@ public class ContentExtractorHostApp
         // 如果有任何参数，则走起动模式
         if (args != null && args.Length > 0)
         {
-            var code = await InvokeAsync(args);
-            return code;
+            return await InvokeAsync(args);
         }
 
         // 如果没有任何参数，则走命令行模式，每个输入一行
@@ -49,8 +48,7 @@ public class ContentExtractorHostApp
 
     static string ReadContent(string path)
     {
-        var content = ContentExtractApi.ReadContent(path);
-        return content;
+        return ContentExtractApi.ReadContent(path);
     }
 
 
@@ -97,7 +95,6 @@ public class Program
     [Obfuscation(Exclude = true)]
     public static async Task<int> Main(params string[] args)
     {
-        var code = await ContentExtractorHostApp.ExtractAsync(args);
-        return code;
+        return await ContentExtractorHostApp.ExtractAsync(args);
     }
 }

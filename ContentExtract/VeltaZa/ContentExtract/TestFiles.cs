@@ -8,8 +8,7 @@ internal class TestFiles
     {
         var assembly = Assembly.GetExecutingAssembly();
         var names = assembly.GetManifestResourceNames();
-        var stream = Assembly.GetExecutingAssembly()
+        return Assembly.GetExecutingAssembly()
             .GetManifestResourceStream("VeltaZa.ContentExtract.Resources.TestImage1.png")!;
-        return stream;
     }
 }

@@ -121,8 +121,7 @@ namespace Priravio.Core.Internal
             }
             var delayTask = Task.Delay(timeout);
             var completeTask = await Task.WhenAny(@this, delayTask);
-            var isSameTask = completeTask == delayTask;
-            return isSameTask;
+            return completeTask == delayTask;
         }
 
 
@@ -134,8 +133,7 @@ namespace Priravio.Core.Internal
             }
             var delayTask = Task.Delay(timeout);
             var completeTask = await Task.WhenAny(AsTask(@this), delayTask);
-            var isSameTask = completeTask == delayTask;
-            return isSameTask;
+            return completeTask == delayTask;
         }
 
 
@@ -148,8 +146,7 @@ namespace Priravio.Core.Internal
             }
             var delayTask = Task.Delay(timeout);
             var completeTask = await Task.WhenAny(AsTask(@this), delayTask);
-            var isSameTask = completeTask == delayTask;
-            return isSameTask;
+            return completeTask == delayTask;
         }
 
 

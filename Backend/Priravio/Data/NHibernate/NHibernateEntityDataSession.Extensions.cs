@@ -16,7 +16,6 @@ internal static partial class NHibernateEntityDataSessionExtensions
         var nhLinqExpression = new NhLinqExpression(query.Expression, sessionFactory);
         var translatorFactory = new global::NHibernate.Hql.Ast.ANTLR.ASTQueryTranslatorFactory();
         var translator = translatorFactory.CreateQueryTranslators(nhLinqExpression, null, false, session.EnabledFilters, sessionFactory).FirstOrDefault();
-        var sql = translator?.SQLString;
-        return sql;
+        return translator?.SQLString;
     }
 }

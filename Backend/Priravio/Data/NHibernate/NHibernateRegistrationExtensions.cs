@@ -57,8 +57,7 @@ internal static class NHibernateRegistrationExtensions {
     public static ISessionFactory BuildSessionFactory(SessionFactory options) {
         var configuration = CreateConfiguration(options);
         QuoteIdentifiers(configuration);
-        var factory = BuildSessionFactory(configuration);
-        return factory;
+        return BuildSessionFactory(configuration);
     }
 
     public static void QuoteIdentifiers(Configuration configuration) {
@@ -90,8 +89,7 @@ internal static class NHibernateRegistrationExtensions {
 
     public static ISessionFactory BuildSessionFactory(Configuration configuration) {
         var a = configuration.BuildSessionFactory();
-        var b = a;
-        return b;
+        return a;
     }
 
     public static Configuration CreateConfiguration(SessionFactory options) {
@@ -100,8 +98,7 @@ internal static class NHibernateRegistrationExtensions {
         var @as = options.ConnectionString ?? Path.Combine(b, "MainAppBackend.db.config");
         var c = @as;
         a.Configure(c);
-        var d = ConfigureMappings(options, a);
-        return d;
+        return ConfigureMappings(options, a);
     }
 
     public static Configuration ConfigureMappings(SessionFactory options, Configuration configuration) {

@@ -279,8 +279,7 @@ public static class ImageTensorUtility2
         // 发生CopyTo的场景 ColorType 不一样 或 宽高不一样，这也是为什么我们ResizeImageAndReColorType方法一定会分配Bitmap.
         using (sourceBitmap)
         {
-            var convertedBitmap = sourceBitmap.Copy(SKColorType.Bgra8888);
-            return convertedBitmap;
+            return sourceBitmap.Copy(SKColorType.Bgra8888);
         }
     }
 

@@ -95,8 +95,7 @@ namespace VeltaZa.Backend.FileSystem
             }
 
             var fileName = subFileOldPath[change.Path.Length..].TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-            var newPath = Path.Combine(change.NewPath, fileName);
-            return newPath;
+            return Path.Combine(change.NewPath, fileName);
         }
 
         /// <summary>
@@ -115,8 +114,7 @@ namespace VeltaZa.Backend.FileSystem
             Assertion.Assert(subFileOldPath.StartsWith(change.Path, StringComparison.OrdinalIgnoreCase));
 
             var fileName = subFileOldPath[change.Path.Length..].TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-            var newPath = Path.Combine(change.NewPath, fileName);
-            return newPath;
+            return Path.Combine(change.NewPath, fileName);
         }
     }
 }

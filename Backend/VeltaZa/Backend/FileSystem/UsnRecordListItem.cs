@@ -276,8 +276,7 @@ class UsnRecordListItem : FileRecordBase, IFileObject, ISourceBound, IIdentifiab
     {
         get
         {
-            var dateTime = lastWriteAtUtc ?? (lastWriteAtUtc = DateTime.FromFileTimeUtc((long)metadata.LastWriteTime)).Value;
-            return dateTime;
+            return lastWriteAtUtc ?? (lastWriteAtUtc = DateTime.FromFileTimeUtc((long)metadata.LastWriteTime)).Value;
         }
 
         set => lastWriteAtUtc = value;

@@ -85,8 +85,7 @@ namespace VeltaZa.Backend.Library
             {
                 var overCommitFactor = 1.5; // 默认为1.5倍过分配
                 var overCommittedProcessors = (int)Math.Ceiling(threadCount * overCommitFactor * (allowedCpuPercentage / 100.0));
-                var maxOvercommit = Math.Max(1, Math.Min(overCommittedProcessors, logicalProcessors));
-                return maxOvercommit;
+                return Math.Max(1, Math.Min(overCommittedProcessors, logicalProcessors));
             }
             else
             {

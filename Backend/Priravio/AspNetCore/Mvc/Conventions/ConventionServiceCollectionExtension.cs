@@ -104,8 +104,7 @@ namespace Priravio.AspNetCore.Mvc.Conventions
             var defaultValue = parameter.DefaultValue;
             bool hasDefaultValue = parameter.HasDefaultValue;
             bool hasValue = defaultValue != null;
-            var stringValue = hasDefaultValue switch { true when defaultValue == DBNull.Value => "Value", true when hasValue => Convert.ToString(defaultValue), false => null, _ => null};
-            return stringValue;
+            return hasDefaultValue switch { true when defaultValue == DBNull.Value => "Value", true when hasValue => Convert.ToString(defaultValue), false => null, _ => null};
         }
     }
 }

@@ -131,8 +131,7 @@ internal class VectorDbConnection : DbConnection
 
     public static NpgsqlConnection GetInnerConnection(VectorDbConnection owner)
     {
-        var inner = owner.connection;
-        return inner;
+        return owner.connection;
     }
 
     protected override void Dispose(bool disposing)

@@ -24,8 +24,7 @@ namespace VeltaZa.Backend.Analysis.Syntax
 
             script.Append(string.Join(separator, conditions.Select(condition => gh_eval_agl.eval_c(condition))));
 
-            var predicate = await CSharpScript.EvaluateAsync<Func<string, bool>>(script.ToString());
-            return predicate;
+            return await CSharpScript.EvaluateAsync<Func<string, bool>>(script.ToString());
         }
     }
 }

@@ -130,8 +130,7 @@ internal partial class SearchController(ChildrenSemanticSearchAppService childre
 
         var length = tasks.Select(a => a.Result.Items.Count()).Max();
         var totalcount = new CombTotalCount(_queryParameterization, length);
-        var total = new PaginatedResult<GroupAllResult>(totalcount, list);
-        return total;
+        return new PaginatedResult<GroupAllResult>(totalcount, list);
     }
 
     private async Task<PaginatedResult<GroupAllResult>> GetGroupAllResultAsyncTask(GetGroupAllResultInput input)

@@ -42,9 +42,8 @@ internal partial class SearchController
 	{
 		await EnsureReadyAsync();
 
-		var seq = await this.SearchV2Async(SearchArgumentFactory.Create(SearchScope.Keyword,
+		return await this.SearchV2Async(SearchArgumentFactory.Create(SearchScope.Keyword,
 			groupid ?? "!warmup", input, new PageSettings(0, 10, 1000)));
-		return seq;
 	}
 }
 

@@ -355,8 +355,7 @@ public class ProgramRunner
     {
         var configurationBuilder = new ConfigurationBuilder().AddCommandLine(args ?? new string[0])
             .AddEnvironmentVariables();
-        var cfgFromArgs = configurationBuilder.Build();
-        return cfgFromArgs;
+        return configurationBuilder.Build();
     }
 
     private static IConfigurationRoot GetConfigurationFromAll(IConfiguration configuration, string profileDirectory, string settingPath)
@@ -364,8 +363,7 @@ public class ProgramRunner
         var configurationBuilder = new ConfigurationBuilder().AddConfiguration(configuration)
             .AddJsonFile(settingPath, true, true)
             .AddEnvironmentVariables();
-        var cfgFromAll = configurationBuilder.Build();
-        return cfgFromAll;
+        return configurationBuilder.Build();
     }
 
     private static string GetProfileSettingPath(string profileDirectory)

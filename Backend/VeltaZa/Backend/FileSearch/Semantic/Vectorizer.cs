@@ -142,7 +142,7 @@ class Vectorizer : IDisposable
 
 	private static FileResolveContentOptions ToResolveOptions(IndexingOptions options)
 	{
-		var resolveOptions = new FileResolveContentOptions
+		return new FileResolveContentOptions
 		{
 			UseOcr = options.UseOcr,
 			ExtractArchiveInnerFileName = options.ExtractArchiveInnerFileName,
@@ -166,7 +166,6 @@ class Vectorizer : IDisposable
 				Content = options.FileSemantic.Content,
 			} : default,
 		};
-		return resolveOptions;
 	}
 
 	private void CheckDisposed(IndexedFile file)

@@ -73,9 +73,8 @@ internal class FileSystemChangeScanManager : IFileSystemChangeScanManager, ISing
                 ITaskOperation task = new TaskOperation<FileSystemChangeDetecting>(GetTaskId(source.Id, id), GetSyncInfo(itemValue.Directory),
                     async context =>
                     {
-                        var batch = await context.Services.Resolve<IFileSystemChangeScanner>()
+                        return await context.Services.Resolve<IFileSystemChangeScanner>()
                             .ResumeAsync(context, new FileSystemChangeScanResumeRequest(itemValue.Id, source, itemValue.Directory, itemValue));
-                        return batch;
                     });
                 yield return task;
             }

@@ -70,8 +70,7 @@ namespace VeltaZa.Backend.FileSystem.Controllers
 		[HttpPost]
 		public async Task<OptimizeCleanResult> CleanDataDirectory([FromBody] OptimizeCleanInput model)
 		{
-			var response = await _dataDirectory.CleanDataDirectory(model);
-			return response;
+			return await _dataDirectory.CleanDataDirectory(model);
 		}
 
 

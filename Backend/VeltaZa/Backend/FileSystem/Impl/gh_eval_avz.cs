@@ -313,8 +313,7 @@ partial class gh_eval_avz : gh_eval_av5, gh_eval_bgr
 
                     }
 
-                    var s3 = str.ToString();
-                    return s3;
+                    return str.ToString();
                 }
                 finally
                 {

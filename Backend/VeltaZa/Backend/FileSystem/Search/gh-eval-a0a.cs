@@ -356,8 +356,7 @@ internal class EsSearchUtil
                 vsb.Append(fragments[i]);
             }
 
-            var r = vsb.ToString();
-            return r;
+            return vsb.ToString();
         }
         finally
         {

@@ -735,8 +735,7 @@ internal partial class UsnIndex : IDisposable
    {
       try
       {
-         var volume = new MftVolumeReader(_drive, 1);
-         return volume;
+         return new MftVolumeReader(_drive, 1);
       }
       catch (Exception ex)
       {

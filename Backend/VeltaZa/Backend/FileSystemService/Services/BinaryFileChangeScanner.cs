@@ -188,11 +188,10 @@ namespace VeltaZa.Backend.FileSystemService.Services
             await mSession.FlushAsync();
 
             aScanRequest.ChangeScan = detect;
-            var r = await Dispatch(aScanRequest, (sc) => sc with
+            return await Dispatch(aScanRequest, (sc) => sc with
             {
                 ChangeScans = sc.ChangeScans.Add(id, aScanRequest.ChangeScan),
             }, DispatchMode.Queued);
-            return r;
         }
     }
 }

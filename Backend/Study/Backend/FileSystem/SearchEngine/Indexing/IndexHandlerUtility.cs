@@ -119,11 +119,10 @@ internal static class IndexHandlerUtility
 
     private static DeviceInfoSnapshot GetDeviceInfoSnapshot()
     {
-        var times = new DeviceInfoSnapshot(Environment.ProcessorCount,
+        return new DeviceInfoSnapshot(Environment.ProcessorCount,
             // main constructor expects MemorySize instances, provide them explicitly
             VeltaZa.Indexing.Contracts.MemorySize.FromGb(SystemMemoryInfo.TotalGb()),
             VeltaZa.Indexing.Contracts.MemorySize.FromGb(SystemMemoryInfo.AvailableGb()), false, null);
-        return times;
     }
 
     private static int GetDocumentBatchSize(PerformanceMode mode, DeviceInfoSnapshot deviceInfo)

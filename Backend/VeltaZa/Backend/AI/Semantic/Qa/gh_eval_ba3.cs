@@ -93,12 +93,11 @@ internal class ContextBuilder
 
     public static string BuildContext(IEnumerable<TextBlock> scored, MetaData metaOptions)
     {
-        var p = string.Join("\r\n--------\r\n", scored.Select(x =>
+        return string.Join("\r\n--------\r\n", scored.Select(x =>
             string.Join("\r\n", x.Lines.Select(pp =>
                 (int)metaOptions.DiagnosticsLevel > 0 && Math.Abs(pp.Score - -1d) > 0.00000001
                     ? $"[Score {pp.Score}] {pp.Text}"
                     : pp.Text))));
-        return p;
     }
 
     public static string? Build<TCon>(IList<RetrievedChunk<TCon>> filtered, MetaData metaOptions)

@@ -45,8 +45,7 @@ namespace VeltaZa.Backend.AI.Semantic.Services
             {
                 await using var reader = await command.ExecuteReaderAsync(cancellationToken);
                 
-                var records = ConvertDataReaderToRecords(reader);
-                return records;
+                return ConvertDataReaderToRecords(reader);
             }
             catch (OperationCanceledException)
             {
