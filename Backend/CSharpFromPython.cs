@@ -102,8 +102,7 @@ internal class TermVectorReader
         try
         {
             FillText(terms, f);
-            string result = new string(f, 0, length);
-            return result;
+            return new string(f, 0, length);
         }
         finally
         {

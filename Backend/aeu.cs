@@ -51,7 +51,6 @@ class FileSystemIdGenerator : IAsyncInitService
 		{
 			throw new InvalidOperationException("id sequence not initialized");
 		}
-		string text = StringExtensions.ToInvariantString<ulong>(Interlocked.Increment(ref this.Current)) + ((kind == FileEntryType.File) ? "F" : "D");
-		return text;
+		return StringExtensions.ToInvariantString<ulong>(Interlocked.Increment(ref this.Current)) + ((kind == FileEntryType.File) ? "F" : "D");
 	}
 }

@@ -26,8 +26,7 @@ internal class FileSystemEntryResolver
 
     public gh_eval_axi GetEntry(System.IO.FileSystemInfo fsi)
     {
-        gh_eval_axi result = gh_eval_a5v.eval_a(FromInfo(fsi), fsi);
-        return result;
+        return gh_eval_a5v.eval_a(FromInfo(fsi), fsi);
     }
 
     public gh_eval_axi GetEntry(string path)

@@ -66,8 +66,7 @@ namespace Priravio.Text
         /// <param name="content">*.mht/*.mhtml实际储存的文本</param>
         public async Task<string> ExtractHtmlFromMhtByBrowser(string path, string content)
         {
-            string htmlResult = await LoadFileAndExtractHtmlByBrowser(path, content);
-            return htmlResult;
+            return await LoadFileAndExtractHtmlByBrowser(path, content);
         }
 
         /// <summary>
@@ -75,13 +74,12 @@ namespace Priravio.Text
         /// </summary>
         public async Task<IBrowser> LaunchAsync()
         {
-            IBrowser address = await Puppeteer.LaunchAsync(new LaunchOptions
+            return await Puppeteer.LaunchAsync(new LaunchOptions
             {
                 Browser = SupportedBrowser.Chrome,
                 Headless = true,
                 ExecutablePath = _chromePath
             });
-            return address;
         }
 
         /// <summary>

@@ -41,8 +41,7 @@ sealed class SessionInterceptor : EmptyInterceptor, IDirtyTrackingInterceptor
 			this.logger.LogTrace("OnSave Entity: {Entity}#{Id}, {state}", entity, id, state);
 		}
 
-		bool modified = false;
-		return modified;
+		return false;
 	}
 
 	public override void OnDelete(object entity, object id, object[] state, string[] propertyNames, IType[] types)

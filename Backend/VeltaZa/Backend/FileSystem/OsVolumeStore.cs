@@ -24,11 +24,10 @@ internal class OsVolumeStore : AsyncStore<VolumeState>
     {
         Volume[] volumes = [.. CreateVolumes(GetDrives(), null)];
 
-        VolumeState state = new()
+        return new()
         {
             Volumes = ImmutableArray.ToImmutableArray(volumes)
         };
-        return state;
     }
 
     public static IEnumerable<Volume> CreateVolumes(IEnumerable<DriveInfo> volumes, IUid<Volume> factory)

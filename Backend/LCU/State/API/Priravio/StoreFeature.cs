@@ -31,8 +31,7 @@ namespace LCU.State.API.Priravio
 
 		public StoreConnection<TOther, T> Connect<TOther>(AsyncStore<TOther> feature) where TOther : class, new()
 		{
-			StoreConnection<TOther, T> result = new StoreConnection<TOther, T>(feature, this.store);
-			return result;
+			return new StoreConnection<TOther, T>(feature, this.store);
 		}
 
 		protected readonly IAsyncStore<T> store;
