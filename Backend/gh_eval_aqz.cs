@@ -48,7 +48,7 @@ internal class SearchDateRangeService(gh_eval_a4i service, gh_eval_aao context, 
 
 
 
-    private readonly HashSet<int> _yearValues = [..Enumerable.Range(2000, 100)];
+    private readonly HashSet<int> _yearValues = [..Enumerable.Range(BaseYear, 100)];
 
     private static readonly Type _entryFieldType;
 

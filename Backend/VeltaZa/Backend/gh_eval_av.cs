@@ -41,10 +41,10 @@ namespace VeltaZa.Backend
             _mode = gh_eval_a3.eval_c;
             _lowerCase = true;
             _text = default(ReadOnlySpan<char>);
-            _primaryBuffer = new char[1024];
-            _secondaryBuffer = new char[1024];
-            _entries = new Entry[1024];
-            _tokens = new gh_eval_ax[1024];
+            _primaryBuffer = new char[Capacity];
+            _secondaryBuffer = new char[Capacity];
+            _entries = new Entry[Capacity];
+            _tokens = new gh_eval_ax[Capacity];
             for (int i = 0; i < _tokens.Length; i++)
             {
                 _tokens[i] = new gh_eval_ax();

@@ -251,7 +251,7 @@ public static class ImageTensorUtility2
         });
     }
 
-    public static SKBitmap LoadAndFormat(SKCodec file, in int width = 448, in int height = 448)
+    public static SKBitmap LoadAndFormat(SKCodec file, in int width = Width, in int height = Height)
     {
         using var sourceBitmap = LoadImage1(file);
         if (sourceBitmap is null)
