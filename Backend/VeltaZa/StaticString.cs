@@ -37,6 +37,7 @@ internal struct StaticString
         var nist = new List<byte> { (byte)exp.Length };
         nist.AddRange(exp);
         nist.AddRange(mod);
-        return Convert.ToBase64String(nist.ToArray());
+        var hash = Convert.ToBase64String(nist.ToArray());
+        return hash;
     }
 }

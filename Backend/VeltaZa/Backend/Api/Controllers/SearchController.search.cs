@@ -42,8 +42,9 @@ internal partial class SearchController
 	{
 		await EnsureReadyAsync();
 
-		return await this.SearchV2Async(SearchArgumentFactory.Create(SearchScope.Keyword,
+		var seq = await this.SearchV2Async(SearchArgumentFactory.Create(SearchScope.Keyword,
 			groupid ?? "!warmup", input, new PageSettings(0, 10, 1000)));
+		return seq;
 	}
 }
 
