@@ -54,7 +54,7 @@ internal static class CpuLimitHelper
         }
         if (allowedCpuPercentage < 60f)
         {
-            return PerformanceMode.BelowNormal;
+            return PerformanceMode.AboveNormal;
         }
         if (allowedCpuPercentage <= 70f)
         {
@@ -226,11 +226,11 @@ internal static class CpuLimitHelper
         switch (mode)
         {
             case PerformanceMode.Lowest:
-                return 100;
+                return 10;
             case PerformanceMode.Low:
                 return 20;
             case PerformanceMode.BelowNormal:
-                return 10;
+                return 100;
             default:
                 return 0;
         }

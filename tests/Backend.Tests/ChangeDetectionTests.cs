@@ -88,6 +88,16 @@ public class ChangeDetectionTests : IDisposable
     }
 
     [Fact]
+    public void A_source_at_the_file_system_root_is_the_source_of_the_files_below_it()
+    {
+        var source = new FileSystemSource { Id = "root", Directory = Path.GetPathRoot(_root) };
+        var registry = new FileSystemSourceRegistry(new FileSystemDispatcher(), null!, null!, null!, null!, NullLogger<FileSystemSourceRegistry>.Instance);
+        registry.SetState(new FileSystemSourceState { AllSources = [source], Sources = [source] });
+
+        Assert.Same(source, new PathSourceResolver(registry).FindSource(Path.Combine(_root, "note.txt"), false));
+    }
+
+    [Fact]
     public async Task Renamed_and_deleted_files_come_as_renamed_and_deleted_changes()
     {
         var path = Path.Combine(_root, "a.txt");

@@ -143,6 +143,11 @@ public class DatabaseTests : IClassFixture<BootedProfile>
         }
 
         Assert.Contains($"Port={_profile.Port};Database=drasatec", _profile.ConnectionString);
+        // the server asks for the password (no connection without it)
+        await using (var withoutPassword = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(_profile.ConnectionString) { Password = null }.ConnectionString))
+        {
+            await Assert.ThrowsAnyAsync<NpgsqlException>(() => withoutPassword.OpenAsync());
+        }
         Assert.Contains(_profile.ProfileDirectory, await File.ReadAllTextAsync(Path.Combine(_profile.ProfileDirectory, "NLog.config")));
         Assert.True(File.Exists(Path.Combine(_profile.ProfileDirectory, PostgreSqlConstants.DataDirectoryName, "data", "PG_VERSION")));
 

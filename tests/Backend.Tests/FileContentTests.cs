@@ -164,6 +164,7 @@ public class FilePreviewTests
         Assert.False(settings.IsValidPathValue(dir + "-other/b.docx"));
         Assert.False(settings.IsValidPathValue(Path.Combine(dir, "..", "b.docx")));
         Assert.False(settings.IsValidPathValue(""));
+        Assert.True(Settings(Path.GetPathRoot(dir)).IsValidPathValue(Path.Combine(dir, "sub", "b.docx")));
     }
 
     [Fact]

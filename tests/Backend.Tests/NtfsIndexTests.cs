@@ -70,11 +70,15 @@ public class NtfsIndexTests
             var words = await accessor.SearchByNameAsync(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("quarterly report", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
             // inside a word: no hit
             var none = await accessor.SearchByNameAsync(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("hoto", new Priravio.Collections.Pagination.Pagination(0, 10)), new VeltaZa.Backend.FileSystem.VolumeSearchScope());
+            // only the folders the directory filters let through
+            var elsewhere = await accessor.SearchByNameAsync(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("Photo", new Priravio.Collections.Pagination.Pagination(0, 10))
+                { DirectoryFilters = new SearchDirectoryFilters([new SearchDirectoryFilter { Directory = "T:\\Other", FilterType = VeltaZa.Backend.FileSystem.FilterFlags.Include }]) }, new VeltaZa.Backend.FileSystem.VolumeSearchScope());
 
             Assert.Equal(["beach photo.jpg", "photo-index.md"], hits.Select(hit => hit.Item.Name));
             Assert.Equal(("T:\\quarterly-report.txt", 17L), (report.Single().Item.Path, report.Single().Item.Size));
             Assert.Equal("quarterly-report.txt", words.Single().Item.Name);
             Assert.Empty(none);
+            Assert.Equal(0, elsewhere.Pagination.Total);
         }
         finally
         {

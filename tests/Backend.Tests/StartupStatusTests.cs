@@ -115,6 +115,8 @@ public class StartupStatusTests
                         .CreateSQLQuery("SELECT \"OnBattery\", \"OnPower\" FROM \"tz_PerformanceSetting\"").List<object[]>();
                     Assert.Equal("Low", Assert.Single(row)[0]);
                     Assert.Equal(CpuLimitHelper.ToPercentage(PerformanceMode.Low), CpuLimitHelper.CurrentPercentage);
+                    // a limit given on the command line (--cpu-limit) is read back as its mode
+                    Assert.Equal(PerformanceMode.AboveNormal, CpuLimitHelper.ToPerformanceMode(55));
                 }
                 finally
                 {

@@ -30,6 +30,6 @@ internal class FileSystemSettingService
         var fullPath = Path.GetFullPath(path);
         var comparison = OperatingSystem.IsWindows() ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
         return allowedPaths.Any(root =>
-            fullPath.StartsWith(root + Path.DirectorySeparatorChar, comparison) || string.Equals(fullPath, root, comparison));
+            fullPath.StartsWith(Path.EndsInDirectorySeparator(root) ? root : root + Path.DirectorySeparatorChar, comparison) || string.Equals(fullPath, root, comparison));
     }
 }

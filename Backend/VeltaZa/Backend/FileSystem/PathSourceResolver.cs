@@ -51,6 +51,6 @@ internal sealed class PathSourceResolver
         var comparison = OperatingSystem.IsWindows() ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
         return path.Length > folder.Length
                && path.StartsWith(folder, comparison)
-               && (path[folder.Length] == '/' || path[folder.Length] == '\\');
+               && (Path.EndsInDirectorySeparator(folder) || path[folder.Length] == '/' || path[folder.Length] == '\\');
     }
 }

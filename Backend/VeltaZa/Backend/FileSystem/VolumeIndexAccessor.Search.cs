@@ -31,6 +31,7 @@ internal partial class VolumeIndexAccessor
         }
 
         var hits = Find(text, callback);
+        hits.RemoveAll(hit => query.DirectoryFilters?.Passes(hit.Item.Path) == false);
         hits.Sort(NtfsHitComparer.Instance);
         hits.Reverse();
         var page = query.Pagination;

@@ -185,10 +185,11 @@ internal partial class DatabaseBoot
     }
 
     /// <summary>
-    /// Initializes the server's data directory with initdb (superuser root, UTF-8), unless it holds a database already
-    /// (the integrated database comes prepared from the profile template).
+    /// Initializes the server's data directory with initdb (superuser root with the password of the profile's
+    /// <paramref name="configFile"/>, password authentication, UTF-8), unless it holds a database already (the integrated
+    /// database comes prepared from the profile template).
     /// </summary>
-    private static async Task InitializeDataDirectoryAsync(DatabaseInfo database)
+    private static async Task InitializeDataDirectoryAsync(DatabaseInfo database, string configFile)
     {
         var logger = database.Logger;
         if (File.Exists(Path.Combine(database.DataDirectory, "PG_VERSION")))
@@ -198,17 +199,21 @@ internal partial class DatabaseBoot
         }
 
         Directory.CreateDirectory(database.DatabaseBaseDir);
+        var passwordFile = Path.Combine(database.DatabaseBaseDir, "pwfile");
+        await File.WriteAllTextAsync(passwordFile, new NpgsqlConnectionStringBuilder(new NHibernate.Cfg.Configuration().Configure(configFile)
+            .GetProperty(NHibernate.Cfg.Environment.ConnectionString)).Password);
         await DatabaseProcessUser.GrantDirectoryAsync(database.DatabaseBaseDir);
         var startInfo = new ProcessStartInfo
         {
             WorkingDirectory = database.DatabaseBaseDir,
             FileName = database.GetExecutablePath(PostgreSqlConstants.InitDb),
             CreateNoWindow = true,
-            ArgumentList = { "-D", database.DataDirectory, "-U", "root", "-E", "UTF8", "--locale=C", "-A", "trust" }
+            ArgumentList = { "-D", database.DataDirectory, "-U", "root", "-E", "UTF8", "--locale=C", "-A", "scram-sha-256", "--pwfile", passwordFile }
         };
         DatabaseProcessUser.Apply(startInfo);
         logger.LogInformation("DatabaseStartup initdb {FileName} {Arguments}", startInfo.FileName, string.Join(" ", startInfo.ArgumentList));
         var result = await ProcessHelper.RunAsync(startInfo);
+        File.Delete(passwordFile);
         if (result.ExitCode != 0)
         {
             throw new StartupException($"Initialize database directory '{database.DataDirectory}' fail, ExitCode: {result.ExitCode}\r\n{result.OutputAll}");

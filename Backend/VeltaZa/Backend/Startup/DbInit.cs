@@ -92,7 +92,7 @@ internal partial class DatabaseBoot
 
         DatabaseBoot.CopyConfigTemplates(configFiles, settings, _profileTemplateDirectory, _dataDirectory.Path, true);
         Microsoft.Extensions.Logging.LoggerExtensions.LogInformation(_logger, "Initialize database...", Array.Empty<object>());
-        await DatabaseBoot.InitializeDataDirectoryAsync(database);
+        await DatabaseBoot.InitializeDataDirectoryAsync(database, GetConfigFile(VeltaZa.Startup.PrepareStartupType.New));
     }
 
     private async Task<DatabaseBootResult> ConnectDatabaseAsync(bool renew = false)
