@@ -76,12 +76,12 @@ internal class FileHelper
                 {
                     System.IO.MemoryStream result = new System.IO.MemoryStream();
                     fileStream = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                    result.Position = 0L;
                     int read;
                     while ((read = fileStream.Read(buffer, 0, buffer.Length)) > 0)
                     {
                         result.Write(buffer, 0, read);
                     }
+                    result.Position = 0L;
                     fileStream.Dispose();
                     memoryStream = result;
                     break;

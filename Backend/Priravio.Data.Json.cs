@@ -128,7 +128,7 @@ internal sealed class JsonCollectionUserType<T> : IUserType where T : ICollectio
         }
 
         string json;
-        if (text[0] == '[')
+        if (text[0] == '[' || text[0] == '{')
         {
             json = text;
         }
@@ -156,6 +156,7 @@ internal sealed class JsonCollectionUserType<T> : IUserType where T : ICollectio
 
         if (text[0] != '[' || text[text.Length - 1] != ']')
         {
+            ((IDataParameter)cmd.Parameters[index]).Value = text;
             return;
         }
 

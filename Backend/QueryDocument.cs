@@ -47,6 +47,7 @@ internal class QueryDocument : IDisposable
         this.parserErrors = parserListener;
         stream.Fill();
         this.tokens = stream.GetTokens();
+        queryParser.mainQ();
         this.tokenInfos = this.tokens.Select(ToTokenInfo).Where(static info => info is not null).ToArray()!;
         var lookup = this.tokens.ToLookup(static token => token.Type);
         this.tokensByType = lookup;

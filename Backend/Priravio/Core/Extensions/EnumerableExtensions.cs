@@ -26,9 +26,9 @@ internal static class EnumerableExtensions
 			var i  = 0;
 			while (true)
 			{
-				start?.Invoke(i);
 				if (!it.MoveNext())
 					break;
+				start?.Invoke(i);
 
 				var current = it.Current;
 				list.Add(current);

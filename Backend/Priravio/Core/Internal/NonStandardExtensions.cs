@@ -354,6 +354,10 @@ namespace Priravio.Core.Internal
             }
             catch
             {
+                if (0 != (option & TaskContinuationOptions.NotOnFaulted))
+                {
+                    return default(T1);
+                }
             }
             return await task().ConfigureAwaitFalse();
         }

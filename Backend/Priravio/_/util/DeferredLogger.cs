@@ -6,7 +6,7 @@ namespace Priravio._.util;
 internal class DeferredLogger : ILogger
 {
     private static readonly Type DefaultCategoryType = typeof(DeferredLogger);
-    private readonly ConcurrentBag<Action<ILogger>> _queued = new();
+    private readonly ConcurrentQueue<Action<ILogger>> _queued = new();
     private Type _categoryType = DefaultCategoryType;
     private ILogger? _target;
 
@@ -17,7 +17,7 @@ internal class DeferredLogger : ILogger
         return previous;
     }
 
-    public ConcurrentBag<Action<ILogger>> GetQueue()
+    public ConcurrentQueue<Action<ILogger>> GetQueue()
     {
         return _queued;
     }
@@ -36,7 +36,7 @@ internal class DeferredLogger : ILogger
         }
         else
         {
-            _queued.Add(action);
+            _queued.Enqueue(action);
         }
     }
 

@@ -61,7 +61,7 @@ internal sealed class VddGenericHandlerEvaluatorWatcher : IDisposable
         .SetSize(1)
         .SetSlidingExpiration(TimeSpan.FromSeconds(30))
         .SetAbsoluteExpiration(TimeSpan.FromMinutes(5));
-    private static readonly MemoryCache _memoryCache = new(new MemoryCacheOptions
+    private readonly MemoryCache _memoryCache = new(new MemoryCacheOptions
     {
         SizeLimit = 3000
     });
@@ -82,9 +82,9 @@ internal sealed class VddGenericHandlerEvaluatorWatcher : IDisposable
     /// if the same path was already reported recently, it is ignored;
     /// otherwise the path is remembered and the event is raised.
     /// </summary>
-    private static bool ShouldRaiseEvent(FileSystemEventArgs e)
+    private bool ShouldRaiseEvent(FileSystemEventArgs e)
     {
-        if (_memoryCache.TryGetValue(e.FullPath, out Entry? last))
+        if (_memoryCache.TryGetValue(e.FullPath, out Entry? last) && DateTime.Now - last.Time < TimeSpan.FromSeconds(30))
         {
             return false;
         }
@@ -115,6 +115,7 @@ internal sealed class VddGenericHandlerEvaluatorWatcher : IDisposable
             _watcher.Dispose();
             RefHelper.Clear(ref _watcher);
         }
+        _memoryCache.Dispose();
         Volatile.Write(ref _disposed, true);
     }
 

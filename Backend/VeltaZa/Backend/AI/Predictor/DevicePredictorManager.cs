@@ -436,12 +436,7 @@ internal abstract class DevicePredictorManager<TPredictorSource, TPredictor, TPr
                 return;
 
             (_inner as IDisposable)?.Dispose();
-
-            var shared = _shared as IDisposable;
-            if (shared == null || ReferenceEquals(_shared, _inner))
-                return;
-
-            shared.Dispose();
+            // the shared predictor is the hold's: the hold disposes it (PredictorHold.Dispose)
         }
     }
 

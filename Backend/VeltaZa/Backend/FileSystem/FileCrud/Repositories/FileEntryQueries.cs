@@ -64,9 +64,9 @@ internal class FileEntryQueries
         }
     }
 
-    public static async Task<int> CountInDirectoryAsync(string directory, Priravio.Data.ISession session)
+    public async Task<int> CountInDirectoryAsync(string directory, Priravio.Data.ISession session)
     {
-        return await QueryInDirectory(directory, session, null).CountAsync().ConfigureAwait(false);
+        return await QueryInDirectory(directory, session, pathHelper).CountAsync().ConfigureAwait(false);
     }
 
     public static async Task<(IQueryable<EntityFileSystem> query, int count)> QueryWithCountAsync(string directory,
