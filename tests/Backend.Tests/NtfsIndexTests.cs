@@ -73,12 +73,24 @@ public class NtfsIndexTests
             // only the folders the directory filters let through
             var elsewhere = await accessor.SearchByNameAsync(new VeltaZa.Backend.FileSystem.VolumeNameSearchRequest("Photo", new Priravio.Collections.Pagination.Pagination(0, 10))
                 { DirectoryFilters = new SearchDirectoryFilters([new SearchDirectoryFilter { Directory = "T:\\Other", FilterType = VeltaZa.Backend.FileSystem.FilterFlags.Include }]) }, new VeltaZa.Backend.FileSystem.VolumeSearchScope());
+            // the USN searcher over the volume provider's accessor, limited to a folder: its scope filters before the page
+            var provider = new DordeTo.VolumeProvider(null!, null!, null!, null!, null!, null!, null!);
+            var entryType = typeof(DordeTo.VolumeProvider).GetNestedType("VolumeEntry", System.Reflection.BindingFlags.NonPublic)!;
+            var entry = Activator.CreateInstance(entryType)!;
+            entryType.GetField("Accessor")!.SetValue(entry, accessor);
+            var snapshot = (System.Collections.IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(typeof(string), entryType))!;
+            snapshot["T:\\"] = entry;
+            typeof(DordeTo.VolumeProvider).GetField("_snapshot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.SetValue(provider, snapshot);
+            using var searcher = new VeltaZa.Backend.FileSystem.Ntfs.UsnSearcher(provider);
+            var scoped = await index.SearchAsync(new VeltaZa.Backend.FileSystem.Ntfs.UsnSearchRequest(new VeltaZa.Backend.FileSystem.Ntfs.UsnFileSearchFilter { Query = { Keyword = "Photo" } },
+                new VeltaZa.Backend.Application.Ref.FileSystem.PathScope { Directories = ["T:\\Other"] }, new Priravio.Collections.Pagination.Pagination(0, 10)), searcher);
 
             Assert.Equal(["beach photo.jpg", "photo-index.md"], hits.Select(hit => hit.Item.Name));
             Assert.Equal(("T:\\quarterly-report.txt", 17L), (report.Single().Item.Path, report.Single().Item.Size));
             Assert.Equal("quarterly-report.txt", words.Single().Item.Name);
             Assert.Empty(none);
             Assert.Equal(0, elsewhere.Pagination.Total);
+            Assert.Equal(0, scoped!.Pagination.Total);
         }
         finally
         {

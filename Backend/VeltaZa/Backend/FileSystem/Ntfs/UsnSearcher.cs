@@ -8,7 +8,7 @@ namespace VeltaZa.Backend.FileSystem.Ntfs;
 
 /// <summary>
 /// The USN searcher: runs the keyword over the volume's accessor (VolumeIndexAccessor, the first commit's name search and
-/// scorer) and keeps the hits inside the request's scope.
+/// scorer) with the request's scope as its directory filters, so the page and its total hold only the hits inside it.
 /// </summary>
 internal sealed class UsnSearcher(VolumeProvider volumes) : IUsnSearcher
 {
@@ -19,10 +19,13 @@ internal sealed class UsnSearcher(VolumeProvider volumes) : IUsnSearcher
         var accessor = volumes.FindAccessor(index.Volume);
         if (accessor is null)
             return null;
-        var query = new VolumeNameSearchRequest(request.Filter.Query.Keyword ?? "", request.Pagination);
+        var query = new VolumeNameSearchRequest(request.Filter.Query.Keyword ?? "", request.Pagination)
+        {
+            DirectoryFilters = request.Scope is null ? null : new SearchDirectoryFilters(request.Scope.Directories
+                .Select(directory => new SearchDirectoryFilter { Directory = directory, FilterType = FilterFlags.Include }).ToArray()),
+        };
         var page = await accessor.SearchByNameAsync(query, _scope);
         var items = page
-            .Where(hit => request.Scope is null || request.Scope.Contains(hit.Item.Path))
             .Select(hit => new ScoredItem<UsnRecordListItem>(hit.Item, hit.Score))
             .ToList();
         return new PaginatedResult<ScoredItem<UsnRecordListItem>>(request.Pagination, page.Pagination.Total, items);
