@@ -14,9 +14,4 @@ internal class PathScope
         var directories = Directories.Where(x => x.StartsWith(volumeName, StringComparison.OrdinalIgnoreCase)).ToArray();
         return directories.Length == 0 ? null : new PathScope { Directories = directories };
     }
-
-    public bool Contains(string path)
-    {
-        return Directories.Length == 0 || Directories.Any(x => path.StartsWith(x, StringComparison.OrdinalIgnoreCase));
-    }
 }
